@@ -1,0 +1,13 @@
+namespace RuntimePlans;
+/// <summary>
+/// Fixed ASCII byte tags that mark stored core and execution plans.
+/// </summary>
+internal static class PlanTags
+{
+    internal static readonly byte[] CorePlanTag = System.Text.Encoding.ASCII.GetBytes("MELRONOR_RT_CORE_PLAN_V2");
+    internal static readonly byte[] ExecPlanTag = System.Text.Encoding.ASCII.GetBytes("MELRONOR_RT_EXEC_PLAN_V2");
+    /// <summary>
+    /// Shared mutable field with no synchronisation shown here.
+    /// </summary>
+    internal static int Generation;
+}

@@ -1,0 +1,49 @@
+using System;
+using Microsoft.FSharp.Core;
+
+namespace Melronor.Ir;
+
+public static class BooleanPulseSampler
+{
+    public static BooleanPulseObservation step(
+        FSharpOption<BooleanPulseState> previous,
+        BooleanPulseSample sample)
+    {
+        if (string.IsNullOrWhiteSpace(sample.bec))
+        {
+            throw new ArgumentException(
+                "An explicit input/run epoch is required",
+                nameof(sample));
+        }
+
+        // History carries over only when the stored epoch matches this sample's epoch exactly
+        // (ordinal); a null option or a different epoch starts fresh.
+        var previousValue =
+            previous is not null && string.Equals(previous.Value.bee, sample.bec, StringComparison.Ordinal)
+                ? previous.Value.bef
+                : null;
+
+        var activeValue = sample.bed;
+        // An unknown value clears the stored value, so the next known sample cannot pulse.
+        if (activeValue is null)
+        {
+            return new BooleanPulseObservation(
+                new BooleanPulseState(sample.bec, null),
+                null,
+                null,
+                null);
+        }
+
+        var active = activeValue.Value;
+        // A pulse needs a known prior value, so the first sample of an epoch never reports rising
+        // or falling.
+        var rising = previousValue is { Value: false } && active;
+        var falling = previousValue is { Value: true } && !active;
+
+        return new BooleanPulseObservation(
+            new BooleanPulseState(sample.bec, FSharpOption<bool>.Some(active)),
+            FSharpOption<bool>.Some(active),
+            FSharpOption<bool>.Some(rising),
+            FSharpOption<bool>.Some(falling));
+    }
+}

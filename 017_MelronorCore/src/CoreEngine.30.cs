@@ -1,0 +1,325 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+using System.Text.RegularExpressions;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+
+namespace Melronor.Core;
+
+using static GuardExpressions;
+
+public static partial class CoreEngine {
+  /// <summary>
+  /// If the head segment names a product, this appends a note saying that all products share one
+  /// token struct, and replaces the hint with the 'token.field' form. If the head names no product,
+  /// the diagnostic is returned unchanged.
+  /// </summary>
+  internal static Diagnostic explainProductReference(string[] sourceLines, SdfDocument rawSdf, Diagnostic diagnostic, string refText, FSharpList<Segment> rest, Segment prodSeg, Unit unitVar) {
+    FSharpOption<ProductDecl> productOpt = ListModule.TryFind(new ProductNamedBySegment(prodSeg), rawSdf.Project.Products);
+    if (productOpt != null) {
+      ProductDecl product = productOpt.Value;
+      // The last segment is the field, so 'P.blk.f' suggests 'token.f'.
+      string fieldName = ListModule.Last(rest).Name;
+      string tokenRef = String.Concat("token.", fieldName);
+      Tuple<string, string> repair = repairForToken(sourceLineAt(sourceLines, diagnostic.Line), diagnostic.Column, refText, tokenRef);
+      string replacement = repair.Item2;
+      string original = repair.Item1;
+      string repairNote;
+      // A repair sentence is added only when repairForToken found a non-empty original text that
+      // differs from the replacement.
+      if (!String.Equals(original, "") && !String.Equals(original, replacement)) {
+        repairNote = String.Concat(" ", repairSentence(diagnostic.Line, original, replacement));
+      }
+      else {
+        repairNote = "";
+      }
+      FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> noteFormat = PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>(" (참고: '%s' 는 product 이름이며 모든 product는 프로젝트 전체 공용 단일 토큰 구조체(unified token struct)를 공유합니다. product 이름 없이 '%s' 로 참조하세요.%s)"));
+      string message = String.Concat(diagnostic.Message, FSharpFunc<string, string>.InvokeFast(new ProductNoteFormat(noteFormat), product.Name, tokenRef, repairNote));
+      FSharpFunc<string, FSharpFunc<string, string>> hintFormat = PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("'skip when' 및 토큰 가드에는 product 이름('%s') 대신 'token.%s' 를 사용하세요(프로젝트 공용 단일 토큰 구조체)."));
+      return new Diagnostic(diagnostic.Code, diagnostic.Severity, diagnostic.Category, diagnostic.Source, diagnostic.Line, diagnostic.Column, diagnostic.EndLine, diagnostic.EndColumn, message, FSharpFunc<string, string>.InvokeFast(new ProductHintFormat(hintFormat), product.Name, fieldName));
+    }
+    return diagnostic;
+  }
+
+  /// <summary>
+  /// Splits the reference by segment count: two segments (System.member), three
+  /// (System.block.member), or longer. A head naming another system gets a cross-system note. A
+  /// head naming no system is taken as a possible product name.
+  /// </summary>
+  internal static Diagnostic explainQualifiedReference(string[] sourceLines, List<Tuple<string, SystemKind, FSharpOption<Tok>, FSharpOption<Tok>, Tok>> systemHeaderSpans, SdfDocument rawSdf, Diagnostic diagnostic, SystemDecl curSys, FSharpOption<Reference> matchedRefOpt, Unit unitVar) {
+    // Callers pass only a Some value; a None here would throw.
+    Reference matchedRef = matchedRefOpt.Value;
+    string refText = GuardExpressions.referenceText(matchedRef);
+    FSharpList<Segment> segments = matchedRef.Segments;
+    // A single-segment reference is not qualified, so there is nothing to explain.
+    if (segments.IsEmpty || segments.Tail.IsEmpty) {
+      return diagnostic;
+    }
+    Segment head = segments.Head;
+    FSharpList<Segment> rest = segments.Tail;
+    if (rest.Tail.IsEmpty) {
+      if (!String.Equals(head.Name, curSys.Name) && ListModule.Exists(new HeadNamesSystemOfTwo(head), rawSdf.Project.Systems)) {
+        FSharpOption<SystemDecl> targetOpt = ListModule.TryFind(new SystemNamedByHeadOfTwo(head), rawSdf.Project.Systems);
+        if (targetOpt != null) {
+          string note = crossSystemReferenceNote(sourceLines, systemHeaderSpans, curSys.Name, targetOpt.Value, rest.Head.Name, null, refText, diagnostic.Line, diagnostic.Column);
+          // An empty note means nothing useful could be said; the original diagnostic is returned
+          // as is.
+          if (!String.Equals(note, "")) {
+            return new Diagnostic(diagnostic.Code, diagnostic.Severity, diagnostic.Category, diagnostic.Source, diagnostic.Line, diagnostic.Column, diagnostic.EndLine, diagnostic.EndColumn, String.Concat(diagnostic.Message, note), diagnostic.Hint);
+          }
+        }
+        return diagnostic;
+      }
+      if (!ListModule.Exists(new HeadIsSystemOfTwo(head), rawSdf.Project.Systems)) {
+        return explainProductReference(sourceLines, rawSdf, diagnostic, refText, rest, head, null);
+      }
+      return diagnostic;
+    }
+    if (rest.Tail.Tail.IsEmpty) {
+      if (!String.Equals(head.Name, curSys.Name) && ListModule.Exists(new HeadNamesSystemOfThree(head), rawSdf.Project.Systems)) {
+        Segment member = rest.Tail.Head;
+        Segment block = rest.Head;
+        FSharpOption<SystemDecl> targetOpt = ListModule.TryFind(new SystemNamedByHeadOfThree(head), rawSdf.Project.Systems);
+        if (targetOpt != null) {
+          string note = crossSystemReferenceNote(sourceLines, systemHeaderSpans, curSys.Name, targetOpt.Value, member.Name, FSharpOption<string>.Some(block.Name), refText, diagnostic.Line, diagnostic.Column);
+          if (!String.Equals(note, "")) {
+            return new Diagnostic(diagnostic.Code, diagnostic.Severity, diagnostic.Category, diagnostic.Source, diagnostic.Line, diagnostic.Column, diagnostic.EndLine, diagnostic.EndColumn, String.Concat(diagnostic.Message, note), diagnostic.Hint);
+          }
+        }
+        return diagnostic;
+      }
+      if (!ListModule.Exists(new HeadIsSystemOfThree(head), rawSdf.Project.Systems)) {
+        return explainProductReference(sourceLines, rawSdf, diagnostic, refText, rest, head, null);
+      }
+      return diagnostic;
+    }
+    // Four or more segments never get a cross-system note, only the product explanation.
+    if (!ListModule.Exists(new HeadIsSystemOfLonger(head), rawSdf.Project.Systems)) {
+      return explainProductReference(sourceLines, rawSdf, diagnostic, refText, rest, head, null);
+    }
+    return diagnostic;
+  }
+
+  /// <summary>
+  /// Only DS2-E019 diagnostics from non-token origins are enriched; anything else, or a failed
+  /// lookup of the system or reference, returns the diagnostic unchanged.
+  /// </summary>
+  internal static Diagnostic explainScopeDiagnostic(string[] sourceLines, List<Tuple<string, SystemKind, FSharpOption<Tok>, FSharpOption<Tok>, Tok>> systemHeaderSpans, SdfDocument rawSdf, ExpressionOrigin origin, Diagnostic diagnostic, Expr expression) {
+    if (string.Equals(diagnostic.Code, "DS2-E019") && !string.Equals(origin.Kind, "token")) {
+      // TryItem returns None for an out-of-range SystemIndex, so the diagnostic passes through
+      // instead of throwing.
+      FSharpOption<SystemDecl> systemOpt = ListModule.TryItem(origin.SystemIndex, rawSdf.Project.Systems);
+      if (systemOpt != null) {
+        FSharpOption<Reference> matchedRefOpt = ListModule.TryFind(new ReferenceMatchesDiagnostic(diagnostic), GuardExpressions.references(expression));
+        if (matchedRefOpt != null) {
+          return explainQualifiedReference(sourceLines, systemHeaderSpans, rawSdf, diagnostic, systemOpt.Value, matchedRefOpt, null);
+        }
+      }
+    }
+    return diagnostic;
+  }
+
+  /// <summary>
+  /// Gathers the fields with that name across all products; one name may appear in several
+  /// products, which expectedExpressionType must then reconcile.
+  /// </summary>
+  internal static FSharpList<ProductField> productFieldsNamed(SdfDocument rawSdf, string field) {
+    return ListModule.Filter(new FieldNamed(field), ListModule.Collect(ProductFieldsOf.Instance, rawSdf.Project.Products));
+  }
+
+  /// <summary>
+  /// Returns the expected scalar type and whether the target field is declared in no product at
+  /// all. A declared type wins, an origin with no target field is a guard and expects BOOL, and
+  /// otherwise every product field of that name must carry a scalar type and all of them must
+  /// agree. For example, two products both declaring the field INT give INT, while INT and REAL
+  /// give no type with the flag false.
+  /// </summary>
+  internal static Tuple<FSharpOption<ScalarType>, bool> expectedExpressionType(SdfDocument rawSdf, ExpressionOrigin origin) {
+    if (origin.DeclaredType != null) {
+      return new Tuple<FSharpOption<ScalarType>, bool>(FSharpOption<ScalarType>.Some(origin.DeclaredType.Value), false);
+    }
+    if (origin.TargetField == null) {
+      return new Tuple<FSharpOption<ScalarType>, bool>(FSharpOption<ScalarType>.Some(ScalarType.Bool), false);
+    }
+    FSharpList<ProductField> fields = productFieldsNamed(rawSdf, origin.TargetField.Value);
+    FSharpList<FSharpOption<ScalarType>> fieldTypes = ListModule.Map(FieldScalarTypeOf.Instance, fields);
+    if (!fieldTypes.IsEmpty && ListModule.ForAll(HasScalarType.Instance, fieldTypes)) {
+      FSharpList<ScalarType> distinctTypes = ListModule.Distinct(ListModule.Choose(ScalarTypeOf.Instance, fieldTypes));
+      FSharpOption<ScalarType> singleType;
+      if (!distinctTypes.IsEmpty && distinctTypes.Tail.IsEmpty) {
+        singleType = FSharpOption<ScalarType>.Some(distinctTypes.Head);
+      }
+      else {
+        singleType = null;
+      }
+      return new Tuple<FSharpOption<ScalarType>, bool>(singleType, false);
+    }
+    // The flag is true only when no product declares the field; a field with a missing scalar type
+    // gives no type with the flag false.
+    return new Tuple<FSharpOption<ScalarType>, bool>(null, fields.IsEmpty);
+  }
+
+  internal static void checkExpressions(bool recoverOnError, List<Diagnostic> syntaxDiags, string[] sourceLines, List<ExpressionOrigin> expressionOrigins, HashSet<Tuple<int, int>> invalidStExpressions, List<Tuple<string, SystemKind, FSharpOption<Tok>, FSharpOption<Tok>, Tok>> systemHeaderSpans, SdfDocument rawSdf, FSharpRef<string> sourceLanguageVersion, Unit unitVar) {
+    foreach (ExpressionOrigin origin in expressionOrigins) {
+      Tok[] tokens = origin.Tokens;
+      bool isInvalid;
+      // An expression is looked up in invalidStExpressions by the line and column of its first
+      // token, or of its anchor token when it has no tokens, so each expression is reported at
+      // most once.
+      if (tokens.Length > 0) {
+        isInvalid = invalidStExpressions.Contains(new Tuple<int, int>(tokens[0].Line, tokens[0].Column));
+      }
+      else if (origin.AnchorToken != null) {
+        Tok anchorTok = origin.AnchorToken.Value;
+        isInvalid = invalidStExpressions.Contains(new Tuple<int, int>(anchorTok.Line, anchorTok.Column));
+      }
+      else {
+        isInvalid = false;
+      }
+      // With neither tokens nor an anchor there is nothing to parse and no position to report at,
+      // so such an origin is skipped without a diagnostic.
+      bool isEmpty = tokens.Length == 0 && origin.AnchorToken == null;
+      if (isInvalid || isEmpty) {
+        continue;
+      }
+      Token[] expressionTokens = new Token[tokens.Length];
+      for (int n = 0; n < expressionTokens.Length; n = n + 1) {
+        expressionTokens[n] = expressionToken(tokens[n]);
+      }
+      FSharpResult<Parsed, Problem> parseResult = GuardExpressions.parseTokens(false, expressionTokens);
+      if (parseResult.IsError) {
+        Problem parseProblem = parseResult.ErrorValue;
+        Problem located;
+        // A parse error on an empty token array carries no useful position, so it is moved onto
+        // the anchor token.
+        if (tokens.Length == 0 && origin.AnchorToken != null) {
+          located = new Problem(parseProblem.Kind, expressionToken(origin.AnchorToken.Value), parseProblem.Message);
+        }
+        else {
+          located = parseProblem;
+        }
+        reportSyntaxDiagnostic(recoverOnError, syntaxDiags, problemToDiagnostic(sourceLanguageVersion, origin.Source, located));
+        continue;
+      }
+      Parsed parsed = parseResult.ResultValue;
+      // Scope is checked before type checking; the first scope problem is reported and type
+      // checking is skipped for that expression.
+      FSharpOption<Diagnostic> scopeProblem = expressionScopeProblem(rawSdf.FileName, rawSdf.Project, origin.SystemIndex, origin.ScopeIndex, new FSharpSet<string>((IEnumerable<string>)origin.LocalNames), origin.Kind, parsed.Expression);
+      if (scopeProblem != null) {
+        Diagnostic explained = explainScopeDiagnostic(sourceLines, systemHeaderSpans, rawSdf, origin, scopeProblem.Value, parsed.Expression);
+        // The explained diagnostic is rebuilt with origin.Source so that it points at the
+        // expression's own source and not the one the scope check filled in.
+        reportSyntaxDiagnostic(recoverOnError, syntaxDiags, new Diagnostic(explained.Code, explained.Severity, explained.Category, origin.Source, explained.Line, explained.Column, explained.EndLine, explained.EndColumn, explained.Message, explained.Hint));
+        continue;
+      }
+      FSharpFunc<Reference, FSharpResult<ScalarType, Problem>> resolve = new ReferenceResolver(rawSdf.Project, origin.SystemIndex, origin.ScopeIndex, origin.LocalNames);
+      FSharpResult<Tuple<ScalarType, FSharpOption<Value>>, Problem> typeResult = GuardExpressions.typeCheck(resolve, parsed.Expression);
+      if (typeResult.IsError) {
+        Problem typeProblem = typeResult.ErrorValue;
+        // A type problem with an override is reported as that override instead of the generic
+        // text.
+        FSharpOption<Diagnostic> overridden = typeProblemOverride(sourceLines, systemHeaderSpans, rawSdf, sourceLanguageVersion, origin, typeProblem);
+        if (overridden != null) {
+          reportSyntaxDiagnostic(recoverOnError, syntaxDiags, overridden.Value);
+          continue;
+        }
+        // Pulls the bare field name out of a message quoted as 'token.NAME'; the class stops at
+        // brackets, dots, whitespace and quotes, so 'token.a.b' captures only "a".
+        Match fieldMatch = Regex.Match(typeProblem.Message, "'token\\.([^\\[\\]\\.\\s']+)'");
+        // Only an unresolved reference whose field no product declares gets the product-block
+        // wording; a declared field that still fails to resolve falls through to the generic
+        // problem report.
+        if (typeProblem.Kind.Equals(GuardExpressions.ProblemKind.Unresolved, LanguagePrimitives.GenericEqualityComparer) && fieldMatch.Success && productFieldsNamed(rawSdf, fieldMatch.Groups[1].Value).IsEmpty) {
+          reportSyntaxDiagnostic(recoverOnError, syntaxDiags, diagnosticAt(sourceLanguageVersion, origin.Source, typeProblem.Token, PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Undeclared token field 'token.%s'; field is not declared in any 'product' block")).Invoke(fieldMatch.Groups[1].Value)));
+          continue;
+        }
+        reportSyntaxDiagnostic(recoverOnError, syntaxDiags, problemToDiagnostic(sourceLanguageVersion, origin.Source, typeProblem));
+        continue;
+      }
+      ScalarType actualType = typeResult.ResultValue.Item1;
+      Tuple<FSharpOption<ScalarType>, bool> expected = expectedExpressionType(rawSdf, origin);
+      bool undeclaredTarget = expected.Item2;
+      FSharpOption<ScalarType> expectedType = expected.Item1;
+      Token anchor;
+      if (tokens.Length > 0) {
+        anchor = expressionToken(tokens[0]);
+      }
+      else if (origin.AnchorToken != null) {
+        anchor = expressionToken(origin.AnchorToken.Value);
+      }
+      else {
+        anchor = parsed.FirstToken;
+      }
+      // No single expected type: either the target field exists in no product (undeclaredTarget),
+      // or it exists with a missing type or with conflicting types across products.
+      if (expectedType == null) {
+        if (undeclaredTarget) {
+          reportSyntaxDiagnostic(recoverOnError, syntaxDiags, diagnosticAt(sourceLanguageVersion, origin.Source, anchor, PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Undeclared token field 'token.%s' in assignment; field is not declared in any 'product' block")).Invoke(Operators.DefaultArg(origin.TargetField, ""))));
+          continue;
+        }
+        reportSyntaxDiagnostic(recoverOnError, syntaxDiags, problemToDiagnostic(sourceLanguageVersion, origin.Source, new Problem(GuardExpressions.ProblemKind.Unresolved, anchor, "Token assignment target must resolve to one declared scalar product field.")));
+        continue;
+      }
+      // Types must match exactly; no coercion is applied.
+      if (actualType.Equals(expectedType.Value, LanguagePrimitives.GenericEqualityComparer)) {
+        continue;
+      }
+      string mismatchMessage;
+      if (origin.TargetField != null) {
+        mismatchMessage = "Token assignment value must match the declared field type without coercion.";
+      }
+      else if (string.Equals(origin.Kind, "output")) {
+        mismatchMessage = "Output value expression must match declared channel scalar type without coercion.";
+      }
+      else {
+        mismatchMessage = "A guard expression must produce BOOL.";
+      }
+      reportSyntaxDiagnostic(recoverOnError, syntaxDiags, problemToDiagnostic(sourceLanguageVersion, origin.Source, new Problem(GuardExpressions.ProblemKind.Type, anchor, mismatchMessage)));
+    }
+  }
+
+  /// <summary>
+  /// Linear membership test on an F# list with ordinal string equality; the context argument is
+  /// never read.
+  /// </summary>
+  internal static bool containsValue<T>(string value, T context, FSharpList<string> xs1) {
+    for (FSharpList<string> rest = xs1; !rest.IsEmpty; rest = rest.Tail) {
+      if (String.Equals(value, rest.Head)) {
+        return true;
+      }
+    }
+    return false;
+  }
+
+  internal static bool containsGuardKind<T>(string guardKind, T context, FSharpList<string> xs1) {
+    for (FSharpList<string> rest = xs1; !rest.IsEmpty; rest = rest.Tail) {
+      if (String.Equals(guardKind, rest.Head)) {
+        return true;
+      }
+    }
+    return false;
+  }
+
+  /// <summary>
+  /// Structural F# equality, so union cases with payloads compare by value.
+  /// </summary>
+  internal static bool sameLeftType(GuardArithmeticType left, GuardArithmeticType listElement) {
+    return left.Equals(listElement, LanguagePrimitives.GenericEqualityComparer);
+  }
+
+  internal static bool containsLeftType<T>(GuardArithmeticType left, T context, FSharpList<GuardArithmeticType> xs1) {
+    for (FSharpList<GuardArithmeticType> rest = xs1; !rest.IsEmpty; rest = rest.Tail) {
+      if (sameLeftType(left, rest.Head)) {
+        return true;
+      }
+    }
+    return false;
+  }
+
+  internal static bool sameRightType(GuardArithmeticType right, GuardArithmeticType listElement) {
+    return right.Equals(listElement, LanguagePrimitives.GenericEqualityComparer);
+  }
+}
