@@ -9,7 +9,7 @@ public static class BooleanPulseSampler
         FSharpOption<BooleanPulseState> previous,
         BooleanPulseSample sample)
     {
-        if (string.IsNullOrWhiteSpace(sample.bec))
+        if (string.IsNullOrWhiteSpace(sample.Epoch))
         {
             throw new ArgumentException(
                 "An explicit input/run epoch is required",
@@ -19,16 +19,16 @@ public static class BooleanPulseSampler
         // History carries over only when the stored epoch matches this sample's epoch exactly
         // (ordinal); a null option or a different epoch starts fresh.
         var previousValue =
-            previous is not null && string.Equals(previous.Value.bee, sample.bec, StringComparison.Ordinal)
-                ? previous.Value.bef
+            previous is not null && string.Equals(previous.Value.Epoch, sample.Epoch, StringComparison.Ordinal)
+                ? previous.Value.Previous
                 : null;
 
-        var activeValue = sample.bed;
+        var activeValue = sample.Value;
         // An unknown value clears the stored value, so the next known sample cannot pulse.
         if (activeValue is null)
         {
             return new BooleanPulseObservation(
-                new BooleanPulseState(sample.bec, null),
+                new BooleanPulseState(sample.Epoch, null),
                 null,
                 null,
                 null);
@@ -41,7 +41,7 @@ public static class BooleanPulseSampler
         var falling = previousValue is { Value: true } && !active;
 
         return new BooleanPulseObservation(
-            new BooleanPulseState(sample.bec, FSharpOption<bool>.Some(active)),
+            new BooleanPulseState(sample.Epoch, FSharpOption<bool>.Some(active)),
             FSharpOption<bool>.Some(active),
             FSharpOption<bool>.Some(rising),
             FSharpOption<bool>.Some(falling));

@@ -17,14 +17,14 @@ public static partial class CallArbitration
     public static string arbitrationUid(ControlProjectIr ir, IrCallSpec call)
     {
         // This throws when no work has azg equal to the call's ayk.
-        var work = ListModule.Find<IrWork>(FuncConvert.FromFunc((IrWork w) => string.Equals(w.azg, call.ayk)), ir.bbq);
-        var pref = ir.bbl + ".";
+        var work = ListModule.Find<IrWork>(FuncConvert.FromFunc((IrWork w) => string.Equals(w.Id, call.CallerWorkId)), ir.Works);
+        var pref = ir.ProjectName + ".";
         // The project prefix is dropped only when it is present, so the UID input stays the same
         // however the work id was qualified.
-        string shortId = work.azh.StartsWith(pref, StringComparison.Ordinal) ? work.azh.Substring(pref.Length) : work.azh;
+        string shortId = work.QualifiedId.StartsWith(pref, StringComparison.Ordinal) ? work.QualifiedId.Substring(pref.Length) : work.QualifiedId;
         // The call number is formatted with the invariant culture, so the UID does not depend on
         // the machine's locale.
-        return CoreEngine.computeUid("call", shortId + ".call" + call.ayj.ToString(CultureInfo.InvariantCulture));
+        return CoreEngine.computeUid("call", shortId + ".call" + call.CallIndex.ToString(CultureInfo.InvariantCulture));
     }
     /// <summary>
     /// These tables are keyed by the IR instance, so cached sets go away with their IR. A changed
@@ -35,7 +35,7 @@ public static partial class CallArbitration
     /// <summary>Shared resolved targets reached by more than one distinct work (the arbitration candidates).</summary>
     internal static FSharpSet<string> sharedFresh(ControlProjectIr ir)
     {
-        var multi = ListModule.Collect(FuncConvert.FromFunc((IrWork w) => ListModule.Map(FuncConvert.FromFunc((IrCallSpec call) => new Tuple<string, string>(call.aym, w.azg)), w.bab)), ir.bbq);
+        var multi = ListModule.Collect(FuncConvert.FromFunc((IrWork w) => ListModule.Map(FuncConvert.FromFunc((IrCallSpec call) => new Tuple<string, string>(call.TargetWorkId, w.Id)), w.CallBindings)), ir.Works);
         var shared = ListModule.Choose(
             FuncConvert.FromFunc((Tuple<string, FSharpList<Tuple<string, string>>> g) =>
                 ListModule.Distinct(ListModule.Map(FuncConvert.FromFunc((Tuple<string, string> x) => x.Item2), g.Item2)).Length > 1
@@ -49,27 +49,27 @@ public static partial class CallArbitration
     internal static FSharpSet<string> contendedFresh(ControlProjectIr ir)
     {
         var multi = ListModule.ToArray(
-            ListModule.Collect(FuncConvert.FromFunc((IrWork w) => ListModule.Map(FuncConvert.FromFunc((IrCallSpec call) => new Tuple<string, string>(call.aym, w.azg)), w.bab)), ir.bbq));
+            ListModule.Collect(FuncConvert.FromFunc((IrWork w) => ListModule.Map(FuncConvert.FromFunc((IrCallSpec call) => new Tuple<string, string>(call.TargetWorkId, w.Id)), w.CallBindings)), ir.Works));
         // Unlike sharedFresh, this counts every call, including repeated calls from the same work.
         var boundCounts = MapModule.OfList(ListModule.Map(FuncConvert.FromFunc((Tuple<string, FSharpList<Tuple<string, string>>> g) => new Tuple<string, int>(g.Item1, g.Item2.Length)), ListModule.GroupBy(FuncConvert.FromFunc((Tuple<string, string> x) => x.Item1), ListModule.OfArray(multi))));
         var boundSet = new FSharpSet<string>(SeqModule.Map(FuncConvert.FromFunc((Tuple<string, int> kv) => kv.Item1), MapModule.ToSeq(boundCounts)));
         return SetModule.Filter<string>(FuncConvert.FromFunc((string tid) =>
             (MapModule.TryFind(tid, boundCounts) is var cnt && cnt != null && cnt.Value > 1)
             || ListModule.Exists(FuncConvert.FromFunc((IrMutex m) =>
-                   (string.Equals(m.baq, tid, StringComparison.Ordinal) && !string.Equals(m.bar, tid, StringComparison.Ordinal) && boundSet.Contains(m.bar))
-                   || (string.Equals(m.bar, tid, StringComparison.Ordinal) && !string.Equals(m.baq, tid, StringComparison.Ordinal) && boundSet.Contains(m.baq))),
-                   ir.bbs)
-            || ListModule.Exists(FuncConvert.FromFunc((IrZoneMutex z) => z.bav.Contains(tid)
-                   && ListModule.Filter<string>(FuncConvert.FromFunc<string, bool>(boundSet.Contains), ListModule.Distinct(z.bav)).Length > 1), ir.bbt)
-            || ListModule.Exists(FuncConvert.FromFunc((IrWork p) => boundSet.Contains(p.azg)), PassiveSystemResources.peers(ir, tid))),
+                   (string.Equals(m.Left, tid, StringComparison.Ordinal) && !string.Equals(m.Right, tid, StringComparison.Ordinal) && boundSet.Contains(m.Right))
+                   || (string.Equals(m.Right, tid, StringComparison.Ordinal) && !string.Equals(m.Left, tid, StringComparison.Ordinal) && boundSet.Contains(m.Left))),
+                   ir.Mutexes)
+            || ListModule.Exists(FuncConvert.FromFunc((IrZoneMutex z) => z.Members.Contains(tid)
+                   && ListModule.Filter<string>(FuncConvert.FromFunc<string, bool>(boundSet.Contains), ListModule.Distinct(z.Members)).Length > 1), ir.ZoneMutexes)
+            || ListModule.Exists(FuncConvert.FromFunc((IrWork p) => boundSet.Contains(p.Id)), PassiveSystemResources.peers(ir, tid))),
             boundSet);
     }
     /// <summary>Arbitration key for a call into a shared target: the target work's identity and the call's arbitration UID.</summary>
     public static Tuple<string, string, string> order(ControlProjectIr ir, string targetId, IrCallSpec call)
     {
         // This throws when targetId names no work in the IR.
-        var work = ListModule.Find<IrWork>(FuncConvert.FromFunc((IrWork w) => string.Equals(w.azg, targetId)), ir.bbq);
-        return new Tuple<string, string, string>(work.azf, work.azg, arbitrationUid(ir, call));
+        var work = ListModule.Find<IrWork>(FuncConvert.FromFunc((IrWork w) => string.Equals(w.Id, targetId)), ir.Works);
+        return new Tuple<string, string, string>(work.Uid, work.Id, arbitrationUid(ir, call));
     }
 
     /// <summary>Memoized layer and shared depth of a resolved call. The layer is one more than the highest layer
@@ -119,16 +119,16 @@ public static partial class CallArbitration
         // The fast path applies when nothing is contended or no caller in this stratum calls a
         // contended target. Every caller must be present in resolvedCallsByWork, or the lookup
         // throws.
-        if (!(!shared.IsEmpty && ListModule.Exists(FuncConvert.FromFunc((IrWork w) => ListModule.Exists(FuncConvert.FromFunc((Tuple<IrCallSpec, string, FSharpList<int>> c) => shared.Contains(c.Item2)), resolvedCallsByWork[w.azg])), stratumCallers)))
+        if (!(!shared.IsEmpty && ListModule.Exists(FuncConvert.FromFunc((IrWork w) => ListModule.Exists(FuncConvert.FromFunc((Tuple<IrCallSpec, string, FSharpList<int>> c) => shared.Contains(c.Item2)), resolvedCallsByWork[w.Id])), stratumCallers)))
         {
             // Callers are sorted by (azf, azg), and each keeps its calls in their original order,
             // with the index recorded.
             return FSharpOption<FSharpList<Tuple<IrWork, int, IrCallSpec, string, FSharpList<int>>>>.Some(
-                ListModule.Collect(FuncConvert.FromFunc((IrWork w) => ListModule.MapIndexed(FuncConvert.FromFunc((int idxC, Tuple<IrCallSpec, string, FSharpList<int>> c) => new Tuple<IrWork, int, IrCallSpec, string, FSharpList<int>>(w, idxC, c.Item1, c.Item2, c.Item3)), resolvedCallsByWork[w.azg])), ListModule.SortBy(FuncConvert.FromFunc((IrWork w) => new Tuple<string, string>(w.azf, w.azg)), stratumCallers)));
+                ListModule.Collect(FuncConvert.FromFunc((IrWork w) => ListModule.MapIndexed(FuncConvert.FromFunc((int idxC, Tuple<IrCallSpec, string, FSharpList<int>> c) => new Tuple<IrWork, int, IrCallSpec, string, FSharpList<int>>(w, idxC, c.Item1, c.Item2, c.Item3)), resolvedCallsByWork[w.Id])), ListModule.SortBy(FuncConvert.FromFunc((IrWork w) => new Tuple<string, string>(w.Uid, w.Id)), stratumCallers)));
         }
         var all = ListModule.Collect(FuncConvert.FromFunc((IrWork w) =>
         {
-            var resolved = resolvedCallsByWork[w.azg];
+            var resolved = resolvedCallsByWork[w.Id];
             var nTargets = resolved.Length;
             // The memo arrays are scoped to one caller, because the edge indices only refer to
             // positions within that caller's own resolved list.
@@ -150,7 +150,7 @@ public static partial class CallArbitration
                     // The sort key compares shared depth, rank, arbitration key, caller azf,
                     // caller azg, layer and call index in that order. The final index makes every
                     // key unique within a caller, so the order is fully determined.
-                    return new Tuple<Tuple<int, int, Tuple<string, string, string>, string, string, int, int>, Tuple<IrWork, int, IrCallSpec, string, FSharpList<int>>>(new Tuple<int, int, Tuple<string, string, string>, string, string, int, int>(sharedDepth, sharedRank, arb, w.azf, w.azg, layer, idxC), new Tuple<IrWork, int, IrCallSpec, string, FSharpList<int>>(w, idxC, c.Item1, c.Item2, c.Item3));
+                    return new Tuple<Tuple<int, int, Tuple<string, string, string>, string, string, int, int>, Tuple<IrWork, int, IrCallSpec, string, FSharpList<int>>>(new Tuple<int, int, Tuple<string, string, string>, string, string, int, int>(sharedDepth, sharedRank, arb, w.Uid, w.Id, layer, idxC), new Tuple<IrWork, int, IrCallSpec, string, FSharpList<int>>(w, idxC, c.Item1, c.Item2, c.Item3));
                 }), resolved);
         }), stratumCallers);
         // Only the payload is returned; the sort key is dropped once the list is ordered.

@@ -102,7 +102,7 @@ internal sealed class ResolveDynamicRef : FSharpFunc<Tuple<string, GuardDynamicR
 
     /// <summary>
     /// These are the tokens supplied by the caller. When they hold a key, they take precedence over
-    /// env.bdy and env.bdx.
+    /// env.GuardTokenInitial and env.GuardNotApplicableTokenFields.
     /// </summary>
     public FSharpMap<string, ScalarValue> tokens;
 
@@ -120,21 +120,21 @@ internal sealed class ResolveDynamicRef : FSharpFunc<Tuple<string, GuardDynamicR
         GuardDynamicRef guardDynamicRef = tupledArg.Item2;
         string text;
         // Token-field refs read "token.<field>" with three fallbacks. A value in the supplied
-        // tokens wins, then a value in env.bdy, then NotApplicableValue if env.bdx contains the
+        // tokens wins, then a value in env.GuardTokenInitial, then NotApplicableValue if env.GuardNotApplicableTokenFields contains the
         // bare field name, and otherwise UnmeasuredValue.
         if (guardDynamicRef is GuardDynamicRef.TokenFieldRef tokenFieldRef)
         {
             text = tokenFieldRef._field;
             string key2 = "token." + text;
-            // The environment map is keyed with the "token." prefix, but the env.bdx check below
+            // The environment map is keyed with the "token." prefix, but the env.GuardNotApplicableTokenFields check below
             // uses the bare field name. Changing either key form changes which fallback applies.
-            FSharpOption<ScalarValue> fSharpOption = MapModule.TryFind(key2, env.bdy);
+            FSharpOption<ScalarValue> fSharpOption = MapModule.TryFind(key2, env.GuardTokenInitial);
             ScalarValue value;
             if (fSharpOption != null)
             {
                 value = fSharpOption.Value;
             }
-            else if (env.bdx.Contains(text))
+            else if (env.GuardNotApplicableTokenFields.Contains(text))
             {
                 value = ScalarValue.NotApplicableValue;
             }
@@ -144,7 +144,7 @@ internal sealed class ResolveDynamicRef : FSharpFunc<Tuple<string, GuardDynamicR
             }
             ScalarValue value2 = value;
             // The supplied tokens are checked last so they override every environment default. For
-            // example, if env.bdy holds "token.x" = A and tokens holds "token.x" = B, the result
+            // example, if env.GuardTokenInitial holds "token.x" = A and tokens holds "token.x" = B, the result
             // is B.
             FSharpOption<ScalarValue> fSharpOption2 = MapModule.TryFind(key2, tokens);
             // If tokens has no entry for the key, the environment-derived value is kept unchanged.
@@ -178,9 +178,9 @@ internal sealed class IsFinishedWork : FSharpFunc<IrWork, bool>
     {
         // This is an ordinal comparison with string.Equals, so ids that differ only in case do not
         // match. A null id matches only a null workId.
-        if (string.Equals(work.azg, workId))
+        if (string.Equals(work.Id, workId))
         {
-            return work.azp;
+            return work.InitialFinished;
         }
         return false;
     }
@@ -384,7 +384,7 @@ internal sealed class InputNameMatches : FSharpFunc<GuardInputRecord, bool>
 
     public override bool Invoke(GuardInputRecord input)
     {
-        return string.Equals(input.bdg, name);
+        return string.Equals(input.GuardName, name);
     }
 }
 
@@ -403,7 +403,7 @@ internal sealed class VariableNameMatches : FSharpFunc<IrScopedVariable, bool>
 
     public override bool Invoke(IrScopedVariable variable)
     {
-        return string.Equals(variable.axs, name);
+        return string.Equals(variable.QualifiedName, name);
     }
 }
 

@@ -21,39 +21,39 @@ namespace Melronor.Ir
 
         internal static bool isAssignedField(TokenAssignOp operation, IrScalarField field)
         {
-            return string.Equals(field.axi, operation.Field);
+            return string.Equals(field.Name, operation.Field);
         }
 
         internal static bool hasSteps(IrWork work)
         {
-            return !work.azz.IsEmpty;
+            return !work.TokenOps.IsEmpty;
         }
 
         internal static Tuple<string, ScalarValue> currentFieldValue(GuardEnvironment env, FSharpMap<string, ScalarValue> current, IrScalarField field)
         {
-            string key = "token." + field.axi;
+            string key = "token." + field.Name;
             // The step's own map is consulted first; the environment map is only read when the key
             // is absent there, so a step's value shadows the environment's for the same field.
-            FSharpOption<ScalarValue> found = MapModule.TryFind(key, current) ?? MapModule.TryFind(key, env.bdy);
+            FSharpOption<ScalarValue> found = MapModule.TryFind(key, current) ?? MapModule.TryFind(key, env.GuardTokenInitial);
             // A field found in neither map reads as unmeasured rather than failing.
             ScalarValue value = found != null ? found.Value : ScalarValue.UnmeasuredValue;
-            return Tuple.Create(field.axi, value);
+            return Tuple.Create(field.Name, value);
         }
 
         internal static bool errorTouchesOperation(TypedInputError error, TokenAssignOp operation)
         {
             // An error path may name the field either bare or with the token prefix, so both forms
             // are matched.
-            if (string.Equals(operation.Field, error.awu))
+            if (string.Equals(operation.Field, error.Reference))
             {
                 return true;
             }
-            return string.Equals("token." + operation.Field, error.awu);
+            return string.Equals("token." + operation.Field, error.Reference);
         }
 
         internal static string fieldName(IrScalarField field)
         {
-            return field.axi;
+            return field.Name;
         }
 
         internal static string extentName(Tuple<string, ScalarKind, ScalarValue> extent)
@@ -64,11 +64,11 @@ namespace Melronor.Ir
         internal static FSharpOption<Tuple<string, ScalarKind>> typedField(IrScalarField field)
         {
             // Untyped fields yield None and so drop out of any typed listing.
-            if (field.axj == null)
+            if (field.Kind == null)
             {
                 return null;
             }
-            return FSharpOption<Tuple<string, ScalarKind>>.Some(Tuple.Create(field.axi, field.axj.Value));
+            return FSharpOption<Tuple<string, ScalarKind>>.Some(Tuple.Create(field.Name, field.Kind.Value));
         }
 
         internal static string pairValue(Tuple<string, string> pair)
@@ -89,7 +89,7 @@ namespace Melronor.Ir
         internal static bool isSingleOpenBranch(IrEdgeGroup edge)
         {
             // Open groups are excluded even when they have a single target.
-            return !edge.bal && edge.ban.Length == 1;
+            return !edge.IsExplicitReset && edge.Sources.Length == 1;
         }
 
         internal static FSharpSet<string> reachableFrom(FSharpMap<string, FSharpList<string>> successors, string start)

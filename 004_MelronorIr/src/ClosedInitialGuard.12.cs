@@ -8,7 +8,7 @@ namespace Melronor.Ir;
 
 public static partial class ClosedInitialGuard
 {
-    static Tuple<string, IrWork> workEntry(IrWork work) => Tuple.Create(work.azg, work);
+    static Tuple<string, IrWork> workEntry(IrWork work) => Tuple.Create(work.Id, work);
 
     static string assignedField(TokenAssignOp operation) => operation.Field;
 
@@ -42,17 +42,17 @@ public static partial class ClosedInitialGuard
     static FSharpOption<ScalarValue> constantOrNone(FSharpOption<ScalarValue> x) => x;
 
     static Tuple<string, int> assignmentSite(Tuple<string, int, IrWork, TokenAssignOp> assignment) =>
-        Tuple.Create(assignment.Item3.azg, assignment.Item2);
+        Tuple.Create(assignment.Item3.Id, assignment.Item2);
 
-    static bool hasLinkedItems(IrWork work) => !work.bab.IsEmpty;
+    static bool hasLinkedItems(IrWork work) => !work.CallBindings.IsEmpty;
 
     static bool isMaterialized(FSharpSet<string> materialized, string value) => materialized.Contains(value);
 
-    static bool isOpenEdge(IrEdgeGroup edge) => !edge.bal;
+    static bool isOpenEdge(IrEdgeGroup edge) => !edge.IsExplicitReset;
 
-    static bool hasAssignments(IrWork work) => !work.azz.IsEmpty;
+    static bool hasAssignments(IrWork work) => !work.TokenOps.IsEmpty;
 
-    static bool hasNoAssignments(IrWork work) => work.azz.IsEmpty;
+    static bool hasNoAssignments(IrWork work) => work.TokenOps.IsEmpty;
 
     /// <summary>
     /// Runs the whole check and returns any failure as a value instead of letting it escape; None
@@ -80,15 +80,15 @@ public static partial class ClosedInitialGuard
 
     static string scalarName(Tuple<string, ScalarKind, ScalarValue> scalar) => scalar.Item1;
 
-    static Tuple<string, FSharpList<TokenAssignOp>> workOps(IrWork work) => Tuple.Create(work.azg, work.azz);
+    static Tuple<string, FSharpList<TokenAssignOp>> workOps(IrWork work) => Tuple.Create(work.Id, work.TokenOps);
 
-    static bool isPlainEdge(IrEdgeGroup e) => !e.bal && !e.bam;
+    static bool isPlainEdge(IrEdgeGroup e) => !e.IsExplicitReset && !e.IsSelfCycle;
 
-    static bool belongsTo(string oid, IrWork w) => string.Equals(w.azh, oid);
+    static bool belongsTo(string oid, IrWork w) => string.Equals(w.QualifiedId, oid);
 
     static bool refersTo(string cur, EndpointItem s) => string.Equals(s.Ref, cur);
 
-    static Tuple<string, IrCallSpec> callEntry(IrCallSpec pcb) => Tuple.Create(pcb.ayi, pcb);
+    static Tuple<string, IrCallSpec> callEntry(IrCallSpec pcb) => Tuple.Create(pcb.CallId, pcb);
 
     static bool sameField(TokenAssignOp operation, TokenAssignOp keptOp) => string.Equals(keptOp.Field, operation.Field);
 

@@ -21,7 +21,7 @@ namespace Melronor.Ir
         int branchId = _arg1.Item1;
         string field = _arg1.Item2;
         // Both the branch check and the field check must pass before the root comparison is made.
-        if (branchId == track.bdb && string.Equals(field, track.bdd))
+        if (branchId == track.ForkEdgeIndex && string.Equals(field, track.Field))
         {
           if (forkId == root)
           {
@@ -44,8 +44,8 @@ namespace Melronor.Ir
       /// </summary>
       public override bool Invoke(ForkBranchWrite other)
       {
-        ScalarValue a = other.bcz;
-        ScalarValue b = first.bcz;
+        ScalarValue a = other.Value;
+        ScalarValue b = first.Value;
         // True when this write's value differs from the value of the first write.
         return !a.Equals(b, LanguagePrimitives.GenericEqualityComparer);
       }
@@ -175,9 +175,9 @@ namespace Melronor.Ir
       {
         // Keys outside the tracked fork and field always pass. Inside them, only a written value
         // that differs from root passes.
-        if (fork == track.bdb)
+        if (fork == track.ForkEdgeIndex)
         {
-          if (string.Equals(field, track.bdd))
+          if (string.Equals(field, track.Field))
           {
             return written != root;
           }
@@ -219,7 +219,7 @@ namespace Melronor.Ir
       /// </summary>
       public override bool Invoke(IrWork work)
       {
-        SystemKind a = work.azl;
+        SystemKind a = work.SystemKind;
         SystemKind b = SystemKind.ActiveSystem;
         if (a.Equals(b, LanguagePrimitives.GenericEqualityComparer))
         {
@@ -232,7 +232,7 @@ namespace Melronor.Ir
           else
           {
             FSharpOption<string> ext = sysOpt;
-            d = string.Equals(work.azj, ext.Value);
+            d = string.Equals(work.SystemName, ext.Value);
           }
           if (d)
           {
@@ -253,7 +253,7 @@ namespace Melronor.Ir
       internal ProductNameOf() { }
       public override string Invoke(IrProductSchema product)
       {
-        return product.axp;
+        return product.Name;
       }
     }
     [Serializable]
@@ -293,7 +293,7 @@ namespace Melronor.Ir
       internal WorkIsRoundCommand(IrApiRound r) { this.r = r; }
       public override bool Invoke(IrWork w)
       {
-        return string.Equals(w.azg, r.bbf);
+        return string.Equals(w.Id, r.CommandWorkId);
       }
     }
     [Serializable]
@@ -306,7 +306,7 @@ namespace Melronor.Ir
       {
         // Returns the first work whose id equals the round's command id, or None if there is none.
         // When ids repeat, the earlier work in the list wins.
-        return ListModule.TryFind<IrWork>(new ClosedInitialGuard.WorkIsRoundCommand(r), ir.bbq);
+        return ListModule.TryFind<IrWork>(new ClosedInitialGuard.WorkIsRoundCommand(r), ir.Works);
       }
     }
     [Serializable]
@@ -319,9 +319,9 @@ namespace Melronor.Ir
       public override bool Invoke(IrApiRound r)
       {
         // The system name is checked before the API name, and both must match.
-        if (string.Equals(r.bbe, sysName))
+        if (string.Equals(r.SystemName, sysName))
         {
-          return string.Equals(r.bbd, api.Name);
+          return string.Equals(r.ApiName, api.Name);
         }
         return false;
       }
@@ -334,7 +334,7 @@ namespace Melronor.Ir
       internal WorkIdOf() { }
       public override string Invoke(IrWork w)
       {
-        return w.azg;
+        return w.Id;
       }
     }
     [Serializable]
@@ -345,13 +345,13 @@ namespace Melronor.Ir
       internal SameSystemActiveWork(IrWork cmdWork) { this.cmdWork = cmdWork; }
       public override bool Invoke(IrWork w)
       {
-        SystemKind a = w.azl;
+        SystemKind a = w.SystemKind;
         SystemKind b = SystemKind.ActiveSystem;
         // Only active-system works qualify, and they must also share the command work's system
         // name.
         if (a.Equals(b, LanguagePrimitives.GenericEqualityComparer))
         {
-          return string.Equals(w.azj, cmdWork.azj);
+          return string.Equals(w.SystemName, cmdWork.SystemName);
         }
         return false;
       }
@@ -378,20 +378,20 @@ namespace Melronor.Ir
       {
         // Only observations in the command work's system are considered, so an unqualified name
         // cannot match across systems.
-        if (string.Equals(obs.axv, cmdWork.azj))
+        if (string.Equals(obs.SystemName, cmdWork.SystemName))
         {
           // A reference can match in three forms: the observed item's bare name, the observation's
           // own name, or the system-qualified form. For system "Sys" and item "X" the qualified
           // form is "Sys.X".
-          bool a = string.Equals(obs.axx.Name, obsRef);
+          bool a = string.Equals(obs.Declaration.Name, obsRef);
           if (!a)
           {
-            a = string.Equals(obs.axw, obsRef);
+            a = string.Equals(obs.QualifiedName, obsRef);
           }
           if (!a)
           {
             // The qualified form is tried last, after both bare forms have failed.
-            return string.Equals(string.Concat(obs.axv, ".", obs.axx.Name), obsRef);
+            return string.Equals(string.Concat(obs.SystemName, ".", obs.Declaration.Name), obsRef);
           }
           return true;
         }
@@ -406,7 +406,7 @@ namespace Melronor.Ir
       internal WorkIsRoundTarget(IrApiRound r) { this.r = r; }
       public override bool Invoke(IrWork w)
       {
-        return string.Equals(w.azg, r.bbg);
+        return string.Equals(w.Id, r.ObserveWorkId);
       }
     }
     [Serializable]
@@ -418,7 +418,7 @@ namespace Melronor.Ir
       public override FSharpOption<IrWork> Invoke(IrApiRound r)
       {
         // Same lookup as RoundCommandWork, but keyed on the round's target id.
-        return ListModule.TryFind<IrWork>(new ClosedInitialGuard.WorkIsRoundTarget(r), ir.bbq);
+        return ListModule.TryFind<IrWork>(new ClosedInitialGuard.WorkIsRoundTarget(r), ir.Works);
       }
     }
     [Serializable]
@@ -434,11 +434,11 @@ namespace Melronor.Ir
       /// </summary>
       public override bool Invoke(IrApiRound r)
       {
-        if (string.Equals(r.bbe, cmdWork.azj))
+        if (string.Equals(r.SystemName, cmdWork.SystemName))
         {
-          if (string.Equals(r.bbd, api.Name))
+          if (string.Equals(r.ApiName, api.Name))
           {
-            return string.Equals(r.bbf, cmdWork.azg);
+            return string.Equals(r.CommandWorkId, cmdWork.Id);
           }
         }
         return false;
@@ -469,7 +469,7 @@ namespace Melronor.Ir
         string expr = ext.Value;
         // The lookup is scoped to the command work's system and flow, so a same-named work
         // elsewhere is not picked up.
-        FSharpList<IrWork> byPath = ClosedInitialGuard.matchApiWorkIn(ir, FSharpOption<string>.Some(cmdWork.azj), FSharpOption<string>.Some(cmdWork.azm), expr);
+        FSharpList<IrWork> byPath = ClosedInitialGuard.matchApiWorkIn(ir, FSharpOption<string>.Some(cmdWork.SystemName), FSharpOption<string>.Some(cmdWork.FlowName), expr);
         // A non-empty F# list has a non-null tail, so this returns the path matches whenever there
         // is at least one.
         if (byPath.TailOrNull != null)
@@ -479,14 +479,14 @@ namespace Melronor.Ir
         // Fallback for a status expression that names no path: keep observations in the command
         // work's system whose reference matches, map each through its alias to a work, and keep
         // only active-system works of that same system.
-        FSharpList<IrWork> targets = ListModule.Filter(new ClosedInitialGuard.SameSystemActiveWork(cmdWork), ListModule.Choose(new ClosedInitialGuard.ObserveAliasTarget(ir), ListModule.Filter(new ClosedInitialGuard.ObserveMatchesRef(cmdWork, expr), ir.bby)));
+        FSharpList<IrWork> targets = ListModule.Filter(new ClosedInitialGuard.SameSystemActiveWork(cmdWork), ListModule.Choose(new ClosedInitialGuard.ObserveAliasTarget(ir), ListModule.Filter(new ClosedInitialGuard.ObserveMatchesRef(cmdWork, expr), ir.Observes)));
         if (targets.TailOrNull != null)
         {
           return targets;
         }
         // Last fallback: works targeted by rounds of this API that were issued from this same
         // command work. An empty result is returned as is.
-        return ListModule.Choose(new ClosedInitialGuard.RoundTargetWork(ir), ListModule.Filter(new ClosedInitialGuard.RoundMatchesCommandApi(api, cmdWork), ir.bcf));
+        return ListModule.Choose(new ClosedInitialGuard.RoundTargetWork(ir), ListModule.Filter(new ClosedInitialGuard.RoundMatchesCommandApi(api, cmdWork), ir.ProductApiRounds));
       }
     }
   }

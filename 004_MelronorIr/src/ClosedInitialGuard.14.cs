@@ -259,7 +259,7 @@ public static partial class ClosedInitialGuard
             {
                 return true;
             }
-            return activeSet.Contains(w.azj);
+            return activeSet.Contains(w.SystemName);
         }
     }
 
@@ -271,7 +271,7 @@ public static partial class ClosedInitialGuard
 
         public override Tuple<string, IrWork> Invoke(IrWork w)
         {
-            return new Tuple<string, IrWork>(w.azg, w);
+            return new Tuple<string, IrWork>(w.Id, w);
         }
 
         internal static readonly WorkById Instance = new WorkById();
@@ -293,7 +293,7 @@ public static partial class ClosedInitialGuard
         public override bool Invoke(IrWork w)
         {
             // Membership is tested on the (azj, azm) pair, using structural tuple equality.
-            return flows.contents.Contains(new Tuple<string, string>(w.azj, w.azm));
+            return flows.contents.Contains(new Tuple<string, string>(w.SystemName, w.FlowName));
         }
     }
 
@@ -311,7 +311,7 @@ public static partial class ClosedInitialGuard
 
         public override bool Invoke(EndpointItem t)
         {
-            if (string.Equals(t.Ref, w.azg))
+            if (string.Equals(t.Ref, w.Id))
             {
                 EndpointRole role = t.Role;
                 EndpointRole drop = EndpointRole.DropRole;
@@ -336,9 +336,9 @@ public static partial class ClosedInitialGuard
 
         public override bool Invoke(IrEdgeGroup e)
         {
-            if (!e.bal && e.baj)
+            if (!e.IsExplicitReset && e.IsTransfer)
             {
-                return ListModule.Exists<EndpointItem>(new IsDropEndpointOf(w), e.bao);
+                return ListModule.Exists<EndpointItem>(new IsDropEndpointOf(w), e.Targets);
             }
             return false;
         }
@@ -359,7 +359,7 @@ public static partial class ClosedInitialGuard
 
         public override bool Invoke(EndpointItem t)
         {
-            if (string.Equals(t.Ref, w.azg))
+            if (string.Equals(t.Ref, w.Id))
             {
                 EndpointRole role = t.Role;
                 EndpointRole drop = EndpointRole.DropRole;
@@ -383,9 +383,9 @@ public static partial class ClosedInitialGuard
 
         public override bool Invoke(IrEdgeGroup e)
         {
-            if (!e.bal && e.baj)
+            if (!e.IsExplicitReset && e.IsTransfer)
             {
-                return ListModule.Exists<EndpointItem>(new IsNonDropEndpointOf(w), e.bao);
+                return ListModule.Exists<EndpointItem>(new IsNonDropEndpointOf(w), e.Targets);
             }
             return false;
         }
@@ -402,7 +402,7 @@ public static partial class ClosedInitialGuard
 
         public override bool Invoke(EndpointItem s)
         {
-            return string.Equals(s.Ref, w.azg);
+            return string.Equals(s.Ref, w.Id);
         }
     }
 
@@ -420,9 +420,9 @@ public static partial class ClosedInitialGuard
 
         public override bool Invoke(IrEdgeGroup e)
         {
-            if (!e.bal && e.baj)
+            if (!e.IsExplicitReset && e.IsTransfer)
             {
-                return ListModule.Exists<EndpointItem>(new IsEndpointOf(w), e.ban);
+                return ListModule.Exists<EndpointItem>(new IsEndpointOf(w), e.Sources);
             }
             return false;
         }
@@ -439,7 +439,7 @@ public static partial class ClosedInitialGuard
 
         public override bool Invoke(EndpointItem s)
         {
-            return string.Equals(s.Ref, obsWork.azg);
+            return string.Equals(s.Ref, obsWork.Id);
         }
     }
 
@@ -457,9 +457,9 @@ public static partial class ClosedInitialGuard
 
         public override bool Invoke(IrEdgeGroup edge)
         {
-            if (!edge.bal && edge.baj)
+            if (!edge.IsExplicitReset && edge.IsTransfer)
             {
-                return ListModule.Exists<EndpointItem>(new IsObservedEndpoint(obsWork), edge.ban);
+                return ListModule.Exists<EndpointItem>(new IsObservedEndpoint(obsWork), edge.Sources);
             }
             return false;
         }
@@ -473,7 +473,7 @@ public static partial class ClosedInitialGuard
 
         public override Tuple<string, IrWork> Invoke(IrWork w)
         {
-            return new Tuple<string, IrWork>(w.azg, w);
+            return new Tuple<string, IrWork>(w.Id, w);
         }
 
         internal static readonly WorkEntry Instance = new WorkEntry();
@@ -515,7 +515,7 @@ public static partial class ClosedInitialGuard
             {
                 return null;
             }
-            return FSharpOption<string>.Some(found.Value.azj);
+            return FSharpOption<string>.Some(found.Value.SystemName);
         }
     }
 
@@ -534,11 +534,11 @@ public static partial class ClosedInitialGuard
 
         public override FSharpList<string> Invoke(IrEdgeGroup ed)
         {
-            if (ed.baj && !ed.bam && !ed.bal && ListModule.Filter<EndpointItem>(IsNonExitEndpoint.Instance, ed.bao).Length >= 2)
+            if (ed.IsTransfer && !ed.IsSelfCycle && !ed.IsExplicitReset && ListModule.Filter<EndpointItem>(IsNonExitEndpoint.Instance, ed.Targets).Length >= 2)
             {
                 // Source references that are missing from byId are skipped silently instead of
                 // failing.
-                return ListModule.Choose<EndpointItem, string>(new ResolveSystemOf(byId), ed.ban);
+                return ListModule.Choose<EndpointItem, string>(new ResolveSystemOf(byId), ed.Sources);
             }
             return FSharpList<string>.Empty;
         }
@@ -552,7 +552,7 @@ public static partial class ClosedInitialGuard
 
         public override string Invoke(IrWork w)
         {
-            return w.azj;
+            return w.SystemName;
         }
 
         internal static readonly SystemOf Instance = new SystemOf();
@@ -569,11 +569,11 @@ public static partial class ClosedInitialGuard
 
         public override bool Invoke(IrWork w)
         {
-            SystemKind kind = w.azl;
+            SystemKind kind = w.SystemKind;
             SystemKind active = SystemKind.ActiveSystem;
             if (kind.Equals(active, LanguagePrimitives.GenericEqualityComparer))
             {
-                return !w.azn;
+                return !w.IsOriginWork;
             }
             return false;
         }
@@ -589,7 +589,7 @@ public static partial class ClosedInitialGuard
 
         public override string Invoke(IrWork u)
         {
-            return u.azg;
+            return u.Id;
         }
 
         internal static readonly IdOf Instance = new IdOf();
@@ -610,7 +610,7 @@ public static partial class ClosedInitialGuard
 
         public override bool Invoke(IrWork u)
         {
-            return !string.Equals(u.azg, sid);
+            return !string.Equals(u.Id, sid);
         }
     }
 
@@ -625,7 +625,7 @@ public static partial class ClosedInitialGuard
 
         public override Tuple<string, int> Invoke(int i, IrProductSchema p)
         {
-            return new Tuple<string, int>(p.axp, i + 1);
+            return new Tuple<string, int>(p.Name, i + 1);
         }
 
         internal static readonly ProductOrdinal Instance = new ProductOrdinal();
@@ -702,9 +702,9 @@ public static partial class ClosedInitialGuard
 
         public override bool Invoke(IrEdgeGroup edge)
         {
-            if (!edge.bal && edge.baj && ListModule.Exists<EndpointItem>(new IsWorkEndpoint(wid), edge.ban))
+            if (!edge.IsExplicitReset && edge.IsTransfer && ListModule.Exists<EndpointItem>(new IsWorkEndpoint(wid), edge.Sources))
             {
-                return ListModule.Exists<EndpointItem>(IsNonExitTarget.Instance, edge.bao);
+                return ListModule.Exists<EndpointItem>(IsNonExitTarget.Instance, edge.Targets);
             }
             return false;
         }
@@ -718,7 +718,7 @@ public static partial class ClosedInitialGuard
 
         public override string Invoke(Tuple<IrWork, int> tupledArg)
         {
-            return tupledArg.Item1.azg;
+            return tupledArg.Item1.Id;
         }
 
         internal static readonly IdOfIndexed Instance = new IdOfIndexed();

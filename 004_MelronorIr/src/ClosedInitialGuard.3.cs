@@ -21,10 +21,10 @@ public static partial class ClosedInitialGuard
     // more different matches give AMBIGUOUS, and none gives UNKNOWN.
     FSharpList<ScalarBinding> matches = ListModule.Distinct<ScalarBinding>(
       ListModule.Filter<ScalarBinding>(
-        FSharpFunc<ScalarBinding, bool>.FromConverter((Converter<ScalarBinding, bool>)(binding => Operators.Equals(binding.aww, name1))),
+        FSharpFunc<ScalarBinding, bool>.FromConverter((Converter<ScalarBinding, bool>)(binding => Operators.Equals(binding.QualifiedName, name1))),
         ListModule.Filter<ScalarBinding>(
           FSharpFunc<ScalarBinding, bool>.FromConverter((Converter<ScalarBinding, bool>)isSnapshotCandidate),
-          env.bds)));
+          env.GuardBindings)));
     if (matches.TailOrNull != null)
     {
       FSharpList<ScalarBinding> tailOrNull = matches.TailOrNull;
@@ -67,12 +67,12 @@ public static partial class ClosedInitialGuard
   {
     // If no variable has this qualified name, or it has no attribute block, both bounds are absent
     // and every numeric value passes the range check.
-    FSharpOption<IrScopedVariable> fsharpOption = ListModule.TryFind<IrScopedVariable>(FSharpFunc<IrScopedVariable, bool>.FromConverter((Converter<IrScopedVariable, bool>)(variable => Operators.Equals(variable.axk, qualifiedName))), ir.bbx);
+    FSharpOption<IrScopedVariable> fsharpOption = ListModule.TryFind<IrScopedVariable>(FSharpFunc<IrScopedVariable, bool>.FromConverter((Converter<IrScopedVariable, bool>)(variable => Operators.Equals(variable.DefaultValue, qualifiedName))), ir.Variables);
     if (fsharpOption == null)
       return new Tuple<FSharpOption<double>, FSharpOption<double>>(null, null);
     // Attributes are read from the declaration's initial-value text. A declaration without one is
     // searched as an empty string.
-    string defaultArg = Operators.DefaultArg<string>(fsharpOption.Value.axt.InitialValueOpt, "");
+    string defaultArg = Operators.DefaultArg<string>(fsharpOption.Value.Declaration.InitialValueOpt, "");
     Match match = attributeBlock.Match(defaultArg);
     return !match.Success ? new Tuple<FSharpOption<double>, FSharpOption<double>>(null, null) : new Tuple<FSharpOption<double>, FSharpOption<double>>(rangeBound(match, minAttribute), rangeBound(match, maxAttribute));
   }
@@ -87,12 +87,12 @@ public static partial class ClosedInitialGuard
     if (fsharpOption != null)
     {
       ScalarKind scalarKind = fsharpOption.Value;
-      ScalarKind other = binding.axa;
+      ScalarKind other = binding.Kind;
       if (scalarKind.Equals(other, LanguagePrimitives.GenericEqualityComparer))
         return FSharpResult<ScalarValue, TypedInputError>.NewOk(value);
     }
-    string qualifiedName = binding.aww;
-    string diagnostic = "inputSnapshot value " + scalarJson(value) + " does not match the declared type " + binding.axb + " of " + binding.aww;
+    string qualifiedName = binding.QualifiedName;
+    string diagnostic = "inputSnapshot value " + scalarJson(value) + " does not match the declared type " + binding.DeclaredTypeName + " of " + binding.QualifiedName;
     return FSharpResult<ScalarValue, TypedInputError>.NewError(new TypedInputError("TYPED_INPUT_TYPE", diagnostic, qualifiedName, ""));
   }
 
@@ -141,7 +141,7 @@ public static partial class ClosedInitialGuard
     if (fsharpOption == null)
       return FSharpResult<ScalarValue, TypedInputError>.NewOk(value);
     double number = fsharpOption.Value;
-    Tuple<FSharpOption<double>, FSharpOption<double>> tuple = declaredRange(ir, binding.aww);
+    Tuple<FSharpOption<double>, FSharpOption<double>> tuple = declaredRange(ir, binding.QualifiedName);
     FSharpOption<double> min = tuple.Item1;
     FSharpOption<double> max = tuple.Item2;
     bool lessThanMin;
@@ -157,11 +157,11 @@ public static partial class ClosedInitialGuard
       greaterThanMax = false;
     if (lessThanMin || greaterThanMax)
     {
-      string qualifiedName = binding.aww;
+      string qualifiedName = binding.QualifiedName;
       string JsScalarJson = scalarJson(value);
       string JsMin = formatBound(min);
       string JsMax = formatBound(max);
-      string variable = binding.aww;
+      string variable = binding.QualifiedName;
       string diagnostic = "inputSnapshot value " + JsScalarJson + " is outside the declared range [min " + JsMin + ", max " + JsMax + "] of " + variable;
       return FSharpResult<ScalarValue, TypedInputError>.NewError(new TypedInputError("TYPED_INPUT_RANGE", diagnostic, qualifiedName, ""));
     }
@@ -171,9 +171,9 @@ public static partial class ClosedInitialGuard
   [CompilationArgumentCounts(new int[] { 1, 1 })]
   internal static Tuple<string, string> describeUnmeasured(GuardEnvironment env, string name)
   {
-    FSharpOption<GuardInputRecord> match = ListModule.TryFind<GuardInputRecord>(FSharpFunc<GuardInputRecord, bool>.FromConverter((Converter<GuardInputRecord, bool>)(record => Operators.Equals(record.bdl, name))), env.bdz);
+    FSharpOption<GuardInputRecord> match = ListModule.TryFind<GuardInputRecord>(FSharpFunc<GuardInputRecord, bool>.FromConverter((Converter<GuardInputRecord, bool>)(record => Operators.Equals(record.GuardValue, name))), env.GuardInputs);
     // If there is no snapshot entry, the suggested inputSnapshot text is empty.
-    string snapshot = MapModule.TryFind<string, string>(name, env.bea) is FSharpOption<string> fsharpOption ? fsharpOption.Value : "";
+    string snapshot = MapModule.TryFind<string, string>(name, env.GuardHints) is FSharpOption<string> fsharpOption ? fsharpOption.Value : "";
     string reason;
     // A physical input that is an observe gets the sensor explanation. Other physical inputs get
     // the address explanation.
@@ -181,13 +181,13 @@ public static partial class ClosedInitialGuard
     {
       GuardInputRecord guardInputRecord = match.Value;
       bool flag;
-      if (string.Equals(guardInputRecord.bdk, "UNMEASURED_PHYSICAL_INPUT"))
-        flag = string.Equals(guardInputRecord.bdi, "observe");
+      if (string.Equals(guardInputRecord.GuardSource, "UNMEASURED_PHYSICAL_INPUT"))
+        flag = string.Equals(guardInputRecord.GuardCategory, "observe");
       else
         flag = false;
       if (!flag)
       {
-        switch (guardInputRecord.bdk)
+        switch (guardInputRecord.GuardSource)
         {
           case "UNMEASURED_PHYSICAL_INPUT":
             reason = "the variable is bound to a physical address";
@@ -196,12 +196,12 @@ public static partial class ClosedInitialGuard
             reason = "the ds2 v1 legacy profile does not evaluate a writable variable from its declaration (ds2 v2 does and reports it in assumedInputs)";
             break;
           default:
-            if (string.Equals(guardInputRecord.bdk, "UNMEASURED_NO_INITIAL") && string.Equals(guardInputRecord.bdi, "token"))
+            if (string.Equals(guardInputRecord.GuardSource, "UNMEASURED_NO_INITIAL") && string.Equals(guardInputRecord.GuardCategory, "token"))
             {
               reason = "the product field declares no initial value";
               break;
             }
-            reason = string.Equals(guardInputRecord.bdk, "UNMEASURED_NO_INITIAL") ? "the declaration has no initial literal" : "no declared initial value or snapshot exists";
+            reason = string.Equals(guardInputRecord.GuardSource, "UNMEASURED_NO_INITIAL") ? "the declaration has no initial literal" : "no declared initial value or snapshot exists";
             break;
         }
       }
@@ -212,7 +212,7 @@ public static partial class ClosedInitialGuard
       reason = "no declared initial value or snapshot exists";
     // The record's display name is preferred. When no record exists, the raw reference name is
     // shown.
-    string displayName = match == null ? name : match.Value.bdh;
+    string displayName = match == null ? name : match.Value.GuardShortName;
     string diagnostic = reason + "; pass inputSnapshot " + snapshot + " to melronor.verify.run / melronor.ai.probe / melronor.scene.render (the value of " + displayName + " is held fixed for every scan; a time-varying scenario is out of scope)";
     return new Tuple<string, string>(diagnostic, snapshot);
   }
@@ -282,18 +282,18 @@ public static partial class ClosedInitialGuard
   {
     // Lookup order matters: the finish map, then a Work by name, then token fields. An earlier
     // match wins even if a later table also knows the name.
-    FSharpOption<string> finishRef = MapModule.TryFind<string, string>(name, env.bdv);
+    FSharpOption<string> finishRef = MapModule.TryFind<string, string>(name, env.GuardWorkAliases);
     if (finishRef != null)
       return FSharpResult<Tuple<FSharpOption<GuardDynamicRef>, FSharpOption<ScalarValue>>, TypedInputError>.NewOk(new Tuple<FSharpOption<GuardDynamicRef>, FSharpOption<ScalarValue>>(FSharpOption<GuardDynamicRef>.Some(GuardDynamicRef.NewWorkFinishRef(finishRef.Value)), null));
-    FSharpOption<IrWork> irWork = ListModule.TryFind<IrWork>(FSharpFunc<IrWork, bool>.FromConverter((Converter<IrWork, bool>)(work => Operators.Equals(work.abv, name))), env.bdr.bbq);
+    FSharpOption<IrWork> irWork = ListModule.TryFind<IrWork>(FSharpFunc<IrWork, bool>.FromConverter((Converter<IrWork, bool>)(work => Operators.Equals(work.abv, name))), env.GuardIr.Works);
     if (irWork != null)
-      return FSharpResult<Tuple<FSharpOption<GuardDynamicRef>, FSharpOption<ScalarValue>>, TypedInputError>.NewOk(new Tuple<FSharpOption<GuardDynamicRef>, FSharpOption<ScalarValue>>(FSharpOption<GuardDynamicRef>.Some(GuardDynamicRef.NewWorkFinishRef(irWork.Value.azg)), null));
+      return FSharpResult<Tuple<FSharpOption<GuardDynamicRef>, FSharpOption<ScalarValue>>, TypedInputError>.NewOk(new Tuple<FSharpOption<GuardDynamicRef>, FSharpOption<ScalarValue>>(FSharpOption<GuardDynamicRef>.Some(GuardDynamicRef.NewWorkFinishRef(irWork.Value.Id)), null));
     // Substring(6) strips the "token." prefix. A token field counts as measured only if it is
     // declared and also has an entry in bdy or bdx. Otherwise it falls through to the unmeasured
     // error.
-    if (name.StartsWith("token.", StringComparison.Ordinal) && env.bdw.Contains(name.Substring(6)))
+    if (name.StartsWith("token.", StringComparison.Ordinal) && env.GuardDynamicTokenFields.Contains(name.Substring(6)))
     {
-      if (env.bdy.ContainsKey(name) || env.bdx.Contains(name.Substring(6)))
+      if (env.GuardTokenInitial.ContainsKey(name) || env.GuardNotApplicableTokenFields.Contains(name.Substring(6)))
         return FSharpResult<Tuple<FSharpOption<GuardDynamicRef>, FSharpOption<ScalarValue>>, TypedInputError>.NewOk(new Tuple<FSharpOption<GuardDynamicRef>, FSharpOption<ScalarValue>>(FSharpOption<GuardDynamicRef>.Some(GuardDynamicRef.NewTokenFieldRef(name.Substring(6))), null));
     }
     Tuple<string, string> tuple = describeUnmeasured(env, name);

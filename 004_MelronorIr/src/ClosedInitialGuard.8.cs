@@ -25,7 +25,7 @@ namespace Melronor.Ir
       // Dynamic references are collected from the typed compile only; if that compile fails, the
       // per-reference list is empty, but the static and initial values are still attempted through
       // workProgram.
-      var sr = TypedInput.compileExecutionGuard(ir.bbk, IrInputBindings.workScope(work), env0.bds, guardExpr);
+      var sr = TypedInput.compileExecutionGuard(ir.LanguageVersion, IrInputBindings.workScope(work), env0.GuardBindings, guardExpr);
       if (sr.IsOk) {
         var scalar = sr.ResultValue;
         // Duplicates are removed so that each reference yields exactly one result tuple.
@@ -51,7 +51,7 @@ namespace Melronor.Ir
         if (!ListModule.ForAll(aii.did, dynGuard._references)) {
           initialValue = null;
         } else {
-          var r = evaluateProgram(env0, aij.die, env0.bdy, wprog.ResultValue);
+          var r = evaluateProgram(env0, aij.die, env0.GuardTokenInitial, wprog.ResultValue);
           // An evaluation error gives None rather than propagating.
           initialValue = r.IsOk ? FSharpOption<bool>.Some(r.ResultValue) : null;
         }
@@ -191,7 +191,7 @@ namespace Melronor.Ir
       if (string.IsNullOrWhiteSpace(exprText) || exprText.IndexOf("token.", StringComparison.Ordinal) < 0) return false;
       // Only the exact "ds2/v1" value selects the v1 dialect; every other value is parsed as the
       // other dialect first.
-      var isV1 = string.Equals(ir.bbk, "ds2/v1");
+      var isV1 = string.Equals(ir.LanguageVersion, "ds2/v1");
       if (!ListModule.Exists(aip.dig, guardExprRefs(isV1, exprText))) return false;
       // A token reference only counts as bound when the project has at least one product field; an
       // empty field list gives false.
@@ -235,8 +235,8 @@ namespace Melronor.Ir
         IrWork irWork = a;
         // The test is true only for a work whose azk equals the observed axv while its azj differs
         // from it.
-        if (string.Equals(irWork.azk, observe.axv)) {
-          return !string.Equals(irWork.azj, observe.axv);
+        if (string.Equals(irWork.SystemInstanceId, observe.SystemName)) {
+          return !string.Equals(irWork.SystemName, observe.SystemName);
         }
         return false;
       }
@@ -272,7 +272,7 @@ namespace Melronor.Ir
       [DebuggerNonUserCode]
       internal xi() { }
       public override string Invoke(IrWork irWork) {
-        return irWork.azg;
+        return irWork.Id;
       }
       internal static readonly xi def = new xi();
     }
@@ -297,14 +297,14 @@ namespace Melronor.Ir
         string text = ClosedInitialGuard.dby(irWork);
         if (ClosedInitialGuard.dbx(observe, isInstanceScope, irWork)) {
           // A missing system option matches any system; otherwise azj must equal it exactly.
-          bool flag = sysOpt == null || string.Equals(irWork.azj, sysOpt.Value);
-          if (flag && irWork.azm.StartsWith("__api_boundary__", StringComparison.Ordinal)) {
+          bool flag = sysOpt == null || string.Equals(irWork.SystemName, sysOpt.Value);
+          if (flag && irWork.FlowName.StartsWith("__api_boundary__", StringComparison.Ordinal)) {
             // An API boundary work matches on the full or short API name found in aze, dby text or
             // azg, or on an azg qualified with the observed axv.
-            return string.Equals(irWork.aze, api.Name) || string.Equals(irWork.aze, apiShort) ||
+            return string.Equals(irWork.SourceName, api.Name) || string.Equals(irWork.SourceName, apiShort) ||
                    string.Equals(text, api.Name) || string.Equals(text, apiShort) ||
-                   string.Equals(irWork.azg, api.Name) ||
-                   string.Equals(irWork.azg, observe.axv + "." + api.Name);
+                   string.Equals(irWork.Id, api.Name) ||
+                   string.Equals(irWork.Id, observe.SystemName + "." + api.Name);
           }
         }
         return false;
@@ -346,7 +346,7 @@ namespace Melronor.Ir
           } else {
             arg = item2.Name;
           }
-          return ListModule.Filter(new xj(observe, isInstanceScope, item, item2, arg), ir.bbq);
+          return ListModule.Filter(new xj(observe, isInstanceScope, item, item2, arg), ir.Works);
         }
         return FSharpList<IrWork>.Empty;
       }
@@ -393,7 +393,7 @@ namespace Melronor.Ir
         IrWork irWork = b;
         string text = ClosedInitialGuard.dby(irWork);
         // The target system may match either azj or azk.
-        if (string.Equals(irWork.azj, targetSys) || string.Equals(irWork.azk, targetSys)) {
+        if (string.Equals(irWork.SystemName, targetSys) || string.Equals(irWork.SystemInstanceId, targetSys)) {
           return ClosedInitialGuard.dcc(reference, projectQualified, restSegs, rest, irWork, text, null);
         }
         return false;

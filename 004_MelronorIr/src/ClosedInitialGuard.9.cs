@@ -10,9 +10,9 @@ namespace Melronor.Ir
 {
     public static partial class ClosedInitialGuard
     {
-        public static bool productHasName(string name, IrProductSchema product) => string.Equals(product.axp, name);
+        public static bool productHasName(string name, IrProductSchema product) => string.Equals(product.Name, name);
 
-        public static bool productExists(string name, ControlProjectIr ir) => ListModule.Exists(FuncConvert.FromFunc<IrProductSchema, bool>(product => string.Equals(product.axp, name)), ir.bbw);
+        public static bool productExists(string name, ControlProjectIr ir) => ListModule.Exists(FuncConvert.FromFunc<IrProductSchema, bool>(product => string.Equals(product.Name, name)), ir.Products);
 
         /// <summary>
         /// Reset declarations never carry a type name, even when TypeNameOpt holds one.
@@ -21,20 +21,20 @@ namespace Melronor.Ir
 
         public static bool productIsBound(FSharpList<string> bound, IrProductSchema product)
         {
-            var name = product.axp;
+            var name = product.Name;
             return dce<string>(name, name, bound);
         }
 
         public static Tuple<IrWork, TokenAssignOp> pairWithWork(IrWork work, TokenAssignOp op) => new Tuple<IrWork, TokenAssignOp>(work, op);
 
-        public static FSharpList<Tuple<IrWork, TokenAssignOp>> workAssignments(IrWork work) => ListModule.Map(FuncConvert.FromFunc<TokenAssignOp, Tuple<IrWork, TokenAssignOp>>(op => new Tuple<IrWork, TokenAssignOp>(work, op)), work.azz);
+        public static FSharpList<Tuple<IrWork, TokenAssignOp>> workAssignments(IrWork work) => ListModule.Map(FuncConvert.FromFunc<TokenAssignOp, Tuple<IrWork, TokenAssignOp>>(op => new Tuple<IrWork, TokenAssignOp>(work, op)), work.TokenOps);
 
-        public static FSharpOption<ScalarKind> fieldKind(IrScalarField field) => field.axj;
+        public static FSharpOption<ScalarKind> fieldKind(IrScalarField field) => field.Kind;
 
         public static FSharpOption<IrScalarField> uniformKindField(Tuple<string, FSharpList<IrScalarField>> tupledArg)
         {
             var hits = tupledArg.Item2;
-            var kinds = ListModule.Distinct(ListModule.Map(FuncConvert.FromFunc<IrScalarField, FSharpOption<ScalarKind>>(field => field.axj), hits));
+            var kinds = ListModule.Distinct(ListModule.Map(FuncConvert.FromFunc<IrScalarField, FSharpOption<ScalarKind>>(field => field.Kind), hits));
             // Hits share one kind only when exactly one distinct axj remains, and then the first
             // hit stands for all; an empty list, or any mix of kinds, including None beside Some,
             // gives None.
@@ -42,9 +42,9 @@ namespace Melronor.Ir
             return null;
         }
 
-        public static string fieldName(IrScalarField field) => field.axi;
+        public static string fieldName(IrScalarField field) => field.Name;
 
-        public static FSharpList<IrScalarField> productFields(IrProductSchema product) => product.axq;
+        public static FSharpList<IrScalarField> productFields(IrProductSchema product) => product.Fields;
 
         public static void collectName(ControlProjectIr ir, FSharpList<ScalarBinding> bindings, HashSet<string> names, string scope, string text) => dcm(ir, bindings, names, scope, text);
 
@@ -54,7 +54,7 @@ namespace Melronor.Ir
         {
             // Only a key that is present and holds a real reading counts; entries marked
             // unmeasured or not applicable give None, the same as a missing key.
-            var f0 = MapModule.TryFind(k, ir.bcj);
+            var f0 = MapModule.TryFind(k, ir.InputSnapshot);
             if (f0 != null && !f0.Value.Equals(ScalarValue.UnmeasuredValue, LanguagePrimitives.GenericEqualityComparer) && !f0.Value.Equals(ScalarValue.NotApplicableValue, LanguagePrimitives.GenericEqualityComparer))
                 return f0;
             return null;
@@ -64,12 +64,12 @@ namespace Melronor.Ir
         /// The work's own keys come first, "&lt;azh&gt;.input" and then azh itself, so they win
         /// over the input's channel keys in the lookup.
         /// </summary>
-        public static FSharpOption<ScalarValue> lookupWorkInput(ControlProjectIr ir, IrWork work, AstInputSpec inp) => lookupSnapshotKeys(ir, ListModule.Append(FSharpList<string>.Cons(string.Concat(work.azh, ".input"), FSharpList<string>.Cons(work.azh, FSharpList<string>.Empty)), channelLookupKeys(inp)));
+        public static FSharpOption<ScalarValue> lookupWorkInput(ControlProjectIr ir, IrWork work, AstInputSpec inp) => lookupSnapshotKeys(ir, ListModule.Append(FSharpList<string>.Cons(string.Concat(work.QualifiedId, ".input"), FSharpList<string>.Cons(work.QualifiedId, FSharpList<string>.Empty)), channelLookupKeys(inp)));
 
         /// <summary>
         /// Same order as lookupWorkInput, with the call's ayi in place of the work's azh.
         /// </summary>
-        public static FSharpOption<ScalarValue> lookupCallInput(ControlProjectIr ir, IrCallSpec cb, AstInputSpec inp) => lookupSnapshotKeys(ir, ListModule.Append(FSharpList<string>.Cons(string.Concat(cb.ayi, ".input"), FSharpList<string>.Cons(cb.ayi, FSharpList<string>.Empty)), channelLookupKeys(inp)));
+        public static FSharpOption<ScalarValue> lookupCallInput(ControlProjectIr ir, IrCallSpec cb, AstInputSpec inp) => lookupSnapshotKeys(ir, ListModule.Append(FSharpList<string>.Cons(string.Concat(cb.CallId, ".input"), FSharpList<string>.Cons(cb.CallId, FSharpList<string>.Empty)), channelLookupKeys(inp)));
 
         public static bool hasChannel(AstOutputSpec output) => output.ChannelOpt != null;
 
@@ -78,8 +78,8 @@ namespace Melronor.Ir
         public static bool workHasId(string oid, IrWork w)
         {
             // The id may match either azg or azh.
-            if (string.Equals(w.azg, oid)) return true;
-            return string.Equals(w.azh, oid);
+            if (string.Equals(w.Id, oid)) return true;
+            return string.Equals(w.QualifiedId, oid);
         }
 
         /// <summary>
@@ -88,10 +88,10 @@ namespace Melronor.Ir
         public static bool callDrivesWork(IrWork work, IrCallSpec cb) => callMatchesTargetWork(work, cb) && callHasActuatorOutput(cb);
 
         /// <summary>
-        /// The lift check between cw.azj and work.azj runs first, so calls are scanned only when it
+        /// The lift check between cw.SystemName and work.SystemName runs first, so calls are scanned only when it
         /// passes.
         /// </summary>
-        public static bool workDrivesTarget(ControlProjectIr ir, IrWork work, IrWork cw) => IrCutRoles.canCallLiftToTargetWork(ir, cw.azj, work.azj) && ListModule.Exists(FuncConvert.FromFunc<IrCallSpec, bool>(cb => callDrivesWork(work, cb)), cw.bab);
+        public static bool workDrivesTarget(ControlProjectIr ir, IrWork work, IrWork cw) => IrCutRoles.canCallLiftToTargetWork(ir, cw.SystemName, work.SystemName) && ListModule.Exists(FuncConvert.FromFunc<IrCallSpec, bool>(cb => callDrivesWork(work, cb)), cw.CallBindings);
 
         public static bool callObservesWork(ControlProjectIr ir, IrWork work, IrCallSpec cb)
         {
@@ -102,18 +102,18 @@ namespace Melronor.Ir
             return callHasSensorInput(cb);
         }
 
-        public static bool workObservesTarget(ControlProjectIr ir, IrWork work, IrWork cw) => IrCutRoles.canCallLiftToTargetWork(ir, cw.azj, work.azj) && ListModule.Exists(FuncConvert.FromFunc<IrCallSpec, bool>(cb => callObservesWork(ir, work, cb)), cw.bab);
+        public static bool workObservesTarget(ControlProjectIr ir, IrWork work, IrWork cw) => IrCutRoles.canCallLiftToTargetWork(ir, cw.SystemName, work.SystemName) && ListModule.Exists(FuncConvert.FromFunc<IrCallSpec, bool>(cb => callObservesWork(ir, work, cb)), cw.CallBindings);
 
         /// <summary>
         /// A fan edge needs baj set, bam and bal clear, and at least two entries in ban.
         /// </summary>
-        public static bool isPlainFanEdge(IrEdgeGroup edge) => edge.baj && !edge.bam && !edge.bal && (edge.ban.Length >= 2);
+        public static bool isPlainFanEdge(IrEdgeGroup edge) => edge.IsTransfer && !edge.IsSelfCycle && !edge.IsExplicitReset && (edge.Sources.Length >= 2);
 
-        public static bool sameFieldName(IrScalarField field, IrScalarField pf) => string.Equals(pf.axi, field.axi);
+        public static bool sameFieldName(IrScalarField field, IrScalarField pf) => string.Equals(pf.Name, field.Name);
 
-        public static FSharpList<IrScalarField> fieldsNamedLike(IrScalarField field, IrProductSchema product) => ListModule.Filter(FuncConvert.FromFunc<IrScalarField, bool>(pf => sameFieldName(field, pf)), product.axq);
+        public static FSharpList<IrScalarField> fieldsNamedLike(IrScalarField field, IrProductSchema product) => ListModule.Filter(FuncConvert.FromFunc<IrScalarField, bool>(pf => sameFieldName(field, pf)), product.Fields);
 
-        public static bool isUnflagged(IrScalarField pf) => !pf.axl;
+        public static bool isUnflagged(IrScalarField pf) => !pf.ExcludedFromMatch;
 
         /// <summary>
         /// The index is stored one above its position, so the first entry maps to 1; a repeated
@@ -131,14 +131,14 @@ namespace Melronor.Ir
 
         public static string assignedField(TokenAssignOp operation) => operation.Field;
 
-        public static FSharpList<string> assignedFields(IrWork work) => ListModule.Map(FuncConvert.FromFunc<TokenAssignOp, string>(assignedField), work.azz);
+        public static FSharpList<string> assignedFields(IrWork work) => ListModule.Map(FuncConvert.FromFunc<TokenAssignOp, string>(assignedField), work.TokenOps);
 
         public static FSharpOption<ScalarValue> tryFixedValue(IrScalarField f)
         {
-            var valueOpt = f.axk;
+            var valueOpt = f.DefaultValue;
             // A field counts as fixed only when it has a value, its axo list is empty, and that
             // value is neither unmeasured nor not applicable.
-            if (valueOpt != null && f.axo.IsEmpty && !valueOpt.Value.Equals(ScalarValue.UnmeasuredValue, LanguagePrimitives.GenericEqualityComparer) && !valueOpt.Value.Equals(ScalarValue.NotApplicableValue, LanguagePrimitives.GenericEqualityComparer))
+            if (valueOpt != null && f.Errors.IsEmpty && !valueOpt.Value.Equals(ScalarValue.UnmeasuredValue, LanguagePrimitives.GenericEqualityComparer) && !valueOpt.Value.Equals(ScalarValue.NotApplicableValue, LanguagePrimitives.GenericEqualityComparer))
                 return valueOpt;
             return null;
         }

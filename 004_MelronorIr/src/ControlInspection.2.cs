@@ -14,9 +14,9 @@ namespace Melronor.Ir
     internal static JsonNode fieldJson(IrScalarField value)
     {
       JsonNodeOptions? jsonNodeOptions = null;
-      var nameField = new Tuple<string, JsonNode>("name", s(value.axi));
+      var nameField = new Tuple<string, JsonNode>("name", s(value.Name));
       var kindKey = "kind";
-      FSharpOption<ScalarKind> kindOption = value.axj;
+      FSharpOption<ScalarKind> kindOption = value.Kind;
       JsonNode kindJson = null;
       if (kindOption != null)
       {
@@ -25,7 +25,7 @@ namespace Melronor.Ir
 
       var kindField = new Tuple<string, JsonNode>(kindKey, kindJson);
       var defaultKey = "defaultValue";
-      FSharpOption<ScalarValue> defaultOption = value.axk;
+      FSharpOption<ScalarValue> defaultOption = value.DefaultValue;
       JsonNode defaultJson = null;
       if (defaultOption != null)
       {
@@ -35,7 +35,7 @@ namespace Melronor.Ir
 
       var defaultField = new Tuple<string, JsonNode>(defaultKey, defaultJson);
       var statusKey = "defaultValueStatus";
-      defaultOption = value.axk;
+      defaultOption = value.DefaultValue;
       string status;
       if (defaultOption != null)
       {
@@ -51,11 +51,11 @@ namespace Melronor.Ir
 
       var statusField = new Tuple<string, JsonNode>(statusKey, s(status));
       var excludedKey = "excludedFromMatch";
-      bool excluded = value.axl;
+      bool excluded = value.ExcludedFromMatch;
       var excludedField = new Tuple<string, JsonNode>(excludedKey, JsonValue.Create(excluded, jsonNodeOptions));
-      var rawTypeField = new Tuple<string, JsonNode>("rawType", s(value.axn));
+      var rawTypeField = new Tuple<string, JsonNode>("rawType", s(value.RawTypeName));
       var errorsKey = "errors";
-      FSharpList<JsonNode> errors = ListModule.Map(ControlInspection.ny.csw, value.axo);
+      FSharpList<JsonNode> errors = ListModule.Map(ControlInspection.ny.csw, value.Errors);
       return obj(JsonFields.Cons(nameField, JsonFields.Cons(kindField, JsonFields.Cons(defaultField, JsonFields.Cons(statusField, JsonFields.Cons(excludedField, JsonFields.Cons(rawTypeField, JsonFields.Cons(new Tuple<string, JsonNode>(errorsKey, new JsonArray(ListModule.ToArray(errors))), JsonFields.Empty))))))));
     }
 
@@ -282,8 +282,8 @@ namespace Melronor.Ir
         rangeRef.contents = ControlInspection.findExpressionRange(source, starts, ownerRange, sourceText);
       }
 
-      JsonObject jsonObject = CoreEngine.inspectSourceExpression(ir.bbk, sourceText);
-      FSharpResult<ScalarExpression, TypedInputError> compiled = TypedInput.compileExecution(ir.bbk, scope, scalarBindings, value);
+      JsonObject jsonObject = CoreEngine.inspectSourceExpression(ir.LanguageVersion, sourceText);
+      FSharpResult<ScalarExpression, TypedInputError> compiled = TypedInput.compileExecution(ir.LanguageVersion, scope, scalarBindings, value);
       string status;
       FSharpOption<TypedInputError> errorOpt;
       FSharpList<ExpressionNode> nodes;
@@ -293,7 +293,7 @@ namespace Melronor.Ir
       // UNSUPPORTED_EXPRESSION means it did not even parse, and no nodes are produced.
       if (!compiled.IsError)
       {
-        Tuple<string, FSharpList<ExpressionNode>> tuple = ControlInspection.scalarNodes(ir.bbk, expressionId, compiled.ResultValue);
+        Tuple<string, FSharpList<ExpressionNode>> tuple = ControlInspection.scalarNodes(ir.LanguageVersion, expressionId, compiled.ResultValue);
         rootId = FSharpOption<string>.Some(tuple.Item1);
         nodes = tuple.Item2;
         status = "BOUND";
@@ -302,10 +302,10 @@ namespace Melronor.Ir
       else
       {
         TypedInputError errorValue = compiled.ErrorValue;
-        FSharpResult<ScalarExpression, TypedInputError> parsed = TypedInput.parseExecution(ir.bbk, value);
+        FSharpResult<ScalarExpression, TypedInputError> parsed = TypedInput.parseExecution(ir.LanguageVersion, value);
         if (!parsed.IsError)
         {
-          Tuple<string, FSharpList<ExpressionNode>> tuple2 = ControlInspection.scalarNodes(ir.bbk, expressionId, parsed.ResultValue);
+          Tuple<string, FSharpList<ExpressionNode>> tuple2 = ControlInspection.scalarNodes(ir.LanguageVersion, expressionId, parsed.ResultValue);
           rootId = FSharpOption<string>.Some(tuple2.Item1);
           nodes = tuple2.Item2;
           status = "UNSUPPORTED_BINDING";

@@ -149,7 +149,7 @@ namespace Melronor.Ir
             {
                 // "%+A" prints every field by name using F# structured formatting, which makes the
                 // output long for records with large lists.
-                return PrintfModule.PrintFormatToString<FSharpFunc<Operation, string>>(new PrintfFormat<FSharpFunc<Operation, string>, Unit, string, string, Operation>("%+A")).Invoke(this);
+                return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<Operation, string>>(new PrintfFormat<FSharpFunc<Operation, string>, Unit, string, string, Operation>("%+A")).Invoke(this);
             }
 
             /// <summary>
@@ -439,7 +439,7 @@ namespace Melronor.Ir
 
             public override String ToString()
             {
-                return PrintfModule.PrintFormatToString<FSharpFunc<Transaction, string>>(new PrintfFormat<FSharpFunc<Transaction, string>, Unit, string, string, Transaction>("%+A")).Invoke(this);
+                return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<Transaction, string>>(new PrintfFormat<FSharpFunc<Transaction, string>, Unit, string, string, Transaction>("%+A")).Invoke(this);
             }
 
             public int CompareTo(Transaction obj)

@@ -68,9 +68,9 @@ public static partial class ControlInspection  {
         }
 
         public override bool Invoke(AuthoringWork candidate) {
-            // Authoring works are matched by qualifying their local id with ir.bbl and a dot, then
+            // Authoring works are matched by qualifying their local id with ir.ProjectName and a dot, then
             // comparing that text with the IR work's azh.
-            return string.Equals(this.ir.bbl + "." + candidate.id, this.work.azh);
+            return string.Equals(this.ir.ProjectName + "." + candidate.id, this.work.QualifiedId);
         }
     }
 
@@ -87,7 +87,7 @@ public static partial class ControlInspection  {
         public override bool Invoke(JsonNode node) {
             // Uses the same prefix stripping as ExpressionNodeToJson, so that source nodes and
             // typed nodes are compared by their local ids.
-            return string.Equals(node["id"].GetValue<string>(), this.typed.crm.Substring(this.id.Length + 1));
+            return string.Equals(node["id"].GetValue<string>(), this.typed.Id.Substring(this.id.Length + 1));
         }
     }
 
@@ -162,7 +162,7 @@ public static partial class ControlInspection  {
             // Typed node ids carry the expression id plus one separator character as a prefix.
             // Stripping id.Length + 1 characters leaves the local id used in the source tree's
             // "nodes" array. An id shorter than that makes Substring throw.
-            string projectedGraph = typed.crm.Substring(this.id.Length + 1);
+            string projectedGraph = typed.Id.Substring(this.id.Length + 1);
             FSharpOption<JsonNode> projectedMatch = SeqModule.TryFind(new ControlInspection.MatchesLocalId(projectedGraph), (IEnumerable<JsonNode>)((JsonNode)this.sourceTree)["nodes"].AsArray());
             // A matching local id is not enough. It binds only when sameSourceTopology is true, so
             // a source tree whose shape differs from the typed graph never lends its ranges to
@@ -188,7 +188,7 @@ public static partial class ControlInspection  {
             jsonNode["sourceBindingStatus"] = s((validatedSourceRange != null) ? "SOURCE_BOUND" : "SOURCE_NOT_BOUND");
             // Records a source-map entry for every typed node, bound or not. The range passed is
             // the validated one, which is null when unbound.
-            ControlInspection.crb(this.sourceMap, typed.crm, this.uid, "expression-node", validatedSourceRange);
+            ControlInspection.crb(this.sourceMap, typed.Id, this.uid, "expression-node", validatedSourceRange);
             return jsonNode;
         }
     }
@@ -201,7 +201,7 @@ public static partial class ControlInspection  {
         }
 
         public override bool Invoke(IrWork w) {
-            return string.Equals(w.azh, this.reference);
+            return string.Equals(w.QualifiedId, this.reference);
         }
     }
 
@@ -214,15 +214,15 @@ public static partial class ControlInspection  {
 
         /// <summary>
         /// Chooses the slot for a guard reference in a fixed order. A reference that names a work
-        /// in ir.bbq reads that work's "phase" slot. A reference that starts with "token." reads
+        /// in ir.Works reads that work's "phase" slot. A reference that starts with "token." reads
         /// the token slot named by the remainder, since 6 is the length of "token.". Any other
         /// reference reads its own "value" slot. A work match wins even when the reference also
         /// starts with "token.".
         /// </summary>
         public override string Invoke(string reference) {
-            FSharpOption<IrWork> fsharpOption = ListModule.TryFind(new ControlInspection.MatchesWorkReference(reference), this.ir.bbq);
+            FSharpOption<IrWork> fsharpOption = ListModule.TryFind(new ControlInspection.MatchesWorkReference(reference), this.ir.Works);
             if (fsharpOption != null) {
-                return ControlInspection.slotId(fsharpOption.Value.azg, "phase");
+                return ControlInspection.slotId(fsharpOption.Value.Id, "phase");
             }
             if (reference.StartsWith("token.", StringComparison.Ordinal)) {
                 return ControlInspection.slotId("token", reference.Substring(6));
@@ -236,7 +236,7 @@ public static partial class ControlInspection  {
         }
 
         public override string Invoke(IrScalarField field) {
-            return field.axi;
+            return field.Name;
         }
 
         internal static readonly ControlInspection.FieldName Instance = new ControlInspection.FieldName();
@@ -247,7 +247,7 @@ public static partial class ControlInspection  {
         }
 
         public override FSharpList<IrScalarField> Invoke(IrProductSchema p) {
-            return p.axq;
+            return p.Fields;
         }
 
         internal static readonly ControlInspection.ProductFields Instance = new ControlInspection.ProductFields();
@@ -288,10 +288,10 @@ public static partial class ControlInspection  {
             // The expression key is "interlock:" followed by the interlock's index. The outer
             // range r is passed only when the interlock's scope work is this work, because a range
             // from another work's text would misplace its nodes.
-            FSharpOption<string> fSharpOption = ControlInspection.crf(this.source, this.ir, this.scalarBindings, this.starts, this.sourceTokens, this.expressions, this.sourceMap, this.work.azg, patternInput.Item1.azf, IrInputBindings.workScope(patternInput.Item1), PrintfModule.PrintFormatToStringThen((Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<int, string>, Unit, string, string>)new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<int, string>, Microsoft.FSharp.Core.Unit, string, string, int>("interlock:%d")).Invoke(idx), FSharpOption<string>.Some(patternInput.Item2.ayg), FSharpOption<string>.Some(patternInput.Item2.ayf), string.Equals(patternInput.Item1.azg, this.work.azg) ? this.r : null);
+            FSharpOption<string> fSharpOption = ControlInspection.crf(this.source, this.ir, this.scalarBindings, this.starts, this.sourceTokens, this.expressions, this.sourceMap, this.work.Id, patternInput.Item1.Uid, IrInputBindings.workScope(patternInput.Item1), PrintfModule.PrintFormatToStringThen((Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<int, string>, Unit, string, string>)new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<int, string>, Microsoft.FSharp.Core.Unit, string, string, int>("interlock:%d")).Invoke(idx), FSharpOption<string>.Some(patternInput.Item2.SourceExpr), FSharpOption<string>.Some(patternInput.Item2.Expr), string.Equals(patternInput.Item1.Id, this.work.Id) ? this.r : null);
             // The JSON pair keeps the expression id, which may be None, as its first item so that
             // guard registration can later find the expression again by id.
-            return new Tuple<FSharpOption<string>, JsonNode>(fSharpOption, ControlInspection.obj(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("expr", ControlInspection.s(patternInput.Item2.ayg)), FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create<string, JsonNode>("executionText", ControlInspection.s(patternInput.Item2.ayf)), FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create<string, JsonNode>("reason", ControlInspection.optText(patternInput.Item2.ayh)), FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create<string, JsonNode>("scopeWorkId", ControlInspection.s(patternInput.Item1.azg)), FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create<string, JsonNode>("expressionId", ControlInspection.optText(fSharpOption)), FSharpList<Tuple<string, JsonNode>>.Empty)))))));
+            return new Tuple<FSharpOption<string>, JsonNode>(fSharpOption, ControlInspection.obj(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("expr", ControlInspection.s(patternInput.Item2.SourceExpr)), FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create<string, JsonNode>("executionText", ControlInspection.s(patternInput.Item2.Expr)), FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create<string, JsonNode>("reason", ControlInspection.optText(patternInput.Item2.ReasonOpt)), FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create<string, JsonNode>("scopeWorkId", ControlInspection.s(patternInput.Item1.Id)), FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create<string, JsonNode>("expressionId", ControlInspection.optText(fSharpOption)), FSharpList<Tuple<string, JsonNode>>.Empty)))))));
         }
     }
 
@@ -355,7 +355,7 @@ public static partial class ControlInspection  {
             FSharpList<string> references = SeqModule.ToList(SeqModule.Choose(ControlInspection.NodeReference.Instance, (IEnumerable<JsonNode>)SeqModule.Find(new ControlInspection.MatchesExpressionId(value), this.expressions)["nodes"].AsArray()));
             // Registers a guard-evaluation step that reads every slot its references resolve to.
             // The step writes no slots, and the key is prefixed with "guard:".
-            return FSharpOption<string>.Some(ControlInspection.crh(this.operations, this.work.azg, "guard:" + item, "B2", "EVALUATE_BOUND_GUARD", ListModule.Map(this.symbolSlot, references), FSharpList<string>.Empty, FSharpOption<string>.Some(value), FSharpList<string>.Empty));
+            return FSharpOption<string>.Some(ControlInspection.crh(this.operations, this.work.Id, "guard:" + item, "B2", "EVALUATE_BOUND_GUARD", ListModule.Map(this.symbolSlot, references), FSharpList<string>.Empty, FSharpOption<string>.Some(value), FSharpList<string>.Empty));
         }
     }
 
@@ -430,7 +430,7 @@ public static partial class ControlInspection  {
             FSharpOption<string> fSharpOption2 = ((fSharpOption != null) ? FSharpOption<string>.Some(fSharpOption.Value.ExprText) : null);
             // The authored text may be None, while the execution text is always the IR's own
             // ExprText. The key is "token:" plus the field name.
-            FSharpOption<string> fSharpOption3 = ControlInspection.crf(this.source, this.ir, this.scalarBindings, this.starts, this.sourceTokens, this.expressions, this.sourceMap, this.work.azg, this.work.azf, this.scope, "token:" + operation.Field, fSharpOption2, FSharpOption<string>.Some(operation.ExprText), this.r);
+            FSharpOption<string> fSharpOption3 = ControlInspection.crf(this.source, this.ir, this.scalarBindings, this.starts, this.sourceTokens, this.expressions, this.sourceMap, this.work.Id, this.work.Uid, this.scope, "token:" + operation.Field, fSharpOption2, FSharpOption<string>.Some(operation.ExprText), this.r);
             return ControlInspection.obj(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("field", ControlInspection.s(operation.Field)), FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create<string, JsonNode>("executionText", ControlInspection.s(operation.ExprText)), FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create<string, JsonNode>("expressionId", ControlInspection.optText(fSharpOption3)), FSharpList<Tuple<string, JsonNode>>.Empty))));
         }
     }
@@ -451,7 +451,7 @@ public static partial class ControlInspection  {
         }
 
         public override string Invoke(IrCallSpec c) {
-            return c.ayi;
+            return c.CallId;
         }
 
         internal static readonly ControlInspection.CallName Instance = new ControlInspection.CallName();

@@ -16,7 +16,7 @@ namespace Melronor.Ir
             /// <summary>
             /// Selects the binding declarations whose CallIndex equals this call's ayj.
             /// </summary>
-            public override bool Invoke(Melronor.Core.CallBindingDecl c) => c.CallIndex == call.ayj;
+            public override bool Invoke(Melronor.Core.CallBindingDecl c) => c.CallIndex == call.CallIndex;
         }
         /// <summary>
         /// Builds the report entry for one interlock of a call. It returns the expression id, when
@@ -36,7 +36,7 @@ namespace Melronor.Ir
             /// third interlock of a call gets "interlock:2". The same id is stored under
             /// "expressionId", which links the report entry to the expression registered by crf.
             /// </summary>
-            public override Tuple<FSharpOption<string>, JsonNode> Invoke(int idx, IrInterlockSpec ilk) { var eid = crf(source, ir, scalarBindings, starts, sourceTokens, expressions, sourceMap, call.ayi, caller.azf, IrInputBindings.workScope(caller), PrintfModule.PrintFormatToStringThen<FSharpFunc<int, string>>(new PrintfFormat<FSharpFunc<int, string>, Unit, string, string, int>("interlock:%d")).Invoke(idx), FSharpOption<string>.Some(ilk.ayg), FSharpOption<string>.Some(ilk.ayf), r); return new Tuple<FSharpOption<string>, JsonNode>(eid, (JsonNode)obj(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("expr", s(ilk.ayg)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("executionText", s(ilk.ayf)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("reason", optText(ilk.ayh)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("expressionId", optText(eid)), FSharpList<Tuple<string, JsonNode>>.Empty)))))); }
+            public override Tuple<FSharpOption<string>, JsonNode> Invoke(int idx, IrInterlockSpec ilk) { var eid = crf(source, ir, scalarBindings, starts, sourceTokens, expressions, sourceMap, call.CallId, caller.Uid, IrInputBindings.workScope(caller), PrintfModule.PrintFormatToStringThen<FSharpFunc<int, string>>(new PrintfFormat<FSharpFunc<int, string>, Unit, string, string, int>("interlock:%d")).Invoke(idx), FSharpOption<string>.Some(ilk.SourceExpr), FSharpOption<string>.Some(ilk.Expr), r); return new Tuple<FSharpOption<string>, JsonNode>(eid, (JsonNode)obj(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("expr", s(ilk.SourceExpr)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("executionText", s(ilk.Expr)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("reason", optText(ilk.ReasonOpt)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("expressionId", optText(eid)), FSharpList<Tuple<string, JsonNode>>.Empty)))))); }
         }
         /// <summary>
         /// Projects an interlock result down to its JSON entry alone.
@@ -81,7 +81,7 @@ namespace Melronor.Ir
             /// expressions, because SeqModule.Find throws if none does, and that entry must carry a
             /// "nodes" array.
             /// </summary>
-            public override FSharpOption<string> Invoke(Tuple<string, FSharpOption<string>> tupledArg) { var binding = tupledArg.Item1; var expr = tupledArg.Item2; if (expr != null) { } else { return null; } var predicate = expr; var eid = predicate.Value; var expr0 = SeqModule.Find<JsonNode>(new ExpressionWithId(eid), expressions); var __nodes = expr0["nodes"].AsArray(); var refs = SeqModule.ToList(SeqModule.Choose<JsonNode, string>(NodeReference.Instance, __nodes)); return FSharpOption<string>.Some(crh(operations, call.ayi, ("guard:" + binding), "B2", "EVALUATE_BOUND_GUARD", ListModule.Map(symbolSlot, refs), FSharpList<string>.Empty, FSharpOption<string>.Some(eid), FSharpList<string>.Empty)); }
+            public override FSharpOption<string> Invoke(Tuple<string, FSharpOption<string>> tupledArg) { var binding = tupledArg.Item1; var expr = tupledArg.Item2; if (expr != null) { } else { return null; } var predicate = expr; var eid = predicate.Value; var expr0 = SeqModule.Find<JsonNode>(new ExpressionWithId(eid), expressions); var __nodes = expr0["nodes"].AsArray(); var refs = SeqModule.ToList(SeqModule.Choose<JsonNode, string>(NodeReference.Instance, __nodes)); return FSharpOption<string>.Some(crh(operations, call.CallId, ("guard:" + binding), "B2", "EVALUATE_BOUND_GUARD", ListModule.Map(symbolSlot, refs), FSharpList<string>.Empty, FSharpOption<string>.Some(eid), FSharpList<string>.Empty)); }
         }
         internal sealed class InterlockGuardBinding : OptimizedClosures.FSharpFunc<int, Tuple<FSharpOption<string>, JsonNode>, Tuple<string, FSharpOption<string>>>
         {

@@ -14,15 +14,15 @@ namespace Melronor.Ir {
     public override JsonNode Invoke(IrEdgeGroup edge) {
       // The id combines the group uid with the edge index, formatted with the invariant culture so
       // it is the same on every locale. Two edges in one group differ only by the index.
-      string transactionId = "edge:" + edge.bae + ":" + edge.baf.ToString(null, CultureInfo.InvariantCulture);
-      FSharpList<string> sources = ListModule.Map<EndpointItem, string>(pl.ctj, edge.ban);
-      FSharpList<string> targets = ListModule.Map<EndpointItem, string>(pm.ctk, edge.bao);
+      string transactionId = "edge:" + edge.Uid + ":" + edge.EdgeIndex.ToString(null, CultureInfo.InvariantCulture);
+      FSharpList<string> sources = ListModule.Map<EndpointItem, string>(pl.ctj, edge.Sources);
+      FSharpList<string> targets = ListModule.Map<EndpointItem, string>(pm.ctk, edge.Targets);
       string startMode;
       // An explicit reset takes priority over the transfer flag. An edge with both bal and baj set
       // is treated as a reset for both the start mode and the effects.
-      if (edge.bal) {
+      if (edge.IsExplicitReset) {
         startMode = "RESET_ON_ACCEPTED_STARTED";
-      } else if (edge.baj) {
+      } else if (edge.IsTransfer) {
         startMode = "ATOMIC_START_TRANSFER_CLEAR";
       } else {
         startMode = "START_FROM_UNCONSUMED_COMPLETION";
@@ -31,7 +31,7 @@ namespace Melronor.Ir {
       // Every source endpoint is read. A transfer edge also reads a second set derived from the
       // sources, so the token state it moves is in the read set.
       readCollector.AddMany(ListModule.Map<string, string>(pp.ctl, cri(ir, sources)));
-      if (edge.baj) {
+      if (edge.IsTransfer) {
         readCollector.AddMany(ListModule.Map<string, string>(pq.ctm, cri(ir, sources)));
       }
       // Distinct removes duplicates that come from overlapping endpoint lists or repeated
@@ -39,12 +39,12 @@ namespace Melronor.Ir {
       FSharpList<string> reads = ListModule.Distinct<string>(readCollector.Close());
       ListCollector<string> writeCollector = default;
       writeCollector.AddMany(ListModule.Map<string, string>(pr.ctn, cri(ir, targets)));
-      if (edge.bak) {
+      if (edge.IsReset) {
         // Reset edges write back to their sources, so a reset's sources appear in both the read
         // and the write sets.
         writeCollector.AddMany(ListModule.Map<string, string>(pt.cto, cri(ir, sources)));
       }
-      if (edge.baj) {
+      if (edge.IsTransfer) {
         // A transfer clears the sources and starts the targets, so it writes state for both lists
         // together.
         writeCollector.AddMany(ListModule.Map<string, string>(pu.ctp, cri(ir, ListModule.Append<string>(sources, targets))));
@@ -56,44 +56,44 @@ namespace Melronor.Ir {
       // of them.
       string sourceCondition = sources.Length > 1 ? "AND_ALL_SOURCES" : "ONE_SOURCE";
       FSharpList<string> effects;
-      if (edge.bal) {
+      if (edge.IsExplicitReset) {
         effects = FSharpList<string>.Cons("CLEAR_RESETTABLE_FINISH", FSharpList<string>.Empty);
-      } else if (edge.baj) {
+      } else if (edge.IsTransfer) {
         effects = FSharpList<string>.Cons("START_TARGETS", FSharpList<string>.Cons("TRANSFER_TOKEN", FSharpList<string>.Cons("CLEAR_SOURCES", FSharpList<string>.Empty)));
       } else {
         effects = FSharpList<string>.Cons("START_TARGETS", FSharpList<string>.Cons("CONSUME_COMPLETION_ROUND", FSharpList<string>.Empty));
       }
       transactions.Add(new Transaction(
         transactionId,
-        edge.bai.Symbol,
+        edge.Op.Symbol,
         sources,
         targets,
-        ListModule.Map<EndpointItem, string>(pv.ctq, edge.ban),
-        ListModule.Map<EndpointItem, string>(px.ctr, edge.bao),
+        ListModule.Map<EndpointItem, string>(pv.ctq, edge.Sources),
+        ListModule.Map<EndpointItem, string>(px.ctr, edge.Targets),
         sourceCondition,
         effects,
         FSharpList<string>.Cons(operationId, FSharpList<string>.Empty),
         true));
       // The source map links the transaction id back to the edge group uid, so diagnostics can
       // point at the model element.
-      crb(sourceMap, transactionId, edge.bae, "edge-group", null);
+      crb(sourceMap, transactionId, edge.Uid, "edge-group", null);
       return obj(ListModule.OfArray(new[] {
         new Tuple<string, JsonNode>("id", s(transactionId)),
-        new Tuple<string, JsonNode>("uid", s(edge.bae)),
-        new Tuple<string, JsonNode>("edgeIndex", JsonValue.Create(edge.baf)),
-        new Tuple<string, JsonNode>("operator", s(edge.bai.Symbol)),
+        new Tuple<string, JsonNode>("uid", s(edge.Uid)),
+        new Tuple<string, JsonNode>("edgeIndex", JsonValue.Create(edge.EdgeIndex)),
+        new Tuple<string, JsonNode>("operator", s(edge.Op.Symbol)),
         new Tuple<string, JsonNode>("sources", strs(sources)),
         new Tuple<string, JsonNode>("targets", strs(targets)),
-        new Tuple<string, JsonNode>("sourceRoles", strs(ListModule.Map<EndpointItem, string>(py.cts, edge.ban))),
-        new Tuple<string, JsonNode>("targetRoles", strs(ListModule.Map<EndpointItem, string>(pz.ctt, edge.bao))),
+        new Tuple<string, JsonNode>("sourceRoles", strs(ListModule.Map<EndpointItem, string>(py.cts, edge.Sources))),
+        new Tuple<string, JsonNode>("targetRoles", strs(ListModule.Map<EndpointItem, string>(pz.ctt, edge.Targets))),
         new Tuple<string, JsonNode>("sourceMode", s(sources.Length > 1 ? "AND" : "SINGLE")),
         new Tuple<string, JsonNode>("targetMode", s(targets.Length > 1 ? "ATOMIC_FORK" : "SINGLE")),
-        new Tuple<string, JsonNode>("scope", s(edge.bah)),
-        new Tuple<string, JsonNode>("priorityRank", JsonValue.Create(edge.bag)),
-        new Tuple<string, JsonNode>("isTransfer", JsonValue.Create(edge.baj)),
-        new Tuple<string, JsonNode>("isReset", JsonValue.Create(edge.bak)),
-        new Tuple<string, JsonNode>("isExplicitReset", JsonValue.Create(edge.bal)),
-        new Tuple<string, JsonNode>("isSelfCycle", JsonValue.Create(edge.bam)),
+        new Tuple<string, JsonNode>("scope", s(edge.Scope)),
+        new Tuple<string, JsonNode>("priorityRank", JsonValue.Create(edge.PriorityRank)),
+        new Tuple<string, JsonNode>("isTransfer", JsonValue.Create(edge.IsTransfer)),
+        new Tuple<string, JsonNode>("isReset", JsonValue.Create(edge.IsReset)),
+        new Tuple<string, JsonNode>("isExplicitReset", JsonValue.Create(edge.IsExplicitReset)),
+        new Tuple<string, JsonNode>("isSelfCycle", JsonValue.Create(edge.IsSelfCycle)),
         new Tuple<string, JsonNode>("transactionId", s(transactionId))
       }));
     }
@@ -116,15 +116,15 @@ namespace Melronor.Ir {
       transactions.Add(new Transaction(
         mutexId,
         "<|>",
-        FSharpList<string>.Cons(mutex.baq, FSharpList<string>.Empty),
-        FSharpList<string>.Cons(mutex.bar, FSharpList<string>.Empty),
+        FSharpList<string>.Cons(mutex.Left, FSharpList<string>.Empty),
+        FSharpList<string>.Cons(mutex.Right, FSharpList<string>.Empty),
         FSharpList<string>.Cons("normal", FSharpList<string>.Empty),
         FSharpList<string>.Cons("normal", FSharpList<string>.Empty),
         "MUTEX_RESOURCE_ADMISSIBLE",
         FSharpList<string>.Cons("REJECT_CONCURRENT_OCCUPANCY", FSharpList<string>.Cons("AUTHORIZED_OPPOSITE_FINISH_RELEASE", FSharpList<string>.Empty)),
         FSharpList<string>.Empty,
         true));
-      return obj(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("id", s(mutexId)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("scope", s(mutex.bap)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("left", s(mutex.baq)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("right", s(mutex.bar)), FSharpList<Tuple<string, JsonNode>>.Empty)))));
+      return obj(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("id", s(mutexId)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("scope", s(mutex.Scope)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("left", s(mutex.Left)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("right", s(mutex.Right)), FSharpList<Tuple<string, JsonNode>>.Empty)))));
     }
   }
 
@@ -134,7 +134,7 @@ namespace Melronor.Ir {
     }
 
     public override string Invoke(IrWork work) {
-      return work.azg;
+      return work.Id;
     }
 
     internal static readonly WorkId Instance = new WorkId();
@@ -162,7 +162,7 @@ namespace Melronor.Ir {
     }
 
     public override Tuple<string, string> Invoke(IrWork work) {
-      return new Tuple<string, string>(work.azf, work.azg);
+      return new Tuple<string, string>(work.Uid, work.Id);
     }
 
     internal static readonly WorkSortKey Instance = new WorkSortKey();
@@ -181,11 +181,11 @@ namespace Melronor.Ir {
     public override bool Invoke(IrMutex mutex) {
       // Mutex endpoints are matched in both orientations, so a mutex declared left/right covers
       // the pair checked right/left.
-      if (string.Equals(mutex.baq, first.azg) && string.Equals(mutex.bar, second.azg)) {
+      if (string.Equals(mutex.Left, first.Id) && string.Equals(mutex.Right, second.Id)) {
         return true;
       }
-      if (string.Equals(mutex.baq, second.azg)) {
-        return string.Equals(mutex.bar, first.azg);
+      if (string.Equals(mutex.Left, second.Id)) {
+        return string.Equals(mutex.Right, first.Id);
       }
       return false;
     }
@@ -204,12 +204,12 @@ namespace Melronor.Ir {
     public override bool Invoke(IrWork second) {
       // A work item paired with itself counts as excluded, so the all-pairs check in
       // WorkExcludesAll does not fail on the diagonal.
-      if (string.Equals(first.azg, second.azg)) {
+      if (string.Equals(first.Id, second.Id)) {
         return true;
       }
-      // Any mutex in ir.bbs naming this pair in either order is enough; no scope comparison is
+      // Any mutex in ir.Mutexes naming this pair in either order is enough; no scope comparison is
       // made.
-      return ListModule.Exists<IrMutex>(new MutexCoversPair(first, second), ir.bbs);
+      return ListModule.Exists<IrMutex>(new MutexCoversPair(first, second), ir.Mutexes);
     }
   }
 
@@ -271,7 +271,7 @@ namespace Melronor.Ir {
     }
 
     public override string Invoke(IrWork work) {
-      return work.azk;
+      return work.SystemInstanceId;
     }
 
     internal static readonly WorkOwnerKey Instance = new WorkOwnerKey();
@@ -283,7 +283,7 @@ namespace Melronor.Ir {
     }
 
     public override bool Invoke(IrWork work) {
-      return work.azl.Equals(SystemKind.PassiveSystem, LanguagePrimitives.GenericEqualityComparer);
+      return work.SystemKind.Equals(SystemKind.PassiveSystem, LanguagePrimitives.GenericEqualityComparer);
     }
 
     internal static readonly IsPassiveSystemWork Instance = new IsPassiveSystemWork();
@@ -297,7 +297,7 @@ namespace Melronor.Ir {
     public override JsonNode Invoke(IoBindingEntry x) {
       // The status value marks these addresses as a plan taken from the IR, not as confirmation
       // from a physical driver.
-      return obj(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("ownerId", s(x.baw)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("qualifiedId", s(x.bax)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("sensorInputAddress", s(x.bay)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("actuatorOutputAddress", s(x.baz)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("phaseRegisterAddress", s(x.bba)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("tokenRootRegisterAddress", s(x.bbb)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("elapsedMsRegisterAddress", s(x.bbc)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("status", s("LEGACY_IR_ADDRESS_PLAN_NOT_PHYSICAL_DRIVER_PROOF")), FSharpList<Tuple<string, JsonNode>>.Empty)))))))));
+      return obj(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("ownerId", s(x.WorkId)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("qualifiedId", s(x.QualifiedId)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("sensorInputAddress", s(x.SensorInputAddress)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("actuatorOutputAddress", s(x.ActuatorOutputAddress)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("phaseRegisterAddress", s(x.PhaseRegisterAddress)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("tokenRootRegisterAddress", s(x.TokenRootRegisterAddress)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("elapsedMsRegisterAddress", s(x.ElapsedMsRegisterAddress)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("status", s("LEGACY_IR_ADDRESS_PLAN_NOT_PHYSICAL_DRIVER_PROOF")), FSharpList<Tuple<string, JsonNode>>.Empty)))))))));
     }
 
     internal static readonly IoBindingEntryJson Instance = new IoBindingEntryJson();
@@ -321,9 +321,9 @@ namespace Melronor.Ir {
     }
 
     public override JsonNode Invoke(IrProductSchema x) {
-      // Field order in the emitted schema follows the order of x.axq.
-      FSharpList<JsonNode> fields = ListModule.Map<IrScalarField, JsonNode>(ScalarFieldJson.Instance, x.axq);
-      return obj(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("name", s(x.axp)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("fields", new JsonArray(ListModule.ToArray<JsonNode>(fields))), FSharpList<Tuple<string, JsonNode>>.Empty)));
+      // Field order in the emitted schema follows the order of x.Fields.
+      FSharpList<JsonNode> fields = ListModule.Map<IrScalarField, JsonNode>(ScalarFieldJson.Instance, x.Fields);
+      return obj(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("name", s(x.Name)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("fields", new JsonArray(ListModule.ToArray<JsonNode>(fields))), FSharpList<Tuple<string, JsonNode>>.Empty)));
     }
   }
   }

@@ -42,7 +42,7 @@ namespace Melronor.Ir
         IComparer genericComparer = LanguagePrimitives.GenericComparer;
         // Ordinal comparison is culture-independent, so the order stays the same on every machine
         // and locale. A null string sorts before any non-null string.
-        num = string.CompareOrdinal(_this.crn, obj.crn);
+        num = string.CompareOrdinal(_this.Op, obj.Op);
         if (num < 0)
         {
           return num;
@@ -52,7 +52,7 @@ namespace Melronor.Ir
           return num;
         }
         genericComparer = LanguagePrimitives.GenericComparer;
-        int num2 = string.CompareOrdinal(_this.cro, obj.cro);
+        int num2 = string.CompareOrdinal(_this.DataType, obj.DataType);
         if (num2 < 0)
         {
           return num2;
@@ -62,7 +62,7 @@ namespace Melronor.Ir
           return num2;
         }
         // For options, None sorts before Some, and Some values are compared by their contents.
-        int num3 = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<string>>(LanguagePrimitives.GenericComparer, _this.crp, obj.crp);
+        int num3 = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<string>>(LanguagePrimitives.GenericComparer, _this.Reference, obj.Reference);
         if (num3 < 0)
         {
           return num3;
@@ -71,7 +71,7 @@ namespace Melronor.Ir
         {
           return num3;
         }
-        int num4 = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<ScalarValue>>(LanguagePrimitives.GenericComparer, _this.crq, obj.crq);
+        int num4 = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<ScalarValue>>(LanguagePrimitives.GenericComparer, _this.Literal, obj.Literal);
         if (num4 < 0)
         {
           return num4;
@@ -81,8 +81,8 @@ namespace Melronor.Ir
           return num4;
         }
         genericComparer = LanguagePrimitives.GenericComparer;
-        FSharpList<string> crr = _this.crr;
-        FSharpList<string> crr2 = obj.crr;
+        FSharpList<string> crr = _this.Children;
+        FSharpList<string> crr2 = obj.Children;
         return crr.CompareTo(crr2, genericComparer);
       }
 
@@ -93,7 +93,7 @@ namespace Melronor.Ir
     internal static int compareExpressionNodeWith(IComparer comp, ControlInspection.ExpressionNode _this,
       ControlInspection.ExpressionNode objTemp, Unit unitVar)
       {
-        int num = string.CompareOrdinal(_this.crn, objTemp.crn);
+        int num = string.CompareOrdinal(_this.Op, objTemp.Op);
         if (num < 0)
         {
           return num;
@@ -102,7 +102,7 @@ namespace Melronor.Ir
         {
           return num;
         }
-        int num2 = string.CompareOrdinal(_this.cro, objTemp.cro);
+        int num2 = string.CompareOrdinal(_this.DataType, objTemp.DataType);
         if (num2 < 0)
         {
           return num2;
@@ -111,7 +111,7 @@ namespace Melronor.Ir
         {
           return num2;
         }
-        int num3 = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<string>>(comp, _this.crp, objTemp.crp);
+        int num3 = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<string>>(comp, _this.Reference, objTemp.Reference);
         if (num3 < 0)
         {
           return num3;
@@ -120,7 +120,7 @@ namespace Melronor.Ir
         {
           return num3;
         }
-        int num4 = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<ScalarValue>>(comp, _this.crq, objTemp.crq);
+        int num4 = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<ScalarValue>>(comp, _this.Literal, objTemp.Literal);
         if (num4 < 0)
         {
           return num4;
@@ -129,8 +129,8 @@ namespace Melronor.Ir
         {
           return num4;
         }
-        FSharpList<string> crr = _this.crr;
-        FSharpList<string> crr2 = objTemp.crr;
+        FSharpList<string> crr = _this.Children;
+        FSharpList<string> crr2 = objTemp.Children;
         return crr.CompareTo(crr2, comp);
       }
 
@@ -143,11 +143,11 @@ namespace Melronor.Ir
     internal static int hashExpressionNode(IEqualityComparer comp, ControlInspection.ExpressionNode _this, Unit unitVar)
       {
         int num = 0;
-        num = -1640531527 + (_this.crr.GetHashCode(comp) + ((num << 6) + (num >> 2)));
-        num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<ScalarValue>>(comp, _this.crq) + ((num << 6) + (num >> 2)));
-        num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<string>>(comp, _this.crp) + ((num << 6) + (num >> 2)));
+        num = -1640531527 + (_this.Children.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+        num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<ScalarValue>>(comp, _this.Literal) + ((num << 6) + (num >> 2)));
+        num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<string>>(comp, _this.Reference) + ((num << 6) + (num >> 2)));
         int num2 = -1640531527;
-        string cro = _this.cro;
+        string cro = _this.DataType;
         int num3;
         // A null string hashes as 0, the same as F# treats null elsewhere in this combine.
         if (cro == null)
@@ -162,7 +162,7 @@ namespace Melronor.Ir
         }
         num = num2 + (num3 + ((num << 6) + (num >> 2)));
         int num4 = -1640531527;
-        cro = _this.crn;
+        cro = _this.Op;
         int num5;
         if (cro == null)
         {
@@ -174,7 +174,7 @@ namespace Melronor.Ir
         }
         num = num4 + (num5 + ((num << 6) + (num >> 2)));
         int num6 = -1640531527;
-        cro = _this.crm;
+        cro = _this.Id;
         int num7;
         if (cro == null)
         {
@@ -196,7 +196,7 @@ namespace Melronor.Ir
       {
         int num;
         IComparer genericComparer = LanguagePrimitives.GenericComparer;
-        num = string.CompareOrdinal(_this.crv, obj.crv);
+        num = string.CompareOrdinal(_this.Kind, obj.Kind);
         if (num < 0)
         {
           return num;
@@ -206,7 +206,7 @@ namespace Melronor.Ir
           return num;
         }
         genericComparer = LanguagePrimitives.GenericComparer;
-        int num2 = string.CompareOrdinal(_this.crw, obj.crw);
+        int num2 = string.CompareOrdinal(_this.DataType, obj.DataType);
         if (num2 < 0)
         {
           return num2;
@@ -215,7 +215,7 @@ namespace Melronor.Ir
         {
           return num2;
         }
-        int num3 = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<ScalarValue>>(LanguagePrimitives.GenericComparer, _this.crx, obj.crx);
+        int num3 = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<ScalarValue>>(LanguagePrimitives.GenericComparer, _this.Initial, obj.Initial);
         if (num3 < 0)
         {
           return num3;
@@ -225,7 +225,7 @@ namespace Melronor.Ir
           return num3;
         }
         genericComparer = LanguagePrimitives.GenericComparer;
-        int num4 = string.CompareOrdinal(_this.cry, obj.cry);
+        int num4 = string.CompareOrdinal(_this.Writer, obj.Writer);
         if (num4 < 0)
         {
           return num4;
@@ -235,7 +235,7 @@ namespace Melronor.Ir
           return num4;
         }
         genericComparer = LanguagePrimitives.GenericComparer;
-        return string.CompareOrdinal(_this.crz, obj.crz);
+        return string.CompareOrdinal(_this.RetentionPolicy, obj.RetentionPolicy);
       }
 
     /// <summary>
@@ -244,7 +244,7 @@ namespace Melronor.Ir
     /// </summary>
     internal static int compareStateSlotWith(IComparer comp, ControlInspection.StateSlot _this, ControlInspection.StateSlot objTemp, Unit unitVar)
       {
-        int num = string.CompareOrdinal(_this.crv, objTemp.crv);
+        int num = string.CompareOrdinal(_this.Kind, objTemp.Kind);
         if (num < 0)
         {
           return num;
@@ -253,7 +253,7 @@ namespace Melronor.Ir
         {
           return num;
         }
-        int num2 = string.CompareOrdinal(_this.crw, objTemp.crw);
+        int num2 = string.CompareOrdinal(_this.DataType, objTemp.DataType);
         if (num2 < 0)
         {
           return num2;
@@ -262,7 +262,7 @@ namespace Melronor.Ir
         {
           return num2;
         }
-        int num3 = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<ScalarValue>>(comp, _this.crx, objTemp.crx);
+        int num3 = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<ScalarValue>>(comp, _this.Initial, objTemp.Initial);
         if (num3 < 0)
         {
           return num3;
@@ -271,7 +271,7 @@ namespace Melronor.Ir
         {
           return num3;
         }
-        int num4 = string.CompareOrdinal(_this.cry, objTemp.cry);
+        int num4 = string.CompareOrdinal(_this.Writer, objTemp.Writer);
         if (num4 < 0)
         {
           return num4;
@@ -280,7 +280,7 @@ namespace Melronor.Ir
         {
           return num4;
         }
-        return string.CompareOrdinal(_this.crz, objTemp.crz);
+        return string.CompareOrdinal(_this.RetentionPolicy, objTemp.RetentionPolicy);
       }
 
     /// <summary>
@@ -291,7 +291,7 @@ namespace Melronor.Ir
       {
         int num = 0;
         int num2 = -1640531527;
-        string crz = _this.crz;
+        string crz = _this.RetentionPolicy;
         int num3;
         if (crz == null)
         {
@@ -303,7 +303,7 @@ namespace Melronor.Ir
         }
         num = num2 + (num3 + ((num << 6) + (num >> 2)));
         int num4 = -1640531527;
-        crz = _this.cry;
+        crz = _this.Writer;
         int num5;
         if (crz == null)
         {
@@ -314,9 +314,9 @@ namespace Melronor.Ir
           num5 = crz.GetHashCode();
         }
         num = num4 + (num5 + ((num << 6) + (num >> 2)));
-        num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<ScalarValue>>(comp, _this.crx) + ((num << 6) + (num >> 2)));
+        num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<ScalarValue>>(comp, _this.Initial) + ((num << 6) + (num >> 2)));
         int num6 = -1640531527;
-        crz = _this.crw;
+        crz = _this.DataType;
         int num7;
         if (crz == null)
         {
@@ -328,7 +328,7 @@ namespace Melronor.Ir
         }
         num = num6 + (num7 + ((num << 6) + (num >> 2)));
         int num8 = -1640531527;
-        crz = _this.crv;
+        crz = _this.Kind;
         int num9;
         if (crz == null)
         {
@@ -340,7 +340,7 @@ namespace Melronor.Ir
         }
         num = num8 + (num9 + ((num << 6) + (num >> 2)));
         int num10 = -1640531527;
-        crz = _this.cru;
+        crz = _this.Name;
         int num11;
         if (crz == null)
         {
@@ -352,7 +352,7 @@ namespace Melronor.Ir
         }
         num = num10 + (num11 + ((num << 6) + (num >> 2)));
         int num12 = -1640531527;
-        crz = _this.crt;
+        crz = _this.OwnerId;
         int num13;
         if (crz == null)
         {
@@ -364,7 +364,7 @@ namespace Melronor.Ir
         }
         num = num12 + (num13 + ((num << 6) + (num >> 2)));
         int num14 = -1640531527;
-        crz = _this.crs;
+        crz = _this.Id;
         int num15;
         if (crz == null)
         {
@@ -386,21 +386,21 @@ namespace Melronor.Ir
       {
         if (obj != null)
         {
-          if (string.Equals(_this.crs, obj.crs))
+          if (string.Equals(_this.Id, obj.Id))
           {
-            if (string.Equals(_this.crt, obj.crt))
+            if (string.Equals(_this.OwnerId, obj.OwnerId))
             {
-              if (string.Equals(_this.cru, obj.cru))
+              if (string.Equals(_this.Name, obj.Name))
               {
-                if (string.Equals(_this.crv, obj.crv))
+                if (string.Equals(_this.Kind, obj.Kind))
                 {
-                  if (string.Equals(_this.crw, obj.crw))
+                  if (string.Equals(_this.DataType, obj.DataType))
                   {
-                    if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpOption<ScalarValue>>(comp, _this.crx, obj.crx))
+                    if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpOption<ScalarValue>>(comp, _this.Initial, obj.Initial))
                     {
-                      if (string.Equals(_this.cry, obj.cry))
+                      if (string.Equals(_this.Writer, obj.Writer))
                       {
-                        return string.Equals(_this.crz, obj.crz);
+                        return string.Equals(_this.RetentionPolicy, obj.RetentionPolicy);
                       }
                       return false;
                     }
@@ -427,8 +427,8 @@ namespace Melronor.Ir
       {
         int num;
         IComparer genericComparer = LanguagePrimitives.GenericComparer;
-        FSharpList<string> csf = _this.csf;
-        FSharpList<string> csf2 = obj.csf;
+        FSharpList<string> csf = _this.Reads;
+        FSharpList<string> csf2 = obj.Reads;
         // F# lists compare element by element. When one list is a prefix of the other, the shorter
         // one sorts first.
         num = csf.CompareTo(csf2, genericComparer);
@@ -441,8 +441,8 @@ namespace Melronor.Ir
           return num;
         }
         genericComparer = LanguagePrimitives.GenericComparer;
-        csf = _this.csg;
-        csf2 = obj.csg;
+        csf = _this.Writes;
+        csf2 = obj.Writes;
         int num2 = csf.CompareTo(csf2, genericComparer);
         if (num2 < 0)
         {
@@ -452,7 +452,7 @@ namespace Melronor.Ir
         {
           return num2;
         }
-        int num3 = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<string>>(LanguagePrimitives.GenericComparer, _this.csh, obj.csh);
+        int num3 = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<string>>(LanguagePrimitives.GenericComparer, _this.ExpressionId, obj.ExpressionId);
         if (num3 < 0)
         {
           return num3;
@@ -462,7 +462,7 @@ namespace Melronor.Ir
           return num3;
         }
         genericComparer = LanguagePrimitives.GenericComparer;
-        int num4 = string.CompareOrdinal(_this.csi, obj.csi);
+        int num4 = string.CompareOrdinal(_this.RuntimeBinding, obj.RuntimeBinding);
         if (num4 < 0)
         {
           return num4;
@@ -472,8 +472,8 @@ namespace Melronor.Ir
           return num4;
         }
         genericComparer = LanguagePrimitives.GenericComparer;
-        csf = _this.csj;
-        csf2 = obj.csj;
+        csf = _this.DependsOn;
+        csf2 = obj.DependsOn;
         return csf.CompareTo(csf2, genericComparer);
       }
 
@@ -491,7 +491,7 @@ namespace Melronor.Ir
         }
         int num;
         IComparer genericComparer = LanguagePrimitives.GenericComparer;
-        num = string.CompareOrdinal(_this.csb, obj.csb);
+        num = string.CompareOrdinal(_this.OwnerId, obj.OwnerId);
         if (num < 0)
         {
           return num;
@@ -501,7 +501,7 @@ namespace Melronor.Ir
           return num;
         }
         genericComparer = LanguagePrimitives.GenericComparer;
-        int num2 = string.CompareOrdinal(_this.csc, obj.csc);
+        int num2 = string.CompareOrdinal(_this.Key, obj.Key);
         if (num2 < 0)
         {
           return num2;
@@ -511,7 +511,7 @@ namespace Melronor.Ir
           return num2;
         }
         genericComparer = LanguagePrimitives.GenericComparer;
-        int num3 = string.CompareOrdinal(_this.csd, obj.csd);
+        int num3 = string.CompareOrdinal(_this.StageId, obj.StageId);
         if (num3 < 0)
         {
           return num3;
@@ -521,7 +521,7 @@ namespace Melronor.Ir
           return num3;
         }
         genericComparer = LanguagePrimitives.GenericComparer;
-        int num4 = string.CompareOrdinal(_this.cse, obj.cse);
+        int num4 = string.CompareOrdinal(_this.Kind, obj.Kind);
         if (num4 < 0)
         {
           return num4;
@@ -541,8 +541,8 @@ namespace Melronor.Ir
     internal static int compareOperationDetailsWith(IComparer comp, ControlInspection.Operation _this, ControlInspection.Operation objTemp, Unit unitVar)
       {
         int num;
-        FSharpList<string> csf = _this.csf;
-        FSharpList<string> csf2 = objTemp.csf;
+        FSharpList<string> csf = _this.Reads;
+        FSharpList<string> csf2 = objTemp.Reads;
         num = csf.CompareTo(csf2, comp);
         if (num < 0)
         {
@@ -552,8 +552,8 @@ namespace Melronor.Ir
         {
           return num;
         }
-        csf = _this.csg;
-        csf2 = objTemp.csg;
+        csf = _this.Writes;
+        csf2 = objTemp.Writes;
         int num2 = csf.CompareTo(csf2, comp);
         if (num2 < 0)
         {
@@ -563,7 +563,7 @@ namespace Melronor.Ir
         {
           return num2;
         }
-        int num3 = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<string>>(comp, _this.csh, objTemp.csh);
+        int num3 = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<string>>(comp, _this.ExpressionId, objTemp.ExpressionId);
         if (num3 < 0)
         {
           return num3;
@@ -572,7 +572,7 @@ namespace Melronor.Ir
         {
           return num3;
         }
-        int num4 = string.CompareOrdinal(_this.csi, objTemp.csi);
+        int num4 = string.CompareOrdinal(_this.RuntimeBinding, objTemp.RuntimeBinding);
         if (num4 < 0)
         {
           return num4;
@@ -581,8 +581,8 @@ namespace Melronor.Ir
         {
           return num4;
         }
-        csf = _this.csj;
-        csf2 = objTemp.csj;
+        csf = _this.DependsOn;
+        csf2 = objTemp.DependsOn;
         return csf.CompareTo(csf2, comp);
       }
 
@@ -597,7 +597,7 @@ namespace Melronor.Ir
         {
           return n;
         }
-        int num = string.CompareOrdinal(_this.csb, objTemp.csb);
+        int num = string.CompareOrdinal(_this.OwnerId, objTemp.OwnerId);
         if (num < 0)
         {
           return num;
@@ -606,7 +606,7 @@ namespace Melronor.Ir
         {
           return num;
         }
-        int num2 = string.CompareOrdinal(_this.csc, objTemp.csc);
+        int num2 = string.CompareOrdinal(_this.Key, objTemp.Key);
         if (num2 < 0)
         {
           return num2;
@@ -615,7 +615,7 @@ namespace Melronor.Ir
         {
           return num2;
         }
-        int num3 = string.CompareOrdinal(_this.csd, objTemp.csd);
+        int num3 = string.CompareOrdinal(_this.StageId, objTemp.StageId);
         if (num3 < 0)
         {
           return num3;
@@ -624,7 +624,7 @@ namespace Melronor.Ir
         {
           return num3;
         }
-        int num4 = string.CompareOrdinal(_this.cse, objTemp.cse);
+        int num4 = string.CompareOrdinal(_this.Kind, objTemp.Kind);
         if (num4 < 0)
         {
           return num4;
@@ -643,9 +643,9 @@ namespace Melronor.Ir
     internal static int hashOperation(IEqualityComparer comp, ControlInspection.Operation _this, Unit unitVar)
       {
         int num = 0;
-        num = -1640531527 + (_this.csj.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+        num = -1640531527 + (_this.DependsOn.GetHashCode(comp) + ((num << 6) + (num >> 2)));
         int num2 = -1640531527;
-        string csi = _this.csi;
+        string csi = _this.RuntimeBinding;
         int num3;
         if (csi == null)
         {
@@ -656,11 +656,11 @@ namespace Melronor.Ir
           num3 = csi.GetHashCode();
         }
         num = num2 + (num3 + ((num << 6) + (num >> 2)));
-        num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<string>>(comp, _this.csh) + ((num << 6) + (num >> 2)));
-        num = -1640531527 + (_this.csg.GetHashCode(comp) + ((num << 6) + (num >> 2)));
-        num = -1640531527 + (_this.csf.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+        num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<string>>(comp, _this.ExpressionId) + ((num << 6) + (num >> 2)));
+        num = -1640531527 + (_this.Writes.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+        num = -1640531527 + (_this.Reads.GetHashCode(comp) + ((num << 6) + (num >> 2)));
         int num4 = -1640531527;
-        csi = _this.cse;
+        csi = _this.Kind;
         int num5;
         if (csi == null)
         {
@@ -672,7 +672,7 @@ namespace Melronor.Ir
         }
         num = num4 + (num5 + ((num << 6) + (num >> 2)));
         int num6 = -1640531527;
-        csi = _this.csd;
+        csi = _this.StageId;
         int num7;
         if (csi == null)
         {
@@ -684,7 +684,7 @@ namespace Melronor.Ir
         }
         num = num6 + (num7 + ((num << 6) + (num >> 2)));
         int num8 = -1640531527;
-        csi = _this.csc;
+        csi = _this.Key;
         int num9;
         if (csi == null)
         {
@@ -696,7 +696,7 @@ namespace Melronor.Ir
         }
         num = num8 + (num9 + ((num << 6) + (num >> 2)));
         int num10 = -1640531527;
-        csi = _this.csb;
+        csi = _this.OwnerId;
         int num11;
         if (csi == null)
         {
@@ -708,7 +708,7 @@ namespace Melronor.Ir
         }
         num = num10 + (num11 + ((num << 6) + (num >> 2)));
         int num12 = -1640531527;
-        csi = _this.csa;
+        csi = _this.Id;
         int num13;
         if (csi == null)
         {
@@ -728,26 +728,26 @@ namespace Melronor.Ir
     /// </summary>
     internal static bool equalsOperationWith(ControlInspection.Operation _this, ControlInspection.Operation obj, IEqualityComparer comp, Unit unitVar)
       {
-        if (string.Equals(_this.csc, obj.csc))
+        if (string.Equals(_this.Key, obj.Key))
         {
-          if (string.Equals(_this.csd, obj.csd))
+          if (string.Equals(_this.StageId, obj.StageId))
           {
-            if (string.Equals(_this.cse, obj.cse))
+            if (string.Equals(_this.Kind, obj.Kind))
             {
-              FSharpList<string> csg = _this.csf;
-              FSharpList<string> csg2 = obj.csf;
+              FSharpList<string> csg = _this.Reads;
+              FSharpList<string> csg2 = obj.Reads;
               if (csg.Equals(csg2, comp))
               {
-                csg = _this.csg;
-                csg2 = obj.csg;
+                csg = _this.Writes;
+                csg2 = obj.Writes;
                 if (csg.Equals(csg2, comp))
                 {
-                  if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpOption<string>>(comp, _this.csh, obj.csh))
+                  if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpOption<string>>(comp, _this.ExpressionId, obj.ExpressionId))
                   {
-                    if (string.Equals(_this.csi, obj.csi))
+                    if (string.Equals(_this.RuntimeBinding, obj.RuntimeBinding))
                     {
-                      csg = _this.csj;
-                      csg2 = obj.csj;
+                      csg = _this.DependsOn;
+                      csg2 = obj.DependsOn;
                       return csg.Equals(csg2, comp);
                     }
                     return false;
@@ -771,25 +771,25 @@ namespace Melronor.Ir
     /// </summary>
     internal static bool equalsOperation(ControlInspection.Operation _this, ControlInspection.Operation obj, Unit unitVar)
       {
-        if (string.Equals(_this.csa, obj.csa))
+        if (string.Equals(_this.Id, obj.Id))
         {
-          if (string.Equals(_this.csb, obj.csb))
+          if (string.Equals(_this.OwnerId, obj.OwnerId))
           {
-            if (string.Equals(_this.csc, obj.csc))
+            if (string.Equals(_this.Key, obj.Key))
             {
-              if (string.Equals(_this.csd, obj.csd))
+              if (string.Equals(_this.StageId, obj.StageId))
               {
-                if (string.Equals(_this.cse, obj.cse))
+                if (string.Equals(_this.Kind, obj.Kind))
                 {
-                  if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<string>>(_this.csf, obj.csf))
+                  if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<string>>(_this.Reads, obj.Reads))
                   {
-                    if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<string>>(_this.csg, obj.csg))
+                    if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<string>>(_this.Writes, obj.Writes))
                     {
-                      if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<string>>(_this.csh, obj.csh))
+                      if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<string>>(_this.ExpressionId, obj.ExpressionId))
                       {
-                        if (string.Equals(_this.csi, obj.csi))
+                        if (string.Equals(_this.RuntimeBinding, obj.RuntimeBinding))
                         {
-                          return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<string>>(_this.csj, obj.csj);
+                          return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<string>>(_this.DependsOn, obj.DependsOn);
                         }
                         return false;
                       }
@@ -823,7 +823,7 @@ namespace Melronor.Ir
         }
         int num;
         IComparer genericComparer = LanguagePrimitives.GenericComparer;
-        num = string.CompareOrdinal(_this.csq, obj.csq);
+        num = string.CompareOrdinal(_this.Condition, obj.Condition);
         if (num < 0)
         {
           return num;
@@ -834,8 +834,8 @@ namespace Melronor.Ir
         }
         genericComparer = LanguagePrimitives.GenericComparer;
         int num2;
-        FSharpList<string> csr = _this.csr;
-        FSharpList<string> csr2 = obj.csr;
+        FSharpList<string> csr = _this.Effects;
+        FSharpList<string> csr2 = obj.Effects;
         num2 = csr.CompareTo(csr2, genericComparer);
         if (num2 < 0)
         {
@@ -846,8 +846,8 @@ namespace Melronor.Ir
           return num2;
         }
         genericComparer = LanguagePrimitives.GenericComparer;
-        csr = _this.css;
-        csr2 = obj.css;
+        csr = _this.OperationIds;
+        csr2 = obj.OperationIds;
         int num3 = csr.CompareTo(csr2, genericComparer);
         if (num3 < 0)
         {
@@ -858,8 +858,8 @@ namespace Melronor.Ir
           return num3;
         }
         genericComparer = LanguagePrimitives.GenericComparer;
-        bool cst = _this.cst;
-        bool cst2 = obj.cst;
+        bool cst = _this.Atomic;
+        bool cst2 = obj.Atomic;
         // false sorts before true. The subtraction yields only -1, 0 or 1.
         return (cst ? 1 : 0) - (cst2 ? 1 : 0);
       }
@@ -872,8 +872,8 @@ namespace Melronor.Ir
       Unit unitVar)
       {
         int num;
-        FSharpList<string> csp = _this.csp;
-        FSharpList<string> csp2 = objTemp.csp;
+        FSharpList<string> csp = _this.TargetRoles;
+        FSharpList<string> csp2 = objTemp.TargetRoles;
         num = csp.CompareTo(csp2, comp);
         if (num < 0)
         {
@@ -883,7 +883,7 @@ namespace Melronor.Ir
         {
           return num;
         }
-        int num2 = string.CompareOrdinal(_this.csq, objTemp.csq);
+        int num2 = string.CompareOrdinal(_this.Condition, objTemp.Condition);
         if (num2 < 0)
         {
           return num2;
@@ -892,8 +892,8 @@ namespace Melronor.Ir
         {
           return num2;
         }
-        csp = _this.csr;
-        csp2 = objTemp.csr;
+        csp = _this.Effects;
+        csp2 = objTemp.Effects;
         int num3 = csp.CompareTo(csp2, comp);
         if (num3 < 0)
         {
@@ -903,8 +903,8 @@ namespace Melronor.Ir
         {
           return num3;
         }
-        csp = _this.css;
-        csp2 = objTemp.css;
+        csp = _this.OperationIds;
+        csp2 = objTemp.OperationIds;
         int num4 = csp.CompareTo(csp2, comp);
         if (num4 < 0)
         {
@@ -914,8 +914,8 @@ namespace Melronor.Ir
         {
           return num4;
         }
-        bool cst = _this.cst;
-        bool cst2 = objTemp.cst;
+        bool cst = _this.Atomic;
+        bool cst2 = objTemp.Atomic;
         return (cst ? 1 : 0) - (cst2 ? 1 : 0);
       }
 
@@ -926,7 +926,7 @@ namespace Melronor.Ir
     internal static int compareTransactionWith(IComparer comp, ControlInspection.Transaction _this,
       ControlInspection.Transaction objTemp, Unit unitVar)
       {
-        int num = string.CompareOrdinal(_this.csl, objTemp.csl);
+        int num = string.CompareOrdinal(_this.Kind, objTemp.Kind);
         if (num < 0)
         {
           return num;
@@ -936,8 +936,8 @@ namespace Melronor.Ir
           return num;
         }
         int num2;
-        FSharpList<string> csm = _this.csm;
-        FSharpList<string> csm2 = objTemp.csm;
+        FSharpList<string> csm = _this.Sources;
+        FSharpList<string> csm2 = objTemp.Sources;
         num2 = csm.CompareTo(csm2, comp);
         if (num2 < 0)
         {
@@ -947,8 +947,8 @@ namespace Melronor.Ir
         {
           return num2;
         }
-        csm = _this.csn;
-        csm2 = objTemp.csn;
+        csm = _this.Targets;
+        csm2 = objTemp.Targets;
         int num3 = csm.CompareTo(csm2, comp);
         if (num3 < 0)
         {
@@ -958,8 +958,8 @@ namespace Melronor.Ir
         {
           return num3;
         }
-        csm = _this.cso;
-        csm2 = objTemp.cso;
+        csm = _this.SourceRoles;
+        csm2 = objTemp.SourceRoles;
         int num4 = csm.CompareTo(csm2, comp);
         if (num4 < 0)
         {
@@ -980,11 +980,11 @@ namespace Melronor.Ir
       {
         int num = 0;
         // A bool enters the hash as 0 or 1.
-        num = -1640531527 + ((_this.cst ? 1 : 0) + ((num << 6) + (num >> 2)));
-        num = -1640531527 + (_this.css.GetHashCode(comp) + ((num << 6) + (num >> 2)));
-        num = -1640531527 + (_this.csr.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+        num = -1640531527 + ((_this.Atomic ? 1 : 0) + ((num << 6) + (num >> 2)));
+        num = -1640531527 + (_this.OperationIds.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+        num = -1640531527 + (_this.Effects.GetHashCode(comp) + ((num << 6) + (num >> 2)));
         int num2 = -1640531527;
-        string csq = _this.csq;
+        string csq = _this.Condition;
         int num3;
         if (csq == null)
         {
@@ -995,12 +995,12 @@ namespace Melronor.Ir
           num3 = csq.GetHashCode();
         }
         num = num2 + (num3 + ((num << 6) + (num >> 2)));
-        num = -1640531527 + (_this.csp.GetHashCode(comp) + ((num << 6) + (num >> 2)));
-        num = -1640531527 + (_this.cso.GetHashCode(comp) + ((num << 6) + (num >> 2)));
-        num = -1640531527 + (_this.csn.GetHashCode(comp) + ((num << 6) + (num >> 2)));
-        num = -1640531527 + (_this.csm.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+        num = -1640531527 + (_this.TargetRoles.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+        num = -1640531527 + (_this.SourceRoles.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+        num = -1640531527 + (_this.Targets.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+        num = -1640531527 + (_this.Sources.GetHashCode(comp) + ((num << 6) + (num >> 2)));
         int num4 = -1640531527;
-        csq = _this.csl;
+        csq = _this.Kind;
         int num5;
         if (csq == null)
         {
@@ -1012,7 +1012,7 @@ namespace Melronor.Ir
         }
         num = num4 + (num5 + ((num << 6) + (num >> 2)));
         int num6 = -1640531527;
-        csq = _this.csk;
+        csq = _this.Id;
         int num7;
         if (csq == null)
         {
@@ -1032,29 +1032,29 @@ namespace Melronor.Ir
     internal static bool equalsTransactionWith(ControlInspection.Transaction _this, ControlInspection.Transaction obj,
       IEqualityComparer comp, Unit unitVar)
       {
-        FSharpList<string> csn = _this.csn;
-        FSharpList<string> csn2 = obj.csn;
+        FSharpList<string> csn = _this.Targets;
+        FSharpList<string> csn2 = obj.Targets;
         if (csn.Equals(csn2, comp))
         {
-          csn = _this.cso;
-          csn2 = obj.cso;
+          csn = _this.SourceRoles;
+          csn2 = obj.SourceRoles;
           if (csn.Equals(csn2, comp))
           {
-            csn = _this.csp;
-            csn2 = obj.csp;
+            csn = _this.TargetRoles;
+            csn2 = obj.TargetRoles;
             if (csn.Equals(csn2, comp))
             {
-              if (string.Equals(_this.csq, obj.csq))
+              if (string.Equals(_this.Condition, obj.Condition))
               {
-                csn = _this.csr;
-                csn2 = obj.csr;
+                csn = _this.Effects;
+                csn2 = obj.Effects;
                 if (csn.Equals(csn2, comp))
                 {
-                  csn = _this.css;
-                  csn2 = obj.css;
+                  csn = _this.OperationIds;
+                  csn2 = obj.OperationIds;
                   if (csn.Equals(csn2, comp))
                   {
-                    return _this.cst == obj.cst;
+                    return _this.Atomic == obj.Atomic;
                   }
                   return false;
                 }
@@ -1074,25 +1074,25 @@ namespace Melronor.Ir
     /// </summary>
     internal static bool equalsTransaction(ControlInspection.Transaction _this, ControlInspection.Transaction obj, Unit unitVar)
       {
-        if (string.Equals(_this.csk, obj.csk))
+        if (string.Equals(_this.Id, obj.Id))
         {
-          if (string.Equals(_this.csl, obj.csl))
+          if (string.Equals(_this.Kind, obj.Kind))
           {
-            if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<string>>(_this.csm, obj.csm))
+            if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<string>>(_this.Sources, obj.Sources))
             {
-              if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<string>>(_this.csn, obj.csn))
+              if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<string>>(_this.Targets, obj.Targets))
               {
-                if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<string>>(_this.cso, obj.cso))
+                if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<string>>(_this.SourceRoles, obj.SourceRoles))
                 {
-                  if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<string>>(_this.csp, obj.csp))
+                  if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<string>>(_this.TargetRoles, obj.TargetRoles))
                   {
-                    if (string.Equals(_this.csq, obj.csq))
+                    if (string.Equals(_this.Condition, obj.Condition))
                     {
-                      if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<string>>(_this.csr, obj.csr))
+                      if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<string>>(_this.Effects, obj.Effects))
                       {
-                        if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<string>>(_this.css, obj.css))
+                        if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<string>>(_this.OperationIds, obj.OperationIds))
                         {
-                          return _this.cst == obj.cst;
+                          return _this.Atomic == obj.Atomic;
                         }
                         return false;
                       }

@@ -11,9 +11,9 @@ namespace Melronor.Ir {
   /// The item list is always empty here; the notes are fixed text.
   /// </summary>
   public static HmiScaffoldResult describe(string source, HmiBindingPlan plan) => new HmiScaffoldResult(
-    "DERIVED", plan.modelName, source, FSharpList<HmiScaffoldItem>.Empty,
+    "DERIVED", plan.controller, source, FSharpList<HmiScaffoldItem>.Empty,
     ListModule.Map(FSharpFunc<HmiPlanCheck, string>.FromConverter(check => check.code + ": " + check.message),
-      ListModule.Filter(FSharpFunc<HmiPlanCheck, bool>.FromConverter(check => string.Equals(check.severity, "warning")), plan.checks)),
+      ListModule.Filter(FSharpFunc<HmiPlanCheck, bool>.FromConverter(check => string.Equals(check.level, "warning")), plan.checks)),
     ListModule.OfArray(new string[]{"Automatic generation preserves the DSL and its causal Work/Call DAG. Undeclared motion commands remain unavailable."}),
     "The operator screen is generated from the existing model. Session simulation is separate from physical PLC control.");
 

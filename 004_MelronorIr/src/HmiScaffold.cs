@@ -234,7 +234,7 @@ public sealed class HmiScaffoldResult : IEquatable<HmiScaffoldResult>, IStructur
 [System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
 [Serializable]
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-[CompilationMapping(SourceConstructFlags.UnionType)]
+[CompilationMapping(SourceConstructFlags.SumType)]
 public sealed class IoDirectionV2 : IEquatable<IoDirectionV2>, IStructuralEquatable, IComparable<IoDirectionV2>, System.IComparable, IStructuralComparable
 {
   [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -381,7 +381,7 @@ public sealed class IoDirectionV2 : IEquatable<IoDirectionV2>, IStructuralEquata
 [DebuggerDisplay("{__DebugDisplay(),nq}")]
 [Serializable]
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-[CompilationMapping(SourceConstructFlags.UnionType)]
+[CompilationMapping(SourceConstructFlags.SumType)]
 public sealed class IoSourceKindV2 : IEquatable<IoSourceKindV2>, IStructuralEquatable, IComparable<IoSourceKindV2>, System.IComparable, IStructuralComparable
 {
   [DebuggerBrowsable(DebuggerBrowsableState.Never)]

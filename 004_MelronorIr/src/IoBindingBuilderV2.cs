@@ -364,7 +364,7 @@ namespace Melronor.Ir
             {
                 safeVal = null;
             }
-            var writer = new IoChannelWriterSpecV2(w.azg, w.bad.LogicId, callIdOpt, spec.ValueExpr, relVal, safeVal);
+            var writer = new IoChannelWriterSpecV2(w.Id, w.MintedIds.LogicId, callIdOpt, spec.ValueExpr, relVal, safeVal);
 
             // When merging into an existing output, a writer's parsed release or safe value
             // replaces the channel's current one, so the last writer that supplies a value wins.
@@ -373,12 +373,12 @@ namespace Melronor.Ir
             if (channelsByKey.TryGetValue(text, out var item))
             {
                 var fSharpList = Microsoft.FSharp.Core.Operators.op_Append(
-                    item.bji, Microsoft.FSharp.Collections.FSharpList<IoChannelWriterSpecV2>.Cons(
+                    item.Writers, Microsoft.FSharp.Collections.FSharpList<IoChannelWriterSpecV2>.Cons(
                       writer, Microsoft.FSharp.Collections.FSharpList<IoChannelWriterSpecV2>.Empty));
-                var relV = relVal != null ? relVal.Value : item.bjf;
-                var safeV = safeVal != null ? safeVal.Value : item.bjg;
+                var relV = relVal != null ? relVal.Value : item.ReleaseValue;
+                var safeV = safeVal != null ? safeVal.Value : item.SafeValue;
                 channelsByKey[text] = new IoChannelBindingV2(
-                    item.biu, item.biv, item.biw, item.bix, item.biy, item.biz, item.bja, item.bjb, item.bjc, item.bjd, item.bje, relV, safeV, item.bjh, fSharpList, item.bjj
+                    item.ChannelUid, item.LogicalPath, item.PlantChannel, item.Direction, item.SourceKind, item.DataType, item.PlcSymbol, item.ValidBitSymbol, item.PlcAddressOpt, item.Polarity, item.InitialValue, relV, safeV, item.OwnerControllerId, fSharpList, item.Transform
                 );
             }
             else
@@ -388,11 +388,11 @@ namespace Melronor.Ir
         }
 
         /// <summary>
-        /// Matches a work on either of two identifiers equal to cb.aym, or on the pair (azj, aze)
+        /// Matches a work on either of two identifiers equal to cb.TargetWorkId, or on the pair (azj, aze)
         /// against (ayn, aym). The first match in list order wins.
         /// </summary>
         internal static Microsoft.FSharp.Core.FSharpOption<IrWork> tryFindTargetWork(ControlProjectIr ir, IrCallSpec cb) =>
-            Microsoft.FSharp.Collections.ListModule.TryFind(Microsoft.FSharp.Core.FSharpFunc<IrWork, bool>.FromConverter(tw => string.Equals(tw.azg, cb.aym, StringComparison.Ordinal) || string.Equals(tw.azh, cb.aym, StringComparison.Ordinal) || (string.Equals(tw.azj, cb.ayn, StringComparison.Ordinal) && string.Equals(tw.aze, cb.aym, StringComparison.Ordinal))), ir.bbq);
+            Microsoft.FSharp.Collections.ListModule.TryFind(Microsoft.FSharp.Core.FSharpFunc<IrWork, bool>.FromConverter(tw => string.Equals(tw.Id, cb.TargetWorkId, StringComparison.Ordinal) || string.Equals(tw.QualifiedId, cb.TargetWorkId, StringComparison.Ordinal) || (string.Equals(tw.SystemName, cb.TargetSystemName, StringComparison.Ordinal) && string.Equals(tw.SourceName, cb.TargetWorkId, StringComparison.Ordinal))), ir.Works);
 
         /// <summary>
         /// With no observed id, or an observed id that names the entry work itself, only the entry
@@ -402,20 +402,20 @@ namespace Melronor.Ir
         /// </summary>
         internal static Microsoft.FSharp.Collections.FSharpList<IrWork> worksForCall(ControlProjectIr ir, IrCallSpec cb, IrWork entryWork)
         {
-            if (cb.ayq != null)
+            if (cb.ObserveWorkIdOpt != null)
             {
-                var fSharpOption = cb.ayq;
+                var fSharpOption = cb.ObserveWorkIdOpt;
                 string text = fSharpOption.Value;
-                if (!string.Equals(text, entryWork.azg, StringComparison.Ordinal) && !string.Equals(text, entryWork.azh, StringComparison.Ordinal))
+                if (!string.Equals(text, entryWork.Id, StringComparison.Ordinal) && !string.Equals(text, entryWork.QualifiedId, StringComparison.Ordinal))
                 {
                     string obsId = text;
                     var fSharpOption2 = Microsoft.FSharp.Collections.ListModule.TryFind(
-                      Microsoft.FSharp.Core.FSharpFunc<IrWork, bool>.FromConverter(ow => string.Equals(ow.azk, entryWork.azk, StringComparison.Ordinal) && string.Equals(ow.azm, entryWork.azm, StringComparison.Ordinal) && (string.Equals(ow.azg, obsId, StringComparison.Ordinal) || string.Equals(ow.azh, obsId, StringComparison.Ordinal) || string.Equals(ow.aze, obsId, StringComparison.Ordinal))), ir.bbq);
+                      Microsoft.FSharp.Core.FSharpFunc<IrWork, bool>.FromConverter(ow => string.Equals(ow.SystemInstanceId, entryWork.SystemInstanceId, StringComparison.Ordinal) && string.Equals(ow.FlowName, entryWork.FlowName, StringComparison.Ordinal) && (string.Equals(ow.Id, obsId, StringComparison.Ordinal) || string.Equals(ow.QualifiedId, obsId, StringComparison.Ordinal) || string.Equals(ow.SourceName, obsId, StringComparison.Ordinal))), ir.Works);
                     if (fSharpOption2 != null)
                     {
                         var fSharpOption3 = fSharpOption2;
                         var observedWork = fSharpOption3.Value;
-                        if (!string.Equals(observedWork.azg, entryWork.azg, StringComparison.Ordinal))
+                        if (!string.Equals(observedWork.Id, entryWork.Id, StringComparison.Ordinal))
                         {
                             observedWork = fSharpOption3.Value;
                             return cvc(ir, entryWork, observedWork, null);

@@ -109,11 +109,11 @@ namespace Melronor.Ir
             if (c != 0) return c;
             // Doubles are ordered through the supplied comparer, so NaN handling follows that
             // comparer and not the plain less-than operator.
-            c = HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, PositionTolerance, other.PositionTolerance);
+            c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, PositionTolerance, other.PositionTolerance);
             if (c != 0) return c;
-            c = HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, RotationTolerance, other.RotationTolerance);
+            c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, RotationTolerance, other.RotationTolerance);
             if (c != 0) return c;
-            c = HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, Damping, other.Damping);
+            c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, Damping, other.Damping);
             if (c != 0) return c;
             // This uses explicit comparisons rather than subtraction, so extreme values such as
             // int.MinValue against 1 cannot overflow and flip the sign.
@@ -134,9 +134,9 @@ namespace Melronor.Ir
             hash = -1640531527 + (MaxIterations + ((hash << 6) + (hash >> 2)));
             // Doubles are hashed through the comparer so that values it treats as equal also hash
             // alike.
-            hash = -1640531527 + (HashCompare.GenericHashWithComparerIntrinsic<double>(comp, Damping) + ((hash << 6) + (hash >> 2)));
-            hash = -1640531527 + (HashCompare.GenericHashWithComparerIntrinsic<double>(comp, RotationTolerance) + ((hash << 6) + (hash >> 2)));
-            hash = -1640531527 + (HashCompare.GenericHashWithComparerIntrinsic<double>(comp, PositionTolerance) + ((hash << 6) + (hash >> 2)));
+            hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, Damping) + ((hash << 6) + (hash >> 2)));
+            hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, RotationTolerance) + ((hash << 6) + (hash >> 2)));
+            hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, PositionTolerance) + ((hash << 6) + (hash >> 2)));
             hash = -1640531527 + (SolutionPorts.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
             hash = -1640531527 + ((FaultPort == null ? 0 : FaultPort.GetHashCode()) + ((hash << 6) + (hash >> 2)));
             hash = -1640531527 + ((ReadyPort == null ? 0 : ReadyPort.GetHashCode()) + ((hash << 6) + (hash >> 2)));
@@ -167,9 +167,9 @@ namespace Melronor.Ir
                 && string.Equals(ReadyPort, obj.ReadyPort)
                 && string.Equals(FaultPort, obj.FaultPort)
                 && SolutionPorts.Equals((object)obj.SolutionPorts, comp)
-                && HashCompare.GenericEqualityWithComparerIntrinsic<double>(comp, PositionTolerance, obj.PositionTolerance)
-                && HashCompare.GenericEqualityWithComparerIntrinsic<double>(comp, RotationTolerance, obj.RotationTolerance)
-                && HashCompare.GenericEqualityWithComparerIntrinsic<double>(comp, Damping, obj.Damping)
+                && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<double>(comp, PositionTolerance, obj.PositionTolerance)
+                && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<double>(comp, RotationTolerance, obj.RotationTolerance)
+                && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<double>(comp, Damping, obj.Damping)
                 && MaxIterations == obj.MaxIterations
                 && string.Equals(Task, obj.Task);
         }
@@ -198,13 +198,13 @@ namespace Melronor.Ir
             // NaN.
             return Solver.Equals(obj.Solver)
                 && string.Equals(RequestPort, obj.RequestPort)
-                && HashCompare.GenericEqualityERIntrinsic<FSharpList<string>>(TargetPorts, obj.TargetPorts)
+                && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<string>>(TargetPorts, obj.TargetPorts)
                 && string.Equals(ReadyPort, obj.ReadyPort)
                 && string.Equals(FaultPort, obj.FaultPort)
-                && HashCompare.GenericEqualityERIntrinsic<FSharpList<string>>(SolutionPorts, obj.SolutionPorts)
-                && HashCompare.GenericEqualityERIntrinsic<double>(PositionTolerance, obj.PositionTolerance)
-                && HashCompare.GenericEqualityERIntrinsic<double>(RotationTolerance, obj.RotationTolerance)
-                && HashCompare.GenericEqualityERIntrinsic<double>(Damping, obj.Damping)
+                && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<string>>(SolutionPorts, obj.SolutionPorts)
+                && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<double>(PositionTolerance, obj.PositionTolerance)
+                && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<double>(RotationTolerance, obj.RotationTolerance)
+                && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<double>(Damping, obj.Damping)
                 && MaxIterations == obj.MaxIterations
                 && string.Equals(Task, obj.Task);
         }
@@ -289,7 +289,7 @@ namespace Melronor.Ir
             if (c != 0) return c;
             // An absent Ik (None) compares as less than any present configuration, so passive
             // chains sort before chains that carry a solver setup.
-            return HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<PlantIkConfiguration>>(comp, Ik, other.Ik);
+            return LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<PlantIkConfiguration>>(comp, Ik, other.Ik);
         }
 
         public int GetHashCode(IEqualityComparer comp)
@@ -297,7 +297,7 @@ namespace Melronor.Ir
             int hash = 0;
             // Hashing runs in reverse field order, Ik first and Id last. Keep this in step with
             // the comparison order in CompareTo.
-            hash = -1640531527 + (HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<PlantIkConfiguration>>(comp, Ik) + ((hash << 6) + (hash >> 2)));
+            hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<PlantIkConfiguration>>(comp, Ik) + ((hash << 6) + (hash >> 2)));
             hash = -1640531527 + (Links.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
             hash = -1640531527 + (BaseTransform.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
             hash = -1640531527 + (Solver.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
@@ -325,7 +325,7 @@ namespace Melronor.Ir
                 && Solver.Equals(obj.Solver, comp)
                 && BaseTransform.Equals((object)obj.BaseTransform, comp)
                 && Links.Equals((object)obj.Links, comp)
-                && HashCompare.GenericEqualityWithComparerIntrinsic<FSharpOption<PlantIkConfiguration>>(comp, Ik, obj.Ik);
+                && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpOption<PlantIkConfiguration>>(comp, Ik, obj.Ik);
         }
 
         public bool Equals(object obj, IEqualityComparer comp)
@@ -349,9 +349,9 @@ namespace Melronor.Ir
             // NaN entry in BaseTransform still compares equal to itself.
             return string.Equals(Id, obj.Id)
                 && Solver.Equals(obj.Solver)
-                && HashCompare.GenericEqualityERIntrinsic<FSharpList<double>>(BaseTransform, obj.BaseTransform)
-                && HashCompare.GenericEqualityERIntrinsic<FSharpList<PlantDhLink>>(Links, obj.Links)
-                && HashCompare.GenericEqualityERIntrinsic<FSharpOption<PlantIkConfiguration>>(Ik, obj.Ik);
+                && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<double>>(BaseTransform, obj.BaseTransform)
+                && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<PlantDhLink>>(Links, obj.Links)
+                && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<PlantIkConfiguration>>(Ik, obj.Ik);
         }
 
         public override bool Equals(object obj)

@@ -24,17 +24,17 @@ public static class IrSafetyInterlock
 	internal static string scopeKeyOf(IrWork sw)
 	{
 		// For example, azj "Sys" with azm "root" gives "Sys", and azm "F1" gives "Sys.F1".
-		if (string.Equals(sw.azm, "root"))
+		if (string.Equals(sw.FlowName, "root"))
 		{
-			return sw.azj;
+			return sw.SystemName;
 		}
-		return sw.azj + "." + sw.azm;
+		return sw.SystemName + "." + sw.FlowName;
 	}
 
 	internal static void addInterlock(List<Tuple<IrWork, IrInterlockSpec>> acc, Dictionary<Tuple<string, string>, int> seen, IrWork scopeWork, IrInterlockSpec ilk)
 	{
 		string scope = scopeKeyOf(scopeWork);
-		string name = ilk.ayf;
+		string name = ilk.Expr;
 		Tuple<string, string> key = new Tuple<string, string>(scope, name);
 		// Duplicates are merged by scope and interlock name, and the first entry wins. Its
 		// position in the list and its scope work are kept, and a later duplicate only fills in
@@ -44,11 +44,11 @@ public static class IrSafetyInterlock
 			Tuple<IrWork, IrInterlockSpec> existing = acc[index];
 			IrWork existingWork = existing.Item1;
 			IrInterlockSpec existingSpec = existing.Item2;
-			if (existingSpec.ayh == null && ilk.ayh != null)
+			if (existingSpec.ReasonOpt == null && ilk.ReasonOpt != null)
 			{
 				// The spec is rebuilt rather than changed in place, so any other holder of the
 				// first spec still sees its null third field.
-				acc[index] = new Tuple<IrWork, IrInterlockSpec>(existingWork, new IrInterlockSpec(existingSpec.ayf, existingSpec.ayg, ilk.ayh));
+				acc[index] = new Tuple<IrWork, IrInterlockSpec>(existingWork, new IrInterlockSpec(existingSpec.Expr, existingSpec.SourceExpr, ilk.ReasonOpt));
 			}
 		}
 		else
@@ -64,13 +64,13 @@ public static class IrSafetyInterlock
 	{
 		// Outside ds2/v2, with an empty active set, or when caller and target share a system,
 		// every caller counts as reaching the target.
-		if (!isV2 || activeSet.IsEmpty || string.Equals(caller.azj, target.azj))
+		if (!isV2 || activeSet.IsEmpty || string.Equals(caller.SystemName, target.SystemName))
 		{
 			return true;
 		}
 		// A known relative role decides on its own: tags 0, 2 and 3 reach the target and every
 		// other tag blocks it, even when the caller is in the active set.
-		FSharpOption<RelativeSystemRole> role = MapModule.TryFind(caller.azj, ir.bbo);
+		FSharpOption<RelativeSystemRole> role = MapModule.TryFind(caller.SystemName, ir.SystemRoles);
 		if (role != null)
 		{
 			switch (role.Value.Tag)
@@ -83,21 +83,21 @@ public static class IrSafetyInterlock
 				return false;
 			}
 		}
-		if (SetModule.Contains(caller.azj, activeSet))
+		if (SetModule.Contains(caller.SystemName, activeSet))
 		{
 			return true;
 		}
 		// With no role and no active-set entry, only a passive-system caller is allowed through.
-		return caller.azl.Equals(SystemKind.PassiveSystem, LanguagePrimitives.GenericEqualityComparer);
+		return caller.SystemKind.Equals(SystemKind.PassiveSystem, LanguagePrimitives.GenericEqualityComparer);
 	}
 
 	internal static bool hasRangeInFlow(ControlProjectIr ir, string sysName, string flowName)
 	{
-		if (ListModule.Exists(new IrSafetyInterlock.RoundInSystemFlow(ir, sysName, flowName), ir.bce))
+		if (ListModule.Exists(new IrSafetyInterlock.RoundInSystemFlow(ir, sysName, flowName), ir.ApiRounds))
 		{
 			return true;
 		}
-		return ListModule.Exists(new IrSafetyInterlock.WorkHasRangeCall(ir, sysName, flowName), ir.bbq);
+		return ListModule.Exists(new IrSafetyInterlock.WorkHasRangeCall(ir, sysName, flowName), ir.Works);
 	}
 
 	/// <summary>
@@ -110,8 +110,8 @@ public static class IrSafetyInterlock
 	{
 		// flowIds holds only works with ew's azk and azm; targets outside this set are never
 		// enqueued.
-		FSharpSet<string> flowIds = new FSharpSet<string>(ListModule.Map(IrSafetyInterlock.WorkId.Instance, ListModule.Filter(new IrSafetyInterlock.SameSystemFlow(ew), ir.bbq)));
-		FSharpList<IrEdgeGroup> edges = ListModule.Filter(new IrSafetyInterlock.EdgeGroupInFlow(flowIds), ir.bbr);
+		FSharpSet<string> flowIds = new FSharpSet<string>(ListModule.Map(IrSafetyInterlock.WorkId.Instance, ListModule.Filter(new IrSafetyInterlock.SameSystemFlow(ew), ir.Works)));
+		FSharpList<IrEdgeGroup> edges = ListModule.Filter(new IrSafetyInterlock.EdgeGroupInFlow(flowIds), ir.Edges);
 		HashSet<string> forward = new HashSet<string>(StringComparer.Ordinal);
 		Queue<string> queue = new Queue<string>();
 		// The Add check also covers entryId being repeated later: a step already seen is never
@@ -130,11 +130,11 @@ public static class IrSafetyInterlock
 			for (FSharpList<IrEdgeGroup> edgeNode = edges; edgeNode.TailOrNull != null; edgeNode = edgeNode.TailOrNull)
 			{
 				IrEdgeGroup edge = edgeNode.HeadOrDefault;
-				if (!ListModule.Exists(new IrSafetyInterlock.SourceIs(current), edge.ban))
+				if (!ListModule.Exists(new IrSafetyInterlock.SourceIs(current), edge.Sources))
 				{
 					continue;
 				}
-				for (FSharpList<EndpointItem> targetNode = edge.bao; targetNode.TailOrNull != null; targetNode = targetNode.TailOrNull)
+				for (FSharpList<EndpointItem> targetNode = edge.Targets; targetNode.TailOrNull != null; targetNode = targetNode.TailOrNull)
 				{
 					EndpointItem targetEndpoint = targetNode.HeadOrDefault;
 					if (SetModule.Contains(targetEndpoint.Ref, flowIds) && forward.Add(targetEndpoint.Ref))
@@ -160,11 +160,11 @@ public static class IrSafetyInterlock
 			for (FSharpList<IrEdgeGroup> edgeNode = edges; edgeNode.TailOrNull != null; edgeNode = edgeNode.TailOrNull)
 			{
 				IrEdgeGroup edge = edgeNode.HeadOrDefault;
-				if (!ListModule.Exists(new IrSafetyInterlock.TargetIs(current), edge.bao))
+				if (!ListModule.Exists(new IrSafetyInterlock.TargetIs(current), edge.Targets))
 				{
 					continue;
 				}
-				for (FSharpList<EndpointItem> sourceNode = edge.ban; sourceNode.TailOrNull != null; sourceNode = sourceNode.TailOrNull)
+				for (FSharpList<EndpointItem> sourceNode = edge.Sources; sourceNode.TailOrNull != null; sourceNode = sourceNode.TailOrNull)
 				{
 					EndpointItem sourceEndpoint = sourceNode.HeadOrDefault;
 					if (SetModule.Contains(sourceEndpoint.Ref, flowIds) && backward.Add(sourceEndpoint.Ref))
@@ -177,10 +177,10 @@ public static class IrSafetyInterlock
 		for (FSharpList<IrEdgeGroup> edgeNode = edges; edgeNode.TailOrNull != null; edgeNode = edgeNode.TailOrNull)
 		{
 			IrEdgeGroup edge = edgeNode.HeadOrDefault;
-			for (FSharpList<EndpointItem> sourceNode = edge.ban; sourceNode.TailOrNull != null; sourceNode = sourceNode.TailOrNull)
+			for (FSharpList<EndpointItem> sourceNode = edge.Sources; sourceNode.TailOrNull != null; sourceNode = sourceNode.TailOrNull)
 			{
 				EndpointItem sourceEndpoint = sourceNode.HeadOrDefault;
-				for (FSharpList<EndpointItem> targetNode = edge.bao; targetNode.TailOrNull != null; targetNode = targetNode.TailOrNull)
+				for (FSharpList<EndpointItem> targetNode = edge.Targets; targetNode.TailOrNull != null; targetNode = targetNode.TailOrNull)
 				{
 					EndpointItem targetEndpoint = targetNode.HeadOrDefault;
 					// Both ends must be reachable forward from the entry and backward from the
@@ -209,7 +209,7 @@ public static class IrSafetyInterlock
 		{
 			IrWork observed = obsWork.Value;
 			IrWork entry = entryWork.Value;
-			if (string.Equals(entry.azk, observed.azk) && string.Equals(entry.azm, observed.azm))
+			if (string.Equals(entry.SystemInstanceId, observed.SystemInstanceId) && string.Equals(entry.FlowName, observed.FlowName))
 			{
 				IrSafetyInterlock.collectRangeInteriorPairs(ir, pairs, entryId, obsId, entry, null);
 			}
@@ -221,26 +221,26 @@ public static class IrSafetyInterlock
 		// Visited is keyed by work id across both the caller walk and the predecessor walk, so
 		// each work is expanded at most once; this stops cycles in calls or edges from recursing
 		// forever and makes the result depend on walk order.
-		if (!visited.Add(target.azg))
+		if (!visited.Add(target.Id))
 		{
 			return;
 		}
-		for (FSharpList<IrWork> workNode = ir.bbq; workNode.TailOrNull != null; workNode = workNode.TailOrNull)
+		for (FSharpList<IrWork> workNode = ir.Works; workNode.TailOrNull != null; workNode = workNode.TailOrNull)
 		{
 			IrWork caller = workNode.HeadOrDefault;
 			if (callerReaches(ir, isV2, activeSet, caller, target))
 			{
-				for (FSharpList<IrCallSpec> callNode = caller.bab; callNode.TailOrNull != null; callNode = callNode.TailOrNull)
+				for (FSharpList<IrCallSpec> callNode = caller.CallBindings; callNode.TailOrNull != null; callNode = callNode.TailOrNull)
 				{
 					IrCallSpec call = callNode.HeadOrDefault;
 					// A call matches the target when it names the target by its id or by its other
 					// name, or when it names the target's system and matches its third name field;
 					// any other call is skipped.
-					if (!(string.Equals(target.azg, call.aym) || string.Equals(target.azh, call.aym)) && (!string.Equals(target.azj, call.ayn) || !string.Equals(target.aze, call.aym)))
+					if (!(string.Equals(target.Id, call.TargetWorkId) || string.Equals(target.QualifiedId, call.TargetWorkId)) && (!string.Equals(target.SystemName, call.TargetSystemName) || !string.Equals(target.SourceName, call.TargetWorkId)))
 					{
 						continue;
 					}
-					for (FSharpList<IrInterlockSpec> interlockNode = call.ayx; interlockNode.TailOrNull != null; interlockNode = interlockNode.TailOrNull)
+					for (FSharpList<IrInterlockSpec> interlockNode = call.Interlocks; interlockNode.TailOrNull != null; interlockNode = interlockNode.TailOrNull)
 					{
 						IrInterlockSpec interlock = interlockNode.HeadOrDefault;
 						IrSafetyInterlock.addInterlock(acc, seen, caller, interlock);
@@ -251,25 +251,25 @@ public static class IrSafetyInterlock
 		}
 		// A passive target only follows incoming edges whose (source, target) pair lies inside
 		// some range, and only to passive predecessors in the same azk and flow.
-		if (target.azl.Equals(SystemKind.PassiveSystem, LanguagePrimitives.GenericEqualityComparer))
+		if (target.SystemKind.Equals(SystemKind.PassiveSystem, LanguagePrimitives.GenericEqualityComparer))
 		{
-			for (FSharpList<IrEdgeGroup> edgeNode = ir.bbr; edgeNode.TailOrNull != null; edgeNode = edgeNode.TailOrNull)
+			for (FSharpList<IrEdgeGroup> edgeNode = ir.Edges; edgeNode.TailOrNull != null; edgeNode = edgeNode.TailOrNull)
 			{
 				IrEdgeGroup edge = edgeNode.HeadOrDefault;
-				if (edge.bak || edge.bal || !ListModule.Exists(new IrSafetyInterlock.PassiveTargetEndpoint(target), edge.bao))
+				if (edge.IsReset || edge.IsExplicitReset || !ListModule.Exists(new IrSafetyInterlock.PassiveTargetEndpoint(target), edge.Targets))
 				{
 					continue;
 				}
-				for (FSharpList<EndpointItem> sourceNode = edge.ban; sourceNode.TailOrNull != null; sourceNode = sourceNode.TailOrNull)
+				for (FSharpList<EndpointItem> sourceNode = edge.Sources; sourceNode.TailOrNull != null; sourceNode = sourceNode.TailOrNull)
 				{
 					EndpointItem source = sourceNode.HeadOrDefault;
 					// The pair is written as (source id, target id), the same order
 					// collectRangeInteriorPairs stores it in.
-					if (!rangeInteriorPredPairs.Contains(new Tuple<string, string>(source.Ref, target.azg)))
+					if (!rangeInteriorPredPairs.Contains(new Tuple<string, string>(source.Ref, target.Id)))
 					{
 						continue;
 					}
-					FSharpOption<IrWork> predecessor = ListModule.TryFind(new IrSafetyInterlock.PassivePredecessor(target, source), ir.bbq);
+					FSharpOption<IrWork> predecessor = ListModule.TryFind(new IrSafetyInterlock.PassivePredecessor(target, source), ir.Works);
 					if (predecessor != null)
 					{
 						IrSafetyInterlock.collectInterlocks(ir, acc, seen, isV2, activeSet, rangeInteriorPredPairs, visited, predecessor.Value);
@@ -281,23 +281,23 @@ public static class IrSafetyInterlock
 		{
 			// An active target only walks its predecessors when its system and flow contain at
 			// least one range, either an API round or a call with a distinct observed step.
-			if (!IrSafetyInterlock.hasRangeInFlow(ir, target.azj, target.azm))
+			if (!IrSafetyInterlock.hasRangeInFlow(ir, target.SystemName, target.FlowName))
 			{
 				return;
 			}
-			for (FSharpList<IrEdgeGroup> edgeNode = ir.bbr; edgeNode.TailOrNull != null; edgeNode = edgeNode.TailOrNull)
+			for (FSharpList<IrEdgeGroup> edgeNode = ir.Edges; edgeNode.TailOrNull != null; edgeNode = edgeNode.TailOrNull)
 			{
 				IrEdgeGroup edge = edgeNode.HeadOrDefault;
-				if (edge.bak || edge.bal || !ListModule.Exists(new IrSafetyInterlock.ActiveTargetEndpoint(target), edge.bao))
+				if (edge.IsReset || edge.IsExplicitReset || !ListModule.Exists(new IrSafetyInterlock.ActiveTargetEndpoint(target), edge.Targets))
 				{
 					continue;
 				}
-				for (FSharpList<EndpointItem> sourceNode = edge.ban; sourceNode.TailOrNull != null; sourceNode = sourceNode.TailOrNull)
+				for (FSharpList<EndpointItem> sourceNode = edge.Sources; sourceNode.TailOrNull != null; sourceNode = sourceNode.TailOrNull)
 				{
 					EndpointItem source = sourceNode.HeadOrDefault;
 					// Active predecessors need no range check, only the same azk and flow and the
 					// active system kind.
-					FSharpOption<IrWork> predecessor = ListModule.TryFind(new IrSafetyInterlock.ActivePredecessor(target, source), ir.bbq);
+					FSharpOption<IrWork> predecessor = ListModule.TryFind(new IrSafetyInterlock.ActivePredecessor(target, source), ir.Works);
 					if (predecessor != null)
 					{
 						IrSafetyInterlock.collectInterlocks(ir, acc, seen, isV2, activeSet, rangeInteriorPredPairs, visited, predecessor.Value);
@@ -312,38 +312,38 @@ public static class IrSafetyInterlock
 	{
 		List<Tuple<IrWork, IrInterlockSpec>> acc = new List<Tuple<IrWork, IrInterlockSpec>>();
 		Dictionary<Tuple<string, string>, int> seen = new Dictionary<Tuple<string, string>, int>();
-		for (FSharpList<IrInterlockSpec> interlockNode = w.azy; interlockNode.TailOrNull != null; interlockNode = interlockNode.TailOrNull)
+		for (FSharpList<IrInterlockSpec> interlockNode = w.Interlocks; interlockNode.TailOrNull != null; interlockNode = interlockNode.TailOrNull)
 		{
 			IrInterlockSpec interlock = interlockNode.HeadOrDefault;
 			IrSafetyInterlock.addInterlock(acc, seen, w, interlock);
 		}
 		// The version string is compared exactly; any other value turns off the caller-role filter
 		// in callerReaches.
-		bool isV2 = string.Equals(ir.bbk, "ds2/v2");
-		FSharpSet<string> activeSet = new FSharpSet<string>(ir.bbn);
+		bool isV2 = string.Equals(ir.LanguageVersion, "ds2/v2");
+		FSharpSet<string> activeSet = new FSharpSet<string>(ir.ActiveSystems);
 		HashSet<Tuple<string, string>> rangeInteriorPredPairs = new HashSet<Tuple<string, string>>();
 		// MapModule.OfList keeps the last work when ids repeat.
-		FSharpMap<string, IrWork> workById = MapModule.OfList(ListModule.Map(IrSafetyInterlock.WorkByIdPair.Instance, ir.bbq));
-		for (FSharpList<IrApiRound> roundNode = ir.bce; roundNode.TailOrNull != null; roundNode = roundNode.TailOrNull)
+		FSharpMap<string, IrWork> workById = MapModule.OfList(ListModule.Map(IrSafetyInterlock.WorkByIdPair.Instance, ir.Works));
+		for (FSharpList<IrApiRound> roundNode = ir.ApiRounds; roundNode.TailOrNull != null; roundNode = roundNode.TailOrNull)
 		{
 			IrApiRound round = roundNode.HeadOrDefault;
-			IrSafetyInterlock.addRangeInteriorPairs(ir, rangeInteriorPredPairs, workById, round.bbf, round.bbg);
+			IrSafetyInterlock.addRangeInteriorPairs(ir, rangeInteriorPredPairs, workById, round.CommandWorkId, round.ObserveWorkId);
 		}
 		// Calls whose observed step differs from their target define ranges too, in addition to
 		// the API rounds above.
-		for (FSharpList<IrWork> workNode = ir.bbq; workNode.TailOrNull != null; workNode = workNode.TailOrNull)
+		for (FSharpList<IrWork> workNode = ir.Works; workNode.TailOrNull != null; workNode = workNode.TailOrNull)
 		{
 			IrWork work = workNode.HeadOrDefault;
-			for (FSharpList<IrCallSpec> callNode = work.bab; callNode.TailOrNull != null; callNode = callNode.TailOrNull)
+			for (FSharpList<IrCallSpec> callNode = work.CallBindings; callNode.TailOrNull != null; callNode = callNode.TailOrNull)
 			{
 				IrCallSpec call = callNode.HeadOrDefault;
-				FSharpOption<string> observed = call.ayq;
+				FSharpOption<string> observed = call.ObserveWorkIdOpt;
 				if (observed != null)
 				{
-					if (!string.Equals(observed.Value, call.aym))
+					if (!string.Equals(observed.Value, call.TargetWorkId))
 					{
 						string obsId = observed.Value;
-						IrSafetyInterlock.addRangeInteriorPairs(ir, rangeInteriorPredPairs, workById, call.aym, obsId);
+						IrSafetyInterlock.addRangeInteriorPairs(ir, rangeInteriorPredPairs, workById, call.TargetWorkId, obsId);
 					}
 				}
 			}
@@ -371,9 +371,9 @@ public static class IrSafetyInterlock
 
 		public override bool Invoke(IrWork rw)
 		{
-			if (string.Equals(rw.azg, r.bbf))
+			if (string.Equals(rw.Id, r.CommandWorkId))
 			{
-				return string.Equals(rw.azm, flowName);
+				return string.Equals(rw.FlowName, flowName);
 			}
 			return false;
 		}
@@ -399,9 +399,9 @@ public static class IrSafetyInterlock
 		public override bool Invoke(IrApiRound r)
 		{
 			// A round whose entry equals its observed step does not count as a range.
-			if (string.Equals(r.bbe, sysName) && !string.Equals(r.bbf, r.bbg))
+			if (string.Equals(r.SystemName, sysName) && !string.Equals(r.CommandWorkId, r.ObserveWorkId))
 			{
-				return ListModule.Exists(new IrSafetyInterlock.RoundEntryInFlow(flowName, r), ir.bbq);
+				return ListModule.Exists(new IrSafetyInterlock.RoundEntryInFlow(flowName, r), ir.Works);
 			}
 			return false;
 		}
@@ -423,9 +423,9 @@ public static class IrSafetyInterlock
 
 		public override bool Invoke(IrWork rw)
 		{
-			if (string.Equals(rw.azg, cb.aym))
+			if (string.Equals(rw.Id, cb.TargetWorkId))
 			{
-				return string.Equals(rw.azm, flowName);
+				return string.Equals(rw.FlowName, flowName);
 			}
 			return false;
 		}
@@ -450,12 +450,12 @@ public static class IrSafetyInterlock
 
 		public override bool Invoke(IrCallSpec cb)
 		{
-			if (string.Equals(cb.ayn, sysName))
+			if (string.Equals(cb.TargetSystemName, sysName))
 			{
-				FSharpOption<string> observed = cb.ayq;
-				if (observed != null && !string.Equals(observed.Value, cb.aym))
+				FSharpOption<string> observed = cb.ObserveWorkIdOpt;
+				if (observed != null && !string.Equals(observed.Value, cb.TargetWorkId))
 				{
-					return ListModule.Exists(new IrSafetyInterlock.CallTargetInFlow(flowName, cb), ir.bbq);
+					return ListModule.Exists(new IrSafetyInterlock.CallTargetInFlow(flowName, cb), ir.Works);
 				}
 			}
 			return false;
@@ -481,7 +481,7 @@ public static class IrSafetyInterlock
 
 		public override bool Invoke(IrWork cw)
 		{
-			return ListModule.Exists(new IrSafetyInterlock.CallRangeInSystemFlow(ir, sysName, flowName), cw.bab);
+			return ListModule.Exists(new IrSafetyInterlock.CallRangeInSystemFlow(ir, sysName, flowName), cw.CallBindings);
 		}
 	}
 
@@ -497,7 +497,7 @@ public static class IrSafetyInterlock
 
 		public override Tuple<string, IrWork> Invoke(IrWork x)
 		{
-			return new Tuple<string, IrWork>(x.azg, x);
+			return new Tuple<string, IrWork>(x.Id, x);
 		}
 
 		static WorkByIdPair()
@@ -518,7 +518,7 @@ public static class IrSafetyInterlock
 
 		public override string Invoke(IrWork x)
 		{
-			return x.azg;
+			return x.Id;
 		}
 
 		static WorkId()
@@ -540,9 +540,9 @@ public static class IrSafetyInterlock
 
 		public override bool Invoke(IrWork x)
 		{
-			if (string.Equals(x.azk, ew.azk))
+			if (string.Equals(x.SystemInstanceId, ew.SystemInstanceId))
 			{
-				return string.Equals(x.azm, ew.azm);
+				return string.Equals(x.FlowName, ew.FlowName);
 			}
 			return false;
 		}
@@ -580,9 +580,9 @@ public static class IrSafetyInterlock
 		{
 			// Edges with any of the three flags set are left out of the range search. Only the
 			// first two are checked in collectInterlocks.
-			if (!ed.bak && !ed.bal && !ed.bam)
+			if (!ed.IsReset && !ed.IsExplicitReset && !ed.IsSelfCycle)
 			{
-				return ListModule.Exists(new IrSafetyInterlock.EndpointInFlow(flowIds), ed.ban);
+				return ListModule.Exists(new IrSafetyInterlock.EndpointInFlow(flowIds), ed.Sources);
 			}
 			return false;
 		}
@@ -635,7 +635,7 @@ public static class IrSafetyInterlock
 
 		public override bool Invoke(EndpointItem t)
 		{
-			return string.Equals(t.Ref, target.azg);
+			return string.Equals(t.Ref, target.Id);
 		}
 	}
 
@@ -655,9 +655,9 @@ public static class IrSafetyInterlock
 
 		public override bool Invoke(IrWork pw)
 		{
-			if (string.Equals(pw.azg, src.Ref) && string.Equals(pw.azk, target.azk) && string.Equals(pw.azm, target.azm))
+			if (string.Equals(pw.Id, src.Ref) && string.Equals(pw.SystemInstanceId, target.SystemInstanceId) && string.Equals(pw.FlowName, target.FlowName))
 			{
-				return pw.azl.Equals(SystemKind.PassiveSystem, LanguagePrimitives.GenericEqualityComparer);
+				return pw.SystemKind.Equals(SystemKind.PassiveSystem, LanguagePrimitives.GenericEqualityComparer);
 			}
 			return false;
 		}
@@ -676,7 +676,7 @@ public static class IrSafetyInterlock
 
 		public override bool Invoke(EndpointItem t)
 		{
-			return string.Equals(t.Ref, target.azg);
+			return string.Equals(t.Ref, target.Id);
 		}
 	}
 
@@ -696,9 +696,9 @@ public static class IrSafetyInterlock
 
 		public override bool Invoke(IrWork pw)
 		{
-			if (string.Equals(pw.azg, src.Ref) && string.Equals(pw.azk, target.azk) && string.Equals(pw.azm, target.azm))
+			if (string.Equals(pw.Id, src.Ref) && string.Equals(pw.SystemInstanceId, target.SystemInstanceId) && string.Equals(pw.FlowName, target.FlowName))
 			{
-				return pw.azl.Equals(SystemKind.ActiveSystem, LanguagePrimitives.GenericEqualityComparer);
+				return pw.SystemKind.Equals(SystemKind.ActiveSystem, LanguagePrimitives.GenericEqualityComparer);
 			}
 			return false;
 		}
@@ -747,7 +747,7 @@ public static class IrSafetyInterlock
 
 		public override string Invoke(IrInterlockSpec i)
 		{
-			return i.ayf;
+			return i.Expr;
 		}
 
 		static InterlockName()

@@ -67,7 +67,7 @@ namespace Melronor.Ir {
           throw new InvalidOperationException(str);
         }
 
-        if (!(ListModule.Exists<IrProductSchema>(new SilsIrCompiler.ee(binding), ir.bbw)))
+        if (!(ListModule.Exists<IrProductSchema>(new SilsIrCompiler.ee(binding), ir.Products)))
         {
           str = "SILS_EPRODUCTION" + ": " + "Unknown logical product type";
           throw new InvalidOperationException(str);
@@ -81,7 +81,7 @@ namespace Melronor.Ir {
         }
 
         // Product admission cannot reuse the service entry Work.
-        if (string.Equals(binding.bwc, entry.azg))
+        if (string.Equals(binding.bwc, entry.Id))
         {
           str = "SILS_EPRODUCTION" + ": " + "Service entry and product admission entry must differ";
           throw new InvalidOperationException(str);
@@ -93,7 +93,7 @@ namespace Melronor.Ir {
         // The admission Entry has to be a plain logical Work: the azp flag is false, azv, azx and
         // azw are all absent, azy is empty, its work plan has no bvb or bvc entries, and it is not
         // the entry reference. Any one of these sends control to the final else branch.
-        if (!(entryWork.azp) && (entryWork.azv == null) && (entryWork.azx == null) && (entryWork.azy.TailOrNull == null) && (entryWork.azw == null) && (workPlans[entryWork.azg].bvb.TailOrNull == null) && (workPlans[entryWork.azg].bvc.TailOrNull == null) && (!(string.Equals(entryWork.azg, entryReference))))
+        if (!(entryWork.InitialFinished) && (entryWork.WhenExpr == null) && (entryWork.WhileExpr == null) && (entryWork.Interlocks.TailOrNull == null) && (entryWork.SkipWhenExpr == null) && (workPlans[entryWork.Id].Inputs.TailOrNull == null) && (workPlans[entryWork.Id].Outputs.TailOrNull == null) && (!(string.Equals(entryWork.Id, entryReference))))
         {
           if (ListModule.Exists<IrEdgeGroup>(new SilsIrCompiler.eg(entryWork), edges))
           {
@@ -101,7 +101,7 @@ namespace Melronor.Ir {
             throw new InvalidOperationException(str);
           }
 
-          if ((ListModule.Exists<IrMutex>(new SilsIrCompiler.eh(entryWork), ir.bbs)) || (ListModule.Exists<IrZoneMutex>(new SilsIrCompiler.ei(entryWork), ir.bbt)))
+          if ((ListModule.Exists<IrMutex>(new SilsIrCompiler.eh(entryWork), ir.Mutexes)) || (ListModule.Exists<IrZoneMutex>(new SilsIrCompiler.ei(entryWork), ir.ZoneMutexes)))
           {
             str = "SILS_EPRODUCTION" + ": " + "Admission Entry cannot have unvalidated resource arbitration";
             throw new InvalidOperationException(str);
@@ -135,13 +135,13 @@ namespace Melronor.Ir {
 
           FSharpList<PlantConveyor> lanes;
           FSharpOption<FSharpList<PlantConveyor>> option3;
-          FSharpOption<PlantFeatures> option4 = inst.bqo;
+          FSharpOption<PlantFeatures> option4 = inst.Features;
           FSharpOption<FSharpList<PlantConveyor>> option5;
           if (option4 != null)
           {
             FSharpOption<PlantFeatures> optionFeatures = option4;
             PlantFeatures features = optionFeatures.Value;
-            option5 = FSharpOption<FSharpList<PlantConveyor>>.Some(features.bqa);
+            option5 = FSharpOption<FSharpList<PlantConveyor>>.Some(features.Conveyors);
           }
  else
           {
@@ -167,18 +167,18 @@ namespace Melronor.Ir {
           // feed nothing. Its own ID must also equal the release ID in the binding.
           global::Melronor.Ir.PlantConveyor stagingLane = SilsIrCompiler.cad(lanes, binding.bwe);
           global::Melronor.Ir.PlantConveyor processLane = SilsIrCompiler.cad(lanes, binding.bwf);
-          FSharpOption<string> option6 = stagingLane.boi;
-          string str2 = processLane.boe;
+          FSharpOption<string> option6 = stagingLane.NextConveyor;
+          string str2 = processLane.Id;
           FSharpOption<string> option7 = FSharpOption<string>.Some(str2);
           // The F# option is compared structurally, so a staging lane with no next lane (None)
           // fails this check.
-          if (!(LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<FSharpOption<string>>(option6, option7)) || (processLane.boi != null) || (!(string.Equals(binding.bwg, processLane.boe))))
+          if (!(LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<FSharpOption<string>>(option6, option7)) || (processLane.NextConveyor != null) || (!(string.Equals(binding.bwg, processLane.Id))))
           {
             str = "SILS_EPRODUCTION" + ": " + "Initial scope is staging -> one process conveyor -> physical release";
             throw new InvalidOperationException(str);
           }
 
-          if (!(ListModule.Exists<PlantInitialProduct>(new SilsIrCompiler.er(binding), stagingLane.boo)))
+          if (!(ListModule.Exists<PlantInitialProduct>(new SilsIrCompiler.er(binding), stagingLane.Products)))
           {
             str = "SILS_EPRODUCTION" + ": " + "Every declared product must start outside the production boundary in staging";
             throw new InvalidOperationException(str);
@@ -190,7 +190,7 @@ namespace Melronor.Ir {
           while (xs35 != null)
           {
             answers3 = answers.HeadOrDefault;
-            if (!(ListModule.Exists<PlantPhotoeye>(new SilsIrCompiler.es(answers3), processLane.bop)))
+            if (!(ListModule.Exists<PlantPhotoeye>(new SilsIrCompiler.es(answers3), processLane.Photoeyes)))
             {
               str = "SILS_EPRODUCTION" + ": " + "Exact entry/exit photoeye ID on process conveyor required";
               throw new InvalidOperationException(str);
@@ -202,10 +202,10 @@ namespace Melronor.Ir {
 
           // Find cannot miss here, because the loop above has already required the photoeyes to
           // exist. The exit eye must sit at the lane's end position, within 1e-9.
-          global::Melronor.Ir.PlantPhotoeye exitPhotoeye = ListModule.Find<global::Melronor.Ir.PlantPhotoeye>(new SilsIrCompiler.et(binding), processLane.bop);
+          global::Melronor.Ir.PlantPhotoeye exitPhotoeye = ListModule.Find<global::Melronor.Ir.PlantPhotoeye>(new SilsIrCompiler.et(binding), processLane.Photoeyes);
           // This is an absolute tolerance. For example, an exit eye at 4.0 on a lane whose value
           // is 4.0000000005 passes, while one at 3.99 fails.
-          if (Math.Abs(exitPhotoeye.bny - processLane.boh) > 1e-09)
+          if (Math.Abs(exitPhotoeye.Position - processLane.Length) > 1e-09)
           {
             str = "SILS_EPRODUCTION" + ": " + "Full-release qualification requires a declared end-of-process photoeye";
             throw new InvalidOperationException(str);
@@ -213,7 +213,7 @@ namespace Melronor.Ir {
           // Every initial product on the staging and process lanes must be bound, and every bound
           // ID must be physically present. Set equality means that extra or missing IDs on either
           // side are rejected.
-          answers = ListModule.Map<PlantInitialProduct, string>(SilsIrCompiler.eu.cct, Operators.op_Append<PlantInitialProduct>(stagingLane.boo, processLane.boo));
+          answers = ListModule.Map<PlantInitialProduct, string>(SilsIrCompiler.eu.cct, Operators.op_Append<PlantInitialProduct>(stagingLane.Products, processLane.Products));
           FSharpSet<string> physicalIds = new FSharpSet<string>(answers);
           answers = ListModule.Map<SilsProductionBinding, string>(SilsIrCompiler.ev.ccu, bindings);
           FSharpSet<string> boundIds = new FSharpSet<string>(answers);
@@ -249,18 +249,18 @@ namespace Melronor.Ir {
       {
         // The check runs before the handoff test, so the handoff Work itself must also be Active,
         // have azp false, and have no azw.
-        if (!(active.Contains(current)) || byId[current].azp || (byId[current].azw != null))
+        if (!(active.Contains(current)) || byId[current].InitialFinished || (byId[current].SkipWhenExpr != null))
         {
           str = "Component prep route Work invalid: " + current;
           str2 = "SILS_EASSEMBLY" + ": " + str;
           throw new InvalidOperationException(str2);
         }
-        if (string.Equals(current, c.bwv))
+        if (string.Equals(current, c.HandoffWorkId))
           return seen.Add(current);
         // A revisit means the route loops back before reaching the handoff.
         if (SetModule.Contains<string>(current, seen))
         {
-          str = "Cyclic component prep route: " + c.bwn;
+          str = "Cyclic component prep route: " + c.Id;
           str2 = "SILS_EASSEMBLY" + ": " + str;
           throw new InvalidOperationException(str2);
         }
@@ -273,9 +273,9 @@ namespace Melronor.Ir {
           break;
         var group = xs35.HeadOrDefault;
         bool answers;
-        if (group.ban.Length == 1)
+        if (group.Sources.Length == 1)
         {
-          answers = (group.bao.Length == 1);
+          answers = (group.Targets.Length == 1);
         }
         else
         {
@@ -285,11 +285,11 @@ namespace Melronor.Ir {
         if (!(answers))
           break;
         seen = seen.Add(current);
-        current = group.bao.Head.Ref;
+        current = group.Targets.Head.Ref;
         continue;
       }
 
-      str = "Component prep must follow a single linear path to handoff: " + c.bwn;
+      str = "Component prep must follow a single linear path to handoff: " + c.Id;
       str2 = "SILS_EASSEMBLY" + ": " + str;
       throw new InvalidOperationException(str2);
     }
@@ -323,45 +323,45 @@ namespace Melronor.Ir {
       string str;
       // Twelve identity fields are tested together with the root. The root must be greater than
       // zero.
-      if (ListModule.Exists<string>(SilsIrCompiler.fl.cdi, FSharpList<string>.Cons(c.bwn, FSharpList<string>.Cons(c.bwo, FSharpList<string>.Cons(c.bwp, FSharpList<string>.Cons(c.bwq, FSharpList<string>.Cons(c.bwr, FSharpList<string>.Cons(c.bws, FSharpList<string>.Cons(c.bwu, FSharpList<string>.Cons(c.bwv, FSharpList<string>.Cons(c.bww, FSharpList<string>.Cons(c.bwx, FSharpList<string>.Cons(c.bwy, FSharpList<string>.Cons(c.bwz, FSharpList<string>.Empty))))))))))))) || (c.bwt <= 0))
+      if (ListModule.Exists<string>(SilsIrCompiler.fl.cdi, FSharpList<string>.Cons(c.Id, FSharpList<string>.Cons(c.InstanceId, FSharpList<string>.Cons(c.PhysicalProductId, FSharpList<string>.Cons(c.ProductType, FSharpList<string>.Cons(c.Role, FSharpList<string>.Cons(c.LotId, FSharpList<string>.Cons(c.EntryWorkId, FSharpList<string>.Cons(c.HandoffWorkId, FSharpList<string>.Cons(c.StagingConveyorId, FSharpList<string>.Cons(c.InfeedConveyorId, FSharpList<string>.Cons(c.EntrySensorId, FSharpList<string>.Cons(c.HandoffSensorId, FSharpList<string>.Empty))))))))))))) || (c.RootId <= 0))
       {
         str = "SILS_EASSEMBLY" + ": " + "Explicit positive component root and identities required";
         throw new InvalidOperationException(str);
       }
 
       string str2;
-      if (!(ListModule.Exists<global::Melronor.Ir.IrProductSchema>(new SilsIrCompiler.fm(c), ir.bbw)))
+      if (!(ListModule.Exists<global::Melronor.Ir.IrProductSchema>(new SilsIrCompiler.fm(c), ir.Products)))
       {
-        str = "Unknown component productType: " + c.bwq;
+        str = "Unknown component productType: " + c.ProductType;
         str2 = "SILS_EASSEMBLY" + ": " + str;
         throw new InvalidOperationException(str2);
       }
 
-      if (!(active.Contains(c.bwu)) || !(active.Contains(c.bwv)) || string.Equals(c.bwu, entry.azg))
+      if (!(active.Contains(c.EntryWorkId)) || !(active.Contains(c.HandoffWorkId)) || string.Equals(c.EntryWorkId, entry.Id))
       {
-        str = "Component Entry/Handoff Works must be in Active scope and distinct from service entry: " + c.bwn;
+        str = "Component Entry/Handoff Works must be in Active scope and distinct from service entry: " + c.Id;
         str2 = "SILS_EASSEMBLY" + ": " + str;
         throw new InvalidOperationException(str2);
       }
-      global::Melronor.Ir.IrWork uinitEntry = byId[c.bwu];
+      global::Melronor.Ir.IrWork uinitEntry = byId[c.EntryWorkId];
       // The component Entry has a looser set of rules than production admission. Only azp, azv,
       // azw and the entry reference are checked here.
-      if (uinitEntry.azp || (uinitEntry.azv != null) || (uinitEntry.azw != null) || string.Equals(uinitEntry.azg, entryReference))
+      if (uinitEntry.InitialFinished || (uinitEntry.WhenExpr != null) || (uinitEntry.SkipWhenExpr != null) || string.Equals(uinitEntry.Id, entryReference))
       {
-        str = "Component Entry must be an unguarded token-free logical Work: " + c.bwu;
+        str = "Component Entry must be an unguarded token-free logical Work: " + c.EntryWorkId;
         str2 = "SILS_EASSEMBLY" + ": " + str;
         throw new InvalidOperationException(str2);
       }
 
       if (ListModule.Exists<IrEdgeGroup>(new SilsIrCompiler.fo(uinitEntry), edges))
       {
-        str = "Component Entry admission must be the only causal start writer: " + c.bwu;
+        str = "Component Entry admission must be the only causal start writer: " + c.EntryWorkId;
         str2 = "SILS_EASSEMBLY" + ": " + str;
         throw new InvalidOperationException(str2);
       }
       // The route is walked before the plant lookup, so route errors are reported ahead of
       // physical-layout errors.
-      FSharpSet<string> seen = SilsIrCompiler.caf(active, byId, transferEdges, c, SetModule.Empty<string>(), c.bwu);
+      FSharpSet<string> seen = SilsIrCompiler.caf(active, byId, transferEdges, c, SetModule.Empty<string>(), c.EntryWorkId);
       global::Melronor.Ir.PlantProgram inst;
       FSharpOption<global::Melronor.Ir.PlantProgram> option = ListModule.TryFind<global::Melronor.Ir.PlantProgram>(new SilsIrCompiler.fr(c), plants);
       if (option != null)
@@ -371,20 +371,20 @@ namespace Melronor.Ir {
       }
  else
       {
-        str = "Unknown component Plant instance: " + c.bwo;
+        str = "Unknown component Plant instance: " + c.InstanceId;
         str2 = "SILS_EASSEMBLY" + ": " + str;
         throw new InvalidOperationException(str2);
       }
 
       FSharpList<global::Melronor.Ir.PlantConveyor> lanes;
       FSharpOption<FSharpList<global::Melronor.Ir.PlantConveyor>> option2;
-      FSharpOption<PlantFeatures> option3 = inst.bqo;
+      FSharpOption<PlantFeatures> option3 = inst.Features;
       FSharpOption<FSharpList<global::Melronor.Ir.PlantConveyor>> option4;
       if (option3 != null)
       {
         FSharpOption<PlantFeatures> optionFeatures = option3;
         PlantFeatures features = optionFeatures.Value;
-        option4 = FSharpOption<FSharpList<global::Melronor.Ir.PlantConveyor>>.Some(features.bqa);
+        option4 = FSharpOption<FSharpList<global::Melronor.Ir.PlantConveyor>>.Some(features.Conveyors);
       }
  else
       {
@@ -406,17 +406,17 @@ namespace Melronor.Ir {
       }
 
       lanes = answers;
-      global::Melronor.Ir.PlantConveyor stagingLane = SilsIrCompiler.cag(lanes, c.bww);
-      global::Melronor.Ir.PlantConveyor infeedLane = SilsIrCompiler.cag(lanes, c.bwx);
+      global::Melronor.Ir.PlantConveyor stagingLane = SilsIrCompiler.cag(lanes, c.StagingConveyorId);
+      global::Melronor.Ir.PlantConveyor infeedLane = SilsIrCompiler.cag(lanes, c.InfeedConveyorId);
       // Staging and infeed must be different lanes. Staging must point to infeed, and infeed must
       // point to nothing.
-      if (string.Equals(stagingLane.boe, infeedLane.boe) || (!(LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<FSharpOption<string>>(stagingLane.boi, FSharpOption<string>.Some(infeedLane.boe)))) || (infeedLane.boi != null))
+      if (string.Equals(stagingLane.Id, infeedLane.Id) || (!(LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<FSharpOption<string>>(stagingLane.NextConveyor, FSharpOption<string>.Some(infeedLane.Id)))) || (infeedLane.NextConveyor != null))
       {
-        str = "Component transport must be staging -> infeed -> pick release: " + c.bwn;
+        str = "Component transport must be staging -> infeed -> pick release: " + c.Id;
         str2 = "SILS_EASSEMBLY" + ": " + str;
         throw new InvalidOperationException(str2);
       }
-      FSharpOption<global::Melronor.Ir.PlantInitialProduct> option5 = ListModule.TryFind<global::Melronor.Ir.PlantInitialProduct>(new SilsIrCompiler.ft(c), stagingLane.boo);
+      FSharpOption<global::Melronor.Ir.PlantInitialProduct> option5 = ListModule.TryFind<global::Melronor.Ir.PlantInitialProduct>(new SilsIrCompiler.ft(c), stagingLane.Products);
       global::Melronor.Ir.PlantInitialProduct body;
       if (option5 != null)
       {
@@ -425,11 +425,11 @@ namespace Melronor.Ir {
       }
  else
       {
-        str = "Component physical body must start in staging: " + c.bwp;
+        str = "Component physical body must start in staging: " + c.PhysicalProductId;
         str2 = "SILS_EASSEMBLY" + ": " + str;
         throw new InvalidOperationException(str2);
       }
-      FSharpOption<global::Melronor.Ir.PlantPhotoeye> option6 = ListModule.TryFind<global::Melronor.Ir.PlantPhotoeye>(new SilsIrCompiler.fu(c), infeedLane.bop);
+      FSharpOption<global::Melronor.Ir.PlantPhotoeye> option6 = ListModule.TryFind<global::Melronor.Ir.PlantPhotoeye>(new SilsIrCompiler.fu(c), infeedLane.Photoeyes);
       global::Melronor.Ir.PlantPhotoeye entrySensor;
       if (option6 != null)
       {
@@ -438,12 +438,12 @@ namespace Melronor.Ir {
       }
  else
       {
-        str = "Unknown component entrySensorId: " + c.bwy;
+        str = "Unknown component entrySensorId: " + c.EntrySensorId;
         str2 = "SILS_EASSEMBLY" + ": " + str;
         throw new InvalidOperationException(str2);
       }
 
-      option6 = ListModule.TryFind<global::Melronor.Ir.PlantPhotoeye>(new SilsIrCompiler.fv(c), infeedLane.bop);
+      option6 = ListModule.TryFind<global::Melronor.Ir.PlantPhotoeye>(new SilsIrCompiler.fv(c), infeedLane.Photoeyes);
       global::Melronor.Ir.PlantPhotoeye handoffSensor;
       if (option6 != null)
       {
@@ -452,7 +452,7 @@ namespace Melronor.Ir {
       }
  else
       {
-        str = "Unknown component handoffSensorId: " + c.bwz;
+        str = "Unknown component handoffSensorId: " + c.HandoffSensorId;
         str2 = "SILS_EASSEMBLY" + ": " + str;
         throw new InvalidOperationException(str2);
       }
@@ -460,9 +460,9 @@ namespace Melronor.Ir {
       // The entry sensor must lie strictly between 0 and the body's boc value. For example, with
       // boc = 0.5, a position of 0.2 passes, while 0 or 0.5 fails. The handoff sensor must sit at
       // the infeed end, within 1e-9.
-      if (!((entrySensor.bny > 0d) && (entrySensor.bny < body.boc) && (Math.Abs(handoffSensor.bny - infeedLane.boh) <= 1e-09)))
+      if (!((entrySensor.Position > 0d) && (entrySensor.Position < body.Length) && (Math.Abs(handoffSensor.Position - infeedLane.Length) <= 1e-09)))
       {
-        str = "Component entrySensorId must overlap transferred body and handoffSensorId must sit at infeed end: " + c.bwn;
+        str = "Component entrySensorId must overlap transferred body and handoffSensorId must sit at infeed end: " + c.Id;
         str2 = "SILS_EASSEMBLY" + ": " + str;
         throw new InvalidOperationException(str2);
       }
@@ -488,7 +488,7 @@ namespace Melronor.Ir {
       }
 
       // Assembly routes cannot pass through any Work already used by a component prep route.
-      if (!(active.Contains(current)) || byId[current].azp || (byId[current].azw != null) || SetModule.Contains<string>(current, allPrepWorks))
+      if (!(active.Contains(current)) || byId[current].InitialFinished || (byId[current].SkipWhenExpr != null) || SetModule.Contains<string>(current, allPrepWorks))
       {
         str = "Invalid Work in assembly route: " + current;
         str2 = "SILS_EASSEMBLY" + ": " + str;
@@ -497,11 +497,11 @@ namespace Melronor.Ir {
       FSharpList<IrEdgeGroup> outTransfers = ListModule.Filter<IrEdgeGroup>(new SilsIrCompiler.gm(current), transferEdges);
       // The terminal must end the route. If it has any outgoing transfer, the assembly is
       // rejected.
-      if (string.Equals(current, a.bxh))
+      if (string.Equals(current, a.TerminalWorkId))
       {
         if (outTransfers.TailOrNull != null)
         {
-          str = "Assembly TerminalWorkId cannot transfer root further: " + a.bxh;
+          str = "Assembly TerminalWorkId cannot transfer root further: " + a.TerminalWorkId;
           str2 = "SILS_EASSEMBLY" + ": " + str;
           throw new InvalidOperationException(str2);
         }
@@ -522,7 +522,7 @@ namespace Melronor.Ir {
       FSharpList<IrEdgeGroup> xs28 = xs10.TailOrNull;
       while (xs28 != null) {
         IrEdgeGroup group = xs10.HeadOrDefault;
-        FSharpList<EndpointItem> xs29 = group.bao;
+        FSharpList<EndpointItem> xs29 = group.Targets;
         FSharpList<EndpointItem> xs30 = xs29.TailOrNull;
         while (xs30 != null) {
           EndpointItem transition = xs29.HeadOrDefault;

@@ -43,18 +43,18 @@ namespace Melronor.Ir
     /// </summary>
     public static string requestLifetime(global::Melronor.Ir.HmiApiBinding api)
     {
-      // Roles production, cycle and homing always derive TOKENLESS_API_ROUND_1, whatever api.bfb
+      // Roles production, cycle and homing always derive TOKENLESS_API_ROUND_1, whatever api.JogMode
       // holds. Reset, "other", an empty role and any unknown role fall through to SINGLE_ATTEMPT.
-      string text = api.bep;
+      string text = api.Role;
       if (string.Equals(text, "production") || string.Equals(text, "cycle") || string.Equals(text, "homing"))
       {
         return "TOKENLESS_API_ROUND_1";
       }
 
-      // A manual request gets SINGLE_ATTEMPT only when api.bfb is "hold". A manual request with
+      // A manual request gets SINGLE_ATTEMPT only when api.JogMode is "hold". A manual request with
       // "single" or an empty value reaches the tokenless return below. Reordering these two tests
       // would change the manual outcome.
-      if (!string.Equals(text, "manual") || string.Equals(api.bfb, "hold"))
+      if (!string.Equals(text, "manual") || string.Equals(api.JogMode, "hold"))
       {
         return "SINGLE_ATTEMPT";
       }
@@ -178,14 +178,14 @@ namespace Melronor.Ir
 
     internal static bool hasIo(global::Melronor.Ir.IrWork work)
     {
-      // TailOrNull is non-null exactly when the F# list is non-empty, so any entry in work.bac
+      // TailOrNull is non-null exactly when the F# list is non-empty, so any entry in work.IoSpecs
       // counts as I/O.
-      if (work.bac.TailOrNull != null)
+      if (work.IoSpecs.TailOrNull != null)
       {
         return true;
       }
 
-      global::Melronor.Core.ActionPolicy azt = work.azt;
+      global::Melronor.Core.ActionPolicy azt = work.ActionPolicy;
       // A policy counts as I/O when it differs structurally from the plain ActionNormal(null)
       // default. Any argument or any other case makes the work an I/O work.
       global::Melronor.Core.ActionPolicy other = global::Melronor.Core.ActionPolicy.NewActionNormal(null);
@@ -194,7 +194,7 @@ namespace Melronor.Ir
         return true;
       }
 
-      global::Melronor.Core.SensingPolicy azu = work.azu;
+      global::Melronor.Core.SensingPolicy azu = work.SensingPolicy;
       // The sensing policy is compared the same way, against SensingNormal(null).
       global::Melronor.Core.SensingPolicy other2 = global::Melronor.Core.SensingPolicy.NewSensingNormal(null);
       return !azu.Equals(other2, global::Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer);
@@ -258,7 +258,7 @@ namespace Melronor.Ir
         FSharpOption<global::Melronor.Ir.IrWork> irWork = MapModule.TryFind<string, global::Melronor.Ir.IrWork>(analysis.projectName + "." + actions.Head.id, irByAuthoring);
         // The work is analog when any of its I/O entries matches the analogInput pattern. A work
         // missing from irByAuthoring is never analog.
-        isAnalog = irWork != null && ListModule.Exists<string>(IsAnalogInput.Instance, irWork.Value.bac);
+        isAnalog = irWork != null && ListModule.Exists<string>(IsAnalogInput.Instance, irWork.Value.IoSpecs);
       }
 
       // A mutex unit needs at least one action with a "<|>" partner among the edges passed in.
@@ -448,7 +448,7 @@ namespace Melronor.Ir
       FSharpOption<global::Melronor.Core.AuthoringWork> fSharpOption = ((shortcutRef != null) ? workResolver(analysis, system.Name).Invoke(shortcutRef.Value) : null);
       // The reset work is recorded as the status work while the effect work stays empty. Order
       // dispatch is always true for reset.
-      return new global::Melronor.Ir.HmiApiBinding(apiId, empty.bel, empty.bem, "active", empty.beo, "reset", "", (fSharpOption == null) ? "" : fSharpOption.Value.id, "", (fSharpOption == null) ? "" : (analysis.projectName + "." + fSharpOption.Value.id), (fSharpOption == null) ? "" : fSharpOption.Value.flowName, empty.bev, empty.bew, empty.bex, "", "", "", "", "", "", empty.bfe, declaration, "", false, "", false, true);
+      return new global::Melronor.Ir.HmiApiBinding(apiId, empty.Name, empty.OwnerSystem, "active", empty.Pattern, "reset", "", (fSharpOption == null) ? "" : fSharpOption.Value.id, "", (fSharpOption == null) ? "" : (analysis.projectName + "." + fSharpOption.Value.id), (fSharpOption == null) ? "" : fSharpOption.Value.flowName, empty.Product, empty.Calls, empty.CallWorks, "", "", "", "", "", "", empty.Interlocks, declaration, "", false, "", false, true);
     }
 
     internal static global::Melronor.Ir.HmiApiBinding commandBinding(global::Melronor.Core.AuthoringResult analysis, FSharpMap<string, global::Melronor.Ir.IrWork> irByAuthoring, FSharpSet<string> apiCommandWorkIds, FSharpSet<string> originTargets, FSharpSet<string> originFlowIds, FSharpMap<string, string> callApiToWork, global::Melronor.Core.SystemDecl system, global::Melronor.Core.ApiDecl api, string apiId, string declaration, global::Melronor.Ir.HmiApiBinding empty, Unit unitVar)
@@ -516,7 +516,7 @@ namespace Melronor.Ir
         // The cleanup-state flag needs the command work's IR entry, and that entry's azg must be a
         // known API command work id.
         FSharpOption<global::Melronor.Ir.IrWork> irWork = MapModule.TryFind<string, global::Melronor.Ir.IrWork>(analysis.projectName + "." + commandWork.Value.id, irByAuthoring);
-        isCleanupStateCheck = irWork != null && apiCommandWorkIds.Contains(irWork.Value.azg);
+        isCleanupStateCheck = irWork != null && apiCommandWorkIds.Contains(irWork.Value.Id);
       }
 
       bool orderDispatchable;
@@ -537,7 +537,7 @@ namespace Melronor.Ir
 
       // Command bindings carry no device system, API, work or hold mode. Those fields are set only
       // for manual shortcut bindings.
-      return new global::Melronor.Ir.HmiApiBinding(apiId, empty.bel, empty.bem, "active", empty.beo, role, effectWorkId, statusWorkId, effectWorkIdRef, statusWorkIdRef, text, empty.bev, items2, relatedWorkIds, "", "", "", "", whenExpr, whileExpr, interlocks, declaration, "", false, "", isCleanupStateCheck, orderDispatchable);
+      return new global::Melronor.Ir.HmiApiBinding(apiId, empty.Name, empty.OwnerSystem, "active", empty.Pattern, role, effectWorkId, statusWorkId, effectWorkIdRef, statusWorkIdRef, text, empty.Product, items2, relatedWorkIds, "", "", "", "", whenExpr, whileExpr, interlocks, declaration, "", false, "", isCleanupStateCheck, orderDispatchable);
     }
 
     internal static global::Melronor.Ir.HmiApiBinding shortcutBinding(global::Melronor.Core.AuthoringResult analysis, global::Melronor.Core.SdfDocument sdf, FSharpMap<string, global::Melronor.Ir.IrWork> irByAuthoring, FSharpSet<string> apiCommandWorkIds, FSharpSet<string> originTargets, FSharpSet<string> originFlowIds, global::Melronor.Core.AuthoringEdge[] orderEdges, FSharpSet<string> passiveSystems, FSharpMap<string, string> callApiToWork, global::Melronor.Core.SystemDecl system, global::Melronor.Core.ApiDecl api, string apiId, string declaration, global::Melronor.Ir.HmiApiBinding empty, Unit unitVar)
@@ -698,11 +698,11 @@ namespace Melronor.Ir
       if (fSharpOption != null)
       {
         FSharpOption<global::Melronor.Ir.IrWork> irWork = MapModule.TryFind<string, global::Melronor.Ir.IrWork>(analysis.projectName + "." + fSharpOption.Value.id, irByAuthoring);
-        isCleanupStateCheck = irWork != null && apiCommandWorkIds.Contains(irWork.Value.azg);
+        isCleanupStateCheck = irWork != null && apiCommandWorkIds.Contains(irWork.Value.Id);
       }
 
       // Shortcut bindings are always order-dispatchable, unlike command bindings.
-      return new global::Melronor.Ir.HmiApiBinding(apiId, empty.bel, empty.bem, "active", empty.beo, role, effectWorkId, statusWorkId, effectWorkIdRef, statusWorkIdRef, text, empty.bev, calledApis, relatedWorkIds, deviceSystem, deviceApi, deviceWork, value2, whenExpr, whileExpr, interlocks, declaration, "", false, "", isCleanupStateCheck, true);
+      return new global::Melronor.Ir.HmiApiBinding(apiId, empty.Name, empty.OwnerSystem, "active", empty.Pattern, role, effectWorkId, statusWorkId, effectWorkIdRef, statusWorkIdRef, text, empty.Product, calledApis, relatedWorkIds, deviceSystem, deviceApi, deviceWork, value2, whenExpr, whileExpr, interlocks, declaration, "", false, "", isCleanupStateCheck, true);
     }
 
     internal static bool hasHmiOutput(global::Melronor.Core.SystemDecl system)
@@ -729,7 +729,7 @@ namespace Melronor.Ir
           global::Melronor.Ir.HmiApiBinding headOrDefault = fSharpList.HeadOrDefault;
           // An entry in bew counts as foreign when it does not start with "name.". Overflow throws
           // rather than wraps.
-          num = checked(num + ListModule.Filter<string>(new IsForeignCall(name), headOrDefault.bew).Length);
+          num = checked(num + ListModule.Filter<string>(new IsForeignCall(name), headOrDefault.Calls).Length);
           fSharpList = fSharpList2;
         }
 
@@ -753,17 +753,17 @@ namespace Melronor.Ir
     {
       // When a unit reuses an API name in several positions, ADV is tested before RET and RET
       // before MID.
-      if (string.Equals(unit.bgq, api))
+      if (string.Equals(unit.AdvanceApi, api))
       {
         return "ADV";
       }
 
-      if (string.Equals(unit.bgo, api))
+      if (string.Equals(unit.ReturnApi, api))
       {
         return "RET";
       }
 
-      if (string.Equals(unit.bgs, api))
+      if (string.Equals(unit.MidApi, api))
       {
         return "MID";
       }
@@ -872,12 +872,12 @@ namespace Melronor.Ir
       {
         // An id that names an active API is accepted before the passive check, so a name present
         // in both lists passes.
-        if (ListModule.Exists<global::Melronor.Ir.HmiApiBinding>(new IsActiveApi(target), plan.bhp))
+        if (ListModule.Exists<global::Melronor.Ir.HmiApiBinding>(new IsActiveApi(target), plan.Apis))
         {
           return FSharpResult<Unit, global::System.Tuple<string, string>>.NewOk(null);
         }
 
-        if (ListModule.Exists<global::Melronor.Ir.HmiPassiveApi>(new IsPassiveApiNamed(target), plan.bhq))
+        if (ListModule.Exists<global::Melronor.Ir.HmiPassiveApi>(new IsPassiveApiNamed(target), plan.PassiveApis))
         {
           return FSharpResult<Unit, global::System.Tuple<string, string>>.NewError(new global::System.Tuple<string, string>("HMI-E002_BUTTON_NOT_ACTIVE_API", "a button cannot call a passive api directly (R-02)"));
         }
@@ -890,7 +890,7 @@ namespace Melronor.Ir
       {
         // Kind and target must both match a listed button exactly. A permitted target under
         // another kind is rejected with E006.
-        if (ListModule.Exists<global::Melronor.Ir.HmiButton>(new IsPermittedButton(kind, target), plan.bhs))
+        if (ListModule.Exists<global::Melronor.Ir.HmiButton>(new IsPermittedButton(kind, target), plan.Buttons))
         {
           return FSharpResult<Unit, global::System.Tuple<string, string>>.NewOk(null);
         }
@@ -1067,7 +1067,7 @@ namespace Melronor.Ir
 
       public override global::System.Tuple<string, global::Melronor.Ir.IrWork> Invoke(global::Melronor.Ir.IrWork work)
       {
-        return new global::System.Tuple<string, global::Melronor.Ir.IrWork>(work.azh, work);
+        return new global::System.Tuple<string, global::Melronor.Ir.IrWork>(work.QualifiedId, work);
       }
 
       static IrWorkEntry()
@@ -1498,7 +1498,7 @@ namespace Melronor.Ir
 
       public override global::System.Tuple<string, global::Melronor.Ir.IrWork> Invoke(global::Melronor.Ir.IrWork work)
       {
-        return new global::System.Tuple<string, global::Melronor.Ir.IrWork>(work.azh, work);
+        return new global::System.Tuple<string, global::Melronor.Ir.IrWork>(work.QualifiedId, work);
       }
 
       static UnitIrWorkEntry()
@@ -1521,7 +1521,7 @@ namespace Melronor.Ir
       {
         // The key is "system.returnApi". A unit without a return produces "system.", with a
         // trailing dot.
-        return u.bgl + "." + u.bgo;
+        return u.Device + "." + u.ReturnApi;
       }
 
       static UnitReturnKey()
@@ -1542,7 +1542,7 @@ namespace Melronor.Ir
 
       public override bool Invoke(global::Melronor.Ir.HmiUnit u)
       {
-        return !string.Equals(u.bgo, "");
+        return !string.Equals(u.ReturnApi, "");
       }
 
       static UnitHasReturn()
@@ -2275,7 +2275,7 @@ namespace Melronor.Ir
 
       public override bool Invoke(global::Melronor.Ir.HmiApiBinding a)
       {
-        return string.Equals(a.bem, name);
+        return string.Equals(a.OwnerSystem, name);
       }
     }
 
@@ -2310,7 +2310,7 @@ namespace Melronor.Ir
 
       public override bool Invoke(global::Melronor.Ir.HmiApiBinding a)
       {
-        return string.Equals(a.bep, "production");
+        return string.Equals(a.Role, "production");
       }
 
       static IsProduction()
@@ -2357,7 +2357,7 @@ namespace Melronor.Ir
 
       public override bool Invoke(global::Melronor.Ir.HmiApiBinding a)
       {
-        return string.Equals(a.bem, controller);
+        return string.Equals(a.OwnerSystem, controller);
       }
     }
 
@@ -2374,7 +2374,7 @@ namespace Melronor.Ir
 
       public override bool Invoke(global::Melronor.Ir.HmiApiBinding a)
       {
-        return string.Equals(a.bep, role);
+        return string.Equals(a.Role, role);
       }
     }
 
@@ -2391,7 +2391,7 @@ namespace Melronor.Ir
 
       public override bool Invoke(global::Melronor.Ir.HmiUnit u)
       {
-        return string.Equals(u.bgl, a.bey);
+        return string.Equals(u.Device, a.Device);
       }
     }
 
@@ -2444,15 +2444,15 @@ namespace Melronor.Ir
         string value;
         // Only manual bindings of the chosen controller get a direction tag. Manual bindings of
         // other systems stay untagged.
-        if (string.Equals(a.bep, "manual") && string.Equals(a.bem, controller))
+        if (string.Equals(a.Role, "manual") && string.Equals(a.OwnerSystem, controller))
         {
           FSharpOption<global::Melronor.Ir.HmiUnit> unitOpt = ListModule.TryFind<global::Melronor.Ir.HmiUnit>(new global::Melronor.Ir.HmiBinding.UnitOfDevice(a), deviceUnits);
           if (unitOpt != null)
           {
-            string item3 = HmiBinding.directionTag(unitOpt.Value, a.bez);
+            string item3 = HmiBinding.directionTag(unitOpt.Value, a.DeviceApi);
             // The tag reads "deviceSystem.ADV", "deviceSystem.RET" or "deviceSystem.MID". It stays
             // empty when the device API is not in the unit.
-            value = (string.Equals(item3, "") ? "" : (a.bey + "." + item3));
+            value = (string.Equals(item3, "") ? "" : (a.Device + "." + item3));
           }
           else
           {
@@ -2465,33 +2465,33 @@ namespace Melronor.Ir
         }
 
         string item5 = value;
-        string value2 = a.bek;
-        string value3 = a.bel;
-        string value4 = a.bem;
-        string value5 = a.ben;
-        string value6 = a.beo;
-        string value7 = a.bep;
-        string value8 = a.beq;
-        string value9 = a.ber;
-        string value10 = a.bes;
-        string value11 = a.bet;
-        string value12 = a.beu;
-        string value13 = a.bev;
-        FSharpList<string> value14 = a.bew;
-        FSharpList<string> value15 = a.bex;
-        string value16 = a.bey;
-        string value17 = a.bez;
-        string value18 = a.bfa;
-        string value19 = a.bfb;
-        string value20 = a.bfc;
-        string value21 = a.bfd;
-        FSharpList<global::Melronor.Core.AuthoringInterlock> value22 = a.bfe;
-        string value23 = a.bff;
+        string value2 = a.ApiId;
+        string value3 = a.Name;
+        string value4 = a.OwnerSystem;
+        string value5 = a.OwnerKind;
+        string value6 = a.Pattern;
+        string value7 = a.Role;
+        string value8 = a.CommandWork;
+        string value9 = a.ObserveWork;
+        string value10 = a.CommandQualifiedId;
+        string value11 = a.ObserveQualifiedId;
+        string value12 = a.Flow;
+        string value13 = a.Product;
+        FSharpList<string> value14 = a.Calls;
+        FSharpList<string> value15 = a.CallWorks;
+        string value16 = a.Device;
+        string value17 = a.DeviceApi;
+        string value18 = a.DeviceWork;
+        string value19 = a.JogMode;
+        string value20 = a.When;
+        string value21 = a.While;
+        FSharpList<global::Melronor.Core.AuthoringInterlock> value22 = a.Interlocks;
+        string value23 = a.Declaration;
         string value24 = item2;
         FSharpList<string> items = FSharpList<string>.Cons("production", FSharpList<string>.Cons("cycle", FSharpList<string>.Cons("homing", FSharpList<string>.Cons("reset", FSharpList<string>.Empty))));
         // The flag is true for production, cycle, homing and reset, and false for manual and
         // "other". The last two fields are copied unchanged.
-        return new global::Melronor.Ir.HmiApiBinding(value2, value3, value4, value5, value6, value7, value8, value9, value10, value11, value12, value13, value14, value15, value16, value17, value18, value19, value20, value21, value22, value23, value24, HmiBinding.listContains<string>(value7, value7, items), item5, a.bfj, a.bfk);
+        return new global::Melronor.Ir.HmiApiBinding(value2, value3, value4, value5, value6, value7, value8, value9, value10, value11, value12, value13, value14, value15, value16, value17, value18, value19, value20, value21, value22, value23, value24, HmiBinding.listContains<string>(value7, value7, items), item5, a.InApiCommandWorkIds, a.Repeatable);
       }
     }
 
@@ -2508,9 +2508,9 @@ namespace Melronor.Ir
 
       public override bool Invoke(global::Melronor.Ir.HmiApiBinding a)
       {
-        if (string.Equals(a.bep, "manual"))
+        if (string.Equals(a.Role, "manual"))
         {
-          return string.Equals(a.bfi, row);
+          return string.Equals(a.ManualRow, row);
         }
 
         return false;
@@ -2530,7 +2530,7 @@ namespace Melronor.Ir
 
       public override bool Invoke(global::Melronor.Ir.HmiUnit u)
       {
-        return string.Equals(u.bgl, system.Name);
+        return string.Equals(u.Device, system.Name);
       }
     }
 
@@ -2546,7 +2546,7 @@ namespace Melronor.Ir
 
       public override string Invoke(global::Melronor.Ir.HmiApiBinding a)
       {
-        return a.bek;
+        return a.ApiId;
       }
 
       static ApiIdOf()
@@ -2572,7 +2572,7 @@ namespace Melronor.Ir
       public override bool Invoke(global::Melronor.Ir.HmiApiBinding a)
       {
         string text = system.Name + "." + api.Name;
-        FSharpList<string> bew = a.bew;
+        FSharpList<string> bew = a.Calls;
         return HmiBinding.callListContains<string>(text, text, bew);
       }
     }
@@ -2610,7 +2610,7 @@ namespace Melronor.Ir
 
       public override string Invoke(global::Melronor.Ir.HmiApiBinding a)
       {
-        return a.beq;
+        return a.CommandWork;
       }
 
       static CommandWorkIdOf()
@@ -2651,13 +2651,13 @@ namespace Melronor.Ir
 
       public override bool Invoke(global::Melronor.Ir.HmiApiBinding a)
       {
-        if (string.Equals(a.bep, "manual"))
+        if (string.Equals(a.Role, "manual"))
         {
           // The same substring rule applies to the expression in bfd, which is checked before the
           // interlocks.
-          if (!a.bfd.Contains(observe.Name))
+          if (!a.While.Contains(observe.Name))
           {
-            return ListModule.Exists<global::Melronor.Core.AuthoringInterlock>(new global::Melronor.Ir.HmiBinding.InterlockMentions(observe), a.bfe);
+            return ListModule.Exists<global::Melronor.Core.AuthoringInterlock>(new global::Melronor.Ir.HmiBinding.InterlockMentions(observe), a.Interlocks);
           }
 
           return true;
@@ -2753,7 +2753,7 @@ namespace Melronor.Ir
 
       public override bool Invoke(global::Melronor.Ir.HmiUnit u)
       {
-        return !string.Equals(u.bgo, "");
+        return !string.Equals(u.ReturnApi, "");
       }
 
       static UnitHasReturnForRows()
@@ -2774,7 +2774,7 @@ namespace Melronor.Ir
 
       public override string Invoke(global::Melronor.Ir.HmiApiBinding a)
       {
-        return a.beu;
+        return a.Flow;
       }
 
       static ApiFlowName()
@@ -2796,9 +2796,9 @@ namespace Melronor.Ir
 
       public override bool Invoke(global::Melronor.Ir.HmiApiBinding a)
       {
-        if (string.Equals(a.bem, controller))
+        if (string.Equals(a.OwnerSystem, controller))
         {
-          return string.Equals(a.bep, "homing");
+          return string.Equals(a.Role, "homing");
         }
 
         return false;
@@ -2844,7 +2844,7 @@ namespace Melronor.Ir
 
       public override bool Invoke(global::Melronor.Core.AuthoringWork w)
       {
-        return string.Equals(w.id, a.beq);
+        return string.Equals(w.id, a.CommandWork);
       }
     }
 
@@ -3027,7 +3027,7 @@ namespace Melronor.Ir
 
       public override bool Invoke(global::Melronor.Ir.HmiApiBinding a)
       {
-        return string.Equals(a.bek, target);
+        return string.Equals(a.ApiId, target);
       }
     }
 
@@ -3044,7 +3044,7 @@ namespace Melronor.Ir
 
       public override bool Invoke(global::Melronor.Ir.HmiPassiveApi p)
       {
-        return string.Equals(p.bgw, target);
+        return string.Equals(p.ApiId, target);
       }
     }
 
@@ -3064,9 +3064,9 @@ namespace Melronor.Ir
 
       public override bool Invoke(global::Melronor.Ir.HmiButton button)
       {
-        if (string.Equals(button.bfm, kind))
+        if (string.Equals(button.Kind, kind))
         {
-          return string.Equals(button.bfn, target);
+          return string.Equals(button.Target, target);
         }
 
         return false;

@@ -405,7 +405,7 @@ namespace Melronor.Ir
     {
       // The %+A format prints every field by name, including the full lists, so output grows with
       // the lengths of calls, callWorks and interlocks.
-      return global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToString<global::Microsoft.FSharp.Core.FSharpFunc<global::Melronor.Ir.HmiApiBinding, string>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<global::Melronor.Ir.HmiApiBinding, string>, global::Microsoft.FSharp.Core.Unit, string, string, global::Melronor.Ir.HmiApiBinding>("%+A")).Invoke(this);
+      return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString<global::Microsoft.FSharp.Core.FSharpFunc<global::Melronor.Ir.HmiApiBinding, string>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<global::Melronor.Ir.HmiApiBinding, string>, global::Microsoft.FSharp.Core.Unit, string, string, global::Melronor.Ir.HmiApiBinding>("%+A")).Invoke(this);
     }
 
     /// <summary>

@@ -14,7 +14,7 @@ namespace Melronor.Ir {
       }
 
       public override bool Invoke(IrScalarField field) {
-        return string.Equals(field.axi, name);
+        return string.Equals(field.Name, name);
       }
     }
 
@@ -39,7 +39,7 @@ namespace Melronor.Ir {
       }
 
       public override bool Invoke(IrScalarField field) {
-        return string.Equals(field.axi, name);
+        return string.Equals(field.Name, name);
       }
     }
 
@@ -88,7 +88,7 @@ namespace Melronor.Ir {
 
       public override bool Invoke(IrProductSchema p) {
         // Product names are compared with ordinal, case-sensitive equality.
-        return string.Equals(p.axp, productName);
+        return string.Equals(p.Name, productName);
       }
     }
 
@@ -100,7 +100,7 @@ namespace Melronor.Ir {
       }
 
       public override bool Invoke(IrProductSchema p) {
-        return string.Equals(p.axp, productName);
+        return string.Equals(p.Name, productName);
       }
     }
 
@@ -114,7 +114,7 @@ namespace Melronor.Ir {
       public override bool Invoke(IrScalarField pf) {
         // Matches a product field against a guard field by name alone, so differing field types
         // with the same name still count as declared by the product.
-        return string.Equals(pf.axi, gf.axi);
+        return string.Equals(pf.Name, gf.Name);
       }
     }
 
@@ -134,13 +134,13 @@ namespace Melronor.Ir {
       public override FSharpMap<string, ScalarValue> Invoke(FSharpMap<string, ScalarValue> acc, IrScalarField gf) {
         // Token inputs are keyed as "token." plus the field name, so a field named "x" is looked
         // up as "token.x" in both the accumulator and the recorded values.
-        string key = "token." + gf.axi;
+        string key = "token." + gf.Name;
         // Checking the accumulator first keeps the first value stored for a key, so a later field
         // with the same name never overwrites it.
-        if (MapModule.ContainsKey<string, ScalarValue>(key, acc) || ListModule.Exists<IrScalarField>(new SameFieldName(gf), product.axq)) {
+        if (MapModule.ContainsKey<string, ScalarValue>(key, acc) || ListModule.Exists<IrScalarField>(new SameFieldName(gf), product.Fields)) {
           return acc;
         }
-        FSharpOption<ScalarValue> recorded = MapModule.TryFind<string, ScalarValue>(key, env.bdr.bcj);
+        FSharpOption<ScalarValue> recorded = MapModule.TryFind<string, ScalarValue>(key, env.GuardIr.InputSnapshot);
         if (recorded != null) {
           ScalarValue value = recorded.Value;
           // A recorded value counts only when it is neither unmeasured nor not-applicable;
@@ -168,9 +168,9 @@ namespace Melronor.Ir {
       /// only when a usable recorded value or fallback exists.
       /// </summary>
       public override FSharpMap<string, ScalarValue> Invoke(FSharpMap<string, ScalarValue> acc, IrScalarField f) {
-        string key = "token." + f.axi;
-        // A usable recorded value wins over the field's own fallback in f.axk.
-        FSharpOption<ScalarValue> recorded = MapModule.TryFind<string, ScalarValue>(key, env.bdr.bcj);
+        string key = "token." + f.Name;
+        // A usable recorded value wins over the field's own fallback in f.DefaultValue.
+        FSharpOption<ScalarValue> recorded = MapModule.TryFind<string, ScalarValue>(key, env.GuardIr.InputSnapshot);
         if (recorded != null) {
           ScalarValue value = recorded.Value;
           if (!value.Equals(ScalarValue.UnmeasuredValue, LanguagePrimitives.GenericEqualityComparer)
@@ -178,12 +178,12 @@ namespace Melronor.Ir {
             return acc.Add(key, value);
           }
         }
-        FSharpOption<ScalarValue> fallback = f.axk;
+        FSharpOption<ScalarValue> fallback = f.DefaultValue;
         if (fallback != null) {
           ScalarValue value = fallback.Value;
-          // The fallback is used only when f.axo has no tail, that is, when it is the empty list;
+          // The fallback is used only when f.Errors has no tail, that is, when it is the empty list;
           // a non-empty list drops the fallback even if it holds a usable value.
-          if (f.axo.TailOrNull == null
+          if (f.Errors.TailOrNull == null
               && !value.Equals(ScalarValue.UnmeasuredValue, LanguagePrimitives.GenericEqualityComparer)
               && !value.Equals(ScalarValue.NotApplicableValue, LanguagePrimitives.GenericEqualityComparer)) {
             return acc.Add(key, value);
@@ -203,7 +203,7 @@ namespace Melronor.Ir {
       }
 
       public override bool Invoke(IrScalarField pf) {
-        return string.Equals(pf.axi, gf.axi);
+        return string.Equals(pf.Name, gf.Name);
       }
     }
 
@@ -221,11 +221,11 @@ namespace Melronor.Ir {
       /// skipped, otherwise a usable recorded value or not-applicable is added.
       /// </summary>
       public override FSharpMap<string, ScalarValue> Invoke(FSharpMap<string, ScalarValue> acc, IrScalarField gf) {
-        string key = "token." + gf.axi;
-        if (MapModule.ContainsKey<string, ScalarValue>(key, acc) || ListModule.Exists<IrScalarField>(new SameFieldNameSecond(gf), product.axq)) {
+        string key = "token." + gf.Name;
+        if (MapModule.ContainsKey<string, ScalarValue>(key, acc) || ListModule.Exists<IrScalarField>(new SameFieldNameSecond(gf), product.Fields)) {
           return acc;
         }
-        FSharpOption<ScalarValue> recorded = MapModule.TryFind<string, ScalarValue>(key, env.bdr.bcj);
+        FSharpOption<ScalarValue> recorded = MapModule.TryFind<string, ScalarValue>(key, env.GuardIr.InputSnapshot);
         if (recorded != null) {
           ScalarValue value = recorded.Value;
           if (!value.Equals(ScalarValue.UnmeasuredValue, LanguagePrimitives.GenericEqualityComparer)
@@ -246,11 +246,11 @@ namespace Melronor.Ir {
 
       /// <summary>
       /// Same rules as AddRecordedTokenField: recorded value first, then the fallback only when
-      /// f.axo is empty, else no entry.
+      /// f.Errors is empty, else no entry.
       /// </summary>
       public override FSharpMap<string, ScalarValue> Invoke(FSharpMap<string, ScalarValue> acc, IrScalarField f) {
-        string key = "token." + f.axi;
-        FSharpOption<ScalarValue> recorded = MapModule.TryFind<string, ScalarValue>(key, env.bdr.bcj);
+        string key = "token." + f.Name;
+        FSharpOption<ScalarValue> recorded = MapModule.TryFind<string, ScalarValue>(key, env.GuardIr.InputSnapshot);
         if (recorded != null) {
           ScalarValue value = recorded.Value;
           if (!value.Equals(ScalarValue.UnmeasuredValue, LanguagePrimitives.GenericEqualityComparer)
@@ -258,10 +258,10 @@ namespace Melronor.Ir {
             return acc.Add(key, value);
           }
         }
-        FSharpOption<ScalarValue> fallback = f.axk;
+        FSharpOption<ScalarValue> fallback = f.DefaultValue;
         if (fallback != null) {
           ScalarValue value = fallback.Value;
-          if (f.axo.TailOrNull == null
+          if (f.Errors.TailOrNull == null
               && !value.Equals(ScalarValue.UnmeasuredValue, LanguagePrimitives.GenericEqualityComparer)
               && !value.Equals(ScalarValue.NotApplicableValue, LanguagePrimitives.GenericEqualityComparer)) {
             return acc.Add(key, value);
@@ -290,16 +290,16 @@ namespace Melronor.Ir {
       /// bare name.
       /// </summary>
       public override bool Invoke(ScalarBinding binding) {
-        if (string.Equals(binding.awz, "token")) {
-          return string.Equals(binding.aww, name);
+        if (string.Equals(binding.Category, "token")) {
+          return string.Equals(binding.QualifiedName, name);
         }
-        // Other bindings also match as awx.awy, for example "a.b" for awx "a" and awy "b".
-        if (string.Equals(binding.aww, name) || string.Equals(binding.awx + "." + binding.awy, name)) {
+        // Other bindings also match as awx.Name, for example "a.b" for awx "a" and awy "b".
+        if (string.Equals(binding.QualifiedName, name) || string.Equals(binding.Scope + "." + binding.Name, name)) {
           return true;
         }
         // The last form puts awz between the two, for example "a.k.b" for awx "a", awz "k" and awy
         // "b".
-        return string.Equals(binding.awx + "." + binding.awz + "." + binding.awy, name);
+        return string.Equals(binding.Scope + "." + binding.Category + "." + binding.Name, name);
       }
     }
 
@@ -311,7 +311,7 @@ namespace Melronor.Ir {
 
       public override bool Invoke(ScalarBinding binding) {
         // Keeps every binding whose awz is not "work", including those where awz is null.
-        return !string.Equals(binding.awz, "work");
+        return !string.Equals(binding.Category, "work");
       }
     }
 
@@ -323,7 +323,7 @@ namespace Melronor.Ir {
       }
 
       public override bool Invoke(IrScopedVariable variable) {
-        return string.Equals(variable.axs, qualifiedName);
+        return string.Equals(variable.QualifiedName, qualifiedName);
       }
     }
 
@@ -422,7 +422,7 @@ namespace Melronor.Ir {
 
       public override bool Invoke(GuardInputRecord input) {
         // Guard inputs match by exact name; the first match depends on the caller's search.
-        return string.Equals(input.bdg, name);
+        return string.Equals(input.GuardName, name);
       }
     }
 
@@ -471,7 +471,7 @@ namespace Melronor.Ir {
 
       public override bool Invoke(IrWork work) {
         // Works are found by exact, case-sensitive name.
-        return string.Equals(work.azh, name);
+        return string.Equals(work.QualifiedId, name);
       }
     }
 

@@ -310,7 +310,7 @@ public sealed class PlantEvent : IEquatable<PlantEvent>, IStructuralEquatable, I
 /// copy still matches.
 /// </summary>
 [Serializable]
-[CompilationMapping(SourceConstructFlags.UnionType)]
+[CompilationMapping(SourceConstructFlags.SumType)]
 [DebuggerDisplay("{__DebugDisplay(),nq}")]
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public sealed class PlantDisturbance : IEquatable<PlantDisturbance>, IStructuralEquatable, IComparable<PlantDisturbance>, IComparable, IStructuralComparable

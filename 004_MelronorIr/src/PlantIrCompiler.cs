@@ -19,6 +19,8 @@ namespace Melronor.Ir;
 public static partial class PlantIrCompiler {
     internal static T invalid<T>(string message) => throw new InvalidOperationException("PLANT_IR_INVALID: " + message);
     internal static T unsupported<T>(string message) => throw new InvalidOperationException("PLANT_IR_UNSUPPORTED: " + message);
+    internal static void demand(bool condition, string message) { if (!condition) invalid<Unit>(message); }
+    internal static double number(string label, JsonNode? node) => node is JsonValue value && value.TryGetValue<double>(out var result) && double.IsFinite(result) ? result : invalid<double>(label + " must be a finite number");
     internal static JsonObject objectOf(FSharpList<Tuple<string, JsonNode?>> pairs) {
         var result = new JsonObject();
         // Values are cloned because a JsonNode can belong to only one parent. Null values are kept

@@ -10,6 +10,7 @@ using Microsoft.FSharp.Core;
 namespace Melronor.Ir {
   public static partial class PlantTransportCompiler {
     internal static T invalid<T>(string message)=>throw new System.InvalidOperationException("PLANT_TRANSPORT_INVALID: "+message);
+    internal static void demand(bool condition,string message){if(!condition)invalid<Unit>(message);}
     internal static JsonObject obj(string label,JsonNode node)=>node is JsonObject o?o:invalid<JsonObject>(label+" must be an object");
     /// <summary>
     /// Compares key sets, so field order is irrelevant while missing or extra keys fail. A

@@ -14,7 +14,7 @@ namespace Melronor.Ir {
   [global::System.Serializable]
   [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet=global::System.Runtime.InteropServices.CharSet.Auto)]
   [global::System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
-  [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.UnionType)]
+  [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
   public sealed class ScalarKind : IEquatable<ScalarKind>, IStructuralEquatable, IComparable<ScalarKind>, IComparable, IStructuralComparable
   {
     [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]

@@ -64,7 +64,7 @@ public sealed class SilsAssemblyPolicy : IEquatable<SilsAssemblyPolicy>, IStruct
 
 	public override string ToString()
 	{
-		return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<SilsAssemblyPolicy, string>, Unit, string, string, SilsAssemblyPolicy>("%+A")).Invoke(this);
+		return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<SilsAssemblyPolicy, string>, Unit, string, string, SilsAssemblyPolicy>("%+A")).Invoke(this);
 	}
 
 	/// <summary>

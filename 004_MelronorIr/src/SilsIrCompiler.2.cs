@@ -19,25 +19,25 @@ public static partial class SilsIrCompiler
     internal static FSharpList<PlantConveyor> collectAssemblyChain(SilsAssemblyProductBinding a, FSharpList<PlantConveyor> lanes, PlantConveyor exitLane, FSharpSet<string> seen, PlantConveyor cur)
     {
         string message;
-        if (SetModule.Contains<string>(cur.boe, seen))
+        if (SetModule.Contains<string>(cur.Id, seen))
         {
             message = $"{"SILS_EASSEMBLY"}: {"Cyclic assembly conveyor chain"}";
             throw new InvalidOperationException(message);
         }
         string message2;
-        if (string.Equals(cur.boe, exitLane.boe))
+        if (string.Equals(cur.Id, exitLane.Id))
         {
             // The exit lane must be the final lane; if it still points onward, the chain is
             // rejected.
-            if ((object)cur.boi != null)
+            if ((object)cur.NextConveyor != null)
             {
-                message = $"Assembly ExitConveyorId must release off end of chain: {exitLane.boe}";
+                message = $"Assembly ExitConveyorId must release off end of chain: {exitLane.Id}";
                 message2 = $"{"SILS_EASSEMBLY"}: {message}";
                 throw new InvalidOperationException(message2);
             }
             return FSharpList<PlantConveyor>.Cons(cur, FSharpList<PlantConveyor>.Empty);
         }
-        FSharpOption<string> boi = cur.boi;
+        FSharpOption<string> boi = cur.NextConveyor;
         if (boi == null)
         {
         }
@@ -45,10 +45,10 @@ public static partial class SilsIrCompiler
         {
             FSharpOption<string> fSharpOption = boi;
             message = fSharpOption.Value;
-            return FSharpList<PlantConveyor>.Cons(cur, collectAssemblyChain(a, lanes, exitLane, seen.Add(cur.boe), caj(lanes, message)));
+            return FSharpList<PlantConveyor>.Cons(cur, collectAssemblyChain(a, lanes, exitLane, seen.Add(cur.Id), caj(lanes, message)));
         }
         // Reached only when a lane with no next id is not the exit lane.
-        message = $"Assembly ExitConveyorId unreachable from EntryConveyorId: {a.bxa}";
+        message = $"Assembly ExitConveyorId unreachable from EntryConveyorId: {a.Id}";
         message2 = $"{"SILS_EASSEMBLY"}: {message}";
         throw new InvalidOperationException(message2);
     }
@@ -59,7 +59,7 @@ public static partial class SilsIrCompiler
     /// </summary>
     internal static SilsObserve bindPredicateObserve(FSharpMap<string, PlantPort> inputs, IrScopedObserve o, string text, Unit unitVar)
     {
-        FSharpOption<ScalarKind> axj = o.axy.axj;
+        FSharpOption<ScalarKind> axj = o.Field.Kind;
         ScalarKind booleanKind = ScalarKind.BooleanKind;
         FSharpOption<ScalarKind> y = FSharpOption<ScalarKind>.Some(booleanKind);
         string message;
@@ -122,7 +122,7 @@ public static partial class SilsIrCompiler
             string message2 = $"{"SILS_ECAPABILITY"}: {"Stateful Observe contacts unsupported"}";
             throw new InvalidOperationException(message2);
         }
-        return new SilsObserve(o.axw,
+        return new SilsObserve(o.QualifiedName,
             FSharpOption<SilsInputTest>.Some(silsInputTest),
             string.Equals(message, "nc"),
             null,
@@ -517,7 +517,7 @@ public static partial class SilsIrCompiler
         string msg;
         // A program that already carries scene bindings is rejected, so the complete scene must be
         // bound in a single call.
-        if (program.bzq.TailOrNull == null)
+        if (program.SceneBindings.TailOrNull == null)
         {
         }
         else
@@ -542,7 +542,7 @@ public static partial class SilsIrCompiler
 
 
             SilsSceneBinding headOrDefault = fSharpList.HeadOrDefault;
-            FSharpOption<PlantProgram> fSharpOption = ListModule.TryFind<PlantProgram>(new SilsIrCompiler.jj(headOrDefault), program.bzk);
+            FSharpOption<PlantProgram> fSharpOption = ListModule.TryFind<PlantProgram>(new SilsIrCompiler.jj(headOrDefault), program.Plants);
             if (fSharpOption != null)
             {
             }
@@ -555,14 +555,14 @@ public static partial class SilsIrCompiler
             // The asset id is 2 to 181 chars of lowercase letters, digits and hyphens and cannot
             // start with a hyphen. The module path must then be exactly "kit/models/<id>.mjs", so
             // an id of "press-a" needs "kit/models/press-a.mjs".
-            if (!global::System.Text.RegularExpressions.Regex.IsMatch(headOrDefault.byp, "^[a-z0-9][a-z0-9-]{1,180}$") || !string.Equals(headOrDefault.byq, "kit/models/" + headOrDefault.byp + ".mjs"))
+            if (!global::System.Text.RegularExpressions.Regex.IsMatch(headOrDefault.AssetTypeId, "^[a-z0-9][a-z0-9-]{1,180}$") || !string.Equals(headOrDefault.ModulePath, "kit/models/" + headOrDefault.AssetTypeId + ".mjs"))
             {
                 msg = $"{"SILS_ESCENE"}: {"Asset module must be an explicit type module"}";
                 throw new global::System.InvalidOperationException(msg);
             }
             // All five pins in this list are held to the same "sha256:" plus 64 lowercase hex
             // form. Uppercase hex fails.
-            FSharpList<string> fSharpList2 = FSharpList<string>.Cons(headOrDefault.byr, FSharpList<string>.Cons(headOrDefault.bys, FSharpList<string>.Cons(headOrDefault.byt, FSharpList<string>.Cons(headOrDefault.byu, FSharpList<string>.Cons(headOrDefault.byv, global::Microsoft.FSharp.Collections.FSharpList<string>.Empty)))));
+            FSharpList<string> fSharpList2 = FSharpList<string>.Cons(headOrDefault.SourceSha256, FSharpList<string>.Cons(headOrDefault.PackageSha256, FSharpList<string>.Cons(headOrDefault.DeliverySha256, FSharpList<string>.Cons(headOrDefault.PackageContentSha256, FSharpList<string>.Cons(headOrDefault.SdkSha256, global::Microsoft.FSharp.Collections.FSharpList<string>.Empty)))));
             FSharpList<string> fSharpList3 = fSharpList2.TailOrNull;
             while (fSharpList3 != null)
             {
@@ -578,20 +578,20 @@ public static partial class SilsIrCompiler
 
             // An empty projection list fails here too. Each projection's target must be distinct,
             // which keeps one writer per joint.
-            if (headOrDefault.byw.TailOrNull == null || ListModule.Distinct<string>(ListModule.Map<SilsJointProjection, string>(SilsIrCompiler.jk.cff, headOrDefault.byw)).Length != headOrDefault.byw.Length)
+            if (headOrDefault.Projection.TailOrNull == null || ListModule.Distinct<string>(ListModule.Map<SilsJointProjection, string>(SilsIrCompiler.jk.cff, headOrDefault.Projection)).Length != headOrDefault.Projection.Length)
             {
                 msg = $"{"SILS_ESCENE"}: {"One writer per target joint required"}";
                 throw new global::System.InvalidOperationException(msg);
             }
 
-            FSharpList<SilsJointProjection> fSharpList5 = headOrDefault.byw;
+            FSharpList<SilsJointProjection> fSharpList5 = headOrDefault.Projection;
             FSharpList<SilsJointProjection> fSharpList6 = fSharpList5.TailOrNull;
             while (fSharpList6 != null)
             {
                 SilsJointProjection projection = fSharpList5.HeadOrDefault;
 
                 ListCollector<Tuple<string, PlantUnit>> listCollector = default(ListCollector<Tuple<string, PlantUnit>>);
-                FSharpList<PlantAxis> axes = value.bqk;
+                FSharpList<PlantAxis> axes = value.Axes;
                 FSharpList<PlantAxis> axesTail = axes.TailOrNull;
                 while (axesTail != null)
                 {
@@ -603,18 +603,18 @@ public static partial class SilsIrCompiler
                 FSharpList<Tuple<string, PlantUnit>> axisUnits = listCollector.Close();
 
                 listCollector = default(ListCollector<Tuple<string, PlantUnit>>);
-                FSharpList<PlantCoupling> couplings = value.bql;
+                FSharpList<PlantCoupling> couplings = value.Couplings;
                 FSharpList<PlantCoupling> couplingsTail = couplings.TailOrNull;
                 while (couplingsTail != null)
                 {
                     PlantCoupling coupling = couplings.HeadOrDefault;
-                    listCollector.Add(new Tuple<string, PlantUnit>(coupling.bmt, coupling.bmw));
+                    listCollector.Add(new Tuple<string, PlantUnit>(coupling.Id, coupling.Unit));
                     couplings = couplingsTail;
                     couplingsTail = couplings.TailOrNull;
                 }
                 FSharpList<Tuple<string, PlantUnit>> couplingUnits = listCollector.Close();
 
-                FSharpOption<PlantFeatures> features = value.bqo;
+                FSharpOption<PlantFeatures> features = value.Features;
                 FSharpOption<FSharpList<Tuple<string, PlantUnit>>> featureUnits;
                 if (features != null)
                 {
@@ -643,14 +643,14 @@ public static partial class SilsIrCompiler
                     Operators.op_Append(couplingUnits,
                         ed)));
                 bool valid = false;
-                if (units.ContainsKey(projection.bya))
+                if (units.ContainsKey(projection.JointId))
                 {
-                    PlantUnit unit = units[projection.bya];
-                    PlantUnit expectedUnit = projection.byc;
+                    PlantUnit unit = units[projection.JointId];
+                    PlantUnit expectedUnit = projection.Unit;
                     // A projection passes only if its target exists, the unit matches exactly, byb
                     // is not blank, and both numeric fields are finite. NaN or infinity here would
                     // later fail canonical number output.
-                    valid = unit.Equals(expectedUnit, LanguagePrimitives.GenericEqualityComparer) && !string.IsNullOrWhiteSpace(projection.byb) && double.IsFinite(projection.byd) && double.IsFinite(projection.bye);
+                    valid = unit.Equals(expectedUnit, LanguagePrimitives.GenericEqualityComparer) && !string.IsNullOrWhiteSpace(projection.AssetJointId) && double.IsFinite(projection.Gain) && double.IsFinite(projection.Offset);
                 }
                 if (!valid)
                 {
@@ -665,14 +665,14 @@ public static partial class SilsIrCompiler
         }
 
 
-        System.Text.Json.Nodes.JsonObject jsonObject = System.Text.Json.Nodes.JsonNode.Parse(program.bzn, nullable, jsonDocumentOptions).AsObject();
+        System.Text.Json.Nodes.JsonObject jsonObject = System.Text.Json.Nodes.JsonNode.Parse(program.ManifestCanonicalJson, nullable, jsonDocumentOptions).AsObject();
         // Bindings are sorted before they are written, so the same set in any input order yields
         // the same JSON and the same hash.
         jsonObject["sceneBindings"] = array<System.Text.Json.Nodes.JsonObject>(ListModule.Map<SilsSceneBinding, System.Text.Json.Nodes.JsonObject>(SilsIrCompiler.jn.cfi, ListModule.SortBy<SilsSceneBinding, string>(SilsIrCompiler.jo.cfj, bindings)));
         msg = jsonObject.ToJsonString((System.Text.Json.JsonSerializerOptions)null);
         // The hash covers the exact UTF-8 bytes of the serialized string as lowercase hex. Any
         // change in key order or spacing changes the pin.
-        return new SilsProgram(program.byx, program.byy, program.byz, program.bza, program.bzb, program.bzc, program.bzd, program.bze, program.bzf, program.bzg, program.bzh, program.bzi, program.bzj, program.bzk, program.bzl, program.bzm, msg, "sha256:" + global::System.Convert.ToHexString(global::System.Security.Cryptography.SHA256.HashData(global::System.Text.Encoding.UTF8.GetBytes(msg))).ToLowerInvariant(), program.bzp, bindings, program.bzr, program.bzs, program.bzt, program.bzu);
+        return new SilsProgram(program.Schema, program.CompilerVersion, program.Source, program.SourceHash, program.EntryWorkId, program.ActiveScope, program.Ir, program.WorkPlans, program.Calls, program.Observes, program.Guards, program.InputPorts, program.OutputPorts, program.Plants, program.BindingPlanSha256, program.ControlIrSha256, msg, "sha256:" + global::System.Convert.ToHexString(global::System.Security.Cryptography.SHA256.HashData(global::System.Text.Encoding.UTF8.GetBytes(msg))).ToLowerInvariant(), program.ExecutionOptions, bindings, program.ProductBindings, program.CallLifecycle, program.Production, program.AssemblyProduction);
     }
 
     public static void validateCompiled(SilsProgram program)
@@ -680,7 +680,7 @@ public static partial class SilsIrCompiler
         // Rebuilds the program from its own inputs and re-applies its scene bindings. Structural
         // equality then catches any field edited after compilation, including the sealed JSON and
         // its hash.
-        SilsProgram expected = bindScene(compileBound(program.byz, program.bzk, program.bzb, program.bzp, program.bzr, program.bzs, program.bzt, program.bzu), program.bzq);
+        SilsProgram expected = bindScene(compileBound(program.Source, program.Plants, program.EntryWorkId, program.ExecutionOptions, program.ProductBindings, program.CallLifecycle, program.Production, program.AssemblyProduction), program.SceneBindings);
         if (!expected.Equals(program, Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer))
         {
             var message = "SILS_ESEAL: Recompiled Control/Plant binding differs from supplied program";

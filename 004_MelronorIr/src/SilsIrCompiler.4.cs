@@ -15,11 +15,11 @@ public static partial class SilsIrCompiler
     public override Tuple<string, SilsWorkPlan> Invoke(IrWork w)
     {
       bool untimedAction;
-      if (w.azt is ActionPolicy.ActionNormal actionNormal)
+      if (w.ActionPolicy is ActionPolicy.ActionNormal actionNormal)
       {
         untimedAction = actionNormal.durationMsOpt == null;
       }
-      else if (w.azt is ActionPolicy.ActionLatch actionLatch)
+      else if (w.ActionPolicy is ActionPolicy.ActionLatch actionLatch)
       {
         untimedAction = actionLatch.durationMsOpt == null;
       }
@@ -30,26 +30,26 @@ public static partial class SilsIrCompiler
       // Only untimed policies reach the planner: the action must be Normal or Latch with no
       // duration, and sensing must be Normal with no duration. Any other combination is rejected,
       // not planned.
-      if (!untimedAction || !(w.azu is SensingPolicy.SensingNormal sensingNormal) || sensingNormal.durationMsOpt != null)
+      if (!untimedAction || !(w.SensingPolicy is SensingPolicy.SensingNormal sensingNormal) || sensingNormal.durationMsOpt != null)
       {
-        throw new InvalidOperationException("SILS_ECAPABILITY" + ": " + ("Timed action/sensing kernel unsupported: " + w.azg));
+        throw new InvalidOperationException("SILS_ECAPABILITY" + ": " + ("Timed action/sensing kernel unsupported: " + w.Id));
       }
       // Each guard text is registered through bzx before any IO is compiled, so a bad guard fails
       // the work before its outputs are checked.
-      SilsIrCompiler.bzx(ir, bindings, guards, w, w.azv);
-      SilsIrCompiler.bzx(ir, bindings, guards, w, w.azx);
-      SilsIrCompiler.bzx(ir, bindings, guards, w, w.azw);
-      FSharpList<IrInterlockSpec> fSharpList = w.azy;
+      SilsIrCompiler.bzx(ir, bindings, guards, w, w.WhenExpr);
+      SilsIrCompiler.bzx(ir, bindings, guards, w, w.WhileExpr);
+      SilsIrCompiler.bzx(ir, bindings, guards, w, w.SkipWhenExpr);
+      FSharpList<IrInterlockSpec> fSharpList = w.Interlocks;
       // An F# list ends in an empty node whose TailOrNull is null, so this loop visits every
       // element once and does nothing for an empty list.
       for (FSharpList<IrInterlockSpec> fSharpList2 = fSharpList.TailOrNull; fSharpList2 != null; fSharpList2 = fSharpList.TailOrNull)
       {
         IrInterlockSpec headOrDefault = fSharpList.HeadOrDefault;
-        SilsIrCompiler.bzx(ir, bindings, guards, w, FSharpOption<string>.Some(headOrDefault.ayf));
+        SilsIrCompiler.bzx(ir, bindings, guards, w, FSharpOption<string>.Some(headOrDefault.Expr));
         fSharpList = fSharpList2;
       }
       // Only the IO entries kept by cp.ccd are turned into tests or writes.
-      FSharpList<string> source = ListModule.Filter(cp.ccd, w.bac);
+      FSharpList<string> source = ListModule.Filter(cp.ccd, w.IoSpecs);
       List<SilsInputTest> list = new List<SilsInputTest>();
       List<SilsOutputWrite> list2 = new List<SilsOutputWrite>();
       for (FSharpList<string> fSharpList3 = source; fSharpList3.TailOrNull != null; fSharpList3 = fSharpList3.TailOrNull)
@@ -79,9 +79,9 @@ public static partial class SilsIrCompiler
         // A structured output spec supplies the expression when one parses. Otherwise the text
         // after the first "=" is used, trimmed, so "= a + 1" gives "a + 1".
         string value = outputSpec != null ? outputSpec.Value.ValueExpr : item.Substring(1).Trim();
-        string executionValue = CoreEngine.expressionForExecution(ir.bbk, value);
-        ScalarExpression scalarExpression = SilsIrCompiler.require(TypedInput.compileExecution(ir.bbk, IrInputBindings.workScope(w), bindings, executionValue));
-        ScalarKind value2 = SilsIrCompiler.require(TypedInput.inferExecutionKind(ir.bbk, scalarExpression));
+        string executionValue = CoreEngine.expressionForExecution(ir.LanguageVersion, value);
+        ScalarExpression scalarExpression = SilsIrCompiler.require(TypedInput.compileExecution(ir.LanguageVersion, IrInputBindings.workScope(w), bindings, executionValue));
+        ScalarKind value2 = SilsIrCompiler.require(TypedInput.inferExecutionKind(ir.LanguageVersion, scalarExpression));
         // The expression's inferred kind must equal the port's kind, so a value of another kind is
         // never written to the port.
         if (!value2.Equals(SilsIrCompiler.portKind(item2), LanguagePrimitives.GenericEqualityComparer))
@@ -91,30 +91,30 @@ public static partial class SilsIrCompiler
         FSharpOption<PlantPort> value3 = outputs.TryFind(item4);
         // The port must exist, have the same port type, and be owned by this work's System (azj).
         // Ownership is checked here, before the write is recorded.
-        if (value3 == null || !value3.Value.blu.Equals(item2, LanguagePrimitives.GenericEqualityComparer) || !string.Equals(value3.Value.blx, w.azj))
+        if (value3 == null || !value3.Value.ValueType.Equals(item2, LanguagePrimitives.GenericEqualityComparer) || !string.Equals(value3.Value.Owner, w.SystemName))
         {
-          throw new InvalidOperationException("SILS_EOWNER" + ": " + ("Output must match its declared System writer: " + w.azj + " / " + item4));
+          throw new InvalidOperationException("SILS_EOWNER" + ": " + ("Output must match its declared System writer: " + w.SystemName + " / " + item4));
         }
         list2.Add(new SilsOutputWrite(item4, item2, scalarExpression));
       }
       FSharpList<SilsOutputWrite> collection = SeqModule.ToList(list2);
       // A work with no sensor input is only accepted when its contact policy is exactly "no". Any
       // other policy needs at least one input test to observe.
-      if (list.Count == 0 && !string.Equals(SilsIrCompiler.contact(w.bac), "no"))
+      if (list.Count == 0 && !string.Equals(SilsIrCompiler.contact(w.IoSpecs), "no"))
       {
-        throw new InvalidOperationException("SILS_ECAPABILITY" + ": " + ("A contact policy requires an explicit sensor input: " + w.azg));
+        throw new InvalidOperationException("SILS_ECAPABILITY" + ": " + ("A contact policy requires an explicit sensor input: " + w.Id));
       }
       FSharpList<string> source2 = ListModule.Distinct(ListModule.Map(cq.cce, collection));
       // If the distinct addresses are fewer than the writes, one work writes the same output
       // twice, which is refused.
       if (source2.Length != collection.Length)
       {
-        throw new InvalidOperationException("SILS_EOWNER" + ": " + ("Duplicate Work output: " + w.azg));
+        throw new InvalidOperationException("SILS_EOWNER" + ": " + ("Duplicate Work output: " + w.Id));
       }
       // ArrayModule.Find throws when no authoring work matches, so every IR work must have an
       // authoring counterpart to be planned.
       AuthoringWork authoringWork = ArrayModule.Find(new cr(byAuth, w), analysis.works);
-      return new Tuple<string, SilsWorkPlan>(w.azg, new SilsWorkPlan(w.azg, SeqModule.ToList(list), collection, SilsIrCompiler.contact(w.bac), authoringWork.durationMs));
+      return new Tuple<string, SilsWorkPlan>(w.Id, new SilsWorkPlan(w.Id, SeqModule.ToList(list), collection, SilsIrCompiler.contact(w.IoSpecs), authoringWork.durationMs));
     }
   }
 
@@ -138,11 +138,11 @@ public static partial class SilsIrCompiler
 
     public override bool Invoke(IrCallSpec p)
     {
-      if (string.Equals(p.ayi, predecessor))
+      if (string.Equals(p.CallId, predecessor))
       {
         // The strict less-than makes a call naming itself, or a later call, fail the predecessor
         // check.
-        return p.ayj < c.ayj;
+        return p.CallIndex < c.CallIndex;
       }
       return false;
     }
@@ -161,7 +161,7 @@ public static partial class SilsIrCompiler
 
     public override bool Invoke(SilsOutputWrite o)
     {
-      return string.Equals(o.bus, address);
+      return string.Equals(o.Channel, address);
     }
   }
 
@@ -178,7 +178,7 @@ public static partial class SilsIrCompiler
 
     public override bool Invoke(SilsOutputWrite o)
     {
-      return string.Equals(o.bus, address);
+      return string.Equals(o.Channel, address);
     }
   }
 
@@ -201,7 +201,7 @@ public static partial class SilsIrCompiler
 
     public override ScalarExpression Invoke(IrInterlockSpec cilk)
     {
-      return SilsIrCompiler.require(TypedInput.compileExecutionGuard(ir.bbk, IrInputBindings.workScope(caller), bindings, cilk.ayf));
+      return SilsIrCompiler.require(TypedInput.compileExecutionGuard(ir.LanguageVersion, IrInputBindings.workScope(caller), bindings, cilk.Expr));
     }
   }
 
@@ -244,37 +244,37 @@ public static partial class SilsIrCompiler
     public override SilsCallPlan Invoke(IrCallSpec c)
     {
       // The call must belong to the caller being planned, and its target work id must be known.
-      if (!string.Equals(c.ayk, caller.azg) || !byId.ContainsKey(c.aym))
+      if (!string.Equals(c.CallerWorkId, caller.Id) || !byId.ContainsKey(c.TargetWorkId))
       {
-        throw new InvalidOperationException("SILS_EIDENTITY" + ": " + ("Unbound Call: " + c.ayi));
+        throw new InvalidOperationException("SILS_EIDENTITY" + ": " + ("Unbound Call: " + c.CallId));
       }
-      IrWork irWork = byId[c.aym];
+      IrWork irWork = byId[c.TargetWorkId];
       // The target work's System must be the one the call names as owner.
-      if (!string.Equals(irWork.azj, c.ayn))
+      if (!string.Equals(irWork.SystemName, c.TargetSystemName))
       {
-        throw new InvalidOperationException("SILS_EIDENTITY" + ": " + ("Call owner mismatch: " + c.ayi));
+        throw new InvalidOperationException("SILS_EIDENTITY" + ": " + ("Call owner mismatch: " + c.CallId));
       }
       // A non-empty ayr list is reported as a capability error, with its entries joined by "; ".
-      if (c.ayr.TailOrNull != null)
+      if (c.ExecutionUnsupportedReasons.TailOrNull != null)
       {
-        string text = StringModule.Concat("; ", c.ayr);
+        string text = StringModule.Concat("; ", c.ExecutionUnsupportedReasons);
         throw new InvalidOperationException("SILS_ECAPABILITY" + ": " + text);
       }
       // Only calls with no local action, sensing or contact override are planned, and their target
       // must be passive. Anything else ends in a capability error.
-      if (c.ayy == null && c.ayz == null && c.aza == null)
+      if (c.ActionOpt == null && c.SensingOpt == null && c.ContactOpt == null)
       {
-        if (!irWork.azl.Equals(SystemKind.PassiveSystem, LanguagePrimitives.GenericEqualityComparer))
+        if (!irWork.SystemKind.Equals(SystemKind.PassiveSystem, LanguagePrimitives.GenericEqualityComparer))
         {
           throw new InvalidOperationException("SILS_ECAPABILITY" + ": " + "Nested Active API plans unsupported");
         }
-        FSharpList<string> fSharpList = c.ays;
+        FSharpList<string> fSharpList = c.PredecessorCallIds;
         for (FSharpList<string> fSharpList2 = fSharpList.TailOrNull; fSharpList2 != null; fSharpList2 = fSharpList.TailOrNull)
         {
           string headOrDefault = fSharpList.HeadOrDefault;
           // Every predecessor must name an earlier call of the same caller. This keeps the call
           // order acyclic.
-          if (!ListModule.Exists(new cu(c, headOrDefault), caller.bab))
+          if (!ListModule.Exists(new cu(c, headOrDefault), caller.CallBindings))
           {
             throw new InvalidOperationException("SILS_EIDENTITY" + ": " + ("Unbound or cyclic Call predecessor: " + headOrDefault));
           }
@@ -282,7 +282,7 @@ public static partial class SilsIrCompiler
         }
         List<SilsInputTest> list = new List<SilsInputTest>();
         List<SilsOutputWrite> list2 = new List<SilsOutputWrite>();
-        for (FSharpList<string> fSharpList3 = c.azb; fSharpList3.TailOrNull != null; fSharpList3 = fSharpList3.TailOrNull)
+        for (FSharpList<string> fSharpList3 = c.IoSpecs; fSharpList3.TailOrNull != null; fSharpList3 = fSharpList3.TailOrNull)
         {
           string headOrDefault2 = fSharpList3.HeadOrDefault;
           Tuple<string, PlantPortType, string, string> tuple = SilsIrCompiler.parseIo(headOrDefault2);
@@ -303,9 +303,9 @@ public static partial class SilsIrCompiler
           }
           FSharpOption<AstOutputSpec> outputSpec = StructuredIoSpec.tryParseOutput(headOrDefault2);
           string value = outputSpec != null ? outputSpec.Value.ValueExpr : item.Substring(1).Trim();
-          string executionValue = CoreEngine.expressionForExecution(ir.bbk, value);
-          ScalarExpression scalarExpression = SilsIrCompiler.require(TypedInput.compileExecution(ir.bbk, IrInputBindings.workScope(caller), bindings, executionValue));
-          ScalarKind value2 = SilsIrCompiler.require(TypedInput.inferExecutionKind(ir.bbk, scalarExpression));
+          string executionValue = CoreEngine.expressionForExecution(ir.LanguageVersion, value);
+          ScalarExpression scalarExpression = SilsIrCompiler.require(TypedInput.compileExecution(ir.LanguageVersion, IrInputBindings.workScope(caller), bindings, executionValue));
+          ScalarKind value2 = SilsIrCompiler.require(TypedInput.inferExecutionKind(ir.LanguageVersion, scalarExpression));
           if (!value2.Equals(SilsIrCompiler.portKind(item2), LanguagePrimitives.GenericEqualityComparer))
           {
             throw new InvalidOperationException("SILS_EBINDING" + ": " + "Call output expression type mismatch");
@@ -313,27 +313,27 @@ public static partial class SilsIrCompiler
           FSharpOption<PlantPort> value3 = outputs.TryFind(item4);
           // Call outputs are owned by the target work's System, not the caller's. The port type
           // must also match exactly.
-          if (value3 == null || !value3.Value.blu.Equals(item2, LanguagePrimitives.GenericEqualityComparer) || !string.Equals(value3.Value.blx, irWork.azj))
+          if (value3 == null || !value3.Value.ValueType.Equals(item2, LanguagePrimitives.GenericEqualityComparer) || !string.Equals(value3.Value.Owner, irWork.SystemName))
           {
             throw new InvalidOperationException("SILS_EOWNER" + ": " + ("Call output must bind its exact target device writer: " + item4));
           }
           // An address already written by the target work's own plan, or earlier in this call, is
           // refused. This keeps a single writer per output. It relies on workPlans holding every
           // work plan, so work plans must be built before calls.
-          if (ListModule.Exists(new cv(item4), workPlans[irWork.azg].bvc) || SeqModule.Exists(new cx(item4), list2))
+          if (ListModule.Exists(new cv(item4), workPlans[irWork.Id].Outputs) || SeqModule.Exists(new cx(item4), list2))
           {
             throw new InvalidOperationException("SILS_EOWNER" + ": " + ("Call/Work duplicate output writer: " + item4));
           }
           list2.Add(new SilsOutputWrite(item4, item2, scalarExpression));
         }
-        for (FSharpList<IrInterlockSpec> fSharpList4 = c.ayx; fSharpList4.TailOrNull != null; fSharpList4 = fSharpList4.TailOrNull)
+        for (FSharpList<IrInterlockSpec> fSharpList4 = c.Interlocks; fSharpList4.TailOrNull != null; fSharpList4 = fSharpList4.TailOrNull)
         {
           IrInterlockSpec cilk = fSharpList4.HeadOrDefault;
           // Call guards are registered in the shared guards list under the caller work, so they
           // are compiled in the caller's scope.
-          SilsIrCompiler.bzx(ir, bindings, guards, caller, FSharpOption<string>.Some(cilk.ayf));
+          SilsIrCompiler.bzx(ir, bindings, guards, caller, FSharpOption<string>.Some(cilk.Expr));
         }
-        return new SilsCallPlan(c.ayi, caller.azg, irWork.azg, c.ays, c.ayu, SilsIrCompiler.bzz(ir, bindings, caller, c.ayv), SilsIrCompiler.bzz(ir, bindings, caller, c.ayw), ListModule.Map(new cy(ir, bindings, caller), c.ayx), CoreEngine.computeUid("call", c.ayi), SeqModule.ToList(list), SeqModule.ToList(list2));
+        return new SilsCallPlan(c.CallId, caller.Id, irWork.Id, c.PredecessorCallIds, c.ReuseCompleted, SilsIrCompiler.bzz(ir, bindings, caller, c.WhenExpr), SilsIrCompiler.bzz(ir, bindings, caller, c.WhileExpr), ListModule.Map(new cy(ir, bindings, caller), c.Interlocks), CoreEngine.computeUid("call", c.CallId), SeqModule.ToList(list), SeqModule.ToList(list2));
       }
       throw new InvalidOperationException("SILS_ECAPABILITY" + ": " + "Call-local action/sensing/contact overrides require a supported profile");
     }
@@ -374,7 +374,7 @@ public static partial class SilsIrCompiler
 
     public override FSharpList<SilsCallPlan> Invoke(IrWork caller)
     {
-      return ListModule.Map(new cz(byId, ir, inputs, outputs, bindings, guards, workPlans, caller), caller.bab);
+      return ListModule.Map(new cz(byId, ir, inputs, outputs, bindings, guards, workPlans, caller), caller.CallBindings);
     }
   }
 
@@ -391,7 +391,7 @@ public static partial class SilsIrCompiler
 
     public override bool Invoke(SilsOutputWrite o)
     {
-      return string.Equals(o.bus, channel);
+      return string.Equals(o.Channel, channel);
     }
   }
 
@@ -414,7 +414,7 @@ public static partial class SilsIrCompiler
     {
       string item = tupledArg.Item1;
       SilsWorkPlan item2 = tupledArg.Item2;
-      if (ListModule.Exists(new db(channel), item2.bvc))
+      if (ListModule.Exists(new db(channel), item2.Outputs))
       {
         return FSharpOption<string>.Some(item);
       }
@@ -435,7 +435,7 @@ public static partial class SilsIrCompiler
 
     public override bool Invoke(SilsOutputWrite o)
     {
-      return string.Equals(o.bus, channel);
+      return string.Equals(o.Channel, channel);
     }
   }
 
@@ -455,9 +455,9 @@ public static partial class SilsIrCompiler
 
     public override FSharpOption<string> Invoke(SilsCallPlan c)
     {
-      if (ListModule.Exists(new dd(channel), c.bvp))
+      if (ListModule.Exists(new dd(channel), c.Outputs))
       {
-        return FSharpOption<string>.Some(c.bvh);
+        return FSharpOption<string>.Some(c.Target);
       }
       return null;
     }
@@ -483,7 +483,7 @@ public static partial class SilsIrCompiler
     /// </summary>
     public override bool Invoke(IrMutex m)
     {
-      return LanguagePrimitives.HashCompare.GenericEqualityIntrinsic(new FSharpSet<string>(FSharpList<string>.Cons(m.baq, FSharpList<string>.Cons(m.bar, FSharpList<string>.Empty))), new FSharpSet<string>(FSharpList<string>.Cons(left, FSharpList<string>.Cons(right, FSharpList<string>.Empty))));
+      return LanguagePrimitives.HashCompare.GenericEqualityIntrinsic(new FSharpSet<string>(FSharpList<string>.Cons(m.Left, FSharpList<string>.Cons(m.Right, FSharpList<string>.Empty))), new FSharpSet<string>(FSharpList<string>.Cons(left, FSharpList<string>.Cons(right, FSharpList<string>.Empty))));
     }
   }
 
@@ -501,13 +501,13 @@ public static partial class SilsIrCompiler
     {
       // Flags a group where baj is set while bal and bam are not, unless both ban and bao hold
       // exactly one entry.
-      if (e.baj && !e.bal && !e.bam)
+      if (e.IsTransfer && !e.IsExplicitReset && !e.IsSelfCycle)
       {
-        if (e.ban.Length != 1)
+        if (e.Sources.Length != 1)
         {
           return true;
         }
-        return e.bao.Length != 1;
+        return e.Targets.Length != 1;
       }
       return false;
     }
@@ -525,7 +525,7 @@ public static partial class SilsIrCompiler
 
     public override string Invoke(SilsProductBinding b)
     {
-      return b.bvq;
+      return b.Id;
     }
   }
 
@@ -542,7 +542,7 @@ public static partial class SilsIrCompiler
     public override string Invoke(SilsProductBinding b)
     {
       // Uses the invariant culture so the key text does not depend on the machine's locale.
-      return b.bvu.ToString(null, CultureInfo.InvariantCulture);
+      return b.RootId.ToString(null, CultureInfo.InvariantCulture);
     }
   }
 
@@ -559,7 +559,7 @@ public static partial class SilsIrCompiler
     public override string Invoke(SilsProductBinding b)
     {
       // The key joins the two parts with "/"; for example "p1" and "x" give "p1/x".
-      return b.bvr + "/" + b.bvs;
+      return b.InstanceId + "/" + b.PhysicalProductId;
     }
   }
 
@@ -575,7 +575,7 @@ public static partial class SilsIrCompiler
 
     public override string Invoke(SilsProductBinding b)
     {
-      return b.bvv;
+      return b.EntryWorkId;
     }
   }
 
@@ -608,7 +608,7 @@ public static partial class SilsIrCompiler
 
     public override bool Invoke(IrProductSchema p)
     {
-      return string.Equals(p.axp, b.bvt);
+      return string.Equals(p.Name, b.ProductType);
     }
   }
 
@@ -625,7 +625,7 @@ public static partial class SilsIrCompiler
 
     public override bool Invoke(PlantProgram p)
     {
-      return string.Equals(p.bqh, b.bvr);
+      return string.Equals(p.InstanceId, b.InstanceId);
     }
   }
 
@@ -641,7 +641,7 @@ public static partial class SilsIrCompiler
 
     public override FSharpList<PlantInitialProduct> Invoke(PlantConveyor c)
     {
-      return c.boo;
+      return c.Products;
     }
   }
 
@@ -658,7 +658,7 @@ public static partial class SilsIrCompiler
 
     public override bool Invoke(PlantInitialProduct p)
     {
-      return string.Equals(p.boa, b.bvs);
+      return string.Equals(p.Id, b.PhysicalProductId);
     }
   }
 }

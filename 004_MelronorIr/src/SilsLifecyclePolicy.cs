@@ -64,7 +64,7 @@ public sealed class SilsLifecyclePolicy : IEquatable<SilsLifecyclePolicy>, IStru
 
 	public override string ToString()
 	{
-		return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<SilsLifecyclePolicy, string>, Unit, string, string, SilsLifecyclePolicy>("%+A")).Invoke(this);
+		return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<SilsLifecyclePolicy, string>, Unit, string, string, SilsLifecyclePolicy>("%+A")).Invoke(this);
 	}
 
 	/// <summary>

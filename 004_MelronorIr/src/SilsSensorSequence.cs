@@ -77,7 +77,7 @@ public sealed class SilsSensorSequence : IEquatable<SilsSensorSequence>, IStruct
 
 	public override string ToString()
 	{
-		return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<SilsSensorSequence, string>, Unit, string, string, SilsSensorSequence>("%+A")).Invoke(this);
+		return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<SilsSensorSequence, string>, Unit, string, string, SilsSensorSequence>("%+A")).Invoke(this);
 	}
 
 	/// <summary>

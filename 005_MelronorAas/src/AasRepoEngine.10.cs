@@ -11,6 +11,19 @@ namespace Melronor.Aas
 	public static partial class AasRepoEngine
 	{
 		/// <summary>
+		/// Returns the argument under name when it is a non-blank JSON string, else None.
+		/// </summary>
+		internal static FSharpOption<string> TryGetArgument(JsonObject args, string name)
+		{
+			if (args != null && args.TryGetPropertyValue(name, out JsonNode node) && node is JsonValue v
+				&& v.TryGetValue<string>(out string s) && !string.IsNullOrWhiteSpace(s))
+			{
+				return FSharpOption<string>.Some(s);
+			}
+			return null;
+		}
+
+		/// <summary>
 		/// Returns the argument under objName, or under strName when objName is missing or JSON
 		/// null. A nested object comes back as compact JSON text; a non-blank string comes back as
 		/// is.

@@ -36,7 +36,7 @@ public static partial class AasRepoEngine {
         }
 
         var normalizedIn = ms;
-        var rawNorm = normalizeLf(normalizedIn);
+        var rawNorm = AasxPackageEngine.normalizeLf(normalizedIn);
         var workSrc = rawNorm;
         var editorSrc = s;
         var bindingOut = twinBindingJsonOpt;
@@ -68,7 +68,7 @@ public static partial class AasRepoEngine {
         var twinBindingSha = "sha256:" + Convert.ToHexString(SHA256.HashData(twinBindingUtf8)).ToLowerInvariant();
         FSharpOption<string> uiSessionUtf8 = null;
         if (uiSessionJsonOpt is not null && !string.IsNullOrWhiteSpace(uiSessionJsonOpt.Value)) {
-            var uiNorm = normalizeLf(uiSessionJsonOpt.Value);
+            var uiNorm = AasxPackageEngine.normalizeLf(uiSessionJsonOpt.Value);
             // The UI session is stored LF-normalized with exactly one guaranteed trailing newline.
             // "{}" becomes "{}\n", while "{}\n" is left unchanged.
             uiSessionUtf8 = FSharpOption<string>.Some(uiNorm.EndsWith("\n", StringComparison.Ordinal) ? uiNorm : uiNorm + "\n");

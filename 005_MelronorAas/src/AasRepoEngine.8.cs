@@ -174,7 +174,7 @@ namespace Melronor.Aas
         {
           source = text;
         }
-        string text2 = normalizeLf(source);
+        string text2 = AasxPackageEngine.normalizeLf(source);
         Tuple<SdfDocument, FSharpList<Diagnostic>> tuple = CoreEngine.parseAndAnalyzeDs2(text2);
         SdfDocument item = tuple.Item1;
         FSharpList<Diagnostic> diags = tuple.Item2;

@@ -18,17 +18,17 @@ namespace Melronor.Aas
         // =========================================================================
 
         /// UTF-8 no BOM
-        internal static UTF8Encoding utf8NoBom => AasRepositoryPipeline.RepoSharedState.Utf8NoBom;
+        internal static UTF8Encoding utf8NoBom => AasRepositoryHelpers.RepoSharedState.Utf8NoBom;
 
         /// Compact JSON serializer options
-        internal static JsonSerializerOptions compactJsonOpts => AasRepositoryPipeline.RepoSharedState.JsonOptions;
+        internal static JsonSerializerOptions compactJsonOpts => AasRepositoryHelpers.RepoSharedState.JsonOptions;
 
         internal static JsonSerializerOptions SerializerOptions
         {
             // Reads and writes the shared state, so a value set here affects every user of
             // FallbackJsonOptions.
-            get => AasRepositoryPipeline.RepoSharedState.FallbackJsonOptions;
-            set => AasRepositoryPipeline.RepoSharedState.FallbackJsonOptions = value;
+            get => AasRepositoryHelpers.RepoSharedState.FallbackJsonOptions;
+            set => AasRepositoryHelpers.RepoSharedState.FallbackJsonOptions = value;
         }
 
         /// SHA-256 prefixed hash
@@ -248,6 +248,114 @@ namespace Melronor.Aas
                 arr.Add(propObj);
         }
 
+        /// ControlArtifacts 컬렉션 안의 Property upsert (idShort 일치 시 교체, 없으면 표준 bucket 앞에 삽입)
+        internal static void upsertArtifactSourceProperty(JsonObject smObj, string idShort, string valueType, string value)
+        {
+            JsonArray arr;
+            if (smObj["submodelElements"] is JsonArray existing)
+            {
+                arr = existing;
+            }
+            else
+            {
+                arr = new JsonArray();
+                smObj["submodelElements"] = arr;
+            }
+            JsonObject ca = GetOrCreateCollection(arr, "ControlArtifacts", "https://vendor.example/smt/SequenceControlData/1/0/ControlArtifacts", null);
+            JsonArray caArr;
+            if (ca["value"] is JsonArray caValue)
+            {
+                caArr = caValue;
+            }
+            else
+            {
+                caArr = new JsonArray();
+                ca["value"] = caArr;
+            }
+            JsonObject propObj = new JsonObject();
+            propObj["modelType"] = JsonValue.Create("Property");
+            propObj["idShort"] = JsonValue.Create(idShort);
+            propObj["valueType"] = JsonValue.Create(valueType);
+            propObj["value"] = JsonValue.Create(value == null ? "" : value);
+            for (int i = 0; i < caArr.Count; i++)
+            {
+                if (caArr[i] is JsonObject eObj && jStr(eObj, "idShort").Equals(idShort, StringComparison.OrdinalIgnoreCase))
+                {
+                    caArr[i] = propObj;
+                    return;
+                }
+            }
+            InsertPropertyOrdered(caArr, propObj, null);
+        }
+
+        /// IDTA Part 2 경로용 식별자 인코딩: UTF-8 base64url, padding 없음
+        internal static string encodeIdtaBase64Url(string id)
+        {
+            return Convert.ToBase64String(utf8NoBom.GetBytes(id ?? "")).TrimEnd('=').Replace('+', '-').Replace('/', '_');
+        }
+
+        /// 소문자 hex SHA-256 of UTF-8 bytes
+        internal static string sha256HexUtf8(string s)
+        {
+            return Convert.ToHexString(SHA256.HashData(utf8NoBom.GetBytes(s ?? ""))).ToLowerInvariant();
+        }
+
+        /// Shell.submodels[*].keys 중 type=Submodel 인 key 의 value 목록 (순서 유지)
+        internal static FSharpList<string> extractShellSubmodelRefs(JsonObject shellObj)
+        {
+            List<string> acc = new List<string>();
+            if (shellObj != null && shellObj["submodels"] is JsonArray refs)
+            {
+                foreach (JsonNode r in refs)
+                {
+                    if (r is JsonObject refObj && refObj["keys"] is JsonArray keys)
+                    {
+                        foreach (JsonNode k in keys)
+                        {
+                            if (k is JsonObject kObj && jStr(kObj, "type") == "Submodel")
+                            {
+                                string v = jStr(kObj, "value").Trim();
+                                if (v != "") acc.Add(v);
+                            }
+                        }
+                    }
+                }
+            }
+            return ListModule.OfSeq(acc);
+        }
+
+        /// semanticId 가 SequenceControlData IRI 묶음에 속하는 Submodel JSON 인지
+        internal static bool isSequenceControlSubmodelJson(JsonObject smObj)
+        {
+            return AasxSemantics.isSequenceControlDataSemanticUri(extractSemanticId(smObj));
+        }
+
+        /// id 가 DS2 소유 Submodel id 인 Submodel JSON 인지
+        internal static bool isMelronorOwnedSubmodelJson(JsonObject smObj)
+        {
+            return isMelronorOwnedSubmodelId(jStr(smObj, "id"));
+        }
+
+        /// 비교용 지문: object key 를 ordinal 순으로 재귀 정렬한 사본 (배열 순서는 유지)
+        internal static JsonNode fingerprintNode(JsonNode node)
+        {
+            if (node is JsonObject o)
+            {
+                JsonObject sorted = new JsonObject();
+                foreach (KeyValuePair<string, JsonNode> kv in o.OrderBy(kv => kv.Key, StringComparer.Ordinal))
+                    sorted[kv.Key] = fingerprintNode(kv.Value);
+                return sorted;
+            }
+            if (node is JsonArray a)
+            {
+                JsonArray copy = new JsonArray();
+                foreach (JsonNode item in a)
+                    copy.Add(fingerprintNode(item));
+                return copy;
+            }
+            return node == null ? null : node.DeepClone();
+        }
+
         /// AAS ExternalReference semanticId builder
         /// {"type":"ExternalReference","keys":[{"type":"GlobalReference","value":uri}]}
         internal static JsonObject makeExternalSemRefJson(string uri)
@@ -433,10 +541,10 @@ namespace Melronor.Aas
         }
 
         /// DS2 Compiler-owned artifact child idShorts
-        internal static FSharpSet<string> compilerControlArtifactChildNames => AasRepositoryPipeline.RepoSharedState.ProtectedFieldSet;
+        internal static FSharpSet<string> compilerControlArtifactChildNames => AasRepositoryHelpers.RepoSharedState.ProtectedFieldSet;
 
         /// Table-order list for compiler control artifacts
-        internal static FSharpList<string> CompilerControlArtifactOrder => AasRepositoryPipeline.RepoSharedState.ProtectedFieldList;
+        internal static FSharpList<string> CompilerControlArtifactOrder => AasRepositoryHelpers.RepoSharedState.ProtectedFieldList;
 
         /// DS2 Compiler-owned artifact predicate:
         /// Document_DS2_ prefix, known compiler child idShort, or a Ds2CompilerOwner=true qualifier.

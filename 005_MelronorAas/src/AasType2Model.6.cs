@@ -100,7 +100,7 @@ namespace Melronor.Aas
         var ilNodes = ListModule.MapIndexed(
           new InterlockNodeBuilder(leanMode),
           iw.Interlocks);
-        stmts.Add(sml("Interlocks", "Interlock", "Interlocks", null, ilNodes));
+        stmts.Add(SubmodelList("Interlocks", "Interlock", "Interlocks", null, ilNodes));
       }
 
       if (skipExpr != null)
@@ -120,7 +120,7 @@ namespace Melronor.Aas
         var toNodes = ListModule.MapIndexed(
           new TokenOpNodeBuilder(effectiveTokenOps),
           iw.TokenOps);
-        stmts.Add(sml("TokenOps", "TokenOp", "TokenOps", null, toNodes));
+        stmts.Add(SubmodelList("TokenOps", "TokenOp", "TokenOps", null, toNodes));
       }
 
       // I/O SML
@@ -159,14 +159,14 @@ namespace Melronor.Aas
         var callNodes = ListModule.Map(
           new CallSpecNodeBuilder(leanMode, selfSmId, fIdx, wIdx, sysShellIdBySysName, refIndexBySysName, projectUid, iw, authored, callIdxMap, callPlanIdxMap),
           iw.CallBindings);
-        stmts.Add(sml("Calls", "Call", "Calls", null, callNodes));
+        stmts.Add(SubmodelList("Calls", "Call", "Calls", null, callNodes));
       }
       else if (!iw.Calls.IsEmpty)
       {
         var callNodes = ListModule.Map(
           new CallNameNodeBuilder(leanMode, sysShellIdBySysName, refIndexBySysName, projectUid, iw),
           iw.Calls);
-        stmts.Add(sml("Calls", "Call", "Calls", null, callNodes));
+        stmts.Add(SubmodelList("Calls", "Call", "Calls", null, callNodes));
       }
 
       // Properties from the authored WorkDecl, if available
@@ -376,7 +376,7 @@ namespace Melronor.Aas
     {
       var nodes = ListModule.MapIndexed(
         new EndpointElementBuilder(selfRefIndex, selfSmId, stem), items);
-      return sml(listKey, "Endpoint", listKey, null, nodes);
+      return SubmodelList(listKey, "Endpoint", listKey, null, nodes);
     }
 
     internal static FSharpList<AasElementNode> BuildSourceNodes(

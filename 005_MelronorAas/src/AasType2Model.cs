@@ -280,6 +280,18 @@ namespace Melronor.Aas
             return AasElementNode.NewAasProp(makeScopedIdShort("Prop", idShort), displayOpt, AasValueType.XsDouble, text, true);
         }
 
+        public static AasElementNode propStr(string idShort, FSharpOption<string> displayOpt, string v) =>
+            AasElementNode.NewAasProp(makeScopedIdShort("Prop", idShort), displayOpt, AasValueType.XsString, v, true);
+
+        public static AasElementNode propBool(string idShort, FSharpOption<string> displayOpt, bool v) =>
+            AasElementNode.NewAasProp(makeScopedIdShort("Prop", idShort), displayOpt, AasValueType.XsBoolean, v ? "true" : "false", true);
+
+        public static AasElementNode hotStr(string idShort, FSharpOption<string> displayOpt, string v) =>
+            AasElementNode.NewAasProp(makeScopedIdShort("Hot", idShort), displayOpt, AasValueType.XsString, v, false);
+
+        public static AasElementNode hotBool(string idShort, FSharpOption<string> displayOpt, bool v) =>
+            AasElementNode.NewAasProp(makeScopedIdShort("Hot", idShort), displayOpt, AasValueType.XsBoolean, v ? "true" : "false", false);
+
         public static AasElementNode hotInt(string idShort, FSharpOption<string> displayOpt, int v) =>
             AasElementNode.NewAasProp(makeScopedIdShort("Hot", idShort), displayOpt, AasValueType.XsInt, v.ToString(CultureInfo.InvariantCulture), false);
 

@@ -1,5 +1,7 @@
 namespace Melronor.Aas;
 
+using System;
+using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;

@@ -295,14 +295,14 @@ namespace Melronor.Aas
             FSharpResult<FSharpMap<string, byte[]>, Tuple<string, string>> zipResult = readBoundedZipEntries(mergedBytes);
             if (zipResult.Tag != 0)
             {
-                mergedSuppC = baseRes.ciq;
-                mergedSmC = baseRes.cir;
+                mergedSuppC = baseRes.SupplementaryCount;
+                mergedSmC = baseRes.SubmodelCount;
             }
             else
             {
                 FSharpMap<string, byte[]> entryMap = zipResult.ResultValue;
                 FSharpOption<JsonObject> probeEnv = tryParsePrimaryEnvironmentJsonFromFiles(entryMap);
-                int mergedSmCount = baseRes.cir;
+                int mergedSmCount = baseRes.SubmodelCount;
                 if (probeEnv != null && probeEnv.Value.ContainsKey("submodels") && probeEnv.Value["submodels"] != null)
                 {
                     // The count comes from the primary environment's submodels array. It falls
@@ -317,7 +317,7 @@ namespace Melronor.Aas
             // The prefixed lowercase hex hash covers the final bytes, for example "sha256:"
             // followed by 64 hex characters.
             string sha = "sha256:" + Convert.ToHexString(SHA256.HashData(mergedBytes)).ToLowerInvariant();
-            return new StudioAasxSaveResult(mergedBytes, sha, baseRes.cio, baseRes.cip, mergedSuppC, mergedSmC);
+            return new StudioAasxSaveResult(mergedBytes, sha, baseRes.PackageProfile, baseRes.ProjectName, mergedSuppC, mergedSmC);
         }
 
         public static StudioAasxSaveResult buildStudioSavePackageWithBase(string rawSource, FSharpOption<string> documentNameOpt, FSharpOption<string> twinBindingJsonOpt, FSharpOption<string> uiSessionJsonOpt, FSharpOption<string> targetProfileOpt, int scanPeriodMs, FSharpOption<byte[]> baseAasxBytesOpt)
@@ -330,7 +330,7 @@ namespace Melronor.Aas
                 return __base;
             }
             byte[] baseBytes = baseAasxBytesOpt.Value;
-            FSharpResult<byte[], Tuple<string, string>> mergeResult = mergeForeignAasx(baseBytes, __base.cim);
+            FSharpResult<byte[], Tuple<string, string>> mergeResult = mergeForeignAasx(baseBytes, __base.AasxBytes);
             // A merge failure is not surfaced to the caller. The unmerged package is returned
             // instead.
             if (mergeResult.Tag != 0)
@@ -340,7 +340,7 @@ namespace Melronor.Aas
             byte[] mergedBytes = mergeResult.ResultValue;
             // Returning the very same array means the merge made no change, so the existing hash
             // and counts are still valid.
-            if (object.ReferenceEquals(mergedBytes, __base.cim))
+            if (object.ReferenceEquals(mergedBytes, __base.AasxBytes))
             {
                 return __base;
             }

@@ -97,7 +97,7 @@ namespace Melronor.Aas
                 100,
                 null);
 
-            byte[] workingBytes = compileRes.cim;
+            byte[] workingBytes = compileRes.AasxBytes;
             var finalizedSubmodels = new HashSet<string>(StringComparer.Ordinal);
 
             foreach (var pair in initialToRootPairs)

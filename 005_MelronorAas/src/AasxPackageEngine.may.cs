@@ -413,14 +413,14 @@ public static partial class AasxPackageEngine
         FSharpResult<byte[], global::System.Tuple<string, string>> result;
         if (glbOpt == null)
         {
-            result = FSharpResult<byte[], global::System.Tuple<string, string>>.NewOk(saved.cim);
+            result = FSharpResult<byte[], global::System.Tuple<string, string>>.NewOk(saved.AasxBytes);
         }
         else
         {
             byte[] glbBytes = glbOpt.Value;
             // The default thumbnail is attached together with the GLB, under the fixed path
             // "aasx/files/thumbnail.png".
-            result = addSubmodelToSystemInAasx(saved.cim, resolvedSysName, buildPureModels3dSubmodelJson(resolvedSysName, null, "/" + glbPackagePath, FSharpOption<string>.Some(glbModelType), FSharpOption<string>.Some(glbFormat), FSharpOption<string>.Some(modelLabel)), ListModule.Cons<global::System.Tuple<string, byte[]>>(new global::System.Tuple<string, byte[]>("aasx/files/thumbnail.png", DsAasxThumbnail.bytes()), ListModule.Cons<global::System.Tuple<string, byte[]>>(new global::System.Tuple<string, byte[]>(glbPackagePath, glbBytes), ListModule.Empty<global::System.Tuple<string, byte[]>>())));
+            result = addSubmodelToSystemInAasx(saved.AasxBytes, resolvedSysName, buildPureModels3dSubmodelJson(resolvedSysName, null, "/" + glbPackagePath, FSharpOption<string>.Some(glbModelType), FSharpOption<string>.Some(glbFormat), FSharpOption<string>.Some(modelLabel)), ListModule.Cons<global::System.Tuple<string, byte[]>>(new global::System.Tuple<string, byte[]>("aasx/files/thumbnail.png", DsAasxThumbnail.bytes()), ListModule.Cons<global::System.Tuple<string, byte[]>>(new global::System.Tuple<string, byte[]>(glbPackagePath, glbBytes), ListModule.Empty<global::System.Tuple<string, byte[]>>())));
         }
         global::System.Tuple<FSharpOption<string>, FSharpOption<string>> mfrInfo;
         if (metadataJsonOpt != null && !string.IsNullOrWhiteSpace(metadataJsonOpt.Value))

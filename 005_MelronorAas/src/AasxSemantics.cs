@@ -256,6 +256,26 @@ public static partial class AasxSemantics
   }
 
   /// <summary>
+  /// One built-in catalogue entry keyed by its IdShort: labels and definitions in English, German
+  /// and Korean, no IsCaseOf references.
+  /// </summary>
+  internal static Tuple<string, ConceptSpec> fev(string idShort, string nameEn, string nameDe, string nameKo,
+    string defEn, string defDe, string defKo, FSharpOption<string> dataTypeOpt, FSharpOption<Tuple<string, string>> unitOpt)
+  {
+    return Tuple.Create(idShort, new ConceptSpec(idShort, Tuple.Create(nameEn, nameDe, nameKo),
+      Tuple.Create(defEn, defDe, defKo), dataTypeOpt, unitOpt, FSharpList<string>.Empty));
+  }
+
+  /// <summary>
+  /// Catalogue entry keyed by a semantic identifier, with no unit and no IsCaseOf references.
+  /// </summary>
+  internal static Tuple<TKey, ConceptSpec> MakeConceptEntry<TKey>(TKey key, string idShort,
+    Tuple<string, string, string> names, Tuple<string, string, string> definitions, FSharpOption<string> dataTypeOpt)
+  {
+    return Tuple.Create(key, new ConceptSpec(idShort, names, definitions, dataTypeOpt, null, FSharpList<string>.Empty));
+  }
+
+  /// <summary>
   /// Built-in ConceptSpecs keyed by IdShort.
   /// </summary>
   [CompilationMapping(SourceConstructFlags.Value)]

@@ -44,7 +44,7 @@ namespace Melronor.Aas {
             childNodeGlobalAssetId = jdi.Item2;
           }
           List<JsonObject> childExtra = new List<JsonObject>();
-          childExtra.Add(rawProp("BulkCount", FSharpOption<string>.Some("Bulk Count"), "https://admin-shell.io/idta/HierarchicalStructures/BulkCount/1/0", "xs:unsignedLong", "1"));
+          childExtra.Add(EquipmentLifecycleSubmodels.rawProp("BulkCount", FSharpOption<string>.Some("Bulk Count"), "https://admin-shell.io/idta/HierarchicalStructures/BulkCount/1/0", "xs:unsignedLong", "1"));
           // Always true here, because a missing entry has already thrown.
           if (matchValue != null) {
             FSharpOption<Tuple<string, string>> matchValue_2 = matchValue;
@@ -86,12 +86,12 @@ namespace Melronor.Aas {
         string nodeIdShort = "Node_001_" + cId;
         // A co-managed entity is given no global asset id, since no passport identity exists for
         // the base unit.
-        entryStmts.Add(rawEntity(nodeIdShort, FSharpOption<string>.Some((string.Equals(p.CarrierId, "") == false) ? ("Carrier Unit " + p.CarrierId) : "Base Workpiece Unit"), "https://admin-shell.io/idta/HierarchicalStructures/Node/1/0", "CoManagedEntity", null, FSharpList<JsonObject>.Cons(rawProp("BulkCount", FSharpOption<string>.Some("Bulk Count"), "https://admin-shell.io/idta/HierarchicalStructures/BulkCount/1/0", "xs:unsignedLong", "1"), FSharpList<JsonObject>.Empty)));
+        entryStmts.Add(rawEntity(nodeIdShort, FSharpOption<string>.Some((string.Equals(p.CarrierId, "") == false) ? ("Carrier Unit " + p.CarrierId) : "Base Workpiece Unit"), "https://admin-shell.io/idta/HierarchicalStructures/Node/1/0", "CoManagedEntity", null, FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawProp("BulkCount", FSharpOption<string>.Some("Bulk Count"), "https://admin-shell.io/idta/HierarchicalStructures/BulkCount/1/0", "xs:unsignedLong", "1"), FSharpList<JsonObject>.Empty)));
         entryStmts.Add(rawRel("HasPart_001", FSharpOption<string>.Some("HasPart Base Unit"), "https://admin-shell.io/idta/HierarchicalStructures/HasPart/1/0", FSharpList<Tuple<string, string>>.Cons(new Tuple<string, string>("Submodel", hsId), FSharpList<Tuple<string, string>>.Cons(new Tuple<string, string>("Entity", "EntryNode"), FSharpList<Tuple<string, string>>.Empty)), FSharpList<Tuple<string, string>>.Cons(new Tuple<string, string>("Submodel", hsId), FSharpList<Tuple<string, string>>.Cons(new Tuple<string, string>("Entity", "EntryNode"), FSharpList<Tuple<string, string>>.Cons(new Tuple<string, string>("Entity", nodeIdShort), FSharpList<Tuple<string, string>>.Empty)))));
       }
       // The submodel holds ArcheType OneDown and one EntryNode for this product, and the child
       // statements hang off that EntryNode.
-      return new AasSubmodelDoc(hsId, "HierarchicalStructures", FSharpOption<string>.Some("Hierarchical Structures enabling Bills of Material"), "https://admin-shell.io/idta/HierarchicalStructures/1/1/Submodel", PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("IDTA 02011-1-1 As-Built Genealogy & Bill of Material for %s")).Invoke(p.TokenId), MapModule.Empty<string, string>(), FSharpList<AasElementNode>.Cons(wrapRaw(rawProp("ArcheType", FSharpOption<string>.Some("ArcheType"), "https://admin-shell.io/idta/HierarchicalStructures/ArcheType/1/0", "xs:string", "OneDown")), FSharpList<AasElementNode>.Cons(wrapRaw(rawEntity("EntryNode", FSharpOption<string>.Some(p.TokenId), "https://admin-shell.io/idta/HierarchicalStructures/EntryNode/1/0", "SelfManagedEntity", FSharpOption<string>.Some(assetUri), SeqModule.ToList<JsonObject>(entryStmts))), FSharpList<AasElementNode>.Empty)));
+      return new AasSubmodelDoc(hsId, "HierarchicalStructures", FSharpOption<string>.Some("Hierarchical Structures enabling Bills of Material"), "https://admin-shell.io/idta/HierarchicalStructures/1/1/Submodel", PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("IDTA 02011-1-1 As-Built Genealogy & Bill of Material for %s")).Invoke(p.TokenId), MapModule.Empty<string, string>(), FSharpList<AasElementNode>.Cons(wrapRaw(EquipmentLifecycleSubmodels.rawProp("ArcheType", FSharpOption<string>.Some("ArcheType"), "https://admin-shell.io/idta/HierarchicalStructures/ArcheType/1/0", "xs:string", "OneDown")), FSharpList<AasElementNode>.Cons(wrapRaw(rawEntity("EntryNode", FSharpOption<string>.Some(p.TokenId), "https://admin-shell.io/idta/HierarchicalStructures/EntryNode/1/0", "SelfManagedEntity", FSharpOption<string>.Some(assetUri), SeqModule.ToList<JsonObject>(entryStmts))), FSharpList<AasElementNode>.Empty)));
     }
   
     [CompilationArgumentCounts(new int[]{ 1, 1, 1, 1, 1, 1, 1, 1 })]
@@ -102,10 +102,51 @@ namespace Melronor.Aas {
       FSharpList<JsonObject> stepNodes = ListModule.MapIndexed<QualityDppCorrelation.EvaluatedGenealogyStep, JsonObject>(new ExecutedStepMapper(facilityAssetUri, srcHash, gov, equipShellIdOpt, equipSeqSmIdOpt, p, ebVal), p.Steps);
       // RunResult is placed before the step nodes, and together they form the only run collection,
       // Run_01.
-      FSharpList<JsonObject> runCollection = FSharpList<JsonObject>.Cons(rawProp("RunResult", FSharpOption<string>.Some("Run Result"), "https://admin-shell.io/idta/ExecutedProcesses/RunResult/1/0", "xs:string", p.ConformityStatus), stepNodes);
+      FSharpList<JsonObject> runCollection = FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawProp("RunResult", FSharpOption<string>.Some("Run Result"), "https://admin-shell.io/idta/ExecutedProcesses/RunResult/1/0", "xs:string", p.ConformityStatus), stepNodes);
       // The step count in the description is taken from p.Steps, so it always matches the number
       // of mapped step nodes.
-      return new AasSubmodelDoc(procId, "ExecutedProcesses", FSharpOption<string>.Some("Executed Processes"), "https://admin-shell.io/idta/ExecutedProcesses/1/0", PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<int, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<int, string>>, Unit, string, string, Tuple<string, int>>("IDTA 02031-2 Executed Manufacturing Processes for %s (%d steps)")).Invoke(p.TokenId).Invoke(p.Steps.Length), MapModule.Empty<string, string>(), FSharpList<AasElementNode>.Cons(wrapRaw(rawSmc("Run_01", FSharpOption<string>.Some("Production Run 01"), "https://admin-shell.io/idta/ExecutedProcesses/Run/1/0", runCollection)), FSharpList<AasElementNode>.Empty));
+      return new AasSubmodelDoc(procId, "ExecutedProcesses", FSharpOption<string>.Some("Executed Processes"), "https://admin-shell.io/idta/ExecutedProcesses/1/0", PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<int, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<int, string>>, Unit, string, string, Tuple<string, int>>("IDTA 02031-2 Executed Manufacturing Processes for %s (%d steps)")).Invoke(p.TokenId).Invoke(p.Steps.Length), MapModule.Empty<string, string>(), FSharpList<AasElementNode>.Cons(wrapRaw(EquipmentLifecycleSubmodels.rawSmc("Run_01", FSharpOption<string>.Some("Production Run 01"), "https://admin-shell.io/idta/ExecutedProcesses/Run/1/0", runCollection)), FSharpList<AasElementNode>.Empty));
+    }
+
+    /// <summary>
+    /// Builds a RelationshipElement whose first and second ends are ModelReferences made from the
+    /// given (key type, key value) lists.
+    /// </summary>
+    internal static JsonObject rawRel(string idShort, FSharpOption<string> labelOpt, string semUri,
+        FSharpList<Tuple<string, string>> firstKeys, FSharpList<Tuple<string, string>> secondKeys) {
+      var o = new JsonObject { ["modelType"] = JsonValue.Create("RelationshipElement") };
+      if (!string.Equals(idShort, ""))
+        o["idShort"] = JsonValue.Create(sanitizeIdShortPart(idShort));
+      var d = EquipmentLifecycleSubmodels.mkDisplayJson(labelOpt);
+      if (d != null)
+        o["displayName"] = d.Value;
+      o["semanticId"] = EquipmentLifecycleSubmodels.mkExtRefJson(semUri);
+      o["first"] = EquipmentLifecycleSubmodels.mkModelRefJson(firstKeys);
+      o["second"] = EquipmentLifecycleSubmodels.mkModelRefJson(secondKeys);
+      return o;
+    }
+
+    /// <summary>
+    /// Builds an Entity of the given entityType with its statements; globalAssetId is written only
+    /// when given.
+    /// </summary>
+    internal static JsonObject rawEntity(string idShort, FSharpOption<string> labelOpt, string semUri, string entityType,
+        FSharpOption<string> globalAssetIdOpt, FSharpList<JsonObject> statements) {
+      var o = new JsonObject { ["modelType"] = JsonValue.Create("Entity") };
+      if (!string.Equals(idShort, ""))
+        o["idShort"] = JsonValue.Create(sanitizeIdShortPart(idShort));
+      var d = EquipmentLifecycleSubmodels.mkDisplayJson(labelOpt);
+      if (d != null)
+        o["displayName"] = d.Value;
+      o["semanticId"] = EquipmentLifecycleSubmodels.mkExtRefJson(semUri);
+      var arr = new JsonArray();
+      foreach (var st in statements)
+        arr.Add(st);
+      o["statements"] = arr;
+      o["entityType"] = JsonValue.Create(entityType);
+      if (globalAssetIdOpt != null)
+        o["globalAssetId"] = JsonValue.Create(globalAssetIdOpt.Value);
+      return o;
     }
   }
-  }
+}

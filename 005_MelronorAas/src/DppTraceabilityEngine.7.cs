@@ -146,7 +146,7 @@ public static partial class DppTraceabilityEngine
     /// Every specification-id property shares the same fixed semantic id and the xs:string type.
     /// Only specCode varies between calls, so two calls with the same code build equal properties.
     /// </summary>
-    public override JsonObject Invoke(string specCode) => DppTraceabilityEngine.rawProp("", (FSharpOption<string>) null, "https://admin-shell.io/idta/cds/contentSpecificationId/1", "xs:string", specCode);
+    public override JsonObject Invoke(string specCode) => EquipmentLifecycleSubmodels.rawProp("", (FSharpOption<string>) null, "https://admin-shell.io/idta/cds/contentSpecificationId/1", "xs:string", specCode);
 
     internal static readonly DppTraceabilityEngine.SpecificationRefFactory Instance = new DppTraceabilityEngine.SpecificationRefFactory();
   }
@@ -342,7 +342,7 @@ public static partial class DppTraceabilityEngine
       // would swap their places in the text, and the compiler would not catch it because both are
       // strings.
       string desc = FSharpFunc<string, string>.InvokeFast<string>((FSharpFunc<string, FSharpFunc<string, string>>) new DppTraceabilityEngine.StringPairCurry(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s (%s)"))), c.ChildTokenId, c.ComponentRole);
-      return DppTraceabilityEngine.arbProp(treeNode, valueType, desc);
+      return EquipmentLifecycleSubmodels.arbProp(treeNode, valueType, desc);
     }
 
     internal static readonly DppTraceabilityEngine.JoinedPartJsonBuilder Instance = new DppTraceabilityEngine.JoinedPartJsonBuilder();

@@ -20,28 +20,28 @@ namespace Melronor.Aas
             public override JsonObject Invoke (int sIdx,Melronor.Codegen.QualityDppCorrelation.EvaluatedGenealogyStep st) {
             Microsoft.FSharp.Collections.FSharpList<JsonObject> productParamElements = ((Func<Microsoft.FSharp.Collections.FSharpList<JsonObject>>)(() => {
                 var _coll = new Microsoft.FSharp.Core.CompilerServices.ListCollector<JsonObject>();
-                _coll.Add(DppTraceabilityEngine.arbProp("TokenId", "xs:string", Passport.TokenId));
-                _coll.Add(DppTraceabilityEngine.arbProp("Regime", "xs:string", Passport.Regime));
-                _coll.Add(DppTraceabilityEngine.arbProp("LotId", "xs:string", Passport.LotId));
+                _coll.Add(EquipmentLifecycleSubmodels.arbProp("TokenId", "xs:string", Passport.TokenId));
+                _coll.Add(EquipmentLifecycleSubmodels.arbProp("Regime", "xs:string", Passport.Regime));
+                _coll.Add(EquipmentLifecycleSubmodels.arbProp("LotId", "xs:string", Passport.LotId));
                 // CarrierId and TimeBucket are left out when empty rather than written as empty
                 // strings. A null value is not equal to "", so a null is still written.
                 if (!string.Equals(Passport.CarrierId, ""))
                 {
-                    _coll.Add(DppTraceabilityEngine.arbProp("CarrierId", "xs:string", Passport.CarrierId));
+                    _coll.Add(EquipmentLifecycleSubmodels.arbProp("CarrierId", "xs:string", Passport.CarrierId));
                 }
                 if (!string.Equals(Passport.TimeBucket, ""))
                 {
-                    _coll.Add(DppTraceabilityEngine.arbProp("TimeBucket", "xs:string", Passport.TimeBucket));
+                    _coll.Add(EquipmentLifecycleSubmodels.arbProp("TimeBucket", "xs:string", Passport.TimeBucket));
                 }
                 return _coll.Close();
             }))();
             Microsoft.FSharp.Collections.FSharpList<JsonObject> processParamElements = ((Func<Microsoft.FSharp.Collections.FSharpList<JsonObject>>)(() => {
                 var _coll = new Microsoft.FSharp.Core.CompilerServices.ListCollector<JsonObject>();
-                _coll.Add(DppTraceabilityEngine.arbProp("StepOrder", "xs:int", DppTraceabilityEngine.fmtInt(sIdx + 1)));
-                _coll.Add(DppTraceabilityEngine.arbProp("CycleIndex", "xs:int", DppTraceabilityEngine.fmtInt(st.CycleIndex)));
-                _coll.Add(DppTraceabilityEngine.arbProp("RvelteriaMode", "xs:string", Melronor.Codegen.QualityDppCorrelation.rvelteriaModeText(st.RvelteriaMode)));
-                _coll.Add(DppTraceabilityEngine.msProp("NominalDurationMs", st.NominalDurationMs));
-                _coll.Add(DppTraceabilityEngine.msProp("ObservedDurationMs", st.ObservedDurationMs));
+                _coll.Add(EquipmentLifecycleSubmodels.arbProp("StepOrder", "xs:int", DppTraceabilityEngine.fmtInt(sIdx + 1)));
+                _coll.Add(EquipmentLifecycleSubmodels.arbProp("CycleIndex", "xs:int", DppTraceabilityEngine.fmtInt(st.CycleIndex)));
+                _coll.Add(EquipmentLifecycleSubmodels.arbProp("RvelteriaMode", "xs:string", Melronor.Codegen.QualityDppCorrelation.rvelteriaModeText(st.RvelteriaMode)));
+                _coll.Add(EquipmentLifecycleSubmodels.msProp("NominalDurationMs", st.NominalDurationMs));
+                _coll.Add(EquipmentLifecycleSubmodels.msProp("ObservedDurationMs", st.ObservedDurationMs));
                 // Optional timings are written only when present, so the set of elements in
                 // ProcessParameters differs from step to step; readers must look these up by
                 // idShort, not by position.
@@ -49,40 +49,40 @@ namespace Melronor.Aas
                 if (_v1 != null)
                 {
                     var d = ((Microsoft.FSharp.Core.FSharpOption<double>)_v1).Value;
-                    _coll.Add(DppTraceabilityEngine.msProp("OffDelayMs", d));
+                    _coll.Add(EquipmentLifecycleSubmodels.msProp("OffDelayMs", d));
                 }
                 _v1 = st.MoveDurationMsOpt;
                 if (_v1 != null)
                 {
                     var d = ((Microsoft.FSharp.Core.FSharpOption<double>)_v1).Value;
-                    _coll.Add(DppTraceabilityEngine.msProp("MoveDurationMs", d));
+                    _coll.Add(EquipmentLifecycleSubmodels.msProp("MoveDurationMs", d));
                 }
                 _v1 = st.SensorSkewMsOpt;
                 if (_v1 != null)
                 {
                     var d = ((Microsoft.FSharp.Core.FSharpOption<double>)_v1).Value;
-                    _coll.Add(DppTraceabilityEngine.msProp("SensorSkewMs", d));
+                    _coll.Add(EquipmentLifecycleSubmodels.msProp("SensorSkewMs", d));
                 }
-                _coll.Add(DppTraceabilityEngine.arbProp("ChatterCount", "xs:int", DppTraceabilityEngine.fmtInt(st.ChatterCount)));
-                _coll.Add(DppTraceabilityEngine.arbProp("SoftOmegaIntegrity", "xs:double", DppTraceabilityEngine.fmtDouble(st.SoftOmegaIntegrity)));
-                _coll.Add(DppTraceabilityEngine.arbProp("DominantEntropyComponent", "xs:string", st.DominantComponent));
+                _coll.Add(EquipmentLifecycleSubmodels.arbProp("ChatterCount", "xs:int", DppTraceabilityEngine.fmtInt(st.ChatterCount)));
+                _coll.Add(EquipmentLifecycleSubmodels.arbProp("SoftOmegaIntegrity", "xs:double", DppTraceabilityEngine.fmtDouble(st.SoftOmegaIntegrity)));
+                _coll.Add(EquipmentLifecycleSubmodels.arbProp("DominantEntropyComponent", "xs:string", st.DominantComponent));
                 // xs:boolean expects the lowercase literals, which is why the bool is mapped to
                 // "true" and "false" by hand instead of using bool.ToString, which would give
                 // "True".
-                _coll.Add(DppTraceabilityEngine.arbProp("MicroStopRetry", "xs:boolean", st.MicroStopRetry ? "true" : "false"));
-                _coll.Add(DppTraceabilityEngine.arbProp("EvidenceUri", "xs:string", st.EvidenceUri));
+                _coll.Add(EquipmentLifecycleSubmodels.arbProp("MicroStopRetry", "xs:boolean", st.MicroStopRetry ? "true" : "false"));
+                _coll.Add(EquipmentLifecycleSubmodels.arbProp("EvidenceUri", "xs:string", st.EvidenceUri));
                 return _coll.Close();
             }))();
             Microsoft.FSharp.Core.CompilerServices.ListCollector<JsonObject> _fcoll = new Microsoft.FSharp.Core.CompilerServices.ListCollector<JsonObject>();
-            _fcoll.Add(DppTraceabilityEngine.arbProp("ManufacturingFacilityId", "xs:string", facId));
-            _fcoll.Add(DppTraceabilityEngine.arbProp("SourceControlModelSha256", "xs:string", srcHash));
+            _fcoll.Add(EquipmentLifecycleSubmodels.arbProp("ManufacturingFacilityId", "xs:string", facId));
+            _fcoll.Add(EquipmentLifecycleSubmodels.arbProp("SourceControlModelSha256", "xs:string", srcHash));
             // The delegated service provider id is added only when governance supplies one; there
             // is no placeholder value.
             Microsoft.FSharp.Core.FSharpOption<string> _spOpt = Governance.DelegatedServiceProviderIdOptValue;
             if (_spOpt != null)
             {
                 var _s = ((Microsoft.FSharp.Core.FSharpOption<string>)_spOpt).Value;
-                _fcoll.Add(DppTraceabilityEngine.arbProp("DelegatedServiceProviderId", "xs:string", _s));
+                _fcoll.Add(EquipmentLifecycleSubmodels.arbProp("DelegatedServiceProviderId", "xs:string", _s));
             }
             // Equipment references need both the shell id and the sequence-control submodel id. If
             // either is missing, the facility asset reference is written in their place, so
@@ -92,23 +92,23 @@ namespace Melronor.Aas
                 var _esh = ((Microsoft.FSharp.Core.FSharpOption<string>)equipShellIdOpt).Value;
                 var _eublic = ((Microsoft.FSharp.Core.FSharpOption<string>)equipSeqSmIdOpt).Value;
                 _fcoll.Add(
-                    DppTraceabilityEngine.rawRef("EquipmentShellRef",
+                    EquipmentLifecycleSubmodels.rawRef("EquipmentShellRef",
                         Microsoft.FSharp.Core.FSharpOption<string>.Some("Manufacturing Equipment AAS"),
                         "https://admin-shell.io/SMT/General/Arbitrary",
-                        DppTraceabilityEngine.mkModelRefJson(FSharpList<Tuple<string, string>>.Cons(new Tuple<string, string>("AssetAdministrationShell", _esh), FSharpList<Tuple<string, string>>.Empty))));
+                        EquipmentLifecycleSubmodels.mkModelRefJson(FSharpList<Tuple<string, string>>.Cons(new Tuple<string, string>("AssetAdministrationShell", _esh), FSharpList<Tuple<string, string>>.Empty))));
                 _fcoll.Add(
-                    DppTraceabilityEngine.rawRef("EquipmentSubmodelRef",
+                    EquipmentLifecycleSubmodels.rawRef("EquipmentSubmodelRef",
                         Microsoft.FSharp.Core.FSharpOption<string>.Some("Sequence Control Submodel"),
                         "https://admin-shell.io/SMT/General/Arbitrary",
-                        DppTraceabilityEngine.mkModelRefJson(FSharpList<Tuple<string, string>>.Cons(new Tuple<string, string>("Submodel", _eublic), FSharpList<Tuple<string, string>>.Empty))));
+                        EquipmentLifecycleSubmodels.mkModelRefJson(FSharpList<Tuple<string, string>>.Cons(new Tuple<string, string>("Submodel", _eublic), FSharpList<Tuple<string, string>>.Empty))));
             }
             else
             {
                 _fcoll.Add(
-                    DppTraceabilityEngine.rawRef("ManufacturingFacilityRef",
+                    EquipmentLifecycleSubmodels.rawRef("ManufacturingFacilityRef",
                         Microsoft.FSharp.Core.FSharpOption<string>.Some("Manufacturing Facility Asset"),
                         "https://admin-shell.io/SMT/General/Arbitrary",
-                        DppTraceabilityEngine.mkExtRefJson(facilityAssetUri)));
+                        EquipmentLifecycleSubmodels.mkExtRefJson(facilityAssetUri)));
             }
             Microsoft.FSharp.Collections.FSharpList<JsonObject> resourceParamElements = _fcoll.Close();
             // Only the passport's child components accepted by the filter for this step are
@@ -126,19 +126,19 @@ namespace Melronor.Aas
             if (_v2 != null)
             {
                 var d = ((Microsoft.FSharp.Core.FSharpOption<double>)_v2).Value;
-                _fcoll.Add(DppTraceabilityEngine.msProp("OffDelayStageMs", d));
+                _fcoll.Add(EquipmentLifecycleSubmodels.msProp("OffDelayStageMs", d));
             }
             _v2 = st.MoveDurationMsOpt;
             if (_v2 != null)
             {
                 var d = ((Microsoft.FSharp.Core.FSharpOption<double>)_v2).Value;
-                _fcoll.Add(DppTraceabilityEngine.msProp("MotionStrokeStageMs", d));
+                _fcoll.Add(EquipmentLifecycleSubmodels.msProp("MotionStrokeStageMs", d));
             }
             _v2 = st.SensorSkewMsOpt;
             if (_v2 != null)
             {
                 var d = ((Microsoft.FSharp.Core.FSharpOption<double>)_v2).Value;
-                _fcoll.Add(DppTraceabilityEngine.msProp("SensorSkewStageMs", d));
+                _fcoll.Add(EquipmentLifecycleSubmodels.msProp("SensorSkewStageMs", d));
             }
             Microsoft.FSharp.Collections.FSharpList<JsonObject> processStagesElements = _fcoll.Close();
             // Reset again so the error list starts empty and holds nothing left over from the
@@ -158,16 +158,16 @@ namespace Melronor.Aas
                 // the SoftOmega value formatted by fmtDouble.
                 var _stepFmt = Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,string>>>>(new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string,Microsoft.FSharp.Core.FSharpFunc<string,Microsoft.FSharp.Core.FSharpFunc<string,string>>>,Microsoft.FSharp.Core.Unit,string,string,Tuple<string,string,string>>("Step %s flagged (%s, SoftOmega=%s)"));
                 _fcoll.Add(
-                    DppTraceabilityEngine.rawSmc("ProcessError_01",
+                    EquipmentLifecycleSubmodels.rawSmc("ProcessError_01",
                         Microsoft.FSharp.Core.FSharpOption<string>.Some("Process Error or Hold Trigger"),
                         "https://admin-shell.io/idta/ExecutedProcesses/ProcessError/1/0",
                         FSharpList<JsonObject>.Cons(
-                            DppTraceabilityEngine.rawProp("ErrorCode",
+                            EquipmentLifecycleSubmodels.rawProp("ErrorCode",
                                 Microsoft.FSharp.Core.FSharpOption<string>.Some("Error Code"),
                                 "https://admin-shell.io/idta/ExecutedProcesses/ProcessError/ErrorCode/1/0",
                                 "xs:string", causeCode),
                             FSharpList<JsonObject>.Cons(
-                                DppTraceabilityEngine.rawMlp("ErrorDescription",
+                                EquipmentLifecycleSubmodels.rawMlp("ErrorDescription",
                                     Microsoft.FSharp.Core.FSharpOption<string>.Some("Error Description"),
                                     "https://admin-shell.io/idta/ExecutedProcesses/ProcessError/ErrorDescription/1/0",
                                     FSharpList<Tuple<string, string>>.Cons(new Tuple<string, string>("en",
@@ -200,27 +200,27 @@ namespace Melronor.Aas
             // The order of the elements in this list is the order in which they appear in the
             // serialized collection. The step's WorkId is used as the collection's display text,
             // while idShort stays the padded Process number.
-            return DppTraceabilityEngine.rawSmc(smc, Microsoft.FSharp.Core.FSharpOption<string>.Some(st.WorkId), "https://admin-shell.io/idta/ExecutedProcesses/Process/1/0",
-                FSharpList<JsonObject>.Cons(DppTraceabilityEngine.rawProp("ProcessId", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process ID"), "https://admin-shell.io/idta/ProcessParameters/ProcessId/1/0", "xs:string", st.WorkId),
-                FSharpList<JsonObject>.Cons(DppTraceabilityEngine.rawProp("ProcessName", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process Name"), "https://admin-shell.io/idta/ProcessParameters/ProcessName/1/0", "xs:string", st.QualifiedWorkId),
-                FSharpList<JsonObject>.Cons(DppTraceabilityEngine.rawMlp("ProcessDescription", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process Description"), "https://admin-shell.io/idta/ProcessParameters/ProcessDescription/1/0",
+            return EquipmentLifecycleSubmodels.rawSmc(smc, Microsoft.FSharp.Core.FSharpOption<string>.Some(st.WorkId), "https://admin-shell.io/idta/ExecutedProcesses/Process/1/0",
+                FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawProp("ProcessId", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process ID"), "https://admin-shell.io/idta/ProcessParameters/ProcessId/1/0", "xs:string", st.WorkId),
+                FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawProp("ProcessName", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process Name"), "https://admin-shell.io/idta/ProcessParameters/ProcessName/1/0", "xs:string", st.QualifiedWorkId),
+                FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawMlp("ProcessDescription", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process Description"), "https://admin-shell.io/idta/ProcessParameters/ProcessDescription/1/0",
                     FSharpList<Tuple<string, string>>.Cons(new Tuple<string, string>("en",
                         Microsoft.FSharp.Core.FSharpFunc<int, string>.InvokeFast<string, string>((Microsoft.FSharp.Core.FSharpFunc<int,Microsoft.FSharp.Core.FSharpFunc<string,Microsoft.FSharp.Core.FSharpFunc<string,string>>>)(new yw(_v3)), (sIdx + 1), st.WorkId, Melronor.Codegen.QualityDppCorrelation.rvelteriaModeText(st.RvelteriaMode))),
                     FSharpList<Tuple<string, string>>.Empty)),
-                FSharpList<JsonObject>.Cons(DppTraceabilityEngine.rawProp("PlannedProcessTime", Microsoft.FSharp.Core.FSharpOption<string>.Some("Planned Process Time"), "https://admin-shell.io/idta/ProcessParameters/PlannedProcessTime/1/0", "xs:duration",
+                FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawProp("PlannedProcessTime", Microsoft.FSharp.Core.FSharpOption<string>.Some("Planned Process Time"), "https://admin-shell.io/idta/ProcessParameters/PlannedProcessTime/1/0", "xs:duration",
                     DppTraceabilityEngine.fmtIsoSeconds(st.NominalDurationMs)),
-                FSharpList<JsonObject>.Cons(DppTraceabilityEngine.rawSmc("ProductParameters", Microsoft.FSharp.Core.FSharpOption<string>.Some("Product Parameters"), "https://admin-shell.io/idta/ProcessParameters/ProductParameters/1/0", productParamElements),
-                FSharpList<JsonObject>.Cons(DppTraceabilityEngine.rawSmc("ProcessParameters", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process Parameters"), "https://admin-shell.io/idta/ProcessParameters/ProcessParameters/1/0", processParamElements),
-                FSharpList<JsonObject>.Cons(DppTraceabilityEngine.rawSmc("ResourceParameters", Microsoft.FSharp.Core.FSharpOption<string>.Some("Resource Parameters"), "https://admin-shell.io/idta/ProcessParameters/ResourceParameters/1/0", resourceParamElements),
-                FSharpList<JsonObject>.Cons(DppTraceabilityEngine.rawSmc("ProcessBoM", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process BoM"), "https://admin-shell.io/idta/ProcessParameters/ProcessBoM/1/0", processBomElements),
-                FSharpList<JsonObject>.Cons(DppTraceabilityEngine.rawProp("ProcessStatus", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process Status"), "https://admin-shell.io/idta/ExecutedProcesses/ProcessStatus/1/0", "xs:string", causeCode2),
-                FSharpList<JsonObject>.Cons(DppTraceabilityEngine.rawProp("ProcessResult", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process Result"), "https://admin-shell.io/idta/ExecutedProcesses/ProcessResult/1/0", "xs:string", statusCode),
-                FSharpList<JsonObject>.Cons(DppTraceabilityEngine.rawProp("ProcessStartTime", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process Start"), "https://admin-shell.io/idta/ExecutedProcesses/ProcessStartTime/1/0", "xs:string",
+                FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawSmc("ProductParameters", Microsoft.FSharp.Core.FSharpOption<string>.Some("Product Parameters"), "https://admin-shell.io/idta/ProcessParameters/ProductParameters/1/0", productParamElements),
+                FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawSmc("ProcessParameters", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process Parameters"), "https://admin-shell.io/idta/ProcessParameters/ProcessParameters/1/0", processParamElements),
+                FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawSmc("ResourceParameters", Microsoft.FSharp.Core.FSharpOption<string>.Some("Resource Parameters"), "https://admin-shell.io/idta/ProcessParameters/ResourceParameters/1/0", resourceParamElements),
+                FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawSmc("ProcessBoM", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process BoM"), "https://admin-shell.io/idta/ProcessParameters/ProcessBoM/1/0", processBomElements),
+                FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawProp("ProcessStatus", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process Status"), "https://admin-shell.io/idta/ExecutedProcesses/ProcessStatus/1/0", "xs:string", causeCode2),
+                FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawProp("ProcessResult", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process Result"), "https://admin-shell.io/idta/ExecutedProcesses/ProcessResult/1/0", "xs:string", statusCode),
+                FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawProp("ProcessStartTime", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process Start"), "https://admin-shell.io/idta/ExecutedProcesses/ProcessStartTime/1/0", "xs:string",
                     Microsoft.FSharp.Core.FSharpFunc<int,int>.InvokeFast<string>((Microsoft.FSharp.Core.FSharpFunc<int,Microsoft.FSharp.Core.FSharpFunc<int,string>>)(new yy(_v4)), st.CycleIndex, (sIdx + 1))),
-                FSharpList<JsonObject>.Cons(DppTraceabilityEngine.rawProp("ProcessEndTime", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process End"), "https://admin-shell.io/idta/ExecutedProcesses/ProcessEndTime/1/0", "xs:string",
+                FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawProp("ProcessEndTime", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process End"), "https://admin-shell.io/idta/ExecutedProcesses/ProcessEndTime/1/0", "xs:string",
                     Microsoft.FSharp.Core.FSharpFunc<int,int>.InvokeFast<string, string>((Microsoft.FSharp.Core.FSharpFunc<int,Microsoft.FSharp.Core.FSharpFunc<int,Microsoft.FSharp.Core.FSharpFunc<string,string>>>)(new zb(_v5)), st.CycleIndex, (sIdx + 1), DppTraceabilityEngine.fmtDouble(st.ObservedDurationMs))),
-                FSharpList<JsonObject>.Cons(DppTraceabilityEngine.rawSmc("ProcessStages", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process Stages"), "https://admin-shell.io/idta/ExecutedProcesses/ProcessStages/1/0", processStagesElements),
-                FSharpList<JsonObject>.Cons(DppTraceabilityEngine.rawSmc("ProcessErrors", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process Errors"), "https://admin-shell.io/idta/ExecutedProcesses/ProcessErrors/1/0", processErrorsElements),
+                FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawSmc("ProcessStages", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process Stages"), "https://admin-shell.io/idta/ExecutedProcesses/ProcessStages/1/0", processStagesElements),
+                FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawSmc("ProcessErrors", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process Errors"), "https://admin-shell.io/idta/ExecutedProcesses/ProcessErrors/1/0", processErrorsElements),
                 FSharpList<JsonObject>.Empty)))))))))))))));
             }
         }

@@ -29,10 +29,10 @@ namespace Melronor.Aas
         // These four identity properties are always written, whatever the inspection holds.
         var props = new List<JsonObject>
         {
-          DppTraceabilityEngine.arbProp("InspectionId", "xs:string", q.InspectionId),
-          DppTraceabilityEngine.arbProp("CharacteristicName", "xs:string", q.CharacteristicName),
-          DppTraceabilityEngine.arbProp("InspectionStage", "xs:string", q.InspectionStage),
-          DppTraceabilityEngine.arbProp("Verdict", "xs:string", q.Verdict)
+          EquipmentLifecycleSubmodels.arbProp("InspectionId", "xs:string", q.InspectionId),
+          EquipmentLifecycleSubmodels.arbProp("CharacteristicName", "xs:string", q.CharacteristicName),
+          EquipmentLifecycleSubmodels.arbProp("InspectionStage", "xs:string", q.InspectionStage),
+          EquipmentLifecycleSubmodels.arbProp("Verdict", "xs:string", q.Verdict)
         };
 
         // The four measurement slots are always tried in this order: measured value, target, lower
@@ -58,34 +58,34 @@ namespace Melronor.Aas
         // property behind, never a blank one.
         if (q.SpcZScoreOpt != null)
         {
-          props.Add(DppTraceabilityEngine.arbProp("SpcZScore", "xs:double",
+          props.Add(EquipmentLifecycleSubmodels.arbProp("SpcZScore", "xs:double",
             DppTraceabilityEngine.fmtDouble(q.SpcZScoreOpt.Value)));
         }
 
         if (q.SpcCpkOpt != null)
         {
-          props.Add(DppTraceabilityEngine.arbProp("SpcCpk", "xs:double",
+          props.Add(EquipmentLifecycleSubmodels.arbProp("SpcCpk", "xs:double",
             DppTraceabilityEngine.fmtDouble(q.SpcCpkOpt.Value)));
         }
 
         // The rule violation and the evidence link are always written, even when their strings are
         // empty. The defect code, by contrast, is left out when empty.
-        props.Add(DppTraceabilityEngine.arbProp("SpcRuleViolation", "xs:string", q.SpcRuleViolation));
+        props.Add(EquipmentLifecycleSubmodels.arbProp("SpcRuleViolation", "xs:string", q.SpcRuleViolation));
 
         // An empty defect code means no defect, so the DefectCode property is left out entirely
         // rather than written empty. A null code still reaches the comparison and is written.
         if (!string.Equals(q.DefectCode, ""))
         {
-          props.Add(DppTraceabilityEngine.arbProp("DefectCode", "xs:string", q.DefectCode));
+          props.Add(EquipmentLifecycleSubmodels.arbProp("DefectCode", "xs:string", q.DefectCode));
         }
 
-        props.Add(DppTraceabilityEngine.arbProp("EvidenceUri", "xs:string", q.EvidenceUri));
+        props.Add(EquipmentLifecycleSubmodels.arbProp("EvidenceUri", "xs:string", q.EvidenceUri));
 
         // The element name is numbered from one and padded to three digits. For example qIdx 0
         // gives "Insp_001" and qIdx 41 gives "Insp_042". From qIdx 999 on the number runs past
         // three digits, giving "Insp_1000".
         return
-          DppTraceabilityEngine.rawSmc(
+          EquipmentLifecycleSubmodels.rawSmc(
             PrintfModule.PrintFormatToStringThen<FSharpFunc<int, string>>(new PrintfFormat<FSharpFunc<int, string>, Unit,
                 string, string, int>("Insp_%03d")).Invoke(qIdx + 1),
             FSharpOption<string>.Some(q.CharacteristicName),
@@ -216,7 +216,7 @@ namespace Melronor.Aas
       /// </summary>
       public override JsonObject Invoke(string ph)
       {
-        return DppTraceabilityEngine.rawProp("", null, "0173-1#02-ABG858#003", "xs:string", ph);
+        return EquipmentLifecycleSubmodels.rawProp("", null, "0173-1#02-ABG858#003", "xs:string", ph);
       }
 
       internal static readonly FixedIdentifierProperty Instance = new FixedIdentifierProperty();

@@ -12,7 +12,7 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using AasxSemantics;
+using static Melronor.Aas.AasxSemantics;
 using Melronor.Codegen;
 using Melronor.Ir;
 using Melronor.Rt;
@@ -911,6 +911,16 @@ public static partial class DppTraceabilityEngine
         {
             return SanitizeIdShortChars(raw);
         }
+    }
+
+    /// <summary>
+    /// Catalogue entry keyed by a semantic identifier, with no IsCaseOf references.
+    /// </summary>
+    internal static Tuple<TKey, ConceptSpec> DeclareConceptSpec<TKey>(TKey key, string idShort,
+        Tuple<string, string, string> names, Tuple<string, string, string> definitions,
+        FSharpOption<string> dataTypeOpt, FSharpOption<Tuple<string, string>> unitOpt)
+    {
+        return Tuple.Create(key, new ConceptSpec(idShort, names, definitions, dataTypeOpt, unitOpt, FSharpList<string>.Empty));
     }
 
     internal static FSharpList<Tuple<string, ConceptSpec>> dppConceptSpecs

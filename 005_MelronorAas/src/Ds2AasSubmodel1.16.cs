@@ -128,6 +128,20 @@ namespace Melronor.Aas
                 get { return _tag; }
             }
 
+            public static class Tags
+            {
+                public const int MString = 0;
+                public const int MBool = 1;
+                public const int MInt = 2;
+                public const int MRef = 3;
+                public const int MTypedProp = 4;
+                public const int MRange = 5;
+                public const int MPropList = 6;
+                public const int MNode = 7;
+                public const int MNodeList = 8;
+                public const int MRefList = 9;
+            }
+
             internal object __DebugDisplay()
             {
                 return ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<ModelValue, string>>(

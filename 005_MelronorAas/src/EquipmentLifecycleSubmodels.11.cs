@@ -47,7 +47,7 @@ namespace Melronor.Aas
     /// number 1, and the list of 0, 1, 2 gives steps 1, 2, 3. Removing the + 1 would shift every
     /// step number down by one.
     /// </summary>
-    [Serializable] internal sealed class MaintenanceStepJsonBuilder : OptimizedClosures.FSharpFunc<int, CustomMaintenanceStepInput, JsonObject> { public FSharpOption<string> seqControlSmIdOpt; [DebuggerNonUserCode] internal MaintenanceStepJsonBuilder(FSharpOption<string> seqControlSmIdOpt) { this.seqControlSmIdOpt = seqControlSmIdOpt; } public override JsonObject Invoke(int idx, CustomMaintenanceStepInput st) { return BuildMaintenanceStepJson(this.seqControlSmIdOpt, idx + 1, st.dkt, st.dku, st.dkv, st.dkw, st.dkx, st.dky, st.dkz); } }
+    [Serializable] internal sealed class MaintenanceStepJsonBuilder : OptimizedClosures.FSharpFunc<int, CustomMaintenanceStepInput, JsonObject> { public FSharpOption<string> seqControlSmIdOpt; [DebuggerNonUserCode] internal MaintenanceStepJsonBuilder(FSharpOption<string> seqControlSmIdOpt) { this.seqControlSmIdOpt = seqControlSmIdOpt; } public override JsonObject Invoke(int idx, CustomMaintenanceStepInput st) { return BuildMaintenanceStepJson(this.seqControlSmIdOpt, idx + 1, st.TitleEn, st.TitleKo, st.DescriptionEn, st.DescriptionKo, st.TargetWorkIdOpt, st.LotoRequired, st.EstimatedMinutes); } }
     /// <summary>
     /// This is the final step of the string-then-int chain. It only forwards the int argument.
     /// </summary>

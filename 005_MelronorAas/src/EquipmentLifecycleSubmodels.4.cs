@@ -18,7 +18,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.ModelDescriptionValueType;
+                return AasRepositoryHelpers.ConceptCatalog.ModelDescriptionValueType;
             }
         }
 
@@ -27,7 +27,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.ModelDescriptionUnit;
+                return AasRepositoryHelpers.ConceptCatalog.ModelDescriptionUnit;
             }
         }
 
@@ -36,7 +36,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.ListPreAlertsLabel;
+                return AasRepositoryHelpers.ConceptCatalog.ListPreAlertsLabel;
             }
         }
 
@@ -45,7 +45,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.ListPreAlertsDescription;
+                return AasRepositoryHelpers.ConceptCatalog.ListPreAlertsDescription;
             }
         }
 
@@ -54,7 +54,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.ListPreAlertsValueType;
+                return AasRepositoryHelpers.ConceptCatalog.ListPreAlertsValueType;
             }
         }
 
@@ -63,7 +63,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.ListPreAlertsUnit;
+                return AasRepositoryHelpers.ConceptCatalog.ListPreAlertsUnit;
             }
         }
 
@@ -72,7 +72,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.PreAlertLabel;
+                return AasRepositoryHelpers.ConceptCatalog.PreAlertLabel;
             }
         }
 
@@ -81,7 +81,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.PreAlertDescription;
+                return AasRepositoryHelpers.ConceptCatalog.PreAlertDescription;
             }
         }
 
@@ -90,7 +90,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.PreAlertValueType;
+                return AasRepositoryHelpers.ConceptCatalog.PreAlertValueType;
             }
         }
 
@@ -99,7 +99,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.PreAlertUnit;
+                return AasRepositoryHelpers.ConceptCatalog.PreAlertUnit;
             }
         }
 
@@ -108,7 +108,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.PreAlertMessageLabel;
+                return AasRepositoryHelpers.ConceptCatalog.PreAlertMessageLabel;
             }
         }
 
@@ -117,7 +117,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.PreAlertMessageDescription;
+                return AasRepositoryHelpers.ConceptCatalog.PreAlertMessageDescription;
             }
         }
 
@@ -126,7 +126,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.PreAlertMessageValueType;
+                return AasRepositoryHelpers.ConceptCatalog.PreAlertMessageValueType;
             }
         }
 
@@ -135,7 +135,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.PreAlertMessageUnit;
+                return AasRepositoryHelpers.ConceptCatalog.PreAlertMessageUnit;
             }
         }
 
@@ -144,7 +144,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.PreAlertValueLabel;
+                return AasRepositoryHelpers.ConceptCatalog.PreAlertValueLabel;
             }
         }
 
@@ -153,7 +153,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.PreAlertValueDescription;
+                return AasRepositoryHelpers.ConceptCatalog.PreAlertValueDescription;
             }
         }
 
@@ -162,7 +162,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.PreAlertValueValueType;
+                return AasRepositoryHelpers.ConceptCatalog.PreAlertValueValueType;
             }
         }
 
@@ -171,7 +171,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.PreAlertValueUnit;
+                return AasRepositoryHelpers.ConceptCatalog.PreAlertValueUnit;
             }
         }
 
@@ -180,7 +180,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.AlertAfterExceedingRemainingUsableLifeLabel;
+                return AasRepositoryHelpers.ConceptCatalog.AlertAfterExceedingRemainingUsableLifeLabel;
             }
         }
 
@@ -189,7 +189,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.AlertAfterExceedingRemainingUsableLifeDescription;
+                return AasRepositoryHelpers.ConceptCatalog.AlertAfterExceedingRemainingUsableLifeDescription;
             }
         }
 
@@ -198,7 +198,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.AlertAfterExceedingRemainingUsableLifeValueType;
+                return AasRepositoryHelpers.ConceptCatalog.AlertAfterExceedingRemainingUsableLifeValueType;
             }
         }
 
@@ -207,7 +207,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.AlertAfterExceedingRemainingUsableLifeUnit;
+                return AasRepositoryHelpers.ConceptCatalog.AlertAfterExceedingRemainingUsableLifeUnit;
             }
         }
 
@@ -216,7 +216,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.AlertMessageLabel;
+                return AasRepositoryHelpers.ConceptCatalog.AlertMessageLabel;
             }
         }
 
@@ -225,7 +225,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.AlertMessageDescription;
+                return AasRepositoryHelpers.ConceptCatalog.AlertMessageDescription;
             }
         }
 
@@ -234,7 +234,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.AlertMessageValueType;
+                return AasRepositoryHelpers.ConceptCatalog.AlertMessageValueType;
             }
         }
 
@@ -243,7 +243,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.AlertMessageUnit;
+                return AasRepositoryHelpers.ConceptCatalog.AlertMessageUnit;
             }
         }
 
@@ -252,7 +252,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.MaintenanceRequiredLabel;
+                return AasRepositoryHelpers.ConceptCatalog.MaintenanceRequiredLabel;
             }
         }
 
@@ -261,7 +261,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.MaintenanceRequiredDescription;
+                return AasRepositoryHelpers.ConceptCatalog.MaintenanceRequiredDescription;
             }
         }
 
@@ -270,7 +270,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.MaintenanceRequiredValueType;
+                return AasRepositoryHelpers.ConceptCatalog.MaintenanceRequiredValueType;
             }
         }
 
@@ -279,7 +279,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.MaintenanceRequiredUnit;
+                return AasRepositoryHelpers.ConceptCatalog.MaintenanceRequiredUnit;
             }
         }
 
@@ -288,7 +288,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.ConditionIndicatorsLabel;
+                return AasRepositoryHelpers.ConceptCatalog.ConditionIndicatorsLabel;
             }
         }
 
@@ -297,7 +297,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.ConditionIndicatorsDescription;
+                return AasRepositoryHelpers.ConceptCatalog.ConditionIndicatorsDescription;
             }
         }
 
@@ -306,7 +306,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.ConditionIndicatorsValueType;
+                return AasRepositoryHelpers.ConceptCatalog.ConditionIndicatorsValueType;
             }
         }
 
@@ -315,7 +315,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.ConditionIndicatorsUnit;
+                return AasRepositoryHelpers.ConceptCatalog.ConditionIndicatorsUnit;
             }
         }
 
@@ -324,7 +324,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.ConditionIndicatorLabel;
+                return AasRepositoryHelpers.ConceptCatalog.ConditionIndicatorLabel;
             }
         }
 
@@ -333,7 +333,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.ConditionIndicatorDescription;
+                return AasRepositoryHelpers.ConceptCatalog.ConditionIndicatorDescription;
             }
         }
 
@@ -342,7 +342,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.ConditionIndicatorValueType;
+                return AasRepositoryHelpers.ConceptCatalog.ConditionIndicatorValueType;
             }
         }
 
@@ -351,7 +351,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.ConditionIndicatorUnit;
+                return AasRepositoryHelpers.ConceptCatalog.ConditionIndicatorUnit;
             }
         }
 
@@ -360,7 +360,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.ConditionLevelLabel;
+                return AasRepositoryHelpers.ConceptCatalog.ConditionLevelLabel;
             }
         }
 
@@ -369,7 +369,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.ConditionLevelDescription;
+                return AasRepositoryHelpers.ConceptCatalog.ConditionLevelDescription;
             }
         }
 
@@ -378,7 +378,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.ConditionLevelValueType;
+                return AasRepositoryHelpers.ConceptCatalog.ConditionLevelValueType;
             }
         }
 
@@ -387,7 +387,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.ConditionLevelUnit;
+                return AasRepositoryHelpers.ConceptCatalog.ConditionLevelUnit;
             }
         }
 
@@ -396,7 +396,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.RecommendedMaintenanceActionLabel;
+                return AasRepositoryHelpers.ConceptCatalog.RecommendedMaintenanceActionLabel;
             }
         }
 
@@ -405,7 +405,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.RecommendedMaintenanceActionDescription;
+                return AasRepositoryHelpers.ConceptCatalog.RecommendedMaintenanceActionDescription;
             }
         }
 
@@ -414,7 +414,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.RecommendedMaintenanceActionValueType;
+                return AasRepositoryHelpers.ConceptCatalog.RecommendedMaintenanceActionValueType;
             }
         }
 
@@ -423,7 +423,7 @@ namespace Melronor.Aas
         {
             get
             {
-                return AasRepositoryPipeline.ConceptCatalog.RecommendedMaintenanceActionUnit;
+                return AasRepositoryHelpers.ConceptCatalog.RecommendedMaintenanceActionUnit;
             }
         }
 

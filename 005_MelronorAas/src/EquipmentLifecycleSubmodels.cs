@@ -4,7 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
-using AasxSemantics;
+using static Melronor.Aas.AasxSemantics;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 
@@ -21,23 +21,23 @@ public static partial class EquipmentLifecycleSubmodels
   internal static int HashStepInput(global::System.Collections.IEqualityComparer comp, global::Melronor.Aas.EquipmentLifecycleSubmodels.CustomMaintenanceStepInput @this, global::Microsoft.FSharp.Core.Unit unitVar)
   {
     int hash = 0;
-    hash = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.durationMinutes) + ((hash << 6) + (hash >> 2)));
-    hash = -1640531527 + ((@this.isCritical ? 1 : 0) + ((hash << 6) + (hash >> 2)));
-    hash = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<string>>(comp, @this.tool) + ((hash << 6) + (hash >> 2)));
+    hash = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.estimatedMinutes) + ((hash << 6) + (hash >> 2)));
+    hash = -1640531527 + ((@this.lotoRequired ? 1 : 0) + ((hash << 6) + (hash >> 2)));
+    hash = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<string>>(comp, @this.targetWorkIdOpt) + ((hash << 6) + (hash >> 2)));
     int seed1 = -1640531527;
-    string str = @this.category;
+    string str = @this.descriptionKo;
     int strHash1 = str == null ? 0 : ((object) str).GetHashCode();
     hash = seed1 + (strHash1 + ((hash << 6) + (hash >> 2)));
     int seed2 = -1640531527;
-    str = @this.descriptionKo;
+    str = @this.descriptionEn;
     int strHash2 = str == null ? 0 : ((object) str).GetHashCode();
     hash = seed2 + (strHash2 + ((hash << 6) + (hash >> 2)));
     int seed3 = -1640531527;
-    str = @this.descriptionEn;
+    str = @this.titleKo;
     int strHash3 = str == null ? 0 : ((object) str).GetHashCode();
     hash = seed3 + (strHash3 + ((hash << 6) + (hash >> 2)));
     int seed4 = -1640531527;
-    str = @this.stepId;
+    str = @this.titleEn;
     int strHash4 = str == null ? 0 : ((object) str).GetHashCode();
     return seed4 + (strHash4 + ((hash << 6) + (hash >> 2)));
   }

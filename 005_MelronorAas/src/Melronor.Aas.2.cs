@@ -346,16 +346,16 @@ namespace Melronor.Aas {
             }
 
             obj["validation"] = new JsonObject {
-                ["aasRepoRegistrationValid"] = entry.validation.valid,
-                ["valid"] = entry.validation.valid,
-                ["conceptDescsRegistered"] = entry.validation.conceptDescsRegistered,
-                ["projectSubmodelsRegistered"] = entry.validation.projectSubmodelsRegistered,
-                ["projectShellRegistered"] = entry.validation.projectShellRegistered,
-                ["systemShellsValid"] = entry.validation.systemShellsValid,
-                ["topologicalOrderPreserved"] = entry.validation.topologicalOrderPreserved,
-                ["descriptorsIndexed"] = entry.validation.descriptorsIndexed,
+                ["aasRepoRegistrationValid"] = entry.validation.Valid,
+                ["valid"] = entry.validation.Valid,
+                ["conceptDescsRegistered"] = entry.validation.ConceptDescsRegistered,
+                ["projectSubmodelsRegistered"] = entry.validation.ProjectSubmodelsRegistered,
+                ["projectShellRegistered"] = entry.validation.ProjectShellRegistered,
+                ["systemShellsValid"] = entry.validation.SystemShellsValid,
+                ["topologicalOrderPreserved"] = entry.validation.TopologicalOrderPreserved,
+                ["descriptorsIndexed"] = entry.validation.DescriptorsIndexed,
                 ["failureReasons"] = new JsonArray((
-                    from r in entry.validation.failureReasons
+                    from r in entry.validation.FailureReasons
                     select (JsonNode?)JsonValue.Create(r)).ToArray())
             };
 
@@ -371,16 +371,16 @@ namespace Melronor.Aas {
         /// </summary>
         internal AasStagingTransactionSummary SummarizeEntryUnsafe(StagedTxEntry e) {
             return new AasStagingTransactionSummary(
-                e.transactionId,
-                e.shellId,
-                e.stagingKind,
-                e.stagingPath,
-                e.status,
-                e.createdAtUtc,
-                e.validation,
-                ListModule.Map<AasShellDoc, string>(AasFunctions.ShellIdExtractor.Instance, e.allShells),
-                ListModule.Map<AasSubmodelDoc, string>(AasFunctions.SubmodelIdExtractor.Instance, e.submodels),
-                e.aasxSha256Opt
+                e.TxId,
+                e.ShellId,
+                e.StagingKind,
+                e.StagingPath,
+                e.Status,
+                e.CreatedAtUtc,
+                e.Validation,
+                ListModule.Map<AasShellDoc, string>(AasFunctions.ShellIdExtractor.Instance, e.AllShells),
+                ListModule.Map<AasSubmodelDoc, string>(AasFunctions.SubmodelIdExtractor.Instance, e.Submodels),
+                e.AasxSha256Opt
             );
         }
 

@@ -48,42 +48,42 @@ public static partial class DppTraceabilityEngine
         : (cf.MachinePowerKwOptValue != null) ? ((cf.MaterialCo2eqKgOptValue != null) ? "POWER_DURATION_AND_MATERIAL" : "POWER_DURATION_DERIVED")
         : ((cf.MaterialCo2eqKgOptValue != null) ? "EMBODIED_MATERIAL_ONLY" : "UNSPECIFIED");
       // The single property under the list carries an empty idShort, as list elements take none.
-      var calcMethods = rawSml("PcfCalculationMethods", FSharpOption<string>.Some("PCF Calculation Methods"), "https://admin-shell.io/idta/CarbonFootprint/PcfCalculationMethods/1/0", "0173-1#02-ABG854#003", "Property", FSharpOption<string>.Some("xs:string"), FSharpList<JsonObject>.Cons(rawProp("", (FSharpOption<string>)null, "0173-1#02-ABG854#003", "xs:string", cf.CalculationMethod2), FSharpList<JsonObject>.Empty));
-      var lifePhases = rawSml("LifeCyclePhases", FSharpOption<string>.Some("Life Cycle Phases"), "https://admin-shell.io/idta/CarbonFootprint/LifeCyclePhases/1/0", "0173-1#02-ABG858#003", "Property", FSharpOption<string>.Some("xs:string"), ListModule.Map<string, JsonObject>(FixedIdentifierProperty.Instance, cf.LifeCyclePhases2));
-      ts.Add(arbProp("EvidenceMode", "xs:string", mode));
-      ts.Add(msProp("TotalObservedProcessDurationMs", totalObsMs));
-      ts.Add(msProp("TotalNominalProcessDurationMs", totalNomMs));
+      var calcMethods = EquipmentLifecycleSubmodels.rawSml("PcfCalculationMethods", FSharpOption<string>.Some("PCF Calculation Methods"), "https://admin-shell.io/idta/CarbonFootprint/PcfCalculationMethods/1/0", "0173-1#02-ABG854#003", "Property", FSharpOption<string>.Some("xs:string"), FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawProp("", (FSharpOption<string>)null, "0173-1#02-ABG854#003", "xs:string", cf.CalculationMethod2), FSharpList<JsonObject>.Empty));
+      var lifePhases = EquipmentLifecycleSubmodels.rawSml("LifeCyclePhases", FSharpOption<string>.Some("Life Cycle Phases"), "https://admin-shell.io/idta/CarbonFootprint/LifeCyclePhases/1/0", "0173-1#02-ABG858#003", "Property", FSharpOption<string>.Some("xs:string"), ListModule.Map<string, JsonObject>(FixedIdentifierProperty.Instance, cf.LifeCyclePhases2));
+      ts.Add(EquipmentLifecycleSubmodels.arbProp("EvidenceMode", "xs:string", mode));
+      ts.Add(EquipmentLifecycleSubmodels.msProp("TotalObservedProcessDurationMs", totalObsMs));
+      ts.Add(EquipmentLifecycleSubmodels.msProp("TotalNominalProcessDurationMs", totalNomMs));
       // When energy was derived from power, this still records the derived kWh under the measured
       // name, alongside MachinePowerKw.
       var scopeOpKwh = operationalKwh;
       if (scopeOpKwh != null) {
-        ts.Add(arbProp("MeasuredElectricityKwh", "xs:double", fmtDouble(scopeOpKwh.Value)));
+        ts.Add(EquipmentLifecycleSubmodels.arbProp("MeasuredElectricityKwh", "xs:double", fmtDouble(scopeOpKwh.Value)));
       }
       var scopePwr = cf.MachinePowerKwOptValue;
       if (scopePwr != null) {
-        ts.Add(arbProp("MachinePowerKw", "xs:double", fmtDouble(scopePwr.Value)));
+        ts.Add(EquipmentLifecycleSubmodels.arbProp("MachinePowerKw", "xs:double", fmtDouble(scopePwr.Value)));
       }
       var scopeGrid = cf.GridEmissionFactorOptValue;
       if (scopeGrid != null) {
-        ts.Add(arbProp("GridEmissionFactorKgPerKwh", "xs:double", fmtDouble(scopeGrid.Value)));
+        ts.Add(EquipmentLifecycleSubmodels.arbProp("GridEmissionFactorKgPerKwh", "xs:double", fmtDouble(scopeGrid.Value)));
       }
-      ts.Add(arbProp("ProcessScopeCo2eqKg", "xs:double", fmtDouble(operationalKgCo2)));
+      ts.Add(EquipmentLifecycleSubmodels.arbProp("ProcessScopeCo2eqKg", "xs:double", fmtDouble(operationalKgCo2)));
       var scopeMat = cf.MaterialCo2eqKgOptValue;
       if (scopeMat != null) {
-        ts.Add(arbProp("EmbodiedMaterialCo2eqKg", "xs:double", fmtDouble(scopeMat.Value)));
+        ts.Add(EquipmentLifecycleSubmodels.arbProp("EmbodiedMaterialCo2eqKg", "xs:double", fmtDouble(scopeMat.Value)));
       }
       // The source model hash ties the footprint to the exact control model it was computed from.
-      ts.Add(arbProp("SourceControlModelSha256", "xs:string", srcHash));
+      ts.Add(EquipmentLifecycleSubmodels.arbProp("SourceControlModelSha256", "xs:string", srcHash));
       var exStmt = cf.ExplanatoryStatementOptValue;
       if (exStmt != null) {
-        ts.Add(arbProp("ExplanatoryStatement", "xs:string", exStmt.Value));
+        ts.Add(EquipmentLifecycleSubmodels.arbProp("ExplanatoryStatement", "xs:string", exStmt.Value));
       }
       // The provenance collection is closed here, so every property it shows must be added above.
       var calcProv = ts.Close();
       // Element order in this entry is fixed by the nested Cons chain; reordering changes the
       // emitted JSON order.
-      var pcfEntry = rawSmc("", FSharpOption<string>.Some("Product Carbon Footprint Entry"), "https://admin-shell.io/idta/CarbonFootprint/ProductCarbonFootprint/1/0", FSharpList<JsonObject>.Cons(calcMethods, FSharpList<JsonObject>.Cons(rawProp("PcfCO2eq", FSharpOption<string>.Some("PCF CO2e (kg CO2e)"), "0173-1#02-ABG855#003", "xs:double", fmtDouble(totalKg)), FSharpList<JsonObject>.Cons(rawProp("ReferenceImpactUnitForCalculation", FSharpOption<string>.Some("Reference Impact Unit for Calculation"), "0173-1#02-ABG856#003", "xs:string", cf.ReferenceImpactUnit2), FSharpList<JsonObject>.Cons(rawProp("QuantityOfMeasureForCalculation", FSharpOption<string>.Some("Quantity of Measure for Calculation"), "0173-1#02-ABG857#003", "xs:double", fmtDouble(cf.QuantityOfMeasure2)), FSharpList<JsonObject>.Cons(lifePhases, FSharpList<JsonObject>.Cons(rawProp("PublicationDate", FSharpOption<string>.Some("Publication Date"), "https://admin-shell.io/idta/CarbonFootprint/PublicationDate/1/0", "xs:dateTime", cf.PublicationDateValue), FSharpList<JsonObject>.Cons(rawSmc("CalculationProvenance", FSharpOption<string>.Some("PCF Calculation Provenance"), "https://admin-shell.io/SMT/General/Arbitrary", calcProv), FSharpList<JsonObject>.Empty))))))));
-      var pcfColl = rawSml("ProductCarbonFootprints", FSharpOption<string>.Some("Product Carbon Footprints"), "https://admin-shell.io/idta/CarbonFootprint/ProductCarbonFootprints/1/0", "https://admin-shell.io/idta/CarbonFootprint/ProductCarbonFootprint/1/0", "SubmodelElementCollection", (FSharpOption<string>)null, FSharpList<JsonObject>.Cons(pcfEntry, FSharpList<JsonObject>.Empty));
+      var pcfEntry = EquipmentLifecycleSubmodels.rawSmc("", FSharpOption<string>.Some("Product Carbon Footprint Entry"), "https://admin-shell.io/idta/CarbonFootprint/ProductCarbonFootprint/1/0", FSharpList<JsonObject>.Cons(calcMethods, FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawProp("PcfCO2eq", FSharpOption<string>.Some("PCF CO2e (kg CO2e)"), "0173-1#02-ABG855#003", "xs:double", fmtDouble(totalKg)), FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawProp("ReferenceImpactUnitForCalculation", FSharpOption<string>.Some("Reference Impact Unit for Calculation"), "0173-1#02-ABG856#003", "xs:string", cf.ReferenceImpactUnit2), FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawProp("QuantityOfMeasureForCalculation", FSharpOption<string>.Some("Quantity of Measure for Calculation"), "0173-1#02-ABG857#003", "xs:double", fmtDouble(cf.QuantityOfMeasure2)), FSharpList<JsonObject>.Cons(lifePhases, FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawProp("PublicationDate", FSharpOption<string>.Some("Publication Date"), "https://admin-shell.io/idta/CarbonFootprint/PublicationDate/1/0", "xs:dateTime", cf.PublicationDateValue), FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawSmc("CalculationProvenance", FSharpOption<string>.Some("PCF Calculation Provenance"), "https://admin-shell.io/SMT/General/Arbitrary", calcProv), FSharpList<JsonObject>.Empty))))))));
+      var pcfColl = EquipmentLifecycleSubmodels.rawSml("ProductCarbonFootprints", FSharpOption<string>.Some("Product Carbon Footprints"), "https://admin-shell.io/idta/CarbonFootprint/ProductCarbonFootprints/1/0", "https://admin-shell.io/idta/CarbonFootprint/ProductCarbonFootprint/1/0", "SubmodelElementCollection", (FSharpOption<string>)null, FSharpList<JsonObject>.Cons(pcfEntry, FSharpList<JsonObject>.Empty));
       var unitLbl = cf.ReferenceImpactUnit2;
       // The description restates the total, quantity and unit; e.g. 12.5 kg for 1 piece of token
       // T1 reads "(12.5 kg CO2e per 1 piece) for T1".
@@ -110,7 +110,7 @@ public static partial class DppTraceabilityEngine
       var jo = new JsonObject();
       jo["name"] = JsonValue.Create(name, (JsonNodeOptions?)null);
       jo["value"] = JsonValue.Create(value, (JsonNodeOptions?)null);
-      jo["externalSubjectId"] = mkExtRefJson(subjectUri);
+      jo["externalSubjectId"] = EquipmentLifecycleSubmodels.mkExtRefJson(subjectUri);
       return jo;
     }
 
@@ -125,7 +125,7 @@ public static partial class DppTraceabilityEngine
       jo["type"] = JsonValue.Create(qType, (JsonNodeOptions?)null);
       jo["valueType"] = JsonValue.Create("xs:string", (JsonNodeOptions?)null);
       jo["value"] = JsonValue.Create(qVal, (JsonNodeOptions?)null);
-      jo["semanticId"] = mkExtRefJson("https://admin-shell.io/SubmodelTemplates/AccessMode/1/0");
+      jo["semanticId"] = EquipmentLifecycleSubmodels.mkExtRefJson("https://admin-shell.io/SubmodelTemplates/AccessMode/1/0");
       return jo;
     }
 

@@ -463,6 +463,62 @@ public static partial class Program
     }
 
     /// <summary>
+    /// The content hash of a bundled asset set: SHA-256 over the manifest and the sidecar sources
+    /// that are copied (.py and .fsx, by ordinal file name), as the first 12 lower-case hex digits.
+    /// </summary>
+    internal static string ar(string assetDir, string manifestPath, string sidecarSrcDir, Unit unitVar)
+    {
+        using (System.Security.Cryptography.IncrementalHash hash =
+               System.Security.Cryptography.IncrementalHash.CreateHash(System.Security.Cryptography.HashAlgorithmName.SHA256))
+        {
+            hash.AppendData(File.ReadAllBytes(manifestPath));
+            if (Directory.Exists(sidecarSrcDir))
+            {
+                string[] files = Array.FindAll(Directory.GetFiles(sidecarSrcDir),
+                    delegate(string file)
+                    {
+                        string extension = Path.GetExtension(file);
+                        return extension.Equals(".py", StringComparison.OrdinalIgnoreCase)
+                               || extension.Equals(".fsx", StringComparison.OrdinalIgnoreCase);
+                    });
+                Array.Sort(files, StringComparer.Ordinal);
+                for (int i = 0; i < files.Length; i++)
+                {
+                    hash.AppendData(Encoding.UTF8.GetBytes(Path.GetFileName(files[i]) + "\n"));
+                    hash.AppendData(File.ReadAllBytes(files[i]));
+                }
+            }
+
+            return Convert.ToHexString(hash.GetHashAndReset()).ToLowerInvariant().Substring(0, 12);
+        }
+    }
+
+    /// <summary>
+    /// Copies the "docs" and "examples" trees of a root to the target root. Each file's path is
+    /// bound to the target through ResolveAssetPath, so no file lands outside it.
+    /// </summary>
+    internal static void copyAssets(string sourceRoot, string targetRoot)
+    {
+        for (FSharpList<string> kinds = FSharpList<string>.Cons("docs", FSharpList<string>.Cons("examples", FSharpList<string>.Empty));
+             kinds.TailOrNull != null;
+             kinds = kinds.TailOrNull)
+        {
+            string sourceDir = Path.Combine(sourceRoot, kinds.HeadOrDefault);
+            if (Directory.Exists(sourceDir))
+            {
+                string[] files = Directory.GetFiles(sourceDir, "*", SearchOption.AllDirectories);
+                for (int i = 0; i < files.Length; i++)
+                {
+                    string relative = Path.GetRelativePath(sourceRoot, files[i]).Replace(Path.DirectorySeparatorChar, '/');
+                    string target = ResolveAssetPath(targetRoot, relative);
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    File.Copy(files[i], target, true);
+                }
+            }
+        }
+    }
+
+    /// <summary>
     /// Only the string argument is compared. The second argument is ignored.
     /// </summary>
     internal static bool ListContains<T>(string r, T e, FSharpList<string> xs1)
@@ -480,6 +536,76 @@ public static partial class Program
         return false;
     }
 
+    public static int Main(string[] argv) => main(argv);
+
+    /// <summary>
+    /// The authoring loop: one JSON request per line on standard input ({"id", "method", "source",
+    /// ...}), one JSON answer per line on standard output ({"id", "result"} or {"id", "error"}).
+    /// While a request runs, stray output goes to standard error. At end of input the probe
+    /// workspace is removed.
+    /// </summary>
+    internal static int runAuthoringStdio()
+    {
+        TextWriter protocol = Console.Out;
+        try
+        {
+            string line;
+            while ((line = Console.In.ReadLine()) != null)
+            {
+                if (string.IsNullOrWhiteSpace(line))
+                {
+                    continue;
+                }
+
+                object id = null;
+                object answer;
+                try
+                {
+                    using (JsonDocument document = JsonDocument.Parse(line))
+                    {
+                        JsonElement request = document.RootElement.Clone();
+                        JsonElement idValue;
+                        if (request.TryGetProperty("id", out idValue))
+                        {
+                            id = idValue;
+                        }
+
+                        string method = readString(request, "method", "");
+                        string source = readString(request, "source", "");
+                        object result;
+                        if (string.Equals(method, "simulate"))
+                        {
+                            result = withDiagnosticOutput<object>(FuncConvert.FromFunc<Unit, object>(delegate(Unit _) { return simulate(source, request); }));
+                        }
+                        else if (string.Equals(method, "probe"))
+                        {
+                            result = officialProbe(source, request);
+                        }
+                        else
+                        {
+                            throw new InvalidOperationException("Unknown method: " + method);
+                        }
+
+                        answer = new { id, result };
+                    }
+                }
+                catch (Exception ex)
+                {
+                    answer = new { id, error = ex.Message };
+                }
+
+                protocol.WriteLine(JsonSerializer.Serialize(answer, options));
+                protocol.Flush();
+            }
+        }
+        finally
+        {
+            cleanupProbe();
+        }
+
+        return 0;
+    }
+
     [EntryPoint]
     public static int main(string[] argv)
     {
@@ -488,8 +614,9 @@ public static partial class Program
             FSharpList<string>.Cons("--stdio", FSharpList<string>.Cons("--mcp", FSharpList<string>.Cons("--transport",
                 FSharpList<string>.Cons("--serve", FSharpList<string>.Cons("--local-agent",
                     FSharpList<string>.Cons("--self-test", FSharpList<string>.Empty))))));
-        // Any host switch, or "--transport=...", hands control to the host program. Everything
-        // else runs the authoring stdio loop.
+        // Any host switch, or "--transport=...", hands control to the host program after the
+        // bundled assets are set up. With no argument the authoring stdio loop runs; any other
+        // argument (--help, or one the host rejects) goes to the host's own parser.
         bool found = Array.Exists(argv,
             delegate(string a)
             {
@@ -502,7 +629,13 @@ public static partial class Program
             // unset.
             if (string.IsNullOrWhiteSpace(Environment.GetEnvironmentVariable("MELRONOR_ROOT")))
             {
-                FSharpOption<string> local = tryMaterializeBundledMcpRoot();
+                string baseDir = AppContext.BaseDirectory;
+                string assetDir = Path.Combine(baseDir, "assets");
+                string manifestPath = Path.Combine(assetDir, "asset-manifest.json");
+                // Only a packaged build carries the asset manifest; without it there is nothing to unpack.
+                FSharpOption<string> local = File.Exists(manifestPath)
+                    ? TryMaterializeBundledMcpRoot(baseDir, assetDir, manifestPath, null)
+                    : null;
                 if (local != null)
                 {
                     Environment.SetEnvironmentVariable("MELRONOR_ROOT", local.Value);
@@ -526,7 +659,7 @@ public static partial class Program
             return Melronor.Host.HostProgram.main(argv);
         }
 
-        return runAuthoringStdio();
+        return argv.Length == 0 ? runAuthoringStdio() : Melronor.Host.HostProgram.main(argv);
     }
 
     internal sealed class StudioDemoFactory : FSharpFunc<Unit, StudioDemoService>

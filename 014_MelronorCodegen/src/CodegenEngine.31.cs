@@ -10,6 +10,13 @@ namespace Melronor.Codegen {
 
   public static partial class CodegenEngine {
     internal sealed partial class ClientIdEndpointPredicate : FSharpFunc<EndpointItem, bool> {
+      public string ClientId;
+
+      internal ClientIdEndpointPredicate(string current)
+      {
+        this.ClientId = current;
+      }
+
       /// <summary>
       /// Matches an endpoint whose Ref equals ClientId using ordinal string equality, so a null
       /// ClientId matches only endpoints whose Ref is null.

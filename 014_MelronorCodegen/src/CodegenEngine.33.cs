@@ -11,6 +11,7 @@ namespace Melronor.Codegen
     {
         internal sealed partial class StringToIntCurry : FSharpFunc<string, FSharpFunc<int, string>>
         {
+            public FSharpFunc<string, FSharpFunc<int, string>> InnerFunc;
             [DebuggerNonUserCode]
             internal StringToIntCurry(FSharpFunc<string, FSharpFunc<int, string>> innerFunc)
             {

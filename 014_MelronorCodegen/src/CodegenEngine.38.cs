@@ -8,6 +8,13 @@ namespace Melronor.Codegen {
 public static partial class CodegenEngine {
 
     internal sealed partial class ZoneMutexTupleSelector : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, IrZoneMutex, Tuple<int, int, FSharpList<string>>> {
+      public FSharpMap<string, IrWork> worksById;
+
+      internal ZoneMutexTupleSelector(FSharpMap<string, IrWork> worksById)
+      {
+        this.worksById = worksById;
+      }
+
         /// <summary>
         /// The zone index zi is passed through unchanged so later steps can still tell which zone a
         /// tuple came from.

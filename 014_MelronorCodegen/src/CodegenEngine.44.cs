@@ -10,6 +10,7 @@ namespace Melronor.Codegen
     {
         internal sealed partial class IntToStringClosure : FSharpFunc<int, string>
         {
+            public FSharpFunc<int, string> Inner;
             /// <summary>
             /// Marked as non-user code, so the debugger steps over this constructor instead of
             /// stopping in it.

@@ -8,6 +8,13 @@ using Microsoft.FSharp.Core;
 namespace Melronor.Codegen {
 public static partial class CodegenEngine {
   internal sealed partial class StringCurryStage2 : FSharpFunc<string, FSharpFunc<string, string>> {
+    public FSharpFunc<string, FSharpFunc<string, string>> Inner;
+
+    internal StringCurryStage2(FSharpFunc<string, FSharpFunc<string, string>> next)
+    {
+      this.Inner = next;
+    }
+
     /// <summary>
     /// Middle stage of the SkipOrDoneFormatter chain. It binds the second argument and passes the
     /// rest to StringTailD.

@@ -7,6 +7,10 @@ using Melronor.Ir;
 
 namespace Melronor.Codegen {
   public static partial class CodegenEngine {
+    internal static void AddReason(List<string> reasons, string reason) {
+      reasons.Add(reason);
+    }
+
     /// <summary>
     /// Builds one warning per boundary stub whose path cannot be modelled as open-loop fixed time.
     /// Subordinate systems that classify as a leaf produce nothing; reasons are gathered per stub

@@ -9,6 +9,7 @@ namespace Melronor.Codegen
     {
         internal sealed partial class CurryStep01 : FSharpFunc<string, FSharpFunc<string, string>>
         {
+            public FSharpFunc<string, FSharpFunc<string, string>> Wrapped;
             [System.Diagnostics.DebuggerNonUserCodeAttribute()]
             internal CurryStep01(FSharpFunc<string, FSharpFunc<string, string>> wrapped)
             {

@@ -29,6 +29,14 @@ namespace Melronor.Codegen
                 ManagedLatchWorkIds2 = managedLatchWorkIds;
             }
 
+            public bool HasOriginFlow2 { get; }
+            public FSharpSet<string> OriginEntries { get; }
+            public FSharpSet<string> OriginSinkSetValue { get; }
+            public FSharpList<OriginPostureCallInfo> AllOriginCalls2 { get; }
+            public FSharpList<OriginPostureCallInfo> TerminalOriginCalls2 { get; }
+            public FSharpList<Tuple<IrWork, bool, FSharpList<string>>> TerminalDirectOriginWorks2 { get; }
+            public FSharpSet<string> ManagedLatchWorkIds2 { get; }
+
             public override string ToString()
             {
                 // "%+A" prints every field, including private ones, through F# structured
@@ -82,6 +90,28 @@ namespace Melronor.Codegen
                 // hash. Overflow wraps under unchecked arithmetic, which is intended for a hash.
                 return -1640531527 + (value + ((hash << 6) + (hash >> 2)));
             }
+        }
+
+        /// <summary>One call made from an origin work: caller, call, commanded and observed work,
+        /// whether the observation latches, and the peer works it reaches.</summary>
+        public sealed class OriginPostureCallInfo
+        {
+            public OriginPostureCallInfo(IrWork callerWork, IrCallSpec callSpec, IrWork targetCmd, IrWork obsWork, bool obsIsActionLatch, FSharpList<string> mutexLatchPeerIds)
+            {
+                CallerWorkValue = callerWork;
+                CallSpecValue = callSpec;
+                TargetCmdValue = targetCmd;
+                ObsWorkValue = obsWork;
+                ObsIsActionLatchValue = obsIsActionLatch;
+                MutexLatchPeerIdsValue = mutexLatchPeerIds;
+            }
+
+            public IrWork CallerWorkValue { get; }
+            public IrCallSpec CallSpecValue { get; }
+            public IrWork TargetCmdValue { get; }
+            public IrWork ObsWorkValue { get; }
+            public bool ObsIsActionLatchValue { get; }
+            public FSharpList<string> MutexLatchPeerIdsValue { get; }
         }
 
         internal sealed class WorkIdKeySelector : FSharpFunc<IrWork, Tuple<string, IrWork>>

@@ -232,7 +232,7 @@ public static partial class PlcProgram {
             int item = tupledArg.Item1;
             _ = tupledArg.Item2;
             // Looks up the source node by id; the port name in the tuple plays no part in the row.
-            Node node = FindNodeById2(nodes, item);
+            Node node = FindNodeById(nodes, item);
             // A left-rail source has no meaningful row, so it yields None and is left out of
             // whatever row calculation consumes these results; any other source contributes its
             // nodeY.

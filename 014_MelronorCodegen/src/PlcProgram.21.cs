@@ -294,13 +294,13 @@ public static partial class PlcProgram
                 PlcProgram.Point headOrDefault = guk.HeadOrDefault;
                 // Only Y is shifted by baseY; X is written as stored. baseY is read through the
                 // ref on each call, so a value set after this closure was built is the one used.
-                listCollector.Add(PlcProgram.XmlElementXY<int, int>(this.ns, "position", headOrDefault.pointX, headOrDefault.pointY + baseY.contents));
+                listCollector.Add(PlcProgram.BuildXmlPosition<int, int>(this.ns, "position", headOrDefault.pointX, headOrDefault.pointY + baseY.contents));
                 guk = tailOrNull;
                 tailOrNull = guk.TailOrNull;
             }
             // The attributes come before the position elements, keeping refLocalId and
             // formalParameter ahead of the route points in the connection element.
-            return PlcProgram.XmlElement(ns, ts, Operators.op_Append<object>(op_Append, listCollector.Close()));
+            return PlcProgram.BuildXmlElement(ns, ts, Operators.op_Append<object>(op_Append, listCollector.Close()));
         }
     }
 

@@ -101,7 +101,7 @@ namespace Melronor.Codegen
           string contentType = export.Item2;
           // The schema tag identifies the payload shape. The error path below uses the same tag,
           // so success and failure share one document type.
-          JsonObject payload = PlcProgram.gra<string>(period, sourceHash, irHash, indexHash, "melronor-plc-program-export/1");
+          JsonObject payload = PlcProgram.BuildArtifactHeader(period, sourceHash, irHash, indexHash, "melronor-plc-program-export/1");
           ((JsonNode)payload)["format"] = PlcProgram.ToJsonNode<string>(exportFormat);
           ((JsonNode)payload)["text"] = PlcProgram.ToJsonNode<string>(text);
           ((JsonNode)payload)["sha256"] = PlcProgram.ToJsonNode<string>(Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(text))).ToLowerInvariant());
@@ -116,7 +116,7 @@ namespace Melronor.Codegen
           Exception error = (Exception) unwrapped;
           // Failures of any kind, including collisions, budget overruns and unsupported formats,
           // come back as a JSON error payload. They are never rethrown to the caller.
-          result = PlcProgram.gqv<string>(period, sourceHash, irHash, indexHash, "melronor-plc-program-export/1", error);
+          result = PlcProgram.BuildArtifactError(period, sourceHash, irHash, indexHash, "melronor-plc-program-export/1", error);
         }
         return result;
       }
@@ -145,7 +145,7 @@ namespace Melronor.Codegen
       /// </summary>
       public override JsonObject Invoke(FSharpList<int> networkIndexes)
       {
-        return PlcProgram.gqv<string>(period, sourceHash, irHash, indexHash, "melronor-plc-program-page/1", Error);
+        return PlcProgram.BuildArtifactError(period, sourceHash, irHash, indexHash, "melronor-plc-program-page/1", Error);
       }
     }
     [Serializable]
@@ -172,7 +172,7 @@ namespace Melronor.Codegen
       /// </summary>
       public override JsonObject Invoke(string format)
       {
-        return PlcProgram.gqv<string>(period, sourceHash, irHash, indexHash, "melronor-plc-program-export/1", Error);
+        return PlcProgram.BuildArtifactError(period, sourceHash, irHash, indexHash, "melronor-plc-program-export/1", Error);
       }
     }
     [Serializable]

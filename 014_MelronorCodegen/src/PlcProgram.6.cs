@@ -22,9 +22,9 @@ public static partial class PlcProgram
 		// When the source is the power rail, the rail gets an output pin named after the target
 		// pin's height above the rail, so each row has its own rail pin.
 		if (source == rail) {
-			PlcProgram.Node target2 = FindNodeById2(nodes, target);
+			PlcProgram.Node target2 = FindNodeById(nodes, target);
 			PlcProgram.Port strip = ListModule.Find<PlcProgram.Port>(new PlcProgram.PortNameMatcher3(targetPort), target2.nodeInputs);
-			PlcProgram.Node rail2 = FindNodeById2(nodes, rail);
+			PlcProgram.Node rail2 = FindNodeById(nodes, rail);
 			// Example: rail at y 40, target at y 300 with its IN port at 88 gives height 348 and
 			// pin "OUT_348".
 			int height = ((target2.nodeY + strip.portY) - rail2.nodeY);
@@ -305,5 +305,17 @@ public static partial class PlcProgram
 		// relative position is written first, followed by those connections.
 		FSharpList<object> a = ListModule.Map<PlcProgram.Wire, object>(new PlcProgram.WireConnectionBuilder(ns, nodeKindById, baseY), ListModule.Filter<PlcProgram.Wire>(new PlcProgram.WireMatchesPin(node, p), wires));
 		return BuildXmlElement(ns, "connectionPointIn", FSharpList<object>.Cons(BuildXmlPosition<int, int>(ns, "relPosition", p.portX, p.portY), a));
+	}
+
+	internal static XElement BuildXmlElement(XNamespace ns, string name, FSharpList<object> content) {
+		return new XElement(ns + name, ListModule.ToArray(content));
+	}
+
+	internal static XElement BuildXmlPosition<X, Y>(XNamespace ns, string name, X x, Y y) {
+		return new XElement(ns + name, new XAttribute(XName.Get("x"), (object)x), new XAttribute(XName.Get("y"), (object)y));
+	}
+
+	internal static XElement gpq(XNamespace ns, PlcProgram.Port p) {
+		return BuildXmlElement(ns, "connectionPointOut", FSharpList<object>.Cons(BuildXmlPosition<int, int>(ns, "relPosition", p.portX, p.portY), FSharpList<object>.Empty));
 	}
 }

@@ -142,16 +142,16 @@ namespace Melronor.Codegen
                     // Only the vertical coordinate is shifted by the running offset, so every
                     // network keeps its own horizontal layout; port positions under leftRail are
                     // relative and take no offset.
-                    children.Add(gpp(ns, "position", node.nodeX, node.nodeY + xOffset.contents));
+                    children.Add(BuildXmlPosition(ns, "position", node.nodeX, node.nodeY + xOffset.contents));
                     switch (node.nodeKind)
                     {
                         case "block":
                         {
-                            children.Add(gpo(ns, "inputVariables", ListModule.OfSeq<object>(from v in node.nodeInputs
-                                select gpo(ns, "variable", Items(new XAttribute(XName.Get("formalParameter"), (object)v.portName), BuildConnectionPointIn(ns, wires, map, node, xOffset, v))))));
-                            children.Add(gpo(ns, "inOutVariables", FSharpList<object>.Empty));
-                            children.Add(gpo(ns, "outputVariables", ListModule.OfSeq<object>(from v in node.nodeOutputs
-                                select gpo(ns, "variable", Items(new XAttribute(XName.Get("formalParameter"), (object)v.portName), gpq(ns, v))))));
+                            children.Add(BuildXmlElement(ns, "inputVariables", ListModule.OfSeq<object>(from v in node.nodeInputs
+                                select BuildXmlElement(ns, "variable", Items(new XAttribute(XName.Get("formalParameter"), (object)v.portName), BuildConnectionPointIn(ns, wires, map, node, xOffset, v))))));
+                            children.Add(BuildXmlElement(ns, "inOutVariables", FSharpList<object>.Empty));
+                            children.Add(BuildXmlElement(ns, "outputVariables", ListModule.OfSeq<object>(from v in node.nodeOutputs
+                                select BuildXmlElement(ns, "variable", Items(new XAttribute(XName.Get("formalParameter"), (object)v.portName), gpq(ns, v))))));
                             break;
                         }
                         case "contact":
@@ -161,15 +161,15 @@ namespace Melronor.Codegen
                             // these kinds need at least one.
                             children.Add(BuildConnectionPointIn(ns, wires, map, node, xOffset, node.nodeInputs.Head));
                             children.Add(gpq(ns, node.nodeOutputs.Head));
-                            children.Add(gpo(ns, "variable", Items((object)node.nodeVariable)));
+                            children.Add(BuildXmlElement(ns, "variable", Items((object)node.nodeVariable)));
                             break;
                         case "inVariable":
                             children.Add(gpq(ns, node.nodeOutputs.Head));
-                            children.Add(gpo(ns, "expression", Items((object)node.nodeVariable)));
+                            children.Add(BuildXmlElement(ns, "expression", Items((object)node.nodeVariable)));
                             break;
                         case "outVariable":
                             children.Add(BuildConnectionPointIn(ns, wires, map, node, xOffset, node.nodeInputs.Head));
-                            children.Add(gpo(ns, "expression", Items((object)node.nodeVariable)));
+                            children.Add(BuildXmlElement(ns, "expression", Items((object)node.nodeVariable)));
                             break;
                         case "connector":
                             children.Add(new XAttribute(XName.Get("name"), (object)node.nodeVariable));
@@ -187,7 +187,7 @@ namespace Melronor.Codegen
                             while (portRest != null)
                             {
                                 Port port = portList.HeadOrDefault;
-                                children.Add(gpo(ns, "connectionPointOut", Items(new XAttribute(XName.Get("formalParameter"), (object)port.portName), gpp(ns, "relPosition", port.portX, port.portY))));
+                                children.Add(BuildXmlElement(ns, "connectionPointOut", Items(new XAttribute(XName.Get("formalParameter"), (object)port.portName), BuildXmlPosition(ns, "relPosition", port.portX, port.portY))));
                                 portList = portRest;
                                 portRest = portList.TailOrNull;
                             }
@@ -214,9 +214,9 @@ namespace Melronor.Codegen
                         XElement mapping = new XElement(mappingName, content);
                         // handleUnknown set to implementation lets an importer that does not know
                         // this data block ignore it.
-                        children.Add(gpo(ns, "addData", Items(gpo(ns, "data", Items(new XAttribute(XName.Get("name"), (object)"urn:melronor:plc-program:1"), new XAttribute(XName.Get("handleUnknown"), (object)"implementation"), mapping)))));
+                        children.Add(BuildXmlElement(ns, "addData", Items(BuildXmlElement(ns, "data", Items(new XAttribute(XName.Get("name"), (object)"urn:melronor:plc-program:1"), new XAttribute(XName.Get("handleUnknown"), (object)"implementation"), mapping)))));
                     }
-                    list.Add(gpo(ns, name, ListModule.OfSeq(children)));
+                    list.Add(BuildXmlElement(ns, name, ListModule.OfSeq(children)));
                     nodeList = nodeRest;
                     nodeRest = nodeList.TailOrNull;
                 }
@@ -228,7 +228,7 @@ namespace Melronor.Codegen
                 graphRest = graphList.TailOrNull;
             }
 
-            XElement fileHeader = gpo(ns, "fileHeader", Items(
+            XElement fileHeader = BuildXmlElement(ns, "fileHeader", Items(
                 new XAttribute(XName.Get("companyName"), (object)"ValleZo"),
                 new XAttribute(XName.Get("productName"), (object)"MELRONOR"),
                 new XAttribute(XName.Get("productVersion"), (object)"1"),
@@ -239,40 +239,40 @@ namespace Melronor.Codegen
             // body is filled.
             foreach (string item in new string[] { "fbd", "ld", "sfc" })
             {
-                coordinateItems.Add(gpo(ns, item, Items(gpo(ns, "scaling", Items(new XAttribute(XName.Get("x"), (object)1), new XAttribute(XName.Get("y"), (object)1))))));
+                coordinateItems.Add(BuildXmlElement(ns, item, Items(BuildXmlElement(ns, "scaling", Items(new XAttribute(XName.Get("x"), (object)1), new XAttribute(XName.Get("y"), (object)1))))));
             }
-            XElement contentHeader = gpo(ns, "contentHeader", Items(
+            XElement contentHeader = BuildXmlElement(ns, "contentHeader", Items(
                 new XAttribute(XName.Get("name"), (object)program.ProgramName),
-                gpo(ns, "coordinateInfo", ListModule.OfSeq(coordinateItems))));
+                BuildXmlElement(ns, "coordinateInfo", ListModule.OfSeq(coordinateItems))));
 
-            XElement pou = gpo(ns, "pou", Items(
+            XElement pou = BuildXmlElement(ns, "pou", Items(
                 new XAttribute(XName.Get("name"), (object)program.ProgramName),
                 new XAttribute(XName.Get("pouType"), (object)"program"),
-                gpo(ns, "interface", interfaceItems),
-                gpo(ns, "body", Items(gpo(ns, "LD", ListModule.OfSeq(list))))));
-            XElement types = gpo(ns, "types", Items(
-                gpo(ns, "dataTypes", FSharpList<object>.Empty),
-                gpo(ns, "pous", Items(pou))));
+                BuildXmlElement(ns, "interface", interfaceItems),
+                BuildXmlElement(ns, "body", Items(BuildXmlElement(ns, "LD", ListModule.OfSeq(list))))));
+            XElement types = BuildXmlElement(ns, "types", Items(
+                BuildXmlElement(ns, "dataTypes", FSharpList<object>.Empty),
+                BuildXmlElement(ns, "pous", Items(pou))));
 
-            XElement pouInstance = gpo(ns, "pouInstance", Items(
+            XElement pouInstance = BuildXmlElement(ns, "pouInstance", Items(
                 new XAttribute(XName.Get("name"), (object)"INST_MAIN"),
                 new XAttribute(XName.Get("typeName"), (object)program.ProgramName)));
             // The task runs one instance, INST_MAIN, of the single program POU, so the program
             // name must match between the pou and the instance typeName.
-            XElement task = gpo(ns, "task", Items(
+            XElement task = BuildXmlElement(ns, "task", Items(
                 new XAttribute(XName.Get("name"), (object)taskName),
                 new XAttribute(XName.Get("interval"), (object)taskInterval),
                 new XAttribute(XName.Get("priority"), (object)1),
                 pouInstance));
-            XElement resource = gpo(ns, "resource", Items(
+            XElement resource = BuildXmlElement(ns, "resource", Items(
                 new XAttribute(XName.Get("name"), (object)"RES_MAIN"),
                 task));
-            XElement configuration = gpo(ns, "configuration", Items(
+            XElement configuration = BuildXmlElement(ns, "configuration", Items(
                 new XAttribute(XName.Get("name"), (object)"CFG_MELRONOR"),
                 resource));
-            XElement instances = gpo(ns, "instances", Items(gpo(ns, "configurations", Items(configuration))));
+            XElement instances = BuildXmlElement(ns, "instances", Items(BuildXmlElement(ns, "configurations", Items(configuration))));
 
-            XElement project = gpo(ns, "project", Items(fileHeader, contentHeader, types, instances));
+            XElement project = BuildXmlElement(ns, "project", Items(fileHeader, contentHeader, types, instances));
             return new XDocument(new XDeclaration("1.0", "utf-8", null), project);
         }
     }

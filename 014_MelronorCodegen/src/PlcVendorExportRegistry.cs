@@ -31,6 +31,8 @@ public static class PlcVendorExportRegistry {
   /// </summary>
   public static void register(string format, FSharpFunc<SdfDocument, FSharpFunc<ControlProjectIr, Tuple<string, string>>> render) => renderers[format] = render;
 
+  public static bool isVendorFormat(string format) => ContainsFormat<Unit>(format, null, vendorFormats);
+
   public static FSharpOption<FSharpFunc<SdfDocument, FSharpFunc<ControlProjectIr, Tuple<string, string>>>> tryFind(string format) {
     if (renderers.TryGetValue(format, out var value)) {
       return FSharpOption<FSharpFunc<SdfDocument, FSharpFunc<ControlProjectIr, Tuple<string, string>>>>.Some(value);

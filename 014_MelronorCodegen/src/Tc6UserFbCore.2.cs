@@ -73,7 +73,7 @@ namespace Melronor.Codegen
                         // one contact height below y.
                         return new PowerBranchResult(drivenSources, drivenX - 30, drivenY);
                     }
-                    case VendorBoolTree.Tags.BoolOr:
+                    case VendorBoolTree.Tags.VBOr:
                     {
                         FSharpList<VendorBoolTree> orItems = ((VendorBoolTree.BoolOr)tree).Item;
                         if (orItems.IsEmpty)

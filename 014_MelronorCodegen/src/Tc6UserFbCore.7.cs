@@ -7,6 +7,13 @@ using Melronor.Core;
 namespace Melronor.Codegen {
   public static partial class Tc6UserFbCore {
     internal sealed partial class CurriedPipeline : FSharpFunc<string, FSharpFunc<string, string>> {
+      public FSharpFunc<string, FSharpFunc<string, string>> Inner;
+
+      internal CurriedPipeline(FSharpFunc<string, FSharpFunc<string, string>> inner)
+      {
+        this.Inner = inner;
+      }
+
       /// <summary>
       /// Applies the second argument to Inner and wraps that result, so the last argument can still
       /// be supplied separately.

@@ -296,6 +296,21 @@ namespace Melronor.Codegen
 
     }
 
+    // Empty list gives the identity: TRUE for AND, FALSE for OR.
+    public static ScalarExpression sAndAll(FSharpList<ScalarExpression> items)
+    {
+      if (items.IsEmpty)
+        return ScalarExpression.NewScalarLiteral(ScalarValue.NewBooleanValue(true));
+      return TypedPlcIr.reduceBalanced(TypedPlcIr.AndCombiner.Instance, items);
+    }
+
+    public static ScalarExpression sOrAll(FSharpList<ScalarExpression> items)
+    {
+      if (items.IsEmpty)
+        return ScalarExpression.NewScalarLiteral(ScalarValue.NewBooleanValue(false));
+      return TypedPlcIr.reduceBalanced(TypedPlcIr.OrCombiner.Instance, items);
+    }
+
     public static string plcTypeOfKind(ScalarKind _arg1)
     {
       if (_arg1.IsBooleanKind)

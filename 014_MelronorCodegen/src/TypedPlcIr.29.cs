@@ -7,6 +7,13 @@ public static partial class TypedPlcIr
 {
     internal sealed partial class IndexFormatOne : FSharpFunc<int, string>
     {
+      public FSharpFunc<int, string> IndexFunc;
+
+      internal IndexFormatOne(FSharpFunc<int, string> indexFunc)
+      {
+        this.IndexFunc = indexFunc;
+      }
+
         public override string Invoke(int arg20)
         {
             return this.IndexFunc.Invoke(arg20);

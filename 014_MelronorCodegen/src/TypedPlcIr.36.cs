@@ -9,6 +9,7 @@ namespace Melronor.Codegen;
 public static partial class TypedPlcIr {
   [Serializable]
   internal sealed partial class StringFuncBox : FSharpFunc<string, string> {
+    public FSharpFunc<string, string> Inner;
     /// <summary>
     /// Holds the partially applied function. Invoke forwards to it unchanged, so the box adds no
     /// behaviour of its own.

@@ -565,6 +565,12 @@ namespace Melronor.Codegen
         {
             public ControlProjectIr ControlIr;
             public IrWork Work;
+
+            internal CallSiteTextFunction(ControlProjectIr ir, IrWork w)
+            {
+                this.ControlIr = ir;
+                this.Work = w;
+            }
         }
     }
 }

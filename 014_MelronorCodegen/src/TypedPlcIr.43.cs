@@ -11,6 +11,83 @@ namespace Melronor.Codegen {
   public static partial class TypedPlcIr {
 
     internal sealed partial class CallFanoutCollector : FSharpFunc<CallSiteRecord, FSharpList<ScalarExpression>> {
+      public Melronor.Ir.ControlProjectIr ProjectIr;
+      public Melronor.Ir.IoBindingPlanV2 ioPlan;
+      public HashSet<string> usedNames;
+      public List<PlcVarSpec> vars;
+      public List<PlcRungSpec> rungs;
+      public string errMathDiv0Sym;
+      public string errMathOverflowSym;
+      public string errMathNonFiniteSym;
+      public string errMathFaultSym;
+      public Dictionary<string, string> tokSymToMeasSym;
+      public Dictionary<string, Melronor.Ir.ScalarExpression> mathResMeasGate;
+      public Dictionary<string, string> workSid;
+      public Dictionary<string, string> tokMeasByName;
+      public Dictionary<string, string> wGoingSnap;
+      public Dictionary<string, string> wMidGoing;
+      public Dictionary<string, string> wWhileOk;
+      public Dictionary<string, string> wIlkOk;
+      public FSharpList<Tuple<string, ScalarKind, string>> declaredProductFieldList;
+      public bool hasStaticTokenFields;
+      public Dictionary<Tuple<string, string>, string> wTokField;
+      public Dictionary<Tuple<string, string>, string> wTokMeas;
+      public Dictionary<string, Melronor.Ir.ScalarExpression> compiledCallWhileMap;
+      public Dictionary<string, string> wLatchMem;
+      public FSharpSet<string> globalTokRefs;
+      public bool isV2FractalCallKernel;
+      public Dictionary<string, string> callPolOwnSym;
+      public Dictionary<string, string> callLatchSiteOwnSym;
+      public Dictionary<string, Melronor.Ir.ScalarExpression> callWhileCheckedExpr;
+      public Dictionary<string, string> callWhileOkByTarget;
+      public FSharpRef<int> mathStepSeq;
+      public FSharpRef<FSharpOption<string>> globalGateSymbolOpt;
+      public string stage;
+      public string TaskId;
+      public FSharpList<Tuple<Melronor.Ir.IrWork, Melronor.Ir.IrCallSpec, Melronor.Ir.IrWork, Melronor.Ir.IrWork, string, string, string, Tuple<string>>> siblings;
+      public Melronor.Ir.IrWork targetCmd;
+      public string wSidT;
+
+      internal CallFanoutCollector(Melronor.Ir.ControlProjectIr ir, Melronor.Ir.IoBindingPlanV2 ioPlan, HashSet<string> usedNames, List<PlcVarSpec> vars, List<PlcRungSpec> rungs, string errMathDiv0Sym, string errMathOverflowSym, string errMathNonFiniteSym, string errMathFaultSym, Dictionary<string, string> tokSymToMeasSym, Dictionary<string, Melronor.Ir.ScalarExpression> mathResMeasGate, Dictionary<string, string> workSid, Dictionary<string, string> tokMeasByName, Dictionary<string, string> wGoingSnap, Dictionary<string, string> wMidGoing, Dictionary<string, string> wWhileOk, Dictionary<string, string> wIlkOk, FSharpList<Tuple<string, ScalarKind, string>> declaredProductFieldList, bool hasStaticTokenFields, Dictionary<Tuple<string, string>, string> wTokField, Dictionary<Tuple<string, string>, string> wTokMeas, Dictionary<string, Melronor.Ir.ScalarExpression> compiledCallWhileMap, Dictionary<string, string> wLatchMem, FSharpSet<string> globalTokRefs, bool isV2FractalCallKernel, Dictionary<string, string> callPolOwnSym, Dictionary<string, string> callLatchSiteOwnSym, Dictionary<string, Melronor.Ir.ScalarExpression> callWhileCheckedExpr, Dictionary<string, string> callWhileOkByTarget, FSharpRef<int> mathStepSeq, FSharpRef<FSharpOption<string>> globalGateSymbolOpt, string stage, string tid, FSharpList<Tuple<Melronor.Ir.IrWork, Melronor.Ir.IrCallSpec, Melronor.Ir.IrWork, Melronor.Ir.IrWork, string, string, string, Tuple<string>>> siblings, Melronor.Ir.IrWork w, string wSidT)
+      {
+        this.ProjectIr = ir;
+        this.ioPlan = ioPlan;
+        this.usedNames = usedNames;
+        this.vars = vars;
+        this.rungs = rungs;
+        this.errMathDiv0Sym = errMathDiv0Sym;
+        this.errMathOverflowSym = errMathOverflowSym;
+        this.errMathNonFiniteSym = errMathNonFiniteSym;
+        this.errMathFaultSym = errMathFaultSym;
+        this.tokSymToMeasSym = tokSymToMeasSym;
+        this.mathResMeasGate = mathResMeasGate;
+        this.workSid = workSid;
+        this.tokMeasByName = tokMeasByName;
+        this.wGoingSnap = wGoingSnap;
+        this.wMidGoing = wMidGoing;
+        this.wWhileOk = wWhileOk;
+        this.wIlkOk = wIlkOk;
+        this.declaredProductFieldList = declaredProductFieldList;
+        this.hasStaticTokenFields = hasStaticTokenFields;
+        this.wTokField = wTokField;
+        this.wTokMeas = wTokMeas;
+        this.compiledCallWhileMap = compiledCallWhileMap;
+        this.wLatchMem = wLatchMem;
+        this.globalTokRefs = globalTokRefs;
+        this.isV2FractalCallKernel = isV2FractalCallKernel;
+        this.callPolOwnSym = callPolOwnSym;
+        this.callLatchSiteOwnSym = callLatchSiteOwnSym;
+        this.callWhileCheckedExpr = callWhileCheckedExpr;
+        this.callWhileOkByTarget = callWhileOkByTarget;
+        this.mathStepSeq = mathStepSeq;
+        this.globalGateSymbolOpt = globalGateSymbolOpt;
+        this.stage = stage;
+        this.TaskId = tid;
+        this.siblings = siblings;
+        this.targetCmd = w;
+        this.wSidT = wSidT;
+      }
+
       /// <summary>
       /// Builds the hold-related guard conditions for one call site record. Item6 is the secondary
       /// flag and Item7 the primary flag.

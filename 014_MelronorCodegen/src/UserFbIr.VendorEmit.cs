@@ -43,23 +43,23 @@ namespace Melronor.Codegen
       FSharpList<Tuple<bool, string>> empty = FSharpList<Tuple<bool, string>>.Empty;
       // Each clamp is reset unconditionally before the gated copy. Keep this order: if the reset
       // came second, the copy would be wiped out.
-      vbStorageReset(externalsUsed, mainStmts, empty, "DINT", "0", symName);
+      EmitGuardedMove(externalsUsed, mainStmts, empty, "DINT", "0", symName);
       Tuple<bool, string> head = new Tuple<bool, string>(true, text2);
       FSharpList<Tuple<bool, string>> tail = FSharpList<Tuple<bool, string>>.Empty;
-      vbStorageReset(externalsUsed, mainStmts, FSharpList<Tuple<bool, string>>.Cons(head, tail), "DINT", rOp, symName);
+      EmitGuardedMove(externalsUsed, mainStmts, FSharpList<Tuple<bool, string>>.Cons(head, tail), "DINT", rOp, symName);
       FSharpList<Tuple<bool, string>> empty2 = FSharpList<Tuple<bool, string>>.Empty;
-      vbStorageReset(externalsUsed, mainStmts, empty2, "DINT", "0", symName2);
+      EmitGuardedMove(externalsUsed, mainStmts, empty2, "DINT", "0", symName2);
       Tuple<bool, string> head2 = new Tuple<bool, string>(true, text3);
       FSharpList<Tuple<bool, string>> tail2 = FSharpList<Tuple<bool, string>>.Empty;
-      vbStorageReset(externalsUsed, mainStmts, FSharpList<Tuple<bool, string>>.Cons(head2, tail2), "DINT", rOp, symName2);
+      EmitGuardedMove(externalsUsed, mainStmts, FSharpList<Tuple<bool, string>>.Cons(head2, tail2), "DINT", rOp, symName2);
       string symName3 = CreateTempPlcSymbol(policy, isXgiReadable, usedNames, globals, externalsUsed, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, "ADD_MAX", "DINT");
       string symName4 = CreateTempPlcSymbol(policy, isXgiReadable, usedNames, globals, externalsUsed, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, "ADD_MIN", "DINT");
       FSharpList<Tuple<bool, string>> empty3 = FSharpList<Tuple<bool, string>>.Empty;
       // ADD_MAX = 2147483647 - ADD_SPR. It always lies in [0, Max].
-      vbStorageBin(externalsUsed, mainStmts, empty3, VendorSysOp2.VSub, "DINT", "2147483647", symName, "DINT", symName3);
+      EmitGuardedOp2(externalsUsed, mainStmts, empty3, VendorSysOp2.VSub, "DINT", "2147483647", symName, "DINT", symName3);
       FSharpList<Tuple<bool, string>> empty4 = FSharpList<Tuple<bool, string>>.Empty;
       // ADD_MIN = -2147483648 - ADD_SNR. It always lies in [Min, -1].
-      vbStorageBin(externalsUsed, mainStmts, empty4, VendorSysOp2.VSub, "DINT", "-2147483648", symName2, "DINT", symName4);
+      EmitGuardedOp2(externalsUsed, mainStmts, empty4, VendorSysOp2.VSub, "DINT", "-2147483648", symName2, "DINT", symName4);
       string text4 = EmitComparisonCheck(policy, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, VendorSysOp2.GreaterThan, "ADD_GT", lOp, symName3);
       string text5 = EmitComparisonCheck(policy, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, VendorSysOp2.LessThan, "ADD_LT", lOp, symName4);
       // Each comparison is paired with the sign of r that made its bound valid. The bound is
@@ -119,23 +119,23 @@ namespace Melronor.Codegen
       string symName2 = CreateTempPlcSymbol(policy, isXgiReadable, usedNames, globals, externalsUsed, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, "SUB_SPR", "DINT");
       string symName3 = CreateTempPlcSymbol(policy, isXgiReadable, usedNames, globals, externalsUsed, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, "SUB_SNR", "DINT");
       FSharpList<Tuple<bool, string>> empty = FSharpList<Tuple<bool, string>>.Empty;
-      vbStorageReset(externalsUsed, mainStmts, empty, "DINT", "0", symName2);
+      EmitGuardedMove(externalsUsed, mainStmts, empty, "DINT", "0", symName2);
       Tuple<bool, string> head = new Tuple<bool, string>(true, pvbGtPos);
       FSharpList<Tuple<bool, string>> tail = FSharpList<Tuple<bool, string>>.Empty;
-      vbStorageReset(externalsUsed, mainStmts, FSharpList<Tuple<bool, string>>.Cons(head, tail), "DINT", rOp, symName2);
+      EmitGuardedMove(externalsUsed, mainStmts, FSharpList<Tuple<bool, string>>.Cons(head, tail), "DINT", rOp, symName2);
       FSharpList<Tuple<bool, string>> empty2 = FSharpList<Tuple<bool, string>>.Empty;
-      vbStorageReset(externalsUsed, mainStmts, empty2, "DINT", "0", symName3);
+      EmitGuardedMove(externalsUsed, mainStmts, empty2, "DINT", "0", symName3);
       Tuple<bool, string> head2 = new Tuple<bool, string>(true, symName);
       FSharpList<Tuple<bool, string>> tail2 = FSharpList<Tuple<bool, string>>.Empty;
-      vbStorageReset(externalsUsed, mainStmts, FSharpList<Tuple<bool, string>>.Cons(head2, tail2), "DINT", rOp, symName3);
+      EmitGuardedMove(externalsUsed, mainStmts, FSharpList<Tuple<bool, string>>.Cons(head2, tail2), "DINT", rOp, symName3);
       string symName4 = CreateTempPlcSymbol(policy, isXgiReadable, usedNames, globals, externalsUsed, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, "SUB_MAX", "DINT");
       string symName5 = CreateTempPlcSymbol(policy, isXgiReadable, usedNames, globals, externalsUsed, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, "SUB_MIN", "DINT");
       FSharpList<Tuple<bool, string>> empty3 = FSharpList<Tuple<bool, string>>.Empty;
       // SUB_MAX = 2147483647 + SUB_SNR. Because SUB_SNR <= 0, this cannot overflow.
-      vbStorageBin(externalsUsed, mainStmts, empty3, VendorSysOp2.VAdd, "DINT", "2147483647", symName3, "DINT", symName4);
+      EmitGuardedOp2(externalsUsed, mainStmts, empty3, VendorSysOp2.VAdd, "DINT", "2147483647", symName3, "DINT", symName4);
       FSharpList<Tuple<bool, string>> empty4 = FSharpList<Tuple<bool, string>>.Empty;
       // SUB_MIN = -2147483648 + SUB_SPR. Because SUB_SPR >= 0, this cannot overflow.
-      vbStorageBin(externalsUsed, mainStmts, empty4, VendorSysOp2.VAdd, "DINT", "-2147483648", symName2, "DINT", symName5);
+      EmitGuardedOp2(externalsUsed, mainStmts, empty4, VendorSysOp2.VAdd, "DINT", "-2147483648", symName2, "DINT", symName5);
       string text = EmitComparisonCheck(policy, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, VendorSysOp2.GreaterThan, "SUB_GT", lOp, symName4);
       string text2 = EmitComparisonCheck(policy, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, VendorSysOp2.LessThan, "SUB_LT", lOp, symName5);
       // The negative-r condition goes with the upper check, and the positive-r condition goes with

@@ -218,6 +218,16 @@ public class VendorBoolTree : IEquatable<VendorBoolTree>, IStructuralEquatable, 
 	}
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+	/// <summary>Case numbers of the union, as read through Tag.</summary>
+	public static class Tags
+	{
+		public const int VBAtom = 0;
+		public const int VBTrue = 1;
+		public const int VBFalse = 2;
+		public const int VBAnd = 3;
+		public const int VBOr = 4;
+	}
+
 	internal readonly int _tag;
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]

@@ -273,6 +273,16 @@ namespace Melronor.Codegen
         }
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        /// <summary>Case numbers of the union, as read through Tag.</summary>
+        public static class Tags
+        {
+            public const int VComment = 0;
+            public const int VBoolCoil = 1;
+            public const int VSysFunc1 = 2;
+            public const int VSysFunc2 = 3;
+            public const int VUserFbCall = 4;
+        }
+
         internal readonly int _tag;
 
         [DynamicDependency(DynamicallyAccessedMemberTypes.PublicFields | DynamicallyAccessedMemberTypes.NonPublicFields | DynamicallyAccessedMemberTypes.PublicNestedTypes | DynamicallyAccessedMemberTypes.NonPublicNestedTypes | DynamicallyAccessedMemberTypes.PublicProperties | DynamicallyAccessedMemberTypes.NonPublicProperties, typeof(global::Melronor.Codegen.VendorNetStmt))]
@@ -581,16 +591,16 @@ namespace Melronor.Codegen
                                     return num2;
                                 }
                                 // After enableContacts and op, the remaining VSysFunc2 fields are
-                                // compared by CodegenStatics.VendorComparers.CompareSysFunc2.
-                                return CodegenStatics.VendorComparers.CompareSysFunc2(vSysFunc3, vSysFunc4, null);
+                                // compared by global::PlcExportCache.VendorComparers.CompareSysFunc2.
+                                return global::PlcExportCache.VendorComparers.CompareSysFunc2(vSysFunc3, vSysFunc4, null);
                             }
                         case 4:
                             {
                                 // VUserFbCall ordering is left entirely to
-                                // CodegenStatics.VendorComparers.CompareUserFbCalls. Any change to
+                                // global::PlcExportCache.VendorComparers.CompareUserFbCalls. Any change to
                                 // its fields has to be reflected there as well as in Equals and
                                 // GetHashCode.
-                                return CodegenStatics.VendorComparers.CompareUserFbCalls(this, obj, null);
+                                return global::PlcExportCache.VendorComparers.CompareUserFbCalls(this, obj, null);
                             }
                     }
                 }
@@ -753,13 +763,13 @@ namespace Melronor.Codegen
                                 // The ordinal helper decides the remaining VSysFunc2 fields on
                                 // this path. It is not the helper used by
                                 // CompareTo(VendorNetStmt).
-                                return CodegenStatics.VendorComparers.CompareSysFunc2Ordinal(func, func2, null);
+                                return global::PlcExportCache.VendorComparers.CompareSysFunc2Ordinal(func, func2, null);
                             }
                         case 4:
                             {
                                 // The caller's comparer is forwarded so that VUserFbCall binding
                                 // lists are ordered with it.
-                                return CodegenStatics.VendorComparers.CompareUserFbCallsWithComparer(comp, this, vendorNetStmt, null);
+                                return global::PlcExportCache.VendorComparers.CompareUserFbCallsWithComparer(comp, this, vendorNetStmt, null);
                             }
                     }
                 }

@@ -118,11 +118,11 @@ public static partial class VendorUserFbIr
                 // ordinal and case sensitive, so "true" is treated as a symbol name.
                 if (enOpt == null || string.Equals(enOpt.Value, "TRUE"))
                 {
-                    hcq(externalsUsed, mainStmts, FSharpList<Tuple<bool, string>>.Empty, VendorSysOp2.VAdd, "DINT", counterSym, amountText, "DINT", counterSym);
+                    EmitGuardedOp2(externalsUsed, mainStmts, FSharpList<Tuple<bool, string>>.Empty, VendorSysOp2.VAdd, "DINT", counterSym, amountText, "DINT", counterSym);
                 }
                 else if (!string.Equals(enOpt.Value, "FALSE"))
                 {
-                    hcq(externalsUsed, mainStmts, FSharpList<Tuple<bool, string>>.Cons(new Tuple<bool, string>(true, enOpt.Value), FSharpList<Tuple<bool, string>>.Empty), VendorSysOp2.VAdd, "DINT", counterSym, amountText, "DINT", counterSym);
+                    EmitGuardedOp2(externalsUsed, mainStmts, FSharpList<Tuple<bool, string>>.Cons(new Tuple<bool, string>(true, enOpt.Value), FSharpList<Tuple<bool, string>>.Empty), VendorSysOp2.VAdd, "DINT", counterSym, amountText, "DINT", counterSym);
                 }
             }
         }

@@ -11,6 +11,9 @@ public static partial class VendorUserFbIr
 {
   internal sealed partial class MinValueNegationEmitter : FSharpFunc<FSharpList<System.Tuple<bool, string>>, Unit>
   {
+    public HashSet<string> externalsUsed;
+    public List<VendorNetStmt> mainStmts;
+    public string outSym;
     [DebuggerNonUserCode]
     internal MinValueNegationEmitter(HashSet<string> externalsUsed, List<VendorNetStmt> mainStmts, string outSym)
     {
@@ -27,7 +30,7 @@ public static partial class VendorUserFbIr
     {
       // Writes a literal 0 into outSym under the enable list en; this is the fallback result used
       // when negation cannot be represented in DINT.
-      hcp(externalsUsed, mainStmts, en, "DINT", "0", outSym);
+      EmitGuardedMove(externalsUsed, mainStmts, en, "DINT", "0", outSym);
       // Unit is represented by null in FSharp.Core, so returning null is the normal unit result.
       return null;
     }
@@ -59,7 +62,7 @@ public static partial class VendorUserFbIr
     {
       // lit is inserted as text without reformatting, so it must already be a valid DINT literal
       // for the target.
-      hcp(externalsUsed, mainStmts, en, "DINT", lit, outSym);
+      EmitGuardedMove(externalsUsed, mainStmts, en, "DINT", lit, outSym);
       return null;
     }
   }
@@ -90,7 +93,7 @@ public static partial class VendorUserFbIr
     {
       // Negation is emitted as 0 - opnd with DINT on both sides, so negating the most negative
       // DINT goes through the same subtraction and wraps rather than being special-cased here.
-      hcq(externalsUsed, mainStmts, en, VendorSysOp2.VSub, "DINT", "0", opnd, "DINT", outSym);
+      EmitGuardedOp2(externalsUsed, mainStmts, en, VendorSysOp2.VSub, "DINT", "0", opnd, "DINT", outSym);
       return null;
     }
   }
@@ -116,7 +119,7 @@ public static partial class VendorUserFbIr
     {
       // The trapped result is a DINT 0 written under the same enable condition, so downstream
       // logic sees a defined value even when the arithmetic is suppressed.
-      hcp(externalsUsed, mainStmts, en, "DINT", "0", outSym);
+      EmitGuardedMove(externalsUsed, mainStmts, en, "DINT", "0", outSym);
       return null;
     }
   }
@@ -153,7 +156,7 @@ public static partial class VendorUserFbIr
       int truncated = (int)res64;
       // Invariant culture keeps the minus sign and digits stable whatever the host locale, so the
       // emitted literal is parseable by the target tool.
-      hcp(externals, stmts, en2, tyName, truncated.ToString(CultureInfo.InvariantCulture), outSym);
+      EmitGuardedMove(externals, stmts, en2, tyName, truncated.ToString(CultureInfo.InvariantCulture), outSym);
       return null;
     }
   }
@@ -280,7 +283,7 @@ public static partial class VendorUserFbIr
     {
       // Both operands and the result are typed DINT; the operator op is passed through unchanged,
       // so any operator that needs a wider type must not be routed through this closure.
-      hcq(externalsUsed, mainStmts, en, op, "DINT", lOp, rOp, "DINT", outSym);
+      EmitGuardedOp2(externalsUsed, mainStmts, en, op, "DINT", lOp, rOp, "DINT", outSym);
       return null;
     }
   }
@@ -642,5 +645,40 @@ public static partial class VendorUserFbIr
     public string TokenOp;
 
     public string DataType;
+
+    internal ExprBoolMapper(VendorSymbolPolicy policy, bool enforceVendorNumericProfile, Melronor.Ir.ControlProjectIr projectIr, bool isXgiReadable, Melronor.Ir.IoBindingPlanV2 ioPlan, HashSet<string> usedNames, List<VendorGlobalSym> globals, HashSet<string> externalsUsed, List<VendorNetStmt> mainStmts, Dictionary<string, System.Tuple<Melronor.Ir.ScalarKind, string>> productFieldsByName, Dictionary<string, string> tokMeasByName, HashSet<string> notApplicableOrUnmeasuredFields, Dictionary<string, string> tokValSymToMeasSym, Dictionary<string, string> wFinishSnap, FSharpList<SymRefEntry> allEntries, Dictionary<System.Tuple<bool, string>, System.Tuple<string, Melronor.Ir.ScalarKind>> obsArrCache, Dictionary<System.Tuple<string, string>, string> cmdEffTokByWorkField, Dictionary<System.Tuple<string, string>, string> effTokByWorkField, List<VendorBoolTree> b1ImmediateFaultTerms, Dictionary<string, string> edgeMemMap, FSharpRef<int> nextHmiBoolIdx, FSharpRef<int> nextHmiWordIdx, FSharpRef<int> scratchIdx, FSharpRef<bool> snap16Emitted, FSharpRef<FSharpOption<string>> currentTokenWorkIdOpt, FSharpRef<bool> useCmdTokenView, FSharpRef<int> totalMathTrapCount, FSharpRef<FSharpOption<List<string>>> activeTrapBucketOpt, string scope, string tokenOp, string dataType)
+    {
+      this.policy = policy;
+      this.enforceVendorNumericProfile = enforceVendorNumericProfile;
+      this.ProjectIr = projectIr;
+      this.isXgiReadable = isXgiReadable;
+      this.ioPlan = ioPlan;
+      this.usedNames = usedNames;
+      this.globals = globals;
+      this.externalsUsed = externalsUsed;
+      this.mainStmts = mainStmts;
+      this.productFieldsByName = productFieldsByName;
+      this.tokMeasByName = tokMeasByName;
+      this.notApplicableOrUnmeasuredFields = notApplicableOrUnmeasuredFields;
+      this.tokValSymToMeasSym = tokValSymToMeasSym;
+      this.wFinishSnap = wFinishSnap;
+      this.allEntries = allEntries;
+      this.obsArrCache = obsArrCache;
+      this.cmdEffTokByWorkField = cmdEffTokByWorkField;
+      this.effTokByWorkField = effTokByWorkField;
+      this.b1ImmediateFaultTerms = b1ImmediateFaultTerms;
+      this.edgeMemMap = edgeMemMap;
+      this.nextHmiBoolIdx = nextHmiBoolIdx;
+      this.nextHmiWordIdx = nextHmiWordIdx;
+      this.scratchIdx = scratchIdx;
+      this.snap16Emitted = snap16Emitted;
+      this.currentTokenWorkIdOpt = currentTokenWorkIdOpt;
+      this.useCmdTokenView = useCmdTokenView;
+      this.totalMathTrapCount = totalMathTrapCount;
+      this.activeTrapBucketOpt = activeTrapBucketOpt;
+      this.scope = scope;
+      this.TokenOp = tokenOp;
+      this.DataType = dataType;
+    }
   }
 }

@@ -14,6 +14,39 @@ namespace Melronor.Codegen
     {
         internal sealed partial class BoolExprCompiler : FSharpFunc<Unit, VendorBoolTree>
         {
+            public VendorSymbolPolicy policy;
+            public bool enforceVendorNumericProfile;
+            public ControlProjectIr ir;
+            public bool isXgiReadable;
+            public IoBindingPlanV2 ioPlan;
+            public HashSet<string> usedNames;
+            public List<VendorGlobalSym> globals;
+            public HashSet<string> externalsUsed;
+            public List<VendorNetStmt> mainStmts;
+            public Dictionary<string, Tuple<ScalarKind, string>> productFieldsByName;
+            public Dictionary<string, string> tokMeasByName;
+            public HashSet<string> notApplicableOrUnmeasuredFields;
+            public Dictionary<string, string> tokValSymToMeasSym;
+            public Dictionary<string, string> wFinishSnap;
+            public Dictionary<string, VendorBoolTree> obsValidTreeBySnapSym;
+            public FSharpList<SymRefEntry> allEntries;
+            public Dictionary<Tuple<bool, string>, Tuple<string, ScalarKind>> obsArrCache;
+            public Dictionary<Tuple<string, string>, string> cmdEffTokByWorkField;
+            public Dictionary<Tuple<string, string>, string> effTokByWorkField;
+            public Dictionary<Tuple<string, string>, string> effMeasByWorkField;
+            public List<VendorBoolTree> b1ImmediateFaultTerms;
+            public Dictionary<string, string> edgeMemMap;
+            public FSharpFunc<string, VendorBoolTree> resolveTokenMeasAtom;
+            public FSharpRef<int> nextHmiBoolIdx;
+            public FSharpRef<int> nextHmiWordIdx;
+            public FSharpRef<int> scratchIdx;
+            public FSharpRef<bool> snap16Emitted;
+            public FSharpRef<FSharpOption<string>> currentTokenWorkIdOpt;
+            public FSharpRef<bool> useCmdTokenView;
+            public FSharpRef<int> totalMathTrapCount;
+            public FSharpRef<FSharpOption<List<string>>> activeTrapBucketOpt;
+            public string scope;
+            public string exprText;
             [DebuggerNonUserCode]
             internal BoolExprCompiler(VendorSymbolPolicy policy, bool enforceVendorNumericProfile, ControlProjectIr ir, bool isXgiReadable, IoBindingPlanV2 ioPlan, HashSet<string> usedNames, List<VendorGlobalSym> globals, HashSet<string> externalsUsed, List<VendorNetStmt> mainStmts, Dictionary<string, Tuple<ScalarKind, string>> productFieldsByName, Dictionary<string, string> tokMeasByName, HashSet<string> notApplicableOrUnmeasuredFields, Dictionary<string, string> tokValSymToMeasSym, Dictionary<string, string> wFinishSnap, Dictionary<string, VendorBoolTree> obsValidTreeBySnapSym, FSharpList<SymRefEntry> allEntries, Dictionary<Tuple<bool, string>, Tuple<string, ScalarKind>> obsArrCache, Dictionary<Tuple<string, string>, string> cmdEffTokByWorkField, Dictionary<Tuple<string, string>, string> effTokByWorkField, Dictionary<Tuple<string, string>, string> effMeasByWorkField, List<VendorBoolTree> b1ImmediateFaultTerms, Dictionary<string, string> edgeMemMap, FSharpFunc<string, VendorBoolTree> resolveTokenMeasAtom, FSharpRef<int> nextHmiBoolIdx, FSharpRef<int> nextHmiWordIdx, FSharpRef<int> scratchIdx, FSharpRef<bool> snap16Emitted, FSharpRef<FSharpOption<string>> currentTokenWorkIdOpt, FSharpRef<bool> useCmdTokenView, FSharpRef<int> totalMathTrapCount, FSharpRef<FSharpOption<List<string>>> activeTrapBucketOpt, string scope, string exprText)
             {

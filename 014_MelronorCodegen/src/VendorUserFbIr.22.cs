@@ -104,7 +104,7 @@ namespace Melronor.Codegen
                     // the normal way to return unit.
                     return null;
                 }
-                VendorUserFbIr.hcp(this.externalsUsed, this.mainStmts, FSharpList<Tuple<bool, string>>.Empty, this.iDt, this.inSym, this.prSym);
+                VendorUserFbIr.EmitGuardedMove(this.externalsUsed, this.mainStmts, FSharpList<Tuple<bool, string>>.Empty, this.iDt, this.inSym, this.prSym);
                 return null;
             }
         }

@@ -67,6 +67,37 @@ namespace Melronor.Codegen
             }
         }
 
+        /// <summary>
+        /// Appends a MOVE of inVal into outSym under the enable contacts, recording every symbol
+        /// it reads or writes as used.
+        /// </summary>
+        internal static void EmitGuardedMove(HashSet<string> externalsUsed, List<VendorNetStmt> mainStmts, FSharpList<Tuple<bool, string>> enableContacts, string dt, string inVal, string outSym)
+        {
+            foreach (Tuple<bool, string> contact in enableContacts)
+            {
+                RecordExternalSymbol(externalsUsed, contact.Item2);
+            }
+            RecordExternalSymbol(externalsUsed, inVal);
+            RecordExternalSymbol(externalsUsed, outSym);
+            mainStmts.Add(VendorNetStmt.NewVSysFunc1(enableContacts, VendorSysOp1.VMove, dt, inVal, dt, outSym));
+        }
+
+        /// <summary>
+        /// Appends a two-input system function (compare or arithmetic) under the enable contacts,
+        /// recording every symbol it reads or writes as used.
+        /// </summary>
+        internal static void EmitGuardedOp2(HashSet<string> externalsUsed, List<VendorNetStmt> mainStmts, FSharpList<Tuple<bool, string>> enableContacts, VendorSysOp2 op, string inDt, string in1, string in2, string outDt, string outSym)
+        {
+            foreach (Tuple<bool, string> contact in enableContacts)
+            {
+                RecordExternalSymbol(externalsUsed, contact.Item2);
+            }
+            RecordExternalSymbol(externalsUsed, in1);
+            RecordExternalSymbol(externalsUsed, in2);
+            RecordExternalSymbol(externalsUsed, outSym);
+            mainStmts.Add(VendorNetStmt.NewVSysFunc2(enableContacts, op, inDt, in1, in2, outDt, outSym));
+        }
+
         internal static void CollectExternalSymbols(HashSet<string> externalsUsed, VendorBoolTree t)
         {
             switch (t.Tag)

@@ -10,6 +10,62 @@ public static partial class VendorUserFbIr
 {
     internal sealed partial class NetBuildContext : FSharpFunc<string, VendorBoolTree>
     {
+        public VendorSymbolPolicy policy;
+        public bool enforceVendorNumericProfile;
+        public ControlProjectIr ir;
+        public bool isXgiReadable;
+        public IoBindingPlanV2 ioPlan;
+        public HashSet<string> usedNames;
+        public List<VendorGlobalSym> globals;
+        public HashSet<string> externalsUsed;
+        public List<VendorNetStmt> mainStmts;
+        public FSharpRef<int> nextHmiBoolIdx;
+        public FSharpRef<int> nextHmiWordIdx;
+        public FSharpRef<int> scratchIdx;
+        public string globalGateSym;
+        public string hmiAutoExecPermit;
+        public Dictionary<string, string> workSid;
+        public Dictionary<string, Tuple<ScalarKind, string>> productFieldsByName;
+        public Dictionary<string, string> tokMeasByName;
+        public HashSet<string> notApplicableOrUnmeasuredFields;
+        public Dictionary<string, string> tokValSymToMeasSym;
+        public Dictionary<string, string> wGoingSnap;
+        public Dictionary<string, string> wFinishSnap;
+        public Dictionary<string, string> wTailSnap;
+        public Dictionary<string, string> wFaultHs03;
+        public Dictionary<string, string> wHasTok;
+        public FSharpList<SymRefEntry> allEntries;
+        public FSharpRef<bool> snap16Emitted;
+        public Dictionary<Tuple<bool, string>, Tuple<string, ScalarKind>> obsArrCache;
+        public FSharpRef<FSharpOption<string>> currentTokenWorkIdOpt;
+        public FSharpRef<bool> useCmdTokenView;
+        public Dictionary<Tuple<string, string>, string> cmdEffTokByWorkField;
+        public Dictionary<Tuple<string, string>, string> effTokByWorkField;
+        public FSharpRef<int> totalMathTrapCount;
+        public FSharpRef<FSharpOption<List<string>>> activeTrapBucketOpt;
+        public List<VendorBoolTree> b1ImmediateFaultTerms;
+        public Dictionary<string, string> edgeMemMap;
+        public Dictionary<string, List<string>> incomingCallGrants;
+        public bool isV2FractalCallKernel;
+        public FSharpMap<string, IrWork> workById;
+        public FSharpSet<string> originReachableHelperIds;
+        public FSharpRef<FSharpOption<string>> hmiOrgExecPermitOpt;
+        public FSharpRef<FSharpOption<string>> hmiAnyExecPermitOpt;
+        public Dictionary<string, VendorBoolTree> whenTreeByWork;
+        public Dictionary<string, VendorBoolTree> whileTreeByWork;
+        public Dictionary<string, VendorBoolTree> v2WillCompleteB3;
+        public HashSet<string> v2HasPosTailByWork;
+        public Dictionary<string, FSharpList<IrEdgeGroup>> incomingRawByWork;
+        public Dictionary<string, bool> hasCmdOrCallByWork;
+        public Dictionary<string, FSharpSet<string>> explicitPeersByWork;
+        public Dictionary<int, VendorBoolTree> edgeFireTree;
+        public Dictionary<string, VendorBoolTree> startTreeByWork;
+        public Dictionary<string, VendorBoolTree> callRearmTreeByWork;
+        public FSharpSet<string> nonArbEligTrackedWorkIds;
+        public Dictionary<string, string> vfbEligSymByWork;
+        public Dictionary<string, string> vfbCandFeasPinByWork;
+        public Dictionary<Tuple<string, string>, VendorBoolTree> vfbBeatsCache;
+        public string OwnerId;
         /// <summary>
         /// Holds the emitter's shared build state so it can be passed around as an F# function from
         /// work id to condition tree. The dictionaries, sets and FSharpRef cells are stored by

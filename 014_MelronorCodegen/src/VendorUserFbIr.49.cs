@@ -177,7 +177,7 @@ public static partial class VendorUserFbIr
                                 condV = FSharpList<global::System.Tuple<global::System.Boolean, global::System.String>>.Cons(new global::System.Tuple<global::System.Boolean, global::System.String>(true, clrVar), FSharpList<global::System.Tuple<global::System.Boolean, global::System.String>>.Empty);
                             // This zeroes bufVar. It must come before the accumulate statement so
                             // that a clear and an add in the same scan end with the buffer at 0.
-                            global::Melronor.Codegen.VendorUserFbIr.hcp(this.externalsUsed, this.mainStmts, condV, "DINT", "0", bufVar);
+                            global::Melronor.Codegen.VendorUserFbIr.EmitGuardedMove(this.externalsUsed, this.mainStmts, condV, "DINT", "0", bufVar);
                         }
                     // A filteredMin of zero or less skips the timer, and the latch qualifies as
                     // soon as it is set.
@@ -200,7 +200,7 @@ public static partial class VendorUserFbIr
                                         condM = FSharpList<global::System.Tuple<global::System.Boolean, global::System.String>>.Cons(new global::System.Tuple<global::System.Boolean, global::System.String>(true, matched), FSharpList<global::System.Tuple<global::System.Boolean, global::System.String>>.Empty);
                                     // This adds the scan time to the buffer, accumulating time
                                     // since the latch set.
-                                    global::Melronor.Codegen.VendorUserFbIr.hcq(this.externalsUsed, this.mainStmts, condM, global::Melronor.Codegen.VendorSysOp2.VAdd, "DINT", bufVar, this.scanDtSym, "DINT", bufVar);
+                                    global::Melronor.Codegen.VendorUserFbIr.EmitGuardedOp2(this.externalsUsed, this.mainStmts, condM, global::Melronor.Codegen.VendorSysOp2.VAdd, "DINT", bufVar, this.scanDtSym, "DINT", bufVar);
                                 }
                             // Qualified means: going, reset not pressed, latched, pR, not cleared
                             // this scan, and the buffer at or above the limit.
@@ -244,7 +244,7 @@ public static partial class VendorUserFbIr
                                         cond = FSharpList<global::System.Tuple<global::System.Boolean, global::System.String>>.Empty;
                                     else
                                         cond = FSharpList<global::System.Tuple<global::System.Boolean, global::System.String>>.Cons(new global::System.Tuple<global::System.Boolean, global::System.String>(true, clrVar), FSharpList<global::System.Tuple<global::System.Boolean, global::System.String>>.Empty);
-                                    global::Melronor.Codegen.VendorUserFbIr.hcp(this.externalsUsed, this.mainStmts, cond, "DINT", "0", hcVar);
+                                    global::Melronor.Codegen.VendorUserFbIr.EmitGuardedMove(this.externalsUsed, this.mainStmts, cond, "DINT", "0", hcVar);
                                 }
                             // Run only while going, the sensor is true, it was also true last
                             // scan, and the counter is below the limit. For example, with a limit
@@ -259,7 +259,7 @@ public static partial class VendorUserFbIr
                                         cond2 = FSharpList<global::System.Tuple<global::System.Boolean, global::System.String>>.Empty;
                                     else
                                         cond2 = FSharpList<global::System.Tuple<global::System.Boolean, global::System.String>>.Cons(new global::System.Tuple<global::System.Boolean, global::System.String>(true, runVar), FSharpList<global::System.Tuple<global::System.Boolean, global::System.String>>.Empty);
-                                    global::Melronor.Codegen.VendorUserFbIr.hcq(this.externalsUsed, this.mainStmts, cond2, global::Melronor.Codegen.VendorSysOp2.VAdd, "DINT", hcVar, this.scanDtSym, "DINT", hcVar);
+                                    global::Melronor.Codegen.VendorUserFbIr.EmitGuardedOp2(this.externalsUsed, this.mainStmts, cond2, global::Melronor.Codegen.VendorSysOp2.VAdd, "DINT", hcVar, this.scanDtSym, "DINT", hcVar);
                                 }
                             // pgVar is written after the clear and run statements, so those
                             // statements read the previous scan's gate. The gate's first true scan

@@ -13,6 +13,24 @@ public static partial class VendorUserFbIr {
     /// Builds the bool tree for one channel writer tuple via BuildChannelWriterTree.
     /// </summary>
     internal sealed partial class CallWriterGuardBuilder : FSharpFunc<Tuple<IoChannelWriterSpecV2, bool>, VendorBoolTree> {
+        public VendorSymbolPolicy policy;
+        public bool isXgiReadable;
+        public HashSet<string> usedNames;
+        public List<VendorGlobalSym> globals;
+        public HashSet<string> externalsUsed;
+        public List<VendorNetStmt> mainStmts;
+        public FSharpRef<int> nextHmiBoolIdx;
+        public FSharpRef<int> nextHmiWordIdx;
+        public FSharpRef<int> scratchIdx;
+        public string hmiPbEstop;
+        public Dictionary<string, string> wGoing;
+        public Dictionary<string, string> wStarted;
+        public Dictionary<string, string> wOutIntent;
+        public Dictionary<Tuple<string, int>, string> callStemBySite;
+        public FSharpMap<string, FSharpList<Tuple<IrWork, IrCallSpec, IrWork, IrWork, string, string, string, Tuple<string, string, string>>>> callsByTargetAll;
+        public FSharpMap<string, Tuple<IrWork, IrCallSpec, IrWork, string, string, Tuple<IrWork, IrCallSpec, IrWork, IrWork, string, string, string, Tuple<string, string, string>>>> callRecordById;
+        public Dictionary<string, string> wLatchHold;
+        public Dictionary<string, string> callOwnerHoldSyms;
         /// <summary>
         /// The three FSharpRef counters and the mutable collections are held by reference, so every
         /// call through this closure advances the same indices and adds to the same sets and lists

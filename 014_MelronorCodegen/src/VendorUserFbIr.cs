@@ -35,6 +35,15 @@ namespace Melronor.Codegen
             return s;
         }
 
+        /// <summary>
+        /// First six hex digits (lower case) of the SHA-256 of the UTF-8 text; a short stable digest
+        /// for generated identifiers.
+        /// </summary>
+        internal static string sha6(string s)
+        {
+            return System.Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(s))).Substring(0, 6).ToLowerInvariant();
+        }
+
         public static string deterministicGuid(string nsPrefix, string seed)
         {
             // The prefix and seed are hashed as one joined string, so ("ab","c") and ("a","bc")
@@ -162,7 +171,7 @@ namespace Melronor.Codegen
         {
             get
             {
-                return CodegenStatics.VendorComparers.ReservedWords;
+                return global::PlcExportCache.VendorComparers.ReservedWords;
             }
         }
 

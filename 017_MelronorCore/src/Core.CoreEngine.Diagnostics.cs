@@ -45,7 +45,7 @@ namespace Melronor.Core {
                 // that fails to parse is still reported.
                 FSharpOption<AstInputSpec> parsed = StructuredIoSpec.tryParseInput(spec);
                 if (parsed != null) {
-                    AstInputCondition condition = parsed.Value.cis;
+                    AstInputCondition condition = parsed.Value.Condition;
                     if (condition is AstInputCondition.InputRange range) {
                         // A range counts as literal only when both bounds pass dom.
                         hasLiteralValues = dom(range._lo) && dom(range._hi);
@@ -60,10 +60,10 @@ namespace Melronor.Core {
                     FSharpOption<Tok> originTok = null;
                     FSharpOption<SdfSourceContext> ctx = ctxOpt.contents;
                     if (ctx != null && owner != null) {
-                        FSharpList<IoAddressOrigin> origins = ListModule.Filter<IoAddressOrigin>(new ank(index, owner.Value), ctx.Value.dxb);
+                        FSharpList<IoAddressOrigin> origins = ListModule.Filter<IoAddressOrigin>(new ank(index, owner.Value), ctx.Value.IoAddressOrigins);
                         FSharpOption<IoAddressOrigin> origin = dod<IoAddressOrigin>(origins);
                         if (origin != null) {
-                            originTok = FSharpOption<Tok>.Some(origin.Value.dvv);
+                            originTok = FSharpOption<Tok>.Some(origin.Value.Token);
                         }
                     }
                     // Without a matching origin token the diagnostic falls back to line 1, column
@@ -99,7 +99,7 @@ namespace Melronor.Core {
             int col = 1;
             int endLine = 1;
             int endCol = 1;
-            FSharpOption<Tok> projectTok = ctx.dwy;
+            FSharpOption<Tok> projectTok = ctx.ProjectOpenBraceToken;
             if (projectTok != null) {
                 Tok tok = projectTok.Value;
                 line = tok.duq;
@@ -107,7 +107,7 @@ namespace Melronor.Core {
                 endLine = tok.dus;
                 endCol = tok.dut;
             }
-            FSharpList<string> activeCandidates = ListModule.Choose<Tuple<string, SystemKind, FSharpOption<Tok>, FSharpOption<Tok>, Tok>, string>(anw.efu, ctx.dxa);
+            FSharpList<string> activeCandidates = ListModule.Choose<Tuple<string, SystemKind, FSharpOption<Tok>, FSharpOption<Tok>, Tok>, string>(anw.efu, ctx.SystemHeaderSpans);
             string repair = "";
             // A repair line is offered only when the project token is known and at least one
             // header yields an active candidate; otherwise the message has no suggested edit.
@@ -129,10 +129,10 @@ namespace Melronor.Core {
         /// occurrence is checked for existence.
         /// </summary>
         internal static void checkActiveSystemDeclarations(List<Diagnostic> diags, string pName, bool hasRecoverySyntaxError, FSharpSet<string> allSystemNames, SdfSourceContext ctx, Unit unitVar) {
-            FSharpList<string> declaredNames = ListModule.Map<SystemDecl, string>(anz.efv, ctx.dwh.clw);
+            FSharpList<string> declaredNames = ListModule.Map<SystemDecl, string>(anz.efv, ctx.DeclaredProject.Systems);
             FSharpSet<string> localSystemNames = new FSharpSet<string>(declaredNames);
             HashSet<string> seen = new HashSet<string>(StringComparer.Ordinal);
-            foreach (Tuple<Tok, FSharpList<Tuple<string, Tok>>> activeDecl in ctx.dwz) {
+            foreach (Tuple<Tok, FSharpList<Tuple<string, Tok>>> activeDecl in ctx.ActiveSystemsDeclSpans) {
                 foreach (Tuple<string, Tok> entry in activeDecl.Item2) {
                     string name = entry.Item1;
                     Tok tok = entry.Item2;
@@ -155,7 +155,7 @@ namespace Melronor.Core {
         internal static void checkSystemHeaderModifiers(List<Diagnostic> diags, string pName, bool hasRecoverySyntaxError, string[] rawLines, FSharpSet<string> allSystemNames, FSharpOption<SdfSourceContext> matchValue, Unit unitVar) {
             // matchValue must be Some; a None here fails when Value is read.
             SdfSourceContext ctx = matchValue.Value;
-            foreach (Tuple<string, SystemKind, FSharpOption<Tok>, FSharpOption<Tok>, Tok> systemHeader in ctx.dxa) {
+            foreach (Tuple<string, SystemKind, FSharpOption<Tok>, FSharpOption<Tok>, Tok> systemHeader in ctx.SystemHeaderSpans) {
                 string systemName = systemHeader.Item1;
                 // The modifier is taken from the third tuple item when present, and otherwise from
                 // the fourth.
@@ -199,7 +199,7 @@ namespace Melronor.Core {
             }
             // An empty active list reports the missing declaration and skips the name checks,
             // since there are no names to check.
-            if (ctx.dwz.TailOrNull == null) {
+            if (ctx.ActiveSystemsDeclSpans.TailOrNull == null) {
                 reportMissingActiveDeclaration(diags, pName, rawLines, ctx, null);
                 return;
             }
@@ -209,12 +209,12 @@ namespace Melronor.Core {
         internal static void checkProjectActiveSystems(SdfDocument sdf, List<Diagnostic> diags, string pName, bool hasRecoverySyntaxError, FSharpRef<bool> msgIsDuplicate, FSharpSet<string> declarationKeywords, FSharpSet<string> allSystemNames, FSharpRef<FSharpOption<SdfSourceContext>> ctxOpt, Unit unitVar) {
             // This path works on the parsed document rather than on source tokens, so locations
             // come from dob using the project name or the active name.
-            if (sdf.cma.clu.TailOrNull == null) {
+            if (sdf.Project.ActiveSystems.TailOrNull == null) {
                 dob(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E027", FSharpOption<string>.Some("DS2-E115"), "error", pName, pName, "Project '" + pName + "' in ds2/v2 requires an explicit 'active <SystemName>;' declaration inside 'project { ... }'", defaultFixHintFor("DS2-E027"));
                 return;
             }
             HashSet<string> seen = new HashSet<string>(StringComparer.Ordinal);
-            foreach (string name in sdf.cma.clu) {
+            foreach (string name in sdf.Project.ActiveSystems) {
                 if (!seen.Add(name)) {
                     dob(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E003", FSharpOption<string>.Some("DS2-E003"), "error", pName, name, "Duplicate active system '" + name + "' in project '" + pName + "'", defaultFixHintFor("DS2-E003"));
                 } else if (!SetModule.Contains<string>(Regex.Replace(name, "\\[[^\\]]*\\]", ""), allSystemNames)) {

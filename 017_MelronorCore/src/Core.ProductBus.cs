@@ -28,7 +28,7 @@ namespace Melronor.Core
 			{
 				// string.Equals treats two nulls as equal and a null against a non-null as
 				// unequal, so a null name matches only products whose cia is also null.
-				return string.Equals(product.cia, this.name);
+				return string.Equals(product.Name, this.name);
 			}
 		}
 		/// <summary>
@@ -43,7 +43,7 @@ namespace Melronor.Core
 			}
 			public override bool Invoke(ApiReferenceOrigin reference)
 			{
-				ApiReferenceRole x = reference.dvw;
+				ApiReferenceRole x = reference.Role;
 				ApiReferenceRole y = ApiReferenceRole.ApiObserveRole;
 				// Uses F# structural equality, so the roles are compared by value rather than by
 				// reference.

@@ -180,7 +180,7 @@ namespace Melronor.Core
 				SystemDecl system = this.s;
 				// Builds a new pair rather than changing the given one; both sides are resolved
 				// against the same system.
-				return new MutexPair(CoreEngine.dte(system, mtx.cks), CoreEngine.dte(system, mtx.ckt));
+				return new MutexPair(CoreEngine.dte(system, mtx.Left), CoreEngine.dte(system, mtx.Right));
 			}
 		}
 		/// <summary>
@@ -288,7 +288,7 @@ namespace Melronor.Core
 			}
 			public override string Invoke(WorkDecl w)
 			{
-				return w.cjt;
+				return w.Name;
 			}
 			internal static readonly CoreEngine.bxn eku = new CoreEngine.bxn();
 		}
@@ -435,7 +435,7 @@ namespace Melronor.Core
 			}
 			public override bool Invoke(Diagnostic d)
 			{
-				return string.Equals(d.cme, "error");
+				return string.Equals(d.Severity, "error");
 			}
 			internal static readonly CoreEngine.bxv ekv = new CoreEngine.bxv();
 		}
@@ -451,7 +451,7 @@ namespace Melronor.Core
 			}
 			public override bool Invoke(Diagnostic d)
 			{
-				return string.Equals(d.cme, "error");
+				return string.Equals(d.Severity, "error");
 			}
 			internal static readonly CoreEngine.bxw ekw = new CoreEngine.bxw();
 		}

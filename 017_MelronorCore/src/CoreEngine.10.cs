@@ -26,19 +26,19 @@ namespace Melronor.Core
       FSharpList<Segment> rest = segments.Tail;
       if (rest.IsEmpty)
       {
-        if (!segment.esz.IsEmpty)
+        if (!segment.Indices.IsEmpty)
         {
           // A single segment with esz entries is resolved only through dcj.
           return dcj(boundNames, unique, owner, currentFlow, FSharpList<Segment>.Cons(segment, FSharpList<Segment>.Empty));
         }
-        string variableName = segment.esx;
+        string variableName = segment.Name;
         // A name found in boundNames is typed Int32 before any project lookup, so it shadows
         // variables and works of the same name.
         if (dck<string>(variableName, variableName, boundNames))
         {
           return FSharpOption<ScalarType>.Some(ScalarType.Int32);
         }
-        FSharpOption<ScalarType> vref = dci(allowBareLocalVariable, useObservedValueTypes, project, boundNames, reference, unique, owner, currentFlow, seen, ambiguousProblemOpt, segment.esx);
+        FSharpOption<ScalarType> vref = dci(allowBareLocalVariable, useObservedValueTypes, project, boundNames, reference, unique, owner, currentFlow, seen, ambiguousProblemOpt, segment.Name);
         if (vref == null)
         {
           vref = dcj(boundNames, unique, owner, currentFlow, segments);
@@ -48,7 +48,7 @@ namespace Melronor.Core
           // A bare name falls back to dcg only when allowBareLocalVariable is set.
           if (allowBareLocalVariable)
           {
-            return dcg(unique, owner, segment.esx);
+            return dcg(unique, owner, segment.Name);
           }
           return null;
         }
@@ -59,16 +59,16 @@ namespace Melronor.Core
         Segment head = rest.Head;
         // A two-segment path whose head has esy "variable" names a variable of the owner and goes
         // to dcg; any esz entries on either segment skip this path.
-        bool matchValue = segment.esy == "variable" && segment.esz.IsEmpty ? head.esz.IsEmpty : false;
+        bool matchValue = segment.RawName == "variable" && segment.Indices.IsEmpty ? head.Indices.IsEmpty : false;
         if (matchValue)
         {
-          return dcg(unique, owner, head.esx);
+          return dcg(unique, owner, head.Name);
         }
         // esy "token" resolves through the project with dcd, but not after qualification.
-        bool matchValue1 = !alreadyQualified && segment.esy == "token" && segment.esz.IsEmpty ? head.esz.IsEmpty : false;
+        bool matchValue1 = !alreadyQualified && segment.RawName == "token" && segment.Indices.IsEmpty ? head.Indices.IsEmpty : false;
         if (matchValue1)
         {
-          return dcd(project, unique, head.esx);
+          return dcd(project, unique, head.Name);
         }
       }
       // The local result is computed before system candidates so that a path valid both ways can
@@ -76,7 +76,7 @@ namespace Melronor.Core
       FSharpOption<ScalarType> local = dcj(boundNames, unique, owner, currentFlow, segments);
       FSharpList<SystemDecl> candidates = alreadyQualified
         ? FSharpList<SystemDecl>.Empty
-        : ListModule.Filter<SystemDecl>(new CoreEngine.qm(boundNames, segment), project.clw);
+        : ListModule.Filter<SystemDecl>(new CoreEngine.qm(boundNames, segment), project.Systems);
       // A system counts only when exactly one matches; zero or several leave the local result.
       FSharpOption<SystemDecl> matchTarget = dcc<SystemDecl>(candidates);
       if (matchTarget == null)
@@ -84,13 +84,13 @@ namespace Melronor.Core
         return local;
       }
       SystemDecl target = matchTarget.Value;
-      FSharpSet<string> qualifiedSeen = seen.Add(string.Concat(target.clg, "\u001F@qualified"));
+      FSharpSet<string> qualifiedSeen = seen.Add(string.Concat(target.Name, "\u001F@qualified"));
       FSharpOption<ScalarType> qualified;
       // A single trailing name that one observation of the target declares is resolved with the
       // unchanged seen set, so the bare-name path still runs for it. Other paths carry the
       // qualified marker.
-      if (rest.Tail.IsEmpty && rest.Head.esz.IsEmpty
-          && dcc<ObserveDecl>(ListModule.Filter<ObserveDecl>(new CoreEngine.qo(rest.Head), target.clk)) != null)
+      if (rest.Tail.IsEmpty && rest.Head.Indices.IsEmpty
+          && dcc<ObserveDecl>(ListModule.Filter<ObserveDecl>(new CoreEngine.qo(rest.Head), target.Observes)) != null)
       {
         // currentFlow is null for the target system because the caller's flow index belongs to the
         // owner.
@@ -106,10 +106,10 @@ namespace Melronor.Core
       }
       if (local != null)
       {
-        string message = string.Format("Ambiguous qualified reference '{0}': matches both System '{1}' and local Flow '{2}'", canonicalReferenceText(reference), target.clg, segment.esx);
+        string message = string.Format("Ambiguous qualified reference '{0}': matches both System '{1}' and local Flow '{2}'", canonicalReferenceText(reference), target.Name, segment.Name);
         // The problem goes into the shared ref and None is returned; the caller turns that into an
         // error.
-        ambiguousProblemOpt.contents = FSharpOption<Problem>.Some(new Problem(ProblemKind.Unresolved, reference.etc, message));
+        ambiguousProblemOpt.contents = FSharpOption<Problem>.Some(new Problem(ProblemKind.Unresolved, reference.Token, message));
         return null;
       }
       return qualified;
@@ -124,11 +124,11 @@ namespace Melronor.Core
     {
       FSharpTypeFunc unique = CoreEngine.pv.ean;
       FSharpRef<FSharpOption<Problem>> ambiguousProblemOpt = new FSharpRef<FSharpOption<Problem>>(null);
-      FSharpOption<SystemDecl> matchValue = ListModule.TryItem<SystemDecl>(systemIndex, project.clw);
+      FSharpOption<SystemDecl> matchValue = ListModule.TryItem<SystemDecl>(systemIndex, project.Systems);
       if (matchValue != null)
       {
         SystemDecl owner = matchValue.Value;
-        FSharpOption<ScalarType> matchValue1 = resolveSegmentsType(allowBareLocalVariable, useObservedValueTypes, project, boundNames, reference, unique, ambiguousProblemOpt, owner, flowIndex, SetModule.Empty<string>(), reference.etb);
+        FSharpOption<ScalarType> matchValue1 = resolveSegmentsType(allowBareLocalVariable, useObservedValueTypes, project, boundNames, reference, unique, ambiguousProblemOpt, owner, flowIndex, SetModule.Empty<string>(), reference.Segments);
         if (matchValue1 != null)
         {
           return FSharpResult<ScalarType, Problem>.NewOk(matchValue1.Value);
@@ -172,9 +172,9 @@ namespace Melronor.Core
     internal static bool referencesLocalWorkOrFlow(FSharpTypeFunc unique, SystemDecl owner, FSharpList<Segment> parts, FSharpOption<int> currentFlow)
     {
       bool matchValue;
-      if (!parts.IsEmpty && parts.Tail.IsEmpty && parts.Head.esz.IsEmpty)
+      if (!parts.IsEmpty && parts.Tail.IsEmpty && parts.Head.Indices.IsEmpty)
       {
-        FSharpList<ObserveDecl> observations = ListModule.Filter<ObserveDecl>(new CoreEngine.qu(parts.Head), owner.clk);
+        FSharpList<ObserveDecl> observations = ListModule.Filter<ObserveDecl>(new CoreEngine.qu(parts.Head), owner.Observes);
         matchValue = tryExactlyOne<ObserveDecl>(observations) != null;
       }
       else
@@ -182,7 +182,7 @@ namespace Melronor.Core
         matchValue = false;
       }
       bool hasReservedColleagueObservationRefs = matchValue;
-      if (!owner.clh.Equals(SystemKind.ActiveSystem, LanguagePrimitives.GenericEqualityComparer) || hasReservedColleagueObservationRefs)
+      if (!owner.Kind.Equals(SystemKind.ActiveSystem, LanguagePrimitives.GenericEqualityComparer) || hasReservedColleagueObservationRefs)
       {
         return false;
       }
@@ -197,12 +197,12 @@ namespace Melronor.Core
         if (currentFlow != null)
         {
           // An out-of-range flow index yields no works, so the answer is false.
-          FSharpOption<FlowDecl> flow = ListModule.TryItem<FlowDecl>(currentFlow.Value, owner.clo);
-          works = flow != null ? flow.Value.cla : FSharpList<WorkDecl>.Empty;
+          FSharpOption<FlowDecl> flow = ListModule.TryItem<FlowDecl>(currentFlow.Value, owner.Flows);
+          works = flow != null ? flow.Value.Works : FSharpList<WorkDecl>.Empty;
         }
         else
         {
-          works = owner.clm;
+          works = owner.Works;
         }
         return ListModule.Exists<WorkDecl>(new CoreEngine.qv(segment), works);
       }
@@ -210,7 +210,7 @@ namespace Melronor.Core
       {
         return false;
       }
-      return ListModule.Exists<FlowDecl>(new CoreEngine.qx(parts.Tail.Head, parts.Head), owner.clo);
+      return ListModule.Exists<FlowDecl>(new CoreEngine.qx(parts.Tail.Head, parts.Head), owner.Flows);
     }
 
     /// <summary>
@@ -236,24 +236,24 @@ namespace Melronor.Core
     internal static bool referencesActiveSystemWorkOrFlow(ProjectDecl project, FSharpOption<int> flowIndex, FSharpOption<SystemDecl> current, Reference reference)
     {
       FSharpTypeFunc unique = CoreEngine.qs.eax;
-      FSharpList<Segment> parts = reference.etb;
+      FSharpList<Segment> parts = reference.Segments;
       if (current == null || parts.IsEmpty)
       {
         return false;
       }
       Segment segment = parts.Head;
       FSharpList<string> reservedKinds = ListModule.OfArray<string>(new string[]{"variable", "token"});
-      if (listContains<string>(segment.esy, segment.esy, reservedKinds))
+      if (listContains<string>(segment.RawName, segment.RawName, reservedKinds))
       {
         return false;
       }
       FSharpList<Segment> restParts1 = parts.Tail;
-      FSharpOption<SystemDecl> matchValue1 = tryExactlyOne<SystemDecl>(ListModule.Filter<SystemDecl>(new CoreEngine.qy(segment), project.clw));
+      FSharpOption<SystemDecl> matchValue1 = tryExactlyOne<SystemDecl>(ListModule.Filter<SystemDecl>(new CoreEngine.qy(segment), project.Systems));
       if (matchValue1 != null && !restParts1.IsEmpty)
       {
         return referencesLocalWorkOrFlow(unique, matchValue1.Value, restParts1, null);
       }
-      return referencesLocalWorkOrFlow(unique, current.Value, reference.etb, flowIndex);
+      return referencesLocalWorkOrFlow(unique, current.Value, reference.Segments, flowIndex);
     }
 
     /// <summary>
@@ -263,27 +263,27 @@ namespace Melronor.Core
     /// </summary>
     internal static string crossSystemWorkReadMessage(string languageVersion, ProjectDecl project, Reference reference, FSharpList<Segment> rest, Segment first, Unit unitVar)
     {
-      string observationName = ListModule.Last<Segment>(reference.etb).esx;
+      string observationName = ListModule.Last<Segment>(reference.Segments).Name;
       string sourceWorkName;
       if (!rest.IsEmpty && !rest.Tail.IsEmpty && rest.Tail.Tail.IsEmpty)
       {
-        sourceWorkName = rest.Head.esx;
+        sourceWorkName = rest.Head.Name;
       }
       else
       {
-        SystemDecl targetSystem = ListModule.Find<SystemDecl>(new CoreEngine.ra(first), project.clw);
-        FSharpOption<FlowDecl> matchValue1 = ListModule.TryFind<FlowDecl>(new CoreEngine.rc(observationName), targetSystem.clo);
-        sourceWorkName = matchValue1 != null ? matchValue1.Value.cky : "<흐름>";
+        SystemDecl targetSystem = ListModule.Find<SystemDecl>(new CoreEngine.ra(first), project.Systems);
+        FSharpOption<FlowDecl> matchValue1 = ListModule.TryFind<FlowDecl>(new CoreEngine.rc(observationName), targetSystem.Flows);
+        sourceWorkName = matchValue1 != null ? matchValue1.Value.Name : "<흐름>";
       }
       // "ds2/v1" writes the guard as 'when X == true;'; every other version uses the parenthesised
       // '= true' form.
       if (languageVersion == "ds2/v1")
       {
         return string.Format(" 다른 시스템 '{0}' 의 Work 는 가드에서 직접 읽을 수 없다. '{1}' 에 'observe {2}됨 = {3}.{4};' 을 선언하고 'when {5}.{6}됨 == true;' 로 읽는다.",
-          first.esx, first.esx, observationName, sourceWorkName, observationName, first.esx, observationName);
+          first.Name, first.Name, observationName, sourceWorkName, observationName, first.Name, observationName);
       }
       return string.Format(" 다른 시스템 '{0}' 의 Work 는 가드에서 직접 읽을 수 없다. '{1}' 에 'observe {2}됨 = {3}.{4};' 을 선언하고 'when ({5}.{6}됨 = true)' 로 읽는다.",
-        first.esx, first.esx, observationName, sourceWorkName, observationName, first.esx, observationName);
+        first.Name, first.Name, observationName, sourceWorkName, observationName, first.Name, observationName);
     }
   }
 }

@@ -17,7 +17,7 @@ namespace Melronor.Core
     /// system, the fixed text is always returned.
     /// </summary>
     internal static string activeJobReadHint(string languageVersion, ProjectDecl project, FSharpOption<SystemDecl> current, GuardExpressions.Reference reference, Unit unitVar) {
-      FSharpList<GuardExpressions.Segment> segments = reference.etb;
+      FSharpList<GuardExpressions.Segment> segments = reference.Segments;
       if (current != null) {
         FSharpOption<SystemDecl> system = current;
         if (segments.TailOrNull != null) {
@@ -27,7 +27,7 @@ namespace Melronor.Core
           GuardExpressions.Segment head_ = tail_.HeadOrDefault;
           // The first segment must differ from the current system's name, so a path into the own
           // system never takes the cross-system branch.
-          if (tail.TailOrNull != null && !string.Equals(head_.esx, systemDecl.clg) && ListModule.Exists<SystemDecl>((FSharpFunc<SystemDecl, bool>) new CoreEngine.qz(head_), project.clw))
+          if (tail.TailOrNull != null && !string.Equals(head_.Name, systemDecl.Name) && ListModule.Exists<SystemDecl>((FSharpFunc<SystemDecl, bool>) new CoreEngine.qz(head_), project.Systems))
           {
             tail = tail_.TailOrNull;
             systemDecl = system.Value;
@@ -53,7 +53,7 @@ namespace Melronor.Core
       FSharpList<GuardExpressions.Reference> references = GuardExpressions.references(expression);
       // Out-of-range systemIndex gives None rather than throwing, and the per-reference check then
       // runs without a current system.
-      FSharpOption<SystemDecl> currentSystem = ListModule.TryItem<SystemDecl>(systemIndex, project.clw);
+      FSharpOption<SystemDecl> currentSystem = ListModule.TryItem<SystemDecl>(systemIndex, project.Systems);
       return ListModule.TryPick<GuardExpressions.Reference, Diagnostic>((FSharpFunc<GuardExpressions.Reference, FSharpOption<Diagnostic>>) new CoreEngine.ru(languageVersion, project, flowIndex, boundNames, kind, currentSystem), references);
     }
 
@@ -77,7 +77,7 @@ namespace Melronor.Core
             error), FSharpList<Diagnostic>.Empty));
         }
         GuardExpressions.Parsed parsedExpression = parsed.ResultValue;
-        return GuardExpressions.format(true, parsedExpression.etd);
+        return GuardExpressions.format(true, parsedExpression.Expression);
       }
       // An unknown version is a header-level error anchored at line 1, column 1, because there is
       // no expression position to point at.
@@ -115,11 +115,11 @@ namespace Melronor.Core
       GuardExpressions.Token location;
       // A dotted reference spans from its own token's start to the end of its last segment token.
       // A single token would cover only the first part, e.g. "A.B.C" would report just "A".
-      if (expr.IsRef && ((GuardExpressions.Expr.Ref) expr).item.etb.TailOrNull != null) {
+      if (expr.IsRef && ((GuardExpressions.Expr.Ref) expr).item.Segments.TailOrNull != null) {
         GuardExpressions.Reference reference = ((GuardExpressions.Expr.Ref) expr).item;
-        GuardExpressions.Token token = reference.etc;
-        GuardExpressions.Token lastToken = ListModule.Last<GuardExpressions.Segment>(reference.etb).eta;
-        location = new GuardExpressions.Token(token.eso, token.esp, token.esq, token.esr, lastToken.ess, lastToken.est);
+        GuardExpressions.Token token = reference.Token;
+        GuardExpressions.Token lastToken = ListModule.Last<GuardExpressions.Segment>(reference.Segments).Token;
+        location = new GuardExpressions.Token(token.Kind, token.Text, token.Line, token.Column, lastToken.EndLine, lastToken.EndColumn);
       } else {
         location = GuardExpressions.tokenOf(expr);
       }
@@ -199,7 +199,7 @@ namespace Melronor.Core
       // The node's range is the union of its own token and all child spans. Operators sit between
       // their operands, so the token alone would be too narrow.
       FSharpList<Tuple<int, int, int, int>> ranges = FSharpList<Tuple<int, int, int, int>>.Cons(
-        new Tuple<int, int, int, int>(location.esq, location.esr, location.ess, location.est),
+        new Tuple<int, int, int, int>(location.Line, location.Column, location.EndLine, location.EndColumn),
         ListModule.Map<Tuple<string, Tuple<int, int, int, int>>, Tuple<int, int, int, int>>((FSharpFunc<Tuple<string, Tuple<int, int, int, int>>, Tuple<int, int, int, int>>) CoreEngine.ry.eaz, 
          projectedChildren));
 

@@ -305,7 +305,7 @@ namespace Melronor.Core
                 {
                     FSharpOption<AstInputSpec> parsedMaybe2 = parsedMaybe;
                     AstInputSpec parsed = parsedMaybe2.Value;
-                    maybeAddress = FSharpOption<FSharpOption<string>>.Some(parsed.cir);
+                    maybeAddress = FSharpOption<FSharpOption<string>>.Some(parsed.ChannelOpt);
                 }
                 else
                 {
@@ -319,7 +319,7 @@ namespace Melronor.Core
                 {
                     FSharpOption<AstOutputSpec> parsedMaybe2 = parsedMaybe;
                     AstOutputSpec parsed = parsedMaybe2.Value;
-                    maybeAddress = FSharpOption<FSharpOption<string>>.Some(parsed.cil);
+                    maybeAddress = FSharpOption<FSharpOption<string>>.Some(parsed.ChannelOpt);
                 }
                 else
                 {

@@ -272,21 +272,21 @@ namespace Melronor.Core
             if (found == null)
             {
                 return dfa<CausalLink>(recoverOnError, syntaxDiags, scopePath, token, "DS2-E005", PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, System.Tuple<string, string>>("Unresolved work reference '%s' in unary array chain '%s'.")).Invoke(work)
-                    .Invoke(item.ckn), dda(sourceLanguageVersion, "DS2-E005"));
+                    .Invoke(item.Ref), dda(sourceLanguageVersion, "DS2-E005"));
             }
             WorkDecl workDecl = found.Value;
             // Only one-dimensional works can be chained; any other dimension count is reported
             // with the actual count.
-            if (workDecl.cjv.Length != 1)
+            if (workDecl.Dimensions.Length != 1)
             {
-                return dfa<CausalLink>(recoverOnError, syntaxDiags, scopePath, token, "DS2-E013", PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<int, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<int, string>>>, Unit, string, string, System.Tuple<string, string, int>>("Unary array chain '%s' requires a 1-dimensional Work, but '%s' has %d dimension(s).")).Invoke(item.ckn).Invoke(work).Invoke(workDecl.cjv.Length), dda(sourceLanguageVersion, "DS2-E013"));
+                return dfa<CausalLink>(recoverOnError, syntaxDiags, scopePath, token, "DS2-E013", PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<int, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<int, string>>>, Unit, string, string, System.Tuple<string, string, int>>("Unary array chain '%s' requires a 1-dimensional Work, but '%s' has %d dimension(s).")).Invoke(item.Ref).Invoke(work).Invoke(workDecl.Dimensions.Length), dda(sourceLanguageVersion, "DS2-E013"));
             }
             // Indices are 1-based and both must lie within the single declared dimension size;
             // zero or negative bounds are rejected here.
-            if (lower < 1 || upper < 1 || lower > workDecl.cjv.Head.chv || upper > workDecl.cjv.Head.chv)
+            if (lower < 1 || upper < 1 || lower > workDecl.Dimensions.Head.Size || upper > workDecl.Dimensions.Head.Size)
             {
-                return dfa<CausalLink>(recoverOnError, syntaxDiags, scopePath, token, "DS2-E014", PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, FSharpFunc<int, string>>>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, FSharpFunc<int, string>>>>>, Unit, string, string, System.Tuple<string, int, int, string, int>>("Unary array chain '%s' index bounds [%d..%d] exceed '%s' dimension bounds [1..%d].")).Invoke(item.ckn).Invoke(lower).Invoke(upper).Invoke(work)
-                    .Invoke(workDecl.cjv.Head.chv), dda(sourceLanguageVersion, "DS2-E014"));
+                return dfa<CausalLink>(recoverOnError, syntaxDiags, scopePath, token, "DS2-E014", PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, FSharpFunc<int, string>>>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, FSharpFunc<int, string>>>>>, Unit, string, string, System.Tuple<string, int, int, string, int>>("Unary array chain '%s' index bounds [%d..%d] exceed '%s' dimension bounds [1..%d].")).Invoke(item.Ref).Invoke(lower).Invoke(upper).Invoke(work)
+                    .Invoke(workDecl.Dimensions.Head.Size), dda(sourceLanguageVersion, "DS2-E014"));
             }
             // Bounds may run downward: W[3=>1] steps by -1, giving W[3]->W[2] and W[2]->W[1];
             // W[1=>3] steps by +1.
@@ -301,7 +301,7 @@ namespace Melronor.Core
                     .Invoke(index + step);
                 // Each link joins consecutive elements with TokenStart, and both ends keep the
                 // role of the original endpoint item.
-                links.Add(new CausalLink(CausalOp.TokenStart, Endpoint.NewSingleEndpoint(new EndpointItem(fromName, item.cko)), Endpoint.NewSingleEndpoint(new EndpointItem(toName, item.cko))));
+                links.Add(new CausalLink(CausalOp.TokenStart, Endpoint.NewSingleEndpoint(new EndpointItem(fromName, item.Role)), Endpoint.NewSingleEndpoint(new EndpointItem(toName, item.Role))));
             }
             return links.Close();
         }
@@ -332,7 +332,7 @@ namespace Melronor.Core
                 // The chain form is accepted only for a plain (not drop or clone) single endpoint
                 // spanning exactly six tokens; group, exit and role-prefixed endpoints fall
                 // through to the unsupported-selector diagnostic.
-                bool isRangeChain = item.cko.Equals(EndpointRole.NormalRole, LanguagePrimitives.GenericEqualityComparer)
+                bool isRangeChain = item.Role.Equals(EndpointRole.NormalRole, LanguagePrimitives.GenericEqualityComparer)
                     && statement.Length == 6
                     && (string.Equals(statement[0].duo, "IDENT") || string.Equals(statement[0].duo, "STR"))
                     && string.Equals(statement[1].dup, "[")

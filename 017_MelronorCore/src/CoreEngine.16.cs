@@ -21,13 +21,13 @@ namespace Melronor.Core
                 mapped[i] = expressionToken(tokens[i]);
             FSharpResult<GuardExpressions.Parsed, GuardExpressions.Problem> result = GuardExpressions.parseTokens(false, mapped);
             if (!result.IsError)
-                return GuardExpressions.format(false, result.ResultValue.etd);
+                return GuardExpressions.format(false, result.ResultValue.Expression);
 
             GuardExpressions.Problem problem = result.ErrorValue;
             // An empty token list gives the problem no useful position, so the '=' token stands in
             // as the reported location when one exists.
             if (tokens.Length == 0 && eqTokOpt != null)
-                problem = new GuardExpressions.Problem(problem.esu, expressionToken(eqTokOpt.Value), problem.esw);
+                problem = new GuardExpressions.Problem(problem.Kind, expressionToken(eqTokOpt.Value), problem.Message);
 
             // The first token's position, or the '=' token's when there are no tokens, marks the
             // expression as invalid. With no tokens and no '=' token, nothing is recorded.
@@ -112,7 +112,7 @@ namespace Melronor.Core
                     Diagnostic diag = diagOpt.Value;
                     syntaxDiags.Add(diag);
                     if (!recoverOnError)
-                        throw new Ds2SyntaxException("DS2-E001", diag.cmk);
+                        throw new Ds2SyntaxException("DS2-E001", diag.Message);
                     return;
                 }
 
@@ -147,7 +147,7 @@ namespace Melronor.Core
                     if (outputOpt != null)
                     {
                         AstOutputSpec output = outputOpt.Value;
-                        FSharpOption<string> channelOpt = output.cil;
+                        FSharpOption<string> channelOpt = output.ChannelOpt;
                         if (channelOpt != null)
                         {
                             string channel = channelOpt.Value;

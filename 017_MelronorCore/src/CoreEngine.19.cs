@@ -117,7 +117,7 @@ public static partial class CoreEngine
             // diagnostic instead of a second unsupported-type one.
             if (!recoverOnError)
             {
-                throw new Ds2SyntaxException("DS2-E001", diagnostic.cmk);
+                throw new Ds2SyntaxException("DS2-E001", diagnostic.Message);
             }
             return spelling;
         }

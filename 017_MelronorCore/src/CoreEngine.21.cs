@@ -63,7 +63,7 @@ public static partial class CoreEngine
           // When recovery is on, the suggested type is used as the type so parsing can go on past
           // the typo.
           if (!recoverOnError)
-            throw new Ds2SyntaxException("DS2-E001", diag.cmk);
+            throw new Ds2SyntaxException("DS2-E001", diag.Message);
           typeName = suggestedType;
         }
         name = CoreEngine.dec(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, knownNameSources, pos, (FSharpOption<bool>) null);

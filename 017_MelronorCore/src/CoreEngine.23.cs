@@ -114,15 +114,15 @@ if ((string.Equals(sourceLanguageVersion.contents, "ds2/v2") && CoreEngine.deb(t
 refKind = ApiSourceForm.ApiRangeForm;
 // The reference read as the shortcut is relabelled with the command role. Its name and token span
 // are kept, so origins list it as a command and not as a shortcut.
-myRefs.Add(new ApiReferenceOrigin(ApiReferenceRole.ApiCommandRole, shortcutOrigin.dvx, shortcutOrigin.dvy));
+myRefs.Add(new ApiReferenceOrigin(ApiReferenceRole.ApiCommandRole, shortcutOrigin.Reference, shortcutOrigin.Tokens));
 var observeOrigin = CoreEngine.ReadApiReferenceOrigin(recoverOnError, syntaxDiags, toks, sourceLines, referenceOrigins, sourceLanguageVersion, knownNameSources, pos, referenceOwner, ApiReferenceRole.ApiObserveRole);
 myRefs.Add(observeOrigin);
-command = FSharpOption<string>.Some(shortcutOrigin.dvx);
-observe = FSharpOption<string>.Some(observeOrigin.dvx);
+command = FSharpOption<string>.Some(shortcutOrigin.Reference);
+observe = FSharpOption<string>.Some(observeOrigin.Reference);
 } else {
 refKind = ApiSourceForm.ApiShortcutForm;
 myRefs.Add(shortcutOrigin);
-shortcut = FSharpOption<string>.Some(shortcutOrigin.dvx);
+shortcut = FSharpOption<string>.Some(shortcutOrigin.Reference);
 }
 CoreEngine.dea(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ";");
 } else if (CoreEngine.deb(toks, pos, "{")) {
@@ -160,7 +160,7 @@ haveCommand = true;
 var hasExplicitMapping = CoreEngine.deb(toks, pos, "=");
 var origin = CoreEngine.ReadApiReferenceOrigin(recoverOnError, syntaxDiags, toks, sourceLines, referenceOrigins, sourceLanguageVersion, knownNameSources, pos, referenceOwner, ApiReferenceRole.ApiCommandRole);
 myRefs.Add(origin);
-command = FSharpOption<string>.Some(origin.dvx);
+command = FSharpOption<string>.Some(origin.Reference);
 CoreEngine.dea(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ";");
 } else if (CoreEngine.deb(toks, pos, "status")) {
 var ref6 = CoreEngine.ddt(toks, pos, null);

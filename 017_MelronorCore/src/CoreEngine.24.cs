@@ -22,9 +22,9 @@ namespace Melronor.Core {
                 // A name wrapped in double quotes is looked up without them, so "\"Pump\"" and
                 // "Pump" hit the same alias key. Trim removes every leading and trailing quote,
                 // not just one pair.
-                string name = item.ckn.StartsWith("\"") && item.ckn.EndsWith("\"")
-                    ? item.ckn.Trim('"')
-                    : item.ckn;
+                string name = item.Ref.StartsWith("\"") && item.Ref.EndsWith("\"")
+                    ? item.Ref.Trim('"')
+                    : item.Ref;
                 if (aliasMap.ContainsKey(name))
                 {
                     return aliasMap[name];
@@ -181,7 +181,7 @@ namespace Melronor.Core {
                     bool hasTokenArrow = Array.Exists(statementToks, t => !string.Equals(t.duo, "STR") && string.Equals(t.dup, "=>"));
 
                     if (first is Endpoint.SingleEndpoint single
-                        && single.item.cko.Equals(EndpointRole.NormalRole, LanguagePrimitives.GenericEqualityComparer)
+                        && single.item.Role.Equals(EndpointRole.NormalRole, LanguagePrimitives.GenericEqualityComparer)
                         && !hasTokenArrow)
                     {
                         EndpointItem item = single.item;
@@ -189,8 +189,8 @@ namespace Melronor.Core {
                         // token spelling. Otherwise it is the resolved name.
                         string text = first.Equals(parsed, LanguagePrimitives.GenericEqualityComparer)
                             ? string.Join("", Array.ConvertAll(statementToks, t => t.dup))
-                            : item.ckn;
-                        standaloneReferences.Add(new StandaloneReference(scopeKey, item.ckn, text, toks[start], toks[end - 1]));
+                            : item.Ref;
+                        standaloneReferences.Add(new StandaloneReference(scopeKey, item.Ref, text, toks[start], toks[end - 1]));
                     }
                     continue;
                 }
@@ -298,7 +298,7 @@ namespace Melronor.Core {
                         {
                             foreach (EndpointItem rightItem in right.Items)
                             {
-                                mutexPairs.Add(new MutexPair(leftItem.ckn, rightItem.ckn));
+                                mutexPairs.Add(new MutexPair(leftItem.Ref, rightItem.Ref));
                             }
                         }
                     }

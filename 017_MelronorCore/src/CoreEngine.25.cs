@@ -145,7 +145,7 @@ public static partial class CoreEngine
         break;
     }
     // Only an explicitly declared type is checked. Without one, the resolved type is adopted.
-    if (explicitType && observe.cih != typeName)
+    if (explicitType && observe.TypeName != typeName)
     {
       // The span runs from the start of the first reference token to the end of the last one, so
       // referenceTokens must not be empty.
@@ -156,12 +156,12 @@ public static partial class CoreEngine
       string level = "error";
       // The path names the diagnostic by project, System and observe name, e.g. "P.S.O" for
       // project P, System S and observe O.
-      string path = FSharpFunc<string, string>.InvokeFast<string, string>(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("%s.%s.%s")), projName, system.clg, observe.cig);
+      string path = FSharpFunc<string, string>.InvokeFast<string, string>(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("%s.%s.%s")), projName, system.Name, observe.Name);
       int spanStartLine = token1.duq;
       int spanStartCol = token1.dur;
       int spanEndLine = token2.dus;
       int spanEndCol = token2.dut;
-      string message = FSharpFunc<string, string>.InvokeFast<string, string>(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("Observe '%s' explicitly declares '%s' but its target has scalar type '%s'")), observe.cig, observe.cih, typeName);
+      string message = FSharpFunc<string, string>.InvokeFast<string, string>(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("Observe '%s' explicitly declares '%s' but its target has scalar type '%s'")), observe.Name, observe.TypeName, typeName);
       string fix = "Preserve the resolved observation value type in its exact System scope.";
       Diagnostic diagnostic = new Diagnostic(code, specCode, level, path, spanStartLine, spanStartCol, spanEndLine, spanEndCol, message, fix);
       // The diagnostic is added before any throw, so the exception carries it along with every
@@ -173,7 +173,7 @@ public static partial class CoreEngine
       // resolved one.
       return observe;
     }
-    return new ObserveDecl(observe.cig, typeName, observe.cii, observe.cij);
+    return new ObserveDecl(observe.Name, typeName, observe.AddressOpt, observe.SourceExprOpt);
   }
 
   internal static ObserveDecl diq(
@@ -194,7 +194,7 @@ public static partial class CoreEngine
     if (segmentsOption != null)
     {
       GuardExpressions.Reference reference = new GuardExpressions.Reference(ListModule.Map<Tuple<CoreEngine.Tok, FSharpList<CoreEngine.Tok>>, GuardExpressions.Segment>(CoreEngine.aeg.ecq, segmentsOption.Value), CoreEngine.expressionToken(referenceTokens[0]));
-      resolved = FSharpOption<FSharpResult<GuardExpressions.ScalarType, GuardExpressions.Problem>>.Some(CoreEngine.expressionResolveWithObserveTypes(true, rawSdf.cma, systemIndex, null, sysBoundNames, reference));
+      resolved = FSharpOption<FSharpResult<GuardExpressions.ScalarType, GuardExpressions.Problem>>.Some(CoreEngine.expressionResolveWithObserveTypes(true, rawSdf.Project, systemIndex, null, sysBoundNames, reference));
     }
     else
       resolved = null;
@@ -209,7 +209,7 @@ public static partial class CoreEngine
     GuardExpressions.Problem problem = result.ErrorValue;
     // Only unresolved references are reported; other problem kinds leave the observe unchanged and
     // add nothing.
-    if (!problem.esu.Equals(GuardExpressions.ProblemKind.Unresolved, LanguagePrimitives.GenericEqualityComparer))
+    if (!problem.Kind.Equals(GuardExpressions.ProblemKind.Unresolved, LanguagePrimitives.GenericEqualityComparer))
       return observe;
     CoreEngine.Tok token1 = referenceTokens[0];
     CoreEngine.Tok token2 = referenceTokens[referenceTokens.Length - 1];
@@ -218,7 +218,7 @@ public static partial class CoreEngine
     // here.
     string specCode = "DS2-E201";
     string level = "error";
-    string path = FSharpFunc<string, string>.InvokeFast<string, string>(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("%s.%s.%s")), projName, system.clg, observe.cig);
+    string path = FSharpFunc<string, string>.InvokeFast<string, string>(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("%s.%s.%s")), projName, system.Name, observe.Name);
     int spanStartLine = token1.duq;
     int spanStartCol = token1.dur;
     int spanEndLine = token2.dus;
@@ -229,7 +229,7 @@ public static partial class CoreEngine
     string[] tokenTexts = new string[referenceTokens.Length];
     for (int index = 0; index < tokenTexts.Length; index++)
       tokenTexts[index] = referenceTokens[index].dup;
-    string message = FSharpFunc<string, string>.InvokeFast<string, string>(messageFormat, observe.cig, string.Concat(tokenTexts), system.clg);
+    string message = FSharpFunc<string, string>.InvokeFast<string, string>(messageFormat, observe.Name, string.Concat(tokenTexts), system.Name);
     string fix = "Reference a declared variable, observe, Work, or API output in the active scope.";
     Diagnostic diagnostic = new Diagnostic(code, specCode, level, path, spanStartLine, spanStartCol, spanEndLine, spanEndCol, message, fix);
     syntaxDiags.Add(diagnostic);
@@ -256,7 +256,7 @@ public static partial class CoreEngine
     CoreEngine.Tok token2 = referenceTokens[referenceTokens.Length - 1];
     string specCode = CoreEngine.defaultSpecCodeFor(code);
     string level = "error";
-    string path = FSharpFunc<string, string>.InvokeFast<string, string>(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("%s.%s.%s")), projName, system.clg, observe.cig);
+    string path = FSharpFunc<string, string>.InvokeFast<string, string>(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("%s.%s.%s")), projName, system.Name, observe.Name);
     int spanStartLine = token1.duq;
     int spanStartCol = token1.dur;
     int spanEndLine = token2.dus;
@@ -297,35 +297,35 @@ public static partial class CoreEngine
     // The variable is looked up only when exactly one System matches. Zero or several matches give
     // no candidates and end in the unresolved diagnostic.
     if (matches.Length == 1)
-      variables = ListModule.Filter<VariableDecl>(new CoreEngine.aet(targetMemberToken), matches.Head.clj);
+      variables = ListModule.Filter<VariableDecl>(new CoreEngine.aet(targetMemberToken), matches.Head.Variables);
     else
       variables = FSharpList<VariableDecl>.Empty;
     // Exactly one variable must match. None or duplicates both report DS2-E005.
     if (variables.Length == 1)
     {
       VariableDecl variableDecl = variables.Head;
-      string variableType = variableDecl.cid;
+      string variableType = variableDecl.TypeName;
       FSharpList<string> supportedTypes = FSharpList<string>.Cons("bool", FSharpList<string>.Cons("int32", FSharpList<string>.Cons("float32", FSharpList<string>.Cons("string", FSharpList<string>.Empty))));
       // Only bool, int32, float32 and string are accepted. Any other declared type is reported as
       // DS2-E020.
       if (CoreEngine.dit<string>(variableType, variableType, supportedTypes))
       {
-        if (explicitType && observe.cih != variableDecl.cid)
+        if (explicitType && observe.TypeName != variableDecl.TypeName)
         {
           FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> mismatchFormat = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("Observe '%s' explicitly declares '%s' but its variable has type '%s'"));
-          CoreEngine.dis(recoverOnError, syntaxDiags, projName, system, observe, referenceTokens, "DS2-E020", FSharpFunc<string, string>.InvokeFast<string, string>(mismatchFormat, observe.cig, observe.cih, variableDecl.cid));
+          CoreEngine.dis(recoverOnError, syntaxDiags, projName, system, observe, referenceTokens, "DS2-E020", FSharpFunc<string, string>.InvokeFast<string, string>(mismatchFormat, observe.Name, observe.TypeName, variableDecl.TypeName));
           return observe;
         }
         // The observe takes the variable's declared type, which also fills it in when no type was
         // written.
-        return new ObserveDecl(observe.cig, variableDecl.cid, observe.cii, observe.cij);
+        return new ObserveDecl(observe.Name, variableDecl.TypeName, observe.AddressOpt, observe.SourceExprOpt);
       }
       FSharpFunc<string, FSharpFunc<string, string>> unsupportedFormat = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("Observe '%s' references unsupported variable type '%s'"));
-      CoreEngine.dis(recoverOnError, syntaxDiags, projName, system, observe, referenceTokens, "DS2-E020", FSharpFunc<string, string>.InvokeFast<string>(unsupportedFormat, observe.cig, variableDecl.cid));
+      CoreEngine.dis(recoverOnError, syntaxDiags, projName, system, observe, referenceTokens, "DS2-E020", FSharpFunc<string, string>.InvokeFast<string>(unsupportedFormat, observe.Name, variableDecl.TypeName));
       return observe;
     }
     FSharpFunc<string, string> unresolvedFormat = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Observe '%s' does not resolve to one declared variable in its exact System scope"));
-    CoreEngine.dis(recoverOnError, syntaxDiags, projName, system, observe, referenceTokens, "DS2-E005", unresolvedFormat.Invoke(observe.cig));
+    CoreEngine.dis(recoverOnError, syntaxDiags, projName, system, observe, referenceTokens, "DS2-E005", unresolvedFormat.Invoke(observe.Name));
     return observe;
   }
 

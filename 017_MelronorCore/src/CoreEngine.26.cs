@@ -26,7 +26,7 @@ public static partial class CoreEngine
             if (matchValue_1.TailOrNull.TailOrNull == null)
             {
                 var variable = matchValue_1.HeadOrDefault;
-                var defaultTypeId = variable.cid;
+                var defaultTypeId = variable.TypeName;
                 if (string.Equals(defaultTypeId, "bool"))
                 {
                     return CoreEngine.GuardArithmeticType.BoolOperand;
@@ -590,7 +590,7 @@ public static partial class CoreEngine
         var valueText = matchValue_1.Value;
         // Surrounding whitespace is ignored for every type.
         var normalized = valueText.Trim();
-        var typeId = variable.cid;
+        var typeId = variable.TypeName;
         if (string.Equals(typeId, "bool"))
         {
             if (string.Equals(normalized, "true"))
@@ -655,17 +655,17 @@ public static partial class CoreEngine
     /// </summary>
     internal static FSharpOption<CoreEngine.GuardArithmeticType> djo(SystemDecl owner, string name)
     {
-        var matchValue = Microsoft.FSharp.Collections.ListModule.Filter<VariableDecl>(new CoreEngine.afj(name), owner.clj);
+        var matchValue = Microsoft.FSharp.Collections.ListModule.Filter<VariableDecl>(new CoreEngine.afj(name), owner.Variables);
         if (matchValue.TailOrNull != null)
         {
             var matchValue_1 = matchValue;
             if (matchValue_1.TailOrNull.TailOrNull == null)
             {
                 var variable = matchValue_1.HeadOrDefault;
-                if (variable.cie == null)
+                if (variable.AddressOpt == null)
                 {
                     var chosenType = matchValue_1.HeadOrDefault;
-                    var matchValue_2 = chosenType.cif;
+                    var matchValue_2 = chosenType.InitialValueOpt;
                     bool tmp;
                     if (matchValue_2 == null)
                     {
@@ -678,7 +678,7 @@ public static partial class CoreEngine
 
                     if (tmp)
                     {
-                        return CoreEngine.djm(chosenType.cid);
+                        return CoreEngine.djm(chosenType.TypeName);
                     }
 
                     return null;
@@ -693,7 +693,7 @@ public static partial class CoreEngine
     {
         // Pairs each system with its position before filtering, so the caller gets the index along
         // with the decl. The name must be unique: none or several give None.
-        var matchValue = Microsoft.FSharp.Collections.ListModule.Filter<Tuple<int, SystemDecl>>(new CoreEngine.afk(name), Microsoft.FSharp.Collections.ListModule.MapIndexed<SystemDecl, Tuple<int, SystemDecl>>(CoreEngine.afl.ecu, rawSdf.cma.clw));
+        var matchValue = Microsoft.FSharp.Collections.ListModule.Filter<Tuple<int, SystemDecl>>(new CoreEngine.afk(name), Microsoft.FSharp.Collections.ListModule.MapIndexed<SystemDecl, Tuple<int, SystemDecl>>(CoreEngine.afl.ecu, rawSdf.Project.Systems));
         if (matchValue.TailOrNull != null)
         {
             var matchValue_1 = matchValue;
@@ -775,7 +775,7 @@ public static partial class CoreEngine
         var arithType = matchValue_11.Value;
         // The variable's type must equal the type that djm gives for observe.cih. A mismatch, or
         // an unknown cih (None compared with Some), gives None.
-        if (LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<FSharpOption<CoreEngine.GuardArithmeticType>>(CoreEngine.djm(observe.cih), new FSharpOption<CoreEngine.GuardArithmeticType>(arithType)))
+        if (LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<FSharpOption<CoreEngine.GuardArithmeticType>>(CoreEngine.djm(observe.TypeName), new FSharpOption<CoreEngine.GuardArithmeticType>(arithType)))
         {
             return new FSharpOption<CoreEngine.GuardArithmeticType>(arithType);
         }
@@ -790,7 +790,7 @@ public static partial class CoreEngine
     /// </summary>
     internal static FSharpOption<CoreEngine.GuardArithmeticType> djr(FSharpMap<Tuple<int, int>, Tuple<bool, CoreEngine.Tok[]>> observeOrigins, SdfDocument rawSdf, int ownerIndex, SystemDecl owner, string name)
     {
-        var matchValue = Microsoft.FSharp.Collections.ListModule.Filter<Tuple<int, ObserveDecl>>(new CoreEngine.afm(name), Microsoft.FSharp.Collections.ListModule.MapIndexed<ObserveDecl, Tuple<int, ObserveDecl>>(CoreEngine.afn.ecv, owner.clk));
+        var matchValue = Microsoft.FSharp.Collections.ListModule.Filter<Tuple<int, ObserveDecl>>(new CoreEngine.afm(name), Microsoft.FSharp.Collections.ListModule.MapIndexed<ObserveDecl, Tuple<int, ObserveDecl>>(CoreEngine.afn.ecv, owner.Observes));
         if (matchValue.TailOrNull != null)
         {
             var matchValue_1 = matchValue;

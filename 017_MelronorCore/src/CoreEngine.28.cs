@@ -18,8 +18,8 @@ public static partial class CoreEngine {
     string observeName = string.Concat(leaf, "됨");
     // A name already used by any declaration kind in the target suppresses the edit, so the
     // suggestion never adds a duplicate name.
-    bool nameTaken = ListModule.Exists<ObserveDecl>(new ObserveNameMatches(observeName), target.Observes)
-      || ListModule.Exists<VariableDecl>(new VariableNameMatches(observeName), target.Variables)
+    bool nameTaken = ListModule.Exists<ObserveDecl>(new ObserveHasName(observeName), target.Observes)
+      || ListModule.Exists<VariableDecl>(new VariableHasName(observeName), target.Variables)
       || ListModule.Exists<ApiDecl>(new ApiNameMatches(observeName), target.Apis)
       || ListModule.Exists<WorkDecl>(new WorkNameMatches(observeName), target.Works)
       || ListModule.Exists<FlowDecl>(new FlowNameMatches(observeName), target.Flows);

@@ -355,13 +355,13 @@ namespace Melronor.Core
         /// </summary>
         internal static int compareSourceTokensStructural(SourceToken left, SourceToken right)
         {
-            int c = string.CompareOrdinal(left.dxn, right.dxn);
+            int c = string.CompareOrdinal(left.Kind, right.Kind);
             if (c != 0) return c;
-            c = string.CompareOrdinal(left.dxo, right.dxo);
+            c = string.CompareOrdinal(left.Val, right.Val);
             if (c != 0) return c;
-            c = left.dxp.CompareTo(right.dxp);
+            c = left.Offset.CompareTo(right.Offset);
             if (c != 0) return c;
-            c = left.dxq.CompareTo(right.dxq);
+            c = left.Length.CompareTo(right.Length);
             if (c != 0) return c;
             return czh(left, right, null);
         }
@@ -371,13 +371,13 @@ namespace Melronor.Core
         /// </summary>
         internal static int compareSourceTokens(SourceToken left, SourceToken right)
         {
-            int c = string.CompareOrdinal(left.dxn, right.dxn);
+            int c = string.CompareOrdinal(left.Kind, right.Kind);
             if (c != 0) return c;
-            c = string.CompareOrdinal(left.dxo, right.dxo);
+            c = string.CompareOrdinal(left.Val, right.Val);
             if (c != 0) return c;
-            c = left.dxp.CompareTo(right.dxp);
+            c = left.Offset.CompareTo(right.Offset);
             if (c != 0) return c;
-            c = left.dxq.CompareTo(right.dxq);
+            c = left.Length.CompareTo(right.Length);
             if (c != 0) return c;
             return czj(left, right, null);
         }
@@ -391,14 +391,14 @@ namespace Melronor.Core
             unchecked
             {
                 int acc = 0;
-                acc = -1640531527 + (token.dxu + ((acc << 6) + (acc >> 2)));
-                acc = -1640531527 + (token.dxt + ((acc << 6) + (acc >> 2)));
-                acc = -1640531527 + (token.dxs + ((acc << 6) + (acc >> 2)));
-                acc = -1640531527 + (token.dxr + ((acc << 6) + (acc >> 2)));
-                acc = -1640531527 + (token.dxq + ((acc << 6) + (acc >> 2)));
-                acc = -1640531527 + (token.dxp + ((acc << 6) + (acc >> 2)));
-                acc = -1640531527 + ((token.dxo == null ? 0 : token.dxo.GetHashCode()) + ((acc << 6) + (acc >> 2)));
-                acc = -1640531527 + ((token.dxn == null ? 0 : token.dxn.GetHashCode()) + ((acc << 6) + (acc >> 2)));
+                acc = -1640531527 + (token.EndColumn + ((acc << 6) + (acc >> 2)));
+                acc = -1640531527 + (token.EndLine + ((acc << 6) + (acc >> 2)));
+                acc = -1640531527 + (token.Column + ((acc << 6) + (acc >> 2)));
+                acc = -1640531527 + (token.Line + ((acc << 6) + (acc >> 2)));
+                acc = -1640531527 + (token.Length + ((acc << 6) + (acc >> 2)));
+                acc = -1640531527 + (token.Offset + ((acc << 6) + (acc >> 2)));
+                acc = -1640531527 + ((token.Val == null ? 0 : token.Val.GetHashCode()) + ((acc << 6) + (acc >> 2)));
+                acc = -1640531527 + ((token.Kind == null ? 0 : token.Kind.GetHashCode()) + ((acc << 6) + (acc >> 2)));
                 return acc;
             }
         }
@@ -449,7 +449,7 @@ namespace Melronor.Core
             {
                 return text;
             }
-            return GuardExpressions.format(false, GuardExpressions.substituteBindings(bindings, parsed.ResultValue.etd));
+            return GuardExpressions.format(false, GuardExpressions.substituteBindings(bindings, parsed.ResultValue.Expression));
         }
 
         internal static string substituteStReference(FSharpMap<string, int> bindings, string text)
@@ -458,15 +458,15 @@ namespace Melronor.Core
             // Only text that parses to a bare reference is rewritten. Each of its segments is
             // rebuilt as an index segment whose text has the bindings substituted. Every other
             // form comes back as given.
-            if (parsed.IsOk && parsed.ResultValue.etd is GuardExpressions.Expr.Ref refExpr)
+            if (parsed.IsOk && parsed.ResultValue.Expression is GuardExpressions.Expr.Ref refExpr)
             {
                 GuardExpressions.Reference reference = refExpr.item;
                 FSharpList<GuardExpressions.Segment> segments =
                     ListModule.Map(
                         FuncConvert.FromFunc<GuardExpressions.Segment, GuardExpressions.Segment>(
-                            s => GuardExpressions.Segment.NewIndex(substituteStExpression(bindings, s.eta))),
-                        reference.etb);
-                return GuardExpressions.referenceText(new GuardExpressions.Reference(segments, reference.etc));
+                            s => GuardExpressions.Segment.NewIndex(substituteStExpression(bindings, s.Token))),
+                        reference.Segments);
+                return GuardExpressions.referenceText(new GuardExpressions.Reference(segments, reference.Token));
             }
             return text;
         }
@@ -590,48 +590,48 @@ namespace Melronor.Core
         internal static WorkDecl applyStBindings(FSharpMap<string, int> bindings, WorkDecl work)
         {
             FSharpOption<string> startBytes =
-                work.ckb != null
-                    ? FSharpOption<string>.Some(substituteWrapped(bindings, work.ckb.Value))
+                work.WhenExpr != null
+                    ? FSharpOption<string>.Some(substituteWrapped(bindings, work.WhenExpr.Value))
                     : FSharpOption<string>.None;
 
             FSharpOption<string> endBytes =
-                work.ckc != null
-                    ? FSharpOption<string>.Some(substituteWrapped(bindings, work.ckc.Value))
+                work.SkipWhenExpr != null
+                    ? FSharpOption<string>.Some(substituteWrapped(bindings, work.SkipWhenExpr.Value))
                     : FSharpOption<string>.None;
 
             FSharpOption<string> periodBytes =
-                work.ckd != null
-                    ? FSharpOption<string>.Some(substituteWrapped(bindings, work.ckd.Value))
+                work.WhileExpr != null
+                    ? FSharpOption<string>.Some(substituteWrapped(bindings, work.WhileExpr.Value))
                     : FSharpOption<string>.None;
 
             FSharpList<InterlockDecl> interlocks =
                 ListModule.Map(
                     FuncConvert.FromFunc<InterlockDecl, InterlockDecl>(
                         i => new InterlockDecl(i.ckn, i.cko, substituteWrapped(bindings, i.ckp), i.ckq, i.ckr, i.cks, i.ckt, i.cku)),
-                    work.cke);
+                    work.Interlocks);
 
             FSharpList<TokenAssignOp> port =
                 ListModule.Map(
                     FuncConvert.FromFunc<TokenAssignOp, TokenAssignOp>(
                         u => new TokenAssignOp(u.ckv, substituteWrapped(bindings, u.ckw))),
-                    work.ckf);
+                    work.TokenOps);
 
             FSharpFunc<string, string> listSub = FuncConvert.FromFunc<string, string>(s => substituteWrapped(bindings, s));
 
-            FSharpList<string> requires = ListModule.Map(listSub, work.ckh);
-            FSharpList<string> readsFields = ListModule.Map(listSub, work.ckg);
-            FSharpList<string> readsFlows = ListModule.Map(listSub, work.cki);
-            FSharpList<string> axes = ListModule.Map(listSub, work.ckl);
+            FSharpList<string> requires = ListModule.Map(listSub, work.IoSpecs);
+            FSharpList<string> readsFields = ListModule.Map(listSub, work.Calls);
+            FSharpList<string> readsFlows = ListModule.Map(listSub, work.CallSpecs);
+            FSharpList<string> axes = ListModule.Map(listSub, work.CandidatePool);
 
             FSharpList<CallBindingDecl> callBindings =
                 ListModule.Map(
                     FuncConvert.FromFunc<CallBindingDecl, CallBindingDecl>(
                         c => new CallBindingDecl(c.ckx, TieCore.substituteTie1Text(bindings, c.cky))),
-                    work.ckj);
+                    work.CallBindings);
 
             // Argument order follows the constructor, not the order above. readsFields comes
             // before requires here.
-            return new WorkDecl(work.cjs, work.cjt, work.cju, work.cjv, work.cjw, work.cjx, work.cjy, work.cjz, work.cka, startBytes, endBytes, periodBytes, interlocks, port, readsFields, requires, readsFlows, callBindings, work.ckk, axes, work.ckm);
+            return new WorkDecl(work.Uid, work.Name, work.DeclarationOrder, work.Dimensions, work.InitialFinished, work.DurationMs, work.DurationRaw, work.Action, work.Sensing, startBytes, endBytes, periodBytes, interlocks, port, readsFields, requires, readsFlows, callBindings, work.RequiredCapability, axes, work.MintedIds);
         }
 
         internal static int stateTokenStart(int[] starts, Tok t)

@@ -294,15 +294,6 @@ public static partial class CoreEngine {
     return false;
   }
 
-  internal static bool containsGuardKind<T>(string guardKind, T context, FSharpList<string> xs1) {
-    for (FSharpList<string> rest = xs1; !rest.IsEmpty; rest = rest.Tail) {
-      if (String.Equals(guardKind, rest.Head)) {
-        return true;
-      }
-    }
-    return false;
-  }
-
   /// <summary>
   /// Structural F# equality, so union cases with payloads compare by value.
   /// </summary>

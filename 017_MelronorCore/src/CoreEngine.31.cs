@@ -57,25 +57,6 @@ namespace Melronor.Core
       }
     }
 
-    internal static bool containsValue<T>(string value, T ignored, FSharpList<string> xs1)
-    {
-      while (true)
-      {
-        if (xs1.TailOrNull == null)
-        {
-          return false;
-        }
-        FSharpList<string> fSharpList = xs1.TailOrNull;
-        string headOrDefault = xs1.HeadOrDefault;
-        bool value_ = string.Equals(value, headOrDefault);
-        if (value_)
-        {
-          return true;
-        }
-        xs1 = fSharpList;
-      }
-    }
-
     internal static bool containsGuardKindInList<T>(string guardKind, T ignored, FSharpList<string> xs1)
     {
       while (true)
@@ -113,18 +94,18 @@ namespace Melronor.Core
     internal static Diagnostic retagTokenAssignmentDiagnostic(CoreEngine.ExpressionOrigin origin, Diagnostic d)
     {
       bool value;
-      if (origin.dvo == null)
+      if (origin.TargetField == null)
       {
         value = false;
       }
       else
       {
-        value = string.Equals(d.cmc, "DS2-E005");
+        value = string.Equals(d.Code, "DS2-E005");
       }
       bool flag = value;
       if (flag)
       {
-        return new Diagnostic(d.cmc, "DS2-E102", d.cme, d.cmf, d.cmg, d.cmh, d.cmi, d.cmj, d.cmk, d.cml);
+        return new Diagnostic(d.Code, "DS2-E102", d.Severity, d.Path, d.Line, d.Column, d.EndLine, d.EndColumn, d.Message, d.FixHint);
       }
 
       return d;
@@ -143,7 +124,7 @@ namespace Melronor.Core
         while (enumerator.MoveNext())
         {
           CoreEngine.ExpressionOrigin current = enumerator.Current;
-          CoreEngine.Tok[] tokens = current.dvr;
+          CoreEngine.Tok[] tokens = current.Tokens;
           bool value_;
           // An origin with no tokens and no dvq has nothing to check and is skipped, as is any
           // origin that already has a syntax diagnostic.
@@ -153,7 +134,7 @@ namespace Melronor.Core
           }
           else
           {
-            value_ = current.dvq == null;
+            value_ = current.FallbackToken == null;
           }
           bool forall = value_;
           FSharpOption<Tuple<CoreEngine.Tok, CoreEngine.Tok>> fSharpOption;
@@ -166,7 +147,7 @@ namespace Melronor.Core
           }
           else
           {
-            FSharpOption<CoreEngine.Tok> fSharpOption1 = current.dvq;
+            FSharpOption<CoreEngine.Tok> fSharpOption1 = current.FallbackToken;
             if (fSharpOption1 == null)
             {
               fSharpOption = null;
@@ -202,7 +183,7 @@ namespace Melronor.Core
           {
             // An out-of-range system index gives empty duplicate sets. That lets the reference
             // check below run without declarations.
-            FSharpOption<SystemDecl> fSharpOption2 = ListModule.TryItem<SystemDecl>(current.dvg, rawSdf.cma.clw);
+            FSharpOption<SystemDecl> fSharpOption2 = ListModule.TryItem<SystemDecl>(current.SystemIndex, rawSdf.Project.Systems);
             FSharpRef<FSharpSet<string>> fSharpRef = new(null);
             FSharpRef<FSharpSet<string>> fSharpRef1 = new(null);
             FSharpRef<FSharpSet<string>> fSharpRef2 = new(null);
@@ -215,7 +196,7 @@ namespace Melronor.Core
             else
             {
               SystemDecl value4 = fSharpOption2.Value;
-              FSharpOption<int> fSharpOption3 = current.dvh;
+              FSharpOption<int> fSharpOption3 = current.FlowIndex;
               FSharpList<string> fSharpList;
               // Inside a flow (dvh is set), the names are that flow's works. An out-of-range flow
               // index yields an empty list. Without a flow, the names come from the system-level
@@ -223,12 +204,12 @@ namespace Melronor.Core
               if (fSharpOption3 != null)
               {
                 int value5 = fSharpOption3.Value;
-                FSharpOption<FlowDecl> fSharpOption4 = ListModule.TryItem<FlowDecl>(value5, value4.clo);
+                FSharpOption<FlowDecl> fSharpOption4 = ListModule.TryItem<FlowDecl>(value5, value4.Flows);
                 FSharpOption<FSharpList<string>> fSharpOption5;
                 if (fSharpOption4 != null)
                 {
                   FlowDecl value6 = fSharpOption4.Value;
-                  fSharpOption5 = FSharpOption<FSharpList<string>>.Some(ListModule.Map<WorkDecl, string>(akf.edk, value6.cla));
+                  fSharpOption5 = FSharpOption<FSharpList<string>>.Some(ListModule.Map<WorkDecl, string>(akf.edk, value6.Works));
                 }
                 else
                 {
@@ -247,14 +228,14 @@ namespace Melronor.Core
               }
               else
               {
-                fSharpList = ListModule.Map<WorkDecl, string>(akg.edl, value4.clm);
+                fSharpList = ListModule.Map<WorkDecl, string>(akg.edl, value4.Works);
               }
               FSharpList<string> fSharpList2 = fSharpList;
               // These sets hold only duplicated names (variables, observes, works). akl decides
               // from them whether a reference is ambiguous, and in that case the origin is dropped
               // without a further diagnostic here.
-              fSharpRef.contents = CoreEngine.duplicateNameSet<string>(ListModule.Map<VariableDecl, string>(akh.edm, value4.clj));
-              fSharpRef1.contents = CoreEngine.duplicateNameSet<string>(ListModule.Map<ObserveDecl, string>(aki.edn, value4.clk));
+              fSharpRef.contents = CoreEngine.duplicateNameSet<string>(ListModule.Map<VariableDecl, string>(akh.edm, value4.Variables));
+              fSharpRef1.contents = CoreEngine.duplicateNameSet<string>(ListModule.Map<ObserveDecl, string>(aki.edn, value4.Observes));
               fSharpRef2.contents = CoreEngine.duplicateNameSet<string>(fSharpList2);
             }
             bool value7 = true;
@@ -271,17 +252,17 @@ namespace Melronor.Core
             if (fSharpResult.IsError)
             {
               GuardExpressions.Problem errorValue = fSharpResult.ErrorValue;
-              CoreEngine.dmt(recoverOnError, syntaxDiags, CoreEngine.ddb(sourceLanguageVersion, current.dvl, CoreEngine.dmu(current, tokens, errorValue)));
+              CoreEngine.dmt(recoverOnError, syntaxDiags, CoreEngine.ddb(sourceLanguageVersion, current.Path, CoreEngine.dmu(current, tokens, errorValue)));
               continue;
             }
 
             GuardExpressions.Parsed resultValue = fSharpResult.ResultValue;
-            if (ListModule.Exists<GuardExpressions.Reference>(new akl(rawSdf, fSharpRef, fSharpRef1, fSharpRef2), GuardExpressions.references(resultValue.etd)))
+            if (ListModule.Exists<GuardExpressions.Reference>(new akl(rawSdf, fSharpRef, fSharpRef1, fSharpRef2), GuardExpressions.references(resultValue.Expression)))
             {
               continue;
             }
 
-            string value8 = current.dvk;
+            string value8 = current.Kind;
             FSharpOption<Diagnostic> fSharpOption7;
             // The scope check is skipped for output expressions. All other kinds are checked
             // against project scope, using dvn as a set of names.
@@ -291,26 +272,26 @@ namespace Melronor.Core
             }
             else
             {
-              string value9 = rawSdf.clz;
-              ProjectDecl value10 = rawSdf.cma;
-              int value11 = current.dvg;
-              FSharpOption<int> fSharpOption8 = current.dvh;
-              FSharpList<string> value12 = current.dvn;
-              fSharpOption7 = CoreEngine.expressionScopeProblem(value9, value10, value11, fSharpOption8, new FSharpSet<string>(value12), current.dvk, resultValue.etd);
+              string value9 = rawSdf.LanguageVersion;
+              ProjectDecl value10 = rawSdf.Project;
+              int value11 = current.SystemIndex;
+              FSharpOption<int> fSharpOption8 = current.FlowIndex;
+              FSharpList<string> value12 = current.BoundNames;
+              fSharpOption7 = CoreEngine.expressionScopeProblem(value9, value10, value11, fSharpOption8, new FSharpSet<string>(value12), current.Kind, resultValue.Expression);
             }
             FSharpOption<Diagnostic> fSharpOption9 = fSharpOption7;
             if (fSharpOption9 != null)
             {
               Diagnostic value13 = fSharpOption9.Value;
-              Diagnostic diagnostic = CoreEngine.dmc(sourceLines, systemHeaderSpans, rawSdf, current, value13, resultValue.etd);
+              Diagnostic diagnostic = CoreEngine.dmc(sourceLines, systemHeaderSpans, rawSdf, current, value13, resultValue.Expression);
               // The scope diagnostic is re-anchored through dmc, and its fourth field is replaced
               // with this origin's dvl.
-              CoreEngine.dmt(recoverOnError, syntaxDiags, new Diagnostic(diagnostic.cmc, diagnostic.cmd, diagnostic.cme, current.dvl, diagnostic.cmg, diagnostic.cmh, diagnostic.cmi, diagnostic.cmj, diagnostic.cmk, diagnostic.cml));
+              CoreEngine.dmt(recoverOnError, syntaxDiags, new Diagnostic(diagnostic.Code, diagnostic.SpecCode, diagnostic.Severity, current.Path, diagnostic.Line, diagnostic.Column, diagnostic.EndLine, diagnostic.EndColumn, diagnostic.Message, diagnostic.FixHint));
               continue;
             }
 
-            FSharpFunc<GuardExpressions.Reference, FSharpResult<GuardExpressions.ScalarType, GuardExpressions.Problem>> fSharpFunc = new akm(rawSdf.cma, current.dvg, current.dvh, current.dvn);
-            FSharpResult<Tuple<GuardExpressions.ScalarType, FSharpOption<GuardExpressions.Value>>, GuardExpressions.Problem> fSharpResult1 = GuardExpressions.typeCheckLegacy(fSharpFunc, resultValue.etd);
+            FSharpFunc<GuardExpressions.Reference, FSharpResult<GuardExpressions.ScalarType, GuardExpressions.Problem>> fSharpFunc = new akm(rawSdf.Project, current.SystemIndex, current.FlowIndex, current.BoundNames);
+            FSharpResult<Tuple<GuardExpressions.ScalarType, FSharpOption<GuardExpressions.Value>>, GuardExpressions.Problem> fSharpResult1 = GuardExpressions.typeCheckLegacy(fSharpFunc, resultValue.Expression);
             if (fSharpResult1.IsError)
             {
               GuardExpressions.Problem errorValue1 = fSharpResult1.ErrorValue;
@@ -325,23 +306,23 @@ namespace Melronor.Core
                 CoreEngine.dmt(recoverOnError, syntaxDiags, CoreEngine.retagTokenAssignmentDiagnostic(current, value22));
                 continue;
               }
-              GuardExpressions.ProblemKind problemKind = errorValue1.esu;
+              GuardExpressions.ProblemKind problemKind = errorValue1.Kind;
               GuardExpressions.ProblemKind problemKind1 = GuardExpressions.ProblemKind.Unresolved;
               bool flag9 = problemKind.Equals(problemKind1, LanguagePrimitives.GenericEqualityComparer);
               if (flag9)
               {
-                bool flag12 = errorValue1.esw.Contains("token.", StringComparison.Ordinal);
+                bool flag12 = errorValue1.Message.Contains("token.", StringComparison.Ordinal);
                 if (!flag12)
                 {
-                  flag12 = errorValue1.esw.Contains("product field", StringComparison.OrdinalIgnoreCase);
+                  flag12 = errorValue1.Message.Contains("product field", StringComparison.OrdinalIgnoreCase);
                 }
                 if (flag12)
                 {
-                  CoreEngine.dmt(recoverOnError, syntaxDiags, CoreEngine.dmg(sourceLanguageVersion, current.dvl, errorValue1.esv, errorValue1.esw));
+                  CoreEngine.dmt(recoverOnError, syntaxDiags, CoreEngine.dmg(sourceLanguageVersion, current.Path, errorValue1.Token, errorValue1.Message));
                   continue;
                 }
               }
-              CoreEngine.dmt(recoverOnError, syntaxDiags, CoreEngine.retagTokenAssignmentDiagnostic(current, CoreEngine.ddb(sourceLanguageVersion, current.dvl, errorValue1)));
+              CoreEngine.dmt(recoverOnError, syntaxDiags, CoreEngine.retagTokenAssignmentDiagnostic(current, CoreEngine.ddb(sourceLanguageVersion, current.Path, errorValue1)));
               continue;
             }
 
@@ -360,10 +341,10 @@ namespace Melronor.Core
             }
             else
             {
-              FSharpOption<CoreEngine.Tok> fSharpOption14 = current.dvq;
+              FSharpOption<CoreEngine.Tok> fSharpOption14 = current.FallbackToken;
               if (fSharpOption14 == null)
               {
-                tok2 = resultValue.ete;
+                tok2 = resultValue.FirstToken;
               }
               else
               {
@@ -380,15 +361,15 @@ namespace Melronor.Core
               if (flag6)
               {
                 // An absent dvo shows as 'token.' with an empty field name in the message.
-                string str1 = Operators.DefaultArg<string>(current.dvo, "");
+                string str1 = Operators.DefaultArg<string>(current.TargetField, "");
                 string str2 = $"Undeclared token field 'token.{str1}' in assignment; field is not declared in any 'product' block";
-                CoreEngine.dmt(recoverOnError, syntaxDiags, CoreEngine.dmg(sourceLanguageVersion, current.dvl, token, str2));
+                CoreEngine.dmt(recoverOnError, syntaxDiags, CoreEngine.dmg(sourceLanguageVersion, current.Path, token, str2));
               }
               else
               {
-                if (current.dvo != null)
+                if (current.TargetField != null)
                 {
-                  CoreEngine.dmt(recoverOnError, syntaxDiags, CoreEngine.retagTokenAssignmentDiagnostic(current, CoreEngine.ddb(sourceLanguageVersion, current.dvl, new GuardExpressions.Problem(GuardExpressions.ProblemKind.Unresolved, token, "Token assignment target must resolve to one declared scalar product field."))));
+                  CoreEngine.dmt(recoverOnError, syntaxDiags, CoreEngine.retagTokenAssignmentDiagnostic(current, CoreEngine.ddb(sourceLanguageVersion, current.Path, new GuardExpressions.Problem(GuardExpressions.ProblemKind.Unresolved, token, "Token assignment target must resolve to one declared scalar product field."))));
                 }
               }
             }
@@ -403,17 +384,17 @@ namespace Melronor.Core
                 bool flag8 = recoverOnError;
                 List<Diagnostic> diagnostics = syntaxDiags;
                 FSharpRef<string> value_1 = sourceLanguageVersion;
-                string value17 = current.dvl;
+                string value17 = current.Path;
                 GuardExpressions.ProblemKind problemKind2 = GuardExpressions.ProblemKind.Type;
                 GuardExpressions.Token token1 = token;
                 string value19;
-                if (current.dvo != null)
+                if (current.TargetField != null)
                 {
                   value19 = "Token assignment value must match the declared field type without coercion.";
                 }
                 else
                 {
-                  string value20 = current.dvk;
+                  string value20 = current.Kind;
                   if (string.Equals(value20, "output"))
                   {
                     value19 = "Output value expression must match declared channel scalar type.";
@@ -448,18 +429,18 @@ namespace Melronor.Core
       CoreEngine.WorkBudgetFailure value = fSharpOption.Value;
       FSharpOption<CoreEngine.Tok> fSharpOption1;
 
-      FSharpOption<int> fSharpOption2 = value.dyu;
+      FSharpOption<int> fSharpOption2 = value.WorkIndex;
       int value1;
       CoreEngine.Tok value2;
       if (fSharpOption2 == null)
       {
-        FSharpOption<int> fSharpOption3 = value.dyv;
-        fSharpOption2 = value.dyt;
+        FSharpOption<int> fSharpOption3 = value.ApiIndex;
+        fSharpOption2 = value.FlowIndex;
         if (fSharpOption3 == null)
         {
           if (fSharpOption2 == null)
           {
-            if (systemBudgetOrigins.TryGetValue(value.dys, out value2))
+            if (systemBudgetOrigins.TryGetValue(value.SystemIndex, out value2))
             {
               fSharpOption1 = FSharpOption<CoreEngine.Tok>.Some(value2);
             }
@@ -472,7 +453,7 @@ namespace Melronor.Core
           {
             FSharpOption<int> fSharpOption4 = fSharpOption2;
             value1 = fSharpOption4.Value;
-            if (flowBudgetOrigins.TryGetValue(new Tuple<int, int>(value.dys, value1), out value2))
+            if (flowBudgetOrigins.TryGetValue(new Tuple<int, int>(value.SystemIndex, value1), out value2))
             {
               fSharpOption1 = FSharpOption<CoreEngine.Tok>.Some(value2);
             }
@@ -486,7 +467,7 @@ namespace Melronor.Core
         {
           FSharpOption<int> fSharpOption5 = fSharpOption3;
           value1 = fSharpOption5.Value;
-          if (apiBudgetOrigins.TryGetValue(new Tuple<int, int>(value.dys, value1), out value2))
+          if (apiBudgetOrigins.TryGetValue(new Tuple<int, int>(value.SystemIndex, value1), out value2))
           {
             fSharpOption1 = FSharpOption<CoreEngine.Tok>.Some(value2);
           }
@@ -502,7 +483,7 @@ namespace Melronor.Core
         value1 = fSharpOption6.Value;
         // The work key includes the optional flow index dyt, so a work in a flow and a
         // system-level work with the same numbers stay distinct.
-        if (workBudgetOrigins.TryGetValue(new Tuple<int, FSharpOption<int>, int>(value.dys, value.dyt, value1), out CoreEngine.Tok tok))
+        if (workBudgetOrigins.TryGetValue(new Tuple<int, FSharpOption<int>, int>(value.SystemIndex, value.FlowIndex, value1), out CoreEngine.Tok tok))
         {
           fSharpOption1 = FSharpOption<CoreEngine.Tok>.Some(tok);
         }
@@ -518,13 +499,13 @@ namespace Melronor.Core
       // five through eight are replaced with the origin token's start and end positions.
       if (fSharpOption7 == null)
       {
-        diagnostic3 = value.dyw;
+        diagnostic3 = value.Diagnostic;
       }
       else
       {
         CoreEngine.Tok value3 = fSharpOption7.Value;
-        Diagnostic diagnostic4 = value.dyw;
-        diagnostic3 = new Diagnostic(diagnostic4.cmc, diagnostic4.cmd, diagnostic4.cme, diagnostic4.cmf, value3.duq, value3.dur, value3.dus, value3.dut, diagnostic4.cmk, diagnostic4.cml);
+        Diagnostic diagnostic4 = value.Diagnostic;
+        diagnostic3 = new Diagnostic(diagnostic4.Code, diagnostic4.SpecCode, diagnostic4.Severity, diagnostic4.Path, value3.duq, value3.dur, value3.dus, value3.dut, diagnostic4.Message, diagnostic4.FixHint);
       }
       Diagnostic diagnostic5 = diagnostic3;
       throw new Ds2StaticValidationException(Operators.op_Append<Diagnostic>(SeqModule.ToList<Diagnostic>(syntaxDiags), FSharpList<Diagnostic>.Cons(diagnostic5, FSharpList<Diagnostic>.Empty)));

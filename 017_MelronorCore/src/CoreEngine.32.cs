@@ -121,7 +121,7 @@ public static partial class CoreEngine
       FSharpOption<SdfSourceContext> opt_ = opt;
       span = ((opt_ is not null) ? opt_.Value : null) switch
       {
-        SdfSourceContext ctx => MapModule.TryFind(new Tuple<int, int>(productIndex, fieldIndex), ctx.dxd),
+        SdfSourceContext ctx => MapModule.TryFind(new Tuple<int, int>(productIndex, fieldIndex), ctx.ProductInitializerSpans),
         _ => null,
       };
     }
@@ -243,7 +243,7 @@ public static partial class CoreEngine
           if (flow is not null) {
             FSharpOption<FlowDecl> flowOpt_ = flow;
             FlowDecl flow_ = flowOpt_.Value;
-            flowOpt = (string.Equals(flow_.cky, left) ? FSharpOption<FlowDecl>.Some(flow_) : null);
+            flowOpt = (string.Equals(flow_.Name, left) ? FSharpOption<FlowDecl>.Some(flow_) : null);
           }
           else {
             flowOpt = null;
@@ -251,26 +251,26 @@ public static partial class CoreEngine
           if (flowOpt is not null) {
             FSharpOption<FlowDecl> matchValue_2 = flowOpt;
             FlowDecl flow_ = matchValue_2.Value;
-            found = ListModule.TryFind(new CoreEngine.arm(name), flow_.cla);
+            found = ListModule.TryFind(new CoreEngine.arm(name), flow_.Works);
           }
           else {
             // Next, a flow of this system. Then this system's own name, for system-level works.
             // Last, another system in the project, which needs a project to be present.
-            FSharpOption<FlowDecl> matchValue_3 = ListModule.TryFind(new CoreEngine.arn(left), system.clo);
+            FSharpOption<FlowDecl> matchValue_3 = ListModule.TryFind(new CoreEngine.arn(left), system.Flows);
             if (matchValue_3 is not null) {
               FSharpOption<FlowDecl> opt_ = matchValue_3;
               FlowDecl flow_ = opt_.Value;
-              found = ListModule.TryFind(new CoreEngine.aro(name), flow_.cla);
+              found = ListModule.TryFind(new CoreEngine.aro(name), flow_.Works);
             }
-            else if (string.Equals(system.clg, left)) {
-              found = ListModule.TryFind(new CoreEngine.arp(name), system.clm);
+            else if (string.Equals(system.Name, left)) {
+              found = ListModule.TryFind(new CoreEngine.arp(name), system.Works);
             }
             else {
-              FSharpOption<SystemDecl> matchValue_4 = (projectOpt is not null) ? ListModule.TryFind(new CoreEngine.arq(left), projectOpt.Value.clw) : null;
+              FSharpOption<SystemDecl> matchValue_4 = (projectOpt is not null) ? ListModule.TryFind(new CoreEngine.arq(left), projectOpt.Value.Systems) : null;
               if (matchValue_4 is not null) {
                 FSharpOption<SystemDecl> opt_ = matchValue_4;
                 SystemDecl system_ = opt_.Value;
-                found = ListModule.TryFind(new CoreEngine.ars(name), system_.clm);
+                found = ListModule.TryFind(new CoreEngine.ars(name), system_.Works);
               }
               else {
                 found = null;
@@ -281,15 +281,15 @@ public static partial class CoreEngine
         else {
           string sysName = ws.HeadOrDefault.Item1;
           string flowName = ws_.HeadOrDefault.Item1;
-          FSharpOption<SystemDecl> matchValue_5 = (projectOpt is not null) ? ListModule.TryFind(new CoreEngine.art(sysName), projectOpt.Value.clw) : null;
+          FSharpOption<SystemDecl> matchValue_5 = (projectOpt is not null) ? ListModule.TryFind(new CoreEngine.art(sysName), projectOpt.Value.Systems) : null;
           if (matchValue_5 is not null) {
             FSharpOption<SystemDecl> opt_ = matchValue_5;
             SystemDecl system_ = opt_.Value;
-            FSharpOption<FlowDecl> matchValue_6 = ListModule.TryFind(new CoreEngine.aru(flowName), system_.clo);
+            FSharpOption<FlowDecl> matchValue_6 = ListModule.TryFind(new CoreEngine.aru(flowName), system_.Flows);
             if (matchValue_6 is not null) {
               FSharpOption<FlowDecl> opt_1 = matchValue_6;
               FlowDecl flow_ = opt_1.Value;
-              found = ListModule.TryFind(new CoreEngine.arv(name), flow_.cla);
+              found = ListModule.TryFind(new CoreEngine.arv(name), flow_.Works);
             }
             else {
               found = null;
@@ -324,7 +324,7 @@ public static partial class CoreEngine
     // Quoted references are never expanded and are checked as written.
     if (ctxOpt_ is not null && !(reference.StartsWith("\"") && reference.EndsWith("\""))) {
       SdfSourceContext ctx = ctxOpt_.Value;
-      FSharpOption<FSharpList<string>> expanded = MapModule.TryFind(new Tuple<Tuple<string, FSharpOption<string>>, string>(owner, reference), ctx.dwj);
+      FSharpOption<FSharpList<string>> expanded = MapModule.TryFind(new Tuple<Tuple<string, FSharpOption<string>>, string>(owner, reference), ctx.ReferenceOrigins);
       if (expanded is not null) {
         FSharpOption<FSharpList<string>> opt_ = expanded;
         FSharpList<string> elems_ = opt_.Value;
@@ -343,7 +343,7 @@ public static partial class CoreEngine
     // An empty expansion checks nothing and reports nothing.
     while (tail is not null) {
       string elem = xs.HeadOrDefault;
-      FSharpOption<Tuple<string, string>> referenceError = tryAuthoredWorkReferenceError(sdf.cma, system, flow, kind, allowObserve, extraBoundNames, reference, elem);
+      FSharpOption<Tuple<string, string>> referenceError = tryAuthoredWorkReferenceError(sdf.Project, system, flow, kind, allowObserve, extraBoundNames, reference, elem);
       if (referenceError is not null) {
         FSharpOption<Tuple<string, string>> opt_ = referenceError;
         Tuple<string, string> error = opt_.Value;
@@ -367,21 +367,21 @@ public static partial class CoreEngine
     FSharpList<CausalLink> clauses = matchValue;
     while (clauses.TailOrNull is not null) {
       CausalLink link = clauses.HeadOrDefault;
-      dpi(diags, msgIsDuplicate, declarationKeywords, ctxOpt, path, projectOpt, system, flow, works, "causal link", ListModule.Map(CoreEngine.ask.egd, Operators.op_Append(link.ckq.Items, link.ckr.Items)));
+      dpi(diags, msgIsDuplicate, declarationKeywords, ctxOpt, path, projectOpt, system, flow, works, "causal link", ListModule.Map(CoreEngine.ask.egd, Operators.op_Append(link.Source.Items, link.Target.Items)));
       clauses = clauses.TailOrNull;
     }
     FSharpList<MutexPair> matchValue_1 = mutexes;
     FSharpList<MutexPair> pairs = matchValue_1;
     while (pairs.TailOrNull is not null) {
       MutexPair pair = pairs.HeadOrDefault;
-      dpi(diags, msgIsDuplicate, declarationKeywords, ctxOpt, path, projectOpt, system, flow, works, "mutex", FSharpList<string>.Cons(pair.cks, FSharpList<string>.Cons(pair.ckt, FSharpList<string>.Empty)));
+      dpi(diags, msgIsDuplicate, declarationKeywords, ctxOpt, path, projectOpt, system, flow, works, "mutex", FSharpList<string>.Cons(pair.Left, FSharpList<string>.Cons(pair.Right, FSharpList<string>.Empty)));
       pairs = pairs.TailOrNull;
     }
     FSharpList<ZoneMutexDecl> matchValue_2 = zones;
     FSharpList<ZoneMutexDecl> zoneDecls = matchValue_2;
     while (zoneDecls.TailOrNull is not null) {
       ZoneMutexDecl zone = zoneDecls.HeadOrDefault;
-      dpi(diags, msgIsDuplicate, declarationKeywords, ctxOpt, path, projectOpt, system, flow, works, "zone_mutex", zone.ckw);
+      dpi(diags, msgIsDuplicate, declarationKeywords, ctxOpt, path, projectOpt, system, flow, works, "zone_mutex", zone.Members);
       zoneDecls = zoneDecls.TailOrNull;
     }
   }
@@ -391,13 +391,13 @@ public static partial class CoreEngine
   /// system path alone when there is no flow.
   /// </summary>
   internal static void dpk(SdfDocument sdf, List<Diagnostic> diags, FSharpRef<bool> msgIsDuplicate, FSharpSet<string> declarationKeywords, SdfSourceContext ctx, SystemDecl system, string sysPath, FSharpRef<FSharpOption<SdfSourceContext>> ctxOpt, FSharpOption<FlowDecl> flow, FSharpList<WorkDecl> works, FSharpList<CausalLink> links, FSharpList<MutexPair> mutexes, FSharpList<ZoneMutexDecl> zones) {
-    string sysName = system.clg;
-    FSharpOption<string> flowNameOpt = (flow is not null) ? FSharpOption<string>.Some(flow.Value.cky) : null;
+    string sysName = system.Name;
+    FSharpOption<string> flowNameOpt = (flow is not null) ? FSharpOption<string>.Some(flow.Value.Name) : null;
     Tuple<string, FSharpOption<string>> owner = new Tuple<string, FSharpOption<string>>(sysName, flowNameOpt);
     string flowPath;
     if (flow is not null) {
       FSharpFunc<string, FSharpFunc<string, string>> format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s.%s"));
-      flowPath = FSharpFunc<string, string>.InvokeFast(format, sysPath, flow.Value.cky);
+      flowPath = FSharpFunc<string, string>.InvokeFast(format, sysPath, flow.Value.Name);
     }
     else {
       flowPath = sysPath;
@@ -408,14 +408,14 @@ public static partial class CoreEngine
       CausalLink link = clauses.HeadOrDefault;
       // Per clause, names that pass the filter are bound first through dpg, so references in the
       // same clause can use them.
-      FSharpList<string> localNames = ListModule.Map(CoreEngine.asq.egf, ListModule.Filter(CoreEngine.asr.egg, Operators.op_Append(link.ckq.Items, link.ckr.Items)));
-      FSharpSet<string> extraBound = CoreEngine.dpg(ctxOpt, new FSharpOption<ProjectDecl>(ctx.dwh), system, flow, works, localNames);
-      FSharpList<EndpointItem> endpoints = Operators.op_Append(link.ckq.Items, link.ckr.Items);
+      FSharpList<string> localNames = ListModule.Map(CoreEngine.asq.egf, ListModule.Filter(CoreEngine.asr.egg, Operators.op_Append(link.Source.Items, link.Target.Items)));
+      FSharpSet<string> extraBound = CoreEngine.dpg(ctxOpt, new FSharpOption<ProjectDecl>(ctx.DeclaredProject), system, flow, works, localNames);
+      FSharpList<EndpointItem> endpoints = Operators.op_Append(link.Source.Items, link.Target.Items);
       while (endpoints.TailOrNull is not null) {
         EndpointItem item = endpoints.HeadOrDefault;
         // Exit-role endpoints are not checked as work references.
-        if (!(item.cko.Equals(EndpointRole.ExitRole, LanguagePrimitives.GenericEqualityComparer))) {
-          dph(sdf, diags, msgIsDuplicate, declarationKeywords, ctxOpt, system, flow, owner, flowPath, "causal link", false, extraBound, item.ckn);
+        if (!(item.Role.Equals(EndpointRole.ExitRole, LanguagePrimitives.GenericEqualityComparer))) {
+          dph(sdf, diags, msgIsDuplicate, declarationKeywords, ctxOpt, system, flow, owner, flowPath, "causal link", false, extraBound, item.Ref);
         }
         endpoints = endpoints.TailOrNull;
       }
@@ -426,17 +426,17 @@ public static partial class CoreEngine
     while (pairs.TailOrNull is not null) {
       MutexPair pair = pairs.HeadOrDefault;
       // Both sides of a mutex share one bound set, built from the pair itself.
-      FSharpSet<string> extraBound = CoreEngine.dpg(ctxOpt, new FSharpOption<ProjectDecl>(ctx.dwh), system, flow, works, FSharpList<string>.Cons(pair.cks, FSharpList<string>.Cons(pair.ckt, FSharpList<string>.Empty)));
-      dph(sdf, diags, msgIsDuplicate, declarationKeywords, ctxOpt, system, flow, owner, flowPath, "mutex", false, extraBound, pair.cks);
-      dph(sdf, diags, msgIsDuplicate, declarationKeywords, ctxOpt, system, flow, owner, flowPath, "mutex", false, extraBound, pair.ckt);
+      FSharpSet<string> extraBound = CoreEngine.dpg(ctxOpt, new FSharpOption<ProjectDecl>(ctx.DeclaredProject), system, flow, works, FSharpList<string>.Cons(pair.Left, FSharpList<string>.Cons(pair.Right, FSharpList<string>.Empty)));
+      dph(sdf, diags, msgIsDuplicate, declarationKeywords, ctxOpt, system, flow, owner, flowPath, "mutex", false, extraBound, pair.Left);
+      dph(sdf, diags, msgIsDuplicate, declarationKeywords, ctxOpt, system, flow, owner, flowPath, "mutex", false, extraBound, pair.Right);
       pairs = pairs.TailOrNull;
     }
     FSharpList<ZoneMutexDecl> matchValue_4 = zones;
     FSharpList<ZoneMutexDecl> zoneDecls = matchValue_4;
     while (zoneDecls.TailOrNull is not null) {
       ZoneMutexDecl zone = zoneDecls.HeadOrDefault;
-      FSharpSet<string> extraBound = CoreEngine.dpg(ctxOpt, new FSharpOption<ProjectDecl>(ctx.dwh), system, flow, works, zone.ckw);
-      FSharpList<string> members = zone.ckw;
+      FSharpSet<string> extraBound = CoreEngine.dpg(ctxOpt, new FSharpOption<ProjectDecl>(ctx.DeclaredProject), system, flow, works, zone.Members);
+      FSharpList<string> members = zone.Members;
       while (members.TailOrNull is not null) {
         string item = members.HeadOrDefault;
         dph(sdf, diags, msgIsDuplicate, declarationKeywords, ctxOpt, system, flow, owner, flowPath, "zone_mutex", false, extraBound, item);
@@ -445,7 +445,7 @@ public static partial class CoreEngine
       zoneDecls = zoneDecls.TailOrNull;
     }
     // Runs after the per-reference loops, so its diagnostics follow theirs in `diags`.
-    CoreEngine.dpj(diags, msgIsDuplicate, declarationKeywords, ctxOpt, flowPath, new FSharpOption<ProjectDecl>(ctx.dwh), system, flow, works, links, mutexes, zones);
+    CoreEngine.dpj(diags, msgIsDuplicate, declarationKeywords, ctxOpt, flowPath, new FSharpOption<ProjectDecl>(ctx.DeclaredProject), system, flow, works, links, mutexes, zones);
   }
 
   /// <summary>
@@ -455,7 +455,7 @@ public static partial class CoreEngine
   /// </summary>
   internal static FSharpOption<string> dpl(SdfSourceContext ctx, SystemDecl system, string reference) {
     FSharpList<string> elems;
-    FSharpOption<FSharpList<string>> matchValue = MapModule.TryFind(new Tuple<Tuple<string, FSharpOption<string>>, string>(new Tuple<string, FSharpOption<string>>(system.clg, null), reference), ctx.dwj);
+    FSharpOption<FSharpList<string>> matchValue = MapModule.TryFind(new Tuple<Tuple<string, FSharpOption<string>>, string>(new Tuple<string, FSharpOption<string>>(system.Name, null), reference), ctx.ReferenceOrigins);
     if (matchValue is not null) {
       FSharpOption<FSharpList<string>> opt_ = matchValue;
       elems = opt_.Value;
@@ -472,7 +472,7 @@ public static partial class CoreEngine
         FSharpOption<string> maybeApi = matchValue_1.HeadOrDefault;
         if (matchValue_1.TailOrNull.TailOrNull is null) {
           string name = maybeApi.Value;
-          if (ListModule.Exists(new CoreEngine.ast(name), system.cll)) {
+          if (ListModule.Exists(new CoreEngine.ast(name), system.Apis)) {
             return FSharpOption<string>.Some(name);
           }
         }

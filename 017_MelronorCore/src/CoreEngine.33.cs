@@ -100,15 +100,6 @@ namespace Melronor.Core
             return candidate;
         }
 
-        internal static bool containsRef<T>(string r, T e, FSharpList<string> v)
-        {
-            foreach (string item in v)
-            {
-                if (string.Equals(r, item)) return true;
-            }
-            return false;
-        }
-
         internal static FSharpList<Tuple<FSharpOption<string>, string>> resolveWorkRefs(SystemDecl s, FSharpOption<string> curFlow, FSharpList<WorkDecl> curWorks, string rawRef)
         {
             // Lookup order is exact name in the current works, then bracket-stripped name, then

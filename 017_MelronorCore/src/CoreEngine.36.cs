@@ -28,9 +28,9 @@ public static partial class CoreEngine
 		string typeName = parsed.Value.Item1;
 		// The type name is compared with ordinal equality, so a literal whose type differs only in
 		// case from the channel type is still a mismatch.
-		if (!string.Equals(typeName, outp.cik))
+		if (!string.Equals(typeName, outp.DataType))
 		{
-			string message = $"Output '{roleLabel}' value '{rawLit}' ({typeName}) does not match declared channel type '{outp.cik}'";
+			string message = $"Output '{roleLabel}' value '{rawLit}' ({typeName}) does not match declared channel type '{outp.DataType}'";
 			// Only the type is checked here; a mismatch returns at once and the value is never
 			// validated.
 			drl(diags, msgIsDuplicate, declarationKeywords, path, needleFallback, exprToksOpt, ctxOpt, "DS2-E020", FSharpOption<string>.Some("DS2-E101"), isActive, message, defaultFixHintFor("DS2-E020"));
@@ -41,7 +41,7 @@ public static partial class CoreEngine
 
 	internal static void drr(SdfDocument sdf, List<Diagnostic> diags, FSharpRef<bool> msgIsDuplicate, FSharpSet<string> declarationKeywords, FSharpRef<FSharpOption<SdfSourceContext>> ctxOpt, string path, string needleFallback, int systemIdx, FSharpOption<int> flowIdxOpt, FSharpList<string> boundNames, FSharpOption<IoAddressOwner> ioOwnerOpt, int outputOrdinal, AstOutputSpec outp)
 	{
-		bool isV2Lang = string.Equals(sdf.clz, "ds2/v2");
+		bool isV2Lang = string.Equals(sdf.LanguageVersion, "ds2/v2");
 		FSharpOption<Tok[]> exprToksOpt = null;
 		// Expression tokens are looked up only for v2 documents with a known I/O owner, keyed by
 		// owner and output ordinal.
@@ -51,7 +51,7 @@ public static partial class CoreEngine
 			FSharpOption<SdfSourceContext> ctx = ctxOpt.contents;
 			if (ctx != null)
 			{
-				FSharpOption<Tok[]> found = MapModule.TryFind<Tuple<IoAddressOwner, int>, Tok[]>(new Tuple<IoAddressOwner, int>(owner, outputOrdinal), ctx.Value.dxc);
+				FSharpOption<Tok[]> found = MapModule.TryFind<Tuple<IoAddressOwner, int>, Tok[]>(new Tuple<IoAddressOwner, int>(owner, outputOrdinal), ctx.Value.OutputExprOrigins);
 				// An empty token array is treated as no expression, so drq gets null and not an
 				// empty array.
 				if (found != null && found.Value.Length > 0)
@@ -62,9 +62,9 @@ public static partial class CoreEngine
 		}
 
 		// The active value is always checked; release and safe are checked only when present.
-		drq(sdf, diags, msgIsDuplicate, declarationKeywords, path, needleFallback, systemIdx, flowIdxOpt, boundNames, outp, isV2Lang, exprToksOpt, ctxOpt, "active", outp.cim);
+		drq(sdf, diags, msgIsDuplicate, declarationKeywords, path, needleFallback, systemIdx, flowIdxOpt, boundNames, outp, isV2Lang, exprToksOpt, ctxOpt, "active", outp.ValueExpr);
 
-		FSharpOption<string> releaseOpt = outp.cin;
+		FSharpOption<string> releaseOpt = outp.ReleaseValueOpt;
 		if (releaseOpt != null)
 		{
 			string releaseLit = releaseOpt.Value;
@@ -76,12 +76,12 @@ public static partial class CoreEngine
 			}
 			else
 			{
-				string message = $"Output 'release' value '{releaseLit}' must be a scalar literal of type '{outp.cik}'";
+				string message = $"Output 'release' value '{releaseLit}' must be a scalar literal of type '{outp.DataType}'";
 				dob(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E020", FSharpOption<string>.Some("DS2-E101"), "error", path, releaseLit, message, defaultFixHintFor("DS2-E020"));
 			}
 		}
 
-		FSharpOption<string> safeOpt = outp.cio;
+		FSharpOption<string> safeOpt = outp.SafeValueOpt;
 		if (safeOpt == null)
 		{
 			return;
@@ -92,33 +92,33 @@ public static partial class CoreEngine
 			drq(sdf, diags, msgIsDuplicate, declarationKeywords, path, needleFallback, systemIdx, flowIdxOpt, boundNames, outp, isV2Lang, exprToksOpt, ctxOpt, "safe", safeLit);
 			return;
 		}
-		string safeMessage = $"Output 'safe' value '{safeLit}' must be a scalar literal of type '{outp.cik}'";
+		string safeMessage = $"Output 'safe' value '{safeLit}' must be a scalar literal of type '{outp.DataType}'";
 		dob(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E020", FSharpOption<string>.Some("DS2-E101"), "error", path, safeLit, safeMessage, defaultFixHintFor("DS2-E020"));
 	}
 
 	internal static string drs(AstInputSpec inp, string ch)
 	{
-		AstInputCondition condition = inp.cis;
+		AstInputCondition condition = inp.Condition;
 		if (condition is AstInputCondition.InputRange range)
 		{
-			return $"input {inp.ciq} at \"{ch}\" in [{range._lo}, {range._hi}];";
+			return $"input {inp.DataType} at \"{ch}\" in [{range._lo}, {range._hi}];";
 		}
 		if (condition is AstInputCondition.InputSet set)
 		{
 			string items = string.Join(", ", set._items);
-			return $"input {inp.ciq} at \"{ch}\" in {{{items}}};";
+			return $"input {inp.DataType} at \"{ch}\" in {{{items}}};";
 		}
 		// Any condition that is neither a range nor a set is cast to a compare, and any other case
 		// throws InvalidCastException.
 		AstInputCondition.InputCompare compare = (AstInputCondition.InputCompare)condition;
-		return $"input {inp.ciq} at \"{ch}\" {compare._op} {compare._rhs};";
+		return $"input {inp.DataType} at \"{ch}\" {compare._op} {compare._rhs};";
 	}
 
 	internal static string drt(AstOutputSpec outp, string ch)
 	{
-		string release = outp.cin != null ? " release " + outp.cin.Value : "";
-		string safe = outp.cio != null ? " safe " + outp.cio.Value : "";
-		return $"output {outp.cik} at \"{ch}\" = {outp.cim}{release}{safe};";
+		string release = outp.ReleaseValueOpt != null ? " release " + outp.ReleaseValueOpt.Value : "";
+		string safe = outp.SafeValueOpt != null ? " safe " + outp.SafeValueOpt.Value : "";
+		return $"output {outp.DataType} at \"{ch}\" = {outp.ValueExpr}{release}{safe};";
 	}
 
 	internal static void dru(Dictionary<Tuple<string, FSharpOption<string>, string>, HashSet<string>> apiProductByTargetWork, Tuple<string, FSharpOption<string>, string> key, string prodName)
@@ -148,7 +148,7 @@ public static partial class CoreEngine
 			return false;
 		}
 		bpo isPair = new bpo(wA, wB);
-		FSharpOption<SystemDecl> systemOpt = ListModule.TryFind<SystemDecl>(new bpp(sysName), sdf.cma.clw);
+		FSharpOption<SystemDecl> systemOpt = ListModule.TryFind<SystemDecl>(new bpp(sysName), sdf.Project.Systems);
 		FSharpList<MutexPair> pairs;
 		if (systemOpt == null)
 		{
@@ -156,12 +156,12 @@ public static partial class CoreEngine
 		}
 		else if (flowOpt == null)
 		{
-			pairs = systemOpt.Value.clq;
+			pairs = systemOpt.Value.Mutexes;
 		}
 		else
 		{
-			FSharpOption<FlowDecl> flowDeclOpt = ListModule.TryFind<FlowDecl>(new bpq(flowOpt.Value), systemOpt.Value.clo);
-			pairs = flowDeclOpt != null ? flowDeclOpt.Value.cld : FSharpList<MutexPair>.Empty;
+			FSharpOption<FlowDecl> flowDeclOpt = ListModule.TryFind<FlowDecl>(new bpq(flowOpt.Value), systemOpt.Value.Flows);
+			pairs = flowDeclOpt != null ? flowDeclOpt.Value.Mutexes : FSharpList<MutexPair>.Empty;
 		}
 		return ListModule.Exists<MutexPair>(isPair, pairs);
 	}

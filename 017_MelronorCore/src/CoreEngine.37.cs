@@ -27,7 +27,7 @@ namespace Melronor.Core
                     // Only the non-empty branch reads the head. An empty work list falls back to
                     // the placeholder names "Step1" and "StepN", so the suggested syntax still
                     // reads sensibly.
-                    first = nonEmptyWorks.HeadOrDefault.cjt;
+                    first = nonEmptyWorks.HeadOrDefault.Name;
                 } else first = "Step1";
                 
                 string firstName = first;
@@ -37,7 +37,7 @@ namespace Melronor.Core
                 string last;
                 if (reversed.TailOrNull != null) {
                     FSharpList<WorkDecl> nonEmptyReversed = reversed;
-                    last = nonEmptyReversed.HeadOrDefault.cjt;
+                    last = nonEmptyReversed.HeadOrDefault.Name;
                 } else last = "StepN";
                 
                 string lastName = last;
@@ -50,7 +50,7 @@ namespace Melronor.Core
                     // the example degrades to 'first =|> last'.
                     if (nonEmptyReversedAgain.TailOrNull.TailOrNull != null) {
                         WorkDecl wb = nonEmptyReversedAgain.TailOrNull.HeadOrDefault;
-                        wb1 = wb.cjt;
+                        wb1 = wb.Name;
                     } else wb1 = firstName;
                 } else wb1 = firstName;
                 
@@ -58,7 +58,7 @@ namespace Melronor.Core
                 // When any API in the system targets this flow's works, the hint recommends one
                 // reset arrow per external command. Otherwise it presents the end-to-start reset
                 // as the self-oscillating case.
-                bool hasApi = ListModule.Exists(new ApiTargetsFlow(flowNameOpt, works), s.cll);
+                bool hasApi = ListModule.Exists(new ApiTargetsFlow(flowNameOpt, works), s.Apis);
                 // The format arguments repeat names on purpose: {3} and {5} are both the last
                 // work, and {4} and {6} are both the first. For works A, B, C this yields 'A => …
                 // B =|> C;' and 'C =|> A;'.
@@ -100,7 +100,7 @@ namespace Melronor.Core
             // bare-name advice, even when it is written as 'variable.X'.
             if (!cleanRef.StartsWith("token.", StringComparison.Ordinal) && declaredObserves.Contains(observeName)) {
                 return new Diagnostic(
-                    d.cmc, d.cmd, d.cme, d.cmf, d.cmg, d.cmh, d.cmi, d.cmj, d.cmk,
+                    d.Code, d.SpecCode, d.Severity, d.Path, d.Line, d.Column, d.EndLine, d.EndColumn, d.Message,
                     string.Format("Declared 'observe {0}' in the same system must be referenced by bare name '{0}' without any prefix ('{1}' is invalid; write '{0}' directly, e.g. 'when ({0} = true);').", observeName, refStr)
                 );
             }
@@ -109,7 +109,7 @@ namespace Melronor.Core
             // that does not end in a declared variable name.
             if (!cleanRef.StartsWith("token.", StringComparison.Ordinal) && declaredVariables.Contains(observeName) && !cleanRef.StartsWith("variable.", StringComparison.Ordinal)) {
                 return new Diagnostic(
-                    d.cmc, d.cmd, d.cme, d.cmf, d.cmg, d.cmh, d.cmi, d.cmj, d.cmk,
+                    d.Code, d.SpecCode, d.Severity, d.Path, d.Line, d.Column, d.EndLine, d.EndColumn, d.Message,
                     string.Format("Declared variable '{0}' must be referenced with the 'variable.' prefix ('variable.{0}'), not '{1}'.", observeName, refStr)
                 );
             }
@@ -126,7 +126,7 @@ namespace Melronor.Core
             string sentence;
             // The literal is searched near column cmh. When it is not found, the message still
             // goes out, just without a repair sentence.
-            FSharpOption<Tuple<int, string>> findOpt = initializerNear(lineText, d.cmh, lm.Groups[1].Value + lm.Groups[2].Value);
+            FSharpOption<Tuple<int, string>> findOpt = initializerNear(lineText, d.Column, lm.Groups[1].Value + lm.Groups[2].Value);
             if (findOpt != null) {
                 var v = findOpt.Value;
                 string i0 = v.Item2;
@@ -136,12 +136,12 @@ namespace Melronor.Core
                 // The column from the lookup is zero-based, and repairForToken is given it plus
                 // one.
                 Tuple<string, string> repaired = repairForToken(lineText, c + 1, lit, lit.Substring(0, lit.Length - lm.Groups[2].Value.Length));
-                sentence = " " + repairSentence(d.cmg, repaired.Item1, repaired.Item2);
+                sentence = " " + repairSentence(d.Line, repaired.Item1, repaired.Item2);
             } else sentence = "";
             
             string hint = sentence;
             return new Diagnostic(
-                d.cmc, d.cmd, d.cme, d.cmf, d.cmg, d.cmh, d.cmi, d.cmj, d.cmk,
+                d.Code, d.SpecCode, d.Severity, d.Path, d.Line, d.Column, d.EndLine, d.EndColumn, d.Message,
                 string.Format("int32 초기값은 정수 리터럴이어야 한다('{0}{1}' 는 float32; v2 는 암묵 변환이 없다).{2}", lm.Groups[1].Value, lm.Groups[2].Value, hint)
             );
         }
@@ -150,10 +150,10 @@ namespace Melronor.Core
             // The trailing (?:\s|') keeps this pattern from matching '3.5' or '3.0'. Only a pure
             // integer literal reaches this branch, and it is repaired by appending ".0", so '3'
             // becomes '3.0'.
-            if (string.Equals(d.cmc, "DS2-E020", StringComparison.Ordinal) && Regex.IsMatch(msg, "of type 'float32' cannot be initialized with '\\d+(?:\\s|')")) {
+            if (string.Equals(d.Code, "DS2-E020", StringComparison.Ordinal) && Regex.IsMatch(msg, "of type 'float32' cannot be initialized with '\\d+(?:\\s|')")) {
                 string numPart = Regex.Match(msg, "cannot be initialized with '(\\d+)").Groups[1].Value;
                 string sentence;
-                FSharpOption<Tuple<int, string>> findOpt = initializerNear(lineText, d.cmh, numPart);
+                FSharpOption<Tuple<int, string>> findOpt = initializerNear(lineText, d.Column, numPart);
                 if (findOpt != null) {
                     var v = findOpt.Value;
                     string i0 = v.Item2;
@@ -161,19 +161,19 @@ namespace Melronor.Core
                     string lit = i0;
                     int c = i1;
                     Tuple<string, string> repaired = repairForToken(lineText, c + 1, lit, lit + ".0");
-                    sentence = " " + repairSentence(d.cmg, repaired.Item1, repaired.Item2);
+                    sentence = " " + repairSentence(d.Line, repaired.Item1, repaired.Item2);
                 } else sentence = "";
                 
                 string hint = sentence;
                 return new Diagnostic(
-                    d.cmc, d.cmd, d.cme, d.cmf, d.cmg, d.cmh, d.cmi, d.cmj, d.cmk,
+                    d.Code, d.SpecCode, d.Severity, d.Path, d.Line, d.Column, d.EndLine, d.EndColumn, d.Message,
                     string.Format("float32 초기값은 소수점을 포함한 실수 리터럴이어야 한다('{0}' 는 int32; v2 는 암묵 변환이 없다).{1}", numPart, hint)
                 );
-            } else if (string.Equals(d.cmc, "DS2-E020", StringComparison.Ordinal) && Regex.IsMatch(msg, "of type 'int32' cannot be initialized with '\\d+\\.0+(?:\\s|')")) {
+            } else if (string.Equals(d.Code, "DS2-E020", StringComparison.Ordinal) && Regex.IsMatch(msg, "of type 'int32' cannot be initialized with '\\d+\\.0+(?:\\s|')")) {
                 return dsb(d, lineText, msg, null);
-            } else if (string.Equals(d.cmc, "DS2-E010", StringComparison.Ordinal) && msg.StartsWith("Cyclic API alias", StringComparison.Ordinal) && !d.cml.Contains("<FlowName>.<WorkName>", StringComparison.Ordinal)) {
+            } else if (string.Equals(d.Code, "DS2-E010", StringComparison.Ordinal) && msg.StartsWith("Cyclic API alias", StringComparison.Ordinal) && !d.FixHint.Contains("<FlowName>.<WorkName>", StringComparison.Ordinal)) {
                 return new Diagnostic(
-                    d.cmc, d.cmd, d.cme, d.cmf, d.cmg, d.cmh, d.cmi, d.cmj, d.cmk,
+                    d.Code, d.SpecCode, d.Severity, d.Path, d.Line, d.Column, d.EndLine, d.EndColumn, d.Message,
                     "Inside a 'system', an API target must reference '<FlowName>.<WorkName>' (e.g. 'api Clamp = Motion.Clamp;'), never '<SystemName>.<ApiName>'."
                 );
             } else return d;
@@ -182,12 +182,12 @@ namespace Melronor.Core
         internal static Diagnostic evdaza(Diagnostic d, string lineText, FSharpSet<string> declaredObserves, FSharpSet<string> declaredVariables, string msg, Unit unitVar) {
             // This fires only when a bracketed '=>' chain appears on a line holding more than one
             // arrow-like token. A standalone 'Arr[1 => N];' has exactly one, so it is left alone.
-            if (string.Equals(d.cmc, "DS2-E001", StringComparison.Ordinal) && Regex.IsMatch(lineText, "\\[[^\\]]*=>[^\\]]*\\]") && Regex.Matches(lineText, "=\\|>|=>|\\|>|>").Count > 1) {
+            if (string.Equals(d.Code, "DS2-E001", StringComparison.Ordinal) && Regex.IsMatch(lineText, "\\[[^\\]]*=>[^\\]]*\\]") && Regex.Matches(lineText, "=\\|>|=>|\\|>|>").Count > 1) {
                 return new Diagnostic(
-                    d.cmc, d.cmd, d.cme, d.cmf, d.cmg, d.cmh, d.cmi, d.cmj, d.cmk,
+                    d.Code, d.SpecCode, d.Severity, d.Path, d.Line, d.Column, d.EndLine, d.EndColumn, d.Message,
                     "Adjacent 1D array chains 'Arr[1 => N];' and 'Arr[N => 1];' must be standalone statements, never embedded inside another '=>' chain (write 'Start => Arr[1]; Arr[1 => N]; Arr[N] =|> End;')."
                 );
-            } else if (string.Equals(d.cmc, "DS2-E005", StringComparison.Ordinal) || string.Equals(d.cmc, "DS2-E019", StringComparison.Ordinal)) {
+            } else if (string.Equals(d.Code, "DS2-E005", StringComparison.Ordinal) || string.Equals(d.Code, "DS2-E019", StringComparison.Ordinal)) {
                 // Messages about the unified token struct are returned unchanged, whether they are
                 // written in English or in Korean.
                 if (msg.Contains("unified token struct", StringComparison.Ordinal) || msg.Contains("공용 단일 토큰 구조체", StringComparison.Ordinal)) {
@@ -204,7 +204,7 @@ namespace Melronor.Core
                         } else {
                             if (declaredVariables.Contains(cleanRef)) {
                                 return new Diagnostic(
-                                    d.cmc, d.cmd, d.cme, d.cmf, d.cmg, d.cmh, d.cmi, d.cmj, d.cmk,
+                                    d.Code, d.SpecCode, d.Severity, d.Path, d.Line, d.Column, d.EndLine, d.EndColumn, d.Message,
                                     string.Format("Declared variable '{0}' cannot be referenced as a bare identifier in expressions; prefix it with 'variable.' (write 'variable.{1}').", cleanRef, cleanRef)
                                 );
                             } else return d;
@@ -217,21 +217,21 @@ namespace Melronor.Core
         internal static Diagnostic dse(Diagnostic d, string lineText, FSharpSet<string> declaredObserves, FSharpSet<string> declaredVariables, string msg, Unit unitVar) {
             // A data-like keyword followed by a name and '{' is treated as an attempted input
             // declaration. The keyword is then rewritten to 'observe'.
-            if (string.Equals(d.cmc, "DS2-E001", StringComparison.Ordinal) && msg.StartsWith("Expected ';', got", StringComparison.Ordinal) && Regex.IsMatch(lineText, "^\\s*(?:sensor|sensors|input|di|status)\\s+[^\\s{;=]+\\s*\\{")) {
+            if (string.Equals(d.Code, "DS2-E001", StringComparison.Ordinal) && msg.StartsWith("Expected ';', got", StringComparison.Ordinal) && Regex.IsMatch(lineText, "^\\s*(?:sensor|sensors|input|di|status)\\s+[^\\s{;=]+\\s*\\{")) {
                 string dataKw = Regex.Match(lineText, "^\\s*(sensor|sensors|input|di|status)\\b").Groups[1].Value;
                 // IndexOf finds the first occurrence of the keyword anywhere on the line. Because
                 // the regex anchors the keyword after leading whitespace only, that first
                 // occurrence is the keyword itself.
                 int col = lineText.IndexOf(dataKw, StringComparison.Ordinal) + 1;
                 Tuple<string, string> repaired = repairForToken(lineText, col, dataKw, "observe");
-                string sentence = repairSentence(d.cmg, repaired.Item1, repaired.Item2);
+                string sentence = repairSentence(d.Line, repaired.Item1, repaired.Item2);
                 return new Diagnostic(
-                    d.cmc, d.cmd, d.cme, d.cmf, d.cmg, d.cmh, d.cmi, d.cmj, d.cmk,
+                    d.Code, d.SpecCode, d.Severity, d.Path, d.Line, d.Column, d.EndLine, d.EndColumn, d.Message,
                     string.Format("DS2 에는 '{0}' 선언이 없다. 물리 입력은 'observe 이름 {{ input bool at \"%IX0.0.0\" == true; contact no; sensing normal 20ms; }}' 로 선언한다. {1}", dataKw, sentence)
                 );
-            } else if (string.Equals(d.cmc, "DS2-E001", StringComparison.Ordinal) && Regex.IsMatch(msg, "Expected identifier, got '\\d+")) {
+            } else if (string.Equals(d.Code, "DS2-E001", StringComparison.Ordinal) && Regex.IsMatch(msg, "Expected identifier, got '\\d+")) {
                 return new Diagnostic(
-                    d.cmc, d.cmd, d.cme, d.cmf, d.cmg, d.cmh, d.cmi, d.cmj, d.cmk,
+                    d.Code, d.SpecCode, d.Severity, d.Path, d.Line, d.Column, d.EndLine, d.EndColumn, d.Message,
                     "Identifiers in DS2 cannot start with a digit (e.g. 'project 20층설비' is invalid). Start every project/system/flow/work/variable/api/product name with a letter or Korean character (e.g. 'project 설비20층' or 'project Line20F')."
                 );
             } else return evdaza(d, lineText, declaredObserves, declaredVariables, msg, null);
@@ -243,16 +243,16 @@ namespace Melronor.Core
         /// matches, d is returned unchanged.
         /// </summary>
         internal static Diagnostic dsf(Diagnostic d, string lineText, FSharpSet<string> declaredObserves, FSharpSet<string> declaredVariables, string msg, Unit unitVar) {
-            if (string.Equals(d.cmc, "DS2-E001", StringComparison.Ordinal)
+            if (string.Equals(d.Code, "DS2-E001", StringComparison.Ordinal)
                 && (msg.Contains("requires an explicit '= <ValueLit>'", StringComparison.Ordinal)
                     || (Regex.IsMatch(lineText, "^\\s*variable\\b") && Regex.IsMatch(msg, "Expected '=', got '(?:\\{|;)'")))) {
                 return new Diagnostic(
-                    d.cmc, d.cmd, d.cme, d.cmf, d.cmg, d.cmh, d.cmi, d.cmj, d.cmk,
+                    d.Code, d.SpecCode, d.Severity, d.Path, d.Line, d.Column, d.EndLine, d.EndColumn, d.Message,
                     "Every 'variable' declaration requires an explicit '= <ValueLit>' literal initializer (e.g. 'variable int32 Floor = 1 { min 1; max 20; };'). Only unmeasured 'product' fields omit '= <ValueLit>' (e.g. 'product Part { bool ok; }')."
                 );
-            } else if ((string.Equals(d.cmc, "DS2-E001", StringComparison.Ordinal) || string.Equals(d.cmc, "DS2-E020", StringComparison.Ordinal)) && Regex.IsMatch(lineText, "\\b(?:variable|product|input|output)\\b") && Regex.IsMatch(msg + " " + lineText, "\\b(?:int|float|double|float64|int64)\\b")) {
+            } else if ((string.Equals(d.Code, "DS2-E001", StringComparison.Ordinal) || string.Equals(d.Code, "DS2-E020", StringComparison.Ordinal)) && Regex.IsMatch(lineText, "\\b(?:variable|product|input|output)\\b") && Regex.IsMatch(msg + " " + lineText, "\\b(?:int|float|double|float64|int64)\\b")) {
                 return new Diagnostic(
-                    d.cmc, d.cmd, d.cme, d.cmf, d.cmg, d.cmh, d.cmi, d.cmj, d.cmk,
+                    d.Code, d.SpecCode, d.Severity, d.Path, d.Line, d.Column, d.EndLine, d.EndColumn, d.Message,
                     "DS2 supports ONLY the 4 canonical scalar types: 'bool', 'int32', 'float32', and 'string' ('int', 'float', 'double', 'float64', 'int64' are prohibited)."
                 );
             } else return dse(d, lineText, declaredObserves, declaredVariables, msg, null);

@@ -30,24 +30,24 @@ namespace Melronor.Core
             string args;
             // An empty `cjv` yields no brackets at all rather than "[]". Two entries give "[x, y]"
             // after mapping through `btq.ekm`.
-            if (ListModule.IsEmpty(w.cjv))
+            if (ListModule.IsEmpty(w.Dimensions))
             {
                 args = "";
             }
             else
-                args = "[" + String.Join(", ", ListModule.Map<DimensionDecl, string>(btq.ekm, w.cjv)) + "]";
+                args = "[" + String.Join(", ", ListModule.Map<DimensionDecl, string>(btq.ekm, w.Dimensions)) + "]";
             var args2 = args;
             string flag;
             // The suffix carries its own leading space so it can be concatenated directly after
             // the name and arguments.
-            if (w.cjw)
+            if (w.InitialFinished)
             {
                 flag = " finished";
             }
             else
                 flag = "";
             var doneSuffix = flag;
-            var machineName = dsm(sdf, w.cjt);
+            var machineName = dsm(sdf, w.Name);
             // Body lines are collected first so the header can choose between the one-line and the
             // block form. They are written in this fixed order: guards, interlocks, duration,
             // action, sensing, raw statements, token assignments, the `cki`/`ckg` lines,
@@ -55,7 +55,7 @@ namespace Melronor.Core
             List<string> lines = new List<string>();
             {
                 FSharpOption<string> missingHeaderSourceLit;
-                missingHeaderSourceLit = w.ckb;
+                missingHeaderSourceLit = w.WhenExpr;
                 // Each of the three guards is optional and is written only when its source text is
                 // present. The guard text passes through `dsx` together with the work step.
                 if (missingHeaderSourceLit != null)
@@ -69,7 +69,7 @@ namespace Melronor.Core
 
             {
                 FSharpOption<string> skipSourceLit;
-                skipSourceLit = w.ckc;
+                skipSourceLit = w.SkipWhenExpr;
                 if (skipSourceLit != null)
                 {
                     string src;
@@ -81,7 +81,7 @@ namespace Melronor.Core
 
             {
                 FSharpOption<string> whileSourceLit;
-                whileSourceLit = w.ckd;
+                whileSourceLit = w.WhileExpr;
                 if (whileSourceLit != null)
                 {
                     string src;
@@ -91,9 +91,9 @@ namespace Melronor.Core
 
             }
 
-            foreach (var il in w.cke)
+            foreach (var il in w.Interlocks)
             {
-                FSharpOption<string> argsOpt = il.cjf;
+                FSharpOption<string> argsOpt = il.ReasonOpt;
                 string ilArgs;
                 // Interlock arguments are optional. When present they are encoded as a string
                 // literal and preceded by a space, giving "interlock X \"args\";".
@@ -103,18 +103,18 @@ namespace Melronor.Core
                 }
                 else
                     ilArgs = " " + encodeDs2StringLiteral(argsOpt.Value);
-                lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("%s    interlock %s%s;")), indent, dsx(sdf, w, il.cje), ilArgs));
+                lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("%s    interlock %s%s;")), indent, dsx(sdf, w, il.Expr), ilArgs));
             }
 
             // The line is gated on `cjx` being positive, but the text printed is `cjy`. A zero or
             // negative `cjx` suppresses the line whatever `cjy` holds.
-            if (w.cjx > 0)
+            if (w.DurationMs > 0)
             {
-                lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s    duration %s;")), indent, w.cjy));
+                lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s    duration %s;")), indent, w.DurationRaw));
             }
 
             {
-                var pat = w.cjz;
+                var pat = w.Action;
                 if (pat is ActionPolicy.ActionPulse pulse)
                 {
                     int durMs = pulse._durationMs;
@@ -143,7 +143,7 @@ namespace Melronor.Core
             }
 
             {
-                var pat_1 = w.cka;
+                var pat_1 = w.Sensing;
                 // Unmatched sensing cases fall through silently and write no line. A normal
                 // sensing without a duration also writes nothing.
                 if (pat_1 is SensingPolicy.SensingNormal sensingNormal)
@@ -180,40 +180,40 @@ namespace Melronor.Core
 
             // `ckh` entries are appended verbatim after the indent with no ";" added, so each
             // entry must already carry its own terminator.
-            foreach (var s in w.ckh)
+            foreach (var s in w.IoSpecs)
             {
                 lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s    %s")), indent, s));
             }
 
             // Each assignment's `chw` is passed through `dsm` before printing, while `chx` is
             // printed as given.
-            var tokenAssignments = w.ckf;
+            var tokenAssignments = w.TokenOps;
             foreach (var x in tokenAssignments)
             {
-                lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("%s    token.%s = %s;")), indent, dsm(sdf, x.chw), x.chx));
+                lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("%s    token.%s = %s;")), indent, dsm(sdf, x.Field), x.ExprText));
             }
 
             // When `cki` has entries they are written and `ckg` is ignored entirely, so `ckg`
             // reaches the output only when `cki` is empty.
-            if (!ListModule.IsEmpty(w.cki))
+            if (!ListModule.IsEmpty(w.CallSpecs))
             {
-                FSharpList<string> lst1 = w.cki;
+                FSharpList<string> lst1 = w.CallSpecs;
                 foreach (var x1 in lst1)
                 {
                     // As with `ckh`, these lines get no ";" appended.
                     lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s    %s")), indent, x1));
                 }
             }
-            else if (!ListModule.IsEmpty(w.ckg))
+            else if (!ListModule.IsEmpty(w.Calls))
             {
                 // Each `ckg` entry goes through `formatSystemScopedRef` for this system with an
                 // empty set. The results are chained with " > " into one statement, for example "a
                 // > b > c;".
-                lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s    %s;")), indent, String.Join(" > ", ListModule.Map<string, string>(FSharpFunc<SystemDecl, FSharpSet<string>>.InvokeFast<FSharpFunc<string, string>>(formatSystemScopedRef, sys, SetModule.Empty<string>()), w.ckg))));
+                lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s    %s;")), indent, String.Join(" > ", ListModule.Map<string, string>(FSharpFunc<SystemDecl, FSharpSet<string>>.InvokeFast<FSharpFunc<string, string>>(formatSystemScopedRef, sys, SetModule.Empty<string>()), w.Calls))));
             }
 
             {
-                FSharpOption<string> capabilityOpt = w.ckk;
+                FSharpOption<string> capabilityOpt = w.RequiredCapability;
                 // The capability value is written as given, with no quoting or encoding.
                 if (capabilityOpt != null)
                 {
@@ -221,9 +221,9 @@ namespace Melronor.Core
                 }
             }
 
-            if (!ListModule.IsEmpty(w.ckl))
+            if (!ListModule.IsEmpty(w.CandidatePool))
             {
-                FSharpList<string> xs1 = w.ckl;
+                FSharpList<string> xs1 = w.CandidatePool;
                 // Pool entries use the same `formatSystemScopedRef` mapping as `ckg`, but are
                 // joined with ", " inside brackets. An empty pool writes no line at all.
                 lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s    CandidatePool = [%s];")), indent, String.Join(", ", ListModule.Map<string, string>(FSharpFunc<SystemDecl, FSharpSet<string>>.InvokeFast<FSharpFunc<string, string>>(formatSystemScopedRef, sys, SetModule.Empty<string>()), xs1))));

@@ -56,9 +56,9 @@ public static partial class CoreEngine
     /// </summary>
     internal static string dte(SystemDecl s, string r)
     {
-        if (s.cli.TailOrNull is not null)
+        if (s.Dimensions.TailOrNull is not null)
         {
-            bool condition_0 = r.StartsWith($@"{s.clg}[");
+            bool condition_0 = r.StartsWith($@"{s.Name}[");
             if (condition_0 is true)
             {
                 int idx = r.IndexOf("].");
@@ -152,10 +152,10 @@ public static partial class CoreEngine
         string migrated = sdfToDs2Text(parseDs2ToSdf(rawMigrated));
         // Only the exact value "ds2/v2" counts as version 2. Anything else is reported as version
         // 1.
-        bool isV2 = string.Equals(doc.clz, "ds2/v2");
+        bool isV2 = string.Equals(doc.LanguageVersion, "ds2/v2");
         string pragma = isV2 ? "ds2 v2;" : "ds2 v1;";
         string spec = isV2 ? "DS2-SPEC-V2.0" : "DS2-SPEC-V1.1";
-        var report = new MigrationReport("MELRONOR-MIGRATE-1", pragma, pragma, spec, spec, doc.cma.clt, doc.cma.cls, FSharpList<MigrationRuleHit>.Empty, rawMigrated, string.Equals(rawMigrated, migrated) ? true : false, doc.cmb.Length, "UID_PRESERVED_100PCT");
+        var report = new MigrationReport("MELRONOR-MIGRATE-1", pragma, pragma, spec, spec, doc.Project.Name, doc.Project.Uid, FSharpList<MigrationRuleHit>.Empty, rawMigrated, string.Equals(rawMigrated, migrated) ? true : false, doc.Minted4IdRegistry.Length, "UID_PRESERVED_100PCT");
         return Tuple.Create<MigrationReport, SdfDocument>(report, doc);
     }
 
@@ -205,15 +205,15 @@ public static partial class CoreEngine
     /// </summary>
     internal static Tuple<int, int, int, int, int, int, int> dti(SdfDocument doc)
     {
-        FSharpList<ProductDecl> products_0 = doc.cma.clv;
-        int partCount = ((Func<bool>)(() => { bool condition_0 = products_0.TailOrNull is null; if (condition_0 is true) { return true; } else { return checked(((Func<int>)(() => { FSharpList<ProductDecl> ps = products_0; int acc = 0; while (ps.TailOrNull is not null) { ProductDecl p_0 = ps.HeadOrDefault; acc = checked(acc + p_0.cib.Length); ps = ps.TailOrNull; } return acc; }))()) == 0; } }))() is true ? 0 : ((Func<int>)(() => { FSharpList<ProductDecl> ps = products_0; int acc = 0; while (ps.TailOrNull is not null) { ProductDecl p_0 = ps.HeadOrDefault; acc = checked(acc + p_0.cib.Length); ps = ps.TailOrNull; } return acc; }))();
-        FSharpList<SystemDecl> systems_0 = doc.cma.clw;
-        int caseCount = ((Func<bool>)(() => { bool condition_0 = systems_0.TailOrNull is null; if (condition_0 is true) { return true; } else { return checked(((Func<int>)(() => { FSharpList<SystemDecl> ss = systems_0; int acc = 0; while (ss.TailOrNull is not null) { SystemDecl s_0 = ss.HeadOrDefault; acc = checked(acc + s_0.clj.Length); ss = ss.TailOrNull; } return acc; }))()) == 0; } }))() is true ? 0 : ((Func<int>)(() => { FSharpList<SystemDecl> ss = systems_0; int acc = 0; while (ss.TailOrNull is not null) { SystemDecl s_0 = ss.HeadOrDefault; acc = checked(acc + s_0.clj.Length); ss = ss.TailOrNull; } return acc; }))();
-        FSharpList<SystemDecl> systems_1 = doc.cma.clw;
-        int eventCount = ((Func<bool>)(() => { bool condition_0 = systems_1.TailOrNull is null; if (condition_0 is true) { return true; } else { return checked(((Func<int>)(() => { FSharpList<SystemDecl> ss = systems_1; int acc = 0; while (ss.TailOrNull is not null) { SystemDecl s_0 = ss.HeadOrDefault; acc = checked(acc + s_0.clk.Length); ss = ss.TailOrNull; } return acc; }))()) == 0; } }))() is true ? 0 : ((Func<int>)(() => { FSharpList<SystemDecl> ss = systems_1; int acc = 0; while (ss.TailOrNull is not null) { SystemDecl s_0 = ss.HeadOrDefault; acc = checked(acc + s_0.clk.Length); ss = ss.TailOrNull; } return acc; }))();
-        FSharpList<SystemDecl> systems_2 = doc.cma.clw;
-        int actionCount = ((Func<bool>)(() => { bool condition_0 = systems_2.TailOrNull is null; if (condition_0 is true) { return true; } else { return checked(((Func<int>)(() => { FSharpList<SystemDecl> ss = systems_2; int acc = 0; while (ss.TailOrNull is not null) { SystemDecl s_0 = ss.HeadOrDefault; acc = checked(acc + s_0.cll.Length); ss = ss.TailOrNull; } return acc; }))()) == 0; } }))() is true ? 0 : ((Func<int>)(() => { FSharpList<SystemDecl> ss = systems_2; int acc = 0; while (ss.TailOrNull is not null) { SystemDecl s_0 = ss.HeadOrDefault; acc = checked(acc + s_0.cll.Length); ss = ss.TailOrNull; } return acc; }))();
-        return Tuple.Create<int, int, int, int, int, int, int>(doc.cma.clv.Length, partCount, doc.cma.clw.Length, caseCount, eventCount, actionCount, doc.cmb.Length);
+        FSharpList<ProductDecl> products_0 = doc.Project.Products;
+        int partCount = ((Func<bool>)(() => { bool condition_0 = products_0.TailOrNull is null; if (condition_0 is true) { return true; } else { return checked(((Func<int>)(() => { FSharpList<ProductDecl> ps = products_0; int acc = 0; while (ps.TailOrNull is not null) { ProductDecl p_0 = ps.HeadOrDefault; acc = checked(acc + p_0.Fields.Length); ps = ps.TailOrNull; } return acc; }))()) == 0; } }))() is true ? 0 : ((Func<int>)(() => { FSharpList<ProductDecl> ps = products_0; int acc = 0; while (ps.TailOrNull is not null) { ProductDecl p_0 = ps.HeadOrDefault; acc = checked(acc + p_0.Fields.Length); ps = ps.TailOrNull; } return acc; }))();
+        FSharpList<SystemDecl> systems_0 = doc.Project.Systems;
+        int caseCount = ((Func<bool>)(() => { bool condition_0 = systems_0.TailOrNull is null; if (condition_0 is true) { return true; } else { return checked(((Func<int>)(() => { FSharpList<SystemDecl> ss = systems_0; int acc = 0; while (ss.TailOrNull is not null) { SystemDecl s_0 = ss.HeadOrDefault; acc = checked(acc + s_0.Variables.Length); ss = ss.TailOrNull; } return acc; }))()) == 0; } }))() is true ? 0 : ((Func<int>)(() => { FSharpList<SystemDecl> ss = systems_0; int acc = 0; while (ss.TailOrNull is not null) { SystemDecl s_0 = ss.HeadOrDefault; acc = checked(acc + s_0.Variables.Length); ss = ss.TailOrNull; } return acc; }))();
+        FSharpList<SystemDecl> systems_1 = doc.Project.Systems;
+        int eventCount = ((Func<bool>)(() => { bool condition_0 = systems_1.TailOrNull is null; if (condition_0 is true) { return true; } else { return checked(((Func<int>)(() => { FSharpList<SystemDecl> ss = systems_1; int acc = 0; while (ss.TailOrNull is not null) { SystemDecl s_0 = ss.HeadOrDefault; acc = checked(acc + s_0.Observes.Length); ss = ss.TailOrNull; } return acc; }))()) == 0; } }))() is true ? 0 : ((Func<int>)(() => { FSharpList<SystemDecl> ss = systems_1; int acc = 0; while (ss.TailOrNull is not null) { SystemDecl s_0 = ss.HeadOrDefault; acc = checked(acc + s_0.Observes.Length); ss = ss.TailOrNull; } return acc; }))();
+        FSharpList<SystemDecl> systems_2 = doc.Project.Systems;
+        int actionCount = ((Func<bool>)(() => { bool condition_0 = systems_2.TailOrNull is null; if (condition_0 is true) { return true; } else { return checked(((Func<int>)(() => { FSharpList<SystemDecl> ss = systems_2; int acc = 0; while (ss.TailOrNull is not null) { SystemDecl s_0 = ss.HeadOrDefault; acc = checked(acc + s_0.Apis.Length); ss = ss.TailOrNull; } return acc; }))()) == 0; } }))() is true ? 0 : ((Func<int>)(() => { FSharpList<SystemDecl> ss = systems_2; int acc = 0; while (ss.TailOrNull is not null) { SystemDecl s_0 = ss.HeadOrDefault; acc = checked(acc + s_0.Apis.Length); ss = ss.TailOrNull; } return acc; }))();
+        return Tuple.Create<int, int, int, int, int, int, int>(doc.Project.Products.Length, partCount, doc.Project.Systems.Length, caseCount, eventCount, actionCount, doc.Minted4IdRegistry.Length);
     }
 
     /// <summary>
@@ -249,7 +249,7 @@ public static partial class CoreEngine
                         FSharpResult<ScalarType, Problem> result_0 = resolveLegacy.Invoke(reference);
                         if (!result_0.IsError)
                         {
-                            FSharpList<Segment> segments = reference.etb;
+                            FSharpList<Segment> segments = reference.Segments;
                             // A single-segment reference is considered only when that segment has
                             // no index list. It must name exactly one variable of the current
                             // system, and then it is prefixed with a "variable" segment. No match,
@@ -260,17 +260,17 @@ public static partial class CoreEngine
                                 if (rest.TailOrNull is null)
                                 {
                                     Segment seg = segments.HeadOrDefault;
-                                    if (seg.esz.TailOrNull is not null)
+                                    if (seg.Indices.TailOrNull is not null)
                                     {
                                         return expr;
                                     }
                                     if (currentSysOpt is not null)
                                     {
                                         SystemDecl ownerSys = currentSysOpt.Value;
-                                        FSharpList<VariableDecl> scopedVariables = ListModule.Filter<VariableDecl>(new bzl(seg), ownerSys.clj);
+                                        FSharpList<VariableDecl> scopedVariables = ListModule.Filter<VariableDecl>(new bzl(seg), ownerSys.Variables);
                                         if (dtm<VariableDecl>(scopedVariables) is not null)
                                         {
-                                            return Expr.NewRef(new Reference(FSharpList<Segment>.Cons(new Segment("variable", "variable", FSharpList<string>.Empty, seg.eta), FSharpList<Segment>.Cons(seg, FSharpList<Segment>.Empty)), reference.etc));
+                                            return Expr.NewRef(new Reference(FSharpList<Segment>.Cons(new Segment("variable", "variable", FSharpList<string>.Empty, seg.Token), FSharpList<Segment>.Cons(seg, FSharpList<Segment>.Empty)), reference.Token));
                                         }
                                     }
                                     return expr;
@@ -283,7 +283,7 @@ public static partial class CoreEngine
                                 }
 
                                 Segment stateSeg = rest.HeadOrDefault;
-                                if (stateSeg.esz.TailOrNull is not null)
+                                if (stateSeg.Indices.TailOrNull is not null)
                                 {
                                     return expr;
                                 }
@@ -292,12 +292,12 @@ public static partial class CoreEngine
                                 // For two segments, the first must name exactly one system in the
                                 // whole document, and the second must name exactly one of that
                                 // system's variables.
-                                FSharpList<SystemDecl> scopedNestedSystems = ListModule.Filter<SystemDecl>(new bzm(nestedSource), context.contents.dwh.clw);
+                                FSharpList<SystemDecl> scopedNestedSystems = ListModule.Filter<SystemDecl>(new bzm(nestedSource), context.contents.DeclaredProject.Systems);
                                 FSharpOption<SystemDecl> nestedSysOpt = dtm<SystemDecl>(scopedNestedSystems);
                                 if (nestedSysOpt is not null)
                                 {
                                     SystemDecl nestedSys = nestedSysOpt.Value;
-                                    FSharpList<VariableDecl> scopedNestedVariables = ListModule.Filter<VariableDecl>(new bzn(stateSeg), nestedSys.clj);
+                                    FSharpList<VariableDecl> scopedNestedVariables = ListModule.Filter<VariableDecl>(new bzn(stateSeg), nestedSys.Variables);
                                     if (dtm<VariableDecl>(scopedNestedVariables) is not null)
                                     {
                                         // When the named system is the current system and the
@@ -305,14 +305,14 @@ public static partial class CoreEngine
                                         // dropped and the reference becomes local. Otherwise the
                                         // system segment is kept and "variable" is inserted
                                         // between the two segments.
-                                        bool condition_5 = nestedSource.esz.TailOrNull is null;
+                                        bool condition_5 = nestedSource.Indices.TailOrNull is null;
                                         if (condition_5 is true)
                                         {
                                             bool condition_6;
                                             if (currentSysOpt is not null)
                                             {
                                                 SystemDecl sys = currentSysOpt.Value;
-                                                condition_6 = string.Equals(sys.clg, nestedSys.clg);
+                                                condition_6 = string.Equals(sys.Name, nestedSys.Name);
                                             }
                                             else
                                             {
@@ -321,10 +321,10 @@ public static partial class CoreEngine
 
                                             if (condition_6 is true)
                                             {
-                                                return Expr.NewRef(new Reference(FSharpList<Segment>.Cons(new Segment("variable", "variable", FSharpList<string>.Empty, stateSeg.eta), FSharpList<Segment>.Cons(stateSeg, FSharpList<Segment>.Empty)), reference.etc));
+                                                return Expr.NewRef(new Reference(FSharpList<Segment>.Cons(new Segment("variable", "variable", FSharpList<string>.Empty, stateSeg.Token), FSharpList<Segment>.Cons(stateSeg, FSharpList<Segment>.Empty)), reference.Token));
                                             }
                                         }
-                                        return Expr.NewRef(new Reference(FSharpList<Segment>.Cons(nestedSource, FSharpList<Segment>.Cons(new Segment("variable", "variable", FSharpList<string>.Empty, stateSeg.eta), FSharpList<Segment>.Cons(stateSeg, FSharpList<Segment>.Empty))), reference.etc));
+                                        return Expr.NewRef(new Reference(FSharpList<Segment>.Cons(nestedSource, FSharpList<Segment>.Cons(new Segment("variable", "variable", FSharpList<string>.Empty, stateSeg.Token), FSharpList<Segment>.Cons(stateSeg, FSharpList<Segment>.Empty))), reference.Token));
                                     }
                                 }
                                 return expr;
@@ -426,21 +426,21 @@ public static partial class CoreEngine
             WorkDecl w = ws.HeadOrDefault;
             // The explicit qualified name wins when present; otherwise the name is formed as scope
             // dot name.
-            string _qnw = string.IsNullOrEmpty(w.ckm.chn) ? $@"{scopeQn}.{w.cjt}" : w.ckm.chn;
-            string workUid = ensureValidUid128("work", _qnw, w.cjs);
+            string _qnw = string.IsNullOrEmpty(w.MintedIds.QualifiedName) ? $@"{scopeQn}.{w.Name}" : w.MintedIds.QualifiedName;
+            string workUid = ensureValidUid128("work", _qnw, w.Uid);
             // The fingerprint covers duration, the fin flag, calls and io, so a change to any of
             // these changes the arbitration UID. It uses the scope name, not the work's own name.
-            string workFingerprint = $@"work:{scopeQn}|dur={w.cjx}|fin={(w.cjw ? "true" : "false")}|calls={string.Join(",", w.ckg)}|io={string.Join("|", w.ckh)}";
+            string workFingerprint = $@"work:{scopeQn}|dur={w.DurationMs}|fin={(w.InitialFinished ? "true" : "false")}|calls={string.Join(",", w.Calls)}|io={string.Join("|", w.IoSpecs)}";
             items.Add(new ElementUidEntry("work", _qnw, workUid, computeUid("arbitration", workFingerprint)));
-            FSharpList<CallBindingDecl> calls_0_3 = w.ckj;
+            FSharpList<CallBindingDecl> calls_0_3 = w.CallBindings;
             while (calls_0_3.TailOrNull is not null)
             {
                 CallBindingDecl c = calls_0_3.HeadOrDefault;
-                string _qn = $@"{_qnw}.{c.cjh}";
+                string _qn = $@"{_qnw}.{c.TargetRef}";
                 // A call's UID is keyed by its index within the work, not by its target.
                 // Retargeting a call keeps the UID, while reordering calls changes it.
-                string callUid = computeUid("call", $@"{_qnw}#{c.cjg}");
-                string callFingerprint = $@"call:{_qnw}|idx={c.cjg}|target={c.cjh}";
+                string callUid = computeUid("call", $@"{_qnw}#{c.CallIndex}");
+                string callFingerprint = $@"call:{_qnw}|idx={c.CallIndex}|target={c.TargetRef}";
                 items.Add(new ElementUidEntry("call", _qn, callUid, computeUid("arbitration", callFingerprint)));
                 calls_0_3 = calls_0_3.TailOrNull;
             }

@@ -68,8 +68,8 @@ public static partial class CoreEngine
             matchLoopKindAuxBinding = matchLoopKindAux.HeadOrDefault;
             i = matchLoopKindAuxBinding.Item1;
             el = matchLoopKindAuxBinding.Item2;
-            cpj = el.cpj;
-            cpk = el.cpk;
+            cpj = el.Kind;
+            cpk = el.QualifiedName;
             domainCtxKey = new global::System.Tuple<string, string>(cpj, cpk);
             FSharpList<int> tmp_4 = null;
             if (oldByDomainCtx.TryGetValue(domainCtxKey, out tmp_4))
@@ -102,7 +102,7 @@ public static partial class CoreEngine
             matchLoopKindAuxBinding = matchLoopKindAux.HeadOrDefault;
             j = matchLoopKindAuxBinding.Item1;
             el = matchLoopKindAuxBinding.Item2;
-            domainCtxKey = new global::System.Tuple<string, string>(el.cpj, el.cpk);
+            domainCtxKey = new global::System.Tuple<string, string>(el.Kind, el.QualifiedName);
             items = null;
             // An incoming entry whose key has no new element stays unmatched here and is left to
             // the looser passes below.
@@ -135,11 +135,11 @@ public static partial class CoreEngine
                             flag = matchedNewIndices.Add(j) != false;
                             flag = matchedOldIndices.Add(oldIdx) != false;
                             element = newElements[oldIdx];
-                            tmp_3 = new global::System.Tuple<string, string>(element.cpj, element.cpk);
+                            tmp_3 = new global::System.Tuple<string, string>(element.Kind, element.QualifiedName);
                             // The rename map is keyed by the new element's (cpj, cpk) and gives
                             // back the incoming UID, so the sidecar UID stays with the renamed or
                             // re-parsed element.
-                            uidRenameMap[tmp_3] = el.cpl;
+                            uidRenameMap[tmp_3] = el.Uid;
                         }
                     }
                 }
@@ -186,7 +186,7 @@ public static partial class CoreEngine
                                     ElementUidEntry matchEntry = candidates.HeadOrDefault.Item2;
                                     bool flag = matchedNewIndices.Add(oldIdx) != false;
                                     flag = matchedOldIndices.Add(matchIdx) != false;
-                                    uidRenameMap[new System.Tuple<string, string>(matchEntry.cpj, matchEntry.cpk)] = el.cpl;
+                                    uidRenameMap[new System.Tuple<string, string>(matchEntry.Kind, matchEntry.QualifiedName)] = el.Uid;
                                     // A binding found by a looser key counts as a rebound, so the
                                     // result will be META_HASH_DRIFT_REBOUND and not
                                     // UID_PRESERVED_100PCT even if the hash matched.
@@ -234,7 +234,7 @@ public static partial class CoreEngine
                                     ElementUidEntry matchEntry = candidates.HeadOrDefault.Item2;
                                     bool flag = matchedNewIndices.Add(oldIdx) != false;
                                     flag = matchedOldIndices.Add(matchIdx) != false;
-                                    uidRenameMap[new System.Tuple<string, string>(matchEntry.cpj, matchEntry.cpk)] = el.cpl;
+                                    uidRenameMap[new System.Tuple<string, string>(matchEntry.Kind, matchEntry.QualifiedName)] = el.Uid;
                                     // Like the second pass, a binding made here marks the result
                                     // as a rebound.
                                     orphanedUidsList = true;
@@ -251,15 +251,15 @@ public static partial class CoreEngine
         // once each and in sorted order, so the diagnostic text is the same from run to run.
         FSharpList<string> orphanedUids = ListModule.Sort<string>(ListModule.Distinct<string>(ListModule.Choose<global::System.Tuple<int, global::Melronor.Core.ElementUidEntry>, string>(new global::Melronor.Core.CoreEngine.cbz(matchedNewIndices), ListModule.Indexed<global::Melronor.Core.ElementUidEntry>(incomingElements))));
         var refUidMap = new Dictionary<string, string>(StringComparer.Ordinal);
-        ProjectDecl projOld = sdf.cma;
+        ProjectDecl projOld = sdf.Project;
         string pjaId;
         // The project UID is rebound through the same rename map under the kind "project".
-        pjaId = global::Melronor.Core.CoreEngine.dts(uidRenameMap, "project", projOld.clt, projOld.cls);
+        pjaId = global::Melronor.Core.CoreEngine.dts(uidRenameMap, "project", projOld.Name, projOld.Uid);
         // cci fills refUidMap while it rebuilds the systems, and ccj then reads it for the
         // bundles, so the systems must be mapped first.
-        var newSystems = ListModule.Map(new global::Melronor.Core.CoreEngine.cci(uidRenameMap, refUidMap, projOld), projOld.clw);
-        var newBundles = ListModule.Map(new global::Melronor.Core.CoreEngine.ccj(refUidMap), sdf.cmb);
-        SdfDocument sdfNew = new global::Melronor.Core.SdfDocument(sdf.clx, sdf.cly, sdf.clz, new global::Melronor.Core.ProjectDecl(pjaId, projOld.clt, projOld.clu, projOld.clv, newSystems), newBundles);
+        var newSystems = ListModule.Map(new global::Melronor.Core.CoreEngine.cci(uidRenameMap, refUidMap, projOld), projOld.Systems);
+        var newBundles = ListModule.Map(new global::Melronor.Core.CoreEngine.ccj(refUidMap), sdf.Minted4IdRegistry);
+        SdfDocument sdfNew = new global::Melronor.Core.SdfDocument(sdf.Schema, sdf.SchemaVersion, sdf.LanguageVersion, new global::Melronor.Core.ProjectDecl(pjaId, projOld.Name, projOld.ActiveSystems, projOld.Products, newSystems), newBundles);
         var sdfNewOut = sdfContextTable;
         SdfSourceContext val = null;
         // The source context saved for the old document is copied onto the new one. The new record
@@ -379,7 +379,7 @@ public static partial class CoreEngine
                 {
                     return newU2;
                 }
-                else if (!string.Equals(sdf.clz, "ds2/v2"))
+                else if (!string.Equals(sdf.LanguageVersion, "ds2/v2"))
                 {
                     string newU3;
                     if (varObsApiProdMap.TryGetValue("var:" + raw, out newU3) != false)
@@ -424,7 +424,7 @@ public static partial class CoreEngine
                     var item = endpoint2.item;
                     FSharpFunc<EndpointRole, FSharpFunc<string, string>> arg;
                     arg = PrintfModule.PrintFormatToStringThen<FSharpFunc<EndpointRole, FSharpFunc<string, string>>>(new Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<EndpointRole, FSharpFunc<string, string>>, Microsoft.FSharp.Core.Unit, string, string, Tuple<EndpointRole, string>>("%A:%s"));
-                    return FSharpFunc<EndpointRole, string>.InvokeFast(new global::Melronor.Core.CoreEngine.cdw(arg), item.cko, global::Melronor.Core.CoreEngine.dty(refUidMap, item.ckn));
+                    return FSharpFunc<EndpointRole, string>.InvokeFast(new global::Melronor.Core.CoreEngine.cdw(arg), item.Role, global::Melronor.Core.CoreEngine.dty(refUidMap, item.Ref));
                 }
             default:
                 // Any endpoint that is neither a group nor a single endpoint is written as the
@@ -446,9 +446,9 @@ public static partial class CoreEngine
         while (tmp_1TailLoopKind != null)
         {
             var wTailLoopKind = tmp_1.HeadOrDefault;
-            var tmp_3 = tmp_2.Append(wTailLoopKind.cjs).Append(":").Append(string.Join(",", ListModule.Map(global::Melronor.Core.CoreEngine.cdr.emh, wTailLoopKind.cjv))).Append(":").Append(wTailLoopKind.cjw).Append(":").Append(wTailLoopKind.cjx).Append(":");
+            var tmp_3 = tmp_2.Append(wTailLoopKind.Uid).Append(":").Append(string.Join(",", ListModule.Map(global::Melronor.Core.CoreEngine.cdr.emh, wTailLoopKind.Dimensions))).Append(":").Append(wTailLoopKind.InitialFinished).Append(":").Append(wTailLoopKind.DurationMs).Append(":");
             ActionPolicy actionPolicy;
-            actionPolicy = wTailLoopKind.cjz;
+            actionPolicy = wTailLoopKind.Action;
             string policyName;
             if (actionPolicy is ActionPolicy.ActionPulse)
             {
@@ -464,11 +464,11 @@ public static partial class CoreEngine
             }
             // The policy name and duration are written with no separator between them, e.g.
             // "pulse" and 50 become "pulse50".
-            tmp_2 = tmp_3.Append(policyName).Append(wTailLoopKind.cjz.DurationMs).Append(":").Append(wTailLoopKind.cka.PolicyName).Append(wTailLoopKind.cka.DurationMs).Append(":")
-                .Append(global::Melronor.Core.CoreEngine.dua(sdf, refUidMap, varObsApiProdMap, wTailLoopKind.ckb)).Append(":").Append(global::Melronor.Core.CoreEngine.dua(sdf, refUidMap, varObsApiProdMap, wTailLoopKind.ckc)).Append(":").Append(global::Melronor.Core.CoreEngine.dua(sdf, refUidMap, varObsApiProdMap, wTailLoopKind.ckd)).Append(":")
-                .Append(string.Join(",", ListModule.Map(new global::Melronor.Core.CoreEngine.cdu(sdf, refUidMap, varObsApiProdMap), wTailLoopKind.cke))).Append(":")
-                .Append(string.Join(",", wTailLoopKind.ckh)).Append(":")
-                .Append(string.Join(",", ListModule.Map(resolveWorkRef, wTailLoopKind.ckg))).Append(";");
+            tmp_2 = tmp_3.Append(policyName).Append(wTailLoopKind.Action.DurationMs).Append(":").Append(wTailLoopKind.Sensing.PolicyName).Append(wTailLoopKind.Sensing.DurationMs).Append(":")
+                .Append(global::Melronor.Core.CoreEngine.dua(sdf, refUidMap, varObsApiProdMap, wTailLoopKind.WhenExpr)).Append(":").Append(global::Melronor.Core.CoreEngine.dua(sdf, refUidMap, varObsApiProdMap, wTailLoopKind.SkipWhenExpr)).Append(":").Append(global::Melronor.Core.CoreEngine.dua(sdf, refUidMap, varObsApiProdMap, wTailLoopKind.WhileExpr)).Append(":")
+                .Append(string.Join(",", ListModule.Map(new global::Melronor.Core.CoreEngine.cdu(sdf, refUidMap, varObsApiProdMap), wTailLoopKind.Interlocks))).Append(":")
+                .Append(string.Join(",", wTailLoopKind.IoSpecs)).Append(":")
+                .Append(string.Join(",", ListModule.Map(resolveWorkRef, wTailLoopKind.Calls))).Append(";");
             tmp_1 = tmp_1.TailOrNull;
             tmp_1TailLoopKind = tmp_1.TailOrNull;
         }
@@ -479,7 +479,7 @@ public static partial class CoreEngine
         while (tmp_4TailLoopKind != null)
         {
             var lTailLoopKind = tmp_4.HeadOrDefault;
-            var tmp_6 = tmp_5.Append(global::Melronor.Core.CoreEngine.dub(refUidMap, lTailLoopKind.ckq)).Append(PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<CausalOp, string>>(new global::Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<CausalOp, string>, Microsoft.FSharp.Core.Unit, string, string, CausalOp>(" %A ")).Invoke(lTailLoopKind.ckp)).Append(global::Melronor.Core.CoreEngine.dub(refUidMap, lTailLoopKind.ckr))
+            var tmp_6 = tmp_5.Append(global::Melronor.Core.CoreEngine.dub(refUidMap, lTailLoopKind.Source)).Append(PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<CausalOp, string>>(new global::Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<CausalOp, string>, Microsoft.FSharp.Core.Unit, string, string, CausalOp>(" %A ")).Invoke(lTailLoopKind.Op)).Append(global::Melronor.Core.CoreEngine.dub(refUidMap, lTailLoopKind.Target))
                 .Append(";");
             tmp_5 = tmp_6;
             tmp_4 = tmp_4.TailOrNull;
@@ -492,8 +492,8 @@ public static partial class CoreEngine
         while (tmp_7TailLoopKind != null)
         {
             var mmTailLoopKind = tmp_7.HeadOrDefault;
-            var aTailLoopKind = global::Melronor.Core.CoreEngine.dty(refUidMap, mmTailLoopKind.cks);
-            var bTailLoopKind = global::Melronor.Core.CoreEngine.dty(refUidMap, mmTailLoopKind.ckt);
+            var aTailLoopKind = global::Melronor.Core.CoreEngine.dty(refUidMap, mmTailLoopKind.Left);
+            var bTailLoopKind = global::Melronor.Core.CoreEngine.dty(refUidMap, mmTailLoopKind.Right);
             string pAryTailLoopKind = null;
             string pBryTailLoopKind = null;
             // Each mutex pair is written in ordinal order, so "b" and "a" are written the same as
@@ -520,7 +520,7 @@ public static partial class CoreEngine
         while (tmp_11TailLoopKind != null)
         {
             var zmTailLoopKind = tmp_11.HeadOrDefault;
-            var tmp_13 = tmp_12.Append(zmTailLoopKind.ckv).Append(":").Append(string.Join(",", ListModule.Map(resolveWorkRef, zmTailLoopKind.ckw))).Append(";");
+            var tmp_13 = tmp_12.Append(zmTailLoopKind.Capacity).Append(":").Append(string.Join(",", ListModule.Map(resolveWorkRef, zmTailLoopKind.Members))).Append(";");
             tmp_12 = tmp_13;
             tmp_11 = tmp_11.TailOrNull;
             tmp_11TailLoopKind = tmp_11.TailOrNull;

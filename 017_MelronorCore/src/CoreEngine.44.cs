@@ -10,7 +10,7 @@ public static partial class CoreEngine
   public static Microsoft.FSharp.Collections.FSharpList<Diagnostic> validateSmtNamingProfile(SdfDocument sdf)
   {
     List<Diagnostic> diags = new List<Diagnostic>();
-    string projectCanon = sdf.cma.clt;
+    string projectCanon = sdf.Project.Name;
 
     // The project header and the product declarations are checked in separate name sets.
     // Product dimension names stay product-scoped; a field shared across products must
@@ -21,18 +21,18 @@ public static partial class CoreEngine
     // The key is the trimmed field name, ignoring case. The value holds the first exported
     // spelling, its DataType and the declaring product.
     Dictionary<string, Tuple<string, string, string>> productFieldCasingByName = new Dictionary<string, Tuple<string, string, string>>(StringComparer.OrdinalIgnoreCase);
-    for (var products = sdf.cma.clv; !products.IsEmpty; products = products.Tail)
+    for (var products = sdf.Project.Products; !products.IsEmpty; products = products.Tail)
     {
       ProductDecl p = products.Head;
       // This product-qualified name only scopes field diagnostics. Product names themselves are
       // checked against the project scope.
-      string productCanon = string.Concat(projectCanon, ".", p.cia);
-      dum(diags, "Product", projectCanon, productsSeen, p.cia, true);
+      string productCanon = string.Concat(projectCanon, ".", p.Name);
+      dum(diags, "Product", projectCanon, productsSeen, p.Name, true);
       HashSet<string> fieldsSeenInProduct = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-      for (var fields = p.cib; !fields.IsEmpty; fields = fields.Tail)
+      for (var fields = p.Fields; !fields.IsEmpty; fields = fields.Tail)
       {
         ProductField f = fields.Head;
-        string rawName = f.chy;
+        string rawName = f.Name;
         // The "exclude " prefix is matched ordinally and case-sensitively, and exactly its 8
         // characters are cut before trimming. So "exclude  Color " becomes "Color", while "Exclude
         // Color" keeps its prefix and is treated as a different field name.
@@ -43,7 +43,7 @@ public static partial class CoreEngine
         dum(diags, "ProductField", productCanon, fieldsSeenInProduct, productFieldCanon, true);
         // The DataType is read before the duplicate check and is compared even when the field name
         // was just reported as a duplicate.
-        string dataType = dun(f.chz);
+        string dataType = dun(f.TypeName);
         Tuple<string, string, string> existing = null;
         if (productFieldCasingByName.TryGetValue(productFieldCanon, out existing))
         {
@@ -56,9 +56,9 @@ public static partial class CoreEngine
             // The casing error needs two things: an ordinal spelling difference, and a product
             // other than the one that first recorded the field. A same-product duplicate was
             // already reported by the per-product set above, so it is not reported again here.
-            if (!string.Equals(priorExported, productFieldCanon) && !string.Equals(priorName, p.cia))
+            if (!string.Equals(priorExported, productFieldCanon) && !string.Equals(priorName, p.Name))
             {
-              diags.Add(new Diagnostic("SMT-E004", "SMT-IDENT-1", "error", string.Concat(productCanon, ".", productFieldCanon), 1, 1, 1, 1, string.Concat("Product field '", productFieldCanon, "' in product '", p.cia, "' differs only in casing from '", priorExported, "' in product '", priorName, "'"), "Use identical spelling and casing for shared Product fields across all products."));
+              diags.Add(new Diagnostic("SMT-E004", "SMT-IDENT-1", "error", string.Concat(productCanon, ".", productFieldCanon), 1, 1, 1, 1, string.Concat("Product field '", productFieldCanon, "' in product '", p.Name, "' differs only in casing from '", priorExported, "' in product '", priorName, "'"), "Use identical spelling and casing for shared Product fields across all products."));
             }
           }
           else
@@ -66,7 +66,7 @@ public static partial class CoreEngine
             string priorType = existing.Item2;
             string priorName = existing.Item3;
             string priorExported = existing.Item1;
-            diags.Add(new Diagnostic("SMT-E004", "SMT-IDENT-1", "error", string.Concat(productCanon, ".", productFieldCanon), 1, 1, 1, 1, string.Concat("Product field '", productFieldCanon, "' (matching '", priorExported, "') declares inconsistent DataType '", dataType, "' in product '", p.cia, "' vs '", priorType, "' in product '", priorName, "'"), "Unify the field's DataType across all Product declarations in the project."));
+            diags.Add(new Diagnostic("SMT-E004", "SMT-IDENT-1", "error", string.Concat(productCanon, ".", productFieldCanon), 1, 1, 1, 1, string.Concat("Product field '", productFieldCanon, "' (matching '", priorExported, "') declares inconsistent DataType '", dataType, "' in product '", p.Name, "' vs '", priorType, "' in product '", priorName, "'"), "Unify the field's DataType across all Product declarations in the project."));
           }
         }
         else
@@ -74,7 +74,7 @@ public static partial class CoreEngine
           // Only the first occurrence of a field name is stored, and later products never
           // overwrite it. Every later product is compared against that first spelling, DataType
           // and product, not against the one just before it.
-          productFieldCasingByName[productFieldCanon] = new Tuple<string, string, string>(productFieldCanon, dataType, p.cia);
+          productFieldCasingByName[productFieldCanon] = new Tuple<string, string, string>(productFieldCanon, dataType, p.Name);
         }
       }
     }
@@ -83,10 +83,10 @@ public static partial class CoreEngine
     Dictionary<string, string> systemByNameCase = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
     // This pass collects every system name before any flow is examined. A flow can therefore clash
     // with a system declared after the system that owns the flow.
-    for (var systems = sdf.cma.clw; !systems.IsEmpty; systems = systems.Tail)
+    for (var systems = sdf.Project.Systems; !systems.IsEmpty; systems = systems.Tail)
     {
       SystemDecl s = systems.Head;
-      string systemName = dul(s.clg);
+      string systemName = dul(s.Name);
       // On a case-insensitive duplicate the first spelling is kept, so the flow clash message
       // quotes that spelling.
       if (!systemByNameCase.ContainsKey(systemName))
@@ -97,10 +97,10 @@ public static partial class CoreEngine
     // This is a second walk over the same system list. Duplicate system names are reported here,
     // and the name map built above is left untouched.
     HashSet<string> systemSeen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-    for (var systems = sdf.cma.clw; !systems.IsEmpty; systems = systems.Tail)
+    for (var systems = sdf.Project.Systems; !systems.IsEmpty; systems = systems.Tail)
     {
       SystemDecl r = systems.Head;
-      string systemLocalCanon = r.clg;
+      string systemLocalCanon = r.Name;
       // Variables, observations, interfaces, mutexes, works and flows are reported under the
       // project-qualified system name, for example "Plant.Line1".
       string smtSystemName = string.Concat(projectCanon, ".", systemLocalCanon);
@@ -108,64 +108,64 @@ public static partial class CoreEngine
       // Each system starts fresh sets, so the same variable or interface name in two different
       // systems is allowed.
       HashSet<string> variablesSeen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-      for (var variables = r.clj; !variables.IsEmpty; variables = variables.Tail)
+      for (var variables = r.Variables; !variables.IsEmpty; variables = variables.Tail)
       {
         VariableDecl v = variables.Head;
-        dum(diags, "Variable", smtSystemName, variablesSeen, v.cic, true);
+        dum(diags, "Variable", smtSystemName, variablesSeen, v.Name, true);
       }
       HashSet<string> observesSeen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-      for (var observes = r.clk; !observes.IsEmpty; observes = observes.Tail)
+      for (var observes = r.Observes; !observes.IsEmpty; observes = observes.Tail)
       {
         ObserveDecl o = observes.Head;
-        dum(diags, "Observe", smtSystemName, observesSeen, o.cig, true);
+        dum(diags, "Observe", smtSystemName, observesSeen, o.Name, true);
       }
       HashSet<string> apisSeen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-      for (var apis = r.cll; !apis.IsEmpty; apis = apis.Tail)
+      for (var apis = r.Apis; !apis.IsEmpty; apis = apis.Tail)
       {
         ApiDecl y = apis.Head;
-        dum(diags, "Api", smtSystemName, apisSeen, y.ciy, true);
+        dum(diags, "Api", smtSystemName, apisSeen, y.Name, true);
       }
       HashSet<string> systemMutexesSeen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-      for (var mutexes = r.clr; !mutexes.IsEmpty; mutexes = mutexes.Tail)
+      for (var mutexes = r.ZoneMutexes; !mutexes.IsEmpty; mutexes = mutexes.Tail)
       {
         ZoneMutexDecl m = mutexes.Head;
-        dum(diags, "ZoneMutex", smtSystemName, systemMutexesSeen, m.cku, true);
+        dum(diags, "ZoneMutex", smtSystemName, systemMutexesSeen, m.Name, true);
       }
       HashSet<string> systemWorksSeen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-      for (var works = r.clm; !works.IsEmpty; works = works.Tail)
+      for (var works = r.Works; !works.IsEmpty; works = works.Tail)
       {
         WorkDecl w = works.Head;
-        dum(diags, "Work", smtSystemName, systemWorksSeen, w.cjt, true);
+        dum(diags, "Work", smtSystemName, systemWorksSeen, w.Name, true);
       }
       HashSet<string> flowsSeen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-      for (var flows = r.clo; !flows.IsEmpty; flows = flows.Tail)
+      for (var flows = r.Flows; !flows.IsEmpty; flows = flows.Tail)
       {
         FlowDecl fl = flows.Head;
         // Flow-level names are scoped one step deeper, for example "Plant.Line1.Fill".
-        string flowSmtName = string.Concat(smtSystemName, ".", fl.cky);
-        dum(diags, "Flow", smtSystemName, flowsSeen, fl.cky, true);
+        string flowSmtName = string.Concat(smtSystemName, ".", fl.Name);
+        dum(diags, "Flow", smtSystemName, flowsSeen, fl.Name, true);
 
         string systemNameCasePrior = null;
         // The lookup covers every system, including the one that owns this flow. A flow named like
         // its own system is reported as well.
-        if (systemByNameCase.TryGetValue(fl.cky, out systemNameCasePrior))
+        if (systemByNameCase.TryGetValue(fl.Name, out systemNameCasePrior))
         {
-          diags.Add(new Diagnostic("SMT-E003", "SMT-IDENT-1", "error", flowSmtName, 1, 1, 1, 1, string.Concat("Flow name '", fl.cky, "' in system '", systemLocalCanon, "' collides case-insensitively with System '", systemNameCasePrior, "' in SMT"), "Rename the Flow or System so SystemName and FlowName are disjoint case-insensitively."));
+          diags.Add(new Diagnostic("SMT-E003", "SMT-IDENT-1", "error", flowSmtName, 1, 1, 1, 1, string.Concat("Flow name '", fl.Name, "' in system '", systemLocalCanon, "' collides case-insensitively with System '", systemNameCasePrior, "' in SMT"), "Rename the Flow or System so SystemName and FlowName are disjoint case-insensitively."));
         }
         // Flow-level mutex and work names get fresh sets for each flow, kept apart from the
         // system-level sets. The same name at system level and inside a flow is not reported by
         // these checks.
         HashSet<string> flowMutexesSeen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-        for (var flowMutexes = fl.cle; !flowMutexes.IsEmpty; flowMutexes = flowMutexes.Tail)
+        for (var flowMutexes = fl.ZoneMutexes; !flowMutexes.IsEmpty; flowMutexes = flowMutexes.Tail)
         {
           ZoneMutexDecl fm = flowMutexes.Head;
-          dum(diags, "ZoneMutex", flowSmtName, flowMutexesSeen, fm.cku, true);
+          dum(diags, "ZoneMutex", flowSmtName, flowMutexesSeen, fm.Name, true);
         }
         HashSet<string> flowWorksSeen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-        for (var flowWorks = fl.cla; !flowWorks.IsEmpty; flowWorks = flowWorks.Tail)
+        for (var flowWorks = fl.Works; !flowWorks.IsEmpty; flowWorks = flowWorks.Tail)
         {
           WorkDecl fwRaw = flowWorks.Head;
-          dum(diags, "Work", flowSmtName, flowWorksSeen, fwRaw.cjt, true);
+          dum(diags, "Work", flowSmtName, flowWorksSeen, fwRaw.Name, true);
         }
       }
     }

@@ -479,11 +479,11 @@ namespace Melronor.Core {
                     if (obj != null) {
                         // The first field is checked with plain equality before the optional field
                         // and the rest, so a mismatch there returns early.
-                        if (this.dvg == obj.dvg) {
+                        if (this.SystemIndex == obj.SystemIndex) {
                             // The optional field uses F# structural equality, so two absent values
                             // are equal and two present values are equal only when their contents
                             // match.
-                            if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Microsoft.FSharp.Core.FSharpOption<int>>(this.dvh, obj.dvh)) 
+                            if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<Microsoft.FSharp.Core.FSharpOption<int>>(this.FlowIndex, obj.FlowIndex)) 
                             return cyh(this, obj, null);
                             return false;
                         }

@@ -22,7 +22,7 @@ namespace Melronor.Core
             FSharpRef<FSharpOption<WorkBudgetFailure>> firstFailure = new FSharpRef<FSharpOption<WorkBudgetFailure>>(null);
             int projectUsed = 0;
             var instanceCounts = new List<int>();
-            var generatedSystems = ListModule.Indexed<SystemDecl>(sdf.cma.clw);
+            var generatedSystems = ListModule.Indexed<SystemDecl>(sdf.Project.Systems);
             foreach (Tuple<int, SystemDecl> scope in generatedSystems)
             {
                 int s = scope.Item1;
@@ -31,8 +31,8 @@ namespace Melronor.Core
                 int instCount = 1;
                 if (firstFailure.contents == null)
                 {
-                    string instSysName = sdf.cma.clt + "." + sys.clg;
-                    foreach (int nowCount in sys.cli)
+                    string instSysName = sdf.Project.Name + "." + sys.Name;
+                    foreach (int nowCount in sys.Dimensions)
                     {
                         // A zero or negative dimension is recorded as a failure; the rest of this
                         // System's dimensions are still visited but cannot replace the first
@@ -84,14 +84,14 @@ namespace Melronor.Core
                 SystemDecl sys = scope.Item2;
                 if (firstFailure.contents == null)
                 {
-                    string instSysName = sdf.cma.clt + "." + sys.clg;
-                    int instCount = CoreEngine.expandedInstanceCount(firstFailure, s, null, null, instSysName, sys.cli);
-                    CoreEngine.countFlow(s, instCount, failures, subSummaries, firstFailure, null, instSysName, sys.clm, sys.cln);
-                    foreach (Tuple<int, FlowDecl> flowScope in ListModule.Indexed<FlowDecl>(sys.clo))
+                    string instSysName = sdf.Project.Name + "." + sys.Name;
+                    int instCount = CoreEngine.expandedInstanceCount(firstFailure, s, null, null, instSysName, sys.Dimensions);
+                    CoreEngine.countFlow(s, instCount, failures, subSummaries, firstFailure, null, instSysName, sys.Works, sys.UnrolledWorks);
+                    foreach (Tuple<int, FlowDecl> flowScope in ListModule.Indexed<FlowDecl>(sys.Flows))
                     {
                         int f = flowScope.Item1;
                         FlowDecl flow = flowScope.Item2;
-                        CoreEngine.countFlow(s, instCount, failures, subSummaries, firstFailure, FSharpOption<int>.Some(f), instSysName + "." + flow.cky, flow.cla, flow.clb);
+                        CoreEngine.countFlow(s, instCount, failures, subSummaries, firstFailure, FSharpOption<int>.Some(f), instSysName + "." + flow.Name, flow.Works, flow.UnrolledWorks);
                     }
                 }
             }
@@ -103,8 +103,8 @@ namespace Melronor.Core
                 SystemDecl sys = scope.Item2;
                 if (firstFailure.contents == null)
                 {
-                    string instSysName = sdf.cma.clt + "." + sys.clg;
-                    foreach (Tuple<int, FlowDecl> flowScope in ListModule.Indexed<FlowDecl>(sys.clo))
+                    string instSysName = sdf.Project.Name + "." + sys.Name;
+                    foreach (Tuple<int, FlowDecl> flowScope in ListModule.Indexed<FlowDecl>(sys.Flows))
                     {
                         int f = flowScope.Item1;
                         FlowDecl flow = flowScope.Item2;
@@ -114,7 +114,7 @@ namespace Melronor.Core
                             // instance. The 1025th Flow in project order is the one reported.
                             if (seenFlows >= 1024)
                             {
-                                CoreEngine.recordExpandedWorkBudgetFailure(firstFailure, s, FSharpOption<int>.Some(f), null, null, instSysName + "." + flow.cky, "Project declares more than 1024 authored Flows; SPEC-00 section 8.1 forbids a partial model.");
+                                CoreEngine.recordExpandedWorkBudgetFailure(firstFailure, s, FSharpOption<int>.Some(f), null, null, instSysName + "." + flow.Name, "Project declares more than 1024 authored Flows; SPEC-00 section 8.1 forbids a partial model.");
                             }
                             else
                             {
@@ -122,7 +122,7 @@ namespace Melronor.Core
                             }
                         }
                     }
-                    foreach (Tuple<int, ApiDecl> apiScope in ListModule.Indexed<ApiDecl>(sys.cll))
+                    foreach (Tuple<int, ApiDecl> apiScope in ListModule.Indexed<ApiDecl>(sys.Apis))
                     {
                         int api = apiScope.Item1;
                         ApiDecl apiDecl = apiScope.Item2;
@@ -132,7 +132,7 @@ namespace Melronor.Core
                             // reported together with its own index.
                             if (seenApis >= 4096)
                             {
-                                CoreEngine.recordExpandedWorkBudgetFailure(firstFailure, s, null, null, FSharpOption<int>.Some(api), instSysName + "." + apiDecl.ciy, "Project declares more than 4096 authored APIs; SPEC-00 section 8.1 forbids a partial model.");
+                                CoreEngine.recordExpandedWorkBudgetFailure(firstFailure, s, null, null, FSharpOption<int>.Some(api), instSysName + "." + apiDecl.Name, "Project declares more than 4096 authored APIs; SPEC-00 section 8.1 forbids a partial model.");
                             }
                             else
                             {
@@ -151,19 +151,19 @@ namespace Melronor.Core
                     SystemDecl sys = scope.Item2;
                     if (firstFailure.contents == null)
                     {
-                        string instSysName = sdf.cma.clt + "." + sys.clg;
+                        string instSysName = sdf.Project.Name + "." + sys.Name;
                         // A System has Works when its root list is non-empty or any of its Flows
                         // has Works.
-                        bool hasWorks = !sys.cln.IsEmpty || ListModule.Exists<FlowDecl>(CoreEngine.flowHasWorks, sys.clo);
+                        bool hasWorks = !sys.UnrolledWorks.IsEmpty || ListModule.Exists<FlowDecl>(CoreEngine.flowHasWorks, sys.Flows);
                         // A System with no Works anywhere still gets sized once for each of its
                         // expanded instances, at least one. A System with Works uses 1 here.
                         int unaryInstanceCount = hasWorks ? 1 : Math.Max(1, instanceCounts[s]);
-                        CoreEngine.sizeRootWorks(pendingUnaryCount, s, hasWorks, unaryInstanceCount, firstFailure, depth, null, instSysName, sys.clm, sys.clp);
-                        foreach (Tuple<int, FlowDecl> flowScope in ListModule.Indexed<FlowDecl>(sys.clo))
+                        CoreEngine.sizeRootWorks(pendingUnaryCount, s, hasWorks, unaryInstanceCount, firstFailure, depth, null, instSysName, sys.Works, sys.Links);
+                        foreach (Tuple<int, FlowDecl> flowScope in ListModule.Indexed<FlowDecl>(sys.Flows))
                         {
                             int f = flowScope.Item1;
                             FlowDecl flow = flowScope.Item2;
-                            CoreEngine.sizeRootWorks(pendingUnaryCount, s, hasWorks, unaryInstanceCount, firstFailure, depth, FSharpOption<int>.Some(f), instSysName + "." + flow.cky, flow.cla, flow.clc);
+                            CoreEngine.sizeRootWorks(pendingUnaryCount, s, hasWorks, unaryInstanceCount, firstFailure, depth, FSharpOption<int>.Some(f), instSysName + "." + flow.Name, flow.Works, flow.Links);
                         }
                     }
                 }
@@ -192,12 +192,12 @@ namespace Melronor.Core
             if (ep is Endpoint.SingleEndpoint single)
             {
                 EndpointItem item = single.item;
-                return Endpoint.NewSingleEndpoint(new EndpointItem(CoreEngine.qualifyWorkName(instSysName, item.ckn), item.cko));
+                return Endpoint.NewSingleEndpoint(new EndpointItem(CoreEngine.qualifyWorkName(instSysName, item.Ref), item.Role));
             }
             if (ep is Endpoint.GroupEndpoint group)
             {
                 FSharpList<EndpointItem> items = group.item;
-                return Endpoint.NewGroupEndpoint(ListModule.Map<EndpointItem, EndpointItem>(FuncConvert.FromFunc<EndpointItem, EndpointItem>(item => new EndpointItem(CoreEngine.qualifyWorkName(instSysName, item.ckn), item.cko)), items));
+                return Endpoint.NewGroupEndpoint(ListModule.Map<EndpointItem, EndpointItem>(FuncConvert.FromFunc<EndpointItem, EndpointItem>(item => new EndpointItem(CoreEngine.qualifyWorkName(instSysName, item.Ref), item.Role)), items));
             }
             // Exit endpoints have no work name, so they come back as they are.
             return Endpoint.ExitEndpoint;

@@ -35,27 +35,27 @@ namespace Melronor.Core {
       /// interlock list shape, policies and note are carried over unchanged.
       /// </summary>
       public override global::Melronor.Core.CallBindingDecl Invoke(global::Melronor.Core.CallBindingDecl cb) {
-        int index = cb.cjg;
+        int index = cb.CallIndex;
         // The target and the arguments use bracket-only substitution.
-        string target = CoreEngine.substituteV1Text(bmap, CoreEngine.V1SubstMode.V1BracketOnly, cb.cjh);
+        string target = CoreEngine.substituteV1Text(bmap, CoreEngine.V1SubstMode.V1BracketOnly, cb.TargetRef);
         CoreEngine.V1SubstMode mode = CoreEngine.V1SubstMode.V1BracketOnly;
         // The closure captures mode now, while it is still V1BracketOnly. The reassignment below
         // therefore does not affect the arguments.
-        Microsoft.FSharp.Collections.FSharpList<string> args = Microsoft.FSharp.Collections.ListModule.Map<string, string>((Microsoft.FSharp.Core.FSharpFunc<string, string>)new CoreEngine.fm(bmap, mode), cb.cji);
-        Microsoft.FSharp.Collections.FSharpList<int> indices = cb.cjj;
-        bool flag = cb.cjk;
+        Microsoft.FSharp.Collections.FSharpList<string> args = Microsoft.FSharp.Collections.ListModule.Map<string, string>((Microsoft.FSharp.Core.FSharpFunc<string, string>)new CoreEngine.fm(bmap, mode), cb.PredecessorTargets);
+        Microsoft.FSharp.Collections.FSharpList<int> indices = cb.PredecessorCallIndices;
+        bool flag = cb.ReuseCompleted;
         // Both optional expressions go through the supplied substExpr closure rather than a fixed
         // mode. A None input is passed to that closure unchanged.
-        Microsoft.FSharp.Core.FSharpOption<string> firstExpr = this.substExpr.Invoke(cb.cjl);
-        Microsoft.FSharp.Core.FSharpOption<string> secondExpr = this.substExpr.Invoke(cb.cjm);
-        Microsoft.FSharp.Collections.FSharpList<global::Melronor.Core.InterlockDecl> interlocks = Microsoft.FSharp.Collections.ListModule.Map<global::Melronor.Core.InterlockDecl, global::Melronor.Core.InterlockDecl>((Microsoft.FSharp.Core.FSharpFunc<global::Melronor.Core.InterlockDecl, global::Melronor.Core.InterlockDecl>)new CoreEngine.fo(bmap), cb.cjn);
-        Microsoft.FSharp.Core.FSharpOption<global::Melronor.Core.ActionPolicy> actionPolicy = cb.cjo;
-        Microsoft.FSharp.Core.FSharpOption<global::Melronor.Core.SensingPolicy> sensingPolicy = cb.cjp;
-        Microsoft.FSharp.Core.FSharpOption<string> note = cb.cjq;
+        Microsoft.FSharp.Core.FSharpOption<string> firstExpr = this.substExpr.Invoke(cb.WhenExpr);
+        Microsoft.FSharp.Core.FSharpOption<string> secondExpr = this.substExpr.Invoke(cb.WhileExpr);
+        Microsoft.FSharp.Collections.FSharpList<global::Melronor.Core.InterlockDecl> interlocks = Microsoft.FSharp.Collections.ListModule.Map<global::Melronor.Core.InterlockDecl, global::Melronor.Core.InterlockDecl>((Microsoft.FSharp.Core.FSharpFunc<global::Melronor.Core.InterlockDecl, global::Melronor.Core.InterlockDecl>)new CoreEngine.fo(bmap), cb.Interlocks);
+        Microsoft.FSharp.Core.FSharpOption<global::Melronor.Core.ActionPolicy> actionPolicy = cb.ActionOpt;
+        Microsoft.FSharp.Core.FSharpOption<global::Melronor.Core.SensingPolicy> sensingPolicy = cb.SensingOpt;
+        Microsoft.FSharp.Core.FSharpOption<string> note = cb.ContactOpt;
         // Only the last field, cjr, is substituted in V1IoSpec mode. This assignment must stay
         // after the args closure is built.
         mode = CoreEngine.V1SubstMode.V1IoSpec;
-        return new global::Melronor.Core.CallBindingDecl(index, target, args, indices, flag, firstExpr, secondExpr, interlocks, actionPolicy, sensingPolicy, note, Microsoft.FSharp.Collections.ListModule.Map<string, string>((Microsoft.FSharp.Core.FSharpFunc<string, string>)new CoreEngine.fp(bmap, mode), cb.cjr));
+        return new global::Melronor.Core.CallBindingDecl(index, target, args, indices, flag, firstExpr, secondExpr, interlocks, actionPolicy, sensingPolicy, note, Microsoft.FSharp.Collections.ListModule.Map<string, string>((Microsoft.FSharp.Core.FSharpFunc<string, string>)new CoreEngine.fp(bmap, mode), cb.IoSpecs));
       }
     }
     [Serializable]
@@ -84,8 +84,8 @@ namespace Melronor.Core {
       /// FSharpList has a non-null tail.
       /// </summary>
       public override bool Invoke(global::Melronor.Core.WorkDecl w) {
-        if (global::Microsoft.FSharp.Core.Operators .Equals(w.cjt, this.name)) 
-          return (object) w.cjv.TailOrNull != null; 
+        if (global::Microsoft.FSharp.Core.Operators .Equals(w.Name, this.name)) 
+          return (object) w.Dimensions.TailOrNull != null; 
         else return false;
       }
     }
@@ -100,7 +100,7 @@ namespace Melronor.Core {
       /// [1;2;3], and a size below 1 gives an empty list.
       /// </summary>
       public override Microsoft.FSharp.Collections.FSharpList<int> Invoke(global::Melronor.Core.DimensionDecl d) {
-        int size = d.chv;
+        int size = d.Size;
         // Widening to long before adding avoids int overflow when the size is Int32.MaxValue.
         ulong total = System.Convert.ToUInt64((size < 1) ? 0L : (size - 1 + 1L));
         Microsoft.FSharp.Core.CompilerServices.ListCollector<int> collector = new Microsoft.FSharp.Core.CompilerServices.ListCollector<int>();
@@ -169,7 +169,7 @@ namespace Melronor.Core {
       /// Matches by name alone, so a work without dimensions still matches here.
       /// </summary>
       public override bool Invoke(global::Melronor.Core.WorkDecl w) {
-        return global::Microsoft.FSharp.Core.Operators .Equals(w.cjt, this.baseName);
+        return global::Microsoft.FSharp.Core.Operators .Equals(w.Name, this.baseName);
       }
     }
     [Serializable]
@@ -184,7 +184,7 @@ namespace Melronor.Core {
       /// case-sensitive.
       /// </summary>
       public override bool Invoke(global::Melronor.Core.DimensionDecl d) {
-        return global::Microsoft.FSharp.Core.Operators .Equals(d.chu, this.spec);
+        return global::Microsoft.FSharp.Core.Operators .Equals(d.VarName, this.spec);
       }
     }
     [Serializable]
@@ -199,7 +199,7 @@ namespace Melronor.Core {
       /// names, the earlier one wins.
       /// </summary>
       public override Microsoft.FSharp.Core.FSharpOption<global::Melronor.Core.DimensionDecl> Invoke(global::Melronor.Core.WorkDecl w) {
-        return Microsoft.FSharp.Collections.ListModule.TryFind<global::Melronor.Core.DimensionDecl>((Microsoft.FSharp.Core.FSharpFunc<global::Melronor.Core.DimensionDecl, bool>)new CoreEngine.fz(this.spec), w.cjv);
+        return Microsoft.FSharp.Collections.ListModule.TryFind<global::Melronor.Core.DimensionDecl>((Microsoft.FSharp.Core.FSharpFunc<global::Melronor.Core.DimensionDecl, bool>)new CoreEngine.fz(this.spec), w.Dimensions);
       }
     }
     [Serializable]
@@ -220,8 +220,8 @@ namespace Melronor.Core {
         // The upper bound is the declared size of the dimension at this position on the matched
         // work. With no work, or a position past its last dimension, the bound falls back to
         // 10000.
-        if ((object) this.workOpt != null && dimIdx < this.workOpt.Value.cjv.Length)
-          maxIndex = this.workOpt.Value.cjv[dimIdx].chv;
+        if ((object) this.workOpt != null && dimIdx < this.workOpt.Value.Dimensions.Length)
+          maxIndex = this.workOpt.Value.Dimensions[dimIdx].Size;
         else
           maxIndex = 10000;
         // A spec such as "2..5" or "5=>2" is a range; both bounds are whole decimal numbers and
@@ -337,8 +337,8 @@ namespace Melronor.Core {
       /// Same test as ft, keyed by refStr. A named work with no dimensions does not match.
       /// </summary>
       public override bool Invoke(global::Melronor.Core.WorkDecl w) {
-        if (global::Microsoft.FSharp.Core.Operators .Equals(w.cjt, this.refStr)) 
-          return (object) w.cjv.TailOrNull != null; 
+        if (global::Microsoft.FSharp.Core.Operators .Equals(w.Name, this.refStr)) 
+          return (object) w.Dimensions.TailOrNull != null; 
         else return false;
       }
     }
@@ -353,7 +353,7 @@ namespace Melronor.Core {
       /// list.
       /// </summary>
       public override Microsoft.FSharp.Collections.FSharpList<int> Invoke(global::Melronor.Core.DimensionDecl d) {
-        int size = d.chv;
+        int size = d.Size;
         ulong total = System.Convert.ToUInt64((size < 1) ? 0L : (size - 1 + 1L));
         Microsoft.FSharp.Core.CompilerServices.ListCollector<int> collector = new Microsoft.FSharp.Core.CompilerServices.ListCollector<int>();
         ulong step = 0UL;
@@ -463,8 +463,8 @@ namespace Melronor.Core {
       /// Matches the declared name only when the work also has at least one dimension.
       /// </summary>
       public override bool Invoke(global::Melronor.Core.WorkDecl work) {
-        if (global::Microsoft.FSharp.Core.Operators .Equals(work.cjt, this.declaredName)) 
-          return (object) work.cjv.TailOrNull != null; 
+        if (global::Microsoft.FSharp.Core.Operators .Equals(work.Name, this.declaredName)) 
+          return (object) work.Dimensions.TailOrNull != null; 
         else return false;
       }
     }
@@ -581,7 +581,7 @@ namespace Melronor.Core {
       /// </summary>
       public override global::Melronor.Core.EndpointItem Invoke(global::System.Tuple<string, Microsoft.FSharp.Collections.FSharpMap<string, int>> tupledArg) {
         string expanded = tupledArg.Item1;
-        return new global::Melronor.Core.EndpointItem(expanded, this.it.cko);
+        return new global::Melronor.Core.EndpointItem(expanded, this.it.Role);
       }
     }
     [Serializable]

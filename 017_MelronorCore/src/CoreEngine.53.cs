@@ -34,7 +34,7 @@ public static partial class CoreEngine
             string refName = tupledArg.Item1;
             SymRefDictionary bindings = tupledArg.Item2;
             return new Tuple<FSharpList<EndpointItem>, SymRefDictionary>(
-                FSharpList<EndpointItem>.Cons(new EndpointItem(refName, this.it.cko), FSharpList<EndpointItem>.Empty),
+                FSharpList<EndpointItem>.Cons(new EndpointItem(refName, this.it.Role), FSharpList<EndpointItem>.Empty),
                 bindings);
         }
     }
@@ -59,7 +59,7 @@ public static partial class CoreEngine
         /// </summary>
         public override ReducedSymsMapping Invoke(EndpointItem it)
         {
-            IndexMapping expanded = CoreEngine.expandRefWithBindings(this.works, it.ckn);
+            IndexMapping expanded = CoreEngine.expandRefWithBindings(this.works, it.Ref);
             bool isSymbolic = expanded.Item3;
             IndexMappingAccumulator refs = expanded.Item1;
             // anySym is a shared cell that this method only ever sets to true. Once any endpoint
@@ -238,7 +238,7 @@ public static partial class CoreEngine
         /// Rebinds the expanded name to a new endpoint that keeps the original endpoint's cko
         /// value.
         /// </summary>
-        public override EndpointItem Invoke(string r) => new EndpointItem(r, this.it.cko);
+        public override EndpointItem Invoke(string r) => new EndpointItem(r, this.it.Role);
     }
 
     [Serializable]
@@ -256,7 +256,7 @@ public static partial class CoreEngine
         /// Each expanded name becomes its own endpoint, so one target can turn into several.
         /// </summary>
         public override FSharpList<EndpointItem> Invoke(EndpointItem it) =>
-            ListModule.Map<string, EndpointItem>(new CoreEngine.RebindTargetEndpoint(it), CoreEngine.expandRef(this.works, it.ckn));
+            ListModule.Map<string, EndpointItem>(new CoreEngine.RebindTargetEndpoint(it), CoreEngine.expandRef(this.works, it.Ref));
     }
 
     [Serializable]
@@ -333,7 +333,7 @@ public static partial class CoreEngine
         /// <summary>
         /// Same rebinding as on the target side: the new name keeps this endpoint's cko.
         /// </summary>
-        public override EndpointItem Invoke(string r) => new EndpointItem(r, this.it.cko);
+        public override EndpointItem Invoke(string r) => new EndpointItem(r, this.it.Role);
     }
 
     [Serializable]
@@ -348,7 +348,7 @@ public static partial class CoreEngine
         }
 
         public override FSharpList<EndpointItem> Invoke(EndpointItem it) =>
-            ListModule.Map<string, EndpointItem>(new CoreEngine.RebindSourceEndpoint(it), CoreEngine.expandRef(this.works, it.ckn));
+            ListModule.Map<string, EndpointItem>(new CoreEngine.RebindSourceEndpoint(it), CoreEngine.expandRef(this.works, it.Ref));
     }
 
     [Serializable]
@@ -412,7 +412,7 @@ public static partial class CoreEngine
         /// expandRef as a quoted reference string rather than a bare one.
         /// </summary>
         public override FSharpList<string> Invoke(WorkDecl work) =>
-            CoreEngine.expandRef(this.works, $"\"{work.cjt}\"");
+            CoreEngine.expandRef(this.works, $"\"{work.Name}\"");
     }
 
     [Serializable]

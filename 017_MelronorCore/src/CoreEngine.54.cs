@@ -28,7 +28,7 @@ public static partial class CoreEngine
                 {
                     int b;
                     int c = dys;
-                    int d = a.dys;
+                    int d = a.SystemIndex;
                     // This gives -1, 0 or 1 without subtracting the two values, so it cannot
                     // overflow. With c = 5 and d = 3 the result is 1 - 0 = 1.
                     b = ((c > d) ? 1 : 0) - ((c < d) ? 1 : 0);
@@ -44,7 +44,7 @@ public static partial class CoreEngine
 
                     // Generic fields are compared through comp, so a caller's structural comparer
                     // also reaches any nested values.
-                    c = global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, dyt, a.dyt);
+                    c = global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, dyt, a.FlowIndex);
                     if (c < 0)
                     {
                         return c;
@@ -55,7 +55,7 @@ public static partial class CoreEngine
                         return c;
                     }
 
-                    d = global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, dyu, a.dyu);
+                    d = global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, dyu, a.WorkIndex);
                     if (d < 0)
                     {
                         return d;
@@ -66,7 +66,7 @@ public static partial class CoreEngine
                         return d;
                     }
 
-                    int e = global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, dyv, a.dyv);
+                    int e = global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, dyv, a.ApiIndex);
                     if (e < 0)
                     {
                         return e;
@@ -80,7 +80,7 @@ public static partial class CoreEngine
                     // The diagnostic is compared last, so it only breaks ties between failures
                     // whose other fields are all equal.
                     global::Melronor.Core.Diagnostic f = dyw;
-                    global::Melronor.Core.Diagnostic h = a.dyw;
+                    global::Melronor.Core.Diagnostic h = a.Diagnostic;
                     // This passes comp down so the diagnostic is ordered by the same rules as the
                     // enclosing comparison.
                     return f.CompareTo(h, comp);
@@ -143,10 +143,10 @@ public static partial class CoreEngine
                 {
                     // The && chain stops at the first field that differs, so later fields are not
                     // examined once a mismatch is found.
-                    if (dys == obj.dys && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, dyt, obj.dyt) && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, dyu, obj.dyu) && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, dyv, obj.dyv))
+                    if (dys == obj.SystemIndex && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, dyt, obj.FlowIndex) && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, dyu, obj.WorkIndex) && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, dyv, obj.ApiIndex))
                     {
                         global::Melronor.Core.Diagnostic a = dyw;
-                        global::Melronor.Core.Diagnostic b = obj.dyw;
+                        global::Melronor.Core.Diagnostic b = obj.Diagnostic;
                         return a.Equals(b, comp);
                     }
 
@@ -184,11 +184,11 @@ public static partial class CoreEngine
             {
                 if (obj != null)
                 {
-                    if (dys == obj.dys && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(dyt, obj.dyt) && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(dyu, obj.dyu) && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(dyv, obj.dyv))
+                    if (dys == obj.SystemIndex && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(dyt, obj.FlowIndex) && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(dyu, obj.WorkIndex) && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(dyv, obj.ApiIndex))
                     {
                         // The diagnostic is compared last, and only after every other field has
                         // matched.
-                        return dyw.Equals(obj.dyw);
+                        return dyw.Equals(obj.Diagnostic);
                     }
 
                     return false;
@@ -651,7 +651,7 @@ public static partial class CoreEngine
         /// </summary>
         public override int Invoke(global::Melronor.Core.DimensionDecl dimension)
         {
-            return dimension.chv;
+            return dimension.Size;
         }
     }
 

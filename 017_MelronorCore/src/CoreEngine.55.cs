@@ -97,23 +97,6 @@ namespace Melronor.Core
         }
 
         /// <summary>
-        /// Second-argument stage of a two-string format, with the same pass-through shape as
-        /// QualifyFormatApplied.
-        /// </summary>
-        [global::System.Serializable]
-        internal sealed class FormatApplied1 : global::Microsoft.FSharp.Core.FSharpFunc<string, string> {
-            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2;
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-            internal FormatApplied1(global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2) {
-                this.clo2 = clo2;
-            }
-            public override string Invoke(string arg20) {
-                return this.clo2.Invoke(arg20);
-            }
-        }
-
-        /// <summary>
         /// Curried two-string format wrapper. Applying the first string returns a FormatApplied1
         /// bound to that result.
         /// </summary>
@@ -158,23 +141,6 @@ namespace Melronor.Core
         }
 
         /// <summary>
-        /// Second-argument stage of a two-string format. It passes its argument straight to the
-        /// held function.
-        /// </summary>
-        [global::System.Serializable]
-        internal sealed class FormatApplied2 : global::Microsoft.FSharp.Core.FSharpFunc<string, string> {
-            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2;
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-            internal FormatApplied2(global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2) {
-                this.clo2 = clo2;
-            }
-            public override string Invoke(string arg20) {
-                return this.clo2.Invoke(arg20);
-            }
-        }
-
-        /// <summary>
         /// Curried two-string format wrapper that produces a FormatApplied2.
         /// </summary>
         [global::System.Serializable]
@@ -188,23 +154,6 @@ namespace Melronor.Core
             public override global::Microsoft.FSharp.Core.FSharpFunc<string, string> Invoke(string arg10) {
                 global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2 = this.clo1.Invoke(arg10);
                 return new global::Melronor.Core.CoreEngine.FormatApplied2(clo2);
-            }
-        }
-
-        /// <summary>
-        /// Second-argument stage of a two-string format. It passes its argument straight to the
-        /// held function.
-        /// </summary>
-        [global::System.Serializable]
-        internal sealed class FormatApplied3 : global::Microsoft.FSharp.Core.FSharpFunc<string, string> {
-            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2;
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-            internal FormatApplied3(global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2) {
-                this.clo2 = clo2;
-            }
-            public override string Invoke(string arg20) {
-                return this.clo2.Invoke(arg20);
             }
         }
 
@@ -241,23 +190,6 @@ namespace Melronor.Core
         }
 
         /// <summary>
-        /// Second-argument stage of a two-string format. It passes its argument straight to the
-        /// held function.
-        /// </summary>
-        [global::System.Serializable]
-        internal sealed class FormatApplied4 : global::Microsoft.FSharp.Core.FSharpFunc<string, string> {
-            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2;
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-            internal FormatApplied4(global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2) {
-                this.clo2 = clo2;
-            }
-            public override string Invoke(string arg20) {
-                return this.clo2.Invoke(arg20);
-            }
-        }
-
-        /// <summary>
         /// Curried two-string format wrapper that produces a FormatApplied4.
         /// </summary>
         [global::System.Serializable]
@@ -275,23 +207,6 @@ namespace Melronor.Core
         }
 
         /// <summary>
-        /// Second-argument stage of a two-string format. It passes its argument straight to the
-        /// held function.
-        /// </summary>
-        [global::System.Serializable]
-        internal sealed class FormatApplied5 : global::Microsoft.FSharp.Core.FSharpFunc<string, string> {
-            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2;
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-            internal FormatApplied5(global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2) {
-                this.clo2 = clo2;
-            }
-            public override string Invoke(string arg20) {
-                return this.clo2.Invoke(arg20);
-            }
-        }
-
-        /// <summary>
         /// Curried two-string format wrapper that produces a FormatApplied5.
         /// </summary>
         [global::System.Serializable]
@@ -305,23 +220,6 @@ namespace Melronor.Core
             public override global::Microsoft.FSharp.Core.FSharpFunc<string, string> Invoke(string arg10) {
                 global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2 = this.clo1.Invoke(arg10);
                 return new global::Melronor.Core.CoreEngine.FormatApplied5(clo2);
-            }
-        }
-
-        /// <summary>
-        /// Second-argument stage of a two-string format. It passes its argument straight to the
-        /// held function.
-        /// </summary>
-        [global::System.Serializable]
-        internal sealed class FormatApplied6 : global::Microsoft.FSharp.Core.FSharpFunc<string, string> {
-            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2;
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-            internal FormatApplied6(global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2) {
-                this.clo2 = clo2;
-            }
-            public override string Invoke(string arg20) {
-                return this.clo2.Invoke(arg20);
             }
         }
 
@@ -357,23 +255,6 @@ namespace Melronor.Core
         }
 
         /// <summary>
-        /// Second-argument stage of a two-string format. It passes its argument straight to the
-        /// held function.
-        /// </summary>
-        [global::System.Serializable]
-        internal sealed class FormatApplied7 : global::Microsoft.FSharp.Core.FSharpFunc<string, string> {
-            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2;
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-            internal FormatApplied7(global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2) {
-                this.clo2 = clo2;
-            }
-            public override string Invoke(string arg20) {
-                return this.clo2.Invoke(arg20);
-            }
-        }
-
-        /// <summary>
         /// Curried two-string format wrapper that produces a FormatApplied7.
         /// </summary>
         [global::System.Serializable]
@@ -405,23 +286,6 @@ namespace Melronor.Core
         }
 
         /// <summary>
-        /// Second-argument stage of a two-string format. It passes its argument straight to the
-        /// held function.
-        /// </summary>
-        [global::System.Serializable]
-        internal sealed class FormatApplied8 : global::Microsoft.FSharp.Core.FSharpFunc<string, string> {
-            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2;
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-            internal FormatApplied8(global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2) {
-                this.clo2 = clo2;
-            }
-            public override string Invoke(string arg20) {
-                return this.clo2.Invoke(arg20);
-            }
-        }
-
-        /// <summary>
         /// Curried two-string format wrapper that produces a FormatApplied8.
         /// </summary>
         [global::System.Serializable]
@@ -435,23 +299,6 @@ namespace Melronor.Core
             public override global::Microsoft.FSharp.Core.FSharpFunc<string, string> Invoke(string arg10) {
                 global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2 = this.clo1.Invoke(arg10);
                 return new global::Melronor.Core.CoreEngine.FormatApplied8(clo2);
-            }
-        }
-
-        /// <summary>
-        /// Second-argument stage of a two-string format. It passes its argument straight to the
-        /// held function.
-        /// </summary>
-        [global::System.Serializable]
-        internal sealed class FormatApplied9 : global::Microsoft.FSharp.Core.FSharpFunc<string, string> {
-            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2;
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-            internal FormatApplied9(global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2) {
-                this.clo2 = clo2;
-            }
-            public override string Invoke(string arg20) {
-                return this.clo2.Invoke(arg20);
             }
         }
 
@@ -487,23 +334,6 @@ namespace Melronor.Core
         }
 
         /// <summary>
-        /// Second-argument stage of a two-string format. It passes its argument straight to the
-        /// held function.
-        /// </summary>
-        [global::System.Serializable]
-        internal sealed class FormatApplied10 : global::Microsoft.FSharp.Core.FSharpFunc<string, string> {
-            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2;
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-            internal FormatApplied10(global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2) {
-                this.clo2 = clo2;
-            }
-            public override string Invoke(string arg20) {
-                return this.clo2.Invoke(arg20);
-            }
-        }
-
-        /// <summary>
         /// Curried two-string format wrapper that produces a FormatApplied10.
         /// </summary>
         [global::System.Serializable]
@@ -521,23 +351,6 @@ namespace Melronor.Core
         }
 
         /// <summary>
-        /// Second-argument stage of a two-string format. It passes its argument straight to the
-        /// held function.
-        /// </summary>
-        [global::System.Serializable]
-        internal sealed class FormatApplied11 : global::Microsoft.FSharp.Core.FSharpFunc<string, string> {
-            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2;
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-            internal FormatApplied11(global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2) {
-                this.clo2 = clo2;
-            }
-            public override string Invoke(string arg20) {
-                return this.clo2.Invoke(arg20);
-            }
-        }
-
-        /// <summary>
         /// Curried two-string format wrapper that produces a FormatApplied11.
         /// </summary>
         [global::System.Serializable]
@@ -551,23 +364,6 @@ namespace Melronor.Core
             public override global::Microsoft.FSharp.Core.FSharpFunc<string, string> Invoke(string arg10) {
                 global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2 = this.clo1.Invoke(arg10);
                 return new global::Melronor.Core.CoreEngine.FormatApplied11(clo2);
-            }
-        }
-
-        /// <summary>
-        /// Second-argument stage of a two-string format. It passes its argument straight to the
-        /// held function.
-        /// </summary>
-        [global::System.Serializable]
-        internal sealed class FormatApplied12 : global::Microsoft.FSharp.Core.FSharpFunc<string, string> {
-            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2;
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-            internal FormatApplied12(global::Microsoft.FSharp.Core.FSharpFunc<string, string> clo2) {
-                this.clo2 = clo2;
-            }
-            public override string Invoke(string arg20) {
-                return this.clo2.Invoke(arg20);
             }
         }
 
@@ -625,7 +421,7 @@ namespace Melronor.Core
                 // The argument order must match the WorkDecl constructor exactly. Moving idx to
                 // another position would overwrite a different field and leave the old position
                 // value in place.
-                return new global::Melronor.Core.WorkDecl(uw.cjs, uw.cjt, idx, uw.cjv, uw.cjw, uw.cjx, uw.cjy, uw.cjz, uw.cka, uw.ckb, uw.ckc, uw.ckd, uw.cke, uw.ckf, uw.ckg, uw.ckh, uw.cki, uw.ckj, uw.ckk, uw.ckl, uw.ckm);
+                return new global::Melronor.Core.WorkDecl(uw.Uid, uw.Name, idx, uw.Dimensions, uw.InitialFinished, uw.DurationMs, uw.DurationRaw, uw.Action, uw.Sensing, uw.WhenExpr, uw.SkipWhenExpr, uw.WhileExpr, uw.Interlocks, uw.TokenOps, uw.Calls, uw.IoSpecs, uw.CallSpecs, uw.CallBindings, uw.RequiredCapability, uw.CandidatePool, uw.MintedIds);
             }
         }
 

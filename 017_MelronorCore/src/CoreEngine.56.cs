@@ -9,8 +9,8 @@ namespace Melronor.Core
             // Builds a new WorkDecl rather than mutating uw, so the caller's instance keeps its
             // old position; only the third argument changes.
             return new WorkDecl(
-                uw.cjs, uw.cjt, idx, uw.cjv, uw.cjw, uw.cjx, uw.cjy, uw.cjz, uw.cka, uw.ckb,
-                uw.ckc, uw.ckd, uw.cke, uw.ckf, uw.ckg, uw.ckh, uw.cki, uw.ckj, uw.ckk, uw.ckl, uw.ckm
+                uw.Uid, uw.Name, idx, uw.Dimensions, uw.InitialFinished, uw.DurationMs, uw.DurationRaw, uw.Action, uw.Sensing, uw.WhenExpr,
+                uw.SkipWhenExpr, uw.WhileExpr, uw.Interlocks, uw.TokenOps, uw.Calls, uw.IoSpecs, uw.CallSpecs, uw.CallBindings, uw.RequiredCapability, uw.CandidatePool, uw.MintedIds
             );
         }
 
@@ -20,8 +20,8 @@ namespace Melronor.Core
         public static WorkDecl renumberWorkFromZero(int idx, WorkDecl uw)
         {
             return new WorkDecl(
-                uw.cjs, uw.cjt, idx, uw.cjv, uw.cjw, uw.cjx, uw.cjy, uw.cjz, uw.cka, uw.ckb,
-                uw.ckc, uw.ckd, uw.cke, uw.ckf, uw.ckg, uw.ckh, uw.cki, uw.ckj, uw.ckk, uw.ckl, uw.ckm
+                uw.Uid, uw.Name, idx, uw.Dimensions, uw.InitialFinished, uw.DurationMs, uw.DurationRaw, uw.Action, uw.Sensing, uw.WhenExpr,
+                uw.SkipWhenExpr, uw.WhileExpr, uw.Interlocks, uw.TokenOps, uw.Calls, uw.IoSpecs, uw.CallSpecs, uw.CallBindings, uw.RequiredCapability, uw.CandidatePool, uw.MintedIds
             );
         }
 

@@ -98,7 +98,7 @@ namespace Melronor.Core
         string item2 = patternInput.Item2;
         WorkDecl item3 = patternInput.Item3;
         string item4 = patternInput.Item4;
-        return new Tuple<string, string>(item3.cjs, item4);
+        return new Tuple<string, string>(item3.Uid, item4);
       }
     }
 
@@ -123,32 +123,32 @@ namespace Melronor.Core
         // The lookup key is the qualified name in w.ckm.chn. A work step with no entry is returned
         // as the same instance, unchanged, so callers may compare references to see which steps
         // changed.
-        if (updatedMintByQName.TryGetValue(w.ckm.chn, out m4))
+        if (updatedMintByQName.TryGetValue(w.MintedIds.QualifiedName, out m4))
         {
           // Every field except the last is copied in its declared order, and only the minted
           // bundle is replaced by m4. If WorkDecl gains or reorders fields, this call has to
           // change with it.
           return new WorkDecl(
-            w.cjs,
-            w.cjt,
-            w.cju,
-            w.cjv,
-            w.cjw,
-            w.cjx,
-            w.cjy,
-            w.cjz,
-            w.cka,
-            w.ckb,
-            w.ckc,
-            w.ckd,
-            w.cke,
-            w.ckf,
-            w.ckg,
-            w.ckh,
-            w.cki,
-            w.ckj,
-            w.ckk,
-            w.ckl,
+            w.Uid,
+            w.Name,
+            w.DeclarationOrder,
+            w.Dimensions,
+            w.InitialFinished,
+            w.DurationMs,
+            w.DurationRaw,
+            w.Action,
+            w.Sensing,
+            w.WhenExpr,
+            w.SkipWhenExpr,
+            w.WhileExpr,
+            w.Interlocks,
+            w.TokenOps,
+            w.Calls,
+            w.IoSpecs,
+            w.CallSpecs,
+            w.CallBindings,
+            w.RequiredCapability,
+            w.CandidatePool,
             m4);
         }
         return w;
@@ -175,18 +175,18 @@ namespace Melronor.Core
 
       public override FlowDecl Invoke(FlowDecl f)
       {
-        string chn = f.ckx;
-        string cho = f.cky;
-        bool ckz = f.ckz;
+        string chn = f.Uid;
+        string cho = f.Name;
+        bool ckz = f.IsOrigin;
         // Flows take the system as well as the patcher because the first list is patched only when
         // the system's cli list has no tail, which covers a single dimension and also an empty
         // list, whose tail is null. With two or more dimensions that list is left as it is, while
         // the second list is always patched.
-        FSharpList<WorkDecl> b = ((object)s.cli.TailOrNull == null) ? ListModule.Map<WorkDecl, WorkDecl>(patchWorkMinted, f.cla) : f.cla;
-        FSharpList<WorkDecl> clb = ListModule.Map<WorkDecl, WorkDecl>(patchWorkMinted, f.clb);
-        string clc = f.clc;
-        string cld = f.cld;
-        string cle = f.cle;
+        FSharpList<WorkDecl> b = ((object)s.Dimensions.TailOrNull == null) ? ListModule.Map<WorkDecl, WorkDecl>(patchWorkMinted, f.Works) : f.Works;
+        FSharpList<WorkDecl> clb = ListModule.Map<WorkDecl, WorkDecl>(patchWorkMinted, f.UnrolledWorks);
+        string clc = f.Links;
+        string cld = f.Mutexes;
+        string cle = f.ZoneMutexes;
         return new FlowDecl(chn, cho, ckz, b, clb, clc, cld, cle);
       }
     }
@@ -208,25 +208,25 @@ namespace Melronor.Core
 
       public override SystemDecl Invoke(SystemDecl s)
       {
-        string clf = s.clf;
-        string clg = s.clg;
-        SystemKind clh = s.clh;
-        FSharpList<int> cli = s.cli;
-        FSharpList<VariableDecl> clj = s.clj;
-        FSharpList<ObserveDecl> clk = s.clk;
-        FSharpList<ApiDecl> cll = s.cll;
+        string clf = s.Uid;
+        string clg = s.Name;
+        SystemKind clh = s.Kind;
+        FSharpList<int> cli = s.Dimensions;
+        FSharpList<VariableDecl> clj = s.Variables;
+        FSharpList<ObserveDecl> clk = s.Observes;
+        FSharpList<ApiDecl> cll = s.Apis;
         // This applies the same rule as the flow closure. clm is patched only when cli has at most
         // one element (an empty list has a null tail), and cln is always patched whatever cli
         // holds. Changing one rule without the other would make a system and its flows disagree.
-        FSharpList<WorkDecl> b = ((object)s.cli.TailOrNull == null) ? ListModule.Map<WorkDecl, WorkDecl>(patchWorkMinted, s.clm) : s.clm;
-        FSharpList<WorkDecl> cln = ListModule.Map<WorkDecl, WorkDecl>(patchWorkMinted, s.cln);
+        FSharpList<WorkDecl> b = ((object)s.Dimensions.TailOrNull == null) ? ListModule.Map<WorkDecl, WorkDecl>(patchWorkMinted, s.Works) : s.Works;
+        FSharpList<WorkDecl> cln = ListModule.Map<WorkDecl, WorkDecl>(patchWorkMinted, s.UnrolledWorks);
         // A new mv is built for each system because each one has to see its own cli. A single
         // patcher shared across systems would apply one system's dimension rule to another
         // system's flows.
-        FSharpList<FlowDecl> clo = ListModule.Map<FlowDecl, FlowDecl>((FSharpFunc<FlowDecl, FlowDecl>)new mv(patchWorkMinted, s), s.clo);
-        FSharpList<StreamDecl> clp = s.clp;
-        FSharpList<ConnectDecl> clq = s.clq;
-        FSharpList<ConstDecl> clr = s.clr;
+        FSharpList<FlowDecl> clo = ListModule.Map<FlowDecl, FlowDecl>((FSharpFunc<FlowDecl, FlowDecl>)new mv(patchWorkMinted, s), s.Flows);
+        FSharpList<StreamDecl> clp = s.Links;
+        FSharpList<ConnectDecl> clq = s.Mutexes;
+        FSharpList<ConstDecl> clr = s.ZoneMutexes;
         return new SystemDecl(clf, clg, clh, cli, clj, clk, cll, b, cln, clo, clp, clq, clr);
       }
     }
@@ -252,7 +252,7 @@ namespace Melronor.Core
 
       public override string Invoke(Minted4IdBundle m)
       {
-        return m.chn;
+        return m.QualifiedName;
       }
     }
 
@@ -274,7 +274,7 @@ namespace Melronor.Core
 
       public override string Invoke(Minted4IdBundle m)
       {
-        return m.chn;
+        return m.QualifiedName;
       }
     }
 
@@ -761,7 +761,7 @@ namespace Melronor.Core
 
       public override bool Invoke(WorkDecl w)
       {
-        return string.Equals(w.cjt, name);
+        return string.Equals(w.Name, name);
       }
     }
 
@@ -787,7 +787,7 @@ namespace Melronor.Core
 
       public override int Invoke(DimensionDecl d)
       {
-        return d.chv;
+        return d.Size;
       }
     }
 
@@ -809,7 +809,7 @@ namespace Melronor.Core
 
       public override string Invoke(DimensionDecl d)
       {
-        return d.chu;
+        return d.VarName;
       }
     }
   }

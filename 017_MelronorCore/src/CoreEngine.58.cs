@@ -19,7 +19,7 @@ namespace Melronor.Core
 
         internal static bool DeclNamed(WorkDecl w, string name)
         {
-            return string.Equals(w.cjt, name);
+            return string.Equals(w.Name, name);
         }
 
         // Identifier that names a coordinate already bound in the workspace

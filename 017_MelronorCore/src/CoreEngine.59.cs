@@ -400,7 +400,7 @@ namespace Melronor.Core {
       /// edges.
       /// </summary>
       public override FSharpList<Tuple<int, int>> Invoke(int index, CallBindingDecl binding) {
-        return ListModule.Map<int, Tuple<int, int>>(new CoreEngine.PredecessorEdge(this.occurrenceNode, index), binding.cjj);
+        return ListModule.Map<int, Tuple<int, int>>(new CoreEngine.PredecessorEdge(this.occurrenceNode, index), binding.PredecessorCallIndices);
       }
     }
 
@@ -473,7 +473,7 @@ namespace Melronor.Core {
       public override Tuple<int, bool> Invoke(int index, CallBindingDecl binding) {
         // The result pairs the binding's position with whether any predecessor edge lies inside
         // the cycle set. An empty cjj always gives false.
-        return new Tuple<int, bool>(index, ListModule.Exists<int>(new CoreEngine.PredecessorInCycle(this.occurrenceNode, this.cycleNodes, index), binding.cjj));
+        return new Tuple<int, bool>(index, ListModule.Exists<int>(new CoreEngine.PredecessorInCycle(this.occurrenceNode, this.cycleNodes, index), binding.PredecessorCallIndices));
       }
     }
 
@@ -533,7 +533,7 @@ namespace Melronor.Core {
       /// and that occurrence's cjh is returned.
       /// </summary>
       public override string Invoke(int predecessor) {
-        return this.occurrences[this.representatives[predecessor]].cjh;
+        return this.occurrences[this.representatives[predecessor]].TargetRef;
       }
     }
 

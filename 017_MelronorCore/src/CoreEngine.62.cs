@@ -255,22 +255,6 @@ public static partial class CoreEngine
     }
 
     [Serializable]
-    internal sealed class VariableHasName : FSharpFunc<VariableDecl, bool>
-    {
-        public string name;
-
-        internal VariableHasName(string name)
-        {
-            this.name = name;
-        }
-
-        public override bool Invoke(VariableDecl variable)
-        {
-            return string.Equals(variable.Name, name);
-        }
-    }
-
-    [Serializable]
     internal sealed class IsPreferredPriority : FSharpFunc<Tuple<int, int>, bool>
     {
         internal IsPreferredPriority()

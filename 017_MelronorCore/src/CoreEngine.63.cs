@@ -260,21 +260,6 @@ namespace Melronor.Core
             }
         }
 
-        internal sealed class WorkHasName : FSharpFunc<WorkDecl, bool>
-        {
-            public string workName;
-
-            internal WorkHasName(string workName)
-            {
-                this.workName = workName;
-            }
-
-            public override bool Invoke(WorkDecl w)
-            {
-                return string.Equals(w.Name, workName);
-            }
-        }
-
         internal sealed class FlowContainsWork : FSharpFunc<FlowDecl, bool>
         {
             public string workName;

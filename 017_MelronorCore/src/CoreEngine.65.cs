@@ -34,7 +34,7 @@ namespace Melronor.Core {
 
       public override string Invoke(DroppedInputSummary d) {
         // Key selector used to group summaries before they are merged.
-        return d.eep;
+        return d.WorkName;
       }
 
       internal static readonly DroppedInputKey Instance = new DroppedInputKey();
@@ -49,7 +49,7 @@ namespace Melronor.Core {
       public override FSharpList<DroppedInputSummary> Invoke(WorkProductInfo x) {
         // Exposes the dropped-input summaries of a work product so that they can be collected
         // across products.
-        return x.ees;
+        return x.DroppedInputs;
       }
 
       internal static readonly WorkProductDroppedInputs Instance = new WorkProductDroppedInputs();
@@ -64,7 +64,7 @@ namespace Melronor.Core {
       public override bool Invoke(Diagnostic d) {
         // Ordinal, case-sensitive match on the whole code, so "ds2-e001" or a code with a suffix
         // does not match.
-        return string.Equals(d.cmc, "DS2-E001");
+        return string.Equals(d.Code, "DS2-E001");
       }
 
       internal static readonly IsDs2E001Diagnostic Instance = new IsDs2E001Diagnostic();
@@ -126,27 +126,6 @@ namespace Melronor.Core {
     }
 
     [Serializable]
-    internal sealed class SystemNameMatches : FSharpFunc<Tuple<int, SystemDecl>, bool> {
-      public string systemName;
-
-      [DebuggerNonUserCode]
-      internal SystemNameMatches(string systemName) {
-        this.systemName = systemName;
-      }
-
-      public override bool Invoke(Tuple<int, SystemDecl> tupledArg) {
-        int index;
-        SystemDecl system;
-        index = tupledArg.Item1;
-        system = tupledArg.Item2;
-        // The index half of the tuple is ignored, and a match is decided by exact, case-sensitive
-        // name equality. If two systems share a name, both match, and which one is used is left to
-        // the caller.
-        return string.Equals(system.clg, systemName);
-      }
-    }
-
-    [Serializable]
     internal sealed class VariableNameMatches : FSharpFunc<Tuple<int, VariableDecl>, bool> {
       public string variableName;
 
@@ -162,7 +141,7 @@ namespace Melronor.Core {
         variable = tupledArg.Item2;
         // Exact, case-sensitive name match. The index is carried through only for the caller and
         // plays no part in the test.
-        return string.Equals(variable.cic, variableName);
+        return string.Equals(variable.Name, variableName);
       }
     }
 
@@ -181,26 +160,7 @@ namespace Melronor.Core {
         index = tupledArg.Item1;
         observe = tupledArg.Item2;
         // Exact, case-sensitive name match on the observation, and the index does not take part.
-        return string.Equals(observe.cig, observeName);
-      }
-    }
-
-    [Serializable]
-    internal sealed class FlowNameMatches : FSharpFunc<Tuple<int, FlowDecl>, bool> {
-      public string name;
-
-      [DebuggerNonUserCode]
-      internal FlowNameMatches(string name) {
-        this.name = name;
-      }
-
-      public override bool Invoke(Tuple<int, FlowDecl> tupledArg) {
-        int index;
-        FlowDecl flow;
-        index = tupledArg.Item1;
-        flow = tupledArg.Item2;
-        // Exact, case-sensitive name match on the flow, and the index does not take part.
-        return string.Equals(flow.cky, name);
+        return string.Equals(observe.Name, observeName);
       }
     }
 
@@ -223,10 +183,10 @@ namespace Melronor.Core {
         // An origin matches only when the system name, the optional flow, and all three work
         // fields agree. The flow is compared as an option, so None matches only None, and Some "x"
         // never matches None.
-        if (string.Equals(origin.duz, systemName) && LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<FSharpOption<string>>(origin.dva, flowName) && string.Equals(origin.dvf.cjs, work.cjs) && string.Equals(origin.dvf.cjt, work.cjt)) {
+        if (string.Equals(origin.SystemName, systemName) && LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<FSharpOption<string>>(origin.FlowName, flowName) && string.Equals(origin.Work.Uid, work.Uid) && string.Equals(origin.Work.Name, work.Name)) {
           // The third work field is compared by value with ==, while the first two are compared as
           // ordinal, case-sensitive strings.
-          return origin.dvf.cju == work.cju;
+          return origin.Work.DeclarationOrder == work.DeclarationOrder;
         }
 
         return false;
@@ -246,8 +206,8 @@ namespace Melronor.Core {
         // Work declarations are equal when all three identifying fields agree. Keep this test in
         // step with WorkInstanceOriginMatches and IndexedWorkDeclMatches so all three agree on
         // what counts as the same work.
-        if (string.Equals(declared.cjs, work.cjs) && string.Equals(declared.cjt, work.cjt)) {
-          return declared.cju == work.cju;
+        if (string.Equals(declared.Uid, work.Uid) && string.Equals(declared.Name, work.Name)) {
+          return declared.DeclarationOrder == work.DeclarationOrder;
         }
 
         return false;
@@ -270,8 +230,8 @@ namespace Melronor.Core {
         work = tupledArg.Item2;
         // Same three-field identity as WorkDeclMatches, applied to an indexed pair. The index is
         // ignored.
-        if (string.Equals(work.cjs, sourceWork.cjs) && string.Equals(work.cjt, sourceWork.cjt)) {
-          return work.cju == sourceWork.cju;
+        if (string.Equals(work.Uid, sourceWork.Uid) && string.Equals(work.Name, sourceWork.Name)) {
+          return work.DeclarationOrder == sourceWork.DeclarationOrder;
         }
 
         return false;
@@ -296,10 +256,10 @@ namespace Melronor.Core {
       public override bool Invoke(IoAddressOrigin origin) {
         // The owner key uses F# structural equality, so two distinct owner objects with equal
         // contents count as the same owner.
-        if (origin.dvs.Equals(key, LanguagePrimitives.GenericEqualityComparer) && string.Equals(origin.dvt, direction)) {
+        if (origin.Owner.Equals(key, LanguagePrimitives.GenericEqualityComparer) && string.Equals(origin.Direction, direction)) {
           // The direction and the ordinal must both match as well, so the same owner at another
           // ordinal or direction is a different address.
-          return origin.dvu == ordinal;
+          return origin.Ordinal == ordinal;
         }
 
         return false;
@@ -350,8 +310,8 @@ namespace Melronor.Core {
       public override bool Invoke(IoAddressOrigin origin) {
         // Same test as IoAddressOriginMatches with the direction fixed to "input-syntax". Origins
         // recorded under any other direction never match here.
-        if (origin.dvs.Equals(key, LanguagePrimitives.GenericEqualityComparer) && string.Equals(origin.dvt, "input-syntax")) {
-          return origin.dvu == ordinal;
+        if (origin.Owner.Equals(key, LanguagePrimitives.GenericEqualityComparer) && string.Equals(origin.Direction, "input-syntax")) {
+          return origin.Ordinal == ordinal;
         }
 
         return false;
@@ -368,7 +328,7 @@ namespace Melronor.Core {
         // Removes every run that starts at '[' and ends at the first following ']', so "Pump[2]A"
         // becomes "PumpA". A '[' with no closing ']' is left in place, and brackets do not nest:
         // "a[b[c]d]" becomes "ad]".
-        return Regex.Replace(s.clg, "\\[[^\\]]*\\]", "");
+        return Regex.Replace(s.Name, "\\[[^\\]]*\\]", "");
       }
 
       internal static readonly SystemNameWithoutBrackets Instance = new SystemNameWithoutBrackets();
@@ -616,7 +576,7 @@ namespace Melronor.Core {
       public override string Invoke(SystemDecl s) {
         // Returns the name exactly as declared, brackets included. Use SystemNameWithoutBrackets
         // when the bracketed text must be dropped.
-        return s.clg;
+        return s.Name;
       }
 
       internal static readonly SystemDeclName Instance = new SystemDeclName();

@@ -388,20 +388,6 @@ public static partial class CoreEngine
     }
   }
   [Serializable]
-  internal sealed class ApiNameMatches : FSharpFunc<ApiDecl, bool>
-  {
-    public string name;
-    [DebuggerNonUserCode]
-    internal ApiNameMatches(string name)
-    {
-      this.name = name;
-    }
-    public override bool Invoke(ApiDecl a)
-    {
-      return string.Equals(a.Name, name);
-    }
-  }
-  [Serializable]
   internal sealed class ApiFormat2 : FSharpFunc<string, string>
   {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]

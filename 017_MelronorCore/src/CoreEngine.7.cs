@@ -21,17 +21,17 @@ namespace Melronor.Core
           string name = binding.Item1;
           // A bare name with no selector that matches an observe declaration is accepted without a
           // work lookup, but only when the caller allows observes.
-          if (binding.Item2 == null && allowObserve && ListModule.Exists(FuncConvert.FromFunc<ObserveDecl, bool>(observe => StringComparer.Ordinal.Equals(observe.cky, name)), system.clk))
+          if (binding.Item2 == null && allowObserve && ListModule.Exists(FuncConvert.FromFunc<ObserveDecl, bool>(observe => StringComparer.Ordinal.Equals(observe.cky, name)), system.Observes))
             return null;
           // Inside a flow, only that flow's works are candidates, so a same-named work elsewhere
           // in the system is never considered.
           if ((flow is null) == false) {
             FlowDecl flow_1 = flow.Value;
-            return dbk(kind, extraBoundNames, reference, flow_1.cla, binding.Item1, binding.Item2);
+            return dbk(kind, extraBoundNames, reference, flow_1.Works, binding.Item1, binding.Item2);
           }
           // Outside a flow, the search covers system-level works plus every flow's works. Matching
           // is ordinal, so names differing only in case do not match.
-          FSharpList<WorkDecl> matches = ListModule.Filter(FuncConvert.FromFunc<WorkDecl, bool>(work => StringComparer.Ordinal.Equals(work.ckt, binding.Item1)), ListModule.Append(system.clm, ListModule.Collect(FuncConvert.FromFunc<FlowDecl, FSharpList<WorkDecl>>(owner => owner.clp), system.clo)));
+          FSharpList<WorkDecl> matches = ListModule.Filter(FuncConvert.FromFunc<WorkDecl, bool>(work => StringComparer.Ordinal.Equals(work.ckt, binding.Item1)), ListModule.Append(system.Works, ListModule.Collect(FuncConvert.FromFunc<FlowDecl, FSharpList<WorkDecl>>(owner => owner.clp), system.Flows)));
           // With no match, standalone references get the lexical-scope message. Other kinds fall
           // through to the "undefined or ambiguous" message below.
           if ((matches.TailOrNull == null)) {
@@ -69,11 +69,11 @@ namespace Melronor.Core
         FSharpList<Tuple<string, FSharpOption<FSharpList<string>>>> rest = _source_.TailOrNull;
         // A leading segment equal to this system's name is dropped only when more segments follow.
         // A lone system name goes to dbm as a work name.
-        if (string.Equals(head, system.clg, StringComparison.Ordinal) && (rest.TailOrNull == null) == false) {
+        if (string.Equals(head, system.Name, StringComparison.Ordinal) && (rest.TailOrNull == null) == false) {
           FSharpOption<FSharpList<string>> selected = _source_.HeadOrDefault.Item2;
           // The selector on the system segment is checked against the system's declared sizes
           // first, so a coordinate error takes precedence over any lookup error.
-          FSharpOption<Tuple<string, string>> coordinateError = authoredCoordinateError(reference, system.cli, null, extraBoundNames, selected);
+          FSharpOption<Tuple<string, string>> coordinateError = authoredCoordinateError(reference, system.Dimensions, null, extraBoundNames, selected);
           if ((coordinateError is null) == false) {
             return FSharpOption<Tuple<string, string>>.Some(coordinateError.Value);
           }
@@ -82,7 +82,7 @@ namespace Melronor.Core
         // Unlike the ordinal check above, this comparison ignores case. A flow of this system with
         // the same name takes priority, so the head is then read as a flow rather than a foreign
         // system.
-        if (_source_.Length > 1 && ListModule.Exists(FuncConvert.FromFunc<SystemDecl, bool>(item => StringComparer.OrdinalIgnoreCase.Equals(item.cne, head)), project.clw) && ListModule.Exists(FuncConvert.FromFunc<FlowDecl, bool>(item => StringComparer.OrdinalIgnoreCase.Equals(item.cky, head)), system.clo) == false) {
+        if (_source_.Length > 1 && ListModule.Exists(FuncConvert.FromFunc<SystemDecl, bool>(item => StringComparer.OrdinalIgnoreCase.Equals(item.cne, head)), project.Systems) && ListModule.Exists(FuncConvert.FromFunc<FlowDecl, bool>(item => StringComparer.OrdinalIgnoreCase.Equals(item.Name, head)), system.Flows) == false) {
           string text = "DS2-E008";
           return FSharpOption<Tuple<string, string>>.Some(new Tuple<string, string>(text, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Cross-system direct work reference '%s' is prohibited; use an API call")).Invoke(reference)));
         }
@@ -106,12 +106,12 @@ namespace Melronor.Core
     /// stored system and optional flow indices.
     /// </summary>
     internal static IEnumerable<Diagnostic> dbo(ProjectDecl project, StandaloneReference reference, Unit unitVar) {
-      System.Tuple<int, FSharpOption<int>> location = reference.duu;
+      System.Tuple<int, FSharpOption<int>> location = reference.ScopeKey;
       int systemIndex = location.Item1;
       FSharpOption<int> optional = location.Item2;
       FSharpOption<Tuple<SystemDecl, FSharpOption<FlowDecl>>> scope;
       {
-        var _target_3 = ListModule.TryItem(systemIndex, project.clw);
+        var _target_3 = ListModule.TryItem(systemIndex, project.Systems);
         // An out-of-range system index, or a flow index out of range for that system, makes the
         // owner unresolvable. That case is reported with issue "source".
         if (_target_3 is null) {
@@ -122,7 +122,7 @@ namespace Melronor.Core
             scope = FSharpOption<Tuple<SystemDecl, FSharpOption<FlowDecl>>>.Some(new Tuple<SystemDecl, FSharpOption<FlowDecl>>(system, null));
           }
           else {
-            var _target_4 = ListModule.TryItem(optional.Value, system.clo);
+            var _target_4 = ListModule.TryItem(optional.Value, system.Flows);
             if (_target_4 is null) {
               scope = null;
             } else {
@@ -136,7 +136,7 @@ namespace Melronor.Core
       FSharpOption<Tuple<string, string>> error = null;
       if (scope is null) {
         issue = "source";
-        error = FSharpOption<Tuple<string, string>>.Some(new Tuple<string, string>("DS2-E005", PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Cannot resolve the lexical owner of standalone reference '%s'.")).Invoke(reference.duv)));
+        error = FSharpOption<Tuple<string, string>>.Some(new Tuple<string, string>("DS2-E005", PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Cannot resolve the lexical owner of standalone reference '%s'.")).Invoke(reference.Reference)));
       }
       else {
         SystemDecl system = scope.Value.Item1;
@@ -144,11 +144,11 @@ namespace Melronor.Core
         // The issue names the owner as project.system, or project.system.flow when the reference
         // sits inside a flow.
         string singularText = flow is null
-          ? FSharpFunc<string, string>.InvokeFast<string>(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s.%s")), project.clt, system.clg)
-          : FSharpFunc<string, string>.InvokeFast<string, string>(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("%s.%s.%s")), project.clt, system.clg, flow.Value.cky);
+          ? FSharpFunc<string, string>.InvokeFast<string>(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s.%s")), project.Name, system.Name)
+          : FSharpFunc<string, string>.InvokeFast<string, string>(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("%s.%s.%s")), project.Name, system.Name, flow.Value.Name);
         issue = singularText;
         // Standalone references never accept observe names and start with no extra bound names.
-        error = tryAuthoredWorkReferenceError(project, system, flow, "standalone reference", false, SetModule.Empty<string>(), reference.duv, reference.duw);
+        error = tryAuthoredWorkReferenceError(project, system, flow, "standalone reference", false, SetModule.Empty<string>(), reference.Reference, reference.Origin);
       }
       if (error is null) {
         return SeqModule.Empty<Diagnostic>();
@@ -157,7 +157,7 @@ namespace Melronor.Core
         Tuple<string, string> result_1 = error.Value;
         string root = result_1.Item2;
         string id = result_1.Item1;
-        return SeqModule.Singleton<Diagnostic>(new Diagnostic(id, defaultSpecCodeFor(id), "error", issue, reference.dux.duq, reference.dux.dur, reference.duy.dus, reference.duy.dut, root, defaultFixHintFor(id)));
+        return SeqModule.Singleton<Diagnostic>(new Diagnostic(id, defaultSpecCodeFor(id), "error", issue, reference.FirstToken.duq, reference.FirstToken.dur, reference.LastToken.dus, reference.LastToken.dut, root, defaultFixHintFor(id)));
       }
     }
 
@@ -185,7 +185,7 @@ namespace Melronor.Core
     internal static FSharpMap<string, int> dbq(global::Microsoft.FSharp.Core.FSharpRef<SdfSourceContext> ctx, string name, FSharpList<int> coords) {
       FSharpList<string> dims;
       {
-        var _target_6 = MapModule.TryFind(name, (ctx.contents).dwm);
+        var _target_6 = MapModule.TryFind(name, (ctx.contents).SystemIndexNames);
         FSharpList<string> empty = FSharpList<string>.Empty;
         if (_target_6 is null) {
           dims = empty;
@@ -206,7 +206,7 @@ namespace Melronor.Core
     internal static FSharpResult<FSharpList<Tuple<string, FSharpOption<FSharpList<int>>>>, Tuple<string, string, bool>> dbr(global::Microsoft.FSharp.Core.FSharpRef<SdfSourceContext> ctx, string sys, FSharpOption<string> flow, string raw, FSharpMap<string, int> bindings) {
       FSharpList<string> source;
       {
-        var _target_7 = MapModule.TryFind(new System.Tuple<System.Tuple<string, FSharpOption<string>>, string>(new System.Tuple<string, FSharpOption<string>>(sys, flow), raw), (ctx.contents).dwj);
+        var _target_7 = MapModule.TryFind(new System.Tuple<System.Tuple<string, FSharpOption<string>>, string>(new System.Tuple<string, FSharpOption<string>>(sys, flow), raw), (ctx.contents).ReferenceOrigins);
         FSharpList<string> singleton = FSharpList<string>.Cons(raw, FSharpList<string>.Empty);
         if (_target_7 is null) {
           source = singleton;

@@ -58,9 +58,9 @@ namespace Melronor.Core {
       /// </summary>
       public override bool Invoke(Diagnostic d0)
       {
-        if (string.Equals(d0.cmc, "DS2-E004"))
+        if (string.Equals(d0.Code, "DS2-E004"))
         {
-          return string.Equals(d0.cmf, this.wPath);
+          return string.Equals(d0.Path, this.wPath);
         }
         return false;
       }
@@ -79,9 +79,9 @@ namespace Melronor.Core {
       /// </summary>
       public override bool Invoke(Diagnostic d0)
       {
-        if (string.Equals(d0.cmc, "DS2-E017"))
+        if (string.Equals(d0.Code, "DS2-E017"))
         {
-          return string.Equals(d0.cmf, this.wPath);
+          return string.Equals(d0.Path, this.wPath);
         }
         return false;
       }
@@ -212,12 +212,12 @@ namespace Melronor.Core {
       /// </summary>
       public override bool Invoke(ApiDecl a)
       {
-        if (string.Equals(a.ciy, this.apiRef))
+        if (string.Equals(a.Name, this.apiRef))
         {
-          FSharpOption<string> route = a.cjc;
+          FSharpOption<string> route = a.CommandRef;
           if (route == null)
           {
-            FSharpOption<FlowDecl> flow = a.cja;
+            FSharpOption<FlowDecl> flow = a.ShortcutRef;
             return flow == null;
           }
         }
@@ -244,14 +244,14 @@ namespace Melronor.Core {
         // The regex removes each bracketed group up to the first closing bracket, so nested
         // brackets are not handled as a unit. A name made only of brackets produces the prefix
         // ".".
-        string sysPrefix = System.Text.RegularExpressions.Regex.Replace(ts.clg, "\\[[^\\]]*\\]", "") + ".";
+        string sysPrefix = System.Text.RegularExpressions.Regex.Replace(ts.Name, "\\[[^\\]]*\\]", "") + ".";
         // The ordinal comparison keeps culture rules from changing which references match.
         if (this.cleanCallRef.StartsWith(sysPrefix, global::System.StringComparison.Ordinal))
         {
           string apiRef = this.cleanCallRef[sysPrefix.Length..];
           // Returns None both when no interface matches and when the prefix does not apply, so the
           // caller cannot tell those two cases apart.
-          return ListModule.TryFind<ApiDecl>(new azv(apiRef), ts.cll);
+          return ListModule.TryFind<ApiDecl>(new azv(apiRef), ts.Apis);
         }
         return null;
       }
@@ -272,8 +272,8 @@ namespace Melronor.Core {
       /// </summary>
       public override int Invoke(SystemDecl a, SystemDecl b)
       {
-        int n = System.Text.RegularExpressions.Regex.Replace(b.clg, "\\[[^\\]]*\\]", "").Length;
-        int m = System.Text.RegularExpressions.Regex.Replace(a.clg, "\\[[^\\]]*\\]", "").Length;
+        int n = System.Text.RegularExpressions.Regex.Replace(b.Name, "\\[[^\\]]*\\]", "").Length;
+        int m = System.Text.RegularExpressions.Regex.Replace(a.Name, "\\[[^\\]]*\\]", "").Length;
         return ((n > m) ? 1 : 0) - ((n < m) ? 1 : 0);
       }
 
@@ -300,12 +300,12 @@ namespace Melronor.Core {
       /// </summary>
       public override bool Invoke(ApiDecl a)
       {
-        if (string.Equals(a.ciy, this.cleanCallRef))
+        if (string.Equals(a.Name, this.cleanCallRef))
         {
-          FSharpOption<string> route = a.cjc;
+          FSharpOption<string> route = a.CommandRef;
           if (route == null)
           {
-            FSharpOption<FlowDecl> flow = a.cja;
+            FSharpOption<FlowDecl> flow = a.ShortcutRef;
             return flow == null;
           }
         }
@@ -327,7 +327,7 @@ namespace Melronor.Core {
       /// </summary>
       public override bool Invoke(SystemDecl ts)
       {
-        return string.Equals(System.Text.RegularExpressions.Regex.Replace(ts.clg, "\\[[^\\]]*\\]", ""), this.sysRef);
+        return string.Equals(System.Text.RegularExpressions.Regex.Replace(ts.Name, "\\[[^\\]]*\\]", ""), this.sysRef);
       }
     }
 
@@ -344,12 +344,12 @@ namespace Melronor.Core {
       /// </summary>
       public override bool Invoke(ApiDecl a)
       {
-        if (string.Equals(a.ciy, this.apiRef))
+        if (string.Equals(a.Name, this.apiRef))
         {
-          FSharpOption<string> route = a.cjc;
+          FSharpOption<string> route = a.CommandRef;
           if (route == null)
           {
-            FSharpOption<FlowDecl> flow = a.cja;
+            FSharpOption<FlowDecl> flow = a.ShortcutRef;
             return flow == null;
           }
         }
@@ -370,12 +370,12 @@ namespace Melronor.Core {
       /// </summary>
       public override bool Invoke(ApiDecl a)
       {
-        if (string.Equals(a.ciy, this.apiRef))
+        if (string.Equals(a.Name, this.apiRef))
         {
-          FSharpOption<string> route = a.cjc;
+          FSharpOption<string> route = a.CommandRef;
           if (route == null)
           {
-            FSharpOption<FlowDecl> flow = a.cja;
+            FSharpOption<FlowDecl> flow = a.ShortcutRef;
             return flow == null;
           }
         }
@@ -396,7 +396,7 @@ namespace Melronor.Core {
       /// </summary>
       public override bool Invoke(FlowDecl fl)
       {
-        return string.Equals(fl.cky, this.fn);
+        return string.Equals(fl.Name, this.fn);
       }
     }
 
@@ -412,7 +412,7 @@ namespace Melronor.Core {
       /// </summary>
       public override string Invoke(DimensionDecl d)
       {
-        return d.chu;
+        return d.VarName;
       }
 
       static bad()
@@ -464,7 +464,7 @@ namespace Melronor.Core {
       /// </summary>
       public override FSharpResult<GuardExpressions.ScalarType, GuardExpressions.Problem> Invoke(GuardExpressions.Reference reference)
       {
-        FSharpList<GuardExpressions.Segment> parts = reference.etb;
+        FSharpList<GuardExpressions.Segment> parts = reference.Segments;
         // These three tail checks pass only for a list of exactly two segments: the first tail
         // test needs at least one, the second at least two, and an empty tail after that rules out
         // a third. A reference like token.a.b goes to baseResolve.
@@ -481,7 +481,7 @@ namespace Melronor.Core {
               // The rule applies only when the first segment is literally "token" and neither
               // segment has any esz entries. Any esz entry on either segment, for example on
               // token.x, sends the reference to baseResolve and not into this field table.
-              if (string.Equals(first.esx, "token") && first.esz.TailOrNull == null && second.esz.TailOrNull == null)
+              if (string.Equals(first.Name, "token") && first.Indices.TailOrNull == null && second.Indices.TailOrNull == null)
               {
                 second = rest.HeadOrDefault;
                 first = parts.HeadOrDefault;
@@ -489,7 +489,7 @@ namespace Melronor.Core {
                 // A field name that is absent from productFieldTypes and a declared type outside
                 // bool, int32, float32 and string both reach the Unresolved error below. An
                 // unsupported declared type therefore reports as an undeclared field.
-                if (this.productFieldTypes.TryGetValue(second.esx, out t))
+                if (this.productFieldTypes.TryGetValue(second.Name, out t))
                 {
                   if (string.Equals(t, "bool"))
                   {
@@ -520,7 +520,7 @@ namespace Melronor.Core {
                 // Once the shape matches token.<field>, failing here is final. The reference is
                 // never retried with baseResolve, so an unknown token field cannot resolve through
                 // some other route.
-                return FSharpResult<GuardExpressions.ScalarType, GuardExpressions.Problem>.NewError(new GuardExpressions.Problem(GuardExpressions.ProblemKind.Unresolved, reference.etc, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Undeclared token field \'token.%s\'")).Invoke(second.esx)));
+                return FSharpResult<GuardExpressions.ScalarType, GuardExpressions.Problem>.NewError(new GuardExpressions.Problem(GuardExpressions.ProblemKind.Unresolved, reference.Token, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Undeclared token field \'token.%s\'")).Invoke(second.Name)));
               }
             }
           }

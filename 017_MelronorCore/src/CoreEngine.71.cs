@@ -89,9 +89,9 @@ public static partial class CoreEngine
             // Only diagnostics with code "DS2-E017" are kept, and only when their path equals
             // wPath exactly; any other code is rejected before the path is compared, so a matching
             // path alone never passes.
-            if (string.Equals(d0.cmc, "DS2-E017"))
+            if (string.Equals(d0.Code, "DS2-E017"))
             {
-                return string.Equals(d0.cmf, this.wPath);
+                return string.Equals(d0.Path, this.wPath);
             }
             return false;
         }
@@ -109,9 +109,9 @@ public static partial class CoreEngine
         }
         public override bool Invoke(Diagnostic d0)
         {
-            if (string.Equals(d0.cmc, "DS2-E017"))
+            if (string.Equals(d0.Code, "DS2-E017"))
             {
-                return string.Equals(d0.cmf, this.wPath);
+                return string.Equals(d0.Path, this.wPath);
             }
             return false;
         }
@@ -129,7 +129,7 @@ public static partial class CoreEngine
         }
         public override bool Invoke(ProductField field)
         {
-            return string.Equals(field.chy, this.fieldName);
+            return string.Equals(field.Name, this.fieldName);
         }
     }
 
@@ -142,7 +142,7 @@ public static partial class CoreEngine
         }
         public override FSharpList<ProductField> Invoke(ProductDecl product)
         {
-            return product.cib;
+            return product.Fields;
         }
 
         internal static readonly baw egy = new baw();
@@ -160,7 +160,7 @@ public static partial class CoreEngine
             // The whole field text must be a bool type with a literal default, with any whitespace
             // around "=", for example "bool = true" or "bool=false". Because of the \A and \z
             // anchors, trailing text such as "bool = true;" does not match.
-            return Regex.IsMatch(field.chz, "\\Abool\\s*=\\s*(?:true|false)\\z");
+            return Regex.IsMatch(field.TypeName, "\\Abool\\s*=\\s*(?:true|false)\\z");
         }
 
         internal static readonly bax egz = new bax();
@@ -182,13 +182,13 @@ public static partial class CoreEngine
             // either side equals it once every bracketed segment is removed from both strings. For
             // example "Load[2]" and "Load[7]" both reduce to "Load" and match, and so does a bare
             // "Load" against "Load[2]".
-            if (string.Equals(m.cks, this.w.cjt) || string.Equals(m.ckt, this.w.cjt) || string.Equals(Regex.Replace(m.cks, "\\[[^\\]]*\\]", ""), Regex.Replace(this.w.cjt, "\\[[^\\]]*\\]", "")))
+            if (string.Equals(m.Left, this.w.Name) || string.Equals(m.Right, this.w.Name) || string.Equals(Regex.Replace(m.Left, "\\[[^\\]]*\\]", ""), Regex.Replace(this.w.Name, "\\[[^\\]]*\\]", "")))
             {
                 return true;
             }
             // The right-hand side gets the same bracket-stripped comparison as the left, so the
             // order of the two names in a pair does not change the result.
-            return string.Equals(Regex.Replace(m.ckt, "\\[[^\\]]*\\]", ""), Regex.Replace(this.w.cjt, "\\[[^\\]]*\\]", ""));
+            return string.Equals(Regex.Replace(m.Right, "\\[[^\\]]*\\]", ""), Regex.Replace(this.w.Name, "\\[[^\\]]*\\]", ""));
         }
     }
 
@@ -204,14 +204,14 @@ public static partial class CoreEngine
         }
         public override bool Invoke(string m)
         {
-            if (string.Equals(m, this.w.cjt))
+            if (string.Equals(m, this.w.Name))
             {
                 return true;
             }
             // Same bracket-stripping rule as the mutex pair check: an exact match is tried first,
             // then the names are compared with every "[...]" segment removed. A segment with no
             // closing bracket is left in place, so "Load[2" does not reduce to "Load".
-            return string.Equals(Regex.Replace(m, "\\[[^\\]]*\\]", ""), Regex.Replace(this.w.cjt, "\\[[^\\]]*\\]", ""));
+            return string.Equals(Regex.Replace(m, "\\[[^\\]]*\\]", ""), Regex.Replace(this.w.Name, "\\[[^\\]]*\\]", ""));
         }
     }
 
@@ -229,7 +229,7 @@ public static partial class CoreEngine
         {
             // A zone matches when any one of its listed names matches the work under the
             // bracket-stripping rule. A zone with an empty list never matches.
-            return ListModule.Exists<string>(new baz(this.w), zm.ckw);
+            return ListModule.Exists<string>(new baz(this.w), zm.Members);
         }
     }
 
@@ -247,7 +247,7 @@ public static partial class CoreEngine
         {
             // Systems are treated as the same when their names are equal, even if other fields
             // differ.
-            return string.Equals(system.clg, this.s.clg);
+            return string.Equals(system.Name, this.s.Name);
         }
     }
 
@@ -263,7 +263,7 @@ public static partial class CoreEngine
         }
         public override bool Invoke(SystemDecl system)
         {
-            return string.Equals(system.clg, this.s.clg);
+            return string.Equals(system.Name, this.s.Name);
         }
     }
 
@@ -297,7 +297,7 @@ public static partial class CoreEngine
         {
             // Tags the work with the name of its enclosing flow so it can be told apart from works
             // of the same name in other flows.
-            return new Tuple<FSharpOption<string>, WorkDecl>(FSharpOption<string>.Some(this.flow.cky), work);
+            return new Tuple<FSharpOption<string>, WorkDecl>(FSharpOption<string>.Some(this.flow.Name), work);
         }
     }
 
@@ -315,7 +315,7 @@ public static partial class CoreEngine
         {
             // Keeps only instance origins whose system name equals the captured system's name,
             // using ordinal string equality.
-            return string.Equals(origin.duz, this.s.clg);
+            return string.Equals(origin.SystemName, this.s.Name);
         }
     }
 
@@ -328,7 +328,7 @@ public static partial class CoreEngine
         }
         public override FSharpList<int> Invoke(WorkInstanceOrigin origin)
         {
-            return origin.dvc;
+            return origin.SystemCoordinates;
         }
 
         internal static readonly bbg ehb = new bbg();
@@ -467,7 +467,7 @@ public static partial class CoreEngine
             WorkDecl work = tupledArg.Item2;
             // Builds the lookup key of owner, work name and the shared selectors. Every
             // declaration gets the same selectors value captured at construction.
-            return new Tuple<FSharpOption<string>, string, FSharpOption<FSharpList<string>>>(owner, work.cjt, this.selectors);
+            return new Tuple<FSharpOption<string>, string, FSharpOption<FSharpList<string>>>(owner, work.Name, this.selectors);
         }
     }
 
@@ -488,7 +488,7 @@ public static partial class CoreEngine
         {
             FSharpOption<string> owner = tupledArg.Item1;
             WorkDecl work = tupledArg.Item2;
-            if (string.Equals(work.cjt, this.name))
+            if (string.Equals(work.Name, this.name))
             {
                 // With no flow name given, any declaration with the matching work name passes,
                 // whatever its owner. Otherwise the owner must structurally equal the flow name,
@@ -517,7 +517,7 @@ public static partial class CoreEngine
         {
             FSharpOption<string> owner = tupledArg.Item1;
             WorkDecl work = tupledArg.Item2;
-            return new Tuple<FSharpOption<string>, string, FSharpOption<FSharpList<string>>>(owner, work.cjt, this.selectors);
+            return new Tuple<FSharpOption<string>, string, FSharpOption<FSharpList<string>>>(owner, work.Name, this.selectors);
         }
     }
 
@@ -542,7 +542,7 @@ public static partial class CoreEngine
             // Some(owner), so top-level works with owner None are never matched here.
             if (LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<FSharpOption<string>>(workOwner, FSharpOption<string>.Some(this.owner)))
             {
-                return string.Equals(work.cjt, this.name);
+                return string.Equals(work.Name, this.name);
             }
             return false;
         }

@@ -185,7 +185,7 @@ namespace Melronor.Core
       }
       public override string Invoke(WorkDecl w)
       {
-        return w.cjt;
+        return w.Name;
       }
 
       internal static readonly bdc ehz = new CoreEngine.bdc();
@@ -200,7 +200,7 @@ namespace Melronor.Core
       }
       public override bool Invoke(WorkDecl w)
       {
-        return object.ReferenceEquals(w.ckc, null) != true;
+        return object.ReferenceEquals(w.SkipWhenExpr, null) != true;
       }
 
       internal static readonly bdd eia = new CoreEngine.bdd();
@@ -348,7 +348,7 @@ namespace Melronor.Core
       }
       public override bool Invoke(ApiDecl a)
       {
-        return object.ReferenceEquals(a.ciz, null) != true;
+        return object.ReferenceEquals(a.TypeNameOpt, null) != true;
       }
 
       internal static readonly bdl eie = new CoreEngine.bdl();
@@ -395,7 +395,7 @@ namespace Melronor.Core
       }
       public override string Invoke(WorkDecl w)
       {
-        return w.cjt;
+        return w.Name;
       }
 
       internal static readonly bdo eig = new CoreEngine.bdo();
@@ -412,7 +412,7 @@ namespace Melronor.Core
       }
       public override bool Invoke(WorkDecl w)
       {
-        var x = Regex.Replace(w.cjt, @"\[[^\]]*\]", "");
+        var x = Regex.Replace(w.Name, @"\[[^\]]*\]", "");
         return string.Equals(x, targetLeaf);
       }
     }
@@ -426,7 +426,7 @@ namespace Melronor.Core
       }
       public override string Invoke(WorkDecl w)
       {
-        return w.cjt;
+        return w.Name;
       }
 
       internal static readonly bdq eih = new CoreEngine.bdq();
@@ -443,15 +443,15 @@ namespace Melronor.Core
       }
       public override bool Invoke(WorkDecl w)
       {
-        var dotIdx = w.cjt.LastIndexOf('\u002E');
+        var dotIdx = w.Name.LastIndexOf('\u002E');
         string afterDot;
         if (dotIdx >= 0)
         {
-          afterDot = w.cjt.Substring(dotIdx + 1);
+          afterDot = w.Name.Substring(dotIdx + 1);
         }
         else
         {
-          afterDot = w.cjt;
+          afterDot = w.Name;
         }
         var x = Regex.Replace(afterDot, @"\[[^\]]*\]", "");
         return string.Equals(x, targetLeaf);
@@ -467,7 +467,7 @@ namespace Melronor.Core
       }
       public override string Invoke(WorkDecl w)
       {
-        return w.cjt;
+        return w.Name;
       }
 
       internal static readonly bds eii = new CoreEngine.bds();
@@ -484,15 +484,15 @@ namespace Melronor.Core
       }
       public override bool Invoke(WorkDecl w)
       {
-        var dotIdx = w.cjt.LastIndexOf('\u002E');
+        var dotIdx = w.Name.LastIndexOf('\u002E');
         string afterDot;
         if (dotIdx >= 0)
         {
-          afterDot = w.cjt.Substring(dotIdx + 1);
+          afterDot = w.Name.Substring(dotIdx + 1);
         }
         else
         {
-          afterDot = w.cjt;
+          afterDot = w.Name;
         }
         var x = Regex.Replace(afterDot, @"\[[^\]]*\]", "");
         return string.Equals(x, targetLeaf);
@@ -514,8 +514,8 @@ namespace Melronor.Core
       }
       public override FSharpList<string> Invoke(ApiDecl a)
       {
-        var matchValue = a.cjc;
-        var matchValue_1 = a.cja;
+        var matchValue = a.CommandRef;
+        var matchValue_1 = a.ShortcutRef;
         FSharpOption<string> tmp;
         if (matchValue != null)
         {
@@ -574,7 +574,7 @@ namespace Melronor.Core
       }
       public override FSharpList<string> Invoke(ApiDecl a)
       {
-        var matchValue = a.cjd;
+        var matchValue = a.StatusExprOpt;
         if (matchValue != null)
         {
           var resetTarget = matchValue;
@@ -593,7 +593,7 @@ namespace Melronor.Core
       }
       public override bool Invoke(EndpointItem it)
       {
-        var r = it.cko;
+        var r = it.Role;
         var u = EndpointRole.ExitRole;
         return r.Equals(u, LanguagePrimitives.GenericEqualityComparer) != true;
       }
@@ -610,7 +610,7 @@ namespace Melronor.Core
       }
       public override bool Invoke(EndpointItem it)
       {
-        var r = it.cko;
+        var r = it.Role;
         var u = EndpointRole.DropRole;
         return r.Equals(u, LanguagePrimitives.GenericEqualityComparer) != true;
       }
@@ -627,7 +627,7 @@ namespace Melronor.Core
       }
       public override string Invoke(EndpointItem it)
       {
-        return it.ckn;
+        return it.Ref;
       }
 
       internal static readonly bdz eil = new CoreEngine.bdz();
@@ -642,7 +642,7 @@ namespace Melronor.Core
       }
       public override bool Invoke(EndpointItem it)
       {
-        var r = it.cko;
+        var r = it.Role;
         var u = EndpointRole.ExitRole;
         return r.Equals(u, LanguagePrimitives.GenericEqualityComparer) != true;
       }

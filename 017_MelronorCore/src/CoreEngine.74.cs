@@ -41,7 +41,7 @@ public static partial class CoreEngine
 		{
 			// Only links whose kind equals op under F# generic equality are tested; every other
 			// link yields false without reading its targets.
-			if (l.ckp.Equals(op, LanguagePrimitives.GenericEqualityComparer))
+			if (l.Op.Equals(op, LanguagePrimitives.GenericEqualityComparer))
 			{
 				FSharpList<string> targets = dqk(l);
 				// The name is passed twice, matching how dqm is called here.
@@ -70,9 +70,9 @@ public static partial class CoreEngine
 			// True when the name is either member of the pair; the second member is compared only
 			// when the first does not match. string.Equals is ordinal and case-sensitive, and two
 			// nulls compare equal.
-			if (!string.Equals(m.cks, name))
+			if (!string.Equals(m.Left, name))
 			{
-				return string.Equals(m.ckt, name);
+				return string.Equals(m.Right, name);
 			}
 			return true;
 		}
@@ -118,7 +118,7 @@ public static partial class CoreEngine
 		{
 			// Only ExplicitReset links are considered; links of any other kind never count as
 			// touching the item.
-			if (l.ckp.Equals(CausalOp.ExplicitReset, LanguagePrimitives.GenericEqualityComparer))
+			if (l.Op.Equals(CausalOp.ExplicitReset, LanguagePrimitives.GenericEqualityComparer))
 			{
 				FSharpList<string> sourceNames = dql(l);
 				// Sources are checked here rather than targets, unlike bfh, which checks a link's

@@ -278,7 +278,7 @@ public static partial class CoreEngine
     /// entries that have no enclosing flow.
     /// </summary>
     public override Tuple<FSharpOption<string>, string> Invoke(WorkDecl w)
-      => new Tuple<FSharpOption<string>, string>(curFlow, w.cjt);
+      => new Tuple<FSharpOption<string>, string>(curFlow, w.Name);
   }
 
   /// <summary>
@@ -298,7 +298,7 @@ public static partial class CoreEngine
     /// This is an exact, case-sensitive ordinal comparison on the raw text, so a bracketed suffix
     /// in the entry prevents a match. Two nulls compare equal.
     /// </summary>
-    public override bool Invoke(WorkDecl w) => string.Equals(w.cjt, rawRef);
+    public override bool Invoke(WorkDecl w) => string.Equals(w.Name, rawRef);
   }
 
   [Serializable]
@@ -316,7 +316,7 @@ public static partial class CoreEngine
     /// each match path carries its own closure.
     /// </summary>
     public override Tuple<FSharpOption<string>, string> Invoke(WorkDecl w)
-      => new Tuple<FSharpOption<string>, string>(curFlow, w.cjt);
+      => new Tuple<FSharpOption<string>, string>(curFlow, w.Name);
   }
 
   /// <summary>
@@ -338,7 +338,7 @@ public static partial class CoreEngine
     /// with no closing one is left in place. The comparison is ordinal and case-sensitive.
     /// </summary>
     public override bool Invoke(WorkDecl w)
-      => string.Equals(Regex.Replace(w.cjt, @"\[[^\]]*\]", ""), clean);
+      => string.Equals(Regex.Replace(w.Name, @"\[[^\]]*\]", ""), clean);
   }
 
   /// <summary>
@@ -359,7 +359,7 @@ public static partial class CoreEngine
     /// reported as having no flow.
     /// </summary>
     public override Tuple<FSharpOption<string>, string> Invoke(WorkDecl w)
-      => new Tuple<FSharpOption<string>, string>(FSharpOption<string>.Some(f.cky), w.cjt);
+      => new Tuple<FSharpOption<string>, string>(FSharpOption<string>.Some(f.Name), w.Name);
   }
 
   /// <summary>
@@ -379,7 +379,7 @@ public static partial class CoreEngine
     /// The leaf is compared whole against the entry text, with no bracket stripping. This differs
     /// from the clean-name filter.
     /// </summary>
-    public override bool Invoke(WorkDecl w) => string.Equals(w.cjt, leaf);
+    public override bool Invoke(WorkDecl w) => string.Equals(w.Name, leaf);
   }
 
   [Serializable]

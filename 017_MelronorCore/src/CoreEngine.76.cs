@@ -7,7 +7,7 @@ namespace Melronor.Core {
   public static partial class CoreEngine {
     internal sealed partial class biv : FSharpFunc<WorkDecl, Tuple<FSharpOption<string>, string>> {
       public override Tuple<FSharpOption<string>, string> Invoke(WorkDecl w) {
-        return new Tuple<FSharpOption<string>, string>(FSharpOption<string>.Some(f.cky), w.cjt);
+        return new Tuple<FSharpOption<string>, string>(FSharpOption<string>.Some(f.cky), w.Name);
       }
     }
     
@@ -22,7 +22,7 @@ namespace Melronor.Core {
       public override bool Invoke(WorkDecl w) {
         // Bracket groups are removed from the work name before the ordinal comparison. With cl
         // "Pump", the works "Pump[1]" and "Pump" both match, while "Pumps" does not.
-        return string.Equals(global::System.Text.RegularExpressions.Regex.Replace(w.cjt, "\\[[^\\]]*\\]", ""), cl);
+        return string.Equals(global::System.Text.RegularExpressions.Regex.Replace(w.Name, "\\[[^\\]]*\\]", ""), cl);
       }
     }
     
@@ -39,8 +39,8 @@ namespace Melronor.Core {
       public override FSharpOption<FSharpList<Tuple<FSharpOption<string>, string>>> Invoke(FlowDecl f) {
         // The trailing dot makes the flow name match only a whole segment. Flow "F" does not claim
         // the reference "FX.Pump".
-        string flowPrefix = string.Concat(f.cky, ".");
-        string qualifiedPrefix = string.Concat(s.clg, ".", f.cky, ".");
+        string flowPrefix = string.Concat(f.Name, ".");
+        string qualifiedPrefix = string.Concat(s.Name, ".", f.Name, ".");
         FSharpOption<string> stripped;
         // The short flow prefix is tested before the system-qualified one, both with ordinal
         // comparison. With system "S" and flow "F", "F.Pump" and "S.F.Pump" both strip to "Pump".
@@ -62,8 +62,8 @@ namespace Melronor.Core {
           FSharpOption<string> someStripped = strippedOpt;
           string leaf = someStripped.Value;
           FSharpList<WorkDecl> works;
-          FSharpList<WorkDecl> primaryWorks = f.cla;
-          FSharpList<WorkDecl> secondaryWorks = f.clb;
+          FSharpList<WorkDecl> primaryWorks = f.Works;
+          FSharpList<WorkDecl> secondaryWorks = f.UnrolledWorks;
           FSharpList<WorkDecl> chosenWorks;
           // An F# list's TailOrNull is null only when the list is empty. So the primary works are
           // used only when the secondary list is empty. A non-empty secondary list replaces the
@@ -117,8 +117,8 @@ namespace Melronor.Core {
       /// 0.
       /// </summary>
       public override int Invoke(FlowDecl a, FlowDecl b) {
-        int length = b.cky.Length;
-        int length2 = a.cky.Length;
+        int length = b.Name.Length;
+        int length2 = a.Name.Length;
         // This returns the sign of b's name length minus a's, so flows sort longest name first.
         // Comparing the lengths avoids subtraction, which keeps the result in -1..1. Trying longer
         // names first matters because flow "A" also prefix-matches "A.B.x", which belongs to flow
@@ -141,7 +141,7 @@ namespace Melronor.Core {
       }
       public override Tuple<FSharpOption<string>, string> Invoke(WorkDecl w) {
         // A null first item is F# None. The work is reported without a flow qualifier.
-        return new Tuple<FSharpOption<string>, string>(null, w.cjt);
+        return new Tuple<FSharpOption<string>, string>(null, w.Name);
       }
       
       internal static readonly CoreEngine.biz eja = new CoreEngine.biz();
@@ -157,7 +157,7 @@ namespace Melronor.Core {
       }
       public override bool Invoke(WorkDecl w) {
         // This is an exact ordinal comparison of the full work name, brackets included.
-        return string.Equals(w.cjt, leaf);
+        return string.Equals(w.Name, leaf);
       }
     }
     
@@ -169,7 +169,7 @@ namespace Melronor.Core {
       }
       public override Tuple<FSharpOption<string>, string> Invoke(WorkDecl w) {
         // The flow part is None (null), so the result names only the work.
-        return new Tuple<FSharpOption<string>, string>(null, w.cjt);
+        return new Tuple<FSharpOption<string>, string>(null, w.Name);
       }
       
       internal static readonly CoreEngine.bjb ejb = new CoreEngine.bjb();
@@ -186,7 +186,7 @@ namespace Melronor.Core {
       public override bool Invoke(WorkDecl w) {
         // This applies the same bracket-stripping match as the other filter. cl is expected to be
         // bracket-free already, otherwise nothing can match.
-        return string.Equals(global::System.Text.RegularExpressions.Regex.Replace(w.cjt, "\\[[^\\]]*\\]", ""), cl);
+        return string.Equals(global::System.Text.RegularExpressions.Regex.Replace(w.Name, "\\[[^\\]]*\\]", ""), cl);
       }
     }
     
@@ -205,7 +205,7 @@ namespace Melronor.Core {
       public override FSharpList<Tuple<FSharpOption<string>, string>> Invoke(EndpointItem it) {
         // The captured system, flow option and work list are forwarded unchanged, together with
         // the endpoint's name.
-        return CoreEngine.dqu(s, fOpt, wList, it.ckn);
+        return CoreEngine.dqu(s, fOpt, wList, it.Ref);
       }
     }
     
@@ -216,7 +216,7 @@ namespace Melronor.Core {
       internal bje() {
       }
       public override bool Invoke(EndpointItem it) {
-        EndpointRole role = it.cko;
+        EndpointRole role = it.Role;
         EndpointRole exitRole = EndpointRole.ExitRole;
         // The role is compared structurally against ExitRole, and only endpoints whose role is not
         // exit pass. For the F# union, structural equality compares the case and its fields.
@@ -241,7 +241,7 @@ namespace Melronor.Core {
       public override FSharpList<Tuple<FSharpOption<string>, string>> Invoke(EndpointItem it) {
         // Captured values are passed through as is, so every endpoint is resolved against the same
         // system, flow and work list.
-        return CoreEngine.dqu(s, fOpt, wList, it.ckn);
+        return CoreEngine.dqu(s, fOpt, wList, it.Ref);
       }
     }
     
@@ -252,7 +252,7 @@ namespace Melronor.Core {
       internal bjg() {
       }
       public override bool Invoke(EndpointItem it) {
-        EndpointRole role = it.cko;
+        EndpointRole role = it.Role;
         EndpointRole exitRole = EndpointRole.ExitRole;
         // The same non-exit filter is applied to this endpoint set.
         return !role.Equals(exitRole, LanguagePrimitives.GenericEqualityComparer);
@@ -383,10 +383,10 @@ namespace Melronor.Core {
         this.api = api;
       }
       public override bool Invoke(CoreEngine.ApiDeclarationOrigin o) {
-        Tuple<string, FSharpOption<string>> declSrc = o.dvz;
+        Tuple<string, FSharpOption<string>> declSrc = o.Owner;
         // The system name is compared after its bracket groups are removed. A declaration recorded
         // under "S" therefore matches a system named "S[1]".
-        string systemName = global::System.Text.RegularExpressions.Regex.Replace(s.clg, "\\[[^\\]]*\\]", "");
+        string systemName = global::System.Text.RegularExpressions.Regex.Replace(s.Name, "\\[[^\\]]*\\]", "");
         FSharpOption<string> noFlow = null;
         string declSystem = declSrc.Item1;
         FSharpOption<string> declFlow = declSrc.Item2;
@@ -402,7 +402,7 @@ namespace Melronor.Core {
         if (sameOrigin) {
           // API names are compared exactly only after the origin check passes, so equal names from
           // another system never match.
-          return string.Equals(o.dwa.ciy, api.ciy);
+          return string.Equals(o.Declaration.Name, api.Name);
         }
         return false;
       }
@@ -417,13 +417,13 @@ namespace Melronor.Core {
         this.obsRef = obsRef;
       }
       public override bool Invoke(CoreEngine.ApiReferenceOrigin r) {
-        CoreEngine.ApiReferenceRole role = r.dvw;
+        CoreEngine.ApiReferenceRole role = r.Role;
         CoreEngine.ApiReferenceRole observeRole = CoreEngine.ApiReferenceRole.ApiObserveRole;
         // All three conditions must hold: the role is observe, the reference equals obsRef
         // exactly, and dvy is non-empty. A reference with an empty dvy is excluded even when the
         // other two conditions hold.
-        if (role.Equals(observeRole, LanguagePrimitives.GenericEqualityComparer) && string.Equals(r.dvx, obsRef)) {
-          return r.dvy.Length > 0;
+        if (role.Equals(observeRole, LanguagePrimitives.GenericEqualityComparer) && string.Equals(r.Reference, obsRef)) {
+          return r.Tokens.Length > 0;
         }
         return false;
       }
@@ -436,12 +436,12 @@ namespace Melronor.Core {
       internal bjq() {
       }
       public override bool Invoke(CoreEngine.ApiReferenceOrigin r) {
-        CoreEngine.ApiReferenceRole role = r.dvw;
+        CoreEngine.ApiReferenceRole role = r.Role;
         CoreEngine.ApiReferenceRole observeRole = CoreEngine.ApiReferenceRole.ApiObserveRole;
         if (role.Equals(observeRole, LanguagePrimitives.GenericEqualityComparer)) {
           // This is the same observe-role and non-empty-dvy test without the reference filter, so
           // it accepts observe references for any target.
-          return r.dvy.Length > 0;
+          return r.Tokens.Length > 0;
         }
         return false;
       }
@@ -456,7 +456,7 @@ namespace Melronor.Core {
       internal bjr() {
       }
       public override bool Invoke(CausalLink lnk) {
-        CausalOp op = lnk.ckp;
+        CausalOp op = lnk.Op;
         CausalOp resetOp = CausalOp.ExplicitReset;
         // Every causal link passes except one whose op is structurally equal to ExplicitReset.
         return !op.Equals(resetOp, LanguagePrimitives.GenericEqualityComparer);
@@ -476,7 +476,7 @@ namespace Melronor.Core {
       public override bool Invoke(EndpointItem it) {
         // The endpoint name must equal cur exactly. Ordinal equality is used, so case and bracket
         // suffixes matter.
-        return string.Equals(it.ckn, cur);
+        return string.Equals(it.Ref, cur);
       }
     }
     
@@ -490,7 +490,7 @@ namespace Melronor.Core {
       }
       public override bool Invoke(EndpointItem it) {
         // This is the same exact endpoint-name filter, for a second endpoint set.
-        return string.Equals(it.ckn, cur);
+        return string.Equals(it.Ref, cur);
       }
     }
     
@@ -505,10 +505,10 @@ namespace Melronor.Core {
         this.bwd = bwd;
       }
       public override bool Invoke(WorkDecl rw) {
-        if (fwd.Contains(rw.cjt)) {
+        if (fwd.Contains(rw.Name)) {
           // A work passes only when its name is in both sets, which makes this an intersection. If
           // either set is empty, nothing passes.
-          return bwd.Contains(rw.cjt);
+          return bwd.Contains(rw.Name);
         }
         return false;
       }

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using GuardExpressions;
+using static Melronor.Core.GuardExpressions;
 namespace Melronor.Core;
 
 public static partial class CoreEngine
@@ -749,7 +749,7 @@ public static partial class CoreEngine
             // The plain rvelteria is always computed first, even for the two-segment case,
             // because dro receives it as an argument. An error here is therefore handed to dro
             // rather than returned directly.
-            FSharpResult<ScalarType, Problem> fSharpResult = expressionResolve(sdf.cma, systemIdx, flowIdxOpt, boundNames, reference);
+            FSharpResult<ScalarType, Problem> fSharpResult = expressionResolve(sdf.Project, systemIdx, flowIdxOpt, boundNames, reference);
             FSharpList<Segment> fSharpList = reference.etb;
             // In an F# list only the empty list has a null TailOrNull, so this test means "at
             // least one segment".

@@ -16,29 +16,29 @@ using global::Melronor.Core;
 public static partial class CoreEngine  {
   internal static FSharpResult<Tuple<FSharpList<int>, FSharpMap<string, int>, string, bool>, Tuple<string, string, bool>>
     dbt(string reference, int index, WorkInstanceOrigin origin, FSharpRef<SdfSourceContext> ctx, Microsoft.FSharp.Core.Unit unitVar)  {
-    FSharpList<CallBindingDecl> dr = ListModule.Filter<CallBindingDecl>(new CoreEngine.ox(index), origin.dvb.ckj);
+    FSharpList<CallBindingDecl> dr = ListModule.Filter<CallBindingDecl>(new CoreEngine.ox(index), origin.SourceWork.CallBindings);
     // Proceeds only when exactly one call binding matches the ordinal; zero matches or duplicates
     // both fall through to the provenance error.
     if (dr.TailOrNull is FSharpList<CallBindingDecl> s2 && s2.TailOrNull is null) {
       CallBindingDecl call = dr.HeadOrDefault;
       // Resolves the declaration's own reference text against the origin's system, flow and named
       // arguments, so the reference at the call site can be checked against it.
-      FSharpResult<FSharpList<Tuple<string, FSharpOption<FSharpList<int>>>>, Tuple<string, string, bool>> dt = dbr(ctx, origin.duz, origin.dva, call.cjh, origin.dve);
+      FSharpResult<FSharpList<Tuple<string, FSharpOption<FSharpList<int>>>>, Tuple<string, string, bool>> dt = dbr(ctx, origin.SystemName, origin.FlowName, call.TargetRef, origin.Bindings);
       if (dt.IsError) {
         return FSharpResult<Tuple<FSharpList<int>, FSharpMap<string, int>, string, bool>, Tuple<string, string, bool>>.NewError(dt.ErrorValue);
       } else {
         FSharpList<Tuple<string, FSharpOption<FSharpList<int>>>> target = dt.ResultValue;
-        FSharpResult<FSharpList<Tuple<string, FSharpOption<FSharpList<int>>>>, Tuple<string, string, bool>> du = dbr(ctx, origin.duz, origin.dva, reference, origin.dve);
+        FSharpResult<FSharpList<Tuple<string, FSharpOption<FSharpList<int>>>>, Tuple<string, string, bool>> du = dbr(ctx, origin.SystemName, origin.FlowName, reference, origin.Bindings);
         // Reference text is re-resolved and compared with the declaration's own parse; any
         // difference means the expansion rewrote more than selectors, and the call is refused with
         // an error rather than a target being guessed.
         if (du.IsOk && du.ResultValue.Equals(target)) {
-          FSharpList<int> coordinates = origin.dvc;
-          FSharpMap<string, int> namedArguments = origin.dve;
-          string callBindingUid = call.cjh;
+          FSharpList<int> coordinates = origin.SystemCoordinates;
+          FSharpMap<string, int> namedArguments = origin.Bindings;
+          string callBindingUid = call.TargetRef;
           // Indexed when either coordinate list is non-empty; the caller uses this flag to add the
           // static-only diagnostic.
-          bool indexedBinding = origin.dvc.TailOrNull is not null || origin.dvd.TailOrNull is not null;
+          bool indexedBinding = origin.SystemCoordinates.TailOrNull is not null || origin.WorkCoordinates.TailOrNull is not null;
           return FSharpResult<Tuple<FSharpList<int>, FSharpMap<string, int>, string, bool>, Tuple<string, string, bool>>
             .NewOk(new(coordinates, namedArguments, callBindingUid, indexedBinding));
         } else {
@@ -68,7 +68,7 @@ public static partial class CoreEngine  {
     // such as 'Sys.Api[2]' does not count as an API match.
     if (tail.TailOrNull is not null && tail.HeadOrDefault.Item2 is null && tail.TailOrNull.TailOrNull is null) {
       member = tail.HeadOrDefault.Item1;
-      qualifiesSystem = ListModule.Exists<ApiDecl>(new CoreEngine.pc(member), target.cll);
+      qualifiesSystem = ListModule.Exists<ApiDecl>(new CoreEngine.pc(member), target.Apis);
     } else {
       qualifiesSystem = false;
     }
@@ -77,18 +77,18 @@ public static partial class CoreEngine  {
     // Flow qualification takes exactly one trailing segment, indexed or not.
     if (tail.TailOrNull is not null && tail.TailOrNull.TailOrNull is null) {
       member = tail.HeadOrDefault.Item1;
-      qualifiesFlow = ListModule.Exists<WorkDecl>(new CoreEngine.pd(member), target.clm);
+      qualifiesFlow = ListModule.Exists<WorkDecl>(new CoreEngine.pd(member), target.Works);
     } else {
       qualifiesFlow = false;
     }
     if (localFlowMatch) {
       // A local flow match plus a system match is ambiguous. A flow-member match is only ambiguous
       // when the target is a different system, since the same system names the same flow.
-      if (qualifiesSystem || (!string.Equals(target.clg, sys)) && qualifiesFlow) {
+      if (qualifiesSystem || (!string.Equals(target.Name, sys)) && qualifiesFlow) {
         // The third placeholder is the head part, which is the name shared by the system and the
         // local flow.
         FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Microsoft.FSharp.Core.Unit, string, string, Tuple<string, string, string>>("Ambiguous reference '%s': matches both System '%s' and local Flow '%s'"));
-        string message = FSharpFunc<string, string>.InvokeFast<string, string>(format, raw, target.clg, parts.Head.Item1);
+        string message = FSharpFunc<string, string>.InvokeFast<string, string>(format, raw, target.Name, parts.Head.Item1);
         return FSharpResult<Tuple<SystemDecl, FSharpList<int>, FSharpList<Tuple<string, FSharpOption<FSharpList<int>>>>>, Tuple<string, string, bool>>
           .NewError(new Tuple<string, string, bool>("DS2-E010", message, false));
       } else if (!qualifiesSystem && !qualifiesFlow) {
@@ -98,8 +98,8 @@ public static partial class CoreEngine  {
     }
     // Caller coordinates carry over only when the target is the caller's own system; any other
     // system starts from empty coordinates.
-    FSharpList<int> qualifiedBase = string.Equals(target.clg, sys) ? sysCoords : FSharpList<int>.Empty;
-    FSharpResult<FSharpList<int>, Tuple<string, string, bool>> du = dbs(target.clg, target.cli, parts.Head.Item2, qualifiedBase);
+    FSharpList<int> qualifiedBase = string.Equals(target.Name, sys) ? sysCoords : FSharpList<int>.Empty;
+    FSharpResult<FSharpList<int>, Tuple<string, string, bool>> du = dbs(target.Name, target.Dimensions, parts.Head.Item2, qualifiedBase);
     if (du.IsError) {
       return FSharpResult<Tuple<SystemDecl, FSharpList<int>, FSharpList<Tuple<string, FSharpOption<FSharpList<int>>>>>, Tuple<string, string, bool>>
         .NewError(du.ErrorValue);
@@ -132,10 +132,10 @@ public static partial class CoreEngine  {
       if (ownerUid != null && callIndex != null) {
         string ownerWorkUid = ownerUid.Value;
         int callOrdinal = callIndex.Value;
-        FSharpList<WorkInstanceOrigin> source = ListModule.Filter<WorkInstanceOrigin>(new CoreEngine.ov(ownerWorkUid), ctx.contents.dwn);
+        FSharpList<WorkInstanceOrigin> source = ListModule.Filter<WorkInstanceOrigin>(new CoreEngine.ov(ownerWorkUid), ctx.contents.WorkInstances);
         // Origin must be unique and must belong to the same caller system and flow; a match
         // elsewhere would give wrong coordinates and named arguments.
-        if (source.TailOrNull is FSharpList<WorkInstanceOrigin> rest && rest.TailOrNull is null && string.Equals(source.HeadOrDefault.duz, callerSystem) && object.Equals(source.HeadOrDefault.dva, callerFlow)) {
+        if (source.TailOrNull is FSharpList<WorkInstanceOrigin> rest && rest.TailOrNull is null && string.Equals(source.HeadOrDefault.SystemName, callerSystem) && object.Equals(source.HeadOrDefault.FlowName, callerFlow)) {
           WorkInstanceOrigin callerOrigin = source.HeadOrDefault;
           base0Result = dbt(reference, callOrdinal, callerOrigin, ctx, null);
         } else {
@@ -196,11 +196,11 @@ public static partial class CoreEngine  {
       string message;
       // Tags 1, 2 and 3 are the problem kinds mapped here; every other tag falls to the generic
       // E001 code and rule.
-      switch (problem.esu.Tag) {
+      switch (problem.Kind.Tag) {
         case 1: {
           // A type problem that mentions Float32 shares the code of tag 3; other type problems get
           // E020.
-          if (problem.esw.Contains("Float32")) {
+          if (problem.Message.Contains("Float32")) {
             code = "DS2-E009";
             rule = "DS2-E103";
           } else {
@@ -217,7 +217,7 @@ public static partial class CoreEngine  {
         case 2: {
           // Ambiguity is detected from message text, so a change to the resolver's wording, such
           // as the 'Ambiguous reference' text in dbu, moves these problems to E005.
-          if (problem.esw.StartsWith("Ambiguous", StringComparison.Ordinal) || problem.esw.Contains("is ambiguous", StringComparison.Ordinal)) {
+          if (problem.Message.StartsWith("Ambiguous", StringComparison.Ordinal) || problem.Message.Contains("is ambiguous", StringComparison.Ordinal)) {
             code = "DS2-E010";
             rule = "DS2-E201";
           } else {
@@ -234,13 +234,13 @@ public static partial class CoreEngine  {
       }
       // Ambiguity gets a rename hint in place of the per-code hint; the code check keeps other
       // E010 cases on the generic path.
-      if (string.Equals(code, "DS2-E010") && (problem.esw.StartsWith("Ambiguous", StringComparison.Ordinal) || problem.esw.Contains("is ambiguous", StringComparison.Ordinal))) {
+      if (string.Equals(code, "DS2-E010") && (problem.Message.StartsWith("Ambiguous", StringComparison.Ordinal) || problem.Message.Contains("is ambiguous", StringComparison.Ordinal))) {
         message = "Rename the colliding local Flow or System (or qualify the reference with an unambiguous owner scope) so '<Name>.<Member>' matches only one declaration.";
       } else {
         message = expressionFixHint(languageVersion, code);
       }
       string fixHint = message;
-      return new Diagnostic(code, rule, "error", path, problem.esv.esq, problem.esv.esr, problem.esv.ess, problem.esv.est, problem.esw, fixHint);
+      return new Diagnostic(code, rule, "error", path, problem.Token.Line, problem.Token.Column, problem.Token.EndLine, problem.Token.EndColumn, problem.Message, fixHint);
     }
   }
 

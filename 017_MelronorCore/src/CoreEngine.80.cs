@@ -91,12 +91,12 @@ public static partial class CoreEngine
         {
             // A field equal to "exclude" with no trailing space does not match, and a field of
             // just "exclude " yields an empty name rather than no name.
-            if (pf.chy.StartsWith("exclude ", StringComparison.Ordinal))
+            if (pf.Name.StartsWith("exclude ", StringComparison.Ordinal))
             {
                 // The "exclude " prefix is 8 characters, so Substring(8) takes the rest and Trim
                 // drops surrounding spaces: "exclude  Foo " yields "Foo". The match is ordinal and
                 // case-sensitive, so "Exclude Foo" is not picked up.
-                return FSharpOption<string>.Some(pf.chy.Substring(8).Trim());
+                return FSharpOption<string>.Some(pf.Name.Substring(8).Trim());
             }
 
             // A null FSharpOption is None, so List.choose skips fields that are not exclusions.
@@ -120,10 +120,10 @@ public static partial class CoreEngine
         /// </summary>
         public override Tuple<string, FSharpSet<string>> Invoke(ProductDecl prod)
         {
-            string item = prod.cia;
+            string item = prod.Name;
             // Fields keep their declared order here, but the set built below sorts them and
             // collapses duplicate exclusion names into one entry.
-            FSharpList<string> choose = ListModule.Choose<ProductField, string>(ExcludeFieldChooser.Instance, prod.cib);
+            FSharpList<string> choose = ListModule.Choose<ProductField, string>(ExcludeFieldChooser.Instance, prod.Fields);
             return new Tuple<string, FSharpSet<string>>(item, new FSharpSet<string>(choose));
         }
 
@@ -165,7 +165,7 @@ public static partial class CoreEngine
         {
             // Ordinal, case-sensitive comparison of the API name; a null on both sides also
             // matches.
-            return string.Equals(a.ciy, apiName);
+            return string.Equals(a.Name, apiName);
         }
     }
 
@@ -264,7 +264,7 @@ public static partial class CoreEngine
         {
             // The key is the system name, the optional flow and the resolved reference; all three
             // must match exactly, and None as the flow is a distinct key from any named flow.
-            if (this.apiProductByTargetWork.TryGetValue(new Tuple<string, FSharpOption<string>, string>(this.s.clg, this.fOpt, resolvedRef), out var value))
+            if (this.apiProductByTargetWork.TryGetValue(new Tuple<string, FSharpOption<string>, string>(this.s.Name, this.fOpt, resolvedRef), out var value))
             {
                 // Copies the set into a list, so order follows the hash set's enumeration and is
                 // not stable across runs.
@@ -300,7 +300,7 @@ public static partial class CoreEngine
         {
             // One endpoint name can resolve to several references; products from all of them are
             // concatenated, so duplicates may appear when two references share a product.
-            return ListModule.Collect(new ProductsForResolvedRef(this.apiProductByTargetWork, this.s, this.fOpt), CoreEngine.resolveWorkEndpointNames(this.wList, it.ckn));
+            return ListModule.Collect(new ProductsForResolvedRef(this.apiProductByTargetWork, this.s, this.fOpt), CoreEngine.resolveWorkEndpointNames(this.wList, it.Ref));
         }
     }
 
@@ -318,11 +318,11 @@ public static partial class CoreEngine
         /// </summary>
         public override bool Invoke(EndpointItem it)
         {
-            EndpointRole item = it.cko;
+            EndpointRole item = it.Role;
             EndpointRole dropRole = EndpointRole.DropRole;
             if (!item.Equals(dropRole, LanguagePrimitives.GenericEqualityComparer))
             {
-                item = it.cko;
+                item = it.Role;
                 dropRole = EndpointRole.ExitRole;
                 return !item.Equals(dropRole, LanguagePrimitives.GenericEqualityComparer);
             }
@@ -346,11 +346,11 @@ public static partial class CoreEngine
         /// </summary>
         public override bool Invoke(EndpointItem it)
         {
-            EndpointRole item = it.cko;
+            EndpointRole item = it.Role;
             EndpointRole dropRole = EndpointRole.DropRole;
             if (!item.Equals(dropRole, LanguagePrimitives.GenericEqualityComparer))
             {
-                item = it.cko;
+                item = it.Role;
                 dropRole = EndpointRole.ExitRole;
                 return !item.Equals(dropRole, LanguagePrimitives.GenericEqualityComparer);
             }
@@ -380,7 +380,7 @@ public static partial class CoreEngine
 
         public override FSharpList<string> Invoke(string resolvedRef)
         {
-            if (this.apiProductByTargetWork.TryGetValue(new Tuple<string, FSharpOption<string>, string>(this.s.clg, this.fOpt, resolvedRef), out var value))
+            if (this.apiProductByTargetWork.TryGetValue(new Tuple<string, FSharpOption<string>, string>(this.s.Name, this.fOpt, resolvedRef), out var value))
             {
                 return SeqModule.ToList(value);
             }
@@ -413,7 +413,7 @@ public static partial class CoreEngine
         {
             // Same lookup as ProductsForEndpointItem, but duplicate product names across resolved
             // references are removed, keeping the first occurrence.
-            return ListModule.Distinct(list: ListModule.Collect(new ProductsForResolvedRefAlt(this.apiProductByTargetWork, this.s, this.fOpt), CoreEngine.resolveWorkEndpointNames(this.wList, it.ckn)));
+            return ListModule.Distinct(list: ListModule.Collect(new ProductsForResolvedRefAlt(this.apiProductByTargetWork, this.s, this.fOpt), CoreEngine.resolveWorkEndpointNames(this.wList, it.Ref)));
         }
     }
 
@@ -431,11 +431,11 @@ public static partial class CoreEngine
         /// </summary>
         public override FSharpOption<string> Invoke(EndpointItem it)
         {
-            EndpointRole item = it.cko;
+            EndpointRole item = it.Role;
             EndpointRole exitRole = EndpointRole.ExitRole;
             if (!item.Equals(exitRole, LanguagePrimitives.GenericEqualityComparer))
             {
-                return FSharpOption<string>.Some(it.ckn);
+                return FSharpOption<string>.Some(it.Ref);
             }
 
             return null;
@@ -583,16 +583,16 @@ public static partial class CoreEngine
         /// </summary>
         public override bool Invoke(MutexPair m)
         {
-            if (string.Equals(m.cks, wA) && string.Equals(m.ckt, wB))
+            if (string.Equals(m.Left, wA) && string.Equals(m.Right, wB))
             {
                 return true;
             }
 
             // Reached when the forward order did not match; only the swapped order is checked
             // here.
-            if (string.Equals(m.cks, wB))
+            if (string.Equals(m.Left, wB))
             {
-                return string.Equals(m.ckt, wA);
+                return string.Equals(m.Right, wA);
             }
 
             return false;
@@ -613,7 +613,7 @@ public static partial class CoreEngine
         public override bool Invoke(SystemDecl x)
         {
             // Ordinal, case-sensitive comparison of the system name.
-            return string.Equals(x.clg, sysName);
+            return string.Equals(x.Name, sysName);
         }
     }
 
@@ -631,7 +631,7 @@ public static partial class CoreEngine
         public override bool Invoke(FlowDecl fl)
         {
             // Ordinal, case-sensitive comparison of the flow name.
-            return string.Equals(fl.cky, fn);
+            return string.Equals(fl.Name, fn);
         }
     }
 
@@ -686,7 +686,7 @@ public static partial class CoreEngine
         {
             // Only the exact lowercase severity "error" counts; the comparison is ordinal, so
             // "Error" or "ERROR" is not treated as an error.
-            return string.Equals(d.cme, "error");
+            return string.Equals(d.Severity, "error");
         }
 
         internal static readonly IsErrorDiagnostic Instance = new IsErrorDiagnostic();
@@ -741,7 +741,7 @@ public static partial class CoreEngine
         {
             // A link is selected only when its kind is the Reset case; every other kind is
             // skipped.
-            return l.ckp.IsReset;
+            return l.Op.IsReset;
         }
 
         internal static readonly IsResetLink Instance = new IsResetLink();

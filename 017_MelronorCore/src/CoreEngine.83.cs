@@ -43,7 +43,7 @@ public static partial class CoreEngine
         {
             // Keeps only diagnostics whose cme is exactly "error". The comparison is ordinal and
             // case-sensitive, so "Error" is left out.
-            return string.Equals(d.cme, "error");
+            return string.Equals(d.Severity, "error");
         }
 
         internal static readonly bru ejv = new bru();
@@ -75,7 +75,7 @@ public static partial class CoreEngine
 
         public override bool Invoke(Diagnostic diagnostic)
         {
-            return string.Equals(diagnostic.cme, "error");
+            return string.Equals(diagnostic.Severity, "error");
         }
 
         internal static readonly brw ejx = new brw();
@@ -107,7 +107,7 @@ public static partial class CoreEngine
 
         public override bool Invoke(Diagnostic diagnostic)
         {
-            return string.Equals(diagnostic.cme, "error");
+            return string.Equals(diagnostic.Severity, "error");
         }
 
         internal static readonly bry ejz = new bry();
@@ -272,7 +272,7 @@ public static partial class CoreEngine
         /// </summary>
         public override bool Invoke(int observeIndex, ObserveDecl observe)
         {
-            if (dsi(observe.cig))
+            if (dsi(observe.Name))
             {
                 var key = new Tuple<int, int>(systemIndex, observeIndex);
                 // A recorded alias source is enough on its own. The type and source checks below
@@ -282,10 +282,10 @@ public static partial class CoreEngine
                     return true;
                 }
 
-                if (observe.cii == null &&
-                    string.Equals(observe.cih, "bool"))
+                if (observe.AddressOpt == null &&
+                    string.Equals(observe.TypeName, "bool"))
                 {
-                    var source = observe.cij;
+                    var source = observe.SourceExprOpt;
                     // A bool observe with no source fails the check.
                     if (source == null) return false;
                     var value = source.Value;
@@ -323,7 +323,7 @@ public static partial class CoreEngine
         /// </summary>
         public override bool Invoke(int systemIndex, SystemDecl system)
         {
-            if (dsi(system.clg))
+            if (dsi(system.Name))
             {
                 // MapIndexed provides the position within clk, and that position is part of the
                 // alias key together with systemIndex.
@@ -331,7 +331,7 @@ public static partial class CoreEngine
                     bsf.ekg,
                     ListModule.MapIndexed(
                         new bsg(observeAliasSources, systemIndex),
-                        system.clk));
+                        system.Observes));
             }
             return false;
         }
@@ -401,9 +401,9 @@ public static partial class CoreEngine
         /// </summary>
         public override bool Invoke(SystemDecl owner)
         {
-            if (string.Equals(owner.clg, system.clg))
+            if (string.Equals(owner.Name, system.Name))
             {
-                return string.Equals(owner.clf, system.clf);
+                return string.Equals(owner.Uid, system.Uid);
             }
             return false;
         }
@@ -422,7 +422,7 @@ public static partial class CoreEngine
 
         public override bool Invoke(ApiDecl declared)
         {
-            return string.Equals(declared.ciy, api.ciy);
+            return string.Equals(declared.Name, api.Name);
         }
     }
 
@@ -445,9 +445,9 @@ public static partial class CoreEngine
         /// </summary>
         public override bool Invoke(ApiDeclarationOrigin origin)
         {
-            return string.Equals(origin.dvz.Item1, system.clg)
-                && origin.dvz.Item2 == null
-                && origin.dwa.Equals(declared, LanguagePrimitives.GenericEqualityComparer);
+            return string.Equals(origin.Owner.Item1, system.Name)
+                && origin.Owner.Item2 == null
+                && origin.Declaration.Equals(declared, LanguagePrimitives.GenericEqualityComparer);
         }
     }
 
@@ -469,8 +469,8 @@ public static partial class CoreEngine
         /// </summary>
         public override bool Invoke(ApiReferenceOrigin origin)
         {
-            return origin.dvw.Equals(role, LanguagePrimitives.GenericEqualityComparer) && string.Equals(
-                origin.dvx,
+            return origin.Role.Equals(role, LanguagePrimitives.GenericEqualityComparer) && string.Equals(
+                origin.Reference,
                 reference);
         }
     }
@@ -550,7 +550,7 @@ public static partial class CoreEngine
         public override bool Invoke(WorkDecl w)
         {
             return string.Equals(
-                w.cjt,
+                w.Name,
                 cand);
         }
     }
@@ -569,7 +569,7 @@ public static partial class CoreEngine
         public override bool Invoke(WorkDecl w)
         {
             // Group 1 of the match has to equal the work name exactly.
-            return string.Equals(w.cjt, m.Groups[1].Value);
+            return string.Equals(w.Name, m.Groups[1].Value);
         }
     }
 
@@ -586,7 +586,7 @@ public static partial class CoreEngine
 
         public override bool Invoke(ApiDecl a)
         {
-            return string.Equals(a.ciy, reference);
+            return string.Equals(a.Name, reference);
         }
     }
 
@@ -607,13 +607,13 @@ public static partial class CoreEngine
         {
             // The trailing dot makes the prefix match stop at a whole segment: flow "F" matches
             // "F.x" but not "Fx.y".
-            string text = f.cky + ".";
+            string text = f.Name + ".";
             if (reference.StartsWith(text, comparisonType: StringComparison.Ordinal))
             {
                 FSharpOption<string> text2;
                 // When the remainder does not resolve inside this flow, None is returned so the
                 // next candidate flow can be tried.
-                if ((text2 = dsr(sdf, f.cla, reference.Substring(text.Length))) == null)
+                if ((text2 = dsr(sdf, f.Works, reference.Substring(text.Length))) == null)
                 {
                     return null;
                 }
@@ -621,7 +621,7 @@ public static partial class CoreEngine
                 string text3 = text2.Value;
                 // Only the flow name goes through dsm here. The remainder comes back from dsr
                 // already resolved.
-                return FSharpOption<string>.Some(dsm(sdf, f.cky) + "." + text3);
+                return FSharpOption<string>.Some(dsm(sdf, f.Name) + "." + text3);
             }
 
             return null;
@@ -638,8 +638,8 @@ public static partial class CoreEngine
 
         public override int Invoke(FlowDecl a, FlowDecl b)
         {
-            int num = b.cky.Length;
-            int num2 = a.cky.Length;
+            int num = b.Name.Length;
+            int num2 = a.Name.Length;
             // Gives 1 when b is longer, -1 when a is longer and 0 otherwise, which puts longer
             // flow names first. The subtraction of two flags avoids any overflow from subtracting
             // lengths.
@@ -662,7 +662,7 @@ public static partial class CoreEngine
 
         public override bool Invoke(ApiDecl a)
         {
-            return string.Equals(a.ciy, tail);
+            return string.Equals(a.Name, tail);
         }
     }
 
@@ -683,11 +683,11 @@ public static partial class CoreEngine
 
         public override FSharpOption<string> Invoke(FlowDecl f)
         {
-            string text = f.cky + ".";
+            string text = f.Name + ".";
             if (tail.StartsWith(text, comparisonType: StringComparison.Ordinal))
             {
                 FSharpOption<string> text2;
-                if ((text2 = dsr(sdf, f.cla, tail.Substring(text.Length))) == null)
+                if ((text2 = dsr(sdf, f.Works, tail.Substring(text.Length))) == null)
                 {
                     return null;
                 }
@@ -695,7 +695,7 @@ public static partial class CoreEngine
                 string text3 = text2.Value;
                 // Same as bsu, but with the system part already resolved and placed in front,
                 // giving "sys.flow.rest".
-                return FSharpOption<string>.Some(sysPart + "." + dsm(sdf, f.cky) + "." + text3);
+                return FSharpOption<string>.Some(sysPart + "." + dsm(sdf, f.Name) + "." + text3);
             }
 
             return null;
@@ -712,8 +712,8 @@ public static partial class CoreEngine
 
         public override int Invoke(FlowDecl a, FlowDecl b)
         {
-            int num = b.cky.Length;
-            int num2 = a.cky.Length;
+            int num = b.Name.Length;
+            int num2 = a.Name.Length;
             // Same longest-first ordering as bsv, used for the flows that hang under a system.
             return (num > num2 ? 1 : 0) - ((num < num2) ? 1 : 0);
         }
@@ -738,7 +738,7 @@ public static partial class CoreEngine
         {
             // Removes every bracketed part, so "A[0].B[1]" gives "A.B"; the match against the
             // reference and the name handed to dsm both use the name without its indices.
-            string text = System.Text.RegularExpressions.Regex.Replace(ts.clg, "\\[[^\\]]*\\]", "");
+            string text = System.Text.RegularExpressions.Regex.Replace(ts.Name, "\\[[^\\]]*\\]", "");
             FSharpOption<Tuple<string, string>> result;
             // A reference may name an indexed instance such as "A[2].Api". The system part keeps
             // the bracket text taken from the reference, with only the bare name passed through
@@ -779,13 +779,13 @@ public static partial class CoreEngine
             string text3 = value.Item2;
             // Rvelteria order for the tail: an API declared directly on the system, then dsr over
             // ts.clm, then the flows. The first one that resolves wins.
-            if (ListModule.Exists(new bsw(text3), ts.cll))
+            if (ListModule.Exists(new bsw(text3), ts.Apis))
             {
                 return FSharpOption<string>.Some(text2 + "." + dsm(sdf, text3));
             }
 
             FSharpOption<string> fSharpOption2;
-            if ((fSharpOption2 = dsr(sdf, ts.clm, text3)) != null)
+            if ((fSharpOption2 = dsr(sdf, ts.Works, text3)) != null)
             {
                 string text4 = fSharpOption2.Value;
                 return FSharpOption<string>.Some(text2 + "." + text4);
@@ -795,7 +795,7 @@ public static partial class CoreEngine
             // the tail, "F.Sub" is tried first.
             return ListModule.TryPick(
                 new bsx(sdf, text2, text3),
-                ListModule.SortWith(bsy.ekk, ts.clo));
+                ListModule.SortWith(bsy.ekk, ts.Flows));
         }
     }
 
@@ -811,8 +811,8 @@ public static partial class CoreEngine
         {
             // b and a are compared the other way round on purpose: a longer bracket-free name
             // sorts first, equal lengths compare as 0, and the sort keeps their original order.
-            string text = System.Text.RegularExpressions.Regex.Replace(b.clg, "\\[[^\\]]*\\]", "");
-            string text2 = System.Text.RegularExpressions.Regex.Replace(a.clg, "\\[[^\\]]*\\]", "");
+            string text = System.Text.RegularExpressions.Regex.Replace(b.Name, "\\[[^\\]]*\\]", "");
+            string text2 = System.Text.RegularExpressions.Regex.Replace(a.Name, "\\[[^\\]]*\\]", "");
             int num = text.Length;
             int num2 = text2.Length;
             return (num > num2 ? 1 : 0) - ((num < num2) ? 1 : 0);

@@ -63,7 +63,7 @@ public static partial class CoreEngine
             FSharpOption<Tok> secondToken = tupledArg.Item4;
             // Matching is by exact, ordinal, case-sensitive name against singleSys.clg. The system
             // must also be passive and carry at least one of the two optional tokens.
-            if (string.Equals(name, singleSys.clg))
+            if (string.Equals(name, singleSys.Name))
             {
                 var passive = SystemKind.PassiveSystem;
                 if (kind.Equals(passive, LanguagePrimitives.GenericEqualityComparer))
@@ -127,7 +127,7 @@ public static partial class CoreEngine
 
         public override string Invoke(Minted4IdBundle item)
         {
-            return item.chp;
+            return item.LogicId;
         }
 
         internal static readonly BundleKeySelector Instance = new();
@@ -143,7 +143,7 @@ public static partial class CoreEngine
 
         public override string Invoke(Minted4IdBundle item)
         {
-            return item.chp;
+            return item.LogicId;
         }
 
         internal static readonly BundleKeySelector2 Instance = new();
@@ -252,21 +252,21 @@ public static partial class CoreEngine
             // The start and end are remapped separately with the same edit state, so a span that
             // straddles the rewritten region can come back with its start and end shifted by
             // different amounts.
-            Tuple<int, int> start = mapSpanStart(normalizedInput, originalStarts, migratedStarts, editStart, oldLength, newLength, diagnostic.cmg, diagnostic.cmh);
-            Tuple<int, int> end = mapSpanStart(normalizedInput, originalStarts, migratedStarts, editStart, oldLength, newLength, diagnostic.cmi, diagnostic.cmj);
-            string message = diagnostic.cmk;
+            Tuple<int, int> start = mapSpanStart(normalizedInput, originalStarts, migratedStarts, editStart, oldLength, newLength, diagnostic.Line, diagnostic.Column);
+            Tuple<int, int> end = mapSpanStart(normalizedInput, originalStarts, migratedStarts, editStart, oldLength, newLength, diagnostic.EndLine, diagnostic.EndColumn);
+            string message = diagnostic.Message;
             // The message text is touched only when the line actually moved. It embeds the old
             // line number as "<n>행 '", so a diagnostic first reported at line 12 and remapped to
             // line 10 has "12행 '" replaced by "10행 '" in its message.
-            if (start.Item1 != diagnostic.cmg)
+            if (start.Item1 != diagnostic.Line)
             {
                 // Replace swaps every occurrence of the old prefix, not only the first. The
                 // trailing quote in the prefix keeps "2행 '" from matching inside "12행 '".
-                message = message.Replace(linePrefix(diagnostic.cmg), linePrefix(start.Item1));
+                message = message.Replace(linePrefix(diagnostic.Line), linePrefix(start.Item1));
             }
             // Every other field of the diagnostic is copied through unchanged. Only the four
             // position fields and the message are rewritten.
-            return new Diagnostic(diagnostic.cmc, diagnostic.cmd, diagnostic.cme, diagnostic.cmf, start.Item1, start.Item2, end.Item1, end.Item2, message, diagnostic.cml);
+            return new Diagnostic(diagnostic.Code, diagnostic.SpecCode, diagnostic.Severity, diagnostic.Path, start.Item1, start.Item2, end.Item1, end.Item2, message, diagnostic.FixHint);
         }
 
         private static string linePrefix(int line)
@@ -275,24 +275,6 @@ public static partial class CoreEngine
             // differ, line references in messages silently stop being updated.
             return PrintfModule.PrintFormatToStringThen<FSharpFunc<int, string>>(new PrintfFormat<FSharpFunc<int, string>, Unit, string, string, int>("%d행 '")).Invoke(line);
         }
-    }
-
-    private sealed class IsErrorDiagnostic : FSharpFunc<Diagnostic, bool>
-    {
-        [DebuggerNonUserCode]
-        internal IsErrorDiagnostic()
-            : base()
-        {
-        }
-
-        public override bool Invoke(Diagnostic diagnostic)
-        {
-            // The comparison is ordinal and case-sensitive, so a severity of "Error" does not
-            // count.
-            return string.Equals(diagnostic.cme, "error");
-        }
-
-        internal static readonly IsErrorDiagnostic Instance = new();
     }
 
     private sealed class ParseMigrationInput : FSharpFunc<Unit, SdfDocument>
@@ -341,18 +323,18 @@ public static partial class CoreEngine
         {
             // Tag 3 is the only operator case rewritten here. Links with any other operator are
             // returned as the same instance.
-            if (lnk.ckp.Tag == 3)
+            if (lnk.Op.Tag == 3)
             {
-                Endpoint source = lnk.ckq;
-                Endpoint target = lnk.ckr;
+                Endpoint source = lnk.Source;
+                Endpoint target = lnk.Target;
                 // Structural equality on the endpoints decides the case. A link from an endpoint
                 // to itself becomes ExplicitReset, and any other pair becomes TokenReset. Source
                 // and target keep their order.
                 if (source.Equals(target, LanguagePrimitives.GenericEqualityComparer))
                 {
-                    return new CausalLink(CausalOp.ExplicitReset, lnk.ckq, lnk.ckr);
+                    return new CausalLink(CausalOp.ExplicitReset, lnk.Source, lnk.Target);
                 }
-                return new CausalLink(CausalOp.TokenReset, lnk.ckq, lnk.ckr);
+                return new CausalLink(CausalOp.TokenReset, lnk.Source, lnk.Target);
             }
             return lnk;
         }
@@ -373,8 +355,8 @@ public static partial class CoreEngine
 
         public override FlowDecl Invoke(FlowDecl f)
         {
-            FSharpList<CausalLink> links = ListModule.Map(rewriteLink, f.clc);
-            return new FlowDecl(f.ckx, f.cky, f.ckz, f.cla, f.clb, links, f.cld, f.cle);
+            FSharpList<CausalLink> links = ListModule.Map(rewriteLink, f.Links);
+            return new FlowDecl(f.Uid, f.Name, f.IsOrigin, f.Works, f.UnrolledWorks, links, f.Mutexes, f.ZoneMutexes);
         }
     }
 
@@ -391,10 +373,10 @@ public static partial class CoreEngine
 
         public override SystemDecl Invoke(SystemDecl s)
         {
-            FSharpList<CausalLink> links = ListModule.Map(rewriteLink, s.clp);
+            FSharpList<CausalLink> links = ListModule.Map(rewriteLink, s.Links);
             // Links are rewritten both at system level in clp and inside every flow in clo. All
             // other fields are copied as they are.
-            return new SystemDecl(s.clf, s.clg, s.clh, s.cli, s.clj, s.clk, s.cll, s.clm, s.cln, ListModule.Map(new RewriteFlowLinks(rewriteLink), s.clo), links, s.clq, s.clr);
+            return new SystemDecl(s.Uid, s.Name, s.Kind, s.Dimensions, s.Variables, s.Observes, s.Apis, s.Works, s.UnrolledWorks, ListModule.Map(new RewriteFlowLinks(rewriteLink), s.Flows), links, s.Mutexes, s.ZoneMutexes);
         }
     }
 
@@ -427,7 +409,7 @@ public static partial class CoreEngine
         {
             // TailOrNull is null only for the empty F# list, so this is true exactly when cli has
             // at least one element.
-            return !(s.cli.TailOrNull == null);
+            return !(s.Dimensions.TailOrNull == null);
         }
 
         internal static readonly SystemHasCliItems Instance = new();
@@ -444,7 +426,7 @@ public static partial class CoreEngine
         public override bool Invoke(WorkDecl w)
         {
             // True when cjv has at least one element. WorkHasItems2 below applies the same test.
-            return !(w.cjv.TailOrNull == null);
+            return !(w.Dimensions.TailOrNull == null);
         }
 
         internal static readonly WorkHasItems Instance = new();
@@ -460,7 +442,7 @@ public static partial class CoreEngine
 
         public override bool Invoke(WorkDecl w)
         {
-            return !(w.cjv.TailOrNull == null);
+            return !(w.Dimensions.TailOrNull == null);
         }
 
         internal static readonly WorkHasItems2 Instance = new();
@@ -476,7 +458,7 @@ public static partial class CoreEngine
 
         public override string Invoke(Minted4IdBundle m)
         {
-            return m.chp;
+            return m.LogicId;
         }
 
         internal static readonly MintedKeySelector Instance = new();
@@ -492,7 +474,7 @@ public static partial class CoreEngine
 
         public override string Invoke(Minted4IdBundle m)
         {
-            return m.chp;
+            return m.LogicId;
         }
 
         internal static readonly MintedKeySelector2 Instance = new();
@@ -508,7 +490,7 @@ public static partial class CoreEngine
 
         public override Tuple<int, int> Invoke(ExpressionOrigin origin)
         {
-            if (origin.dvr.Length == 0)
+            if (origin.Tokens.Length == 0)
             {
                 // An origin with no spans gets the key (Int32.MaxValue, Int32.MaxValue), so when
                 // origins are ordered ascending by this key they sort after every origin that has
@@ -516,7 +498,7 @@ public static partial class CoreEngine
                 return new Tuple<int, int>(System.Int32.MaxValue, System.Int32.MaxValue);
             }
             // Only the first entry of dvr counts. Later spans never affect the ordering.
-            return new Tuple<int, int>(origin.dvr[0].duq, origin.dvr[0].dur);
+            return new Tuple<int, int>(origin.Tokens[0].duq, origin.Tokens[0].dur);
         }
 
         internal static readonly OriginFirstSpan Instance = new();
@@ -534,7 +516,7 @@ public static partial class CoreEngine
         {
             // Only the exact, case-sensitive "output" is excluded. Every other value of dvk
             // passes, including null.
-            return !string.Equals(origin.dvk, "output");
+            return !string.Equals(origin.Kind, "output");
         }
 
         internal static readonly IsNonOutputOrigin Instance = new();
@@ -618,7 +600,7 @@ public static partial class CoreEngine
         {
             int index = tupledArg.Item1;
             GuardEdgeBinding binding = tupledArg.Item2;
-            FSharpResult<GuardExpressions.Parsed, GuardExpressions.Problem> result = GuardExpressions.parse(true, binding.cou);
+            FSharpResult<GuardExpressions.Parsed, GuardExpressions.Problem> result = GuardExpressions.parse(true, binding.Expression);
             if (result.Tag == 0)
             {
                 GuardExpressions.Parsed parsed = result.ResultValue;
@@ -626,7 +608,7 @@ public static partial class CoreEngine
                 // edge after both are formatted the same way. Spacing or layout differences
                 // therefore do not prevent a match. A binding whose text fails to parse never
                 // matches.
-                if (string.Equals(GuardExpressions.format(true, parsed.etd), GuardExpressions.format(true, edge)))
+                if (string.Equals(GuardExpressions.format(true, parsed.Expression), GuardExpressions.format(true, edge)))
                 {
                     // The original index travels with the binding, so callers can still tell which
                     // entry in the binding list matched.
@@ -653,7 +635,7 @@ public static partial class CoreEngine
             GuardEdgeBinding binding = tupledArg.Item2;
             // The match uses exact ordinal equality between the binding's cot and the origin's
             // dvm.
-            return string.Equals(binding.cot, origin.dvm);
+            return string.Equals(binding.ScopePath, origin.ScopePath);
         }
     }
 
@@ -703,8 +685,8 @@ public static partial class CoreEngine
             // This parse passes false as the first flag, unlike the edge match above. Only a value
             // that parses to a single reference yields a result. Literals, compound expressions
             // and parse failures yield None and drop out.
-            FSharpResult<GuardExpressions.Parsed, GuardExpressions.Problem> result = GuardExpressions.parse(false, binding.cov);
-            if (result.Tag == 0 && result.ResultValue.etd is GuardExpressions.Expr.Ref refExpr)
+            FSharpResult<GuardExpressions.Parsed, GuardExpressions.Problem> result = GuardExpressions.parse(false, binding.PulseReference);
+            if (result.Tag == 0 && result.ResultValue.Expression is GuardExpressions.Expr.Ref refExpr)
             {
                 GuardExpressions.Reference reference = refExpr.item;
                 // The key is the reference's canonical text, not the raw value, so two values that
@@ -729,7 +711,7 @@ public static partial class CoreEngine
         {
             GuardEdgeBinding binding = tupledArg.Item2;
             // This compares the raw value trimmed at both ends, without parsing it.
-            return binding.cov.Trim();
+            return binding.PulseReference.Trim();
         }
 
         internal static readonly TrimBindingValue Instance = new();
@@ -749,7 +731,7 @@ public static partial class CoreEngine
         public override bool Invoke(ObserveDecl observe)
         {
             // Observers match by exact, case-sensitive equality of cig with the segment's esx.
-            return string.Equals(observe.cig, @alias.esx);
+            return string.Equals(observe.Name, @alias.Name);
         }
     }
 
@@ -767,7 +749,7 @@ public static partial class CoreEngine
         public override bool Invoke(SystemDecl system)
         {
             // Systems match by exact, case-sensitive equality of clg with the segment's esx.
-            return string.Equals(system.clg, owner.esx);
+            return string.Equals(system.Name, owner.Name);
         }
     }
 
@@ -784,7 +766,7 @@ public static partial class CoreEngine
 
         public override bool Invoke(ObserveDecl observe)
         {
-            return string.Equals(observe.cig, @alias.esx);
+            return string.Equals(observe.Name, @alias.Name);
         }
     }
 }

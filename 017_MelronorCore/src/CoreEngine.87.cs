@@ -4,12 +4,10 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Text.Json;
-using GuardExpressions;
+using static Melronor.Core.GuardExpressions;
 using Melronor.Core;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using static GuardExpressions.AstTraversal;
-using static GuardExpressions.Operators;
 using Unit = Microsoft.FSharp.Core.Unit;
 
 

@@ -34,11 +34,11 @@ namespace Melronor.Core {
         // a key repeats, the first step that holds it keeps it, so later duplicates are ignored.
         Dictionary<string, int> indexByKey = new Dictionary<string, int>(StringComparer.Ordinal);
         for (int i = 0; i < count; i++) {
-          if (!indexByKey.ContainsKey(works[i].cjt)) {
-            indexByKey[works[i].cjt] = i;
+          if (!indexByKey.ContainsKey(works[i].Name)) {
+            indexByKey[works[i].Name] = i;
           }
-          if (!indexByKey.ContainsKey(works[i].cjs)) {
-            indexByKey[works[i].cjs] = i;
+          if (!indexByKey.ContainsKey(works[i].Uid)) {
+            indexByKey[works[i].Uid] = i;
           }
         }
         List<int>[] successors = new List<int>[count];
@@ -48,21 +48,21 @@ namespace Melronor.Core {
         HashSet<Tuple<int, int>> edges = new HashSet<Tuple<int, int>>();
         foreach (CausalLink link in links) {
           // Links with the ExplicitReset op add no ordering between steps.
-          if (link.ckp.Equals(CausalOp.ExplicitReset, LanguagePrimitives.GenericEqualityComparer)) {
+          if (link.Op.Equals(CausalOp.ExplicitReset, LanguagePrimitives.GenericEqualityComparer)) {
             continue;
           }
-          foreach (EndpointItem source in link.ckq.Items) {
+          foreach (EndpointItem source in link.Source.Items) {
             // Endpoints with the exit role are skipped on both sides, so they never produce an
             // edge.
-            if (source.cko.Equals(EndpointRole.ExitRole, LanguagePrimitives.GenericEqualityComparer)) {
+            if (source.Role.Equals(EndpointRole.ExitRole, LanguagePrimitives.GenericEqualityComparer)) {
               continue;
             }
-            foreach (EndpointItem target in link.ckr.Items) {
-              if (target.cko.Equals(EndpointRole.ExitRole, LanguagePrimitives.GenericEqualityComparer)) {
+            foreach (EndpointItem target in link.Target.Items) {
+              if (target.Role.Equals(EndpointRole.ExitRole, LanguagePrimitives.GenericEqualityComparer)) {
                 continue;
               }
-              FSharpOption<int> sourceIndex = CoreEngine.duj(name, indexByKey, source.ckn);
-              FSharpOption<int> targetIndex = CoreEngine.duj(name, indexByKey, target.ckn);
+              FSharpOption<int> sourceIndex = CoreEngine.duj(name, indexByKey, source.Ref);
+              FSharpOption<int> targetIndex = CoreEngine.duj(name, indexByKey, target.Ref);
               // A link that resolves to only one known step, or that loops a step back to itself,
               // adds no edge. Such an edge would make a step its own predecessor, so it could
               // never reach in-degree zero.
@@ -145,7 +145,7 @@ namespace Melronor.Core {
           int third = own.Item3;
           int first = own.Item1;
           int second = own.Item2;
-          int flag = ((works[current].ckc != null) ? 1 : 0);
+          int flag = ((works[current].SkipWhenExpr != null) ? 1 : 0);
           List<int> preds = predecessors[current];
           // A step with no kept predecessor starts a chain: its totals are its own values and its
           // depth is 1.

@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Text.RegularExpressions;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
-using static GuardExpressions;
+using static Melronor.Core.GuardExpressions;
 
 namespace Melronor.Core;
 
@@ -217,7 +217,7 @@ public static partial class CoreEngine
       return null;
     }
 
-    var checkedType = GuardExpressions.typeCheck(CoreEngine.pu.eam, parsed.ResultValue.etd);
+    var checkedType = GuardExpressions.typeCheck(CoreEngine.pu.eam, parsed.ResultValue.Expression);
     if (checkedType.Tag != 0)
     {
       return null;
@@ -225,21 +225,10 @@ public static partial class CoreEngine
     return FSharpOption<ScalarType>.Some(checkedType.ResultValue.Item1);
   }
 
-  internal static FSharpOption<T> tryExactlyOne<T>(FSharpList<T> items)
-  {
-    // A list with exactly one element has a non-empty tail whose own tail is null. Empty lists and
-    // lists of two or more give null.
-    if (items.TailOrNull is not null && items.TailOrNull.TailOrNull is null)
-    {
-      return FSharpOption<T>.Some(items.HeadOrDefault);
-    }
-    return null;
-  }
-
   internal static FSharpOption<ScalarType> productFieldScalarType(ProjectDecl project, FSharpTypeFunc unique, string name)
   {
     FSharpList<ProductField> fields = ListModule.Filter<ProductField>(new CoreEngine.px(name),
-      ListModule.Collect<ProductDecl, ProductField>(CoreEngine.py.eap, project.clv));
+      ListModule.Collect<ProductDecl, ProductField>(CoreEngine.py.eap, project.Products));
     FSharpList<FSharpOption<ScalarType>> fieldTypes = ListModule.Map<ProductField, FSharpOption<ScalarType>>(CoreEngine.pz.eaq, fields);
     // No matching field means no type.
     if (fieldTypes.TailOrNull is null)
@@ -290,11 +279,11 @@ public static partial class CoreEngine
   internal static FSharpOption<ScalarType> variableScalarType(FSharpTypeFunc unique, SystemDecl owner, string name)
   {
     // The name must match exactly one variable. Missing or duplicate declarations give no type.
-    var value = tryExactlyOne<VariableDecl>(ListModule.Filter<VariableDecl>(new CoreEngine.qe(name), owner.clj));
+    var value = tryExactlyOne<VariableDecl>(ListModule.Filter<VariableDecl>(new CoreEngine.qe(name), owner.Variables));
     if (value is not null)
     {
       var vd = value.Value;
-      return expressionScalarType(vd.cid);
+      return expressionScalarType(vd.TypeName);
     }
     else
     {
@@ -306,20 +295,20 @@ public static partial class CoreEngine
   {
     // The key joins the owner and observe names with a unit-separator character. The seen set
     // stops reference cycles between observe declarations from recursing forever.
-    string key = string.Concat(owner.clg, "\u001f", decl.cig);
+    string key = string.Concat(owner.Name, "\u001f", decl.Name);
     if (SetModule.Contains<string>(key, seen))
     {
       return null;
     }
 
-    FSharpOption<string> source = decl.cij;
+    FSharpOption<string> source = decl.SourceExprOpt;
     if (source is null)
     {
-      if (decl.cii is null)
+      if (decl.AddressOpt is null)
       {
         return null;
       }
-      return expressionScalarType(decl.cih);
+      return expressionScalarType(decl.TypeName);
     }
 
     string text = source.Value;
@@ -333,7 +322,7 @@ public static partial class CoreEngine
       bool res2 = Regex.IsMatch(res, "(?:==|<>|<=|>=|<|>|\\bin\\b)");
       if (useObservedValueTypes || res2)
       {
-        return expressionScalarType(decl.cih);
+        return expressionScalarType(decl.TypeName);
       }
 
       Match match = Regex.Match(res, "\\binput\\s+(bool|int32|float32|string)\\b");
@@ -349,11 +338,11 @@ public static partial class CoreEngine
     {
       // A reference is resolved further with this key added to seen, so a return to this
       // declaration stops with no type.
-      return dcl(allowBareLocalVariable, useObservedValueTypes, project, boundNames, reference, unique, ambiguousProblemOpt, owner, currentFlow, seen.Add(key), qualified.Value.etb);
+      return dcl(allowBareLocalVariable, useObservedValueTypes, project, boundNames, reference, unique, ambiguousProblemOpt, owner, currentFlow, seen.Add(key), qualified.Value.Segments);
     }
 
     var parsed = GuardExpressions.parse(false, text);
-    if (parsed.Tag != 1 && parsed.ResultValue.etd is Expr.Ref referenced)
+    if (parsed.Tag != 1 && parsed.ResultValue.Expression is Expr.Ref referenced)
     {
       return dcl(allowBareLocalVariable, useObservedValueTypes, project, boundNames, reference, unique, ambiguousProblemOpt, owner, currentFlow, seen.Add(key), referenced.Item.etb);
     }
@@ -362,7 +351,7 @@ public static partial class CoreEngine
 
   internal static FSharpOption<ScalarType> observeNamedScalarType(bool allowBareLocalVariable, bool useObservedValueTypes, ProjectDecl project, FSharpList<string> boundNames, Reference reference, FSharpTypeFunc unique, SystemDecl owner, FSharpOption<int> currentFlow, FSharpSet<string> seen, FSharpRef<FSharpOption<Problem>> ambiguousProblemOpt, string name)
   {
-    var value = tryExactlyOne<ObserveDecl>(ListModule.Filter<ObserveDecl>(new CoreEngine.qf(name), owner.clk));
+    var value = tryExactlyOne<ObserveDecl>(ListModule.Filter<ObserveDecl>(new CoreEngine.qf(name), owner.Observes));
     if (value is not null)
     {
       var od = value.Value;
@@ -392,12 +381,12 @@ public static partial class CoreEngine
       // finds nothing.
       if (currentFlow is null)
       {
-        candidates = owner.clm;
+        candidates = owner.Works;
       }
       else
       {
-        FSharpOption<FlowDecl> flow = ListModule.TryItem<FlowDecl>(currentFlow.Value, owner.clo);
-        candidates = flow is null ? FSharpList<WorkDecl>.Empty : flow.Value.cla;
+        FSharpOption<FlowDecl> flow = ListModule.TryItem<FlowDecl>(currentFlow.Value, owner.Flows);
+        candidates = flow is null ? FSharpList<WorkDecl>.Empty : flow.Value.Works;
       }
       workDecls = ListModule.Filter<WorkDecl>(matchesSegment, candidates);
     }
@@ -411,7 +400,7 @@ public static partial class CoreEngine
       Segment workSegment = rest.HeadOrDefault;
       workDecls = ListModule.Filter<WorkDecl>(new CoreEngine.qj(boundNames, workSegment),
         ListModule.Collect<FlowDecl, WorkDecl>(CoreEngine.qk.eaw,
-        ListModule.Filter<FlowDecl>(new CoreEngine.ql(flowSegment), owner.clo)));
+        ListModule.Filter<FlowDecl>(new CoreEngine.ql(flowSegment), owner.Flows)));
     }
 
     // A work reference is Bool only when exactly one work item matches.

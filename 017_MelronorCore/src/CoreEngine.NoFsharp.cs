@@ -28,7 +28,7 @@ public static partial class CoreEngine
         var visited2 = visited.Add(idx);
         // Dependencies already on the path, including this node, are dropped before recursing so a
         // self-reference adds nothing.
-        var depsVisited = ListModule.Filter(FSharpFunc<int, bool>.FromConverter(j => !visited2.Contains(j)), k.cjj);
+        var depsVisited = ListModule.Filter(FSharpFunc<int, bool>.FromConverter(j => !visited2.Contains(j)), k.PredecessorCallIndices);
         
         int allDa = 0, allDAF = 0, allDW = 0;
         if (depsVisited.Length > 0)
@@ -52,12 +52,12 @@ public static partial class CoreEngine
     {
         int wA = 0, wAF = 0, wW = 0;
         
-        if (w.cjz is ActionPolicy.ActionPulse ap)
+        if (w.Action is ActionPolicy.ActionPulse ap)
         {
             wA = Math.Max(0, ap._durationMs);
         }
         
-        if (w.cka is SensingPolicy.SensingVirtual sv)
+        if (w.Sensing is SensingPolicy.SensingVirtual sv)
         {
             // A virtual sensing policy with no duration counts as zero.
             int svDur = sv._durationMsOpt != null ? sv._durationMsOpt.Value : 0;
@@ -66,32 +66,32 @@ public static partial class CoreEngine
         
         // Own wait is the largest of the declared wait, the pulse duration and the virtual sensing
         // duration, never below zero.
-        wW = Math.Max(0, Math.Max(w.cjx, Math.Max(wA, wAF)));
+        wW = Math.Max(0, Math.Max(w.DurationMs, Math.Max(wA, wAF)));
         int wScaled = duf(dt, wW);
 
         // A work already on the current stack is a cycle; it contributes only its own wait, no
         // sensing, and its scaled wait, and this result is not cached.
-        if (stack.Contains(w.cjs))
+        if (stack.Contains(w.Uid))
         {
             return Tuple.Create(wW, 0, wScaled);
         }
 
         // The cache is checked only after the cycle test, so a work seen on the stack never reads
         // a cached value for itself.
-        if (workMemo.TryGetValue(w.cjs, out var memoVal))
+        if (workMemo.TryGetValue(w.Uid, out var memoVal))
         {
             return memoVal;
         }
 
-        var newStack = stack.Add(w.cjs);
+        var newStack = stack.Add(w.Uid);
         
-        var cbByIdx = MapModule.OfList(ListModule.Map(FSharpFunc<CallBindingDecl, Tuple<int, CallBindingDecl>>.FromConverter(cb => Tuple.Create(cb.cjp, cb)), w.ckj));
-        var cbTargetMemos = MapModule.OfList(ListModule.Map(FSharpFunc<CallBindingDecl, Tuple<int, Tuple<int, int, int>>>.FromConverter(cb => Tuple.Create(cb.cjp, cbTargetMemo(sdf, dt, workMemo, sysName, flowOpt, w, newStack, cb))), w.ckj));
+        var cbByIdx = MapModule.OfList(ListModule.Map(FSharpFunc<CallBindingDecl, Tuple<int, CallBindingDecl>>.FromConverter(cb => Tuple.Create(cb.SensingOpt, cb)), w.CallBindings));
+        var cbTargetMemos = MapModule.OfList(ListModule.Map(FSharpFunc<CallBindingDecl, Tuple<int, Tuple<int, int, int>>>.FromConverter(cb => Tuple.Create(cb.SensingOpt, cbTargetMemo(sdf, dt, workMemo, sysName, flowOpt, w, newStack, cb))), w.CallBindings));
 
         int maxA = 0, maxAF = 0, maxW = 0;
-        if (!w.ckj.IsEmpty)
+        if (!w.CallBindings.IsEmpty)
         {
-            var calBindingsT = ListModule.Map(FSharpFunc<CallBindingDecl, Tuple<int, int, int>>.FromConverter(cb => duh_calBindings(cbByIdx, cbTargetMemos, cb)), w.ckj);
+            var calBindingsT = ListModule.Map(FSharpFunc<CallBindingDecl, Tuple<int, int, int>>.FromConverter(cb => duh_calBindings(cbByIdx, cbTargetMemos, cb)), w.CallBindings);
             (maxA, maxAF, maxW) = calBindingsT.MaxBy(t => t)!;
         }
 
@@ -114,7 +114,7 @@ public static partial class CoreEngine
         }
 
         var res = Tuple.Create(outA, outAF, outW);
-        workMemo[w.cjs] = res;
+        workMemo[w.Uid] = res;
 
         return res;
     }

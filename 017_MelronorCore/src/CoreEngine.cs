@@ -22,24 +22,24 @@ public static partial class CoreEngine
         }
         // Uses the generic comparer, while cye compares the same fields with the comparer passed
         // in. Keep the field order the same in both.
-        int result = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<int>>(LanguagePrimitives.GenericComparer, @this.dvj, obj.dvj);
+        int result = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<int>>(LanguagePrimitives.GenericComparer, @this.CallOrdinal, obj.CallOrdinal);
         if (result != 0)
         {
             return result;
         }
         // Strings compare ordinally, so the ordering is case-sensitive and does not depend on
         // culture.
-        result = string.CompareOrdinal(@this.dvk, obj.dvk);
+        result = string.CompareOrdinal(@this.Kind, obj.Kind);
         if (result != 0)
         {
             return result;
         }
-        result = string.CompareOrdinal(@this.dvl, obj.dvl);
+        result = string.CompareOrdinal(@this.Path, obj.Path);
         if (result != 0)
         {
             return result;
         }
-        result = string.CompareOrdinal(@this.dvm, obj.dvm);
+        result = string.CompareOrdinal(@this.ScopePath, obj.ScopePath);
         if (result != 0)
         {
             return result;
@@ -52,22 +52,22 @@ public static partial class CoreEngine
         {
             return n;
         }
-        int result = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<int>>(comp, @this.dvj, objTemp.dvj);
+        int result = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<int>>(comp, @this.CallOrdinal, objTemp.CallOrdinal);
         if (result != 0)
         {
             return result;
         }
-        result = string.CompareOrdinal(@this.dvk, objTemp.dvk);
+        result = string.CompareOrdinal(@this.Kind, objTemp.Kind);
         if (result != 0)
         {
             return result;
         }
-        result = string.CompareOrdinal(@this.dvl, objTemp.dvl);
+        result = string.CompareOrdinal(@this.Path, objTemp.Path);
         if (result != 0)
         {
             return result;
         }
-        result = string.CompareOrdinal(@this.dvm, objTemp.dvm);
+        result = string.CompareOrdinal(@this.ScopePath, objTemp.ScopePath);
         if (result != 0)
         {
             return result;
@@ -82,31 +82,31 @@ public static partial class CoreEngine
     internal static int cyf(IEqualityComparer comp, CoreEngine.ExpressionOrigin @this, Unit unitVar)
     {
         int num = 0;
-        num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<CoreEngine.Tok[]>(comp, @this.dvr) + ((num <<  6) + (num >>  2)));
-        num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<CoreEngine.Tok>>(comp, @this.dvq) + ((num <<  6) + (num >>  2)));
-        num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<GuardExpressions.ScalarType>>(comp, @this.dvp) + ((num <<  6) + (num >>  2)));
-        num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<string>>(comp, @this.dvo) + ((num <<  6) + (num >>  2)));
-        num = -1640531527 + (@this.dvn.GetHashCode(comp) + ((num <<  6) + (num >>  2)));
+        num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<CoreEngine.Tok[]>(comp, @this.Tokens) + ((num <<  6) + (num >>  2)));
+        num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<CoreEngine.Tok>>(comp, @this.FallbackToken) + ((num <<  6) + (num >>  2)));
+        num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<GuardExpressions.ScalarType>>(comp, @this.ExpectedScalarType) + ((num <<  6) + (num >>  2)));
+        num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<string>>(comp, @this.TargetField) + ((num <<  6) + (num >>  2)));
+        num = -1640531527 + (@this.BoundNames.GetHashCode(comp) + ((num <<  6) + (num >>  2)));
         // A null string hashes as 0 instead of throwing.
-        num = -1640531527 + (((object)@this.dvm == null ? 0 : @this.dvm.GetHashCode()) + ((num <<  6) + (num >>  2)));
-        num = -1640531527 + (((object)@this.dvl == null ? 0 : @this.dvl.GetHashCode()) + ((num <<  6) + (num >>  2)));
-        num = -1640531527 + (((object)@this.dvk == null ? 0 : @this.dvk.GetHashCode()) + ((num <<  6) + (num >>  2)));
-        num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<int>>(comp, @this.dvj) + ((num <<  6) + (num >>  2)));
-        num = -1640531527 + (@this.dvi + ((num <<  6) + (num >>  2)));
-        num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<int>>(comp, @this.dvh) + ((num <<  6) + (num >>  2)));
-        num = -1640531527 + (@this.dvg + ((num <<  6) + (num >>  2)));
+        num = -1640531527 + (((object)@this.ScopePath == null ? 0 : @this.ScopePath.GetHashCode()) + ((num <<  6) + (num >>  2)));
+        num = -1640531527 + (((object)@this.Path == null ? 0 : @this.Path.GetHashCode()) + ((num <<  6) + (num >>  2)));
+        num = -1640531527 + (((object)@this.Kind == null ? 0 : @this.Kind.GetHashCode()) + ((num <<  6) + (num >>  2)));
+        num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<int>>(comp, @this.CallOrdinal) + ((num <<  6) + (num >>  2)));
+        num = -1640531527 + (@this.WorkOrder + ((num <<  6) + (num >>  2)));
+        num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<int>>(comp, @this.FlowIndex) + ((num <<  6) + (num >>  2)));
+        num = -1640531527 + (@this.SystemIndex + ((num <<  6) + (num >>  2)));
         return num;
     }
     /// <summary>
     /// Checks only dvk through dvr. dvg, dvh, dvi and dvj are not compared here, although the hash
     /// includes them.
     /// </summary>
-    internal static bool cyg(CoreEngine.ExpressionOrigin @this, CoreEngine.ExpressionOrigin obj, IEqualityComparer comp, Unit unitVar) => string.Equals(@this.dvk, obj.dvk) && string.Equals(@this.dvl, obj.dvl) && string.Equals(@this.dvm, obj.dvm) && @this.dvn.Equals(obj.dvn, comp) && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpOption<string>>(comp, @this.dvo, obj.dvo) && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpOption<GuardExpressions.ScalarType>>(comp, @this.dvp, obj.dvp) && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpOption<CoreEngine.Tok>>(comp, @this.dvq, obj.dvq) && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<CoreEngine.Tok[]>(comp, @this.dvr, obj.dvr);
+    internal static bool cyg(CoreEngine.ExpressionOrigin @this, CoreEngine.ExpressionOrigin obj, IEqualityComparer comp, Unit unitVar) => string.Equals(@this.Kind, obj.Kind) && string.Equals(@this.Path, obj.Path) && string.Equals(@this.ScopePath, obj.ScopePath) && @this.BoundNames.Equals(obj.BoundNames, comp) && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpOption<string>>(comp, @this.TargetField, obj.TargetField) && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpOption<GuardExpressions.ScalarType>>(comp, @this.ExpectedScalarType, obj.ExpectedScalarType) && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpOption<CoreEngine.Tok>>(comp, @this.FallbackToken, obj.FallbackToken) && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<CoreEngine.Tok[]>(comp, @this.Tokens, obj.Tokens);
     /// <summary>
     /// Equality with ER semantics for the option and list fields; unlike cyg, it also compares dvi
     /// and dvj.
     /// </summary>
-    internal static bool cyh(CoreEngine.ExpressionOrigin @this, CoreEngine.ExpressionOrigin obj, Unit unitVar) => (@this.dvi == obj.dvi) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<int>>(@this.dvj, obj.dvj) && string.Equals(@this.dvk, obj.dvk) && string.Equals(@this.dvl, obj.dvl) && string.Equals(@this.dvm, obj.dvm) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<string>>(@this.dvn, obj.dvn) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<string>>(@this.dvo, obj.dvo) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<GuardExpressions.ScalarType>>(@this.dvp, obj.dvp) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<CoreEngine.Tok>>(@this.dvq, obj.dvq) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<CoreEngine.Tok[]>(@this.dvr, obj.dvr);
+    internal static bool cyh(CoreEngine.ExpressionOrigin @this, CoreEngine.ExpressionOrigin obj, Unit unitVar) => (@this.WorkOrder == obj.WorkOrder) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<int>>(@this.CallOrdinal, obj.CallOrdinal) && string.Equals(@this.Kind, obj.Kind) && string.Equals(@this.Path, obj.Path) && string.Equals(@this.ScopePath, obj.ScopePath) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<string>>(@this.BoundNames, obj.BoundNames) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<string>>(@this.TargetField, obj.TargetField) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<GuardExpressions.ScalarType>>(@this.ExpectedScalarType, obj.ExpectedScalarType) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<CoreEngine.Tok>>(@this.FallbackToken, obj.FallbackToken) && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<CoreEngine.Tok[]>(@this.Tokens, obj.Tokens);
     /// <summary>
     /// Compares two CallIoAddress values field by field. Both arguments are cast without checking,
     /// so callers must have confirmed that both have tag 3.
@@ -433,5 +433,5 @@ public static partial class CoreEngine
     /// work) key is absent, so callers cannot tell those two cases apart. The flow part of the key
     /// is an option, so None and Some of a name are distinct keys.
     /// </summary>
-    internal static FSharpOption<FSharpList<int>> tryCallProjectionOrigins(SdfDocument sdf, string system, FSharpOption<string> flow, string work) => CoreEngine.sdfContextTable.TryGetValue(sdf, out CoreEngine.SdfSourceContext value) ? MapModule.TryFind<Tuple<string, FSharpOption<string>, string>, FSharpList<int>>(new Tuple<string, FSharpOption<string>, string>(system, flow, work), value.dww) : null;
+    internal static FSharpOption<FSharpList<int>> tryCallProjectionOrigins(SdfDocument sdf, string system, FSharpOption<string> flow, string work) => CoreEngine.sdfContextTable.TryGetValue(sdf, out CoreEngine.SdfSourceContext value) ? MapModule.TryFind<Tuple<string, FSharpOption<string>, string>, FSharpList<int>>(new Tuple<string, FSharpOption<string>, string>(system, flow, work), value.CallProjectionOrigins) : null;
 }

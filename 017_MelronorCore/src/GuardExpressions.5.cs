@@ -30,7 +30,7 @@ public static partial class GuardExpressions
                     IComparer gencomp = LanguagePrimitives.GenericComparer;
                     // CompareOrdinal returns any negative or positive int, not just -1 or 1, so
                     // callers must test the sign only.
-                    num = string.CompareOrdinal(eso, obj.eso);
+                    num = string.CompareOrdinal(eso, obj.Kind);
                     if (num < 0)
                     {
                         return num;
@@ -42,7 +42,7 @@ public static partial class GuardExpressions
                     else
                     {
                         gencomp = LanguagePrimitives.GenericComparer;
-                        int num2 = string.CompareOrdinal(esp, obj.esp);
+                        int num2 = string.CompareOrdinal(esp, obj.Text);
                         if (num2 < 0)
                         {
                             return num2;
@@ -93,7 +93,7 @@ public static partial class GuardExpressions
             {
                 if ((GuardExpressions.Token)obj != null)
                 {
-                    int num = string.CompareOrdinal(eso, tag.eso);
+                    int num = string.CompareOrdinal(eso, tag.Kind);
                     if (num < 0)
                     {
                         return num;
@@ -104,7 +104,7 @@ public static partial class GuardExpressions
                     }
                     else
                     {
-                        int num2 = string.CompareOrdinal(esp, tag.esp);
+                        int num2 = string.CompareOrdinal(esp, tag.Text);
                         if (num2 < 0)
                         {
                             return num2;
@@ -185,17 +185,17 @@ public static partial class GuardExpressions
                 {
                     // string.Equals here is ordinal and case-sensitive, matching the ordinal
                     // ordering in CompareTo.
-                    if (string.Equals(eso, obj.eso))
+                    if (string.Equals(eso, obj.Kind))
                     {
-                        if (string.Equals(esp, obj.esp))
+                        if (string.Equals(esp, obj.Text))
                         {
-                            if (esq == obj.esq)
+                            if (esq == obj.Line)
                             {
-                                if (esr == obj.esr)
+                                if (esr == obj.Column)
                                 {
-                                    if (ess == obj.ess)
+                                    if (ess == obj.EndLine)
                                     {
-                                        return est == obj.est;
+                                        return est == obj.EndColumn;
                                     }
                                     else
                                     {
@@ -265,17 +265,17 @@ public static partial class GuardExpressions
             {
                 if (obj != null)
                 {
-                    if (string.Equals(eso, obj.eso))
+                    if (string.Equals(eso, obj.Kind))
                     {
-                        if (string.Equals(esp, obj.esp))
+                        if (string.Equals(esp, obj.Text))
                         {
-                            if (esq == obj.esq)
+                            if (esq == obj.Line)
                             {
-                                if (esr == obj.esr)
+                                if (esr == obj.Column)
                                 {
-                                    if (ess == obj.ess)
+                                    if (ess == obj.EndLine)
                                     {
-                                        return est == obj.est;
+                                        return est == obj.EndColumn;
                                     }
                                     else
                                     {

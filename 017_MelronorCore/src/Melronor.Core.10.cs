@@ -61,18 +61,18 @@ namespace Melronor.Core{
                     if (obj != null)
                     {
                         FSharpList<ProductSummary> other = eev;
-                        FSharpList<ProductSummary> other2 = obj.eev;
+                        FSharpList<ProductSummary> other2 = obj.Products;
                         if (other.Equals(other2, comp))
                         {
                             FSharpList<TokenFieldSummary> other3 = eew;
-                            FSharpList<TokenFieldSummary> other4 = obj.eew;
+                            FSharpList<TokenFieldSummary> other4 = obj.TokenFields;
                             if (other3.Equals(other4, comp))
                             {
-                                if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, eex, obj.eex))
+                                if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, eex, obj.ProductFieldNames))
                                 {
-                                    if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, eey, obj.eey))
+                                    if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, eey, obj.DeclaredFieldNames))
                                     {
-                                        return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, eez, obj.eez);
+                                        return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, eez, obj.ByWork);
                                     }
                                     return false;
                                 }
@@ -111,15 +111,15 @@ namespace Melronor.Core{
                 {
                     if (obj != null)
                     {
-                        if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(eev, obj.eev))
+                        if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(eev, obj.Products))
                         {
-                            if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(eew, obj.eew))
+                            if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(eew, obj.TokenFields))
                             {
-                                if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(eex, obj.eex))
+                                if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(eex, obj.ProductFieldNames))
                                 {
-                                    if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(eey, obj.eey))
+                                    if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(eey, obj.DeclaredFieldNames))
                                     {
-                                        return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(eez, obj.eez);
+                                        return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(eez, obj.ByWork);
                                     }
                                     return false;
                                 }

@@ -204,10 +204,10 @@ namespace Melronor.Core
       {
         // The reference is resolved before the mode is checked, so every branch, prefixed or not,
         // prints the resolved text rather than the raw it.ckn.
-        string text = endpointRef.Invoke(it.ckn);
+        string text = endpointRef.Invoke(it.Ref);
         // Mode tags 1 and 2 get a prefix; 0, 3 and any other tag print the resolved reference
         // unchanged, so a new mode prints plainly until it is given a case here.
-        switch (it.cko.Tag)
+        switch (it.Role.Tag)
         {
           default:
             return text;
@@ -297,7 +297,7 @@ namespace Melronor.Core
         FSharpFunc<string, FSharpFunc<int, string>> format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<int, string>>>((PrintfFormat<FSharpFunc<string, FSharpFunc<int, string>>, Unit, string, string>)(object)new PrintfFormat<FSharpFunc<string, FSharpFunc<int, string>>, Unit, string, string, global::System.Tuple<string, int>>("%s: %d"));
         // InvokeFast passes both arguments in one call; the wrapper still feeds them in order,
         // name then count, e.g. a name "rows" with 3 prints as "rows: 3".
-        return FSharpFunc<string, int>.InvokeFast<string>(new CoreEngine.FormatNameValueArg1(format), d.chu, d.chv);
+        return FSharpFunc<string, int>.InvokeFast<string>(new CoreEngine.FormatNameValueArg1(format), d.VarName, d.Size);
       }
 
       /// <summary>

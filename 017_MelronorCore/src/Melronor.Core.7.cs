@@ -11,7 +11,7 @@ using FlowWorkDeclarationContext = System.Tuple<Microsoft.FSharp.Core.FSharpOpti
 public static partial class CoreEngine {
   internal static FSharpOption<Tuple<int, string>> dnz(FSharpSet<string> declarationKeywords, string[] rawLines, string path, string name, FSharpOption<SdfSourceContext> matchValue, Microsoft.FSharp.Core.Unit unitVar) {
     var sourceContext = matchValue.Value;
-    var tokens = sourceContext.dwe;
+    var tokens = sourceContext.Tokens;
     // Bracketed segments such as indexes are removed before splitting, so "A[0].B" and "A.B" give
     // the same path; a null path is treated as empty.
     var safePath = path == null ? "" : System.Text.RegularExpressions.Regex.Replace(path, @"\[[^\]]*\]", "");
@@ -84,7 +84,7 @@ public static partial class CoreEngine {
     var ctx = contextOpt.Value;
     // Indexing happens before filtering, so the index returned is the system's position in the
     // full list.
-    var systemOpt = dod<Tuple<int, SystemDecl>>(ListModule.Filter<Tuple<int, SystemDecl>>(new CoreEngine.amz(systemName), ListModule.Indexed<SystemDecl>(ctx.dwh.clw)));
+    var systemOpt = dod<Tuple<int, SystemDecl>>(ListModule.Filter<Tuple<int, SystemDecl>>(new CoreEngine.amz(systemName), ListModule.Indexed<SystemDecl>(ctx.DeclaredProject.Systems)));
     if (systemOpt != null) {
     } else {
       return null;
@@ -108,7 +108,7 @@ public static partial class CoreEngine {
     var declaration = foundDeclaration.Value;
     var systemIndex = declaration.Item2;
     var system = declaration.Item3;
-    var variableOpt = dod<Tuple<int, VariableDecl>>(ListModule.Filter<Tuple<int, VariableDecl>>(new CoreEngine.ana(variableName), ListModule.Indexed<VariableDecl>(system.clj)));
+    var variableOpt = dod<Tuple<int, VariableDecl>>(ListModule.Filter<Tuple<int, VariableDecl>>(new CoreEngine.ana(variableName), ListModule.Indexed<VariableDecl>(system.Variables)));
     if (variableOpt != null) {
     } else {
       return null;
@@ -131,7 +131,7 @@ public static partial class CoreEngine {
     var declaration = foundDeclaration.Value;
     var systemIndex = declaration.Item2;
     var system = declaration.Item3;
-    var observeOpt = dod<Tuple<int, ObserveDecl>>(ListModule.Filter<Tuple<int, ObserveDecl>>(new CoreEngine.anb(observeName), ListModule.Indexed<ObserveDecl>(system.clk)));
+    var observeOpt = dod<Tuple<int, ObserveDecl>>(ListModule.Filter<Tuple<int, ObserveDecl>>(new CoreEngine.anb(observeName), ListModule.Indexed<ObserveDecl>(system.Observes)));
     if (observeOpt != null) {
     } else {
       return null;
@@ -153,17 +153,17 @@ public static partial class CoreEngine {
     // With no flow name the work is searched among the system's own works and the flow index stays
     // None.
     if (flowName == null) {
-      flowOpt = FSharpOption<FlowWorkDeclarationContext>.Some(new Tuple<FSharpOption<int>, FSharpList<WorkDecl>>(null, system.clm));
+      flowOpt = FSharpOption<FlowWorkDeclarationContext>.Some(new Tuple<FSharpOption<int>, FSharpList<WorkDecl>>(null, system.Works));
     } else {
       var someFlowName = flowName;
       var target = someFlowName.Value;
-      var flowsOpt = dod<Tuple<int, FlowDecl>>(ListModule.Filter<Tuple<int, FlowDecl>>(new CoreEngine.anc(target), ListModule.Indexed<FlowDecl>(system.clo)));
+      var flowsOpt = dod<Tuple<int, FlowDecl>>(ListModule.Filter<Tuple<int, FlowDecl>>(new CoreEngine.anc(target), ListModule.Indexed<FlowDecl>(system.Flows)));
       if (flowsOpt != null) {
         var foundFlow = flowsOpt;
         var flowIndexed = foundFlow.Value;
         var flowIndex = flowIndexed.Item1;
         var flow = flowIndexed.Item2;
-        flowOpt = FSharpOption<FlowWorkDeclarationContext>.Some(new Tuple<FSharpOption<int>, FSharpList<WorkDecl>>(FSharpOption<int>.Some(flowIndex), flow.cla));
+        flowOpt = FSharpOption<FlowWorkDeclarationContext>.Some(new Tuple<FSharpOption<int>, FSharpList<WorkDecl>>(FSharpOption<int>.Some(flowIndex), flow.Works));
       } else {
         flowOpt = null;
       }
@@ -179,12 +179,12 @@ public static partial class CoreEngine {
     // Recorded work instance origins take precedence: with none, the work is matched directly
     // among the works; with exactly one, its declaration is used; with several, the result is
     // None.
-    var workOrigins = ListModule.Filter<CoreEngine.WorkInstanceOrigin>(new CoreEngine.ane(systemName, flowName, work), ctx.dwn);
+    var workOrigins = ListModule.Filter<CoreEngine.WorkInstanceOrigin>(new CoreEngine.ane(systemName, flowName, work), ctx.WorkInstances);
     FSharpOption<WorkDecl> workOriginOpt;
     if (workOrigins.TailOrNull == null) {
       workOriginOpt = dod<WorkDecl>(ListModule.Filter<WorkDecl>(new CoreEngine.anf(work), works));
     } else if (workOrigins.TailOrNull.TailOrNull == null) {
-      workOriginOpt = FSharpOption<WorkDecl>.Some(workOrigins.HeadOrDefault.dvb);
+      workOriginOpt = FSharpOption<WorkDecl>.Some(workOrigins.HeadOrDefault.SourceWork);
     } else {
       workOriginOpt = null;
     }
@@ -203,7 +203,7 @@ public static partial class CoreEngine {
     }
     var foundWork = workOpt;
     var workIndexed = foundWork.Value;
-    return FSharpOption<Tuple<SdfSourceContext, int, FSharpOption<int>, int, string>>.Some(Tuple.Create(ctx, systemIndex, selectedFlowIndex, workIndexed.Item1, workOrigin.cjt));
+    return FSharpOption<Tuple<SdfSourceContext, int, FSharpOption<int>, int, string>>.Some(Tuple.Create(ctx, systemIndex, selectedFlowIndex, workIndexed.Item1, workOrigin.Name));
   }
 
   /// <summary>
@@ -222,7 +222,7 @@ public static partial class CoreEngine {
     var flowIndex = resolved.Item3;
     var workIndex = resolved.Item4;
     var ordinal = resolved.Item5;
-    var callOccurrencesOpt = ctx.dww.TryFind(Tuple.Create(systemName, flowName, ordinal));
+    var callOccurrencesOpt = ctx.CallProjectionOrigins.TryFind(Tuple.Create(systemName, flowName, ordinal));
     FSharpOption<int> callIndexOpt;
     if (callOccurrencesOpt != null) {
       var foundOccurrences = callOccurrencesOpt;
@@ -253,11 +253,11 @@ public static partial class CoreEngine {
     }
     var contextOpt = ctxOpt.contents;
     var ctx = contextOpt.Value;
-    var originOpt = owner == null ? null : dod<IoAddressOrigin>(ListModule.Filter<IoAddressOrigin>(new CoreEngine.anh(direction, ordinal, owner.Value), ctx.dxb));
+    var originOpt = owner == null ? null : dod<IoAddressOrigin>(ListModule.Filter<IoAddressOrigin>(new CoreEngine.anh(direction, ordinal, owner.Value), ctx.IoAddressOrigins));
     if (originOpt != null) {
       var foundOrigin = originOpt;
       var origin = foundOrigin.Value;
-      var tok = origin.dvv;
+      var tok = origin.Token;
       var sLine = tok.duq;
       var sCol = tok.dur;
       var eLine = tok.dus;
@@ -277,11 +277,11 @@ public static partial class CoreEngine {
   internal static bool dom(string text) {
     var parsed = GuardExpressions.parse(false, text);
     if (parsed.IsOk) {
-      switch (parsed.ResultValue.etd.Tag) {
+      switch (parsed.ResultValue.Expression.Tag) {
         case 0:
           return true;
         case 2:
-          var expr = (GuardExpressions.Expr.Unary) parsed.ResultValue.etd;
+          var expr = (GuardExpressions.Expr.Unary) parsed.ResultValue.Expression;
           if (expr.item2 == "+") {
             if (expr.item3.Tag == 0) {
               switch (((GuardExpressions.Expr.Literal) expr.item3).item2.Tag) {

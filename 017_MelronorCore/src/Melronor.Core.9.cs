@@ -166,19 +166,19 @@ namespace Melronor.Core {
                     if (obj != null) {
                         // string.Equals is ordinal and treats two nulls as equal, which matches
                         // the null-to-0 rule in the hash.
-                        if (string.Equals(dwd, obj.dwd)) {
-                            if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Melronor.Core.CoreEngine.Tok[]>(comp, dwe, obj.dwe)) {
-                                global::Microsoft.FSharp.Collections.FSharpList<Diagnostic> dwf = this.dwf;
-                                global::Microsoft.FSharp.Collections.FSharpList<Diagnostic> obj_4 = obj.dwf;
+                        if (string.Equals(dwd, obj.RawSource)) {
+                            if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Melronor.Core.CoreEngine.Tok[]>(comp, dwe, obj.Tokens)) {
+                                global::Microsoft.FSharp.Collections.FSharpList<Diagnostic> dwf = this.SyntaxDiagnostics;
+                                global::Microsoft.FSharp.Collections.FSharpList<Diagnostic> obj_4 = obj.SyntaxDiagnostics;
                                 // The diagnostics list is compared with the caller's comparer, not
                                 // with its default equality.
                                 if (dwf.Equals((object)obj_4, comp)) {
-                                    if (dwg == obj.dwg) {
-                                        ProjectDecl dwh = this.dwh;
-                                        ProjectDecl obj_2 = obj.dwh;
+                                    if (dwg == obj.LegacySkipWhenCount) {
+                                        ProjectDecl dwh = this.DeclaredProject;
+                                        ProjectDecl obj_2 = obj.DeclaredProject;
                                         bool r_1 = dwh.Equals(obj_2, comp);
                                         if (r_1) {
-                                            if (dwi == obj.dwi) {
+                                            if (dwi == obj.RecoveringParse) {
                                                 return global::Melronor.Core.CoreEngine.cyr(this, obj, comp, null);
                                             }
                                             else {
@@ -240,19 +240,19 @@ namespace Melronor.Core {
             public bool Equals(global::Melronor.Core.CoreEngine.SdfSourceContext obj) {
                 if (this != null) {
                     if (obj != null) {
-                        if (string.Equals(dwd, obj.dwd)) {
-                            if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::Melronor.Core.CoreEngine.Tok[]>(dwe, obj.dwe)) {
-                                if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::Microsoft.FSharp.Collections.FSharpList<Diagnostic>>(dwf, obj.dwf)) {
-                                    if (dwg == obj.dwg) {
-                                        bool r_1 = dwh.Equals(obj.dwh);
+                        if (string.Equals(dwd, obj.RawSource)) {
+                            if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::Melronor.Core.CoreEngine.Tok[]>(dwe, obj.Tokens)) {
+                                if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::Microsoft.FSharp.Collections.FSharpList<Diagnostic>>(dwf, obj.SyntaxDiagnostics)) {
+                                    if (dwg == obj.LegacySkipWhenCount) {
+                                        bool r_1 = dwh.Equals(obj.DeclaredProject);
                                         if (r_1) {
-                                            if (dwi == obj.dwi) {
-                                                if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::Microsoft.FSharp.Collections.FSharpMap<global::System.Tuple<global::System.Tuple<string, global::Microsoft.FSharp.Core.FSharpOption<string>>, string>, global::Microsoft.FSharp.Collections.FSharpList<string>>>(dwj, obj.dwj)) {
-                                                    if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Core.CoreEngine.ApiDeclarationOrigin>>(dwk, obj.dwk)) {
+                                            if (dwi == obj.RecoveringParse) {
+                                                if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::Microsoft.FSharp.Collections.FSharpMap<global::System.Tuple<global::System.Tuple<string, global::Microsoft.FSharp.Core.FSharpOption<string>>, string>, global::Microsoft.FSharp.Collections.FSharpList<string>>>(dwj, obj.ReferenceOrigins)) {
+                                                    if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Core.CoreEngine.ApiDeclarationOrigin>>(dwk, obj.ApiDeclarationOrigins)) {
                                                         // dwl is compared through the generic ER equality
                                                         // like the maps, so the hash and equality for this
                                                         // field share the same notion of sameness.
-                                                        if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::System.Collections.Generic.Dictionary<EndpointItem, string>>(dwl, obj.dwl)) {
+                                                        if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::System.Collections.Generic.Dictionary<EndpointItem, string>>(dwl, obj.EndpointOrigins)) {
                                                             return global::Melronor.Core.CoreEngine.cyt(this, obj, null);
                                                         }
                                                         else {

@@ -26,7 +26,7 @@ namespace Melronor.Core
 
             public override bool Invoke(WorkDecl w)
             {
-                return string.Equals(w.cjt, rawRef);
+                return string.Equals(w.Name, rawRef);
             }
         }
 
@@ -39,7 +39,7 @@ namespace Melronor.Core
 
             public override string Invoke(WorkDecl w)
             {
-                return w.cjt;
+                return w.Name;
             }
 
             internal static readonly WorkNameSelector Instance = new WorkNameSelector();
@@ -62,23 +62,7 @@ namespace Melronor.Core
             public override bool Invoke(WorkDecl w)
             {
                 // The pattern removes each "[...]" group, including an empty "[]".
-                return string.Equals(Regex.Replace(w.cjt, "\\[[^\\]]*\\]", ""), clean);
-            }
-        }
-
-        [Serializable]
-        internal sealed class ApiNameMatches : FSharpFunc<ApiDecl, bool>
-        {
-            public string cmdRef;
-
-            internal ApiNameMatches(string cmdRef)
-            {
-                this.cmdRef = cmdRef;
-            }
-
-            public override bool Invoke(ApiDecl a)
-            {
-                return string.Equals(a.ciy, cmdRef);
+                return string.Equals(Regex.Replace(w.Name, "\\[[^\\]]*\\]", ""), clean);
             }
         }
 
@@ -97,7 +81,7 @@ namespace Melronor.Core
 
             public override Tuple<FSharpOption<string>, string> Invoke(WorkDecl w)
             {
-                return new Tuple<FSharpOption<string>, string>(FSharpOption<string>.Some(f.cky), w.cjt);
+                return new Tuple<FSharpOption<string>, string>(FSharpOption<string>.Some(f.Name), w.Name);
             }
         }
 
@@ -123,13 +107,13 @@ namespace Melronor.Core
             {
                 if (hasIndex)
                 {
-                    return string.Equals(w.cjt, leaf);
+                    return string.Equals(w.Name, leaf);
                 }
-                if (string.Equals(w.cjt, wName))
+                if (string.Equals(w.Name, wName))
                 {
                     return true;
                 }
-                return string.Equals(Regex.Replace(w.cjt, "\\[[^\\]]*\\]", ""), wName);
+                return string.Equals(Regex.Replace(w.Name, "\\[[^\\]]*\\]", ""), wName);
             }
         }
 
@@ -153,7 +137,7 @@ namespace Melronor.Core
                 // The trailing dot stops flow "A" from claiming a reference to flow "AB". Only an
                 // ordinal prefix check is done, so when one flow's name prefixes another's, which
                 // flow is tried first decides the outcome.
-                string prefix = string.Concat(f.cky, ".");
+                string prefix = string.Concat(f.Name, ".");
                 if (cmdRef.StartsWith(prefix, StringComparison.Ordinal))
                 {
                     string leaf = cmdRef.Substring(prefix.Length);
@@ -161,7 +145,7 @@ namespace Melronor.Core
                     // Any "[" counts as an index marker; the bracket does not need to be closed.
                     bool hasIndex = leaf.Contains("[");
                     // The list in clb takes precedence over cla whenever it is non-empty.
-                    FSharpList<WorkDecl> works = f.clb.IsEmpty ? f.cla : f.clb;
+                    FSharpList<WorkDecl> works = f.UnrolledWorks.IsEmpty ? f.Works : f.UnrolledWorks;
                     FSharpList<Tuple<FSharpOption<string>, string>> matches = ListModule.Map<WorkDecl, Tuple<FSharpOption<string>, string>>(
                         new FlowWorkKeySelector(f),
                         ListModule.Filter<WorkDecl>(new FlowLeafWorkMatches(leaf, wName, hasIndex), works));
@@ -191,8 +175,8 @@ namespace Melronor.Core
 
             public override int Invoke(FlowDecl a, FlowDecl b)
             {
-                int lengthB = b.cky.Length;
-                int lengthA = a.cky.Length;
+                int lengthB = b.Name.Length;
+                int lengthA = a.Name.Length;
                 return (lengthB > lengthA ? 1 : 0) - (lengthB < lengthA ? 1 : 0);
             }
 
@@ -211,7 +195,7 @@ namespace Melronor.Core
 
             public override Tuple<FSharpOption<string>, string> Invoke(WorkDecl w)
             {
-                return new Tuple<FSharpOption<string>, string>(null, w.cjt);
+                return new Tuple<FSharpOption<string>, string>(null, w.Name);
             }
 
             internal static readonly RootWorkKeySelector Instance = new RootWorkKeySelector();
@@ -240,29 +224,13 @@ namespace Melronor.Core
             {
                 if (rootHasIndex)
                 {
-                    return string.Equals(w.cjt, cmdRef);
+                    return string.Equals(w.Name, cmdRef);
                 }
-                if (string.Equals(w.cjt, cleanRoot))
+                if (string.Equals(w.Name, cleanRoot))
                 {
                     return true;
                 }
-                return string.Equals(Regex.Replace(w.cjt, "\\[[^\\]]*\\]", ""), cleanRoot);
-            }
-        }
-
-        [Serializable]
-        internal sealed class FlowNameMatches : FSharpFunc<FlowDecl, bool>
-        {
-            public string fName;
-
-            internal FlowNameMatches(string fName)
-            {
-                this.fName = fName;
-            }
-
-            public override bool Invoke(FlowDecl f)
-            {
-                return string.Equals(f.cky, fName);
+                return string.Equals(Regex.Replace(w.Name, "\\[[^\\]]*\\]", ""), cleanRoot);
             }
         }
 
@@ -278,7 +246,7 @@ namespace Melronor.Core
 
             public override Tuple<FSharpOption<string>, string> Invoke(WorkDecl w)
             {
-                return new Tuple<FSharpOption<string>, string>(FSharpOption<string>.Some(f.cky), w.cjt);
+                return new Tuple<FSharpOption<string>, string>(FSharpOption<string>.Some(f.Name), w.Name);
             }
         }
 
@@ -304,13 +272,13 @@ namespace Melronor.Core
             {
                 if (hasIndex)
                 {
-                    return string.Equals(w.cjt, leaf);
+                    return string.Equals(w.Name, leaf);
                 }
-                if (string.Equals(w.cjt, wName))
+                if (string.Equals(w.Name, wName))
                 {
                     return true;
                 }
-                return string.Equals(Regex.Replace(w.cjt, "\\[[^\\]]*\\]", ""), wName);
+                return string.Equals(Regex.Replace(w.Name, "\\[[^\\]]*\\]", ""), wName);
             }
         }
 
@@ -323,7 +291,7 @@ namespace Melronor.Core
 
             public override Tuple<FSharpOption<string>, string> Invoke(WorkDecl w)
             {
-                return new Tuple<FSharpOption<string>, string>(null, w.cjt);
+                return new Tuple<FSharpOption<string>, string>(null, w.Name);
             }
 
             internal static readonly UnscopedWorkKeySelector Instance = new UnscopedWorkKeySelector();
@@ -351,13 +319,13 @@ namespace Melronor.Core
             {
                 if (hasIndex)
                 {
-                    return string.Equals(w.cjt, leaf);
+                    return string.Equals(w.Name, leaf);
                 }
-                if (string.Equals(w.cjt, wName))
+                if (string.Equals(w.Name, wName))
                 {
                     return true;
                 }
-                return string.Equals(Regex.Replace(w.cjt, "\\[[^\\]]*\\]", ""), wName);
+                return string.Equals(Regex.Replace(w.Name, "\\[[^\\]]*\\]", ""), wName);
             }
         }
 
@@ -376,7 +344,7 @@ namespace Melronor.Core
 
             public override bool Invoke(ApiDecl a)
             {
-                return string.Equals(a.ciy, al);
+                return string.Equals(a.Name, al);
             }
         }
     }

@@ -108,7 +108,7 @@ namespace Melronor.Core
 
             public override FSharpOption<string> Invoke(GuardExpressions.Reference r)
             {
-                FSharpList<GuardExpressions.Segment> segments = r.etb;
+                FSharpList<GuardExpressions.Segment> segments = r.Segments;
                 // Guards the length before Head and Tail are accessed; an empty F# list would
                 // throw on Head.
                 if (!segments.IsEmpty && !segments.Tail.IsEmpty)
@@ -117,10 +117,10 @@ namespace Melronor.Core
                     if (rest.Tail.IsEmpty)
                     {
                         GuardExpressions.Segment first = segments.Head;
-                        if (string.Equals(first.esy, "token"))
+                        if (string.Equals(first.RawName, "token"))
                         {
                             GuardExpressions.Segment second = rest.Head;
-                            return FSharpOption<string>.Some(second.esx);
+                            return FSharpOption<string>.Some(second.Name);
                         }
                     }
                 }

@@ -22,7 +22,7 @@ namespace Melronor.Core
 
             public override FSharpList<string> Invoke(WorkProductInfo x)
             {
-                return x.eer;
+                return x.ReachingProducts;
             }
 
             internal static readonly FirstFieldListSelector Instance = new FirstFieldListSelector();
@@ -40,7 +40,7 @@ namespace Melronor.Core
 
             public override FSharpList<string> Invoke(WorkProductInfo x)
             {
-                return x.eet;
+                return x.TokenReads;
             }
 
             internal static readonly SecondFieldListSelector Instance = new SecondFieldListSelector();
@@ -58,7 +58,7 @@ namespace Melronor.Core
 
             public override Tuple<string, string> Invoke(TokenAssignOp op)
             {
-                return new Tuple<string, string>(op.chw, op.chx);
+                return new Tuple<string, string>(op.Field, op.ExprText);
             }
 
             internal static readonly TokenAssignPairSelector Instance = new TokenAssignPairSelector();
@@ -77,7 +77,7 @@ namespace Melronor.Core
 
             public override FSharpList<TokenAssignOp> Invoke(WorkProductInfo x)
             {
-                return x.eeu;
+                return x.TokenWrites;
             }
 
             internal static readonly TokenAssignOpsSelector Instance = new TokenAssignOpsSelector();
@@ -95,7 +95,7 @@ namespace Melronor.Core
 
             public override FSharpList<string> Invoke(DroppedInputSummary d)
             {
-                return d.eeq;
+                return d.Products;
             }
 
             internal static readonly DroppedFieldsSelector Instance = new DroppedFieldsSelector();

@@ -4,7 +4,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using GuardExpressions;
+using static Melronor.Core.GuardExpressions;
 
 namespace Melronor.Core {
 

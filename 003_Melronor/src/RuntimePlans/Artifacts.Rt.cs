@@ -36,10 +36,10 @@ namespace RuntimePlans
     {
       // Recursion stops past depth 8, and an index with no predecessor entry counts as reachable.
       // Both cases return true, so a deep or unknown chain is treated as open rather than blocked.
-      bool allSucceeded = depth <= 8 && twIdx < kernel.plan.callPredecessors.Length;
+      bool allSucceeded = depth <= 8 && twIdx < kernel.plan.IncomingCallSlotsData.Length;
       if (allSucceeded)
       {
-        int[] predecessors = kernel.plan.callPredecessors[twIdx];
+        int[] predecessors = kernel.plan.IncomingCallSlotsData[twIdx];
         bool result = true;
         int index = 0;
         while (result && index < predecessors.Length)
@@ -82,9 +82,9 @@ namespace RuntimePlans
       // Admission tokens read the plan's static fields only when the whole stride slice for tw
       // fits. For example, tw=3, fStride=4, fCount=4 needs length 16. Otherwise they fall through
       // to the working tables.
-      if (isProdAdm && (tw * kernel.fStride + kernel.fCount) <= kernel.plan.tokenFields.Length)
+      if (isProdAdm && (tw * kernel.fStride + kernel.fCount) <= kernel.plan.WorkInitTokenFieldsData.Length)
       {
-        return kernel.evalGuardByteAt(code, tw, fallback, pSnap, kernel.plan.tokenFields, kernel.plan.fieldMeas, tw * kernel.fStride);
+        return kernel.evalGuardByteAt(code, tw, fallback, pSnap, kernel.plan.WorkInitTokenFieldsData, kernel.plan.WorkInitFieldMeasData, tw * kernel.fStride);
       }
       // Command production and admission overflow read working fields at tw's slice. Every other
       // case reads at cw's slice instead.
@@ -102,9 +102,9 @@ namespace RuntimePlans
     internal static bool IsAcceptedChain(RtScanKernel kernel, byte[] pNext, byte[] latSnap, int[] exNext, byte pn, int depth, int twIdx, int twExec)
     {
       bool result;
-      if (depth <= 8 && twIdx < kernel.plan.callPredecessors.Length)
+      if (depth <= 8 && twIdx < kernel.plan.IncomingCallSlotsData.Length)
       {
-        var preds = kernel.plan.callPredecessors[twIdx];
+        var preds = kernel.plan.IncomingCallSlotsData[twIdx];
         // The passage branch is open only at the top level, when twIdx is latched, not
         // unlatch-authorised, not yet an accepted start, and pn is not 1.
         bool allPassageClear = depth == 0 && latSnap[twIdx] == 1 && kernel.unlatchAuth[twIdx] == 0 && pn != 1 && kernel.acceptedStarts[twIdx] == 0;
@@ -123,12 +123,12 @@ namespace RuntimePlans
               allPrimReady = false;
             }
           }
-          else if (allPassageClear && predIdx < kernel.plan.passageFlags.Length && kernel.plan.passageFlags[predIdx] == 1 && (preds.Length <= 1 || ((predIdx < kernel.callCmdExecBuf.Length) && kernel.callCmdExecBuf[predIdx] == twExec)))
+          else if (allPassageClear && predIdx < kernel.plan.CallActionKindData.Length && kernel.plan.CallActionKindData[predIdx] == 1 && (preds.Length <= 1 || ((predIdx < kernel.callCmdExecBuf.Length) && kernel.callCmdExecBuf[predIdx] == twExec)))
           {
             int passCallerIdx = kernel.plan.callCallerIdx[predIdx];
             // An override or a passing call guard lets the passage through. Without either, the
             // chain is rejected outright.
-            if ((predIdx < kernel.plan.passageOverride.Length && kernel.plan.passageOverride[predIdx] != 0) || ok)
+            if ((predIdx < kernel.plan.CallWhileUsesTokData.Length && kernel.plan.CallWhileUsesTokData[predIdx] != 0) || ok)
             {
               // The caller is checked only when its pNext byte is 1. Otherwise this predecessor is
               // ignored.
@@ -819,15 +819,15 @@ namespace RuntimePlans
     }
 
     /// <summary>
-    /// Orders by project name, verdict, scansCompared, the rejected command list, then the optional
-    /// first mismatch, all with F#'s generic comparer. The list read dereferences rejectedCommands,
-    /// so it must not be null.
+    /// Orders by status, reason, scansChecked, the compared signal list, then the optional first
+    /// mismatch, all with F#'s generic comparer. The list read dereferences comparedSignals, so it
+    /// must not be null.
     /// </summary>
     internal static int CompareDiagnosticReport(RtShadowDiagnosticReport @this, RtShadowDiagnosticReport obj, Unit unitVar)
     {
       int result;
       IComparer genericComparer = LanguagePrimitives.GenericComparer;
-      int num = String.CompareOrdinal(@this.projectName, obj.projectName);
+      int num = String.CompareOrdinal(@this.status, obj.status);
       if (num < 0)
       {
         result = num;
@@ -838,7 +838,7 @@ namespace RuntimePlans
       }
       else
       {
-        int num2 = String.CompareOrdinal(@this.verdict, obj.verdict);
+        int num2 = String.CompareOrdinal(@this.reason, obj.reason);
         if (num2 < 0)
         {
           result = num2;
@@ -849,8 +849,8 @@ namespace RuntimePlans
         }
         else
         {
-          int num3 = @this.scansCompared;
-          int num4 = obj.scansCompared;
+          int num3 = @this.scansChecked;
+          int num4 = obj.scansChecked;
           int num5 = (num3 > num4 ? 1 : 0) - (num3 < num4 ? 1 : 0);
           if (num5 < 0)
           {
@@ -862,8 +862,8 @@ namespace RuntimePlans
           }
           else
           {
-            FSharpList<string> rejectedCommands = @this.rejectedCommands;
-            FSharpList<string> rejectedCommands2 = obj.rejectedCommands;
+            FSharpList<string> rejectedCommands = @this.comparedSignals;
+            FSharpList<string> rejectedCommands2 = obj.comparedSignals;
             int num7 = rejectedCommands.CompareTo(rejectedCommands2, genericComparer);
             if (num7 < 0)
             {
@@ -887,8 +887,8 @@ namespace RuntimePlans
     /// </summary>
     internal static int CompareDiagnosticReportWith(IComparer comp, RtShadowDiagnosticReport @this, RtShadowDiagnosticReport objTemp, Unit unitVar)
     {
-      string index1 = @this.projectName;
-      string index2 = objTemp.projectName;
+      string index1 = @this.status;
+      string index2 = objTemp.status;
       int num1 = String.CompareOrdinal(index1, index2);
       if (num1 < 0)
       {
@@ -898,7 +898,7 @@ namespace RuntimePlans
       {
         return num1;
       }
-      int num2 = String.CompareOrdinal(@this.verdict, objTemp.verdict);
+      int num2 = String.CompareOrdinal(@this.reason, objTemp.reason);
       if (num2 < 0)
       {
         return num2;
@@ -907,8 +907,8 @@ namespace RuntimePlans
       {
         return num2;
       }
-      int num3 = @this.scansCompared;
-      int num4 = objTemp.scansCompared;
+      int num3 = @this.scansChecked;
+      int num4 = objTemp.scansChecked;
       int num5 = (num3 > num4 ? 1 : 0) - (num3 < num4 ? 1 : 0);
       if (num5 < 0)
       {
@@ -918,8 +918,8 @@ namespace RuntimePlans
       {
         return num5;
       }
-      FSharpList<string> rejectedCommands1 = @this.rejectedCommands;
-      FSharpList<string> rejectedCommands2 = objTemp.rejectedCommands;
+      FSharpList<string> rejectedCommands1 = @this.comparedSignals;
+      FSharpList<string> rejectedCommands2 = objTemp.comparedSignals;
       int num6 = rejectedCommands1.CompareTo(rejectedCommands2, comp);
       if (num6 < 0)
       {
@@ -944,7 +944,7 @@ namespace RuntimePlans
 
       public override bool Invoke(Instr instruction)
       {
-        return instruction.opCode == 14;
+        return instruction.Op == 14;
       }
     }
 
@@ -963,15 +963,15 @@ namespace RuntimePlans
       {
         // The left side is tested first, so an instruction with both operands equal to index
         // yields its right operand once, not twice.
-        if (pair.left == index)
+        if (pair.Dst == index)
         {
-          byte flag = pair.mode == 1 ? (byte)1 : (byte)0;
-          return FSharpOption<Tuple<int, byte>>.Some(new Tuple<int, byte>(pair.right, flag));
+          byte flag = pair.B == 1 ? (byte)1 : (byte)0;
+          return FSharpOption<Tuple<int, byte>>.Some(new Tuple<int, byte>(pair.A, flag));
         }
-        if (pair.right == index)
+        if (pair.A == index)
         {
-          byte flag = pair.mode == 1 ? (byte)1 : (byte)0;
-          return FSharpOption<Tuple<int, byte>>.Some(new Tuple<int, byte>(pair.left, flag));
+          byte flag = pair.B == 1 ? (byte)1 : (byte)0;
+          return FSharpOption<Tuple<int, byte>>.Some(new Tuple<int, byte>(pair.Dst, flag));
         }
         // A null FSharpOption is None, so Choose drops this instruction.
         return null;

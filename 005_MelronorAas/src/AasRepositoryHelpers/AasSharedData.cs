@@ -547,40 +547,40 @@ namespace AasRepositoryHelpers
     }
 
     /// <summary>
-    /// A positive n is returned at once. Otherwise the compare goes on from sha256, and path is not
-    /// compared in this step.
+    /// A positive n is returned at once. Otherwise the compare goes on from packageProfile, and
+    /// aasxSha256 is not compared in this step.
     /// </summary>
     internal static int CompareStudioSaveResult(StudioAasxSaveResult this_, StudioAasxSaveResult obj, int n, Unit unitVar)
     {
       if (n > 0)
         return n;
-      int num = string.CompareOrdinal(this_.sha256, obj.sha256);
+      int num = string.CompareOrdinal(this_.packageProfile, obj.packageProfile);
       if (num != 0)
         return num;
-      num = string.CompareOrdinal(this_.hint, obj.hint);
+      num = string.CompareOrdinal(this_.projectName, obj.projectName);
       if (num != 0)
         return num;
-      num = CompareInt(this_.byteCount, obj.byteCount);
+      num = CompareInt(this_.supplementaryCount, obj.supplementaryCount);
       if (num != 0)
         return num;
-      return CompareInt(this_.entryCount, obj.entryCount);
+      return CompareInt(this_.submodelCount, obj.submodelCount);
     }
 
     internal static int CompareStudioSaveResultOrdinal(StudioAasxSaveResult this_, StudioAasxSaveResult objTemp, Unit unitVar)
     {
-      int num = string.CompareOrdinal(this_.path, objTemp.path);
+      int num = string.CompareOrdinal(this_.aasxSha256, objTemp.aasxSha256);
       if (num != 0)
         return num;
-      num = string.CompareOrdinal(this_.sha256, objTemp.sha256);
+      num = string.CompareOrdinal(this_.packageProfile, objTemp.packageProfile);
       if (num != 0)
         return num;
-      num = string.CompareOrdinal(this_.hint, objTemp.hint);
+      num = string.CompareOrdinal(this_.projectName, objTemp.projectName);
       if (num != 0)
         return num;
-      num = CompareInt(this_.byteCount, objTemp.byteCount);
+      num = CompareInt(this_.supplementaryCount, objTemp.supplementaryCount);
       if (num != 0)
         return num;
-      return CompareInt(this_.entryCount, objTemp.entryCount);
+      return CompareInt(this_.submodelCount, objTemp.submodelCount);
     }
 
     /// <summary>
@@ -590,12 +590,12 @@ namespace AasRepositoryHelpers
     internal static int HashStudioSaveResult(IEqualityComparer comp, StudioAasxSaveResult this_, Unit unitVar)
     {
       int num = 0;
-      num = Mix(num, this_.entryCount);
-      num = Mix(num, this_.byteCount);
-      num = Mix(num, StringHash(this_.hint));
-      num = Mix(num, StringHash(this_.sha256));
-      num = Mix(num, StringHash(this_.path));
-      num = Mix(num, LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<byte[]>(comp, this_.packageBytes));
+      num = Mix(num, this_.submodelCount);
+      num = Mix(num, this_.supplementaryCount);
+      num = Mix(num, StringHash(this_.projectName));
+      num = Mix(num, StringHash(this_.packageProfile));
+      num = Mix(num, StringHash(this_.aasxSha256));
+      num = Mix(num, LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<byte[]>(comp, this_.aasxBytes));
       return num;
     }
 

@@ -775,6 +775,11 @@ namespace Melronor.ArtifactScan
       {
         this.Inner = inner;
       }
+
+      public override FSharpFunc<string, string> Invoke(string value)
+      {
+        return new StringFuncWrapperFive(this.Inner.Invoke(value));
+      }
     }
   }
 }

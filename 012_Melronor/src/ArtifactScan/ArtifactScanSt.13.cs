@@ -28,7 +28,7 @@ namespace Melronor.ArtifactScan
                 // The remaining function goes to StringPartialFifteen, not to one of the
                 // forwarders in this file, so this chain diverges from ArithmeticOperandError
                 // after the first string.
-                return new StringPartialFifteen(Inner.Invoke(arg));
+                return new CurryStringToIntTransform(Inner.Invoke(arg));
             }
         }
 

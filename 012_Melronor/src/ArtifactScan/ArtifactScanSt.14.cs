@@ -368,6 +368,48 @@ namespace Melronor.ArtifactScan
         return this.CompareTo((FastExpr)obj);
       }
 
+      public int CompareTo(object obj, IComparer comp)
+      {
+        FastExpr other = (FastExpr)obj;
+        if (other == null) return 1;
+        if (this._tag != other._tag) return this._tag - other._tag;
+        return CompareFastExprs(this, other, null);
+      }
+
+      /// <summary>
+      /// Structural equality case by case: same case, same fields, subtrees and literal values
+      /// compared with comp.
+      /// </summary>
+      public bool Equals(FastExpr obj, IEqualityComparer comp)
+      {
+        if (obj == null || this._tag != obj._tag) return false;
+        switch (this.Tag)
+        {
+          case 1:
+            {
+              FastExpr.FVar a = (FastExpr.FVar)this, b = (FastExpr.FVar)obj;
+              return a._slot == b._slot && string.Equals(a._name, b._name);
+            }
+          case 2:
+            {
+              FastExpr.FUnary a = (FastExpr.FUnary)this, b = (FastExpr.FUnary)obj;
+              return a._opCode == b._opCode && string.Equals(a._opLower, b._opLower) && a._inner.Equals(b._inner, comp);
+            }
+          case 3:
+            {
+              FastExpr.FBinary a = (FastExpr.FBinary)this, b = (FastExpr.FBinary)obj;
+              return a._opCode == b._opCode && string.Equals(a._opLower, b._opLower) && a._lhs.Equals(b._lhs, comp) && a._rhs.Equals(b._rhs, comp);
+            }
+          default:
+            return ((FastExpr.LiteralExpr)this).item.Equals(((FastExpr.LiteralExpr)obj).item, comp);
+        }
+      }
+
+      public bool Equals(FastExpr obj)
+      {
+        return this.Equals(obj, LanguagePrimitives.GenericEqualityComparer);
+      }
+
       public int GetHashCode(IEqualityComparer comp)
       {
         if (this != null)

@@ -14,10 +14,10 @@ namespace Melronor.ArtifactScan {
       var matchValue = dt;
       switch (matchValue.Tag) {
         case 0: {
-          var matchValue_1 = tok.Kind2;
+          var matchValue_1 = tok.Kind;
           // Keywords are compared after ToUpperInvariant, so "true", "True" and "TRUE" are all
           // accepted for a boolean.
-          var upperLit = tok.Text2.ToUpperInvariant();
+          var upperLit = tok.Text.ToUpperInvariant();
           switch (matchValue_1.Tag) {
             case 0: {
               if (string.Equals(upperLit, "TRUE")) {
@@ -35,7 +35,7 @@ namespace Melronor.ArtifactScan {
                 }))();
                 return v_1;
               } else {
-                return failLoad<global::Melronor.Ir.ScalarValue>(global::Microsoft.FSharp.Core.FSharpFunc<string, string>.InvokeFast<int, string>(global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>, global::Microsoft.FSharp.Core.Unit, string, string, global::System.Tuple<string, string, int>>(@"Invalid BOOL initializer '%s' for %s at line %d")), tok.Text2, varName, tok.Line));
+                return failLoad<global::Melronor.Ir.ScalarValue>(global::Microsoft.FSharp.Core.FSharpFunc<string, string>.InvokeFast<int, string>(global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>, global::Microsoft.FSharp.Core.Unit, string, string, global::System.Tuple<string, string, int>>(@"Invalid BOOL initializer '%s' for %s at line %d")), tok.Text, varName, tok.Line));
               }
             }
             case 1: {
@@ -54,14 +54,14 @@ namespace Melronor.ArtifactScan {
                 }))();
                 return v_3;
               } else {
-                return failLoad<global::Melronor.Ir.ScalarValue>(global::Microsoft.FSharp.Core.FSharpFunc<string, string>.InvokeFast<int, string>(global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>, global::Microsoft.FSharp.Core.Unit, string, string, global::System.Tuple<string, string, int>>(@"Invalid BOOL initializer '%s' for %s at line %d")), tok.Text2, varName, tok.Line));
+                return failLoad<global::Melronor.Ir.ScalarValue>(global::Microsoft.FSharp.Core.FSharpFunc<string, string>.InvokeFast<int, string>(global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>, global::Microsoft.FSharp.Core.Unit, string, string, global::System.Tuple<string, string, int>>(@"Invalid BOOL initializer '%s' for %s at line %d")), tok.Text, varName, tok.Line));
               }
             }
             // A typed literal is consumed first and then parsed with its own line, so any error
             // points at the literal.
             case 3: {
               var typed = NextToken(tokens, pos, null);
-              var matchValue_2 = parseTypedLiteralToken(typed.Text2, typed.Line);
+              var matchValue_2 = parseTypedLiteralToken(typed.Text, typed.Line);
               var v_4 = matchValue_2.Item1;
               var ty = matchValue_2.Item2;
               // The typed literal has to carry the boolean type. Its parsed value is returned as
@@ -74,17 +74,17 @@ namespace Melronor.ArtifactScan {
             // Any other token kind in a boolean position is rejected with its text and line. pos
             // has not moved in this case.
             default: {
-              return failLoad<global::Melronor.Ir.ScalarValue>(global::Microsoft.FSharp.Core.FSharpFunc<string, string>.InvokeFast<int, string>(global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>, global::Microsoft.FSharp.Core.Unit, string, string, global::System.Tuple<string, string, int>>(@"Invalid BOOL initializer '%s' for %s at line %d")), tok.Text2, varName, tok.Line));
+              return failLoad<global::Melronor.Ir.ScalarValue>(global::Microsoft.FSharp.Core.FSharpFunc<string, string>.InvokeFast<int, string>(global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>, global::Microsoft.FSharp.Core.Unit, string, string, global::System.Tuple<string, string, int>>(@"Invalid BOOL initializer '%s' for %s at line %d")), tok.Text, varName, tok.Line));
             }
           }
         }
         case 1: {
           // A typed literal for a short integer has to be exactly the short integer type. A
           // long-integer typed literal is reported as a mismatch.
-          if (tok.Kind2.Equals(global::Melronor.ArtifactScan.ArtifactScanSt.StTokenKind.TokTypedLit)) {
+          if (tok.Kind.Equals(global::Melronor.ArtifactScan.ArtifactScanSt.StTokenKind.TokTypedLit)) {
             var arg00_4 = NextToken(tokens, pos, null);
             var typed_1 = arg00_4;
-            var matchValue_3 = parseTypedLiteralToken(typed_1.Text2, typed_1.Line);
+            var matchValue_3 = parseTypedLiteralToken(typed_1.Text, typed_1.Line);
             var iv = matchValue_3.Item1;
             var ty_1 = matchValue_3.Item2;
             if (!(ty_1.Equals(global::Melronor.ArtifactScan.ArtifactScanSt.StType.TyInt))) {
@@ -95,11 +95,11 @@ namespace Melronor.ArtifactScan {
             string prefix;
             // A leading "-" or "+" arrives as its own token and is consumed here. "+" adds nothing
             // to the text, so "+5" and "5" give the same value.
-            if (string.Equals(tok.Text2, "-")) {
+            if (string.Equals(tok.Text, "-")) {
               var arg00_7 = NextToken(tokens, pos, null);
               var arg00_5 = "-";
               prefix = arg00_5;
-            } else if (string.Equals(tok.Text2, "+")) {
+            } else if (string.Equals(tok.Text, "+")) {
               var arg00_8 = NextToken(tokens, pos, null);
               var arg00_6 = "";
               prefix = arg00_6;
@@ -109,15 +109,15 @@ namespace Melronor.ArtifactScan {
             // This is the token after any sign. A sign followed by something other than an integer
             // token is reported with that token's text and line, not the sign's.
             var tok_3 = NextToken(tokens, pos, null);
-            if (!(tok_3.Kind2.Equals(global::Melronor.ArtifactScan.ArtifactScanSt.StTokenKind.TokInt))) {
-              failLoad<global::Microsoft.FSharp.Core.Unit>(global::Microsoft.FSharp.Core.FSharpFunc<string, string>.InvokeFast<int, string>(global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>, global::Microsoft.FSharp.Core.Unit, string, string, global::System.Tuple<string, string, int>>(@"Invalid INT initializer '%s' for %s at line %d")), tok_3.Text2, varName, tok_3.Line));
+            if (!(tok_3.Kind.Equals(global::Melronor.ArtifactScan.ArtifactScanSt.StTokenKind.TokInt))) {
+              failLoad<global::Microsoft.FSharp.Core.Unit>(global::Microsoft.FSharp.Core.FSharpFunc<string, string>.InvokeFast<int, string>(global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>, global::Microsoft.FSharp.Core.Unit, string, string, global::System.Tuple<string, string, int>>(@"Invalid INT initializer '%s' for %s at line %d")), tok_3.Text, varName, tok_3.Line));
             }
             {
               short vref = 0;
               // The sign is glued back onto the digits before parsing so the full short range
               // holds. For example "-" then "32768" parses as -32768, while "32768" on its own
               // fails, since the range is -32768..32767.
-              if (short.TryParse((prefix + tok_3.Text2), global::System.Globalization.NumberStyles.Integer, global::System.Globalization.CultureInfo.InvariantCulture, out vref)) {
+              if (short.TryParse((prefix + tok_3.Text), global::System.Globalization.NumberStyles.Integer, global::System.Globalization.CultureInfo.InvariantCulture, out vref)) {
                 // The short is widened to int, so INT and DINT values share the same integer
                 // representation downstream.
                 return global::Melronor.Ir.ScalarValue.NewIntegerValue((int)vref);
@@ -128,10 +128,10 @@ namespace Melronor.ArtifactScan {
           }
         }
         case 2: {
-          if (tok.Kind2.Equals(global::Melronor.ArtifactScan.ArtifactScanSt.StTokenKind.TokTypedLit)) {
+          if (tok.Kind.Equals(global::Melronor.ArtifactScan.ArtifactScanSt.StTokenKind.TokTypedLit)) {
             var arg00_9 = NextToken(tokens, pos, null);
             var typed_2 = arg00_9;
-            var matchValue_4 = parseTypedLiteralToken(typed_2.Text2, typed_2.Line);
+            var matchValue_4 = parseTypedLiteralToken(typed_2.Text, typed_2.Line);
             var iv_1 = matchValue_4.Item1;
             var ty_2 = matchValue_4.Item2;
             if (!(ty_2.Equals(global::Melronor.ArtifactScan.ArtifactScanSt.StType.TyDint))) {
@@ -145,11 +145,11 @@ namespace Melronor.ArtifactScan {
             return iv_1;
           } else {
             string prefix_1;
-            if (string.Equals(tok.Text2, "-")) {
+            if (string.Equals(tok.Text, "-")) {
               var arg00_12 = NextToken(tokens, pos, null);
               var arg00_10 = "-";
               prefix_1 = arg00_10;
-            } else if (string.Equals(tok.Text2, "+")) {
+            } else if (string.Equals(tok.Text, "+")) {
               var arg00_13 = NextToken(tokens, pos, null);
               var arg00_11 = "";
               prefix_1 = arg00_11;
@@ -157,14 +157,14 @@ namespace Melronor.ArtifactScan {
               prefix_1 = "";
             }
             var tok_4 = NextToken(tokens, pos, null);
-            if (!(tok_4.Kind2.Equals(global::Melronor.ArtifactScan.ArtifactScanSt.StTokenKind.TokInt))) {
-              failLoad<global::Microsoft.FSharp.Core.Unit>(global::Microsoft.FSharp.Core.FSharpFunc<string, string>.InvokeFast<int, string>(global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>, global::Microsoft.FSharp.Core.Unit, string, string, global::System.Tuple<string, string, int>>(@"Invalid DINT initializer '%s' for %s at line %d")), tok_4.Text2, varName, tok_4.Line));
+            if (!(tok_4.Kind.Equals(global::Melronor.ArtifactScan.ArtifactScanSt.StTokenKind.TokInt))) {
+              failLoad<global::Microsoft.FSharp.Core.Unit>(global::Microsoft.FSharp.Core.FSharpFunc<string, string>.InvokeFast<int, string>(global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>, global::Microsoft.FSharp.Core.Unit, string, string, global::System.Tuple<string, string, int>>(@"Invalid DINT initializer '%s' for %s at line %d")), tok_4.Text, varName, tok_4.Line));
             }
             {
               var vref = 0;
               // The same sign rule as the short case applies, with int32 bounds. For example
               // "-2147483648" parses, while "2147483648" is rejected as out of range.
-              if (int.TryParse((prefix_1 + tok_4.Text2), global::System.Globalization.NumberStyles.Integer, global::System.Globalization.CultureInfo.InvariantCulture, out vref)) {
+              if (int.TryParse((prefix_1 + tok_4.Text), global::System.Globalization.NumberStyles.Integer, global::System.Globalization.CultureInfo.InvariantCulture, out vref)) {
                 return global::Melronor.Ir.ScalarValue.NewIntegerValue(vref);
               } else {
                 return failLoad<global::Melronor.Ir.ScalarValue>(global::Microsoft.FSharp.Core.FSharpFunc<string, int>.InvokeFast<string>(global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>, global::Microsoft.FSharp.Core.Unit, string, string, global::System.Tuple<string, int>>(@"DINT initializer out of int32 range for %s at line %d")), varName, tok_4.Line));
@@ -173,10 +173,10 @@ namespace Melronor.ArtifactScan {
           }
         }
         case 3: {
-          if (tok.Kind2.Equals(global::Melronor.ArtifactScan.ArtifactScanSt.StTokenKind.TokTypedLit)) {
+          if (tok.Kind.Equals(global::Melronor.ArtifactScan.ArtifactScanSt.StTokenKind.TokTypedLit)) {
             var arg00_14 = NextToken(tokens, pos, null);
             var typed_3 = arg00_14;
-            var matchValue_5 = parseTypedLiteralToken(typed_3.Text2, typed_3.Line);
+            var matchValue_5 = parseTypedLiteralToken(typed_3.Text, typed_3.Line);
             var rv = matchValue_5.Item1;
             var ty_3 = matchValue_5.Item2;
             if (!(ty_3.Equals(global::Melronor.ArtifactScan.ArtifactScanSt.StType.TyReal))) {
@@ -185,11 +185,11 @@ namespace Melronor.ArtifactScan {
             return rv;
           } else {
             string prefix_2;
-            if (string.Equals(tok.Text2, "-")) {
+            if (string.Equals(tok.Text, "-")) {
               var arg00_17 = NextToken(tokens, pos, null);
               var arg00_15 = "-";
               prefix_2 = arg00_15;
-            } else if (string.Equals(tok.Text2, "+")) {
+            } else if (string.Equals(tok.Text, "+")) {
               var arg00_18 = NextToken(tokens, pos, null);
               var arg00_16 = "";
               prefix_2 = arg00_16;
@@ -197,28 +197,28 @@ namespace Melronor.ArtifactScan {
               prefix_2 = "";
             }
             var tok_5 = NextToken(tokens, pos, null);
-            if (!(tok_5.Kind2.Equals(global::Melronor.ArtifactScan.ArtifactScanSt.StTokenKind.TokReal))) {
+            if (!(tok_5.Kind.Equals(global::Melronor.ArtifactScan.ArtifactScanSt.StTokenKind.TokReal))) {
               // A REAL accepts a plain integer token as well, so "3" gives 3.0f.
-              if (!(tok_5.Kind2.Equals(global::Melronor.ArtifactScan.ArtifactScanSt.StTokenKind.TokInt))) {
-                failLoad<global::Microsoft.FSharp.Core.Unit>(global::Microsoft.FSharp.Core.FSharpFunc<string, string>.InvokeFast<int, string>(global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>, global::Microsoft.FSharp.Core.Unit, string, string, global::System.Tuple<string, string, int>>(@"Invalid REAL initializer '%s' for %s at line %d")), tok_5.Text2, varName, tok_5.Line));
+              if (!(tok_5.Kind.Equals(global::Melronor.ArtifactScan.ArtifactScanSt.StTokenKind.TokInt))) {
+                failLoad<global::Microsoft.FSharp.Core.Unit>(global::Microsoft.FSharp.Core.FSharpFunc<string, string>.InvokeFast<int, string>(global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>, global::Microsoft.FSharp.Core.Unit, string, string, global::System.Tuple<string, string, int>>(@"Invalid REAL initializer '%s' for %s at line %d")), tok_5.Text, varName, tok_5.Line));
               }
             }
             var vref_1 = 0f;
             // IsFinite is needed alongside TryParse. A literal beyond single range, such as
             // "1e39", can parse to infinity rather than fail, and without this check it would be
             // stored as an infinite initializer.
-            if (global::System.Single.TryParse((prefix_2 + tok_5.Text2), (global::System.Globalization.NumberStyles.Float | global::System.Globalization.NumberStyles.AllowLeadingSign), global::System.Globalization.CultureInfo.InvariantCulture, out vref_1) && global::System.Single.IsFinite(vref_1)) {
+            if (global::System.Single.TryParse((prefix_2 + tok_5.Text), (global::System.Globalization.NumberStyles.Float | global::System.Globalization.NumberStyles.AllowLeadingSign), global::System.Globalization.CultureInfo.InvariantCulture, out vref_1) && global::System.Single.IsFinite(vref_1)) {
               return global::Melronor.Ir.ScalarValue.NewRealValue(vref_1);
             } else {
-              return failLoad<global::Melronor.Ir.ScalarValue>(global::Microsoft.FSharp.Core.FSharpFunc<string, string>.InvokeFast<int, string>(global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>, global::Microsoft.FSharp.Core.Unit, string, string, global::System.Tuple<string, string, int>>(@"Invalid or non-finite REAL initializer '%s' for %s at line %d")), tok_5.Text2, varName, tok_5.Line));
+              return failLoad<global::Melronor.Ir.ScalarValue>(global::Microsoft.FSharp.Core.FSharpFunc<string, string>.InvokeFast<int, string>(global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>, global::Microsoft.FSharp.Core.Unit, string, string, global::System.Tuple<string, string, int>>(@"Invalid or non-finite REAL initializer '%s' for %s at line %d")), tok_5.Text, varName, tok_5.Line));
             }
           }
         }
         case 4: {
-          if (tok.Kind2.Equals(global::Melronor.ArtifactScan.ArtifactScanSt.StTokenKind.TokTypedLit)) {
+          if (tok.Kind.Equals(global::Melronor.ArtifactScan.ArtifactScanSt.StTokenKind.TokTypedLit)) {
             var arg00_19 = NextToken(tokens, pos, null);
             var typed_4 = arg00_19;
-            var matchValue_6 = parseTypedLiteralToken(typed_4.Text2, typed_4.Line);
+            var matchValue_6 = parseTypedLiteralToken(typed_4.Text, typed_4.Line);
             var rv_1 = matchValue_6.Item1;
             var ty_4 = matchValue_6.Item2;
             if (!(ty_4.Equals(global::Melronor.ArtifactScan.ArtifactScanSt.StType.TyLReal))) {
@@ -227,11 +227,11 @@ namespace Melronor.ArtifactScan {
             return rv_1;
           } else {
             string prefix_3;
-            if (string.Equals(tok.Text2, "-")) {
+            if (string.Equals(tok.Text, "-")) {
               var arg00_22 = NextToken(tokens, pos, null);
               var arg00_20 = "-";
               prefix_3 = arg00_20;
-            } else if (string.Equals(tok.Text2, "+")) {
+            } else if (string.Equals(tok.Text, "+")) {
               var arg00_23 = NextToken(tokens, pos, null);
               var arg00_21 = "";
               prefix_3 = arg00_21;
@@ -239,29 +239,29 @@ namespace Melronor.ArtifactScan {
               prefix_3 = "";
             }
             var tok_6 = NextToken(tokens, pos, null);
-            if (!(tok_6.Kind2.Equals(global::Melronor.ArtifactScan.ArtifactScanSt.StTokenKind.TokReal))) {
-              if (!(tok_6.Kind2.Equals(global::Melronor.ArtifactScan.ArtifactScanSt.StTokenKind.TokInt))) {
-                failLoad<global::Microsoft.FSharp.Core.Unit>(global::Microsoft.FSharp.Core.FSharpFunc<string, string>.InvokeFast<int, string>(global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>, global::Microsoft.FSharp.Core.Unit, string, string, global::System.Tuple<string, string, int>>(@"Invalid LREAL initializer '%s' for %s at line %d")), tok_6.Text2, varName, tok_6.Line));
+            if (!(tok_6.Kind.Equals(global::Melronor.ArtifactScan.ArtifactScanSt.StTokenKind.TokReal))) {
+              if (!(tok_6.Kind.Equals(global::Melronor.ArtifactScan.ArtifactScanSt.StTokenKind.TokInt))) {
+                failLoad<global::Microsoft.FSharp.Core.Unit>(global::Microsoft.FSharp.Core.FSharpFunc<string, string>.InvokeFast<int, string>(global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>, global::Microsoft.FSharp.Core.Unit, string, string, global::System.Tuple<string, string, int>>(@"Invalid LREAL initializer '%s' for %s at line %d")), tok_6.Text, varName, tok_6.Line));
               }
             }
             var vref_2 = 0d;
             // This is the double-precision version of the finiteness rule. For example "1e309"
             // overflows double range and is rejected instead of being stored as infinity.
-            if (global::System.Double.TryParse((prefix_3 + tok_6.Text2), (global::System.Globalization.NumberStyles.Float | global::System.Globalization.NumberStyles.AllowLeadingSign), global::System.Globalization.CultureInfo.InvariantCulture, out vref_2) && global::System.Double.IsFinite(vref_2)) {
+            if (global::System.Double.TryParse((prefix_3 + tok_6.Text), (global::System.Globalization.NumberStyles.Float | global::System.Globalization.NumberStyles.AllowLeadingSign), global::System.Globalization.CultureInfo.InvariantCulture, out vref_2) && global::System.Double.IsFinite(vref_2)) {
               return global::Melronor.Ir.ScalarValue.NewLRealValue(vref_2);
             } else {
-              return failLoad<global::Melronor.Ir.ScalarValue>(global::Microsoft.FSharp.Core.FSharpFunc<string, string>.InvokeFast<int, string>(global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>, global::Microsoft.FSharp.Core.Unit, string, string, global::System.Tuple<string, string, int>>(@"Invalid or non-finite LREAL initializer '%s' for %s at line %d")), tok_6.Text2, varName, tok_6.Line));
+              return failLoad<global::Melronor.Ir.ScalarValue>(global::Microsoft.FSharp.Core.FSharpFunc<string, string>.InvokeFast<int, string>(global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>, global::Microsoft.FSharp.Core.Unit, string, string, global::System.Tuple<string, string, int>>(@"Invalid or non-finite LREAL initializer '%s' for %s at line %d")), tok_6.Text, varName, tok_6.Line));
             }
           }
         }
         // Every type tag outside 0..4 is read as text. The token has to be a string token, and its
-        // Text2 is stored as it stands.
+        // Text is stored as it stands.
         default: {
           var tok_7 = NextToken(tokens, pos, null);
-          if (!(tok_7.Kind2.Equals(global::Melronor.ArtifactScan.ArtifactScanSt.StTokenKind.TokString))) {
-            failLoad<global::Microsoft.FSharp.Core.Unit>(global::Microsoft.FSharp.Core.FSharpFunc<string, string>.InvokeFast<int, string>(global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>, global::Microsoft.FSharp.Core.Unit, string, string, global::System.Tuple<string, string, int>>(@"Invalid STRING initializer '%s' for %s at line %d")), tok_7.Text2, varName, tok_7.Line));
+          if (!(tok_7.Kind.Equals(global::Melronor.ArtifactScan.ArtifactScanSt.StTokenKind.TokString))) {
+            failLoad<global::Microsoft.FSharp.Core.Unit>(global::Microsoft.FSharp.Core.FSharpFunc<string, string>.InvokeFast<int, string>(global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>>, global::Microsoft.FSharp.Core.Unit, string, string, global::System.Tuple<string, string, int>>(@"Invalid STRING initializer '%s' for %s at line %d")), tok_7.Text, varName, tok_7.Line));
           }
-          return global::Melronor.Ir.ScalarValue.NewStringValue(tok_7.Text2);
+          return global::Melronor.Ir.ScalarValue.NewStringValue(tok_7.Text);
         }
       }
     }

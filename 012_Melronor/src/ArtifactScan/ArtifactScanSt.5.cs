@@ -18,7 +18,7 @@ namespace Melronor.ArtifactScan
       // is rejected instead of skipped.
       TypedExpr expr = ParseExpression(tokens, varsByName, pos, 1, 0);
       StToken tok = tokens[pos.contents];
-      bool endsExpr = ListModule.Exists<string>((FSharpFunc<string, bool>) new StopTextMatches(tok), stopTexts);
+      bool endsExpr = ListModule.Exists<string>((FSharpFunc<string, bool>) new TokenTextMatcher(tok), stopTexts);
       if (endsExpr)
       {
       }
@@ -27,7 +27,7 @@ namespace Melronor.ArtifactScan
         FSharpFunc<string, FSharpFunc<string, FSharpFunc<int, string>>> thunk = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<int, string>>>>((Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<int, string>>>, Microsoft.FSharp.Core.Unit, string, string, Tuple<string, string, int>>)new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<int, string>>>, Unit, string, string, Tuple<string, string, int>>("Expected %s after ST expression, got '%s' at line %d"));
         // The stop texts are joined with "/" for the message. For stops ["THEN"] the message reads
         // "Expected THEN after ST expression, got 'X' at line N".
-        ArtifactScanSt.failLoad<Unit>(FSharpFunc<string, string>.InvokeFast<int, string>(new ExpectedStopFormatter(thunk), StringModule.Concat("/", (System.Collections.Generic.IEnumerable<string>) stopTexts), tok.Text2, tok.Line));
+        ArtifactScanSt.failLoad<Unit>(FSharpFunc<string, string>.InvokeFast<int, string>(new CurryStringStringToIntLink(thunk), StringModule.Concat("/", (System.Collections.Generic.IEnumerable<string>) stopTexts), tok.Text, tok.Line));
       }
       return expr;
     }
@@ -40,23 +40,23 @@ namespace Melronor.ArtifactScan
       // here, so an unclosed IF is reported by the following ExpectWord("END_IF").
       while (
         !(
-          global::Microsoft.FSharp.Collections.ListModule.Exists<string>((Microsoft.FSharp.Core.FSharpFunc<string, bool>) new StopTokenMatches(tokens, pos), stops) || object.Equals(tokens[(int) pos.contents].Kind2, (StTokenKind.TokEof) as object)))
+          global::Microsoft.FSharp.Collections.ListModule.Exists<string>((Microsoft.FSharp.Core.FSharpFunc<string, bool>) new CurrentTokenMatcher(tokens, pos), stops) || object.Equals(tokens[(int) pos.contents].Kind, (StTokenKind.TokEof) as object)))
       {
         // Keywords are matched case-insensitively through ToUpperInvariant. Only IF starts a
         // compound statement, and every other token is treated as an assignment target.
-        if (string.Equals(tokens[(int) pos.contents].Text2.ToUpperInvariant(), "IF"))
+        if (string.Equals(tokens[(int) pos.contents].Text.ToUpperInvariant(), "IF"))
         {
           StToken ifTok = NextToken(tokens, pos, null);
           List<System.Tuple<ScalarExpression, FSharpList<Statement>>> clauses = new System.Collections.Generic.List<System.Tuple<ScalarExpression, FSharpList<Statement>>>(){};
           // Conditions must be BOOL. There is no implicit conversion from integers, so "IF x THEN"
           // with an INT x fails with the condition's type name.
           TypedExpr cond = ParseExpression(tokens, varsByName, pos, FSharpList<string>.Cons("THEN", FSharpList<string>.Empty));
-          StType condType = cond.ExprType;
+          StType condType = cond.Type;
           StType boolType = ArtifactScanSt.StType.TyBool;
           if (!object.Equals(condType, (boolType) as object))
           {
             FSharpFunc<string, FSharpFunc<int, string>> thunk = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<int, string>>>((Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<int, string>>, Microsoft.FSharp.Core.Unit, string, string, Tuple<string, int>>)new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<int, string>>, Unit, string, string, Tuple<string, int>>("IF condition requires BOOL, got %s at line %d"));
-            ArtifactScanSt.failLoad<Unit>(FSharpFunc<string, int>.InvokeFast<string>(new IfConditionFormatter(thunk), cond.ExprType.Name, ifTok.Line));
+            ArtifactScanSt.failLoad<Unit>(FSharpFunc<string, int>.InvokeFast<string>(new CurryStringToIntBridge(thunk), cond.Type.Name, ifTok.Line));
           }
           else
           {
@@ -64,26 +64,26 @@ namespace Melronor.ArtifactScan
           ExpectWord(tokens, pos, "THEN");
           // THEN and ELSIF bodies stop at ELSIF, ELSE or END_IF. Nested IFs consume their own
           // END_IF, so an inner ELSE is never taken by the outer IF.
-          clauses.Add(new System.Tuple<ScalarExpression, FSharpList<Statement>>(cond.Scalar, ArtifactScanSt.ParseStatements(tokens, varsByName, pos, FSharpList<string>.Cons("ELSIF", FSharpList<string>.Cons("ELSE", FSharpList<string>.Cons("END_IF", FSharpList<string>.Empty))))));
-          while (string.Equals(tokens[(int) pos.contents].Text2.ToUpperInvariant(), "ELSIF"))
+          clauses.Add(new System.Tuple<ScalarExpression, FSharpList<Statement>>(cond.Expr, ArtifactScanSt.ParseStatements(tokens, varsByName, pos, FSharpList<string>.Cons("ELSIF", FSharpList<string>.Cons("ELSE", FSharpList<string>.Cons("END_IF", FSharpList<string>.Empty))))));
+          while (string.Equals(tokens[(int) pos.contents].Text.ToUpperInvariant(), "ELSIF"))
           {
             StToken elsifTok = NextToken(tokens, pos, null);
             cond = ParseExpression(tokens, varsByName, pos, FSharpList<string>.Cons("THEN", FSharpList<string>.Empty));
-            StType elsifCondType = cond.ExprType;
+            StType elsifCondType = cond.Type;
             StType elsifBoolType = ArtifactScanSt.StType.TyBool;
             if (!object.Equals(elsifCondType, (elsifBoolType) as object))
             {
               FSharpFunc<string, FSharpFunc<int, string>> thunk = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<int, string>>>((Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<int, string>>, Microsoft.FSharp.Core.Unit, string, string, Tuple<string, int>>)new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<int, string>>, Unit, string, string, Tuple<string, int>>("ELSIF condition requires BOOL, got %s at line %d"));
-              ArtifactScanSt.failLoad<Unit>(FSharpFunc<string, int>.InvokeFast<string>(new ElsifConditionFormatter(thunk), cond.ExprType.Name, elsifTok.Line));
+              ArtifactScanSt.failLoad<Unit>(FSharpFunc<string, int>.InvokeFast<string>(new CurryStringToIntRouter(thunk), cond.Type.Name, elsifTok.Line));
             }
             else
             {
             }
             ExpectWord(tokens, pos, "THEN");
-            clauses.Add(new System.Tuple<ScalarExpression, FSharpList<Statement>>(cond.Scalar, ArtifactScanSt.ParseStatements(tokens, varsByName, pos, FSharpList<string>.Cons("ELSIF", FSharpList<string>.Cons("ELSE", FSharpList<string>.Cons("END_IF", FSharpList<string>.Empty))))));
+            clauses.Add(new System.Tuple<ScalarExpression, FSharpList<Statement>>(cond.Expr, ArtifactScanSt.ParseStatements(tokens, varsByName, pos, FSharpList<string>.Cons("ELSIF", FSharpList<string>.Cons("ELSE", FSharpList<string>.Cons("END_IF", FSharpList<string>.Empty))))));
           }
           FSharpList<Statement> elseBody;
-          if (string.Equals(tokens[(int) pos.contents].Text2.ToUpperInvariant(), "ELSE"))
+          if (string.Equals(tokens[(int) pos.contents].Text.ToUpperInvariant(), "ELSE"))
           {
             StToken elseTok = NextToken(tokens, pos, null);
             // An ELSE body can only end at END_IF, so an ELSIF after ELSE lands in the body and
@@ -102,47 +102,47 @@ namespace Melronor.ArtifactScan
         else
         {
           StToken target = NextToken(tokens, pos, null);
-          StTokenKind targetKind = target.Kind2;
+          StTokenKind targetKind = target.Kind;
           StTokenKind wordKind = StTokenKind.TokWord;
           if (!object.Equals(targetKind, (wordKind) as object))
           {
             FSharpFunc<string, FSharpFunc<int, string>> thunk = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<int, string>>>((Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<int, string>>, Microsoft.FSharp.Core.Unit, string, string, Tuple<string, int>>)new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<int, string>>, Unit, string, string, Tuple<string, int>>("Expected assignment target or IF/END_PROGRAM, got '%s' at line %d"));
-            ArtifactScanSt.failLoad<Unit>(FSharpFunc<string, int>.InvokeFast<string>(new AssignmentTargetFormatter(thunk), target.Text2, target.Line));
+            ArtifactScanSt.failLoad<Unit>(FSharpFunc<string, int>.InvokeFast<string>(new CurryStringToIntAdapter(thunk), target.Text, target.Line));
           }
           else
           {
           }
           // The identifier is checked for shape before lookup, so a malformed name fails as
           // invalid instead of as undeclared.
-          ArtifactScanSt.validateIecIdent("assignment target", target.Text2);
+          ArtifactScanSt.validateIecIdent("assignment target", target.Text);
           StVarDecl decl;
           StVarDecl found;
           // Lookup is case-sensitive, by the dictionary's comparer, against the names declared in
           // the variable sections.
-          if (varsByName.TryGetValue(target.Text2, out found))
+          if (varsByName.TryGetValue(target.Text, out found))
           {
             decl = found;
           }
           else
           {
             FSharpFunc<string, FSharpFunc<int, string>> thunk = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<int, string>>>((Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<int, string>>, Microsoft.FSharp.Core.Unit, string, string, Tuple<string, int>>)new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<int, string>>, Unit, string, string, Tuple<string, int>>("Assignment to undeclared variable '%s' at line %d"));
-            decl = ArtifactScanSt.failLoad<StVarDecl>(FSharpFunc<string, int>.InvokeFast<string>(new UndeclaredTargetFormatter(thunk), target.Text2, target.Line));
+            decl = ArtifactScanSt.failLoad<StVarDecl>(FSharpFunc<string, int>.InvokeFast<string>(new CurryStringToIntDelegate(thunk), target.Text, target.Line));
           }
           StVarDecl declared = decl;
           // Writes are rejected for inputs and for constants, both at parse time. A symbol that is
           // both input and constant reports the input error first.
-          if (string.Equals(declared.Storage, "input"))
+          if (string.Equals(declared.Direction, "input"))
           {
             FSharpFunc<string, FSharpFunc<int, string>> thunk = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<int, string>>>((Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<int, string>>, Microsoft.FSharp.Core.Unit, string, string, Tuple<string, int>>)new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<int, string>>, Unit, string, string, Tuple<string, int>>("Cannot write external VAR_INPUT symbol '%s' at line %d"));
-            ArtifactScanSt.failLoad<Unit>(FSharpFunc<string, int>.InvokeFast<string>(new InputWriteFormatter(thunk), declared.Name2, target.Line));
+            ArtifactScanSt.failLoad<Unit>(FSharpFunc<string, int>.InvokeFast<string>(new CurryStringToIntRelayB(thunk), declared.Name, target.Line));
           }
           else
           {
           }
-          if (declared.IsConstant2)
+          if (declared.IsConstant)
           {
             FSharpFunc<string, FSharpFunc<int, string>> thunk = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<int, string>>>((Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<int, string>>, Microsoft.FSharp.Core.Unit, string, string, Tuple<string, int>>)new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<int, string>>, Unit, string, string, Tuple<string, int>>("Cannot write CONSTANT symbol '%s' at line %d"));
-            ArtifactScanSt.failLoad<Unit>(FSharpFunc<string, int>.InvokeFast<string>(new ConstantWriteFormatter(thunk), declared.Name2, target.Line));
+            ArtifactScanSt.failLoad<Unit>(FSharpFunc<string, int>.InvokeFast<string>(new CurryStringToIntHandler(thunk), declared.Name, target.Line));
           }
           else
           {
@@ -152,13 +152,13 @@ namespace Melronor.ArtifactScan
           // context names the variable and line for any type error.
           TypedExpr rhs = ParseExpression(tokens, varsByName, pos, FSharpList<string>.Cons(";", FSharpList<string>.Empty));
           ExpectWord(tokens, pos, ";");
-          StType targetType = declared.DeclaredType;
+          StType targetType = declared.Type;
           TypedExpr valueExpr = rhs;
           FSharpFunc<string, FSharpFunc<int, string>> contextThunk = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<int, string>>>((Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<int, string>>, Microsoft.FSharp.Core.Unit, string, string, Tuple<string, int>>)new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<int, string>>, Unit, string, string, Tuple<string, int>>("assignment to %s at line %d"));
-          ScalarExpression coerced = ArtifactScanSt.coerceExpr(targetType, valueExpr, FSharpFunc<string, int>.InvokeFast<string>(new AssignmentContextFormatter(contextThunk), declared.Name2, target.Line));
+          ScalarExpression coerced = ArtifactScanSt.coerceExpr(targetType, valueExpr, FSharpFunc<string, int>.InvokeFast<string>(new CurryStringToIntInvoker(contextThunk), declared.Name, target.Line));
           // The stored target is the declared name, not the token text, so later stages see the
           // name as it was declared.
-          stmts.Add(ArtifactScanSt.Statement.NewStAssign(declared.Name2, coerced, target.Line));
+          stmts.Add(ArtifactScanSt.Statement.NewStAssign(declared.Name, coerced, target.Line));
         }
       }
       return SeqModule.ToList<Statement>(stmts);
@@ -170,10 +170,10 @@ namespace Melronor.ArtifactScan
       // lineOffsets holds the start offset of each 1-based line. A line of 0, or one past the
       // table, falls back to offset 0. Example: line 3 reads lineOffsets[2].
       int lineStart = (line > 0 ? line <= lineOffsets.Length : false) ? lineOffsets[line - 1] : 0;
-      // Stages are filtered to those StageBeforeOffset accepts for the line start, and the last
+      // Stages are filtered to those OffsetAtOrBeforeMatcher accepts for the line start, and the last
       // one left is taken, so the list must be in ascending offset order for the nearest stage to
       // win.
-      FSharpOption<Tuple<int, string>> lastStage = ListModule.TryLast<Tuple<int, string>>(ListModule.Filter<Tuple<int, string>>(new StageBeforeOffset(lineStart), stages));
+      FSharpOption<Tuple<int, string>> lastStage = ListModule.TryLast<Tuple<int, string>>(ListModule.Filter<Tuple<int, string>>(new OffsetAtOrBeforeMatcher(lineStart), stages));
       FSharpOption<string> structured = (!object.ReferenceEquals(lastStage, null) ? FSharpOption<string>.Some(lastStage.Value.Item2) : null);
       // When no stage starts before the line, the statement is labelled "B0".
       return (!object.ReferenceEquals(structured, null) ? structured.Value : "B0");
@@ -203,7 +203,7 @@ namespace Melronor.ArtifactScan
             // Each later clause runs only when every earlier clause of this IF was false, so the
             // condition vars captured so far are folded into the parent to give the capture guard.
             // ELSIF semantics depend on conditionVars holding only earlier clauses here.
-            FSharpOption<ScalarExpression> condParent = global::Microsoft.FSharp.Collections.SeqModule.Fold<ScalarExpression, FSharpOption<ScalarExpression>>((FSharpFunc<FSharpOption<ScalarExpression>, FSharpFunc<ScalarExpression, FSharpOption<ScalarExpression>>>) PriorConditionsFold.Instance, parent, (System.Collections.Generic.IEnumerable<ScalarExpression>) conditionVars);
+            FSharpOption<ScalarExpression> condParent = global::Microsoft.FSharp.Collections.SeqModule.Fold<ScalarExpression, FSharpOption<ScalarExpression>>((FSharpFunc<FSharpOption<ScalarExpression>, FSharpFunc<ScalarExpression, FSharpOption<ScalarExpression>>>) NegatedConjunctionFold.Instance, parent, (System.Collections.Generic.IEnumerable<ScalarExpression>) conditionVars);
             ScalarExpression conditionVar = ArtifactScanSt.NewBranchVariable(vars, varsByName, branchOrd, null);
             string var;
             if (conditionVar is ScalarExpression.ScalarBoundReference)
@@ -234,8 +234,8 @@ namespace Melronor.ArtifactScan
             conditionVars.Add(conditionVar);
           }
           // The ELSE body, which may be empty, is guarded by the parent and by every clause
-          // capture through ElseConditionsFold. With no ELSE, this call emits nothing.
-          ArtifactScanSt.EmitStatements(vars, varsByName, stages, lineOffsets, instructions, branchOrd, global::Microsoft.FSharp.Collections.SeqModule.Fold<ScalarExpression, FSharpOption<ScalarExpression>>((FSharpFunc<FSharpOption<ScalarExpression>, FSharpFunc<ScalarExpression, FSharpOption<ScalarExpression>>>) ElseConditionsFold.Instance, parent, (System.Collections.Generic.IEnumerable<ScalarExpression>) conditionVars), _elseBody);
+          // capture through NegatedConjunctionFoldAlt. With no ELSE, this call emits nothing.
+          ArtifactScanSt.EmitStatements(vars, varsByName, stages, lineOffsets, instructions, branchOrd, global::Microsoft.FSharp.Collections.SeqModule.Fold<ScalarExpression, FSharpOption<ScalarExpression>>((FSharpFunc<FSharpOption<ScalarExpression>, FSharpFunc<ScalarExpression, FSharpOption<ScalarExpression>>>) NegatedConjunctionFoldAlt.Instance, parent, (System.Collections.Generic.IEnumerable<ScalarExpression>) conditionVars), _elseBody);
         }
         else
         {
@@ -243,6 +243,60 @@ namespace Melronor.ArtifactScan
           ArtifactScanSt.EmitInstruction(stages, lineOffsets, instructions, x._target, x._value, parent, "ASSIGN", x._line);
         }
       }
+    }
+
+    /// <summary>
+    /// Converts a typed expression to the declared type of its target. Widening (INT to DINT,
+    /// REAL to LREAL) and integer literals that fit the target are accepted; anything else fails
+    /// the load, naming the context.
+    /// </summary>
+    internal static ScalarExpression coerceExpr(StType target, TypedExpr e, string context)
+    {
+      StType src = e.Type;
+      if (src.Equals(target)) return e.Expr;
+      if (target.Tag == 2 && src.Tag == 1) return e.Expr;
+      if (target.Tag == 1 && src.Tag == 2 && e.FlexibleInt != null)
+      {
+        long v = e.FlexibleInt.Value;
+        if (v < -32768L || v > 32767L)
+          return failLoad<ScalarExpression>(string.Format(System.Globalization.CultureInfo.InvariantCulture, "Integer literal {0} out of INT range in {1}", v, context));
+        return e.Expr;
+      }
+      if (target.Tag == 4 && src.Tag == 3) return ScalarExpression.NewScalarUnary("REAL_TO_LREAL", e.Expr);
+      if (target.Tag == 3 && e.FlexibleInt != null) return ScalarExpression.NewScalarLiteral(ScalarValue.NewRealValue((float)e.FlexibleInt.Value));
+      if (target.Tag == 4 && e.FlexibleInt != null) return ScalarExpression.NewScalarLiteral(ScalarValue.NewLRealValue((double)e.FlexibleInt.Value));
+      return failLoad<ScalarExpression>(string.Format(System.Globalization.CultureInfo.InvariantCulture, "Cannot assign {0} to {1} in {2}", src.Name, target.Name, context));
+    }
+
+    /// <summary>
+    /// Declares the next PLC_BRANCH_n BOOL local that captures one IF clause and returns a
+    /// reference to it.
+    /// </summary>
+    internal static ScalarExpression NewBranchVariable(List<StVarDecl> vars, Dictionary<string, StVarDecl> varsByName, FSharpRef<int> branchOrd, Unit unitVar0)
+    {
+      string name = "PLC_BRANCH_" + branchOrd.contents.ToString(System.Globalization.CultureInfo.InvariantCulture);
+      branchOrd.contents = branchOrd.contents + 1;
+      StVarDecl decl = new StVarDecl(name, StType.TyBool, "local", ScalarValue.NewBooleanValue(false), false);
+      vars.Add(decl);
+      varsByName[name] = decl;
+      return ScalarExpression.NewScalarBoundReference(name, ScalarKind.BooleanKind, StType.TyBool.Name);
+    }
+
+    /// <summary>
+    /// The guard of a nested body: the parent guard AND this clause's capture.
+    /// </summary>
+    internal static ScalarExpression CombineConditions(FSharpOption<ScalarExpression> parent, ScalarExpression condition)
+    {
+      return parent == null ? condition : ScalarExpression.NewScalarBinary("and", parent.Value, condition);
+    }
+
+    /// <summary>
+    /// Appends one instruction, numbered by its position and labelled with the stage its line
+    /// falls in.
+    /// </summary>
+    internal static void EmitInstruction(FSharpList<Tuple<int, string>> stages, int[] lineOffsets, List<StInstruction> instructions, string target, ScalarExpression expr, FSharpOption<ScalarExpression> guard, string kind, int line)
+    {
+      instructions.Add(new StInstruction(instructions.Count, FindStageName(stages, lineOffsets, line), target, expr, guard, kind, line));
     }
 
     // val boolTrue : ScalarValue (direct static member access)

@@ -61,7 +61,7 @@ public static partial class ArtifactScanSt {
 
   /// <summary>
   /// Recursive evaluator that reports each variable read to onRead with the operand path; the path
-  /// grows only when an observer is present, through ktw.
+  /// grows only when an observer is present, through ExtendPath.
   /// </summary>
   internal static FSharpResult<ScalarValue, ArtifactScanFault> evalFastExprObserved(
       ScalarValue[] slots,
@@ -96,7 +96,7 @@ public static partial class ArtifactScanSt {
         {
           var op = u._opLower;
           var inner = u._inner;
-          var r = evalFastExprObserved(slots, onRead, ktw(onRead, path, 0), inner);
+          var r = evalFastExprObserved(slots, onRead, ExtendPath(onRead, path, 0), inner);
           if (r.IsError) return FSharpResult<ScalarValue, ArtifactScanFault>.NewError(r.ErrorValue);
           return evalUnaryOp(op, r.ResultValue);
         }
@@ -107,8 +107,8 @@ public static partial class ArtifactScanSt {
           var lhs = b._lhs;
           // Both operands are evaluated before either error is checked, so reads on the right side
           // are still reported when the left side fails; the left error is the one returned.
-          var L = evalFastExprObserved(slots, onRead, ktw(onRead, path, 0), lhs);
-          var R = evalFastExprObserved(slots, onRead, ktw(onRead, path, 1), rhs);
+          var L = evalFastExprObserved(slots, onRead, ExtendPath(onRead, path, 0), lhs);
+          var R = evalFastExprObserved(slots, onRead, ExtendPath(onRead, path, 1), rhs);
           if (L.IsError) return FSharpResult<ScalarValue, ArtifactScanFault>.NewError(L.ErrorValue);
           if (R.IsError) return FSharpResult<ScalarValue, ArtifactScanFault>.NewError(R.ErrorValue);
           return evalBinaryOp(op, L.ResultValue, R.ResultValue);
@@ -226,7 +226,7 @@ public static partial class ArtifactScanSt {
   /// </summary>
   internal static void checkInputTypeMatch(string name, StType ty, ScalarValue v) {
     if (ty.IsTyBool) {
-      if (v is ScalarValue.BoolValue) return;
+      if (v is ScalarValue.BooleanValue) return;
     } else if (ty.IsTyInt) {
       if (v is ScalarValue.IntegerValue iv)
       {

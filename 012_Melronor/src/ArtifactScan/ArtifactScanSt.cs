@@ -341,6 +341,11 @@ namespace Melronor.ArtifactScan {
         }
     }
     
+    internal static bool IsDigitChar(char c) {
+        // Only ASCII 0-9 count as IEC digits; other Unicode digits are not numeric literals.
+        return c >= '0' && c <= '9';
+    }
+
     internal static bool IsIdentifierStart(char c) {
         // char.IsLetter accepts any Unicode letter, not only A-Z and a-z. Underscore is the only
         // other start character allowed.

@@ -47,6 +47,16 @@ public static partial class ArtifactScanVendor
         return new ArtifactScanSt.StScanRunner(st);
     }
 
+    /// <summary>
+    /// Value of the first attribute with this local name, in any XML namespace; None when absent.
+    /// </summary>
+    [CompilationArgumentCounts(new int[] { 1, 1 })]
+    internal static FSharpOption<string> xAttr(XElement el, string name)
+    {
+        FSharpOption<XAttribute> found = SeqModule.TryFind((FSharpFunc<XAttribute, bool>)(new ArtifactScanVendor.AttributeNameFilter(name)), el.Attributes());
+        return found == null ? null : FSharpOption<string>.Some(found.Value.Value);
+    }
+
     [CompilationArgumentCounts(new int[] { 1, 1 })]
     internal static FSharpList<XElement> xChildren(XElement el, string localName)
     {

@@ -97,6 +97,11 @@ namespace Melronor.ArtifactScan
             {
                 this.name = name;
             }
+
+            public override bool Invoke(XAttribute a)
+            {
+                return string.Equals(a.Name.LocalName, name);
+            }
         }
 
         [Serializable]

@@ -173,6 +173,28 @@ public static partial class ArtifactScanSt
         return FSharpResult<ScalarValue, ArtifactScanFault>.NewError(ArtifactScanFault.NewTypeMismatchFault($"Unsupported unary operation: {opLower}"));
     }
 
+    /// <summary>
+    /// The operand path of a child: path followed by the child index, built only when a read
+    /// observer exists.
+    /// </summary>
+    internal static FSharpList<int> ExtendPath(FSharpOption<FSharpFunc<FSharpList<int>, FSharpFunc<string, FSharpFunc<ScalarValue, Unit>>>> onRead, FSharpList<int> path, int index)
+    {
+        if ((object)onRead == null) return path;
+        return ListModule.Append(path, FSharpList<int>.Cons(index, FSharpList<int>.Empty));
+    }
+
+    /// <summary>
+    /// Applies a binary operator through the same table as the fast evaluator; a fault it raises
+    /// becomes the error result.
+    /// </summary>
+    internal static FSharpResult<ScalarValue, ArtifactScanFault> evalBinaryOp(string opLower, ScalarValue lv, ScalarValue rv)
+    {
+        FSharpOption<ArtifactScanFault> fault = null;
+        ScalarValue result = evalFastBinaryOpInPlace(fastBinaryOpCode(opLower), opLower, lv, rv, ref fault);
+        if ((object)fault != null) return FSharpResult<ScalarValue, ArtifactScanFault>.NewError(fault.Value);
+        return FSharpResult<ScalarValue, ArtifactScanFault>.NewOk(result);
+    }
+
     [CompilationArgumentCounts(new int[] { 1, 1, 1, 1, 1 })]
     internal static FSharpResult<ScalarValue, ArtifactScanFault> evalExpr(
         Dictionary<string, ScalarValue> state,

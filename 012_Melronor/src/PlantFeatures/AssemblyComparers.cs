@@ -1722,7 +1722,7 @@ namespace PlantFeatures
         /// </summary>
         internal static int CompareItems(Melronor.Runtime.SilsAssemblyItem @this, Melronor.Runtime.SilsAssemblyItem obj, Unit unitVar)
         {
-            int releasedOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(LanguagePrimitives.GenericComparer, @this.BackingReleasedAtScan, obj.BackingReleasedAtScan);
+            int releasedOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(LanguagePrimitives.GenericComparer, @this.QualifiedAtScan, obj.QualifiedAtScan);
             if (releasedOrder < 0)
             {
                 return releasedOrder;
@@ -1733,7 +1733,7 @@ namespace PlantFeatures
                 return releasedOrder;
             }
 
-            int releaseExecOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(LanguagePrimitives.GenericComparer, @this.BackingReleaseExecId, obj.BackingReleaseExecId);
+            int releaseExecOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(LanguagePrimitives.GenericComparer, @this.TerminalExecId, obj.TerminalExecId);
             if (releaseExecOrder < 0)
             {
                 return releaseExecOrder;
@@ -1744,7 +1744,7 @@ namespace PlantFeatures
                 return releaseExecOrder;
             }
 
-            int retiredOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(LanguagePrimitives.GenericComparer, @this.BackingRetiredAtScan, obj.BackingRetiredAtScan);
+            int retiredOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(LanguagePrimitives.GenericComparer, @this.ExitedAtScan, obj.ExitedAtScan);
             if (retiredOrder < 0)
             {
                 return retiredOrder;
@@ -1756,8 +1756,8 @@ namespace PlantFeatures
             }
 
             IComparer genericComparer = LanguagePrimitives.GenericComparer;
-            FSharpList<Melronor.Runtime.SilsAssemblyConveyorHop> leftHops = @this.BackingConveyorHops;
-            FSharpList<Melronor.Runtime.SilsAssemblyConveyorHop> rightHops = obj.BackingConveyorHops;
+            FSharpList<Melronor.Runtime.SilsAssemblyConveyorHop> leftHops = @this.ConveyorHistory;
+            FSharpList<Melronor.Runtime.SilsAssemblyConveyorHop> rightHops = obj.ConveyorHistory;
             int hopsOrder = leftHops.CompareTo(rightHops, genericComparer);
             if (hopsOrder < 0)
             {
@@ -1769,8 +1769,8 @@ namespace PlantFeatures
                 return hopsOrder;
             }
 
-            FSharpList<Melronor.Runtime.SilsAssemblyWorkExecution> leftExecutions = @this.BackingWorkExecutions;
-            FSharpList<Melronor.Runtime.SilsAssemblyWorkExecution> rightExecutions = obj.BackingWorkExecutions;
+            FSharpList<Melronor.Runtime.SilsAssemblyWorkExecution> leftExecutions = @this.WorkExecutions;
+            FSharpList<Melronor.Runtime.SilsAssemblyWorkExecution> rightExecutions = obj.WorkExecutions;
             return leftExecutions.CompareTo(rightExecutions, genericComparer);
         }
 
@@ -1785,7 +1785,7 @@ namespace PlantFeatures
                 return n;
             }
 
-            int startedOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(LanguagePrimitives.GenericComparer, @this.BackingStartedAtScan, obj.BackingStartedAtScan);
+            int startedOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(LanguagePrimitives.GenericComparer, @this.MarriageEyeSeenAtScan, obj.MarriageEyeSeenAtScan);
             if (startedOrder < 0)
             {
                 return startedOrder;
@@ -1798,7 +1798,7 @@ namespace PlantFeatures
 
             // The genealogy is an option, so an item with no genealogy sorts before any item with
             // one. Two present genealogies are ordered by the genealogy comparison.
-            int genealogyOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<Melronor.Runtime.SilsAssemblyGenealogy>>(LanguagePrimitives.GenericComparer, @this.BackingGenealogy, obj.BackingGenealogy);
+            int genealogyOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<Melronor.Runtime.SilsAssemblyGenealogy>>(LanguagePrimitives.GenericComparer, @this.Genealogy, obj.Genealogy);
             if (genealogyOrder < 0)
             {
                 return genealogyOrder;
@@ -1809,7 +1809,7 @@ namespace PlantFeatures
                 return genealogyOrder;
             }
 
-            int marriedOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(LanguagePrimitives.GenericComparer, @this.BackingMarriedAtScan, obj.BackingMarriedAtScan);
+            int marriedOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(LanguagePrimitives.GenericComparer, @this.ExitEyeSeenAtScan, obj.ExitEyeSeenAtScan);
             if (marriedOrder < 0)
             {
                 return marriedOrder;
@@ -1820,7 +1820,7 @@ namespace PlantFeatures
                 return marriedOrder;
             }
 
-            int completedOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(LanguagePrimitives.GenericComparer, @this.BackingCompletedAtScan, obj.BackingCompletedAtScan);
+            int completedOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(LanguagePrimitives.GenericComparer, @this.ReleasedAtScan, obj.ReleasedAtScan);
             if (completedOrder < 0)
             {
                 return completedOrder;
@@ -1840,7 +1840,7 @@ namespace PlantFeatures
         /// </summary>
         internal static int CompareItemsWithComparer(IComparer comp, Melronor.Runtime.SilsAssemblyItem @this, Melronor.Runtime.SilsAssemblyItem objTemp, Unit unitVar)
         {
-            int releasedOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, @this.BackingReleasedAtScan, objTemp.BackingReleasedAtScan);
+            int releasedOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, @this.QualifiedAtScan, objTemp.QualifiedAtScan);
             if (releasedOrder < 0)
             {
                 return releasedOrder;
@@ -1851,7 +1851,7 @@ namespace PlantFeatures
                 return releasedOrder;
             }
 
-            int releaseExecOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, @this.BackingReleaseExecId, objTemp.BackingReleaseExecId);
+            int releaseExecOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, @this.TerminalExecId, objTemp.TerminalExecId);
             if (releaseExecOrder < 0)
             {
                 return releaseExecOrder;
@@ -1862,7 +1862,7 @@ namespace PlantFeatures
                 return releaseExecOrder;
             }
 
-            int retiredOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, @this.BackingRetiredAtScan, objTemp.BackingRetiredAtScan);
+            int retiredOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, @this.ExitedAtScan, objTemp.ExitedAtScan);
             if (retiredOrder < 0)
             {
                 return retiredOrder;
@@ -1873,8 +1873,8 @@ namespace PlantFeatures
                 return retiredOrder;
             }
 
-            FSharpList<Melronor.Runtime.SilsAssemblyConveyorHop> leftHops = @this.BackingConveyorHops;
-            FSharpList<Melronor.Runtime.SilsAssemblyConveyorHop> rightHops = objTemp.BackingConveyorHops;
+            FSharpList<Melronor.Runtime.SilsAssemblyConveyorHop> leftHops = @this.ConveyorHistory;
+            FSharpList<Melronor.Runtime.SilsAssemblyConveyorHop> rightHops = objTemp.ConveyorHistory;
             int hopsOrder = leftHops.CompareTo(rightHops, comp);
             if (hopsOrder < 0)
             {
@@ -1886,8 +1886,8 @@ namespace PlantFeatures
                 return hopsOrder;
             }
 
-            FSharpList<Melronor.Runtime.SilsAssemblyWorkExecution> leftExecutions = @this.BackingWorkExecutions;
-            FSharpList<Melronor.Runtime.SilsAssemblyWorkExecution> rightExecutions = objTemp.BackingWorkExecutions;
+            FSharpList<Melronor.Runtime.SilsAssemblyWorkExecution> leftExecutions = @this.WorkExecutions;
+            FSharpList<Melronor.Runtime.SilsAssemblyWorkExecution> rightExecutions = objTemp.WorkExecutions;
             return leftExecutions.CompareTo(rightExecutions, comp);
         }
 
@@ -1901,7 +1901,7 @@ namespace PlantFeatures
                 return n;
             }
 
-            int startedOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, @this.BackingStartedAtScan, objTemp.BackingStartedAtScan);
+            int startedOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, @this.MarriageEyeSeenAtScan, objTemp.MarriageEyeSeenAtScan);
             if (startedOrder < 0)
             {
                 return startedOrder;
@@ -1912,7 +1912,7 @@ namespace PlantFeatures
                 return startedOrder;
             }
 
-            int genealogyOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, @this.BackingGenealogy, objTemp.BackingGenealogy);
+            int genealogyOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, @this.Genealogy, objTemp.Genealogy);
             if (genealogyOrder < 0)
             {
                 return genealogyOrder;
@@ -1923,7 +1923,7 @@ namespace PlantFeatures
                 return genealogyOrder;
             }
 
-            int marriedOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, @this.BackingMarriedAtScan, objTemp.BackingMarriedAtScan);
+            int marriedOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, @this.ExitEyeSeenAtScan, objTemp.ExitEyeSeenAtScan);
             if (marriedOrder < 0)
             {
                 return marriedOrder;
@@ -1934,7 +1934,7 @@ namespace PlantFeatures
                 return marriedOrder;
             }
 
-            int completedOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, @this.BackingCompletedAtScan, objTemp.BackingCompletedAtScan);
+            int completedOrder = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, @this.ReleasedAtScan, objTemp.ReleasedAtScan);
             if (completedOrder < 0)
             {
                 return completedOrder;
@@ -1954,24 +1954,24 @@ namespace PlantFeatures
         /// </summary>
         internal static bool ItemsEqualWithComparer(Melronor.Runtime.SilsAssemblyItem @this, Melronor.Runtime.SilsAssemblyItem obj, IEqualityComparer comp, Unit unitVar)
         {
-            if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.BackingGenealogy, obj.BackingGenealogy))
+            if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.Genealogy, obj.Genealogy))
             {
-                if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.BackingMarriedAtScan, obj.BackingMarriedAtScan))
+                if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.ExitEyeSeenAtScan, obj.ExitEyeSeenAtScan))
                 {
-                    if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.BackingCompletedAtScan, obj.BackingCompletedAtScan))
+                    if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.ReleasedAtScan, obj.ReleasedAtScan))
                     {
-                        if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.BackingReleasedAtScan, obj.BackingReleasedAtScan))
+                        if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.QualifiedAtScan, obj.QualifiedAtScan))
                         {
-                            if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.BackingReleaseExecId, obj.BackingReleaseExecId))
+                            if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.TerminalExecId, obj.TerminalExecId))
                             {
-                                if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.BackingRetiredAtScan, obj.BackingRetiredAtScan))
+                                if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.ExitedAtScan, obj.ExitedAtScan))
                                 {
-                                    FSharpList<Melronor.Runtime.SilsAssemblyConveyorHop> leftHops = @this.BackingConveyorHops;
-                                    FSharpList<Melronor.Runtime.SilsAssemblyConveyorHop> rightHops = obj.BackingConveyorHops;
+                                    FSharpList<Melronor.Runtime.SilsAssemblyConveyorHop> leftHops = @this.ConveyorHistory;
+                                    FSharpList<Melronor.Runtime.SilsAssemblyConveyorHop> rightHops = obj.ConveyorHistory;
                                     if (leftHops.Equals(rightHops, comp))
                                     {
-                                        FSharpList<Melronor.Runtime.SilsAssemblyWorkExecution> leftExecutions = @this.BackingWorkExecutions;
-                                        FSharpList<Melronor.Runtime.SilsAssemblyWorkExecution> rightExecutions = obj.BackingWorkExecutions;
+                                        FSharpList<Melronor.Runtime.SilsAssemblyWorkExecution> leftExecutions = @this.WorkExecutions;
+                                        FSharpList<Melronor.Runtime.SilsAssemblyWorkExecution> rightExecutions = obj.WorkExecutions;
                                         return leftExecutions.Equals(rightExecutions, comp);
                                     }
 
@@ -2002,25 +2002,25 @@ namespace PlantFeatures
         /// </summary>
         internal static bool ItemsEqual(Melronor.Runtime.SilsAssemblyItem @this, Melronor.Runtime.SilsAssemblyItem obj, Unit unitVar)
         {
-            if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.BackingAdmittedAtScan, obj.BackingAdmittedAtScan))
+            if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.CarrierAdmittedAtScan, obj.CarrierAdmittedAtScan))
             {
-                if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.BackingStartedAtScan, obj.BackingStartedAtScan))
+                if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.MarriageEyeSeenAtScan, obj.MarriageEyeSeenAtScan))
                 {
-                    if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<Melronor.Runtime.SilsAssemblyGenealogy>>(@this.BackingGenealogy, obj.BackingGenealogy))
+                    if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<Melronor.Runtime.SilsAssemblyGenealogy>>(@this.Genealogy, obj.Genealogy))
                     {
-                        if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.BackingMarriedAtScan, obj.BackingMarriedAtScan))
+                        if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.ExitEyeSeenAtScan, obj.ExitEyeSeenAtScan))
                         {
-                            if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.BackingCompletedAtScan, obj.BackingCompletedAtScan))
+                            if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.ReleasedAtScan, obj.ReleasedAtScan))
                             {
-                                if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.BackingReleasedAtScan, obj.BackingReleasedAtScan))
+                                if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.QualifiedAtScan, obj.QualifiedAtScan))
                                 {
-                                    if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.BackingReleaseExecId, obj.BackingReleaseExecId))
+                                    if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.TerminalExecId, obj.TerminalExecId))
                                     {
-                                        if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.BackingRetiredAtScan, obj.BackingRetiredAtScan))
+                                        if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.ExitedAtScan, obj.ExitedAtScan))
                                         {
-                                            if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.BackingConveyorHops, obj.BackingConveyorHops))
+                                            if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.ConveyorHistory, obj.ConveyorHistory))
                                             {
-                                                return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.BackingWorkExecutions, obj.BackingWorkExecutions);
+                                                return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(@this.WorkExecutions, obj.WorkExecutions);
                                             }
 
                                             return false;

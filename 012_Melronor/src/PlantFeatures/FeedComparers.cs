@@ -377,115 +377,24 @@ namespace PlantFeatures {
     }
 
     /// <summary>
-    /// Compares the status part of an outcome: waiting, looping and stalled, then the fired edges,
-    /// then finished.
-    /// </summary>
-    internal static int CompareStepOutcomes(MilsStepOutcome left, MilsStepOutcome right, Unit unitVar) {
-      int result = CompareFlags(left.waiting, right.waiting);
-      if (result != 0) { return result; }
-      result = CompareFlags(left.looping, right.looping);
-      if (result != 0) { return result; }
-      result = CompareFlags(left.stalled, right.stalled);
-      if (result != 0) { return result; }
-      result = left.firedEdgeIndices.CompareTo(right.firedEdgeIndices, LanguagePrimitives.GenericComparer);
-      if (result != 0) { return result; }
-      return CompareFlags(left.finished, right.finished);
-    }
-
-    /// <summary>
-    /// Compares the lifecycle flags requested, accepted, completed and cancelled first, then defers
-    /// to CompareStepOutcomes.
-    /// </summary>
-    internal static int CompareStepOutcomeFlags(MilsStepOutcome left, MilsStepOutcome right, Unit unitVar) {
-      int result = CompareFlags(left.requested, right.requested);
-      if (result != 0) { return result; }
-      result = CompareFlags(left.accepted, right.accepted);
-      if (result != 0) { return result; }
-      result = CompareFlags(left.completed, right.completed);
-      if (result != 0) { return result; }
-      result = CompareFlags(left.cancelled, right.cancelled);
-      if (result != 0) { return result; }
-      return CompareStepOutcomes(left, right, null);
-    }
-
-    /// <summary>
-    /// Same order as CompareStepOutcomes, using the supplied comparer for the fired edge list.
-    /// </summary>
-    internal static int CompareStepOutcomesWith(IComparer comp, MilsStepOutcome left, MilsStepOutcome right, Unit unitVar) {
-      int result = CompareFlags(left.waiting, right.waiting);
-      if (result != 0) { return result; }
-      result = CompareFlags(left.looping, right.looping);
-      if (result != 0) { return result; }
-      result = CompareFlags(left.stalled, right.stalled);
-      if (result != 0) { return result; }
-      result = left.firedEdgeIndices.CompareTo(right.firedEdgeIndices, comp);
-      if (result != 0) { return result; }
-      return CompareFlags(left.finished, right.finished);
-    }
-
-    /// <summary>
-    /// Same order as CompareStepOutcomeFlags, delegating to the comparer-taking variant.
-    /// </summary>
-    internal static int CompareStepOutcomeFlagsWith(IComparer comp, MilsStepOutcome left, MilsStepOutcome right, Unit unitVar) {
-      int result = CompareFlags(left.requested, right.requested);
-      if (result != 0) { return result; }
-      result = CompareFlags(left.accepted, right.accepted);
-      if (result != 0) { return result; }
-      result = CompareFlags(left.completed, right.completed);
-      if (result != 0) { return result; }
-      result = CompareFlags(left.cancelled, right.cancelled);
-      if (result != 0) { return result; }
-      return CompareStepOutcomesWith(comp, left, right, null);
-    }
-
-    /// <summary>
-    /// Mixes the flags, the detail option and the step index, with the step index mixed last. Flags
-    /// enter as 0 or 1.
+    /// Mixes the fields in reverse declaration order, with the scan mixed last. Flags enter as 0
+    /// or 1.
     /// </summary>
     internal static int HashStepOutcome(IEqualityComparer comp, MilsStepOutcome outcome, Unit unitVar) {
       int hash = 0;
-      hash = Mix(hash, outcome.finished ? 1 : 0);
-      hash = Mix(hash, outcome.firedEdgeIndices.GetHashCode(comp));
-      hash = Mix(hash, outcome.stalled ? 1 : 0);
-      hash = Mix(hash, outcome.looping ? 1 : 0);
-      hash = Mix(hash, outcome.waiting ? 1 : 0);
-      hash = Mix(hash, outcome.cancelled ? 1 : 0);
-      hash = Mix(hash, outcome.completed ? 1 : 0);
-      hash = Mix(hash, outcome.accepted ? 1 : 0);
-      hash = Mix(hash, outcome.requested ? 1 : 0);
-      hash = Mix(hash, outcome.started ? 1 : 0);
-      hash = Mix(hash, LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<string>>(comp, outcome.detail));
-      hash = Mix(hash, outcome.stepIndex);
+      hash = Mix(hash, outcome.UnreturnedDevice ? 1 : 0);
+      hash = Mix(hash, LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpList<int>>(comp, outcome.Fired));
+      hash = Mix(hash, outcome.StateTransition ? 1 : 0);
+      hash = Mix(hash, outcome.AnotherExecutionProgressing ? 1 : 0);
+      hash = Mix(hash, outcome.RetainedRequests ? 1 : 0);
+      hash = Mix(hash, outcome.PendingEdges ? 1 : 0);
+      hash = Mix(hash, outcome.TerminalFinished ? 1 : 0);
+      hash = Mix(hash, outcome.Running ? 1 : 0);
+      hash = Mix(hash, outcome.Changed ? 1 : 0);
+      hash = Mix(hash, outcome.BudgetHit ? 1 : 0);
+      hash = Mix(hash, LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<string>>(comp, outcome.Blocked));
+      hash = Mix(hash, outcome.Scan);
       return hash;
-    }
-
-    internal static bool EqualsStepOutcome(MilsStepOutcome left, MilsStepOutcome right, IEqualityComparer comp, Unit unitVar) {
-      return left.requested == right.requested
-        && left.accepted == right.accepted
-        && left.completed == right.completed
-        && left.cancelled == right.cancelled
-        && left.waiting == right.waiting
-        && left.looping == right.looping
-        && left.stalled == right.stalled
-        && left.firedEdgeIndices.Equals(right.firedEdgeIndices, comp)
-        && left.finished == right.finished;
-    }
-
-    /// <summary>
-    /// Checks started and every flag, and compares the fired edge lists with F# structural
-    /// equality.
-    /// </summary>
-    internal static bool EqualsStepOutcomeAll(MilsStepOutcome left, MilsStepOutcome right, Unit unitVar) {
-      return left.started == right.started
-        && left.requested == right.requested
-        && left.accepted == right.accepted
-        && left.completed == right.completed
-        && left.cancelled == right.cancelled
-        && left.waiting == right.waiting
-        && left.looping == right.looping
-        && left.stalled == right.stalled
-        && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<int>>(left.firedEdgeIndices, right.firedEdgeIndices)
-        && left.finished == right.finished;
     }
   }
 }

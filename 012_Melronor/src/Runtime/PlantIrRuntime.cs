@@ -19,6 +19,8 @@ namespace Melronor.Runtime
     /// </summary>
     internal static T invalid<T>(string message) => throw new InvalidOperationException("PLANT_IR_RUNTIME_INVALID: " + message);
 
+    internal static void demand(bool condition, string message) { if (!condition) { invalid<Unit>(message); } }
+
     internal static bool finite(double value) => double.IsFinite(value);
 
     /// <summary>

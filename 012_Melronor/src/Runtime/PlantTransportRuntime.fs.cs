@@ -15,6 +15,7 @@ public static partial class PlantTransportRuntime
     /// of InvalidOperationException and can be told apart from other errors.
     /// </summary>
     internal static T invalid<T>(string message) { string diagnostic = "PLANT_TRANSPORT_RUNTIME_INVALID: " + message; throw new InvalidOperationException(diagnostic); }
+    internal static void demand(bool condition, string message) { if (!condition) { invalid<Unit>(message); } }
     internal static bool finite(double x) => double.IsFinite(x);
     [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
     public static Melronor.Ir.PlantFeatureState emptyState { get => global::PlantFeatures.PlantStateDefaults2.EmptyFeatureState; }

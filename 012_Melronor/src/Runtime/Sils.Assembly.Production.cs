@@ -177,7 +177,7 @@ namespace Melronor.Runtime
             {
                 // The static string.Equals is ordinal and null-tolerant, so a component and an
                 // assembly that both lack a lot id count as the same lot.
-                return string.Equals(component.BackingBinding.LotId, assembly.BackingBinding.LotId);
+                return string.Equals(component.BackingBinding.LotId, assembly.Binding.LotId);
             }
         }
 
@@ -520,7 +520,7 @@ namespace Melronor.Runtime
 
             public override bool Invoke(SilsAssemblyItem assembly)
             {
-                SilsAssemblyPhase phase = assembly.BackingPhase;
+                SilsAssemblyPhase phase = assembly.Phase;
                 return phase.Equals(SilsAssemblyPhase.AssemblyAwaitingMarriage, LanguagePrimitives.GenericEqualityComparer);
             }
 
@@ -538,7 +538,7 @@ namespace Melronor.Runtime
             public override bool Invoke(SilsAssemblyItem assembly)
             {
                 // Admission is judged only by a non-null admission scan, independent of phase.
-                return (object)assembly.BackingAdmittedAtScan != null;
+                return (object)assembly.CarrierAdmittedAtScan != null;
             }
 
             internal static readonly AssemblyPhaseFilterB Shared = new AssemblyPhaseFilterB();
@@ -554,7 +554,7 @@ namespace Melronor.Runtime
 
             public override bool Invoke(SilsAssemblyItem assembly)
             {
-                SilsAssemblyPhase phase = assembly.BackingPhase;
+                SilsAssemblyPhase phase = assembly.Phase;
                 return phase.Equals(SilsAssemblyPhase.AssemblyExited, LanguagePrimitives.GenericEqualityComparer);
             }
 
@@ -572,9 +572,9 @@ namespace Melronor.Runtime
             public override bool Invoke(SilsAssemblyItem assembly)
             {
                 // An assembly without an admission scan is never active, whatever its phase.
-                if ((object)assembly.BackingAdmittedAtScan != null)
+                if ((object)assembly.CarrierAdmittedAtScan != null)
                 {
-                    SilsAssemblyPhase phase = assembly.BackingPhase;
+                    SilsAssemblyPhase phase = assembly.Phase;
                     // An admitted assembly stays active until its phase is exited.
                     return !phase.Equals(SilsAssemblyPhase.AssemblyExited, LanguagePrimitives.GenericEqualityComparer);
                 }
@@ -594,7 +594,7 @@ namespace Melronor.Runtime
 
             public override bool Invoke(SilsAssemblyItem assembly)
             {
-                return (object)assembly.BackingAdmittedAtScan != null;
+                return (object)assembly.CarrierAdmittedAtScan != null;
             }
 
             internal static readonly AssemblyPhaseFilterE Shared = new AssemblyPhaseFilterE();

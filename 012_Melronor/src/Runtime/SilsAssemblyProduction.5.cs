@@ -56,10 +56,10 @@ public static partial class SilsAssemblyProduction
         // phase, the exit exec id, a terminal work that truly finished (not through the initial
         // finished flag) under the same root and exec, and all owned calls closed.
         foreach (var retirement in b0.retirements) {
-            var item = assemblies[retirement.assemblyId]; var binding = item.BackingBinding;
+            var item = assemblies[retirement.assemblyId]; var binding = item.Binding;
             var runtime = beforeKernel.works[binding.TerminalWorkId];
-            demand(item.BackingPhase.Equals(SilsAssemblyPhase.AssemblyExitQualified) && binding.RootId == retirement.rootId
-                   && object.Equals(item.BackingExitExecId, FSharpOption<int>.Some(retirement.terminalExecId))
+            demand(item.Phase.Equals(SilsAssemblyPhase.AssemblyExitQualified) && binding.RootId == retirement.rootId
+                   && object.Equals(item.TerminalExecId, FSharpOption<int>.Some(retirement.terminalExecId))
                    && runtime.phaseValue.Equals(Phase.Finish) && !runtime.initialFinishedFlag && runtime.tokenRootIdValue == binding.RootId
                    && runtime.execIdValue == retirement.terminalExecId
                    && AllOwnedCallsClosed(callsClosed, workExecOwners, binding.RootId),
@@ -71,7 +71,7 @@ public static partial class SilsAssemblyProduction
             var id = binding.Id;
             // Only the phase and the exited-at scan change; every other field is carried over
             // unchanged.
-            assemblies = assemblies.Add(id, new SilsAssemblyItem(item.BackingBinding, SilsAssemblyPhase.AssemblyExited, item.BackingMarriageBlocker, item.BackingAdmittedOrder, item.BackingAwaitingAtScan, item.BackingMarriageExecId, item.BackingGenealogy, item.BackingTerminalEyeSeenAtScan, item.BackingReleasedAtScan, item.BackingExitQualifiedAtScan, item.BackingExitExecId, FSharpOption<long>.Some(scan), item.BackingDisposition, item.BackingWorkExecutions));
+            assemblies = assemblies.Add(id, new SilsAssemblyItem(item.Binding, SilsAssemblyPhase.AssemblyExited, item.WaitingReason, item.AdmittedOrder, item.CarrierAdmittedAtScan, item.MarriageEyeSeenAtScan, item.Genealogy, item.ExitEyeSeenAtScan, item.ReleasedAtScan, item.QualifiedAtScan, item.TerminalExecId, FSharpOption<long>.Some(scan), item.ConveyorHistory, item.WorkExecutions));
             events.Add(new SilsAssemblyEvent("PRODUCTION_ASSEMBLY_EXIT_COMMITTED", binding.Id, binding.RootId, scan, FSharpOption<string>.Some(binding.TerminalWorkId), FSharpOption<int>.Some(retirement.terminalExecId), "Exited lot " + binding.LotId));
         }
 
@@ -101,7 +101,7 @@ public static partial class SilsAssemblyProduction
         }
 
         foreach (var candidate in b0.marriageCandidates) {
-            var item = assemblies[candidate.AssemblyKey]; var binding = item.BackingBinding;
+            var item = assemblies[candidate.AssemblyKey]; var binding = item.Binding;
             var runtime = beforeKernel.works[candidate.MarriageWorkKey];
             var after = scanState.contents.works[candidate.MarriageWorkKey];
             // A marriage commits only if the marriage work really started this scan, by the same
@@ -123,7 +123,7 @@ public static partial class SilsAssemblyProduction
                 var genealogy = new SilsAssemblyGenealogy(binding.LotId, candidate.MarriageWorkKey, after.execIdValue, scan, witnesses);
                 // A married assembly leaves its awaiting phase; the marriage blocker is cleared to
                 // null.
-                assemblies = assemblies.Add(binding.Id, new SilsAssemblyItem(item.BackingBinding, SilsAssemblyPhase.AssemblyInProcess, null, item.BackingAdmittedOrder, item.BackingAwaitingAtScan, item.BackingMarriageExecId, FSharpOption<SilsAssemblyGenealogy>.Some(genealogy), item.BackingTerminalEyeSeenAtScan, item.BackingReleasedAtScan, item.BackingExitQualifiedAtScan, item.BackingExitExecId, item.BackingExitedAtScan, item.BackingDisposition, item.BackingWorkExecutions));
+                assemblies = assemblies.Add(binding.Id, new SilsAssemblyItem(item.Binding, SilsAssemblyPhase.AssemblyInProcess, null, item.AdmittedOrder, item.CarrierAdmittedAtScan, item.MarriageEyeSeenAtScan, FSharpOption<SilsAssemblyGenealogy>.Some(genealogy), item.ExitEyeSeenAtScan, item.ReleasedAtScan, item.QualifiedAtScan, item.TerminalExecId, item.ExitedAtScan, item.ConveyorHistory, item.WorkExecutions));
                 var refsText = StringModule.Concat(",", ListModule.Map<SilsAssemblyParentWitness,string>(ParentWitnessFormatter.Instance, witnesses));
                 events.Add(new SilsAssemblyEvent("PRODUCTION_ASSEMBLY_MARRIED", binding.Id, binding.RootId, scan, FSharpOption<string>.Some(candidate.MarriageWorkKey), FSharpOption<int>.Some(after.execIdValue), binding.LotId + ":" + refsText));
             }
@@ -193,10 +193,10 @@ public static partial class SilsAssemblyProduction
                 demand(SetModule.Contains(workId, declaredRoute), "Assembly root left declared route: " + binding.Id + " -> " + workId);
                 var found = MapModule.TryFind(Tuple.Create(workId, execId), callExecIdsByOwner);
                 var callIds = found == null ? FSharpList<string>.Empty : found.Value;
-                item = new SilsAssemblyItem(item.BackingBinding, item.BackingPhase, item.BackingMarriageBlocker, item.BackingAdmittedOrder, item.BackingAwaitingAtScan, item.BackingMarriageExecId, item.BackingGenealogy, item.BackingTerminalEyeSeenAtScan, item.BackingReleasedAtScan, item.BackingExitQualifiedAtScan, item.BackingExitExecId, item.BackingExitedAtScan, item.BackingDisposition, upsertWorkExecution(scan, workId, execId, callIds, item.BackingWorkExecutions));
+                item = new SilsAssemblyItem(item.Binding, item.Phase, item.WaitingReason, item.AdmittedOrder, item.CarrierAdmittedAtScan, item.MarriageEyeSeenAtScan, item.Genealogy, item.ExitEyeSeenAtScan, item.ReleasedAtScan, item.QualifiedAtScan, item.TerminalExecId, item.ExitedAtScan, item.ConveyorHistory, upsertWorkExecution(scan, workId, execId, callIds, item.WorkExecutions));
             }
-            item = new SilsAssemblyItem(item.BackingBinding, item.BackingPhase, item.BackingMarriageBlocker, item.BackingAdmittedOrder, item.BackingAwaitingAtScan, item.BackingMarriageExecId, item.BackingGenealogy, item.BackingTerminalEyeSeenAtScan, item.BackingReleasedAtScan, item.BackingExitQualifiedAtScan, item.BackingExitExecId, item.BackingExitedAtScan, item.BackingDisposition, attachKnownCalls(callExecIdsByOwner, item.BackingWorkExecutions));
-            if (item.BackingPhase.Equals(SilsAssemblyPhase.AssemblyInProcess) || item.BackingPhase.Equals(SilsAssemblyPhase.AssemblyExitQualified)) {
+            item = new SilsAssemblyItem(item.Binding, item.Phase, item.WaitingReason, item.AdmittedOrder, item.CarrierAdmittedAtScan, item.MarriageEyeSeenAtScan, item.Genealogy, item.ExitEyeSeenAtScan, item.ReleasedAtScan, item.QualifiedAtScan, item.TerminalExecId, item.ExitedAtScan, item.ConveyorHistory, attachKnownCalls(callExecIdsByOwner, item.WorkExecutions));
+            if (item.Phase.Equals(SilsAssemblyPhase.AssemblyInProcess) || item.Phase.Equals(SilsAssemblyPhase.AssemblyExitQualified)) {
                 demand(!rooted.IsEmpty, "Canonical control lost assembly root: " + binding.Id);
                 var previous = ListRootedWorkStates(binding.RootId, beforeKernel);
                 if (!previous.IsEmpty && !previous.Equals(rooted)) {
@@ -210,7 +210,7 @@ public static partial class SilsAssemblyProduction
                         : "PRODUCTION_LOGICAL_TRANSFER";
                     events.Add(new SilsAssemblyEvent(kind, binding.Id, binding.RootId, scan, FSharpOption<string>.Some(head.Item1), FSharpOption<int>.Some(head.Item2), fromText + " -> " + toText));
                 }
-                if (item.BackingPhase.Equals(SilsAssemblyPhase.AssemblyInProcess) && item.BackingTerminalEyeSeenAtScan != null && item.BackingReleasedAtScan != null) {
+                if (item.Phase.Equals(SilsAssemblyPhase.AssemblyInProcess) && item.ExitEyeSeenAtScan != null && item.ReleasedAtScan != null) {
                     var terminal = scanState.contents.works[binding.TerminalWorkId];
                     // Exit qualification waits until every parent component meets
                     // ComponentHasFrsPredicate.
@@ -219,11 +219,11 @@ public static partial class SilsAssemblyProduction
                     // qualify until its branches have joined again.
                     if (rooted.Length == 1 && parentsReady && terminal.phaseValue.Equals(Phase.Finish) && !terminal.initialFinishedFlag && terminal.execIdValue > 0
                         && terminal.tokenRootIdValue == binding.RootId && AllOwnedCallsClosed(callsClosed, workExecOwners, binding.RootId)) {
-                        item = new SilsAssemblyItem(item.BackingBinding, SilsAssemblyPhase.AssemblyExitQualified, item.BackingMarriageBlocker, item.BackingAdmittedOrder, item.BackingAwaitingAtScan, item.BackingMarriageExecId, item.BackingGenealogy, item.BackingTerminalEyeSeenAtScan, item.BackingReleasedAtScan, FSharpOption<long>.Some(scan), FSharpOption<int>.Some(terminal.execIdValue), item.BackingExitedAtScan, item.BackingDisposition, item.BackingWorkExecutions);
+                        item = new SilsAssemblyItem(item.Binding, SilsAssemblyPhase.AssemblyExitQualified, item.WaitingReason, item.AdmittedOrder, item.CarrierAdmittedAtScan, item.MarriageEyeSeenAtScan, item.Genealogy, item.ExitEyeSeenAtScan, item.ReleasedAtScan, FSharpOption<long>.Some(scan), FSharpOption<int>.Some(terminal.execIdValue), item.ExitedAtScan, item.ConveyorHistory, item.WorkExecutions);
                         events.Add(new SilsAssemblyEvent("PRODUCTION_ASSEMBLY_EXIT_QUALIFIED", binding.Id, binding.RootId, scan, FSharpOption<string>.Some(binding.TerminalWorkId), FSharpOption<int>.Some(terminal.execIdValue), "Qualified " + binding.LotId));
                     }
                 }
-            } else if (item.BackingPhase.Equals(SilsAssemblyPhase.AssemblyAwaitingMarriage) || item.BackingPhase.Equals(SilsAssemblyPhase.AssemblyExited)) {
+            } else if (item.Phase.Equals(SilsAssemblyPhase.AssemblyAwaitingMarriage) || item.Phase.Equals(SilsAssemblyPhase.AssemblyExited)) {
                 // An assembly that is awaiting marriage or has exited owns no root, so none may
                 // show up on Works.
                 demand(rooted.IsEmpty, "Inactive/exited assembly root present on Works: " + binding.Id);

@@ -74,7 +74,7 @@ namespace Melronor.Runtime
                 // that is awaiting and also has a product counts twice, so the first check fails.
                 bool consistent = items.Length == awaiting + assigned && assigned == activeAssigned + exited;
                 // The kind is always "assembly" and the count after exited is always 0 here. The
-                // last argument is the consistency flag that FlagSelector reads back as ftg.
+                // last argument is the consistency flag that FlagSelector reads back as Balanced.
                 return new SilsAssemblyTypeCounts(typeId, "assembly", items.Length, awaiting, assigned, activeAssigned, exited, 0, consistent);
             }
 
@@ -146,7 +146,7 @@ namespace Melronor.Runtime
         {
             internal FlagSelector() { }
 
-            public override bool Invoke(SilsAssemblyTypeCounts t) => t.ftg;
+            public override bool Invoke(SilsAssemblyTypeCounts t) => t.Balanced;
 
             internal static readonly FlagSelector FlagDefault = new FlagSelector();
         }

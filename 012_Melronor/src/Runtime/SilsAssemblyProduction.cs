@@ -15,6 +15,7 @@ public const string Profile = "BOUNDED_PHYSICAL_ASSEMBLY_GENEALOGY_1";
 /// Generic so it can be used in expression position with any result type. It always throws.
 /// </summary>
 internal static T fail<T>(string text) => throw new InvalidOperationException("SILS_EASSEMBLY: " + text);
+internal static void demand(bool condition, string text) { if (!condition) { fail<Unit>(text); } }
 
 public static string componentPhaseText(SilsAssemblyComponentPhase _arg1)
 {

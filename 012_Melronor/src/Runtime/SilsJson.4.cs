@@ -14,7 +14,7 @@ namespace Melronor.Runtime
             {
                 SilsAssemblyItem item = tupledArg.Item2;
 
-                global::Melronor.Ir.SilsAssemblyProductBinding binding = item.BindingBacking;
+                global::Melronor.Ir.SilsAssemblyProductBinding binding = item.Binding;
 
                 // The binding's InstanceId must name a device in frame.frameDevices whose Features
                 // option is Some and whose Products map holds PhysicalProductId; a missing device,
@@ -28,7 +28,7 @@ namespace Melronor.Runtime
 
                 JsonObject genealogyNode = null;
 
-                FSharpOption<SilsAssemblyGenealogy> genealogy = item.GenealogyBacking;
+                FSharpOption<SilsAssemblyGenealogy> genealogy = item.Genealogy;
 
                 // An F# None option is a null reference, so a product with no genealogy leaves
                 // genealogyNode null and the "genealogy" property is written as JSON null rather
@@ -58,9 +58,9 @@ namespace Melronor.Runtime
                     Tuple.Create<string, JsonNode>("productType", JsonSerializer.SerializeToNode(binding.ProductType)),
                     Tuple.Create<string, JsonNode>("lotId", JsonSerializer.SerializeToNode(binding.LotId)),
                     Tuple.Create<string, JsonNode>("rootId", JsonSerializer.SerializeToNode(binding.RootId)),
-                    Tuple.Create<string, JsonNode>("phase", JsonSerializer.SerializeToNode(SilsAssemblyProduction.assemblyPhaseText(item.StateBacking))),
-                    Tuple.Create<string, JsonNode>("waitingReason", JsonSerializer.SerializeToNode(item.WaitingReasonBacking)),
-                    Tuple.Create<string, JsonNode>("admittedOrder", JsonSerializer.SerializeToNode(item.AdmittedOrderBacking)),
+                    Tuple.Create<string, JsonNode>("phase", JsonSerializer.SerializeToNode(SilsAssemblyProduction.assemblyPhaseText(item.Phase))),
+                    Tuple.Create<string, JsonNode>("waitingReason", JsonSerializer.SerializeToNode(item.WaitingReason)),
+                    Tuple.Create<string, JsonNode>("admittedOrder", JsonSerializer.SerializeToNode(item.AdmittedOrder)),
                     Tuple.Create<string, JsonNode>("marriageWorkId", JsonSerializer.SerializeToNode(binding.MarriageWorkId)),
                     Tuple.Create<string, JsonNode>("terminalWorkId", JsonSerializer.SerializeToNode(binding.TerminalWorkId)),
                     Tuple.Create<string, JsonNode>("marriageSensorId", JsonSerializer.SerializeToNode(binding.MarriageSensorId)),
@@ -70,16 +70,16 @@ namespace Melronor.Runtime
                     Tuple.Create<string, JsonNode>("conveyorId", JsonSerializer.SerializeToNode(fabricationFeatures.ConveyorId)),
                     Tuple.Create<string, JsonNode>("positionM", JsonSerializer.SerializeToNode(fabricationFeatures.Position)),
                     Tuple.Create<string, JsonNode>("velocityMps", JsonSerializer.SerializeToNode(fabricationFeatures.Velocity)),
-                    Tuple.Create<string, JsonNode>("carrierAdmittedAtScan", OptionalLongToNode(item.CarrierAdmittedAtScanBacking)),
-                    Tuple.Create<string, JsonNode>("marriageEyeSeenAtScan", OptionalLongToNode(item.MarriageEyeSeenAtScanBacking)),
+                    Tuple.Create<string, JsonNode>("carrierAdmittedAtScan", OptionalLongToNode(item.CarrierAdmittedAtScan)),
+                    Tuple.Create<string, JsonNode>("marriageEyeSeenAtScan", OptionalLongToNode(item.MarriageEyeSeenAtScan)),
                     Tuple.Create<string, JsonNode>("genealogy", genealogyNode),
-                    Tuple.Create<string, JsonNode>("exitEyeSeenAtScan", OptionalLongToNode(item.ExitEyeSeenAtScanBacking)),
-                    Tuple.Create<string, JsonNode>("releasedAtScan", OptionalLongToNode(item.ReleasedAtScanBacking)),
-                    Tuple.Create<string, JsonNode>("qualifiedAtScan", OptionalLongToNode(item.QualifiedAtScanBacking)),
-                    Tuple.Create<string, JsonNode>("terminalExecId", OptionalIntToNode(item.TerminalExecIdBacking)),
-                    Tuple.Create<string, JsonNode>("exitedAtScan", OptionalLongToNode(item.ExitedAtScanBacking)),
-                    Tuple.Create<string, JsonNode>("conveyorHistory", array<JsonObject>(ListModule.Map<SilsAssemblyConveyorHop, JsonObject>(ConveyorHopJsonMapper.Instance, item.ConveyorHistoryBacking))),
-                    Tuple.Create<string, JsonNode>("workExecutions", WorkExecutionsJson(item.WorkExecutionsBacking)),
+                    Tuple.Create<string, JsonNode>("exitEyeSeenAtScan", OptionalLongToNode(item.ExitEyeSeenAtScan)),
+                    Tuple.Create<string, JsonNode>("releasedAtScan", OptionalLongToNode(item.ReleasedAtScan)),
+                    Tuple.Create<string, JsonNode>("qualifiedAtScan", OptionalLongToNode(item.QualifiedAtScan)),
+                    Tuple.Create<string, JsonNode>("terminalExecId", OptionalIntToNode(item.TerminalExecId)),
+                    Tuple.Create<string, JsonNode>("exitedAtScan", OptionalLongToNode(item.ExitedAtScan)),
+                    Tuple.Create<string, JsonNode>("conveyorHistory", array<JsonObject>(ListModule.Map<SilsAssemblyConveyorHop, JsonObject>(ConveyorHopJsonMapper.Instance, item.ConveyorHistory))),
+                    Tuple.Create<string, JsonNode>("workExecutions", WorkExecutionsJson(item.WorkExecutions)),
                 }));
             }
         }
@@ -119,15 +119,15 @@ namespace Melronor.Runtime
             {
                 return @record(ListModule.OfSeq(new[]
                 {
-                    Tuple.Create<string, JsonNode>("productType", JsonSerializer.SerializeToNode(t.ProductTypeBacking)),
-                    Tuple.Create<string, JsonNode>("tier", JsonSerializer.SerializeToNode(t.TierBacking)),
-                    Tuple.Create<string, JsonNode>("planned", JsonSerializer.SerializeToNode(t.PlannedBacking)),
-                    Tuple.Create<string, JsonNode>("stagedOrAwaiting", JsonSerializer.SerializeToNode(t.StagedOrAwaitingBacking)),
-                    Tuple.Create<string, JsonNode>("admittedOrMarried", JsonSerializer.SerializeToNode(t.AdmittedOrMarriedBacking)),
-                    Tuple.Create<string, JsonNode>("wip", JsonSerializer.SerializeToNode(t.WipBacking)),
-                    Tuple.Create<string, JsonNode>("completedOrConsumed", JsonSerializer.SerializeToNode(t.CompletedOrConsumedBacking)),
-                    Tuple.Create<string, JsonNode>("scrapped", JsonSerializer.SerializeToNode(t.ScrappedBacking)),
-                    Tuple.Create<string, JsonNode>("balanced", JsonSerializer.SerializeToNode(t.BalancedBacking)),
+                    Tuple.Create<string, JsonNode>("productType", JsonSerializer.SerializeToNode(t.ProductType)),
+                    Tuple.Create<string, JsonNode>("tier", JsonSerializer.SerializeToNode(t.Tier)),
+                    Tuple.Create<string, JsonNode>("planned", JsonSerializer.SerializeToNode(t.Planned)),
+                    Tuple.Create<string, JsonNode>("stagedOrAwaiting", JsonSerializer.SerializeToNode(t.StagedOrAwaiting)),
+                    Tuple.Create<string, JsonNode>("admittedOrMarried", JsonSerializer.SerializeToNode(t.AdmittedOrMarried)),
+                    Tuple.Create<string, JsonNode>("wip", JsonSerializer.SerializeToNode(t.Wip)),
+                    Tuple.Create<string, JsonNode>("completedOrConsumed", JsonSerializer.SerializeToNode(t.CompletedOrConsumed)),
+                    Tuple.Create<string, JsonNode>("scrapped", JsonSerializer.SerializeToNode(t.Scrapped)),
+                    Tuple.Create<string, JsonNode>("balanced", JsonSerializer.SerializeToNode(t.Balanced)),
                 }));
             }
 

@@ -99,6 +99,11 @@ namespace Melronor.Runtime
             throw new InvalidOperationException(message);
         }
 
+        internal static void demand(bool condition, string text)
+        {
+            if (!condition) { fail<Unit>(text); }
+        }
+
         internal static void unique<T>(string label, FSharpList<T> values)
         {
             // Duplicates are found by comparing the list length with the size of its set, so any

@@ -10,6 +10,57 @@ namespace Melronor.Runtime
     {
         public sealed partial class XgtRackProbeReport : IEquatable<XgtRackProbeReport>, global::System.Collections.IStructuralEquatable, IComparable<XgtRackProbeReport>, IComparable, global::System.Collections.IStructuralComparable
         {
+            internal string EndpointUsedValue;
+            internal string TransportUsedValue;
+            internal bool FallbackActivatedFlag;
+            internal string PreflightModeValue;
+            internal int WriteFramesSentCount;
+            internal bool RestoreVerifiedFlag;
+            internal long RttNanoseconds;
+            internal XgtFieldbus.XgtHeaderDiag HeaderValue;
+            internal FSharpOption<int> ScanTimeUsOption;
+            internal FSharpOption<ushort> SlotModuleMaskOption;
+            internal byte[] InputBytesBuffer;
+            internal byte[] OutputBytesBuffer;
+            internal FSharpList<string> ActiveInputList;
+            internal FSharpList<string> ActiveOutputList;
+            internal FSharpList<XgtFieldbus.XgtSlotContentionItem> ContentionResultList;
+
+            public XgtRackProbeReport(string endpointUsed, string transportUsed, bool fallbackActivated, string preflightMode, int writeFramesSent, bool restoreVerified, long rttNs, XgtFieldbus.XgtHeaderDiag header, FSharpOption<int> scanTimeUsOpt, FSharpOption<ushort> slotModuleMaskOpt, byte[] inputBytes0To15, byte[] outputBytes0To15, FSharpList<string> activeInputs, FSharpList<string> activeOutputs, FSharpList<XgtFieldbus.XgtSlotContentionItem> contentionResults)
+            {
+                EndpointUsedValue = endpointUsed;
+                TransportUsedValue = transportUsed;
+                FallbackActivatedFlag = fallbackActivated;
+                PreflightModeValue = preflightMode;
+                WriteFramesSentCount = writeFramesSent;
+                RestoreVerifiedFlag = restoreVerified;
+                RttNanoseconds = rttNs;
+                HeaderValue = header;
+                ScanTimeUsOption = scanTimeUsOpt;
+                SlotModuleMaskOption = slotModuleMaskOpt;
+                InputBytesBuffer = inputBytes0To15;
+                OutputBytesBuffer = outputBytes0To15;
+                ActiveInputList = activeInputs;
+                ActiveOutputList = activeOutputs;
+                ContentionResultList = contentionResults;
+            }
+
+            public string EndpointUsed => EndpointUsedValue;
+            public string TransportUsed => TransportUsedValue;
+            public bool FallbackActivated => FallbackActivatedFlag;
+            public string PreflightMode => PreflightModeValue;
+            public int WriteFramesSent => WriteFramesSentCount;
+            public bool RestoreVerified => RestoreVerifiedFlag;
+            public long RttNs => RttNanoseconds;
+            public XgtFieldbus.XgtHeaderDiag Header => HeaderValue;
+            public FSharpOption<int> ScanTimeUsOpt => ScanTimeUsOption;
+            public FSharpOption<ushort> SlotModuleMaskOpt => SlotModuleMaskOption;
+            public byte[] InputBytes0To15 => InputBytesBuffer;
+            public byte[] OutputBytes0To15 => OutputBytesBuffer;
+            public FSharpList<string> ActiveInputs => ActiveInputList;
+            public FSharpList<string> ActiveOutputs => ActiveOutputList;
+            public FSharpList<XgtFieldbus.XgtSlotContentionItem> ContentionResults => ContentionResultList;
+
             /// <summary>
             /// Orders reports field by field: endpoint, transport, fallback flag, preflight mode,
             /// write frames sent, restore flag, RTT, header, scan time, slot mask, input bytes. The

@@ -517,6 +517,27 @@ namespace Melronor.Export.Abstractions {
             }
             return jotn;
         }
+        /// <summary>
+        /// Throws ArgumentException with the code as its parameter name when the condition fails.
+        /// </summary>
+        public static void require(bool condition, string code, string message) {
+            if (!condition) {
+                throw new ArgumentException(message, code);
+            }
+        }
+        public static JsonNode array(IEnumerable<JsonNode> items) {
+            return new JsonArray(System.Linq.Enumerable.ToArray(items));
+        }
+        public static JsonNode clone(JsonNode node) {
+            return node == null ? null : node.DeepClone();
+        }
+        /// <summary>
+        /// An indented UTF-8 JSON artifact with LF line endings and one trailing newline.
+        /// </summary>
+        public static EngineeringArtifact jsonArtifact(string fileName, JsonNode node) {
+            string text = node.ToJsonString(new System.Text.Json.JsonSerializerOptions { WriteIndented = true, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }).Replace("\r\n", "\n") + "\n";
+            return new EngineeringArtifact(fileName, "application/json", utf8.GetBytes(text));
+        }
         public static bool isTextContentType(string contentType) {
             // Split always returns at least one element, so index 0 exists even when no ';' is
             // present.

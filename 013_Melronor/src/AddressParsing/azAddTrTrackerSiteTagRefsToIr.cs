@@ -153,7 +153,7 @@ namespace Melronor.Export.Abstractions
 
             // Provenance is tagged structural because only the file's internal structure was
             // checked, and it is attached only after that check has passed.
-            ExportProvenance provenance =
+            VerificationProvenance provenance =
                 ExportProvenance.structural("DWG-AC1032-STRUCT-1");
 
             // The same bytes that passed the check are returned, so the downloaded file is exactly

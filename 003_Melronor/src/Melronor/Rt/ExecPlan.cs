@@ -203,6 +203,58 @@ namespace Melronor.Rt
     internal byte[] MultiIncomingV2CallsData;
 
     /// <summary>
+    /// A plan with no works, edges, calls, mutexes or zones, held by a kernel before it is given
+    /// its own. The tables that are filled in later stay null, as on any new plan.
+    /// </summary>
+    internal static readonly ExecPlan empty = new ExecPlan
+    {
+      zmMembers = Array.Empty<int>(),
+      zmMemStart = Array.Empty<int>(),
+      zmMemLen = Array.Empty<int>(),
+      zmCap = Array.Empty<int>(),
+      mutexRight = Array.Empty<int>(),
+      mutexLoser = Array.Empty<int>(),
+      mutexLeft = Array.Empty<int>(),
+      edgeTgtWorkIdx = Array.Empty<int>(),
+      edgeTgtStart = Array.Empty<int>(),
+      edgeTgtLen = Array.Empty<int>(),
+      edgeSrcWorkIdx = Array.Empty<int>(),
+      edgeSrcStart = Array.Empty<int>(),
+      edgeSrcLen = Array.Empty<int>(),
+      defaultInitialTokens = Array.Empty<int>(),
+      callTargetIdx = Array.Empty<int>(),
+      callPrevTargetIdx = Array.Empty<int>(),
+      callPredStart = Array.Empty<int>(),
+      callPredSlots = Array.Empty<int>(),
+      callPredLen = Array.Empty<int>(),
+      callOrderIdx = Array.Empty<int>(),
+      callCallerIdx = Array.Empty<int>(),
+      whileOk = Array.Empty<byte>(),
+      whenOk = Array.Empty<byte>(),
+      skipWhen = Array.Empty<byte>(),
+      initialPhase = Array.Empty<byte>(),
+      initialFinished = Array.Empty<byte>(),
+      edgeTgtIsExit = Array.Empty<byte>(),
+      edgeSrcIsDrop = Array.Empty<byte>(),
+      edgeIsTransfer = Array.Empty<byte>(),
+      edgeIsSelfCycle = Array.Empty<byte>(),
+      edgeIsReset = Array.Empty<byte>(),
+      edgeIsExplicitReset = Array.Empty<byte>(),
+      callTargetHasMutexPeer = Array.Empty<byte>(),
+      callReuseCompleted = Array.Empty<byte>(),
+      callGuardOk = Array.Empty<byte>(),
+      actionKind = Array.Empty<byte>(),
+      watchdogNs = Array.Empty<long>(),
+      pulseNs = Array.Empty<long>(),
+      durationNs = Array.Empty<long>(),
+      workIds = Array.Empty<string>(),
+      code = Array.Empty<Instr>(),
+      passivePeers = Array.Empty<int[]>(),
+      passiveHoldHandoff = Array.Empty<byte[]>(),
+      projectName = "",
+    };
+
+    /// <summary>
     /// The public getters return the live arrays without copying them. A caller that writes into
     /// one changes the plan seen by every reader.
     /// </summary>

@@ -240,6 +240,16 @@ public static partial class RtEngine {
     return (work != null) ? (FSharpOption<string>.Some(work.Value.Id)) : (null);
   }
 
+  /// <summary>
+  /// Records one pushed value: the depth goes up by one and the deepest depth seen follows it.
+  /// </summary>
+  internal static void jg(FSharpRef<int> depth, FSharpRef<int> maxDepth, Unit unitVar) {
+    depth.contents = depth.contents + 1;
+    if (depth.contents > maxDepth.contents) {
+      maxDepth.contents = depth.contents;
+    };
+  }
+
   internal static void EmitScalarCode(
     ControlProjectIr ir,
     GuardEnvironment env,
@@ -723,6 +733,19 @@ public static partial class RtEngine {
       };
     };
     return 0;
+  }
+
+  /// <summary>
+  /// The call slots whose target is work w, in slot order.
+  /// </summary>
+  internal static int[] jw(List<int> callTargetList, int w) {
+    var slots = new List<int>();
+    for (var k = 0; k < callTargetList.Count; k++) {
+      if (callTargetList[k] == w) {
+        slots.Add(k);
+      };
+    };
+    return slots.ToArray();
   }
 
   internal static void FillExecPlanTables(ControlProjectIr ir, int nw, List<int> callTargetList, List<byte> callActionList, ExecPlan plan, Unit unitVar) {

@@ -69,7 +69,7 @@ public static partial class AasxBundleExportProvider
         // 1. CAD/Layout Drawing PDF (3D ISO 7200 verified layout drawing)
         try
         {
-            var pdf = Melronor.Export.CadTwinMedia.CadTwinMediaExportProvider.generateCad3dLayoutPdf(snapshot.Ir);
+            var pdf = Melronor.Export.CadTwinMedia.LegacyLayoutCad.generateCad3dLayoutPdf(snapshot.Ir);
             // An empty byte array means no drawing was produced, and no document entry is created
             // for it.
             if (pdf.Length > 0)
@@ -94,7 +94,7 @@ public static partial class AasxBundleExportProvider
         // 2. Electrical Schematic PDF (IEC 61082)
         try
         {
-            var pdf = Melronor.Export.Electrical.ElectricalExportProvider.generateCadPlcElectricalPdf(snapshot.Ir);
+            var pdf = Melronor.Export.Electrical.ElectricalSchematicCadEmitter.generateCadPlcElectricalPdf(snapshot.Ir);
             if (pdf.Length > 0)
             {
                 docs.Add(createDoc(hoOpts, langList,
@@ -118,7 +118,7 @@ public static partial class AasxBundleExportProvider
             // Only the language is passed on; the caller's other options do not reach the SOP
             // generator.
             var sopOptions = new JsonObject { ["language"] = hoOpts.Language };
-            var sopRes = Melronor.Export.CadTwinMedia.CadTwinMediaExportProvider.generate(snapshot, SetModule.Singleton("sop-pdf"), sopOptions);
+            var sopRes = Melronor.Export.CadTwinMedia.CadTwinMediaExportProvider.generateWithExternalAssets(MapModule.Empty<string, Melronor.Export.CadTwinMedia.ExternalLib3dGlbAsset>(), snapshot, SetModule.Singleton("sop-pdf"), sopOptions);
             if (!sopRes.IsError)
             {
                 // The first file whose name ends in .pdf, ignoring case, is taken; any other files
@@ -177,6 +177,112 @@ public static partial class AasxBundleExportProvider
         // The list order matches the order the documents were added, which is the numbered order
         // above.
         return SeqModule.ToList(docs);
+    }
+
+    /// <summary>
+    /// One generated handover document (VDI 2770, domain MELRONOR, version 1.0, primary) in the
+    /// given languages, with the status and organisation taken from the handover options.
+    /// </summary>
+    internal static Melronor.Aas.EquipmentLifecycleSubmodels.HandoverDocumentInput createDoc(
+        Melronor.Aas.EquipmentLifecycleSubmodels.HandoverDocumentationOptions hoOpts, FSharpList<string> languages,
+        string documentId, string classId, string classNameEn, string classNameKo,
+        string titleEn, string titleKo, string subTitleEn, string subTitleKo,
+        string descriptionEn, string descriptionKo, string keywordsEn, string keywordsKo,
+        string fileName, string contentType, byte[] bytes) =>
+        new Melronor.Aas.EquipmentLifecycleSubmodels.HandoverDocumentInput(
+            documentId, "MELRONOR", true, classId, classNameEn, classNameKo, "VDI2770:2020", "1.0", languages,
+            titleEn, titleKo, subTitleEn, subTitleKo, descriptionEn, descriptionKo, keywordsEn, keywordsKo,
+            hoOpts.StatusSetDate, hoOpts.StatusValue, hoOpts.OrganizationShortName, hoOpts.OrganizationOfficialName,
+            fileName, contentType, bytes);
+
+    /// <summary>
+    /// The lifecycle sections asked for: each one given as an object, or all three with the
+    /// "ks-8-standard" profile (a missing section then gets its defaults), in the order handover
+    /// documentation, maintenance instructions, predictive maintenance.
+    /// </summary>
+    internal static FSharpList<Melronor.Aas.EquipmentLifecycleSubmodels.BuiltLifecycleSubmodel> buildLifecycleSubmodels(
+        ExportSnapshot snapshot, JsonObject opts)
+    {
+        bool ks8 = opts["standardSuiteProfile"] is JsonValue sp && sp.TryGetValue<string>(out var spStr)
+                   && spStr.Trim().Equals("ks-8-standard", StringComparison.OrdinalIgnoreCase);
+        FSharpOption<JsonNode> Section(string key) =>
+            opts[key] is JsonNode node ? FSharpOption<JsonNode>.Some(node)
+            : ks8 ? FSharpOption<JsonNode>.Some(new JsonObject()) : FSharpOption<JsonNode>.None;
+        string projectName = string.IsNullOrWhiteSpace(snapshot.Ir.ProjectName) ? snapshot.DocumentStem : snapshot.Ir.ProjectName;
+        string SmId(string kind) => $"urn:melronor:aas:sm:equipment:{snapshot.DocumentStem}:{kind}";
+        var built = new List<Melronor.Aas.EquipmentLifecycleSubmodels.BuiltLifecycleSubmodel>();
+        var hoOpt = Melronor.Aas.EquipmentLifecycleSubmodels.parseHandoverDocumentationOptions(Section("handoverDocumentation"));
+        if (hoOpt != null)
+        {
+            var ho = hoOpt.Value;
+            var documents = ho.IncludeGeneratedDocs
+                ? ListModule.Append(buildGeneratedHandoverDocuments(snapshot, ho), ho.Documents)
+                : ho.Documents;
+            built.Add(Melronor.Aas.EquipmentLifecycleSubmodels.buildHandoverDocumentationSubmodel(
+                SmId("HandoverDocumentation"), projectName, snapshot.NormalizedSourceHash, documents));
+        }
+        var miOpt = Melronor.Aas.EquipmentLifecycleSubmodels.parseMaintenanceInstructionsOptions(Section("maintenanceInstructions"));
+        if (miOpt != null)
+        {
+            built.Add(Melronor.Aas.EquipmentLifecycleSubmodels.buildMaintenanceInstructionsSubmodel(
+                SmId("MaintenanceInstructions"), snapshot.Ir, snapshot.NormalizedSourceHash, FSharpOption<string>.None, miOpt.Value));
+        }
+        var pmOpt = Melronor.Aas.EquipmentLifecycleSubmodels.parsePredictiveMaintenanceOptions(
+            Section("predictiveMaintenance"), FSharpOption<JsonObject>.Some(opts));
+        if (pmOpt != null)
+        {
+            built.Add(Melronor.Aas.EquipmentLifecycleSubmodels.buildPredictiveMaintenanceSubmodel(
+                SmId("PredictiveMaintenance"), snapshot.Ir, snapshot.NormalizedSourceHash, pmOpt.Value));
+        }
+        return SeqModule.ToList(built);
+    }
+
+    /// <summary>
+    /// "aasx"/"project.aasx" give the studio package of the snapshot source as aasx/project.aasx,
+    /// with the lifecycle sections attached when any is asked for; "dpp-aasx"/"product.dpp.aasx"
+    /// give the product passport package as aasx/product.dpp.aasx. A bad option section is an
+    /// invalid-options error, a failed build an internal failure.
+    /// </summary>
+    internal static FSharpResult<ExportFamilyOutput, FSharpList<ExportDiagnostic>> generateLogic(
+        ExportSnapshot snapshot, FSharpSet<string> targets,
+        FSharpResult<JsonObject, FSharpList<ExportDiagnostic>> validated, Unit unitVar)
+    {
+        static FSharpResult<ExportFamilyOutput, FSharpList<ExportDiagnostic>> Fail(ExportDiagnostic d) =>
+            FSharpResult<ExportFamilyOutput, FSharpList<ExportDiagnostic>>.NewError(FSharpList<ExportDiagnostic>.Cons(d, FSharpList<ExportDiagnostic>.Empty));
+        JsonObject opts = validated.ResultValue ?? new JsonObject();
+        var files = new List<GeneratedFile>();
+        try
+        {
+            if (targets.Contains("aasx") || targets.Contains("project.aasx"))
+            {
+                var saved = Melronor.Aas.AasxPackageEngine.buildStudioSavePackage(snapshot.NormalizedSource,
+                    FSharpOption<string>.Some(snapshot.DocumentStem + ".aasx"), null, null, null, snapshot.ScanPeriodMs);
+                byte[] bytes = saved.AasxBytes;
+                if (hasEquipmentLifecycleOptions(opts))
+                {
+                    var attached = Melronor.Aas.EquipmentLifecycleSubmodels.attachSubmodelsToAasx(bytes, buildLifecycleSubmodels(snapshot, opts));
+                    if (attached.IsError)
+                        return Fail(ExportDiagnostics.internalFailure("aasx-bundle", "aasx", attached.ErrorValue.Item1 + ": " + attached.ErrorValue.Item2));
+                    bytes = attached.ResultValue.Item1;
+                }
+                files.Add(GeneratedFiles.ofBytes("aasx/project.aasx", "application/aas+zip", ExportProvenance.notRun, bytes));
+            }
+            if (targets.Contains("dpp-aasx") || targets.Contains("product.dpp.aasx"))
+            {
+                var dpp = Melronor.Aas.DppTraceabilityEngine.buildDppAasxPackageWithProvenance(snapshot.NormalizedSource,
+                    FSharpOption<string>.Some(snapshot.DocumentStem), snapshot.ScanPeriodMs, opts,
+                    FSharpOption<string>.Some(snapshot.NormalizedSourceHash), snapshot.SourceCommitSha, snapshot.BuildCommit);
+                if (dpp.IsError)
+                    return Fail(ExportDiagnostics.internalFailure("aasx-bundle", "dpp-aasx", dpp.ErrorValue.Item1 + ": " + dpp.ErrorValue.Item2));
+                files.Add(GeneratedFiles.ofBytes("aasx/product.dpp.aasx", "application/aas+zip", ExportProvenance.notRun, dpp.ResultValue.AasxBytes));
+            }
+        }
+        catch (ArgumentException ex)
+        {
+            return Fail(ExportDiagnostics.invalidOptions("aasx-bundle", ex.ParamName ?? "options", ex.Message));
+        }
+        return FSharpResult<ExportFamilyOutput, FSharpList<ExportDiagnostic>>.NewOk(
+            new ExportFamilyOutput("aasx-bundle", serviceCodes, "READY", FSharpOption<JsonObject>.None, SeqModule.ToList(files)));
     }
 
     [CompilationArgumentCounts(new[] { 1, 1, 1 })]

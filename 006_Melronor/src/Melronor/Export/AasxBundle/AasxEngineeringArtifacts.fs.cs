@@ -186,7 +186,7 @@ public static partial class AasxEngineeringArtifacts
                 {
                     GeneratedFile g = gen.Value;
                     // Normalised to LF so the nodeset text is byte-stable across hosts.
-                    result = FSharpResult<string, FSharpList<ExportDiagnostic>>.NewOk(AasxEngineeringArtifacts.normalizeLf(Encoding.UTF8.GetString(g.Bytes)));
+                    result = FSharpResult<string, FSharpList<ExportDiagnostic>>.NewOk(normalizeLf(Encoding.UTF8.GetString(g.Bytes)));
                 }
             }
         }
@@ -272,11 +272,11 @@ public static partial class AasxEngineeringArtifacts
         // HMI slot table CSV is written under the same file name, so that file is always present.
         if (xgiBundle != null && !string.IsNullOrWhiteSpace(xgiBundle.Value.XpBuilderTagsCsv))
         {
-            payloads = AasxEngineeringArtifacts.normalizeLf(xgiBundle.Value.XpBuilderTagsCsv);
+            payloads = normalizeLf(xgiBundle.Value.XpBuilderTagsCsv);
         }
         else
         {
-            payloads = AasxEngineeringArtifacts.normalizeLf(hmiPkg.SlotTableCsv);
+            payloads = normalizeLf(hmiPkg.SlotTableCsv);
         }
 
         // Order here is the order of entries in the result; vendor files come first, then
@@ -285,23 +285,23 @@ public static partial class AasxEngineeringArtifacts
         if (lsVendor != null)
         {
             LsXg5000Bundle b = lsVendor.Value;
-            collected.Add(new Tuple<string, string, string, string>("aasx/files/02_plc_bundle/target_ls_xgi/ls_xg5000_project.xml", "application/xml", AasxEngineeringArtifacts.normalizeLf(b.Xg5000Xml), "EngineeringDocuments"));
-            collected.Add(new Tuple<string, string, string, string>("aasx/files/02_plc_bundle/target_ls_xgi/ls_xg5000_symbols.csv", "text/csv", AasxEngineeringArtifacts.normalizeLf(b.SymbolTableCsv), "EngineeringDocuments"));
+            collected.Add(new Tuple<string, string, string, string>("aasx/files/02_plc_bundle/target_ls_xgi/ls_xg5000_project.xml", "application/xml", normalizeLf(b.Xg5000Xml), "EngineeringDocuments"));
+            collected.Add(new Tuple<string, string, string, string>("aasx/files/02_plc_bundle/target_ls_xgi/ls_xg5000_symbols.csv", "text/csv", normalizeLf(b.SymbolTableCsv), "EngineeringDocuments"));
         }
 
         if (xgiBundle != null)
         {
             XgiUserFbBundle b2 = xgiBundle.Value;
-            collected.Add(new Tuple<string, string, string, string>("aasx/files/02_plc_bundle/target_ls_xgi/ls_xgi_userfb_project.xgwx", "application/xml", AasxEngineeringArtifacts.normalizeLf(b2.XgiNativeXml), "EngineeringDocuments"));
-            collected.Add(new Tuple<string, string, string, string>("aasx/files/02_plc_bundle/target_ls_xgi/ls_xgi_local_variables.tsv", "text/tab-separated-values", AasxEngineeringArtifacts.normalizeLf(b2.LocalVariablesTsv), "EngineeringDocuments"));
+            collected.Add(new Tuple<string, string, string, string>("aasx/files/02_plc_bundle/target_ls_xgi/ls_xgi_userfb_project.xgwx", "application/xml", normalizeLf(b2.XgiNativeXml), "EngineeringDocuments"));
+            collected.Add(new Tuple<string, string, string, string>("aasx/files/02_plc_bundle/target_ls_xgi/ls_xgi_local_variables.tsv", "text/tab-separated-values", normalizeLf(b2.LocalVariablesTsv), "EngineeringDocuments"));
         }
 
         collected.Add(new Tuple<string, string, string, string>("aasx/files/03_hmi_scada/hmi-tags.json", "application/json", AasxEngineeringArtifacts.hmiTagsText(snap, ir, hmiPkg, scadaPkg), "OpcUaAndIoBinding"));
-        collected.Add(new Tuple<string, string, string, string>("aasx/files/03_hmi_scada/hmi_panel.html", "text/html", AasxEngineeringArtifacts.normalizeLf(hmiPkg.HmiHtml), "EngineeringDocuments"));
+        collected.Add(new Tuple<string, string, string, string>("aasx/files/03_hmi_scada/hmi_panel.html", "text/html", normalizeLf(hmiPkg.HmiHtml), "EngineeringDocuments"));
         collected.Add(new Tuple<string, string, string, string>("aasx/files/03_hmi_scada/ls_xpbuilder_tags.csv", "text/csv", payloads, "EngineeringDocuments"));
         collected.Add(new Tuple<string, string, string, string>("aasx/files/03_hmi_scada/scada_opcua_nodeset.xml", "application/xml", AasxEngineeringArtifacts.nodeSetText(snap, scadaPkg), "OpcUaAndIoBinding"));
         collected.Add(new Tuple<string, string, string, string>("aasx/files/04_proofs_and_docs/timing_iso7200.svg", "image/svg+xml", timingText, "EngineeringDocuments"));
-        collected.Add(new Tuple<string, string, string, string>("aasx/files/04_proofs_and_docs/digital_twin_scene.usda", "text/plain", AasxEngineeringArtifacts.normalizeLf(usdPkg.UsdaText), "Spatial3DAndKinematics"));
+        collected.Add(new Tuple<string, string, string, string>("aasx/files/04_proofs_and_docs/digital_twin_scene.usda", "text/plain", normalizeLf(usdPkg.UsdaText), "Spatial3DAndKinematics"));
         FSharpList<Tuple<string, string, string, string>> backbone = collected.Close();
         // Matching is case-insensitive and by substring, so a profile such as "siemens-s7" or
         // "TIA_Portal" selects the Siemens outputs.
@@ -315,7 +315,7 @@ public static partial class AasxEngineeringArtifacts
             try
             {
                 SiemensOpennessBundle siBundle = SiemensOpennessBundleEmitter.generateSiemensOpennessBundle(ir);
-                forge = FSharpList<Tuple<string, string, string, string>>.Cons(new Tuple<string, string, string, string>("aasx/files/02_plc_bundle/target_siemens_tia/siemens_s7_1500.scl", "text/plain", AasxEngineeringArtifacts.normalizeLf(siBundle.SclProgram), "EngineeringDocuments"), FSharpList<Tuple<string, string, string, string>>.Cons(new Tuple<string, string, string, string>("aasx/files/02_plc_bundle/target_siemens_tia/siemens_flgnet_lad.xml", "application/xml", AasxEngineeringArtifacts.normalizeLf(siBundle.FlgNetLadXml), "EngineeringDocuments"), FSharpList<Tuple<string, string, string, string>>.Empty));
+                forge = FSharpList<Tuple<string, string, string, string>>.Cons(new Tuple<string, string, string, string>("aasx/files/02_plc_bundle/target_siemens_tia/siemens_s7_1500.scl", "text/plain", normalizeLf(siBundle.SclProgram), "EngineeringDocuments"), FSharpList<Tuple<string, string, string, string>>.Cons(new Tuple<string, string, string, string>("aasx/files/02_plc_bundle/target_siemens_tia/siemens_flgnet_lad.xml", "application/xml", normalizeLf(siBundle.FlgNetLadXml), "EngineeringDocuments"), FSharpList<Tuple<string, string, string, string>>.Empty));
             }
             catch (Exception)
             {
@@ -327,7 +327,7 @@ public static partial class AasxEngineeringArtifacts
             try
             {
                 TiaUserFbBundle ti = TiaUserFbEmitter.generate(doc, ir);
-                forge = FSharpList<Tuple<string, string, string, string>>.Cons(new Tuple<string, string, string, string>("aasx/files/02_plc_bundle/target_siemens_tia/siemens_tia_blocks_lad.xml", "application/xml", AasxEngineeringArtifacts.normalizeLf(ti.TiaBlocksLadXml), "EngineeringDocuments"), FSharpList<Tuple<string, string, string, string>>.Cons(new Tuple<string, string, string, string>("aasx/files/02_plc_bundle/target_siemens_tia/siemens_wincc_hmi_tags.xml", "application/xml", AasxEngineeringArtifacts.normalizeLf(ti.WinCcHmiTagsXml), "OpcUaAndIoBinding"), FSharpList<Tuple<string, string, string, string>>.Empty));
+                forge = FSharpList<Tuple<string, string, string, string>>.Cons(new Tuple<string, string, string, string>("aasx/files/02_plc_bundle/target_siemens_tia/siemens_tia_blocks_lad.xml", "application/xml", normalizeLf(ti.TiaBlocksLadXml), "EngineeringDocuments"), FSharpList<Tuple<string, string, string, string>>.Cons(new Tuple<string, string, string, string>("aasx/files/02_plc_bundle/target_siemens_tia/siemens_wincc_hmi_tags.xml", "application/xml", normalizeLf(ti.WinCcHmiTagsXml), "OpcUaAndIoBinding"), FSharpList<Tuple<string, string, string, string>>.Empty));
             }
             catch (Exception)
             {

@@ -201,6 +201,39 @@ namespace Melronor.Export.AasxBundle
         }
 
         /// <summary>
+        /// Adds the runtime assemblies that the deps file lists (targets → library → runtime),
+        /// by file name, in the order they are listed; files not present in baseDir are skipped.
+        /// </summary>
+        internal static void addDepsJsonBinaries(string baseDir,
+                                        List<Tuple<string, string>> selected,
+                                        HashSet<string> seen,
+                                        string depsPath,
+                                        Unit unitVar)
+        {
+            using (JsonDocument deps = JsonDocument.Parse(File.ReadAllText(depsPath)))
+            {
+                JsonElement targets;
+                if (!deps.RootElement.TryGetProperty("targets", out targets) || targets.ValueKind != JsonValueKind.Object)
+                    return;
+                foreach (var target in targets.EnumerateObject())
+                {
+                    if (target.Value.ValueKind != JsonValueKind.Object) continue;
+                    foreach (var library in target.Value.EnumerateObject())
+                    {
+                        JsonElement runtime;
+                        if (library.Value.ValueKind != JsonValueKind.Object
+                            || !library.Value.TryGetProperty("runtime", out runtime)
+                            || runtime.ValueKind != JsonValueKind.Object) continue;
+                        foreach (var asset in runtime.EnumerateObject())
+                        {
+                            AddBinaryIfPresent(baseDir, selected, seen, Path.GetFileName(asset.Name));
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
         /// 호스트 실행 산출물(deps.json·runtimeconfig 메타·Melronor.* 어셈블리)을
         /// App의 <c>bin/</c> 하위 보관 경로와 디스크 경로 쌍으로 모은다. 결과는 보관 경로 기준 ordinal 정렬이다.
         /// </summary>
@@ -323,6 +356,21 @@ namespace Melronor.Export.AasxBundle
         /// <summary>종료 스크립트 본문.</summary>
         public static string stopCmd => LauncherConfig.StopScript;
 
+        /// <summary>
+        /// 실행 스크립트 본문: bin/ 의 호스트를 로컬 에이전트(127.0.0.1:18890)로 띄우고 App 창을 연다.
+        /// </summary>
+        public static string launcherCmd(PcControlAppRequest request)
+        {
+            return string.Join("\r\n", new[] {
+                "@echo off",
+                "rem " + request.ProjectName + " - PLC " + request.PrimaryEndpoint + " (" + request.Mode + ")",
+                "cd /d \"%~dp0\"",
+                "start \"\" /min \"%~dp0bin\\Melronor.Host.exe\" --local-agent --host 127.0.0.1 --port 18890",
+                "start \"\" \"%~dp0DS-PC-Control-App.exe\"",
+                "",
+            });
+        }
+
         /// <summary>사용자 실행 안내 README(한글).</summary>
         public static string readmeText(PcControlAppRequest request)
         {
@@ -432,6 +480,68 @@ namespace Melronor.Export.AasxBundle
             }
             // A bare relative name such as "x.js", without "./" or "../", is not followed.
             return null;
+        }
+
+        internal static void addEntry(List<DeterministicArchiveWriter.ArchiveEntry> entries,
+                                      HashSet<string> seenPaths,
+                                      DeterministicArchiveWriter.ArchiveEntry entry)
+        {
+            // The first entry for an archive path wins; a later one for the same path is dropped.
+            if (seenPaths.Add(entry.Path))
+            {
+                entries.Add(entry);
+            }
+        }
+
+        internal static DeterministicArchiveWriter.ArchiveEntry textEntry(string archivePath, string text)
+        {
+            return new DeterministicArchiveWriter.ArchiveEntry(archivePath, utf8.GetBytes(text), contentTypeOf(archivePath), ExportProvenance.notRun);
+        }
+
+        /// <summary>None when the disk file is missing or empty.</summary>
+        internal static FSharpOption<DeterministicArchiveWriter.ArchiveEntry> fileEntry(string archivePath, string diskPath)
+        {
+            if (!File.Exists(diskPath)) return null;
+            byte[] bytes = File.ReadAllBytes(diskPath);
+            if (bytes.Length == 0) return null;
+            return FSharpOption<DeterministicArchiveWriter.ArchiveEntry>.Some(
+                new DeterministicArchiveWriter.ArchiveEntry(archivePath, bytes, contentTypeOf(archivePath), ExportProvenance.notRun));
+        }
+
+        private static readonly System.Text.RegularExpressions.Regex staticRefPattern = new System.Text.RegularExpressions.Regex(
+            @"(?:\b(?:src|href)\s*=\s*[""']([^""']+)[""'])|(?:\bfrom\s*[""']([^""']+)[""'])|(?:\bimport\s*\(?\s*[""']([^""']+)[""'])|(?:url\(\s*[""']?([^""')]+)[""']?\s*\))");
+
+        /// <summary>
+        /// Every studio asset reachable from the seeds through static references (src/href,
+        /// import/from, url()) in .html/.js/.mjs/.css files, seeds included; only references that
+        /// normalizeStaticStudioRef accepts and that resolve are followed. Ordinal order.
+        /// </summary>
+        internal static FSharpList<string> collectStaticStudioClosure(FSharpFunc<string, FSharpOption<string>> resolveAsset,
+                                                                     FSharpList<string> seeds)
+        {
+            var found = new HashSet<string>(StringComparer.Ordinal);
+            var pending = new Queue<string>(seeds);
+            while (pending.Count > 0)
+            {
+                string rel = pending.Dequeue();
+                if (found.Contains(rel)) continue;
+                FSharpOption<string> diskOpt = resolveAsset.Invoke(rel);
+                if (diskOpt == null || !File.Exists(diskOpt.Value)) continue;
+                found.Add(rel);
+                string ext = Path.GetExtension(rel).ToLowerInvariant();
+                if (!(string.Equals(ext, ".html") || string.Equals(ext, ".js") || string.Equals(ext, ".mjs") || string.Equals(ext, ".css")))
+                    continue;
+                foreach (System.Text.RegularExpressions.Match m in staticRefPattern.Matches(File.ReadAllText(diskOpt.Value, utf8)))
+                {
+                    for (int g = 1; g < m.Groups.Count; g++)
+                    {
+                        if (!m.Groups[g].Success) continue;
+                        FSharpOption<string> next = normalizeStaticStudioRef(rel, m.Groups[g].Value);
+                        if (next != null && !found.Contains(next.Value)) pending.Enqueue(next.Value);
+                    }
+                }
+            }
+            return ListModule.SortWith(OrdinalStringComparer.Instance, ListModule.OfSeq(found));
         }
 
         internal static void AddAssetEntry(FSharpFunc<string, FSharpOption<string>> resolveAsset,

@@ -683,8 +683,8 @@ namespace Melronor.Export.Abstractions
                     return ((DxfInternal.Entity.EMText)(object)entity)._layer;
                 case DxfInternal.Entity.Tags.ESolid:
                     return ((DxfInternal.Entity.ESolid)(object)entity)._layer;
-                // Viewports always report layer "0".
-                case DxfInternal.Entity.Tags.EViewport:
+                // Attribute definitions carry no layer of their own and report layer "0".
+                case DxfInternal.Entity.Tags.EAttDef:
                     return "0";
                 case DxfInternal.Entity.Tags.EDimension:
                     var dimension = (DxfInternal.Entity.EDimension)(object)entity;

@@ -10,6 +10,71 @@ namespace Melronor.Export.Abstractions
   {
     internal abstract partial class Entity : IEquatable<Entity>, IComparable<Entity>, System.Collections.IStructuralEquatable, System.Collections.IStructuralComparable, IComparable
     {
+      internal static class Tags
+      {
+        public const int ELine = 0;
+        public const int EPolyline = 1;
+        public const int ECircle = 2;
+        public const int EArc = 3;
+        public const int EText = 4;
+        public const int EMText = 5;
+        public const int ESolid = 6;
+        public const int EAttDef = 7;
+        public const int EDimension = 8;
+        public const int EInsert = 9;
+      }
+
+      [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+      internal readonly int _tag;
+
+      [DebuggerNonUserCode]
+      internal Entity(int _tag)
+      {
+        this._tag = _tag;
+      }
+
+      [CompilationMapping(SourceConstructFlags.UnionCase, 0), DebuggerNonUserCode]
+      internal static Entity NewELine(string _layer, double _x1, double _y1, double _x2, double _y2)
+      {
+        return new Entity.ELine(_layer, _x1, _y1, _x2, _y2);
+      }
+
+      [CompilationMapping(SourceConstructFlags.UnionCase, 1), DebuggerNonUserCode]
+      internal static Entity NewEPolyline(string _layer, FSharpList<Tuple<double, double>> _points, bool _closed)
+      {
+        return new Entity.EPolyline(_layer, _points, _closed);
+      }
+
+      [CompilationMapping(SourceConstructFlags.UnionCase, 2), DebuggerNonUserCode]
+      internal static Entity NewECircle(string _layer, double _cx, double _cy, double _radius)
+      {
+        return new Entity.ECircle(_layer, _cx, _cy, _radius);
+      }
+
+      [CompilationMapping(SourceConstructFlags.UnionCase, 3), DebuggerNonUserCode]
+      internal static Entity NewEArc(string _layer, double _cx, double _cy, double _radius, double _startDeg, double _endDeg)
+      {
+        return new Entity.ArcEntity(_layer, _cx, _cy, _radius, _startDeg, _endDeg);
+      }
+
+      [CompilationMapping(SourceConstructFlags.UnionCase, 4), DebuggerNonUserCode]
+      internal static Entity NewEText(string _layer, double _x, double _y, double _height, double _rotationDeg, string _text, int _hJust, int _vJust)
+      {
+        return new Entity.EText(_layer, _x, _y, _height, _rotationDeg, _text, _hJust, _vJust);
+      }
+
+      [CompilationMapping(SourceConstructFlags.UnionCase, 5), DebuggerNonUserCode]
+      internal static Entity NewEMText(string _layer, double _x, double _y, double _width, double _height, string _text)
+      {
+        return new Entity.EMText(_layer, _x, _y, _width, _height, _text);
+      }
+
+      [CompilationMapping(SourceConstructFlags.UnionCase, 6), DebuggerNonUserCode]
+      internal static Entity NewESolid(string _layer, Tuple<double, double> _p1, Tuple<double, double> _p2, Tuple<double, double> _p3)
+      {
+        return new Entity.ESolid(_layer, _p1, _p2, _p3);
+      }
+
       [DebuggerBrowsable(DebuggerBrowsableState.Never), DebuggerNonUserCode]
       internal bool IsESolid
       {

@@ -17,6 +17,9 @@ namespace Melronor.Export.Abstractions {
       }
 
     }
+    internal static bool isSupported(char ch) {
+      return tryGetStrokes(ch) != null;
+    }
     internal static FSharpOption<Tuple<double, double, double, double>[]> tryGetStrokes(char ch) {
       int arg = (int)ch;
       // Code points below 8192 (0x2000) are rejected before the table is touched, so plain text

@@ -6,15 +6,15 @@ using System.Globalization;
 internal static class Iso7200PdfInternals {
     internal static Tuple<double, double> paperDimensions(PdfPaper paper) {
         // Landscape is tested first and always yields A4 landscape, whatever the size flags.
-        if (paper.IsLandscape) {
+        if (paper.IsA4Landscape) {
             return new Tuple<double, double>(841.89, 595.28);
         }
 
-        if (paper.IsA3) {
+        if (paper.IsA3Landscape) {
             return new Tuple<double, double>(1190.55, 841.89);
         }
 
-        if (paper.IsA2) {
+        if (paper.IsA1Landscape) {
             return new Tuple<double, double>(2383.94, 1683.78);
         }
 

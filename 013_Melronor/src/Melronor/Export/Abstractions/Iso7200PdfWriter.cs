@@ -2,6 +2,7 @@ namespace Melronor.Export.Abstractions;
 
 using System;
 using System.Globalization;
+using System.Text;
 using Microsoft.FSharp.Core;
 
 public static partial class Iso7200PdfWriter {
@@ -55,6 +56,28 @@ public static partial class Iso7200PdfWriter {
         }
 
         return FSharpResult<int, string>.NewOk(entryCount);
+    }
+
+    /// Checks that the bytes form one PDF file: the %PDF- header, a startxref whose xref table
+    /// is consistent with the objects it names, and the closing %%EOF. Returns the xref entry
+    /// count.
+    public static FSharpResult<int, string> verifyStructure(byte[] bytes) {
+        if (bytes == null || bytes.Length < 8 || !Encoding.Latin1.GetString(bytes, 0, 5).Equals("%PDF-", StringComparison.Ordinal)) {
+            return FSharpResult<int, string>.NewError("missing %PDF- header");
+        }
+
+        // Latin-1 maps each byte to one char, so byte offsets index the text directly.
+        string text = Encoding.Latin1.GetString(bytes);
+        if (!text.TrimEnd().EndsWith("%%EOF", StringComparison.Ordinal)) {
+            return FSharpResult<int, string>.NewError("missing %%EOF marker");
+        }
+
+        int startIndex = text.LastIndexOf("startxref", StringComparison.Ordinal);
+        if (startIndex < 0) {
+            return FSharpResult<int, string>.NewError("missing startxref");
+        }
+
+        return ValidateXrefOffset(bytes, text, startIndex, null);
     }
 
     public static GeneratedFile generatedFile(string relativePath, PdfDocument document) {

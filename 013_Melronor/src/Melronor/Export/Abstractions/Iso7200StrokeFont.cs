@@ -149,6 +149,60 @@ public static partial class Iso7200StrokeFont
     }
 
     /// <summary>
+    /// Turns one stroke from (x0,y0) to (x1,y1) into a closed four-point contour of half-width hw,
+    /// with square caps reaching hw past both ends so joined strokes meet without notches. The
+    /// points run clockwise in the y-up em grid, the direction outer contours take in the font.
+    /// A zero-length stroke becomes an hw square around its point.
+    /// </summary>
+    internal static Tuple<short, short>[] strokeToCwRect(double x0, double y0, double x1, double y1, double hw)
+    {
+        double dx = x1 - x0;
+        double dy = y1 - y0;
+        double length = Math.Sqrt(dx * dx + dy * dy);
+        double ux = length > 0.0 ? dx / length : 1.0;
+        double uy = length > 0.0 ? dy / length : 0.0;
+        // (ux,uy) runs along the stroke and (-uy,ux) is its left-hand normal.
+        double ax = ux * hw, ay = uy * hw, nx = -uy * hw, ny = ux * hw;
+        return new[]
+        {
+            Tuple.Create((short)Math.Round(x0 - ax + nx), (short)Math.Round(y0 - ay + ny)),
+            Tuple.Create((short)Math.Round(x1 + ax + nx), (short)Math.Round(y1 + ay + ny)),
+            Tuple.Create((short)Math.Round(x1 + ax - nx), (short)Math.Round(y1 + ay - ny)),
+            Tuple.Create((short)Math.Round(x0 - ax - nx), (short)Math.Round(y0 - ay - ny))
+        };
+    }
+
+    /// <summary>
+    /// Draws the ring of ieung as sixteen straight strokes around the ellipse inscribed in the
+    /// box; width and height are the box size the caller already computed.
+    /// </summary>
+    internal static void DrawIeungStrokes(List<Tuple<short, short>[]> outl, double hw, double bx0, double by0, double bx1, double by1, double width, double height, Unit unitVar)
+    {
+        double cx = (bx0 + bx1) * 0.5;
+        double cy = (by0 + by1) * 0.5;
+        double rx = width * 0.5;
+        double ry = height * 0.5;
+        for (int i = 0; i < 16; i++)
+        {
+            double a0 = Math.PI * 2.0 * i / 16.0;
+            double a1 = Math.PI * 2.0 * (i + 1) / 16.0;
+            outl.Add(strokeToCwRect(cx + rx * Math.Cos(a0), cy + ry * Math.Sin(a0), cx + rx * Math.Cos(a1), cy + ry * Math.Sin(a1), hw));
+        }
+    }
+
+    /// <summary>
+    /// Draws a two-part final cluster: consonant shape left in the left half of the box and
+    /// shape right in the right half, with the same middle gap the doubled shapes use.
+    /// </summary>
+    internal static void DrawCompoundConsonantStrokes(List<Tuple<short, short>[]> outl, double x0, double y0, double x1, double y1, double hw, int left, int right)
+    {
+        double midX = (x0 + x1) * 0.5;
+        double gap = Math.Max(8.0, (x1 - x0) * 0.08);
+        DrawConsonantStrokes(outl, hw, left, x0, y0, midX - gap, y1);
+        DrawConsonantStrokes(outl, hw, right, midX + gap, y0, x1, y1);
+    }
+
+    /// <summary>
     /// Draws consonant shape idx inside the box (bx0,by0)–(bx1,by1), with hw passed as the stroke
     /// half-width. The while loop stands in for tail calls, so only the doubled shapes recurse, and
     /// only one level deep. Any idx above 17, and any negative idx, falls to the default shape.
@@ -321,16 +375,16 @@ public static partial class Iso7200StrokeFont
             case 0:
                 break;
             case 1:
-                drawConsonantStrokes(outl, 0, x0, y0, x1, y1, hw);
+                DrawConsonantStrokes(outl, hw, 0, x0, y0, x1, y1);
                 break;
             case 2:
-                drawConsonantStrokes(outl, 1, x0, y0, x1, y1, hw);
+                DrawConsonantStrokes(outl, hw, 1, x0, y0, x1, y1);
                 break;
             case 3:
                 DrawCompoundConsonantStrokes(outl, x0, y0, x1, y1, hw, 0, 9);
                 break;
             case 4:
-                drawConsonantStrokes(outl, 2, x0, y0, x1, y1, hw);
+                DrawConsonantStrokes(outl, hw, 2, x0, y0, x1, y1);
                 break;
             case 5:
                 DrawCompoundConsonantStrokes(outl, x0, y0, x1, y1, hw, 2, 12);
@@ -339,10 +393,10 @@ public static partial class Iso7200StrokeFont
                 DrawCompoundConsonantStrokes(outl, x0, y0, x1, y1, hw, 2, 18);
                 break;
             case 7:
-                drawConsonantStrokes(outl, 3, x0, y0, x1, y1, hw);
+                DrawConsonantStrokes(outl, hw, 3, x0, y0, x1, y1);
                 break;
             case 8:
-                drawConsonantStrokes(outl, 5, x0, y0, x1, y1, hw);
+                DrawConsonantStrokes(outl, hw, 5, x0, y0, x1, y1);
                 break;
             case 9:
                 DrawCompoundConsonantStrokes(outl, x0, y0, x1, y1, hw, 5, 0);
@@ -366,40 +420,40 @@ public static partial class Iso7200StrokeFont
                 DrawCompoundConsonantStrokes(outl, x0, y0, x1, y1, hw, 5, 18);
                 break;
             case 16:
-                drawConsonantStrokes(outl, 6, x0, y0, x1, y1, hw);
+                DrawConsonantStrokes(outl, hw, 6, x0, y0, x1, y1);
                 break;
             case 17:
-                drawConsonantStrokes(outl, 7, x0, y0, x1, y1, hw);
+                DrawConsonantStrokes(outl, hw, 7, x0, y0, x1, y1);
                 break;
             case 18:
                 DrawCompoundConsonantStrokes(outl, x0, y0, x1, y1, hw, 7, 9);
                 break;
             case 19:
-                drawConsonantStrokes(outl, 9, x0, y0, x1, y1, hw);
+                DrawConsonantStrokes(outl, hw, 9, x0, y0, x1, y1);
                 break;
             case 20:
-                drawConsonantStrokes(outl, 10, x0, y0, x1, y1, hw);
+                DrawConsonantStrokes(outl, hw, 10, x0, y0, x1, y1);
                 break;
             case 21:
-                drawConsonantStrokes(outl, 11, x0, y0, x1, y1, hw);
+                DrawConsonantStrokes(outl, hw, 11, x0, y0, x1, y1);
                 break;
             case 22:
-                drawConsonantStrokes(outl, 12, x0, y0, x1, y1, hw);
+                DrawConsonantStrokes(outl, hw, 12, x0, y0, x1, y1);
                 break;
             case 23:
-                drawConsonantStrokes(outl, 14, x0, y0, x1, y1, hw);
+                DrawConsonantStrokes(outl, hw, 14, x0, y0, x1, y1);
                 break;
             case 24:
-                drawConsonantStrokes(outl, 15, x0, y0, x1, y1, hw);
+                DrawConsonantStrokes(outl, hw, 15, x0, y0, x1, y1);
                 break;
             case 25:
-                drawConsonantStrokes(outl, 16, x0, y0, x1, y1, hw);
+                DrawConsonantStrokes(outl, hw, 16, x0, y0, x1, y1);
                 break;
             case 26:
-                drawConsonantStrokes(outl, 17, x0, y0, x1, y1, hw);
+                DrawConsonantStrokes(outl, hw, 17, x0, y0, x1, y1);
                 break;
             default:
-                drawConsonantStrokes(outl, 18, x0, y0, x1, y1, hw);
+                DrawConsonantStrokes(outl, hw, 18, x0, y0, x1, y1);
                 break;
         }
     }
@@ -558,7 +612,7 @@ public static partial class Iso7200StrokeFont
             case 20:
                 // The consonant box stays 30 units above the vowel bottom and 10 below the top, so
                 // it clears the vowel's ends.
-                drawConsonantStrokes(outl, initialIdx, 80.0, vowelBottom + 30.0, 470.0, 740.0 - 10.0, hw);
+                DrawConsonantStrokes(outl, hw, initialIdx, 80.0, vowelBottom + 30.0, 470.0, 740.0 - 10.0);
                 drawVerticalVowel(outl, vowelIdx, 530.0, vowelBottom, 830.0, 740.0, hw);
                 break;
             case 8:
@@ -573,7 +627,7 @@ public static partial class Iso7200StrokeFont
                     double consonantBottom = hasFinal ? 465.0 : 360.0;
                     double vowelTop = hasFinal ? 410.0 : 300.0;
                     double vowelBase = hasFinal ? 285.0 : 100.0;
-                    drawConsonantStrokes(outl, initialIdx, 140.0, consonantBottom, 780.0, 740.0, hw);
+                    DrawConsonantStrokes(outl, hw, initialIdx, 140.0, consonantBottom, 780.0, 740.0);
                     drawHorizontalVowel(outl, vowelIdx, 90.0, vowelBase, 830.0, vowelTop, hw);
                     break;
                 }
@@ -584,7 +638,7 @@ public static partial class Iso7200StrokeFont
                     double vowelBase = hasFinal ? 305.0 : 145.0;
                     // Compound vowels pack three parts into the cell, so strokes are 8% thinner
                     // here and in the two vowel calls below.
-                    drawConsonantStrokes(outl, initialIdx, 85.0, consonantBottom, 480.0, 740.0, hw * 0.92);
+                    DrawConsonantStrokes(outl, hw * 0.92, initialIdx, 85.0, consonantBottom, 480.0, 740.0);
                     int horizontalIdx;
                     int verticalIdx;
                     // Each compound vowel is split into a horizontal index and a vertical index
@@ -647,105 +701,105 @@ public static partial class Iso7200StrokeFont
         switch (code)
         {
             case 12593:
-                drawConsonantStrokes(outl, 0, 140.0, 120.0, 780.0, 660.0, 26.0);
+                DrawConsonantStrokes(outl, 26.0, 0, 140.0, 120.0, 780.0, 660.0);
                 break;
             case 12594:
-                drawConsonantStrokes(outl, 1, 140.0, 120.0, 780.0, 660.0, 26.0);
+                DrawConsonantStrokes(outl, 26.0, 1, 140.0, 120.0, 780.0, 660.0);
                 break;
             case 12595:
-                drawConsonantStrokes(outl, 0, 100.0, 120.0, 430.0, 660.0, 22.0);
-                drawConsonantStrokes(outl, 9, 490.0, 120.0, 820.0, 660.0, 22.0);
+                DrawConsonantStrokes(outl, 22.0, 0, 100.0, 120.0, 430.0, 660.0);
+                DrawConsonantStrokes(outl, 22.0, 9, 490.0, 120.0, 820.0, 660.0);
                 break;
             case 12596:
-                drawConsonantStrokes(outl, 2, 140.0, 120.0, 780.0, 660.0, 26.0);
+                DrawConsonantStrokes(outl, 26.0, 2, 140.0, 120.0, 780.0, 660.0);
                 break;
             case 12597:
-                drawConsonantStrokes(outl, 2, 100.0, 120.0, 430.0, 660.0, 22.0);
-                drawConsonantStrokes(outl, 12, 490.0, 120.0, 820.0, 660.0, 22.0);
+                DrawConsonantStrokes(outl, 22.0, 2, 100.0, 120.0, 430.0, 660.0);
+                DrawConsonantStrokes(outl, 22.0, 12, 490.0, 120.0, 820.0, 660.0);
                 break;
             case 12598:
-                drawConsonantStrokes(outl, 2, 100.0, 120.0, 430.0, 660.0, 22.0);
-                drawConsonantStrokes(outl, 18, 490.0, 120.0, 820.0, 660.0, 22.0);
+                DrawConsonantStrokes(outl, 22.0, 2, 100.0, 120.0, 430.0, 660.0);
+                DrawConsonantStrokes(outl, 22.0, 18, 490.0, 120.0, 820.0, 660.0);
                 break;
             case 12599:
-                drawConsonantStrokes(outl, 3, 140.0, 120.0, 780.0, 660.0, 26.0);
+                DrawConsonantStrokes(outl, 26.0, 3, 140.0, 120.0, 780.0, 660.0);
                 break;
             case 12600:
-                drawConsonantStrokes(outl, 4, 140.0, 120.0, 780.0, 660.0, 26.0);
+                DrawConsonantStrokes(outl, 26.0, 4, 140.0, 120.0, 780.0, 660.0);
                 break;
             case 12601:
-                drawConsonantStrokes(outl, 5, 140.0, 120.0, 780.0, 660.0, 26.0);
+                DrawConsonantStrokes(outl, 26.0, 5, 140.0, 120.0, 780.0, 660.0);
                 break;
             case 12602:
-                drawConsonantStrokes(outl, 5, 100.0, 120.0, 430.0, 660.0, 22.0);
-                drawConsonantStrokes(outl, 0, 490.0, 120.0, 820.0, 660.0, 22.0);
+                DrawConsonantStrokes(outl, 22.0, 5, 100.0, 120.0, 430.0, 660.0);
+                DrawConsonantStrokes(outl, 22.0, 0, 490.0, 120.0, 820.0, 660.0);
                 break;
             case 12603:
-                drawConsonantStrokes(outl, 5, 100.0, 120.0, 430.0, 660.0, 22.0);
-                drawConsonantStrokes(outl, 6, 490.0, 120.0, 820.0, 660.0, 22.0);
+                DrawConsonantStrokes(outl, 22.0, 5, 100.0, 120.0, 430.0, 660.0);
+                DrawConsonantStrokes(outl, 22.0, 6, 490.0, 120.0, 820.0, 660.0);
                 break;
             case 12604:
-                drawConsonantStrokes(outl, 5, 100.0, 120.0, 430.0, 660.0, 22.0);
-                drawConsonantStrokes(outl, 7, 490.0, 120.0, 820.0, 660.0, 22.0);
+                DrawConsonantStrokes(outl, 22.0, 5, 100.0, 120.0, 430.0, 660.0);
+                DrawConsonantStrokes(outl, 22.0, 7, 490.0, 120.0, 820.0, 660.0);
                 break;
             case 12605:
-                drawConsonantStrokes(outl, 5, 100.0, 120.0, 430.0, 660.0, 22.0);
-                drawConsonantStrokes(outl, 9, 490.0, 120.0, 820.0, 660.0, 22.0);
+                DrawConsonantStrokes(outl, 22.0, 5, 100.0, 120.0, 430.0, 660.0);
+                DrawConsonantStrokes(outl, 22.0, 9, 490.0, 120.0, 820.0, 660.0);
                 break;
             case 12606:
-                drawConsonantStrokes(outl, 5, 100.0, 120.0, 430.0, 660.0, 22.0);
-                drawConsonantStrokes(outl, 16, 490.0, 120.0, 820.0, 660.0, 22.0);
+                DrawConsonantStrokes(outl, 22.0, 5, 100.0, 120.0, 430.0, 660.0);
+                DrawConsonantStrokes(outl, 22.0, 16, 490.0, 120.0, 820.0, 660.0);
                 break;
             case 12607:
-                drawConsonantStrokes(outl, 5, 100.0, 120.0, 430.0, 660.0, 22.0);
-                drawConsonantStrokes(outl, 17, 490.0, 120.0, 820.0, 660.0, 22.0);
+                DrawConsonantStrokes(outl, 22.0, 5, 100.0, 120.0, 430.0, 660.0);
+                DrawConsonantStrokes(outl, 22.0, 17, 490.0, 120.0, 820.0, 660.0);
                 break;
             case 12608:
-                drawConsonantStrokes(outl, 5, 100.0, 120.0, 430.0, 660.0, 22.0);
-                drawConsonantStrokes(outl, 18, 490.0, 120.0, 820.0, 660.0, 22.0);
+                DrawConsonantStrokes(outl, 22.0, 5, 100.0, 120.0, 430.0, 660.0);
+                DrawConsonantStrokes(outl, 22.0, 18, 490.0, 120.0, 820.0, 660.0);
                 break;
             case 12609:
-                drawConsonantStrokes(outl, 6, 140.0, 120.0, 780.0, 660.0, 26.0);
+                DrawConsonantStrokes(outl, 26.0, 6, 140.0, 120.0, 780.0, 660.0);
                 break;
             case 12610:
-                drawConsonantStrokes(outl, 7, 140.0, 120.0, 780.0, 660.0, 26.0);
+                DrawConsonantStrokes(outl, 26.0, 7, 140.0, 120.0, 780.0, 660.0);
                 break;
             case 12611:
-                drawConsonantStrokes(outl, 8, 140.0, 120.0, 780.0, 660.0, 26.0);
+                DrawConsonantStrokes(outl, 26.0, 8, 140.0, 120.0, 780.0, 660.0);
                 break;
             case 12612:
-                drawConsonantStrokes(outl, 7, 100.0, 120.0, 430.0, 660.0, 22.0);
-                drawConsonantStrokes(outl, 9, 490.0, 120.0, 820.0, 660.0, 22.0);
+                DrawConsonantStrokes(outl, 22.0, 7, 100.0, 120.0, 430.0, 660.0);
+                DrawConsonantStrokes(outl, 22.0, 9, 490.0, 120.0, 820.0, 660.0);
                 break;
             case 12613:
-                drawConsonantStrokes(outl, 9, 140.0, 120.0, 780.0, 660.0, 26.0);
+                DrawConsonantStrokes(outl, 26.0, 9, 140.0, 120.0, 780.0, 660.0);
                 break;
             case 12614:
-                drawConsonantStrokes(outl, 10, 140.0, 120.0, 780.0, 660.0, 26.0);
+                DrawConsonantStrokes(outl, 26.0, 10, 140.0, 120.0, 780.0, 660.0);
                 break;
             case 12615:
-                drawConsonantStrokes(outl, 11, 140.0, 120.0, 780.0, 660.0, 26.0);
+                DrawConsonantStrokes(outl, 26.0, 11, 140.0, 120.0, 780.0, 660.0);
                 break;
             case 12616:
-                drawConsonantStrokes(outl, 12, 140.0, 120.0, 780.0, 660.0, 26.0);
+                DrawConsonantStrokes(outl, 26.0, 12, 140.0, 120.0, 780.0, 660.0);
                 break;
             case 12617:
-                drawConsonantStrokes(outl, 13, 140.0, 120.0, 780.0, 660.0, 26.0);
+                DrawConsonantStrokes(outl, 26.0, 13, 140.0, 120.0, 780.0, 660.0);
                 break;
             case 12618:
-                drawConsonantStrokes(outl, 14, 140.0, 120.0, 780.0, 660.0, 26.0);
+                DrawConsonantStrokes(outl, 26.0, 14, 140.0, 120.0, 780.0, 660.0);
                 break;
             case 12619:
-                drawConsonantStrokes(outl, 15, 140.0, 120.0, 780.0, 660.0, 26.0);
+                DrawConsonantStrokes(outl, 26.0, 15, 140.0, 120.0, 780.0, 660.0);
                 break;
             case 12620:
-                drawConsonantStrokes(outl, 16, 140.0, 120.0, 780.0, 660.0, 26.0);
+                DrawConsonantStrokes(outl, 26.0, 16, 140.0, 120.0, 780.0, 660.0);
                 break;
             case 12621:
-                drawConsonantStrokes(outl, 17, 140.0, 120.0, 780.0, 660.0, 26.0);
+                DrawConsonantStrokes(outl, 26.0, 17, 140.0, 120.0, 780.0, 660.0);
                 break;
             default:
-                drawConsonantStrokes(outl, 18, 140.0, 120.0, 780.0, 660.0, 26.0);
+                DrawConsonantStrokes(outl, 26.0, 18, 140.0, 120.0, 780.0, 660.0);
                 break;
         }
     }
@@ -1817,6 +1871,19 @@ public static partial class Iso7200StrokeFont
                 return true;
         }
         return Iso7200JapaneseStrokeData.isSupported(ch);
+    }
+
+    /// <summary>
+    /// Reports whether a character has a stroke glyph: printable ASCII, precomposed Hangul,
+    /// compatibility jamo, or one of the drawable symbols and Japanese characters.
+    /// </summary>
+    public static bool isSupportedGlyph(char ch)
+    {
+        int code = ch;
+        return (code >= 32 && code <= 126)
+            || (code >= 44032 && code <= 55203)
+            || (code >= 12593 && code <= 12643)
+            || IsStrokeDrawable(ch, null);
     }
 
     /// <summary>

@@ -922,6 +922,33 @@ public static partial class Iso7200TrueTypeSubset
         return d[o];
     }
 
+    /// <summary>
+    /// Big-endian unsigned 16-bit read, bounds-checked through ReadByte.
+    /// </summary>
+    [CompilationArgumentCounts(new int[] { 1, 1 })]
+    internal static int u16(byte[] d, int o)
+    {
+        return (ReadByte(d, o) << 8) | ReadByte(d, o + 1);
+    }
+
+    /// <summary>
+    /// Big-endian signed 16-bit read.
+    /// </summary>
+    [CompilationArgumentCounts(new int[] { 1, 1 })]
+    internal static int s16(byte[] d, int o)
+    {
+        return (short)u16(d, o);
+    }
+
+    /// <summary>
+    /// Big-endian unsigned 32-bit read.
+    /// </summary>
+    [CompilationArgumentCounts(new int[] { 1, 1 })]
+    internal static uint u32(byte[] d, int o)
+    {
+        return ((uint)u16(d, o) << 16) | (uint)u16(d, o + 2);
+    }
+
     internal static void AddCmapEntry(Dictionary<int, int> map, int code, int gid)
     {
         // Glyph 0 (.notdef) is never stored. When several segments or groups cover the same code,
@@ -1150,6 +1177,102 @@ public static partial class Iso7200TrueTypeSubset
         }
 
         return fail<Tuple<int, int>>("missing or short table: " + name);
+    }
+
+    /// <summary>
+    /// Reads the table directory and the head, maxp, hhea, OS/2, post, cmap and name tables into a
+    /// TrueTypeFont. Only TrueType outlines (loca and glyf) are accepted; anything missing or
+    /// short fails with the font-parse error.
+    /// </summary>
+    [CompilationArgumentCounts(new int[] { 1, 1 })]
+    internal static TrueTypeFont parse(string path, byte[] d)
+    {
+        uint version = u32(d, 0);
+        if (version != 0x00010000u && version != 0x74727565u)
+        {
+            return fail<TrueTypeFont>("not a TrueType font");
+        }
+
+        int numTables = u16(d, 4);
+        FSharpMap<string, Tuple<int, int>> tables = MapModule.Empty<string, Tuple<int, int>>();
+        for (int i = 0; i < numTables; i++)
+        {
+            int record = 12 + 16 * i;
+            string tag = Encoding.ASCII.GetString(new[] { (byte)ReadByte(d, record), (byte)ReadByte(d, record + 1), (byte)ReadByte(d, record + 2), (byte)ReadByte(d, record + 3) });
+            int offset = (int)u32(d, record + 8);
+            int length = (int)u32(d, record + 12);
+            if (offset < 0 || length < 0 || (long)offset + length > d.Length)
+            {
+                return fail<TrueTypeFont>("table outside font data: " + tag);
+            }
+
+            tables = tables.Add(tag, new Tuple<int, int>(offset, length));
+        }
+
+        int head = RequireTable(tables, "head", 54).Item1;
+        int maxp = RequireTable(tables, "maxp", 6).Item1;
+        int hhea = RequireTable(tables, "hhea", 36).Item1;
+        int cmap = RequireTable(tables, "cmap", 4).Item1;
+        RequireTable(tables, "hmtx", 4);
+        RequireTable(tables, "loca", 2);
+        RequireTable(tables, "glyf", 1);
+        int unitsPerEm = u16(d, head + 18);
+        if (unitsPerEm == 0)
+        {
+            return fail<TrueTypeFont>("unitsPerEm is zero");
+        }
+
+        var bBox = new Tuple<int, int, int, int>(s16(d, head + 36), s16(d, head + 38), s16(d, head + 40), s16(d, head + 42));
+        bool locaLong = s16(d, head + 50) == 1;
+        int numGlyphs = u16(d, maxp + 4);
+        int ascender = s16(d, hhea + 4);
+        int descender = s16(d, hhea + 6);
+        int numHMetrics = u16(d, hhea + 34);
+        // Without an OS/2 version 2 table the cap height is taken as 70% of the ascender.
+        int capHeight = (int)Math.Round(ascender * 0.7);
+        FSharpOption<Tuple<int, int>> os2 = MapModule.TryFind("OS/2", tables);
+        if (os2 != null && os2.Value.Item2 >= 90 && u16(d, os2.Value.Item1) >= 2)
+        {
+            capHeight = s16(d, os2.Value.Item1 + 88);
+        }
+
+        double italicAngle = 0.0;
+        FSharpOption<Tuple<int, int>> post = MapModule.TryFind("post", tables);
+        if (post != null && post.Value.Item2 >= 8)
+        {
+            italicAngle = (int)u32(d, post.Value.Item1 + 4) / 65536.0;
+        }
+
+        return new TrueTypeFont(path, d, tables, unitsPerEm, numGlyphs, ascender, descender, capHeight, italicAngle, bBox, locaLong, numHMetrics, parseCmap(d, cmap), readPostScriptName(d, tables));
+    }
+
+    /// <summary>
+    /// The raw bytes of one table, or an empty array when the font has no such table.
+    /// </summary>
+    [CompilationArgumentCounts(new int[] { 1, 1 })]
+    internal static byte[] ReadTableBytes(TrueTypeFont font, string name)
+    {
+        FSharpOption<Tuple<int, int>> entry = MapModule.TryFind(name, font.tables);
+        if (entry == null)
+        {
+            return Array.Empty<byte>();
+        }
+
+        byte[] result = new byte[entry.Value.Item2];
+        Buffer.BlockCopy(font.data, entry.Value.Item1, result, 0, entry.Value.Item2);
+        return result;
+    }
+
+    /// <summary>
+    /// Advance width of a glyph in font units from hmtx. Glyphs past the last full metric share
+    /// the last advance, as the format prescribes.
+    /// </summary>
+    [CompilationArgumentCounts(new int[] { 1, 1 })]
+    public static int advanceWidth(TrueTypeFont font, int glyphId)
+    {
+        int hmtx = RequireTable(font.tables, "hmtx", 4).Item1;
+        int index = Math.Min(Math.Max(0, glyphId), Math.Max(1, font.numHMetrics) - 1);
+        return u16(font.data, hmtx + 4 * index);
     }
 
     public static FSharpOption<TrueTypeFont> tryLoadFont(string path)

@@ -60,7 +60,7 @@ namespace Melronor.Export.Abstractions {
         return "FALSE";
       }
       if (cell is XlCell.Formula f) {
-        var cached = f._cachedValueOpt;
+        var cached = f.cachedValueOpt;
         // A formula without a cached result is shown as empty text.
         return Operators.DefaultArg<string>(cached, "");
       }

@@ -224,13 +224,13 @@ namespace Melronor.Export.Abstractions
             {
                 // "%+0.8A" asks for structured formatting with depth and width limits. It is used
                 // only for the debugger display.
-                return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<XlStyle, string>, Unit, string, string, string>("%+0.8A")).Invoke(this);
+                return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<XlStyle, string>, Unit, string, string, string>("%+0.8A")).Invoke(this);
             }
 
             /// <summary>
             /// "%+A" prints the case name, e.g. "StatusWarn", with no length limit.
             /// </summary>
-            public override string ToString() => PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<XlStyle, string>, Unit, string, string, XlStyle>("%+A")).Invoke(this);
+            public override string ToString() => ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<XlStyle, string>, Unit, string, string, XlStyle>("%+A")).Invoke(this);
 
             /// <summary>
             /// Orders styles by tag, so BodyMono (4) sorts before BodyPercent (7). A null argument
@@ -479,10 +479,10 @@ namespace Melronor.Export.Abstractions
             [SpecialName]
             internal object __DebugDisplay()
             {
-                return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<XlCell, string>, Unit, string, string, string>("%+0.8A")).Invoke(this);
+                return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<XlCell, string>, Unit, string, string, string>("%+0.8A")).Invoke(this);
             }
 
-            public override string ToString() => PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<XlCell, string>, Unit, string, string, XlCell>("%+A")).Invoke(this);
+            public override string ToString() => ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<XlCell, string>, Unit, string, string, XlCell>("%+A")).Invoke(this);
 
 
 
@@ -516,8 +516,8 @@ namespace Melronor.Export.Abstractions
                             {
                                 XlCell.Num self = (XlCell.Num)this;
                                 XlCell.Num other = (XlCell.Num)obj;
-                                double x = self.item1;
-                                double y = other.item1;
+                                double x = self.Item1;
+                                double y = other.Item1;
                                 // For ordinary doubles the three direct tests decide the result.
                                 // All three are false only when a value is NaN, and only then does
                                 // the generic comparison run. This gives NaN a fixed position
@@ -535,14 +535,14 @@ namespace Melronor.Export.Abstractions
                                 {
                                     return result;
                                 }
-                                return self.item2.CompareTo(other.item2, comparer);
+                                return self.Item2.CompareTo(other.Item2, comparer);
                             }
                             case 2:
                             {
                                 XlCell.Int self = (XlCell.Int)this;
                                 XlCell.Int other = (XlCell.Int)obj;
-                                long x = self.item1;
-                                long y = other.item1;
+                                long x = self.Item1;
+                                long y = other.Item1;
                                 // Returns -1, 0 or 1 without subtracting the longs. A subtraction
                                 // such as long.MinValue - 1 would overflow and flip the sign.
                                 result = (x > y ? 1 : 0) - (x < y ? 1 : 0);
@@ -550,19 +550,19 @@ namespace Melronor.Export.Abstractions
                                 {
                                     return result;
                                 }
-                                return self.item2.CompareTo(other.item2, comparer);
+                                return self.Item2.CompareTo(other.Item2, comparer);
                             }
                             case 3:
                             {
                                 XlCell.Bool self = (XlCell.Bool)this;
                                 XlCell.Bool other = (XlCell.Bool)obj;
                                 // false sorts before true: false against true gives 0 - 1 = -1.
-                                result = (self.item1 ? 1 : 0) - (other.item1 ? 1 : 0);
+                                result = (self.Item1 ? 1 : 0) - (other.Item1 ? 1 : 0);
                                 if (result != 0)
                                 {
                                     return result;
                                 }
-                                return self.item2.CompareTo(other.item2, comparer);
+                                return self.Item2.CompareTo(other.Item2, comparer);
                             }
                             case 4:
                             {
@@ -571,7 +571,7 @@ namespace Melronor.Export.Abstractions
                                 // Ordinal comparison uses UTF-16 code units and ignores culture,
                                 // so "B" sorts before "a". Sort results do not depend on the
                                 // machine's locale.
-                                result = string.CompareOrdinal(self._expr, other._expr);
+                                result = string.CompareOrdinal(self.Expr, other.Expr);
                                 if (result != 0)
                                 {
                                     return result;
@@ -579,14 +579,14 @@ namespace Melronor.Export.Abstractions
                                 // Compared only when the expressions match. Under F# structural
                                 // comparison a missing cached value (None) sorts before any Some,
                                 // and two Some values compare by their strings.
-                                result = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<string>>(comparer, self._cachedValueOpt, other._cachedValueOpt);
+                                result = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<string>>(comparer, self.cachedValueOpt, other.cachedValueOpt);
                                 if (result != 0)
                                 {
                                     return result;
                                 }
                                 // Style is compared last, so two formulas that differ only in
                                 // style are still ordered and are not equal.
-                                return self.item3.CompareTo(other.item3, comparer);
+                                return self.Item3.CompareTo(other.Item3, comparer);
                             }
                             case 5:
                             {
@@ -602,12 +602,12 @@ namespace Melronor.Export.Abstractions
                                 XlCell.Str self = (XlCell.Str)this;
                                 XlCell.Str other = (XlCell.Str)obj;
                                 // Same ordinal rule as formula expressions.
-                                result = string.CompareOrdinal(self.item1, other.item1);
+                                result = string.CompareOrdinal(self.Item1, other.Item1);
                                 if (result != 0)
                                 {
                                     return result;
                                 }
-                                return self.item2.CompareTo(other.item2, comparer);
+                                return self.Item2.CompareTo(other.Item2, comparer);
                             }
                         }
                     }

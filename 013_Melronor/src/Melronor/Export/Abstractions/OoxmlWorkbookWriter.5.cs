@@ -38,7 +38,7 @@ public abstract partial class XlCell : global::System.IEquatable<global::Melrono
     public string Item1 {
       [global::System.Diagnostics.DebuggerNonUserCode()]
       get {
-        return this._obj.item1;
+        return this._obj.Item1;
       }
     }
     [global::System.Diagnostics.DebuggerNonUserCode()]
@@ -46,7 +46,7 @@ public abstract partial class XlCell : global::System.IEquatable<global::Melrono
     public global::Melronor.Export.Abstractions.OoxmlWorkbookWriter.XlStyle Item2 {
       [global::System.Diagnostics.DebuggerNonUserCode()]
       get {
-        return this._obj.item2;
+        return this._obj.Item2;
       }
     }
   }
@@ -64,7 +64,7 @@ public abstract partial class XlCell : global::System.IEquatable<global::Melrono
     public double Item1 {
       [global::System.Diagnostics.DebuggerNonUserCode()]
       get {
-        return this._obj.item1;
+        return this._obj.Item1;
       }
     }
     [global::System.Diagnostics.DebuggerNonUserCode()]
@@ -72,7 +72,7 @@ public abstract partial class XlCell : global::System.IEquatable<global::Melrono
     public global::Melronor.Export.Abstractions.OoxmlWorkbookWriter.XlStyle Item2 {
       [global::System.Diagnostics.DebuggerNonUserCode()]
       get {
-        return this._obj.item2;
+        return this._obj.Item2;
       }
     }
   }
@@ -90,7 +90,7 @@ public abstract partial class XlCell : global::System.IEquatable<global::Melrono
     public long Item1 {
       [global::System.Diagnostics.DebuggerNonUserCode()]
       get {
-        return this._obj.item1;
+        return this._obj.Item1;
       }
     }
     [global::System.Diagnostics.DebuggerNonUserCode()]
@@ -98,7 +98,7 @@ public abstract partial class XlCell : global::System.IEquatable<global::Melrono
     public global::Melronor.Export.Abstractions.OoxmlWorkbookWriter.XlStyle Item2 {
       [global::System.Diagnostics.DebuggerNonUserCode()]
       get {
-        return this._obj.item2;
+        return this._obj.Item2;
       }
     }
   }
@@ -116,7 +116,7 @@ public abstract partial class XlCell : global::System.IEquatable<global::Melrono
     public bool Item1 {
       [global::System.Diagnostics.DebuggerNonUserCode()]
       get {
-        return this._obj.item1;
+        return this._obj.Item1;
       }
     }
     [global::System.Diagnostics.DebuggerNonUserCode()]
@@ -124,7 +124,7 @@ public abstract partial class XlCell : global::System.IEquatable<global::Melrono
     public global::Melronor.Export.Abstractions.OoxmlWorkbookWriter.XlStyle Item2 {
       [global::System.Diagnostics.DebuggerNonUserCode()]
       get {
-        return this._obj.item2;
+        return this._obj.Item2;
       }
     }
   }
@@ -144,7 +144,7 @@ public abstract partial class XlCell : global::System.IEquatable<global::Melrono
     public string expr {
       [global::System.Diagnostics.DebuggerNonUserCode()]
       get {
-        return this._obj._expr;
+        return this._obj.Expr;
       }
     }
     /// <summary>
@@ -156,7 +156,7 @@ public abstract partial class XlCell : global::System.IEquatable<global::Melrono
     public FSharpOption<string> cachedValueOpt {
       [global::System.Diagnostics.DebuggerNonUserCode()]
       get {
-        return this._obj._cachedValueOpt;
+        return this._obj.cachedValueOpt;
       }
     }
     [global::System.Diagnostics.DebuggerNonUserCode()]
@@ -164,7 +164,7 @@ public abstract partial class XlCell : global::System.IEquatable<global::Melrono
     public global::Melronor.Export.Abstractions.OoxmlWorkbookWriter.XlStyle Item3 {
       [global::System.Diagnostics.DebuggerNonUserCode()]
       get {
-        return this._obj.item3;
+        return this._obj.Item3;
       }
     }
   }

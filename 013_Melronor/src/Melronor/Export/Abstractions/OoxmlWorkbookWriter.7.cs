@@ -701,7 +701,7 @@ namespace Melronor.Export.Abstractions
     /// This holds a single shared instance. No Invoke override appears in this class.
     /// </summary>
     [global::System.Serializable]
-    internal sealed class CellElementBuilder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, string, XElement>
+    internal sealed partial class CellElementBuilder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, string, XElement>
     {
       internal static readonly OoxmlWorkbookWriter.CellElementBuilder CellElementInstance;
 

@@ -13,8 +13,8 @@ namespace Melronor.Export.Abstractions;
 
 public static partial class ReportHelpers
 {
-    public static CultureInfo InvariantCulture => CpmComparers.InvariantCulture;
-    public static string fmt(double value) => value.ToString("0.###", InvariantCulture);
+    public static CultureInfo inv => CpmComparers.InvariantCulture;
+    public static string fmt(double value) => value.ToString("0.###", inv);
     public static JsonNode strings(IEnumerable<string> values) => EngineeringCommon.array(values.Select(value => (JsonNode)JsonValue.Create(value)!));
 
     /// <summary>
@@ -57,6 +57,35 @@ public static partial class ReportHelpers
         catch (Exception e) when (e is InvalidOperationException or FormatException or OverflowException) { throw new ArgumentException($"{key} must be an integer", key); }
     }
 
+    public static string getText(JsonObject options, string key, string fallback)
+    {
+        try {
+            return EngineeringCommon.getText(options, key, fallback);
+        }
+        catch (Exception e) when (e is InvalidOperationException or FormatException) { throw new ArgumentException($"{key} must be a string", key); }
+    }
+
+    public static double getReal(JsonObject options, string key, double fallback)
+    {
+        try {
+            return EngineeringCommon.getReal(options, key, fallback);
+        }
+        catch (Exception e) when (e is InvalidOperationException or FormatException or OverflowException) { throw new ArgumentException($"{key} must be a number", key); }
+    }
+
+    /// <summary>
+    /// A missing or JSON null key yields a new empty array; any other non-array value is rejected.
+    /// </summary>
+    public static JsonArray getArray(JsonObject options, string key)
+    {
+        var node = options[key];
+        return node is null ? new JsonArray() : node is JsonArray arr ? arr : throw new ArgumentException($"{key} must be an array", key);
+    }
+
+    public static string sourceHash(JsonObject options) => getText(options, "sourceHash", "");
+    public static string sourceSha(JsonObject options) => getText(options, "sourceSha", "");
+    public static string buildCommit(JsonObject options) => getText(options, "buildCommit", "");
+
     public static JsonObject getObj(JsonObject options, string key)
     {
         var node = options[key];
@@ -77,7 +106,7 @@ public static partial class ReportHelpers
         // the range test.
         var value = finite(key, getReal(options, key, fallback));
         // Both bounds are inclusive; with low 0 and high 1, exactly 1 is accepted.
-        EngineeringCommon.require(value >= low && value <= high, key, $"{key} must be between {low.ToString("0.###", InvariantCulture)} and {high.ToString("0.###", InvariantCulture)}");
+        EngineeringCommon.require(value >= low && value <= high, key, $"{key} must be between {low.ToString("0.###", inv)} and {high.ToString("0.###", inv)}");
         return value;
     }
 
@@ -112,6 +141,19 @@ public static partial class ReportHelpers
     /// Pipes are escaped and CR and LF become spaces so a value cannot split or widen the row.
     /// </summary>
     internal static string FormatMarkdownRow(FSharpList<string> cells) => "| " + string.Join(" | ", cells.Select(value => value.Replace("|", "\\|").Replace("\r", " ").Replace("\n", " "))) + " |";
+
+    /// <summary>
+    /// A markdown table: the header row, a separator row, then one row per entry.
+    /// </summary>
+    public static string mdTable(FSharpList<string> headers, FSharpList<FSharpList<string>> rows) =>
+        string.Join("\n", new[] { FormatMarkdownRow(headers), "|" + string.Concat(headers.Select(_ => " --- |")) }.Concat(rows.Select(FormatMarkdownRow)));
+
+    /// <summary>
+    /// RFC 4180 text: every cell through csvCell, cells joined by commas and rows by CRLF, with no
+    /// line break after the last row.
+    /// </summary>
+    public static string csv(FSharpList<FSharpList<string>> rows) =>
+        string.Join("\r\n", rows.Select(cells => string.Join(",", cells.Select(csvCell))));
 
     public static string xmlText(XElement root) => "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n" + root.ToString();
 }

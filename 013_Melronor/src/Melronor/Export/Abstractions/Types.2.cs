@@ -29,6 +29,24 @@ namespace Melronor.Export.Abstractions
             jsonObject["message"] = JsonValue.Create(diagnostic.messageText, (JsonNodeOptions?) null);
             return jsonObject;
         }
+
+        /// <summary>
+        /// A requested target or value the family does not produce (HTTP 422).
+        /// </summary>
+        public static ExportDiagnostic unsupported(string family, string target, string message) =>
+            new ExportDiagnostic("EXPORT-E422_UNSUPPORTED", 422, family, target, message);
+
+        /// <summary>
+        /// An option the caller supplied that the family rejects (HTTP 400).
+        /// </summary>
+        public static ExportDiagnostic invalidOptions(string family, string target, string message) =>
+            new ExportDiagnostic("EXPORT-E400_INVALID_OPTIONS", 400, family, target, message);
+
+        /// <summary>
+        /// Generation failed inside the family (HTTP 500).
+        /// </summary>
+        public static ExportDiagnostic internalFailure(string family, string target, string message) =>
+            new ExportDiagnostic("EXPORT-E500_GENERATION_FAILED", 500, family, target, message);
     }
     
     [CompilationMapping(SourceConstructFlags.Module)]
@@ -61,6 +79,14 @@ namespace Melronor.Export.Abstractions
         var str = relativePath.Replace('\\', '/').TrimStart('/');
         return new GeneratedFile(Path.GetFileName(str), str, contentType, bytes,
           $"sha256:{Convert.ToHexString(SHA256.HashData(bytes)).ToLowerInvariant()}", provenance);
+      }
+
+      /// <summary>
+      /// UTF-8 without a byte order mark; the text is stored as given.
+      /// </summary>
+      public static GeneratedFile ofText(string relativePath, string contentType, VerificationProvenance provenance, string text)
+      {
+        return ofBytes(relativePath, contentType, provenance, utf8.GetBytes(text));
       }
 
       public static GeneratedFile ofJson(string relativePath,
@@ -115,6 +141,18 @@ namespace Melronor.Export.Abstractions
     {
         [CompilationMapping(SourceConstructFlags.Value)]
         public static VerificationProvenance notRun => ExportComparison.Provenance;
+
+        /// <summary>
+        /// The output was checked against the named schema; nothing else was run.
+        /// </summary>
+        public static VerificationProvenance schema(string schemaId) =>
+            new VerificationProvenance(OfflineValidationState.NewSchemaVerified(schemaId), "NOT_RUN", VendorImportState.NotRun, "NOT_RUN");
+
+        /// <summary>
+        /// Only the file's internal structure was checked, by the named rule set.
+        /// </summary>
+        public static VerificationProvenance structural(string ruleSetId) =>
+            new VerificationProvenance(OfflineValidationState.NewStructuralVerified(ruleSetId), "NOT_RUN", VendorImportState.NotRun, "NOT_RUN");
 
         public static string offlineValidationText(OfflineValidationState state)
         {
