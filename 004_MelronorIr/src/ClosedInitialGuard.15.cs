@@ -71,7 +71,7 @@ namespace Melronor.Ir
                 int index = indexed.Item2;
                 // Names are compared ordinally and case-sensitively; a match yields the
                 // candidate's index, and null stands for None in FSharpOption.
-                if (string.Equals(candidate.Name, work.Name))
+                if (string.Equals(candidate.Id, work.Id))
                 {
                     return FSharpOption<int>.Some(index);
                 }
@@ -97,7 +97,7 @@ namespace Melronor.Ir
                 int index = indexed.Item2;
                 // The direction is from this work to the candidate: the index is returned when the
                 // candidate is reachable from work.Name through forwardAdj.
-                if (IsDescendant(forwardAdj, work.Name, candidate.Name))
+                if (IsDescendant(forwardAdj, work.Id, candidate.Id))
                 {
                     return FSharpOption<int>.Some(index);
                 }
@@ -404,7 +404,7 @@ namespace Melronor.Ir
                 FSharpOption<IrWork> work = ListModule.TryFind<IrWork>(new WorkFinishing(name), env.Graph.Works);
                 if (work != null)
                 {
-                    return new Tuple<string, string, string>(name, "WORK_FINISH", work.Value.Name);
+                    return new Tuple<string, string, string>(name, "WORK_FINISH", work.Value.Id);
                 }
 
                 // The prefix test is case-sensitive, and the six characters of "token." are

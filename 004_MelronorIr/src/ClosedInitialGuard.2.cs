@@ -89,7 +89,7 @@ public static partial class ClosedInitialGuard
     {
         // Name or qualified name matches directly. The local name counts only when the system
         // names agree.
-        if (!string.Equals(work.Name, cb.TargetName) && !string.Equals(work.QualifiedName, cb.TargetName))
+        if (!string.Equals(work.Id, cb.TargetName) && !string.Equals(work.QualifiedId, cb.TargetName))
         {
             if (string.Equals(work.SystemName, cb.TargetSystem))
             {
@@ -110,11 +110,11 @@ public static partial class ClosedInitialGuard
             // matching falls back to the call's target.
             if (ListModule.Exists<IrWork>(new ObservedWorkNameMatch(c), ir.Works))
             {
-                if (string.Equals(work.Name, c))
+                if (string.Equals(work.Id, c))
                 {
                     return true;
                 }
-                return string.Equals(work.QualifiedName, c);
+                return string.Equals(work.QualifiedId, c);
             }
         }
         return callMatchesTargetWork(work, cb);

@@ -122,7 +122,7 @@ namespace Melronor.Ir
         /// </summary>
         internal static bool initialFinishOf(GuardEnvironment env, string workId)
         {
-            return ListModule.Exists(FuncConvert.FromFunc((IrWork work) => work._id == workId), env._ir._works);
+            return ListModule.Exists(FuncConvert.FromFunc((IrWork work) => work.id == workId), env._ir._works);
         }
 
         public static FSharpResult<bool, TypedInputError> evaluateWorkAt(GuardEnvironment env, FSharpFunc<string, bool> finishOf, FSharpMap<string, ScalarValue> tokens, IrWork work, bool fallback, FSharpOption<string> expression)
@@ -142,7 +142,7 @@ namespace Melronor.Ir
 
         internal static string formatError(TypedInputError error)
         {
-            return $"GUARD-E422_UNSUPPORTED_OR_UNMEASURED: {error._code} [{error._source}] {error._message}.";
+            return $"GUARD-E422_UNSUPPORTED_OR_UNMEASURED: {error.Code} [{error._source}] {error.Message}.";
         }
 
         /// <summary>
@@ -156,7 +156,7 @@ namespace Melronor.Ir
             var stateRootUri = stateRoot is null ? "" : stateRoot.Value;
             // Unmeasured and token errors already describe the cause, so the hint about initial
             // values and inputSnapshot is added only for other codes.
-            var message = error._code == "TYPED_INPUT_UNMEASURED" || error._code.StartsWith("TOKEN_", StringComparison.Ordinal)
+            var message = error.Code == "TYPED_INPUT_UNMEASURED" || error.Code.StartsWith("TOKEN_", StringComparison.Ordinal)
                 ? formatError(error)
                 : $"{formatError(error)} Closed SILS guards use declared initial values and the fixed inputSnapshot argument.";
             throw new GuardInputUnavailableException(message, error._source, stateRootUri);
@@ -171,10 +171,10 @@ namespace Melronor.Ir
             // Classification relies on message text for range errors. Only messages containing
             // "overflow" or "Non-finite" count, ignoring case; other range errors are not faults
             // here.
-            return error._code == "TYPED_INPUT_DIVIDE_BY_ZERO"
-                   || (error._code == "TYPED_INPUT_RANGE"
-                       && (error._message.IndexOf("overflow", StringComparison.OrdinalIgnoreCase) >= 0
-                           || error._message.IndexOf("Non-finite", StringComparison.OrdinalIgnoreCase) >= 0));
+            return error.Code == "TYPED_INPUT_DIVIDE_BY_ZERO"
+                   || (error.Code == "TYPED_INPUT_RANGE"
+                       && (error.Message.IndexOf("overflow", StringComparison.OrdinalIgnoreCase) >= 0
+                           || error.Message.IndexOf("Non-finite", StringComparison.OrdinalIgnoreCase) >= 0));
         }
 
         internal static T raiseArithmeticFault<T>(string role, string workId, string expression, TypedInputError error)
@@ -182,8 +182,8 @@ namespace Melronor.Ir
             // The error's own source is preferred, with the whole expression used when the source
             // is empty.
             var expressionSource = string.IsNullOrEmpty(error._source) ? expression : error._source;
-            var message = $"DS2-R505_ARITHMETIC_FAULT: {error._code} [{expressionSource}] {error._message} while evaluating {role} of Work {workId}: {expression}. SPEC-01 §4.3 diagnoses int32 overflow, division/modulo by zero, and non-finite float (NaN/Inf) as a model fault; change the expression or the values that reach it.";
-            throw new GuardArithmeticFaultException(message, expressionSource, error._code, expression, workId);
+            var message = $"DS2-R505_ARITHMETIC_FAULT: {error.Code} [{expressionSource}] {error.Message} while evaluating {role} of Work {workId}: {expression}. SPEC-01 §4.3 diagnoses int32 overflow, division/modulo by zero, and non-finite float (NaN/Inf) as a model fault; change the expression or the values that reach it.";
+            throw new GuardArithmeticFaultException(message, expressionSource, error.Code, expression, workId);
         }
 
         /// <summary>
@@ -213,7 +213,7 @@ namespace Melronor.Ir
             var result = evaluateProgram(env, finishOf, tokens, program);
             return result.IsOk
                 ? result.ResultValue
-                : raiseEvaluation<bool>(env, "a guard", work._id,
+                : raiseEvaluation<bool>(env, "a guard", work.id,
                     FSharpOption<string>.get_IsSome(expression) ? expression.Value : "", result.ErrorValue);
         }
 
@@ -280,7 +280,7 @@ namespace Melronor.Ir
         /// </summary>
         internal static ScalarExpression foldLiteral(ControlProjectIr ir, ScalarExpression node)
         {
-            var folded = TypedInput.evaluateExecution(ir._languageVersion,
+            var folded = TypedInput.evaluateExecution(ir.LanguageVersion,
                 MapModule.Empty<string, ScalarValue>(), node);
             if (folded.IsOk)
             {
@@ -383,7 +383,7 @@ namespace Melronor.Ir
         /// </summary>
         internal static TypedInputError contextualizeError(IrCallSpec call, TypedInputError error)
         {
-            return new TypedInputError(error._code, error._message,
+            return new TypedInputError(error.Code, error.Message,
                 string.IsNullOrEmpty(error._source) ? call._updateSource : error._source, error._expressionId);
         }
     }

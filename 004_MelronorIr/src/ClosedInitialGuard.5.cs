@@ -22,7 +22,7 @@ public static partial class ClosedInitialGuard
         // A static guard has no stored expression, so its boolean is wrapped as a literal only to
         // give the evaluation error some expression text.
         var expression = program is GuardProgram.StaticGuard staticGuard ? ScalarExpression.NewScalarLiteral(ScalarValue.NewBooleanValue(staticGuard.Item)) : ((GuardProgram.DynamicGuard)program)._expression;
-        return raiseEvaluation<bool>(env, "the Call guard", call.Id, TypedInput.expressionText(expression), callGuardError(call, evaluated.ErrorValue));
+        return raiseEvaluation<bool>(env, "the Call guard", call.CallId, TypedInput.expressionText(expression), callGuardError(call, evaluated.ErrorValue));
     }
 
     public static GuardProgram requireCallGuardProgram(GuardEnvironment env, IrWork callerWork, IrCallSpec call)
@@ -32,13 +32,13 @@ public static partial class ClosedInitialGuard
         var error = compiled.ErrorValue;
         // An error without a location is pinned to the call id so the raised error always names a
         // place.
-        return raiseFor<GuardProgram>(FSharpOption<GuardEnvironment>.Some(env), new TypedInputError(error.Code, error.Message, string.IsNullOrEmpty(error.Location) ? call.Id : error.Location, error.Detail));
+        return raiseFor<GuardProgram>(FSharpOption<GuardEnvironment>.Some(env), new TypedInputError(error.Code, error.Message, string.IsNullOrEmpty(error.Location) ? call.CallId : error.Location, error.Detail));
     }
 
     /// <summary>
     /// Same location fallback as the Call guard: an empty location becomes the call id.
     /// </summary>
-    internal static TypedInputError callWhileGuardError(IrCallSpec call, TypedInputError error) => new TypedInputError(error.Code, error.Message, string.IsNullOrEmpty(error.Location) ? call.Id : error.Location, error.Detail);
+    internal static TypedInputError callWhileGuardError(IrCallSpec call, TypedInputError error) => new TypedInputError(error.Code, error.Message, string.IsNullOrEmpty(error.Location) ? call.CallId : error.Location, error.Detail);
 
     public static bool requireCallWhileGuardAt(GuardEnvironment env, FSharpFunc<string, bool> finishOf, FSharpMap<string, ScalarValue> tokens, IrWork callerWork, IrCallSpec call)
     {
@@ -48,7 +48,7 @@ public static partial class ClosedInitialGuard
         var evaluated = evaluateProgram(env, finishOf, tokens, program);
         if (evaluated.IsOk) return evaluated.ResultValue;
         var expression = program is GuardProgram.StaticGuard staticGuard ? ScalarExpression.NewScalarLiteral(ScalarValue.NewBooleanValue(staticGuard.Item)) : ((GuardProgram.DynamicGuard)program)._expression;
-        return raiseEvaluation<bool>(env, "the Call while guard", call.Id, TypedInput.expressionText(expression), callWhileGuardError(call, evaluated.ErrorValue));
+        return raiseEvaluation<bool>(env, "the Call while guard", call.CallId, TypedInput.expressionText(expression), callWhileGuardError(call, evaluated.ErrorValue));
     }
 
     public static GuardProgram requireCallWhileGuardProgram(GuardEnvironment env, IrWork callerWork, IrCallSpec call)
@@ -56,7 +56,7 @@ public static partial class ClosedInitialGuard
         var compiled = callWhileGuardProgram(env, callerWork, call);
         if (compiled.IsOk) return compiled.ResultValue;
         var error = compiled.ErrorValue;
-        return raiseFor<GuardProgram>(FSharpOption<GuardEnvironment>.Some(env), new TypedInputError(error.Code, error.Message, string.IsNullOrEmpty(error.Location) ? call.Id : error.Location, error.Detail));
+        return raiseFor<GuardProgram>(FSharpOption<GuardEnvironment>.Some(env), new TypedInputError(error.Code, error.Message, string.IsNullOrEmpty(error.Location) ? call.CallId : error.Location, error.Detail));
     }
 
     public static void requireCallSupported(IrCallSpec cb)
@@ -69,7 +69,7 @@ public static partial class ClosedInitialGuard
         // Any I/O binding, contact or override rejects the whole call, because closed SILS has no
         // driver to run it.
         if (!cb.IoBindings.IsEmpty || cb.Contact != null || actionOverride || sensingOverride)
-            throw new GuardInputUnavailableException($"GUARD-E422_UNSUPPORTED_OR_UNMEASURED: CALL_GUARD_IO_UNSUPPORTED [{cb.Id}] Call physical I/O, contact, or action/sensing policy override requires an explicit physical I/O binding and runtime driver; closed SILS cannot execute unmeasured Call I/O overrides.");
+            throw new GuardInputUnavailableException($"GUARD-E422_UNSUPPORTED_OR_UNMEASURED: CALL_GUARD_IO_UNSUPPORTED [{cb.CallId}] Call physical I/O, contact, or action/sensing policy override requires an explicit physical I/O binding and runtime driver; closed SILS cannot execute unmeasured Call I/O overrides.");
     }
 
     internal static GuardInputUnavailableException tokenOperationError(IrWork work, TokenAssignOp operation, TypedInputError error)

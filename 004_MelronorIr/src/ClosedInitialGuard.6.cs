@@ -47,11 +47,11 @@ namespace Melronor.Ir {
       // Only active-subsystem works and works listed in OperatorWorks act as callers; their calls
       // must survive projection and land on a work whose scope begins with "__api_boundary__".
       foreach (var caller in ir.Works) {
-        if (caller.Subsystem.Tag != SystemKind.Tags.ActiveSystem && !operatorWids.Contains(caller.Name)) continue;
+        if (caller.Subsystem.Tag != SystemKind.Tags.ActiveSystem && !operatorWids.Contains(caller.Id)) continue;
         var callerInProj = MapModule.TryFind(caller.Id, projectedWorkById);
         if (callerInProj == null) continue;
         var projectedCalls = callerInProj.Value;
-        var projCallSpecById = MapModule.OfList(ListModule.Map(FuncConvert.FromFunc((IrCallSpec cs) => Tuple.Create(cs.Id, cs)), projectedCalls.CallChain));
+        var projCallSpecById = MapModule.OfList(ListModule.Map(FuncConvert.FromFunc((IrCallSpec cs) => Tuple.Create(cs.CallId, cs)), projectedCalls.CallChain));
         foreach (var call in caller.CallChain) {
           var pcOpt = MapModule.TryFind(call.Id, projCallSpecById);
           if (pcOpt == null) continue;

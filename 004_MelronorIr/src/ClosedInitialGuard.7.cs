@@ -63,7 +63,7 @@ public static partial class ClosedInitialGuard
                     // Keying by branch means a second write on the same branch in the same round
                     // replaces the first. Only writes from different branches can conflict.
                     Tuple<int, string, int, int> key = Tuple.Create(track.ForkIndex, name, round, branch.Value);
-                    state2 = state2.Add(key, new ForkBranchWrite(value, work.QualifiedName));
+                    state2 = state2.Add(key, new ForkBranchWrite(value, work.QualifiedId));
                 }
             }
         }
@@ -148,9 +148,9 @@ public static partial class ClosedInitialGuard
 
         if (rest.IsEmpty)
         {
-            if (string.Equals(work.Name, workName))
+            if (string.Equals(work.Id, workName))
             {
-                if (string.Equals(work.Flow, "root"))
+                if (string.Equals(work.FlowName, "root"))
                 {
                     return true;
                 }
@@ -159,7 +159,7 @@ public static partial class ClosedInitialGuard
                 {
                     string flow = defaultFlowOpt.Value;
 
-                    return string.Equals(work.Flow, flow);
+                    return string.Equals(work.FlowName, flow);
                 }
 
                 return false;
@@ -172,9 +172,9 @@ public static partial class ClosedInitialGuard
 
         if (rest.Tail.IsEmpty)
         {
-            if (string.Equals(work.Name, workName))
+            if (string.Equals(work.Id, workName))
             {
-                return string.Equals(work.Flow, flowName);
+                return string.Equals(work.FlowName, flowName);
             }
 
             return false;
@@ -182,7 +182,7 @@ public static partial class ClosedInitialGuard
 
         string systemName = rest.Tail.Head;
 
-        if (string.Equals(work.Name, workName) && string.Equals(work.Flow, flowName))
+        if (string.Equals(work.Id, workName) && string.Equals(work.FlowName, flowName))
         {
             return string.Equals(work.System, systemName);
         }

@@ -223,12 +223,12 @@ public static partial class ClosedInitialGuard
     /// </summary>
     internal static string localSourceName(IrWork work)
     {
-        if (!string.IsNullOrWhiteSpace(work.InstanceName) && work.Source.StartsWith(work.InstanceName + ".", StringComparison.Ordinal))
+        if (!string.IsNullOrWhiteSpace(work.InstanceName) && work.SourceName.StartsWith(work.InstanceName + ".", StringComparison.Ordinal))
         {
-            return work.Source.Substring(work.InstanceName.Length + 1);
+            return work.SourceName.Substring(work.InstanceName.Length + 1);
         }
 
-        return work.Source;
+        return work.SourceName;
     }
 
     /// <summary>
@@ -239,7 +239,7 @@ public static partial class ClosedInitialGuard
     /// </summary>
     internal static bool workMatchesReference(FSharpList<string> segTexts, string reference, string qualified, string projectQualified, IrWork work, string localSrc, Unit unitVar)
     {
-        if (string.Equals(work.QualifiedName, qualified) || string.Equals(work.QualifiedName, projectQualified) || string.Equals(work.Reference, reference) || string.Equals(work.Source, reference) || string.Equals(localSrc, reference) || (!string.Equals(work.ProductName, "root") && string.Equals(work.ProductName + "." + localSrc, reference)))
+        if (string.Equals(work.QualifiedId, qualified) || string.Equals(work.QualifiedId, projectQualified) || string.Equals(work.Reference, reference) || string.Equals(work.SourceName, reference) || string.Equals(localSrc, reference) || (!string.Equals(work.ProductName, "root") && string.Equals(work.ProductName + "." + localSrc, reference)))
         {
             return true;
         }
@@ -252,7 +252,7 @@ public static partial class ClosedInitialGuard
                 string name = fSharpList.HeadOrDefault;
                 if (string.Equals(work.ProductName, "root"))
                 {
-                    return string.Equals(localSrc, name) || string.Equals(work.Source, name);
+                    return string.Equals(localSrc, name) || string.Equals(work.SourceName, name);
                 }
 
                 return false;
@@ -265,7 +265,7 @@ public static partial class ClosedInitialGuard
                 string product = fSharpList.HeadOrDefault;
                 if (!string.Equals(work.ProductName, "root") && string.Equals(work.ProductName, product))
                 {
-                    return string.Equals(localSrc, name2) || string.Equals(work.Source, name2);
+                    return string.Equals(localSrc, name2) || string.Equals(work.SourceName, name2);
                 }
 
                 return false;
@@ -344,7 +344,7 @@ public static partial class ClosedInitialGuard
 
     internal static bool workMatchesRest(string reference, string projectQualified, FSharpList<string> restSegs, string rest, IrWork work, string localSrc, Unit unitVar)
     {
-        if (string.Equals(work.QualifiedName, projectQualified) || string.Equals(work.Reference, reference) || string.Equals(work.ProductName + "." + work.Source, rest) || string.Equals(work.ProductName + "." + localSrc, rest) || string.Equals(work.Source, rest) || string.Equals(localSrc, rest))
+        if (string.Equals(work.QualifiedId, projectQualified) || string.Equals(work.Reference, reference) || string.Equals(work.ProductName + "." + work.SourceName, rest) || string.Equals(work.ProductName + "." + localSrc, rest) || string.Equals(work.SourceName, rest) || string.Equals(localSrc, rest))
         {
             return true;
         }
@@ -357,7 +357,7 @@ public static partial class ClosedInitialGuard
                 string name = fSharpList.HeadOrDefault;
                 if (string.Equals(work.ProductName, "root"))
                 {
-                    return string.Equals(localSrc, name) || string.Equals(work.Source, name);
+                    return string.Equals(localSrc, name) || string.Equals(work.SourceName, name);
                 }
 
                 return false;
@@ -370,7 +370,7 @@ public static partial class ClosedInitialGuard
                 string product = fSharpList.HeadOrDefault;
                 if (!string.Equals(work.ProductName, "root") && string.Equals(work.ProductName, product))
                 {
-                    return string.Equals(localSrc, name2) || string.Equals(work.Source, name2);
+                    return string.Equals(localSrc, name2) || string.Equals(work.SourceName, name2);
                 }
 
                 return false;

@@ -11,7 +11,7 @@ namespace Melronor.Ir
         /// between equal Uids.
         /// </summary>
         internal static Tuple<string, string> resetRoundMutex(IrWork w) =>
-            new Tuple<string, string>(w.Uid, w.Name);
+            new Tuple<string, string>(w.Uid, w.Id);
         /// <summary>
         /// Keys each work by Id and keeps the work itself, so an Id lookup can return the whole
         /// IrWork.
@@ -66,7 +66,7 @@ namespace Melronor.Ir
         {
             var found = Microsoft.FSharp.Collections.MapModule.TryFind(mId, worksById);
             if (found != null)
-                return new Tuple<string, string>(found.Value.Uid, found.Value.Name);
+                return new Tuple<string, string>(found.Value.Uid, found.Value.Id);
             return new Tuple<string, string>("", mId);
         }
         /// <summary>

@@ -47,7 +47,7 @@ namespace Melronor.Ir
                                 staticMeta.Item5,
                                 staticMeta.Item6));
                     }), rawBindings));
-                return new IrWork(w.YieldTarget, w.Name, w.Id, w.TargetSysKey, w.ProductId, w.SystemId, w.OperationId, w.ChannelId, w.ReplyChannelOpt, w.ReplyTypeOpt, w.BusRoutes, w.Sends, w.Receives, w.Replies, w.Events, w.Effects, w.ChannelOperations, w.BusOperations, w.ConfigOperations, w.IoRoles, w.ExecutionInterface, w.States, w.CallBindings,
+                return new IrWork(w.YieldTarget, w.Id, w.Id, w.TargetSysKey, w.ProductId, w.SystemId, w.OperationId, w.ChannelId, w.ReplyChannelOpt, w.ReplyTypeOpt, w.BusRoutes, w.Sends, w.Receives, w.Replies, w.Events, w.Effects, w.ChannelOperations, w.BusOperations, w.ConfigOperations, w.IoRoles, w.ExecutionInterface, w.States, w.CallBindings,
                     ListModule.Map(FuncConvert.FromFunc<CallBindingDecl, IrCallSpec>(cb =>
                         {
                             // The lookup cannot miss here, because this map was built from the
@@ -64,7 +64,7 @@ namespace Melronor.Ir
                             FSharpList<string> finalCapabilities = receiverCapabilities;
                             // The conflict map is keyed by work Name, not Id, paired with the call
                             // index.
-                            FSharpOption<string> virtualConflictDispatchOpt = MapModule.TryFind(new Tuple<string, int>(w.Name, cb.CallIndex), virtualConflictByCallerCall.contents);
+                            FSharpOption<string> virtualConflictDispatchOpt = MapModule.TryFind(new Tuple<string, int>(w.Id, cb.CallIndex), virtualConflictByCallerCall.contents);
                             if (virtualConflictDispatchOpt != null)
                             {
                                 var vcKey = virtualConflictDispatchOpt.Value;

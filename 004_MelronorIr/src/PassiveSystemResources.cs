@@ -58,7 +58,7 @@ public static partial class PassiveSystemResources
         /// </summary>
         public override Tuple<string, string> Invoke(IrWork work)
         {
-            return new Tuple<string, string>(work.constraintName, work.name);
+            return new Tuple<string, string>(work.constraintName, work.id);
         }
     }
 
@@ -193,7 +193,7 @@ public static partial class PassiveSystemResources
         /// </summary>
         public override bool Invoke(IrWork other)
         {
-            return !string.Equals(other.name, work.name);
+            return !string.Equals(other.id, work.id);
         }
     }
 
@@ -209,7 +209,7 @@ public static partial class PassiveSystemResources
 
         public override Tuple<string, FSharpList<IrWork>> Invoke(IrWork work)
         {
-            return new Tuple<string, FSharpList<IrWork>>(work.name, ListModule.Filter(new IsOtherWork(work), members));
+            return new Tuple<string, FSharpList<IrWork>>(work.id, ListModule.Filter(new IsOtherWork(work), members));
         }
     }
 
@@ -255,7 +255,7 @@ public static partial class PassiveSystemResources
 
         public override Tuple<string, string, string, bool> Invoke(IrWork right)
         {
-            return new Tuple<string, string, string, bool>(system, left.name, right.name, PassiveSystemResources.allowsHoldHandoff(ir, left.name, right.name));
+            return new Tuple<string, string, string, bool>(system, left.id, right.id, PassiveSystemResources.allowsHoldHandoff(ir, left.id, right.id));
         }
     }
 

@@ -150,11 +150,11 @@ public static partial class PlantIrCompiler {
         // Only the five real parameters that must be strictly positive are range-checked here.
         // stoppedSpeed may be zero and is checked below, and the scan counts were bounded to
         // 1..10000 when read.
-        foreach (var item in FSharpList<Tuple<string, double>>.Cons(Tuple.Create("highSpeed", result.highSpeed), FSharpList<Tuple<string, double>>.Cons(Tuple.Create("lowSpeed", result.lowSpeed), FSharpList<Tuple<string, double>>.Cons(Tuple.Create("acceleration", result.acceleration), FSharpList<Tuple<string, double>>.Cons(Tuple.Create("deceleration", result.deceleration), FSharpList<Tuple<string, double>>.Cons(Tuple.Create("positionTolerance", result.positionTolerance), FSharpList<Tuple<string, double>>.Empty)))))) demand(item.Item2 > 0 && item.Item2 <= 1e12, label + "." + item.Item1 + " must be positive and within supported numerical scale");
-        demand(result.highSpeed >= result.lowSpeed, label + " highSpeed must be >= lowSpeed");
+        foreach (var item in FSharpList<Tuple<string, double>>.Cons(Tuple.Create("highSpeed", result.HighSpeed), FSharpList<Tuple<string, double>>.Cons(Tuple.Create("lowSpeed", result.LowSpeed), FSharpList<Tuple<string, double>>.Cons(Tuple.Create("acceleration", result.Acceleration), FSharpList<Tuple<string, double>>.Cons(Tuple.Create("deceleration", result.Deceleration), FSharpList<Tuple<string, double>>.Cons(Tuple.Create("positionTolerance", result.PositionTolerance), FSharpList<Tuple<string, double>>.Empty)))))) demand(item.Item2 > 0 && item.Item2 <= 1e12, label + "." + item.Item1 + " must be positive and within supported numerical scale");
+        demand(result.HighSpeed >= result.LowSpeed, label + " highSpeed must be >= lowSpeed");
         // stoppedSpeed must stay strictly below lowSpeed. For example, with lowSpeed 0.1, any
         // value from 0 up to but not including 0.1 passes.
-        demand(result.stoppedSpeed >= 0 && result.stoppedSpeed < result.lowSpeed, label + " stoppedSpeed must be nonnegative and below lowSpeed");
+        demand(result.StoppedSpeed >= 0 && result.StoppedSpeed < result.LowSpeed, label + " stoppedSpeed must be nonnegative and below lowSpeed");
         return result;
     }
     internal static string provenance(string label, JsonNode? node) {
@@ -210,16 +210,16 @@ public static partial class PlantIrCompiler {
         var portId = identifier("role." + name, roleBindings[name]);
         var found = MapModule.TryFind(portId, portMap);
         var port = found is null ? invalid<PlantPort>("Unknown port " + portId) : found.Value;
-        demand(port.direction.Equals(direction) && port.valueType.Equals(valueType), "Port role direction/type mismatch for " + id + "." + name);
+        demand(port.Direction.Equals(direction) && port.ValueType.Equals(valueType), "Port role direction/type mismatch for " + id + "." + name);
         // Real-valued roles compare only the dimension, so an mm port may bind to an m axis.
         // Non-real roles must use unit 1.
-        if (valueType.Equals(PlantPortType.PlantFloat32Type)) demand(sameDimension(port.unit, axisUnit), "Position unit mismatch for " + id + "." + name);
-        else demand(port.unit.Equals(PlantUnit.Unitless), "Role " + name + " requires unit 1");
+        if (valueType.Equals(PlantPortType.PlantFloat32Type)) demand(sameDimension(port.Unit, axisUnit), "Position unit mismatch for " + id + "." + name);
+        else demand(port.Unit.Equals(PlantUnit.Unitless), "Role " + name + " requires unit 1");
         // Each sensor output may be written by only one plant element in the whole program.
         // Actuator inputs are only recorded, so several axes may read the same input.
         if (direction.Equals(PlantPortDirection.SensorOutput)) claimOutput(outputWriters, portId);
         else usedInputs.Add(portId);
-        var safe = port.safeValue;
+        var safe = port.SafeValue;
         // The safe value of each command port must leave its role at rest. moveRequest and run
         // must be false, stopRequest must be true, speedStage must be 0, and other roles are not
         // checked.
@@ -260,7 +260,7 @@ public static partial class PlantIrCompiler {
         // This runs after the override, so the effective tolerance is the one checked. For
         // example, limits 0 to 0.5 allow a tolerance of at most 0.5. It is skipped for continuous
         // joints, which have no span.
-        if (minimum is not null && maximum is not null) demand(motion.positionTolerance <= maximum.Value - minimum.Value, "Position tolerance exceeds axis " + id);
+        if (minimum is not null && maximum is not null) demand(motion.PositionTolerance <= maximum.Value - minimum.Value, "Position tolerance exceeds axis " + id);
         var state = asObject("initialState." + id, required(initial, id));
         exact("axis initial state", ListModule.OfArray(new[] { "position", "velocity" }), state);
         var position = number("initial position", state["position"]);
@@ -268,7 +268,7 @@ public static partial class PlantIrCompiler {
         // Initial position must lie inside the axis limits and is always accepted for a continuous
         // joint. Initial velocity is checked against the effective highSpeed.
         demand(within(minimum, maximum, position), "Initial position outside axis " + id);
-        demand(Math.Abs(velocity) <= motion.highSpeed, "Initial velocity exceeds highSpeed for " + id);
+        demand(Math.Abs(velocity) <= motion.HighSpeed, "Initial velocity exceeds highSpeed for " + id);
         var bindings = asObject("axis." + id + ".ports", value["ports"]);
         var roles = profile.Equals(PlantDriveKind.ServoPosition1D) ? servoRoles : vfdRoles;
         exact("axis." + id + ".ports", ListModule.OfSeq(roles.Select(role => role.Item1)), bindings);
@@ -319,20 +319,20 @@ public static partial class PlantIrCompiler {
             var port = found is null ? invalid<PlantPort>("Unknown sensor output " + portId) : found.Value;
             // Sensor outputs must be bool, unitless, sensor-direction ports, and each can have
             // only one writer, shared with axis roles through claimOutput.
-            demand(port.direction.Equals(PlantPortDirection.SensorOutput) && port.valueType.Equals(PlantPortType.PlantBoolType) && port.unit.Equals(PlantUnit.Unitless), "Sensor output requires a bool sensor port");
+            demand(port.Direction.Equals(PlantPortDirection.SensorOutput) && port.ValueType.Equals(PlantPortType.PlantBoolType) && port.Unit.Equals(PlantUnit.Unitless), "Sensor output requires a bool sensor port");
             claimOutput(outputWriters, portId);
             outputPort = FSharpOption<string>.Some(portId);
         }
         return new PlantWindowSensor(id, joint, minimum, maximum, outputPort);
     }
     internal static JsonNode portJson(PlantPort value) => objectOf(ListModule.OfArray(new Tuple<string, JsonNode?>[] {
-        new("id", JsonSerializer.SerializeToNode(value.id)),
-        new("direction", JsonSerializer.SerializeToNode(value.direction.Equals(PlantPortDirection.ActuatorInput) ? "ACTUATOR_INPUT" : "SENSOR_OUTPUT")),
-        new("type", JsonSerializer.SerializeToNode(portTypeText(value.valueType))),
-        new("unit", JsonSerializer.SerializeToNode(unitText(value.unit))),
-        new("channel", JsonSerializer.SerializeToNode(value.channel)),
-        new("owner", JsonSerializer.SerializeToNode(value.owner)),
-        new("safeValue", value.safeValue is null ? null : scalarJson(value.safeValue.Value))
+        new("id", JsonSerializer.SerializeToNode(value.Id)),
+        new("direction", JsonSerializer.SerializeToNode(value.Direction.Equals(PlantPortDirection.ActuatorInput) ? "ACTUATOR_INPUT" : "SENSOR_OUTPUT")),
+        new("type", JsonSerializer.SerializeToNode(portTypeText(value.ValueType))),
+        new("unit", JsonSerializer.SerializeToNode(unitText(value.Unit))),
+        new("channel", JsonSerializer.SerializeToNode(value.Channel)),
+        new("owner", JsonSerializer.SerializeToNode(value.Owner)),
+        new("safeValue", value.SafeValue is null ? null : scalarJson(value.SafeValue.Value))
     }));
     internal static JsonNode couplingJson(PlantCoupling value) => objectOf(ListModule.OfArray(new Tuple<string, JsonNode?>[] {
         new("id", JsonSerializer.SerializeToNode(value.id)),

@@ -60,14 +60,14 @@ namespace Melronor.Ir {
     public static FSharpList<string> sensorIds(FSharpList<PlantPneumatic> ps,FSharpList<PlantConveyor> cs)=>ListModule.OfSeq(ps.SelectMany(p=>new[]{p.id+".extended",p.id+".retracted"}).Concat(cs.SelectMany(c=>c.photoeyes.Select(s=>s.id))));
     internal static PlantPort checkPort(FSharpMap<string,PlantPort> byPort,string label,PlantPortDirection direction,PlantPortType typ,FSharpList<PlantUnit> unit,string role,string portId){
       var found=MapModule.TryFind(portId,byPort);var port=found!=null?found.Value:invalid<PlantPort>(label+" unknown port "+portId);
-      demand(port.direction.Equals(direction)&&port.typ.Equals(typ)&&ListModule.Contains(port.unit,unit),label+" incompatible port role "+role);
+      demand(port.Direction.Equals(direction)&&port.typ.Equals(typ)&&ListModule.Contains(port.Unit,unit),label+" incompatible port role "+role);
       // Actuator inputs must declare a safe value because safeCommand reads it for the initial
       // command.
-      if(direction.Equals(PlantPortDirection.ActuatorInput)){demand(port.safeValue!=null,label+" missing safe value");}
+      if(direction.Equals(PlantPortDirection.ActuatorInput)){demand(port.SafeValue!=null,label+" missing safe value");}
       return port;
     }
     internal static bool safeCommand(FSharpMap<string,PlantPort> byPort,FSharpMap<string,string> mappings,string role){
-      var safe=byPort[mappings[role]].safeValue;
+      var safe=byPort[mappings[role]].SafeValue;
       // Throws when an input port has a safe value that is not bool; checkPort has already
       // required the value to be present.
       return safe!=null&&safe.Value is PlantValue.PlantBool b?b.Item:invalid<bool>("Pneumatic safe command must be bool");
@@ -79,7 +79,7 @@ namespace Melronor.Ir {
       // not read.
       foreach(var k in new[]{"chains","syncGroups","fourBars"}){var _=array(k,128,features[k]);}
       demand(periodNs>0L,"Positive period required");
-      var byPort=MapModule.OfSeq(ports.Select(p=>Tuple.Create(p.id,p)));
+      var byPort=MapModule.OfSeq(ports.Select(p=>Tuple.Create(p.Id,p)));
       var pneumatics=ListModule.Map(FSharpFunc<JsonNode,PlantPneumatic>.FromConverter(node=>{
         var o=obj("pneumatic",node);
         exact("pneumatic",FSharpList<string>.Cons("id",FSharpList<string>.Cons("jointId",FSharpList<string>.Cons("solver",FSharpList<string>.Cons("valve",FSharpList<string>.Cons("stroke",FSharpList<string>.Cons("initialPosition",FSharpList<string>.Cons("extendSpeed",FSharpList<string>.Cons("retractSpeed",FSharpList<string>.Cons("responseDelayNs",FSharpList<string>.Cons("ports",FSharpList<string>.Cons("sensorWidth",FSharpList<string>.Empty))))))))))),o);

@@ -19,17 +19,17 @@ public static partial class SilsIrCompiler
         record(ListModule.OfArray(new[]
         {
             Tuple.Create<string, JsonNode?>("id", JsonSerializer.SerializeToNode(b.bindingId)),
-            Tuple.Create<string, JsonNode?>("instanceId", JsonSerializer.SerializeToNode(b.instanceId)),
-            Tuple.Create<string, JsonNode?>("physicalProductId", JsonSerializer.SerializeToNode(b.physicalProductId)),
-            Tuple.Create<string, JsonNode?>("productType", JsonSerializer.SerializeToNode(b.productType)),
-            Tuple.Create<string, JsonNode?>("rootId", JsonSerializer.SerializeToNode(b.rootId)),
-            Tuple.Create<string, JsonNode?>("entryWorkId", JsonSerializer.SerializeToNode(b.entryWorkId)),
-            Tuple.Create<string, JsonNode?>("terminalWorkId", JsonSerializer.SerializeToNode(b.terminalWorkId)),
-            Tuple.Create<string, JsonNode?>("stagingConveyorId", JsonSerializer.SerializeToNode(b.stagingConveyorId)),
-            Tuple.Create<string, JsonNode?>("entryConveyorId", JsonSerializer.SerializeToNode(b.entryConveyorId)),
-            Tuple.Create<string, JsonNode?>("exitConveyorId", JsonSerializer.SerializeToNode(b.exitConveyorId)),
-            Tuple.Create<string, JsonNode?>("entrySensorId", JsonSerializer.SerializeToNode(b.entrySensorId)),
-            Tuple.Create<string, JsonNode?>("exitSensorId", JsonSerializer.SerializeToNode(b.exitSensorId)),
+            Tuple.Create<string, JsonNode?>("instanceId", JsonSerializer.SerializeToNode(b.InstanceId)),
+            Tuple.Create<string, JsonNode?>("physicalProductId", JsonSerializer.SerializeToNode(b.PhysicalProductId)),
+            Tuple.Create<string, JsonNode?>("productType", JsonSerializer.SerializeToNode(b.ProductType)),
+            Tuple.Create<string, JsonNode?>("rootId", JsonSerializer.SerializeToNode(b.RootId)),
+            Tuple.Create<string, JsonNode?>("entryWorkId", JsonSerializer.SerializeToNode(b.EntryWorkId)),
+            Tuple.Create<string, JsonNode?>("terminalWorkId", JsonSerializer.SerializeToNode(b.TerminalWorkId)),
+            Tuple.Create<string, JsonNode?>("stagingConveyorId", JsonSerializer.SerializeToNode(b.StagingConveyorId)),
+            Tuple.Create<string, JsonNode?>("entryConveyorId", JsonSerializer.SerializeToNode(b.EntryConveyorId)),
+            Tuple.Create<string, JsonNode?>("exitConveyorId", JsonSerializer.SerializeToNode(b.ExitConveyorId)),
+            Tuple.Create<string, JsonNode?>("entrySensorId", JsonSerializer.SerializeToNode(b.EntrySensorId)),
+            Tuple.Create<string, JsonNode?>("exitSensorId", JsonSerializer.SerializeToNode(b.ExitSensorId)),
         }));
 
     /// <summary>
@@ -46,18 +46,18 @@ public static partial class SilsIrCompiler
         record(ListModule.OfArray(new[]
         {
             Tuple.Create<string, JsonNode?>("id", JsonSerializer.SerializeToNode(c.bindingId)),
-            Tuple.Create<string, JsonNode?>("instanceId", JsonSerializer.SerializeToNode(c.instanceId)),
-            Tuple.Create<string, JsonNode?>("physicalProductId", JsonSerializer.SerializeToNode(c.physicalProductId)),
-            Tuple.Create<string, JsonNode?>("productType", JsonSerializer.SerializeToNode(c.productType)),
-            Tuple.Create<string, JsonNode?>("role", JsonSerializer.SerializeToNode(c.role)),
-            Tuple.Create<string, JsonNode?>("lotId", JsonSerializer.SerializeToNode(c.lotId)),
-            Tuple.Create<string, JsonNode?>("rootId", JsonSerializer.SerializeToNode(c.rootId)),
-            Tuple.Create<string, JsonNode?>("entryWorkId", JsonSerializer.SerializeToNode(c.entryWorkId)),
-            Tuple.Create<string, JsonNode?>("handoffWorkId", JsonSerializer.SerializeToNode(c.handoffWorkId)),
-            Tuple.Create<string, JsonNode?>("stagingConveyorId", JsonSerializer.SerializeToNode(c.stagingConveyorId)),
-            Tuple.Create<string, JsonNode?>("infeedConveyorId", JsonSerializer.SerializeToNode(c.infeedConveyorId)),
-            Tuple.Create<string, JsonNode?>("entrySensorId", JsonSerializer.SerializeToNode(c.entrySensorId)),
-            Tuple.Create<string, JsonNode?>("handoffSensorId", JsonSerializer.SerializeToNode(c.handoffSensorId)),
+            Tuple.Create<string, JsonNode?>("instanceId", JsonSerializer.SerializeToNode(c.InstanceId)),
+            Tuple.Create<string, JsonNode?>("physicalProductId", JsonSerializer.SerializeToNode(c.PhysicalProductId)),
+            Tuple.Create<string, JsonNode?>("productType", JsonSerializer.SerializeToNode(c.ProductType)),
+            Tuple.Create<string, JsonNode?>("role", JsonSerializer.SerializeToNode(c.Role)),
+            Tuple.Create<string, JsonNode?>("lotId", JsonSerializer.SerializeToNode(c.LotId)),
+            Tuple.Create<string, JsonNode?>("rootId", JsonSerializer.SerializeToNode(c.RootId)),
+            Tuple.Create<string, JsonNode?>("entryWorkId", JsonSerializer.SerializeToNode(c.EntryWorkId)),
+            Tuple.Create<string, JsonNode?>("handoffWorkId", JsonSerializer.SerializeToNode(c.HandoffWorkId)),
+            Tuple.Create<string, JsonNode?>("stagingConveyorId", JsonSerializer.SerializeToNode(c.StagingConveyorId)),
+            Tuple.Create<string, JsonNode?>("infeedConveyorId", JsonSerializer.SerializeToNode(c.InfeedConveyorId)),
+            Tuple.Create<string, JsonNode?>("entrySensorId", JsonSerializer.SerializeToNode(c.EntrySensorId)),
+            Tuple.Create<string, JsonNode?>("handoffSensorId", JsonSerializer.SerializeToNode(c.HandoffSensorId)),
         }));
 
     /// <summary>
@@ -72,8 +72,8 @@ public static partial class SilsIrCompiler
     private static JsonObject serializeParentRef(SilsAssemblyParentRef p) =>
         record(ListModule.OfArray(new[]
         {
-            Tuple.Create<string, JsonNode?>("role", JsonSerializer.SerializeToNode(p.role)),
-            Tuple.Create<string, JsonNode?>("componentBindingId", JsonSerializer.SerializeToNode(p.componentBindingId)),
+            Tuple.Create<string, JsonNode?>("role", JsonSerializer.SerializeToNode(p.Role)),
+            Tuple.Create<string, JsonNode?>("componentBindingId", JsonSerializer.SerializeToNode(p.ComponentBindingId)),
         }));
 
     /// <summary>
@@ -85,22 +85,22 @@ public static partial class SilsIrCompiler
         record(ListModule.OfArray(new[]
         {
             Tuple.Create<string, JsonNode?>("id", JsonSerializer.SerializeToNode(a.bindingId)),
-            Tuple.Create<string, JsonNode?>("instanceId", JsonSerializer.SerializeToNode(a.instanceId)),
-            Tuple.Create<string, JsonNode?>("physicalProductId", JsonSerializer.SerializeToNode(a.physicalProductId)),
-            Tuple.Create<string, JsonNode?>("productType", JsonSerializer.SerializeToNode(a.productType)),
-            Tuple.Create<string, JsonNode?>("lotId", JsonSerializer.SerializeToNode(a.lotId)),
-            Tuple.Create<string, JsonNode?>("rootId", JsonSerializer.SerializeToNode(a.rootId)),
-            Tuple.Create<string, JsonNode?>("marriageWorkId", JsonSerializer.SerializeToNode(a.marriageWorkId)),
-            Tuple.Create<string, JsonNode?>("terminalWorkId", JsonSerializer.SerializeToNode(a.terminalWorkId)),
+            Tuple.Create<string, JsonNode?>("instanceId", JsonSerializer.SerializeToNode(a.InstanceId)),
+            Tuple.Create<string, JsonNode?>("physicalProductId", JsonSerializer.SerializeToNode(a.PhysicalProductId)),
+            Tuple.Create<string, JsonNode?>("productType", JsonSerializer.SerializeToNode(a.ProductType)),
+            Tuple.Create<string, JsonNode?>("lotId", JsonSerializer.SerializeToNode(a.LotId)),
+            Tuple.Create<string, JsonNode?>("rootId", JsonSerializer.SerializeToNode(a.RootId)),
+            Tuple.Create<string, JsonNode?>("marriageWorkId", JsonSerializer.SerializeToNode(a.MarriageWorkId)),
+            Tuple.Create<string, JsonNode?>("terminalWorkId", JsonSerializer.SerializeToNode(a.TerminalWorkId)),
             Tuple.Create<string, JsonNode?>("parentComponents",
                 array(ListModule.Map(
                     FuncConvert.FromFunc(new Func<SilsAssemblyParentRef, JsonObject>(serializeParentRef)),
-                    a.parentComponents))),
-            Tuple.Create<string, JsonNode?>("carrierStagingConveyorId", JsonSerializer.SerializeToNode(a.carrierStagingConveyorId)),
-            Tuple.Create<string, JsonNode?>("entryConveyorId", JsonSerializer.SerializeToNode(a.entryConveyorId)),
-            Tuple.Create<string, JsonNode?>("exitConveyorId", JsonSerializer.SerializeToNode(a.exitConveyorId)),
-            Tuple.Create<string, JsonNode?>("marriageSensorId", JsonSerializer.SerializeToNode(a.marriageSensorId)),
-            Tuple.Create<string, JsonNode?>("exitSensorId", JsonSerializer.SerializeToNode(a.exitSensorId)),
+                    a.ParentComponents))),
+            Tuple.Create<string, JsonNode?>("carrierStagingConveyorId", JsonSerializer.SerializeToNode(a.CarrierStagingConveyorId)),
+            Tuple.Create<string, JsonNode?>("entryConveyorId", JsonSerializer.SerializeToNode(a.EntryConveyorId)),
+            Tuple.Create<string, JsonNode?>("exitConveyorId", JsonSerializer.SerializeToNode(a.ExitConveyorId)),
+            Tuple.Create<string, JsonNode?>("marriageSensorId", JsonSerializer.SerializeToNode(a.MarriageSensorId)),
+            Tuple.Create<string, JsonNode?>("exitSensorId", JsonSerializer.SerializeToNode(a.ExitSensorId)),
         }));
 
     /// <summary>

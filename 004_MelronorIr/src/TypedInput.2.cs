@@ -407,13 +407,13 @@ namespace Melronor.Ir {
         return FSharpList<string>.Cons(binding.qualifiedRef, FSharpList<string>.Empty);
       }
       else if (!string.Equals(binding.kind, "variable")) {
-        return FSharpList<string>.Cons(binding.qualifiedRef, FSharpList<string>.Cons(string.Concat(binding.owner, ".", binding.kind, ".", binding.name), FSharpList<string>.Cons(string.Concat(binding.owner, ".", binding.name), FSharpList<string>.Empty)));
+        return FSharpList<string>.Cons(binding.qualifiedRef, FSharpList<string>.Cons(string.Concat(binding.owner, ".", binding.kind, ".", binding.Name), FSharpList<string>.Cons(string.Concat(binding.owner, ".", binding.Name), FSharpList<string>.Empty)));
       }
       else if (preferNonVar ? true : string.Equals(languageVersion, "ds2/v2")) {
-        return FSharpList<string>.Cons(binding.qualifiedRef, FSharpList<string>.Cons(string.Concat(binding.owner, ".", binding.kind, ".", binding.name), FSharpList<string>.Empty));
+        return FSharpList<string>.Cons(binding.qualifiedRef, FSharpList<string>.Cons(string.Concat(binding.owner, ".", binding.kind, ".", binding.Name), FSharpList<string>.Empty));
       }
       else {
-        return FSharpList<string>.Cons(binding.qualifiedRef, FSharpList<string>.Cons(string.Concat(binding.owner, ".", binding.kind, ".", binding.name), FSharpList<string>.Cons(string.Concat(binding.owner, ".", binding.name), FSharpList<string>.Empty)));
+        return FSharpList<string>.Cons(binding.qualifiedRef, FSharpList<string>.Cons(string.Concat(binding.owner, ".", binding.kind, ".", binding.Name), FSharpList<string>.Cons(string.Concat(binding.owner, ".", binding.Name), FSharpList<string>.Empty)));
       }
     }
     

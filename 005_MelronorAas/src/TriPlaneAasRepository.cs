@@ -167,7 +167,7 @@ namespace Melronor.Aas
         {
             // The order list holds each id once. Re-recording a known id replaces the entry
             // without moving it in eviction order, so it is still evicted by its first recording.
-            if (!txHistory.ContainsKey(entry.transactionId))
+            if (!txHistory.ContainsKey(entry.TxId))
             {
                 // With 128 ids held, the oldest is dropped before the new one is added, keeping
                 // both collections at 128 at most.
@@ -177,9 +177,9 @@ namespace Melronor.Aas
                     txHistoryOrder.RemoveAt(0);
                     txHistory.Remove(evictedId);
                 }
-                txHistoryOrder.Add(entry.transactionId);
+                txHistoryOrder.Add(entry.TxId);
             }
-            txHistory[entry.transactionId] = entry;
+            txHistory[entry.TxId] = entry;
         }
 
         /// Allowlist of JSON roots and children whitelisted to stage in Zone B.

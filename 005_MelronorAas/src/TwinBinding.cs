@@ -282,7 +282,7 @@ namespace Melronor.Aas
                     {
                         // The prohibited-field check runs only after the schema has passed, so a
                         // wrong schema is reported first.
-                        var prohibitedOpt = findProhibitedKey(rootObj);
+                        var prohibitedOpt = FindProhibitedKey(rootObj, 0);
                         if (prohibitedOpt is FSharpOption<string> p)
                         {
                             string foundKey = p.Value;

@@ -26,7 +26,7 @@ namespace Melronor.Codegen
             // outputs) are switched on only by this exact language version string, compared
             // ordinally.
             bool hasClosedFlow = string.Equals(ir.LanguageVersion, "ds2/v2");
-            FSharpMap<string, IrWork> workMap = MapModule.OfList<string, IrWork>(ListModule.Map<IrWork, Tuple<string, IrWork>>(WorkIdPairing.Instance, ir.Works));
+            FSharpMap<string, IrWork> workMap = MapModule.OfList<string, IrWork>(ListModule.Map<IrWork, Tuple<string, IrWork>>(WorkByIdTuple.Instance, ir.Works));
             FSharpMap<string, string> irProductKindByCmd = ClosedInitialGuard.productKindOfCommandWork(ir);
             FSharpMap<string, int> irProductSpecByCmd = ClosedInitialGuard.productSpecOfCommandWork(ir);
             FSharpSet<string> irProductCompleteSinks = ClosedInitialGuard.productCompleteSinkWorks(ir);
@@ -46,10 +46,10 @@ namespace Melronor.Codegen
             // Direct-call handling needs both closed flow and at least one work with resolved
             // calls; this flag chooses the emitter for the execution zones and is passed to
             // NeedsLatch, NeedsPulse and NeedsNormal.
-            bool hasClosedDirectCall = hasClosedFlow && ListModule.Exists<IrWork>(new WorkHasResolvedCalls(workDirectCalls), ir.Works);
+            bool hasClosedDirectCall = hasClosedFlow && ListModule.Exists<IrWork>(new WorkHasResolvedCalls2(workDirectCalls), ir.Works);
 
             FSharpFunc<IrWork, bool> workHasV2Calls = new WorkFilterWithV2Calls(ir, workDirectCalls, hasClosedDirectCall);
-            FSharpList<string> v2CallWorkIdList = ListModule.Map<IrWork, string>(WorkIdSelector6.Instance, ListModule.Filter<IrWork>(workHasV2Calls, ir.Works));
+            FSharpList<string> v2CallWorkIdList = ListModule.Map<IrWork, string>(WorkIdSelector.Instance, ListModule.Filter<IrWork>(workHasV2Calls, ir.Works));
             FSharpSet<string> v2CallWorkIds = new FSharpSet<string>(v2CallWorkIdList);
             FSharpFunc<IrEdgeGroup, bool> edgeNeedsRepPrio = EdgeGroupFilter.Instance;
 

@@ -27,6 +27,11 @@ namespace Melronor.Codegen
             return sb.ToString();
         }
 
+        /// <summary>
+        /// The work's watchdog as resolved by IR lowering, in milliseconds.
+        /// </summary>
+        public static int getWorkWatchdogMs(IrWork w) => w.ResolvedWatchdogMs;
+
         public static string csvEscape(string s)
         {
             if (string.IsNullOrEmpty(s)) return "";

@@ -27,7 +27,7 @@ namespace Melronor.Codegen {
       public Dictionary<string, string> wGoingSnap;
       public Dictionary<string, string> wMidGoing;
       public Dictionary<string, string> wWhileOk;
-      public Dictionary<string, string> wIlkOk;
+      public Dictionary<string, string> IlkOkMap;
       public FSharpList<Tuple<string, ScalarKind, string>> declaredProductFieldList;
       public bool hasStaticTokenFields;
       public Dictionary<Tuple<string, string>, string> wTokField;
@@ -46,7 +46,7 @@ namespace Melronor.Codegen {
       public string TaskId;
       public FSharpList<Tuple<Melronor.Ir.IrWork, Melronor.Ir.IrCallSpec, Melronor.Ir.IrWork, Melronor.Ir.IrWork, string, string, string, Tuple<string>>> siblings;
       public Melronor.Ir.IrWork targetCmd;
-      public string wSidT;
+      public string TargetSymbol;
 
       internal CallFanoutCollector(Melronor.Ir.ControlProjectIr ir, Melronor.Ir.IoBindingPlanV2 ioPlan, HashSet<string> usedNames, List<PlcVarSpec> vars, List<PlcRungSpec> rungs, string errMathDiv0Sym, string errMathOverflowSym, string errMathNonFiniteSym, string errMathFaultSym, Dictionary<string, string> tokSymToMeasSym, Dictionary<string, Melronor.Ir.ScalarExpression> mathResMeasGate, Dictionary<string, string> workSid, Dictionary<string, string> tokMeasByName, Dictionary<string, string> wGoingSnap, Dictionary<string, string> wMidGoing, Dictionary<string, string> wWhileOk, Dictionary<string, string> wIlkOk, FSharpList<Tuple<string, ScalarKind, string>> declaredProductFieldList, bool hasStaticTokenFields, Dictionary<Tuple<string, string>, string> wTokField, Dictionary<Tuple<string, string>, string> wTokMeas, Dictionary<string, Melronor.Ir.ScalarExpression> compiledCallWhileMap, Dictionary<string, string> wLatchMem, FSharpSet<string> globalTokRefs, bool isV2FractalCallKernel, Dictionary<string, string> callPolOwnSym, Dictionary<string, string> callLatchSiteOwnSym, Dictionary<string, Melronor.Ir.ScalarExpression> callWhileCheckedExpr, Dictionary<string, string> callWhileOkByTarget, FSharpRef<int> mathStepSeq, FSharpRef<FSharpOption<string>> globalGateSymbolOpt, string stage, string tid, FSharpList<Tuple<Melronor.Ir.IrWork, Melronor.Ir.IrCallSpec, Melronor.Ir.IrWork, Melronor.Ir.IrWork, string, string, string, Tuple<string>>> siblings, Melronor.Ir.IrWork w, string wSidT)
       {
@@ -66,7 +66,7 @@ namespace Melronor.Codegen {
         this.wGoingSnap = wGoingSnap;
         this.wMidGoing = wMidGoing;
         this.wWhileOk = wWhileOk;
-        this.wIlkOk = wIlkOk;
+        this.IlkOkMap = wIlkOk;
         this.declaredProductFieldList = declaredProductFieldList;
         this.hasStaticTokenFields = hasStaticTokenFields;
         this.wTokField = wTokField;
@@ -85,7 +85,7 @@ namespace Melronor.Codegen {
         this.TaskId = tid;
         this.siblings = siblings;
         this.targetCmd = w;
-        this.wSidT = wSidT;
+        this.TargetSymbol = wSidT;
       }
 
       /// <summary>

@@ -217,7 +217,6 @@ public class VendorBoolTree : IEquatable<VendorBoolTree>, IStructuralEquatable, 
 		}
 	}
 
-	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 	/// <summary>Case numbers of the union, as read through Tag.</summary>
 	public static class Tags
 	{
@@ -228,6 +227,7 @@ public class VendorBoolTree : IEquatable<VendorBoolTree>, IStructuralEquatable, 
 		public const int VBOr = 4;
 	}
 
+	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 	internal readonly int _tag;
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]

@@ -272,7 +272,6 @@ namespace Melronor.Codegen
             }
         }
 
-        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         /// <summary>Case numbers of the union, as read through Tag.</summary>
         public static class Tags
         {
@@ -283,6 +282,7 @@ namespace Melronor.Codegen
             public const int VUserFbCall = 4;
         }
 
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal readonly int _tag;
 
         [DynamicDependency(DynamicallyAccessedMemberTypes.PublicFields | DynamicallyAccessedMemberTypes.NonPublicFields | DynamicallyAccessedMemberTypes.PublicNestedTypes | DynamicallyAccessedMemberTypes.NonPublicNestedTypes | DynamicallyAccessedMemberTypes.PublicProperties | DynamicallyAccessedMemberTypes.NonPublicProperties, typeof(global::Melronor.Codegen.VendorNetStmt))]

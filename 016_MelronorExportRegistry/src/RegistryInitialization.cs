@@ -47,7 +47,7 @@ public static class RegistryInitialization
         public override Unit Invoke(Unit unit)
         {
             PlcVendors.PlcVendorProgramExports.registerAll(VendorRendererRegistrar.Instance);
-            AasxBundle.AasxEngineeringArtifacts.register();
+            _ = AasxBundle.AasxEngineeringArtifacts.registered.Value;
             return null;
         }
     }

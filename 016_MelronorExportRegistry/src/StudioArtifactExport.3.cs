@@ -95,7 +95,7 @@ public static partial class StudioArtifactExport
 
                 var timingSvgText = timingResult.Item1;
 
-                return CreateExportResult("timing-svg", (documentStemClean + "-timing.svg"), "image/svg+xml", ((Encoding)utf8NoBom).GetBytes(normalizeLf(timingSvgText)));
+                return CreateExportResult("timing-svg", (documentStemClean + "-timing.svg"), "image/svg+xml", ((Encoding)utf8NoBom).GetBytes(AasxPackageEngine.normalizeLf(timingSvgText)));
             }
 
             else if (engineeringDocuments.ContainsKey(fmt))
@@ -168,12 +168,12 @@ public static partial class StudioArtifactExport
                     var outDict = PlcProgram.compile(normSource, dt);
 
                     stText = outDict.ContainsKey("status") && outDict["status"] != null && string.Equals(outDict["status"].GetValue<string>(), "OK")
-                             ? normalizeLf(outDict["st"]["text"].GetValue<string>())
-                             : normalizeLf(CodegenEngine.generateSt5Zone(projectIr, "LS_XG5000_XGI_COMPACT/1"));
+                             ? AasxPackageEngine.normalizeLf(outDict["st"]["text"].GetValue<string>())
+                             : AasxPackageEngine.normalizeLf(CodegenEngine.generateSt5Zone(projectIr, "LS_XG5000_XGI_COMPACT/1"));
                 }
                 catch (Exception)
                 {
-                    stText = normalizeLf(CodegenEngine.generateSt5Zone(projectIr, "LS_XG5000_XGI_COMPACT/1"));
+                    stText = AasxPackageEngine.normalizeLf(CodegenEngine.generateSt5Zone(projectIr, "LS_XG5000_XGI_COMPACT/1"));
                 }
 
                 return CreateExportResult("st", documentStemClean + ".st", "text/plain;charset=utf-8", ((Encoding)utf8NoBom).GetBytes(stText));
@@ -205,12 +205,12 @@ public static partial class StudioArtifactExport
                     var outDict = PlcProgram.compile(normSource, dt);
 
                     plcopenText = outDict.ContainsKey("status") && outDict["status"] != null && string.Equals(outDict["status"].GetValue<string>(), "OK")
-                                  ? normalizeLf(outDict["plcopen"]["text"].GetValue<string>())
-                                  : normalizeLf(CodegenEngine.generatePlcopenXml(projectIr));
+                                  ? AasxPackageEngine.normalizeLf(outDict["plcopen"]["text"].GetValue<string>())
+                                  : AasxPackageEngine.normalizeLf(CodegenEngine.generatePlcopenXml(projectIr));
                 }
                 catch (Exception)
                 {
-                    plcopenText = normalizeLf(CodegenEngine.generatePlcopenXml(projectIr));
+                    plcopenText = AasxPackageEngine.normalizeLf(CodegenEngine.generatePlcopenXml(projectIr));
                 }
 
                 return CreateExportResult("plcopen-xml", documentStemClean + ".plcopen.xml", "application/xml", ((Encoding)utf8NoBom).GetBytes(plcopenText));
@@ -263,7 +263,7 @@ public static partial class StudioArtifactExport
 
                 var pkg = WebHmiHtmlEmitter.generateHmiPackage(projectIr);
 
-                return CreateExportResult("hmi-html", documentStemClean + "-hmi.html", "text/html;charset=utf-8", ((Encoding)utf8NoBom).GetBytes(normalizeLf(pkg.HmiHtml)));
+                return CreateExportResult("hmi-html", documentStemClean + "-hmi.html", "text/html;charset=utf-8", ((Encoding)utf8NoBom).GetBytes(AasxPackageEngine.normalizeLf(pkg.HmiHtml)));
             }
 
             else if (string.Equals(fmt, "opcua-xml"))
@@ -320,7 +320,7 @@ public static partial class StudioArtifactExport
                 {
                     var pkg_1 = OpenUsdAndGltfManifestEmitter.generate3dUsdAndCinematicPackage(projectIr);
 
-                    return CreateExportResult("usda", documentStemClean + ".usda", "text/plain;charset=utf-8", ((Encoding)utf8NoBom).GetBytes(normalizeLf(pkg_1.UsdaText)));
+                    return CreateExportResult("usda", documentStemClean + ".usda", "text/plain;charset=utf-8", ((Encoding)utf8NoBom).GetBytes(AasxPackageEngine.normalizeLf(pkg_1.UsdaText)));
                 }
 
                 var usda = pickFile(generateCadTwinMedia(snapProject, "usda", engineeringOptions), UsdaFileFilter.Instance);

@@ -121,7 +121,7 @@ public static partial class StudioArtifactExport {
     string codeCommit
   ) {
     // Registries must be initialized before any format lookup or export runs.
-    RegistryInitialization.ensure();
+    _ = RegistryInitialization.initialized.Value;
 
     string rawSource2 = rawSource ?? "";
     string format2 = format ?? "";

@@ -32,7 +32,7 @@ public static partial class StudioArtifactExport
         CompiledSilsRtBundle? compiled,
         bool verifyLdLockstep)
     {
-        RegistryInitialization.ensure();
+        _ = RegistryInitialization.initialized.Value;
         var normSource = SnapshotBuilder.normalizeSource(ds2Source ?? "");
         // A zero or negative scan period becomes 1 ms, so every later compile sees a positive
         // period.

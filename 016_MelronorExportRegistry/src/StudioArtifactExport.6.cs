@@ -49,7 +49,7 @@ public static partial class StudioArtifactExport
             // The static string.Equals compares ordinally and is case-sensitive, so "Zip" and
             // "zip" do not match. It is null-tolerant: two nulls compare equal, so a vendor with
             // no ZipFormat matches when the format searched for is also null.
-            return string.Equals(vendor.ZipFormat, format);
+            return string.Equals(vendor.ZipFormatName, format);
         }
     }
 
@@ -225,7 +225,7 @@ public static partial class StudioArtifactExport
         /// Returns true for every vendor whose ZipFormat is exactly Format, so a list with
         /// duplicate formats gives more than one match.
         /// </summary>
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatTester : FSharpFunc<VendorDescriptor, bool>
@@ -235,7 +235,7 @@ public static partial class StudioArtifactExport
         /// <summary>
         /// Same ordinal, case-sensitive rule as the other ZipFormat predicates.
         /// </summary>
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatComparer : FSharpFunc<VendorDescriptor, bool>
@@ -245,286 +245,286 @@ public static partial class StudioArtifactExport
         /// <summary>
         /// Same ordinal, case-sensitive rule as the other ZipFormat predicates.
         /// </summary>
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatSelector : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatSelector(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatVerifier : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatVerifier(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatFinder : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatFinder(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatLocator : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatLocator(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatRecognizer : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatRecognizer(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatIdentifier : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatIdentifier(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatResolver : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatResolver(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatProbe : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatProbe(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatScanner : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatScanner(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatExaminer : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatExaminer(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatInspector : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatInspector(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatDetector : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatDetector(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatDiscriminator : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatDiscriminator(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatEvaluator : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatEvaluator(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatJudge : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatJudge(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatScreener : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatScreener(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatSorter : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatSorter(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatAuditor : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatAuditor(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatReviewer : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatReviewer(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatValidator : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatValidator(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatInterpreter : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatInterpreter(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatAnalyzer : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatAnalyzer(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatClassifier : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatClassifier(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatCataloger : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatCataloger(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatEnumerator : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatEnumerator(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatMapper : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatMapper(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatGrouper : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatGrouper(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatRanker : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatRanker(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatAssessor : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatAssessor(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatSurveyor : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatSurveyor(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatInquirer : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatInquirer(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatQualifier : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatQualifier(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatCalibrator : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatCalibrator(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatTranslator : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatTranslator(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatDecider : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatDecider(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatGauge : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatGauge(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatAppraiser : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatAppraiser(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatAdjudicator : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatAdjudicator(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatWeigher : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatWeigher(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 
     internal sealed class VendorZipFormatScrutinizer : FSharpFunc<VendorDescriptor, bool>
     {
         public string Format;
         internal VendorZipFormatScrutinizer(string format) { Format = format; }
-        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormat, Format);
+        public override bool Invoke(VendorDescriptor vendor) => string.Equals(vendor.ZipFormatName, Format);
     }
 }

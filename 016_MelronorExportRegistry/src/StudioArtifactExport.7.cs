@@ -38,7 +38,7 @@ public static partial class StudioArtifactExport
         {
             // Static string.Equals never throws on null, so vendors with no ZipFormat are skipped
             // rather than failing the filter.
-            return string.Equals(vendor.ZipFormat, this.zipFormat);
+            return string.Equals(vendor.ZipFormatName, this.zipFormat);
         }
     }
 
@@ -55,7 +55,7 @@ public static partial class StudioArtifactExport
 
         public override bool Invoke(VendorDescriptor vendor)
         {
-            return string.Equals(vendor.ZipFormat, this.zipFormat);
+            return string.Equals(vendor.ZipFormatName, this.zipFormat);
         }
     }
 
@@ -72,7 +72,7 @@ public static partial class StudioArtifactExport
 
         public override bool Invoke(VendorDescriptor vendor)
         {
-            return string.Equals(vendor.ZipFormat, this.zipFormat);
+            return string.Equals(vendor.ZipFormatName, this.zipFormat);
         }
     }
 
@@ -89,7 +89,7 @@ public static partial class StudioArtifactExport
 
         public override bool Invoke(VendorDescriptor vendor)
         {
-            return string.Equals(vendor.ZipFormat, this.zipFormat);
+            return string.Equals(vendor.ZipFormatName, this.zipFormat);
         }
     }
 
@@ -106,7 +106,7 @@ public static partial class StudioArtifactExport
 
         public override bool Invoke(VendorDescriptor vendor)
         {
-            return string.Equals(vendor.ZipFormat, this.zipFormat);
+            return string.Equals(vendor.ZipFormatName, this.zipFormat);
         }
     }
 
@@ -123,7 +123,7 @@ public static partial class StudioArtifactExport
 
         public override bool Invoke(VendorDescriptor vendor)
         {
-            return string.Equals(vendor.ZipFormat, this.zipFormat);
+            return string.Equals(vendor.ZipFormatName, this.zipFormat);
         }
     }
 
@@ -140,7 +140,7 @@ public static partial class StudioArtifactExport
 
         public override bool Invoke(VendorDescriptor vendor)
         {
-            return string.Equals(vendor.ZipFormat, this.zipFormat);
+            return string.Equals(vendor.ZipFormatName, this.zipFormat);
         }
     }
 
@@ -157,7 +157,7 @@ public static partial class StudioArtifactExport
 
         public override bool Invoke(VendorDescriptor vendor)
         {
-            return string.Equals(vendor.ZipFormat, this.zipFormat);
+            return string.Equals(vendor.ZipFormatName, this.zipFormat);
         }
     }
 
@@ -174,7 +174,7 @@ public static partial class StudioArtifactExport
 
         public override bool Invoke(VendorDescriptor vendor)
         {
-            return string.Equals(vendor.ZipFormat, this.zipFormat);
+            return string.Equals(vendor.ZipFormatName, this.zipFormat);
         }
     }
 
@@ -191,7 +191,7 @@ public static partial class StudioArtifactExport
 
         public override bool Invoke(VendorDescriptor vendor)
         {
-            return string.Equals(vendor.ZipFormat, this.zipFormat);
+            return string.Equals(vendor.ZipFormatName, this.zipFormat);
         }
     }
 
@@ -208,7 +208,7 @@ public static partial class StudioArtifactExport
 
         public override bool Invoke(VendorDescriptor vendor)
         {
-            return string.Equals(vendor.ZipFormat, this.zipFormat);
+            return string.Equals(vendor.ZipFormatName, this.zipFormat);
         }
     }
 
@@ -225,7 +225,7 @@ public static partial class StudioArtifactExport
 
         public override bool Invoke(VendorDescriptor vendor)
         {
-            return string.Equals(vendor.ZipFormat, this.zipFormat);
+            return string.Equals(vendor.ZipFormatName, this.zipFormat);
         }
     }
 
@@ -242,7 +242,7 @@ public static partial class StudioArtifactExport
 
         public override bool Invoke(VendorDescriptor vendor)
         {
-            return string.Equals(vendor.ZipFormat, this.zipFormat);
+            return string.Equals(vendor.ZipFormatName, this.zipFormat);
         }
     }
 
@@ -259,7 +259,7 @@ public static partial class StudioArtifactExport
 
         public override bool Invoke(VendorDescriptor vendor)
         {
-            return string.Equals(vendor.ZipFormat, this.zipFormat);
+            return string.Equals(vendor.ZipFormatName, this.zipFormat);
         }
     }
 
@@ -276,7 +276,7 @@ public static partial class StudioArtifactExport
 
         public override bool Invoke(VendorDescriptor vendor)
         {
-            return string.Equals(vendor.ZipFormat, this.zipFormat);
+            return string.Equals(vendor.ZipFormatName, this.zipFormat);
         }
     }
 
@@ -293,7 +293,7 @@ public static partial class StudioArtifactExport
 
         public override bool Invoke(VendorDescriptor vendor)
         {
-            return string.Equals(vendor.ZipFormat, this.zipFormat);
+            return string.Equals(vendor.ZipFormatName, this.zipFormat);
         }
     }
 
@@ -310,7 +310,7 @@ public static partial class StudioArtifactExport
 
         public override bool Invoke(VendorDescriptor vendor)
         {
-            return string.Equals(vendor.ZipFormat, this.zipFormat);
+            return string.Equals(vendor.ZipFormatName, this.zipFormat);
         }
     }
 

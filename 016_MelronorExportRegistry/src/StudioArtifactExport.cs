@@ -40,6 +40,15 @@ public static partial class StudioArtifactExport
     FSharpResult<StudioArtifactExportResult, Tuple<string, string>>.NewOk(new StudioArtifactExportResult(format, fileName, mimeType, bytes, "sha256:" + Convert.ToHexString(SHA256.HashData(bytes)).ToLowerInvariant()));
 
   /// <summary>
+  /// A generator's diagnostics as the export's error pair: the first diagnostic's code and
+  /// message; an empty list gives the generic generation failure.
+  /// </summary>
+  internal static FSharpResult<StudioArtifactExportResult, Tuple<string, string>> failed(FSharpList<ExportDiagnostic> diagnostics) =>
+    FSharpResult<StudioArtifactExportResult, Tuple<string, string>>.NewError(diagnostics.IsEmpty
+      ? new Tuple<string, string>("EXPORT-E500_GENERATION_FAILED", "Export generation failed.")
+      : new Tuple<string, string>(diagnostics.Head.Code, diagnostics.Head.Message));
+
+  /// <summary>
   /// Returns a deep copy, so validators may mutate the result without touching the caller's
   /// options. A missing or non-object section gives an empty object.
   /// </summary>
@@ -172,7 +181,7 @@ public static partial class StudioArtifactExport
     if (optionsResult.IsError)
       return FSharpResult<ExportFamilyOutput, FSharpList<ExportDiagnostic>>.NewError(optionsResult.ErrorValue);
     var options = optionsResult.ResultValue;
-    return CadTwinMediaExportProvider.generate(snapshot, SetModule.Singleton<string>(target), options);
+    return CadTwinMediaExportProvider.generateWithExternalAssets(MapModule.Empty<string, ExternalLib3dGlbAsset>(), snapshot, SetModule.Singleton<string>(target), options);
   }
 
   internal static FSharpResult<ExportFamilyOutput, FSharpList<ExportDiagnostic>> generateElectrical(ExportSnapshot snapshot, string target, JsonObject engineeringOptions)
@@ -242,7 +251,7 @@ public static partial class StudioArtifactExport
     var io = GeneratedFiles.ofText("io-binding.json", "application/json", ExportProvenance.structural("JSON-PARSE-1"), AasxPackageEngine.buildIoBindingJsonWithSdf(FSharpOption<SdfDocument>.Some(snapshot.Sdf), snapshot.Ir));
     // The io-binding file is prepended to the vendor files, so it always appears first in the
     // deterministic archive. The archive name is the stem followed by the vendor's ZipSuffix.
-    return FSharpResult<GeneratedFile, FSharpList<ExportDiagnostic>>.NewOk(DeterministicArchiveWriter.buildFromGeneratedFiles("plc-vendors", stem + vendor.ZipSuffix, FSharpList<GeneratedFile>.Cons(io, output.Files)));
+    return FSharpResult<GeneratedFile, FSharpList<ExportDiagnostic>>.NewOk(DeterministicArchiveWriter.buildFromGeneratedFiles("plc-vendors", stem + vendor.ZipSuffixText, FSharpList<GeneratedFile>.Cons(io, output.Files)));
   }
 
   /// <summary>

@@ -1166,9 +1166,9 @@ namespace Melronor.Core
             if (string.Equals(token.kind, "STR"))
             {
                 // String-literal names are unquoted, so "W" and W name the same target.
-                return token.text.Trim('"');
+                return token.Val.Trim('"');
             }
-            return token.text;
+            return token.Val;
         }
 
         /// <summary>
@@ -1186,7 +1186,7 @@ namespace Melronor.Core
             global::Melronor.Core.CoreEngine.SourceToken token = tokens[(0 < firstIndex) ? firstIndex : 0];
             int endIndex = (last < lastIndex) ? last : lastIndex;
             global::Melronor.Core.CoreEngine.SourceToken token2 = tokens[(0 < endIndex) ? endIndex : 0];
-            return new AuthoringRange(token.line, token.startColumn, token2.endLine, token2.endColumn);
+            return new AuthoringRange(token.line, token.Column, token2.endLine, token2.endColumn);
         }
 
         /// <summary>
@@ -1204,12 +1204,12 @@ namespace Melronor.Core
                 return new global::System.Tuple<int, int, int, int>(item, item2, item, item2 + 1);
             }
             global::Melronor.Core.CoreEngine.SourceToken value = fSharpOption.Value;
-            return new global::System.Tuple<int, int, int, int>(value.line, value.startColumn, value.endLine, value.endColumn);
+            return new global::System.Tuple<int, int, int, int>(value.line, value.Column, value.endLine, value.endColumn);
         }
 
         internal static void addPrefixedDiagnostic(global::System.Collections.Generic.List<AuthoringDiagnostic> diags, string prefix, global::Melronor.Core.Diagnostic d)
         {
-            diags.Add(new AuthoringDiagnostic(d.severity, d.code, d.severityTag, prefix + d.message, d.startLine, d.startChar, d.endLine, d.endChar, d.related, d.hints));
+            diags.Add(new AuthoringDiagnostic(d.severity, d.code, d.severityTag, prefix + d.message, d.Line, d.Column, d.endLine, d.EndColumn, d.related, d.hints));
         }
 
         /// <summary>
@@ -1272,14 +1272,14 @@ namespace Melronor.Core
             int i = at;
             global::System.Collections.Generic.List<string> list = new global::System.Collections.Generic.List<string>();
             bool flag = true;
-            while (i < tokens.Length && flag && (string.Equals(tokens[i].kind, "IDENT") && !global::Melronor.Core.CoreEngine.isReservedKeyword(sdf.version, tokens[i].text) || string.Equals(tokens[i].kind, "STR")))
+            while (i < tokens.Length && flag && (string.Equals(tokens[i].kind, "IDENT") && !global::Melronor.Core.CoreEngine.isReservedKeyword(sdf.LanguageVersion, tokens[i].Val) || string.Equals(tokens[i].kind, "STR")))
             {
                 string text = AuthoringEngine.name(tokens[i]);
                 i++;
                 // A bracket group after a segment is appended literally token by token, up to its
                 // matching bracket from the bracket map. For example, tokens A [ 1 ] become the
                 // segment "A[1]".
-                if (i < tokens.Length && string.Equals(tokens[i].text, "["))
+                if (i < tokens.Length && string.Equals(tokens[i].Val, "["))
                 {
                     int num = cuv(brackets, i);
                     int num2 = i;
@@ -1289,7 +1289,7 @@ namespace Melronor.Core
                         do
                         {
                             string text2 = text;
-                            string str = tokens[num2].text;
+                            string str = tokens[num2].Val;
                             num2++;
                             text = text2 + str;
                         }
@@ -1298,7 +1298,7 @@ namespace Melronor.Core
                     i = num + 1;
                 }
                 list.Add(text);
-                if (i < tokens.Length && string.Equals(tokens[i].text, "."))
+                if (i < tokens.Length && string.Equals(tokens[i].Val, "."))
                 {
                     i++;
                 }
@@ -1321,8 +1321,8 @@ namespace Melronor.Core
             {
                 return "";
             }
-            int pos = tokens[first].pos;
-            int num = tokens[last].pos + tokens[last].len;
+            int pos = tokens[first].Offset;
+            int num = tokens[last].Offset + tokens[last].Length;
             return source.Substring(pos, num - pos);
         }
 
@@ -1400,33 +1400,33 @@ namespace Melronor.Core
             }
             else if (targetFlow == null)
             {
-                list = systemDecl.Value.works;
+                list = systemDecl.Value.Works;
             }
             else
             {
-                FSharpOption<FlowDecl> flowDecl = ListModule.TryFind<FlowDecl>(new AuthoringEngine.SameFlow(targetFlow.Value), systemDecl.Value.flows);
+                FSharpOption<FlowDecl> flowDecl = ListModule.TryFind<FlowDecl>(new AuthoringEngine.SameFlow(targetFlow.Value), systemDecl.Value.Flows);
                 list = (flowDecl != null) ? flowDecl.Value.targets : FSharpList<WorkDecl>.Empty;
             }
             global::Microsoft.FSharp.Core.FSharpOption<global::Melronor.Core.WorkDecl> fSharpOption2 = global::Microsoft.FSharp.Collections.ListModule.TryFind<global::Melronor.Core.WorkDecl>(new AuthoringEngine.SameWork(targetWork), list);
             if (fSharpOption2 != null)
             {
-                return fSharpOption2.Value.text;
+                return fSharpOption2.Value.Name;
             }
             string after_sys;
             // The prefix is stripped only for systems with more than one segment. For example,
             // with system name "S" and text "S[0][1].W", the result is "W".
             if (targetSystem.segments.TailOrNull == null)
             {
-                after_sys = targetWork.text;
+                after_sys = targetWork.Name;
             }
             else
             {
-                after_sys = global::System.Text.RegularExpressions.Regex.Replace(targetWork.text, "^" + global::System.Text.RegularExpressions.Regex.Escape(targetSystem.name) + "(?:\\[\\d+\\])+\\.", "");
+                after_sys = global::System.Text.RegularExpressions.Regex.Replace(targetWork.Name, "^" + global::System.Text.RegularExpressions.Regex.Escape(targetSystem.Name) + "(?:\\[\\d+\\])+\\.", "");
             }
             fSharpOption2 = global::Microsoft.FSharp.Collections.ListModule.TryFind<global::Melronor.Core.WorkDecl>(new AuthoringEngine.MatchesAfterSys(after_sys), list);
             if (fSharpOption2 != null)
             {
-                return fSharpOption2.Value.text;
+                return fSharpOption2.Value.Name;
             }
             // When no declaration matches, the stripped text itself is used as the work name.
             return after_sys;
@@ -1459,7 +1459,7 @@ namespace Melronor.Core
             global::Melronor.Core.WorkDecl item3 = resultValue.Item3;
             global::Microsoft.FSharp.Core.FSharpOption<string> item4 = resultValue.Item4;
             string after_sys = AuthoringEngine.resolveWorkText(sdf, item, item2, item3);
-            string systemName = item.name;
+            string systemName = item.Name;
             string result;
             if (item2 != null)
             {
@@ -1481,7 +1481,7 @@ namespace Melronor.Core
             FSharpOption<Declaration> found = ArrayModule.TryFind<Declaration>(new AuthoringEngine.MatchesWorkPath(allDecls, path), workDecls);
             if (found != null)
             {
-                return tokens[found.Value.start].pos;
+                return tokens[found.Value.start].Offset;
             }
             return 0;
         }
@@ -1548,7 +1548,7 @@ namespace Melronor.Core
             bool flag2 = false;
             while (!flag2 && num < d.finish)
             {
-                string text = tokens[num].text;
+                string text = tokens[num].Val;
                 if (string.Equals(text, "[") || string.Equals(text, "("))
                 {
                     num2++;
@@ -1578,7 +1578,7 @@ namespace Melronor.Core
                     }
                 }
             }
-            return !flag && flag2 && num < d.finish && !string.Equals(tokens[num].text, "}");
+            return !flag && flag2 && num < d.finish && !string.Equals(tokens[num].Val, "}");
         }
 
         /// <summary>
@@ -1592,15 +1592,15 @@ namespace Melronor.Core
             {
                 return false;
             }
-            string text = tokens[startIdx].text;
-            string text2 = tokens[startIdx + 1].text;
+            string text = tokens[startIdx].Val;
+            string text2 = tokens[startIdx + 1].Val;
             if (!string.Equals(text2, ".") && !string.Equals(text2, "[") && !string.Equals(text2, ";") && !string.Equals(text2, "reuse") && !string.Equals(text2, "{") && !AuthoringEngine.isCausalOperator(text2))
             {
                 return false;
             }
             if (string.Equals(text2, "{") && string.Equals(text, "properties"))
             {
-                return startIdx + 2 < d.finish && global::Microsoft.FSharp.Collections.SetModule.Contains<string>(tokens[startIdx + 2].text, callGuardStartKeywords);
+                return startIdx + 2 < d.finish && global::Microsoft.FSharp.Collections.SetModule.Contains<string>(tokens[startIdx + 2].Val, callGuardStartKeywords);
             }
             return AuthoringEngine.endsAsCallStatement(tokens, d, startIdx, null);
         }
@@ -1618,7 +1618,7 @@ namespace Melronor.Core
             int item2 = tuple.Item2;
             if (item2 == i.contents)
             {
-                AuthoringEngine.cuu(source, diags, tokens, "AUTHORING-CALL", "error", "호출 대상을 해석할 수 없습니다.", d.name, tokens[i.contents].pos);
+                AuthoringEngine.cuu(source, diags, tokens, "AUTHORING-CALL", "error", "호출 대상을 해석할 수 없습니다.", d.name, tokens[i.contents].Offset);
                 i.contents++;
                 return false;
             }
@@ -1627,7 +1627,7 @@ namespace Melronor.Core
             bool flag = false;
             // "reuse completed" is recognised only as that exact two-token pair. A lone "reuse" is
             // left for the caller.
-            if (i.contents + 1 < d.finish && string.Equals(tokens[i.contents].text, "reuse") && string.Equals(tokens[i.contents + 1].text, "completed"))
+            if (i.contents + 1 < d.finish && string.Equals(tokens[i.contents].Val, "reuse") && string.Equals(tokens[i.contents + 1].Val, "completed"))
             {
                 flag = true;
                 i.contents += 2;
@@ -1635,7 +1635,7 @@ namespace Melronor.Core
             string text = "";
             string text2 = "";
             List<AuthoringInterlock> list = new List<AuthoringInterlock>();
-            if (i.contents < d.finish && string.Equals(tokens[i.contents].text, "{"))
+            if (i.contents < d.finish && string.Equals(tokens[i.contents].Val, "{"))
             {
                 int num = cuv(brackets, i.contents);
                 // Each block statement runs from its keyword to the next ";" or the closing brace.
@@ -1643,9 +1643,9 @@ namespace Melronor.Core
                 // "when" or "while", only the last one is kept.
                 for (int j = i.contents + 1; j < num; j++)
                 {
-                    string text3 = tokens[j].text;
+                    string text3 = tokens[j].Val;
                     int num2 = j + 1;
-                    while (j < num && !string.Equals(tokens[j].text, ";"))
+                    while (j < num && !string.Equals(tokens[j].Val, ";"))
                     {
                         j++;
                     }
@@ -1670,11 +1670,11 @@ namespace Melronor.Core
                             string s;
                             try
                             {
-                                s = JsonSerializer.Deserialize<string>(tokens[j - 1].text, (JsonSerializerOptions)null);
+                                s = JsonSerializer.Deserialize<string>(tokens[j - 1].Val, (JsonSerializerOptions)null);
                             }
                             catch (Exception)
                             {
-                                s = tokens[j - 1].text.Trim('"');
+                                s = tokens[j - 1].Val.Trim('"');
                             }
                             string s2 = s;
                             last = j - 2;
@@ -1695,7 +1695,7 @@ namespace Melronor.Core
                     }
                     else if (!global::Microsoft.FSharp.Collections.SetModule.Contains<string>(text3, new global::Microsoft.FSharp.Collections.FSharpSet<string>(global::Microsoft.FSharp.Collections.FSharpList<string>.Cons("output", global::Microsoft.FSharp.Collections.FSharpList<string>.Cons("input", global::Microsoft.FSharp.Collections.FSharpList<string>.Cons("contact", global::Microsoft.FSharp.Collections.FSharpList<string>.Cons("action", global::Microsoft.FSharp.Collections.FSharpList<string>.Cons("sensing", global::Microsoft.FSharp.Collections.FSharpList<string>.Empty))))))))
                     {
-                        AuthoringEngine.cuu(source, diags, tokens, "AUTHORING-CALL", "error", global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<string, string>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, string>, global::Microsoft.FSharp.Core.Unit, string, string, string>("호출 블록에서 '%s' 구문을 해석할 수 없습니다.")).Invoke(text3), d.name, tokens[num2 - 1].pos);
+                        AuthoringEngine.cuu(source, diags, tokens, "AUTHORING-CALL", "error", global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<string, string>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<string, string>, global::Microsoft.FSharp.Core.Unit, string, string, string>("호출 블록에서 '%s' 구문을 해석할 수 없습니다.")).Invoke(text3), d.name, tokens[num2 - 1].Offset);
                     }
                 }
                 i.contents = num + 1;
@@ -1716,10 +1716,10 @@ namespace Melronor.Core
             // nothing when the body does not start with "{". Each statement is either skipped as a
             // guard or property statement or read as a chain of calls. The group counter rises
             // once per call statement, so calls in one statement share a group.
-            while (string.Equals(tokens[d.bodyStart].text, "{") && fSharpRef.contents < d.finish)
+            while (string.Equals(tokens[d.bodyStart].Val, "{") && fSharpRef.contents < d.finish)
             {
                 int contents = fSharpRef.contents;
-                string text = tokens[fSharpRef.contents].text;
+                string text = tokens[fSharpRef.contents].Val;
                 bool flag;
                 // "interlock" is ambiguous: it can open a guard statement or name a call target.
                 // It is treated as a guard when it is the last body token, or when it is followed
@@ -1727,7 +1727,7 @@ namespace Melronor.Core
                 // not look like a call statement.
                 if (string.Equals(text, "interlock"))
                 {
-                    if (fSharpRef.contents + 1 >= d.finish || (string.Equals(tokens[fSharpRef.contents + 1].text, ";") && string.Equals(sdf.version, "ds2/v2")))
+                    if (fSharpRef.contents + 1 >= d.finish || (string.Equals(tokens[fSharpRef.contents + 1].Val, ";") && string.Equals(sdf.LanguageVersion, "ds2/v2")))
                     {
                         flag = true;
                     }
@@ -1757,10 +1757,10 @@ namespace Melronor.Core
                     // A "properties { ... }" block is skipped as a whole using the bracket map,
                     // together with one optional trailing ";". This keeps the inner ";" tokens
                     // from ending the skip early.
-                    if (string.Equals(tokens[fSharpRef.contents].text, "properties") && fSharpRef.contents + 1 < d.finish && string.Equals(tokens[fSharpRef.contents + 1].text, "{"))
+                    if (string.Equals(tokens[fSharpRef.contents].Val, "properties") && fSharpRef.contents + 1 < d.finish && string.Equals(tokens[fSharpRef.contents + 1].Val, "{"))
                     {
                         fSharpRef.contents = cuv(brackets, fSharpRef.contents + 1) + 1;
-                        if (fSharpRef.contents < d.finish && string.Equals(tokens[fSharpRef.contents].text, ";"))
+                        if (fSharpRef.contents < d.finish && string.Equals(tokens[fSharpRef.contents].Val, ";"))
                         {
                             fSharpRef.contents++;
                         }
@@ -1769,11 +1769,11 @@ namespace Melronor.Core
                     {
                         // Other guard statements run to the next ";". Nested "{...}" blocks are
                         // jumped over whole, so a ";" inside them does not end the statement.
-                        while (fSharpRef.contents < d.finish && !string.Equals(tokens[fSharpRef.contents].text, ";"))
+                        while (fSharpRef.contents < d.finish && !string.Equals(tokens[fSharpRef.contents].Val, ";"))
                         {
                             global::Microsoft.FSharp.Core.FSharpRef<int> fSharpRef3 = fSharpRef;
                             int contents2;
-                            if (string.Equals(tokens[fSharpRef.contents].text, "{"))
+                            if (string.Equals(tokens[fSharpRef.contents].Val, "{"))
                             {
                                 contents2 = cuv(brackets, fSharpRef.contents) + 1;
                             }
@@ -1798,17 +1798,17 @@ namespace Melronor.Core
                         // A parenthesised list "(a, b, c)" reads each comma-separated call with
                         // the same relation. Reading stops at the first failed read or missing
                         // comma, and the closing ")" is consumed only if it is present.
-                        if (string.Equals(tokens[fSharpRef.contents].text, "("))
+                        if (string.Equals(tokens[fSharpRef.contents].Val, "("))
                         {
                             fSharpRef.contents++;
                             bool flag5 = true;
-                            while (flag5 && fSharpRef.contents < d.finish && !string.Equals(tokens[fSharpRef.contents].text, ")"))
+                            while (flag5 && fSharpRef.contents < d.finish && !string.Equals(tokens[fSharpRef.contents].Val, ")"))
                             {
                                 if (!AuthoringEngine.readCall(source, diags, tokens, sdf, brackets, d, list, fSharpRef, fSharpRef2, text2))
                                 {
                                     flag5 = false;
                                 }
-                                else if (fSharpRef.contents < d.finish && string.Equals(tokens[fSharpRef.contents].text, ","))
+                                else if (fSharpRef.contents < d.finish && string.Equals(tokens[fSharpRef.contents].Val, ","))
                                 {
                                     fSharpRef.contents++;
                                 }
@@ -1817,7 +1817,7 @@ namespace Melronor.Core
                                     flag5 = false;
                                 }
                             }
-                            if (fSharpRef.contents < d.finish && string.Equals(tokens[fSharpRef.contents].text, ")"))
+                            if (fSharpRef.contents < d.finish && string.Equals(tokens[fSharpRef.contents].Val, ")"))
                             {
                                 fSharpRef.contents++;
                             }
@@ -1828,7 +1828,7 @@ namespace Melronor.Core
                         }
                         // Only ">" continues a chain. Any other token ends the statement, and one
                         // trailing ";" is consumed.
-                        if (flag4 && fSharpRef.contents < d.finish && string.Equals(tokens[fSharpRef.contents].text, ">"))
+                        if (flag4 && fSharpRef.contents < d.finish && string.Equals(tokens[fSharpRef.contents].Val, ">"))
                         {
                             text2 = ">";
                             fSharpRef.contents++;
@@ -1838,7 +1838,7 @@ namespace Melronor.Core
                             flag4 = false;
                         }
                     }
-                    if (fSharpRef.contents < d.finish && string.Equals(tokens[fSharpRef.contents].text, ";"))
+                    if (fSharpRef.contents < d.finish && string.Equals(tokens[fSharpRef.contents].Val, ";"))
                     {
                         fSharpRef.contents++;
                     }
@@ -1889,8 +1889,8 @@ namespace Melronor.Core
                 string item2 = head.Item1;
                 foreach (string head2 in targetRefs)
                 {
-                    global::Microsoft.FSharp.Core.FSharpOption<string> fSharpOption = AuthoringEngine.resolveWorkId(declaredWorkIds, sys.name, flowName, item2);
-                    global::Microsoft.FSharp.Core.FSharpOption<string> fSharpOption2 = AuthoringEngine.resolveWorkId(declaredWorkIds, sys.name, flowName, head2);
+                    global::Microsoft.FSharp.Core.FSharpOption<string> fSharpOption = AuthoringEngine.resolveWorkId(declaredWorkIds, sys.Name, flowName, item2);
+                    global::Microsoft.FSharp.Core.FSharpOption<string> fSharpOption2 = AuthoringEngine.resolveWorkId(declaredWorkIds, sys.Name, flowName, head2);
                     if (fSharpOption != null && fSharpOption2 != null)
                     {
                         int count = projectedEdges.Count;
@@ -1985,14 +1985,14 @@ namespace Melronor.Core
             /// </summary>
             public override bool Invoke(global::Melronor.Core.CoreEngine.SourceToken t)
             {
-                if (offset >= t.pos)
+                if (offset >= t.Offset)
                 {
                     int num = offset;
-                    int pos = t.pos;
+                    int pos = t.Offset;
                     int num2;
-                    if (1 < t.len)
+                    if (1 < t.Length)
                     {
-                        num2 = t.len;
+                        num2 = t.Length;
                     }
                     else
                     {
@@ -2119,7 +2119,7 @@ namespace Melronor.Core
 
             public override bool Invoke(SystemDecl s)
             {
-                return string.Equals(s.name, targetSystem.name);
+                return string.Equals(s.Name, targetSystem.Name);
             }
         }
 
@@ -2156,7 +2156,7 @@ namespace Melronor.Core
             public override bool Invoke(WorkDecl dw)
             {
                 // Either afterSys or text matching counts as the same work.
-                return string.Equals(dw.afterSys, targetWork.afterSys) || string.Equals(dw.text, targetWork.text);
+                return string.Equals(dw.afterSys, targetWork.afterSys) || string.Equals(dw.Name, targetWork.Name);
             }
         }
 
@@ -2173,7 +2173,7 @@ namespace Melronor.Core
             {
                 // Also matches indexed instances: "W[3]" against a declaration "W" that has one
                 // dimension.
-                return string.Equals(dw.text, afterSys) || (dw.lastDims.TailOrNull != null && string.Equals(AuthoringEngine.stripTrailingIndexes(afterSys, dw.lastDims.Length), dw.text));
+                return string.Equals(dw.Name, afterSys) || (dw.lastDims.TailOrNull != null && string.Equals(AuthoringEngine.stripTrailingIndexes(afterSys, dw.lastDims.Length), dw.Name));
             }
         }
 
@@ -2299,7 +2299,7 @@ namespace Melronor.Core
                 global::System.Tuple<string, string> tuple = AuthoringEngine.enclosingScope(allDecls, d.start);
                 string item = tuple.Item1;
                 string item2 = tuple.Item2;
-                return string.Equals(item, sys.name) && string.Equals(item2, flowName) && string.Equals(d.name, w.text);
+                return string.Equals(item, sys.Name) && string.Equals(item2, flowName) && string.Equals(d.name, w.Name);
             }
         }
 
@@ -2314,7 +2314,7 @@ namespace Melronor.Core
 
             public override bool Invoke(CallBindingDecl binding)
             {
-                return binding.callIndex == index;
+                return binding.CallIndex == index;
             }
         }
 
@@ -2355,7 +2355,7 @@ namespace Melronor.Core
 
             public override string Invoke(EndpointItem e)
             {
-                return e.label;
+                return e.Ref;
             }
 
             internal static readonly AuthoringEngine.EndpointLabel Instance = new AuthoringEngine.EndpointLabel();
@@ -2369,8 +2369,8 @@ namespace Melronor.Core
 
             public override global::System.Tuple<string, bool> Invoke(EndpointItem e)
             {
-                string label = e.label;
-                EndpointRole role = e.role;
+                string label = e.Ref;
+                EndpointRole role = e.Role;
                 EndpointRole end = EndpointRole.DropRole;
                 return new global::System.Tuple<string, bool>(label, role.Equals(end, global::Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer));
             }
@@ -2402,8 +2402,8 @@ namespace Melronor.Core
 
             public override AuthoringInterlock Invoke(InterlockDecl ilk)
             {
-                string name = ilk.name;
-                global::Microsoft.FSharp.Core.FSharpOption<string> fSharpOption = ilk.func;
+                string name = ilk.Expr;
+                global::Microsoft.FSharp.Core.FSharpOption<string> fSharpOption = ilk.ReasonOpt;
                 string value;
                 if (fSharpOption != null)
                 {
@@ -2427,8 +2427,8 @@ namespace Melronor.Core
 
             public override AuthoringInterlock Invoke(InterlockDecl ilk)
             {
-                string name = ilk.name;
-                global::Microsoft.FSharp.Core.FSharpOption<string> fSharpOption = ilk.func;
+                string name = ilk.Expr;
+                global::Microsoft.FSharp.Core.FSharpOption<string> fSharpOption = ilk.ReasonOpt;
                 string value;
                 if (fSharpOption != null)
                 {
@@ -2529,10 +2529,10 @@ namespace Melronor.Core
             /// </summary>
             public override AuthoringCall Invoke(int index, global::Melronor.Core.AuthoringEngine.CallSource c)
             {
-                FSharpOption<Tuple<string, FSharpOption<string>>> resolved = AuthoringEngine.resolveCalleeOrReport(source, diags, unsupported, tokens, sdf, sys.name, flowName, w.afterSys, index, c.target, id, tokens[c.first].pos);
-                FSharpList<CallBindingDecl> bindings = ListModule.Filter<CallBindingDecl>(new AuthoringEngine.BindingAtIndex(index), w.callBindings);
+                FSharpOption<Tuple<string, FSharpOption<string>>> resolved = AuthoringEngine.resolveCalleeOrReport(source, diags, unsupported, tokens, sdf, sys.Name, flowName, w.afterSys, index, c.target, id, tokens[c.first].Offset);
+                FSharpList<CallBindingDecl> bindings = ListModule.Filter<CallBindingDecl>(new AuthoringEngine.BindingAtIndex(index), w.CallBindings);
                 FSharpOption<CallBindingDecl> binding;
-                if (!bindings.IsEmpty && bindings.Tail.IsEmpty && string.Equals(bindings.Head.target, c.target))
+                if (!bindings.IsEmpty && bindings.Tail.IsEmpty && string.Equals(bindings.Head.TargetRef, c.target))
                 {
                     binding = FSharpOption<CallBindingDecl>.Some(bindings.Head);
                 }
@@ -2543,21 +2543,21 @@ namespace Melronor.Core
                 int[] predecessors;
                 // Every predecessor must index an existing call source, or the whole binding's
                 // predecessors are rejected.
-                if (binding != null && ListModule.ForAll<int>(new AuthoringEngine.IsValidPredecessor(projectedCallSources), binding.Value.predecessors))
+                if (binding != null && ListModule.ForAll<int>(new AuthoringEngine.IsValidPredecessor(projectedCallSources), binding.Value.PredecessorTargets))
                 {
-                    predecessors = ListModule.ToArray<int>(binding.Value.predecessors);
+                    predecessors = ListModule.ToArray<int>(binding.Value.PredecessorTargets);
                 }
                 else
                 {
-                    AuthoringEngine.cuu(source, diags, tokens, "AUTHORING-CALL-DAG", "error", "내부 호출의 정규 선행 관계를 정확히 결박하지 못했습니다. 원문 전체를 다시 분석하세요.", id, tokens[c.first].pos);
+                    AuthoringEngine.cuu(source, diags, tokens, "AUTHORING-CALL-DAG", "error", "내부 호출의 정규 선행 관계를 정확히 결박하지 못했습니다. 원문 전체를 다시 분석하세요.", id, tokens[c.first].Offset);
                     predecessors = Array.Empty<int>();
                 }
                 AuthoringInterlock[] interlocks;
                 // Binding interlocks take priority over interlocks written in the call block, but
                 // only when the binding has at least one.
-                if (binding != null && !binding.Value.interlocks.IsEmpty)
+                if (binding != null && !binding.Value.Interlocks.IsEmpty)
                 {
-                    interlocks = ListModule.ToArray<AuthoringInterlock>(ListModule.Map<InterlockDecl, AuthoringInterlock>(AuthoringEngine.BindingInterlock.Instance, binding.Value.interlocks));
+                    interlocks = ListModule.ToArray<AuthoringInterlock>(ListModule.Map<InterlockDecl, AuthoringInterlock>(AuthoringEngine.BindingInterlock.Instance, binding.Value.Interlocks));
                 }
                 else
                 {

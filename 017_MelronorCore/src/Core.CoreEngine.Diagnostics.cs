@@ -113,7 +113,7 @@ namespace Melronor.Core {
             // header yields an active candidate; otherwise the message has no suggested edit.
             if (projectTok != null && activeCandidates.TailOrNull != null) {
                 Tok tok = projectTok.Value;
-                string rawLine = dnw(rawLines, tok.duq);
+                string rawLine = sourceLineAt(rawLines, tok.duq);
                 // The suggestion appends the candidates after the project token, for example
                 // "project P" becoming "project P active A, B;".
                 Tuple<string, string> repaired = repairForToken(rawLine, tok.dur, tok.dup, tok.dup + " active " + string.Join(", ", activeCandidates) + ";");
@@ -162,7 +162,7 @@ namespace Melronor.Core {
                 FSharpOption<Tok> modifierTok = systemHeader.Item3 != null ? systemHeader.Item3 : systemHeader.Item4;
                 if (modifierTok != null) {
                     Tok tok = modifierTok.Value;
-                    string rawLine = dnw(rawLines, tok.duq);
+                    string rawLine = sourceLineAt(rawLines, tok.duq);
                     // Columns are 1-based, so dur - 2 is the character before the token; the
                     // bounds check prevents reading outside the raw line.
                     bool precededBySpace = (tok.dur >= 2 && (tok.dur - 2) < rawLine.Length) && rawLine[tok.dur - 2] == ' ';

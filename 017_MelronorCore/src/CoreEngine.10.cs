@@ -48,7 +48,7 @@ namespace Melronor.Core
           // A bare name falls back to dcg only when allowBareLocalVariable is set.
           if (allowBareLocalVariable)
           {
-            return dcg(unique, owner, segment.Name);
+            return variableScalarType(unique, owner, segment.Name);
           }
           return null;
         }
@@ -62,13 +62,13 @@ namespace Melronor.Core
         bool matchValue = segment.RawName == "variable" && segment.Indices.IsEmpty ? head.Indices.IsEmpty : false;
         if (matchValue)
         {
-          return dcg(unique, owner, head.Name);
+          return variableScalarType(unique, owner, head.Name);
         }
         // esy "token" resolves through the project with dcd, but not after qualification.
         bool matchValue1 = !alreadyQualified && segment.RawName == "token" && segment.Indices.IsEmpty ? head.Indices.IsEmpty : false;
         if (matchValue1)
         {
-          return dcd(project, unique, head.Name);
+          return productFieldScalarType(project, unique, head.Name);
         }
       }
       // The local result is computed before system candidates so that a path valid both ways can

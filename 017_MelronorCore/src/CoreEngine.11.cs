@@ -32,7 +32,7 @@ namespace Melronor.Core
             tail = tail_.TailOrNull;
             systemDecl = system.Value;
             head_ = tail_.HeadOrDefault;
-            return dcq(languageVersion, project, reference, tail, head_, null);
+            return crossSystemWorkReadMessage(languageVersion, project, reference, tail, head_, null);
           }
         }
       }

@@ -55,7 +55,7 @@ namespace Melronor.Core
 
         internal static Diagnostic scalarTypeDiagnostic(string[] sourceLines, string path, Tok token, string canonical)
         {
-            var repaired = repairForToken(ddc(sourceLines, token.duq), token.dur, token.dup, canonical);
+            var repaired = repairForToken(sourceLineAt(sourceLines, token.duq), token.dur, token.dup, canonical);
             string afterRebuild = repaired.Item2;
             string oldVisible = repaired.Item1;
             string code = "DS2-E001";

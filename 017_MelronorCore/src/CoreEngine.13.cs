@@ -24,7 +24,7 @@ namespace Melronor.Core {
         return ;
       } else {
         CoreEngine.Tok current = option.Value;
-        if (string.Equals(current.Text, v)) {
+        if (string.Equals(current.Val, v)) {
           pos.contents = pos.contents + 1;
           return ;
         } else {
@@ -35,7 +35,7 @@ namespace Melronor.Core {
           bool atStatementBoundary;
           // At pos 0 there is no previous token to append ";" to, so the boundary test is skipped.
           if (pos.contents > 0) {
-            if (string.Equals(current.Text, "}")) {
+            if (string.Equals(current.Val, "}")) {
               atStatementBoundary = true;
             } else {
               // If the current token starts on a later line than the previous token ends, that
@@ -44,7 +44,7 @@ namespace Melronor.Core {
                 atStatementBoundary = true;
               } else {
                 if (string.Equals(current.Kind, "IDENT")) {
-                  atStatementBoundary = statementKeywords.Contains(current.Text);
+                  atStatementBoundary = statementKeywords.Contains(current.Val);
                 } else {
                   atStatementBoundary = false;
                 }
@@ -57,7 +57,7 @@ namespace Melronor.Core {
           // The ";" repair hint is only offered when no earlier diagnostic suppresses it. It is
           // also skipped when the previous token is already ";" or "{", since appending there
           // would give ";;" or "{;".
-          if (string.Equals(v, ";") && !Microsoft.FSharp.Collections.SeqModule.Exists<Diagnostic>(CoreEngine.suppressesSemicolonRepair, (System.Collections.Generic.IEnumerable<Diagnostic>)syntaxDiags) && atStatementBoundary && !string.Equals(toks[pos.contents - 1].Text, ";") && !string.Equals(toks[pos.contents - 1].Text, "{")) {
+          if (string.Equals(v, ";") && !Microsoft.FSharp.Collections.SeqModule.Exists<Diagnostic>(CoreEngine.suppressesSemicolonRepair, (System.Collections.Generic.IEnumerable<Diagnostic>)syntaxDiags) && atStatementBoundary && !string.Equals(toks[pos.contents - 1].Val, ";") && !string.Equals(toks[pos.contents - 1].Val, "{")) {
             CoreEngine.Tok previous = toks[pos.contents - 1];
             string lineText = sourceLineAt(sourceLines, previous.Line);
             string previousText;
@@ -67,22 +67,22 @@ namespace Melronor.Core {
             if (previous.Line == previous.EndLine && previous.Column >= 1 && previous.EndColumn - 1 <= lineText.Length && previous.EndColumn > previous.Column) {
               previousText = lineText.Substring(previous.Column - 1, previous.EndColumn - previous.Column);
             } else {
-              previousText = previous.Text;
+              previousText = previous.Val;
             }
             var repair = repairForToken(lineText, previous.Column, previousText, $"{previousText};");
             repairHint = $" {repairSentence(previous.Line, repair.Item1, repair.Item2)}";
           } else {
             repairHint = "";
           }
-          string message = Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<string, string>>>>>>(new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<string, string>>>>>, Microsoft.FSharp.Core.Unit, string, string, System.Tuple<string, string, int, int, string>> ("Expected \'%s\', got \'%s\' at line %d, column %d.%s")).Invoke(v).Invoke(current.Text)
+          string message = Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<string, string>>>>>>(new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<string, string>>>>>, Microsoft.FSharp.Core.Unit, string, string, System.Tuple<string, string, int, int, string>> ("Expected \'%s\', got \'%s\' at line %d, column %d.%s")).Invoke(v).Invoke(current.Val)
             .Invoke(current.Line)
             .Invoke(current.Column)
             .Invoke(repairHint);
           reportSyntaxError(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, "DS2-E001", defaultSpecCodeFor("DS2-E001"), "source", message, Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<Microsoft.FSharp.Core.FSharpFunc<string, string>>(new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string, string> ("Insert or replace with \'%s\'.")).Invoke(v));
           // After the error, a stray token is consumed so parsing moves forward. "}" and ";" are
           // left in place, so the enclosing block or statement can still close on them.
-          if (!string.Equals(current.Text, "}")) {
-            if (!string.Equals(current.Text, ";")) {
+          if (!string.Equals(current.Val, "}")) {
+            if (!string.Equals(current.Val, ";")) {
               pos.contents = pos.contents + 1;
               return ;
             } else {
@@ -102,7 +102,7 @@ namespace Melronor.Core {
       Microsoft.FSharp.Core.FSharpOption<CoreEngine.Tok> option = peekToken(toks, pos, null);
       if (option != null) {
         var current = option.Value;
-        if (string.Equals(current.Text, v)) {
+        if (string.Equals(current.Val, v)) {
           pos.contents = pos.contents + 1;
           return true;
         }
@@ -120,13 +120,13 @@ namespace Melronor.Core {
       // "origin" is rejected as a bare name only when the source language version is exactly
       // "ds2/v2".
       if (string.Equals(sourceLanguageVersion.contents, "ds2/v2") && string.Equals(tok.Kind, "IDENT")) {
-        isOriginKeyword = string.Equals(tok.Text, "origin");
+        isOriginKeyword = string.Equals(tok.Val, "origin");
       } else {
         isOriginKeyword = false;
       }
       bool isReservedKeyword;
       if (string.Equals(tok.Kind, "IDENT")) {
-        isReservedKeyword = Microsoft.FSharp.Collections.SetModule.Contains<string>(tok.Text, CoreEngine.reservedNameKeywords);
+        isReservedKeyword = Microsoft.FSharp.Collections.SetModule.Contains<string>(tok.Val, CoreEngine.reservedNameKeywords);
       } else {
         isReservedKeyword = false;
       }
@@ -134,7 +134,7 @@ namespace Melronor.Core {
       if (string.Equals(tok.Kind, "STR")) {
         // Trim removes every leading and trailing quote character, not just one pair. For example,
         // "\"a\"" becomes "a".
-        quotedName = Microsoft.FSharp.Core.FSharpOption<string>.Some(tok.Text.Trim('"'));
+        quotedName = Microsoft.FSharp.Core.FSharpOption<string>.Some(tok.Val.Trim('"'));
       } else {
         quotedName = null;
       }
@@ -155,7 +155,7 @@ namespace Melronor.Core {
         return quotedName.Value;
       }
       if (string.Equals(tok.Kind, "IDENT") && !isOriginKeyword && !isReservedKeyword) {
-        return tok.Text;
+        return tok.Val;
       }
       string message;
       if (isBlankName) {
@@ -165,9 +165,9 @@ namespace Melronor.Core {
           message = "Reserved keyword \'origin\' cannot be used as an unquoted identifier in \'ds2 v2;\' — wrap it in quotes (\"origin\") or choose another name";
         } else {
           if (isReservedKeyword) {
-            message = Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, string>>>(new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, string>>, Microsoft.FSharp.Core.Unit, string, string, System.Tuple<string, string>> ("Reserved keyword \'%s\' cannot be used as an unquoted identifier — wrap it in quotes (\"%s\") or choose another name")).Invoke(tok.Text).Invoke(tok.Text);
+            message = Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, string>>>(new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, string>>, Microsoft.FSharp.Core.Unit, string, string, System.Tuple<string, string>> ("Reserved keyword \'%s\' cannot be used as an unquoted identifier — wrap it in quotes (\"%s\") or choose another name")).Invoke(tok.Val).Invoke(tok.Val);
           } else {
-            message = Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<Microsoft.FSharp.Core.FSharpFunc<string, string>>(new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string, string> ("Expected identifier, got \'%s\'")).Invoke(tok.Text);
+            message = Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<Microsoft.FSharp.Core.FSharpFunc<string, string>>(new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string, string> ("Expected identifier, got \'%s\'")).Invoke(tok.Val);
           }
         }
       }
@@ -283,20 +283,20 @@ namespace Melronor.Core {
         CoreEngine.Tok tok = tokens[index];
         // The two tokens must touch: the end of "<" must equal the start of ">". Written with a
         // space between them, "< >" stays as two separate operators.
-        if (string.Equals(sourceLanguageVersion.contents, "ds2/v2") && index + 1 < tokens.Length && string.Equals(tok.Kind, "OP") && string.Equals(tok.Text, "<") && string.Equals(tokens[index + 1].Kind, "OP") && string.Equals(tokens[index + 1].Text, ">") && tok.EndLine == tokens[index + 1].Line && tok.EndColumn == tokens[index + 1].Column) {
+        if (string.Equals(sourceLanguageVersion.contents, "ds2/v2") && index + 1 < tokens.Length && string.Equals(tok.Kind, "OP") && string.Equals(tok.Val, "<") && string.Equals(tokens[index + 1].Kind, "OP") && string.Equals(tokens[index + 1].Val, ">") && tok.EndLine == tokens[index + 1].Line && tok.EndColumn == tokens[index + 1].Column) {
           list.Add("<>");
           index += 2;
         } else {
           if (index + 1 < tokens.Length && string.Equals(tok.Kind, "OP")) {
             bool isSign;
-            if (string.Equals(tok.Text, "-")) {
+            if (string.Equals(tok.Val, "-")) {
               isSign = true;
             } else {
-              isSign = string.Equals(tok.Text, "+");
+              isSign = string.Equals(tok.Val, "+");
             }
             // The pattern covers integers, decimals and exponents such as "1.5e-3". A sign only
             // merges with a token whose whole text is a number.
-            if (isSign && Regex.IsMatch(tokens[index + 1].Text, "^\\d+(?:\\.\\d+)?(?:[eE][+-]?\\d+)?$")) {
+            if (isSign && Regex.IsMatch(tokens[index + 1].Val, "^\\d+(?:\\.\\d+)?(?:[eE][+-]?\\d+)?$")) {
               bool isUnarySign;
               // A sign counts as unary at the start, or after an opener, a separator, a
               // comparison, or the words release or safe. For example, "a - 1" stays three parts,
@@ -309,13 +309,13 @@ namespace Melronor.Core {
                 isUnarySign = true;
               }
               if (isUnarySign) {
-                list.Add($"{tok.Text}{tokens[index + 1].Text}");
+                list.Add($"{tok.Val}{tokens[index + 1].Val}");
                 index += 2;
                 continue;
               }
             }
           }
-          list.Add(tok.Text);
+          list.Add(tok.Val);
           index = index + 1;
         }
       }
@@ -332,7 +332,7 @@ namespace Melronor.Core {
       // If the input runs out first, the loop ends and tryExpect reports the missing ";".
       while (pos.contents < toks.Length) {
         if (depth == 0) {
-          string next = toks[pos.contents].Text;
+          string next = toks[pos.contents].Val;
           bool atEnd;
           if (string.Equals(next, ";")) {
             atEnd = true;
@@ -383,7 +383,7 @@ namespace Melronor.Core {
       int endPos;
       // The ";" just consumed is left out of the recorded range. Only a genuinely consumed ";" is
       // dropped: when the expression stopped on "}" or at the end of input, endPos stays at pos.
-      if (pos.contents > startPos && string.Equals(toks[pos.contents - 1].Text, ";")) {
+      if (pos.contents > startPos && string.Equals(toks[pos.contents - 1].Val, ";")) {
         endPos = pos.contents - 1;
       } else {
         endPos = pos.contents;
@@ -463,11 +463,11 @@ namespace Melronor.Core {
     internal static bool isLiteralOperandAt(System.Collections.Generic.List<CoreEngine.Tok> accToks, int index) {
       CoreEngine.Tok current = accToks[index];
       bool nextToDot;
-      if (index > 0 && string.Equals(accToks[index - 1].Text, ".")) {
+      if (index > 0 && string.Equals(accToks[index - 1].Val, ".")) {
         nextToDot = true;
       } else {
         if (index + 1 < accToks.Count) {
-          nextToDot = string.Equals(accToks[index + 1].Text, ".");
+          nextToDot = string.Equals(accToks[index + 1].Val, ".");
         } else {
           nextToDot = false;
         }
@@ -480,10 +480,10 @@ namespace Melronor.Core {
       }
       bool isBoolean;
       if (string.Equals(current.Kind, "IDENT")) {
-        if (string.Equals(current.Text, "true")) {
+        if (string.Equals(current.Val, "true")) {
           isBoolean = true;
         } else {
-          isBoolean = string.Equals(current.Text, "false");
+          isBoolean = string.Equals(current.Val, "false");
         }
       } else {
         isBoolean = false;
@@ -492,7 +492,7 @@ namespace Melronor.Core {
         return true;
       }
       if (string.Equals(current.Kind, "OP")) {
-        return Regex.IsMatch(current.Text, "^\\d+\\.\\d+$");
+        return Regex.IsMatch(current.Val, "^\\d+\\.\\d+$");
       }
       return false;
     }
@@ -521,7 +521,7 @@ namespace Melronor.Core {
     /// </summary>
     internal static bool isMemberAccessAt(System.Collections.Generic.List<CoreEngine.Tok> accToks, int index) {
       bool isMemberAccess;
-      if (index > 0 && string.Equals(accToks[index - 1].Text, ".")) {
+      if (index > 0 && string.Equals(accToks[index - 1].Val, ".")) {
         if (string.Equals(accToks[index].Kind, "IDENT")) {
           isMemberAccess = true;
         } else {
@@ -542,7 +542,7 @@ namespace Melronor.Core {
           return true;
         } else {
           if (string.Equals(accToks[index].Kind, "OP")) {
-            return Regex.IsMatch(accToks[index].Text, "^\\d+\\.\\d+$");
+            return Regex.IsMatch(accToks[index].Val, "^\\d+\\.\\d+$");
           } else {
             return false;
           }
@@ -583,7 +583,7 @@ namespace Melronor.Core {
             if (CoreEngine.isMemberAccessAt(accToks, index)) {
               return true;
             } else {
-              string text = tok.Text;
+              string text = tok.Val;
               // These words start or join a condition rather than end an operand, so an identifier
               // with one of them is not a boundary.
               var source = Microsoft.FSharp.Collections.FSharpList<string>.Cons("not", Microsoft.FSharp.Collections.FSharpList<string>.Cons("rise", Microsoft.FSharp.Collections.FSharpList<string>.Cons("fall", Microsoft.FSharp.Collections.FSharpList<string>.Cons("in", Microsoft.FSharp.Collections.FSharpList<string>.Cons("and", Microsoft.FSharp.Collections.FSharpList<string>.Cons("or", Microsoft.FSharp.Collections.FSharpList<string>.Empty))))));
@@ -591,9 +591,9 @@ namespace Melronor.Core {
             }
           } else {
             if (string.Equals(kind, "OP")) {
-              if (!string.Equals(tok.Text, ")")) {
-                if (!string.Equals(tok.Text, "]")) {
-                  return Regex.IsMatch(tok.Text, "^\\d+\\.\\d+$");
+              if (!string.Equals(tok.Val, ")")) {
+                if (!string.Equals(tok.Val, "]")) {
+                  return Regex.IsMatch(tok.Val, "^\\d+\\.\\d+$");
                 } else {
                   return true;
                 }
@@ -618,7 +618,7 @@ namespace Melronor.Core {
       if (first == last && isNumericLiteralAt(accToks, first)) {
         isNumericOperand = true;
       } else {
-        if (last == first + 1 && string.Equals(accToks[first].Kind, "OP") && (string.Equals(accToks[first].Text, "+") || string.Equals(accToks[first].Text, "-"))) {
+        if (last == first + 1 && string.Equals(accToks[first].Kind, "OP") && (string.Equals(accToks[first].Val, "+") || string.Equals(accToks[first].Val, "-"))) {
           isNumericOperand = isNumericLiteralAt(accToks, last);
         } else {
           isNumericOperand = false;
@@ -633,10 +633,10 @@ namespace Melronor.Core {
             isTextOrBoolean = true;
           } else {
             if (string.Equals(accToks[first].Kind, "IDENT")) {
-              if (string.Equals(accToks[first].Text, "true")) {
+              if (string.Equals(accToks[first].Val, "true")) {
                 isTextOrBoolean = true;
               } else {
-                isTextOrBoolean = string.Equals(accToks[first].Text, "false");
+                isTextOrBoolean = string.Equals(accToks[first].Val, "false");
               }
             } else {
               isTextOrBoolean = false;

@@ -15,18 +15,18 @@ namespace Melronor.Core
         /// </summary>
         internal static void dev(bool recoverOnError, List<Diagnostic> syntaxDiags, CoreEngine.Tok[] toks, FSharpRef<string> sourceLanguageVersion, FSharpRef<int> pos, Unit unitVar0)
         {
-            if (deb(toks, pos, ";"))
+            if (tryExpectQuiet(toks, pos, ";"))
             {
                 return;
             }
-            if (deb(toks, pos, "{"))
+            if (tryExpectQuiet(toks, pos, "{"))
             {
                 int depth = 1;
                 // Nesting is tracked by depth so inner blocks are skipped whole; reaching the end
                 // of the tokens ends the skip without error.
                 while (pos.contents < toks.Length && depth > 0)
                 {
-                    string text = ddz(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null).dup;
+                    string text = readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null).dup;
                     if (string.Equals(text, "{"))
                     {
                         depth++;
@@ -41,7 +41,7 @@ namespace Melronor.Core
             bool done = false;
             while (!done && pos.contents < toks.Length)
             {
-                FSharpOption<CoreEngine.Tok> next = dds(toks, pos, null);
+                FSharpOption<CoreEngine.Tok> next = tryPeekToken(toks, pos, null);
                 if (next != null)
                 {
                     CoreEngine.Tok tok = next.Value;
@@ -66,7 +66,7 @@ namespace Melronor.Core
                         int depth = 1;
                         while (pos.contents < toks.Length && depth > 0)
                         {
-                            string text = ddz(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null).dup;
+                            string text = readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null).dup;
                             if (string.Equals(text, "{"))
                             {
                                 depth++;
@@ -80,34 +80,34 @@ namespace Melronor.Core
                         continue;
                     }
                 }
-                ddz(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
+                readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
             }
         }
 
         internal static string dew(bool recoverOnError, List<Diagnostic> syntaxDiags, CoreEngine.Tok[] toks, string[] sourceLines, List<System.Tuple<System.Tuple<System.Tuple<string, FSharpOption<string>>, string>, string>> referenceOrigins, FSharpRef<string> sourceLanguageVersion, FSharpRef<bool> knownNameSources, FSharpRef<int> pos, FSharpRef<System.Tuple<string, FSharpOption<string>>> referenceOwner, Unit unitVar0)
         {
             int start = pos.contents;
-            StringBuilder builder = new StringBuilder(dec(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, knownNameSources, pos, null));
+            StringBuilder builder = new StringBuilder(parseName(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, knownNameSources, pos, null));
             bool more = true;
             while (more)
             {
-                if (deb(toks, pos, "["))
+                if (tryExpectQuiet(toks, pos, "["))
                 {
                     builder.Append("[");
                     bool first = true;
                     // The position check keeps a missing "]" from looping past the end of the
                     // tokens.
-                    while (!deb(toks, pos, "]") && pos.contents < toks.Length)
+                    while (!tryExpectQuiet(toks, pos, "]") && pos.contents < toks.Length)
                     {
                         if (!first)
                         {
-                            dea(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ",");
+                            tryExpect(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ",");
                             builder.Append(",");
                         }
                         first = false;
-                        string part = ddz(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null).dup;
+                        string part = readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null).dup;
                         builder.Append(part);
-                        FSharpOption<CoreEngine.Tok> next = dds(toks, pos, null);
+                        FSharpOption<CoreEngine.Tok> next = tryPeekToken(toks, pos, null);
                         if (next != null)
                         {
                             CoreEngine.Tok tok = next.Value;
@@ -124,17 +124,17 @@ namespace Melronor.Core
                             }
                             if (isRangeSeparator)
                             {
-                                builder.Append(ddz(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null).dup);
-                                builder.Append(ddz(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null).dup);
+                                builder.Append(readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null).dup);
+                                builder.Append(readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null).dup);
                             }
                         }
                     }
                     builder.Append("]");
                 }
-                else if (deb(toks, pos, "."))
+                else if (tryExpectQuiet(toks, pos, "."))
                 {
                     builder.Append(".");
-                    builder.Append(dec(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, knownNameSources, pos, null));
+                    builder.Append(parseName(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, knownNameSources, pos, null));
                 }
                 else
                 {
@@ -164,7 +164,7 @@ namespace Melronor.Core
 
         internal static bool dey(CoreEngine.Tok[] toks, FSharpRef<string> sourceLanguageVersion, FSharpRef<int> pos, Unit unitVar0)
         {
-            FSharpOption<CoreEngine.Tok> next = dds(toks, pos, null);
+            FSharpOption<CoreEngine.Tok> next = tryPeekToken(toks, pos, null);
             if (next != null)
             {
                 CoreEngine.Tok tok = next.Value;
@@ -188,13 +188,13 @@ namespace Melronor.Core
 
         internal static Endpoint dez(bool recoverOnError, List<Diagnostic> syntaxDiags, CoreEngine.Tok[] toks, string[] sourceLines, List<System.Tuple<System.Tuple<System.Tuple<string, FSharpOption<string>>, string>, string>> referenceOrigins, Dictionary<EndpointItem, string> endpointOrigins, FSharpRef<string> sourceLanguageVersion, FSharpRef<bool> knownNameSources, FSharpRef<int> pos, FSharpRef<System.Tuple<string, FSharpOption<string>>> referenceOwner, Unit unitVar0)
         {
-            if (deb(toks, pos, "("))
+            if (tryExpectQuiet(toks, pos, "("))
             {
                 List<EndpointItem> items = new List<EndpointItem>();
                 bool more = true;
                 while (more && pos.contents < toks.Length)
                 {
-                    EndpointRole role = (!deb(toks, pos, "drop")) ? ((!dey(toks, sourceLanguageVersion, pos, null)) ? EndpointRole.NormalRole : EndpointRole.CloneRole) : EndpointRole.DropRole;
+                    EndpointRole role = (!tryExpectQuiet(toks, pos, "drop")) ? ((!dey(toks, sourceLanguageVersion, pos, null)) ? EndpointRole.NormalRole : EndpointRole.CloneRole) : EndpointRole.DropRole;
                     System.Tuple<string, string> reference = dex(recoverOnError, syntaxDiags, toks, sourceLines, referenceOrigins, sourceLanguageVersion, knownNameSources, pos, referenceOwner, null);
                     string name = reference.Item1;
                     string origin = reference.Item2;
@@ -205,12 +205,12 @@ namespace Melronor.Core
                     items.Add(endpointItem);
                     // A group continues only while items are separated by commas; the closing ")"
                     // is then required.
-                    more = deb(toks, pos, ",");
+                    more = tryExpectQuiet(toks, pos, ",");
                 }
-                dea(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ")");
+                tryExpect(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ")");
                 return Endpoint.NewGroupEndpoint(SeqModule.ToList<EndpointItem>(items));
             }
-            FSharpOption<CoreEngine.Tok> next = dds(toks, pos, null);
+            FSharpOption<CoreEngine.Tok> next = tryPeekToken(toks, pos, null);
             bool isExit = false;
             if (next != null)
             {
@@ -244,7 +244,7 @@ namespace Melronor.Core
                 pos.contents++;
                 return Endpoint.ExitEndpoint;
             }
-            EndpointRole singleRole = (!deb(toks, pos, "drop")) ? ((!dey(toks, sourceLanguageVersion, pos, null)) ? EndpointRole.NormalRole : EndpointRole.CloneRole) : EndpointRole.DropRole;
+            EndpointRole singleRole = (!tryExpectQuiet(toks, pos, "drop")) ? ((!dey(toks, sourceLanguageVersion, pos, null)) ? EndpointRole.NormalRole : EndpointRole.CloneRole) : EndpointRole.DropRole;
             System.Tuple<string, string> singleReference = dex(recoverOnError, syntaxDiags, toks, sourceLines, referenceOrigins, sourceLanguageVersion, knownNameSources, pos, referenceOwner, null);
             string singleName = singleReference.Item1;
             string singleOrigin = singleReference.Item2;

@@ -71,13 +71,13 @@ namespace Melronor.Core
             // callBindings.Count, the index the current call will take.
             if (string.Equals(keyword.dup, "output") || string.Equals(keyword.dup, "input"))
             {
-                string ioBody = normalizeOutputValueSpecJip(sourceLanguageVersion, body);
+                string ioBody = normalizeExprTokens(sourceLanguageVersion, body);
                 FSharpFunc<string, FSharpFunc<string, string>> ioFormat = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s %s;"));
                 string ioText = FSharpFunc<string, string>.InvokeFast<string>(ioFormat, keyword.dup, ioBody);
-                appendGenericIoLine(recoverOnError, syntaxDiags, sourceLines, ioAddressOrigins, ioAddressOrdinals, outputExprOrigins, ioScalarTypes, sourceLanguageVersion, IoAddressOwner.NewCallIoAddress(scopeKey.Item1, scopeKey.Item2, declOrder, callBindings.Count), keyword.dup, ioText, ArrayModule.Append<Tok>(new Tok[] { keyword }, body));
+                recordIoSpec(recoverOnError, syntaxDiags, sourceLines, ioAddressOrigins, ioAddressOrdinals, outputExprOrigins, ioScalarTypes, sourceLanguageVersion, IoAddressOwner.NewCallIoAddress(scopeKey.Item1, scopeKey.Item2, declOrder, callBindings.Count), keyword.dup, ioText, ArrayModule.Append<Tok>(new Tok[] { keyword }, body));
             }
 
-            Tuple<bool, Tok> propagated = tryPropagateOutputExpression(ioScalarTypes, sourceLanguageVersion, false, false, SetModule.Empty<string>(), keyword, body);
+            Tuple<bool, Tok> propagated = parseGuardedSignalLine(ioScalarTypes, sourceLanguageVersion, false, false, SetModule.Empty<string>(), keyword, body);
             bool clauseOk = propagated.Item1;
             Tok clauseErrTok = propagated.Item2;
 
@@ -98,14 +98,14 @@ namespace Melronor.Core
                 }
                 // Synthetic-address input bodies are accepted silently even though propagation
                 // rejected them.
-                if (string.Equals(keyword.dup, "input") && isSyntheticAddressInputBody(ioScalarTypes, sourceLanguageVersion, body))
+                if (string.Equals(keyword.dup, "input") && isBareInputBody(ioScalarTypes, sourceLanguageVersion, body))
                     return;
 
                 // Only input clauses get block-level I/O validation. Every other keyword falls
                 // through to the generic message.
                 FSharpOption<Diagnostic> diagOpt =
                     string.Equals(keyword.dup, "input")
-                        ? tryValidateIoClauseBlock(sourceLines, ioScalarTypes, sourceLanguageVersion, wPath, "Call guard block", false, SetModule.Empty<string>(), body)
+                        ? inputComparisonDiagnostic(sourceLines, ioScalarTypes, sourceLanguageVersion, wPath, "Call guard block", false, SetModule.Empty<string>(), body)
                         : null;
                 if (diagOpt != null)
                 {
@@ -141,7 +141,7 @@ namespace Melronor.Core
             {
                 case "output":
                 {
-                    string ioBody = normalizeOutputValueSpecJip(sourceLanguageVersion, body);
+                    string ioBody = normalizeExprTokens(sourceLanguageVersion, body);
                     string ioText = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("output %s;")).Invoke(ioBody);
                     FSharpOption<AstOutputSpec> outputOpt = StructuredIoSpec.tryParseOutput(ioText);
                     if (outputOpt != null)
@@ -163,7 +163,7 @@ namespace Melronor.Core
                 }
                 case "input":
                 {
-                    string ioBody = normalizeOutputValueSpecJip(sourceLanguageVersion, body);
+                    string ioBody = normalizeExprTokens(sourceLanguageVersion, body);
                     callIoSpecs.Add(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("input %s;")).Invoke(ioBody));
                     return;
                 }

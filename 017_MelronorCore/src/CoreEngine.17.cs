@@ -26,17 +26,17 @@ namespace Melronor.Core {
       var outputRestrictedSingleSlots = new HashSet<string>(StringComparer.Ordinal);
       // Names accepted as guard properties. Anything else is reported as unexpected and skipped.
       var singleSlotProps = new FSharpSet<string>(FSharpList<string>.Cons("when", FSharpList<string>.Cons("while", FSharpList<string>.Cons("interlock", FSharpList<string>.Cons("output", FSharpList<string>.Cons("input", FSharpList<string>.Cons("contact", FSharpList<string>.Cons("action", FSharpList<string>.Cons("sensing", FSharpList<string>.Empty)))))))));
-      var innerIndex = dds(toks, pos, null);
+      var innerIndex = tryPeekToken(toks, pos, null);
       // An immediately closing brace is reported once as an empty block. The loop below then does
       // not run, so the result is all empty.
       if (innerIndex != null && String.Equals(innerIndex.Value.dup, "}", StringComparison.Ordinal)) {
-        dgi(recoverOnError, syntaxDiags, wPath, "DS2-E001", OptionModule.GetValue(dds(toks, pos, null)), "Call guard block must contain at least one CallGuardStmt");
+        dgi(recoverOnError, syntaxDiags, wPath, "DS2-E001", OptionModule.GetValue(tryPeekToken(toks, pos, null)), "Call guard block must contain at least one CallGuardStmt");
       }
       // The token-count bound ends the loop on a block with no closing brace. Each pass is
       // expected to move pos forward.
-      while (!deb(toks, pos, "}") && pos.contents < toks.Length) {
+      while (!tryExpectQuiet(toks, pos, "}") && pos.contents < toks.Length) {
         var startPos = pos.contents;
-        var dupCheck = ddz(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
+        var dupCheck = readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
         var key = dupCheck.dup;
         // An unknown property is reported and then skipped by dev, so parsing resumes at the next
         // statement.
@@ -89,7 +89,7 @@ namespace Melronor.Core {
             }
             else {
               var beforeProp = pos.contents;
-              utf8str = deh(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, null);
+              utf8str = parseUntilSemicolonOrBrace(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, null);
               // extract payload tokens (strip trailing ';')
               var payloadEnd = ((pos.contents > beforeProp && String.Equals(toks[pos.contents - 1].dup, ";", StringComparison.Ordinal)) ? (pos.contents - 2) : (pos.contents - 1));
               Tok[] payload;
@@ -115,7 +115,7 @@ namespace Melronor.Core {
           if (captureCalls && pos.contents > startPos && String.Equals(toks[pos.contents - 1].dup, ";", StringComparison.Ordinal)) {
             var semicolonTok = toks[pos.contents - 1];
 
-            ddo(originalStarts, dupCheck, semicolonTok);
+            tokenSpan(originalStarts, dupCheck, semicolonTok);
             // Line and column are 1-based. originalStarts[line-1] is the offset where that line
             // starts, so offset = start of line + column - 1. For example, a line start of 40 and
             // column 5 give offset 44.
@@ -123,7 +123,7 @@ namespace Melronor.Core {
 
             // propSpan covers only the tokens consumed from startPos. fullSpan runs from the
             // property name through the closing ';'.
-            var propSpan = ddp(toks, originalStarts, startPos, pos.contents);
+            var propSpan = tokenRangeSpan(toks, originalStarts, startPos, pos.contents);
             callMemberSources.Add(new CallMemberSource(dupCheck.dup, ddq(source, propSpan), ddq(source, fullSpan), propSpan, fullSpan));
           }
         }

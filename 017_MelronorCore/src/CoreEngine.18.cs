@@ -28,7 +28,7 @@ public static partial class CoreEngine
 
     internal static System.Tuple<int, string, string, string, bool> dgl(string source, bool recoverOnError, bool captureCalls, List<Diagnostic> syntaxDiags, CoreEngine.Tok[] toks, string[] sourceLines, List<CoreEngine.ExpressionOrigin> expressionOrigins, List<CoreEngine.IoAddressOrigin> ioAddressOrigins, Dictionary<System.Tuple<CoreEngine.IoAddressOwner, string>, int> ioAddressOrdinals, List<System.Tuple<System.Tuple<CoreEngine.IoAddressOwner, int>, CoreEngine.Tok[]>> outputExprOrigins, FSharpSet<string> ioScalarTypes, HashSet<System.Tuple<int, int>> invalidStExpressions, int[] originalStarts, List<System.Tuple<int, FSharpOption<int>, int, FSharpOption<int>, string, string, FSharpList<string>, System.Tuple<CoreEngine.Tok[]>>> guardArithmeticOrigins, Dictionary<System.Tuple<int, int>, List<System.Tuple<Diagnostic, string>>> deferredGuardOperators, List<System.Tuple<System.Tuple<System.Tuple<string, FSharpOption<string>>, string>, string>> referenceOrigins, List<System.Tuple<string, FSharpList<string>>> systemIndexNames, System.Tuple<int, FSharpOption<int>> scopeKey, int declOrder, string wPath, List<DimensionDecl> dims, List<string> calls, List<CallBindingDecl> callBindings, List<FSharpList<System.Tuple<string, string>>> callKeys, List<System.Tuple<int, int>> callRanges, HashSet<int> explicitCallDeclarations, List<System.Tuple<string, int, int>> references, FSharpRef<string> sourceLanguageVersion, FSharpRef<bool> knownNameSources, FSharpRef<int> pos, FSharpRef<bool> hasGuardDurationSyntaxError, FSharpRef<bool> hasGuardParenRhsSyntaxError, FSharpRef<System.Tuple<string, FSharpOption<string>>> referenceOwner, FSharpRef<bool> hasReuse, FSharpRef<bool> hasBody, FSharpRef<FSharpList<CallMemberSource>> memberSources, FSharpList<string> predTargets, FSharpList<int> predIndices)
     {
-      FSharpOption<CoreEngine.Tok> fSharpOption = dds(toks, pos, (string)null);
+      FSharpOption<CoreEngine.Tok> fSharpOption = tryPeekToken(toks, pos, (string)null);
       if (fSharpOption != null)
       {
         FSharpOption<CoreEngine.Tok> fSharpOption2 = fSharpOption;
@@ -38,7 +38,7 @@ public static partial class CoreEngine
         if (string.Equals(value.duo, "IDENT") && string.Equals(value.dup, "call") && pos.contents + 1 < toks.Length && isKnownNameToken(toks[pos.contents + 1]) && !string.Equals(toks[pos.contents + 1].dup, "reuse"))
         {
           value = fSharpOption2.Value;
-          CoreEngine.Tok firstTok = ddz(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, (string)null);
+          CoreEngine.Tok firstTok = readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, (string)null);
           int num = pos.contents;
           // Extends num over '.'-separated name tokens so the repair text covers the whole dotted
           // target, e.g. 'call A.b.c' ends at 'c'.
@@ -46,7 +46,7 @@ public static partial class CoreEngine
           {
             num += 2;
           }
-          string text = ddc(sourceLines, value.duq);
+          string text = sourceLineAt(sourceLines, value.duq);
           // Text is cut from the source line only when the dotted name ends on the keyword's line
           // and the columns fit that line. Otherwise the token texts are joined, which loses the
           // original spacing.
@@ -116,13 +116,13 @@ public static partial class CoreEngine
       }
       bool hasReuse2 = false;
       bool value2 = false;
-      if (deb(toks, pos, "reuse"))
+      if (tryExpectQuiet(toks, pos, "reuse"))
       {
         // The 'reuse' token was just consumed, so it sits one before pos and gives the diagnostic
         // location.
         CoreEngine.Tok tok3 = toks[pos.contents - 1];
         hasReuse.contents = true;
-        if (deb(toks, pos, "completed"))
+        if (tryExpectQuiet(toks, pos, "completed"))
         {
           hasReuse2 = true;
         }
@@ -147,7 +147,7 @@ public static partial class CoreEngine
       FSharpList<string> rest = FSharpList<string>.Empty;
       FSharpList<string> item9 = FSharpList<string>.Empty;
       bool flag2 = false;
-      if (deb(toks, pos, "{"))
+      if (tryExpectQuiet(toks, pos, "{"))
       {
         flag2 = true;
         hasBody.contents = true;
@@ -199,7 +199,7 @@ public static partial class CoreEngine
     {
       // A leading '(' starts a group of calls. Every member is parsed by dgl and so adds its own
       // entries to calls, callBindings and the other shared lists.
-      if (deb(toks, pos, "("))
+      if (tryExpectQuiet(toks, pos, "("))
       {
         CoreEngine.Tok firstTok = toks[pos.contents - 1];
         hasGroup.contents = true;
@@ -210,9 +210,9 @@ public static partial class CoreEngine
         while (flag && pos.contents < toks.Length)
         {
           groupNodes.Add(CoreEngine.dgl(source, recoverOnError, captureCalls, syntaxDiags, toks, sourceLines, expressionOrigins, ioAddressOrigins, ioAddressOrdinals, outputExprOrigins, ioScalarTypes, invalidStExpressions, originalStarts, guardArithmeticOrigins, deferredGuardOperators, referenceOrigins, systemIndexNames, scopeKey, declOrder, wPath, dims, calls, callBindings, callKeys, callRanges, explicitCallDeclarations, references, sourceLanguageVersion, knownNameSources, pos, hasGuardDurationSyntaxError, hasGuardParenRhsSyntaxError, referenceOwner, hasReuse, hasBody, memberSources, predTargets, predIndices));
-          flag = deb(toks, pos, ",");
+          flag = tryExpectQuiet(toks, pos, ",");
         }
-        CoreEngine.dea(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ")");
+        CoreEngine.tryExpect(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ")");
         FSharpList<System.Tuple<int, string, string, string, bool>> nodes = SeqModule.ToList<System.Tuple<int, string, string, string, bool>>(groupNodes);
         // A group with one member is reported but still returned as a group, so the lists already
         // hold that member when recovery is on.

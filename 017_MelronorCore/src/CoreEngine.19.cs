@@ -54,7 +54,7 @@ public static partial class CoreEngine
         // Running out of tokens also ends the entry, returning whatever was collected.
         while (pos.contents < toks.Length && !done)
         {
-            string text = ddz(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null).dup;
+            string text = readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null).dup;
             if (string.Equals(text, ";") && depth == 0)
             {
                 // The terminating ';' is consumed but not added to the words.
@@ -104,14 +104,14 @@ public static partial class CoreEngine
     /// Reads the explicit declared scalar type slot and returns its spelling.
     internal static string dgt(bool recoverOnError, List<Diagnostic> syntaxDiags, Tok[] toks, string[] sourceLines, FSharpRef<string> sourceLanguageVersion, FSharpRef<int> pos, string path)
     {
-        Tok token = ddz(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
+        Tok token = readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
         // Only identifiers are checked against the rejected spellings; any other token kind goes
         // straight to the scalar check.
-        FSharpOption<string> rejected = string.Equals(token.duo, "IDENT") ? dde(token.dup) : null;
+        FSharpOption<string> rejected = string.Equals(token.duo, "IDENT") ? tryCanonicalScalarType(token.dup) : null;
         if (rejected != null)
         {
             string spelling = rejected.Value;
-            Diagnostic diagnostic = ddf(sourceLines, path, token, spelling);
+            Diagnostic diagnostic = scalarTypeDiagnostic(sourceLines, path, token, spelling);
             syntaxDiags.Add(diagnostic);
             // In recovery mode the rejected spelling is returned so parsing can continue with one
             // diagnostic instead of a second unsupported-type one.

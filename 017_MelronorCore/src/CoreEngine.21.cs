@@ -13,7 +13,7 @@ public static partial class CoreEngine
     /// </summary>
     internal static VariableDecl dhu(bool recoverOnError, System.Collections.Generic.List<Diagnostic> syntaxDiags, CoreEngine.Tok[] toks, string[] sourceLines, System.Collections.Generic.List<CoreEngine.IoAddressOrigin> ioAddressOrigins, System.Collections.Generic.List<System.Tuple<System.Tuple<int, int>, System.Tuple<int, int, int, int>>> variableInitializerSpans, FSharpRef<string> sourceLanguageVersion, FSharpRef<bool> knownNameSources, FSharpRef<int> pos, string sysPath, int systemIndex, int variableIndex)
     {
-      FSharpOption<CoreEngine.Tok> peeked = CoreEngine.dds(toks, pos, (FSharpOption<CoreEngine.Tok>) null);
+      FSharpOption<CoreEngine.Tok> peeked = CoreEngine.tryPeekToken(toks, pos, (FSharpOption<CoreEngine.Tok>) null);
       bool startsWithType = false;
       if (peeked != null)
       {
@@ -29,7 +29,7 @@ public static partial class CoreEngine
             startsWithType = true;
         }
       }
-      peeked = CoreEngine.dds(toks, pos, (FSharpOption<CoreEngine.Tok>) null);
+      peeked = CoreEngine.tryPeekToken(toks, pos, (FSharpOption<CoreEngine.Tok>) null);
       FSharpOption<string> typeSuggestion = (FSharpOption<string>) null;
       if (peeked != null)
       {
@@ -38,7 +38,7 @@ public static partial class CoreEngine
         // comes from the identifier's text, and the type-first path is then taken with that
         // suggested type.
         if (!startsWithType && string.Equals(identTok.duo, "IDENT") && pos.contents + 1 < toks.Length && CoreEngine.isKnownNameToken(toks[pos.contents + 1]))
-          typeSuggestion = CoreEngine.dde(identTok.dup);
+          typeSuggestion = CoreEngine.tryCanonicalScalarType(identTok.dup);
       }
       string name;
       string typeName;
@@ -49,16 +49,16 @@ public static partial class CoreEngine
       {
         if (typeSuggestion == null)
         {
-          typeName = CoreEngine.ddz(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, (FSharpOption<bool>) null).dup;
+          typeName = CoreEngine.readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, (FSharpOption<bool>) null).dup;
         }
         else
         {
           string suggestedType = typeSuggestion.Value;
           // The misspelled token is consumed before the diagnostic is built, so toks[pos.contents]
           // in the next line is the declared name, which gives the qualified name sysPath.name.
-          CoreEngine.Tok misspelledTok = CoreEngine.ddz(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, (FSharpOption<bool>) null);
+          CoreEngine.Tok misspelledTok = CoreEngine.readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, (FSharpOption<bool>) null);
           Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, string>> format = Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, string>>>((Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, string>>, Microsoft.FSharp.Core.Unit, string, string>) new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, string>>, Microsoft.FSharp.Core.Unit, string, string, System.Tuple<string, string>>("%s.%s"));
-          Diagnostic diag = CoreEngine.ddf(sourceLines, format.Invoke(sysPath).Invoke(toks[pos.contents].dup), misspelledTok, suggestedType);
+          Diagnostic diag = CoreEngine.scalarTypeDiagnostic(sourceLines, format.Invoke(sysPath).Invoke(toks[pos.contents].dup), misspelledTok, suggestedType);
           syntaxDiags.Add(diag);
           // When recovery is on, the suggested type is used as the type so parsing can go on past
           // the typo.
@@ -66,19 +66,19 @@ public static partial class CoreEngine
             throw new Ds2SyntaxException("DS2-E001", diag.Message);
           typeName = suggestedType;
         }
-        name = CoreEngine.dec(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, knownNameSources, pos, (FSharpOption<bool>) null);
+        name = CoreEngine.parseName(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, knownNameSources, pos, (FSharpOption<bool>) null);
         address = (FSharpOption<string>) null;
         // The address is stored with surrounding double quotes trimmed. Its origin is recorded
         // against (systemIndex, variableIndex) so later diagnostics can point back to the source
         // token.
-        if (CoreEngine.deb(toks, pos, "at"))
+        if (CoreEngine.tryExpectQuiet(toks, pos, "at"))
         {
-          addressTok = CoreEngine.ddz(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, (FSharpOption<bool>) null);
+          addressTok = CoreEngine.readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, (FSharpOption<bool>) null);
           address = FSharpOption<string>.Some(addressTok.dup.Trim('"'));
-          CoreEngine.ddi(ioAddressOrigins, sourceLanguageVersion, CoreEngine.IoAddressOwner.NewVariableIoAddress(systemIndex, variableIndex), addressTok);
+          CoreEngine.recordAddressOrigin(ioAddressOrigins, sourceLanguageVersion, CoreEngine.IoAddressOwner.NewVariableIoAddress(systemIndex, variableIndex), addressTok);
         }
         initializer = FSharpOption<string>.None;
-        if (CoreEngine.deb(toks, pos, "="))
+        if (CoreEngine.tryExpectQuiet(toks, pos, "="))
         {
           // start and the pos after dgq bound the initializer's token range. That range is
           // recorded as a span and passed to the checks below.
@@ -98,7 +98,7 @@ public static partial class CoreEngine
         {
           if (address == null)
           {
-            FSharpOption<CoreEngine.Tok> next = CoreEngine.dds(toks, pos, (FSharpOption<CoreEngine.Tok>) null);
+            FSharpOption<CoreEngine.Tok> next = CoreEngine.tryPeekToken(toks, pos, (FSharpOption<CoreEngine.Tok>) null);
             if (next != null)
             {
               CoreEngine.Tok nextTok = next.Value;
@@ -111,14 +111,14 @@ public static partial class CoreEngine
           }
           // Without an initializer, the declaration must end in ";". dea is given recoverOnError,
           // sourceLines and the version along with ";".
-          CoreEngine.dea(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ";");
+          CoreEngine.tryExpect(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ";");
         }
         return new VariableDecl(name, typeName, address, initializer);
       }
       // Name-first form: with no ": type" the variable defaults to bool.
-      name = CoreEngine.dec(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, knownNameSources, pos, (FSharpOption<bool>) null);
+      name = CoreEngine.parseName(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, knownNameSources, pos, (FSharpOption<bool>) null);
       typeName = "bool";
-      if (CoreEngine.deb(toks, pos, ":"))
+      if (CoreEngine.tryExpectQuiet(toks, pos, ":"))
       {
         Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, string>> format = Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, string>>>((Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, string>>, Microsoft.FSharp.Core.Unit, string, string>) new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, string>>, Microsoft.FSharp.Core.Unit, string, string, System.Tuple<string, string>>("%s.%s"));
         // The qualified name sysPath.name is passed so a type error can name the variable.
@@ -126,14 +126,14 @@ public static partial class CoreEngine
         typeName = CoreEngine.dgt(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, qualifiedName);
       }
       address = (FSharpOption<string>) null;
-      if (CoreEngine.deb(toks, pos, "at"))
+      if (CoreEngine.tryExpectQuiet(toks, pos, "at"))
       {
-        addressTok = CoreEngine.ddz(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, (FSharpOption<bool>) null);
+        addressTok = CoreEngine.readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, (FSharpOption<bool>) null);
         address = FSharpOption<string>.Some(addressTok.dup.Trim('"'));
-        CoreEngine.ddi(ioAddressOrigins, sourceLanguageVersion, CoreEngine.IoAddressOwner.NewVariableIoAddress(systemIndex, variableIndex), addressTok);
+        CoreEngine.recordAddressOrigin(ioAddressOrigins, sourceLanguageVersion, CoreEngine.IoAddressOwner.NewVariableIoAddress(systemIndex, variableIndex), addressTok);
       }
       initializer = FSharpOption<string>.None;
-      if (CoreEngine.deb(toks, pos, "="))
+      if (CoreEngine.tryExpectQuiet(toks, pos, "="))
       {
         int start = pos.contents;
         string expression = CoreEngine.dgq(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, (FSharpOption<bool>) null);
@@ -151,7 +151,7 @@ public static partial class CoreEngine
         // Unlike the type-first branch, this lookahead is not wrapped in an address check.
         // isSemicolon still includes address == null, so dhb only runs for address-less
         // declarations.
-        FSharpOption<CoreEngine.Tok> next = CoreEngine.dds(toks, pos, (FSharpOption<CoreEngine.Tok>) null);
+        FSharpOption<CoreEngine.Tok> next = CoreEngine.tryPeekToken(toks, pos, (FSharpOption<CoreEngine.Tok>) null);
         if (next != null)
         {
           CoreEngine.Tok nextTok = next.Value;
@@ -159,7 +159,7 @@ public static partial class CoreEngine
           if (isSemicolon)
             CoreEngine.dhb(syntaxDiags, toks, sysPath, pos, name);
         }
-        CoreEngine.dea(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ";");
+        CoreEngine.tryExpect(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ";");
       }
       return new VariableDecl(name, typeName, address, initializer);
     }

@@ -12,19 +12,19 @@ namespace Melronor.Core
             // The start token is read before the name is consumed so the "bare declaration"
             // diagnostic can point at where the declaration begins. When no token is returned, a
             // 1:1 placeholder token stands in so that diagnostic still has a position.
-            var observeStartOpt = dds(toks, pos, null);
+            var observeStartOpt = tryPeekToken(toks, pos, null);
             var observeStartTok = observeStartOpt != null ? observeStartOpt.Value : new CoreEngine.Tok("IDENT", "", 1, 1, 1, 1);
-            var name = dec(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, knownNameSources, pos, null);
+            var name = parseName(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, knownNameSources, pos, null);
             // Without ': <type>', the observe defaults to "bool". The explicit flag records
             // whether the type was written, and it is reported later in observeTypeOrigins for the
             // alias form.
             var observeType = "bool";
             var observeTypeExplicit = false;
             Microsoft.FSharp.Core.FSharpOption<CoreEngine.Tok> explicitObserveTypeTok = null;
-            if (deb(toks, pos, ":"))
+            if (tryExpectQuiet(toks, pos, ":"))
             {
                 observeTypeExplicit = true;
-                var tyTok = ddz(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
+                var tyTok = readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
                 explicitObserveTypeTok = Microsoft.FSharp.Core.FSharpOption<CoreEngine.Tok>.Some(tyTok);
                 observeType = tyTok.dup;
                 // An unknown type is reported but still stored as written. The block form
@@ -44,12 +44,12 @@ namespace Melronor.Core
             }
             Microsoft.FSharp.Core.FSharpOption<string> outputAddress = null;
             Microsoft.FSharp.Core.FSharpOption<CoreEngine.Tok> atTok = null;
-            if (deb(toks, pos, "at"))
+            if (tryExpectQuiet(toks, pos, "at"))
             {
                 // deb has already advanced pos past 'at', so pos-1 is the 'at' token. That token
                 // is kept so the block-form error can point at it rather than at the brace.
                 atTok = Microsoft.FSharp.Core.FSharpOption<CoreEngine.Tok>.Some(toks[pos.contents - 1]);
-                var atStringTok = ddz(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
+                var atStringTok = readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
                 if (!string.Equals(atStringTok.duo, "STR"))
                 {
                     var recover_1 = recoverOnError;
@@ -68,16 +68,16 @@ namespace Melronor.Core
                 outputAddress = Microsoft.FSharp.Core.FSharpOption<string>.Some(atStringTok.dup.Trim('"'));
                 // The origin is recorded as soon as 'at' is parsed. A block form that later
                 // discards outputAddress does not undo this record.
-                ddi(ioAddressOrigins, sourceLanguageVersion, CoreEngine.IoAddressOwner.NewObserveIoAddress(systemIndex, observeIndex), atStringTok);
+                recordAddressOrigin(ioAddressOrigins, sourceLanguageVersion, CoreEngine.IoAddressOwner.NewObserveIoAddress(systemIndex, observeIndex), atStringTok);
             }
             Microsoft.FSharp.Core.FSharpOption<string> expr = null;
-            if (deb(toks, pos, "="))
+            if (tryExpectQuiet(toks, pos, "="))
             {
                 // pos-1 is the '=' just consumed. It anchors the "empty target" diagnostic,
                 // because there is no target token to point at.
                 var equalsTok = toks[pos.contents - 1];
                 var exprStart = pos.contents;
-                expr = Microsoft.FSharp.Core.FSharpOption<string>.Some(deh(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, null));
+                expr = Microsoft.FSharp.Core.FSharpOption<string>.Some(parseUntilSemicolonOrBrace(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, null));
                 // The target slice runs from exprStart to last-1, which leaves out the token at
                 // pos-1. For example, with exprStart=10 and pos=14 after deh, last=13 and the
                 // tokens taken are 10..12, three tokens in all. When last equals exprStart the
@@ -168,7 +168,7 @@ namespace Melronor.Core
                 // which case the token array may be empty.
                 observeTypeOrigins.Add(new Tuple<int, int, bool, CoreEngine.Tok[]>(systemIndex, observeIndex, observeTypeExplicit, exprToks));
             }
-            else if (deb(toks, pos, "{"))
+            else if (tryExpectQuiet(toks, pos, "{"))
             {
                 var blockBraceTok = toks[pos.contents - 1];
                 // A block form may not carry a top-level address. The address is reported and then
@@ -202,16 +202,16 @@ namespace Melronor.Core
                 var sensingCount = 0;
                 // deb consumes the closing brace when it matches. The length test stops the loop
                 // at the end of the tokens, and no diagnostic is raised here for a missing '}'.
-                while (!deb(toks, pos, "}") && (pos.contents < toks.Length))
+                while (!tryExpectQuiet(toks, pos, "}") && (pos.contents < toks.Length))
                 {
                     // Stray semicolons between statements are skipped rather than treated as empty
                     // statements.
-                    if (deb(toks, pos, ";"))
+                    if (tryExpectQuiet(toks, pos, ";"))
                     {
                         continue;
                     }
                     var n = pos.contents;
-                    var stmtRaw = deh(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, null);
+                    var stmtRaw = parseUntilSemicolonOrBrace(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, null);
                     // stmtEnd is the last token of the statement, not counting a trailing ';'. For
                     // example, with n=20 and pos=24 where toks[23] is ";", stmtEnd=22. Without the
                     // ';', stmtEnd=23.
@@ -294,7 +294,7 @@ namespace Melronor.Core
                                     array_2[i_4] = toks_2[ii_2 + i_4];
                                     index_2 = index_2 + 1;
                                 }
-                                normalizedInputStmt = deg(contextRef, array_2);
+                                normalizedInputStmt = normalizeExprTokens(contextRef, array_2);
                             }
                             else
                             {
@@ -347,12 +347,12 @@ namespace Melronor.Core
                             // ddn receives the normalized text with ';' appended together with the
                             // raw token slice, under this observe's owner and the fragment name
                             // "input".
-                            ddn(recoverOnError_1, diagnostics_8, sourceLines_3, ioAddressOrigins_3, ioAddressOrdinals_3, outputExprOrigins_2, ioScalarTypes_4, sourceLanguageVersion_5, owner_1, fragment_1, stmt_1, array_3);
-                            var tuple = dfu(ioScalarTypes, sourceLanguageVersion, false, false, SetModule.Empty<string>(), head, clauseToks);
+                            recordIoSpec(recoverOnError_1, diagnostics_8, sourceLines_3, ioAddressOrigins_3, ioAddressOrdinals_3, outputExprOrigins_2, ioScalarTypes_4, sourceLanguageVersion_5, owner_1, fragment_1, stmt_1, array_3);
+                            var tuple = parseGuardedSignalLine(ioScalarTypes, sourceLanguageVersion, false, false, SetModule.Empty<string>(), head, clauseToks);
                             var ok = tuple.Item1;
                             // A clause that dfu rejects is only reported when ddj also rejects it,
                             // so a clause accepted by either check passes.
-                            if (!ok && !ddj(ioScalarTypes, sourceLanguageVersion, clauseToks))
+                            if (!ok && !isBareInputBody(ioScalarTypes, sourceLanguageVersion, clauseToks))
                             {
                                 var sourceLines_4 = sourceLines;
                                 var ioScalarTypes_5 = ioScalarTypes;
@@ -361,7 +361,7 @@ namespace Melronor.Core
                                 // dfx is given the "sysPath.name" path and an "observe 'name'"
                                 // label. When it returns a diagnostic, that diagnostic replaces
                                 // the generic "invalid input" message below.
-                                var diagOpt = CoreEngine.dfx(sourceLines_4, ioScalarTypes_5, sourceLanguageVersion_6, FSharpFunc<string, string>.InvokeFast<string>(funcLog_7, sysPath, name), PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("observe '%s'")).Invoke(name), false, SetModule.Empty<string>(), clauseToks);
+                                var diagOpt = CoreEngine.inputComparisonDiagnostic(sourceLines_4, ioScalarTypes_5, sourceLanguageVersion_6, FSharpFunc<string, string>.InvokeFast<string>(funcLog_7, sysPath, name), PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("observe '%s'")).Invoke(name), false, SetModule.Empty<string>(), clauseToks);
                                 if (diagOpt != null)
                                 {
                                     var q = diagOpt.Value;
@@ -370,7 +370,7 @@ namespace Melronor.Core
                                     {
                                         // The diagnostic is added before the throw, so the list
                                         // includes it even when parsing stops with an exception.
-                                        throw new Ds2SyntaxException("DS2-E001", q.cmk);
+                                        throw new Ds2SyntaxException("DS2-E001", q.Message);
                                     }
                                 }
                                 else
@@ -405,7 +405,7 @@ namespace Melronor.Core
                                 var msg_9 = funcLog_9.Invoke(name);
                                 dhv(recover_9, diagnostics_10, file_8, name_16, code_8, tok_8, msg_9, dda(sourceLanguageVersion, "DS2-E003"));
                             }
-                            var tuple_1 = dfu(ioScalarTypes, sourceLanguageVersion, false, false, SetModule.Empty<string>(), head, clauseToks);
+                            var tuple_1 = parseGuardedSignalLine(ioScalarTypes, sourceLanguageVersion, false, false, SetModule.Empty<string>(), head, clauseToks);
                             var ok_1 = tuple_1.Item1;
                             var targetTok_1 = tuple_1.Item2;
                             if (!ok_1)
@@ -439,7 +439,7 @@ namespace Melronor.Core
                                 var msg_11 = funcLog_11.Invoke(name);
                                 dhv(recover_11, diagnostics_12, file_10, name_20, code_10, tok_10, msg_11, dda(sourceLanguageVersion, "DS2-E003"));
                             }
-                            var tuple_2 = dfu(ioScalarTypes, sourceLanguageVersion, false, false, SetModule.Empty<string>(), head, clauseToks);
+                            var tuple_2 = parseGuardedSignalLine(ioScalarTypes, sourceLanguageVersion, false, false, SetModule.Empty<string>(), head, clauseToks);
                             var ok_2 = tuple_2.Item1;
                             var targetTok_2 = tuple_2.Item2;
                             if (!ok_2)
@@ -520,7 +520,7 @@ namespace Melronor.Core
             {
                 // The ';' is expected first, so in a bare declaration a missing terminator is
                 // reported before a missing address.
-                dea(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ";");
+                tryExpect(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ";");
                 // A bare declaration is accepted only when it has an 'at' address. A type written
                 // without an address still leads to this error.
                 if (outputAddress == null)

@@ -63,7 +63,7 @@ return new ApiReferenceOrigin(originRole, originName, slice);
 /// </summary>
 static internal string ReadObserveReference(bool recoverOnError, List<Diagnostic> syntaxDiags, Tok[] toks, string[] sourceLines, List<Tuple<bool, Tok[]>> rawNameProofSources, List<ApiReferenceOrigin> apiReferences, FSharpRef<string> sourceLanguageVersion, FSharpRef<int> pos, Microsoft.FSharp.Core.Unit unitVar0) {
 var start = pos.contents;
-var name = CoreEngine.dei(recoverOnError, syntaxDiags, toks, sourceLines, rawNameProofSources, sourceLanguageVersion, pos, true);
+var name = CoreEngine.parseRawExpression(recoverOnError, syntaxDiags, toks, sourceLines, rawNameProofSources, sourceLanguageVersion, pos, true);
 int end;
 // The pos > start guard keeps the lookback from reading toks[-1] or a token from before this
 // reference. If start 4 moves pos to 7 and toks[6] is ';', the span is toks[4..5].
@@ -84,7 +84,7 @@ return name;
 /// references are added to apiDeclarationOrigins, even when errors were reported.
 /// </summary>
 static internal ApiDecl ParseApiDecl(bool recoverOnError, List<Diagnostic> syntaxDiags, Tok[] toks, string[] sourceLines, List<Tuple<bool, Tok[]>> rawNameProofSources, List<Tuple<Tuple<Tuple<string, FSharpOption<string>>, string>, string>> referenceOrigins, List<ApiDeclarationOrigin> apiDeclarationOrigins, FSharpRef<string> sourceLanguageVersion, FSharpRef<bool> knownNameSources, FSharpRef<int> pos, FSharpRef<Tuple<string, FSharpOption<string>>> referenceOwner, string sysPath) {
-var name = CoreEngine.dec(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, knownNameSources, pos, null);
+var name = CoreEngine.parseName(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, knownNameSources, pos, null);
 // Scope label used on every diagnostic in this declaration, formed as sysPath + "." + name.
 string stableScopeRef = FSharpFunc<string, string>.InvokeFast<string>(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Microsoft.FSharp.Core.Unit, string, string>("%s.%s")), sysPath, name);
 FSharpOption<string> product = null;
@@ -99,18 +99,18 @@ var refKind = ApiSourceForm.ApiOtherForm;
 var myRefs = new List<ApiReferenceOrigin>();
 // An optional ': Product' before the mapping sets product here. A 'product' member inside a block
 // overwrites it.
-if (CoreEngine.deb(toks, pos, ":")) {
-product = FSharpOption<string>.Some(CoreEngine.ddz(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null).dup);
+if (CoreEngine.tryExpectQuiet(toks, pos, ":")) {
+product = FSharpOption<string>.Some(CoreEngine.readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null).dup);
 }
-if (CoreEngine.deb(toks, pos, "=")) {
+if (CoreEngine.tryExpectQuiet(toks, pos, "=")) {
 // 'reset' only sets a flag. The reference that follows is still read as the shortcut.
-if (CoreEngine.deb(toks, pos, "reset")) {
+if (CoreEngine.tryExpectQuiet(toks, pos, "reset")) {
 resetCommand = true;
 }
 var shortcutOrigin = CoreEngine.ReadApiReferenceOrigin(recoverOnError, syntaxDiags, toks, sourceLines, referenceOrigins, sourceLanguageVersion, knownNameSources, pos, referenceOwner, ApiReferenceRole.ApiShortcutRole);
 // The '..' range form is recognised only when the source language version is exactly "ds2/v2". In
 // other versions '..' is left unconsumed, and the trailing ';' check reports it.
-if ((string.Equals(sourceLanguageVersion.contents, "ds2/v2") && CoreEngine.deb(toks, pos, ".."))) {
+if ((string.Equals(sourceLanguageVersion.contents, "ds2/v2") && CoreEngine.tryExpectQuiet(toks, pos, ".."))) {
 refKind = ApiSourceForm.ApiRangeForm;
 // The reference read as the shortcut is relabelled with the command role. Its name and token span
 // are kept, so origins list it as a command and not as a shortcut.
@@ -124,12 +124,12 @@ refKind = ApiSourceForm.ApiShortcutForm;
 myRefs.Add(shortcutOrigin);
 shortcut = FSharpOption<string>.Some(shortcutOrigin.Reference);
 }
-CoreEngine.dea(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ";");
-} else if (CoreEngine.deb(toks, pos, "{")) {
+CoreEngine.tryExpect(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ";");
+} else if (CoreEngine.tryExpectQuiet(toks, pos, "{")) {
 var lbrace = toks[pos.contents - 1];
 refKind = ApiSourceForm.ApiBlockForm;
 // dds only peeks at the token, so an empty '{}' leaves '}' in place for the loop below to consume.
-var firstTok = CoreEngine.dds(toks, pos, null);
+var firstTok = CoreEngine.tryPeekToken(toks, pos, null);
 if (FSharpOption<Tok>.get_IsSome(firstTok)) {
 var tokenOption = firstTok;
 var tokenAfter = tokenOption.Value;
@@ -144,26 +144,26 @@ throw new Ds2SyntaxException("DS2-E001", "Empty 'api' block is not allowed");
 }
 // The length check stops the loop at end of input when the closing '}' is missing. deb runs first,
 // so a '}' is consumed before pos is compared.
-while ((!CoreEngine.deb(toks, pos, "}") && (pos.contents < toks.Length))) {
-if (CoreEngine.deb(toks, pos, "command")) {
+while ((!CoreEngine.tryExpectQuiet(toks, pos, "}") && (pos.contents < toks.Length))) {
+if (CoreEngine.tryExpectQuiet(toks, pos, "command")) {
 // A duplicate member is reported but still parsed. The later value overwrites the earlier one, so
 // the last occurrence wins.
 if (haveCommand) {
 // ddt is used for the span here even though the keyword is already consumed. The location it
 // reports depends on that helper.
-var ref4 = CoreEngine.ddt(toks, pos, null);
+var ref4 = CoreEngine.currentTokenRange(toks, pos, null);
 syntaxDiags.Add(new Diagnostic("DS2-E003", defaultSpecCodeFor("DS2-E003"), "error", stableScopeRef, ref4.Item1, ref4.Item2, ref4.Item3, ref4.Item4, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string>("Duplicate 'command' in api '%s'")).Invoke(name), CoreEngine.dda(sourceLanguageVersion, "DS2-E003")));
 }
 haveCommand = true;
 // The '=' after the member keyword is optional. The result is not used. Consuming it only lets
 // both 'command X;' and 'command = X;' parse.
-var hasExplicitMapping = CoreEngine.deb(toks, pos, "=");
+var hasExplicitMapping = CoreEngine.tryExpectQuiet(toks, pos, "=");
 var origin = CoreEngine.ReadApiReferenceOrigin(recoverOnError, syntaxDiags, toks, sourceLines, referenceOrigins, sourceLanguageVersion, knownNameSources, pos, referenceOwner, ApiReferenceRole.ApiCommandRole);
 myRefs.Add(origin);
 command = FSharpOption<string>.Some(origin.Reference);
-CoreEngine.dea(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ";");
-} else if (CoreEngine.deb(toks, pos, "status")) {
-var ref6 = CoreEngine.ddt(toks, pos, null);
+CoreEngine.tryExpect(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ";");
+} else if (CoreEngine.tryExpectQuiet(toks, pos, "status")) {
+var ref6 = CoreEngine.currentTokenRange(toks, pos, null);
 var item = ref6.Item1;
 var item2 = ref6.Item2;
 var item3 = ref6.Item3;
@@ -173,13 +173,13 @@ if (haveObserve) {
 syntaxDiags.Add(new Diagnostic("DS2-E003", defaultSpecCodeFor("DS2-E003"), "error", stableScopeRef, item, item2, item3, item4, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string>("Duplicate 'observe' in api '%s'")).Invoke(name), CoreEngine.dda(sourceLanguageVersion, "DS2-E003")));
 }
 haveObserve = true;
-var hasExplicitMapping1 = CoreEngine.deb(toks, pos, "=");
+var hasExplicitMapping1 = CoreEngine.tryExpectQuiet(toks, pos, "=");
 // ReadObserveReference consumes the terminating ';' itself, through dei, so these branches do not
 // call dea for ';' as the others do.
 observe = FSharpOption<string>.Some(CoreEngine.ReadObserveReference(recoverOnError, syntaxDiags, toks, sourceLines, rawNameProofSources, myRefs, sourceLanguageVersion, pos, null));
-} else if (CoreEngine.deb(toks, pos, "observe")) {
+} else if (CoreEngine.tryExpectQuiet(toks, pos, "observe")) {
 if (haveObserve) {
-var ref7 = CoreEngine.ddt(toks, pos, null);
+var ref7 = CoreEngine.currentTokenRange(toks, pos, null);
 var item5 = ref7.Item1;
 var item6 = ref7.Item2;
 var item7 = ref7.Item3;
@@ -187,30 +187,30 @@ var item8 = ref7.Item4;
 syntaxDiags.Add(new Diagnostic("DS2-E003", defaultSpecCodeFor("DS2-E003"), "error", stableScopeRef, item5, item6, item7, item8, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string>("Duplicate 'observe' in api '%s'")).Invoke(name), CoreEngine.dda(sourceLanguageVersion, "DS2-E003")));
 }
 haveObserve = true;
-var hasExplicitMapping2 = CoreEngine.deb(toks, pos, "=");
+var hasExplicitMapping2 = CoreEngine.tryExpectQuiet(toks, pos, "=");
 observe = FSharpOption<string>.Some(CoreEngine.ReadObserveReference(recoverOnError, syntaxDiags, toks, sourceLines, rawNameProofSources, myRefs, sourceLanguageVersion, pos, null));
-} else if (CoreEngine.deb(toks, pos, "product")) {
+} else if (CoreEngine.tryExpectQuiet(toks, pos, "product")) {
 if (haveProduct) {
-var ref8 = CoreEngine.ddt(toks, pos, null);
+var ref8 = CoreEngine.currentTokenRange(toks, pos, null);
 syntaxDiags.Add(new Diagnostic("DS2-E003", defaultSpecCodeFor("DS2-E003"), "error", stableScopeRef, ref8.Item1, ref8.Item2, ref8.Item3, ref8.Item4, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string>("Duplicate 'product' in api '%s'")).Invoke(name), CoreEngine.dda(sourceLanguageVersion, "DS2-E003")));
 }
 haveProduct = true;
-var hasExplicitMapping3 = CoreEngine.deb(toks, pos, "=");
+var hasExplicitMapping3 = CoreEngine.tryExpectQuiet(toks, pos, "=");
 // A product given as a member is read through dew, so its origin is tracked by dew. It is not
 // added to myRefs.
 product = FSharpOption<string>.Some(CoreEngine.dew(recoverOnError, syntaxDiags, toks, sourceLines, referenceOrigins, sourceLanguageVersion, knownNameSources, pos, referenceOwner, null));
-CoreEngine.dea(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ";");
+CoreEngine.tryExpect(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ";");
 } else {
 // Any other token is an error. The span comes from the peeked token, or from ddt at end of input,
 // where the message shows "<eof>".
-var firstTok1 = CoreEngine.dds(toks, pos, null);
+var firstTok1 = CoreEngine.tryPeekToken(toks, pos, null);
 Tuple<int, int, int, int> span;
 if (FSharpOption<Tok>.get_IsSome(firstTok1)) {
 var tokenOption1 = firstTok1;
 var tokenAfter2 = tokenOption1.Value;
 span = new Tuple<int, int, int, int>(tokenAfter2.duq, tokenAfter2.dur, tokenAfter2.dus, tokenAfter2.dut);
 } else {
-span = CoreEngine.ddt(toks, pos, null);
+span = CoreEngine.currentTokenRange(toks, pos, null);
 }
 var span1 = span;
 var item12 = span1.Item1;
@@ -252,7 +252,7 @@ CoreEngine.dev(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, nu
 }
 }
 } else {
-CoreEngine.dea(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ";");
+CoreEngine.tryExpect(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ";");
 }
 var decl = new ApiDecl(name, product, shortcut, resetCommand, command, observe);
 apiDeclarationOrigins.Add(new ApiDeclarationOrigin(referenceOwner.contents, decl, refKind, SeqModule.ToList(myRefs)));
@@ -265,7 +265,7 @@ return decl;
 /// messages are left in Korean as they are.
 /// </summary>
 static internal void ReportZoneMutexMissingEquals(bool recoverOnError, List<Diagnostic> syntaxDiags, string[] sourceLines, string zmName, Tok valueTok) {
-var repair = repairForToken(CoreEngine.ddc(sourceLines, valueTok.duq), valueTok.dur, valueTok.dup, "= " + valueTok.dup);
+var repair = repairForToken(CoreEngine.sourceLineAt(sourceLines, valueTok.duq), valueTok.dur, valueTok.dup, "= " + valueTok.dup);
 var actual = repairSentence(valueTok.duq, repair.Item1, repair.Item2);
 CoreEngine.dib(recoverOnError, syntaxDiags, zmName, "DS2-E001", valueTok, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string>("zone_mutex 속성은 \'capacity = N;\' 과 \'members = [A, B];\' 로 쓴다(\'=\' 누락). %s")).Invoke(actual), "예: zone_mutex 가공존 { capacity = 1; members = [가공, 검사]; }");
 }
@@ -275,21 +275,21 @@ CoreEngine.dib(recoverOnError, syntaxDiags, zmName, "DS2-E001", valueTok, Printf
 /// reported missing if never given. Members may be empty, and duplicate names are kept as written.
 /// </summary>
 static internal ZoneMutexDecl ParseZoneMutexDecl(bool recoverOnError, List<Diagnostic> syntaxDiags, Tok[] toks, string[] sourceLines, List<Tuple<Tuple<Tuple<string, FSharpOption<string>>, string>, string>> referenceOrigins, FSharpRef<string> sourceLanguageVersion, FSharpRef<bool> knownNameSources, FSharpRef<int> pos, FSharpRef<Tuple<string, FSharpOption<string>>> referenceOwner, Microsoft.FSharp.Core.Unit unitVar0) {
-var openTok = CoreEngine.dds(toks, pos, null);
-var name = CoreEngine.dec(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, knownNameSources, pos, null);
-CoreEngine.dea(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, "{");
+var openTok = CoreEngine.tryPeekToken(toks, pos, null);
+var name = CoreEngine.parseName(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, knownNameSources, pos, null);
+CoreEngine.tryExpect(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, "{");
 var capacity = 1;
 var capacitySeen = false;
 var membersSeen = false;
 var memberNames = new List<string>();
-while ((!CoreEngine.deb(toks, pos, "}") && (pos.contents < toks.Length))) {
-if (CoreEngine.deb(toks, pos, "capacity")) {
+while ((!CoreEngine.tryExpectQuiet(toks, pos, "}") && (pos.contents < toks.Length))) {
+if (CoreEngine.tryExpectQuiet(toks, pos, "capacity")) {
 var otherTok = toks[pos.contents - 1];
 if (capacitySeen) {
 CoreEngine.dib(recoverOnError, syntaxDiags, name, "DS2-E003", otherTok, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string>("Duplicate single-slot property \'capacity\' in zone_mutex \'%s\'")).Invoke(name), CoreEngine.dda(sourceLanguageVersion, "DS2-E003"));
 }
 capacitySeen = true;
-var firstTok = CoreEngine.dds(toks, pos, null);
+var firstTok = CoreEngine.tryPeekToken(toks, pos, null);
 if (FSharpOption<Tok>.get_IsSome(firstTok)) {
 var tokenOption = firstTok;
 var tokenAfter = tokenOption.Value;
@@ -298,22 +298,22 @@ var tokenAfter = tokenOption.Value;
 if (((string.Equals(tokenAfter.duo, "INT") || string.Equals(tokenAfter.dup, "-")) || string.Equals(tokenAfter.dup, "+"))) {
 CoreEngine.ReportZoneMutexMissingEquals(recoverOnError, syntaxDiags, sourceLines, name, tokenAfter);
 } else {
-CoreEngine.dea(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, "=");
+CoreEngine.tryExpect(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, "=");
 }
 } else {
-CoreEngine.dea(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, "=");
+CoreEngine.tryExpect(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, "=");
 }
 string sign;
-if (CoreEngine.deb(toks, pos, "-")) {
+if (CoreEngine.tryExpectQuiet(toks, pos, "-")) {
 sign = "-";
-} else if (CoreEngine.deb(toks, pos, "+")) {
+} else if (CoreEngine.tryExpectQuiet(toks, pos, "+")) {
 sign = "+";
 } else {
 sign = "";
 }
 var sign1 = sign;
 var negate = string.Equals(sign1, "-");
-var dtok = CoreEngine.ddz(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
+var dtok = CoreEngine.readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
 var shown = sign1 + dtok.dup;
 // A non-integer capacity is reported and leaves capacity unchanged, at 1 or at an earlier value.
 if (!string.Equals(dtok.duo, "INT")) {
@@ -335,14 +335,14 @@ capacity = signedValue;
 CoreEngine.dib(recoverOnError, syntaxDiags, name, "DS2-E015", dtok, FSharpFunc<string, string>.InvokeFast<string>(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Microsoft.FSharp.Core.Unit, string, string>("zone_mutex \'%s\' capacity integer out of range: \'%s\'")), name, shown), CoreEngine.dda(sourceLanguageVersion, "DS2-E015"));
 }
 }
-CoreEngine.dea(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ";");
-} else if (CoreEngine.deb(toks, pos, "members")) {
+CoreEngine.tryExpect(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ";");
+} else if (CoreEngine.tryExpectQuiet(toks, pos, "members")) {
 var otherTok1 = toks[pos.contents - 1];
 if (membersSeen) {
 CoreEngine.dib(recoverOnError, syntaxDiags, name, "DS2-E003", otherTok1, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string>("Duplicate single-slot property \'members\' in zone_mutex \'%s\'")).Invoke(name), CoreEngine.dda(sourceLanguageVersion, "DS2-E003"));
 }
 membersSeen = true;
-var firstTok1 = CoreEngine.dds(toks, pos, null);
+var firstTok1 = CoreEngine.tryPeekToken(toks, pos, null);
 if (FSharpOption<Tok>.get_IsSome(firstTok1)) {
 var tokenOption1 = firstTok1;
 var tokenAfter2 = tokenOption1.Value;
@@ -351,26 +351,26 @@ var tokenAfter2 = tokenOption1.Value;
 if (string.Equals(tokenAfter2.dup, "[")) {
 CoreEngine.ReportZoneMutexMissingEquals(recoverOnError, syntaxDiags, sourceLines, name, tokenAfter2);
 } else {
-CoreEngine.dea(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, "=");
+CoreEngine.tryExpect(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, "=");
 }
 } else {
-CoreEngine.dea(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, "=");
+CoreEngine.tryExpect(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, "=");
 }
-CoreEngine.dea(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, "[");
+CoreEngine.tryExpect(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, "[");
 // 'members = []' is allowed and gives an empty list. Otherwise names are read until a token other
 // than ',' appears, so a trailing comma makes dew read ']' as a name.
-if (!CoreEngine.deb(toks, pos, "]")) {
+if (!CoreEngine.tryExpectQuiet(toks, pos, "]")) {
 while ((true && (pos.contents < toks.Length))) {
 memberNames.Add(CoreEngine.dew(recoverOnError, syntaxDiags, toks, sourceLines, referenceOrigins, sourceLanguageVersion, knownNameSources, pos, referenceOwner, null));
-if (!CoreEngine.deb(toks, pos, ",")) {
+if (!CoreEngine.tryExpectQuiet(toks, pos, ",")) {
 break;
 }
 }
-CoreEngine.dea(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, "]");
+CoreEngine.tryExpect(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, "]");
 }
-CoreEngine.dea(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ";");
+CoreEngine.tryExpect(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ";");
 } else {
-var value = CoreEngine.dds(toks, pos, null);
+var value = CoreEngine.tryPeekToken(toks, pos, null);
 if (FSharpOption<Tok>.get_IsSome(value)) {
 var tokenOption2 = value;
 var token = tokenOption2.Value;

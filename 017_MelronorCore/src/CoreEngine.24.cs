@@ -83,12 +83,12 @@ namespace Melronor.Core {
 
             // The bounds check comes after deb, so deb must tolerate pos at or past the end of the
             // tokens.
-            while (!deb(toks, pos, "}") && pos.contents < toks.Length)
+            while (!tryExpectQuiet(toks, pos, "}") && pos.contents < toks.Length)
             {
-                FSharpOption<Tok> next = dds(toks, pos, null);
+                FSharpOption<Tok> next = tryPeekToken(toks, pos, null);
                 if (next == null)
                 {
-                    ddu(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, "DS2-E001", defaultSpecCodeFor("DS2-E001"), scopePath, "Unexpected EOF inside block", "Add closing '}'.");
+                    reportSyntaxError(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, "DS2-E001", defaultSpecCodeFor("DS2-E001"), scopePath, "Unexpected EOF inside block", "Add closing '}'.");
                     // Continues without moving pos. The loop still ends because the next check
                     // finds pos at or past the end of the tokens.
                     continue;
@@ -98,7 +98,7 @@ namespace Melronor.Core {
 
                 if (string.Equals(keyword, "work"))
                 {
-                    ddz(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
+                    readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
                     // works.Count is the index of this work within the scope, passed before the
                     // Add so the first work gets 0.
                     works.Add(dgp(source, recoverOnError, captureCalls, syntaxDiags, toks, sourceLines, expressionOrigins, ioAddressOrigins, ioAddressOrdinals, outputExprOrigins, ioScalarTypes, invalidStExpressions, originalStarts, capturedCallNodes, capturedCallEdges, callCaptureIssues, callProjectionOrigins, capturedOwnerIdentities, workBudgetOrigins, rawNameProofSources, guardArithmeticOrigins, deferredGuardOperators, referenceOrigins, systemIndexNames, callGuardStartKeywords, legacySkipWhenCount, sourceLanguageVersion, knownNameSources, pos, hasGuardDurationSyntaxError, hasGuardParenRhsSyntaxError, referenceOwner, projName, sysName, flowOpt, scopeKey.Item1, scopeKey.Item2, works.Count));
@@ -109,7 +109,7 @@ namespace Melronor.Core {
                 // still start an endpoint.
                 if (string.Equals(keyword, "zone_mutex") && StatementKeywordStandsAlone())
                 {
-                    ddz(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
+                    readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
                     zoneMutexes.Add(did(recoverOnError, syntaxDiags, toks, sourceLines, referenceOrigins, sourceLanguageVersion, knownNameSources, pos, referenceOwner, null));
                     continue;
                 }
@@ -118,8 +118,8 @@ namespace Melronor.Core {
                 {
                     // Consumes the legacy keyword first so the diagnostic and the message use its
                     // text, then dev skips the rest of the statement.
-                    Tok legacy = ddz(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
-                    ddu(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, "DS2-E001", defaultSpecCodeFor("DS2-E001"), scopePath,
+                    Tok legacy = readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
+                    reportSyntaxError(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, "DS2-E001", defaultSpecCodeFor("DS2-E001"), scopePath,
                         $"Legacy '{legacy.dup}' statement is not allowed in DS2 scope",
                         $"Remove the '{legacy.dup}' statement and declare Works, relations, or calls directly using canonical DSL syntax.");
                     dev(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
@@ -130,17 +130,17 @@ namespace Melronor.Core {
                 // appear, with no stand-alone check.
                 if (string.Equals(keyword, "variable") || string.Equals(keyword, "observe") || string.Equals(keyword, "api"))
                 {
-                    ddu(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, "DS2-E001", defaultSpecCodeFor("DS2-E001"), scopePath,
+                    reportSyntaxError(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, "DS2-E001", defaultSpecCodeFor("DS2-E001"), scopePath,
                         $"'{head.dup}' declarations are not allowed inside a flow; declare them at system scope",
                         "Move variable, observe, and api declarations to the containing system; flow members are Work declarations and relations.");
-                    ddz(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
+                    readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
                     dev(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
                     continue;
                 }
 
                 if (string.Equals(keyword, "properties") && StatementKeywordStandsAlone())
                 {
-                    Tok props = ddz(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
+                    Tok props = readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
                     // Added directly at the keyword's own span, then thrown when not recovering,
                     // so a strict parse keeps the diagnostic and also stops.
                     syntaxDiags.Add(new Diagnostic("DS2-E001", defaultSpecCodeFor("DS2-E001"), "error", scopePath, props.duq, props.dur, props.dus, props.dut,
@@ -161,7 +161,7 @@ namespace Melronor.Core {
                 Endpoint first = ResolveAlias(aliases, parsed);
                 int end = pos.contents;
 
-                if (deb(toks, pos, ";"))
+                if (tryExpectQuiet(toks, pos, ";"))
                 {
                     // links.Count records how many links came before this unary statement, placing
                     // it in order among the relations for later checks.
@@ -201,7 +201,7 @@ namespace Melronor.Core {
                 bool failed = false;
                 while (more && pos.contents < toks.Length)
                 {
-                    FSharpOption<Tok> opTok = dds(toks, pos, null);
+                    FSharpOption<Tok> opTok = tryPeekToken(toks, pos, null);
                     if (opTok == null)
                     {
                         more = false;
@@ -217,7 +217,7 @@ namespace Melronor.Core {
                         || string.Equals(op, "<|>");
                     if (forward)
                     {
-                        operators.Add(ddz(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null).dup);
+                        operators.Add(readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null).dup);
                         endpoints.Add(ResolveAlias(aliases, dez(recoverOnError, syntaxDiags, toks, sourceLines, referenceOrigins, endpointOrigins, sourceLanguageVersion, knownNameSources, pos, referenceOwner, null)));
                     }
                     else if (string.Equals(op, "<") || string.Equals(op, "<|"))
@@ -252,10 +252,10 @@ namespace Melronor.Core {
                 // token that stopped it, or at the end span if there is none.
                 if (operators.Count == 0)
                 {
-                    FSharpOption<Tok> found = dds(toks, pos, null);
+                    FSharpOption<Tok> found = tryPeekToken(toks, pos, null);
                     string got = found == null ? "EOF" : found.Value.dup;
                     Tuple<int, int, int, int> span = found == null
-                        ? ddt(toks, pos, null)
+                        ? currentTokenRange(toks, pos, null)
                         : new Tuple<int, int, int, int>(found.Value.duq, found.Value.dur, found.Value.dus, found.Value.dut);
                     syntaxDiags.Add(new Diagnostic("DS2-E001", defaultSpecCodeFor("DS2-E001"), "error", scopePath, span.Item1, span.Item2, span.Item3, span.Item4,
                         $"Expected causal operator ('>', '=>', '|>', '=|>', '<|>'), got '{got}'",
@@ -270,14 +270,14 @@ namespace Melronor.Core {
 
                 // Expects the closing ';' before any links are built, so a missing ';' is reported
                 // ahead of the operator-mixing check.
-                dea(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ";");
+                tryExpect(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ";");
                 bool hasMutexOperator = SeqModule.Exists<string>(acs.ece, operators);
                 bool hasDirectionalOperator = SeqModule.Exists<string>(act.ecf, operators);
                 // Mixing '<|>' with a directional operator is reported, but the statement is still
                 // turned into both mutex pairs and links.
                 if (hasMutexOperator && hasDirectionalOperator)
                 {
-                    Tuple<int, int, int, int> span = ddt(toks, pos, null);
+                    Tuple<int, int, int, int> span = currentTokenRange(toks, pos, null);
                     syntaxDiags.Add(new Diagnostic("DS2-E007", defaultSpecCodeFor("DS2-E007"), "error", scopePath, span.Item1, span.Item2, span.Item3, span.Item4,
                         "Cannot mix mutual exclusion operator '<|>' with directional causal operators ('>', '|>', '=>', '=|>') in the same statement",
                         dda(sourceLanguageVersion, "DS2-E007")));

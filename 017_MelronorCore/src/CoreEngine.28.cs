@@ -30,8 +30,8 @@ public static partial class CoreEngine {
       Tok header = headers.Head.Item5;
       // The header must end with "{" so that the inserted line lands inside the system body rather
       // than on a separate brace line.
-      if (header.Line >= 1 && SourceLineAt(sourceLines, header.Line).TrimEnd().EndsWith("{", StringComparison.Ordinal)) {
-        string headerLine = SourceLineAt(sourceLines, header.Line);
+      if (header.Line >= 1 && sourceLineAt(sourceLines, header.Line).TrimEnd().EndsWith("{", StringComparison.Ordinal)) {
+        string headerLine = sourceLineAt(sourceLines, header.Line);
         // For example, a header indented 4 spaces gives an observe line indented 6 spaces, one
         // level deeper than the header.
         int indent = headerLine.Length - headerLine.TrimStart().Length;
@@ -53,14 +53,14 @@ public static partial class CoreEngine {
   internal static string CrossSystemRepairHint(string[] sourceLines, List<HeaderSpan> systemHeaderSpans, string currentSysName, SystemDecl target, string leaf, FSharpOption<string> explicitFlowOpt, string refText, int line, int column) {
     // No hint is built for a same-system reference, a parameterized target, a blank reference, or
     // an indexed reference.
-    if (string.Equals(target.Name, currentSysName) || !target.Parameters.IsEmpty || string.IsNullOrWhiteSpace(refText) || refText.Contains("[")) {
+    if (string.Equals(target.Name, currentSysName) || !target.Dimensions.IsEmpty || string.IsNullOrWhiteSpace(refText) || refText.Contains("[")) {
       return "";
     }
     return ObserveRepairHint(sourceLines, systemHeaderSpans, target, leaf, explicitFlowOpt, refText, line, column, null);
   }
 
   internal static FSharpOption<SystemDecl> TryFindSystem(SdfDocument rawSdf, string name) {
-    return ListModule.TryFind<SystemDecl>(new SystemNamed(name), rawSdf.Model.Systems);
+    return ListModule.TryFind<SystemDecl>(new SystemNamed(name), rawSdf.Project.Systems);
   }
 
   internal static FSharpOption<string> TryFindFlowOfWork(SystemDecl system, string workName) {
@@ -88,7 +88,7 @@ public static partial class CoreEngine {
   }
 
   internal static FSharpOption<ProductDecl> TryFindProduct(SdfDocument rawSdf, string name) {
-    return ListModule.TryFind<ProductDecl>(new ProductNamed(name), rawSdf.Model.Products);
+    return ListModule.TryFind<ProductDecl>(new ProductNamed(name), rawSdf.Project.Products);
   }
 
   internal static bool HasProductField(ProductDecl prod, string fieldName) {

@@ -38,7 +38,7 @@ namespace Melronor.Core
             // parts a and b.
             FSharpList<String> parts = ArrayModule.ToList<String>(Regex.Replace(value, @"\[[^\]]*\]", "").Split('.', StringSplitOptions.None));
             GuardExpressions.Token token = problem.Token;
-            String line = ddc(sourceLines, token.Line);
+            String line = sourceLineAt(sourceLines, token.Line);
             // A single bare name is left to other checks. Every rule below needs at least two
             // segments.
             if (parts.TailOrNull == null)
@@ -70,7 +70,7 @@ namespace Melronor.Core
                     return false;
                 }
                 FSharpOption<ProductDecl> product = dlv(rawSdf, name);
-                return product != null && dlw(product.Value, field);
+                return product != null && HasProductField(product.Value, field);
             }
 
             String RepairSuffix(Tuple<String, String> repair)
@@ -88,7 +88,7 @@ namespace Melronor.Core
 
             FSharpOption<Diagnostic> ResolveInProduct()
             {
-                return dly(sourceLines, systemHeaderSpans, rawSdf, origin, item, value, token, line, parts.TailOrNull, parts.HeadOrDefault, sourceLanguageVersion, null);
+                return CrossSystemReferenceDiagnostic(sourceLines, systemHeaderSpans, rawSdf, origin, item, value, token, line, parts.TailOrNull, parts.HeadOrDefault, sourceLanguageVersion, null);
             }
 
             String head = parts.HeadOrDefault;

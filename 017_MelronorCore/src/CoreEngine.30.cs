@@ -39,7 +39,7 @@ public static partial class CoreEngine {
       FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> noteFormat = PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>(" (참고: '%s' 는 product 이름이며 모든 product는 프로젝트 전체 공용 단일 토큰 구조체(unified token struct)를 공유합니다. product 이름 없이 '%s' 로 참조하세요.%s)"));
       string message = String.Concat(diagnostic.Message, FSharpFunc<string, string>.InvokeFast(new ProductNoteFormat(noteFormat), product.Name, tokenRef, repairNote));
       FSharpFunc<string, FSharpFunc<string, string>> hintFormat = PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("'skip when' 및 토큰 가드에는 product 이름('%s') 대신 'token.%s' 를 사용하세요(프로젝트 공용 단일 토큰 구조체)."));
-      return new Diagnostic(diagnostic.Code, diagnostic.Severity, diagnostic.Category, diagnostic.Source, diagnostic.Line, diagnostic.Column, diagnostic.EndLine, diagnostic.EndColumn, message, FSharpFunc<string, string>.InvokeFast(new ProductHintFormat(hintFormat), product.Name, fieldName));
+      return new Diagnostic(diagnostic.Code, diagnostic.Severity, diagnostic.Category, diagnostic.Path, diagnostic.Line, diagnostic.Column, diagnostic.EndLine, diagnostic.EndColumn, message, FSharpFunc<string, string>.InvokeFast(new ProductHintFormat(hintFormat), product.Name, fieldName));
     }
     return diagnostic;
   }
@@ -64,11 +64,11 @@ public static partial class CoreEngine {
       if (!String.Equals(head.Name, curSys.Name) && ListModule.Exists(new HeadNamesSystemOfTwo(head), rawSdf.Project.Systems)) {
         FSharpOption<SystemDecl> targetOpt = ListModule.TryFind(new SystemNamedByHeadOfTwo(head), rawSdf.Project.Systems);
         if (targetOpt != null) {
-          string note = crossSystemReferenceNote(sourceLines, systemHeaderSpans, curSys.Name, targetOpt.Value, rest.Head.Name, null, refText, diagnostic.Line, diagnostic.Column);
+          string note = CrossSystemRepairHint(sourceLines, systemHeaderSpans, curSys.Name, targetOpt.Value, rest.Head.Name, null, refText, diagnostic.Line, diagnostic.Column);
           // An empty note means nothing useful could be said; the original diagnostic is returned
           // as is.
           if (!String.Equals(note, "")) {
-            return new Diagnostic(diagnostic.Code, diagnostic.Severity, diagnostic.Category, diagnostic.Source, diagnostic.Line, diagnostic.Column, diagnostic.EndLine, diagnostic.EndColumn, String.Concat(diagnostic.Message, note), diagnostic.Hint);
+            return new Diagnostic(diagnostic.Code, diagnostic.Severity, diagnostic.Category, diagnostic.Path, diagnostic.Line, diagnostic.Column, diagnostic.EndLine, diagnostic.EndColumn, String.Concat(diagnostic.Message, note), diagnostic.FixHint);
           }
         }
         return diagnostic;
@@ -84,9 +84,9 @@ public static partial class CoreEngine {
         Segment block = rest.Head;
         FSharpOption<SystemDecl> targetOpt = ListModule.TryFind(new SystemNamedByHeadOfThree(head), rawSdf.Project.Systems);
         if (targetOpt != null) {
-          string note = crossSystemReferenceNote(sourceLines, systemHeaderSpans, curSys.Name, targetOpt.Value, member.Name, FSharpOption<string>.Some(block.Name), refText, diagnostic.Line, diagnostic.Column);
+          string note = CrossSystemRepairHint(sourceLines, systemHeaderSpans, curSys.Name, targetOpt.Value, member.Name, FSharpOption<string>.Some(block.Name), refText, diagnostic.Line, diagnostic.Column);
           if (!String.Equals(note, "")) {
-            return new Diagnostic(diagnostic.Code, diagnostic.Severity, diagnostic.Category, diagnostic.Source, diagnostic.Line, diagnostic.Column, diagnostic.EndLine, diagnostic.EndColumn, String.Concat(diagnostic.Message, note), diagnostic.Hint);
+            return new Diagnostic(diagnostic.Code, diagnostic.Severity, diagnostic.Category, diagnostic.Path, diagnostic.Line, diagnostic.Column, diagnostic.EndLine, diagnostic.EndColumn, String.Concat(diagnostic.Message, note), diagnostic.FixHint);
           }
         }
         return diagnostic;
@@ -138,8 +138,8 @@ public static partial class CoreEngine {
   /// give no type with the flag false.
   /// </summary>
   internal static Tuple<FSharpOption<ScalarType>, bool> expectedExpressionType(SdfDocument rawSdf, ExpressionOrigin origin) {
-    if (origin.DeclaredType != null) {
-      return new Tuple<FSharpOption<ScalarType>, bool>(FSharpOption<ScalarType>.Some(origin.DeclaredType.Value), false);
+    if (origin.ExpectedScalarType != null) {
+      return new Tuple<FSharpOption<ScalarType>, bool>(FSharpOption<ScalarType>.Some(origin.ExpectedScalarType.Value), false);
     }
     if (origin.TargetField == null) {
       return new Tuple<FSharpOption<ScalarType>, bool>(FSharpOption<ScalarType>.Some(ScalarType.Bool), false);
@@ -172,8 +172,8 @@ public static partial class CoreEngine {
       if (tokens.Length > 0) {
         isInvalid = invalidStExpressions.Contains(new Tuple<int, int>(tokens[0].Line, tokens[0].Column));
       }
-      else if (origin.AnchorToken != null) {
-        Tok anchorTok = origin.AnchorToken.Value;
+      else if (origin.FallbackToken != null) {
+        Tok anchorTok = origin.FallbackToken.Value;
         isInvalid = invalidStExpressions.Contains(new Tuple<int, int>(anchorTok.Line, anchorTok.Column));
       }
       else {
@@ -181,7 +181,7 @@ public static partial class CoreEngine {
       }
       // With neither tokens nor an anchor there is nothing to parse and no position to report at,
       // so such an origin is skipped without a diagnostic.
-      bool isEmpty = tokens.Length == 0 && origin.AnchorToken == null;
+      bool isEmpty = tokens.Length == 0 && origin.FallbackToken == null;
       if (isInvalid || isEmpty) {
         continue;
       }
@@ -195,8 +195,8 @@ public static partial class CoreEngine {
         Problem located;
         // A parse error on an empty token array carries no useful position, so it is moved onto
         // the anchor token.
-        if (tokens.Length == 0 && origin.AnchorToken != null) {
-          located = new Problem(parseProblem.Kind, expressionToken(origin.AnchorToken.Value), parseProblem.Message);
+        if (tokens.Length == 0 && origin.FallbackToken != null) {
+          located = new Problem(parseProblem.Kind, expressionToken(origin.FallbackToken.Value), parseProblem.Message);
         }
         else {
           located = parseProblem;
@@ -207,21 +207,21 @@ public static partial class CoreEngine {
       Parsed parsed = parseResult.ResultValue;
       // Scope is checked before type checking; the first scope problem is reported and type
       // checking is skipped for that expression.
-      FSharpOption<Diagnostic> scopeProblem = expressionScopeProblem(rawSdf.FileName, rawSdf.Project, origin.SystemIndex, origin.ScopeIndex, new FSharpSet<string>((IEnumerable<string>)origin.LocalNames), origin.Kind, parsed.Expression);
+      FSharpOption<Diagnostic> scopeProblem = expressionScopeProblem(rawSdf.FileName, rawSdf.Project, origin.SystemIndex, origin.FlowIndex, new FSharpSet<string>((IEnumerable<string>)origin.BoundNames), origin.Kind, parsed.Expression);
       if (scopeProblem != null) {
         Diagnostic explained = explainScopeDiagnostic(sourceLines, systemHeaderSpans, rawSdf, origin, scopeProblem.Value, parsed.Expression);
         // The explained diagnostic is rebuilt with origin.Source so that it points at the
         // expression's own source and not the one the scope check filled in.
-        reportSyntaxDiagnostic(recoverOnError, syntaxDiags, new Diagnostic(explained.Code, explained.Severity, explained.Category, origin.Source, explained.Line, explained.Column, explained.EndLine, explained.EndColumn, explained.Message, explained.Hint));
+        reportSyntaxDiagnostic(recoverOnError, syntaxDiags, new Diagnostic(explained.Code, explained.Severity, explained.Category, origin.Source, explained.Line, explained.Column, explained.EndLine, explained.EndColumn, explained.Message, explained.FixHint));
         continue;
       }
-      FSharpFunc<Reference, FSharpResult<ScalarType, Problem>> resolve = new ReferenceResolver(rawSdf.Project, origin.SystemIndex, origin.ScopeIndex, origin.LocalNames);
+      FSharpFunc<Reference, FSharpResult<ScalarType, Problem>> resolve = new ReferenceResolver(rawSdf.Project, origin.SystemIndex, origin.FlowIndex, origin.BoundNames);
       FSharpResult<Tuple<ScalarType, FSharpOption<Value>>, Problem> typeResult = GuardExpressions.typeCheck(resolve, parsed.Expression);
       if (typeResult.IsError) {
         Problem typeProblem = typeResult.ErrorValue;
         // A type problem with an override is reported as that override instead of the generic
         // text.
-        FSharpOption<Diagnostic> overridden = typeProblemOverride(sourceLines, systemHeaderSpans, rawSdf, sourceLanguageVersion, origin, typeProblem);
+        FSharpOption<Diagnostic> overridden = dlz(sourceLines, systemHeaderSpans, rawSdf, sourceLanguageVersion, origin, typeProblem);
         if (overridden != null) {
           reportSyntaxDiagnostic(recoverOnError, syntaxDiags, overridden.Value);
           continue;
@@ -247,8 +247,8 @@ public static partial class CoreEngine {
       if (tokens.Length > 0) {
         anchor = expressionToken(tokens[0]);
       }
-      else if (origin.AnchorToken != null) {
-        anchor = expressionToken(origin.AnchorToken.Value);
+      else if (origin.FallbackToken != null) {
+        anchor = expressionToken(origin.FallbackToken.Value);
       }
       else {
         anchor = parsed.FirstToken;

@@ -283,7 +283,7 @@ namespace Melronor.Core
             if (fSharpOption9 != null)
             {
               Diagnostic value13 = fSharpOption9.Value;
-              Diagnostic diagnostic = CoreEngine.dmc(sourceLines, systemHeaderSpans, rawSdf, current, value13, resultValue.Expression);
+              Diagnostic diagnostic = CoreEngine.explainScopeDiagnostic(sourceLines, systemHeaderSpans, rawSdf, current, value13, resultValue.Expression);
               // The scope diagnostic is re-anchored through dmc, and its fourth field is replaced
               // with this origin's dvl.
               CoreEngine.dmt(recoverOnError, syntaxDiags, new Diagnostic(diagnostic.Code, diagnostic.SpecCode, diagnostic.Severity, current.Path, diagnostic.Line, diagnostic.Column, diagnostic.EndLine, diagnostic.EndColumn, diagnostic.Message, diagnostic.FixHint));
@@ -329,7 +329,7 @@ namespace Melronor.Core
             GuardExpressions.ScalarType resultValue1 = fSharpResult1.ResultValue.Item1;
             // dmf returns the declared type the value must have, if one exists. Its bool, when no
             // type is found, chooses which undeclared-field message is produced.
-            Tuple<FSharpOption<GuardExpressions.ScalarType>, bool> fSharpOption12 = CoreEngine.dmf(rawSdf, current);
+            Tuple<FSharpOption<GuardExpressions.ScalarType>, bool> fSharpOption12 = CoreEngine.expectedExpressionType(rawSdf, current);
             bool flag6 = fSharpOption12.Item2;
             FSharpOption<GuardExpressions.ScalarType> item1 = fSharpOption12.Item1;
             GuardExpressions.Token tok2;

@@ -27,13 +27,13 @@ namespace Melronor.Core
 
         internal static FSharpList<string> mapEndpoints(CausalLink l)
         {
-            return ListModule.OfSeq(l.Source.Items.Select(e => e.Name));
+            return ListModule.OfSeq(l.Source.Items.Select(e => e.Ref));
         }
 
         internal static FSharpList<string> mapFbEndpoints(CausalLink l)
         {
             // Only Fb-role sink items are returned, while mapEndpoints returns every source item.
-            return ListModule.OfSeq(l.Sink.Items.Where(e => e.Role.Equals(EndpointRole.FbRole)).Select(e => e.Name));
+            return ListModule.OfSeq(l.Target.Items.Where(e => e.Role.Equals(EndpointRole.FbRole)).Select(e => e.Name));
         }
 
         internal static bool nodeReachesSameWorkFbOrExitRole<T>(string name, T e, FSharpList<string> v)
@@ -52,7 +52,7 @@ namespace Melronor.Core
 
         internal static bool hasSameWorkFbOrExitRole(FSharpRef<FSharpList<MutexPair>> mutexes, string name)
         {
-            return mutexes.Value.Any(mp => string.Equals(name, mp.Role1) || string.Equals(name, mp.Role2));
+            return mutexes.Value.Any(mp => string.Equals(name, mp.Left) || string.Equals(name, mp.Right));
         }
 
         internal static bool searchDominatedNodes<T>(string name, T e, FSharpList<string> v)
@@ -68,7 +68,7 @@ namespace Melronor.Core
         {
             return ListModule.OfSeq(
                 links.Value
-                    .Where(l => string.Equals(name, l.Sink.EntityName))
+                    .Where(l => string.Equals(name, l.Target.EntityName))
                     .SelectMany(l => sources.Invoke(l))
                     .Where(s => !string.Equals(name, s))
                     .Distinct());
@@ -136,7 +136,7 @@ namespace Melronor.Core
                 if (!hits.IsEmpty) return hits;
             }
 
-            var globalWorks = s.GlobalWorks.IsEmpty ? s.GlobalPous : s.GlobalWorks;
+            var globalWorks = s.Works.IsEmpty ? s.GlobalPous : s.Works;
             // A system-qualified reference such as "Sys.W" is reduced to "W" before the global
             // lookup; other references are used as they are.
             string localRef = rawRef.StartsWith(s.Name + ".", StringComparison.Ordinal) ? rawRef.Substring(s.Name.Length + 1) : rawRef;
@@ -172,10 +172,10 @@ namespace Melronor.Core
             }
             else
             {
-                allWorks = ts.GlobalWorks.IsEmpty ? ts.GlobalPous : ts.GlobalWorks;
+                allWorks = ts.Works.IsEmpty ? ts.GlobalPous : ts.Works;
             }
 
-            FSharpList<CausalLink> allCalls = tfOpt != null ? tfOpt.Value.Calls : ts.GlobalCalls;
+            FSharpList<CausalLink> allCalls = tfOpt != null ? tfOpt.Value.Calls : ts.Links;
             var filteredCalls = allCalls.Where(l => l.Op.Equals(CausalOp.Call)).ToList();
 
             var forward = new HashSet<string>(StringComparer.Ordinal);
@@ -190,13 +190,13 @@ namespace Melronor.Core
                 if (string.Equals(curActor, ow.Name)) continue;
                 foreach (CausalLink l in filteredCalls)
                 {
-                    if (!l.Source.Items.Any(e => string.Equals(curActor, e.Name))) continue;
-                    foreach (EndpointItem ep in l.Sink.Items)
+                    if (!l.Source.Items.Any(e => string.Equals(curActor, e.Ref))) continue;
+                    foreach (EndpointItem ep in l.Target.Items)
                     {
                         // Exit-role sinks are not followed. The forward set is every work
                         // reachable from tw through Call links without passing ow.
-                        if (!ep.Role.Equals(EndpointRole.ExitRole) && forward.Add(ep.Name))
-                            pending.Enqueue(ep.Name);
+                        if (!ep.Role.Equals(EndpointRole.ExitRole) && forward.Add(ep.Ref))
+                            pending.Enqueue(ep.Ref);
                     }
                 }
             }
@@ -215,14 +215,14 @@ namespace Melronor.Core
                 if (string.Equals(curActor, tw.Name)) continue;
                 foreach (CausalLink l in filteredCalls)
                 {
-                    if (!l.Sink.Items.Any(e => string.Equals(curActor, e.Name))) continue;
+                    if (!l.Target.Items.Any(e => string.Equals(curActor, e.Name))) continue;
                     foreach (EndpointItem ep in l.Source.Items)
                     {
                         // The backward walk keeps only works already in the forward set, so
                         // forward ∩ backward is the set of works that lie on some call path from
                         // tw to ow.
-                        if (forward.Contains(ep.Name) && backward.Add(ep.Name))
-                            pendingRev.Enqueue(ep.Name);
+                        if (forward.Contains(ep.Ref) && backward.Add(ep.Ref))
+                            pendingRev.Enqueue(ep.Ref);
                     }
                 }
             }

@@ -169,7 +169,7 @@ namespace Melronor.Core {
       // TailOrNull is null, so the loop stops before reading the empty node's head.
       while (tail != null) {
         AstInputSpec inp = orig.HeadOrDefault;
-        AstInputCondition c = inp.condition;
+        AstInputCondition c = inp.Condition;
         if (c is AstInputCondition.InputSet) {
           AstInputCondition.InputSet set = (AstInputCondition.InputSet)c;
           FSharpList<string> items = set._items;
@@ -231,7 +231,7 @@ namespace Melronor.Core {
     /// system with dims [2] gives 2 and is checked.
     /// </summary>
     internal static void addUnparameterizedFixedAddressArrayDiagIfNeeded(List<Diagnostic> diags, FSharpRef<bool> msgIsDuplicate, FSharpSet<string> declarationKeywords, HashSet<string> reportedUnparamArrayAddrs, FSharpRef<FSharpOption<SdfSourceContext>> ctxOpt, SystemDecl sys, string reportPath, FSharpOption<string> addrOpt) {
-      int ndim = ListModule.Fold<int, int>(FuncConvert.FromFunc<int, int, int>((k, acc) => acc * k), 1, sys.dims);
+      int ndim = ListModule.Fold<int, int>(FuncConvert.FromFunc<int, int, int>((k, acc) => acc * k), 1, sys.Dimensions);
       if (ndim >= 2) {
         if (addrOpt != null) {
           FSharpOption<string> aDim = addrOpt;
@@ -239,7 +239,7 @@ namespace Melronor.Core {
           // Blank or whitespace addresses count as "no fixed address" and are never reported.
           if (!string.IsNullOrWhiteSpace(addr)) {
             addr = aDim.Value;
-            string dedupKey = string.Concat(Regex.Replace(sys.name, "\\[[^\\]]*\\]", ""), "\u001f", addr);
+            string dedupKey = string.Concat(Regex.Replace(sys.Name, "\\[[^\\]]*\\]", ""), "\u001f", addr);
             if (reportedUnparamArrayAddrs.Add(dedupKey)) {
               List<Diagnostic> diags_ = diags;
               FSharpRef<bool> msgIsDuplicate_ = msgIsDuplicate;
@@ -251,7 +251,7 @@ namespace Melronor.Core {
               string reportPath_ = reportPath;
               string tok = addr;
               FSharpFunc<string, FSharpFunc<string, string>> foo = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string>("Arrayed system '%s' declares non-parameterized fixed hardware address '%s'; declare per-instance systems or omit fixed address in arrayed systems"));
-              addDiagnosticForTokenOpt(diags_, msgIsDuplicate_, declarationKeywords_, ctxOpt_, code, followUpDiagnosticCode, sev, reportPath_, tok, FSharpFunc<string, string>.InvokeFast<string>(foo, sys.name, addr), defaultFixHintFor("DS2-E013"));
+              addDiagnosticForTokenOpt(diags_, msgIsDuplicate_, declarationKeywords_, ctxOpt_, code, followUpDiagnosticCode, sev, reportPath_, tok, FSharpFunc<string, string>.InvokeFast<string>(foo, sys.Name, addr), defaultFixHintFor("DS2-E013"));
               return ;
             }
 
@@ -275,12 +275,12 @@ namespace Melronor.Core {
       FSharpOption<Tuple<string, string>> some = matchValue;
       string norm = some.Value.Item2;
       string ty = some.Value.Item1;
-      if (!string.Equals(ty, inp.valueType)) {
+      if (!string.Equals(ty, inp.DataType)) {
         bool floatAcceptsInt;
         // If allowIntForFloat is set, an int32 literal is accepted for a float32 input. Every
         // other type difference is a mismatch.
         if (allowIntForFloat) {
-          floatAcceptsInt = string.Equals(inp.valueType, "float32");
+          floatAcceptsInt = string.Equals(inp.DataType, "float32");
         }
         else {
           floatAcceptsInt = false;
@@ -305,7 +305,7 @@ namespace Melronor.Core {
           string reportPath_ = path;
           string tok = rawLit;
           FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> foo = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string>("Input literal '%s' (%s) does not match declared channel type '%s'"));
-          addDiagnosticForTokenOpt(diags_, msgIsDuplicate_, declarationKeywords_, ctxOpt_, code, followUpDiagnosticCode, sev, reportPath_, tok, FSharpFunc<string, string>.InvokeFast<string, string>(foo, rawLit, ty, inp.valueType), defaultFixHintFor("DS2-E020"));
+          addDiagnosticForTokenOpt(diags_, msgIsDuplicate_, declarationKeywords_, ctxOpt_, code, followUpDiagnosticCode, sev, reportPath_, tok, FSharpFunc<string, string>.InvokeFast<string, string>(foo, rawLit, ty, inp.DataType), defaultFixHintFor("DS2-E020"));
           return null;
         }
         else {
@@ -352,7 +352,7 @@ namespace Melronor.Core {
         return lookupScalarInputLiteralMatch(diags, msgIsDuplicate, declarationKeywords, path, inp, allowIntForFloat, rawLit, matchValue, ctxOpt, null);
       }
 
-      if (rejectNonLiteral && isV2Lang && !string.Equals(inp.valueType, "string")) {
+      if (rejectNonLiteral && isV2Lang && !string.Equals(inp.DataType, "string")) {
         List<Diagnostic> diags_ = diags;
         FSharpRef<bool> msgIsDuplicate_ = msgIsDuplicate;
         FSharpSet<string> declarationKeywords_ = declarationKeywords;
@@ -363,7 +363,7 @@ namespace Melronor.Core {
         string reportPath_ = path;
         string tok = rawLit;
         FSharpFunc<string, FSharpFunc<string, string>> foo = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string>("Input condition '%s' requires a scalar literal of type '%s'"));
-        addDiagnosticForTokenOpt(diags_, msgIsDuplicate_, declarationKeywords_, ctxOpt_, code, followUpDiagnosticCode, sev, reportPath_, tok, FSharpFunc<string, string>.InvokeFast<string>(foo, rawLit, inp.valueType), defaultFixHintFor("DS2-E020"));
+        addDiagnosticForTokenOpt(diags_, msgIsDuplicate_, declarationKeywords_, ctxOpt_, code, followUpDiagnosticCode, sev, reportPath_, tok, FSharpFunc<string, string>.InvokeFast<string>(foo, rawLit, inp.DataType), defaultFixHintFor("DS2-E020"));
       }
       else {
       }

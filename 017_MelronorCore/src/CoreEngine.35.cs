@@ -12,19 +12,19 @@ public static partial class CoreEngine
         // Only the exact dialect string "ds2/v2" enables the v2 literal rules passed to the
         // literal checks below.
         var ds2v2 = string.Equals(sdf.dialect, "ds2/v2");
-        var condition = inp.condition;
+        var condition = inp.Condition;
         if (condition is AstInputCondition.InputRange ir)
         {
             var lo = ir._lo;
             var hi = ir._hi;
             // Range tests make no sense on text or yes/no channels; the bounds are not checked for
             // this case, so only one diagnostic is raised.
-            if (string.Equals(inp.channelType, "bool") || string.Equals(inp.channelType, "string"))
-                transitionDiagnosticCore(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E020", FSharpOption<string>.Some("DS2-E101"), "error", path, inp.channelType, PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Numeric range condition 'in [...]' is not valid on '%s' input channel")).Invoke(inp.channelType), defaultFixHintFor("DS2-E020"));
+            if (string.Equals(inp.DataType, "bool") || string.Equals(inp.DataType, "string"))
+                transitionDiagnosticCore(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E020", FSharpOption<string>.Some("DS2-E101"), "error", path, inp.DataType, PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Numeric range condition 'in [...]' is not valid on '%s' input channel")).Invoke(inp.DataType), defaultFixHintFor("DS2-E020"));
             else
             {
-                var resLo = requireInputConditionLiteralForRole(diags, msgIsDuplicate, declarationKeywords, path, inp, ds2v2, ctxOpt, false, false, lo);
-                var resHi = requireInputConditionLiteralForRole(diags, msgIsDuplicate, declarationKeywords, path, inp, ds2v2, ctxOpt, false, false, hi);
+                var resLo = inputScalarLiteralMatchFromRaw(diags, msgIsDuplicate, declarationKeywords, path, inp, ds2v2, ctxOpt, false, false, lo);
+                var resHi = inputScalarLiteralMatchFromRaw(diags, msgIsDuplicate, declarationKeywords, path, inp, ds2v2, ctxOpt, false, false, hi);
                 // The lower and upper bounds are compared only when both literals were accepted; a
                 // rejected bound has already produced its own diagnostic.
                 if (resLo != null && resHi != null)
@@ -44,10 +44,10 @@ public static partial class CoreEngine
             var op = ic._op;
             // Equality operators stay allowed on bool and string channels; only the four ordering
             // operators are rejected there.
-            if ((string.Equals(op, "<") || string.Equals(op, "<=") || string.Equals(op, ">") || string.Equals(op, ">=")) && (string.Equals(inp.channelType, "bool") || string.Equals(inp.channelType, "string")))
-                transitionDiagnosticCore(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E020", FSharpOption<string>.Some("DS2-E101"), "error", path, op, FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("Ordering comparison '%s' is not valid on '%s' input channel")), op, inp.channelType), defaultFixHintFor("DS2-E020"));
+            if ((string.Equals(op, "<") || string.Equals(op, "<=") || string.Equals(op, ">") || string.Equals(op, ">=")) && (string.Equals(inp.DataType, "bool") || string.Equals(inp.DataType, "string")))
+                transitionDiagnosticCore(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E020", FSharpOption<string>.Some("DS2-E101"), "error", path, op, FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("Ordering comparison '%s' is not valid on '%s' input channel")), op, inp.DataType), defaultFixHintFor("DS2-E020"));
             else
-                requireInputConditionLiteralForRole(diags, msgIsDuplicate, declarationKeywords, path, inp, ds2v2, ctxOpt, false, true, rhs);
+                inputScalarLiteralMatchFromRaw(diags, msgIsDuplicate, declarationKeywords, path, inp, ds2v2, ctxOpt, false, true, rhs);
         }
         else
         {
@@ -61,7 +61,7 @@ public static partial class CoreEngine
             while (tail != null)
             {
                 var val = vs.HeadOrDefault;
-                requireInputConditionLiteralForRole(diags, msgIsDuplicate, declarationKeywords, path, inp, ds2v2, ctxOpt, false, false, val);
+                inputScalarLiteralMatchFromRaw(diags, msgIsDuplicate, declarationKeywords, path, inp, ds2v2, ctxOpt, false, false, val);
                 vs = tail;
                 tail = vs.TailOrNull;
             }
@@ -84,7 +84,7 @@ public static partial class CoreEngine
                 // This path adds the diagnostic directly with an explicit span and does not go
                 // through transitionDiagnosticCore, so the duplicate-message flag and keyword
                 // lookup play no part here.
-                diags.Add(new Diagnostic(code, Operators.DefaultArg(specCodeOpt, defaultSpecCodeFor(code)), "error", path, first.tkLine, first.tkCol, last.tkEndLine, last.tkEndCol, msg, hint));
+                diags.Add(new Diagnostic(code, Operators.DefaultArg(specCodeOpt, defaultSpecCodeFor(code)), "error", path, first.Line, first.Column, last.EndLine, last.EndColumn, msg, hint));
             }
             else
                 transitionDiagnosticCore(diags, msgIsDuplicate, declarationKeywords, ctxOpt, code, specCodeOpt, "error", path, needleFallback, msg, hint);
@@ -145,7 +145,7 @@ public static partial class CoreEngine
         var domFullName = sysSeg.indices.TailOrNull == null
             ? sysSeg.name
             : FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s[%s]")), sysSeg.name, string.Join(",", sysSeg.indices));
-        var matchesOnDominant = ListModule.Filter(systemMatchesDominantName(sysSeg, domFullName), sdf.model.systems);
+        var matchesOnDominant = ListModule.Filter(systemMatchesDominantName(sysSeg, domFullName), sdf.Project.systems);
         // Only an exact single match on the dominant system name is consulted; zero or several
         // matches leave the base outcome unchanged.
         if (matchesOnDominant.TailOrNull is { } xs1 && xs1.TailOrNull == null)
@@ -200,7 +200,7 @@ public static partial class CoreEngine
             if (exprToksOpt != null)
                 diags.Add(diag);
             else
-                transitionDiagnosticCore(diags, msgIsDuplicate, declarationKeywords, ctxOpt, diag.code, FSharpOption<string>.Some(diag.specCode), "error", path, needleFallback, diag.message, diag.hint);
+                transitionDiagnosticCore(diags, msgIsDuplicate, declarationKeywords, ctxOpt, diag.code, FSharpOption<string>.Some(diag.specCode), "error", path, needleFallback, diag.message, diag.FixHint);
         }
         else
         {
@@ -216,7 +216,7 @@ public static partial class CoreEngine
                 if (exprToksOpt != null)
                     diags.Add(diag);
                 else
-                    transitionDiagnosticCore(diags, msgIsDuplicate, declarationKeywords, ctxOpt, diag.code, FSharpOption<string>.Some(diag.specCode), "error", path, needleFallback, diag.message, diag.hint);
+                    transitionDiagnosticCore(diags, msgIsDuplicate, declarationKeywords, ctxOpt, diag.code, FSharpOption<string>.Some(diag.specCode), "error", path, needleFallback, diag.message, diag.FixHint);
             }
             else
             {

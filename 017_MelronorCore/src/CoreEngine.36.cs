@@ -21,7 +21,7 @@ public static partial class CoreEngine
 			{
 				return;
 			}
-			drp(sdf, diags, msgIsDuplicate, declarationKeywords, path, needleFallback, systemIdx, flowIdxOpt, boundNames, outp, exprToksOpt, roleLabel, rawLit, ctxOpt, null);
+			requireOutputRhsGuardLiterals(sdf, diags, msgIsDuplicate, declarationKeywords, path, needleFallback, systemIdx, flowIdxOpt, boundNames, outp, exprToksOpt, roleLabel, rawLit, ctxOpt, null);
 			return;
 		}
 		string value = parsed.Value.Item2;
@@ -33,10 +33,10 @@ public static partial class CoreEngine
 			string message = $"Output '{roleLabel}' value '{rawLit}' ({typeName}) does not match declared channel type '{outp.DataType}'";
 			// Only the type is checked here; a mismatch returns at once and the value is never
 			// validated.
-			drl(diags, msgIsDuplicate, declarationKeywords, path, needleFallback, exprToksOpt, ctxOpt, "DS2-E020", FSharpOption<string>.Some("DS2-E101"), isActive, message, defaultFixHintFor("DS2-E020"));
+			transitionDiagnosticMaybeExpr(diags, msgIsDuplicate, declarationKeywords, path, needleFallback, exprToksOpt, ctxOpt, "DS2-E020", FSharpOption<string>.Some("DS2-E101"), isActive, message, defaultFixHintFor("DS2-E020"));
 			return;
 		}
-		drm(diags, msgIsDuplicate, declarationKeywords, path, needleFallback, exprToksOpt, roleLabel, rawLit, isActive, value, typeName, ctxOpt, null);
+		requireOutputLiteralNumericMagnitudeMaybeExpr(diags, msgIsDuplicate, declarationKeywords, path, needleFallback, exprToksOpt, roleLabel, rawLit, isActive, value, typeName, ctxOpt, null);
 	}
 
 	internal static void drr(SdfDocument sdf, List<Diagnostic> diags, FSharpRef<bool> msgIsDuplicate, FSharpSet<string> declarationKeywords, FSharpRef<FSharpOption<SdfSourceContext>> ctxOpt, string path, string needleFallback, int systemIdx, FSharpOption<int> flowIdxOpt, FSharpList<string> boundNames, FSharpOption<IoAddressOwner> ioOwnerOpt, int outputOrdinal, AstOutputSpec outp)

@@ -114,7 +114,7 @@ namespace Melronor.Core
             {
                 CoreEngine.Tok head = list.Head;
                 CoreEngine.Tok name = list.Tail.Head;
-                if (string.Equals(head.Kind, "IDENT") && string.Equals(head.Text, "variable")
+                if (string.Equals(head.Kind, "IDENT") && string.Equals(head.Val, "variable")
                     && isKnownNameToken(name) && isQuotableName(observeSegmentName(name)))
                 {
                     return FSharpOption<FSharpList<CoreEngine.Tok>>.Some(
@@ -131,7 +131,7 @@ namespace Melronor.Core
 
         internal static FSharpOption<string> trySourceBackedObserveReference(SdfDocument sdf, bool sourceBackedObserveProfile, int systemIndex, ObserveDecl observe)
         {
-            if (observe.Expression != null || observe.Reference == null)
+            if (observe.SourceExprOpt != null || observe.Reference == null)
             {
                 return null;
             }
@@ -156,7 +156,7 @@ namespace Melronor.Core
                 ListModule.Map(FuncConvert.FromFunc<CoreEngine.Tok, GuardExpressions.Segment>(tok => new GuardExpressions.Segment(observeSegmentName(tok), expressionToken(tok))), segments.Value),
                 expressionToken(tokens[0]));
             FSharpResult<GuardExpressions.ScalarType, GuardExpressions.Problem> resolved =
-                expressionResolveWithObserveTypes(true, sdf.Model, systemIndex, null, FSharpList<string>.Empty, target);
+                expressionResolveWithObserveTypes(true, sdf.Project, systemIndex, null, FSharpList<string>.Empty, target);
             FSharpOption<GuardExpressions.ScalarType> declared = expressionScalarType(observe.TypeName);
 
             // The reference is kept only when it resolves and its scalar type equals the declared
@@ -277,11 +277,11 @@ namespace Melronor.Core
                 {
                     // Block forms must have no target; a command or observe reference counts only
                     // when it equals the API's stored value for that role.
-                    declared = api.Target == null && Equals(api.Command, expected);
+                    declared = api.Target == null && Equals(api.CommandRef, expected);
                 }
                 else if (role.IsApiObserveRole)
                 {
-                    declared = api.Target == null && Equals(api.Observe, expected);
+                    declared = api.Target == null && Equals(api.StatusExprOpt, expected);
                 }
                 else
                 {
@@ -321,7 +321,7 @@ namespace Melronor.Core
 
             if (string.Equals(string.Join(".", names), reference))
             {
-                string text = string.Concat(match.Tokens.Select(t => t.Text));
+                string text = string.Concat(match.Tokens.Select(t => t.Val));
                 return FSharpOption<Tuple<string, FSharpList<string>>>.Some(new Tuple<string, FSharpList<string>>(text, names));
             }
             return null;
@@ -401,7 +401,7 @@ namespace Melronor.Core
 
             // This falls back to system-qualified references, again longest system name first, and
             // returns null when no flow or system prefix matches.
-            return sdf.Model.Systems
+            return sdf.Project.Systems
                 .OrderByDescending(s => s.Name.Length)
                 .Select(s => reference.StartsWith(s.Name + ".", StringComparison.Ordinal)
                     ? FSharpOption<string>.Some(renderQualifiedReference(sdf, reference))
@@ -418,12 +418,12 @@ namespace Melronor.Core
             {
                 return origin.Value.Item1;
             }
-            return dst(sdf, system, SetModule.Empty<string>(), reference);
+            return tryResolveReference(sdf, system, SetModule.Empty<string>(), reference);
         }
 
         internal static FSharpFunc<string, string> referenceRenderer(SdfDocument sdf, SystemDecl sys, FSharpSet<string> localNames)
         {
-            return FuncConvert.FromFunc<string, string>(reference => dst(sdf, sys, localNames, reference));
+            return FuncConvert.FromFunc<string, string>(reference => tryResolveReference(sdf, sys, localNames, reference));
         }
 
         internal static string renderEndpoint(SdfDocument sdf, SystemDecl sys, FSharpSet<string> localNames, Endpoint ep)
@@ -433,13 +433,13 @@ namespace Melronor.Core
             if (ep is Endpoint.SingleEndpoint single)
             {
                 EndpointItem item = single.Item;
-                string name = render.Invoke(item.Name);
+                string name = render.Invoke(item.Ref);
                 // Drop is checked before clone, so only one modifier prefix is ever emitted.
-                if (item.Modifier.IsDrop)
+                if (item.Role.IsDrop)
                 {
                     return "drop " + name;
                 }
-                if (item.Modifier.IsClone)
+                if (item.Role.IsClone)
                 {
                     return "clone " + name;
                 }
@@ -448,7 +448,7 @@ namespace Melronor.Core
 
             if (ep is Endpoint.GroupEndpoint group)
             {
-                IEnumerable<string> names = group.Item.Select(i => render.Invoke(i.Name));
+                IEnumerable<string> names = group.Item.Select(i => render.Invoke(i.Ref));
                 return "(" + string.Join(", ", names) + ")";
             }
 

@@ -62,7 +62,7 @@ namespace Melronor.Core
                 {
                     string src;
                     src = missingHeaderSourceLit.Value;
-                    lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s    when %s;")), indent, dsx(sdf, w, src)));
+                    lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s    when %s;")), indent, normalizeWorkGuard(sdf, w, src)));
                 }
 
             }
@@ -74,7 +74,7 @@ namespace Melronor.Core
                 {
                     string src;
                     src = skipSourceLit.Value;
-                    lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s    skip when %s;")), indent, dsx(sdf, w, src)));
+                    lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s    skip when %s;")), indent, normalizeWorkGuard(sdf, w, src)));
                 }
 
             }
@@ -86,7 +86,7 @@ namespace Melronor.Core
                 {
                     string src;
                     src = whileSourceLit.Value;
-                    lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s    while %s;")), indent, dsx(sdf, w, src)));
+                    lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s    while %s;")), indent, normalizeWorkGuard(sdf, w, src)));
                 }
 
             }
@@ -103,7 +103,7 @@ namespace Melronor.Core
                 }
                 else
                     ilArgs = " " + encodeDs2StringLiteral(argsOpt.Value);
-                lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("%s    interlock %s%s;")), indent, dsx(sdf, w, il.Expr), ilArgs));
+                lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("%s    interlock %s%s;")), indent, normalizeWorkGuard(sdf, w, il.Expr), ilArgs));
             }
 
             // The line is gated on `cjx` being positive, but the text printed is `cjy`. A zero or

@@ -38,7 +38,7 @@ public static partial class CoreEngine
         ListCollector<ZoneMutexDecl> result = default(ListCollector<ZoneMutexDecl>);
         foreach (ZoneMutexDecl zm in zms)
         {
-            result.Add(new ZoneMutexDecl(zm.Name, zm.Zone, ListModule.Collect<string, string>(new CoreEngine.ExpandZoneMember(works), zm.Members)));
+            result.Add(new ZoneMutexDecl(zm.Name, zm.Name, ListModule.Collect<string, string>(new CoreEngine.ExpandZoneMember(works), zm.Members)));
         }
         return result.Close();
     }
@@ -178,7 +178,7 @@ public static partial class CoreEngine
             }
             Endpoint.SingleEndpoint targetSingle = (Endpoint.SingleEndpoint)target;
             Tuple<FSharpList<FSharpList<FSharpMap<string, int>>>, bool> groupLines = expandGroupItems(works, sourceGroup.item);
-            Tuple<FSharpList<Tuple<string, FSharpMap<string, int>>>, bool, bool> targetRefs = expandRefWithBindings(works, targetSingle.item.Reference);
+            Tuple<FSharpList<Tuple<string, FSharpMap<string, int>>>, bool, bool> targetRefs = expandRefWithBindings(works, targetSingle.item.Ref);
             if (groupLines.Item2 || targetRefs.Item3)
             {
                 int total = 0;
@@ -203,11 +203,11 @@ public static partial class CoreEngine
         Endpoint.SingleEndpoint sourceSingle = (Endpoint.SingleEndpoint)source;
         if (target is Endpoint._ExitEndpoint)
         {
-            return expandRefWithBindings(works, sourceSingle.item.Reference).Item1.Length;
+            return expandRefWithBindings(works, sourceSingle.item.Ref).Item1.Length;
         }
         if (target is Endpoint.GroupEndpoint singleTargetGroup)
         {
-            Tuple<FSharpList<Tuple<string, FSharpMap<string, int>>>, bool, bool> singleRefs = expandRefWithBindings(works, sourceSingle.item.Reference);
+            Tuple<FSharpList<Tuple<string, FSharpMap<string, int>>>, bool, bool> singleRefs = expandRefWithBindings(works, sourceSingle.item.Ref);
             Tuple<FSharpList<FSharpList<FSharpMap<string, int>>>, bool> singleTargetLines = expandGroupItems(works, singleTargetGroup.item);
             if (singleRefs.Item3 || singleTargetLines.Item2)
             {
@@ -224,8 +224,8 @@ public static partial class CoreEngine
             return singleRefs.Item1.Length;
         }
         Endpoint.SingleEndpoint targetItem = (Endpoint.SingleEndpoint)target;
-        Tuple<FSharpList<Tuple<string, FSharpMap<string, int>>>, bool, bool> sourceRefs = expandRefWithBindings(works, sourceSingle.item.Reference);
-        Tuple<FSharpList<Tuple<string, FSharpMap<string, int>>>, bool, bool> targetItemRefs = expandRefWithBindings(works, targetItem.item.Reference);
+        Tuple<FSharpList<Tuple<string, FSharpMap<string, int>>>, bool, bool> sourceRefs = expandRefWithBindings(works, sourceSingle.item.Ref);
+        Tuple<FSharpList<Tuple<string, FSharpMap<string, int>>>, bool, bool> targetItemRefs = expandRefWithBindings(works, targetItem.item.Ref);
         FSharpList<Tuple<string, FSharpMap<string, int>>> sourceRows = sourceRefs.Item1;
         FSharpList<Tuple<string, FSharpMap<string, int>>> targetRows = targetItemRefs.Item1;
         if (sourceRefs.Item3 || targetItemRefs.Item3)

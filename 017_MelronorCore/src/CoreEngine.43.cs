@@ -178,11 +178,11 @@ public static partial class CoreEngine
             // Uses the same list that was chosen when node keys were assigned.
             var rootSteps = sys.UnrolledWorks.IsEmpty ? sys.Works : sys.UnrolledWorks;
             // The root block always comes before the flows, which follow in declaration order.
-            appendWorkBlock(sdf, resolvedByUriLocal, resolvedBySymbol, documentKey, sb, "root", rootSteps, sys.Links, sys.Mutexes, sys.ZoneMutexes);
+            duc(sdf, resolvedByUriLocal, resolvedBySymbol, documentKey, sb, "root", rootSteps, sys.Links, sys.Mutexes, sys.ZoneMutexes);
             foreach (var flow in sys.Flows)
             {
                 var workSteps = flow.clb.IsEmpty ? flow.cla : flow.clb;
-                appendWorkBlock(sdf, resolvedByUriLocal, resolvedBySymbol, documentKey, sb, flow.ckx, workSteps, flow.clc, flow.cld, flow.cle);
+                duc(sdf, resolvedByUriLocal, resolvedBySymbol, documentKey, sb, flow.ckx, workSteps, flow.clc, flow.cld, flow.cle);
             }
 
             sb.Append("}");

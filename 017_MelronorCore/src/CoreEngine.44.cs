@@ -16,7 +16,7 @@ public static partial class CoreEngine
     // Product dimension names stay product-scoped; a field shared across products must
     // use one spelling and one DataType.
     HashSet<string> projectSeen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-    dum(diags, "Project", projectCanon, projectSeen, projectCanon, true);
+    validateIdent(diags, "Project", projectCanon, projectSeen, projectCanon, true);
     HashSet<string> productsSeen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
     // The key is the trimmed field name, ignoring case. The value holds the first exported
     // spelling, its DataType and the declaring product.
@@ -27,7 +27,7 @@ public static partial class CoreEngine
       // This product-qualified name only scopes field diagnostics. Product names themselves are
       // checked against the project scope.
       string productCanon = string.Concat(projectCanon, ".", p.Name);
-      dum(diags, "Product", projectCanon, productsSeen, p.Name, true);
+      validateIdent(diags, "Product", projectCanon, productsSeen, p.Name, true);
       HashSet<string> fieldsSeenInProduct = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
       for (var fields = p.Fields; !fields.IsEmpty; fields = fields.Tail)
       {
@@ -40,7 +40,7 @@ public static partial class CoreEngine
                                 ? rawName.Substring(8).Trim()
                                 : rawName.Trim());
         string productFieldCanon = dimFieldName;
-        dum(diags, "ProductField", productCanon, fieldsSeenInProduct, productFieldCanon, true);
+        validateIdent(diags, "ProductField", productCanon, fieldsSeenInProduct, productFieldCanon, true);
         // The DataType is read before the duplicate check and is compared even when the field name
         // was just reported as a duplicate.
         string dataType = dun(f.TypeName);
@@ -104,38 +104,38 @@ public static partial class CoreEngine
       // Variables, observations, interfaces, mutexes, works and flows are reported under the
       // project-qualified system name, for example "Plant.Line1".
       string smtSystemName = string.Concat(projectCanon, ".", systemLocalCanon);
-      dum(diags, "System", projectCanon, systemSeen, systemLocalCanon, true);
+      validateIdent(diags, "System", projectCanon, systemSeen, systemLocalCanon, true);
       // Each system starts fresh sets, so the same variable or interface name in two different
       // systems is allowed.
       HashSet<string> variablesSeen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
       for (var variables = r.Variables; !variables.IsEmpty; variables = variables.Tail)
       {
         VariableDecl v = variables.Head;
-        dum(diags, "Variable", smtSystemName, variablesSeen, v.Name, true);
+        validateIdent(diags, "Variable", smtSystemName, variablesSeen, v.Name, true);
       }
       HashSet<string> observesSeen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
       for (var observes = r.Observes; !observes.IsEmpty; observes = observes.Tail)
       {
         ObserveDecl o = observes.Head;
-        dum(diags, "Observe", smtSystemName, observesSeen, o.Name, true);
+        validateIdent(diags, "Observe", smtSystemName, observesSeen, o.Name, true);
       }
       HashSet<string> apisSeen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
       for (var apis = r.Apis; !apis.IsEmpty; apis = apis.Tail)
       {
         ApiDecl y = apis.Head;
-        dum(diags, "Api", smtSystemName, apisSeen, y.Name, true);
+        validateIdent(diags, "Api", smtSystemName, apisSeen, y.Name, true);
       }
       HashSet<string> systemMutexesSeen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
       for (var mutexes = r.ZoneMutexes; !mutexes.IsEmpty; mutexes = mutexes.Tail)
       {
         ZoneMutexDecl m = mutexes.Head;
-        dum(diags, "ZoneMutex", smtSystemName, systemMutexesSeen, m.Name, true);
+        validateIdent(diags, "ZoneMutex", smtSystemName, systemMutexesSeen, m.Name, true);
       }
       HashSet<string> systemWorksSeen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
       for (var works = r.Works; !works.IsEmpty; works = works.Tail)
       {
         WorkDecl w = works.Head;
-        dum(diags, "Work", smtSystemName, systemWorksSeen, w.Name, true);
+        validateIdent(diags, "Work", smtSystemName, systemWorksSeen, w.Name, true);
       }
       HashSet<string> flowsSeen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
       for (var flows = r.Flows; !flows.IsEmpty; flows = flows.Tail)
@@ -143,7 +143,7 @@ public static partial class CoreEngine
         FlowDecl fl = flows.Head;
         // Flow-level names are scoped one step deeper, for example "Plant.Line1.Fill".
         string flowSmtName = string.Concat(smtSystemName, ".", fl.Name);
-        dum(diags, "Flow", smtSystemName, flowsSeen, fl.Name, true);
+        validateIdent(diags, "Flow", smtSystemName, flowsSeen, fl.Name, true);
 
         string systemNameCasePrior = null;
         // The lookup covers every system, including the one that owns this flow. A flow named like
@@ -159,13 +159,13 @@ public static partial class CoreEngine
         for (var flowMutexes = fl.ZoneMutexes; !flowMutexes.IsEmpty; flowMutexes = flowMutexes.Tail)
         {
           ZoneMutexDecl fm = flowMutexes.Head;
-          dum(diags, "ZoneMutex", flowSmtName, flowMutexesSeen, fm.Name, true);
+          validateIdent(diags, "ZoneMutex", flowSmtName, flowMutexesSeen, fm.Name, true);
         }
         HashSet<string> flowWorksSeen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         for (var flowWorks = fl.Works; !flowWorks.IsEmpty; flowWorks = flowWorks.Tail)
         {
           WorkDecl fwRaw = flowWorks.Head;
-          dum(diags, "Work", flowSmtName, flowWorksSeen, fwRaw.Name, true);
+          validateIdent(diags, "Work", flowSmtName, flowWorksSeen, fwRaw.Name, true);
         }
       }
     }

@@ -733,7 +733,7 @@ public static partial class CoreEngine
             // Reached when workOrder is equal or greater (res2 >= 0), so a positive res2 is not
             // returned here; the helper receives it and must return it unchanged when it is
             // positive, or go on to compare the remaining fields when it is zero.
-            return CompareObj(this, obj, res2, null);
+            return cyc(this, obj, res2, null);
           }
         }
         else
@@ -799,7 +799,7 @@ public static partial class CoreEngine
             // Same contract as the default-comparer path: a positive res2 has to come back
             // unchanged from the helper, and only a zero result falls through to the fields after
             // workOrder, all compared with the caller's comparer.
-            return CompareObjWithComparer(comp, this, other, res2, null);
+            return cye(comp, this, other, res2, null);
           }
         }
         else
@@ -826,7 +826,7 @@ public static partial class CoreEngine
         // All hashing is delegated to the helper; it must hash only what Equals compares,
         // including how the tokens array is treated, or dictionary lookups on equal origins will
         // miss.
-        return HashObjWithComparer(comp, this, null);
+        return cyf(comp, this, null);
       }
       else
       {
@@ -856,7 +856,7 @@ public static partial class CoreEngine
                   // Only systemIndex, flowIndex, workOrder and callOrdinal are checked inline; the
                   // helper decides equality of the remaining fields, so it must agree with
                   // HashObjWithComparer or equal records would hash differently.
-                  return EqualsObjWithComparer(this, obj, comp, null);
+                  return cyg(this, obj, comp, null);
                 }
                 else
                 {

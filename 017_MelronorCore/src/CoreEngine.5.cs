@@ -86,12 +86,12 @@ namespace Melronor.Core
                 {
                     string instSysName = sdf.Project.Name + "." + sys.Name;
                     int instCount = CoreEngine.expandedInstanceCount(firstFailure, s, null, null, instSysName, sys.Dimensions);
-                    CoreEngine.countFlow(s, instCount, failures, subSummaries, firstFailure, null, instSysName, sys.Works, sys.UnrolledWorks);
+                    CoreEngine.checkWorkBudget(s, instCount, failures, subSummaries, firstFailure, null, instSysName, sys.Works, sys.UnrolledWorks);
                     foreach (Tuple<int, FlowDecl> flowScope in ListModule.Indexed<FlowDecl>(sys.Flows))
                     {
                         int f = flowScope.Item1;
                         FlowDecl flow = flowScope.Item2;
-                        CoreEngine.countFlow(s, instCount, failures, subSummaries, firstFailure, FSharpOption<int>.Some(f), instSysName + "." + flow.Name, flow.Works, flow.UnrolledWorks);
+                        CoreEngine.checkWorkBudget(s, instCount, failures, subSummaries, firstFailure, FSharpOption<int>.Some(f), instSysName + "." + flow.Name, flow.Works, flow.UnrolledWorks);
                     }
                 }
             }

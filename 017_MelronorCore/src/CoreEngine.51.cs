@@ -118,7 +118,7 @@ namespace Melronor.Core
             /// </summary>
             public override global::Melronor.Core.InterlockDecl Invoke(global::Melronor.Core.InterlockDecl ilk)
             {
-                return new global::Melronor.Core.InterlockDecl(global::Melronor.Core.CoreEngine.substituteBindings(bindings, ilk.Text), ilk.Label);
+                return new global::Melronor.Core.InterlockDecl(global::Melronor.Core.CoreEngine.substituteBindings(bindings, ilk.Expr), ilk.ReasonOpt);
             }
 
         }
@@ -137,7 +137,7 @@ namespace Melronor.Core
             /// </summary>
             public override global::Melronor.Core.TokenAssignOp Invoke(global::Melronor.Core.TokenAssignOp op)
             {
-                return new global::Melronor.Core.TokenAssignOp(op.Op, global::Melronor.Core.CoreEngine.substituteStExpression(bindings, op.Rhs));
+                return new global::Melronor.Core.TokenAssignOp(op.Field, global::Melronor.Core.CoreEngine.substituteStExpression(bindings, op.ExprText));
             }
         }
         [global::System.Serializable]
@@ -242,7 +242,7 @@ namespace Melronor.Core
 
             public override global::Melronor.Core.InterlockDecl Invoke(global::Melronor.Core.InterlockDecl ilk)
             {
-                return new global::Melronor.Core.InterlockDecl(global::Melronor.Core.CoreEngine.substituteBindings(bindings, ilk.Text), ilk.Label);
+                return new global::Melronor.Core.InterlockDecl(global::Melronor.Core.CoreEngine.substituteBindings(bindings, ilk.Expr), ilk.ReasonOpt);
             }
         }
         [global::System.Serializable]
@@ -593,7 +593,7 @@ namespace Melronor.Core
             {
                 // Interlock text is always substituted in expression mode, whatever mode the
                 // caller uses for other fields.
-                return new global::Melronor.Core.InterlockDecl(global::Melronor.Core.CoreEngine.substituteV1Text(bmap, global::Melronor.Core.CoreEngine.V1SubstMode.V1Expr, ilk.Text), ilk.Label);
+                return new global::Melronor.Core.InterlockDecl(global::Melronor.Core.CoreEngine.substituteV1Text(bmap, global::Melronor.Core.CoreEngine.V1SubstMode.V1Expr, ilk.Expr), ilk.ReasonOpt);
             }
         }
         [global::System.Serializable]
@@ -609,7 +609,7 @@ namespace Melronor.Core
             public override global::Melronor.Core.TokenAssignOp Invoke(global::Melronor.Core.TokenAssignOp top)
             {
                 // Assignment right-hand sides are always treated as expressions.
-                return new global::Melronor.Core.TokenAssignOp(top.Op, global::Melronor.Core.CoreEngine.substituteV1Text(bmap, global::Melronor.Core.CoreEngine.V1SubstMode.V1Expr, top.Rhs));
+                return new global::Melronor.Core.TokenAssignOp(top.Field, global::Melronor.Core.CoreEngine.substituteV1Text(bmap, global::Melronor.Core.CoreEngine.V1SubstMode.V1Expr, top.ExprText));
             }
         }
         [global::System.Serializable]
@@ -697,7 +697,7 @@ namespace Melronor.Core
             public override global::Melronor.Core.InterlockDecl Invoke(global::Melronor.Core.InterlockDecl ilk)
             {
                 // Same as V1InterlockSubstitution: expression mode applies and the label is kept.
-                return new global::Melronor.Core.InterlockDecl(global::Melronor.Core.CoreEngine.substituteV1Text(bmap, global::Melronor.Core.CoreEngine.V1SubstMode.V1Expr, ilk.Text), ilk.Label);
+                return new global::Melronor.Core.InterlockDecl(global::Melronor.Core.CoreEngine.substituteV1Text(bmap, global::Melronor.Core.CoreEngine.V1SubstMode.V1Expr, ilk.Expr), ilk.ReasonOpt);
             }
         }
     }

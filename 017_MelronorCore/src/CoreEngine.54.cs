@@ -27,7 +27,7 @@ public static partial class CoreEngine
                 if ((global::Melronor.Core.CoreEngine.WorkBudgetFailure)obj != null)
                 {
                     int b;
-                    int c = dys;
+                    int c = SystemIndex;
                     int d = a.SystemIndex;
                     // This gives -1, 0 or 1 without subtracting the two values, so it cannot
                     // overflow. With c = 5 and d = 3 the result is 1 - 0 = 1.
@@ -44,7 +44,7 @@ public static partial class CoreEngine
 
                     // Generic fields are compared through comp, so a caller's structural comparer
                     // also reaches any nested values.
-                    c = global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, dyt, a.FlowIndex);
+                    c = global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, FlowIndex, a.FlowIndex);
                     if (c < 0)
                     {
                         return c;
@@ -55,7 +55,7 @@ public static partial class CoreEngine
                         return c;
                     }
 
-                    d = global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, dyu, a.WorkIndex);
+                    d = global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, WorkIndex, a.WorkIndex);
                     if (d < 0)
                     {
                         return d;
@@ -66,7 +66,7 @@ public static partial class CoreEngine
                         return d;
                     }
 
-                    int e = global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, dyv, a.ApiIndex);
+                    int e = global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, ApiIndex, a.ApiIndex);
                     if (e < 0)
                     {
                         return e;
@@ -79,7 +79,7 @@ public static partial class CoreEngine
 
                     // The diagnostic is compared last, so it only breaks ties between failures
                     // whose other fields are all equal.
-                    global::Melronor.Core.Diagnostic f = dyw;
+                    global::Melronor.Core.Diagnostic f = Diagnostic;
                     global::Melronor.Core.Diagnostic h = a.Diagnostic;
                     // This passes comp down so the diagnostic is ordered by the same rules as the
                     // enclosing comparison.
@@ -111,11 +111,11 @@ public static partial class CoreEngine
                 // Starting from a = 0, the shifted terms are both 0, so after this step a equals
                 // -1640531527 plus the hash of dyw. Later steps build on that value, and overflow
                 // wraps silently in unchecked int arithmetic.
-                a = -1640531527 + (dyw.GetHashCode(comp) + ((a << 6) + (a >> 2)));
-                a = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, dyv) + ((a << 6) + (a >> 2)));
-                a = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, dyu) + ((a << 6) + (a >> 2)));
-                a = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, dyt) + ((a << 6) + (a >> 2)));
-                a = -1640531527 + (dys + ((a << 6) + (a >> 2)));
+                a = -1640531527 + (Diagnostic.GetHashCode(comp) + ((a << 6) + (a >> 2)));
+                a = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, ApiIndex) + ((a << 6) + (a >> 2)));
+                a = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, WorkIndex) + ((a << 6) + (a >> 2)));
+                a = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, FlowIndex) + ((a << 6) + (a >> 2)));
+                a = -1640531527 + (SystemIndex + ((a << 6) + (a >> 2)));
                 return a;
             }
 
@@ -143,9 +143,9 @@ public static partial class CoreEngine
                 {
                     // The && chain stops at the first field that differs, so later fields are not
                     // examined once a mismatch is found.
-                    if (dys == obj.SystemIndex && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, dyt, obj.FlowIndex) && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, dyu, obj.WorkIndex) && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, dyv, obj.ApiIndex))
+                    if (SystemIndex == obj.SystemIndex && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, FlowIndex, obj.FlowIndex) && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, WorkIndex, obj.WorkIndex) && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, ApiIndex, obj.ApiIndex))
                     {
-                        global::Melronor.Core.Diagnostic a = dyw;
+                        global::Melronor.Core.Diagnostic a = Diagnostic;
                         global::Melronor.Core.Diagnostic b = obj.Diagnostic;
                         return a.Equals(b, comp);
                     }
@@ -184,11 +184,11 @@ public static partial class CoreEngine
             {
                 if (obj != null)
                 {
-                    if (dys == obj.SystemIndex && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(dyt, obj.FlowIndex) && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(dyu, obj.WorkIndex) && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(dyv, obj.ApiIndex))
+                    if (SystemIndex == obj.SystemIndex && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(FlowIndex, obj.FlowIndex) && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(WorkIndex, obj.WorkIndex) && global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(ApiIndex, obj.ApiIndex))
                     {
                         // The diagnostic is compared last, and only after every other field has
                         // matched.
-                        return dyw.Equals(obj.Diagnostic);
+                        return Diagnostic.Equals(obj.Diagnostic);
                     }
 
                     return false;
@@ -461,7 +461,7 @@ public static partial class CoreEngine
             // daq is called once per first argument. Its result is wrapped in the ib, ia, hz, hy
             // chain so that the remaining arguments are two optional ints, a string and an int
             // list.
-            global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.FSharpOption<int>, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.FSharpOption<int>, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Generic.IEnumerable<int>, int>>>> result = global::Melronor.Core.CoreEngine.daq(failure, arg00);
+            global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.FSharpOption<int>, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.FSharpOption<int>, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Generic.IEnumerable<int>, int>>>> result = global::Melronor.Core.CoreEngine.workInstanceCounter(failure, arg00);
             return new global::Melronor.Core.CoreEngine.ib(result);
         }
     }
@@ -622,7 +622,7 @@ public static partial class CoreEngine
         {
             // Each call reaches daq with the captured cell. Two il instances built on one cell
             // therefore record into the same slot.
-            global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.FSharpOption<int>, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.FSharpOption<int>, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Generic.IEnumerable<int>, int>>>> result = global::Melronor.Core.CoreEngine.daq(failure, arg00);
+            global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.FSharpOption<int>, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.FSharpOption<int>, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Generic.IEnumerable<int>, int>>>> result = global::Melronor.Core.CoreEngine.workInstanceCounter(failure, arg00);
             return new global::Melronor.Core.CoreEngine.ik(result);
         }
     }

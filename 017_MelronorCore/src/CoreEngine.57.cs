@@ -706,7 +706,7 @@ namespace Melronor.Core
         string item2 = _arg1.Item2;
         // The index and the name come from the tuple. label, dimensions, dimNamesOpt and
         // allowedIdents are the same for every element.
-        FSharpResult<Unit, Tuple<string, string>> result = CoreEngine.dbj(label, dimensions, dimNamesOpt, allowedIdents, item, item2);
+        FSharpResult<Unit, Tuple<string, string>> result = CoreEngine.checkSelector(label, dimensions, dimNamesOpt, allowedIdents, item, item2);
         if (result.IsError)
         {
           return FSharpOption<Tuple<string, string>>.Some(result.ErrorValue);

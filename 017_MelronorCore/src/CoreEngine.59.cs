@@ -138,7 +138,7 @@ namespace Melronor.Core {
         bool flag = string.Equals(token.duo, "IDENT") || string.Equals(token.duo, "STR");
         FSharpOption<CallReferenceSegment> result;
         if (flag) {
-          CallSourceSpan callSourceSpan = CoreEngine.ddo(this.originalStarts, token, token);
+          CallSourceSpan callSourceSpan = CoreEngine.tokenSpan(this.originalStarts, token, token);
           string text = CoreEngine.ddq(this.source, callSourceSpan);
           // For STR tokens the first and last characters are cut off, and the unstripped text is
           // kept as the raw form. This needs text of at least two characters; a shorter text makes
@@ -192,7 +192,7 @@ namespace Melronor.Core {
         string item = tupledArg.Item1;
         int start = tupledArg.Item2;
         int length = tupledArg.Item3;
-        CallSourceSpan callSourceSpan = CoreEngine.ddp(this.toks, this.originalStarts, start, length);
+        CallSourceSpan callSourceSpan = CoreEngine.tokenRangeSpan(this.toks, this.originalStarts, start, length);
         CoreEngine.ReferenceSegmentChooser chooser = new CoreEngine.ReferenceSegmentChooser(this.source, this.originalStarts);
         int first = start >= 0 ? start : 0;
         int last = length - 1 < this.toks.Length ? length - 1 : this.toks.Length - 1;
@@ -247,7 +247,7 @@ namespace Melronor.Core {
       /// The edge span covers the single token at tokenIndex.
       /// </summary>
       public override Unit Invoke(int index, int tokenIndex) {
-        this.capturedCallEdges.Add(new CallEdgeSource(this.ownerUid, this.keys[index], this.keys[index + 1], CoreEngine.ddp(this.toks, this.originalStarts, tokenIndex, tokenIndex + 1)));
+        this.capturedCallEdges.Add(new CallEdgeSource(this.ownerUid, this.keys[index], this.keys[index + 1], CoreEngine.tokenRangeSpan(this.toks, this.originalStarts, tokenIndex, tokenIndex + 1)));
         return null;
       }
     }

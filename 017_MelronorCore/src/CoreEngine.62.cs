@@ -156,7 +156,7 @@ public static partial class CoreEngine
         /// </summary>
         private static bool isVariableKeyword(Tok token)
         {
-            return !string.Equals(token.Kind, "STR") && string.Equals(token.Text, "variable");
+            return !string.Equals(token.Kind, "STR") && string.Equals(token.Val, "variable");
         }
 
         public override ObserveDecl Invoke(int observeIndex, ObserveDecl observe)
@@ -199,9 +199,9 @@ public static partial class CoreEngine
             // current system and its bound names.
             if (target == null)
             {
-                return resolveLocalObserve(recoverOnError, syntaxDiags, projName, rawSdf, systemIndex, system, sysBoundNames, observe, tokens, fromOrigin, null);
+                return diq(recoverOnError, syntaxDiags, projName, rawSdf, systemIndex, system, sysBoundNames, observe, tokens, fromOrigin, null);
             }
-            return resolveQualifiedObserve(recoverOnError, syntaxDiags, projName, system, observe, tokens, fromOrigin, target, null);
+            return diu(recoverOnError, syntaxDiags, projName, system, observe, tokens, fromOrigin, target, null);
         }
     }
 
@@ -241,7 +241,7 @@ public static partial class CoreEngine
                 system.Span,
                 system.Name,
                 system.Doc,
-                system.Parameters,
+                system.Dimensions,
                 system.Variables,
                 ListModule.MapIndexed(new ResolveObserveClosure(recoverOnError, syntaxDiags, projName, normalizedSystems, rawSdf, observeOrigins, systemIndex, system, boundNames), system.Observes),
                 system.Works,
@@ -435,13 +435,13 @@ public static partial class CoreEngine
                 // A lone name that is one of the system's bound names counts as an int operand and
                 // is marked qualified. Any other known name is looked up as unqualified.
                 bool isName = string.Equals(single.Kind, "IDENT") && isKnownNameToken(single);
-                if (isName && listContains<string>(single.Text, single.Text, boundNames))
+                if (isName && listContains<string>(single.Val, single.Val, boundNames))
                 {
                     return FSharpOption<Tuple<GuardArithmeticType, bool>>.Some(new Tuple<GuardArithmeticType, bool>(GuardArithmeticType.IntOperand, true));
                 }
                 if (isName)
                 {
-                    return withQualifier(nameArithmeticType(observeOrigins, rawSdf, systemIndex, system, single.Text), false);
+                    return withQualifier(nameArithmeticType(observeOrigins, rawSdf, systemIndex, system, single.Val), false);
                 }
                 // A single token that is not a known IDENT name gives no type.
                 return null;
@@ -454,7 +454,7 @@ public static partial class CoreEngine
                 // The form "variable <name>" takes the variable's type from the current system.
                 // The keyword check here uses Kind IDENT, unlike the STR check used for observe
                 // rvelteria.
-                if (string.Equals(first.Kind, "IDENT") && string.Equals(first.Text, "variable") && isKnownNameToken(second))
+                if (string.Equals(first.Kind, "IDENT") && string.Equals(first.Val, "variable") && isKnownNameToken(second))
                 {
                     return withQualifier(variableArithmeticType(system, observeSegmentName(second)), true);
                 }
@@ -470,7 +470,7 @@ public static partial class CoreEngine
                         SystemDecl owner = found.Value.Item2;
                         // The type is only taken from a system without parameters; for a
                         // parameterized system it stays unset and the result is none.
-                        if (owner.Parameters.IsEmpty)
+                        if (owner.Dimensions.IsEmpty)
                         {
                             // The owner's own index is passed so its observe origins are used, not
                             // those of the current system.

@@ -366,7 +366,7 @@ namespace Melronor.Core
             /// </summary>
             public override bool Invoke(ProductField pf)
             {
-                return string.Equals(TokText(pf.Field), fieldName);
+                return string.Equals(TokText(pf.Name), fieldName);
             }
         }
 

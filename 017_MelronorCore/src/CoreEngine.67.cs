@@ -217,7 +217,7 @@ public static partial class CoreEngine
     }
     public override string Invoke(EndpointItem it)
     {
-      return it.Name;
+      return it.Ref;
     }
     internal static readonly EndpointItemName Instance = new EndpointItemName();
   }
@@ -309,7 +309,7 @@ public static partial class CoreEngine
     }
     public override string Invoke(EndpointItem it)
     {
-      return it.Name;
+      return it.Ref;
     }
     internal static readonly ReferenceItemName Instance = new ReferenceItemName();
   }
@@ -354,18 +354,18 @@ public static partial class CoreEngine
       if (array != null && array.Length == 1)
       {
         Tok tok = array[0];
-        if (string.Equals(tok.Type, "IDENT"))
+        if (string.Equals(tok.Kind, "IDENT"))
         {
-          return FSharpOption<string>.Some(tok.Lexeme);
+          return FSharpOption<string>.Some(tok.Val);
         }
         // A string lexeme still carries its surrounding quotes. Strings holding a backslash are
         // rejected because their escapes would need decoding rather than plain stripping.
-        if (string.Equals(tok.Type, "STR") && !tok.Lexeme.Contains("\\"))
+        if (string.Equals(tok.Kind, "STR") && !tok.Val.Contains("\\"))
         {
           // This strips the first and last characters, which are the quotes. For example, a lexeme
           // of "svc" (5 characters with the quotes) gives Substring(1, 3) = svc. An empty quoted
           // string gives an empty name.
-          return FSharpOption<string>.Some(tok.Lexeme.Substring(1, tok.Lexeme.Length - 2));
+          return FSharpOption<string>.Some(tok.Val.Substring(1, tok.Val.Length - 2));
         }
       }
       // A null reference is how F# represents None for FSharpOption.

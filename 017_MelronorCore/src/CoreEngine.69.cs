@@ -557,7 +557,7 @@ namespace Melronor.Core
 
             public override bool Invoke(EndpointItem it)
             {
-                EndpointRole endpointRole = it.role;
+                EndpointRole endpointRole = it.Role;
                 IEqualityComparer genericEqualityComparer = LanguagePrimitives.GenericEqualityComparer;
                 // Structural F# equality on the role union, through the generic comparer, as the
                 // language's own = would do.

@@ -27,7 +27,7 @@ namespace Melronor.Core
           // in the system is never considered.
           if ((flow is null) == false) {
             FlowDecl flow_1 = flow.Value;
-            return dbk(kind, extraBoundNames, reference, flow_1.Works, binding.Item1, binding.Item2);
+            return workReferenceError(kind, extraBoundNames, reference, flow_1.Works, binding.Item1, binding.Item2);
           }
           // Outside a flow, the search covers system-level works plus every flow's works. Matching
           // is ordinal, so names differing only in case do not match.
@@ -42,7 +42,7 @@ namespace Melronor.Core
           }
           else if ((matches.TailOrNull.TailOrNull == null)) {
             WorkDecl item = matches.HeadOrDefault;
-            return dbk(kind, extraBoundNames, reference, FSharpList<WorkDecl>.Cons(item, FSharpList<WorkDecl>.Empty), binding.Item1, binding.Item2);
+            return workReferenceError(kind, extraBoundNames, reference, FSharpList<WorkDecl>.Cons(item, FSharpList<WorkDecl>.Empty), binding.Item1, binding.Item2);
           }
           // Reached both for zero matches of a non-standalone kind and for two or more matches.
           return FSharpOption<Tuple<string, string>>.Some(new Tuple<string, string>("DS2-E005", PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Undefined or ambiguous API work reference '%s'; use an explicit Flow.Work path")).Invoke(reference)));
@@ -52,7 +52,7 @@ namespace Melronor.Core
         if (_source_.HeadOrDefault.Item2 == null && (_source_.TailOrNull.TailOrNull.TailOrNull == null)) {
           Tuple<string, FSharpOption<FSharpList<string>>> binding = _source_.TailOrNull.HeadOrDefault;
           string name = _source_.HeadOrDefault.Item1;
-          return dbl(system, kind, extraBoundNames, reference, name, binding);
+          return flowWorkReferenceError(system, kind, extraBoundNames, reference, name, binding);
         }
       }
       return FSharpOption<Tuple<string, string>>.Some(new Tuple<string, string>("DS2-E005", PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Undefined scoped work reference '%s'")).Invoke(reference)));

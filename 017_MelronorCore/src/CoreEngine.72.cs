@@ -195,7 +195,7 @@ namespace Melronor.Core
       /// </summary>
       public override FSharpOption<EndpointItem> Invoke(EndpointItem item)
       {
-        FSharpOption<string> expanded = expandedEndpointOrigin(s, flowName, ctx, declarations, labels, coords, item);
+        FSharpOption<string> expanded = resolveEndpointItemName(s, flowName, ctx, declarations, labels, coords, item);
         if (expanded == null)
         {
           return null;
@@ -375,7 +375,7 @@ namespace Melronor.Core
 
         public override string Invoke(EndpointItem it)
         {
-          return it.Name;
+          return it.Ref;
         }
 
         internal static readonly bcb Instance = new bcb();
@@ -470,7 +470,7 @@ namespace Melronor.Core
 
         public override string Invoke(EndpointItem item)
         {
-          return item.Name;
+          return item.Ref;
         }
 
         internal static readonly bcg Instance = new bcg();
@@ -519,7 +519,7 @@ namespace Melronor.Core
 
         public override string Invoke(EndpointItem item)
         {
-          return item.Name;
+          return item.Ref;
         }
 
         internal static readonly bcj Instance = new bcj();
@@ -619,7 +619,7 @@ namespace Melronor.Core
               {
                 targetItem = targetEndpoint.item;
                 sourceItem = sourceEndpoint.item;
-                return FSharpOption<Tuple<string, string>>.Some(Tuple.Create(sourceItem.Name, targetItem.Name));
+                return FSharpOption<Tuple<string, string>>.Some(Tuple.Create(sourceItem.Ref, targetItem.Ref));
               }
             }
           }

@@ -167,7 +167,7 @@ public static partial class CoreEngine
 			// The item is added to the visited set before recursing, so a cycle back to it returns
 			// false instead of looping forever. The set is immutable; each branch gets its own
 			// copy, so siblings do not see each other's visits.
-			return dqr(sources, links, mutexes, visited.Add(t), t);
+			return detectConsensus(sources, links, mutexes, visited.Add(t), t);
 		}
 	}
 
@@ -298,7 +298,7 @@ public static partial class CoreEngine
 		{
 			// The reachable list is recomputed for every r passed in, because it depends only on
 			// name and links, not on r.
-			FSharpList<string> reachable = dqq(sources, links, name);
+			FSharpList<string> reachable = findRootCause(sources, links, name);
 			// r is passed twice, matching how dqt is called here.
 			return dqt(r, r, reachable);
 		}

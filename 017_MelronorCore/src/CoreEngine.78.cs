@@ -662,7 +662,7 @@ namespace Melronor.Core
         {
           // A bare name match also needs the declaration to have no parameters, so a parameterised
           // system never matches an argument-free segment by its name alone.
-          return sys.Parameters.TailOrNull == null;
+          return sys.Dimensions.TailOrNull == null;
         }
         // Any other case is no match: the segment has arguments and the rendered text differed, or
         // the names differed.

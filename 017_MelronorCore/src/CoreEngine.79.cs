@@ -750,7 +750,7 @@ public static partial class CoreEngine
             // because dro receives it as an argument. An error here is therefore handed to dro
             // rather than returned directly.
             FSharpResult<ScalarType, Problem> fSharpResult = expressionResolve(sdf.Project, systemIdx, flowIdxOpt, boundNames, reference);
-            FSharpList<Segment> fSharpList = reference.etb;
+            FSharpList<Segment> fSharpList = reference.Segments;
             // In an F# list only the empty list has a null TailOrNull, so this test means "at
             // least one segment".
             if (fSharpList.TailOrNull != null)
@@ -768,13 +768,13 @@ public static partial class CoreEngine
                         Segment headOrDefault = tailOrNull.HeadOrDefault;
                         // A null TailOrNull marks esz as the empty list, so only a second segment
                         // with no esz entries takes the dro path.
-                        if (headOrDefault.esz.TailOrNull is null)
+                        if (headOrDefault.Indices.TailOrNull is null)
                         {
                             headOrDefault = tailOrNull.HeadOrDefault;
                             Segment headOrDefault2 = fSharpList2.HeadOrDefault;
                             // The argument order puts the second segment before the first.
                             // Swapping the two would change what dro sees as each segment.
-                            return dro(sdf, reference, fSharpResult, headOrDefault, headOrDefault2, null);
+                            return ds2v3FilterCheckTypeOutcomeToDominantSystemDeclaration(sdf, reference, fSharpResult, headOrDefault, headOrDefault2, null);
                         }
                     }
                 }

@@ -526,7 +526,7 @@ public static partial class CoreEngine
 
         public override FSharpOption<Tuple<string, FSharpList<string>>> Invoke(SystemDecl system, ApiDecl api, ApiReferenceRole role, string reference)
         {
-            return dsp(
+            return tryApiReferenceOrigin(
                 sourceBackedObserveProfile,
                 sourceContext,
                 system,
@@ -613,7 +613,7 @@ public static partial class CoreEngine
                 FSharpOption<string> text2;
                 // When the remainder does not resolve inside this flow, None is returned so the
                 // next candidate flow can be tried.
-                if ((text2 = dsr(sdf, f.Works, reference.Substring(text.Length))) == null)
+                if ((text2 = tryResolveWorkName(sdf, f.Works, reference.Substring(text.Length))) == null)
                 {
                     return null;
                 }
@@ -687,7 +687,7 @@ public static partial class CoreEngine
             if (tail.StartsWith(text, comparisonType: StringComparison.Ordinal))
             {
                 FSharpOption<string> text2;
-                if ((text2 = dsr(sdf, f.Works, tail.Substring(text.Length))) == null)
+                if ((text2 = tryResolveWorkName(sdf, f.Works, tail.Substring(text.Length))) == null)
                 {
                     return null;
                 }
@@ -785,7 +785,7 @@ public static partial class CoreEngine
             }
 
             FSharpOption<string> fSharpOption2;
-            if ((fSharpOption2 = dsr(sdf, ts.Works, text3)) != null)
+            if ((fSharpOption2 = tryResolveWorkName(sdf, ts.Works, text3)) != null)
             {
                 string text4 = fSharpOption2.Value;
                 return FSharpOption<string>.Some(text2 + "." + text4);
@@ -834,7 +834,7 @@ public static partial class CoreEngine
 
         public override string Invoke(SystemDecl sys, FSharpSet<string> localNames, string reference)
         {
-            return dst(sdf, sys, localNames, reference);
+            return tryResolveReference(sdf, sys, localNames, reference);
         }
     }
 

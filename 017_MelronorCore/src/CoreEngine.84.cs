@@ -412,7 +412,7 @@ public static partial class CoreEngine {
     internal bvk() {
     }
     public override string Invoke(WorkDecl w) {
-      return w.name;
+      return w.Name;
     }
     /// <summary>
     /// Holds no state, so a single shared instance serves every caller.
@@ -433,7 +433,7 @@ public static partial class CoreEngine {
     public override bool Invoke(SystemDecl original) {
       // Ordinal, case-sensitive comparison, so "Pump" and "pump" count as different systems. Two
       // null names compare equal.
-      return string.Equals(original.name, s.name);
+      return string.Equals(original.Name, s.Name);
     }
   }
   /// <summary>

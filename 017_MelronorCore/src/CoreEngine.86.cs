@@ -252,8 +252,8 @@ public static partial class CoreEngine
             // The start and end are remapped separately with the same edit state, so a span that
             // straddles the rewritten region can come back with its start and end shifted by
             // different amounts.
-            Tuple<int, int> start = mapSpanStart(normalizedInput, originalStarts, migratedStarts, editStart, oldLength, newLength, diagnostic.Line, diagnostic.Column);
-            Tuple<int, int> end = mapSpanStart(normalizedInput, originalStarts, migratedStarts, editStart, oldLength, newLength, diagnostic.EndLine, diagnostic.EndColumn);
+            Tuple<int, int> start = dtg(normalizedInput, originalStarts, migratedStarts, editStart, oldLength, newLength, diagnostic.Line, diagnostic.Column);
+            Tuple<int, int> end = dtg(normalizedInput, originalStarts, migratedStarts, editStart, oldLength, newLength, diagnostic.EndLine, diagnostic.EndColumn);
             string message = diagnostic.Message;
             // The message text is touched only when the line actually moved. It embeds the old
             // line number as "<n>행 '", so a diagnostic first reported at line 12 and remapped to

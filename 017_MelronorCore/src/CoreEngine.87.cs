@@ -78,10 +78,10 @@ namespace Melronor.Core
                     {
                         // If currentSystemIndex is outside the systems list, TryItem yields None.
                         // The reference then counts as unresolved instead of throwing.
-                        FSharpOption<SystemDecl> singleContextOpt = Microsoft.FSharp.Collections.ListModule.TryItem<SystemDecl>(origin.currentSystemIndex, context.contents.model.systems);
+                        FSharpOption<SystemDecl> singleContextOpt = Microsoft.FSharp.Collections.ListModule.TryItem<SystemDecl>(origin.SystemIndex, context.contents.model.systems);
                         // The count must be exactly one. Zero matches fail, and so do duplicate
                         // observations with the same name.
-                        FSharpOption<bool> @bool = singleContextOpt != null ? FSharpOption<bool>.Some(Microsoft.FSharp.Collections.ListModule.Filter<ObserveDecl>((FSharpFunc<ObserveDecl, bool>)new bze(single), singleContextOpt.Value.observes).Length == 1) : null;
+                        FSharpOption<bool> @bool = singleContextOpt != null ? FSharpOption<bool>.Some(Microsoft.FSharp.Collections.ListModule.Filter<ObserveDecl>((FSharpFunc<ObserveDecl, bool>)new bze(single), singleContextOpt.Value.Observes).Length == 1) : null;
                         directResult = @bool != null ? @bool.Value : false;
                     }
                 }
@@ -95,7 +95,7 @@ namespace Melronor.Core
                     if (systemMatches.TailOrNull != null && systemMatches.TailOrNull.TailOrNull == null)
                     {
                         SystemDecl m = systemMatches.HeadOrDefault;
-                        directResult = Microsoft.FSharp.Collections.ListModule.Filter<ObserveDecl>((FSharpFunc<ObserveDecl, bool>)new bzg(varSeg), m.observes).Length == 1;
+                        directResult = Microsoft.FSharp.Collections.ListModule.Filter<ObserveDecl>((FSharpFunc<ObserveDecl, bool>)new bzg(varSeg), m.Observes).Length == 1;
                     }
                     else
                     {
@@ -239,7 +239,7 @@ namespace Melronor.Core
             public override bool Invoke(SystemDecl s)
             {
                 // System names must match the segment text exactly, including case.
-                return string.Equals(s.identifier, this.sysSeg.chars);
+                return string.Equals(s.Name, this.sysSeg.chars);
             }
         }
 
@@ -285,7 +285,7 @@ namespace Melronor.Core
             public override bool Invoke(Tok t)
             {
                 // This is an exact, case-sensitive match, so "V1" or " v1" is not recognised.
-                return string.Equals(t.text, "v1");
+                return string.Equals(t.Val, "v1");
             }
 
             internal static readonly bzp elu = new bzp();

@@ -37,8 +37,8 @@ namespace Melronor.Core
                 InterlockKeyFormat clo = new InterlockKeyFormat(format);
                 // The ref path goes through the uid and observer maps first, so two declarations
                 // that name the same target by different paths give the same key.
-                string item = resolveInterlockRef(sdf, refUidMap, varObsApiProdMap, FSharpOption<string>.Some(ilk.RefPath));
-                var name = ilk.Label;
+                string item = dua(sdf, refUidMap, varObsApiProdMap, FSharpOption<string>.Some(ilk.Expr));
+                var name = ilk.ReasonOpt;
                 // A missing label becomes the empty text, leaving the key as the resolved ref
                 // followed by a bare colon.
                 return FSharpFunc<string, string>.InvokeFast(clo, item, (FSharpOption<string>)name != null ? name.Value : "");
@@ -132,7 +132,7 @@ namespace Melronor.Core
                 // %A prints the role with F# structured formatting, so the key reads as the role's
                 // case name, then a colon, then the looked-up ref uid.
                 FSharpFunc<EndpointRole, FSharpFunc<string, string>> format = PrintfModule.PrintFormatToStringThen<FSharpFunc<EndpointRole, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<EndpointRole, FSharpFunc<string, string>>, Unit, string, string, Tuple<EndpointRole, string>>("%A:%s"));
-                return FSharpFunc<EndpointRole, string>.InvokeFast(new EndpointFormat(format), it.Role, lookupRefUid(refUidMap, it.Ref));
+                return FSharpFunc<EndpointRole, string>.InvokeFast(new EndpointFormat(format), it.Role, dty(refUidMap, it.Ref));
             }
         }
 
@@ -315,7 +315,7 @@ namespace Melronor.Core
             /// Pairs each binding with its Index so the list can be turned into a map keyed by
             /// index; duplicate indexes would collapse to one entry.
             /// </summary>
-            public override Tuple<int, CallBindingDecl> Invoke(CallBindingDecl cb) => new Tuple<int, CallBindingDecl>(cb.Index, cb);
+            public override Tuple<int, CallBindingDecl> Invoke(CallBindingDecl cb) => new Tuple<int, CallBindingDecl>(cb.CallIndex, cb);
         }
 
         /// <summary>
@@ -347,10 +347,10 @@ namespace Melronor.Core
 
             public override Tuple<int, Tuple<int, int, int>> Invoke(CallBindingDecl cb)
             {
-                int item = cb.Index;
+                int item = cb.CallIndex;
                 // The target is resolved from this work's own system, flow and name plus the
                 // binding index; a Tag of 1 is the error case of the F# Result.
-                var tuple = resolveWorkCallReference(sdf, sysName, flowOpt, w.Name, cb.Index, cb.Target);
+                var tuple = resolveWorkCallReference(sdf, sysName, flowOpt, w.Name, cb.CallIndex, cb.TargetRef);
                 Tuple<int, int, int> item2;
                 // An unresolved target scores (0, 0, 0) instead of throwing, so one bad binding
                 // does not stop the others from being evaluated.
@@ -366,7 +366,7 @@ namespace Melronor.Core
                     // The target's own system and flow name are passed on, not this work's, so the
                     // memo key and nested lookups follow the target work; nextStack travels along
                     // so recursion through bindings can see which works are already on the path.
-                    item2 = evaluateWork(sdf, dt, workMemo, nextStack, systemDecl.Name, item4 != null ? FSharpOption<string>.Some(item4.Value.Name) : null, item3);
+                    item2 = evalWork(sdf, dt, workMemo, nextStack, systemDecl.Name, item4 != null ? FSharpOption<string>.Some(item4.Value.Name) : null, item3);
                 }
                 return new Tuple<int, Tuple<int, int, int>>(item, item2);
             }
@@ -426,7 +426,7 @@ namespace Melronor.Core
             /// Each root evaluation starts from an empty visited set, so visits in one binding's
             /// walk do not hide nodes from another's.
             /// </summary>
-            public override Tuple<int, int, int> Invoke(CallBindingDecl cb) => evaluateBinding(cbByIdx, targetEvals, SetModule.Empty<int>(), cb.Index);
+            public override Tuple<int, int, int> Invoke(CallBindingDecl cb) => evaluateBinding(cbByIdx, targetEvals, SetModule.Empty<int>(), cb.CallIndex);
         }
 
         /// <summary>
@@ -473,7 +473,7 @@ namespace Melronor.Core
             /// Sorts by the declared Order first and then by array position, so works with equal
             /// Order keep their input order and the result is deterministic.
             /// </summary>
-            public override Tuple<int, int> Invoke(int i) => new Tuple<int, int>(nodes[i].Order, i);
+            public override Tuple<int, int> Invoke(int i) => new Tuple<int, int>(nodes[i].DeclarationOrder, i);
         }
 
         internal sealed class NotInTopo : FSharpFunc<int, bool>

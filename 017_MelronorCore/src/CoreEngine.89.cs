@@ -61,8 +61,8 @@ namespace Melronor.Core {
               if (target.Role.Equals(EndpointRole.ExitRole, LanguagePrimitives.GenericEqualityComparer)) {
                 continue;
               }
-              FSharpOption<int> sourceIndex = CoreEngine.duj(name, indexByKey, source.Ref);
-              FSharpOption<int> targetIndex = CoreEngine.duj(name, indexByKey, target.Ref);
+              FSharpOption<int> sourceIndex = CoreEngine.resolveCallRef(name, indexByKey, source.Ref);
+              FSharpOption<int> targetIndex = CoreEngine.resolveCallRef(name, indexByKey, target.Ref);
               // A link that resolves to only one known step, or that loops a step back to itself,
               // adds no edge. Such an edge would make a step its own predecessor, so it could
               // never reach in-degree zero.
@@ -141,7 +141,7 @@ namespace Melronor.Core {
         int[] flaggedCounts = ArrayModule.ZeroCreate<int>(count);
         int[] thirdTotals = ArrayModule.ZeroCreate<int>(count);
         foreach (int current in order) {
-          Tuple<int, int, int> own = CoreEngine.duh(sdf, dt, workMemo, SetModule.Empty<string>(), name, scope, works[current]);
+          Tuple<int, int, int> own = CoreEngine.evalWork(sdf, dt, workMemo, SetModule.Empty<string>(), name, scope, works[current]);
           int third = own.Item3;
           int first = own.Item1;
           int second = own.Item2;

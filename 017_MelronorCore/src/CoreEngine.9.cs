@@ -266,14 +266,14 @@ public static partial class CoreEngine
     // before the pairwise check.
     if (sizes.TailOrNull is null)
     {
-      return segment.esz.TailOrNull is null;
+      return segment.Indices.TailOrNull is null;
     }
 
-    if (sizes.Length != segment.esz.Length)
+    if (sizes.Length != segment.Indices.Length)
     {
       return false;
     }
-    return ListModule.ForAll<Tuple<string, int>>(new CoreEngine.qc(boundNames), ListModule.Zip<string, int>(segment.esz, sizes));
+    return ListModule.ForAll<Tuple<string, int>>(new CoreEngine.qc(boundNames), ListModule.Zip<string, int>(segment.Indices, sizes));
   }
 
   internal static FSharpOption<ScalarType> variableScalarType(FSharpTypeFunc unique, SystemDecl owner, string name)
@@ -338,13 +338,13 @@ public static partial class CoreEngine
     {
       // A reference is resolved further with this key added to seen, so a return to this
       // declaration stops with no type.
-      return dcl(allowBareLocalVariable, useObservedValueTypes, project, boundNames, reference, unique, ambiguousProblemOpt, owner, currentFlow, seen.Add(key), qualified.Value.Segments);
+      return resolveSegmentsType(allowBareLocalVariable, useObservedValueTypes, project, boundNames, reference, unique, ambiguousProblemOpt, owner, currentFlow, seen.Add(key), qualified.Value.Segments);
     }
 
     var parsed = GuardExpressions.parse(false, text);
     if (parsed.Tag != 1 && parsed.ResultValue.Expression is Expr.Ref referenced)
     {
-      return dcl(allowBareLocalVariable, useObservedValueTypes, project, boundNames, reference, unique, ambiguousProblemOpt, owner, currentFlow, seen.Add(key), referenced.Item.etb);
+      return resolveSegmentsType(allowBareLocalVariable, useObservedValueTypes, project, boundNames, reference, unique, ambiguousProblemOpt, owner, currentFlow, seen.Add(key), referenced.Item.Segments);
     }
     return null;
   }
@@ -390,7 +390,7 @@ public static partial class CoreEngine
       }
       workDecls = ListModule.Filter<WorkDecl>(matchesSegment, candidates);
     }
-    else if (rest.TailOrNull.TailOrNull is not null || parts.HeadOrDefault.esz.TailOrNull is not null)
+    else if (rest.TailOrNull.TailOrNull is not null || parts.HeadOrDefault.Indices.TailOrNull is not null)
     {
       workDecls = FSharpList<WorkDecl>.Empty;
     }

@@ -16,18 +16,18 @@ public static partial class CoreEngine
     /// </summary>
     internal static ProductDecl dgx(bool recoverOnError, List<Diagnostic> syntaxDiags, Tok[] toks, string[] sourceLines, List<Tuple<Tuple<int, int>, Tuple<int, int, int, int>>> productInitializerSpans, FSharpRef<string> sourceLanguageVersion, FSharpRef<bool> knownNameSources, FSharpRef<int> pos, string projectName, int productIndex)
     {
-        var name = dec(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, knownNameSources, pos, null);
+        var name = parseName(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, knownNameSources, pos, null);
         var fields = new List<ProductField>();
-        var firstTok = dds(toks, pos, null);
-        if (deb(toks, pos, "{"))
+        var firstTok = tryPeekToken(toks, pos, null);
+        if (tryExpectQuiet(toks, pos, "{"))
         {
             // Ends when '}' is consumed or the tokens run out, so an unclosed block stops at end
             // of input.
-            while (!deb(toks, pos, "}") && pos.contents < toks.Length)
+            while (!tryExpectQuiet(toks, pos, "}") && pos.contents < toks.Length)
             {
-                var hadExclude = deb(toks, pos, "exclude");
+                var hadExclude = tryExpectQuiet(toks, pos, "exclude");
                 bool typeFirst = false;
-                var next = dds(toks, pos, null);
+                var next = tryPeekToken(toks, pos, null);
                 if (next != null)
                 {
                     var t = next.Value;
@@ -53,11 +53,11 @@ public static partial class CoreEngine
                 FSharpOption<string> typeName = null;
                 if (typeFirst)
                 {
-                    typeName = FSharpOption<string>.Some(ddz(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null).dup);
+                    typeName = FSharpOption<string>.Some(readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null).dup);
                 }
                 else
                 {
-                    var candidate = dds(toks, pos, null);
+                    var candidate = tryPeekToken(toks, pos, null);
                     if (candidate != null)
                     {
                         var candidateTok = candidate.Value;
@@ -66,17 +66,17 @@ public static partial class CoreEngine
                         // type. Without recovery it throws instead.
                         if (string.Equals(candidateTok.duo, "IDENT") && pos.contents + 1 < toks.Length && isKnownNameToken(toks[pos.contents + 1]))
                         {
-                            var knownType = dde(candidateTok.dup);
+                            var knownType = tryCanonicalScalarType(candidateTok.dup);
                             if (knownType != null)
                             {
                                 var body = knownType.Value;
-                                var tok = ddz(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
+                                var tok = readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
                                 var srcLine = sourceLines;
-                                var diag = ddf(srcLine, $"{projectName}.{name}.{toks[pos.contents].dup}", tok, body);
+                                var diag = scalarTypeDiagnostic(srcLine, $"{projectName}.{name}.{toks[pos.contents].dup}", tok, body);
                                 syntaxDiags.Add(diag);
                                 if (!recoverOnError)
                                 {
-                                    throw new Ds2SyntaxException("DS2-E001", diag.cmk);
+                                    throw new Ds2SyntaxException("DS2-E001", diag.Message);
                                 }
                                 typeName = FSharpOption<string>.Some(body);
                             }
@@ -84,8 +84,8 @@ public static partial class CoreEngine
                     }
                 }
 
-                var nameTok = dds(toks, pos, null);
-                var rawName = dec(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, knownNameSources, pos, null);
+                var nameTok = tryPeekToken(toks, pos, null);
+                var rawName = parseName(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, knownNameSources, pos, null);
                 // Fields declared with the exclude modifier, and fields whose name came back as
                 // "_invalid_", skip the reserved-prefix check.
                 if (!hadExclude && !string.Equals(rawName, "_invalid_") && hasForbiddenProductFieldPrefix(rawName))
@@ -102,16 +102,16 @@ public static partial class CoreEngine
 
                 // A ': type' suffix is only read when no leading type was found, so a field never
                 // gets two types.
-                if (typeName == null && deb(toks, pos, ":"))
+                if (typeName == null && tryExpectQuiet(toks, pos, ":"))
                 {
                     typeName = FSharpOption<string>.Some(dgt(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, $"{projectName}.{name}.{rawName}"));
                 }
 
                 FSharpOption<string> lit = null;
-                if (deb(toks, pos, "="))
+                if (tryExpectQuiet(toks, pos, "="))
                 {
                     var vStart = pos.contents;
-                    lit = FSharpOption<string>.Some(deh(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, null));
+                    lit = FSharpOption<string>.Some(parseUntilSemicolonOrBrace(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, null));
                     dgw(syntaxDiags, toks, projectName, name, rawName, vStart, pos.contents);
                     // A span is recorded only when the value took at least one token before a
                     // closing ';' OP token. Example: with vStart = 10 and pos ending at 13, the
@@ -125,14 +125,14 @@ public static partial class CoreEngine
                         productInitializerSpans.Add(new Tuple<Tuple<int, int>, Tuple<int, int, int, int>>(new Tuple<int, int>(productIndex, fields.Count), new Tuple<int, int, int, int>(firstValTok.duq, firstValTok.dur, lastVal.dus, lastVal.dut)));
                     }
                 }
-                else if (deb(toks, pos, ";"))
+                else if (tryExpectQuiet(toks, pos, ";"))
                 {
                 }
                 else
                 {
                     // A missing ';' is reported without consuming anything, and the field is still
                     // added.
-                    var offending = dds(toks, pos, null);
+                    var offending = tryPeekToken(toks, pos, null);
                     if (offending != null)
                     {
                         dgr(syntaxDiags, $"{projectName}.{name}.{rawName}", offending.Value, $"Missing ';' after product field '{rawName}'", "Terminate every product field with ';', including a field without an initializer. Do not merge adjacent declarations.");
@@ -177,7 +177,7 @@ public static partial class CoreEngine
         }
         else
         {
-            deb(toks, pos, ";");
+            tryExpectQuiet(toks, pos, ";");
         }
 
         return new ProductDecl(name, SeqModule.ToList(fields));
@@ -253,7 +253,7 @@ public static partial class CoreEngine
     /// </summary>
     internal static void dhb(List<Diagnostic> syntaxDiags, Tok[] toks, string sysPath, FSharpRef<int> pos, string vName)
     {
-        var tk = dds(toks, pos, null);
+        var tk = tryPeekToken(toks, pos, null);
         if (tk != null)
         {
             var tok = tk.Value;

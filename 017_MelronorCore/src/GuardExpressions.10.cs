@@ -383,7 +383,7 @@ namespace Melronor.Core
             /// </summary>
             public override FSharpResult<Tuple<ScalarType, FSharpOption<Value>>, Problem> Invoke(int depth, Expr expression)
             {
-                return checkAt(maxDepth, resolve, depth, expression);
+                return esn(maxDepth, resolve, depth, expression);
             }
         }
 

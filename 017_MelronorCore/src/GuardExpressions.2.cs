@@ -12,7 +12,7 @@ public static partial class GuardExpressions {
     {
         guardDepth(legacy, tokens, eof, cursor, steps, depth);
         Token token = peek(tokens, eof, cursor, null);
-        if (atPunct(tokens, cursor, "("))
+        if (peekIs(tokens, cursor, "("))
         {
             cursor.Value = cursor.Value + 1;
             Expr inner = parseExpression(legacy, allowUnaryMinus, tokens, eof, cursor, steps, depth + 1);
@@ -53,14 +53,14 @@ public static partial class GuardExpressions {
         {
             var segments = new List<Segment>();
             parseSegment(tokens, eof, segments, cursor, null);
-            while (atPunct(tokens, cursor, "."))
+            while (peekIs(tokens, cursor, "."))
             {
                 cursor.Value = cursor.Value + 1;
                 parseSegment(tokens, eof, segments, cursor, null);
             }
             // A "(" straight after a reference would be a call, and calls are outside the accepted
             // subset.
-            if (atPunct(tokens, cursor, "("))
+            if (peekIs(tokens, cursor, "("))
             {
                 throw new ParseFailure(new Problem(ProblemKind.Syntax, peek(tokens, eof, cursor, null), "Function/FB calls are not part of the source expression subset."));
             }

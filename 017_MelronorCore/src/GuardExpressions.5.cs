@@ -30,7 +30,7 @@ public static partial class GuardExpressions
                     IComparer gencomp = LanguagePrimitives.GenericComparer;
                     // CompareOrdinal returns any negative or positive int, not just -1 or 1, so
                     // callers must test the sign only.
-                    num = string.CompareOrdinal(eso, obj.Kind);
+                    num = string.CompareOrdinal(Kind, obj.Kind);
                     if (num < 0)
                     {
                         return num;
@@ -42,7 +42,7 @@ public static partial class GuardExpressions
                     else
                     {
                         gencomp = LanguagePrimitives.GenericComparer;
-                        int num2 = string.CompareOrdinal(esp, obj.Text);
+                        int num2 = string.CompareOrdinal(Text, obj.Text);
                         if (num2 < 0)
                         {
                             return num2;
@@ -93,7 +93,7 @@ public static partial class GuardExpressions
             {
                 if ((GuardExpressions.Token)obj != null)
                 {
-                    int num = string.CompareOrdinal(eso, tag.Kind);
+                    int num = string.CompareOrdinal(Kind, tag.Kind);
                     if (num < 0)
                     {
                         return num;
@@ -104,7 +104,7 @@ public static partial class GuardExpressions
                     }
                     else
                     {
-                        int num2 = string.CompareOrdinal(esp, tag.Text);
+                        int num2 = string.CompareOrdinal(Text, tag.Text);
                         if (num2 < 0)
                         {
                             return num2;
@@ -147,14 +147,14 @@ public static partial class GuardExpressions
                 // Each step is num = seed + field + (num << 6) + (num >> 2); -1640531527 is the
                 // seed every step adds. The shifts are done in long and truncated to int, so
                 // overflow wraps and never throws.
-                num = -1640531527 + (int)((long)est + ((long)num << 6) + ((long)num >> 2));
-                num = -1640531527 + (int)((long)ess + ((long)num << 6) + ((long)num >> 2));
-                num = -1640531527 + (int)((long)esr + ((long)num << 6) + ((long)num >> 2));
-                num = -1640531527 + (int)((long)esq + ((long)num << 6) + ((long)num >> 2));
+                num = -1640531527 + (int)((long)EndColumn + ((long)num << 6) + ((long)num >> 2));
+                num = -1640531527 + (int)((long)EndLine + ((long)num << 6) + ((long)num >> 2));
+                num = -1640531527 + (int)((long)Column + ((long)num << 6) + ((long)num >> 2));
+                num = -1640531527 + (int)((long)Line + ((long)num << 6) + ((long)num >> 2));
                 // A null string contributes 0, so a null esp and an esp whose hash is 0 mix in the
                 // same way; Equals still tells them apart.
-                num = -1640531527 + (((object)esp != null) ? ((object)esp).GetHashCode() : 0) + (int)((long)num << 6) + (num >> 2);
-                num = -1640531527 + (((object)eso != null) ? ((object)eso).GetHashCode() : 0) + (int)((long)num << 6) + (num >> 2);
+                num = -1640531527 + (((object)Text != null) ? ((object)Text).GetHashCode() : 0) + (int)((long)num << 6) + (num >> 2);
+                num = -1640531527 + (((object)Kind != null) ? ((object)Kind).GetHashCode() : 0) + (int)((long)num << 6) + (num >> 2);
                 return num;
             }
             else
@@ -185,17 +185,17 @@ public static partial class GuardExpressions
                 {
                     // string.Equals here is ordinal and case-sensitive, matching the ordinal
                     // ordering in CompareTo.
-                    if (string.Equals(eso, obj.Kind))
+                    if (string.Equals(Kind, obj.Kind))
                     {
-                        if (string.Equals(esp, obj.Text))
+                        if (string.Equals(Text, obj.Text))
                         {
-                            if (esq == obj.Line)
+                            if (Line == obj.Line)
                             {
-                                if (esr == obj.Column)
+                                if (Column == obj.Column)
                                 {
-                                    if (ess == obj.EndLine)
+                                    if (EndLine == obj.EndLine)
                                     {
-                                        return est == obj.EndColumn;
+                                        return EndColumn == obj.EndColumn;
                                     }
                                     else
                                     {
@@ -265,17 +265,17 @@ public static partial class GuardExpressions
             {
                 if (obj != null)
                 {
-                    if (string.Equals(eso, obj.Kind))
+                    if (string.Equals(Kind, obj.Kind))
                     {
-                        if (string.Equals(esp, obj.Text))
+                        if (string.Equals(Text, obj.Text))
                         {
-                            if (esq == obj.Line)
+                            if (Line == obj.Line)
                             {
-                                if (esr == obj.Column)
+                                if (Column == obj.Column)
                                 {
-                                    if (ess == obj.EndLine)
+                                    if (EndLine == obj.EndLine)
                                     {
-                                        return est == obj.EndColumn;
+                                        return EndColumn == obj.EndColumn;
                                     }
                                     else
                                     {

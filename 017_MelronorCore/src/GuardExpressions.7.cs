@@ -24,11 +24,11 @@ namespace Melronor.Core
         {
           if (b)
           {
-            bool c = esu.Equals(obj.Kind);
+            bool c = Kind.Equals(obj.Kind);
             bool d;
             if (c)
             {
-              d = esv.Equals(obj.Token);
+              d = Token.Equals(obj.Token);
             }
             else
             {
@@ -36,7 +36,7 @@ namespace Melronor.Core
             };
             if (d)
             {
-              return string.Equals(esw, obj.Message);
+              return string.Equals(Message, obj.Message);
             }
             else
             {

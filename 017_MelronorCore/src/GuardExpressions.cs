@@ -121,12 +121,12 @@ namespace Melronor.Core
                 global::Melronor.Core.GuardExpressions.Token t = tokens[j];
                 // Only a "<" whose end position equals the next ">"'s start merges, so "<>"
                 // becomes one token while "< >" with a space stays two operators.
-                if (j + 1 < tokens.Length && string.Equals(t.Kind, "OP") && string.Equals(t.Text, "<") && string.Equals(tokens[j + 1].Kind, "OP") && string.Equals(tokens[j + 1].Text, ">") && t.EndLine == tokens[j + 1].StartLine && t.EndColumn == tokens[j + 1].StartColumn)
+                if (j + 1 < tokens.Length && string.Equals(t.Kind, "OP") && string.Equals(t.Text, "<") && string.Equals(tokens[j + 1].Kind, "OP") && string.Equals(tokens[j + 1].Text, ">") && t.EndLine == tokens[j + 1].Line && t.EndColumn == tokens[j + 1].Column)
                 {
                     global::Melronor.Core.GuardExpressions.Token nxt = tokens[j + 1];
                     // The merged token keeps the "<" start and the ">" end, so errors point at the
                     // whole "<>" span.
-                    result.Add(new global::Melronor.Core.GuardExpressions.Token(t.Kind, "<>", t.StartLine, t.StartColumn, nxt.EndLine, nxt.EndColumn));
+                    result.Add(new global::Melronor.Core.GuardExpressions.Token(t.Kind, "<>", t.Line, t.Column, nxt.EndLine, nxt.EndColumn));
                     j = j + 2;
                 }
                 else

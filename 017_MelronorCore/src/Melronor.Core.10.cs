@@ -29,13 +29,13 @@ namespace Melronor.Core{
                     int num = 0;
                     // num is 0 here, so the first step reduces to -1640531527 + hash(eez); the
                     // shifts only start to mix from the second field on.
-                    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpMap<Tuple<string, FSharpOption<string>, string>, WorkProductInfo>>(comp, eez) + (num << 6) + (num >> 2));
-                    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpSet<string>>(comp, eey) + (num << 6) + (num >> 2));
-                    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpMap<string, FSharpSet<string>>>(comp, eex) + (num << 6) + (num >> 2));
+                    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpMap<Tuple<string, FSharpOption<string>, string>, WorkProductInfo>>(comp, ByWork) + (num << 6) + (num >> 2));
+                    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpSet<string>>(comp, DeclaredFieldNames) + (num << 6) + (num >> 2));
+                    num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpMap<string, FSharpSet<string>>>(comp, ProductFieldNames) + (num << 6) + (num >> 2));
                     // eew and eev are F# lists, so they hash through their own structural
                     // GetHashCode(comp) rather than the generic intrinsic.
-                    num = -1640531527 + (eew.GetHashCode(comp) + (num << 6) + (num >> 2));
-                    return -1640531527 + (eev.GetHashCode(comp) + (num << 6) + (num >> 2));
+                    num = -1640531527 + (TokenFields.GetHashCode(comp) + (num << 6) + (num >> 2));
+                    return -1640531527 + (Products.GetHashCode(comp) + (num << 6) + (num >> 2));
                 }
                 return 0;
             }
@@ -60,19 +60,19 @@ namespace Melronor.Core{
                 {
                     if (obj != null)
                     {
-                        FSharpList<ProductSummary> other = eev;
+                        FSharpList<ProductSummary> other = Products;
                         FSharpList<ProductSummary> other2 = obj.Products;
                         if (other.Equals(other2, comp))
                         {
-                            FSharpList<TokenFieldSummary> other3 = eew;
+                            FSharpList<TokenFieldSummary> other3 = TokenFields;
                             FSharpList<TokenFieldSummary> other4 = obj.TokenFields;
                             if (other3.Equals(other4, comp))
                             {
-                                if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, eex, obj.ProductFieldNames))
+                                if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, ProductFieldNames, obj.ProductFieldNames))
                                 {
-                                    if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, eey, obj.DeclaredFieldNames))
+                                    if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, DeclaredFieldNames, obj.DeclaredFieldNames))
                                     {
-                                        return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, eez, obj.ByWork);
+                                        return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, ByWork, obj.ByWork);
                                     }
                                     return false;
                                 }
@@ -111,15 +111,15 @@ namespace Melronor.Core{
                 {
                     if (obj != null)
                     {
-                        if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(eev, obj.Products))
+                        if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(Products, obj.Products))
                         {
-                            if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(eew, obj.TokenFields))
+                            if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(TokenFields, obj.TokenFields))
                             {
-                                if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(eex, obj.ProductFieldNames))
+                                if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(ProductFieldNames, obj.ProductFieldNames))
                                 {
-                                    if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(eey, obj.DeclaredFieldNames))
+                                    if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(DeclaredFieldNames, obj.DeclaredFieldNames))
                                     {
-                                        return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(eez, obj.ByWork);
+                                        return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(ByWork, obj.ByWork);
                                     }
                                     return false;
                                 }

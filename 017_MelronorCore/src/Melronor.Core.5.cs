@@ -14,9 +14,9 @@ namespace Melronor.Core
     // v2 helper: is token an assignment operator?
     internal static bool isAssignOp(Tok t)
     {
-      if (string.Equals(t.kind, "OP"))
+      if (string.Equals(t.Kind, "OP"))
       {
-        string value = t.text;
+        string value = t.Val;
         // Comparisons and "in" count here too, so any relational operator marks the switch to the
         // right-hand side, not only "=" and ":=".
         FSharpList<string> op_xs = FSharpList<string>.Cons("=", FSharpList<string>.Cons(":=", FSharpList<string>.Cons("==", FSharpList<string>.Cons("!=", FSharpList<string>.Cons("<>", FSharpList<string>.Cons("<", FSharpList<string>.Cons("<=", FSharpList<string>.Cons(">", FSharpList<string>.Cons(">=", FSharpList<string>.Empty)))))))));
@@ -25,19 +25,19 @@ namespace Melronor.Core
           return true;
         }
       }
-      return string.Equals(t.text, "in");
+      return string.Equals(t.Val, "in");
     }
 
     // v4/v6 Fix: Check if token is member access (preceded or followed by '.')
     internal static bool isMember(Tok[] tokens, int i)
     {
-      if (i > 0 && string.Equals(tokens[i - 1].text, "."))
+      if (i > 0 && string.Equals(tokens[i - 1].Val, "."))
       {
         return true;
       }
       if (i + 1 < tokens.Length)
       {
-        return string.Equals(tokens[i + 1].text, ".");
+        return string.Equals(tokens[i + 1].Val, ".");
       }
       return false;
     }
@@ -84,7 +84,7 @@ namespace Melronor.Core
       // An identifier next to a '.' is a field name such as x.i, not an index variable, so it is
       // left alone.
       bool isBound(Tok tok, int idx) =>
-        string.Equals(tok.kind, "IDENT") && bindings.ContainsKey(tok.text) && !isMember(tokens, idx);
+        string.Equals(tok.Kind, "IDENT") && bindings.ContainsKey(tok.Val) && !isMember(tokens, idx);
 
       // Each token's substitute flag is decided before this token updates the bracket depth or the
       // after-assign flags. A '[' or '=' token therefore changes only the tokens after it.
@@ -112,18 +112,18 @@ namespace Melronor.Core
         {
           // Each block, ';' and '}' starts a fresh statement, so guard and right-hand-side state
           // never carry across statements.
-          if (string.Equals(tok.kind, "OP") && string.Equals(tok.text, "{"))
+          if (string.Equals(tok.Kind, "OP") && string.Equals(tok.Val, "{"))
           {
             braceDepth++;
             inGuard = false;
             afterBlockAssign = false;
             substitute = false;
           }
-          else if (string.Equals(tok.kind, "OP") && (string.Equals(tok.text, ";") || string.Equals(tok.text, "}")))
+          else if (string.Equals(tok.Kind, "OP") && (string.Equals(tok.Val, ";") || string.Equals(tok.Val, "}")))
           {
             // Depth is not lowered below zero, so a stray '}' does not make later blocks look
             // closed.
-            if (string.Equals(tok.text, "}") && braceDepth > 0)
+            if (string.Equals(tok.Val, "}") && braceDepth > 0)
             {
               braceDepth--;
             }
@@ -131,9 +131,9 @@ namespace Melronor.Core
             afterBlockAssign = false;
             substitute = false;
           }
-          else if (braceDepth > 0 && bracketDepth == 0 && !inGuard && !afterBlockAssign && string.Equals(tok.kind, "IDENT")
-                   && memberFuncV1<string>(tok.text, tok.text, guardWords)
-                   && (i == 0 || !string.Equals(tokens[i - 1].text, ".")))
+          else if (braceDepth > 0 && bracketDepth == 0 && !inGuard && !afterBlockAssign && string.Equals(tok.Kind, "IDENT")
+                   && memberFuncV1<string>(tok.Val, tok.Val, guardWords)
+                   && (i == 0 || !string.Equals(tokens[i - 1].Val, ".")))
           {
             inGuard = true;
             substitute = false;
@@ -163,11 +163,11 @@ namespace Melronor.Core
           substitute = bracketDepth > 0 && isBound(tok, i);
         }
 
-        if (string.Equals(tok.kind, "OP") && string.Equals(tok.text, "["))
+        if (string.Equals(tok.Kind, "OP") && string.Equals(tok.Val, "["))
         {
           bracketDepth++;
         }
-        else if (string.Equals(tok.kind, "OP") && string.Equals(tok.text, "]") && bracketDepth > 0)
+        else if (string.Equals(tok.Kind, "OP") && string.Equals(tok.Val, "]") && bracketDepth > 0)
         {
           bracketDepth--;
         }
@@ -181,7 +181,7 @@ namespace Melronor.Core
           {
             // Values are written with the invariant culture, so the digits never depend on the
             // machine locale.
-            edits.Add(new Tuple<int, int, string>(start, end, bindings[tok.text].ToString(null, CultureInfo.InvariantCulture)));
+            edits.Add(new Tuple<int, int, string>(start, end, bindings[tok.Val].ToString(null, CultureInfo.InvariantCulture)));
           }
         }
       }
@@ -230,7 +230,7 @@ namespace Melronor.Core
       string kind = work.kind;
       string label = work.label;
       int line = work.line;
-      FSharpList<DimensionDecl> dims = work.dimensions;
+      FSharpList<DimensionDecl> dims = work.Dimensions;
       bool hasDecl = work.hasDecl;
       int declLine = work.declLine;
       string declText = work.declText;
@@ -239,12 +239,12 @@ namespace Melronor.Core
       FSharpOption<string> pred = substOpt.Invoke(work.predicateExpr);
       FSharpOption<string> preCond = substOpt.Invoke(work.preCondition);
       FSharpOption<string> postCond = substOpt.Invoke(work.postCondition);
-      FSharpList<InterlockDecl> interlocks = ListModule.Map<InterlockDecl, InterlockDecl>(new InterlockBinder(bmap), work.interlocks);
+      FSharpList<InterlockDecl> interlocks = ListModule.Map<InterlockDecl, InterlockDecl>(new InterlockBinder(bmap), work.Interlocks);
       FSharpList<TokenAssignOp> tokAssignOps = ListModule.Map<TokenAssignOp, TokenAssignOp>(new TokenAssignBinder(bmap), work.tokenAssignOps);
       FSharpList<string> acc = ListModule.Map<string, string>(FuncConvert.FromFunc<string, string>(s => substituteV1Text(bmap, V1SubstMode.V1BracketOnly, s)), work.bracketTokens);
       FSharpList<string> acc1 = ListModule.Map<string, string>(FuncConvert.FromFunc<string, string>(s => substituteV1Text(bmap, V1SubstMode.V1IoSpec, s)), work.ioSpecTokens);
       FSharpList<string> acc2 = ListModule.Map<string, string>(FuncConvert.FromFunc<string, string>(s => substituteV1Text(bmap, V1SubstMode.V1CallSpec, s)), work.callSpecTokens);
-      FSharpList<CallBindingDecl> acc4 = ListModule.Map<CallBindingDecl, CallBindingDecl>(new CallBindingBinder(bmap, substOpt), work.callBindings);
+      FSharpList<CallBindingDecl> acc4 = ListModule.Map<CallBindingDecl, CallBindingDecl>(new CallBindingBinder(bmap, substOpt), work.CallBindings);
       return new WorkDecl(kind, label, line, dims, hasDecl, declLine, declText, timing, sensing, pred, preCond, postCond, interlocks, tokAssignOps, acc, acc1, acc2, acc4, work.callbackTokens, work.rawContribution, work.chunk);
     }
 
@@ -273,11 +273,11 @@ namespace Melronor.Core
         // When the owning work has dimensions, a named selector spans that dimension's full range
         // 1..collections. For example, collections 3 gives [1;2;3]. An out-of-range dimIdx gives
         // empty.
-        if (value.dimensions.TailOrNull != null)
+        if (value.Dimensions.TailOrNull != null)
         {
-          if (dimIdx < value.dimensions.Length && value.dimensions[dimIdx].collections >= 1)
+          if (dimIdx < value.Dimensions.Length && value.Dimensions[dimIdx].collections >= 1)
           {
-            item = value.dimensions[dimIdx].collections;
+            item = value.Dimensions[dimIdx].collections;
             long count = item < 1 ? 0L : unchecked(item - 1 + 1L);
             ulong endOrLength = (ulong)count;
             ListCollector<int> res = default;
@@ -337,7 +337,7 @@ namespace Melronor.Core
       FSharpList<FSharpList<int>> source2;
       // A known work that has no dimensions, or that gets the wrong number of selectors, is not
       // resolved per selector. One empty selection is used in its place.
-      if (fSharpOption != null && (fSharpOption.Value.dimensions.TailOrNull == null || selectors.Length != fSharpOption.Value.dimensions.Length))
+      if (fSharpOption != null && (fSharpOption.Value.Dimensions.TailOrNull == null || selectors.Length != fSharpOption.Value.Dimensions.Length))
       {
         source2 = FSharpList<FSharpList<int>>.Cons(FSharpList<int>.Empty, FSharpList<FSharpList<int>>.Empty);
       }
@@ -375,7 +375,7 @@ namespace Melronor.Core
         {
           WorkDecl quoted = fSharpOption.Value;
           ListCollector<string> quotedRes = default;
-          foreach (FSharpList<int> head in expandCartesian(ListModule.Map<DimensionDecl, FSharpList<int>>(QuotedDimensionRange.Instance, quoted.dimensions)))
+          foreach (FSharpList<int> head in expandCartesian(ListModule.Map<DimensionDecl, FSharpList<int>>(QuotedDimensionRange.Instance, quoted.Dimensions)))
           {
             quotedRes.Add(string.Format("{0}[{1}]", name, string.Join(",", head.Select(n => n.ToString(CultureInfo.InvariantCulture)))));
           }
@@ -397,7 +397,7 @@ namespace Melronor.Core
       }
       WorkDecl value = fSharpOption.Value;
       ListCollector<string> res = default;
-      foreach (FSharpList<int> head in expandCartesian(ListModule.Map<DimensionDecl, FSharpList<int>>(DimensionRange.Instance, value.dimensions)))
+      foreach (FSharpList<int> head in expandCartesian(ListModule.Map<DimensionDecl, FSharpList<int>>(DimensionRange.Instance, value.Dimensions)))
       {
         res.Add(string.Format("{0}[{1}]", value.label, string.Join(",", head.Select(n => n.ToString(CultureInfo.InvariantCulture)))));
       }

@@ -125,10 +125,10 @@ namespace Melronor.Core
                     }
                     else
                     {
-                        CoreEngine.dla(tokens, item, cursor, known, valid, null);
+                        CoreEngine.CheckRightOperand(tokens, item, cursor, known, valid, null);
                         while (CoreEngine.djy(tokens, cursor, ","))
                         {
-                            CoreEngine.dla(tokens, item, cursor, known, valid, null);
+                            CoreEngine.CheckRightOperand(tokens, item, cursor, known, valid, null);
                         }
                     }
                     CoreEngine.djz(tokens, cursor, known, "}");
@@ -137,11 +137,11 @@ namespace Melronor.Core
                 {
                     // Range bounds are read with the literal flag set, so each bound should come
                     // back with a constant value for the ordering check below.
-                    Tuple<CoreEngine.GuardArithmeticType, FSharpOption<double>> tuple3 = CoreEngine.dke(tokens, cursor, known, true);
+                    Tuple<CoreEngine.GuardArithmeticType, FSharpOption<double>> tuple3 = CoreEngine.ParseOperand(tokens, cursor, known, true);
                     CoreEngine.GuardArithmeticType item3 = tuple3.Item1;
                     FSharpOption<double> item4 = tuple3.Item2;
                     CoreEngine.djz(tokens, cursor, known, ",");
-                    Tuple<CoreEngine.GuardArithmeticType, FSharpOption<double>> tuple4 = CoreEngine.dke(tokens, cursor, known, true);
+                    Tuple<CoreEngine.GuardArithmeticType, FSharpOption<double>> tuple4 = CoreEngine.ParseOperand(tokens, cursor, known, true);
                     CoreEngine.GuardArithmeticType item5 = tuple4.Item1;
                     FSharpOption<double> item6 = tuple4.Item2;
                     CoreEngine.djz(tokens, cursor, known, "]");
@@ -181,7 +181,7 @@ namespace Melronor.Core
                 string duo = tokens[cursor.contents].dup;
                 cursor.contents++;
                 Tuple<CoreEngine.GuardArithmeticType, FSharpOption<double>> tuple2 = CoreEngine.ParseMultiplicative(tokens, unaryNotErrors, stringOrderingErrors, resolve, cursor, known, valid, waiverEligible, steps, depth);
-                tuple = CoreEngine.dki(known, valid, duo, tuple.Item1, tuple.Item2, tuple2.Item1, tuple2.Item2);
+                tuple = CoreEngine.EvaluateArithmetic(known, valid, duo, tuple.Item1, tuple.Item2, tuple2.Item1, tuple2.Item2);
             }
             return tuple;
         }
@@ -195,7 +195,7 @@ namespace Melronor.Core
                 string duo = tokens[cursor.contents].dup;
                 cursor.contents++;
                 Tuple<CoreEngine.GuardArithmeticType, FSharpOption<double>> tuple2 = CoreEngine.ParsePrimary(tokens, unaryNotErrors, stringOrderingErrors, resolve, cursor, known, valid, waiverEligible, steps, depth);
-                tuple = CoreEngine.dki(known, valid, duo, tuple.Item1, tuple.Item2, tuple2.Item1, tuple2.Item2);
+                tuple = CoreEngine.EvaluateArithmetic(known, valid, duo, tuple.Item1, tuple.Item2, tuple2.Item1, tuple2.Item2);
             }
             return tuple;
         }
@@ -298,7 +298,7 @@ namespace Melronor.Core
             }
             if (!flag3)
             {
-                return CoreEngine.dke(tokens, cursor, known, false);
+                return CoreEngine.ParseOperand(tokens, cursor, known, false);
             }
             if (string.Equals(tok.duo, "IDENT") || string.Equals(tok.duo, "STR"))
             {

@@ -36,7 +36,7 @@ public static partial class CoreEngine {
         // Only a span whose first and last tokens lie on one line can be cut from a single raw
         // line; multi-line declarations give None.
         if (first.duq == last.dus) {
-          var lineText = dnw(rawLines, first.duq);
+          var lineText = sourceLineAt(rawLines, first.duq);
           // Columns are 1-based and the end column is exclusive; for first.dur = 3 and last.dut =
           // 8 the text taken is Substring(2, 5). The bounds check keeps Substring from throwing on
           // stale positions.

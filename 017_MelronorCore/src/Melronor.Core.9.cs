@@ -15,125 +15,125 @@ namespace Melronor.Core {
                     // unchecked int arithmetic, so overflow wraps instead of throwing.
                     num =
                       -1640531527 + (
-                        (int)global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Collections.FSharpMap<global::System.Tuple<int, int>, global::System.Tuple<int, int, int, int>>>(comp, dxe) + ((num << 6) + (num >> 2))
+                        (int)global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Collections.FSharpMap<global::System.Tuple<int, int>, global::System.Tuple<int, int, int, int>>>(comp, VariableInitializerSpans) + ((num << 6) + (num >> 2))
                       );
                     num =
                       -1640531527 + (
-                        (int)global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Collections.FSharpMap<global::System.Tuple<int, int>, global::System.Tuple<int, int, int, int>>>(comp, dxd) + ((num << 6) + (num >> 2))
+                        (int)global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Collections.FSharpMap<global::System.Tuple<int, int>, global::System.Tuple<int, int, int, int>>>(comp, ProductInitializerSpans) + ((num << 6) + (num >> 2))
                       );
                     num =
                       -1640531527 + (
-                        (int)global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Collections.FSharpMap<global::System.Tuple<global::Melronor.Core.CoreEngine.IoAddressOwner, int>, global::Melronor.Core.CoreEngine.Tok[]>>(comp, dxc) + ((num << 6) + (num >> 2))
+                        (int)global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Collections.FSharpMap<global::System.Tuple<global::Melronor.Core.CoreEngine.IoAddressOwner, int>, global::Melronor.Core.CoreEngine.Tok[]>>(comp, OutputExprOrigins) + ((num << 6) + (num >> 2))
                       );
                     // Fields that carry their own structural hash are hashed directly with the
                     // same comparer. Maps, arrays and options go through the F# generic hash
                     // instead.
                     num =
                       -1640531527 + (
-                        dxb.GetHashCode(comp) + ((num << 6) + (num >> 2))
+                        IoAddressOrigins.GetHashCode(comp) + ((num << 6) + (num >> 2))
                       );
                     num =
                       -1640531527 + (
-                        dxa.GetHashCode(comp) + ((num << 6) + (num >> 2))
+                        SystemHeaderSpans.GetHashCode(comp) + ((num << 6) + (num >> 2))
                       );
                     num =
                       -1640531527 + (
-                        dwz.GetHashCode(comp) + ((num << 6) + (num >> 2))
+                        ActiveSystemsDeclSpans.GetHashCode(comp) + ((num << 6) + (num >> 2))
                       );
                     num =
                       -1640531527 + (
-                        (int)global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<global::Melronor.Core.CoreEngine.Tok>>(comp, dwy) + ((num << 6) + (num >> 2))
+                        (int)global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<global::Melronor.Core.CoreEngine.Tok>>(comp, ProjectOpenBraceToken) + ((num << 6) + (num >> 2))
                       );
                     num =
                       -1640531527 + (
-                        dwx.GetHashCode(comp) + ((num << 6) + (num >> 2))
+                        ExpressionOrigins.GetHashCode(comp) + ((num << 6) + (num >> 2))
                       );
                     num =
                       -1640531527 + (
-                        (int)global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Collections.FSharpMap<global::System.Tuple<string, global::Microsoft.FSharp.Core.FSharpOption<string>, string>, global::Microsoft.FSharp.Collections.FSharpList<int>>>(comp, dww) + ((num << 6) + (num >> 2))
+                        (int)global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Collections.FSharpMap<global::System.Tuple<string, global::Microsoft.FSharp.Core.FSharpOption<string>, string>, global::Microsoft.FSharp.Collections.FSharpList<int>>>(comp, CallProjectionOrigins) + ((num << 6) + (num >> 2))
                       );
                     // Booleans add 1 or 0, so toggling dwv always changes the mix.
                     num =
                       -1640531527 + (
-                        ((dwv) ? (1) : (0)) + ((num << 6) + (num >> 2))
+                        ((CallCaptureRequested) ? (1) : (0)) + ((num << 6) + (num >> 2))
                       );
                     num =
                       -1640531527 + (
-                        dwu.GetHashCode(comp) + ((num << 6) + (num >> 2))
+                        CallCaptureIssues.GetHashCode(comp) + ((num << 6) + (num >> 2))
                       );
                     num =
                       -1640531527 + (
-                        dwt.GetHashCode(comp) + ((num << 6) + (num >> 2))
+                        CallEdges.GetHashCode(comp) + ((num << 6) + (num >> 2))
                       );
                     num =
                       -1640531527 + (
-                        dws.GetHashCode(comp) + ((num << 6) + (num >> 2))
+                        CallNodes.GetHashCode(comp) + ((num << 6) + (num >> 2))
                       );
                     num =
                       -1640531527 + (
-                        dwr.GetHashCode(comp) + ((num << 6) + (num >> 2))
+                        StandaloneReferences.GetHashCode(comp) + ((num << 6) + (num >> 2))
                       );
                     num =
                       -1640531527 + (
-                        (int)global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Collections.FSharpMap<global::System.Tuple<string, global::Microsoft.FSharp.Core.FSharpOption<string>>, global::Microsoft.FSharp.Collections.FSharpList<ZoneMutexDecl>>>(comp, dwq) + ((num << 6) + (num >> 2))
+                        (int)global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Collections.FSharpMap<global::System.Tuple<string, global::Microsoft.FSharp.Core.FSharpOption<string>>, global::Microsoft.FSharp.Collections.FSharpList<ZoneMutexDecl>>>(comp, DeclaredZoneMutexes) + ((num << 6) + (num >> 2))
                       );
                     num =
                       -1640531527 + (
-                        (int)global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Collections.FSharpMap<global::System.Tuple<string, global::Microsoft.FSharp.Core.FSharpOption<string>>, global::Microsoft.FSharp.Collections.FSharpList<MutexPair>>>(comp, dwp) + ((num << 6) + (num >> 2))
+                        (int)global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Collections.FSharpMap<global::System.Tuple<string, global::Microsoft.FSharp.Core.FSharpOption<string>>, global::Microsoft.FSharp.Collections.FSharpList<MutexPair>>>(comp, DeclaredMutexes) + ((num << 6) + (num >> 2))
                       );
                     num =
                       -1640531527 + (
-                        (int)global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Collections.FSharpMap<global::System.Tuple<string, global::Microsoft.FSharp.Core.FSharpOption<string>>, global::Microsoft.FSharp.Collections.FSharpList<CausalLink>>>(comp, dwo) + ((num << 6) + (num >> 2))
+                        (int)global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Collections.FSharpMap<global::System.Tuple<string, global::Microsoft.FSharp.Core.FSharpOption<string>>, global::Microsoft.FSharp.Collections.FSharpList<CausalLink>>>(comp, DeclaredLinks) + ((num << 6) + (num >> 2))
                       );
                     num =
                       -1640531527 + (
-                        dwn.GetHashCode(comp) + ((num << 6) + (num >> 2))
+                        WorkInstances.GetHashCode(comp) + ((num << 6) + (num >> 2))
                       );
                     num =
                       -1640531527 + (
-                        (int)global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Collections.FSharpMap<string, global::Microsoft.FSharp.Collections.FSharpList<string>>>(comp, dwm) + ((num << 6) + (num >> 2))
+                        (int)global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Collections.FSharpMap<string, global::Microsoft.FSharp.Collections.FSharpList<string>>>(comp, SystemIndexNames) + ((num << 6) + (num >> 2))
                       );
                     // dwl is a mutable Dictionary. It is hashed through the same generic hash as
                     // the immutable maps, so its hash depends on what that hash does for a
                     // Dictionary, not on the key/value pairs shown here.
                     num =
                       -1640531527 + (
-                        (int)global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::System.Collections.Generic.Dictionary<EndpointItem, string>>(comp, dwl) + ((num << 6) + (num >> 2))
+                        (int)global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::System.Collections.Generic.Dictionary<EndpointItem, string>>(comp, EndpointOrigins) + ((num << 6) + (num >> 2))
                       );
                     num =
                       -1640531527 + (
-                        dwk.GetHashCode(comp) + ((num << 6) + (num >> 2))
+                        ApiDeclarationOrigins.GetHashCode(comp) + ((num << 6) + (num >> 2))
                       );
                     num =
                       -1640531527 + (
-                        (int)global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Collections.FSharpMap<global::System.Tuple<global::System.Tuple<string, global::Microsoft.FSharp.Core.FSharpOption<string>>, string>, global::Microsoft.FSharp.Collections.FSharpList<string>>>(comp, dwj) + ((num << 6) + (num >> 2))
+                        (int)global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Collections.FSharpMap<global::System.Tuple<global::System.Tuple<string, global::Microsoft.FSharp.Core.FSharpOption<string>>, string>, global::Microsoft.FSharp.Collections.FSharpList<string>>>(comp, ReferenceOrigins) + ((num << 6) + (num >> 2))
                       );
                     num =
                       -1640531527 + (
-                        ((dwi) ? (1) : (0)) + ((num << 6) + (num >> 2))
+                        ((RecoveringParse) ? (1) : (0)) + ((num << 6) + (num >> 2))
                       );
                     num =
                       -1640531527 + (
-                        dwh.GetHashCode(comp) + ((num << 6) + (num >> 2))
+                        DeclaredProject.GetHashCode(comp) + ((num << 6) + (num >> 2))
                       );
                     // dwg is added as its integer value, so it must stay comparable with == for
                     // Equals to agree with this hash.
                     num =
                       -1640531527 + (
-                        ((int)(dwg)) + ((num << 6) + (num >> 2))
+                        ((int)(LegacySkipWhenCount)) + ((num << 6) + (num >> 2))
                       );
                     num =
                       -1640531527 + (
-                        dwf.GetHashCode(comp) + ((num << 6) + (num >> 2))
+                        SyntaxDiagnostics.GetHashCode(comp) + ((num << 6) + (num >> 2))
                       );
                     num =
                       -1640531527 + (
-                        (int)global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Melronor.Core.CoreEngine.Tok[]>(comp, dwe) + ((num << 6) + (num >> 2))
+                        (int)global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Melronor.Core.CoreEngine.Tok[]>(comp, Tokens) + ((num << 6) + (num >> 2))
                       );
                     // dwd is the last field mixed in. A null string adds 0 instead of calling
                     // GetHashCode on null.
                     int tag_0 = -1640531527;
-                    string left_240 = dwd;
+                    string left_240 = RawSource;
                     int hash_240;
                     if (left_240 == null) {
                         hash_240 = 0;
@@ -166,19 +166,19 @@ namespace Melronor.Core {
                     if (obj != null) {
                         // string.Equals is ordinal and treats two nulls as equal, which matches
                         // the null-to-0 rule in the hash.
-                        if (string.Equals(dwd, obj.RawSource)) {
-                            if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Melronor.Core.CoreEngine.Tok[]>(comp, dwe, obj.Tokens)) {
+                        if (string.Equals(RawSource, obj.RawSource)) {
+                            if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<global::Melronor.Core.CoreEngine.Tok[]>(comp, Tokens, obj.Tokens)) {
                                 global::Microsoft.FSharp.Collections.FSharpList<Diagnostic> dwf = this.SyntaxDiagnostics;
                                 global::Microsoft.FSharp.Collections.FSharpList<Diagnostic> obj_4 = obj.SyntaxDiagnostics;
                                 // The diagnostics list is compared with the caller's comparer, not
                                 // with its default equality.
                                 if (dwf.Equals((object)obj_4, comp)) {
-                                    if (dwg == obj.LegacySkipWhenCount) {
+                                    if (LegacySkipWhenCount == obj.LegacySkipWhenCount) {
                                         ProjectDecl dwh = this.DeclaredProject;
                                         ProjectDecl obj_2 = obj.DeclaredProject;
                                         bool r_1 = dwh.Equals(obj_2, comp);
                                         if (r_1) {
-                                            if (dwi == obj.RecoveringParse) {
+                                            if (RecoveringParse == obj.RecoveringParse) {
                                                 return global::Melronor.Core.CoreEngine.cyr(this, obj, comp, null);
                                             }
                                             else {
@@ -240,19 +240,19 @@ namespace Melronor.Core {
             public bool Equals(global::Melronor.Core.CoreEngine.SdfSourceContext obj) {
                 if (this != null) {
                     if (obj != null) {
-                        if (string.Equals(dwd, obj.RawSource)) {
-                            if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::Melronor.Core.CoreEngine.Tok[]>(dwe, obj.Tokens)) {
-                                if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::Microsoft.FSharp.Collections.FSharpList<Diagnostic>>(dwf, obj.SyntaxDiagnostics)) {
-                                    if (dwg == obj.LegacySkipWhenCount) {
-                                        bool r_1 = dwh.Equals(obj.DeclaredProject);
+                        if (string.Equals(RawSource, obj.RawSource)) {
+                            if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::Melronor.Core.CoreEngine.Tok[]>(Tokens, obj.Tokens)) {
+                                if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::Microsoft.FSharp.Collections.FSharpList<Diagnostic>>(SyntaxDiagnostics, obj.SyntaxDiagnostics)) {
+                                    if (LegacySkipWhenCount == obj.LegacySkipWhenCount) {
+                                        bool r_1 = DeclaredProject.Equals(obj.DeclaredProject);
                                         if (r_1) {
-                                            if (dwi == obj.RecoveringParse) {
-                                                if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::Microsoft.FSharp.Collections.FSharpMap<global::System.Tuple<global::System.Tuple<string, global::Microsoft.FSharp.Core.FSharpOption<string>>, string>, global::Microsoft.FSharp.Collections.FSharpList<string>>>(dwj, obj.ReferenceOrigins)) {
-                                                    if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Core.CoreEngine.ApiDeclarationOrigin>>(dwk, obj.ApiDeclarationOrigins)) {
+                                            if (RecoveringParse == obj.RecoveringParse) {
+                                                if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::Microsoft.FSharp.Collections.FSharpMap<global::System.Tuple<global::System.Tuple<string, global::Microsoft.FSharp.Core.FSharpOption<string>>, string>, global::Microsoft.FSharp.Collections.FSharpList<string>>>(ReferenceOrigins, obj.ReferenceOrigins)) {
+                                                    if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Core.CoreEngine.ApiDeclarationOrigin>>(ApiDeclarationOrigins, obj.ApiDeclarationOrigins)) {
                                                         // dwl is compared through the generic ER equality
                                                         // like the maps, so the hash and equality for this
                                                         // field share the same notion of sameness.
-                                                        if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::System.Collections.Generic.Dictionary<EndpointItem, string>>(dwl, obj.EndpointOrigins)) {
+                                                        if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<global::System.Collections.Generic.Dictionary<EndpointItem, string>>(EndpointOrigins, obj.EndpointOrigins)) {
                                                             return global::Melronor.Core.CoreEngine.cyt(this, obj, null);
                                                         }
                                                         else {

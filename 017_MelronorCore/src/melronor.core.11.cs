@@ -35,7 +35,7 @@ namespace Melronor.Core
               EndpointRole role = it.Role;
               EndpointRole dropRole = global::Melronor.Core.EndpointRole.DropRole;
               if (!role.Equals(dropRole, LanguagePrimitives.GenericEqualityComparer))
-                return prodReachable.Contains(it.Name);
+                return prodReachable.Contains(it.Ref);
               else
                 return false;
             }
@@ -50,7 +50,7 @@ namespace Melronor.Core
           internal ItemNameA() { }
           public override string Invoke(EndpointItem it)
             {
-              return it.Name;
+              return it.Ref;
             }
 
           internal static readonly ItemNameA Instance = new ItemNameA();
@@ -64,7 +64,7 @@ namespace Melronor.Core
           internal ItemNameB() { }
           public override string Invoke(EndpointItem it)
             {
-              return it.Name;
+              return it.Ref;
             }
 
           internal static readonly ItemNameB Instance = new ItemNameB();
@@ -507,7 +507,7 @@ namespace Melronor.Core
           internal SourceIsWork(WorkDecl w) { this.w = w; }
           public override bool Invoke(EndpointItem it)
             {
-              return string.Equals(it.Name, w.Name);
+              return string.Equals(it.Ref, w.Name);
             }
 
         }
@@ -521,7 +521,7 @@ namespace Melronor.Core
           internal TargetIsWork(WorkDecl w) { this.w = w; }
           public override bool Invoke(EndpointItem it)
             {
-              return string.Equals(it.Name, w.Name);
+              return string.Equals(it.Ref, w.Name);
             }
 
         }
@@ -682,7 +682,7 @@ namespace Melronor.Core
           internal ItemNameC() { }
           public override string Invoke(EndpointItem it)
             {
-              return it.Name;
+              return it.Ref;
             }
 
           internal static readonly ItemNameC Instance = new ItemNameC();
@@ -710,7 +710,7 @@ namespace Melronor.Core
           internal ItemNameD() { }
           public override string Invoke(EndpointItem it)
             {
-              return it.Name;
+              return it.Ref;
             }
 
           internal static readonly ItemNameD Instance = new ItemNameD();

@@ -31,7 +31,7 @@ namespace Melronor.Core {
         ApiDecl api = matches.HeadOrDefault;
         // An explicit Target takes precedence over the shorthand form.
         FSharpOption<string> target = api.Target != null ? api.Target : api.ShorthandTarget;
-        FSharpOption<string> next = target != null ? CoreEngine.tryApiAliasTarget(ctx, system, target.Value) : null;
+        FSharpOption<string> next = target != null ? CoreEngine.dpl(ctx, system, target.Value) : null;
         if (next == null) {
           return null;
         }
@@ -60,7 +60,7 @@ namespace Melronor.Core {
         // The span covers the reference's tokens from the first to the last, which can cross
         // lines. This assumes Tokens is non-empty for every recorded origin.
         CoreEngine.Tok first = found.Tokens[0], last = found.Tokens[found.Tokens.Length - 1];
-        span = FSharpOption<Tuple<int, int, int, int>>.Some(new Tuple<int, int, int, int>(first.StartLine, first.StartColumn, last.EndLine, last.EndColumn));
+        span = FSharpOption<Tuple<int, int, int, int>>.Some(new Tuple<int, int, int, int>(first.Line, first.Column, last.EndLine, last.EndColumn));
       } else {
         span = null;
       }
@@ -102,7 +102,7 @@ namespace Melronor.Core {
           string actual = CoreEngine.sourceTextAt(rawLines, startLine, startColumn, endLine, endColumn, reference);
           // The repair replaces the source text under the span with "<OwnerFlow>.<Work>", so the
           // suggestion matches what the user actually wrote.
-          Tuple<string, string> repair = CoreEngine.repairForToken(CoreEngine.sourceLine(rawLines, startLine), startColumn, actual, string.Concat(owner.Name, ".", workName));
+          Tuple<string, string> repair = CoreEngine.repairForToken(CoreEngine.sourceLineAt(rawLines, startLine), startColumn, actual, string.Concat(owner.Name, ".", workName));
           string after = repair.Item2;
           string before = repair.Item1;
           twoArgFormat = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s — api 단축형의 우변은 같은 시스템 안의 '<흐름>.<작업>' 이다. %s"));
@@ -151,7 +151,7 @@ namespace Melronor.Core {
     internal static string systemInstanceName(SystemDecl s, WorkDecl w) {
       // For indexed systems the instance name is the qualified-name prefix before the first dot.
       // For example, "S[2].F.W" gives "S[2]".
-      if (s.Indices.TailOrNull != null && w.QualifiedName.StartsWith(string.Concat(s.Name, "["), StringComparison.Ordinal)) {
+      if (s.Dimensions.TailOrNull != null && w.QualifiedName.StartsWith(string.Concat(s.Name, "["), StringComparison.Ordinal)) {
         int dot = w.QualifiedName.IndexOf('.');
         if (dot > 0) {
           return w.QualifiedName.Substring(0, dot);
@@ -161,7 +161,7 @@ namespace Melronor.Core {
     }
 
     internal static string stripInstancePrefix(SystemDecl s, string r) {
-      if (s.Indices.TailOrNull != null && r.StartsWith(string.Concat(s.Name, "["), StringComparison.Ordinal)) {
+      if (s.Dimensions.TailOrNull != null && r.StartsWith(string.Concat(s.Name, "["), StringComparison.Ordinal)) {
         int dot = r.IndexOf('.');
         if (dot > 0) {
           return r.Substring(dot + 1);
@@ -236,7 +236,7 @@ namespace Melronor.Core {
     }
 
     internal static FSharpOption<string> resolveEndpointItemName(SystemDecl s, FSharpOption<string> flowName, CoreEngine.SdfSourceContext ctx, FSharpList<Tuple<FSharpOption<string>, WorkDecl>> declarations, FSharpMap<Tuple<FSharpOption<string>, string, FSharpList<int>>, string> labels, FSharpList<int> currentCoords, EndpointItem item) {
-      string name = item.Name;
+      string name = item.Ref;
       string resolved = null;
       FSharpList<string> candidates;
       // A cached rvelteria wins. A quoted name is taken literally. Otherwise the alias expansions

@@ -199,25 +199,25 @@ internal static partial class AasFunctions {
   /// through that comparer. obj is not null-checked here.
   /// </summary>
   internal static bool StagedTxEntriesEqual(global::Melronor.Aas.StagedTxEntry @this, global::Melronor.Aas.StagedTxEntry obj, IEqualityComparer comp0, Unit unitVar) {
-    FSharpList<global::Melronor.Aas.AasSubmodelDoc> leftSubmodels = @this.submodels;
+    FSharpList<global::Melronor.Aas.AasSubmodelDoc> leftSubmodels = @this.Submodels;
     FSharpList<global::Melronor.Aas.AasSubmodelDoc> rightSubmodels = obj.Submodels;
     if (leftSubmodels.Equals(rightSubmodels, comp0)) {
-      FSharpList<Tuple<string, string>> leftShells = @this.rawShellJsons;
+      FSharpList<Tuple<string, string>> leftShells = @this.RawShellJsons;
       FSharpList<Tuple<string, string>> rightShells = obj.RawShellJsons;
       if (leftShells.Equals(rightShells, comp0)) {
-        FSharpList<Tuple<string, string>> leftRawSubmodels = @this.rawSubmodelJsons;
+        FSharpList<Tuple<string, string>> leftRawSubmodels = @this.RawSubmodelJsons;
         FSharpList<Tuple<string, string>> rightRawSubmodels = obj.RawSubmodelJsons;
         if (leftRawSubmodels.Equals(rightRawSubmodels, comp0)) {
-          FSharpList<Tuple<string, string>> leftConcepts = @this.conceptDescJsons;
+          FSharpList<Tuple<string, string>> leftConcepts = @this.ConceptDescJsons;
           FSharpList<Tuple<string, string>> rightConcepts = obj.ConceptDescJsons;
           if (leftConcepts.Equals(rightConcepts, comp0)) {
-            FSharpOption<string> leftEnvironment = @this.environmentV3JsonOpt;
+            FSharpOption<string> leftEnvironment = @this.EnvironmentV3JsonOpt;
             FSharpOption<string> rightEnvironment = obj.EnvironmentV3JsonOpt;
             if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpOption<string>>(comp0, leftEnvironment, rightEnvironment)) {
-              FSharpOption<string> leftSha = @this.aasxSha256Opt;
+              FSharpOption<string> leftSha = @this.AasxSha256Opt;
               FSharpOption<string> rightSha = obj.AasxSha256Opt;
               if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpOption<string>>(comp0, leftSha, rightSha)) {
-                FSharpOption<byte[]> leftBytes = @this.aasxBytesOpt;
+                FSharpOption<byte[]> leftBytes = @this.AasxBytesOpt;
                 FSharpOption<byte[]> rightBytes = obj.AasxBytesOpt;
                 return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpOption<byte[]>>(comp0, leftBytes, rightBytes);
               }

@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.Threading;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using Melronor.Codegen.TypedPlcIr;
+using static Melronor.Codegen.TypedPlcIr;
 using Melronor.Core;
 using Melronor.Ir;
 using IXgtFieldbusClient = Melronor.Runtime.XgtFieldbus.IXgtFieldbusClient;

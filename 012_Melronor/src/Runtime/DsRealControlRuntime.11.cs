@@ -5,7 +5,7 @@ using Melronor.ArtifactScan;
 using ProductionManagement;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
-using XgtFieldbus;
+using static Melronor.Runtime.XgtFieldbus;
 
 namespace Melronor.Runtime
 {

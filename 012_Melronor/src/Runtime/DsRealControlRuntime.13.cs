@@ -12,7 +12,7 @@ using Melronor.Core;
 using Melronor.Ir;
 using Melronor.Codegen;
 using Melronor.Rt;
-using XgtFieldbus;
+using static Melronor.Runtime.XgtFieldbus;
 using ProductionManagement;
 
 namespace Melronor.Runtime

@@ -392,9 +392,9 @@ public static partial class DsRealControlRuntime
             // The format has two %s holes, so the curried function takes the address text first
             // and the hex text second; swapping the arguments below swaps them in the label.
             FSharpFunc<string, FSharpFunc<string, string>> format = PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string>("%s (%s)"));
-            // Example: an item with RawAddressText "M100" and hex "0x64" is labelled "M100
+            // Example: an item with RawAddressText "M100" and DeviceAreaText "0x64" is labelled "M100
             // (0x64)".
-            return FSharpFunc<string, string>.InvokeFast(new FifthChainEntry(format), item.RawAddressText, item.hex);
+            return FSharpFunc<string, string>.InvokeFast(new FifthChainEntry(format), item.RawAddressText, item.DeviceAreaText);
         }
 
         internal static readonly ContendedSlotLabeler Instance = new ContendedSlotLabeler();

@@ -7,7 +7,7 @@ using System.Text.Json;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Core;
-using XgtFieldbus;
+using static Melronor.Runtime.XgtFieldbus;
 using Melronor.Codegen;
 using Melronor.Rt;
 using Melronor.Ir;
@@ -197,15 +197,15 @@ namespace Melronor.Runtime
     /// lastCommandedOutputs to be at least as long as the output list.
     /// </summary>
     [global::System.Serializable]
-    internal sealed class ReadOutputPair : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, global::Melronor.Runtime.DsRealControlRuntime.BoundHardwareOutput, global::System.Tuple<global::XgtFieldbus.XgtResolvedAddress, global::XgtFieldbus.XgtScalarValue>>
+    internal sealed class ReadOutputPair : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, global::Melronor.Runtime.DsRealControlRuntime.BoundHardwareOutput, global::System.Tuple<global::Melronor.Runtime.XgtFieldbus.XgtResolvedAddress, global::Melronor.Runtime.XgtFieldbus.XgtScalarValue>>
     {
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
       public global::Melronor.Runtime.DsRealControlRuntime.RealControlSession @this;
       /// <summary>
       /// Only reads, so it can rebuild a write set without changing session state.
       /// </summary>
-      public override global::System.Tuple<global::XgtFieldbus.XgtResolvedAddress, global::XgtFieldbus.XgtScalarValue> Invoke(int i, global::Melronor.Runtime.DsRealControlRuntime.BoundHardwareOutput outp) {
-        return new global::System.Tuple<global::XgtFieldbus.XgtResolvedAddress, global::XgtFieldbus.XgtScalarValue>(outp.AddressStore, this.@this.lastCommandedOutputs[i]);
+      public override global::System.Tuple<global::Melronor.Runtime.XgtFieldbus.XgtResolvedAddress, global::Melronor.Runtime.XgtFieldbus.XgtScalarValue> Invoke(int i, global::Melronor.Runtime.DsRealControlRuntime.BoundHardwareOutput outp) {
+        return new global::System.Tuple<global::Melronor.Runtime.XgtFieldbus.XgtResolvedAddress, global::Melronor.Runtime.XgtFieldbus.XgtScalarValue>(outp.AddressStore, this.@this.lastCommandedOutputs[i]);
       }
     }
 
@@ -290,15 +290,15 @@ namespace Melronor.Runtime
     /// ReadOutputPair pass then repeats the safe values.
     /// </summary>
     [global::System.Serializable]
-    internal sealed class WriteOutputPair : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, global::Melronor.Runtime.DsRealControlRuntime.BoundHardwareOutput, global::System.Tuple<global::XgtFieldbus.XgtResolvedAddress, global::XgtFieldbus.XgtScalarValue>>
+    internal sealed class WriteOutputPair : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, global::Melronor.Runtime.DsRealControlRuntime.BoundHardwareOutput, global::System.Tuple<global::Melronor.Runtime.XgtFieldbus.XgtResolvedAddress, global::Melronor.Runtime.XgtFieldbus.XgtScalarValue>>
     {
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
       public global::Melronor.Runtime.DsRealControlRuntime.RealControlSession @this;
-      public override global::System.Tuple<global::XgtFieldbus.XgtResolvedAddress, global::XgtFieldbus.XgtScalarValue> Invoke(int i, global::Melronor.Runtime.DsRealControlRuntime.BoundHardwareOutput outp) {
+      public override global::System.Tuple<global::Melronor.Runtime.XgtFieldbus.XgtResolvedAddress, global::Melronor.Runtime.XgtFieldbus.XgtScalarValue> Invoke(int i, global::Melronor.Runtime.DsRealControlRuntime.BoundHardwareOutput outp) {
         // The record is updated before the pair is returned, so it shows the safe value even when
         // the write that follows fails.
         this.@this.lastCommandedOutputs[i] = outp.SafeScalarStore;
-        return new global::System.Tuple<global::XgtFieldbus.XgtResolvedAddress, global::XgtFieldbus.XgtScalarValue>(outp.AddressStore, outp.SafeScalarStore);
+        return new global::System.Tuple<global::Melronor.Runtime.XgtFieldbus.XgtResolvedAddress, global::Melronor.Runtime.XgtFieldbus.XgtScalarValue>(outp.AddressStore, outp.SafeScalarStore);
       }
     }
 

@@ -3,7 +3,7 @@ using System.Collections;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Melronor.Core;
-using XgtFieldbus;
+using static Melronor.Runtime.XgtFieldbus;
 
 namespace Melronor.Runtime
 {

@@ -5,7 +5,7 @@ using Microsoft.FSharp.Core;
 using Melronor.Ir;
 using Melronor.Rt;
 using Melronor.Codegen;
-using Melronor.Codegen.TypedPlcIr;
+using static Melronor.Codegen.TypedPlcIr;
 
 namespace Melronor.Runtime;
 

@@ -5,10 +5,10 @@ using System.Text.Json.Nodes;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Melronor.ArtifactScan;
-using Melronor.Codegen.TypedPlcIr;
+using static Melronor.Codegen.TypedPlcIr;
 using Melronor.Ir;
 using Melronor.Rt;
-using Melronor.Rt.RtHils;
+using static Melronor.Rt.RtHils;
 
 namespace Melronor.Runtime;
 

@@ -2,9 +2,9 @@ using System;
 using System.Globalization;
 using System.Text.Json;
 using System.Text.Json.Nodes;
-using Melronor.Codegen.TypedPlcIr;
+using static Melronor.Codegen.TypedPlcIr;
 using Melronor.Ir;
-using Melronor.Rt.RtHils;
+using static Melronor.Rt.RtHils;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 

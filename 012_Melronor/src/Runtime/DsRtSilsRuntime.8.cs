@@ -1,13 +1,13 @@
 namespace Melronor.Runtime
 {
-    using Melronor.Rt.RtHils;
+    using static Melronor.Rt.RtHils;
     using Melronor.Codegen;
     using System;
     using System.Diagnostics;
     using Microsoft.FSharp.Collections;
     using System.Runtime.CompilerServices;
     using Microsoft.FSharp.Core;
-    using Melronor.Codegen.TypedPlcIr;
+    using static Melronor.Codegen.TypedPlcIr;
     using System.Text.Json;
     using Melronor.Ir;
 

@@ -230,7 +230,7 @@ namespace Melronor.Runtime {
         public override string ToString() {
             // The "%+A" format prints every field with its name through F# structured printing.
             // Large Terms lists or Spans dictionaries make the text long.
-            return PrintfModule.PrintFormatToString(
+            return ExtraTopLevelOperators.PrintFormatToString(
                 new PrintfFormat<FSharpFunc<OperatorRequest, string>, Unit, string, string, OperatorRequest>("%+A")).Invoke(this);
         }
 
@@ -424,7 +424,7 @@ namespace Melronor.Runtime {
         public FSharpList<OperatorStopTerm> Terms => termsField;
 
         public override string ToString() {
-            return PrintfModule.PrintFormatToString(
+            return ExtraTopLevelOperators.PrintFormatToString(
                 new PrintfFormat<FSharpFunc<OperatorLedgerEntry, string>, Unit, string, string, OperatorLedgerEntry>("%+A")).Invoke(this);
         }
 

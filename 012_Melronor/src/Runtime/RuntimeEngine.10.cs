@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using Melronor.Codegen;
-using Melronor.Codegen.PlcProgram;
+using static Melronor.Codegen.PlcProgram;
 using IR = Melronor.Ir;
 using MutationSite = System.Tuple<string, string, string, Microsoft.FSharp.Core.FSharpFunc<System.Text.RegularExpressions.Match, string>>;
 

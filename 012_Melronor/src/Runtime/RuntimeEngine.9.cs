@@ -7,7 +7,7 @@ using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using Melronor.Core;
 using Melronor.Codegen;
-using Melronor.Codegen.PlcProgram;
+using static Melronor.Codegen.PlcProgram;
 using Melronor.Ir;
 
 namespace Melronor.Runtime

@@ -183,12 +183,12 @@ namespace Melronor.Runtime
     {
       // Backs the debugger display. The format uses a 0.8 precision setting, while ToString uses
       // the plain %+A format.
-      return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<SilsAssemblyComponentPhase, string>, Unit, string, string, string>("%+0.8A")).Invoke(this);
+      return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<SilsAssemblyComponentPhase, string>, Unit, string, string, string>("%+0.8A")).Invoke(this);
     }
 
     public override string ToString()
     {
-      return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<SilsAssemblyComponentPhase, string>, Unit, string, string, SilsAssemblyComponentPhase>("%+A")).Invoke(this);
+      return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<SilsAssemblyComponentPhase, string>, Unit, string, string, SilsAssemblyComponentPhase>("%+A")).Invoke(this);
     }
 
     /// <summary>

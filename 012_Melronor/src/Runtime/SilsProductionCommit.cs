@@ -75,7 +75,7 @@ namespace Melronor.Runtime
 
     public override string ToString()
     {
-      return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<SilsProductionCommit, string>, Unit, string, string, SilsProductionCommit>("%+A")).Invoke(this);
+      return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<SilsProductionCommit, string>, Unit, string, string, SilsProductionCommit>("%+A")).Invoke(this);
     }
 
     /// <summary>

@@ -138,6 +138,12 @@ namespace AddressParsing
 
             public double linePitch;
 
+            [DebuggerNonUserCode]internal RowLayoutFunction(Melronor.Export.Abstractions.PdfDocument @this, Melronor.Export.Abstractions.PdfTable table, int columns, double[] widths, double baseRowH, double availBodyH, double minSingleSize, double wrapFontSize, double linePitch)
+            {
+                this.@this = @this; this.table = table; this.columns = columns; this.widths = widths; this.baseRowH = baseRowH;
+                this.availBodyH = availBodyH; this.minSingleSize = minSingleSize; this.wrapFontSize = wrapFontSize; this.linePitch = linePitch;
+            }
+
             public override Tuple<int, Tuple<double, Tuple<double, FSharpList<string>>[]>> Invoke(int idx, FSharpList<string> r)
             {
                 return new Tuple<int, Tuple<double, Tuple<double, FSharpList<string>>[]>>(idx + 1, PdfHelpers.LayoutTableRow(this.@this, this.table, this.columns, this.widths, this.baseRowH, this.availBodyH, this.minSingleSize, this.wrapFontSize, this.linePitch, r));
@@ -173,6 +179,12 @@ namespace AddressParsing
             public int totalSheets;
 
             public double minHeaderSize;
+
+            [DebuggerNonUserCode]internal PageDrawFunction(Melronor.Export.Abstractions.PdfDocument @this, Melronor.Export.Abstractions.PdfTitleBlock block, Melronor.Export.Abstractions.PdfTable table, int columns, double tbH, double tbScale, double tableX, double[] widths, double tableW, double headerH, double topY, int before, int totalSheets, double minHeaderSize)
+            {
+                this.@this = @this; this.block = block; this.table = table; this.columns = columns; this.tbH = tbH; this.tbScale = tbScale; this.tableX = tableX;
+                this.widths = widths; this.tableW = tableW; this.headerH = headerH; this.topY = topY; this.before = before; this.totalSheets = totalSheets; this.minHeaderSize = minHeaderSize;
+            }
 
             public override Unit Invoke(int pageIndex, Tuple<int, Tuple<double, Tuple<double, FSharpList<string>>[]>>[] chunk)
             {

@@ -394,7 +394,7 @@ namespace Melronor.Rt
 		}
 
 		[Serializable]
-		public sealed class RtExecPlanV2 : IEquatable<RtExecPlanV2>
+		public sealed class RtExecPlanV2 : IEquatable<RtExecPlanV2>, IStructuralComparable
 		{
 			internal ulong ioHashPrefix;
 			internal long scanPeriodNs;
@@ -544,6 +544,35 @@ namespace Melronor.Rt
 				h.Add(inputWireLayout);
 				h.Add(outputWireLayout);
 				return h.ToHashCode();
+			}
+
+			/// <summary>
+			/// Orders field by field in declaration order, the arrays element by element through
+			/// comp; a null other sorts first.
+			/// </summary>
+			public int CompareTo(object obj, IComparer comp)
+			{
+				var o = (RtExecPlanV2)obj;
+				if (o is null) return 1;
+				int c;
+				if ((c = ioHashPrefix.CompareTo(o.ioHashPrefix)) != 0) return c;
+				if ((c = scanPeriodNs.CompareTo(o.scanPeriodNs)) != 0) return c;
+				if ((c = maxSampleAgeNs.CompareTo(o.maxSampleAgeNs)) != 0) return c;
+				if ((c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, boolInit, o.boolInit)) != 0) return c;
+				if ((c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, intInit, o.intInit)) != 0) return c;
+				if ((c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, realInit, o.realInit)) != 0) return c;
+				if ((c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, lRealInit, o.lRealInit)) != 0) return c;
+				if ((c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, lRealConsts, o.lRealConsts)) != 0) return c;
+				if ((c = globalGateBoolSlot.CompareTo(o.globalGateBoolSlot)) != 0) return c;
+				if ((c = hmiHeartbeatIntSlot.CompareTo(o.hmiHeartbeatIntSlot)) != 0) return c;
+				if ((c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, rpnTape, o.rpnTape)) != 0) return c;
+				if ((c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, rungs, o.rungs)) != 0) return c;
+				if ((c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, edgeSyncRungIndices, o.edgeSyncRungIndices)) != 0) return c;
+				if ((c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, stabilityResetIntSlots, o.stabilityResetIntSlots)) != 0) return c;
+				if ((c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, inputWireMaps, o.inputWireMaps)) != 0) return c;
+				if ((c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, outputWireMaps, o.outputWireMaps)) != 0) return c;
+				if ((c = inputWireLayout.CompareTo(o.inputWireLayout)) != 0) return c;
+				return outputWireLayout.CompareTo(o.outputWireLayout);
 			}
 
 		}

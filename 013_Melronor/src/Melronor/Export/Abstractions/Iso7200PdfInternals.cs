@@ -43,6 +43,25 @@ internal static class Iso7200PdfInternals {
         return ClampToUnitNumber(c.red) + " " + ClampToUnitNumber(c.green) + " " + ClampToUnitNumber(c.blue);
     }
 
+    /// <summary>
+    /// Text as it may enter a content stream: null becomes empty, and control characters (tabs and
+    /// line breaks included) become spaces, so one call draws one line.
+    /// </summary>
+    internal static string cleanText(string value) {
+        if (string.IsNullOrEmpty(value)) {
+            return "";
+        }
+
+        char[] chars = value.ToCharArray();
+        for (int i = 0; i < chars.Length; i++) {
+            if (char.IsControl(chars[i])) {
+                chars[i] = ' ';
+            }
+        }
+
+        return new string(chars);
+    }
+
     internal static string orDash(string value) {
         // Null, empty or whitespace-only text prints "-".
         if (string.IsNullOrWhiteSpace(value)) {
