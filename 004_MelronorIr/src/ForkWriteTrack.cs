@@ -111,7 +111,7 @@ public sealed class ForkWriteTrack : IEquatable<ForkWriteTrack>, IStructuralEqua
             {
                 // Compares fields structurally in declaration order: ForkEdgeIndex first, then
                 // ForkSource, Field, BranchOf, JoinEdgeIndices.
-                return StructuralComparisonImpl.StructuralCompareObjN(this, obj, null);
+                return Melronor.Ir.Internal.ProjectStartup.CompareForkWriteTrack(this, obj, null);
             }
             return 1;
         }
@@ -136,7 +136,7 @@ public sealed class ForkWriteTrack : IEquatable<ForkWriteTrack>, IStructuralEqua
             {
                 // Same field order as the generic CompareTo, but elements of the map and list are
                 // compared through the supplied comparer.
-                return StructuralComparisonImpl.StructuralCompareObjNStructural(comp, this, other, null);
+                return Melronor.Ir.Internal.ProjectStartup.CompareForkWriteTrackWith(comp, this, other, null);
             }
             return 1;
         }

@@ -88,7 +88,7 @@ namespace Melronor.Ir {
       /// sorted or checked for duplicates by id.
       /// </summary>
       public override string Invoke(SilsSceneBinding @b) {
-        return @b.@byo;
+        return @b.InstanceId;
       }
       /// <summary>
       /// A stateless singleton that can be shared, since Invoke reads only its argument.
@@ -110,7 +110,7 @@ namespace Melronor.Ir {
       /// with no id would match a binding with no id.
       /// </summary>
       public override bool Invoke(PlantProgram @p) {
-        return string.Equals(@p.@bqh, @binding.@byo);
+        return string.Equals(@p.InstanceId, @binding.InstanceId);
       }
     }
 
@@ -123,7 +123,7 @@ namespace Melronor.Ir {
       /// Key selector that returns the projection field byb.
       /// </summary>
       public override string Invoke(SilsJointProjection @b) {
-        return @b.@byb;
+        return @b.AssetJointId;
       }
       internal static readonly global::Melronor.Ir.SilsIrCompiler.@jk @cff = new global::Melronor.Ir.SilsIrCompiler.@jk();
     }
@@ -138,7 +138,7 @@ namespace Melronor.Ir {
       /// bnj, and callers that unpack it rely on that order.
       /// </summary>
       public override Tuple<string, PlantUnit> Invoke(PlantFeatureJoint @a) {
-        return new Tuple<string, PlantUnit>(@a.@bni, @a.@bnj);
+        return new Tuple<string, PlantUnit>(@a.Id, @a.Unit);
       }
       internal static readonly global::Melronor.Ir.SilsIrCompiler.@jl @cfg = new global::Melronor.Ir.SilsIrCompiler.@jl();
     }
@@ -167,7 +167,7 @@ namespace Melronor.Ir {
       /// serializer settings apply and a null string becomes a JSON null.
       /// </summary>
       public override JsonObject Invoke(SilsSceneBinding @b) {
-        return global::Melronor.Ir.SilsIrCompiler.@record(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("instanceId", global::System.Text.Json.JsonSerializer.SerializeToNode<string>(@b.@byo, (global::System.Text.Json.JsonSerializerOptions)null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("assetTypeId", global::System.Text.Json.JsonSerializer.SerializeToNode<string>(@b.@byp, (global::System.Text.Json.JsonSerializerOptions)null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("modulePath", global::System.Text.Json.JsonSerializer.SerializeToNode<string>(@b.@byq, (global::System.Text.Json.JsonSerializerOptions)null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("sourceSha256", global::System.Text.Json.JsonSerializer.SerializeToNode<string>(@b.@byr, (global::System.Text.Json.JsonSerializerOptions)null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("packageSha256", global::System.Text.Json.JsonSerializer.SerializeToNode<string>(@b.@bys, (global::System.Text.Json.JsonSerializerOptions)null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("deliverySha256", global::System.Text.Json.JsonSerializer.SerializeToNode<string>(@b.@byt, (global::System.Text.Json.JsonSerializerOptions)null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("packageContentSha256", global::System.Text.Json.JsonSerializer.SerializeToNode<string>(@b.@byu, (global::System.Text.Json.JsonSerializerOptions)null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("sdkSha256", global::System.Text.Json.JsonSerializer.SerializeToNode<string>(@b.@byv, (global::System.Text.Json.JsonSerializerOptions)null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("projection", global::Melronor.Ir.SilsIrCompiler.@array<JsonObject>(Microsoft.FSharp.Collections.ListModule.Map<SilsJointProjection, JsonObject>(global::Melronor.Ir.SilsIrCompiler.@jm.@cfh, @b.@byw))), FSharpList<Tuple<string, JsonNode>>.Empty))))))))));
+        return global::Melronor.Ir.SilsIrCompiler.@record(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("instanceId", global::System.Text.Json.JsonSerializer.SerializeToNode<string>(@b.InstanceId, (global::System.Text.Json.JsonSerializerOptions)null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("assetTypeId", global::System.Text.Json.JsonSerializer.SerializeToNode<string>(@b.AssetTypeId, (global::System.Text.Json.JsonSerializerOptions)null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("modulePath", global::System.Text.Json.JsonSerializer.SerializeToNode<string>(@b.ModulePath, (global::System.Text.Json.JsonSerializerOptions)null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("sourceSha256", global::System.Text.Json.JsonSerializer.SerializeToNode<string>(@b.SourceSha256, (global::System.Text.Json.JsonSerializerOptions)null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("packageSha256", global::System.Text.Json.JsonSerializer.SerializeToNode<string>(@b.PackageSha256, (global::System.Text.Json.JsonSerializerOptions)null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("deliverySha256", global::System.Text.Json.JsonSerializer.SerializeToNode<string>(@b.DeliverySha256, (global::System.Text.Json.JsonSerializerOptions)null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("packageContentSha256", global::System.Text.Json.JsonSerializer.SerializeToNode<string>(@b.PackageContentSha256, (global::System.Text.Json.JsonSerializerOptions)null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("sdkSha256", global::System.Text.Json.JsonSerializer.SerializeToNode<string>(@b.SdkSha256, (global::System.Text.Json.JsonSerializerOptions)null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("projection", global::Melronor.Ir.SilsIrCompiler.@array<JsonObject>(Microsoft.FSharp.Collections.ListModule.Map<SilsJointProjection, JsonObject>(global::Melronor.Ir.SilsIrCompiler.@jm.@cfh, @b.Projection))), FSharpList<Tuple<string, JsonNode>>.Empty))))))))));
       }
       internal static readonly global::Melronor.Ir.SilsIrCompiler.@jn @cfi = new global::Melronor.Ir.SilsIrCompiler.@jn();
     }
@@ -182,7 +182,7 @@ namespace Melronor.Ir {
       /// must read the same field or lookups keyed by them will disagree.
       /// </summary>
       public override string Invoke(SilsSceneBinding @b) {
-        return @b.@byo;
+        return @b.InstanceId;
       }
       internal static readonly global::Melronor.Ir.SilsIrCompiler.@jo @cfj = new global::Melronor.Ir.SilsIrCompiler.@jo();
     }

@@ -91,7 +91,7 @@ namespace Melronor.Aas
                     (FSharpOption<SystemDecl>)null),
                     FSharpList<Tuple<string, SystemKind, FSharpOption<SystemDecl>>>.Empty);
 
-            FSharpList<string> sysList = ListModule.Map(SystemNameSelector.Instance, primarySystemInfo);
+            FSharpList<string> sysList = ListModule.Map(SystemEntryNameSelector.Instance, primarySystemInfo);
             // Membership checks against system names are ordinal and case-sensitive.
             var sysNameSet = new HashSet<string>(sysList, StringComparer.Ordinal);
 
@@ -99,14 +99,14 @@ namespace Melronor.Aas
 
             // These maps are keyed by system name. If the SDF declares a name twice, OfList keeps
             // the later entry for that key.
-            FSharpMap<string, string> binFirstWork = MapModule.OfList(ListModule.Map(new SystemNameToUrn(ir), primarySystemInfo));
+            FSharpMap<string, string> binFirstWork = MapModule.OfList(ListModule.Map(new SystemShellIdentity(ir, true, null, null), primarySystemInfo));
 
             FSharpMap<string, Tuple<FSharpList<VariableDecl>, FSharpList<ObserveDecl>, FSharpList<ApiDecl>, FSharpList<IrWork>, FSharpMap<string, IrWork>, FSharpFunc<IrWork, bool>, FSharpList<Tuple<string, bool, FSharpList<IrWork>>>, Tuple<FSharpList<IrEdgeGroup>, SystemSeqRefIndex>>> precompByKey =
-                MapModule.OfList(ListModule.Map(new SystemIndexEntryBuilder(ir, idxBySys), primarySystemInfo));
+                MapModule.OfList(ListModule.Map(new SystemSequenceStructureMapper(ir, idxBySys), primarySystemInfo));
 
-            FSharpMap<string, SystemSeqRefIndex> memoIdxByKey = MapModule.Map(SeqRefIndexSelector.Instance, precompByKey);
+            FSharpMap<string, SystemSeqRefIndex> memoIdxByKey = MapModule.Map(new BootstrapNameplateIndexFilter(true, null, null), precompByKey);
 
-            FSharpList<AasElementNode> productNodes = ListModule.Map(ProductSchemaToElement.Instance, ir.Products);
+            FSharpList<AasElementNode> productNodes = ListModule.Map(ProductSchemaNodeMapper.Instance, ir.Products);
             AasElementNode productsNode = SubmodelList("Products", "Product", "Products", null, productNodes);
 
             FSharpList<Tuple<string, string, string>> ownerProps = FSharpList<Tuple<string, string, string>>.Cons(
@@ -117,12 +117,12 @@ namespace Melronor.Aas
             // error.
             var sequenceDocsItem = MapModule.TryFind("SequenceControlData", fileRefsBySmBinding);
             FSharpList<AasElementNode> sequenceDocNodes = sequenceDocsItem != null
-                ? ListModule.Map(ArtifactFileNodeFactory.Instance, sequenceDocsItem.Value)
+                ? ListModule.Map(ArtifactFileNodeMapper.Instance, sequenceDocsItem.Value)
                 : FSharpList<AasElementNode>.Empty;
 
             // This is evaluated once over all systems and handed to every per-system builder, so
             // each system sees the same value.
-            bool has5kActive = ListModule.Exists(new ActiveSystemFilter(ir, languageVersion), primarySystemInfo);
+            bool has5kActive = ListModule.Exists(new ActiveSystemPredicate(ir, languageVersion), primarySystemInfo);
 
             // The index passed by MapIndexed is the system's position in primarySystemInfo. The
             // result keeps that order and length.

@@ -513,6 +513,14 @@ namespace Melronor.Aas
             internal SystemKindPairMapper()
             {
             }
+
+            /// <summary>A system taken from the works or roles has no declaration.</summary>
+            public override Tuple<string, SystemKind, FSharpOption<SystemDecl>> Invoke(Tuple<string, SystemKind> pair)
+            {
+                return new Tuple<string, SystemKind, FSharpOption<SystemDecl>>(pair.Item1, pair.Item2, null);
+            }
+
+            internal static readonly SystemKindPairMapper Instance = new SystemKindPairMapper();
         }
     }
 }

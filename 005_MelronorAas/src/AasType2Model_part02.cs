@@ -17,6 +17,68 @@ public static partial class AasType2Model
 {
     internal sealed partial class IndexedSystemEntryBuilder : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, global::System.Tuple<string, global::Melronor.Core.SystemKind, FSharpOption<global::Melronor.Core.SystemDecl>>, global::System.Tuple<AasShellDoc, string, string, string, bool, AasSubmodelDoc>>
     {
+        public global::Melronor.Ir.ControlProjectIr ir;
+
+        public global::Melronor.Runtime.VerificationReport verReport;
+
+        public SandboxPromotionResult promo;
+
+        public FSharpOption<string> sourceShaOpt;
+
+        public FSharpOption<string> twinShaOpt;
+
+        public FSharpOption<string> twinJsonOpt;
+
+        public string pName;
+
+        public string pSeg;
+
+        public string langVer;
+
+        public string targetProf;
+
+        public FSharpList<string> allSysNames;
+
+        public global::Melronor.Aas.AasType2Model.IrSystemIndex irIdx;
+
+        public FSharpMap<string, string> sysShellIdBySysNameType2;
+
+        public FSharpMap<string, Tuple<FSharpList<global::Melronor.Core.VariableDecl>, FSharpList<global::Melronor.Core.ObserveDecl>, FSharpList<global::Melronor.Core.ApiDecl>, FSharpList<global::Melronor.Ir.IrWork>, FSharpMap<string, global::Melronor.Ir.IrWork>, FSharpFunc<global::Melronor.Ir.IrWork, bool>, FSharpList<Tuple<string, bool, FSharpList<global::Melronor.Ir.IrWork>>>, Tuple<FSharpList<global::Melronor.Ir.IrEdgeGroup>, global::Melronor.Aas.AasType2Model.SystemSeqRefIndex>>> sysStructBySysNameType2;
+
+        public FSharpMap<string, global::Melronor.Aas.AasType2Model.SystemSeqRefIndex> refIndexBySysNameType2;
+
+        public AasElementNode productsNode;
+
+        public FSharpList<Tuple<string, string, string>> type2CompilerQuals;
+
+        public FSharpList<AasElementNode> seqBoundArtifactFiles;
+
+        public bool hasExplicitActiveType2;
+
+        [global::System.Diagnostics.DebuggerNonUserCode]
+        internal IndexedSystemEntryBuilder(global::Melronor.Ir.ControlProjectIr ir, global::Melronor.Runtime.VerificationReport verReport, SandboxPromotionResult promo, FSharpOption<string> sourceShaOpt, FSharpOption<string> twinShaOpt, FSharpOption<string> twinJsonOpt, string pName, string pSeg, string langVer, string targetProf, FSharpList<string> allSysNames, global::Melronor.Aas.AasType2Model.IrSystemIndex irIdx, FSharpMap<string, string> sysShellIdBySysNameType2, FSharpMap<string, Tuple<FSharpList<global::Melronor.Core.VariableDecl>, FSharpList<global::Melronor.Core.ObserveDecl>, FSharpList<global::Melronor.Core.ApiDecl>, FSharpList<global::Melronor.Ir.IrWork>, FSharpMap<string, global::Melronor.Ir.IrWork>, FSharpFunc<global::Melronor.Ir.IrWork, bool>, FSharpList<Tuple<string, bool, FSharpList<global::Melronor.Ir.IrWork>>>, Tuple<FSharpList<global::Melronor.Ir.IrEdgeGroup>, global::Melronor.Aas.AasType2Model.SystemSeqRefIndex>>> sysStructBySysNameType2, FSharpMap<string, global::Melronor.Aas.AasType2Model.SystemSeqRefIndex> refIndexBySysNameType2, AasElementNode productsNode, FSharpList<Tuple<string, string, string>> type2CompilerQuals, FSharpList<AasElementNode> seqBoundArtifactFiles, bool hasExplicitActiveType2)
+        {
+            this.ir = ir;
+            this.verReport = verReport;
+            this.promo = promo;
+            this.sourceShaOpt = sourceShaOpt;
+            this.twinShaOpt = twinShaOpt;
+            this.twinJsonOpt = twinJsonOpt;
+            this.pName = pName;
+            this.pSeg = pSeg;
+            this.langVer = langVer;
+            this.targetProf = targetProf;
+            this.allSysNames = allSysNames;
+            this.irIdx = irIdx;
+            this.sysShellIdBySysNameType2 = sysShellIdBySysNameType2;
+            this.sysStructBySysNameType2 = sysStructBySysNameType2;
+            this.refIndexBySysNameType2 = refIndexBySysNameType2;
+            this.productsNode = productsNode;
+            this.type2CompilerQuals = type2CompilerQuals;
+            this.seqBoundArtifactFiles = seqBoundArtifactFiles;
+            this.hasExplicitActiveType2 = hasExplicitActiveType2;
+        }
+
         /// <summary>
         /// Builds the shell, its labels and the submodel for one system. The index is its position
         /// in the system list, and the tuple is (name, kind, optional declaration). The six-field
@@ -115,14 +177,14 @@ public static partial class AasType2Model
             // The shell id takes the segment and then the UID. For example, a segment "S" and UID
             // "u1" give "urn:melronor:aas:shell:system:S:u1".
             FSharpFunc<string, FSharpFunc<string, string>> format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("urn:melronor:aas:shell:system:%s:%s"));
-            string assetId = FSharpFunc<string, string>.InvokeFast(new AasType2Model.CurriedStringFuncAlt(format), segment, sysUid);
+            string assetId = FSharpFunc<string, string>.InvokeFast(new AasType2Model.AssetUrnFormatter(format), segment, sysUid);
             string shellIdShort = AasType2Model.makeScopedIdShort("System", sysName);
             FSharpOption<string> shellName = FSharpOption<string>.Some(sysName);
             string shellType = soToWrite;
             // The asset id uses the same segment and UID under the "asset" prefix, so the shell
             // and asset ids differ only in that word.
             format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("urn:melronor:aas:asset:system:%s:%s"));
-            string gai = FSharpFunc<string, string>.InvokeFast(new AasType2Model.CurriedStringFuncSecond(format), segment, sysUid);
+            string gai = FSharpFunc<string, string>.InvokeFast(new AasType2Model.AssetUrnFormatter(format), segment, sysUid);
             FSharpList<string> submodelRefs;
             if (writeBlock)
             {

@@ -654,7 +654,7 @@ namespace Melronor.Aas
 
     internal static bool isMelronorConceptDescriptionId(string id)
     {
-      return AasxSemantics.isBuiltInOrDualSoftCdId(id);
+      return AasxSemantics.isBuiltInOrValleZoCdId(id);
     }
 
     [CompilationArgumentCounts(new int[]{1, 1})]

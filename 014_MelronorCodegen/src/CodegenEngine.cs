@@ -101,6 +101,56 @@ namespace Melronor.Codegen
             visited.Add(index);
         }
 
+        /// <summary>
+        /// POU names must be plain ASCII identifiers: every other character becomes '_', and a
+        /// name that is empty or starts with a digit gets a "P_" prefix.
+        /// </summary>
+        public static string safeAsciiPouName(string name)
+        {
+            var sb = new StringBuilder();
+            foreach (char ch in name ?? "")
+            {
+                if ((ch >= 'A' && ch <= 'Z') || (ch >= 'a' && ch <= 'z') || (ch >= '0' && ch <= '9') || ch == '_') sb.Append(ch);
+                else sb.Append('_');
+            }
+            string s = sb.ToString();
+            return (s.Length == 0 || char.IsDigit(s[0])) ? "P_" + s : s;
+        }
+
+        /// <summary>
+        /// Refuses, with CALL-E422_UNSUPPORTED, every call of an executing caller that the PLC code
+        /// cannot run: calls lowering marked unsupported, call metadata without a consumer, pulse
+        /// calls under ds2/v2, a target called twice by one caller, and a target that a causal edge
+        /// also owns. Guards without an initial value throw from requireCallGuardInitialValue.
+        /// </summary>
+        public static void requireCallExecutionSupported(ControlProjectIr ir)
+        {
+            ClosedInitialGuard.requireTokenAssignmentsSupported(ir);
+            bool isDs2V2 = string.Equals(ir.LanguageVersion, "ds2/v2");
+            foreach (IrWork w in ir.Works)
+            {
+                if (!IrCutRoles.isCallerInExecutionCut(ir, w.SystemName)) continue;
+                var acceptedTargets = new HashSet<string>(StringComparer.Ordinal);
+                foreach (Tuple<IrCallSpec, string, FSharpList<int>> resolved in resolveCallSpecs(ir, w))
+                {
+                    IrCallSpec cb = resolved.Item1;
+                    string targetId = resolved.Item2;
+                    if (cb.ExecutionUnsupportedReasons.TailOrNull != null)
+                        unsupportedCall<Unit>($"{cb.CallId}: {string.Join("; ", cb.ExecutionUnsupportedReasons)}");
+                    bool pulse = cb.ActionOpt != null && cb.ActionOpt.Value.IsActionPulse;
+                    if (!isDs2V2 && (cb.ActionOpt != null || cb.SensingOpt != null || cb.ContactOpt != null || cb.IoSpecs.TailOrNull != null || cb.SensorInputAddressOpt != null || cb.ActuatorOutputAddressOpt != null))
+                        unsupportedCall<Unit>($"{cb.CallId} Call action/sensing/contact/IO metadata has no execution consumer");
+                    if (isDs2V2 && pulse)
+                        unsupportedCall<Unit>($"{cb.CallId} Call pulse metadata requires the PLC/HILS closed-loop runtime profile");
+                    if (!acceptedTargets.Add(targetId))
+                        unsupportedCall<Unit>($"{cb.CallId} repeats target {targetId} within one parent without a supported ownership/receipt ledger");
+                    if (ListModule.Exists<IrEdgeGroup>(FuncConvert.FromFunc<IrEdgeGroup, bool>(edge => (!isDs2V2 || !edge.IsExplicitReset) && ListModule.Exists<EndpointItem>(FuncConvert.FromFunc<EndpointItem, bool>(t => string.Equals(t.Ref, targetId)), edge.Targets)), ir.Edges))
+                        unsupportedCall<Unit>($"{cb.CallId} has a causal/direct-call target ownership conflict ({targetId})");
+                    ClosedInitialGuard.requireCallGuardInitialValue(ir, w, cb);
+                }
+            }
+        }
+
         // Resolve call specs from a work's call bindings; a cyclic dependency
         // is rejected.
         public static FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>> resolveCallSpecs(ControlProjectIr ir, IrWork callerWork)

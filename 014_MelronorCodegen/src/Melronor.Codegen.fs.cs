@@ -67,11 +67,11 @@ namespace Melronor.Codegen
                 // Three-part priority key of the other candidate; it is compared field by field
                 // rather than with tuple equality, so every one of the three ints must match for
                 // the skip to happen.
-                Tuple<int, int, int> otherKey = VendorUserFbIr.hib(workById, uidRankByWorkId, o);
-                Tuple<int, int, int> ownKey = VendorUserFbIr.hib(workById, uidRankByWorkId, choice);
+                Tuple<int, int, int> otherKey = TypedPlcIr.iie(workById, uidRankByWorkId, o);
+                Tuple<int, int, int> ownKey = TypedPlcIr.iie(workById, uidRankByWorkId, choice);
                 bool sameKey = otherKey.Item1 == ownKey.Item1 && otherKey.Item2 == ownKey.Item2 && otherKey.Item3 == ownKey.Item3;
 
-                // Both sides are keyed by hib over workById and uidRankByWorkId; when all three
+                // Both sides are keyed by TypedPlcIr.iie over workById and uidRankByWorkId; when all three
                 // key parts match, the candidate is treated as this choice itself and yields no
                 // term, so an item never competes against itself.
                 if (sameKey)
@@ -444,8 +444,8 @@ namespace Melronor.Codegen
             /// </summary>
             public override FSharpOption<VendorBoolTree> Invoke(FSharpChoice<Melronor.Ir.IrWork, Melronor.Ir.IrEdgeGroup> o)
             {
-                Tuple<int, int, int> otherKey = VendorUserFbIr.hib(workById, uidRankByWorkId, o);
-                Tuple<int, int, int> ownKey = VendorUserFbIr.hib(workById, uidRankByWorkId, choice);
+                Tuple<int, int, int> otherKey = TypedPlcIr.iie(workById, uidRankByWorkId, o);
+                Tuple<int, int, int> ownKey = TypedPlcIr.iie(workById, uidRankByWorkId, choice);
                 bool sameKey = otherKey.Item1 == ownKey.Item1 && otherKey.Item2 == ownKey.Item2 && otherKey.Item3 == ownKey.Item3;
 
                 // Same three-part key as in CandidateTreeMapper: the current choice is excluded

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using Melronor.Ir;
@@ -8,6 +9,98 @@ namespace Melronor.Codegen
 {
     public static partial class TypedPlcIr
     {
+        /// <summary>
+        /// True when call index b follows call index a inside work w through the declared
+        /// predecessor indices, one or more steps away.
+        /// </summary>
+        internal static bool iby(IrWork w, int a, int b)
+        {
+            HashSet<int> visited = new HashSet<int>();
+            Queue<int> q = new Queue<int>();
+            q.Enqueue(a);
+            while (q.Count > 0)
+            {
+                int srcIdx = q.Dequeue();
+                foreach (IrCallSpec cb in w.CallBindings)
+                {
+                    if (ContainsIndex<IrCallSpec>(srcIdx, cb, cb.PredecessorCallIndices) && visited.Add(cb.CallIndex))
+                    {
+                        q.Enqueue(cb.CallIndex);
+                    }
+                }
+            }
+            return visited.Contains(b);
+        }
+
+        /// <summary>
+        /// True when work b is reached from work a (or a from b) through non-reset edge groups that
+        /// stay inside the origin works, one or more steps away.
+        /// </summary>
+        internal static bool ibv(ControlProjectIr ir, FSharpSet<string> originWorkIds, string a, string b)
+        {
+            return ReachesWithinOrigin(ir, originWorkIds, a, b) || ReachesWithinOrigin(ir, originWorkIds, b, a);
+        }
+
+        internal static bool ReachesWithinOrigin(ControlProjectIr ir, FSharpSet<string> originWorkIds, string fromId, string toId)
+        {
+            HashSet<string> visited = new HashSet<string>(StringComparer.Ordinal);
+            Queue<string> q = new Queue<string>();
+            q.Enqueue(fromId);
+            while (q.Count > 0)
+            {
+                MarkReachableTargets(ir, originWorkIds, visited, q, q.Dequeue());
+            }
+            return visited.Contains(toId);
+        }
+
+        /// <summary>
+        /// Summarises the origin (homing) flow of a project: its entry and sink works, every call
+        /// made from an origin work, the calls and direct origin works that no linked origin call
+        /// covers, and the non-origin works whose latch the origin flow manages.
+        /// </summary>
+        public static OriginPostureSummary computeOriginPosture(ControlProjectIr ir)
+        {
+            FSharpMap<string, IrWork> workById = MapModule.OfList<string, IrWork>(ListModule.Map<IrWork, Tuple<string, IrWork>>(WorkIdKeySelector.Instance, ir.Works));
+            List<Tuple<IrWork, IrCallSpec, IrWork, IrWork>> calls = new List<Tuple<IrWork, IrCallSpec, IrWork, IrWork>>();
+            foreach (IrWork w in ListModule.SortBy<IrWork, int>(DeclarationOrderSelector.Instance, ir.Works))
+            {
+                foreach (IrCallSpec cb in w.CallBindings)
+                {
+                    FSharpOption<IrWork> targetCmd = ListModule.TryFind<IrWork>(new CallTargetMatcher(cb), ir.Works);
+                    if (targetCmd == null)
+                    {
+                        continue;
+                    }
+                    FSharpOption<IrWork> obsWork = cb.ObserveWorkIdOpt == null
+                        ? targetCmd
+                        : ListModule.TryFind<IrWork>(new ObservationMatcher(targetCmd.Value, cb.ObserveWorkIdOpt.Value), ir.Works);
+                    calls.Add(new Tuple<IrWork, IrCallSpec, IrWork, IrWork>(w, cb, targetCmd.Value, obsWork == null ? targetCmd.Value : obsWork.Value));
+                }
+            }
+            FSharpList<Tuple<IrWork, IrCallSpec, IrWork, IrWork>> allCalls = ListModule.OfSeq(calls);
+            FSharpList<IrWork> originWorks = ListModule.Filter<IrWork>(IsOriginWorkPredicate.Instance, ir.Works);
+            FSharpSet<string> originWorkIds = new FSharpSet<string>(ListModule.Map<IrWork, string>(WorkIdSelector2.Instance, originWorks));
+            bool hasOriginFlow = ir.OriginEntryWorkIds.TailOrNull != null || originWorks.TailOrNull != null;
+            FSharpList<OriginPostureCallInfo> allOriginCalls = ListModule.Choose<Tuple<IrWork, IrCallSpec, IrWork, IrWork>, OriginPostureCallInfo>(new OriginPostureCallFactory(ir, workById, allCalls), allCalls);
+            FSharpList<OriginPostureCallInfo> terminalOriginCalls = ListModule.Filter<OriginPostureCallInfo>(new UnlinkedOriginCallPredicate(ir, allOriginCalls, originWorkIds), allOriginCalls);
+            FSharpList<Tuple<IrWork, bool, FSharpList<string>>> terminalDirectOriginWorks = ListModule.Choose<IrWork, Tuple<IrWork, bool, FSharpList<string>>>(new OriginWorkSummarizer(ir, workById, allCalls, originWorkIds), ListModule.Filter<IrWork>(IsUnboundOriginWork.Instance, ir.Works));
+            List<string> managed = new List<string>();
+            foreach (OriginPostureCallInfo c in terminalOriginCalls)
+            {
+                if (c.ObsIsActionLatchValue)
+                {
+                    managed.Add(c.ObsWorkValue.Id);
+                }
+                managed.AddRange(c.MutexLatchPeerIdsValue);
+            }
+            foreach (Tuple<IrWork, bool, FSharpList<string>> d in terminalDirectOriginWorks)
+            {
+                managed.AddRange(d.Item3);
+            }
+            FSharpSet<string> managedLatchWorkIds = new FSharpSet<string>(ListModule.Filter<string>(new NonOriginWorkLookup(workById), ListModule.OfSeq(managed)));
+            return new OriginPostureSummary(hasOriginFlow, new FSharpSet<string>(ir.OriginEntryWorkIds), new FSharpSet<string>(ir.OriginSinkWorkIds), allOriginCalls, terminalOriginCalls, terminalDirectOriginWorks, managedLatchWorkIds);
+        }
+
         /// <summary>Whole-project posture derived from ILD terminal evidence.</summary>
         public sealed partial class OriginPostureSummary : IEquatable<OriginPostureSummary>
         {

@@ -100,6 +100,25 @@ public static partial class Tc6UserFbCore
     return y + 20;
   }
 
+  /// <summary>
+  /// AND branches sit side by side from the same y, so the tree ends below its deepest branch.
+  /// </summary>
+  internal sealed class BoolTreeFoldStep : OptimizedClosures.FSharpFunc<int, VendorBoolTree, int>
+  {
+    public int y;
+
+    internal BoolTreeFoldStep(int y)
+    {
+      this.y = y;
+    }
+
+    public override int Invoke(int acc, VendorBoolTree child)
+    {
+      int bottom = CalcBoolTreeWidth(y, child);
+      return (acc < bottom) ? bottom : acc;
+    }
+  }
+
   internal static int CalcNetworkWidth(FSharpMap<string, VendorUserFbSpec> fbMap, FSharpList<VendorNetStmt> stmts, Unit unit)
   {
     // The height starts with a 20-unit top margin, and each statement adds its own height plus
@@ -121,11 +140,11 @@ public static partial class Tc6UserFbCore
             acc = acc + consumed;
             break;
           }
-        case VendorNetStmt.Tags.VFbCall:
-          // FB calls and set coils have fixed heights that do not depend on their arguments.
+        case VendorNetStmt.Tags.VSysFunc1:
+          // System function blocks have fixed heights that do not depend on their arguments.
           acc = acc + 42;
           break;
-        case VendorNetStmt.Tags.VSetCoil:
+        case VendorNetStmt.Tags.VSysFunc2:
           acc = acc + 54;
           break;
         case VendorNetStmt.Tags.VUserFbCall:

@@ -295,6 +295,48 @@ namespace Melronor.Codegen
       return ListModule.Choose<Melronor.Core.EndpointItem, Melronor.Ir.IrWork>(new EndpointWorkLookup(byWorkId), ed.Sources);
     }
 
+    /// <summary>
+    /// Arbitration rank key of a candidate, smallest first: the UID rank (a group takes the lowest
+    /// rank among its works; unranked gives Int32.MaxValue), then works before groups, then the
+    /// declaration order of a work or the EdgeIndex of a group. Equal keys mean the same item.
+    /// </summary>
+    internal static Tuple<int, int, int> iie(FSharpMap<string, Melronor.Ir.IrWork> byWorkId, FSharpMap<string, int> uidRankByWorkId, FSharpChoice<Melronor.Ir.IrWork, Melronor.Ir.IrEdgeGroup> candidate)
+    {
+      if (candidate is FSharpChoice<Melronor.Ir.IrWork, Melronor.Ir.IrEdgeGroup>.Choice1Of2 workCase)
+      {
+        FSharpOption<int> rank = new UidRankLookup(uidRankByWorkId).Invoke(workCase.Item);
+        return Tuple.Create(rank == null ? int.MaxValue : rank.Value, 0, workCase.Item.DeclarationOrder);
+      }
+      Melronor.Ir.IrEdgeGroup ed = ((FSharpChoice<Melronor.Ir.IrWork, Melronor.Ir.IrEdgeGroup>.Choice2Of2)candidate).Item;
+      FSharpList<int> ranks = ListModule.Choose<Melronor.Ir.IrWork, int>(new UidRankLookup(uidRankByWorkId), GetEdgeGroupWorks(byWorkId, ed));
+      return Tuple.Create(ranks.IsEmpty ? int.MaxValue : ListModule.Min<int>(ranks), 1, ed.EdgeIndex);
+    }
+
+    /// <summary>
+    /// Runtime priority of candidate o over other: the same rule as the vendor path (hem) over
+    /// the scan eligibility of works (wEligScan) and groups (edgeEligExpr). A candidate without
+    /// an entry is always eligible.
+    /// </summary>
+    internal static Melronor.Ir.ScalarExpression iig(FSharpMap<string, Melronor.Ir.IrWork> byWorkId, FSharpMap<string, int> uidRankByWorkId, Dictionary<string, string> wEligScan, Dictionary<int, Melronor.Ir.ScalarExpression> edgeEligExpr, FSharpChoice<Melronor.Ir.IrWork, Melronor.Ir.IrEdgeGroup> o, FSharpChoice<Melronor.Ir.IrWork, Melronor.Ir.IrEdgeGroup> other)
+    {
+      Melronor.Ir.ScalarExpression Elig(FSharpChoice<Melronor.Ir.IrWork, Melronor.Ir.IrEdgeGroup> c)
+      {
+        if (c is FSharpChoice<Melronor.Ir.IrWork, Melronor.Ir.IrEdgeGroup>.Choice1Of2 workCase)
+        {
+          return wEligScan.TryGetValue(workCase.Item.Id, out string sym)
+            ? Melronor.Ir.ScalarExpression.NewScalarBoundReference(sym, Melronor.Ir.ScalarKind.BooleanKind, "BOOL")
+            : Melronor.Ir.ScalarExpression.NewScalarLiteral(Melronor.Ir.ScalarValue.NewBooleanValue(true));
+        }
+        return edgeEligExpr.TryGetValue(((FSharpChoice<Melronor.Ir.IrWork, Melronor.Ir.IrEdgeGroup>.Choice2Of2)c).Item.EdgeIndex, out Melronor.Ir.ScalarExpression e)
+          ? e
+          : Melronor.Ir.ScalarExpression.NewScalarLiteral(Melronor.Ir.ScalarValue.NewBooleanValue(true));
+      }
+      Melronor.Ir.ScalarExpression oOn = Elig(o);
+      Melronor.Ir.ScalarExpression otherOff = sNot(Elig(other));
+      bool oRanksFirst = LanguagePrimitives.HashCompare.GenericLessThanIntrinsic<Tuple<int, int, int>>(iie(byWorkId, uidRankByWorkId, o), iie(byWorkId, uidRankByWorkId, other));
+      return oRanksFirst ? SimplifyOr(oOn, otherOff) : sAnd(oOn, otherOff);
+    }
+
     internal static bool EdgeGroupsConflict(FSharpMap<string, Melronor.Ir.IrWork> byWorkId, FSharpMap<string, FSharpList<string>> mutexPeersById, FSharpMap<string, FSharpList<Melronor.Ir.IrWork>> passivePeersById, FSharpList<Tuple<int, int, FSharpList<string>>> zonesIndexedForArb, Melronor.Ir.IrEdgeGroup first, Melronor.Ir.IrEdgeGroup second)
     {
       // A group is never in conflict with itself, identified by EdgeIndex.

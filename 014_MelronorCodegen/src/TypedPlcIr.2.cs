@@ -96,6 +96,25 @@ namespace Melronor.Codegen
       throw new InvalidOperationException(message);
     }
 
+    // REAL-EQ-TOL-1: REAL equality compares in LREAL with the runtime's absolute tolerance
+    // (1e-6, as RtOpCode.RealEq does): ABS(a - b) <= 1e-6. REAL operands are widened with
+    // REAL_TO_LREAL. Inequality is the exact complement, so a NaN operand makes it true.
+    internal static ScalarExpression lowerRealEquality(bool isEq, ScalarExpression leftExpr, ScalarExpression rightExpr)
+    {
+      static ScalarExpression toLRealOperand(ScalarExpression expression)
+      {
+        var kind = TypedInput.inferExecutionKind("ds2/v2", expression);
+        return (kind.IsOk && kind.ResultValue.IsRealKind) ? ScalarExpression.NewScalarUnary("REAL_TO_LREAL", expression) : expression;
+      }
+      var diff = ScalarExpression.NewScalarBinary("-", toLRealOperand(leftExpr), toLRealOperand(rightExpr));
+      var within = ScalarExpression.NewScalarBinary(
+        "<=",
+        ScalarExpression.NewScalarUnary("ABS", diff),
+        ScalarExpression.NewScalarLiteral(ScalarValue.NewLRealValue(1e-06))
+      );
+      return isEq ? within : sNot(within);
+    }
+
     // Rebuilds the expression bottom-up. An equality or inequality with a REAL
     // operand on either side is lowered through lowerRealEquality.
     internal static ScalarExpression normalizeNumericProfileExpr(ScalarExpression expression)

@@ -141,6 +141,11 @@ public static partial class TypedPlcIr
 		{
 			this.uidRankByWorkId = uidRankByWorkId;
 		}
+
+		public override FSharpOption<int> Invoke(IrWork w)
+		{
+			return MapModule.TryFind<string, int>(w.Id, uidRankByWorkId);
+		}
 	}
 
 	[Serializable]

@@ -175,14 +175,44 @@ public static partial class VendorUserFbIr
     }
 
     /// <summary>
+    /// The eligibility symbol of a candidate: a work's from vfbEligSymByWork, a group's from
+    /// edgeEligSym by EdgeIndex. null when the candidate has none (always eligible).
+    /// </summary>
+    internal static string hic(Dictionary<string, string> vfbEligSymByWork, Dictionary<int, string> edgeEligSym, FSharpChoice<IrWork, IrEdgeGroup> candidate)
+    {
+        string sym;
+        if (candidate is FSharpChoice<IrWork, IrEdgeGroup>.Choice1Of2 workCase)
+        {
+            return vfbEligSymByWork.TryGetValue(workCase.Item.Id, out sym) ? sym : null;
+        }
+        return edgeEligSym.TryGetValue(((FSharpChoice<IrWork, IrEdgeGroup>.Choice2Of2)candidate).Item.EdgeIndex, out sym) ? sym : null;
+    }
+
+    /// <summary>
+    /// Runtime priority of left over right when their eligibility differs. A left ranked first wins
+    /// while it is eligible or right is not; a left ranked later wins only while it is eligible
+    /// and right is not. A null symbol is always eligible.
+    /// </summary>
+    internal static VendorBoolTree hem(VendorSymbolPolicy policy, bool enforceVendorNumericProfile, ControlProjectIr ir, bool isXgiReadable, IoBindingPlanV2 ioPlan, HashSet<string> usedNames, List<VendorGlobalSym> globals, HashSet<string> externalsUsed, List<VendorNetStmt> mainStmts, Dictionary<string, Tuple<ScalarKind, string>> productFieldsByName, Dictionary<string, string> tokMeasByName, HashSet<string> notApplicableOrUnmeasuredFields, Dictionary<string, string> tokValSymToMeasSym, Dictionary<string, string> wFinishSnap, FSharpList<VendorUserFbIr.SymRefEntry> allEntries, Dictionary<Tuple<bool, string>, Tuple<string, ScalarKind>> obsArrCache, Dictionary<Tuple<string, string>, string> cmdEffTokByWorkField, Dictionary<Tuple<string, string>, string> effTokByWorkField, List<VendorBoolTree> b1ImmediateFaultTerms, Dictionary<string, string> edgeMemMap, FSharpRef<int> nextHmiBoolIdx, FSharpRef<int> nextHmiWordIdx, FSharpRef<int> scratchIdx, FSharpRef<bool> snap16Emitted, FSharpRef<FSharpOption<string>> currentTokenWorkIdOpt, FSharpRef<bool> useCmdTokenView, FSharpRef<int> totalMathTrapCount, FSharpRef<FSharpOption<List<string>>> activeTrapBucketOpt, bool leftRanksFirst, string leftElig, string rightElig)
+    {
+        VendorBoolTree leftOn = leftElig == null ? VendorBoolTree.VBTrue : VendorBoolTree.NewVBAtom(true, leftElig);
+        VendorBoolTree rightOff = rightElig == null ? VendorBoolTree.VBFalse : VendorBoolTree.NewVBAtom(false, rightElig);
+        if (leftRanksFirst)
+        {
+            return vbOrAll(FSharpList<VendorBoolTree>.Cons(leftOn, FSharpList<VendorBoolTree>.Cons(rightOff, FSharpList<VendorBoolTree>.Empty)));
+        }
+        return vbAnd(leftOn, rightOff);
+    }
+
+    /// <summary>
     /// Yields the condition under which left takes priority over right.
     /// </summary>
     internal static VendorBoolTree CompareWorkPriority(VendorSymbolPolicy policy, bool enforceVendorNumericProfile, ControlProjectIr ir, bool isXgiReadable, IoBindingPlanV2 ioPlan, HashSet<string> usedNames, List<VendorGlobalSym> globals, HashSet<string> externalsUsed, List<VendorNetStmt> mainStmts, Dictionary<string, Tuple<ScalarKind, string>> productFieldsByName, Dictionary<string, string> tokMeasByName, HashSet<string> notApplicableOrUnmeasuredFields, Dictionary<string, string> tokValSymToMeasSym, Dictionary<string, string> wFinishSnap, FSharpList<VendorUserFbIr.SymRefEntry> allEntries, Dictionary<Tuple<bool, string>, Tuple<string, ScalarKind>> obsArrCache, Dictionary<Tuple<string, string>, string> cmdEffTokByWorkField, Dictionary<Tuple<string, string>, string> effTokByWorkField, List<VendorBoolTree> b1ImmediateFaultTerms, Dictionary<string, string> edgeMemMap, FSharpMap<string, IrWork> workById, Dictionary<string, string> vfbEligSymByWork, FSharpMap<string, int> uidRankByWorkId, Dictionary<int, string> edgeEligSym, FSharpRef<int> nextHmiBoolIdx, FSharpRef<int> nextHmiWordIdx, FSharpRef<int> scratchIdx, FSharpRef<bool> snap16Emitted, FSharpRef<FSharpOption<string>> currentTokenWorkIdOpt, FSharpRef<bool> useCmdTokenView, FSharpRef<int> totalMathTrapCount, FSharpRef<FSharpOption<List<string>>> activeTrapBucketOpt, FSharpChoice<IrWork, IrEdgeGroup> left, FSharpChoice<IrWork, IrEdgeGroup> right)
     {
         string leftElig = hic(vfbEligSymByWork, edgeEligSym, left);
         string rightElig = hic(vfbEligSymByWork, edgeEligSym, right);
-        Tuple<int, int, int> leftRank = hib(workById, uidRankByWorkId, left);
-        Tuple<int, int, int> rightRank = hib(workById, uidRankByWorkId, right);
+        Tuple<int, int, int> leftRank = TypedPlcIr.iie(workById, uidRankByWorkId, left);
+        Tuple<int, int, int> rightRank = TypedPlcIr.iie(workById, uidRankByWorkId, right);
         // Matching eligibility symbols (including both null) make the outcome static. Ranks
         // compare as tuples, element by element: (1,2,0) < (1,3,0) gives VBTrue, and equal ranks
         // give VBFalse.

@@ -372,6 +372,11 @@ namespace Melronor.Codegen
             {
                 this.uidRankByWorkId = uidRankByWorkId;
             }
+
+            public override FSharpOption<int> Invoke(IrWork w)
+            {
+                return MapModule.TryFind<string, int>(w.Id, uidRankByWorkId);
+            }
         }
 
         [Serializable]

@@ -404,8 +404,8 @@ public static partial class VendorUserFbIr
         /// </summary>
         public override bool Invoke(FSharpChoice<IrWork, IrEdgeGroup> c2)
         {
-            Tuple<int, int, int> tuple = CandidateRankKey(workById, uidRankByWorkId, firstCandidate);
-            Tuple<int, int, int> tuple2 = CandidateRankKey(workById, uidRankByWorkId, c2);
+            Tuple<int, int, int> tuple = TypedPlcIr.iie(workById, uidRankByWorkId, firstCandidate);
+            Tuple<int, int, int> tuple2 = TypedPlcIr.iie(workById, uidRankByWorkId, c2);
             int item = tuple.Item1;
             int item2 = tuple.Item2;
             int item3 = tuple.Item3;

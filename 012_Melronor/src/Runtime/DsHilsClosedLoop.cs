@@ -314,11 +314,11 @@ public static partial class DsHilsClosedLoop
                     var un = (ScalarExpression.ScalarUnary)expr;
                     if (un.Item1.Equals("not", StringComparison.OrdinalIgnoreCase))
                     {
-                        return RtSlotKind.BoolSlot;
+                        return RtSlotKind.RtBoolSlot;
                     }
                     if (un.Item1.Equals("real_to_lreal", StringComparison.OrdinalIgnoreCase))
                     {
-                        return RtSlotKind.LRealSlot;
+                        return RtSlotKind.RtLRealSlot;
                     }
                     expr = un.Item2;
                     continue;
@@ -337,7 +337,7 @@ public static partial class DsHilsClosedLoop
                         case "<=":
                         case ">":
                         case ">=":
-                            return RtSlotKind.BoolSlot;
+                            return RtSlotKind.RtBoolSlot;
                     }
                     // Arithmetic follows the left side only. This assumes both operands have the
                     // same kind; mixed operands are not checked here.
@@ -351,13 +351,13 @@ public static partial class DsHilsClosedLoop
                     switch (((ScalarExpression.ScalarLiteral)expr).Item.Tag)
                     {
                         case 0:
-                            return RtSlotKind.BoolSlot;
+                            return RtSlotKind.RtBoolSlot;
                         case 2:
-                            return RtSlotKind.RealSlot;
+                            return RtSlotKind.RtRealSlot;
                         case 3:
-                            return RtSlotKind.LRealSlot;
+                            return RtSlotKind.RtLRealSlot;
                         default:
-                            return RtSlotKind.IntSlot;
+                            return RtSlotKind.RtIntSlot;
                     }
             }
         }
@@ -392,16 +392,16 @@ public static partial class DsHilsClosedLoop
                     : ((ScalarExpression.ScalarReference)expr).Item;
                 switch (varKindMap[sr])
                 {
-                    case RtSlotKind.BoolSlot:
+                    case RtSlotKind.RtBoolSlot:
                     {
                         var slot = boolMap[sr];
                         tape.Add(new RtRpnInstr(
-                            RtOpCode.OpPushBool,
+                            RtOpCode.PushBoolVar,
                             slot,
                             0f));
                         break;
                     }
-                    case RtSlotKind.IntSlot:
+                    case RtSlotKind.RtIntSlot:
                     {
                         // SCAN_DT_MS is never read from its int slot. It gets its own opcode, so
                         // the runtime can supply the scan delta directly. Its slot still exists,
@@ -412,32 +412,32 @@ public static partial class DsHilsClosedLoop
                             StringComparison.Ordinal))
                         {
                             tape.Add(new RtRpnInstr(
-                                RtOpCode.OpScanDtMs,
+                                RtOpCode.PushScanDtMs,
                                 0,
                                 0f));
                             break;
                         }
                         var slot = intMap[sr];
                         tape.Add(new RtRpnInstr(
-                            RtOpCode.OpPushInt,
+                            RtOpCode.PushIntVar,
                             slot,
                             0f));
                         break;
                     }
-                    case RtSlotKind.RealSlot:
+                    case RtSlotKind.RtRealSlot:
                     {
                         var slot = realMap[sr];
                         tape.Add(new RtRpnInstr(
-                            RtOpCode.OpPushReal,
+                            RtOpCode.PushRealVar,
                             slot,
                             0f));
                         break;
                     }
-                    case RtSlotKind.LRealSlot:
+                    case RtSlotKind.RtLRealSlot:
                     {
                         var slot = lrealMap[sr];
                         tape.Add(new RtRpnInstr(
-                            RtOpCode.OpPushLReal,
+                            RtOpCode.PushLRealVar,
                             slot,
                             0f));
                         break;
@@ -465,14 +465,14 @@ public static partial class DsHilsClosedLoop
                 {
                     case "not":
                         tape.Add(new RtRpnInstr(
-                            RtOpCode.OpNot,
+                            RtOpCode.BoolNot,
                             0,
                             0f));
                         break;
                     case "real_to_lreal":
                     {
                         tape.Add(new RtRpnInstr(
-                            RtOpCode.OpRealToLReal,
+                            RtOpCode.RealToLReal,
                             0,
                             0f));
                         break;
@@ -482,15 +482,15 @@ public static partial class DsHilsClosedLoop
                     {
                         switch (k)
                         {
-                            case RtSlotKind.RealSlot:
+                            case RtSlotKind.RtRealSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpAbsReal,
+                                    RtOpCode.RealAbs,
                                     0,
                                     0f));
                                 break;
-                            case RtSlotKind.LRealSlot:
+                            case RtSlotKind.RtLRealSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpAbsLReal,
+                                    RtOpCode.LRealAbs,
                                     0,
                                     0f));
                                 break;
@@ -504,21 +504,21 @@ public static partial class DsHilsClosedLoop
                     {
                         switch (k)
                         {
-                            case RtSlotKind.IntSlot:
+                            case RtSlotKind.RtIntSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpNegInt,
+                                    RtOpCode.IntNeg,
                                     0,
                                     0f));
                                 break;
-                            case RtSlotKind.RealSlot:
+                            case RtSlotKind.RtRealSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpNegReal,
+                                    RtOpCode.RealNeg,
                                     0,
                                     0f));
                                 break;
-                            case RtSlotKind.LRealSlot:
+                            case RtSlotKind.RtLRealSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpNegLReal,
+                                    RtOpCode.LRealNeg,
                                     0,
                                     0f));
                                 break;
@@ -564,19 +564,19 @@ public static partial class DsHilsClosedLoop
                 {
                     case "and":
                         tape.Add(new RtRpnInstr(
-                            RtOpCode.OpAnd,
+                            RtOpCode.BoolAnd,
                             0,
                             0f));
                         break;
                     case "or":
                         tape.Add(new RtRpnInstr(
-                            RtOpCode.OpOr,
+                            RtOpCode.BoolOr,
                             0,
                             0f));
                         break;
                     case "xor":
                         tape.Add(new RtRpnInstr(
-                            RtOpCode.OpXor,
+                            RtOpCode.BoolXor,
                             0,
                             0f));
                         break;
@@ -585,27 +585,27 @@ public static partial class DsHilsClosedLoop
                     case "==":
                         switch (k)
                         {
-                            case RtSlotKind.BoolSlot:
+                            case RtSlotKind.RtBoolSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpEqBool,
+                                    RtOpCode.BoolEq,
                                     0,
                                     0f));
                                 break;
-                            case RtSlotKind.IntSlot:
+                            case RtSlotKind.RtIntSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpEqInt,
+                                    RtOpCode.IntEq,
                                     0,
                                     0f));
                                 break;
-                            case RtSlotKind.RealSlot:
+                            case RtSlotKind.RtRealSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpEqReal,
+                                    RtOpCode.RealEq,
                                     0,
                                     0f));
                                 break;
-                            case RtSlotKind.LRealSlot:
+                            case RtSlotKind.RtLRealSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpEqLReal,
+                                    RtOpCode.LRealEq,
                                     0,
                                     0f));
                                 break;
@@ -617,27 +617,27 @@ public static partial class DsHilsClosedLoop
                     case "!=":
                         switch (k)
                         {
-                            case RtSlotKind.BoolSlot:
+                            case RtSlotKind.RtBoolSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpNeqBool,
+                                    RtOpCode.BoolNe,
                                     0,
                                     0f));
                                 break;
-                            case RtSlotKind.IntSlot:
+                            case RtSlotKind.RtIntSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpNeqInt,
+                                    RtOpCode.IntNe,
                                     0,
                                     0f));
                                 break;
-                            case RtSlotKind.RealSlot:
+                            case RtSlotKind.RtRealSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpNeqReal,
+                                    RtOpCode.RealNe,
                                     0,
                                     0f));
                                 break;
-                            case RtSlotKind.LRealSlot:
+                            case RtSlotKind.RtLRealSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpNeqLReal,
+                                    RtOpCode.LRealNe,
                                     0,
                                     0f));
                                 break;
@@ -649,21 +649,21 @@ public static partial class DsHilsClosedLoop
                     case "<":
                         switch (k)
                         {
-                            case RtSlotKind.IntSlot:
+                            case RtSlotKind.RtIntSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpLtInt,
+                                    RtOpCode.IntLt,
                                     0,
                                     0f));
                                 break;
-                            case RtSlotKind.RealSlot:
+                            case RtSlotKind.RtRealSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpLtReal,
+                                    RtOpCode.RealLt,
                                     0,
                                     0f));
                                 break;
-                            case RtSlotKind.LRealSlot:
+                            case RtSlotKind.RtLRealSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpLtLReal,
+                                    RtOpCode.LRealLt,
                                     0,
                                     0f));
                                 break;
@@ -675,21 +675,21 @@ public static partial class DsHilsClosedLoop
                     case "<=":
                         switch (k)
                         {
-                            case RtSlotKind.IntSlot:
+                            case RtSlotKind.RtIntSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpLeqInt,
+                                    RtOpCode.IntLe,
                                     0,
                                     0f));
                                 break;
-                            case RtSlotKind.RealSlot:
+                            case RtSlotKind.RtRealSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpLeqReal,
+                                    RtOpCode.RealLe,
                                     0,
                                     0f));
                                 break;
-                            case RtSlotKind.LRealSlot:
+                            case RtSlotKind.RtLRealSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpLeqLReal,
+                                    RtOpCode.LRealLe,
                                     0,
                                     0f));
                                 break;
@@ -701,21 +701,21 @@ public static partial class DsHilsClosedLoop
                     case ">":
                         switch (k)
                         {
-                            case RtSlotKind.IntSlot:
+                            case RtSlotKind.RtIntSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpGtInt,
+                                    RtOpCode.IntGt,
                                     0,
                                     0f));
                                 break;
-                            case RtSlotKind.RealSlot:
+                            case RtSlotKind.RtRealSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpGtReal,
+                                    RtOpCode.RealGt,
                                     0,
                                     0f));
                                 break;
-                            case RtSlotKind.LRealSlot:
+                            case RtSlotKind.RtLRealSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpGtLReal,
+                                    RtOpCode.LRealGt,
                                     0,
                                     0f));
                                 break;
@@ -727,21 +727,21 @@ public static partial class DsHilsClosedLoop
                     case ">=":
                         switch (k)
                         {
-                            case RtSlotKind.IntSlot:
+                            case RtSlotKind.RtIntSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpGeqInt,
+                                    RtOpCode.IntGe,
                                     0,
                                     0f));
                                 break;
-                            case RtSlotKind.RealSlot:
+                            case RtSlotKind.RtRealSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpGeqReal,
+                                    RtOpCode.RealGe,
                                     0,
                                     0f));
                                 break;
-                            case RtSlotKind.LRealSlot:
+                            case RtSlotKind.RtLRealSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpGeqLReal,
+                                    RtOpCode.LRealGe,
                                     0,
                                     0f));
                                 break;
@@ -753,21 +753,21 @@ public static partial class DsHilsClosedLoop
                     case "+":
                         switch (k)
                         {
-                            case RtSlotKind.IntSlot:
+                            case RtSlotKind.RtIntSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpAddInt,
+                                    RtOpCode.IntAdd,
                                     0,
                                     0f));
                                 break;
-                            case RtSlotKind.RealSlot:
+                            case RtSlotKind.RtRealSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpAddReal,
+                                    RtOpCode.RealAdd,
                                     0,
                                     0f));
                                 break;
-                            case RtSlotKind.LRealSlot:
+                            case RtSlotKind.RtLRealSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpAddLReal,
+                                    RtOpCode.LRealAdd,
                                     0,
                                     0f));
                                 break;
@@ -779,21 +779,21 @@ public static partial class DsHilsClosedLoop
                     case "-":
                         switch (k)
                         {
-                            case RtSlotKind.IntSlot:
+                            case RtSlotKind.RtIntSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpSubInt,
+                                    RtOpCode.IntSub,
                                     0,
                                     0f));
                                 break;
-                            case RtSlotKind.RealSlot:
+                            case RtSlotKind.RtRealSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpSubReal,
+                                    RtOpCode.RealSub,
                                     0,
                                     0f));
                                 break;
-                            case RtSlotKind.LRealSlot:
+                            case RtSlotKind.RtLRealSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpSubLReal,
+                                    RtOpCode.LRealSub,
                                     0,
                                     0f));
                                 break;
@@ -805,21 +805,21 @@ public static partial class DsHilsClosedLoop
                     case "*":
                         switch (k)
                         {
-                            case RtSlotKind.IntSlot:
+                            case RtSlotKind.RtIntSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpMulInt,
+                                    RtOpCode.IntMul,
                                     0,
                                     0f));
                                 break;
-                            case RtSlotKind.RealSlot:
+                            case RtSlotKind.RtRealSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpMulReal,
+                                    RtOpCode.RealMul,
                                     0,
                                     0f));
                                 break;
-                            case RtSlotKind.LRealSlot:
+                            case RtSlotKind.RtLRealSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpMulLReal,
+                                    RtOpCode.LRealMul,
                                     0,
                                     0f));
                                 break;
@@ -831,21 +831,21 @@ public static partial class DsHilsClosedLoop
                     case "/":
                         switch (k)
                         {
-                            case RtSlotKind.IntSlot:
+                            case RtSlotKind.RtIntSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpDivInt,
+                                    RtOpCode.IntDiv,
                                     0,
                                     0f));
                                 break;
-                            case RtSlotKind.RealSlot:
+                            case RtSlotKind.RtRealSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpDivReal,
+                                    RtOpCode.RealDiv,
                                     0,
                                     0f));
                                 break;
-                            case RtSlotKind.LRealSlot:
+                            case RtSlotKind.RtLRealSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpDivLReal,
+                                    RtOpCode.LRealDiv,
                                     0,
                                     0f));
                                 break;
@@ -858,9 +858,9 @@ public static partial class DsHilsClosedLoop
                     case "%":
                         switch (k)
                         {
-                            case RtSlotKind.IntSlot:
+                            case RtSlotKind.RtIntSlot:
                                 tape.Add(new RtRpnInstr(
-                                    RtOpCode.OpModInt,
+                                    RtOpCode.IntMod,
                                     0,
                                     0f));
                                 break;
@@ -887,7 +887,7 @@ public static partial class DsHilsClosedLoop
                         var bargs = bv ? 1 : 0;
                         tape.Add(
                             new RtRpnInstr(
-                                RtOpCode.OpPushConstBool,
+                                RtOpCode.PushBoolLit,
                                 bargs,
                                 0f));
                         break;
@@ -897,7 +897,7 @@ public static partial class DsHilsClosedLoop
                         var iv = ((ScalarValue.IntegerValue)lit).Item;
                         tape.Add(
                             new RtRpnInstr(
-                                RtOpCode.OpPushConstInt,
+                                RtOpCode.PushIntLit,
                                 iv,
                                 0f));
                         break;
@@ -910,7 +910,7 @@ public static partial class DsHilsClosedLoop
                         var rv = ((ScalarValue.RealValue)lit).Item;
                         tape.Add(
                             new RtRpnInstr(
-                                RtOpCode.OpPushConstReal,
+                                RtOpCode.PushRealLit,
                                 0,
                                 rv));
                         break;
@@ -921,7 +921,7 @@ public static partial class DsHilsClosedLoop
                         var lri = InternLrealConstant(lrealConsts, lrealConstMap, lv);
                         tape.Add(
                             new RtRpnInstr(
-                                RtOpCode.OpPushLRealConst,
+                                RtOpCode.PushLRealLit,
                                 lri,
                                 0f));
                         break;
@@ -937,7 +937,7 @@ public static partial class DsHilsClosedLoop
                         var sid = sidOpt is null ? 0 : sidOpt.Value;
                         tape.Add(
                             new RtRpnInstr(
-                                RtOpCode.OpPushConstInt,
+                                RtOpCode.PushIntLit,
                                 sid,
                                 0f));
                         break;
@@ -945,7 +945,7 @@ public static partial class DsHilsClosedLoop
                     // Any other literal type is pushed as the int 0, not rejected.
                     default:
                         tape.Add(new RtRpnInstr(
-                            RtOpCode.OpPushConstInt,
+                            RtOpCode.PushIntLit,
                             0,
                             0f));
                         break;
@@ -1129,7 +1129,7 @@ public static partial class DsHilsClosedLoop
                             StringComparison.OrdinalIgnoreCase)
                         ? (byte)1 : (byte)0);
                     boolMap[v.Name] = idx;
-                    varKindMap[v.Name] = RtSlotKind.BoolSlot;
+                    varKindMap[v.Name] = RtSlotKind.RtBoolSlot;
                     break;
                 }
                 case "REAL":
@@ -1152,7 +1152,7 @@ public static partial class DsHilsClosedLoop
                         out var realValue);
                     realInits.Add(realValue);
                     realMap[v.Name] = idx;
-                    varKindMap[v.Name] = RtSlotKind.RealSlot;
+                    varKindMap[v.Name] = RtSlotKind.RtRealSlot;
                     break;
                 }
                 case "LREAL":
@@ -1171,7 +1171,7 @@ public static partial class DsHilsClosedLoop
                         out var lrealValue);
                     lrealInits.Add(lrealValue);
                     lrealMap[v.Name] = idx;
-                    varKindMap[v.Name] = RtSlotKind.LRealSlot;
+                    varKindMap[v.Name] = RtSlotKind.RtLRealSlot;
                     break;
                 }
                 // Every data type other than BOOL, REAL and LREAL is stored as a 32-bit int slot,
@@ -1205,7 +1205,7 @@ public static partial class DsHilsClosedLoop
                     }
                     intInits.Add(value);
                     intMap[v.Name] = idx;
-                    varKindMap[v.Name] = RtSlotKind.IntSlot;
+                    varKindMap[v.Name] = RtSlotKind.RtIntSlot;
                     break;
                 }
             }
@@ -1225,16 +1225,16 @@ public static partial class DsHilsClosedLoop
             var targetSlot = 0;
             switch (targetKind)
             {
-                case RtSlotKind.BoolSlot:
+                case RtSlotKind.RtBoolSlot:
                     targetSlot = boolMap[r.Target];
                     break;
-                case RtSlotKind.IntSlot:
+                case RtSlotKind.RtIntSlot:
                     targetSlot = intMap[r.Target];
                     break;
-                case RtSlotKind.RealSlot:
+                case RtSlotKind.RtRealSlot:
                     targetSlot = realMap[r.Target];
                     break;
-                case RtSlotKind.LRealSlot:
+                case RtSlotKind.RtLRealSlot:
                     targetSlot = lrealMap[r.Target];
                     break;
             }
@@ -1379,7 +1379,7 @@ public static partial class DsHilsClosedLoop
                 var vSlot = policyTagVSlotPair.Item2;
                 switch (vKind)
                 {
-                    case RtSlotKind.IntSlot:
+                    case RtSlotKind.RtIntSlot:
                     {
                         var ns = nIntIn;
                         nIntIn++;
@@ -1400,7 +1400,7 @@ public static partial class DsHilsClosedLoop
                             frameOff));
                         break;
                     }
-                    case RtSlotKind.RealSlot:
+                    case RtSlotKind.RtRealSlot:
                     {
                         var ns = nRealIn;
                         nRealIn++;
@@ -1476,7 +1476,7 @@ public static partial class DsHilsClosedLoop
                 nextOutputFrame++;
                 switch (vKind)
                 {
-                    case RtSlotKind.IntSlot:
+                    case RtSlotKind.RtIntSlot:
                     {
                         var ns = nIntOut;
                         nIntOut++;
@@ -1505,7 +1505,7 @@ public static partial class DsHilsClosedLoop
                             PlantValue.NewPlantInt32(vb)));
                         break;
                     }
-                    case RtSlotKind.RealSlot:
+                    case RtSlotKind.RtRealSlot:
                     {
                         var ns = nRealOut;
                         nRealOut++;
@@ -2394,21 +2394,21 @@ public static partial class DsHilsClosedLoop
             var inVal = tupledArg.Item6;
             switch (slotKind)
             {
-                case RtSlotKind.BoolSlot:
+                case RtSlotKind.RtBoolSlot:
                     if (inVal is PlantValue.PlantBool pvb)
                     {
                         var b = pvb.Item;
                         return (dBools[slotIdx] != 0) == b;
                     }
                     break;
-                case RtSlotKind.IntSlot:
+                case RtSlotKind.RtIntSlot:
                     if (inVal is PlantValue.PlantInt32 pvi)
                     {
                         var i = pvi.Item;
                         return dInts[slotIdx] == i;
                     }
                     break;
-                case RtSlotKind.RealSlot:
+                case RtSlotKind.RtRealSlot:
                     if (inVal is PlantValue.PlantFloat32 pvf)
                     {
                         var r = pvf.Item;
@@ -2507,9 +2507,9 @@ public static partial class DsHilsClosedLoop
             var key = plantChannel;
             var value = slotKind switch
             {
-                RtSlotKind.BoolSlot => PlantValue.NewPlantBool(dBools[slotIdx] != 0),
-                RtSlotKind.IntSlot => PlantValue.NewPlantInt32(dInts[slotIdx]),
-                RtSlotKind.RealSlot => PlantValue.NewPlantFloat32(dReals[slotIdx]),
+                RtSlotKind.RtBoolSlot => PlantValue.NewPlantBool(dBools[slotIdx] != 0),
+                RtSlotKind.RtIntSlot => PlantValue.NewPlantInt32(dInts[slotIdx]),
+                RtSlotKind.RtRealSlot => PlantValue.NewPlantFloat32(dReals[slotIdx]),
                 _ => outVal
             };
             return new Tuple<string, PlantValue>(key, value);

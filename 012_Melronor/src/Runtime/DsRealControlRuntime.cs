@@ -646,7 +646,7 @@ namespace Melronor.Runtime {
     /// </summary>
     internal static string slotDataTypeLabel(Melronor.Rt.RtHils.RtSlotKind sk) {
       switch (sk) {
-        case Melronor.Rt.RtHils.RtSlotKind.RtBoolean:
+        case Melronor.Rt.RtHils.RtSlotKind.RtBoolSlot:
           return "BOOL";
         case Melronor.Rt.RtHils.RtSlotKind.RtReal:
           return "REAL";
@@ -661,7 +661,7 @@ namespace Melronor.Runtime {
     internal static Microsoft.FSharp.Core.FSharpResult<Microsoft.FSharp.Core.Unit, System.Tuple<string, string>> validateChannelAddressType(string dirLabel, string logicalPath, string plcSymbol, Melronor.Rt.RtHils.RtSlotKind sk, XgtFieldbus.XgtResolvedAddress parsed) {
       XgtFieldbus.XgtDataSize xgtDataSize;
       XgtFieldbus.XgtDataSize xgtDataSize2;
-      if (sk == Melronor.Rt.RtHils.RtSlotKind.RtBoolean)
+      if (sk == Melronor.Rt.RtHils.RtSlotKind.RtBoolSlot)
       {
         xgtDataSize = parsed.dataSize;
         xgtDataSize2 = XgtFieldbus.XgtDataSize.XgtBit;
@@ -675,7 +675,7 @@ namespace Melronor.Runtime {
         }
       }
       // The two branches are mutually exclusive, so at most one error is produced.
-      if (sk != Melronor.Rt.RtHils.RtSlotKind.RtBoolean)
+      if (sk != Melronor.Rt.RtHils.RtSlotKind.RtBoolSlot)
       {
         xgtDataSize = parsed.dataSize;
         xgtDataSize2 = XgtFieldbus.XgtDataSize.XgtBit;

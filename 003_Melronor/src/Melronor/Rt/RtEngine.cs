@@ -757,5 +757,258 @@ public static partial class RtEngine {
 
   [CompilationMapping(SourceConstructFlags.Value)]
   internal static object rtMeasurementGate => RuntimePlans.ScanHelpers.SyncRoot;
+
+  /// <summary>
+  /// Compiles the IR into the flat tables and the instruction stream the scan kernel runs. Works,
+  /// edges, calls, mutexes and zones keep their IR order; resetTag, when given, names the work the
+  /// first scan starts (by Id or QualifiedId). Guard expressions and token assignments are not
+  /// lowered into this profile and are refused, so no work runs with a guard it does not evaluate.
+  /// </summary>
+  [CompilationArgumentCounts(new int[]{ 1, 1, 1 })]
+  public static ExecPlan compileIrToExecPlan(ControlProjectIr ir, FSharpMap<string, int> initialTokens, FSharpOption<string> resetTag) {
+    requireCallExecutionSupported(ir);
+    var isDs2V2 = string.Equals(ir.LanguageVersion, "ds2/v2");
+    var works = ListModule.ToArray<IrWork>(ir.Works);
+    var nw = works.Length;
+    foreach (var w in works) {
+      if ((w.WhenExpr != null) || (w.SkipWhenExpr != null) || (w.WhileExpr != null)) {
+        ThrowGuardUnsupported<Unit>(w.QualifiedId, "guard expressions are not lowered into the zero-allocation plan");
+      };
+      if (w.TokenOps.TailOrNull != null) {
+        ThrowGuardUnsupported<Unit>(w.QualifiedId, "token assignments are not lowered into the zero-allocation plan");
+      };
+    };
+    var workIds = ArrayModule.Map<IrWork, string>(FuncConvert.FromFunc<IrWork, string>(w => w.Id), works);
+    var workIdxMap = MapModule.OfArray<string, int>(ArrayModule.MapIndexed<string, Tuple<string, int>>(FuncConvert.FromFunc<int, string, Tuple<string, int>>((i, id) => new Tuple<string, int>(id, i)), workIds));
+    // Only edges whose every endpoint names a work of this IR are compiled.
+    var validEdges = ListModule.ToArray<IrEdgeGroup>(ListModule.Filter<IrEdgeGroup>(FuncConvert.FromFunc<IrEdgeGroup, bool>(ed =>
+      ListModule.ForAll<EndpointItem>(FuncConvert.FromFunc<EndpointItem, bool>(p => workIdxMap.ContainsKey(p.Ref)), ListModule.Append<EndpointItem>(ed.Sources, ed.Targets))), ir.Edges));
+    var ne = validEdges.Length;
+    List<int> srcIdx = new(), tgtIdx = new();
+    List<byte> srcDrop = new(), tgtExit = new();
+    int[] edgeSrcStart = new int[ne], edgeSrcLen = new int[ne], edgeTgtStart = new int[ne], edgeTgtLen = new int[ne];
+    byte[] edgeIsTransfer = new byte[ne], edgeIsSelfCycle = new byte[ne], edgeIsReset = new byte[ne], edgeIsExplicitReset = new byte[ne];
+    for (var e = 0; e < ne; e++) {
+      var ed = validEdges[e];
+      edgeSrcStart[e] = srcIdx.Count;
+      for (var rs = ed.Sources; rs.TailOrNull != null; rs = rs.TailOrNull) {
+        srcIdx.Add(workIdxMap[rs.HeadOrDefault.Ref]);
+        srcDrop.Add((rs.HeadOrDefault.Role.Equals(EndpointRole.DropRole, LanguagePrimitives.GenericEqualityComparer)) ? ((byte)1) : ((byte)0));
+      };
+      edgeSrcLen[e] = srcIdx.Count - edgeSrcStart[e];
+      edgeTgtStart[e] = tgtIdx.Count;
+      for (var rt = ed.Targets; rt.TailOrNull != null; rt = rt.TailOrNull) {
+        tgtIdx.Add(workIdxMap[rt.HeadOrDefault.Ref]);
+        tgtExit.Add((rt.HeadOrDefault.Role.Equals(EndpointRole.ExitRole, LanguagePrimitives.GenericEqualityComparer)) ? ((byte)1) : ((byte)0));
+      };
+      edgeTgtLen[e] = tgtIdx.Count - edgeTgtStart[e];
+      edgeIsTransfer[e] = (ed.IsTransfer) ? ((byte)1) : ((byte)0);
+      edgeIsSelfCycle[e] = (ed.IsSelfCycle) ? ((byte)1) : ((byte)0);
+      edgeIsReset[e] = GetEdgeResetKind(validEdges, isDs2V2, e);
+      edgeIsExplicitReset[e] = (ed.IsExplicitReset) ? ((byte)1) : ((byte)0);
+    };
+    // Ranks order works and edges by Uid (then Id / position), and the by-uid order arrays are
+    // their inverse permutations.
+    var workByUidOrder = ArrayModule.SortBy<int, Tuple<string, string>>(FuncConvert.FromFunc<int, Tuple<string, string>>(i => new Tuple<string, string>(works[i].Uid, works[i].Id)), ArrayModule.Initialize<int>(nw, FuncConvert.FromFunc<int, int>(i => i)));
+    var workUidRank = new int[nw];
+    for (var r = 0; r < nw; r++) workUidRank[workByUidOrder[r]] = r;
+    var edgeByUidOrder = ArrayModule.SortBy<int, Tuple<string, int>>(FuncConvert.FromFunc<int, Tuple<string, int>>(e => new Tuple<string, int>(validEdges[e].Uid, e)), ArrayModule.Initialize<int>(ne, FuncConvert.FromFunc<int, int>(e => e)));
+    var edgeUidRank = new int[ne];
+    for (var r = 0; r < ne; r++) edgeUidRank[edgeByUidOrder[r]] = r;
+    var mutexes = ListModule.ToArray<IrMutex>(ListModule.Filter<IrMutex>(FuncConvert.FromFunc<IrMutex, bool>(m => workIdxMap.ContainsKey(m.Left) && workIdxMap.ContainsKey(m.Right)), ir.Mutexes));
+    var nMtx = mutexes.Length;
+    int[] mutexLeft = new int[nMtx], mutexRight = new int[nMtx], mutexLoser = new int[nMtx];
+    for (var m = 0; m < nMtx; m++) {
+      mutexLeft[m] = workIdxMap[mutexes[m].Left];
+      mutexRight[m] = workIdxMap[mutexes[m].Right];
+      // On a tie the pair member with the later Uid rank yields, as in the arbitration order.
+      mutexLoser[m] = (workUidRank[mutexLeft[m]] > workUidRank[mutexRight[m]]) ? (mutexLeft[m]) : (mutexRight[m]);
+    };
+    var zones = ListModule.ToArray<IrZoneMutex>(ir.ZoneMutexes);
+    var nZm = zones.Length;
+    int[] zmCap = new int[nZm], zmMemStart = new int[nZm], zmMemLen = new int[nZm];
+    var zmMembers = new List<int>();
+    for (var z = 0; z < nZm; z++) {
+      zmCap[z] = zones[z].Capacity;
+      zmMemStart[z] = zmMembers.Count;
+      zmMembers.AddRange(ListModule.Choose<string, int>(FuncConvert.FromFunc<string, FSharpOption<int>>(id => MapModule.TryFind<string, int>(id, workIdxMap)), zones[z].Members));
+      zmMemLen[z] = zmMembers.Count - zmMemStart[z];
+    };
+    // Call slots are numbered caller by caller in work order, each caller's bindings in order.
+    var resolvedCallsByWork = MapModule.OfArray<string, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>>(ArrayModule.Map<IrWork, Tuple<string, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>>>(FuncConvert.FromFunc<IrWork, Tuple<string, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>>>(w =>
+      new Tuple<string, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>>(w.Id, (IrCutRoles.isCallerInExecutionCut(ir, w.SystemName)) ? (resolveCallSpecs(ir, w)) : (FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>.Empty))), works));
+    List<int> callCallerList = new(), callTargetList = new(), callObserveList = new(), callOrderList = new(), callPredStart = new(), callPredLen = new(), callPredSlots = new();
+    var callActionList = new List<byte>();
+    var callBaseSlotByWorkIdx = new int[nw];
+    for (var wi = 0; wi < nw; wi++) {
+      callBaseSlotByWorkIdx[wi] = callCallerList.Count;
+      var local = 0;
+      for (var rc = resolvedCallsByWork[workIds[wi]]; rc.TailOrNull != null; rc = rc.TailOrNull) {
+        var cb = rc.HeadOrDefault.Item1;
+        var ti = workIdxMap[rc.HeadOrDefault.Item2];
+        var oi = (cb.ObserveWorkIdOpt != null) ? (MapModule.TryFind<string, int>(cb.ObserveWorkIdOpt.Value, workIdxMap)) : (null);
+        callCallerList.Add(wi);
+        callTargetList.Add(ti);
+        // A call without an observe work of this IR observes its own target.
+        callObserveList.Add((oi != null) ? (oi.Value) : (ti));
+        callOrderList.Add(local);
+        callPredStart.Add(callPredSlots.Count);
+        foreach (var p in rc.HeadOrDefault.Item3) callPredSlots.Add(callBaseSlotByWorkIdx[wi] + p);
+        callPredLen.Add(callPredSlots.Count - callPredStart[callPredStart.Count - 1]);
+        // The scan kernel reads action kind 1 as latch and 2 as pulse.
+        callActionList.Add(((cb.ActionOpt != null) && (cb.ActionOpt.Value is ActionPolicy.ActionLatch)) ? ((byte)1) : (((cb.ActionOpt != null) && (cb.ActionOpt.Value is ActionPolicy.ActionPulse)) ? ((byte)2) : ((byte)0)));
+        local += 1;
+      };
+    };
+    var nc = callCallerList.Count;
+    var actionKind = ArrayModule.Map<IrWork, byte>(FuncConvert.FromFunc<IrWork, byte>(w => {
+      var policy = effectiveWorkActionPolicy(ir, w);
+      return (policy is ActionPolicy.ActionLatch) ? ((byte)1) : ((policy is ActionPolicy.ActionPulse) ? ((byte)2) : ((byte)0));
+    }), works);
+    var instrs = new List<Instr>();
+    BuildExecutionInstructions(ir, workIdxMap, nw, actionKind, validEdges, ne, edgeIsExplicitReset, edgeTgtStart, edgeTgtLen, nMtx, mutexLeft, mutexRight, mutexLoser, nZm, zmCap, zmMemStart, zmMemLen, callCallerList, callTargetList, callObserveList, resolvedCallsByWork, callBaseSlotByWorkIdx, isDs2V2, instrs, null);
+    var code = instrs.ToArray();
+    // Passive resource pairs are the pair steps of the stream; each work gets its peers from them.
+    var passivePairs = ArrayModule.Filter<Instr>(RuntimePlans.ScanHelpers.MarkerPredicate.Instance, code);
+    var peerPairs = ArrayModule.Initialize<Tuple<int, byte>[]>(nw, FuncConvert.FromFunc<int, Tuple<int, byte>[]>(w => RuntimePlans.ScanHelpers.ChoosePairs(passivePairs, w)));
+    var defaultInitialTokens = ArrayModule.Map<string, int>(FuncConvert.FromFunc<string, int>(id => {
+      var t = MapModule.TryFind<string, int>(id, initialTokens);
+      return (t != null) ? (t.Value) : (0);
+    }), workIds);
+    var stim = (resetTag != null) ? (ArrayModule.TryFindIndex<IrWork>(FuncConvert.FromFunc<IrWork, bool>(w => string.Equals(w.Id, resetTag.Value) || string.Equals(w.QualifiedId, resetTag.Value)), works)) : (null);
+    var plan = new ExecPlan {
+      projectName = ir.ProjectName,
+      scanPeriodNs = (long)ir.ScanPeriodMs * 1000000L,
+      workIds = workIds,
+      whenOk = ArrayModule.Create<byte>(nw, 1),
+      whileOk = ArrayModule.Create<byte>(nw, 1),
+      skipWhen = new byte[nw],
+      watchdogNs = ArrayModule.Map<IrWork, long>(FuncConvert.FromFunc<IrWork, long>(w => (long)w.ResolvedWatchdogMs * 1000000L), works),
+      durationNs = ArrayModule.Map<IrWork, long>(FuncConvert.FromFunc<IrWork, long>(w => (long)w.DurationMs * 1000000L), works),
+      pulseNs = ArrayModule.Map<IrWork, long>(FuncConvert.FromFunc<IrWork, long>(w => (w.ActionPolicy is ActionPolicy.ActionPulse) ? ((long)w.ActionPolicy.DurationMs * 1000000L) : (0L)), works),
+      initialPhase = ArrayModule.Map<IrWork, byte>(FuncConvert.FromFunc<IrWork, byte>(w => (byte)w.InitialPhase.Tag), works),
+      initialFinished = ArrayModule.Map<IrWork, byte>(FuncConvert.FromFunc<IrWork, byte>(w => (w.InitialFinished) ? ((byte)1) : ((byte)0)), works),
+      actionKind = actionKind,
+      defaultInitialTokens = defaultInitialTokens,
+      defaultStimWorkIdx = (stim != null) ? (stim.Value) : (-1),
+      edgeSrcWorkIdx = srcIdx.ToArray(), edgeSrcIsDrop = srcDrop.ToArray(), edgeSrcStart = edgeSrcStart, edgeSrcLen = edgeSrcLen,
+      edgeTgtWorkIdx = tgtIdx.ToArray(), edgeTgtIsExit = tgtExit.ToArray(), edgeTgtStart = edgeTgtStart, edgeTgtLen = edgeTgtLen,
+      edgeIsTransfer = edgeIsTransfer, edgeIsSelfCycle = edgeIsSelfCycle, edgeIsReset = edgeIsReset, edgeIsExplicitReset = edgeIsExplicitReset,
+      mutexLeft = mutexLeft, mutexRight = mutexRight, mutexLoser = mutexLoser,
+      zmCap = zmCap, zmMemStart = zmMemStart, zmMemLen = zmMemLen, zmMembers = zmMembers.ToArray(),
+      code = code,
+      callCallerIdx = callCallerList.ToArray(), callTargetIdx = callTargetList.ToArray(), callOrderIdx = callOrderList.ToArray(),
+      callPredStart = callPredStart.ToArray(), callPredLen = callPredLen.ToArray(), callPredSlots = callPredSlots.ToArray(),
+      callPrevTargetIdx = ArrayModule.Create<int>(nc, -1),
+      callTargetHasMutexPeer = ArrayModule.Map<int, byte>(FuncConvert.FromFunc<int, byte>(t => (Array.IndexOf(mutexLeft, t) >= 0 || Array.IndexOf(mutexRight, t) >= 0) ? ((byte)1) : ((byte)0)), callTargetList.ToArray()),
+      callReuseCompleted = new byte[nc],
+      callGuardOk = ArrayModule.Create<byte>(nc, 1),
+      passivePeers = ArrayModule.Map<Tuple<int, byte>[], int[]>(FuncConvert.FromFunc<Tuple<int, byte>[], int[]>(ps => ArrayModule.Map<Tuple<int, byte>, int>(FuncConvert.FromFunc<Tuple<int, byte>, int>(p => p.Item1), ps)), peerPairs),
+      passiveHoldHandoff = ArrayModule.Map<Tuple<int, byte>[], byte[]>(FuncConvert.FromFunc<Tuple<int, byte>[], byte[]>(ps => ArrayModule.Map<Tuple<int, byte>, byte>(FuncConvert.FromFunc<Tuple<int, byte>, byte>(p => p.Item2), ps)), peerPairs),
+    };
+    plan.CallActionKind = callActionList.ToArray();
+    plan.CallObserveIdx = callObserveList.ToArray();
+    plan.CallWhileOk = ArrayModule.Create<byte>(nc, 1);
+    plan.CallWhileUsesTok = new byte[nc];
+    plan.CallGuardCode = ArrayModule.Create<int[]>(nc, Array.Empty<int>());
+    plan.CallWhileCode = ArrayModule.Create<int[]>(nc, Array.Empty<int>());
+    plan.GuardWhenCode = ArrayModule.Create<int[]>(nw, Array.Empty<int>());
+    plan.GuardSkipCode = ArrayModule.Create<int[]>(nw, Array.Empty<int>());
+    plan.GuardWhileCode = ArrayModule.Create<int[]>(nw, Array.Empty<int>());
+    plan.EdgeIsTargetResetOnStart = new byte[ne];
+    plan.WorkUidRank = workUidRank;
+    plan.WorkByUidOrder = workByUidOrder;
+    plan.EdgeUidRank = edgeUidRank;
+    plan.EdgeByUidOrder = edgeByUidOrder;
+    plan.EdgeMinUidRank = ArrayModule.Initialize<int>(ne, FuncConvert.FromFunc<int, int>(e => GetEdgeRank(workIdxMap, validEdges, workUidRank, e)));
+    // No token fields, products or flows are compiled in this profile, so their tables are empty
+    // and the kernel's token-field stages stay off.
+    plan.TokenFieldInit = Array.Empty<int>();
+    plan.WorkInitTokenFields = Array.Empty<int>();
+    plan.WorkInitFieldOwn = Array.Empty<byte>();
+    plan.WorkInitFieldMeas = Array.Empty<byte>();
+    plan.FieldIsJoinMatch = Array.Empty<byte>();
+    plan.TokenAssignWork = Array.Empty<int>();
+    plan.TokenAssignField = Array.Empty<int>();
+    plan.TokenAssignCode = Array.Empty<int[]>();
+    plan.WorkIsProductCommand = new byte[nw];
+    plan.WorkIsProductSink = new byte[nw];
+    plan.WorkIsProductScrap = new byte[nw];
+    plan.WorkCommandSpec = new int[nw];
+    plan.WorkFlowIdx = ArrayModule.Create<int>(nw, -1);
+    plan.FlowIsProduct = Array.Empty<byte>();
+    plan.EdgeExpectedSpec = new int[ne];
+    plan.EdgeChosenStart = edgeSrcStart;
+    plan.EdgeChosenLen = edgeSrcLen;
+    plan.EdgeChosenWorkIdx = plan.edgeSrcWorkIdx;
+    plan.EdgeTgtCarriesTf = new byte[tgtIdx.Count];
+    plan.SinkHasForkPeers = new byte[nw];
+    plan.SinkPeerStart = new int[nw];
+    plan.SinkPeerLen = new int[nw];
+    plan.SinkPeerWorks = Array.Empty<int>();
+    var maxToken = 0;
+    foreach (var t in defaultInitialTokens) maxToken = Math.Max(maxToken, t);
+    plan.InitialNextTokenId = 1 + maxToken;
+    FillExecPlanTables(ir, nw, callTargetList, callActionList, plan, null);
+    var workNeedsAutoPermit = new byte[nw];
+    MarkReachableWorks(ir, workIds, workIdxMap, nw, validEdges, ne, resolvedCallsByWork, plan, workNeedsAutoPermit, null);
+    plan.WorkNeedsAutoPermit = workNeedsAutoPermit;
+    return plan;
+  }
+
+  internal static long percentileOf(long[] sorted, int n, long num, long den) => (n > 0) ? (sorted[(int)(((long)(n - 1) * num) / den)]) : (0L);
+
+  /// <summary>
+  /// Compiles the plan and runs numScans kernel scans under the measurement lock, counting the
+  /// bytes this thread allocates and the collections that happen meanwhile. The latency figures
+  /// come from the last sampleWindow scans. The run is then replayed on a second kernel, and the
+  /// shadow check passes when both runs give the same phases and outputs on every scan.
+  /// </summary>
+  public static ZeroAllocGateReport runZeroAllocGate(ControlProjectIr ir, FSharpMap<string, int> initialTokens, FSharpOption<string> resetTag, int numScans, int sampleWindow) {
+    var plan = compileIrToExecPlan(ir, initialTokens, resetTag);
+    var scans = Math.Max(numScans, 0);
+    var nw = plan.WorkCount;
+    var window = new long[Math.Max(Math.Min(sampleWindow, scans), 1)];
+    var trace = new byte[scans * nw * 2];
+    var kernel = RtScanKernel.create(plan);
+    var shadow = RtScanKernel.create(plan);
+    long allocDelta;
+    int gen0, gen1, gen2;
+    lock (rtMeasurementGate) {
+      var alloc0 = GC.GetAllocatedBytesForCurrentThread();
+      int c0 = GC.CollectionCount(0), c1 = GC.CollectionCount(1), c2 = GC.CollectionCount(2);
+      for (var s = 0; s < scans; s++) {
+        var t0 = System.Diagnostics.Stopwatch.GetTimestamp();
+        kernel.stepScan();
+        var ns = (long)((System.Diagnostics.Stopwatch.GetTimestamp() - t0) * (1.0e9 / System.Diagnostics.Stopwatch.Frequency));
+        window[s % window.Length] = ns;
+        for (var w = 0; w < nw; w++) {
+          trace[(s * nw + w) * 2] = kernel.ReadPhase(w);
+          trace[(s * nw + w) * 2 + 1] = kernel.ReadOutput(w);
+        };
+      };
+      allocDelta = GC.GetAllocatedBytesForCurrentThread() - alloc0;
+      gen0 = GC.CollectionCount(0) - c0;
+      gen1 = GC.CollectionCount(1) - c1;
+      gen2 = GC.CollectionCount(2) - c2;
+    };
+    var equivalent = true;
+    for (var s = 0; s < scans; s++) {
+      shadow.stepScan();
+      for (var w = 0; w < nw; w++) {
+        if ((shadow.ReadPhase(w) != trace[(s * nw + w) * 2]) || (shadow.ReadOutput(w) != trace[(s * nw + w) * 2 + 1])) {
+          equivalent = false;
+        };
+      };
+    };
+    var n = Math.Min(scans, window.Length);
+    var sorted = ArrayModule.GetSubArray<long>(window, 0, n);
+    Array.Sort(sorted);
+    var total = 0L;
+    foreach (var v in sorted) total += v;
+    var mean = (n > 0) ? (total / n) : (0L);
+    return new ZeroAllocGateReport(plan.ProjectName, scans, allocDelta, gen0, gen1, gen2, allocDelta == 0L, equivalent, plan.Code.Length,
+      percentileOf(sorted, n, 50L, 100L), percentileOf(sorted, n, 99L, 100L), percentileOf(sorted, n, 9999L, 10000L), (n > 0) ? (sorted[n - 1]) : (0L), mean);
+  }
 }
 }

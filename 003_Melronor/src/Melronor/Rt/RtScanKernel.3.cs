@@ -53,9 +53,9 @@ public sealed partial class RtScanKernel
                 int srcW = plan.edgeSrcWorkIdx[srcFlow];
                 int srcEi = srcW < plan.WorkFlowIdxData.Length ? plan.WorkFlowIdxData[srcW] : -1;
                 bool srcHasTok = srcEi >= 0 && ((srcEi < plan.FlowIsProductData.Length && plan.FlowIsProductData[srcEi] == 1) || (srcEi < flowTokBuf.Length && flowTokBuf[srcEi] == 1));
-                // A finished source blocks the edge unless it already gave its token through a
+                // An unfinished source blocks the edge unless it already gave its token through a
                 // transfer.
-                if (pS[srcW] == 2 && !(isXfer == 1 && transferClaimed[srcW] == 1))
+                if (pS[srcW] != 2 && !(isXfer == 1 && transferClaimed[srcW] == 1))
                     srcTok = 0;
                 else if (isXfer == 1 && srcHasTok && (ifS[srcW] == 1 || tokS[srcW] <= 0))
                     srcTok = 0;

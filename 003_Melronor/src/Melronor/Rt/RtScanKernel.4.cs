@@ -1,0 +1,212 @@
+using System;
+using System.Threading;
+
+namespace Melronor.Rt;
+
+public sealed partial class RtScanKernel
+{
+    /// <summary>
+    /// Builds a kernel for a compiled plan: every buffer is allocated here, once, at the size the
+    /// plan's tables give, and the state is reset to the plan's initial values. Scans allocate
+    /// nothing after this.
+    /// </summary>
+    internal static RtScanKernel create(ExecPlan plan)
+    {
+        var k = new RtScanKernel();
+        k.plan = plan;
+        int nw = plan.WorkCount, ne = plan.EdgeCount;
+        k.wCount = nw;
+        k.cCount = plan.callCallerIdx.Length;
+        k.srcTotal = plan.edgeSrcWorkIdx.Length;
+        k.flwCount = plan.FlowCount;
+        k.fCount = plan.TokenFieldInitData.Length;
+        k.fStride = k.fCount;
+        k.phaseBuf0 = new byte[nw]; k.phaseBuf1 = new byte[nw]; k.initFinBuf0 = new byte[nw]; k.initFinBuf1 = new byte[nw];
+        k.outputBuf0 = new byte[nw]; k.outputBuf1 = new byte[nw]; k.latchBuf0 = new byte[nw]; k.latchBuf1 = new byte[nw];
+        k.elapsedBuf0 = new long[nw]; k.elapsedBuf1 = new long[nw]; k.tokenBuf0 = new int[nw]; k.tokenBuf1 = new int[nw];
+        k.tokSpecBuf0 = new int[nw]; k.tokSpecBuf1 = new int[nw]; k.execIdBuf0 = new int[nw]; k.execIdBuf1 = new int[nw];
+        k.prevExecIdBuf0 = new int[nw]; k.prevExecIdBuf1 = new int[nw]; k.permitBuf0 = new byte[nw]; k.permitBuf1 = new byte[nw];
+        k.everDrivenBuf0 = new byte[nw]; k.everDrivenBuf1 = new byte[nw]; k.prevLatchPermBuf0 = new byte[nw]; k.prevLatchPermBuf1 = new byte[nw];
+        k.latchReqBuf0 = new byte[nw]; k.latchReqBuf1 = new byte[nw]; k.blockGenBuf0 = new int[nw]; k.blockGenBuf1 = new int[nw];
+        k.eligScanBuf0 = new long[nw]; k.eligScanBuf1 = new long[nw]; k.pulseOnBuf0 = new byte[nw]; k.pulseOnBuf1 = new byte[nw];
+        k.pulseEtBuf0 = new long[nw]; k.pulseEtBuf1 = new long[nw]; k.pulseLockBuf0 = new byte[nw]; k.pulseLockBuf1 = new byte[nw];
+        k.pulseExpBuf0 = new byte[nw]; k.pulseExpBuf1 = new byte[nw]; k.normDrvBuf0 = new byte[nw]; k.normDrvBuf1 = new byte[nw];
+        k.tailActBuf0 = new byte[nw]; k.tailActBuf1 = new byte[nw]; k.tailEtBuf0 = new long[nw]; k.tailEtBuf1 = new long[nw];
+        k.wSnsFlagsBuf0 = new byte[nw]; k.wSnsFlagsBuf1 = new byte[nw]; k.wSnsTonBuf0 = new int[nw]; k.wSnsTonBuf1 = new int[nw];
+        k.wSnsExBuf0 = new int[nw]; k.wSnsExBuf1 = new int[nw];
+        k.startSig = new byte[nw]; k.transferClaimed = new byte[nw]; k.directStarts = new byte[nw]; k.acceptedStarts = new byte[nw];
+        k.resetSig = new byte[nw]; k.selfRearm = new byte[nw]; k.mutexOk = new byte[nw]; k.callsDone = new byte[nw];
+        k.unlatchAuth = new byte[nw]; k.faultHs03 = new byte[nw]; k.sysTokBuf = new byte[nw];
+        k.tokMid = new int[nw]; k.tokSpecMid = new int[nw];
+        k.guardWhen = new byte[nw]; k.guardSkip = new byte[nw]; k.guardWhile = new byte[nw];
+        k.preElig = new byte[nw]; k.eligScanNow = new long[nw]; k.resumeTokScratch = new int[nw]; k.zmOrderScratch = new int[nw];
+        k.doneNow = new byte[nw]; k.normDoneNow = new byte[nw]; k.midTailAct = new byte[nw];
+        k.edgeFire = new byte[ne]; k.edgeBaseOk = new byte[ne]; k.edgeEligScratch = new long[ne];
+        k.edgeConsumedExec = new int[k.srcTotal];
+        k.candOrderScratch = new int[nw + ne];
+        k.zmActive = new int[plan.ZoneMutexCount];
+        k.callPhaseBuf = new byte[k.cCount]; k.callTgtExecBuf = new int[k.cCount]; k.callCmdExecBuf = new int[k.cCount];
+        k.cSenseFlagsBuf = new byte[k.cCount]; k.cSenseTonMsBuf = new int[k.cCount]; k.cSenseExecPrevBuf = new int[k.cCount];
+        k.guardCall = new byte[k.cCount]; k.guardCallWhile = new byte[k.cCount];
+        k.flowTokBuf = new byte[k.flwCount];
+        k.tokenFields = new int[k.fCount];
+        k.workTokenFields = new int[nw * k.fStride]; k.workWriteMask = new byte[nw * k.fStride];
+        k.workFieldOwn = new byte[nw * k.fStride]; k.workFieldMeas = new byte[nw * k.fStride];
+        k.edgeScratchTf = new int[k.fCount]; k.edgeScratchOwn = new byte[k.fCount]; k.edgeScratchMeas = new byte[k.fCount];
+        k.evalStack = new int[plan.GuardStackDepth + 1]; k.evalMeasStack = new byte[plan.GuardStackDepth + 1];
+        k.cmdRing = new long[64]; k.mailboxRing = new long[16]; k.ackRing = new long[16]; k.evtRing = new long[128];
+        k.resetState();
+        return k;
+    }
+
+    /// <summary>
+    /// True when every call slot of caller w has succeeded; a work without calls is always done.
+    /// </summary>
+    internal bool ownCallsSucceeded(int w)
+    {
+        for (int k = 0; k < cCount; k++)
+            if (plan.callCallerIdx[k] == w && callPhaseBuf[k] != (byte)CallPhase.Succeeded) return false;
+        return true;
+    }
+
+    /// <summary>
+    /// Puts work w into Going in the next-state buffers with a fresh execution id, and clears its
+    /// call slots so the new execution issues its calls again.
+    /// </summary>
+    internal void startWork(int w, int[] exS, byte[] pN, long[] elN, int[] exN, byte[] ifN)
+    {
+        pN[w] = 1; elN[w] = 0L; exN[w] = exS[w] + 1; ifN[w] = 0;
+        for (int k = 0; k < cCount; k++)
+            if (plan.callCallerIdx[k] == w) callPhaseBuf[k] = (byte)CallPhase.Unissued;
+    }
+
+    /// <summary>
+    /// Runs one scan: the plan's instruction stream is walked in order, every stage reading the
+    /// current buffers as the snapshot and writing the next ones, which become current at the
+    /// epilogue. Stages this profile gives no state of their own (system tokens, the mutex and zone
+    /// pair steps, which the batch arbitration already enforces) pass through.
+    /// </summary>
+    internal void stepScan()
+    {
+        bool c0 = Volatile.Read(ref curBuf) == 0;
+        byte[] pS = c0 ? phaseBuf0 : phaseBuf1, pN = c0 ? phaseBuf1 : phaseBuf0;
+        byte[] ifS = c0 ? initFinBuf0 : initFinBuf1, ifN = c0 ? initFinBuf1 : initFinBuf0;
+        byte[] outS = c0 ? outputBuf0 : outputBuf1, outN = c0 ? outputBuf1 : outputBuf0;
+        byte[] latS = c0 ? latchBuf0 : latchBuf1, latN = c0 ? latchBuf1 : latchBuf0;
+        long[] elS = c0 ? elapsedBuf0 : elapsedBuf1, elN = c0 ? elapsedBuf1 : elapsedBuf0;
+        int[] tokS = c0 ? tokenBuf0 : tokenBuf1, tokN = c0 ? tokenBuf1 : tokenBuf0;
+        int[] specS = c0 ? tokSpecBuf0 : tokSpecBuf1, specN = c0 ? tokSpecBuf1 : tokSpecBuf0;
+        int[] exS = c0 ? execIdBuf0 : execIdBuf1, exN = c0 ? execIdBuf1 : execIdBuf0;
+        long[] eligS = c0 ? eligScanBuf0 : eligScanBuf1, eligN = c0 ? eligScanBuf1 : eligScanBuf0;
+        byte[] tActS = c0 ? tailActBuf0 : tailActBuf1;
+        Array.Copy(pS, pN, wCount); Array.Copy(ifS, ifN, wCount); Array.Copy(outS, outN, wCount); Array.Copy(latS, latN, wCount);
+        Array.Copy(elS, elN, wCount); Array.Copy(tokS, tokN, wCount); Array.Copy(specS, specN, wCount); Array.Copy(exS, exN, wCount);
+        Instr[] code = plan.code;
+        long dt = plan.scanPeriodNs;
+        for (int pc = 0; pc < code.Length; pc++)
+        {
+            Instr ins = code[pc];
+            switch (ins.op)
+            {
+                case RtLimits.OP_B2A_FRACTAL_CALL_COMPLETE:
+                    // A running call succeeds once its observed work has finished the execution the
+                    // call started on the target.
+                    if (callPhaseBuf[ins.c] == (byte)CallPhase.Running && pS[ins.b] == 2 && exS[ins.a] == callTgtExecBuf[ins.c])
+                        callPhaseBuf[ins.c] = (byte)CallPhase.Succeeded;
+                    break;
+                case RtLimits.OP_B2A_FRACTAL_TIMER:
+                {
+                    int w = ins.dst;
+                    if (pS[w] == 1)
+                    {
+                        long el = elS[w] + dt;
+                        elN[w] = el;
+                        // A Going work finishes when its duration has run out and all its calls
+                        // have succeeded.
+                        if (el >= plan.durationNs[w] && ownCallsSucceeded(w))
+                        {
+                            pN[w] = 2;
+                            doneNow[w] = 1;
+                            completeWorkEffects(w, pS, tokN, specN, false);
+                        }
+                    }
+                    break;
+                }
+                case RtLimits.OP_B2B_FRACTAL_BATCH_ARBITRATE:
+                    // The stimulus work is requested on the first scan only.
+                    if (scanCounter == 0L && plan.defaultStimWorkIdx >= 0) startSig[plan.defaultStimWorkIdx] = 1;
+                    batchArbitrate(ins.dst, ins.a, true, 1, pS, ifS, tokS, tokN, specS, exS, latS, outS, eligS, tActS);
+                    Array.Copy(eligScanNow, eligN, wCount);
+                    break;
+                case RtLimits.OP_B3_FRACTAL_APPLY_EDGE:
+                    // A fired edge consumes the executions its sources have completed.
+                    if (edgeFire[ins.dst] == 1)
+                        for (int k = 0; k < plan.edgeSrcLen[ins.dst]; k++)
+                            edgeConsumedExec[plan.edgeSrcStart[ins.dst] + k] = exS[plan.edgeSrcWorkIdx[plan.edgeSrcStart[ins.dst] + k]];
+                    break;
+                case RtLimits.OP_B3_FRACTAL_FREEZE_STARTED:
+                    for (int w = 0; w < ins.dst; w++)
+                        if ((startSig[w] == 1 && pS[w] == 0) || (selfRearm[w] == 1 && pS[w] == 2))
+                            startWork(w, exS, pN, elN, exN, ifN);
+                    break;
+                case RtLimits.OP_B3_FRACTAL_EXPLICIT_RESET:
+                {
+                    // An explicit reset needs every source started this scan; a ds2/v2 token reset
+                    // needs any one of them. The finished targets go back to Ready.
+                    int e = ins.dst, sb = plan.edgeSrcStart[e], sl = plan.edgeSrcLen[e];
+                    bool any = false, all = sl > 0;
+                    for (int k = 0; k < sl; k++)
+                    {
+                        if (startSig[plan.edgeSrcWorkIdx[sb + k]] == 1) any = true; else all = false;
+                    }
+                    if (ins.a == 1 && ins.b == 1 ? any : all)
+                        for (int k = 0; k < plan.edgeTgtLen[e]; k++)
+                        {
+                            int fi = plan.edgeTgtStart[e] + k;
+                            int t = plan.edgeTgtWorkIdx[fi];
+                            if (plan.edgeTgtIsExit[fi] == 0 && pN[t] == 2) { pN[t] = 0; elN[t] = 0L; }
+                        }
+                    break;
+                }
+                case RtLimits.OP_B3_FRACTAL_CALL_DISPATCH:
+                {
+                    // A Going caller issues a call once its predecessor calls have succeeded and the
+                    // target is Ready; the target starts and the call runs with its execution id.
+                    int w = ins.dst, t = ins.a, k = ins.c;
+                    if (pN[w] != 1 || callPhaseBuf[k] != (byte)CallPhase.Unissued || pN[t] != 0) break;
+                    bool predsDone = true;
+                    for (int p = 0; p < plan.callPredLen[k]; p++)
+                        if (callPhaseBuf[plan.callPredSlots[plan.callPredStart[k] + p]] != (byte)CallPhase.Succeeded) predsDone = false;
+                    if (!predsDone) break;
+                    startWork(t, exS, pN, elN, exN, ifN);
+                    callTgtExecBuf[k] = exN[t];
+                    callCmdExecBuf[k] = exN[w];
+                    callPhaseBuf[k] = (byte)CallPhase.Running;
+                    break;
+                }
+                case RtLimits.OP_B4_FRACTAL_OUTPUT:
+                {
+                    // A Going work drives its output; a latch (kind 1) keeps it while Finished.
+                    int w = ins.dst;
+                    latN[w] = (byte)(ins.a == 1 && pN[w] == 2 ? 1 : 0);
+                    outN[w] = (byte)(pN[w] == 1 || latN[w] == 1 ? 1 : 0);
+                    break;
+                }
+                case RtLimits.OP_B5_FRACTAL_COMMIT_EDGE:
+                    edgeFire[ins.dst] = 0;
+                    break;
+                case RtLimits.OP_B6_EPILOGUE:
+                    for (int w = 0; w < ins.dst; w++)
+                    {
+                        startSig[w] = 0; directStarts[w] = 0; acceptedStarts[w] = 0;
+                        transferClaimed[w] = 0; selfRearm[w] = 0; resetSig[w] = 0;
+                    }
+                    Volatile.Write(ref curBuf, c0 ? 1 : 0);
+                    scanCounter = scanCounter + 1L;
+                    break;
+                default:
+                    break;
+            }
+        }
+    }
+}
