@@ -36,7 +36,7 @@ public static partial class ControlInspection
             return ControlInspection.obj(ListModule.OfArray<Tuple<string, JsonNode>>(new Tuple<string, JsonNode>[]
             {
                 new Tuple<string, JsonNode>("id", ControlInspection.s(x.Id)),
-                new Tuple<string, JsonNode>("system", ControlInspection.s(x.CodegenSystemAlias)),
+                new Tuple<string, JsonNode>("system", ControlInspection.s(x.SystemName)),
                 new Tuple<string, JsonNode>("field", ControlInspection.fieldJson(x.Field)),
                 new Tuple<string, JsonNode>("address", ControlInspection.optText(x.Binding.AddressOpt)),
                 new Tuple<string, JsonNode>("initialValueText", ControlInspection.optText(x.Binding.InitialValueOpt))
@@ -63,7 +63,7 @@ public static partial class ControlInspection
             return ControlInspection.obj(ListModule.OfArray<Tuple<string, JsonNode>>(new Tuple<string, JsonNode>[]
             {
                 new Tuple<string, JsonNode>("id", ControlInspection.s(x.Id)),
-                new Tuple<string, JsonNode>("system", ControlInspection.s(x.CodegenSystemAlias)),
+                new Tuple<string, JsonNode>("system", ControlInspection.s(x.SystemName)),
                 new Tuple<string, JsonNode>("field", ControlInspection.fieldJson(x.Field)),
                 new Tuple<string, JsonNode>("address", ControlInspection.optText(x.Binding.AddressOpt)),
                 new Tuple<string, JsonNode>("sourceExpression", ControlInspection.optText(x.Binding.SourceExprOpt))
@@ -113,7 +113,7 @@ public static partial class ControlInspection
         public override JsonNode Invoke(IrApiRound x)
         {
             var v3 = new Tuple<string, JsonNode>("apiName", ControlInspection.s(x.ApiName));
-            var v4 = new Tuple<string, JsonNode>("system", ControlInspection.s(x.CodegenSystemAlias));
+            var v4 = new Tuple<string, JsonNode>("system", ControlInspection.s(x.SystemName));
             var v5 = new Tuple<string, JsonNode>("commandWorkId", ControlInspection.s(x.CommandWorkId));
             var v6 = new Tuple<string, JsonNode>("observeWorkId", ControlInspection.s(x.ObserveWorkId));
             bool v7 = x.RepeatDeclared;

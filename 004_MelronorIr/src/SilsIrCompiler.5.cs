@@ -484,7 +484,7 @@ public static partial class SilsIrCompiler
 
         public override bool Invoke(PlantPhotoeye eye)
         {
-            return string.Equals(eye.PhotoeyeName, sensor);
+            return string.Equals(eye.Id, sensor);
         }
     }
 
@@ -500,7 +500,7 @@ public static partial class SilsIrCompiler
 
         public override bool Invoke(PlantPhotoeye eye)
         {
-            return string.Equals(eye.PhotoeyeName, b.SourcePhotoeyeId);
+            return string.Equals(eye.Id, b.SourcePhotoeyeId);
         }
     }
 
@@ -931,7 +931,7 @@ public static partial class SilsIrCompiler
 
         public override bool Invoke(PlantPhotoeye e)
         {
-            return string.Equals(e.PhotoeyeName, c.ComponentEntryPhotoeyeId);
+            return string.Equals(e.Id, c.ComponentEntryPhotoeyeId);
         }
     }
 
@@ -947,7 +947,7 @@ public static partial class SilsIrCompiler
 
         public override bool Invoke(PlantPhotoeye e)
         {
-            return string.Equals(e.PhotoeyeName, c.ComponentSourcePhotoeyeId);
+            return string.Equals(e.Id, c.ComponentSourcePhotoeyeId);
         }
     }
 

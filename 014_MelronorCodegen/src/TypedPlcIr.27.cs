@@ -633,6 +633,54 @@ public static partial class TypedPlcIr
                 VarSpecs = variables;
                 RungSpecs = rungs;
             }
+
+            public int CompareTo(LoweredPlcBundle obj)
+            {
+                return CompareLoweredBundles(this, obj, null);
+            }
+
+            public int CompareTo(object obj)
+            {
+                return CompareTo((LoweredPlcBundle)obj);
+            }
+
+            public int CompareTo(object obj, IComparer comp)
+            {
+                return CompareTo((LoweredPlcBundle)obj);
+            }
+
+            public int GetHashCode(IEqualityComparer comp)
+            {
+                int hash = 0;
+                hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpList<PlcRungSpec>>(comp, RungSpecs) + ((hash << 6) + (hash >> 2)));
+                hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpList<PlcVarSpec>>(comp, VarSpecs) + ((hash << 6) + (hash >> 2)));
+                hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<IoBindingPlanV2>(comp, IoPlan2) + ((hash << 6) + (hash >> 2)));
+                return -1640531527 + ((BundleName?.GetHashCode() ?? 0) + ((hash << 6) + (hash >> 2)));
+            }
+
+            public override int GetHashCode()
+            {
+                return GetHashCode(LanguagePrimitives.GenericEqualityComparer);
+            }
+
+            public bool Equals(object obj, IEqualityComparer comp)
+            {
+                return obj is LoweredPlcBundle other
+                    && string.Equals(BundleName, other.BundleName)
+                    && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<IoBindingPlanV2>(comp, IoPlan2, other.IoPlan2)
+                    && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpList<PlcVarSpec>>(comp, VarSpecs, other.VarSpecs)
+                    && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpList<PlcRungSpec>>(comp, RungSpecs, other.RungSpecs);
+            }
+
+            public bool Equals(LoweredPlcBundle obj)
+            {
+                return Equals(obj, LanguagePrimitives.GenericEqualityERComparer);
+            }
+
+            public override bool Equals(object obj)
+            {
+                return Equals(obj as LoweredPlcBundle);
+            }
         }
 
     /// <summary>

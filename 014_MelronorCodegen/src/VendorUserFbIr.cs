@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Microsoft.FSharp.Core;
+using Microsoft.FSharp.Collections;
 
 namespace Melronor.Codegen
 {
@@ -763,6 +764,63 @@ namespace Melronor.Codegen
                 default:
                     return 1;
             }
+        }
+
+        /// <summary>Precomposed Hangul syllables, U+AC00 to U+D7A3.</summary>
+        internal static bool isHangulSyllable(char ch)
+        {
+            return ch >= '\uAC00' && ch <= '\uD7A3';
+        }
+
+        /// <summary>
+        /// The token root a source hands on: its scan-start snapshot when one was taken, else its
+        /// live token root register.
+        /// </summary>
+        internal static string ResolveTokenRoot(Dictionary<string, string> wTokenRoot, Dictionary<string, string> tokSnapSym, string srcId)
+        {
+            return tokSnapSym.TryGetValue(srcId, out string snap) ? snap : wTokenRoot[srcId];
+        }
+
+        /// <summary>
+        /// Like ResolveTokenRoot for the token spec register; None when the source has no spec.
+        /// </summary>
+        internal static FSharpOption<string> TryResolveTokenSpec(Dictionary<string, string> wTokenSpec, Dictionary<string, string> tokSpecSnapSym, string srcId)
+        {
+            if (tokSpecSnapSym.TryGetValue(srcId, out string snap)) return FSharpOption<string>.Some(snap);
+            return wTokenSpec.TryGetValue(srcId, out string spec) ? FSharpOption<string>.Some(spec) : null;
+        }
+
+        /// <summary>
+        /// Token atoms of works placed before uIdx in the scan order read the pre-scan copy: an
+        /// atom whose symbol hasTokSymLookup maps to (work id, pre-scan symbol) is renamed when
+        /// that work's orderIndex is below uIdx. Polarity and tree shape are kept.
+        /// </summary>
+        internal static VendorBoolTree RewriteTokenAtoms(FSharpMap<string, int> orderIndex, FSharpMap<string, Tuple<string, string>> hasTokSymLookup, int uIdx, VendorBoolTree tree)
+        {
+            if (tree is VendorBoolTree.VBAtom atom)
+            {
+                FSharpOption<Tuple<string, string>> entry = MapModule.TryFind<string, Tuple<string, string>>(atom._sym, hasTokSymLookup);
+                if (entry == null) return tree;
+                FSharpOption<int> order = MapModule.TryFind<string, int>(entry.Value.Item1, orderIndex);
+                return (order != null && order.Value < uIdx) ? VendorBoolTree.NewVBAtom(atom._isNo, entry.Value.Item2) : tree;
+            }
+            if (tree is VendorBoolTree.VBAnd andNode)
+                return VendorBoolTree.NewVBAnd(ListModule.Map<VendorBoolTree, VendorBoolTree>(FuncConvert.FromFunc<VendorBoolTree, VendorBoolTree>(t => RewriteTokenAtoms(orderIndex, hasTokSymLookup, uIdx, t)), andNode.item));
+            if (tree is VendorBoolTree.BoolOr orNode)
+                return VendorBoolTree.NewVBOr(ListModule.Map<VendorBoolTree, VendorBoolTree>(FuncConvert.FromFunc<VendorBoolTree, VendorBoolTree>(t => RewriteTokenAtoms(orderIndex, hasTokSymLookup, uIdx, t)), orNode.item));
+            return tree;
+        }
+
+        /// <summary>
+        /// The started atom of work vId: its pre-scan copy when the work comes before uIdx in the
+        /// scan order and has one, else its live started flag.
+        /// </summary>
+        internal static VendorBoolTree ResolveStartedAtom(Dictionary<string, string> wStarted, FSharpMap<string, int> orderIndex, Dictionary<string, string> preStartSym, int uIdx, string vId)
+        {
+            FSharpOption<int> order = MapModule.TryFind<string, int>(vId, orderIndex);
+            if (order != null && order.Value < uIdx && preStartSym.TryGetValue(vId, out string pre))
+                return VendorBoolTree.NewVBAtom(true, pre);
+            return VendorBoolTree.NewVBAtom(true, wStarted[vId]);
         }
 
         public static VendorBoolTree vbAnd(VendorBoolTree a, VendorBoolTree b)

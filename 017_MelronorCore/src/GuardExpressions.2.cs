@@ -10,8 +10,8 @@ namespace Melronor.Core;
 public static partial class GuardExpressions {
     internal static Expr parsePrimary(bool legacy, bool allowUnaryMinus, Token[] tokens, Token eof, FSharpRef<int> cursor, FSharpRef<int> steps, int depth)
     {
-        guardDepth(legacy, tokens, eof, cursor, steps, depth);
-        Token token = peek(tokens, eof, cursor, null);
+        step(legacy, tokens, eof, cursor, steps, depth);
+        Token token = peek(tokens, eof, cursor);
         if (peekIs(tokens, cursor, "("))
         {
             cursor.Value = cursor.Value + 1;
@@ -26,9 +26,9 @@ public static partial class GuardExpressions {
         }
         // true and false arrive as IDENT tokens and are checked before the identifier branch, so
         // they become literals and not references.
-        if (isLiteral(token) || (token.Kind == "IDENT" && (token.Text == "true" || token.Text == "false")))
+        if (isNumeric(token) || (token.Kind == "IDENT" && (token.Text == "true" || token.Text == "false")))
         {
-            return parseLiteral(tokens, eof, cursor, null);
+            return prim(tokens, eof, cursor);
         }
         if (token.Kind == "STR")
         {
@@ -46,23 +46,23 @@ public static partial class GuardExpressions {
             }
             if (standalone)
             {
-                return parseLiteral(tokens, eof, cursor, null);
+                return prim(tokens, eof, cursor);
             }
         }
         if (token.Kind == "IDENT" || token.Kind == "STR")
         {
             var segments = new List<Segment>();
-            parseSegment(tokens, eof, segments, cursor, null);
+            addSegment(tokens, eof, segments, cursor);
             while (peekIs(tokens, cursor, "."))
             {
                 cursor.Value = cursor.Value + 1;
-                parseSegment(tokens, eof, segments, cursor, null);
+                addSegment(tokens, eof, segments, cursor);
             }
             // A "(" straight after a reference would be a call, and calls are outside the accepted
             // subset.
             if (peekIs(tokens, cursor, "("))
             {
-                throw new ParseFailure(new Problem(ProblemKind.Syntax, peek(tokens, eof, cursor, null), "Function/FB calls are not part of the source expression subset."));
+                throw new ParseFailure(new Problem(ProblemKind.Syntax, peek(tokens, eof, cursor), "Function/FB calls are not part of the source expression subset."));
             }
             return Expr.NewRef(new Reference(SeqModule.ToList(segments), token));
         }

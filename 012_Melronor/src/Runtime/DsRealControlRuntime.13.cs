@@ -44,8 +44,8 @@ namespace Melronor.Runtime
                     var ijogOpt = wo.JogGrantSlotOptStore;
                     // A missing request or grant slot reads as false. So a work with no request
                     // slot can never count as denied.
-                    var fwv = fwvOpt != null && engine.ReadPlcBool(fwvOpt.Value);
-                    var ijog = ijogOpt != null && engine.ReadPlcBool(ijogOpt.Value);
+                    var fwv = fwvOpt != null && engine.ReadBoolSlot(fwvOpt.Value);
+                    var ijog = ijogOpt != null && engine.ReadBoolSlot(ijogOpt.Value);
                     if (fwv && !ijog)
                     {
                         var jbOpt = Microsoft.FSharp.Collections.ListModule.TryFind(
@@ -59,8 +59,8 @@ namespace Melronor.Runtime
                             var pwtOpt = Microsoft.FSharp.Collections.ArrayModule.TryFind(FuncConvert.FromFunc<WorkWatchSlots, bool>(w => string.Equals(w.WorkIdStore, pid, StringComparison.Ordinal)), compiled.works);
                             if (pwtOpt == null) return false;
                             var pwt = pwtOpt.Value;
-                            var pjv = pwt.JogReqSlotOptStore != null && engine.ReadPlcBool(pwt.JogReqSlotOptStore.Value);
-                            var pij = pwt.JogGrantSlotOptStore != null && engine.ReadPlcBool(pwt.JogGrantSlotOptStore.Value);
+                            var pjv = pwt.JogReqSlotOptStore != null && engine.ReadBoolSlot(pwt.JogReqSlotOptStore.Value);
+                            var pij = pwt.JogGrantSlotOptStore != null && engine.ReadBoolSlot(pwt.JogGrantSlotOptStore.Value);
                             return pjv && !pij;
                         }), peerWorks);
                         // Any zone_mutex that lists this work counts, whatever its current
@@ -71,7 +71,7 @@ namespace Melronor.Runtime
                         // Picks the first interlock clause whose PLC bit reads false. Item2 is
                         // logged as the reason code and the optional Item3 as extra detail.
                         var interlockOpt = Microsoft.FSharp.Collections.ArrayModule.TryFind(
-                            FuncConvert.FromFunc<Tuple<int, string, FSharpOption<string>>, bool>(il => !engine.ReadPlcBool(il.Item1)),
+                            FuncConvert.FromFunc<Tuple<int, string, FSharpOption<string>>, bool>(il => !engine.ReadBoolSlot(il.Item1)),
                             wo.InterlockClauseSlotsStore);
                         // Only one reason is logged per work, in a fixed priority:
                         // mutual-exclusion peer, then zone_mutex, then safety interlock, then
@@ -110,7 +110,7 @@ namespace Melronor.Runtime
                         }
                         // With no CommOk symbol bound, the log reports commOk=true. With no
                         // system-state slot, sysState is logged as -1.
-                        var commOk = commOkOpt == null || engine.ReadPlcBool(commOkOpt.Value);
+                        var commOk = commOkOpt == null || engine.ReadBoolSlot(commOkOpt.Value);
                         var sysStateOpt = hmiSysStateSlotOpt;
                         var sysStateVal = sysStateOpt != null ? engine.ReadIntSlot(sysStateOpt.Value) : -1;
                         var d = this;

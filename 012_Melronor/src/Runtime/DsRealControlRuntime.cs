@@ -648,9 +648,9 @@ namespace Melronor.Runtime {
       switch (sk) {
         case Melronor.Rt.RtHils.RtSlotKind.RtBoolSlot:
           return "BOOL";
-        case Melronor.Rt.RtHils.RtSlotKind.RtReal:
+        case Melronor.Rt.RtHils.RtSlotKind.RtRealSlot:
           return "REAL";
-        case Melronor.Rt.RtHils.RtSlotKind.RtLReal:
+        case Melronor.Rt.RtHils.RtSlotKind.RtLRealSlot:
           return "LREAL";
         default:
           return "DINT";

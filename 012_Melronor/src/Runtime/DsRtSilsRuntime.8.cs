@@ -424,7 +424,7 @@ namespace Melronor.Runtime
                 PlantValue initV = t.Item6;
                 switch (k)
                 {
-                    case RtSlotKind.RtBool:
+                    case RtSlotKind.RtBoolSlot:
                         if (initV.IsPlantBool)
                         {
                             bool b = ((PlantValue.PlantBool)initV).Item;
@@ -432,7 +432,7 @@ namespace Melronor.Runtime
                         }
                         break;
 
-                    case RtSlotKind.RtInt32:
+                    case RtSlotKind.RtIntSlot:
                         if (initV.IsPlantInt32)
                         {
                             int i = ((PlantValue.PlantInt32)initV).Item;
@@ -440,7 +440,7 @@ namespace Melronor.Runtime
                         }
                         break;
 
-                    case RtSlotKind.RtReal32:
+                    case RtSlotKind.RtRealSlot:
                         if (initV.IsPlantFloat32)
                         {
                             float f = ((PlantValue.PlantFloat32)initV).Item;
@@ -480,15 +480,15 @@ namespace Melronor.Runtime
                 PlantValue item;
                 switch (k)
                 {
-                    case RtSlotKind.RtBool:
+                    case RtSlotKind.RtBoolSlot:
                         item = PlantValue.NewPlantBool((int)this.dBools[slot] != 0);
                         break;
 
-                    case RtSlotKind.RtInt32:
+                    case RtSlotKind.RtIntSlot:
                         item = PlantValue.NewPlantInt32(this.dInts[slot]);
                         break;
 
-                    case RtSlotKind.RtReal32:
+                    case RtSlotKind.RtRealSlot:
                         item = PlantValue.NewPlantFloat32(this.dReals[slot]);
                         break;
 
