@@ -1,3 +1,4 @@
+using Melronor.Core;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -232,16 +232,16 @@ public static partial class Ds2AasSubmodel1
 
     /// <summary>
     /// Looks up a uid and optionally checks the node's kind. An unknown uid throws C008, and an
-    /// empty expectedKinds set accepts a node of any kind.
+    /// empty or omitted expectedKinds set accepts a node of any kind.
     /// </summary>
-    internal static ModelNode ResolveNode(Dictionary<string, ModelNode> registry, string uid, FSharpSet<string> expectedKinds)
+    internal static ModelNode ResolveNode(Dictionary<string, ModelNode> registry, string uid, FSharpSet<string> expectedKinds = null)
     {
         if (!registry.TryGetValue(uid, out var value))
         {
             string message = "MELRONOR-C008 Unresolved reference UID: " + uid;
             throw new InvalidOperationException(message);
         }
-        if (!expectedKinds.IsEmpty && !expectedKinds.Contains(value.nodeKind))
+        if (expectedKinds != null && !expectedKinds.IsEmpty && !expectedKinds.Contains(value.nodeKind))
         {
             FSharpFunc<FSharpSet<string>, FSharpFunc<string, string>> format = PrintfModule.PrintFormatToStringThen(
                 new PrintfFormat<FSharpFunc<FSharpSet<string>, FSharpFunc<string, string>>, Unit, string, string, Tuple<FSharpSet<string>,
@@ -261,7 +261,7 @@ public static partial class Ds2AasSubmodel1
     {
         // Both conditions are needed: the ds2 type must be a key in xsdTypes, and the value type
         // name must equal the one mapped for it.
-        if (!MapModule.ContainsKey(p.Ds2TypeName, xsdTypes) || !string.Equals(p.ValueTypeName, MapModule.Item(p.Ds2TypeName, xsdTypes)))
+        if (!MapModule.ContainsKey(p.Ds2TypeName, xsdTypes) || !string.Equals(p.ValueTypeName, MapModule.Find(p.Ds2TypeName, xsdTypes)))
         {
             FSharpFunc<string, FSharpFunc<string, string>> format = PrintfModule.PrintFormatToStringThen(
                 new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("MELRONOR-C006 Invalid typed property %s / %s"));

@@ -50,6 +50,13 @@ internal static class DsAasxThumbnail
         {
         }
 
+        /// <summary>
+        /// The built-in package thumbnail: a minimal 1x1 PNG, since the product's own icon image
+        /// is not part of this source.
+        /// </summary>
+        public override byte[] Invoke(Unit unitVar) =>
+            Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
+
         internal static readonly ThumbnailBytesProvider Instance = new ThumbnailBytesProvider();
     }
 }

@@ -546,7 +546,7 @@ namespace Melronor.Core
         {
             if (pos.contents >= toks.Length)
             {
-                CoreEngine.reportSyntaxError(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, "DS2-E001", defaultSpecCodeFor("DS2-E001"), "source", "Unexpected end of input", dda(sourceLanguageVersion, "DS2-E001"));
+                CoreEngine.reportSyntaxError(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, "DS2-E001", defaultSpecCodeFor("DS2-E001"), "source", "Unexpected end of input", recoveryHintFor(sourceLanguageVersion, "DS2-E001"));
                 // At the end of input, a synthetic EOF token with text ";" is returned and pos is
                 // not advanced. In recovery mode every later call reports again and returns the
                 // same token.

@@ -16,7 +16,7 @@ namespace Melronor.Core {
     /// appending it to the previous token.
     /// </summary>
     internal static void tryExpect(bool recoverOnError, System.Collections.Generic.List<Diagnostic> syntaxDiags, CoreEngine.Tok[] toks, string[] sourceLines, Microsoft.FSharp.Core.FSharpRef<string> sourceLanguageVersion, Microsoft.FSharp.Core.FSharpRef<int> pos, string v) {
-      Microsoft.FSharp.Core.FSharpOption<CoreEngine.Tok> option = peekToken(toks, pos, null);
+      Microsoft.FSharp.Core.FSharpOption<CoreEngine.Tok> option = tryPeekToken(toks, pos, null);
       // There are no tokens left. The error is reported without a repair hint, and pos is left as
       // it is.
       if (option == null) {
@@ -99,7 +99,7 @@ namespace Melronor.Core {
     /// when the token differs or the input has ended, so callers can test for optional tokens.
     /// </summary>
     internal static bool tryExpectQuiet(CoreEngine.Tok[] toks, Microsoft.FSharp.Core.FSharpRef<int> pos, string v) {
-      Microsoft.FSharp.Core.FSharpOption<CoreEngine.Tok> option = peekToken(toks, pos, null);
+      Microsoft.FSharp.Core.FSharpOption<CoreEngine.Tok> option = tryPeekToken(toks, pos, null);
       if (option != null) {
         var current = option.Value;
         if (string.Equals(current.Val, v)) {
@@ -115,7 +115,7 @@ namespace Melronor.Core {
     /// reported, and the result is "_invalid_" when recovering.
     /// </summary>
     internal static string parseName(bool recoverOnError, System.Collections.Generic.List<Diagnostic> syntaxDiags, CoreEngine.Tok[] toks, Microsoft.FSharp.Core.FSharpRef<string> sourceLanguageVersion, Microsoft.FSharp.Core.FSharpRef<bool> knownNameSources, Microsoft.FSharp.Core.FSharpRef<int> pos, Microsoft.FSharp.Core.Unit unitVar0) {
-      CoreEngine.Tok tok = nextToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
+      CoreEngine.Tok tok = readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
       bool isOriginKeyword;
       // "origin" is rejected as a bare name only when the source language version is exactly
       // "ds2/v2".
@@ -343,7 +343,7 @@ namespace Melronor.Core {
             break;
           }
         }
-        string part = nextToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null).Text;
+        string part = readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null).Val;
         if (string.Equals(part, "{")) {
           depth = depth + 1;
         } else {

@@ -268,25 +268,25 @@ namespace Melronor.Core
             // Quotes are trimmed so a quoted work name matches the declared name the same way a
             // bare identifier does.
             string work = statement[0].dup.Trim('"');
-            FSharpOption<WorkDecl> found = ListModule.TryFind<WorkDecl>(FSharpFunc<WorkDecl, bool>.FromConverter((WorkDecl d) => string.Equals(d.bev, work)), works);
+            FSharpOption<WorkDecl> found = ListModule.TryFind<WorkDecl>(FSharpFunc<WorkDecl, bool>.FromConverter((WorkDecl d) => string.Equals(d.Name, work)), works);
             if (found == null)
             {
                 return dfa<CausalLink>(recoverOnError, syntaxDiags, scopePath, token, "DS2-E005", PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, System.Tuple<string, string>>("Unresolved work reference '%s' in unary array chain '%s'.")).Invoke(work)
-                    .Invoke(item.Ref), dda(sourceLanguageVersion, "DS2-E005"));
+                    .Invoke(item.Ref), recoveryHintFor(sourceLanguageVersion, "DS2-E005"));
             }
             WorkDecl workDecl = found.Value;
             // Only one-dimensional works can be chained; any other dimension count is reported
             // with the actual count.
             if (workDecl.Dimensions.Length != 1)
             {
-                return dfa<CausalLink>(recoverOnError, syntaxDiags, scopePath, token, "DS2-E013", PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<int, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<int, string>>>, Unit, string, string, System.Tuple<string, string, int>>("Unary array chain '%s' requires a 1-dimensional Work, but '%s' has %d dimension(s).")).Invoke(item.Ref).Invoke(work).Invoke(workDecl.Dimensions.Length), dda(sourceLanguageVersion, "DS2-E013"));
+                return dfa<CausalLink>(recoverOnError, syntaxDiags, scopePath, token, "DS2-E013", PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<int, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<int, string>>>, Unit, string, string, System.Tuple<string, string, int>>("Unary array chain '%s' requires a 1-dimensional Work, but '%s' has %d dimension(s).")).Invoke(item.Ref).Invoke(work).Invoke(workDecl.Dimensions.Length), recoveryHintFor(sourceLanguageVersion, "DS2-E013"));
             }
             // Indices are 1-based and both must lie within the single declared dimension size;
             // zero or negative bounds are rejected here.
             if (lower < 1 || upper < 1 || lower > workDecl.Dimensions.Head.Size || upper > workDecl.Dimensions.Head.Size)
             {
                 return dfa<CausalLink>(recoverOnError, syntaxDiags, scopePath, token, "DS2-E014", PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, FSharpFunc<int, string>>>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, FSharpFunc<int, string>>>>>, Unit, string, string, System.Tuple<string, int, int, string, int>>("Unary array chain '%s' index bounds [%d..%d] exceed '%s' dimension bounds [1..%d].")).Invoke(item.Ref).Invoke(lower).Invoke(upper).Invoke(work)
-                    .Invoke(workDecl.Dimensions.Head.Size), dda(sourceLanguageVersion, "DS2-E014"));
+                    .Invoke(workDecl.Dimensions.Head.Size), recoveryHintFor(sourceLanguageVersion, "DS2-E014"));
             }
             // Bounds may run downward: W[3=>1] steps by -1, giving W[3]->W[2] and W[2]->W[1];
             // W[1=>3] steps by +1.

@@ -277,7 +277,7 @@ namespace Melronor.Core
                   bounds = GuardExpressions.ProblemKind.Type;
                   // In ds2/v2 a Bounds problem is accepted, and a Type problem only when its
                   // evidence mentions Float32; any other problem rejects the guard.
-                  guardOk = ((!kind.Equals(bounds, LanguagePrimitives.GenericEqualityComparer)) ? false : errorValue.evidence.Contains("Float32"));
+                  guardOk = ((!kind.Equals(bounds, LanguagePrimitives.GenericEqualityComparer)) ? false : errorValue.Message.Contains("Float32"));
                 }
               }
               else

@@ -36,7 +36,7 @@ namespace Melronor.Core
             else if (eqTokOpt != null)
                 invalidStExpressions.Add(Tuple.Create(eqTokOpt.Value.duq, eqTokOpt.Value.dur));
 
-            syntaxDiags.Add(toExpressionDiagnostic(sourceLanguageVersion, wPath, problem));
+            syntaxDiags.Add(problemToDiagnostic(sourceLanguageVersion, wPath, problem));
             // Without recovery, every diagnostic collected so far is thrown together, not just
             // this one.
             if (!recoverOnError)

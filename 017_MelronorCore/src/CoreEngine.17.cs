@@ -30,7 +30,7 @@ namespace Melronor.Core {
       // An immediately closing brace is reported once as an empty block. The loop below then does
       // not run, so the result is all empty.
       if (innerIndex != null && String.Equals(innerIndex.Value.dup, "}", StringComparison.Ordinal)) {
-        dgi(recoverOnError, syntaxDiags, wPath, "DS2-E001", OptionModule.GetValue(tryPeekToken(toks, pos, null)), "Call guard block must contain at least one CallGuardStmt");
+        addError(recoverOnError, syntaxDiags, wPath, "DS2-E001", OptionModule.GetValue(tryPeekToken(toks, pos, null)), "Call guard block must contain at least one CallGuardStmt");
       }
       // The token-count bound ends the loop on a block with no closing brace. Each pass is
       // expected to move pos forward.
@@ -41,7 +41,7 @@ namespace Melronor.Core {
         // An unknown property is reported and then skipped by dev, so parsing resumes at the next
         // statement.
         if (!(singleSlotProps.Contains(key))) {
-          dgi(recoverOnError, syntaxDiags, wPath, "DS2-E001", dupCheck, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Unexpected '%s' inside Call guard block; only CallGuardStmt properties are allowed")).Invoke(dupCheck.dup));
+          addError(recoverOnError, syntaxDiags, wPath, "DS2-E001", dupCheck, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Unexpected '%s' inside Call guard block; only CallGuardStmt properties are allowed")).Invoke(dupCheck.dup));
           dev(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
         }
         else {
@@ -49,7 +49,7 @@ namespace Melronor.Core {
           // single-slot, and a second occurrence is reported as DS2-E003. Parsing still goes on
           // and the later value overwrites the earlier one.
           if (!(String.Equals(dupCheck.dup, "output", StringComparison.Ordinal) || String.Equals(dupCheck.dup, "input", StringComparison.Ordinal) || String.Equals(dupCheck.dup, "interlock", StringComparison.Ordinal)) && !(guardProps.Add(dupCheck.dup))) {
-            dgi(recoverOnError, syntaxDiags, wPath, "DS2-E003", dupCheck, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Duplicate single-slot property '%s' in Call guard block")).Invoke(dupCheck.dup));
+            addError(recoverOnError, syntaxDiags, wPath, "DS2-E003", dupCheck, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Duplicate single-slot property '%s' in Call guard block")).Invoke(dupCheck.dup));
           }
           string utf8str;
           if (String.Equals(dupCheck.dup, "when", StringComparison.Ordinal) || String.Equals(dupCheck.dup, "while", StringComparison.Ordinal)) {
@@ -73,7 +73,7 @@ namespace Melronor.Core {
               if (brace != null) {
                 var braceSomeVar = brace.Value;
                 interlockDecls.Add(braceSomeVar);
-                FSharpOption<string> timeout = braceSomeVar.cjf;
+                FSharpOption<string> timeout = braceSomeVar.ReasonOpt;
                 string timeoutSuffix;
                 if (timeout != null) {
                   // A timeout is appended as a DS2 string literal after the interlock text,
@@ -84,7 +84,7 @@ namespace Melronor.Core {
                   timeoutSuffix = "";
                 }
                 string utf8str_1 = timeoutSuffix;
-                calls.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("interlock %s%s;")), braceSomeVar.cje, utf8str_1));
+                calls.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("interlock %s%s;")), braceSomeVar.Expr, utf8str_1));
               }
             }
             else {

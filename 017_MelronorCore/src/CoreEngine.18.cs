@@ -28,7 +28,7 @@ public static partial class CoreEngine
 
     internal static System.Tuple<int, string, string, string, bool> dgl(string source, bool recoverOnError, bool captureCalls, List<Diagnostic> syntaxDiags, CoreEngine.Tok[] toks, string[] sourceLines, List<CoreEngine.ExpressionOrigin> expressionOrigins, List<CoreEngine.IoAddressOrigin> ioAddressOrigins, Dictionary<System.Tuple<CoreEngine.IoAddressOwner, string>, int> ioAddressOrdinals, List<System.Tuple<System.Tuple<CoreEngine.IoAddressOwner, int>, CoreEngine.Tok[]>> outputExprOrigins, FSharpSet<string> ioScalarTypes, HashSet<System.Tuple<int, int>> invalidStExpressions, int[] originalStarts, List<System.Tuple<int, FSharpOption<int>, int, FSharpOption<int>, string, string, FSharpList<string>, System.Tuple<CoreEngine.Tok[]>>> guardArithmeticOrigins, Dictionary<System.Tuple<int, int>, List<System.Tuple<Diagnostic, string>>> deferredGuardOperators, List<System.Tuple<System.Tuple<System.Tuple<string, FSharpOption<string>>, string>, string>> referenceOrigins, List<System.Tuple<string, FSharpList<string>>> systemIndexNames, System.Tuple<int, FSharpOption<int>> scopeKey, int declOrder, string wPath, List<DimensionDecl> dims, List<string> calls, List<CallBindingDecl> callBindings, List<FSharpList<System.Tuple<string, string>>> callKeys, List<System.Tuple<int, int>> callRanges, HashSet<int> explicitCallDeclarations, List<System.Tuple<string, int, int>> references, FSharpRef<string> sourceLanguageVersion, FSharpRef<bool> knownNameSources, FSharpRef<int> pos, FSharpRef<bool> hasGuardDurationSyntaxError, FSharpRef<bool> hasGuardParenRhsSyntaxError, FSharpRef<System.Tuple<string, FSharpOption<string>>> referenceOwner, FSharpRef<bool> hasReuse, FSharpRef<bool> hasBody, FSharpRef<FSharpList<CallMemberSource>> memberSources, FSharpList<string> predTargets, FSharpList<int> predIndices)
     {
-      FSharpOption<CoreEngine.Tok> fSharpOption = tryPeekToken(toks, pos, (string)null);
+      FSharpOption<CoreEngine.Tok> fSharpOption = tryPeekToken(toks, pos, null);
       if (fSharpOption != null)
       {
         FSharpOption<CoreEngine.Tok> fSharpOption2 = fSharpOption;
@@ -38,7 +38,7 @@ public static partial class CoreEngine
         if (string.Equals(value.duo, "IDENT") && string.Equals(value.dup, "call") && pos.contents + 1 < toks.Length && isKnownNameToken(toks[pos.contents + 1]) && !string.Equals(toks[pos.contents + 1].dup, "reuse"))
         {
           value = fSharpOption2.Value;
-          CoreEngine.Tok firstTok = readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, (string)null);
+          CoreEngine.Tok firstTok = readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
           int num = pos.contents;
           // Extends num over '.'-separated name tokens so the repair text covers the whole dotted
           // target, e.g. 'call A.b.c' ends at 'c'.
@@ -69,7 +69,7 @@ public static partial class CoreEngine
       // num2 and num4 bracket the tokens used by the reference parse. num4 is exclusive, so the
       // slice ends at num4 - 1 and the range stored later is half-open.
       int num2 = pos.contents;
-      string text5 = dew(recoverOnError, syntaxDiags, toks, sourceLines, referenceOrigins, sourceLanguageVersion, knownNameSources, pos, referenceOwner, (string)null);
+      string text5 = dew(recoverOnError, syntaxDiags, toks, sourceLines, referenceOrigins, sourceLanguageVersion, knownNameSources, pos, referenceOwner, null);
       int num4 = pos.contents;
       FSharpList<System.Tuple<string, string>> callKey = callReferenceTokenKey(ArrayModule.ToList<System.Tuple<string, string>>(sliceTokens(toks, num2, num4 - 1).Select(tok => new System.Tuple<string, string>(tok.duo, tok.dup)).ToArray()));
       List<string> quotedParts = new List<string>();
@@ -107,7 +107,7 @@ public static partial class CoreEngine
           quotedParts.Add(tok2.dup);
         }
       }
-      string text8 = dee(quotedParts);
+      string text8 = normalizeExprText(quotedParts);
       if (captureCalls)
       {
         // The recorded end is the position right after the name, before any 'reuse' or body is
@@ -151,7 +151,7 @@ public static partial class CoreEngine
       {
         flag2 = true;
         hasBody.contents = true;
-        System.Tuple<FSharpList<string>, FSharpList<CallMemberSource>, FSharpOption<string>, FSharpOption<string>, FSharpList<InterlockDecl>, FSharpOption<ActionPolicy>, FSharpOption<SensingPolicy>, System.Tuple<FSharpOption<string>, FSharpList<string>>> tuple2 = dgk(source, recoverOnError, captureCalls, syntaxDiags, toks, sourceLines, expressionOrigins, ioAddressOrigins, ioAddressOrdinals, outputExprOrigins, ioScalarTypes, invalidStExpressions, originalStarts, guardArithmeticOrigins, deferredGuardOperators, systemIndexNames, scopeKey, declOrder, wPath, dims, callBindings, sourceLanguageVersion, pos, hasGuardDurationSyntaxError, hasGuardParenRhsSyntaxError, (FSharpOption<string>)null);
+        System.Tuple<FSharpList<string>, FSharpList<CallMemberSource>, FSharpOption<string>, FSharpOption<string>, FSharpList<InterlockDecl>, FSharpOption<ActionPolicy>, FSharpOption<SensingPolicy>, System.Tuple<FSharpOption<string>, FSharpList<string>>> tuple2 = dgk(source, recoverOnError, captureCalls, syntaxDiags, toks, sourceLines, expressionOrigins, ioAddressOrigins, ioAddressOrdinals, outputExprOrigins, ioScalarTypes, invalidStExpressions, originalStarts, guardArithmeticOrigins, deferredGuardOperators, systemIndexNames, scopeKey, declOrder, wPath, dims, callBindings, sourceLanguageVersion, pos, hasGuardDurationSyntaxError, hasGuardParenRhsSyntaxError, null);
         FSharpList<string> item10 = tuple2.Item1;
         FSharpList<CallMemberSource> item11 = tuple2.Item2;
         FSharpOption<string> item12 = tuple2.Item3;
@@ -264,7 +264,7 @@ public static partial class CoreEngine
           break;
 
         default:
-          text = CoreEngine.dda(sourceLanguageVersion, code);
+          text = CoreEngine.recoveryHintFor(sourceLanguageVersion, code);
           break;
       }
       string hints = text;

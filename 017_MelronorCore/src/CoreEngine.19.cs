@@ -85,7 +85,7 @@ public static partial class CoreEngine
                 }
             }
         }
-        return dee(words);
+        return normalizeExprText(words);
     }
 
     internal static bool dgs<T>(string value, T context, FSharpList<string> candidates)

@@ -360,7 +360,7 @@ namespace Melronor.Core
                                 && dhq<string>(token.dup, token.dup, FSharpList<string>.Cons("writable", FSharpList<string>.Cons("min", FSharpList<string>.Cons("max", FSharpList<string>.Empty))))
                                 && !seen.Add(token.dup))
                             {
-                                syntaxDiags.Add(new Diagnostic("DS2-E003", defaultSpecCodeFor("DS2-E003"), "error", $"{sysPath}.{vName}", token.duq, token.dur, token.dus, token.dut, $"Duplicate single-slot attribute '{token.dup}' in variable '{vName}'", dda(sourceLanguageVersion, "DS2-E003")));
+                                syntaxDiags.Add(new Diagnostic("DS2-E003", defaultSpecCodeFor("DS2-E003"), "error", $"{sysPath}.{vName}", token.duq, token.dur, token.dus, token.dut, $"Duplicate single-slot attribute '{token.dup}' in variable '{vName}'", recoveryHintFor(sourceLanguageVersion, "DS2-E003")));
                             }
                             expectingAttr = false;
                         }

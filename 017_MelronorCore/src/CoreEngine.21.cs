@@ -13,7 +13,7 @@ public static partial class CoreEngine
     /// </summary>
     internal static VariableDecl dhu(bool recoverOnError, System.Collections.Generic.List<Diagnostic> syntaxDiags, CoreEngine.Tok[] toks, string[] sourceLines, System.Collections.Generic.List<CoreEngine.IoAddressOrigin> ioAddressOrigins, System.Collections.Generic.List<System.Tuple<System.Tuple<int, int>, System.Tuple<int, int, int, int>>> variableInitializerSpans, FSharpRef<string> sourceLanguageVersion, FSharpRef<bool> knownNameSources, FSharpRef<int> pos, string sysPath, int systemIndex, int variableIndex)
     {
-      FSharpOption<CoreEngine.Tok> peeked = CoreEngine.tryPeekToken(toks, pos, (FSharpOption<CoreEngine.Tok>) null);
+      FSharpOption<CoreEngine.Tok> peeked = CoreEngine.tryPeekToken(toks, pos, null);
       bool startsWithType = false;
       if (peeked != null)
       {
@@ -29,7 +29,7 @@ public static partial class CoreEngine
             startsWithType = true;
         }
       }
-      peeked = CoreEngine.tryPeekToken(toks, pos, (FSharpOption<CoreEngine.Tok>) null);
+      peeked = CoreEngine.tryPeekToken(toks, pos, null);
       FSharpOption<string> typeSuggestion = (FSharpOption<string>) null;
       if (peeked != null)
       {
@@ -49,14 +49,14 @@ public static partial class CoreEngine
       {
         if (typeSuggestion == null)
         {
-          typeName = CoreEngine.readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, (FSharpOption<bool>) null).dup;
+          typeName = CoreEngine.readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null).dup;
         }
         else
         {
           string suggestedType = typeSuggestion.Value;
           // The misspelled token is consumed before the diagnostic is built, so toks[pos.contents]
           // in the next line is the declared name, which gives the qualified name sysPath.name.
-          CoreEngine.Tok misspelledTok = CoreEngine.readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, (FSharpOption<bool>) null);
+          CoreEngine.Tok misspelledTok = CoreEngine.readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
           Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, string>> format = Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, string>>>((Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, string>>, Microsoft.FSharp.Core.Unit, string, string>) new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, string>>, Microsoft.FSharp.Core.Unit, string, string, System.Tuple<string, string>>("%s.%s"));
           Diagnostic diag = CoreEngine.scalarTypeDiagnostic(sourceLines, format.Invoke(sysPath).Invoke(toks[pos.contents].dup), misspelledTok, suggestedType);
           syntaxDiags.Add(diag);
@@ -66,14 +66,14 @@ public static partial class CoreEngine
             throw new Ds2SyntaxException("DS2-E001", diag.Message);
           typeName = suggestedType;
         }
-        name = CoreEngine.parseName(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, knownNameSources, pos, (FSharpOption<bool>) null);
+        name = CoreEngine.parseName(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, knownNameSources, pos, null);
         address = (FSharpOption<string>) null;
         // The address is stored with surrounding double quotes trimmed. Its origin is recorded
         // against (systemIndex, variableIndex) so later diagnostics can point back to the source
         // token.
         if (CoreEngine.tryExpectQuiet(toks, pos, "at"))
         {
-          addressTok = CoreEngine.readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, (FSharpOption<bool>) null);
+          addressTok = CoreEngine.readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
           address = FSharpOption<string>.Some(addressTok.dup.Trim('"'));
           CoreEngine.recordAddressOrigin(ioAddressOrigins, sourceLanguageVersion, CoreEngine.IoAddressOwner.NewVariableIoAddress(systemIndex, variableIndex), addressTok);
         }
@@ -83,7 +83,7 @@ public static partial class CoreEngine
           // start and the pos after dgq bound the initializer's token range. That range is
           // recorded as a span and passed to the checks below.
           int start = pos.contents;
-          string expression = CoreEngine.dgq(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, (FSharpOption<bool>) null);
+          string expression = CoreEngine.dgq(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
           CoreEngine.dha(toks, variableInitializerSpans, systemIndex, variableIndex, start, pos.contents);
           // These initializer checks run only for variables without an I/O address.
           if (address == null)
@@ -98,7 +98,7 @@ public static partial class CoreEngine
         {
           if (address == null)
           {
-            FSharpOption<CoreEngine.Tok> next = CoreEngine.tryPeekToken(toks, pos, (FSharpOption<CoreEngine.Tok>) null);
+            FSharpOption<CoreEngine.Tok> next = CoreEngine.tryPeekToken(toks, pos, null);
             if (next != null)
             {
               CoreEngine.Tok nextTok = next.Value;
@@ -116,7 +116,7 @@ public static partial class CoreEngine
         return new VariableDecl(name, typeName, address, initializer);
       }
       // Name-first form: with no ": type" the variable defaults to bool.
-      name = CoreEngine.parseName(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, knownNameSources, pos, (FSharpOption<bool>) null);
+      name = CoreEngine.parseName(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, knownNameSources, pos, null);
       typeName = "bool";
       if (CoreEngine.tryExpectQuiet(toks, pos, ":"))
       {
@@ -128,7 +128,7 @@ public static partial class CoreEngine
       address = (FSharpOption<string>) null;
       if (CoreEngine.tryExpectQuiet(toks, pos, "at"))
       {
-        addressTok = CoreEngine.readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, (FSharpOption<bool>) null);
+        addressTok = CoreEngine.readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
         address = FSharpOption<string>.Some(addressTok.dup.Trim('"'));
         CoreEngine.recordAddressOrigin(ioAddressOrigins, sourceLanguageVersion, CoreEngine.IoAddressOwner.NewVariableIoAddress(systemIndex, variableIndex), addressTok);
       }
@@ -136,7 +136,7 @@ public static partial class CoreEngine
       if (CoreEngine.tryExpectQuiet(toks, pos, "="))
       {
         int start = pos.contents;
-        string expression = CoreEngine.dgq(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, (FSharpOption<bool>) null);
+        string expression = CoreEngine.dgq(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
         CoreEngine.dha(toks, variableInitializerSpans, systemIndex, variableIndex, start, pos.contents);
         if (address == null)
         {
@@ -151,7 +151,7 @@ public static partial class CoreEngine
         // Unlike the type-first branch, this lookahead is not wrapped in an address check.
         // isSemicolon still includes address == null, so dhb only runs for address-less
         // declarations.
-        FSharpOption<CoreEngine.Tok> next = CoreEngine.tryPeekToken(toks, pos, (FSharpOption<CoreEngine.Tok>) null);
+        FSharpOption<CoreEngine.Tok> next = CoreEngine.tryPeekToken(toks, pos, null);
         if (next != null)
         {
           CoreEngine.Tok nextTok = next.Value;

@@ -129,13 +129,13 @@ namespace Melronor.Core
                     Microsoft.FSharp.Core.FSharpOption<FSharpList<Tuple<CoreEngine.Tok, FSharpList<CoreEngine.Tok>>>> segments;
                     // observeQualifiedSegments returns None when the tokens do not form a
                     // qualified name, and that leads to the "invalid alias target" branch below.
-                    if ((segments = CoreEngine.observeQualifiedSegments(exprToks)) != null)
+                    if ((segments = parseIndexedSegments(exprToks, null)) != null)
                     {
                         var parts = segments.Value;
                         // Each segment is paired with its index before abq looks at it, so the
                         // check can depend on the segment's position. Only the first reserved
                         // token found is reported.
-                        var reserved = ListModule.TryPick<Tuple<int, CoreEngine.Tok, FSharpList<CoreEngine.Tok>>, CoreEngine.Tok>(new CoreEngine.abq(sourceLanguageVersion, parts), ListModule.MapIndexed<Tuple<CoreEngine.Tok, FSharpList<CoreEngine.Tok>>, Tuple<int, CoreEngine.Tok, FSharpList<CoreEngine.Tok>>>(FSharpFunc<int, FSharpFunc<Tuple<CoreEngine.Tok, FSharpList<CoreEngine.Tok>>, Tuple<int, CoreEngine.Tok, FSharpList<CoreEngine.Tok>>>>.FromConverter(partIndex => FSharpFunc<Tuple<CoreEngine.Tok, FSharpList<CoreEngine.Tok>>, Tuple<int, CoreEngine.Tok, FSharpList<CoreEngine.Tok>>>.FromConverter(part => new Tuple<int, CoreEngine.Tok, FSharpList<CoreEngine.Tok>>(partIndex, part.Item1, part.Item2))), parts));
+                        var reserved = ListModule.TryPick<Tuple<int, CoreEngine.Tok, FSharpList<CoreEngine.Tok>>, CoreEngine.Tok>(FSharpFunc<Tuple<int, CoreEngine.Tok, FSharpList<CoreEngine.Tok>>, FSharpOption<CoreEngine.Tok>>.FromConverter(part => string.Equals(part.Item2.Kind, "IDENT") && isReservedKeyword(sourceLanguageVersion.contents, part.Item2.Val) && !(part.Item1 == 0 && string.Equals(part.Item2.Val, "variable") && parts.Length > 1) ? FSharpOption<CoreEngine.Tok>.Some(part.Item2) : null), ListModule.MapIndexed<Tuple<CoreEngine.Tok, FSharpList<CoreEngine.Tok>>, Tuple<int, CoreEngine.Tok, FSharpList<CoreEngine.Tok>>>(FSharpFunc<int, FSharpFunc<Tuple<CoreEngine.Tok, FSharpList<CoreEngine.Tok>>, Tuple<int, CoreEngine.Tok, FSharpList<CoreEngine.Tok>>>>.FromConverter(partIndex => FSharpFunc<Tuple<CoreEngine.Tok, FSharpList<CoreEngine.Tok>>, Tuple<int, CoreEngine.Tok, FSharpList<CoreEngine.Tok>>>.FromConverter(part => new Tuple<int, CoreEngine.Tok, FSharpList<CoreEngine.Tok>>(partIndex, part.Item1, part.Item2))), parts));
                         if (reserved != null)
                         {
                             var reservedTok = reserved.Value;
@@ -266,7 +266,7 @@ namespace Melronor.Core
                                 var tok_6 = head;
                                 var funcLog_6 = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Duplicate 'input' statement in observe '%s'"));
                                 var msg_6 = funcLog_6.Invoke(name);
-                                dhv(recover_6, diagnostics_6, file_6, name_12, code_6, tok_6, msg_6, dda(sourceLanguageVersion, "DS2-E003"));
+                                dhv(recover_6, diagnostics_6, file_6, name_12, code_6, tok_6, msg_6, recoveryHintFor(sourceLanguageVersion, "DS2-E003"));
                             }
                             string normalizedInputStmt;
                             // Only under "ds2/v2" is the input text rebuilt by deg from tokens
@@ -403,7 +403,7 @@ namespace Melronor.Core
                                 var tok_8 = head;
                                 var funcLog_9 = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Duplicate 'contact' statement in observe '%s'"));
                                 var msg_9 = funcLog_9.Invoke(name);
-                                dhv(recover_9, diagnostics_10, file_8, name_16, code_8, tok_8, msg_9, dda(sourceLanguageVersion, "DS2-E003"));
+                                dhv(recover_9, diagnostics_10, file_8, name_16, code_8, tok_8, msg_9, recoveryHintFor(sourceLanguageVersion, "DS2-E003"));
                             }
                             var tuple_1 = parseGuardedSignalLine(ioScalarTypes, sourceLanguageVersion, false, false, SetModule.Empty<string>(), head, clauseToks);
                             var ok_1 = tuple_1.Item1;
@@ -437,7 +437,7 @@ namespace Melronor.Core
                                 var tok_10 = head;
                                 var funcLog_11 = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Duplicate 'sensing' statement in observe '%s'"));
                                 var msg_11 = funcLog_11.Invoke(name);
-                                dhv(recover_11, diagnostics_12, file_10, name_20, code_10, tok_10, msg_11, dda(sourceLanguageVersion, "DS2-E003"));
+                                dhv(recover_11, diagnostics_12, file_10, name_20, code_10, tok_10, msg_11, recoveryHintFor(sourceLanguageVersion, "DS2-E003"));
                             }
                             var tuple_2 = parseGuardedSignalLine(ioScalarTypes, sourceLanguageVersion, false, false, SetModule.Empty<string>(), head, clauseToks);
                             var ok_2 = tuple_2.Item1;
@@ -456,7 +456,7 @@ namespace Melronor.Core
                                     var code_11 = "DS2-E004";
                                     var tok_11 = clauseToks[0];
                                     var msg_12 = "sensing latch requires explicit DurationLit T";
-                                    dhv(recover_12, diagnostics_13, file_11, name_22, code_11, tok_11, msg_12, dda(sourceLanguageVersion, "DS2-E004"));
+                                    dhv(recover_12, diagnostics_13, file_11, name_22, code_11, tok_11, msg_12, recoveryHintFor(sourceLanguageVersion, "DS2-E004"));
                                 }
                                 else
                                 {
@@ -468,7 +468,7 @@ namespace Melronor.Core
                                     var tok_12 = targetTok_2;
                                     var funcLog_12 = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Invalid 'sensing' statement in observe '%s'"));
                                     var msg_13 = funcLog_12.Invoke(name);
-                                    dhv(recover_13, diagnostics_14, file_12, name_24, code_12, tok_12, msg_13, dda(sourceLanguageVersion, "DS2-E004"));
+                                    dhv(recover_13, diagnostics_14, file_12, name_24, code_12, tok_12, msg_13, recoveryHintFor(sourceLanguageVersion, "DS2-E004"));
                                 }
                             }
                             else if (clauseToks.Length >= 2 && string.Equals(clauseToks[1].duo, "DUR"))
@@ -510,7 +510,7 @@ namespace Melronor.Core
                     var tok_15 = blockBraceTok;
                     var funcLog_15 = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Observe block '%s' requires exactly one 'input' statement"));
                     var msg_15 = funcLog_15.Invoke(name);
-                    dhv(recover_16, diagnostics_17, file_14, name_28, code_14, tok_15, msg_15, dda(sourceLanguageVersion, "DS2-E003"));
+                    dhv(recover_16, diagnostics_17, file_14, name_28, code_14, tok_15, msg_15, recoveryHintFor(sourceLanguageVersion, "DS2-E003"));
                 }
                 // The kept statements are joined with single spaces and wrapped, for example "{
                 // input ...; contact no; }".
@@ -538,7 +538,7 @@ namespace Melronor.Core
             }
             // In the block form the returned type is always "bool", and the expression is the
             // rebuilt "{ ... }" text; a bare declaration returns no expression.
-            return new CoreEngine.ObserveDecl(name, observeType, outputAddress, expr);
+            return new ObserveDecl(name, observeType, outputAddress, expr);
         }
     }
 }

@@ -152,7 +152,7 @@ if (haveCommand) {
 // ddt is used for the span here even though the keyword is already consumed. The location it
 // reports depends on that helper.
 var ref4 = CoreEngine.currentTokenRange(toks, pos, null);
-syntaxDiags.Add(new Diagnostic("DS2-E003", defaultSpecCodeFor("DS2-E003"), "error", stableScopeRef, ref4.Item1, ref4.Item2, ref4.Item3, ref4.Item4, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string>("Duplicate 'command' in api '%s'")).Invoke(name), CoreEngine.dda(sourceLanguageVersion, "DS2-E003")));
+syntaxDiags.Add(new Diagnostic("DS2-E003", defaultSpecCodeFor("DS2-E003"), "error", stableScopeRef, ref4.Item1, ref4.Item2, ref4.Item3, ref4.Item4, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string>("Duplicate 'command' in api '%s'")).Invoke(name), CoreEngine.recoveryHintFor(sourceLanguageVersion, "DS2-E003")));
 }
 haveCommand = true;
 // The '=' after the member keyword is optional. The result is not used. Consuming it only lets
@@ -168,9 +168,9 @@ var item = ref6.Item1;
 var item2 = ref6.Item2;
 var item3 = ref6.Item3;
 var item4 = ref6.Item4;
-syntaxDiags.Add(new Diagnostic("DS2-W006", defaultSpecCodeFor("DS2-W006"), "warning", stableScopeRef, item, item2, item3, item4, "Legacy keyword 'status' in api block is deprecated; canonical EBNF requires 'observe'", CoreEngine.dda(sourceLanguageVersion, "DS2-W006")));
+syntaxDiags.Add(new Diagnostic("DS2-W006", defaultSpecCodeFor("DS2-W006"), "warning", stableScopeRef, item, item2, item3, item4, "Legacy keyword 'status' in api block is deprecated; canonical EBNF requires 'observe'", CoreEngine.recoveryHintFor(sourceLanguageVersion, "DS2-W006")));
 if (haveObserve) {
-syntaxDiags.Add(new Diagnostic("DS2-E003", defaultSpecCodeFor("DS2-E003"), "error", stableScopeRef, item, item2, item3, item4, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string>("Duplicate 'observe' in api '%s'")).Invoke(name), CoreEngine.dda(sourceLanguageVersion, "DS2-E003")));
+syntaxDiags.Add(new Diagnostic("DS2-E003", defaultSpecCodeFor("DS2-E003"), "error", stableScopeRef, item, item2, item3, item4, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string>("Duplicate 'observe' in api '%s'")).Invoke(name), CoreEngine.recoveryHintFor(sourceLanguageVersion, "DS2-E003")));
 }
 haveObserve = true;
 var hasExplicitMapping1 = CoreEngine.tryExpectQuiet(toks, pos, "=");
@@ -184,7 +184,7 @@ var item5 = ref7.Item1;
 var item6 = ref7.Item2;
 var item7 = ref7.Item3;
 var item8 = ref7.Item4;
-syntaxDiags.Add(new Diagnostic("DS2-E003", defaultSpecCodeFor("DS2-E003"), "error", stableScopeRef, item5, item6, item7, item8, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string>("Duplicate 'observe' in api '%s'")).Invoke(name), CoreEngine.dda(sourceLanguageVersion, "DS2-E003")));
+syntaxDiags.Add(new Diagnostic("DS2-E003", defaultSpecCodeFor("DS2-E003"), "error", stableScopeRef, item5, item6, item7, item8, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string>("Duplicate 'observe' in api '%s'")).Invoke(name), CoreEngine.recoveryHintFor(sourceLanguageVersion, "DS2-E003")));
 }
 haveObserve = true;
 var hasExplicitMapping2 = CoreEngine.tryExpectQuiet(toks, pos, "=");
@@ -192,7 +192,7 @@ observe = FSharpOption<string>.Some(CoreEngine.ReadObserveReference(recoverOnErr
 } else if (CoreEngine.tryExpectQuiet(toks, pos, "product")) {
 if (haveProduct) {
 var ref8 = CoreEngine.currentTokenRange(toks, pos, null);
-syntaxDiags.Add(new Diagnostic("DS2-E003", defaultSpecCodeFor("DS2-E003"), "error", stableScopeRef, ref8.Item1, ref8.Item2, ref8.Item3, ref8.Item4, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string>("Duplicate 'product' in api '%s'")).Invoke(name), CoreEngine.dda(sourceLanguageVersion, "DS2-E003")));
+syntaxDiags.Add(new Diagnostic("DS2-E003", defaultSpecCodeFor("DS2-E003"), "error", stableScopeRef, ref8.Item1, ref8.Item2, ref8.Item3, ref8.Item4, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string>("Duplicate 'product' in api '%s'")).Invoke(name), CoreEngine.recoveryHintFor(sourceLanguageVersion, "DS2-E003")));
 }
 haveProduct = true;
 var hasExplicitMapping3 = CoreEngine.tryExpectQuiet(toks, pos, "=");
@@ -286,7 +286,7 @@ while ((!CoreEngine.tryExpectQuiet(toks, pos, "}") && (pos.contents < toks.Lengt
 if (CoreEngine.tryExpectQuiet(toks, pos, "capacity")) {
 var otherTok = toks[pos.contents - 1];
 if (capacitySeen) {
-CoreEngine.dib(recoverOnError, syntaxDiags, name, "DS2-E003", otherTok, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string>("Duplicate single-slot property \'capacity\' in zone_mutex \'%s\'")).Invoke(name), CoreEngine.dda(sourceLanguageVersion, "DS2-E003"));
+CoreEngine.dib(recoverOnError, syntaxDiags, name, "DS2-E003", otherTok, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string>("Duplicate single-slot property \'capacity\' in zone_mutex \'%s\'")).Invoke(name), CoreEngine.recoveryHintFor(sourceLanguageVersion, "DS2-E003"));
 }
 capacitySeen = true;
 var firstTok = CoreEngine.tryPeekToken(toks, pos, null);
@@ -317,7 +317,7 @@ var dtok = CoreEngine.readToken(recoverOnError, syntaxDiags, toks, sourceLanguag
 var shown = sign1 + dtok.dup;
 // A non-integer capacity is reported and leaves capacity unchanged, at 1 or at an earlier value.
 if (!string.Equals(dtok.duo, "INT")) {
-CoreEngine.dib(recoverOnError, syntaxDiags, name, "DS2-E015", dtok, FSharpFunc<string, string>.InvokeFast<string>(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Microsoft.FSharp.Core.Unit, string, string>("zone_mutex \'%s\' capacity must be an integer >= 1, got \'%s\'")), name, shown), CoreEngine.dda(sourceLanguageVersion, "DS2-E015"));
+CoreEngine.dib(recoverOnError, syntaxDiags, name, "DS2-E015", dtok, FSharpFunc<string, string>.InvokeFast<string>(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Microsoft.FSharp.Core.Unit, string, string>("zone_mutex \'%s\' capacity must be an integer >= 1, got \'%s\'")), name, shown), CoreEngine.recoveryHintFor(sourceLanguageVersion, "DS2-E015"));
 } else {
 var magnitude = 0;
 // The magnitude is parsed without its sign. Int32.MinValue therefore fails here and is reported as
@@ -332,14 +332,14 @@ signedValue = magnitude;
 }
 capacity = signedValue;
 } else {
-CoreEngine.dib(recoverOnError, syntaxDiags, name, "DS2-E015", dtok, FSharpFunc<string, string>.InvokeFast<string>(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Microsoft.FSharp.Core.Unit, string, string>("zone_mutex \'%s\' capacity integer out of range: \'%s\'")), name, shown), CoreEngine.dda(sourceLanguageVersion, "DS2-E015"));
+CoreEngine.dib(recoverOnError, syntaxDiags, name, "DS2-E015", dtok, FSharpFunc<string, string>.InvokeFast<string>(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Microsoft.FSharp.Core.Unit, string, string>("zone_mutex \'%s\' capacity integer out of range: \'%s\'")), name, shown), CoreEngine.recoveryHintFor(sourceLanguageVersion, "DS2-E015"));
 }
 }
 CoreEngine.tryExpect(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ";");
 } else if (CoreEngine.tryExpectQuiet(toks, pos, "members")) {
 var otherTok1 = toks[pos.contents - 1];
 if (membersSeen) {
-CoreEngine.dib(recoverOnError, syntaxDiags, name, "DS2-E003", otherTok1, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string>("Duplicate single-slot property \'members\' in zone_mutex \'%s\'")).Invoke(name), CoreEngine.dda(sourceLanguageVersion, "DS2-E003"));
+CoreEngine.dib(recoverOnError, syntaxDiags, name, "DS2-E003", otherTok1, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string>("Duplicate single-slot property \'members\' in zone_mutex \'%s\'")).Invoke(name), CoreEngine.recoveryHintFor(sourceLanguageVersion, "DS2-E003"));
 }
 membersSeen = true;
 var firstTok1 = CoreEngine.tryPeekToken(toks, pos, null);
@@ -382,7 +382,7 @@ CoreEngine.dev(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, nu
 // Missing capacity is reported at the opening token. If dds found no token at the start, the check
 // is skipped entirely.
 if (!capacitySeen && FSharpOption<Tok>.get_IsSome(openTok)) {
-CoreEngine.dib(recoverOnError, syntaxDiags, name, "DS2-E015", openTok.Value, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string>("zone_mutex \'%s\' requires explicit \'capacity = <IntLit >= 1>;\'")).Invoke(name), CoreEngine.dda(sourceLanguageVersion, "DS2-E015"));
+CoreEngine.dib(recoverOnError, syntaxDiags, name, "DS2-E015", openTok.Value, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string>("zone_mutex \'%s\' requires explicit \'capacity = <IntLit >= 1>;\'")).Invoke(name), CoreEngine.recoveryHintFor(sourceLanguageVersion, "DS2-E015"));
 }
 return new ZoneMutexDecl(name, capacity, SeqModule.ToList(memberNames));
 }

@@ -110,7 +110,7 @@ namespace Melronor.Core {
                 if (string.Equals(keyword, "zone_mutex") && StatementKeywordStandsAlone())
                 {
                     readToken(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, null);
-                    zoneMutexes.Add(did(recoverOnError, syntaxDiags, toks, sourceLines, referenceOrigins, sourceLanguageVersion, knownNameSources, pos, referenceOwner, null));
+                    zoneMutexes.Add(ParseZoneMutexDecl(recoverOnError, syntaxDiags, toks, sourceLines, referenceOrigins, sourceLanguageVersion, knownNameSources, pos, referenceOwner, null));
                     continue;
                 }
 
@@ -226,7 +226,7 @@ namespace Melronor.Core {
                         // so callers that catch the exception see a different code.
                         syntaxDiags.Add(new Diagnostic("DS2-E007", defaultSpecCodeFor("DS2-E007"), "error", scopePath, opToken.duq, opToken.dur, opToken.dus, opToken.dut,
                             $"Prohibited reverse arrow '{op}' (Minimal Expressive Completeness violation)",
-                            dda(sourceLanguageVersion, "DS2-E007")));
+                            recoveryHintFor(sourceLanguageVersion, "DS2-E007")));
                         if (!recoverOnError)
                         {
                             throw new Ds2SyntaxException("DS2-E001", $"Prohibited reverse arrow '{op}'");
@@ -271,8 +271,8 @@ namespace Melronor.Core {
                 // Expects the closing ';' before any links are built, so a missing ';' is reported
                 // ahead of the operator-mixing check.
                 tryExpect(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, ";");
-                bool hasMutexOperator = SeqModule.Exists<string>(acs.ece, operators);
-                bool hasDirectionalOperator = SeqModule.Exists<string>(act.ecf, operators);
+                bool hasMutexOperator = SeqModule.Exists<string>(FSharpFunc<string, bool>.FromConverter(op => string.Equals(op, "<|>")), operators);
+                bool hasDirectionalOperator = SeqModule.Exists<string>(FSharpFunc<string, bool>.FromConverter(op => !string.Equals(op, "<|>")), operators);
                 // Mixing '<|>' with a directional operator is reported, but the statement is still
                 // turned into both mutex pairs and links.
                 if (hasMutexOperator && hasDirectionalOperator)
@@ -280,7 +280,7 @@ namespace Melronor.Core {
                     Tuple<int, int, int, int> span = currentTokenRange(toks, pos, null);
                     syntaxDiags.Add(new Diagnostic("DS2-E007", defaultSpecCodeFor("DS2-E007"), "error", scopePath, span.Item1, span.Item2, span.Item3, span.Item4,
                         "Cannot mix mutual exclusion operator '<|>' with directional causal operators ('>', '|>', '=>', '=|>') in the same statement",
-                        dda(sourceLanguageVersion, "DS2-E007")));
+                        recoveryHintFor(sourceLanguageVersion, "DS2-E007")));
                 }
 
                 // In a chain such as A > B <|> C, operator i joins endpoints i and i+1, so there
@@ -364,12 +364,12 @@ namespace Melronor.Core {
 
         internal static bool HasActiveMatch(FSharpList<string> effActives, string sn)
         {
-            return ListModule.Exists<string>(new ady(sn), effActives);
+            return ListModule.Exists<string>(FSharpFunc<string, bool>.FromConverter(name => string.Equals(name, sn)), effActives);
         }
 
         internal static bool AllIndexTokensMatch(FSharpList<Tok> idxs)
         {
-            return ListModule.ForAll<Tok>(aea.ecl, idxs);
+            return ListModule.ForAll<Tok>(FSharpFunc<Tok, bool>.FromConverter(t => string.Equals(t.duo, "INT") || string.Equals(t.duo, "IDENT")), idxs);
         }
     }
 }

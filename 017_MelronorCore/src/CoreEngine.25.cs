@@ -12,7 +12,7 @@ public static partial class CoreEngine
   /// </summary>
   internal static bool dij(CoreEngine.Tok[] tokens)
   {
-    FSharpOption<FSharpList<Tuple<CoreEngine.Tok, FSharpList<CoreEngine.Tok>>>> segmentsOption = observeQualifiedSegments(tokens);
+    FSharpOption<FSharpList<Tuple<CoreEngine.Tok, FSharpList<CoreEngine.Tok>>>> segmentsOption = parseIndexedSegments(tokens, null);
     if (segmentsOption == null)
       return false;
     FSharpList<Tuple<CoreEngine.Tok, FSharpList<CoreEngine.Tok>>> segments = segmentsOption.Value;
@@ -189,7 +189,7 @@ public static partial class CoreEngine
     bool explicitType,
     Unit unitVar)
   {
-    FSharpOption<FSharpList<Tuple<CoreEngine.Tok, FSharpList<CoreEngine.Tok>>>> segmentsOption = CoreEngine.observeQualifiedSegments(referenceTokens);
+    FSharpOption<FSharpList<Tuple<CoreEngine.Tok, FSharpList<CoreEngine.Tok>>>> segmentsOption = parseIndexedSegments(referenceTokens, null);
     FSharpOption<FSharpResult<GuardExpressions.ScalarType, GuardExpressions.Problem>> resolved;
     if (segmentsOption != null)
     {

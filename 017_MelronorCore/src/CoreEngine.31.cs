@@ -252,7 +252,7 @@ namespace Melronor.Core
             if (fSharpResult.IsError)
             {
               GuardExpressions.Problem errorValue = fSharpResult.ErrorValue;
-              CoreEngine.dmt(recoverOnError, syntaxDiags, CoreEngine.ddb(sourceLanguageVersion, current.Path, CoreEngine.dmu(current, tokens, errorValue)));
+              CoreEngine.reportSyntaxDiagnostic(recoverOnError, syntaxDiags, CoreEngine.problemToDiagnostic(sourceLanguageVersion, current.Path, CoreEngine.dmu(current, tokens, errorValue)));
               continue;
             }
 
@@ -286,7 +286,7 @@ namespace Melronor.Core
               Diagnostic diagnostic = CoreEngine.explainScopeDiagnostic(sourceLines, systemHeaderSpans, rawSdf, current, value13, resultValue.Expression);
               // The scope diagnostic is re-anchored through dmc, and its fourth field is replaced
               // with this origin's dvl.
-              CoreEngine.dmt(recoverOnError, syntaxDiags, new Diagnostic(diagnostic.Code, diagnostic.SpecCode, diagnostic.Severity, current.Path, diagnostic.Line, diagnostic.Column, diagnostic.EndLine, diagnostic.EndColumn, diagnostic.Message, diagnostic.FixHint));
+              CoreEngine.reportSyntaxDiagnostic(recoverOnError, syntaxDiags, new Diagnostic(diagnostic.Code, diagnostic.SpecCode, diagnostic.Severity, current.Path, diagnostic.Line, diagnostic.Column, diagnostic.EndLine, diagnostic.EndColumn, diagnostic.Message, diagnostic.FixHint));
               continue;
             }
 
@@ -303,7 +303,7 @@ namespace Melronor.Core
               if (fSharpOption11 != null)
               {
                 Diagnostic value22 = fSharpOption11.Value;
-                CoreEngine.dmt(recoverOnError, syntaxDiags, CoreEngine.retagTokenAssignmentDiagnostic(current, value22));
+                CoreEngine.reportSyntaxDiagnostic(recoverOnError, syntaxDiags, CoreEngine.retagTokenAssignmentDiagnostic(current, value22));
                 continue;
               }
               GuardExpressions.ProblemKind problemKind = errorValue1.Kind;
@@ -318,11 +318,11 @@ namespace Melronor.Core
                 }
                 if (flag12)
                 {
-                  CoreEngine.dmt(recoverOnError, syntaxDiags, CoreEngine.dmg(sourceLanguageVersion, current.Path, errorValue1.Token, errorValue1.Message));
+                  CoreEngine.reportSyntaxDiagnostic(recoverOnError, syntaxDiags, CoreEngine.dmg(sourceLanguageVersion, current.Path, errorValue1.Token, errorValue1.Message));
                   continue;
                 }
               }
-              CoreEngine.dmt(recoverOnError, syntaxDiags, CoreEngine.retagTokenAssignmentDiagnostic(current, CoreEngine.ddb(sourceLanguageVersion, current.Path, errorValue1)));
+              CoreEngine.reportSyntaxDiagnostic(recoverOnError, syntaxDiags, CoreEngine.retagTokenAssignmentDiagnostic(current, CoreEngine.problemToDiagnostic(sourceLanguageVersion, current.Path, errorValue1)));
               continue;
             }
 
@@ -363,13 +363,13 @@ namespace Melronor.Core
                 // An absent dvo shows as 'token.' with an empty field name in the message.
                 string str1 = Operators.DefaultArg<string>(current.TargetField, "");
                 string str2 = $"Undeclared token field 'token.{str1}' in assignment; field is not declared in any 'product' block";
-                CoreEngine.dmt(recoverOnError, syntaxDiags, CoreEngine.dmg(sourceLanguageVersion, current.Path, token, str2));
+                CoreEngine.reportSyntaxDiagnostic(recoverOnError, syntaxDiags, CoreEngine.dmg(sourceLanguageVersion, current.Path, token, str2));
               }
               else
               {
                 if (current.TargetField != null)
                 {
-                  CoreEngine.dmt(recoverOnError, syntaxDiags, CoreEngine.retagTokenAssignmentDiagnostic(current, CoreEngine.ddb(sourceLanguageVersion, current.Path, new GuardExpressions.Problem(GuardExpressions.ProblemKind.Unresolved, token, "Token assignment target must resolve to one declared scalar product field."))));
+                  CoreEngine.reportSyntaxDiagnostic(recoverOnError, syntaxDiags, CoreEngine.retagTokenAssignmentDiagnostic(current, CoreEngine.problemToDiagnostic(sourceLanguageVersion, current.Path, new GuardExpressions.Problem(GuardExpressions.ProblemKind.Unresolved, token, "Token assignment target must resolve to one declared scalar product field."))));
                 }
               }
             }
@@ -405,7 +405,7 @@ namespace Melronor.Core
                   }
                 }
                 string value21 = value19;
-                CoreEngine.dmt(flag8, diagnostics, CoreEngine.ddb(value_1, value17, new GuardExpressions.Problem(problemKind2, token1, value21)));
+                CoreEngine.reportSyntaxDiagnostic(flag8, diagnostics, CoreEngine.problemToDiagnostic(value_1, value17, new GuardExpressions.Problem(problemKind2, token1, value21)));
               }
             }
           }

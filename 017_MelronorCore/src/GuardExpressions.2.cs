@@ -157,7 +157,7 @@ public static partial class GuardExpressions {
             }
             if (ok)
             {
-                segments.Add(new Segment(name(token), token.Text, SeqModule.ToList(indices), token));
+                segments.Add(new Segment(nameOf(token), token.Text, SeqModule.ToList(indices), token));
                 if (position < tokens.Length)
                 {
                     if (isPunct(".", tokens[position]))

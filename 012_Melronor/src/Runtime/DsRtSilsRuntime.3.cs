@@ -206,6 +206,22 @@ namespace Melronor.Runtime
         }
 
         /// <summary>
+        /// The plain closed-loop run: the run id doubles as the document key, no scenario is
+        /// injected and no frames are captured.
+        /// </summary>
+        public static DsRtSilsRunSummary runClosedLoop(
+            string runId,
+            string ds2Source,
+            FSharpList<PlantProgram> plants,
+            string entryWorkRef,
+            string terminalWorkRef,
+            int scanPeriodMs,
+            int maxScans)
+        {
+            return runClosedLoopCustom(runId, runId, ds2Source, plants, entryWorkRef, terminalWorkRef, scanPeriodMs, maxScans, emptyInjection, 0);
+        }
+
+        /// <summary>
         /// This is the public entry point. It compiles the source against the given plants and then
         /// delegates to the validation chain. Every outcome returns a summary instead of throwing
         /// for the failures handled here.

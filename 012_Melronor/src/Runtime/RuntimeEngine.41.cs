@@ -260,7 +260,7 @@ namespace Melronor.Runtime
       {
         // Only these two outcome labels pass. Any other outcome string, including one differing
         // only in case, is excluded.
-        return string.Equals(m.exu, "Killed") || string.Equals(m.exu, "Survived");
+        return string.Equals(m.Status, "Killed") || string.Equals(m.Status, "Survived");
       }
       internal static readonly KilledOrSurvivedFilter Instance = new KilledOrSurvivedFilter();
     }
@@ -273,7 +273,7 @@ namespace Melronor.Runtime
       }
       public override bool Invoke(MutantResult m)
       {
-        return m.exv;
+        return m.Exposed;
       }
       internal static readonly ExposedMutantFilter Instance = new ExposedMutantFilter();
     }

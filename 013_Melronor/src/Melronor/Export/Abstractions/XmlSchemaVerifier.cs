@@ -71,6 +71,193 @@ namespace Melronor.Export.Abstractions
             return bdm(targetNamespace, xmlBytes, errors, xsdSetOpt, null);
         }
 
+        /// <summary>
+        /// None when there are bytes to read; otherwise the message that the document is empty.
+        /// </summary>
+        internal static FSharpOption<string> emptyCheck(byte[] xmlBytes)
+        {
+            if (xmlBytes == null || xmlBytes.Length == 0)
+            {
+                return FSharpOption<string>.Some("XML document is empty.");
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// Parses the bytes into a document. DTDs are refused, so no entity expansion or outside
+        /// fetch can happen while reading.
+        /// </summary>
+        internal static FSharpResult<XDocument, string> loadDocument(byte[] xmlBytes)
+        {
+            var empty = emptyCheck(xmlBytes);
+            if (FSharpOption<string>.get_IsSome(empty))
+            {
+                return FSharpResult<XDocument, string>.NewError(empty.Value);
+            }
+
+            try
+            {
+                var settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
+                using (var stream = new System.IO.MemoryStream(xmlBytes, false))
+                using (var reader = XmlReader.Create(stream, settings))
+                {
+                    return FSharpResult<XDocument, string>.NewOk(XDocument.Load(reader, LoadOptions.SetLineInfo));
+                }
+            }
+            catch (XmlException ex)
+            {
+                return FSharpResult<XDocument, string>.NewError($"XML is not well-formed: {ex.Message}");
+            }
+        }
+
+        public static FSharpResult<Unit, string> wellFormed(byte[] xmlBytes)
+        {
+            var loaded = loadDocument(xmlBytes);
+            if (loaded.IsError)
+            {
+                return FSharpResult<Unit, string>.NewError(loaded.ErrorValue);
+            }
+
+            return FSharpResult<Unit, string>.NewOk(null);
+        }
+
+        /// <summary>
+        /// Compiles the XSD into a schema set. Problems go into errors with the "schema " prefix;
+        /// None is returned whenever any was recorded.
+        /// </summary>
+        internal static FSharpOption<XmlSchemaSet> loadSchemaSet(string xsdText, FSharpOption<string> targetNamespace, List<string> errors)
+        {
+            var schemaSet = new XmlSchemaSet { XmlResolver = null };
+            var collector = new ValidationEventHandler(new SchemaErrorCollector(errors).Invoke);
+            var add = new SchemaSetHandlerAdder(schemaSet);
+            var remove = new SchemaSetHandlerRemover(schemaSet);
+            add.Invoke(collector);
+            try
+            {
+                var settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
+                using (var reader = XmlReader.Create(new System.IO.StringReader(xsdText), settings))
+                {
+                    schemaSet.Add(FSharpOption<string>.get_IsSome(targetNamespace) ? targetNamespace.Value : null, reader);
+                }
+
+                schemaSet.Compile();
+            }
+            catch (XmlSchemaException ex)
+            {
+                errors.Add($"schema error: {ex.Message}");
+            }
+            catch (XmlException ex)
+            {
+                errors.Add($"schema error: {ex.Message}");
+            }
+            finally
+            {
+                remove.Invoke(collector);
+            }
+
+            return errors.Count > 0 ? null : FSharpOption<XmlSchemaSet>.Some(schemaSet);
+        }
+
+        /// <summary>
+        /// Reads the whole document through a validating reader; every event is recorded without a
+        /// prefix. With a target namespace given, a root element outside it is reported too.
+        /// </summary>
+        internal static FSharpResult<Unit, FSharpList<string>> bdm(FSharpOption<string> targetNamespace, byte[] xmlBytes, List<string> errors, FSharpOption<XmlSchemaSet> xsdSetOpt, Unit unitVar)
+        {
+            var settings = new XmlReaderSettings
+            {
+                DtdProcessing = DtdProcessing.Prohibit,
+                XmlResolver = null,
+                ValidationType = ValidationType.Schema,
+                Schemas = xsdSetOpt.Value,
+            };
+            settings.ValidationFlags |= XmlSchemaValidationFlags.ReportValidationWarnings;
+            var handler = new ValidationEventHandler(new DescriptionErrorCollector(errors).Invoke);
+            new ReaderSettingsHandlerAdder(settings).Invoke(handler);
+            try
+            {
+                using (var stream = new System.IO.MemoryStream(xmlBytes, false))
+                using (var reader = XmlReader.Create(stream, settings))
+                {
+                    string rootNamespace = null;
+                    while (reader.Read())
+                    {
+                        if (rootNamespace == null && reader.NodeType == XmlNodeType.Element)
+                        {
+                            rootNamespace = reader.NamespaceURI;
+                        }
+                    }
+
+                    if (FSharpOption<string>.get_IsSome(targetNamespace) && rootNamespace != null && !string.Equals(rootNamespace, targetNamespace.Value))
+                    {
+                        errors.Add($"error: root element namespace '{rootNamespace}' is not the target namespace '{targetNamespace.Value}'.");
+                    }
+                }
+            }
+            catch (XmlException ex)
+            {
+                errors.Add($"error: XML is not well-formed: {ex.Message}");
+            }
+            finally
+            {
+                new ReaderSettingsHandlerRemover(settings).Invoke(handler);
+            }
+
+            return errors.Count > 0
+                ? FSharpResult<Unit, FSharpList<string>>.NewError(SeqModule.ToList(errors))
+                : FSharpResult<Unit, FSharpList<string>>.NewOk(null);
+        }
+
+        /// <summary>
+        /// Every value of the named attribute, over the selected elements, must occur once. Each
+        /// repeated value is reported once, in document order of its first repeat.
+        /// </summary>
+        internal static FSharpResult<Unit, FSharpList<string>> bdn(FSharpOption<string> elementLocalNameOpt, string attributeName, FSharpResult<XDocument, string> loaded, Unit unitVar)
+        {
+            var document = loaded.ResultValue;
+            var elements = SeqModule.Filter<XElement>(new ElementNameMatcher(elementLocalNameOpt), document.Descendants());
+            var values = SeqModule.Map<XAttribute, string>(AttributeValueSelector.Instance, SeqModule.Collect<XElement, IEnumerable<XAttribute>, XAttribute>(new AttributesByIdSelector(attributeName), elements));
+            var seen = new HashSet<string>(StringComparer.Ordinal);
+            var reported = new HashSet<string>(StringComparer.Ordinal);
+            var problems = new List<string>();
+            foreach (var value in values)
+            {
+                if (!seen.Add(value) && reported.Add(value))
+                {
+                    problems.Add($"Duplicate {attributeName} value: {value}");
+                }
+            }
+
+            return problems.Count > 0
+                ? FSharpResult<Unit, FSharpList<string>>.NewError(SeqModule.ToList(problems))
+                : FSharpResult<Unit, FSharpList<string>>.NewOk(null);
+        }
+
+        /// <summary>
+        /// Every value of refAttribute anywhere in the document must equal some value of
+        /// idAttribute. Each unresolved value is reported once.
+        /// </summary>
+        internal static FSharpResult<Unit, FSharpList<string>> bdo(string idAttribute, string refAttribute, FSharpResult<XDocument, string> loaded, Unit unitVar)
+        {
+            var document = loaded.ResultValue;
+            var ids = new HashSet<string>(SeqModule.Map<XAttribute, string>(AttributeValueSelector.Instance, SeqModule.Collect<XElement, IEnumerable<XAttribute>, XAttribute>(new AttributesByIdSelector(idAttribute), document.Descendants())), StringComparer.Ordinal);
+            var refs = SeqModule.Map<XAttribute, string>(AttributeValueSelector.Instance, SeqModule.Collect<XElement, IEnumerable<XAttribute>, XAttribute>(new AttributesByIdSelector(refAttribute), document.Descendants()));
+            var reported = new HashSet<string>(StringComparer.Ordinal);
+            var problems = new List<string>();
+            foreach (var value in refs)
+            {
+                if (!ids.Contains(value) && reported.Add(value))
+                {
+                    problems.Add($"Unresolved {refAttribute} reference: {value}");
+                }
+            }
+
+            return problems.Count > 0
+                ? FSharpResult<Unit, FSharpList<string>>.NewError(SeqModule.ToList(problems))
+                : FSharpResult<Unit, FSharpList<string>>.NewOk(null);
+        }
+
         [CompilationArgumentCounts(new[] { 1, 1 })]
         internal static IEnumerable<XAttribute> attributesNamed(string name, XElement element)
         {
