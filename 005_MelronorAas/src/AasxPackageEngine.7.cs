@@ -636,7 +636,7 @@ namespace Melronor.Aas
                                                                         FSharpList<Tuple<string, byte[]>>.Cons(
                                                                                 Tuple.Create("aasx/data.json", specPart5Bytes),
                                                                                 FSharpList<Tuple<string, byte[]>>.Empty)))))),
-                            ListModule.Map(ToNameAndBytesThird.end, sv_final_check));
+                            ListModule.Map(ToNameAndBytesThird.NameBytesMapperThird, sv_final_check));
             var zipBytes = createDeterministicZip(zipEntries);
             var zipSha256 = "sha256:" + Convert.ToHexString(SHA256.HashData(zipBytes)).ToLowerInvariant();
             return FSharpResult<Tuple<AasxBuildResult, int>, Tuple<string, string>>.NewOk(

@@ -146,7 +146,7 @@ namespace Melronor.Aas
             string sceSubUuid = $"urn:melronor:aas:sm:studio-draft:{docHash}:SequenceControlData";
             // The product designation is tagged "ko" if the name contains any Hangul syllable, and
             // "en" otherwise.
-            bool isKorean = name.Any(ch => isHangulSyllable((int)ch));
+            bool isKorean = SeqModule.Exists(IsHangulCharacter.HangulCheck, name);
             string defaultLang = isKorean ? "ko" : "en";
 
             var nameplateSm = new AasSubmodelDoc(nameplateUuid, "Nameplate", FSharpOption<string>.Some("Digital Nameplate"), "https://admin-shell.io/idta/nameplate/3/0/Nameplate", "IDTA 02006-3-0 Digital Nameplate (User-Owned Asset Identity)",
@@ -168,11 +168,9 @@ namespace Melronor.Aas
                     AasElementNode.NewAasProp("YearOfConstruction", FSharpOption<string>.Some("Year of construction"), AasValueType.XsString, "2026", false)
                 }));
 
-            // Entries for which artifactFileElement returns None get no element. They are still
+            // Entries for which ArtifactNodeMapper returns None get no element. They are still
             // written to the archive and listed as overlay targets.
-            FSharpList<AasElementNode> artifactElements = ListModule.Choose(
-                FSharpFunc<Tuple<string, string, byte[], string>, FSharpOption<AasElementNode>>.FromConverter(entry => AasType2Model.artifactFileElement(entry.Item1, entry.Item2, entry.Item3, entry.Item4)),
-                artifacts);
+            FSharpList<AasElementNode> artifactElements = ListModule.Choose(ArtifactNodeMapper.SourceNodeBuilder, artifacts);
             var sceBuilder = new List<AasElementNode>();
             FSharpList<Tuple<string, string, string>> artifactQualifiers = ListModule.OfArray(new[] { Tuple.Create("melronor:owner", "xs:string", "ds2-compiler") });
             sceBuilder.Add(AasElementNode.NewAasProp("ArtifactGroupId", null, AasValueType.XsString, "DS2-ART-00-SOURCE-TWIN", true));

@@ -34,7 +34,7 @@ namespace Melronor.Codegen
         string assignsText = $"IF W_{sid}_STARTED_ACCEPTED AND (W_{sid}_PHASE_NEXT = 1) AND (W_{sid}_DURATION_MS <= 0) AND W_{sid}_CALLS_DONE THEN\n    W_{sid}_PHASE_NEXT := 2;\n    W_{sid}_ELAPSED_NEXT := 0;{extraAssigns}\nEND_IF;";
         sb.AppendLine(assignsText);
       }
-      EmitTokenLogic(ir, tokenPlan, sb, productSinkWorks, productScrapWorks, forkPeersBySink, needTokenSpecs, "", w, false);
+      EmitWorkTokenDeclarations(ir, tokenPlan, sb, productSinkWorks, productScrapWorks, forkPeersBySink, needTokenSpecs, "", w, false, null);
     }
 
 

@@ -370,7 +370,7 @@ namespace Melronor.Codegen
 
                 // Only the first mutex that names this work is used as its peer for the
                 // dual-sensor check.
-                FSharpOption<string> mutexPeerOpt = ListModule.TryPick<IrMutex, string>(new MutexLookupFunc(w), ir.Mutexes);
+                FSharpOption<string> mutexPeerOpt = ListModule.TryPick<IrMutex, string>(new MutexTargetFilter(w.Id), ir.Mutexes);
                 sb.AppendLine($"W_{safeW}_SENSOR_RAW := IO_IN_{safeW};");
                 // Phase, tail and execution id are snapshotted before any zone writes them, so
                 // later logic in the scan reads values from the start of the scan.
@@ -467,7 +467,7 @@ namespace Melronor.Codegen
                     FSharpList<string> localParts = w.WhileExpr == null
                         ? FSharpList<string>.Empty
                         : FSharpList<string>.Cons(string.Concat("(", compileGuard.Invoke(w).Invoke(true).Invoke(FSharpOption<string>.Some(w.WhileExpr.Value)), ")"), FSharpList<string>.Empty);
-                    FSharpList<string> combined = ListModule.Append(localParts, ListModule.Map<Tuple<IrWork, IrInterlockSpec>, string>(new InterlockCompileMapper(compileGuard), interlocks));
+                    FSharpList<string> combined = ListModule.Append(localParts, ListModule.Map<Tuple<IrWork, IrInterlockSpec>, string>(new GuardedInterlockFormatter(compileGuard), interlocks));
                     whileOkVal = string.Join(" AND ", combined);
                 }
                 sb.AppendLine($"W_{safeW}_WHEN_OK := {compileGuard.Invoke(w).Invoke(true).Invoke(w.WhenExpr)};");

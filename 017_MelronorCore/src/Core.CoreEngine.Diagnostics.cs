@@ -19,7 +19,7 @@ namespace Melronor.Core {
             foreach (Tuple<int, string> indexed in ListModule.Indexed<string>(inputSpecs)) {
                 string spec = indexed.Item2;
                 int index = indexed.Item1;
-                Tok[] toks = tokenize(spec);
+                Tok[] toks = tokenizeInternal(spec, true, new List<Diagnostic>());
                 // Token 1 holds the type name, so the condition keyword is looked for from token 2
                 // onward.
                 int pos = 2;
@@ -87,7 +87,7 @@ namespace Melronor.Core {
         internal static void reportAtPathLeaf(List<Diagnostic> diags, FSharpRef<bool> msgIsDuplicate, FSharpSet<string> declarationKeywords, FSharpRef<FSharpOption<SdfSourceContext>> ctxOpt, string code, string sev, string path, string msg, string hint) {
             // The leaf is the text after the last dot, and the whole path when it has no dot.
             string leaf = ArrayModule.Last<string>(path.Split('.'));
-            dob(diags, msgIsDuplicate, declarationKeywords, ctxOpt, code, null, sev, path, leaf, msg, hint);
+            addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, code, null, sev, path, leaf, msg, hint);
         }
 
         /// <summary>
@@ -210,16 +210,16 @@ namespace Melronor.Core {
             // This path works on the parsed document rather than on source tokens, so locations
             // come from dob using the project name or the active name.
             if (sdf.Project.ActiveSystems.TailOrNull == null) {
-                dob(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E027", FSharpOption<string>.Some("DS2-E115"), "error", pName, pName, "Project '" + pName + "' in ds2/v2 requires an explicit 'active <SystemName>;' declaration inside 'project { ... }'", defaultFixHintFor("DS2-E027"));
+                addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E027", FSharpOption<string>.Some("DS2-E115"), "error", pName, pName, "Project '" + pName + "' in ds2/v2 requires an explicit 'active <SystemName>;' declaration inside 'project { ... }'", defaultFixHintFor("DS2-E027"));
                 return;
             }
             HashSet<string> seen = new HashSet<string>(StringComparer.Ordinal);
             foreach (string name in sdf.Project.ActiveSystems) {
                 if (!seen.Add(name)) {
-                    dob(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E003", FSharpOption<string>.Some("DS2-E003"), "error", pName, name, "Duplicate active system '" + name + "' in project '" + pName + "'", defaultFixHintFor("DS2-E003"));
+                    addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E003", FSharpOption<string>.Some("DS2-E003"), "error", pName, name, "Duplicate active system '" + name + "' in project '" + pName + "'", defaultFixHintFor("DS2-E003"));
                 } else if (!SetModule.Contains<string>(Regex.Replace(name, "\\[[^\\]]*\\]", ""), allSystemNames)) {
                     if (!hasRecoverySyntaxError || !containsInvalidPlaceholder(name)) {
-                        dob(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E005", FSharpOption<string>.Some("DS2-E201"), "error", pName, name, "Undefined system '" + name + "' in project 'active' declaration", defaultFixHintFor("DS2-E005"));
+                        addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E005", FSharpOption<string>.Some("DS2-E201"), "error", pName, name, "Undefined system '" + name + "' in project 'active' declaration", defaultFixHintFor("DS2-E005"));
                     }
                 }
             }

@@ -351,7 +351,7 @@ namespace Melronor.Core
 
         /// <summary>
         /// Orders by dxn, then dxo (both ordinal), then dxp and dxq, and leaves any further tie to
-        /// czh.
+        /// czh (RecordHelpers.cs).
         /// </summary>
         internal static int compareSourceTokensStructural(SourceToken left, SourceToken right)
         {

@@ -351,7 +351,7 @@ public static partial class CoreEngine
         string code = error.Item1;
         // The diagnostic names the reference as authored, not the expanded element, so one
         // reference can yield several errors at the same place.
-        dob(diags, msgIsDuplicate, declarationKeywords, ctxOpt, code, null, "error", path, reference, message, defaultFixHintFor(code));
+        addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, code, null, "error", path, reference, message, defaultFixHintFor(code));
       }
       xs = tail;
       tail = xs.TailOrNull;

@@ -20,10 +20,10 @@ namespace Melronor.Core {
       // Only the '%I'/'%Q' prefix is checked, ignoring case, after trimming whitespace. Symbolic
       // channels pass through to the binding check.
       if (string.Equals(dir, "output") && trimmed.StartsWith("%I", StringComparison.OrdinalIgnoreCase)) {
-        addDiagnosticForTokenOpt(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E020", null, "error", reportPath, ch, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Output channel '%s' cannot bind to input hardware address space '%%I*'; use '%%Q*' or a symbolic output channel")).Invoke(ch), defaultFixHintFor("DS2-E020"));
+        addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E020", null, "error", reportPath, ch, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Output channel '%s' cannot bind to input hardware address space '%%I*'; use '%%Q*' or a symbolic output channel")).Invoke(ch), defaultFixHintFor("DS2-E020"));
       }
       else if (string.Equals(dir, "input") && trimmed.StartsWith("%Q", StringComparison.OrdinalIgnoreCase)) {
-        addDiagnosticForTokenOpt(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E020", null, "error", reportPath, ch, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Input channel '%s' cannot bind to output hardware address space '%%Q*'; use '%%I*' or a symbolic input channel")).Invoke(ch), defaultFixHintFor("DS2-E020"));
+        addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E020", null, "error", reportPath, ch, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Input channel '%s' cannot bind to output hardware address space '%%Q*'; use '%%I*' or a symbolic input channel")).Invoke(ch), defaultFixHintFor("DS2-E020"));
       }
       else {
       }
@@ -51,7 +51,7 @@ namespace Melronor.Core {
           // the new direction. For example: Channel 'X' is declared with conflicting directions
           // 'input' (a.sdf) and 'output'.
           foo = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>, Unit, string, string>("Channel '%s' is declared with conflicting directions '%s' (%s) and '%s'"));
-          addDiagnosticForTokenOpt(diags_, msgIsDuplicate_, declarationKeywords_, ctxOpt_, code, null, sev, reportPath_, tok, FSharpFunc<string, string>.InvokeFast<string, string, string>(foo, ch, d, path, dir), defaultFixHintFor("DS2-E020"));
+          addDiag(diags_, msgIsDuplicate_, declarationKeywords_, ctxOpt_, code, null, sev, reportPath_, tok, FSharpFunc<string, string>.InvokeFast<string, string, string>(foo, ch, d, path, dir), defaultFixHintFor("DS2-E020"));
         }
         else {
         }
@@ -66,7 +66,7 @@ namespace Melronor.Core {
           string reportPath_0040 = reportPath;
           string tok_0040 = ch;
           foo = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>, Unit, string, string>("Channel '%s' is declared with conflicting scalar types '%s' (%s) and '%s'"));
-          addDiagnosticForTokenOpt(diags_0040, msgIsDuplicate_0040, declarationKeywords_0040, ctxOpt_0040, code_0040, null, sev_0040, reportPath_0040, tok_0040, FSharpFunc<string, string>.InvokeFast<string, string, string>(foo, ch, ty, path, dataType), defaultFixHintFor("DS2-E020"));
+          addDiag(diags_0040, msgIsDuplicate_0040, declarationKeywords_0040, ctxOpt_0040, code_0040, null, sev_0040, reportPath_0040, tok_0040, FSharpFunc<string, string>.InvokeFast<string, string, string>(foo, ch, ty, path, dataType), defaultFixHintFor("DS2-E020"));
           // A conflicting redeclaration never replaces the stored binding. Both branches return
           // without writing.
           return;
@@ -212,7 +212,7 @@ namespace Melronor.Core {
             string t = someDup.Value;
             // The token reported is the second occurrence, as it was written in the source, not
             // its normalized form.
-            addDiagnosticForTokenOpt(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E009", FSharpOption<string>.Some("DS2-E103"), "error", reportPath, t, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string>("Duplicate literal '%s' in input value set")).Invoke(t), "Remove duplicate values from the 'input ... in { ... }' set.");
+            addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E009", FSharpOption<string>.Some("DS2-E103"), "error", reportPath, t, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string>("Duplicate literal '%s' in input value set")).Invoke(t), "Remove duplicate values from the 'input ... in { ... }' set.");
           }
         }
         else {
@@ -251,7 +251,7 @@ namespace Melronor.Core {
               string reportPath_ = reportPath;
               string tok = addr;
               FSharpFunc<string, FSharpFunc<string, string>> foo = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string>("Arrayed system '%s' declares non-parameterized fixed hardware address '%s'; declare per-instance systems or omit fixed address in arrayed systems"));
-              addDiagnosticForTokenOpt(diags_, msgIsDuplicate_, declarationKeywords_, ctxOpt_, code, followUpDiagnosticCode, sev, reportPath_, tok, FSharpFunc<string, string>.InvokeFast<string>(foo, sys.Name, addr), defaultFixHintFor("DS2-E013"));
+              addDiag(diags_, msgIsDuplicate_, declarationKeywords_, ctxOpt_, code, followUpDiagnosticCode, sev, reportPath_, tok, FSharpFunc<string, string>.InvokeFast<string>(foo, sys.Name, addr), defaultFixHintFor("DS2-E013"));
               return ;
             }
 
@@ -305,7 +305,7 @@ namespace Melronor.Core {
           string reportPath_ = path;
           string tok = rawLit;
           FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> foo = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string>("Input literal '%s' (%s) does not match declared channel type '%s'"));
-          addDiagnosticForTokenOpt(diags_, msgIsDuplicate_, declarationKeywords_, ctxOpt_, code, followUpDiagnosticCode, sev, reportPath_, tok, FSharpFunc<string, string>.InvokeFast<string, string>(foo, rawLit, ty, inp.DataType), defaultFixHintFor("DS2-E020"));
+          addDiag(diags_, msgIsDuplicate_, declarationKeywords_, ctxOpt_, code, followUpDiagnosticCode, sev, reportPath_, tok, FSharpFunc<string, string>.InvokeFast<string, string>(foo, rawLit, ty, inp.DataType), defaultFixHintFor("DS2-E020"));
           return null;
         }
         else {
@@ -319,7 +319,7 @@ namespace Melronor.Core {
         // literals cannot overflow. "2147483648" fails here and "-2147483648" passes.
         var outOfRange = compareNumericLiterals(norm, "-2147483648") < 0 ? true : compareNumericLiterals(norm, "2147483647") > 0;
         if (outOfRange) {
-          addDiagnosticForTokenOpt(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E009", FSharpOption<string>.Some("DS2-E103"), "error", path, rawLit, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Input integer literal '%s' is outside the int32 range -2147483648..2147483647")).Invoke(rawLit), defaultFixHintFor("DS2-E009"));
+          addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E009", FSharpOption<string>.Some("DS2-E103"), "error", path, rawLit, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Input integer literal '%s' is outside the int32 range -2147483648..2147483647")).Invoke(rawLit), defaultFixHintFor("DS2-E009"));
           return null;
         }
         else {
@@ -327,7 +327,7 @@ namespace Melronor.Core {
       }
 
       else if (string.Equals(ty, "float32") && !isFiniteFloat32Literal(norm)) {
-        addDiagnosticForTokenOpt(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E009", FSharpOption<string>.Some("DS2-E103"), "error", path, rawLit, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Input float32 literal '%s' is not finite")).Invoke(rawLit), defaultFixHintFor("DS2-E009"));
+        addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E009", FSharpOption<string>.Some("DS2-E103"), "error", path, rawLit, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Input float32 literal '%s' is not finite")).Invoke(rawLit), defaultFixHintFor("DS2-E009"));
         return null;
       }
 
@@ -363,7 +363,7 @@ namespace Melronor.Core {
         string reportPath_ = path;
         string tok = rawLit;
         FSharpFunc<string, FSharpFunc<string, string>> foo = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string>("Input condition '%s' requires a scalar literal of type '%s'"));
-        addDiagnosticForTokenOpt(diags_, msgIsDuplicate_, declarationKeywords_, ctxOpt_, code, followUpDiagnosticCode, sev, reportPath_, tok, FSharpFunc<string, string>.InvokeFast<string>(foo, rawLit, inp.DataType), defaultFixHintFor("DS2-E020"));
+        addDiag(diags_, msgIsDuplicate_, declarationKeywords_, ctxOpt_, code, followUpDiagnosticCode, sev, reportPath_, tok, FSharpFunc<string, string>.InvokeFast<string>(foo, rawLit, inp.DataType), defaultFixHintFor("DS2-E020"));
       }
       else {
       }

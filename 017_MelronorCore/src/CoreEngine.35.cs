@@ -20,7 +20,7 @@ public static partial class CoreEngine
             // Range tests make no sense on text or yes/no channels; the bounds are not checked for
             // this case, so only one diagnostic is raised.
             if (string.Equals(inp.DataType, "bool") || string.Equals(inp.DataType, "string"))
-                transitionDiagnosticCore(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E020", FSharpOption<string>.Some("DS2-E101"), "error", path, inp.DataType, PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Numeric range condition 'in [...]' is not valid on '%s' input channel")).Invoke(inp.DataType), defaultFixHintFor("DS2-E020"));
+                addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E020", FSharpOption<string>.Some("DS2-E101"), "error", path, inp.DataType, PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Numeric range condition 'in [...]' is not valid on '%s' input channel")).Invoke(inp.DataType), defaultFixHintFor("DS2-E020"));
             else
             {
                 var resLo = inputScalarLiteralMatchFromRaw(diags, msgIsDuplicate, declarationKeywords, path, inp, ds2v2, ctxOpt, false, false, lo);
@@ -34,7 +34,7 @@ public static partial class CoreEngine
                     // Equal bounds are allowed; only a strictly greater lower bound is reported,
                     // e.g. "in [5, 3]".
                     if (compareNumericLiterals(loKey, hiKey) > 0)
-                        transitionDiagnosticCore(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E009", FSharpOption<string>.Some("DS2-E103"), "error", path, lo, FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("Input range lower bound '%s' exceeds upper bound '%s'")), lo, hi), defaultFixHintFor("DS2-E009"));
+                        addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E009", FSharpOption<string>.Some("DS2-E103"), "error", path, lo, FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("Input range lower bound '%s' exceeds upper bound '%s'")), lo, hi), defaultFixHintFor("DS2-E009"));
                 }
             }
         }
@@ -45,7 +45,7 @@ public static partial class CoreEngine
             // Equality operators stay allowed on bool and string channels; only the four ordering
             // operators are rejected there.
             if ((string.Equals(op, "<") || string.Equals(op, "<=") || string.Equals(op, ">") || string.Equals(op, ">=")) && (string.Equals(inp.DataType, "bool") || string.Equals(inp.DataType, "string")))
-                transitionDiagnosticCore(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E020", FSharpOption<string>.Some("DS2-E101"), "error", path, op, FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("Ordering comparison '%s' is not valid on '%s' input channel")), op, inp.DataType), defaultFixHintFor("DS2-E020"));
+                addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E020", FSharpOption<string>.Some("DS2-E101"), "error", path, op, FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("Ordering comparison '%s' is not valid on '%s' input channel")), op, inp.DataType), defaultFixHintFor("DS2-E020"));
             else
                 inputScalarLiteralMatchFromRaw(diags, msgIsDuplicate, declarationKeywords, path, inp, ds2v2, ctxOpt, false, true, rhs);
         }
@@ -87,10 +87,10 @@ public static partial class CoreEngine
                 diags.Add(new Diagnostic(code, Operators.DefaultArg(specCodeOpt, defaultSpecCodeFor(code)), "error", path, first.Line, first.Column, last.EndLine, last.EndColumn, msg, hint));
             }
             else
-                transitionDiagnosticCore(diags, msgIsDuplicate, declarationKeywords, ctxOpt, code, specCodeOpt, "error", path, needleFallback, msg, hint);
+                addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, code, specCodeOpt, "error", path, needleFallback, msg, hint);
         }
         else
-            transitionDiagnosticCore(diags, msgIsDuplicate, declarationKeywords, ctxOpt, code, specCodeOpt, "error", path, needleFallback, msg, hint);
+            addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, code, specCodeOpt, "error", path, needleFallback, msg, hint);
     }
 
     internal static void requireOutputLiteralNumericMagnitudeMaybeExpr(List<Diagnostic> diags, FSharpRef<bool> msgIsDuplicate, FSharpSet<string> declarationKeywords, string path, string needleFallback, FSharpOption<Tok[]> exprToksOpt, string roleLabel, string rawLit, bool isActiveRole, string normVal, string litTy, FSharpRef<FSharpOption<SdfSourceContext>> ctxOpt, Unit unitVar)
@@ -107,7 +107,7 @@ public static partial class CoreEngine
                 if (isActiveRole && exprToksOpt != null)
                     transitionDiagnosticMaybeExpr(diags, msgIsDuplicate, declarationKeywords, path, needleFallback, exprToksOpt, ctxOpt, "DS2-E009", FSharpOption<string>.Some("DS2-E103"), true, FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("Output '%s' integer value '%s' is outside the int32 range -2147483648..2147483647")), roleLabel, rawLit), defaultFixHintFor("DS2-E009"));
                 else
-                    transitionDiagnosticCore(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E009", FSharpOption<string>.Some("DS2-E103"), "error", path, rawLit, FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("Output '%s' integer value '%s' is outside the int32 range -2147483648..2147483647")), roleLabel, rawLit), defaultFixHintFor("DS2-E009"));
+                    addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E009", FSharpOption<string>.Some("DS2-E103"), "error", path, rawLit, FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("Output '%s' integer value '%s' is outside the int32 range -2147483648..2147483647")), roleLabel, rawLit), defaultFixHintFor("DS2-E009"));
             }
         }
         else if (string.Equals(litTy, "float32") && !isFiniteFloat32Literal(normVal))
@@ -115,7 +115,7 @@ public static partial class CoreEngine
             if (isActiveRole && exprToksOpt != null)
                 transitionDiagnosticMaybeExpr(diags, msgIsDuplicate, declarationKeywords, path, needleFallback, exprToksOpt, ctxOpt, "DS2-E009", FSharpOption<string>.Some("DS2-E103"), true, FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("Output '%s' float32 value '%s' is not finite")), roleLabel, rawLit), defaultFixHintFor("DS2-E009"));
             else
-                transitionDiagnosticCore(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E009", FSharpOption<string>.Some("DS2-E103"), "error", path, rawLit, FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("Output '%s' float32 value '%s' is not finite")), roleLabel, rawLit), defaultFixHintFor("DS2-E009"));
+                addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E009", FSharpOption<string>.Some("DS2-E103"), "error", path, rawLit, FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("Output '%s' float32 value '%s' is not finite")), roleLabel, rawLit), defaultFixHintFor("DS2-E009"));
         }
     }
 
@@ -127,11 +127,11 @@ public static partial class CoreEngine
     {
         switch (scalarType.Tag)
         {
-            case GuardExpressions.ScalarType.Tags.TInteger:
+            case GuardExpressions.ScalarType.Tags.Int32:
                 return "int32";
-            case GuardExpressions.ScalarType.Tags.TReal:
+            case GuardExpressions.ScalarType.Tags.Float32:
                 return "float32";
-            case GuardExpressions.ScalarType.Tags.TString:
+            case GuardExpressions.ScalarType.Tags.String:
                 return "string";
             default:
                 return "bool";
@@ -200,7 +200,7 @@ public static partial class CoreEngine
             if (exprToksOpt != null)
                 diags.Add(diag);
             else
-                transitionDiagnosticCore(diags, msgIsDuplicate, declarationKeywords, ctxOpt, diag.code, FSharpOption<string>.Some(diag.specCode), "error", path, needleFallback, diag.message, diag.FixHint);
+                addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, diag.code, FSharpOption<string>.Some(diag.specCode), "error", path, needleFallback, diag.message, diag.FixHint);
         }
         else
         {
@@ -216,7 +216,7 @@ public static partial class CoreEngine
                 if (exprToksOpt != null)
                     diags.Add(diag);
                 else
-                    transitionDiagnosticCore(diags, msgIsDuplicate, declarationKeywords, ctxOpt, diag.code, FSharpOption<string>.Some(diag.specCode), "error", path, needleFallback, diag.message, diag.FixHint);
+                    addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, diag.code, FSharpOption<string>.Some(diag.specCode), "error", path, needleFallback, diag.message, diag.FixHint);
             }
             else
             {

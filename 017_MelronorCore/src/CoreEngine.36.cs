@@ -77,7 +77,7 @@ public static partial class CoreEngine
 			else
 			{
 				string message = $"Output 'release' value '{releaseLit}' must be a scalar literal of type '{outp.DataType}'";
-				dob(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E020", FSharpOption<string>.Some("DS2-E101"), "error", path, releaseLit, message, defaultFixHintFor("DS2-E020"));
+				addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E020", FSharpOption<string>.Some("DS2-E101"), "error", path, releaseLit, message, defaultFixHintFor("DS2-E020"));
 			}
 		}
 
@@ -93,7 +93,7 @@ public static partial class CoreEngine
 			return;
 		}
 		string safeMessage = $"Output 'safe' value '{safeLit}' must be a scalar literal of type '{outp.DataType}'";
-		dob(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E020", FSharpOption<string>.Some("DS2-E101"), "error", path, safeLit, safeMessage, defaultFixHintFor("DS2-E020"));
+		addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E020", FSharpOption<string>.Some("DS2-E101"), "error", path, safeLit, safeMessage, defaultFixHintFor("DS2-E020"));
 	}
 
 	internal static string drs(AstInputSpec inp, string ch)

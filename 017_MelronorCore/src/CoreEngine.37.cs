@@ -68,7 +68,7 @@ namespace Melronor.Core
                 
                 // The message identifies the flow by scopePath, and its severity is "info", not an
                 // error.
-                dob(
+                addDiag(
                     diags, msgIsDuplicate, declarationKeywords, ctxOpt,
                     "DS2-I001_ONE_SHOT_FLOW_HINT", FSharpOption<string>.Some("DS2-I001"), "info", scopePath, scopeNeedle,
                     string.Format("단발(One-Shot) 공정 안내: '{0}' 흐름에 리셋 연산자('=|>' 또는 '|>')가 없어 1회 사이클 완료 후 말단 Work가 Finish 상태를 유지하여 1회 실행 후 멈춥니다 (불량은 아니며 단발 실행에 적합).", scopePath),

@@ -203,6 +203,55 @@ namespace Melronor.Core
             return matchToken(body, index, FSharpFunc<Tok, bool>.FromConverter(IsUnsignedNumber)) || matchWorkCoord(allowWorkCoords, boundCoords, body, index, null);
         }
 
+        /// A name as DS2 writes it: bare when it is a valid unquoted identifier that is not
+        /// reserved, else as a string literal.
+        internal static string dsm(SdfDocument sdf, string name)
+        {
+            return GuardExpressions.isValidUnquotedIdent(name) && !isReservedName(sdf, name) ? name : encodeDs2StringLiteral(name);
+        }
+
+        /// A reference in a guard that must be written another way (DS2-E005), at the token.
+        internal static FSharpOption<Diagnostic> dlo(ExpressionOrigin origin, GuardExpressions.Token token, string message, string hint)
+        {
+            return FSharpOption<Diagnostic>.Some(new Diagnostic("DS2-E005", defaultSpecCodeFor("DS2-E005"), "error", origin.Path, token.Line, token.Column, token.EndLine, token.EndColumn, message, hint));
+        }
+
+        /// Adds an analysis diagnostic placed at the source of 'needle' (the token after a
+        /// declaration keyword first, then any token or text with that spelling); line 1, column 1
+        /// without a source context. The same code, path and message are added once only, and
+        /// msgIsDuplicate tells the caller whether this one was a repeat.
+        internal static void addDiag(List<Diagnostic> diags, FSharpRef<bool> msgIsDuplicate, FSharpSet<string> declarationKeywords, FSharpRef<FSharpOption<SdfSourceContext>> ctxOpt, string code, FSharpOption<string> specCodeOpt, string sev, string path, string needle, string message, string hint)
+        {
+            msgIsDuplicate.contents = diags.Exists(d => string.Equals(d.Code, code) && string.Equals(d.Path, path) && string.Equals(d.Message, message));
+            if (msgIsDuplicate.contents)
+                return;
+            var span = Tuple.Create(1, 1, 1, 1);
+            FSharpOption<SdfSourceContext> ctx = ctxOpt.contents;
+            if (ctx != null && !string.IsNullOrEmpty(needle))
+            {
+                Tok[] toks = ctx.Value.Tokens;
+                bool named(Tok t) => string.Equals(t.dup, needle) || (string.Equals(t.duo, "STR") && string.Equals(t.dup.Trim('"'), needle));
+                int at = Array.FindIndex(toks, 1, Math.Max(0, toks.Length - 1), t => named(t) && declarationKeywords.Contains(toks[Array.IndexOf(toks, t) - 1].dup));
+                if (at < 0)
+                    at = Array.FindIndex(toks, t => named(t));
+                if (at >= 0)
+                    span = Tuple.Create(toks[at].duq, toks[at].dur, toks[at].dus, toks[at].dut);
+                else
+                {
+                    string raw = ctx.Value.RawSource ?? "";
+                    int offset = raw.IndexOf(needle, StringComparison.Ordinal);
+                    if (offset >= 0)
+                    {
+                        int[] starts = computeLineStarts(raw);
+                        Tuple<int, int> from = offsetToLineCol(starts, offset);
+                        Tuple<int, int> to = offsetToLineCol(starts, offset + needle.Length);
+                        span = Tuple.Create(from.Item1, from.Item2, to.Item1, to.Item2);
+                    }
+                }
+            }
+            diags.Add(new Diagnostic(code, specCodeOpt != null ? specCodeOpt.Value : defaultSpecCodeFor(code), sev, path, span.Item1, span.Item2, span.Item3, span.Item4, message, hint));
+        }
+
         /// A DS2 string literal ("..." with JSON escapes) that reads back to the same text.
         internal static string encodeDs2StringLiteral(string text)
         {

@@ -616,7 +616,7 @@ public static partial class CoreEngine
             }
             else
             {
-                return czi(this, (SourceToken)obj, null);
+                return compareSourceTokens(this, (SourceToken)obj);
             }
         }
 
@@ -649,7 +649,7 @@ public static partial class CoreEngine
             }
             else
             {
-                return czk(this, x, null);
+                return compareSourceTokensStructural(this, x);
             }
         }
 
@@ -664,7 +664,7 @@ public static partial class CoreEngine
             }
             else
             {
-                return czl(this, null);
+                return hashSourceToken(this);
             }
         }
 

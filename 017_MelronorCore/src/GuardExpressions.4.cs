@@ -117,7 +117,7 @@ namespace Melronor.Core
           } else {
             // Every unary operator other than NOT is handled under the numeric rule. The operand
             // must be Int32 or Real.
-            var ok = scalarType.IsInt32 || scalarType.IsReal;
+            var ok = scalarType.IsInt32 || scalarType.IsFloat32;
             if (!ok) {
               return FSharpResult<Tuple<GuardExpressions.ScalarType, FSharpOption<GuardExpressions.Value>>, GuardExpressions.Problem>.NewError(new GuardExpressions.Problem(GuardExpressions.ProblemKind.Type, token, "Unary '-' requires a numeric operand."));
             } else if (value != null) {
@@ -186,7 +186,7 @@ namespace Melronor.Core
               // = and <> accept any matching type, including BOOL. The ordering operators accept
               // only Int32 or Real.
               if (!esi<string>(comparison, comparison, ListModule.OfArray(new string[]{"=", "<>"}))) {
-                if (!lType.IsInt32 && !lType.IsReal) {
+                if (!lType.IsInt32 && !lType.IsFloat32) {
                   return FSharpResult<Tuple<GuardExpressions.ScalarType, FSharpOption<GuardExpressions.Value>>, GuardExpressions.Problem>.NewError(new GuardExpressions.Problem(GuardExpressions.ProblemKind.Type, token, "Ordering requires numeric operands."));
                 }
               }
@@ -196,7 +196,7 @@ namespace Melronor.Core
             } else {
               // Arithmetic needs identical numeric types. For example, 1 + 2.0 is rejected rather
               // than converted.
-              if (!lType.Equals(rType) || !(lType.IsInt32 || lType.IsReal)) {
+              if (!lType.Equals(rType) || !(lType.IsInt32 || lType.IsFloat32)) {
                 return FSharpResult<Tuple<GuardExpressions.ScalarType, FSharpOption<GuardExpressions.Value>>, GuardExpressions.Problem>.NewError(new GuardExpressions.Problem(GuardExpressions.ProblemKind.Type, token, "Arithmetic requires same-type numeric operands, without implicit conversion."));
               }
               // MOD is further restricted to Int32. Real MOD passes the check above but fails
@@ -263,7 +263,7 @@ namespace Melronor.Core
           // All three parts must share one type, and that type must be Int32 or Real. Mismatched
           // or non-numeric types give the same message.
           if (type0.Equals(firstType) && type0.Equals(type1)) {
-            if (type0.IsInt32 || type0.IsReal) {
+            if (type0.IsInt32 || type0.IsFloat32) {
               return GuardExpressions.esl(token, value0, value1, null);
             } else {
               problem = new GuardExpressions.Problem(GuardExpressions.ProblemKind.Type, token, "Range operands require the same numeric type.");

@@ -345,6 +345,14 @@ public static partial class GuardExpressions
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public sealed class ScalarType : IEquatable<GuardExpressions.ScalarType>, IStructuralEquatable, IComparable<GuardExpressions.ScalarType>, IComparable, IStructuralComparable
     {
+        public static class Tags
+        {
+            public const int Bool = 0;
+            public const int Int32 = 1;
+            public const int Float32 = 2;
+            public const int String = 3;
+        }
+
         /// <summary>
         /// Case number: 0 Bool, 1 Int32, 2 Float32, 3 String. Ordering, hashing and the Is*
         /// properties all read this value, so renumbering reorders every comparison.

@@ -12,6 +12,14 @@ namespace Melronor.Core
         /// <summary>A boolean, integer, real or text value.</summary>
         public abstract partial class Value : IEquatable<GuardExpressions.Value>, System.Collections.IStructuralEquatable, IComparable<GuardExpressions.Value>, System.IComparable, System.Collections.IStructuralComparable
         {
+            public static class Tags
+            {
+                public const int Boolean = 0;
+                public const int Integer = 1;
+                public const int Real = 2;
+                public const int Text = 3;
+            }
+
             public partial class Boolean : Value
             {
                 /// <summary>

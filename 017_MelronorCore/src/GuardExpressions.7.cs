@@ -820,6 +820,16 @@ namespace Melronor.Core
       /// Binary 3, Range 4, Set 5 and Edge 6. The Is properties and any switch over Tag rely on
       /// this mapping.
       /// </summary>
+      public static class Tags
+      {
+        public const int Literal = 0;
+        public const int Ref = 1;
+        public const int Unary = 2;
+        public const int Binary = 3;
+        public const int Range = 4;
+        public const int Set = 5;
+        public const int Edge = 6;
+      }
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       internal readonly int _tag;
       [DynamicDependency(DynamicallyAccessedMemberTypes.PublicFields|DynamicallyAccessedMemberTypes.NonPublicFields|DynamicallyAccessedMemberTypes.PublicNestedTypes|DynamicallyAccessedMemberTypes.NonPublicNestedTypes|DynamicallyAccessedMemberTypes.PublicProperties|DynamicallyAccessedMemberTypes.NonPublicProperties, typeof(Expr))]

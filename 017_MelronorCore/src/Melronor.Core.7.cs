@@ -248,7 +248,7 @@ public static partial class CoreEngine {
   internal static void dol(List<Diagnostic> diags, FSharpRef<bool> msgIsDuplicate, FSharpSet<string> declarationKeywords, FSharpTypeFunc uniqueOrigin, FSharpRef<FSharpOption<SdfSourceContext>> ctxOpt, FSharpOption<IoAddressOwner> owner, string direction, int ordinal, string path, string channel, string message) {
     if (ctxOpt.contents != null) {
     } else {
-      dob(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E026", FSharpOption<string>.Some("DS2-E114"), "error", (path), channel, message, defaultFixHintFor("DS2-E026"));
+      addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, "DS2-E026", FSharpOption<string>.Some("DS2-E114"), "error", (path), channel, message, defaultFixHintFor("DS2-E026"));
       return;
     }
     var contextOpt = ctxOpt.contents;

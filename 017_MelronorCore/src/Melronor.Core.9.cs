@@ -538,7 +538,7 @@ namespace Melronor.Core {
 
             /// <summary>
             /// Ordering: a Replace always sorts before an InsertAfter, because the tag difference 0
-            /// - 1 = -1 is returned. Edits of the same case are ordered by cyv.
+            /// - 1 = -1 is returned. Edits of the same case are ordered by compareEdits.
             /// </summary>
             public int CompareTo(global::Melronor.Core.CoreEngine.QuickFixEdit obj) {
                 if (this != null) {
@@ -564,7 +564,7 @@ namespace Melronor.Core {
                         }
                         item_3_4 = arg10_1_5;
                         if (item_4 == item_3_4) {
-                            return global::Melronor.Core.CoreEngine.cyv(this, obj, null);
+                            return global::Melronor.Core.CoreEngine.compareEdits(this, obj, null);
                         }
                         else {
                             // The difference is always -1 or 1, since tags are only 0 or 1, so the
@@ -597,7 +597,7 @@ namespace Melronor.Core {
             
             /// <summary>
             /// The structural compare applies the same tag-first order as CompareTo. For the same
-            /// case it delegates to cyw. The comparer argument is not forwarded to cyw.
+            /// case it delegates to compareEditsStructural. The comparer argument is not forwarded to it.
             /// </summary>
             public int CompareTo(object obj, global::System.Collections.IComparer comp) {
                 global::Melronor.Core.CoreEngine.QuickFixEdit that = (global::Melronor.Core.CoreEngine.QuickFixEdit)obj;
@@ -624,7 +624,7 @@ namespace Melronor.Core {
                         }
                         item_2_4 = arg20_1_5;
                         if (item_2 == item_2_4) {
-                            return global::Melronor.Core.CoreEngine.cyw(this, that, null);
+                            return global::Melronor.Core.CoreEngine.compareEditsStructural(this, that, null);
                         }
                         else {
                             return item_2 - item_2_4;

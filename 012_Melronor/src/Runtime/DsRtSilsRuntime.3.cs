@@ -403,11 +403,11 @@ namespace Melronor.Runtime
             }
 
             /// <summary>
-            /// Ordering is delegated to hgi with a null third argument.
+            /// Ordering is delegated to CompareScenarioInjections with a null third argument.
             /// </summary>
             public int CompareTo(SilsScenarioInjection obj)
             {
-                return hgi(this, obj, null);
+                return CompareScenarioInjections(this, obj, null);
             }
 
             public int CompareTo(object obj)

@@ -11,7 +11,7 @@ using ControlProjectIr = Melronor.Ir.ControlProjectIr;
 using PlantPortType = Melronor.Ir.PlantPortType;
 using PlantValue = Melronor.Ir.PlantValue;
 using LoweredPlcBundle = Melronor.Codegen.TypedPlcIr.LoweredPlcBundle;
-using CompiledRtBundle = DsHilsClosedLoop.CompiledRtBundle;
+using CompiledRtBundle = Melronor.Runtime.DsHilsClosedLoop.CompiledRtBundle;
 namespace Melronor.Runtime;
 
 public static partial class DsRtSilsRuntime

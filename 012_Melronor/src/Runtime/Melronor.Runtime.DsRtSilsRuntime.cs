@@ -11,6 +11,32 @@ using Melronor.Rt;
 namespace Melronor.Runtime {
   [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Module)]
   public static partial class DsRtSilsRuntime {
+    private static object[] InjectionFields(DsRtSilsRuntime.SilsScenarioInjection i) {
+      return new object[] { i.StopPulseSet, i.StartPulseSet, i.HoldWindow, i.ResetPulseSet, i.IntOverrideMap, i.RealOverrideMap, i.BoolOverrideMap, i.SensorOverrideMap, i.DropWireWindow };
+    }
+
+    /// <summary>
+    /// Orders injections field by field in declaration order; null sorts first.
+    /// </summary>
+    internal static int CompareScenarioInjections(DsRtSilsRuntime.SilsScenarioInjection @this, DsRtSilsRuntime.SilsScenarioInjection obj, Microsoft.FSharp.Core.Unit unitVar) {
+      return obj == null ? 1 : PlantFeatures.ArtifactScanComparers.CompareFields(LanguagePrimitives.GenericComparer, InjectionFields(@this), InjectionFields(obj));
+    }
+
+    internal static int CompareScenarioInjectionsWith(System.Collections.IComparer comp, DsRtSilsRuntime.SilsScenarioInjection @this, object obj, DsRtSilsRuntime.SilsScenarioInjection objTyped, Microsoft.FSharp.Core.Unit unitVar) {
+      return objTyped == null ? 1 : PlantFeatures.ArtifactScanComparers.CompareFields(comp, InjectionFields(@this), InjectionFields(objTyped));
+    }
+
+    /// <summary>
+    /// The fields after StopPulseSet, which the caller has already checked.
+    /// </summary>
+    internal static bool EqualScenarioInjectionsWith(DsRtSilsRuntime.SilsScenarioInjection @this, DsRtSilsRuntime.SilsScenarioInjection obj, System.Collections.IEqualityComparer comp, Microsoft.FSharp.Core.Unit unitVar) {
+      return PlantFeatures.ArtifactScanComparers.EqualFields(comp, InjectionFields(@this), InjectionFields(obj));
+    }
+
+    internal static bool EqualScenarioInjections(DsRtSilsRuntime.SilsScenarioInjection @this, DsRtSilsRuntime.SilsScenarioInjection obj, Microsoft.FSharp.Core.Unit unitVar) {
+      return obj != null && PlantFeatures.ArtifactScanComparers.EqualFieldsER(InjectionFields(@this), InjectionFields(obj));
+    }
+
     /// <summary>
     /// Folds the nine injection fields into one int, one field per step, as hash = -1640531527 +
     /// (fieldHash + (hash &lt;&lt; 6) + (hash &gt;&gt; 2)). The field order is part of the result,

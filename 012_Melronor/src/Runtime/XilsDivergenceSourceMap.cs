@@ -717,6 +717,15 @@ namespace Melronor.Runtime {
       return ResolveMatchedChannel(sm, fSharpOption, null);
     }
 
+    /// <summary>
+    /// First divergence for a fault that has no source location: the reason code is the
+    /// unmappable reason, so the record is marked UNMAPPABLE.
+    /// </summary>
+    [CompilationArgumentCounts(new int[] {1, 1, 1, 1, 1, 1, 1, 1, 1, 1})]
+    internal static System.Text.Json.Nodes.JsonObject buildUnmappableFirstDivergence(string reasonCode, string failureCategory, long scanSeq, long logicalTimeNs, string channelOrSlot, string expectedValue, string observedValue, System.Text.Json.Nodes.JsonObject previousInputs, System.Text.Json.Nodes.JsonObject previousOutputs, FSharpList<string> activeDisturbances) {
+      return buildFirstDivergenceFromLocation(new DivergenceSourceLocation(null, null, null, FSharpOption<string>.Some(reasonCode)), failureCategory, scanSeq, logicalTimeNs, channelOrSlot, expectedValue, observedValue, previousInputs, previousOutputs, activeDisturbances);
+    }
+
     [CompilationArgumentCounts(new int[] {1, 1, 1, 1, 1, 1, 1, 1, 1, 1})]
     internal static System.Text.Json.Nodes.JsonObject buildFirstDivergenceFromLocation(DivergenceSourceLocation loc, string failureCategory, long scanSeq, long logicalTimeNs, string channelOrSlot, string expectedValue, string observedValue, System.Text.Json.Nodes.JsonObject previousInputs, System.Text.Json.Nodes.JsonObject previousOutputs, FSharpList<string> activeDisturbances) {
       long num = scanSeq;

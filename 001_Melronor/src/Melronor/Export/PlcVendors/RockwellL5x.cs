@@ -205,7 +205,7 @@ namespace Melronor.Export.PlcVendors
 
         // The ordinal result on the target profile is passed on, so the helper decides the order
         // whenever that first comparison is zero or positive; only a negative result returns here.
-        return AddressValidation.BundleComparers2.bby(this, obj, num, null);
+        return AddressValidation.BundleComparers2.CompareBundleOrdered(this, obj, num, null);
       }
 
       public int CompareTo(object obj)
@@ -242,7 +242,7 @@ namespace Melronor.Export.PlcVendors
 
         // The supplied comparer goes to the helper together with the ordinal result on the target
         // profile, so the remaining fields may be ordered through that comparer.
-        return AddressValidation.BundleComparers2.bcc(comp, this, rockwellL5xAoiBundle, num, null);
+        return AddressValidation.BundleComparers2.CompareBundleOrderedWithComparer(comp, this, rockwellL5xAoiBundle, num, null);
       }
 
       public int GetHashCode(IEqualityComparer comp)
@@ -251,7 +251,7 @@ namespace Melronor.Export.PlcVendors
         {
           // Hashing is delegated to the same helper family as equality; both must cover the same
           // fields, or equal bundles could land in different hash buckets.
-          return AddressValidation.BundleComparers2.bcd(comp, this, null);
+          return AddressValidation.BundleComparers2.GetBundleHashCode(comp, this, null);
         }
 
         return 0;
@@ -287,7 +287,7 @@ namespace Melronor.Export.PlcVendors
         {
           // Structural equality under the caller's comparer; the helper receives both bundles and
           // the comparer.
-          return AddressValidation.BundleComparers2.bcf(this, obj, comp, null);
+          return AddressValidation.BundleComparers2.EqualsBundleWithComparer(this, obj, comp, null);
         }
 
         return false;
@@ -304,7 +304,7 @@ namespace Melronor.Export.PlcVendors
         {
           // Plain equality takes no comparer, so it uses a separate helper from the
           // comparer-taking overload.
-          return AddressValidation.BundleComparers2.bch(this, obj, null);
+          return AddressValidation.BundleComparers2.EqualsBundle(this, obj, null);
         }
 
         return false;

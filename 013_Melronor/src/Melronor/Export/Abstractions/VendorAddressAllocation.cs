@@ -166,7 +166,7 @@ public static partial class VendorAddressAllocation
                 if (addr != "")
                 {
                     usedAddrs.Add(addr);
-                    var span = parseXgiBitSpan(addr, bgi(hw.dataType));
+                    var span = parseXgiBitSpan(addr, VendorAddressValidation.dataTypeBits(hw.dataType));
                     if (span != null)
                     {
                         MarkBitsUsed(usedBitsByArea, span.Value.Item1, span.Value.Item2, span.Value.Item3);
@@ -179,7 +179,7 @@ public static partial class VendorAddressAllocation
         foreach (var g in orderedGlobals)
         {
             if (assigned.ContainsKey(g.Name)) continue;
-            int typeBits = bgi(g.DataType);
+            int typeBits = VendorAddressValidation.dataTypeBits(g.DataType);
             string addr;
             switch (g.Binding)
             {
@@ -304,6 +304,39 @@ public static partial class VendorAddressAllocation
         {
             throw new ArgumentException(
                 $"EXPORT-E422_ADDRESS_COLLISION: non-BOOL ({dt}) channel cannot bind unsupported explicit address '{rawAddr}' in MELSEC export",
+                "EXPORT-E422_ADDRESS_COLLISION");
+        }
+        return FSharpOption<string>.None;
+    }
+
+    /// <summary>
+    /// An IEC bit form for a MELSEC BOOL channel becomes a bit device with the flat bit index:
+    /// %IX1.2.3 gives 1024 + 128 + 3, %IX4.5 gives 37, %IX7 gives 7, as the address checks count.
+    /// </summary>
+    internal static FSharpOption<string> bgm(bool strictUnsupported, string rawAddr, Match mIecBit3, Match mIecBit2, Match mIecBit1, HashSet<int> usedBits, string prefix, Unit unitVar)
+    {
+        if (mIecBit3.Success)
+        {
+            int a = int.Parse(mIecBit3.Groups[1].Value, CultureInfo.InvariantCulture);
+            int b = int.Parse(mIecBit3.Groups[2].Value, CultureInfo.InvariantCulture);
+            int c = int.Parse(mIecBit3.Groups[3].Value, CultureInfo.InvariantCulture);
+            return FSharpOption<string>.Some(ReserveExplicitBit(rawAddr, usedBits, prefix, a * 1024 + b * 64 + c));
+        }
+        if (mIecBit2.Success)
+        {
+            int a = int.Parse(mIecBit2.Groups[1].Value, CultureInfo.InvariantCulture);
+            int b = int.Parse(mIecBit2.Groups[2].Value, CultureInfo.InvariantCulture);
+            return FSharpOption<string>.Some(ReserveExplicitBit(rawAddr, usedBits, prefix, a * 8 + b));
+        }
+        if (mIecBit1.Success)
+        {
+            int a = int.Parse(mIecBit1.Groups[1].Value, CultureInfo.InvariantCulture);
+            return FSharpOption<string>.Some(ReserveExplicitBit(rawAddr, usedBits, prefix, a));
+        }
+        if (strictUnsupported)
+        {
+            throw new ArgumentException(
+                $"EXPORT-E422_ADDRESS_COLLISION: BOOL channel cannot bind unsupported explicit address '{rawAddr}' in MELSEC export",
                 "EXPORT-E422_ADDRESS_COLLISION");
         }
         return FSharpOption<string>.None;

@@ -78,7 +78,7 @@ public static partial class VendorAddressValidation {
         for (int i = 0; i < length; i++) {
             char c = text[i];
             // Hangul is kept for XGI but not for Logix.
-            if (char.IsAsciiLetterOrDigit(c) || c == '_' || isHangul(c)) {
+            if (char.IsAsciiLetterOrDigit(c) || c == '_' || VendorUserFbIr.isHangulSyllable(c)) {
                 stringBuilder.Append(c);
             }
             else {
@@ -146,6 +146,22 @@ public static partial class VendorAddressValidation {
             return "SYM";
         }
         return (char.IsDigit(text2[0]) ? ("V_" + text2) : text2);
+    }
+
+    /// <summary>
+    /// Eleven upper-case hex digits of the SHA-256 of the text, a stable tag suffix.
+    /// </summary>
+    internal static string hash11(string text) {
+        byte[] digest = System.Security.Cryptography.SHA256.HashData(Encoding.UTF8.GetBytes(text ?? ""));
+        return Convert.ToHexString(digest).Substring(0, 11);
+    }
+
+    /// <summary>
+    /// Cells needed for a STRING of the declared length, 30 characters per cell; 0 for a length
+    /// of 0 or less.
+    /// </summary>
+    public static int lsTextCellCount(int declaredLength) {
+        return declaredLength <= 0 ? 0 : (declaredLength + 29) / 30;
     }
 
     public static FSharpList<string> lsTextCellNames(string name, int declaredLength) {

@@ -259,6 +259,36 @@ namespace Melronor.Export.Abstractions
             {
             }
 
+            /// <summary>
+            /// Within one area, spans ordered by start bit are compared pairwise; a later span that
+            /// starts before an earlier one ends overlaps it. Two bindings with the same address
+            /// are left to the duplicate check.
+            /// </summary>
+            public override FSharpList<VendorAddressFinding> Invoke(Tuple<string, FSharpList<Span>> group)
+            {
+                string area = group.Item1;
+                Span[] sorted = ListModule.ToArray(ListModule.SortBy(SpanToOffsetPair.Instance, group.Item2));
+                var findings = new System.Collections.Generic.List<VendorAddressFinding>();
+                for (int i = 0; i < sorted.Length - 1; i++)
+                {
+                    Span left = sorted[i];
+                    for (int j = i + 1; j < sorted.Length; j++)
+                    {
+                        Span right = sorted[j];
+                        if (right.startBit < left.startBit + left.lengthBits && !string.Equals(left.address, right.address))
+                        {
+                            var format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<long, FSharpFunc<string, FSharpFunc<string, FSharpFunc<long, FSharpFunc<string, string>>>>>>>>(
+                                new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<long, FSharpFunc<string, FSharpFunc<string, FSharpFunc<long, FSharpFunc<string, string>>>>>>>, Unit, string, string, Tuple<string, string, long, string, string, long, string>>(
+                                    "%s at %s (%d bits) overlaps %s at %s (%d bits) in area %s."));
+                            string message = new StringRootWrapper(format).Invoke(left.symbol).Invoke(left.address).Invoke(left.lengthBits).Invoke(right.symbol).Invoke(right.address).Invoke(right.lengthBits).Invoke(area);
+                            findings.Add(new VendorAddressFinding("WORD_BOUNDARY_OVERLAP", "ERROR", left.symbol + ", " + right.symbol, left.address + " / " + right.address, message));
+                        }
+                    }
+                }
+
+                return SeqModule.ToList(findings);
+            }
+
             internal static readonly OverlapFindingBuilder Instance = new OverlapFindingBuilder();
         }
 

@@ -146,6 +146,81 @@ namespace Melronor.Export.Abstractions
             return global::System.Int64.Parse(text, global::System.Globalization.NumberStyles.HexNumber, InvariantCulture);
         }
 
+        /// <summary>
+        /// Address text as every check compares it: trimmed and upper-cased; null becomes empty.
+        /// </summary>
+        public static global::System.String normalizeAddress(global::System.String raw)
+        {
+            return raw == null ? "" : raw.Trim().ToUpperInvariant();
+        }
+
+        /// <summary>
+        /// True for an address that names a single bit: an IEC X unit, an S7 byte.bit address or a
+        /// MELSEC bit device.
+        /// </summary>
+        internal static global::System.Boolean isBitAddr(global::System.String addr)
+        {
+            var m3 = IecThreePartPattern.Match(addr);
+            var m2 = IecTwoPartPattern.Match(addr);
+            var m1 = IecOnePartPattern.Match(addr);
+            if (m3.Success) { return global::System.String.Equals(m3.Groups[2].Value, "X", global::System.StringComparison.Ordinal); }
+            if (m2.Success) { return global::System.String.Equals(m2.Groups[2].Value, "X", global::System.StringComparison.Ordinal); }
+            if (m1.Success) { return global::System.String.Equals(m1.Groups[2].Value, "X", global::System.StringComparison.Ordinal); }
+            return s7Bit.IsMatch(addr) || s7Tia3PartBit.IsMatch(addr) || melsecBit.IsMatch(addr);
+        }
+
+        /// <summary>
+        /// True for an address that names a byte or wider register: IEC B/W/D/L units, S7 byte,
+        /// word or double-word addresses and MELSEC word devices.
+        /// </summary>
+        internal static global::System.Boolean isWideAddr(global::System.String addr)
+        {
+            var m3 = IecThreePartPattern.Match(addr);
+            var m2 = IecTwoPartPattern.Match(addr);
+            var m1 = IecOnePartPattern.Match(addr);
+            if (m3.Success) { return !global::System.String.Equals(m3.Groups[2].Value, "X", global::System.StringComparison.Ordinal); }
+            if (m2.Success) { return !global::System.String.Equals(m2.Groups[2].Value, "X", global::System.StringComparison.Ordinal); }
+            if (m1.Success) { return !global::System.String.Equals(m1.Groups[2].Value, "X", global::System.StringComparison.Ordinal); }
+            return s7Wide.IsMatch(addr) || s7Tia3PartDword.IsMatch(addr) || melsecWord.IsMatch(addr);
+        }
+
+        /// <summary>
+        /// A span for an IEC register of the given unit at the given offset, counted in that unit:
+        /// %IW3 starts at bit 48. The span is at least one unit long and covers a wider type. A
+        /// 32-bit or wider type on an odd word is flagged, as for MELSEC words.
+        /// </summary>
+        internal static global::Microsoft.FSharp.Core.FSharpOption<global::Melronor.Export.Abstractions.VendorAddressValidation.Span> bhc(global::System.String symbol, global::System.String address, global::System.Int64 typeBits, global::System.String file, global::System.String unit, global::System.Int64 offset)
+        {
+            var bits = unitBits(unit);
+            var diag = (global::System.String.Equals(unit, "W", global::System.StringComparison.Ordinal) && typeBits >= 32L && offset % 2L != 0L) ? global::Microsoft.FSharp.Core.FSharpOption<global::System.String>.Some("ODD_WORD_32BIT") : null;
+            return global::Microsoft.FSharp.Core.FSharpOption<global::Melronor.Export.Abstractions.VendorAddressValidation.Span>.Some(new global::Melronor.Export.Abstractions.VendorAddressValidation.Span(file, symbol, address, offset * bits, (bits >= typeBits) ? bits : typeBits, diag));
+        }
+
+        /// <summary>
+        /// S7 byte-offset addresses: %I3.5 is bit 29, %MW4 starts at byte 4. Any other form is
+        /// read as IEC.
+        /// </summary>
+        internal static global::Microsoft.FSharp.Core.FSharpOption<global::Melronor.Export.Abstractions.VendorAddressValidation.Span> s7Span(global::System.String symbol, global::System.String address, global::System.Int64 typeBits)
+        {
+            var mb = s7Bit.Match(address);
+            var mw = s7Wide.Match(address);
+            if (mb.Success)
+            {
+                return global::Microsoft.FSharp.Core.FSharpOption<global::Melronor.Export.Abstractions.VendorAddressValidation.Span>.Some(new global::Melronor.Export.Abstractions.VendorAddressValidation.Span(mb.Groups[1].Value, symbol, address, parseInt64(mb.Groups[2].Value) * 8L + parseInt64(mb.Groups[3].Value), 1L, null));
+            }
+            else if (mw.Success)
+            {
+                var bits = unitBits(mw.Groups[2].Value);
+                return global::Microsoft.FSharp.Core.FSharpOption<global::Melronor.Export.Abstractions.VendorAddressValidation.Span>.Some(new global::Melronor.Export.Abstractions.VendorAddressValidation.Span(mw.Groups[1].Value, symbol, address, parseInt64(mw.Groups[3].Value) * 8L, (bits >= typeBits) ? bits : typeBits, null));
+            }
+            return iecSpan(symbol, address, typeBits);
+        }
+
+        internal static void AddSpan(global::System.Collections.Generic.List<global::Melronor.Export.Abstractions.VendorAddressValidation.Span> spans, global::System.String symbol, global::System.String address, global::System.String area, global::System.Int64 startBit, global::System.Int64 lengthBits, global::System.String target)
+        {
+            spans.Add(new global::Melronor.Export.Abstractions.VendorAddressValidation.Span(area, symbol, address, startBit, lengthBits, global::Microsoft.FSharp.Core.FSharpOption<global::System.String>.Some(target)));
+        }
+
         internal static global::Microsoft.FSharp.Core.FSharpOption<global::Melronor.Export.Abstractions.VendorAddressValidation.Span> iecSpan(global::System.String symbol, global::System.String address, global::System.Int64 typeBits)
         {
             global::System.Text.RegularExpressions.Match m4;

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
+using AddressValidation;
 
 namespace Melronor.Export.PlcVendors.CodesysV3
 {

@@ -294,7 +294,7 @@ public static partial class TiaUserFbEmitter
     {
         get
         {
-            return StructuralHelpers.UserFbBundleComparer.ReservedKeywords;
+            return AddressValidation.UserFbBundleComparer.ReservedKeywords;
         }
     }
 

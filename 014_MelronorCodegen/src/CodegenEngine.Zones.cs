@@ -1,0 +1,337 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using Melronor.Core;
+using Melronor.Ir;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+
+namespace Melronor.Codegen
+{
+    public static partial class CodegenEngine
+    {
+        /// <summary>
+        /// Zone 3 of the 5-zone program for a project without closed direct calls. The stages follow
+        /// the scan kernel's order: B2a timer progression and completion, B2b token snapshots,
+        /// mutexes and edge/admission arbitration, B3 start freeze, token effects and explicit
+        /// resets, B4 output intent. Every stage reads the B0 snapshots and writes the NEXT values
+        /// that the B5 commit copies.
+        /// </summary>
+        internal static void EmitExecutionZones(ControlProjectIr ir, FSharpFunc<IrWork, FSharpFunc<bool, FSharpFunc<FSharpOption<string>, string>>> compileGuard, FSharpFunc<IrWork, FSharpFunc<IrCallSpec, string>> compileCallGuard, FSharpOption<StTokenPlan> tokenPlan, StringBuilder sb, FSharpMap<string, IrWork> worksById, FSharpMap<string, string> productKindByCmd, FSharpMap<string, int> productSpecByCmd, FSharpSet<string> productSinkWorks, FSharpSet<string> productScrapWorks, FSharpSet<Tuple<string, string>> productFlows, FSharpMap<string, FSharpList<string>> forkPeersBySink, FSharpMap<string, int> flowExitSpecs, bool needTokenSpecs, FSharpMap<string, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>> resolvedCallsByWork, bool hasV2Calls, FSharpSet<string> v2CallWorkIds, FSharpList<Tuple<string, string>> flowSnapKeys, FSharpMap<Tuple<string, string>, string> flowSnapVarByKey, bool useFlowTokenSnap, FSharpFunc<IrEdgeGroup, int> edgeTieKey, Unit unitVar)
+        {
+            FSharpSet<string> canTailSet = TailWorkIds(ir, resolvedCallsByWork, hasV2Calls);
+            EmitNextStateSeed(ir, sb, needTokenSpecs);
+            sb.AppendLine("(* B2a: Timer progression & completion *)");
+            foreach (IrWork w in ir.Works)
+            {
+                sb.AppendLine($"W_{safeStId(w.Id)}_CALLS_DONE := TRUE;");
+                EmitTimerCompletion(ir, tokenPlan, sb, productSinkWorks, productScrapWorks, canTailSet, w);
+            }
+            EmitArbitration(ir, tokenPlan, sb, worksById, productFlows, flowExitSpecs, needTokenSpecs, flowSnapKeys, flowSnapVarByKey, useFlowTokenSnap, edgeTieKey);
+            sb.AppendLine("(* B3: Start freeze, token effects & explicit resets *)");
+            foreach (IrWork w in ir.Works)
+            {
+                EmitStartFreeze(tokenPlan, sb, productSinkWorks, productScrapWorks, canTailSet, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>.Empty, w);
+            }
+            foreach (IrWork w in ir.Works)
+            {
+                if (ShouldEmitWork(tokenPlan, productSinkWorks, productScrapWorks, w.Id))
+                {
+                    EmitWorkTokenDeclarations(ir, tokenPlan, sb, productSinkWorks, productScrapWorks, forkPeersBySink, needTokenSpecs, "", w, false, null);
+                }
+            }
+            EmitExplicitResets(ir, sb);
+            EmitOutputIntents(ir, sb, resolvedCallsByWork, hasV2Calls, canTailSet);
+        }
+
+        /// <summary>
+        /// Zone 3 for a closed-flow project whose works issue direct calls. Besides the stages of
+        /// EmitExecutionZones it completes running calls in B2a (CALLS_DONE gates the caller's
+        /// completion) and dispatches the calls of Going callers in B3, lowest call height first, so
+        /// a callee started by a call is itself Going before its own calls are dispatched.
+        /// </summary>
+        internal static void EmitExecutionZonesWithDirectCalls(ControlProjectIr ir, FSharpFunc<IrWork, FSharpFunc<bool, FSharpFunc<FSharpOption<string>, string>>> compileGuard, FSharpFunc<IrWork, FSharpFunc<IrCallSpec, string>> compileCallGuard, FSharpOption<StTokenPlan> tokenPlan, StringBuilder sb, FSharpMap<string, IrWork> worksById, FSharpMap<string, string> productKindByCmd, FSharpMap<string, int> productSpecByCmd, FSharpSet<string> productSinkWorks, FSharpSet<string> productScrapWorks, FSharpSet<Tuple<string, string>> productFlows, FSharpMap<string, FSharpList<string>> forkPeersBySink, FSharpMap<string, int> flowExitSpecs, bool needTokenSpecs, FSharpMap<string, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>> resolvedCallsByWork, bool hasV2Calls, FSharpSet<string> v2CallWorkIds, FSharpFunc<IrWork, FSharpFunc<FSharpFunc<string, string>, FSharpFunc<FSharpOption<FSharpFunc<string, string>>, string>>> renderWhen, FSharpFunc<IrWork, FSharpFunc<FSharpFunc<string, string>, FSharpFunc<FSharpOption<FSharpFunc<string, string>>, string>>> renderWhile, FSharpList<Tuple<string, string>> flowSnapKeys, FSharpMap<Tuple<string, string>, string> flowSnapVarByKey, bool useFlowTokenSnap, FSharpFunc<IrEdgeGroup, int> edgeTieKey, Unit unitVar)
+        {
+            FSharpSet<string> canTailSet = TailWorkIds(ir, resolvedCallsByWork, hasV2Calls);
+            EmitNextStateSeed(ir, sb, needTokenSpecs);
+            sb.AppendLine("(* B2a: CallLedger completion, timer progression & completion *)");
+            foreach (IrWork w in ir.Works)
+            {
+                string sid = safeStId(w.Id);
+                FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>> calls = resolvedCallsByWork[w.Id];
+                int idxC = 0;
+                foreach (Tuple<IrCallSpec, string, FSharpList<int>> call in calls)
+                {
+                    string tsid = safeStId(call.Item2);
+                    // The call succeeds once its observed work (the target unless the call names
+                    // another) has finished the execution the call started on the target.
+                    string osid = call.Item1.ObserveWorkIdOpt == null ? tsid : safeStId(call.Item1.ObserveWorkIdOpt.Value);
+                    sb.AppendLine($"IF (C_{sid}_{idxC}_PHASE = 1) THEN");
+                    sb.AppendLine($"    IF (W_{osid}_PHASE_SNAP = 2) AND (W_{tsid}_EXEC_SNAP = C_{sid}_{idxC}_TGT_EXEC) THEN");
+                    EmitPhaseRegisterCode(tokenPlan, sb, idxC, sid, tsid, MapModule.TryFind<string, string>(call.Item2, productKindByCmd), null);
+                    sb.AppendLine("    END_IF;");
+                    sb.AppendLine("END_IF;");
+                    idxC = idxC + 1;
+                }
+                if (calls.IsEmpty)
+                {
+                    sb.AppendLine($"W_{sid}_CALLS_DONE := TRUE;");
+                }
+                else
+                {
+                    sb.AppendLine($"W_{sid}_CALLS_DONE := {string.Join(" AND ", ListModule.MapIndexed<Tuple<IrCallSpec, string, FSharpList<int>>, string>(new CallDoneJoiner(sid), calls))};");
+                }
+                EmitTimerCompletion(ir, tokenPlan, sb, productSinkWorks, productScrapWorks, canTailSet, w);
+            }
+            EmitArbitration(ir, tokenPlan, sb, worksById, productFlows, flowExitSpecs, needTokenSpecs, flowSnapKeys, flowSnapVarByKey, useFlowTokenSnap, edgeTieKey);
+            sb.AppendLine("(* B3: Start freeze, call dispatch, token effects & explicit resets *)");
+            foreach (IrWork w in ir.Works)
+            {
+                EmitStartFreeze(tokenPlan, sb, productSinkWorks, productScrapWorks, canTailSet, resolvedCallsByWork[w.Id], w);
+            }
+            // Callers are dispatched from the leaves up: a work's height is one more than its
+            // deepest callee, so every callee's start is visible before a higher caller is looked
+            // at, and ties keep the work order.
+            Dictionary<string, int> heightMemo = new Dictionary<string, int>(StringComparer.Ordinal);
+            HashSet<string> heightVisiting = new HashSet<string>(StringComparer.Ordinal);
+            foreach (IrWork w in ir.Works)
+            {
+                ComputeWorkHeight(worksById, resolvedCallsByWork, heightMemo, heightVisiting, w.Id);
+            }
+            foreach (IrWork w in ListModule.SortBy<IrWork, int>(new WorkHeightLookup(heightMemo), ir.Works))
+            {
+                EmitCallDispatch(ir, compileCallGuard, tokenPlan, sb, worksById, productKindByCmd, resolvedCallsByWork[w.Id], renderWhen, renderWhile, w);
+            }
+            foreach (IrWork w in ir.Works)
+            {
+                string sid = safeStId(w.Id);
+                if (!resolvedCallsByWork[w.Id].IsEmpty && ShouldEmitWork(tokenPlan, productSinkWorks, productScrapWorks, w.Id))
+                {
+                    // With calls the completion of a zero-duration work also waits for them; the
+                    // block re-evaluates CALLS_DONE after dispatch and adds the token effects.
+                    EmitWorkBlock(ir, compileGuard, tokenPlan, sb, productSinkWorks, productScrapWorks, forkPeersBySink, needTokenSpecs, resolvedCallsByWork, canTailSet, w);
+                }
+                else if (ShouldEmitWork(tokenPlan, productSinkWorks, productScrapWorks, w.Id))
+                {
+                    EmitWorkTokenDeclarations(ir, tokenPlan, sb, productSinkWorks, productScrapWorks, forkPeersBySink, needTokenSpecs, "", w, false, null);
+                }
+            }
+            EmitExplicitResets(ir, sb);
+            EmitOutputIntents(ir, sb, resolvedCallsByWork, hasV2Calls, canTailSet);
+        }
+
+        /// <summary>
+        /// Works with a timed normal action get the tail block (NORM_DONE_NOW, TAIL_ACTIVE); the
+        /// set is the same predicate the declarations use.
+        /// </summary>
+        internal static FSharpSet<string> TailWorkIds(ControlProjectIr ir, FSharpMap<string, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>> resolvedCallsByWork, bool hasV2Calls)
+        {
+            HashSet<string> ids = new HashSet<string>(StringComparer.Ordinal);
+            foreach (IrWork w in ir.Works)
+            {
+                if (NeedsNormal(ir, resolvedCallsByWork, hasV2Calls, w))
+                {
+                    ids.Add(w.Id);
+                }
+            }
+            return new FSharpSet<string>(ids);
+        }
+
+        /// <summary>
+        /// Every NEXT register starts the scan equal to its committed value, so a work no stage
+        /// touches keeps its state through the B5 commit.
+        /// </summary>
+        internal static void EmitNextStateSeed(ControlProjectIr ir, StringBuilder sb, bool needTokenSpecs)
+        {
+            foreach (IrWork w in ir.Works)
+            {
+                string sid = safeStId(w.Id);
+                sb.AppendLine($"W_{sid}_PHASE_NEXT := W_{sid}_PHASE_SNAP;");
+                sb.AppendLine($"W_{sid}_ELAPSED_NEXT := W_{sid}_ELAPSED_MS;");
+                sb.AppendLine($"W_{sid}_TOKEN_NEXT := W_{sid}_TOKEN_ROOT;");
+                if (needTokenSpecs)
+                {
+                    sb.AppendLine($"W_{sid}_TOKEN_SPEC_NEXT := W_{sid}_TOKEN_SPEC;");
+                }
+                sb.AppendLine($"W_{sid}_DIRECT_START := FALSE;");
+                sb.AppendLine($"W_{sid}_STARTED_ACCEPTED := FALSE;");
+            }
+        }
+
+        /// <summary>
+        /// A Going work advances its elapsed time by one scan and finishes once the duration has
+        /// run out and all its calls have succeeded; a work with its own sensor input also needs the
+        /// sensor to report.
+        /// </summary>
+        internal static void EmitTimerCompletion(ControlProjectIr ir, FSharpOption<StTokenPlan> tokenPlan, StringBuilder sb, FSharpSet<string> productSinkWorks, FSharpSet<string> productScrapWorks, FSharpSet<string> canTailSet, IrWork w)
+        {
+            string sid = safeStId(w.Id);
+            string sensorTerm = ClosedInitialGuard.workHasOwnSensorInput(w) ? $" AND W_{sid}_SENSOR_RAW" : "";
+            sb.AppendLine($"IF (W_{sid}_PHASE_SNAP = 1) THEN");
+            sb.AppendLine($"    W_{sid}_ELAPSED_NEXT := W_{sid}_ELAPSED_MS + SCAN_DT_MS;");
+            sb.AppendLine($"    IF (W_{sid}_ELAPSED_NEXT >= W_{sid}_DURATION_MS) AND W_{sid}_CALLS_DONE{sensorTerm} THEN");
+            sb.AppendLine($"        W_{sid}_PHASE_NEXT := 2;");
+            AppendDoneNowWithSkip(tokenPlan, sb, productSinkWorks, productScrapWorks, canTailSet, "        ", w.Id, sid);
+            sb.AppendLine("    END_IF;");
+            sb.AppendLine("END_IF;");
+        }
+
+        /// <summary>
+        /// B2b: flow token snapshots, pairwise and zone mutexes, then edge and admission
+        /// arbitration.
+        /// </summary>
+        internal static void EmitArbitration(ControlProjectIr ir, FSharpOption<StTokenPlan> tokenPlan, StringBuilder sb, FSharpMap<string, IrWork> worksById, FSharpSet<Tuple<string, string>> productFlows, FSharpMap<string, int> flowExitSpecs, bool needTokenSpecs, FSharpList<Tuple<string, string>> flowSnapKeys, FSharpMap<Tuple<string, string>, string> flowSnapVarByKey, bool useFlowTokenSnap, FSharpFunc<IrEdgeGroup, int> edgeTieKey)
+        {
+            sb.AppendLine("(* B2b: Token snapshots, mutexes & batch arbitration *)");
+            FSharpList<string> anyTerms = ListModule.Map<IrWork, string>(WorkTokenRootCondition.Default, ir.Works);
+            sb.AppendLine($"ANY_TOKEN_SNAP := {(anyTerms.IsEmpty ? "FALSE" : string.Join(" OR ", anyTerms))};");
+            if (useFlowTokenSnap)
+            {
+                foreach (Tuple<string, string> key in flowSnapKeys)
+                {
+                    FSharpList<string> flowTerms = ListModule.Map<IrWork, string>(WorkTokenRootGuard.Default, ListModule.Filter<IrWork>(new WorkFlowMatcher2(key.Item1, key.Item2), ir.Works));
+                    sb.AppendLine($"{flowSnapVarByKey[key]} := {(flowTerms.IsEmpty ? "FALSE" : string.Join(" OR ", flowTerms))};");
+                }
+            }
+            EmitMutexLogic(ir, sb, worksById, true);
+            EmitControlLogic(ir, tokenPlan, sb, worksById, productFlows, flowExitSpecs, needTokenSpecs, flowSnapVarByKey, useFlowTokenSnap, edgeTieKey, true);
+            foreach (IrEdgeGroup g in ir.Edges)
+            {
+                EmitEdgeWhenTokenPlanned(tokenPlan, sb, worksById, g);
+            }
+        }
+
+        /// <summary>
+        /// B3 start freeze: a work whose start gate holds goes Going with a fresh execution id and
+        /// its call slots cleared; a zero-duration work without calls, sensor or IR objection
+        /// finishes in the same scan.
+        /// </summary>
+        internal static void EmitStartFreeze(FSharpOption<StTokenPlan> tokenPlan, StringBuilder sb, FSharpSet<string> productSinkWorks, FSharpSet<string> productScrapWorks, FSharpSet<string> canTailSet, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>> calls, IrWork w)
+        {
+            string sid = safeStId(w.Id);
+            sb.AppendLine($"W_{sid}_STARTED_ACCEPTED := {BuildStartGate(sid)};");
+            sb.AppendLine($"IF W_{sid}_STARTED_ACCEPTED THEN");
+            sb.AppendLine($"    W_{sid}_PHASE_NEXT := 1;");
+            sb.AppendLine($"    W_{sid}_ELAPSED_NEXT := 0;");
+            sb.AppendLine($"    W_{sid}_EXEC_ID := W_{sid}_EXEC_ID + 1;");
+            sb.AppendLine($"    W_{sid}_INITIAL_FINISHED := FALSE;");
+            for (int k = 0; k < calls.Length; k++)
+            {
+                sb.AppendLine($"    C_{sid}_{k}_PHASE := 0;");
+            }
+            sb.AppendLine("END_IF;");
+        }
+
+        /// <summary>
+        /// A Going caller issues call slot k once the slot is unissued, its predecessor calls have
+        /// succeeded, the target is Ready and the call's own guard holds; the target starts and the
+        /// slot records both execution ids.
+        /// </summary>
+        internal static void EmitCallDispatch(ControlProjectIr ir, FSharpFunc<IrWork, FSharpFunc<IrCallSpec, string>> compileCallGuard, FSharpOption<StTokenPlan> tokenPlan, StringBuilder sb, FSharpMap<string, IrWork> worksById, FSharpMap<string, string> productKindByCmd, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>> calls, FSharpFunc<IrWork, FSharpFunc<FSharpFunc<string, string>, FSharpFunc<FSharpOption<FSharpFunc<string, string>>, string>>> renderWhen, FSharpFunc<IrWork, FSharpFunc<FSharpFunc<string, string>, FSharpFunc<FSharpOption<FSharpFunc<string, string>>, string>>> renderWhile, IrWork w)
+        {
+            string sid = safeStId(w.Id);
+            int idxC = 0;
+            foreach (Tuple<IrCallSpec, string, FSharpList<int>> call in calls)
+            {
+                IrCallSpec cs = call.Item1;
+                string targetWid = call.Item2;
+                string tsid = safeStId(targetWid);
+                IrWork tw = worksById[targetWid];
+                string obsWid = cs.ObserveWorkIdOpt == null ? targetWid : cs.ObserveWorkIdOpt.Value;
+                FSharpOption<string> productOpt = MapModule.TryFind<string, string>(targetWid, productKindByCmd);
+                List<string> parts = new List<string>();
+                parts.Add($"(W_{sid}_PHASE_NEXT = 1)");
+                parts.Add($"(C_{sid}_{idxC}_PHASE = 0)");
+                foreach (int p in call.Item3)
+                {
+                    parts.Add($"(C_{sid}_{p}_PHASE = 2)");
+                }
+                parts.Add($"(W_{tsid}_PHASE_NEXT = 0)");
+                parts.Add($"({compileCallGuard.Invoke(w).Invoke(cs)})");
+                if (tw.WhenExpr != null)
+                {
+                    parts.Add($"({BuildTokenGuard(ir, tokenPlan, sid, tsid, tw, productOpt, renderWhen)})");
+                }
+                if (tw.WhileExpr != null)
+                {
+                    parts.Add($"({BuildTokenGuard(ir, tokenPlan, sid, tsid, tw, productOpt, renderWhile)})");
+                }
+                parts.Add("GLOBAL_GATE_SNAP");
+                sb.AppendLine($"IF {string.Join(" AND ", parts)} THEN");
+                sb.AppendLine($"    W_{tsid}_DIRECT_START := TRUE;");
+                sb.AppendLine($"    W_{tsid}_PHASE_NEXT := 1;");
+                sb.AppendLine($"    W_{tsid}_ELAPSED_NEXT := 0;");
+                sb.AppendLine($"    W_{tsid}_EXEC_ID := W_{tsid}_EXEC_ID + 1;");
+                sb.AppendLine($"    C_{sid}_{idxC}_TGT_EXEC := W_{tsid}_EXEC_ID;");
+                sb.AppendLine($"    C_{sid}_{idxC}_CMD_EXEC := W_{sid}_EXEC_ID;");
+                sb.AppendLine($"    C_{sid}_{idxC}_PHASE := 1;");
+                if (tokenPlan != null && productOpt == null)
+                {
+                    AppendTokenAssignments(sb, targetWid, sid, obsWid, tsid, safeStId(obsWid), tokenPlan.Value, null);
+                }
+                sb.AppendLine("END_IF;");
+                idxC = idxC + 1;
+            }
+        }
+
+        /// <summary>
+        /// An explicit reset needs every source started this scan; a token reset (a reset group
+        /// that is no self-cycle) needs any one of them. Finished targets go back to Ready.
+        /// </summary>
+        internal static void EmitExplicitResets(ControlProjectIr ir, StringBuilder sb)
+        {
+            foreach (IrEdgeGroup g in ir.Edges)
+            {
+                if (!g.IsExplicitReset || g.Sources.IsEmpty)
+                {
+                    continue;
+                }
+                FSharpList<string> starts = ListModule.Map<EndpointItem, string>(StartedAcceptedKeyBuilder.Instance, g.Sources);
+                string cond = g.IsReset && !g.IsSelfCycle ? string.Join(" OR ", starts) : string.Join(" AND ", starts);
+                foreach (EndpointItem t in ListModule.Filter<EndpointItem>(NonExitEndpointFilter.Instance, g.Targets))
+                {
+                    string tsid = safeStId(t.Ref);
+                    sb.AppendLine($"IF ({cond}) AND (W_{tsid}_PHASE_NEXT = 2) THEN W_{tsid}_PHASE_NEXT := 0; W_{tsid}_ELAPSED_NEXT := 0; W_{tsid}_RESET_SIG := TRUE; END_IF;");
+                }
+            }
+        }
+
+        /// <summary>
+        /// B4: output intent per work. A pulse work drives a bounded pulse, a latch work keeps its
+        /// output through Finish until unlatched, a timed normal work runs its tail, and any other
+        /// work drives while Going.
+        /// </summary>
+        internal static void EmitOutputIntents(ControlProjectIr ir, StringBuilder sb, FSharpMap<string, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>> resolvedCallsByWork, bool hasV2Calls, FSharpSet<string> canTailSet)
+        {
+            sb.AppendLine("(* B4: Output intent *)");
+            foreach (IrWork w in ir.Works)
+            {
+                string sid = safeStId(w.Id);
+                bool latch = NeedsLatch(ir, resolvedCallsByWork, hasV2Calls, w);
+                int pulseMs = PulseDurationMs(ir, w);
+                if (pulseMs > 0)
+                {
+                    WritePulseBlock(sb, sid, pulseMs);
+                }
+                else if (canTailSet.Contains(w.Id))
+                {
+                    int t = NormalDurationMs(ir, w);
+                    AppendWorkLogic(sb, sid, t > 0 ? t : 0);
+                }
+                else
+                {
+                    sb.AppendLine($"W_{sid}_OUTPUT_INTENT := (W_{sid}_PHASE_NEXT = 1) AND W_{sid}_WHILE_OK AND GLOBAL_GATE_SNAP{BuildPulseGuard(ir, resolvedCallsByWork, w, sid, false)};");
+                }
+                if (latch)
+                {
+                    AppendLatchRules(sb, sid);
+                    sb.AppendLine($"W_{sid}_LATCH_MEM := ((W_{sid}_PHASE_NEXT = 1) OR ((W_{sid}_PHASE_NEXT = 2) AND W_{sid}_LATCH_MEM)) AND NOT W_{sid}_UNLATCH_AUTH;");
+                    sb.AppendLine($"IF W_{sid}_LATCH_MEM AND NOT W_{sid}_LATCH_BLOCKED THEN W_{sid}_OUTPUT_INTENT := W_{sid}_LATCH_BASE_PERMIT; W_{sid}_EVER_DRIVEN := W_{sid}_EVER_DRIVEN OR W_{sid}_LATCH_BASE_PERMIT; END_IF;");
+                    sb.AppendLine($"W_{sid}_PREV_LATCH_PERMIT := W_{sid}_LATCH_BASE_PERMIT;");
+                }
+                // The fault kill-switch applies whatever the action policy.
+                sb.AppendLine($"IF W_{sid}_FAULT_HS01 OR W_{sid}_FAULT_HS02 OR W_{sid}_FAULT_HS03 OR W_{sid}_FAULT_HS04 OR W_{sid}_REJECT_GATE THEN W_{sid}_OUTPUT_INTENT := FALSE; END_IF;");
+            }
+        }
+    }
+}
