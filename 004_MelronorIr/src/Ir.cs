@@ -357,6 +357,16 @@ namespace Melronor.Ir
       }
     }
 
+    /// <summary>The case tags, in declaration order.</summary>
+    public static class Tags
+    {
+      public const int ActiveTarget = 0;
+      public const int UpperCaller = 1;
+      public const int PassiveSubordinate = 2;
+      public const int EncapsulatedPlant = 3;
+      public const int DisconnectedExternal = 4;
+    }
+
     /// <summary>
     /// Keeps the fields and properties alive under trimming so that reflection-based printing via
     /// %A still finds them.

@@ -14,11 +14,11 @@ public static class IrCutRoles
     /// <summary>True for roles that place a system inside the execution cut.</summary>
     public static bool isInExecutionCutRole(RelativeSystemRole role)
     {
-        // Only Peer and DisconnectedExternal fall outside the cut. Any other tag, including Self,
-        // counts as inside.
+        // Only UpperCaller and DisconnectedExternal fall outside the cut. Any other tag, including
+        // ActiveTarget, counts as inside.
         switch (role.Tag)
         {
-            case RelativeSystemRole.Tags.Peer:
+            case RelativeSystemRole.Tags.UpperCaller:
             case RelativeSystemRole.Tags.DisconnectedExternal:
                 return false;
             default:
@@ -29,12 +29,12 @@ public static class IrCutRoles
     /// <summary>True for roles of a system subordinate to the caller.</summary>
     public static bool isSubordinatePlantRole(RelativeSystemRole role)
     {
-        // Same as the cut rule, except that Self is also excluded. A system is never subordinate
-        // to itself.
+        // Same as the cut rule, except that ActiveTarget is also excluded. A system is never
+        // subordinate to itself.
         switch (role.Tag)
         {
-            case RelativeSystemRole.Tags.Self:
-            case RelativeSystemRole.Tags.Peer:
+            case RelativeSystemRole.Tags.ActiveTarget:
+            case RelativeSystemRole.Tags.UpperCaller:
             case RelativeSystemRole.Tags.DisconnectedExternal:
                 return false;
             default:
@@ -104,7 +104,7 @@ public static class IrCutRoles
     public static bool isCallerInExecutionCut(ControlProjectIr ir, string callerSysName)
     {
         // Any spec other than ds2/v2 puts every caller inside the cut.
-        if (!string.Equals(ir.dslSpec, "ds2/v2"))
+        if (!string.Equals(ir.languageVersion, "ds2/v2"))
         {
             return true;
         }
@@ -133,7 +133,7 @@ public static class IrCutRoles
     {
         // Lifting is only ever allowed under ds2/v2. Every other spec returns false here, even
         // though isCallerInExecutionCut returns true for those specs.
-        if (string.Equals(ir.dslSpec, "ds2/v2"))
+        if (string.Equals(ir.languageVersion, "ds2/v2"))
         {
             return canLiftCallToTargetByRoles(ir.systemRoles, ir.activeSystems, callerSysName, targetSysName);
         }

@@ -21,7 +21,7 @@ public static partial class IrLowering
         // The flow named root is passed as no flow at all.
         FSharpOption<string> flowOpt = string.Equals(flowName, "root") ? (FSharpOption<string>)null : FSharpOption<string>.Some(flowName);
         var resolved = CoreEngine.resolveWorkCallReference(sdf, sysName, flowOpt, ownerUid, cb.CallIndex, cb.TargetRef);
-        return resolved.IsError ? Tuple.Create(0, 0) : dll(sdf, cb, resolved, null);
+        return resolved.IsError ? Tuple.Create(0, 0) : callSensingDurations(sdf, cb, resolved, null);
     }
 
     internal static int dln(
@@ -50,7 +50,7 @@ public static partial class IrLowering
         }
 
         CallBindingDecl cb = callOpt.Value;
-        int callDuration = dlr(sdf, incomingCallVirtualPolicyByTargetUid, visitedApis, sysName, flowName, w.Uid, cb.CallIndex, cb.TargetRef);
+        int callDuration = resolveCallTicks(sdf, incomingCallVirtualPolicyByTargetUid, visitedApis, sysName, flowName, w.Uid, cb.CallIndex, cb.TargetRef);
         int pulseDuration = cb.ActionOpt != null && cb.ActionOpt.Value is ActionPolicy.ActionPulse ap && ap.durationMs > 0 ? ap.durationMs : 0;
         Tuple<int, int> resolvedTiming = dlm(sdf, sysName, flowName, w.Uid, cb);
         // The largest of call, pulse and resolved timing is taken, then the second resolved value
@@ -185,7 +185,7 @@ public static partial class IrLowering
                 ListModule.GroupBy(
                     FuncConvert.FromFunc((Tuple<int, int> edge) => edge.Item1),
                     ListModule.Collect(
-                        FuncConvert.FromFunc((CallBindingDecl cb) => ListModule.Map(FuncConvert.FromFunc((int id) => Tuple.Create(id, cb.CallIndex)), cb.OrderIds)),
+                        FuncConvert.FromFunc((CallBindingDecl cb) => ListModule.Map(FuncConvert.FromFunc((int id) => Tuple.Create(id, cb.CallIndex)), cb.PredecessorCallIndices)),
                         w.CallBindings))));
             // Every call is tried as a chain start with an empty path, so calls without
             // predecessors are still counted; the longest chain sets the result.
@@ -207,8 +207,8 @@ public static partial class IrLowering
         // fallback; if rvelteria fails, only the call's own action counts.
         return x switch
         {
-            { IsOk: true } x2 => dlh(Operators.DefaultArg(callActionOpt, x2.ResultValue.Item3.Action)),
-            _ => callActionOpt == null ? 0 : dlh(callActionOpt.Value)
+            { IsOk: true } x2 => actionDurationMs(Operators.DefaultArg(callActionOpt, x2.ResultValue.Item3.Action)),
+            _ => callActionOpt == null ? 0 : actionDurationMs(callActionOpt.Value)
         };
     }
 
@@ -236,7 +236,7 @@ public static partial class IrLowering
             return FSharpOption<int>.Some(workDuration);
         }
 
-        int actionDuration = dlh(curWork.Action);
+        int actionDuration = actionDurationMs(curWork.Action);
         var nextNamesOpt = MapModule.TryFind(curName, forwardAdj);
         FSharpList<string> nextNames = nextNamesOpt == null ? FSharpList<string>.Empty : nextNamesOpt.Value;
 

@@ -83,19 +83,19 @@ namespace Melronor.Ir
           {
               WorkDecl target = linkedWork.Value;
               FSharpMap<string, WorkDecl> worksByKey = MapModule.OfList(
-                  ListModule.Map<WorkDecl, Tuple<string, WorkDecl>>(anr.dni, scopeWorks));
+                  ListModule.Map<WorkDecl, Tuple<string, WorkDecl>>(WorkByName.Instance, scopeWorks));
               FSharpMap<string, FSharpList<string>> successorsByWork = MapModule.OfList(
-                  ListModule.Map<Tuple<string, FSharpList<Tuple<string, string>>>, Tuple<string, FSharpList<string>>>(ant.dnk,
-                      ListModule.GroupBy<Tuple<string, string>, string>(anu.dnl,
-                          ListModule.Collect<CausalLink, Tuple<string, string>>(anv.dnm,
-                              ListModule.Filter<CausalLink>(anw.dnn, scopeLinks)))));
+                  ListModule.Map<Tuple<string, FSharpList<Tuple<string, string>>>, Tuple<string, FSharpList<string>>>(GroupToDistinctSeconds.Instance,
+                      ListModule.GroupBy<Tuple<string, string>, string>(FirstOfStringPair.Instance,
+                          ListModule.Collect<CausalLink, Tuple<string, string>>(CausalLinkPairs.Instance,
+                              ListModule.Filter<CausalLink>(IsNotExplicitReset.Instance, scopeLinks)))));
               // The timing found along the causal links is preferred. Without a path, the estimate
               // falls back to the durations of both works plus this work's action ticks, again
               // capped at int.MaxValue.
               FSharpOption<int> viaLinks = dlq(sdf, system, visitedWithApi, scopeFlow, target, worksByKey, successorsByWork, incomingCallVirtualPolicyByTargetUid, SetModule.Empty<string>(), work.Name);
               if (viaLinks != null)
                   return viaLinks.Value;
-              int actionTicks = dlh(work.Action);
+              int actionTicks = actionDurationMs(work.Action);
               return (int)Math.Min((long)dlo(sdf, incomingCallVirtualPolicyByTargetUid, visitedWithApi, system.Name, scopeFlow, work) + actionTicks + dlo(sdf, incomingCallVirtualPolicyByTargetUid, visitedWithApi, system.Name, scopeFlow, target), int.MaxValue);
           }
 

@@ -50,9 +50,9 @@ namespace Melronor.Ir
                     SystemDecl ts = resOk.Item1;
                     FSharpList<string> ambs = resOk.Item6;
                     bool systemOk;
-                    if (dlb(sdf, proj, activeSet, ts.Name))
+                    if (isActiveSystem(sdf, proj, activeSet, ts.Name))
                     {
-                        systemOk = dma(ambs);
+                        systemOk = noDynamicActionReplace(ambs);
                     }
                     else
                     {
@@ -64,13 +64,13 @@ namespace Melronor.Ir
                         WorkDecl targetWork = resOk.Item3;
                         ts = resOk.Item1;
                         FSharpOption<FlowDecl> targetFlow = resOk.Item2;
-                        FSharpList<IrWork> matchWorks = ListModule.Filter<IrWork>(new arf(targetWork, ts, targetFlow), baseSortedWorks);
+                        FSharpList<IrWork> matchWorks = ListModule.Filter<IrWork>(FSharpFunc<IrWork, bool>.FromConverter(w => isTargetWork(targetWork, ts, targetFlow, w)), baseSortedWorks);
                         // An edge is returned only for a unique match, so a duplicated work
                         // identity produces no trigger edge rather than two.
                         if (matchWorks.Length == 1)
                         {
                             IrWork tw = ListModule.Head<IrWork>(matchWorks);
-                            return ListModule.Singleton<string>(tw.EdgeId);
+                            return ListModule.Singleton<string>(tw.Id);
                         }
                         else
                         {
@@ -100,9 +100,9 @@ namespace Melronor.Ir
                 bool systemOk;
                 // Rvelteria may land in another system; only a target inside sysName counts as
                 // local. Comparison is ordinal and case-sensitive.
-                if (String.Equals(ts.Name, sysName) && dlb(sdf, proj, activeSet, ts.Name))
+                if (String.Equals(ts.Name, sysName) && isActiveSystem(sdf, proj, activeSet, ts.Name))
                 {
-                    systemOk = dma(ambs);
+                    systemOk = noDynamicActionReplace(ambs);
                 }
                 else
                 {
@@ -114,13 +114,13 @@ namespace Melronor.Ir
                     WorkDecl targetWork = resOk.Item3;
                     ts = resOk.Item1;
                     FSharpOption<FlowDecl> targetFlow = resOk.Item2;
-                    FSharpList<IrWork> matchWorks = ListModule.Filter<IrWork>(new arj(targetWork, ts, targetFlow), baseSortedWorks);
+                    FSharpList<IrWork> matchWorks = ListModule.Filter<IrWork>(FSharpFunc<IrWork, bool>.FromConverter(w => isTargetWork(targetWork, ts, targetFlow, w)), baseSortedWorks);
                     // Exactly one lowered work must match. Zero matches (not lowered) and several
                     // matches (ambiguous identity) both yield None instead of guessing.
                     if (matchWorks.Length == 1)
                     {
                         IrWork tw = ListModule.Head<IrWork>(matchWorks);
-                        return FSharpOption<Tuple<string, FSharpOption<FlowDecl>>>.Some(new Tuple<string, FSharpOption<FlowDecl>>(tw.EdgeId, targetFlow));
+                        return FSharpOption<Tuple<string, FSharpOption<FlowDecl>>>.Some(new Tuple<string, FSharpOption<FlowDecl>>(tw.Id, targetFlow));
                     }
                     else
                     {
@@ -239,7 +239,7 @@ namespace Melronor.Ir
                     // owner system when the trigger has no flow, satisfies the link predicate. The
                     // owner must be Some whenever the trigger has no flow, because its Value is
                     // read without a check.
-                    return FSharpOption<IrApiRound>.Some(new IrApiRound(api.Name, sysName, trigEdge, vEdge, ListModule.Exists<CausalLink>(ark.dos, parentLinks)));
+                    return FSharpOption<IrApiRound>.Some(new IrApiRound(api.Name, sysName, trigEdge, vEdge, ListModule.Exists<CausalLink>(FSharpFunc<CausalLink, bool>.FromConverter(isResetLink), parentLinks)));
                 }
             }
         }
@@ -247,11 +247,11 @@ namespace Melronor.Ir
         internal static FSharpList<IrApiRound> CollectApiRounds(SdfDocument sdf, ProjectDecl proj, FSharpSet<string> activeSet, FSharpList<IrWork> baseSortedWorks, FSharpList<Tuple<string, ApiDecl>> allApisWithSys, bool wantProductBound)
         {
             // APIs for which no round can be built are dropped silently by Choose.
-            FSharpList<IrApiRound> rounds = ListModule.Choose<Tuple<string, ApiDecl>, IrApiRound>(new arl(sdf, proj, activeSet, baseSortedWorks, wantProductBound), allApisWithSys);
+            FSharpList<IrApiRound> rounds = ListModule.Choose<Tuple<string, ApiDecl>, IrApiRound>(FSharpFunc<Tuple<string, ApiDecl>, FSharpOption<IrApiRound>>.FromConverter(entry => TryBuildApiRoundOfKind(sdf, proj, activeSet, baseSortedWorks, wantProductBound, entry)), allApisWithSys);
             // Rounds that share the key chosen by the distinct selector are collapsed, and the
             // first in input order is kept. The order of allApisWithSys therefore decides which
             // duplicate survives.
-            return ListModule.DistinctBy<IrApiRound, Tuple<string, string>>(arh.dor, rounds);
+            return ListModule.DistinctBy<IrApiRound, Tuple<string, string>>(FSharpFunc<IrApiRound, Tuple<string, string>>.FromConverter(apiRoundSortKey), rounds);
         }
 
         internal static FSharpOption<string> TryFirstIoSpec(string kindPrefix, FSharpList<string> specs)
@@ -262,13 +262,13 @@ namespace Melronor.Ir
             // other prefix returns None without inspecting the parsed specs.
             if (String.Equals(kindPrefix, "input"))
             {
-                return ListModule.TryPick<AstInputSpec, string>(asg.dpi, parsed.Inputs);
+                return ListModule.TryPick<AstInputSpec, string>(FSharpFunc<AstInputSpec, FSharpOption<string>>.FromConverter(spec => spec.ChannelOpt), parsed.Inputs);
             }
             else
             {
                 if (String.Equals(kindPrefix, "output"))
                 {
-                    return ListModule.TryPick<AstOutputSpec, string>(ash.dpj, parsed.Outputs);
+                    return ListModule.TryPick<AstOutputSpec, string>(FSharpFunc<AstOutputSpec, FSharpOption<string>>.FromConverter(spec => spec.ChannelOpt), parsed.Outputs);
                 }
                 else
                 {
@@ -283,7 +283,7 @@ namespace Melronor.Ir
             // With no observe reference, the call observes its own target work's edge.
             if (observe == null)
             {
-                evalObs = FSharpOption<string>.Some(target.EdgeId);
+                evalObs = FSharpOption<string>.Some(target.Id);
             }
             else
             {
@@ -326,13 +326,13 @@ namespace Melronor.Ir
                             // work will match.
                             tflowName = "root";
                         };
-                        FSharpList<IrWork> obsMatches = ListModule.Filter<IrWork>(new asl(tw, ts, tflowName), baseSortedWorks);
+                        FSharpList<IrWork> obsMatches = ListModule.Filter<IrWork>(FSharpFunc<IrWork, bool>.FromConverter(w => string.Equals(w.SystemName, ts.Name) && string.Equals(w.FlowName, tflowName) && string.Equals(w.Uid, tw.Uid)), baseSortedWorks);
                         // As elsewhere, only a unique match is accepted. Ambiguous or missing
                         // observe targets leave evalObs empty instead of failing the call.
                         if (obsMatches.Length == 1)
                         {
                             IrWork obsW = ListModule.Head<IrWork>(obsMatches);
-                            evalObs = FSharpOption<string>.Some(obsW.EdgeId);
+                            evalObs = FSharpOption<string>.Some(obsW.Id);
                         }
                         else
                         {
@@ -358,7 +358,7 @@ namespace Melronor.Ir
             // observed edge was resolved. In every other case they pass through unchanged.
             if (string.Equals(sdf.LanguageVersion, "ds2/v2") && evalObsOpt != null)
             {
-                childReasons = ListModule.Filter<string>(asm.dpk, reasons);
+                childReasons = ListModule.Filter<string>(FSharpFunc<string, bool>.FromConverter(reason => !isStaticOnlyIndexedCallMessage(reason)), reasons);
             }
             else
             {
@@ -372,29 +372,29 @@ namespace Melronor.Ir
 
         internal static Tuple<IrWork, FSharpOption<string>, FSharpOption<string>, FSharpOption<string>, FSharpList<string>> ResolveLegacyCallBinding(SdfDocument sdf, FSharpList<IrWork> baseSortedWorks, IrWork callerWork, int callIndex, string rawTargetRef)
         {
-            FSharpList<IrWork> callerMatches = ListModule.Filter<IrWork>(new asi(callerWork), baseSortedWorks);
+            FSharpList<IrWork> callerMatches = ListModule.Filter<IrWork>(FSharpFunc<IrWork, bool>.FromConverter(w => string.Equals(w.SystemName, callerWork.SystemName) && string.Equals(w.FlowName, callerWork.FlowName) && string.Equals(w.Uid, callerWork.Uid)), baseSortedWorks);
 
             // The caller itself must be unique among the lowered works. Otherwise the call's scope
             // cannot be determined, so the call is rejected as unsupported.
             if (callerMatches.Length != 1)
             {
-                throw new CallBindingUnsupportedException("CALL-E422_UNSUPPORTED", String.Format("Ambiguous legacy caller Work identity: {0}", callerWork.EdgeId));
+                throw new CallBindingUnsupportedException("CALL-E422_UNSUPPORTED", String.Format("Ambiguous legacy caller Work identity: {0}", callerWork.Id));
             }
 
             FSharpOption<string> callerFlowScopeOpt;
 
             // A "root" scope chain means the caller sits outside any flow, so no flow scope is
             // passed to rvelteria.
-            if (string.Equals(callerWork.FlowScopeChainName, "root"))
+            if (string.Equals(callerWork.FlowName, "root"))
             {
                 callerFlowScopeOpt = null;
             }
             else
             {
-                callerFlowScopeOpt = FSharpOption<string>.Some(callerWork.FlowScopeChainName);
+                callerFlowScopeOpt = FSharpOption<string>.Some(callerWork.FlowName);
             }
 
-            var resCall = CoreEngine.resolveWorkCallReference(sdf, callerWork.SystemName, callerFlowScopeOpt, callerWork.IsRoot, callIndex, rawTargetRef);
+            var resCall = CoreEngine.resolveWorkCallReference(sdf, callerWork.SystemName, callerFlowScopeOpt, callerWork.Uid, callIndex, rawTargetRef);
 
             string errMsg;
             string errTag;
@@ -452,7 +452,7 @@ namespace Melronor.Ir
                 tflowName = "root";
             };
 
-            FSharpList<IrWork> tMatches = ListModule.Filter<IrWork>(new asj(targetWork, ts, tflowName), baseSortedWorks);
+            FSharpList<IrWork> tMatches = ListModule.Filter<IrWork>(FSharpFunc<IrWork, bool>.FromConverter(w => string.Equals(w.SystemName, ts.Name) && string.Equals(w.FlowName, tflowName) && string.Equals(w.Uid, targetWork.Uid)), baseSortedWorks);
 
             if (tMatches.Length == 1)
             {
@@ -460,7 +460,7 @@ namespace Melronor.Ir
 
                 // The chosen target must also be unique under the second identity filter. Both
                 // uniqueness checks have to pass before a binding is built.
-                FSharpList<IrWork> tCallerMatches = ListModule.Filter<IrWork>(new ask(tw2), baseSortedWorks);
+                FSharpList<IrWork> tCallerMatches = ListModule.Filter<IrWork>(FSharpFunc<IrWork, bool>.FromConverter(w => string.Equals(w.SystemName, tw2.SystemName) && string.Equals(w.FlowName, tw2.FlowName) && string.Equals(w.Uid, tw2.Uid)), baseSortedWorks);
 
                 if (tCallerMatches.Length == 1)
                 {

@@ -7,7 +7,7 @@ namespace Melronor.Ir {
   public static partial class IrLowering {
 
     //callees of a system from the call adjacency map, empty when the system calls nothing
-    internal sealed partial class alq : FSharpFunc<string, FSharpList<string>> {
+    internal sealed partial class CallAdjacencyLookup : FSharpFunc<string, FSharpList<string>> {
       /// <summary>
       /// TryFind gives null for a name missing from callAdj, so a system with no outgoing calls
       /// yields the empty list instead of failing. SetModule.ToList returns callees in ascending
@@ -17,7 +17,7 @@ namespace Melronor.Ir {
         var callees = MapModule.TryFind( name, callAdj );
         // Only callees.Value is read once the null check passes, which keeps a missing key from
         // dereferencing a None option.
-        return callees != null ? SetModule.ToList( callees.Value ) : FSharpList<string>.Empty;
+        return callees != null ? SetModule.ToList<string>( callees.Value ) : FSharpList<string>.Empty;
       }
     }
 
@@ -393,12 +393,12 @@ namespace Melronor.Ir {
       /// system, callback or item.
       /// </summary>
       public override string Invoke( Tuple<string, string, string> key ) {
-        return dlf( nameCount, sysNameCount, qualifyMultiSystemV2, key.Item1, key.Item2, key.Item3 );
+        return qualifyWorkName( nameCount, sysNameCount, qualifyMultiSystemV2, key.Item1, key.Item2, key.Item3 );
       }
     }
 
-    internal sealed partial class amu : FSharpFunc<Tuple<string, int, bool, FSharpOption<SensingPolicy>>, bool> {
-      internal amu() {
+    internal sealed partial class HasVirtualPolicy : FSharpFunc<Tuple<string, int, bool, FSharpOption<SensingPolicy>>, bool> {
+      internal HasVirtualPolicy() {
       }
     }
   }

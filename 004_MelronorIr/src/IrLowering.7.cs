@@ -4,13 +4,13 @@ using Microsoft.FSharp.Collections;
 using Melronor.Core;
 namespace Melronor.Ir;
 public static partial class IrLowering {
-    internal sealed partial class any : FSharpFunc<WorkDecl, Tuple<string, string>> {
+    internal sealed partial class QualifiedWorkName : FSharpFunc<WorkDecl, Tuple<string, string>> {
         /// <summary>
         /// Pairs each work's declared name with its qualified form, so later lookups can go from
         /// the plain name to the qualified one.
         /// </summary>
         public override Tuple<string, string> Invoke(WorkDecl w) {
-            return new Tuple<string, string>(w.Name, dlf(nameCount, sysNameCount, qualifyMultiSystemV2, sysName, flowName, w.Name));
+            return new Tuple<string, string>(w.Name, qualifyWorkName(nameCount, sysNameCount, qualifyMultiSystemV2, sysName, flowName, w.Name));
         }
     }
     /// <summary>
@@ -89,7 +89,7 @@ public static partial class IrLowering {
         /// reference vary from one call to the next.
         /// </summary>
         public override string Invoke(EndpointRole role, string reference) {
-            return dlt(globalRefMap, allKnownWorkIds, sysName, prefix, localIdMap, role, reference);
+            return resolveEndpointId(globalRefMap, allKnownWorkIds, sysName, prefix, localIdMap, role, reference);
         }
     }
     /// <summary>
@@ -288,38 +288,6 @@ public static partial class IrLowering {
         }
     }
     /// <summary>
-    /// Builds one edge per predecessor index, always pointing from the predecessor to this binding.
-    /// For example, a binding with CallIndex 3 and PredecessorCallIndices [1; 2] yields (1, 3) and
-    /// (2, 3).
-    /// </summary>
-    internal sealed class PredecessorEdge : FSharpFunc<int, Tuple<int, int>> {
-        public CallBindingDecl cb;
-        [System.Diagnostics.DebuggerNonUserCode]
-        internal PredecessorEdge(CallBindingDecl cb) {
-            this.cb = cb;
-        }
-        /// <summary>
-        /// The order within the tuple is (source, target). EdgeSource and EdgeTarget read Item1 and
-        /// Item2 under that same order, so swapping it here would reverse every edge.
-        /// </summary>
-        public override Tuple<int, int> Invoke(int pIdx) {
-            return new Tuple<int, int>(pIdx, cb.CallIndex);
-        }
-    }
-    /// <summary>
-    /// Flattens a binding's predecessor list into edges. A binding with no predecessors yields an
-    /// empty list and adds no edges.
-    /// </summary>
-    internal sealed class PredecessorEdges : FSharpFunc<CallBindingDecl, FSharpList<Tuple<int, int>>> {
-        internal static readonly PredecessorEdges Instance = new PredecessorEdges();
-        [System.Diagnostics.DebuggerNonUserCode]
-        internal PredecessorEdges() {
-        }
-        public override FSharpList<Tuple<int, int>> Invoke(CallBindingDecl cb) {
-            return Microsoft.FSharp.Collections.ListModule.Map<int, Tuple<int, int>>(new PredecessorEdge(cb), cb.PredecessorCallIndices);
-        }
-    }
-    /// <summary>
     /// This is the recursive step of the path search. The caller supplies the visited set, so the
     /// set grows along a path instead of being reset on each step.
     /// </summary>
@@ -351,7 +319,7 @@ public static partial class IrLowering {
             this.incomingCallVirtualPolicyByTargetUid = incomingCallVirtualPolicyByTargetUid;
         }
         public override Tuple<int, long> Invoke(FSharpSet<int> visited, int cIdx) {
-            return dlv(sdf, sysName, flowName, w, dtStep, byIdx, succMap, incomingCallVirtualPolicyByTargetUid, visited, cIdx);
+            return callChainTiming(sdf, sysName, flowName, w, dtStep, byIdx, succMap, incomingCallVirtualPolicyByTargetUid, visited, cIdx);
         }
     }
     /// <summary>
@@ -406,7 +374,7 @@ public static partial class IrLowering {
             this.succMap = succMap;
         }
         public override Tuple<int, long> Invoke(CallBindingDecl cb) {
-            return dlv(sdf, sysName, flowName, w, dtStep, byIdx, succMap, incomingCallVirtualPolicyByTargetUid, Microsoft.FSharp.Collections.SetModule.Empty<int>(), cb.CallIndex);
+            return callChainTiming(sdf, sysName, flowName, w, dtStep, byIdx, succMap, incomingCallVirtualPolicyByTargetUid, Microsoft.FSharp.Collections.SetModule.Empty<int>(), cb.CallIndex);
         }
     }
     /// <summary>

@@ -25,7 +25,7 @@ namespace Melronor.Ir
         internal static IrEdgeGroup edges(int idx, Tuple<string, IrEdgeGroup> tupledArg)
         {
             var eg = tupledArg.Item2;
-            return new IrEdgeGroup(eg.Id, idx, idx + 1, eg.EdgeKind, eg.Label, eg.Condition, eg.Priority, eg.Timeout, eg.Annotation, eg.Targets, eg.Sources);
+            return new IrEdgeGroup(eg.Uid, idx, idx + 1, eg.Scope, eg.Op, eg.IsTransfer, eg.IsReset, eg.IsExplicitReset, eg.IsSelfCycle, eg.Sources, eg.Targets);
         }
         /// <summary>
         /// Endpoints whose Ref is not a key of worksById resolve to None, so callers using Choose
@@ -51,13 +51,13 @@ namespace Melronor.Ir
             return new Tuple<FSharpList<Tuple<string, string>>, FSharpList<Tuple<string, string>>, string, string>(
                 Microsoft.FSharp.Collections.ListModule.Choose(resolver, eg.Sources),
                 Microsoft.FSharp.Collections.ListModule.Choose(resolver, eg.Targets),
-                eg.Id,
+                eg.Uid,
                 str);
         }
         internal static Tuple<string, string, string> mutexSortKeyPrefix(IrMutex m) =>
-            new Tuple<string, string, string>(m.SystemName, m.FlowName, m.Name);
+            new Tuple<string, string, string>(m.Scope, m.Left, m.Right);
         internal static Tuple<string, string> zoneMutexSortKeyPrefix(IrZoneMutex zm) =>
-            new Tuple<string, string>(zm.SystemName, zm.Name);
+            new Tuple<string, string>(zm.Scope, zm.Name);
         /// <summary>
         /// An unknown member Id sorts with an empty Uid, ahead of every resolved member that has a
         /// non-empty Uid, and its own Id acts as the tiebreaker.
@@ -74,7 +74,7 @@ namespace Melronor.Ir
         /// are.
         /// </summary>
         internal static IrZoneMutex canonicalizeZoneMutex(FSharpMap<string, IrWork> worksById, IrZoneMutex zm) =>
-            new IrZoneMutex(zm.SystemName, zm.Name, zm.Zone, Microsoft.FSharp.Collections.ListModule.SortBy(FSharpFunc<string, Tuple<string, string>>.FromConverter(mId => mutexSortKeyFromResolvedSet(worksById, mId)), zm.Members));
+            new IrZoneMutex(zm.Scope, zm.Name, zm.Capacity, Microsoft.FSharp.Collections.ListModule.SortBy(FSharpFunc<string, Tuple<string, string>>.FromConverter(mId => mutexSortKeyFromResolvedSet(worksById, mId)), zm.Members));
         internal static FSharpList<Tuple<string, ApiDecl>> systemApis(SystemDecl s) =>
             Microsoft.FSharp.Collections.ListModule.Map(FSharpFunc<ApiDecl, Tuple<string, ApiDecl>>.FromConverter(a => new Tuple<string, ApiDecl>(s.Name, a)), s.Apis);
         /// <summary>
@@ -98,7 +98,7 @@ namespace Melronor.Ir
             var found = Microsoft.FSharp.Collections.MapModule.TryFind(qualified, globalRefMap);
             if (found != null && Microsoft.FSharp.Collections.MapModule.ContainsKey(found.Value, worksById))
                 return FSharpOption<string>.Some(found.Value);
-            return resolveRefFallback(globalRefMap, worksById, sysName, r, null);
+            return tryResolveWorkId(globalRefMap, worksById, sysName, r, null);
         }
         /// <summary>
         /// At most one command target followed by at most one shortcut target. A reset API never
@@ -108,7 +108,7 @@ namespace Melronor.Ir
         {
             var sysName = tupledArg.Item1;
             var api = tupledArg.Item2;
-            var resolveCommand = refResolver(globalRefMap, worksById, sysName);
+            var resolveCommand = workIdResolver(globalRefMap, worksById, sysName);
             var command = api.CommandRef == null ? null : resolveCommand.Invoke(api.CommandRef.Value);
             var commandTargets = command == null
                 ? FSharpList<string>.Empty
@@ -120,7 +120,7 @@ namespace Melronor.Ir
             }
             else
             {
-                var resolveShortcut = refResolver(globalRefMap, worksById, sysName);
+                var resolveShortcut = workIdResolver(globalRefMap, worksById, sysName);
                 var shortcut = api.ShortcutRef == null ? null : resolveShortcut.Invoke(api.ShortcutRef.Value);
                 shortcutTargets = shortcut == null
                     ? FSharpList<string>.Empty
@@ -163,7 +163,7 @@ namespace Melronor.Ir
             var api = tupledArg.Item2;
             if (!isActiveSystem(sdf, proj, activeSet, sysName) || api.IsReset)
                 return FSharpList<string>.Empty;
-            return apiCallChain(sdf, proj, activeSet, baseSortedWorks, sysName, api, null);
+            return ResolveApiTriggerEdges(sdf, proj, activeSet, baseSortedWorks, sysName, api, null);
         }
         internal static Tuple<string, string> apiRoundSortKey(IrApiRound round) =>
             new Tuple<string, string>(round.SystemName, round.ApiName);

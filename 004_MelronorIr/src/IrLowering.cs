@@ -37,7 +37,7 @@ namespace Melronor.Ir
             {
                 return SetModule.Contains<string>(sysName, activeSet);
             }
-            IrLowering.all matchesName = new IrLowering.all(sysName);
+            IrLowering.IsNamedActiveSystem matchesName = new IrLowering.IsNamedActiveSystem(sysName);
             return ListModule.Exists<Melronor.Core.SystemDecl>((FSharpFunc<Melronor.Core.SystemDecl, bool>)matchesName, proj.Systems);
         }
 

@@ -128,6 +128,20 @@ public static partial class AasType2Model
   }
 
   /// <summary>
+  /// The TwinInstances list of one artifact owner: without an explicit spec the list always holds
+  /// the owner system's instance.
+  /// </summary>
+  internal static AasElementNode buildTwinInstancesSml(FSharpOption<string> ownerArtifactsSmIdOpt, FSharpMap<string, string> sysShellIdBySysName, FSharpMap<string, SystemSeqRefIndex> refIndexBySysName, FSharpList<string> allSysNames, FSharpOption<string> sysNameOpt, FSharpOption<string> twinJsonOpt, ControlProjectIr ir) =>
+    buildTwinInstancesSmlCore(false, false, ownerArtifactsSmIdOpt, sysShellIdBySysName, refIndexBySysName, allSysNames, sysNameOpt, twinJsonOpt, ir).Value;
+
+  /// <summary>
+  /// The TwinInstances list only for systems the twin document gives a root instance; None when
+  /// it gives none.
+  /// </summary>
+  internal static FSharpOption<AasElementNode> tryBuildExplicitTwinInstancesSml(bool isPrimaryArtifactOwner, FSharpOption<string> ownerArtifactsSmIdOpt, FSharpMap<string, string> sysShellIdBySysName, FSharpMap<string, SystemSeqRefIndex> refIndexBySysName, FSharpList<string> allSysNames, FSharpOption<string> sysNameOpt, FSharpOption<string> twinJsonOpt, ControlProjectIr ir) =>
+    buildTwinInstancesSmlCore(true, isPrimaryArtifactOwner, ownerArtifactsSmIdOpt, sysShellIdBySysName, refIndexBySysName, allSysNames, sysNameOpt, twinJsonOpt, ir);
+
+  /// <summary>
   /// True when any structured element of the submodel satisfies the control-artifact predicate.
   /// </summary>
   public static bool hasControlArtifacts(AasSubmodelDoc sm) =>

@@ -161,8 +161,8 @@ global::Microsoft.FSharp.Core.FSharpResult<global::Microsoft.FSharp.Collections.
 /// </summary>
 static AasxPackageEngine()
 {
-global::AasRepositoryPipeline.AasSharedData.PendingCount = 0;
-int _ = global::AasRepositoryPipeline.AasSharedData.PendingCount;
+global::AasRepositoryHelpers.AasSharedData.PendingCount = 0;
+int _ = global::AasRepositoryHelpers.AasSharedData.PendingCount;
 }
 }
 }

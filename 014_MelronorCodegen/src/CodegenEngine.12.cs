@@ -114,7 +114,7 @@ namespace Melronor.Codegen {
             ScalarExpression item2 = tuple.Item2;
             // The expression is rendered with `token.<field>` bound to this work's token register,
             // so a field program can refer to its own current value.
-            string nextExpr = CodegenEngine.emitFiniteStExpressionWithTokenReg(ir, value.GuardEnvironmentStore, "token." + item, new SidTokenResolver(sid), null, item2);
+            string nextExpr = CodegenEngine.LowerGuardExpression(ir, value.GuardEnvironmentStore, "token." + item, new SidTokenResolver(sid), item2);
             // The field value and its write-mask flag are each guarded by DONE_NOW, so both change
             // together in the completing scan only.
             sb.AppendLine(FSharpFunc<string, string>.InvokeFast<string, string, string>(new DoneNowGuardWithAssignFormat(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>, Unit, string, string, Tuple<string, string, string, string>>("%sIF W_%s_DONE_NOW THEN %s := %s; END_IF;"))), indent, sid, CodegenEngine.stWorkTokenRegister(sid, item), nextExpr));
@@ -150,20 +150,20 @@ namespace Melronor.Codegen {
       string text2 = text;
       // The exit fires only on the completing scan and only for a token with a nonzero TOKEN_NEXT,
       // so EXIT_COUNT rises once per token leaving.
-      sb.AppendLine(FSharpFunc<string, string>.InvokeFast<string, string, string>(new ExitGuardFormat(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>, Unit, string, string, Tuple<string, string, string, string>>("%sIF W_%s_DONE_NOW AND (W_%s_TOKEN_NEXT > 0)%s THEN"))), indent, sid, sid, text2));
+      sb.AppendLine(FSharpFunc<string, string>.InvokeFast<string, string, string>(new StringCurryFour(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>, Unit, string, string, Tuple<string, string, string, string>>("%sIF W_%s_DONE_NOW AND (W_%s_TOKEN_NEXT > 0)%s THEN"))), indent, sid, sid, text2));
       sb.AppendLine(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("%s    EXIT_COUNT := EXIT_COUNT + 1;")).Invoke(indent));
       // TOKEN_NEXT is zeroed inside the same block that counted the exit. Because of this, the
       // guard above is false on any later scan until a new token arrives.
-      sb.AppendLine(FSharpFunc<string, string>.InvokeFast<string>(new TokenNextResetFormat(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s    W_%s_TOKEN_NEXT := 0;"))), indent, sid));
+      sb.AppendLine(FSharpFunc<string, string>.InvokeFast<string>(new StringCurryOne(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s    W_%s_TOKEN_NEXT := 0;"))), indent, sid));
       if (needTokenSpecs) {
-        sb.AppendLine(FSharpFunc<string, string>.InvokeFast<string>(new TokenSpecNextResetFormat(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s    W_%s_TOKEN_SPEC_NEXT := 0;"))), indent, sid));
+        sb.AppendLine(FSharpFunc<string, string>.InvokeFast<string>(new StringCurryThirteen(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s    W_%s_TOKEN_SPEC_NEXT := 0;"))), indent, sid));
       }
       // The root snapshot, and its spec when specs are in use, are cleared only when the caller
       // asks for it; otherwise they survive the exit.
       if (clearTokenRootSnap) {
-        sb.AppendLine(FSharpFunc<string, string>.InvokeFast<string>(new TokenRootResetFormat(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s    W_%s_TOKEN_ROOT := 0;"))), indent, sid));
+        sb.AppendLine(FSharpFunc<string, string>.InvokeFast<string>(new StringPairCurry(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s    W_%s_TOKEN_ROOT := 0;"))), indent, sid));
         if (needTokenSpecs) {
-          sb.AppendLine(FSharpFunc<string, string>.InvokeFast<string>(new TokenSpecResetFormat(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s    W_%s_TOKEN_SPEC := 0;"))), indent, sid));
+          sb.AppendLine(FSharpFunc<string, string>.InvokeFast<string>(new StringCurryAdapter5(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s    W_%s_TOKEN_SPEC := 0;"))), indent, sid));
         }
       }
       // The indent is repeated so END_IF lines up with the IF written above.

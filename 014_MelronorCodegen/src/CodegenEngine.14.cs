@@ -53,7 +53,7 @@ public static partial class CodegenEngine {
   /// or empty.
   /// </summary>
   internal static FSharpList<global::Melronor.Ir.IrWork> GetEdgeGroupWorks(FSharpMap<string, global::Melronor.Ir.IrWork> worksById, global::Melronor.Ir.IrEdgeGroup ed) =>
-    ed.IsSelfCycle ? ListModule.Choose<global::Melronor.Core.EndpointItem, global::Melronor.Ir.IrWork>(new SelfCycleWorkLookup(worksById), ed.Sources) : ListModule.Choose<global::Melronor.Core.EndpointItem, global::Melronor.Ir.IrWork>(new TargetWorkLookup(worksById), ed.Targets);
+    ed.IsSelfCycle ? ListModule.Choose<global::Melronor.Core.EndpointItem, global::Melronor.Ir.IrWork>(new WorkEndpointLookup(worksById), ed.Sources) : ListModule.Choose<global::Melronor.Core.EndpointItem, global::Melronor.Ir.IrWork>(new WorkEndpointLookup(worksById), ed.Targets);
   /// <summary>
   /// Same tie-break for edge groups, keyed on EdgeIndex. With indices 3 and 7, edge 3 emits
   /// "(E_3_ELIG_KEY &lt;= E_7_ELIG_KEY)" and edge 7 emits "(E_7_ELIG_KEY &lt; E_3_ELIG_KEY)". When

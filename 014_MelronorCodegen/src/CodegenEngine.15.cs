@@ -173,16 +173,16 @@ public static partial class CodegenEngine
         {
             return false;
         }
-        FSharpSet<string> firstWorks = ixz(worksById, first);
-        FSharpSet<string> secondWorks = ixz(worksById, second);
+        FSharpSet<string> firstWorks = EdgeWorkIdSet(worksById, first);
+        FSharpSet<string> secondWorks = EdgeWorkIdSet(worksById, second);
         // Any work reached by both edges is a direct conflict.
         if (!SetModule.Intersect<string>(firstWorks, secondWorks).IsEmpty)
         {
             return true;
         }
-        // Two edges also conflict when the sets returned by iya overlap, even if their works do
+        // Two edges also conflict when the transfer source sets overlap, even if their works do
         // not.
-        if (!SetModule.Intersect<string>(iya(first), iya(second)).IsEmpty)
+        if (!SetModule.Intersect<string>(TransferSourceSet(first), TransferSourceSet(second)).IsEmpty)
         {
             return true;
         }
@@ -223,7 +223,7 @@ public static partial class CodegenEngine
                 else
                 {
                     string peerId = safeStId(peer);
-                    CodegenEngine.ExclusionTermFormatter formatter = new CodegenEngine.ExclusionTermFormatter(
+                    var formatter = (
                         PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>>>>>>>(
                             new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>>>>>>, Unit, string, string, Tuple<string, string, string, string, string, string, string, Tuple<string, string, string>>>("(W_%s_PHASE_SNAP <> 1 AND NOT W_%s_TAIL_SNAP AND NOT (W_%s_PHASE_SNAP = 2 AND W_%s_TOKEN_ROOT > 0) AND NOT (((W_%s_PHASE_SNAP = 0 AND W_%s_START_SIG) OR (W_%s_SELF_REARM AND NOT W_%s_RESET_SIG)) AND W_%s_WHEN_OK AND W_%s_WHILE_OK AND GLOBAL_GATE_SNAP))")
                         )
@@ -264,9 +264,9 @@ public static partial class CodegenEngine
                             FSharpFunc<string, FSharpFunc<string, string>> holdFormat = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("(NOT W_%s_LATCH_MEM AND NOT W_%s_OUTPUT_INTENT)"));
                             // Both %s slots take the passive peer id. The peer blocks while it is
                             // latched or intends to drive its output.
-                            holdCondition = FSharpFunc<string, string>.InvokeFast<string>(new CodegenEngine.PassiveHoldFormatter(holdFormat), peerId, peerId);
+                            holdCondition = FSharpFunc<string, string>.InvokeFast<string>(new CodegenEngine.ConjunctionFormatter(holdFormat), peerId, peerId);
                         }
-                        CodegenEngine.PassiveActivationFormatter formatter = new CodegenEngine.PassiveActivationFormatter(
+                        var formatter = (
                             PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>>>>>>(
                                 new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>>>>>, Unit, string, string, Tuple<string, string, string, string, string, string, string, Tuple<string, string>>>("(W_%s_PHASE_SNAP <> 1 AND NOT W_%s_TAIL_SNAP AND %s AND NOT (((W_%s_PHASE_SNAP = 0 AND W_%s_START_SIG) OR (W_%s_SELF_REARM AND NOT W_%s_RESET_SIG)) AND W_%s_WHEN_OK AND W_%s_WHILE_OK AND GLOBAL_GATE_SNAP))")
                             )

@@ -11,7 +11,6 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Melronor.Core;
 using Melronor.Ir;
-using IrEmitterModule = Melronor.Ir.IrEmitter;  // Avoid conflict with generated IrEmitter class
 
 namespace Melronor.Codegen;
 
@@ -86,14 +85,14 @@ public static partial class CodegenEngine
             _ = sb.AppendLine($"{indent}W_{stId}_START_SIG := TRUE;");
             // WHEN and WHILE flags are set only when a token plan is given and the target is a
             // known, guarded work; unknown refs get only the start signal.
-            if (tokenPlan != null && worksById.ContainsKey(target.Ref) && IsGuardedTarget(ed, worksById[target.Ref]))
+            if (tokenPlan != null && worksById.ContainsKey(target.Ref) && isWeightGateStrict(ed, worksById[target.Ref]))
             {
                 IrWork work = worksById[target.Ref];
                 if (work.WhenExpr != null)
                 {
                     _ = sb.AppendLine($"{indent}W_{stId}_WHEN_OK := TRUE;");
                 }
-                if (HasWhileCondition(ir, work))
+                if (hasExpLn(ir, work))
                 {
                     _ = sb.AppendLine($"{indent}W_{stId}_WHILE_OK := TRUE;");
                 }

@@ -47,9 +47,9 @@ public static partial class CodegenEngine
             // reads FALSE even though it is only assigned TRUE conditionally later.
             sb.AppendLine($"E_{i}_FIRE := FALSE;");
             EmitHeteroChecksIfPlanned(tokenPlan, sb, g);
-            iww(sb, worksById, flowExitSpecs, needTokenSpecs, g);
+            EmitEdgeReplicaSelection(sb, worksById, flowExitSpecs, needTokenSpecs, g);
             TryEmitEdge(tokenPlan, sb, worksById, g);
-            FSharpFunc<string, string> toksels = iwz(tokenPlan, worksById, g);
+            FSharpFunc<string, string> toksels = EdgeTokenRegisterFunc(tokenPlan, worksById, g);
             FSharpList<string> sourceTerms = ListModule.Map<EndpointItem, string>(new EndpointSnapFormatter(worksById, productFlows, flowSnapVarByKey, useFlowTokenSnap, g), g.Sources);
             // TailOrNull is null only for an empty list, so a group with no sources can never be
             // ready. Note that sId below still reads Sources.Head.
@@ -88,7 +88,7 @@ public static partial class CodegenEngine
                     hGuard = string.Join(" AND ", targetGuards);
                 }
             }
-            string hetero = iwr(tokenPlan, g) ? $" AND E_{i}_HETERO_OK" : "";
+            string hetero = EdgeNeedsHeteroCheck(tokenPlan, g) ? $" AND E_{i}_HETERO_OK" : "";
             sb.AppendLine($"E_{i}_BASE_OK := ({src}) AND {pred} AND ({hGuard}){hetero};");
             // This records which edges can make each work eligible; it feeds the PRE_ELIG ORs and
             // the ELIG_KEY minimum below.

@@ -19,7 +19,7 @@ public static partial class CodegenEngine
   /// </summary>
   internal static string BuildStartGate(string sid) {
     FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,string>>>>>>> format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,string>>>>>>>>(new PrintfFormat<FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,string>>>>>>>,Unit,string,string,Tuple<string,string,string,string,string,string,string>>("(((W_%s_PHASE_SNAP = 0 AND W_%s_START_SIG) OR (W_%s_SELF_REARM AND NOT W_%s_RESET_SIG)) AND W_%s_MUTEX_OK AND W_%s_WHEN_OK AND W_%s_WHILE_OK AND GLOBAL_GATE_SNAP)"));
-    FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,string>>>>>>> formatter = new StartGateFormatter(format);
+    FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,string>>>>>>> formatter = new SeptenaryStringFuncOuter(format);
     return
     formatter.Invoke
     (
@@ -119,7 +119,7 @@ public static partial class CodegenEngine
   /// </summary>
   internal static string BuildRearmGate(string sid) {
     FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,string>>>>>>> format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,string>>>>>>>>(new PrintfFormat<FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,string>>>>>>>,Unit,string,string,Tuple<string,string,string,string,string,string,string>>("(((W_%s_PHASE_SNAP = 0 AND W_%s_START_SIG) OR (W_%s_SELF_REARM AND NOT W_%s_RESET_SIG)) AND W_%s_MUTEX_OK AND W_%s_WHEN_OK AND W_%s_WHILE_OK AND GLOBAL_GATE_SNAP)"));
-    FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,string>>>>>>> formatter = new RearmGateFormatter(format);
+    FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,string>>>>>>> formatter = new PhaseAdvanceFormatter(format);
     return
     formatter.Invoke
     (
@@ -184,7 +184,7 @@ public static partial class CodegenEngine
         FSharpFunc<string,string> initialValue = new InitValueLookup(initialTokens);
         FSharpFunc<string,string> initialFlag = new InitFlagLookup(initialTokens);
         string initialGuard = FSharpFunc<IrWork,FSharpFunc<string,string>>.InvokeFast<FSharpOption<FSharpFunc<string,string>>,string>(compileFn, tw, initialValue, FSharpOption<FSharpFunc<string,string>>.Some(initialFlag));
-        FSharpFunc<string,string> targetToken = new TargetTokenResolver(tsid);
+        FSharpFunc<string,string> targetToken = new StringIdFunction(tsid);
         FSharpFunc<string,string> targetFallback = new TargetTokenFallback(tsid);
         string targetGuard = FSharpFunc<IrWork,FSharpFunc<string,string>>.InvokeFast<FSharpOption<FSharpFunc<string,string>>,string>(compileFn, tw, targetToken, FSharpOption<FSharpFunc<string,string>>.Some(targetFallback));
         // The target id fills slots 1, 2, 4 and 5, the initial-value guard fills slot 3, and the
@@ -241,7 +241,7 @@ public static partial class CodegenEngine
       Tuple<string,ScalarKind,ScalarValue> entry = entries.HeadOrDefault;
       string field = entry.Item1;
       FSharpFunc<string,FSharpFunc<string,string>> format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string,FSharpFunc<string,string>>>(new PrintfFormat<FSharpFunc<string,FSharpFunc<string,string>>,Unit,string,string,Tuple<string,string>>("    %s := %s;"));
-      FSharpFunc<string,FSharpFunc<string,string>> tokenCopy = new TokenCopyFormatter(format);
+      FSharpFunc<string,FSharpFunc<string,string>> tokenCopy = new CurryStep01(format);
       string targetToken = stWorkTokenRegister(tsid, field);
       string currentToken = stWorkTokenRegister(csid, field);
       // The target's token register takes the current step's value, and its write mask is cleared
@@ -254,23 +254,23 @@ public static partial class CodegenEngine
       if (plan.OwnMeasFlag)
       {
         format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string,FSharpFunc<string,string>>>(new PrintfFormat<FSharpFunc<string,FSharpFunc<string,string>>,Unit,string,string,Tuple<string,string>>("    %s := %s;"));
-        sb.AppendLine(FSharpFunc<string,string>.InvokeFast<string>(new OwnCopyFormatter(format), stWorkOwnRegister(tsid, field), stWorkOwnRegister(csid, field)));
+        sb.AppendLine(FSharpFunc<string,string>.InvokeFast<string>(new CurryStep02(format), stWorkOwnRegister(tsid, field), stWorkOwnRegister(csid, field)));
         format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string,FSharpFunc<string,string>>>(new PrintfFormat<FSharpFunc<string,FSharpFunc<string,string>>,Unit,string,string,Tuple<string,string>>("    %s := %s;"));
-        sb.AppendLine(FSharpFunc<string,string>.InvokeFast<string>(new MeasCopyFormatter(format), stWorkMeasRegister(tsid, field), stWorkMeasRegister(csid, field)));
+        sb.AppendLine(FSharpFunc<string,string>.InvokeFast<string>(new CurryStep03(format), stWorkMeasRegister(tsid, field), stWorkMeasRegister(csid, field)));
       }
       // The observer gets its own copy only when it is a different work from the target. This
       // avoids writing the same registers twice.
       if (!string.Equals(obsWid, targetWid))
       {
         format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string,FSharpFunc<string,string>>>(new PrintfFormat<FSharpFunc<string,FSharpFunc<string,string>>,Unit,string,string,Tuple<string,string>>("    %s := %s;"));
-        sb.AppendLine(FSharpFunc<string,string>.InvokeFast<string>(new ObsTokenCopyFormatter(format), stWorkTokenRegister(osid, field), stWorkTokenRegister(csid, field)));
+        sb.AppendLine(FSharpFunc<string,string>.InvokeFast<string>(new CurryStep04(format), stWorkTokenRegister(osid, field), stWorkTokenRegister(csid, field)));
         sb.AppendLine(PrintfModule.PrintFormatToStringThen<FSharpFunc<string,string>>(new PrintfFormat<FSharpFunc<string,string>,Unit,string,string,string>("    %s := FALSE;")).Invoke(stWorkWriteMaskRegister(osid, field)));
         if (plan.OwnMeasFlag)
         {
           format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string,FSharpFunc<string,string>>>(new PrintfFormat<FSharpFunc<string,FSharpFunc<string,string>>,Unit,string,string,Tuple<string,string>>("    %s := %s;"));
-          sb.AppendLine(FSharpFunc<string,string>.InvokeFast<string>(new ObsOwnCopyFormatter(format), stWorkOwnRegister(osid, field), stWorkOwnRegister(csid, field)));
+          sb.AppendLine(FSharpFunc<string,string>.InvokeFast<string>(new CurryStep10(format), stWorkOwnRegister(osid, field), stWorkOwnRegister(csid, field)));
           format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string,FSharpFunc<string,string>>>(new PrintfFormat<FSharpFunc<string,FSharpFunc<string,string>>,Unit,string,string,Tuple<string,string>>("    %s := %s;"));
-          sb.AppendLine(FSharpFunc<string,string>.InvokeFast<string>(new ObsMeasCopyFormatter(format), stWorkMeasRegister(osid, field), stWorkMeasRegister(csid, field)));
+          sb.AppendLine(FSharpFunc<string,string>.InvokeFast<string>(new CurryStep14(format), stWorkMeasRegister(osid, field), stWorkMeasRegister(csid, field)));
         }
       }
       entries

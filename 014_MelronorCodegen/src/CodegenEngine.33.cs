@@ -285,6 +285,8 @@ namespace Melronor.Codegen
             {
                 this.flowExitSpecs = flowExitSpecs;
             }
+
+            public override FSharpOption<int> Invoke(EndpointItem t) => MapModule.TryFind<string, int>(t.Ref, flowExitSpecs);
         }
 
         [Serializable]

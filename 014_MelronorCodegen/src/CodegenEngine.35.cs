@@ -100,6 +100,8 @@ namespace Melronor.Codegen
             {
                 EntryIndex = entryIndex;
             }
+
+            public override string Invoke(string field) => CodegenEngine.stEdgeTokenRegister(EntryIndex, field);
         }
 
         internal sealed partial class StringIdFunction : FSharpFunc<string, string>
@@ -110,6 +112,8 @@ namespace Melronor.Codegen
             {
                 StringId = stringId;
             }
+
+            public override string Invoke(string field) => CodegenEngine.stWorkTokenRegister(StringId, field);
         }
 
         internal sealed partial class EntryIndexLookup : FSharpFunc<string, string>
@@ -120,6 +124,8 @@ namespace Melronor.Codegen
             {
                 EntryIndex = entryIndex;
             }
+
+            public override string Invoke(string field) => CodegenEngine.stEdgeMeasRegister(EntryIndex, field);
         }
 
         internal sealed partial class StringIdLookup : FSharpFunc<string, string>
@@ -130,6 +136,8 @@ namespace Melronor.Codegen
             {
                 StringId = stringId;
             }
+
+            public override string Invoke(string field) => CodegenEngine.stWorkMeasRegister(StringId, field);
         }
 
         /// <summary>

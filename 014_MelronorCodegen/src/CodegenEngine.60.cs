@@ -24,7 +24,7 @@ namespace Melronor.Codegen
                 FSharpFunc<string, string> next = this.Wrapped.Invoke(input);
                 // Wraps the remaining single argument function so the last argument is applied by
                 // a separate closure.
-                return new CodegenEngine.fvf(next);
+                return new CodegenEngine.CurryEnd01(next);
             }
         }
         [Serializable]

@@ -16,7 +16,7 @@ namespace Melronor.Codegen
         /// A work needs a latch when its effective policy is ActionLatch, or, only when hasV2Calls
         /// is set, when any of its resolved calls matches the latch predicate.
         /// </summary>
-        internal static bool NeedsLatch(ControlProjectIr ir, FSharpMap<string, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>> resolvedCallsByWork, bool hasV2Calls, IrWork w) => (effectiveWorkActionPolicy(ir, w) is ActionPolicy.ActionLatch ? true : hasV2Calls ? ListModule.Exists<Tuple<IrWork, int, IrCallSpec>>(new CodegenEngine.LatchPolicyPredicate(w), ResolveWorkCalls(ir, resolvedCallsByWork, w.Id)) : false);
+        internal static bool NeedsLatch(ControlProjectIr ir, FSharpMap<string, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>> resolvedCallsByWork, bool hasV2Calls, IrWork w) => (effectiveWorkActionPolicy(ir, w) is ActionPolicy.ActionLatch ? true : hasV2Calls ? ListModule.Exists<Tuple<IrWork, int, IrCallSpec>>(new CodegenEngine.ActionKindPredicate(w, 0), ResolveWorkCalls(ir, resolvedCallsByWork, w.Id)) : false);
 
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace Melronor.Codegen
         /// Same shape as NeedsLatch: the work's own pulse duration wins, and call-level pulses are
         /// only consulted when hasV2Calls is set.
         /// </summary>
-        internal static bool NeedsPulse(ControlProjectIr ir, FSharpMap<string, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>> resolvedCallsByWork, bool hasV2Calls, IrWork w) => (PulseDurationMs(ir, w) > 0 ? true : hasV2Calls ? ListModule.Exists<Tuple<IrWork, int, IrCallSpec>>(new CodegenEngine.PulseDurationPredicate(w), ResolveWorkCalls(ir, resolvedCallsByWork, w.Id)) : false);
+        internal static bool NeedsPulse(ControlProjectIr ir, FSharpMap<string, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>> resolvedCallsByWork, bool hasV2Calls, IrWork w) => (PulseDurationMs(ir, w) > 0 ? true : hasV2Calls ? ListModule.Exists<Tuple<IrWork, int, IrCallSpec>>(new CodegenEngine.ActionKindPredicate(w, 1), ResolveWorkCalls(ir, resolvedCallsByWork, w.Id)) : false);
 
 
         /// <summary>
@@ -77,7 +77,7 @@ namespace Melronor.Codegen
         /// A timed normal step is needed when the work's own duration is positive or, with
         /// hasV2Calls, any resolved call matches the duration predicate.
         /// </summary>
-        internal static bool NeedsNormal(ControlProjectIr ir, FSharpMap<string, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>> resolvedCallsByWork, bool hasV2Calls, IrWork w) => (NormalDurationMs(ir, w) > 0 ? true : hasV2Calls ? ListModule.Exists<Tuple<IrWork, int, IrCallSpec>>(new CodegenEngine.NormalDurationPredicate(w), ResolveWorkCalls(ir, resolvedCallsByWork, w.Id)) : false);
+        internal static bool NeedsNormal(ControlProjectIr ir, FSharpMap<string, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>> resolvedCallsByWork, bool hasV2Calls, IrWork w) => (NormalDurationMs(ir, w) > 0 ? true : hasV2Calls ? ListModule.Exists<Tuple<IrWork, int, IrCallSpec>>(new CodegenEngine.ActionKindPredicate(w, 2), ResolveWorkCalls(ir, resolvedCallsByWork, w.Id)) : false);
 
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace Melronor.Codegen
                     new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("%sW_%s_DONE_NOW := NOT W_%s_SKIP_WHEN;"));
 
                 // Example with indent "  " and sid "S": "  W_S_DONE_NOW := NOT W_S_SKIP_WHEN;".
-                output.AppendLine(FSharpFunc<string, string>.InvokeFast(new CodegenEngine.StringFuncTailCurried(format), indent, sid, sid));
+                output.AppendLine(FSharpFunc<string, string>.InvokeFast(new CodegenEngine.StringCurrySix(format), indent, sid, sid));
             }
 
             // Keyed by wid while the emitted names use sid; the two identifiers are not
@@ -109,7 +109,7 @@ namespace Melronor.Codegen
                     (PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>)
                     new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("%sW_%s_NORM_DONE_NOW := NOT W_%s_SKIP_WHEN;"));
 
-                output.AppendLine(FSharpFunc<string, string>.InvokeFast(new CodegenEngine.CurriedStringLift(format), indent, sid, sid));
+                output.AppendLine(FSharpFunc<string, string>.InvokeFast(new CodegenEngine.StringCurryEight(format), indent, sid, sid));
             }
         }
 
@@ -127,7 +127,7 @@ namespace Melronor.Codegen
                     (PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>)
                     new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%sW_%s_DONE_NOW := TRUE;"));
 
-                output.AppendLine(FSharpFunc<string, string>.InvokeFast(new CodegenEngine.CurriedStringBinder2(format), indent, sid));
+                output.AppendLine(FSharpFunc<string, string>.InvokeFast(new CodegenEngine.CurriedStringBinder(format), indent, sid));
             }
 
             if (SetModule.Contains<string>(wid, canTailSet))
@@ -138,7 +138,7 @@ namespace Melronor.Codegen
                     (PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>)
                     new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%sW_%s_NORM_DONE_NOW := TRUE;"));
 
-                output.AppendLine(FSharpFunc<string, string>.InvokeFast(new CodegenEngine.CurriedStringEcho(format), indent, sid));
+                output.AppendLine(FSharpFunc<string, string>.InvokeFast(new CodegenEngine.CurriedStringBinderAux(format), indent, sid));
             }
         }
 
@@ -173,7 +173,7 @@ namespace Melronor.Codegen
                         (PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>)
                         new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>(" AND W_%s_PULSE_EXP AND NOT W_%s_PULSE_LOCKED"));
 
-                    return FSharpFunc<string, string>.InvokeFast(new CodegenEngine.CurriedStringPassBinder(format), sid, sid);
+                    return FSharpFunc<string, string>.InvokeFast(new CodegenEngine.CurriedStringBinderWrap(format), sid, sid);
                 }
                 FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> partialFormat =
                     PrintfModule.PrintFormatToStringThen(
@@ -182,7 +182,7 @@ namespace Melronor.Codegen
 
                 // Example with conditions "A" and "B" and sid "S": " AND ((NOT (A OR B)) OR
                 // (W_S_PULSE_EXP AND NOT W_S_PULSE_LOCKED))".
-                return FSharpFunc<string, string>.InvokeFast(new CodegenEngine.CurriedStringBinderThree(partialFormat), string.Join(" OR ", ListModule.ToArray(conditions)), sid, sid);
+                return FSharpFunc<string, string>.InvokeFast(new CodegenEngine.ChainedStringFuncOuter(partialFormat), string.Join(" OR ", ListModule.ToArray(conditions)), sid, sid);
             }
             // Reached also by a multi-call ActionNormal work, which always yields zero here and so
             // gets an empty guard.
@@ -193,7 +193,7 @@ namespace Melronor.Codegen
                     (PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>)
                     new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>(" AND W_%s_PULSE_EXP AND NOT W_%s_PULSE_LOCKED"));
 
-                return FSharpFunc<string, string>.InvokeFast(new CodegenEngine.CurriedStringBinderFour(format), sid, sid);
+                return FSharpFunc<string, string>.InvokeFast(new CodegenEngine.CurriedStringBinderBase(format), sid, sid);
             }
             return "";
         }

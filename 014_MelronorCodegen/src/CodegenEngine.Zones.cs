@@ -24,7 +24,7 @@ namespace Melronor.Codegen
             sb.AppendLine("(* B2a: Timer progression & completion *)");
             foreach (IrWork w in ir.Works)
             {
-                sb.AppendLine($"W_{safeStId(w.Id)}_CALLS_DONE := TRUE;");
+                // B0 already set CALLS_DONE to TRUE; without direct calls nothing clears it.
                 EmitTimerCompletion(ir, tokenPlan, sb, productSinkWorks, productScrapWorks, canTailSet, w);
             }
             EmitArbitration(ir, tokenPlan, sb, worksById, productFlows, flowExitSpecs, needTokenSpecs, flowSnapKeys, flowSnapVarByKey, useFlowTokenSnap, edgeTieKey);
@@ -73,11 +73,7 @@ namespace Melronor.Codegen
                     sb.AppendLine("END_IF;");
                     idxC = idxC + 1;
                 }
-                if (calls.IsEmpty)
-                {
-                    sb.AppendLine($"W_{sid}_CALLS_DONE := TRUE;");
-                }
-                else
+                if (!calls.IsEmpty)
                 {
                     sb.AppendLine($"W_{sid}_CALLS_DONE := {string.Join(" AND ", ListModule.MapIndexed<Tuple<IrCallSpec, string, FSharpList<int>>, string>(new CallDoneJoiner(sid), calls))};");
                 }

@@ -1195,7 +1195,7 @@ namespace Melronor.Core
         /// </summary>
         internal static global::System.Tuple<int, int, int, int> tokenRangeAt(string source, global::Melronor.Core.CoreEngine.SourceToken[] tokens, int offset)
         {
-            global::System.Tuple<int, int> tuple = AuthoringEngine.location(source, offset);
+            global::System.Tuple<int, int> tuple = GuardExpressions.positionOf(source, offset);
             int item = tuple.Item1;
             int item2 = tuple.Item2;
             global::Microsoft.FSharp.Core.FSharpOption<global::Melronor.Core.CoreEngine.SourceToken> fSharpOption = global::Microsoft.FSharp.Collections.ArrayModule.TryFind<global::Melronor.Core.CoreEngine.SourceToken>(new AuthoringEngine.TokenCovers(offset), tokens);
@@ -1209,7 +1209,7 @@ namespace Melronor.Core
 
         internal static void addPrefixedDiagnostic(global::System.Collections.Generic.List<AuthoringDiagnostic> diags, string prefix, global::Melronor.Core.Diagnostic d)
         {
-            diags.Add(new AuthoringDiagnostic(d.severity, d.code, d.severityTag, prefix + d.message, d.Line, d.Column, d.endLine, d.EndColumn, d.related, d.hints));
+            diags.Add(new AuthoringDiagnostic(d.Code, d.SpecCode, d.Severity, prefix + d.Message, d.Path, d.Line, d.Column, d.EndLine, d.EndColumn, d.FixHint));
         }
 
         /// <summary>
@@ -1392,7 +1392,7 @@ namespace Melronor.Core
         /// </summary>
         internal static string resolveWorkText(global::Melronor.Core.SdfDocument sdf, global::Melronor.Core.SystemDecl targetSystem, global::Microsoft.FSharp.Core.FSharpOption<global::Melronor.Core.FlowDecl> targetFlow, global::Melronor.Core.WorkDecl targetWork)
         {
-            FSharpOption<SystemDecl> systemDecl = ListModule.TryFind<SystemDecl>(new AuthoringEngine.SameSystem(targetSystem), sdf.root.systems);
+            FSharpOption<SystemDecl> systemDecl = ListModule.TryFind<SystemDecl>(new AuthoringEngine.SameSystem(targetSystem), sdf.Project.Systems);
             FSharpList<WorkDecl> list;
             if (systemDecl == null)
             {
@@ -1405,7 +1405,7 @@ namespace Melronor.Core
             else
             {
                 FSharpOption<FlowDecl> flowDecl = ListModule.TryFind<FlowDecl>(new AuthoringEngine.SameFlow(targetFlow.Value), systemDecl.Value.Flows);
-                list = (flowDecl != null) ? flowDecl.Value.targets : FSharpList<WorkDecl>.Empty;
+                list = (flowDecl != null) ? flowDecl.Value.Works : FSharpList<WorkDecl>.Empty;
             }
             global::Microsoft.FSharp.Core.FSharpOption<global::Melronor.Core.WorkDecl> fSharpOption2 = global::Microsoft.FSharp.Collections.ListModule.TryFind<global::Melronor.Core.WorkDecl>(new AuthoringEngine.SameWork(targetWork), list);
             if (fSharpOption2 != null)
@@ -1415,7 +1415,7 @@ namespace Melronor.Core
             string after_sys;
             // The prefix is stripped only for systems with more than one segment. For example,
             // with system name "S" and text "S[0][1].W", the result is "W".
-            if (targetSystem.segments.TailOrNull == null)
+            if (targetSystem.Dimensions.TailOrNull == null)
             {
                 after_sys = targetWork.Name;
             }
@@ -1500,7 +1500,7 @@ namespace Melronor.Core
                 bool item = fSharpResult.ErrorValue.Item3;
                 string errLine = fSharpResult.ErrorValue.Item2;
                 string item2 = fSharpResult.ErrorValue.Item1;
-                global::System.Tuple<int, int> tuple = AuthoringEngine.location(source, offset);
+                global::System.Tuple<int, int> tuple = GuardExpressions.positionOf(source, offset);
                 int item3 = tuple.Item1;
                 string el;
                 if (item)
@@ -1929,9 +1929,9 @@ namespace Melronor.Core
                         global::Melronor.Core.AuthoringCall authoringCall = calls[i];
                         // An empty callee marks a call that failed to resolve, and it is not
                         // followed.
-                        if (!string.Equals(authoringCall.callee, ""))
+                        if (!string.Equals(authoringCall.workId, ""))
                         {
-                            AuthoringEngine.checkCallCycles(source, diags, tokens, allDecls, workDecls, hasCoreCallCycleError, byId, visiting, visited, authoringCall.callee);
+                            AuthoringEngine.checkCallCycles(source, diags, tokens, allDecls, workDecls, hasCoreCallCycleError, byId, visiting, visited, authoringCall.workId);
                         }
                     }
                 }
@@ -2156,7 +2156,7 @@ namespace Melronor.Core
             public override bool Invoke(WorkDecl dw)
             {
                 // Either afterSys or text matching counts as the same work.
-                return string.Equals(dw.afterSys, targetWork.afterSys) || string.Equals(dw.Name, targetWork.Name);
+                return string.Equals(dw.Uid, targetWork.Uid) || string.Equals(dw.Name, targetWork.Name);
             }
         }
 
@@ -2173,7 +2173,7 @@ namespace Melronor.Core
             {
                 // Also matches indexed instances: "W[3]" against a declaration "W" that has one
                 // dimension.
-                return string.Equals(dw.Name, afterSys) || (dw.lastDims.TailOrNull != null && string.Equals(AuthoringEngine.stripTrailingIndexes(afterSys, dw.lastDims.Length), dw.Name));
+                return string.Equals(dw.Name, afterSys) || (dw.Dimensions.TailOrNull != null && string.Equals(AuthoringEngine.stripTrailingIndexes(afterSys, dw.Dimensions.Length), dw.Name));
             }
         }
 
@@ -2231,33 +2231,7 @@ namespace Melronor.Core
             }
         }
 
-        internal sealed class IsParallel : global::Microsoft.FSharp.Core.FSharpFunc<FlowDecl, bool>
-        {
-            internal IsParallel()
-            {
-            }
 
-            public override bool Invoke(FlowDecl f)
-            {
-                return f.parallel;
-            }
-
-            internal static readonly AuthoringEngine.IsParallel Instance = new AuthoringEngine.IsParallel();
-        }
-
-        internal sealed class HasGuards : global::Microsoft.FSharp.Core.FSharpFunc<FlowDecl, bool>
-        {
-            internal HasGuards()
-            {
-            }
-
-            public override bool Invoke(FlowDecl f)
-            {
-                return f.guards.TailOrNull != null;
-            }
-
-            internal static readonly AuthoringEngine.HasGuards Instance = new AuthoringEngine.HasGuards();
-        }
 
         internal sealed class ErrorOnLine : global::Microsoft.FSharp.Core.FSharpFunc<AuthoringDiagnostic, bool>
         {
@@ -2272,7 +2246,7 @@ namespace Melronor.Core
             {
                 // Only error severity counts, so warnings on the line do not suppress a rvelteria
                 // error.
-                return string.Equals(d.severity, "error") && d.startLine == errLine;
+                return string.Equals(d.severity, "error") && d.line == errLine;
             }
         }
 
@@ -2452,7 +2426,7 @@ namespace Melronor.Core
 
             public override AuthoringTokenWrite Invoke(TokenAssignOp op)
             {
-                return new AuthoringTokenWrite(op.identity, op.text);
+                return new AuthoringTokenWrite(op.Field, op.ExprText);
             }
 
             internal static readonly AuthoringEngine.ToTokenWrite Instance = new AuthoringEngine.ToTokenWrite();
@@ -2466,7 +2440,7 @@ namespace Melronor.Core
 
             public override AuthoringDroppedInput Invoke(global::Melronor.Core.CoreEngine.DroppedInputSummary d)
             {
-                return new AuthoringDroppedInput(d.position, global::Microsoft.FSharp.Collections.ListModule.ToArray<string>(d.requiredFields));
+                return new AuthoringDroppedInput(d.WorkName, global::Microsoft.FSharp.Collections.ListModule.ToArray<string>(d.Products));
             }
 
             internal static readonly AuthoringEngine.ToDroppedInput Instance = new AuthoringEngine.ToDroppedInput();
@@ -2480,7 +2454,7 @@ namespace Melronor.Core
 
             public override int Invoke(DimensionDecl d)
             {
-                return d.index;
+                return d.Size;
             }
 
             internal static readonly AuthoringEngine.DimensionIndex Instance = new AuthoringEngine.DimensionIndex();
@@ -2529,7 +2503,7 @@ namespace Melronor.Core
             /// </summary>
             public override AuthoringCall Invoke(int index, global::Melronor.Core.AuthoringEngine.CallSource c)
             {
-                FSharpOption<Tuple<string, FSharpOption<string>>> resolved = AuthoringEngine.resolveCalleeOrReport(source, diags, unsupported, tokens, sdf, sys.Name, flowName, w.afterSys, index, c.target, id, tokens[c.first].Offset);
+                FSharpOption<Tuple<string, FSharpOption<string>>> resolved = AuthoringEngine.resolveCalleeOrReport(source, diags, unsupported, tokens, sdf, sys.Name, flowName, w.Uid, index, c.target, id, tokens[c.first].Offset);
                 FSharpList<CallBindingDecl> bindings = ListModule.Filter<CallBindingDecl>(new AuthoringEngine.BindingAtIndex(index), w.CallBindings);
                 FSharpOption<CallBindingDecl> binding;
                 if (!bindings.IsEmpty && bindings.Tail.IsEmpty && string.Equals(bindings.Head.TargetRef, c.target))
@@ -2543,9 +2517,9 @@ namespace Melronor.Core
                 int[] predecessors;
                 // Every predecessor must index an existing call source, or the whole binding's
                 // predecessors are rejected.
-                if (binding != null && ListModule.ForAll<int>(new AuthoringEngine.IsValidPredecessor(projectedCallSources), binding.Value.PredecessorTargets))
+                if (binding != null && ListModule.ForAll<int>(new AuthoringEngine.IsValidPredecessor(projectedCallSources), binding.Value.PredecessorCallIndices))
                 {
-                    predecessors = ListModule.ToArray<int>(binding.Value.PredecessorTargets);
+                    predecessors = ListModule.ToArray<int>(binding.Value.PredecessorCallIndices);
                 }
                 else
                 {

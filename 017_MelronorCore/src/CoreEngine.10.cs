@@ -106,7 +106,7 @@ namespace Melronor.Core
       }
       if (local != null)
       {
-        string message = string.Format("Ambiguous qualified reference '{0}': matches both System '{1}' and local Flow '{2}'", canonicalReferenceText(reference), target.Name, segment.Name);
+        string message = string.Format("Ambiguous qualified reference '{0}': matches both System '{1}' and local Flow '{2}'", GuardExpressions.referenceText(reference), target.Name, segment.Name);
         // The problem goes into the shared ref and None is returned; the caller turns that into an
         // error.
         ambiguousProblemOpt.contents = FSharpOption<Problem>.Some(new Problem(ProblemKind.Unresolved, reference.Token, message));

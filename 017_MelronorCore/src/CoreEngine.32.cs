@@ -232,7 +232,7 @@ public static partial class CoreEngine
       FSharpList<Tuple<string, FSharpOption<FSharpList<string>>>> ws = parts;
       // A single segment is a bare work name, looked up in the works in scope.
       if (ws.TailOrNull.TailOrNull is null) {
-        found = ListModule.TryFind(new CoreEngine.arl(name), works);
+        found = ListModule.TryFind(new CoreEngine.WorkNamed(name), works);
       }
       else {
         FSharpList<Tuple<string, FSharpOption<FSharpList<string>>>> ws_ = ws.TailOrNull;
@@ -251,26 +251,26 @@ public static partial class CoreEngine
           if (flowOpt is not null) {
             FSharpOption<FlowDecl> matchValue_2 = flowOpt;
             FlowDecl flow_ = matchValue_2.Value;
-            found = ListModule.TryFind(new CoreEngine.arm(name), flow_.Works);
+            found = ListModule.TryFind(new CoreEngine.WorkNamed(name), flow_.Works);
           }
           else {
             // Next, a flow of this system. Then this system's own name, for system-level works.
             // Last, another system in the project, which needs a project to be present.
-            FSharpOption<FlowDecl> matchValue_3 = ListModule.TryFind(new CoreEngine.arn(left), system.Flows);
+            FSharpOption<FlowDecl> matchValue_3 = ListModule.TryFind(new CoreEngine.FlowNamed(left), system.Flows);
             if (matchValue_3 is not null) {
               FSharpOption<FlowDecl> opt_ = matchValue_3;
               FlowDecl flow_ = opt_.Value;
-              found = ListModule.TryFind(new CoreEngine.aro(name), flow_.Works);
+              found = ListModule.TryFind(new CoreEngine.WorkNamed(name), flow_.Works);
             }
             else if (string.Equals(system.Name, left)) {
-              found = ListModule.TryFind(new CoreEngine.arp(name), system.Works);
+              found = ListModule.TryFind(new CoreEngine.WorkNamed(name), system.Works);
             }
             else {
-              FSharpOption<SystemDecl> matchValue_4 = (projectOpt is not null) ? ListModule.TryFind(new CoreEngine.arq(left), projectOpt.Value.Systems) : null;
+              FSharpOption<SystemDecl> matchValue_4 = (projectOpt is not null) ? ListModule.TryFind(new CoreEngine.SystemNamed(left), projectOpt.Value.Systems) : null;
               if (matchValue_4 is not null) {
                 FSharpOption<SystemDecl> opt_ = matchValue_4;
                 SystemDecl system_ = opt_.Value;
-                found = ListModule.TryFind(new CoreEngine.ars(name), system_.Works);
+                found = ListModule.TryFind(new CoreEngine.WorkNamed(name), system_.Works);
               }
               else {
                 found = null;
@@ -281,15 +281,15 @@ public static partial class CoreEngine
         else {
           string sysName = ws.HeadOrDefault.Item1;
           string flowName = ws_.HeadOrDefault.Item1;
-          FSharpOption<SystemDecl> matchValue_5 = (projectOpt is not null) ? ListModule.TryFind(new CoreEngine.art(sysName), projectOpt.Value.Systems) : null;
+          FSharpOption<SystemDecl> matchValue_5 = (projectOpt is not null) ? ListModule.TryFind(new CoreEngine.SystemNamed(sysName), projectOpt.Value.Systems) : null;
           if (matchValue_5 is not null) {
             FSharpOption<SystemDecl> opt_ = matchValue_5;
             SystemDecl system_ = opt_.Value;
-            FSharpOption<FlowDecl> matchValue_6 = ListModule.TryFind(new CoreEngine.aru(flowName), system_.Flows);
+            FSharpOption<FlowDecl> matchValue_6 = ListModule.TryFind(new CoreEngine.FlowNamed(flowName), system_.Flows);
             if (matchValue_6 is not null) {
               FSharpOption<FlowDecl> opt_1 = matchValue_6;
               FlowDecl flow_ = opt_1.Value;
-              found = ListModule.TryFind(new CoreEngine.arv(name), flow_.Works);
+              found = ListModule.TryFind(new CoreEngine.WorkNamed(name), flow_.Works);
             }
             else {
               found = null;
@@ -367,7 +367,7 @@ public static partial class CoreEngine
     FSharpList<CausalLink> clauses = matchValue;
     while (clauses.TailOrNull is not null) {
       CausalLink link = clauses.HeadOrDefault;
-      dpi(diags, msgIsDuplicate, declarationKeywords, ctxOpt, path, projectOpt, system, flow, works, "causal link", ListModule.Map(CoreEngine.ask.egd, Operators.op_Append(link.Source.Items, link.Target.Items)));
+      dpi(diags, msgIsDuplicate, declarationKeywords, ctxOpt, path, projectOpt, system, flow, works, "causal link", ListModule.Map(CoreEngine.ItemNameA.Instance, Operators.op_Append(link.Source.Items, link.Target.Items)));
       clauses = clauses.TailOrNull;
     }
     FSharpList<MutexPair> matchValue_1 = mutexes;
@@ -408,7 +408,7 @@ public static partial class CoreEngine
       CausalLink link = clauses.HeadOrDefault;
       // Per clause, names that pass the filter are bound first through dpg, so references in the
       // same clause can use them.
-      FSharpList<string> localNames = ListModule.Map(CoreEngine.asq.egf, ListModule.Filter(CoreEngine.asr.egg, Operators.op_Append(link.Source.Items, link.Target.Items)));
+      FSharpList<string> localNames = ListModule.Map(CoreEngine.ItemNameA.Instance, ListModule.Filter(CoreEngine.IsNotExitRole.Instance, Operators.op_Append(link.Source.Items, link.Target.Items)));
       FSharpSet<string> extraBound = CoreEngine.dpg(ctxOpt, new FSharpOption<ProjectDecl>(ctx.DeclaredProject), system, flow, works, localNames);
       FSharpList<EndpointItem> endpoints = Operators.op_Append(link.Source.Items, link.Target.Items);
       while (endpoints.TailOrNull is not null) {
@@ -465,14 +465,14 @@ public static partial class CoreEngine
     }
     // Distinct collapses repeated candidates, so several elements that name the same API still
     // count as one.
-    FSharpList<FSharpOption<string>> candidates = ListModule.Distinct(ListModule.Map(CoreEngine.ass.egh, elems));
+    FSharpList<FSharpOption<string>> candidates = ListModule.Distinct(ListModule.Map(CoreEngine.ParseOrigin.Instance, elems));
     if (candidates.TailOrNull is not null) {
       FSharpList<FSharpOption<string>> matchValue_1 = candidates;
       if (matchValue_1.HeadOrDefault is not null) {
         FSharpOption<string> maybeApi = matchValue_1.HeadOrDefault;
         if (matchValue_1.TailOrNull.TailOrNull is null) {
           string name = maybeApi.Value;
-          if (ListModule.Exists(new CoreEngine.ast(name), system.Apis)) {
+          if (ListModule.Exists(new CoreEngine.ApiNameEquals(name), system.Apis)) {
             return FSharpOption<string>.Some(name);
           }
         }

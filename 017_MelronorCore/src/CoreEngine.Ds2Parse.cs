@@ -896,7 +896,9 @@ namespace Melronor.Core
         {
             try
             {
-                return parseDs2ToSdfInternal(source, true, false);
+                Tuple<SdfDocument, FSharpList<Diagnostic>> parsed = parseDs2ToSdfInternal(source, true, false);
+                FSharpOption<SdfSourceContext> ctx = sdfContextTable.TryGetValue(parsed.Item1, out SdfSourceContext found) ? FSharpOption<SdfSourceContext>.Some(found) : null;
+                return Tuple.Create(parsed.Item1, ListModule.Append(parsed.Item2, analyzeSdf(parsed.Item1, ctx)));
             }
             catch (Ds2SyntaxException ex)
             {

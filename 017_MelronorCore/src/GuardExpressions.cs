@@ -73,7 +73,7 @@ namespace Melronor.Core
         /// The reference as its segments joined by ".".
         public static string referenceText(Reference r)
         {
-            return string.Join(".", r.Segments.Select(referenceSegmentText));
+            return string.Join(".", r.Segments.Select(segmentCanonicalText));
         }
 
         /// A segment's Name followed by its subscripts in brackets, if it has any.

@@ -128,6 +128,16 @@ namespace Melronor.Core
         internal static int HashEdge(AuthoringEdge @this, Unit unitVar) => FieldFold.hash(LanguagePrimitives.GenericEqualityComparer, edge(@this, 0));
     }
 
+    internal static class AstComparison
+    {
+        static object[] apiRest(ApiDecl a) => new object[] { a.typeNameOpt, a.shortcutRef, a.isReset, a.commandRef, a.statusExprOpt };
+
+        /// <summary>ApiDecl: the fields after Name.</summary>
+        internal static int CompareApiDeclRest(ApiDecl @this, ApiDecl obj, Unit unitVar) => FieldFold.compare(LanguagePrimitives.GenericComparer, apiRest(@this), apiRest(obj));
+
+        internal static int CompareApiDeclRestWithComparer(IComparer comp, ApiDecl @this, ApiDecl obj, Unit unitVar) => FieldFold.compare(comp, apiRest(@this), apiRest(obj));
+    }
+
     public static partial class CoreEngine
     {
         static object[] expressionOriginRest(ExpressionOrigin o) => new object[] { o.BoundNames, o.TargetField, o.ExpectedScalarType, o.FallbackToken, o.Tokens };

@@ -415,7 +415,7 @@ namespace Melronor.Core {
           comp = LanguagePrimitives.GenericComparer;
           // The last field's result is returned directly, since no later field remains to break a
           // tie.
-          return _mintedIds.CompareTo(obj._mintedIds, comp);
+          return _mintedIds.CompareTo(obj._mintedIds);
         }
         // A null argument makes this instance the greater of the two.
         return 1;
@@ -576,7 +576,7 @@ namespace Melronor.Core {
           if (result > 0) {
             return result;
           }
-          return _mintedIds.CompareTo(obj2._mintedIds, comp);
+          return _mintedIds.CompareTo(obj2._mintedIds);
         }
         return 1;
       }
@@ -596,7 +596,7 @@ namespace Melronor.Core {
     public int GetHashCode(IEqualityComparer comp) {
       if (this != null) {
         int num = 0;
-        num = -1640531527 + (_mintedIds.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+        num = -1640531527 + (_mintedIds.GetHashCode() + ((num << 6) + (num >> 2)));
         num = -1640531527 + (_candidatePool.GetHashCode(comp) + ((num << 6) + (num >> 2)));
         num = -1640531527 + (HashCompare.GenericHashWithComparerIntrinsic(comp, _requiredCapability) + ((num << 6) + (num >> 2)));
         num = -1640531527 + (_callBindings.GetHashCode(comp) + ((num << 6) + (num >> 2)));
@@ -664,7 +664,7 @@ namespace Melronor.Core {
                                             if (_callBindings.Equals((object)obj._callBindings, comp)) {
                                               if (HashCompare.GenericEqualityWithComparerIntrinsic(comp, _requiredCapability, obj._requiredCapability)) {
                                                 if (_candidatePool.Equals((object)obj._candidatePool, comp)) {
-                                                  return _mintedIds.Equals(obj._mintedIds, comp);
+                                                  return _mintedIds.Equals(obj._mintedIds);
                                                 }
                                                 return false;
                                               }

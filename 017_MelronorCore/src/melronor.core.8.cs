@@ -22,15 +22,15 @@ namespace Melronor.Core {
         if (SetModule.Contains<string>(name, seen)) {
           return FSharpOption<Tuple<string, string>>.Some(new Tuple<string, string>("DS2-E010", string.Concat("Cyclic API alias declaration: ", name)));
         }
-        FSharpList<ApiDecl> matches = ListModule.Filter<ApiDecl>(new CoreEngine.ApiNamed(name), system.Apis);
+        FSharpList<ApiDecl> matches = ListModule.Filter<ApiDecl>(new CoreEngine.ApiNameEquals(name), system.Apis);
         // Zero matches also count as ambiguous here: the empty list has a null tail, and two or
         // more matches have a non-null second tail.
         if (matches.TailOrNull == null || matches.TailOrNull.TailOrNull != null) {
           return FSharpOption<Tuple<string, string>>.Some(new Tuple<string, string>("DS2-E010", string.Concat("Ambiguous API alias declaration: ", name)));
         }
         ApiDecl api = matches.HeadOrDefault;
-        // An explicit Target takes precedence over the shorthand form.
-        FSharpOption<string> target = api.Target != null ? api.Target : api.ShorthandTarget;
+        // An explicit command target takes precedence over the shorthand form.
+        FSharpOption<string> target = api.CommandRef != null ? api.CommandRef : api.ShortcutRef;
         FSharpOption<string> next = target != null ? CoreEngine.dpl(ctx, system, target.Value) : null;
         if (next == null) {
           return null;
@@ -96,7 +96,7 @@ namespace Melronor.Core {
         // Index brackets are removed before the last segment is taken. For example,
         // "Sys.F[1].W[2]" gives "W".
         string workName = ArrayModule.Last<string>(Regex.Replace(reference, "\\[[^\\]]*\\]", "").Split('.', StringSplitOptions.None));
-        FSharpList<FlowDecl> owners = ListModule.Filter<FlowDecl>(new CoreEngine.FlowHasWork(workName), system.Flows);
+        FSharpList<FlowDecl> owners = ListModule.Filter<FlowDecl>(new CoreEngine.FlowContainsWork(workName), system.Flows);
         if (owners.TailOrNull != null && owners.TailOrNull.TailOrNull == null) {
           FlowDecl owner = owners.HeadOrDefault;
           string actual = CoreEngine.sourceTextAt(rawLines, startLine, startColumn, endLine, endColumn, reference);
@@ -115,7 +115,7 @@ namespace Melronor.Core {
       } else {
         // Without a span, the location is searched from the reference text in the source context
         // instead.
-        CoreEngine.addDiagnosticAtReference(diags, msgIsDuplicate, declarationKeywords, ctxOpt, code, null, "error", path, reference, message, hint);
+        CoreEngine.addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, code, null, "error", path, reference, message, hint);
       }
     }
 
@@ -123,11 +123,11 @@ namespace Melronor.Core {
       FSharpOption<Tuple<int, int, int, int>> span = null;
       FSharpOption<CoreEngine.SdfSourceContext> ctx = ctxOpt.contents;
       if (ctx != null) {
-        FSharpOption<SystemDecl> parsed = ListModule.TryItem<SystemDecl>(systemIndex, ctx.Value.Model.Systems);
+        FSharpOption<SystemDecl> parsed = ListModule.TryItem<SystemDecl>(systemIndex, ctx.Value.DeclaredProject.Systems);
         // Spans from the parsed model are used only if the system at the same index still has the
         // same name and variables. Otherwise the indices could point at a different declaration.
         if (parsed != null && string.Equals(parsed.Value.Name, s.Name) && parsed.Value.Variables.Equals(s.Variables, LanguagePrimitives.GenericEqualityComparer)) {
-          span = MapModule.TryFind<Tuple<int, int>, Tuple<int, int, int, int>>(new Tuple<int, int>(systemIndex, variableIndex), ctx.Value.VariableSpans);
+          span = MapModule.TryFind<Tuple<int, int>, Tuple<int, int, int, int>>(new Tuple<int, int>(systemIndex, variableIndex), ctx.Value.VariableInitializerSpans);
         }
       }
       // When no span is available, the diagnostic is pinned to line 1, column 1.

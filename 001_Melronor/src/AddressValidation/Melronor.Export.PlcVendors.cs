@@ -185,8 +185,8 @@ namespace AddressValidation
       if (num2 > 0)
         return num2;
       genericComparer = LanguagePrimitives.GenericComparer;
-      obj1 = @this.startSlot;
-      int num3 = obj.startSlot;
+      obj1 = @this.usedCount;
+      int num3 = obj.usedCount;
       int num4 = ((obj1 > num3 ? 1 : 0) - (obj1 < num3 ? 1 : 0));
       if (num4 < 0)
         return num4;
@@ -219,8 +219,8 @@ namespace AddressValidation
         return num2;
       if (num2 > 0)
         return num2;
-      obj1 = @this.startSlot;
-      int num3 = objTemp.startSlot;
+      obj1 = @this.usedCount;
+      int num3 = objTemp.usedCount;
       int num4 = ((obj1 > num3 ? 1 : 0) - (obj1 < num3 ? 1 : 0));
       if (num4 < 0)
         return num4;

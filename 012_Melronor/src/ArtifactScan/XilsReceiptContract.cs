@@ -219,6 +219,86 @@ public static class XilsReceiptContract {
     public static Microsoft.FSharp.Collections.FSharpSet<string> allowedSafeCutoffLevels => global::PlantFeatures.ReceiptVocabularies.ReadbackOutcomeSet;
     internal static Microsoft.FSharp.Collections.FSharpList<string> AllowedSafeCutoffLevelList => global::PlantFeatures.ReceiptVocabularies.ReadbackOutcomes;
     /// <summary>
+    /// Checks a receipt against the contract and seals it. The vocabularies come from the
+    /// Allowed*List members, every top-level *Sha256 string must be a well-formed digest, HILS and
+    /// REAL runs must carry their jitter statistics, and a verified safe cutoff needs a confirmed
+    /// level. The two proof flags are recomputed from the receipt's own fields, so no caller can
+    /// claim them. Each breach is listed under receiptContractViolations, and a PASS with any
+    /// breach is lowered to INCONCLUSIVE. The seal is the hash of the receipt text without the
+    /// seal itself.
+    /// </summary>
+    public static global::System.Text.Json.Nodes.JsonObject validateAndSealReceipt(global::System.Text.Json.Nodes.JsonObject receipt) {
+        var reasons = new List<string>();
+        foreach (var key in new[] { "schema", "runId", "executionConfig", "mode", "verdict" }) {
+            if (tryGetString(receipt, key) is null) {
+                AddReasonIfMissing(reasons, $"MISSING_FIELD:{key}");
+            }
+        }
+        var vocabularies = new[] {
+            Tuple.Create("ioPlane", AllowedIoPlaneList),
+            Tuple.Create("inSource", AllowedInSourceList),
+            Tuple.Create("outTarget", AllowedOutTargetList),
+            Tuple.Create("outWriteOwner", AllowedOutWriteOwnerList),
+            Tuple.Create("safeCutoffLevel", AllowedSafeCutoffLevelList)
+        };
+        foreach (var (key, allowed) in vocabularies) {
+            // A field the receipt does not carry is not checked; one it carries must be a listed
+            // value.
+            var v = tryGetString(receipt, key);
+            if (receipt.ContainsKey(key) && (v is null || !ListModule.Contains(v.Value, allowed))) {
+                AddReasonIfMissing(reasons, $"INVALID_VOCABULARY:{key}");
+            }
+        }
+        foreach (var kv in receipt.ToList()) {
+            if (kv.Key.EndsWith("Sha256", StringComparison.Ordinal)) {
+                var v = tryGetString(receipt, kv.Key);
+                if (v is not null && v.Value.Length > 0 && !isValidSha256(v.Value)) {
+                    AddReasonIfMissing(reasons, $"INVALID_SHA256:{kv.Key}");
+                }
+            }
+        }
+        string execCfg = tryGetString(receipt, "executionConfig")?.Value ?? "";
+        AddJitterStatsReasons(receipt, reasons, execCfg, null);
+        string level = tryGetString(receipt, "safeCutoffLevel")?.Value ?? "NOT_APPLICABLE";
+        bool cutoffVerified = tryGetBool(receipt, "safeCutoffVerified")?.Value ?? false;
+        if (cutoffVerified && !isSafeCutoffConfirmedLevel(level)) {
+            AddReasonIfMissing(reasons, "SAFE_CUTOFF_VERIFIED_WITHOUT_CONFIRMED_LEVEL");
+        }
+        string mode = tryGetString(receipt, "mode")?.Value ?? "";
+        string ioPlane = tryGetString(receipt, "ioPlane")?.Value ?? "";
+        string outWriteOwner = tryGetString(receipt, "outWriteOwner")?.Value ?? "";
+        if (receipt.ContainsKey("realControlProofValid")) {
+            receipt["realControlProofValid"] = System.Text.Json.JsonSerializer.SerializeToNode(computeRealControlProofValid(
+                mode,
+                tryGetString(receipt, "targetLayer")?.Value ?? "",
+                ioPlane,
+                tryGetBool(receipt, "requiredSensorsPhysical")?.Value ?? false,
+                tryGetString(receipt, "outTarget")?.Value ?? "",
+                outWriteOwner,
+                cutoffVerified));
+        }
+        if (receipt.ContainsKey("realObservationReceiptValid")) {
+            receipt["realObservationReceiptValid"] = System.Text.Json.JsonSerializer.SerializeToNode(computeRealObservationReceiptValid(
+                mode,
+                ioPlane,
+                tryGetInt64(receipt, "writeFramesSent")?.Value ?? 0L,
+                outWriteOwner,
+                level));
+        }
+        var arr = new global::System.Text.Json.Nodes.JsonArray();
+        foreach (var r in reasons) {
+            arr.Add(System.Text.Json.JsonSerializer.SerializeToNode(r));
+        }
+        receipt["receiptContractValid"] = System.Text.Json.JsonSerializer.SerializeToNode(reasons.Count == 0);
+        receipt["receiptContractViolations"] = arr;
+        if (reasons.Count > 0 && string.Equals(tryGetString(receipt, "verdict")?.Value, "PASS")) {
+            receipt["verdict"] = System.Text.Json.JsonSerializer.SerializeToNode("INCONCLUSIVE");
+        }
+        receipt.Remove("receiptSha256");
+        receipt["receiptSha256"] = System.Text.Json.JsonSerializer.SerializeToNode(sha256Utf8Prefixed(receipt.ToJsonString()));
+        return receipt;
+    }
+    /// <summary>
     /// Only these two levels count as confirmed. The comparison is ordinal and case-sensitive.
     /// </summary>
     public static bool isSafeCutoffConfirmedLevel(string level) =>

@@ -46,7 +46,7 @@ public static partial class DsRtSilsRuntime
     /// <summary>
     /// A name absent from the bundle's name map reads as false without touching the engine.
     /// </summary>
-    internal static bool ReadBoolByName(CompiledSilsRtBundle compiled, RtHilsEngine engine, string nm) => MapModule.TryFind(nm, compiled.baseRt2.hnm) is {} si ? (FSharpOption<bool>.Some(engine.ReadBoolSlot(si.Value)) is {} s ? s.Value : false) : false;
+    internal static bool ReadBoolByName(CompiledSilsRtBundle compiled, RtHilsEngine engine, string nm) => MapModule.TryFind(nm, compiled.baseRt2.boolSlots) is {} si ? (FSharpOption<bool>.Some(engine.ReadBoolSlot(si.Value)) is {} s ? s.Value : false) : false;
 
     internal static JsonObject buildUnsupportedOrErrorReceipt(string runId, string ds2Source, FSharpOption<CompiledSilsRtBundle> compiledOpt, FSharpList<PlantProgram> plants, int scanPeriodMs, string verdict, string reasonCode, string detail)
     {
@@ -172,7 +172,7 @@ public static partial class DsRtSilsRuntime
         // the same value.
         var normalized = v.SourceName.Replace(".variable.", ".");
         dict[normalized] = value;
-        var sn = hie(v.SourceName);
+        var sn = shortVarName(v.SourceName);
         // The short name is registered only when its count is exactly 1, so an ambiguous short
         // name shared by several variables never resolves to an arbitrary one; a missing count
         // also skips it.

@@ -86,7 +86,7 @@ namespace Melronor.Runtime
                 return @record(ListModule.OfArray(new[]
                 {
                     new Tuple<string, JsonNode>("channel", JsonSerializer.SerializeToNode(channel)),
-                    new Tuple<string, JsonNode>("value", PlantValueToJson(value)),
+                    new Tuple<string, JsonNode>("value", PlantIrCompiler.scalarJson(value)),
                     new Tuple<string, JsonNode>("binding", JsonSerializer.SerializeToNode(string.Concat(controllerKind, "_COMMITTED"))),
                     new Tuple<string, JsonNode>("isCurrentWriter", JsonSerializer.SerializeToNode(outIntent))
                 }));
@@ -342,7 +342,7 @@ namespace Melronor.Runtime
                 return @record(ListModule.OfArray(new[]
                 {
                     new Tuple<string, JsonNode>("channel", JsonSerializer.SerializeToNode(channel)),
-                    new Tuple<string, JsonNode>("value", JsonOfPlantValue(value)),
+                    new Tuple<string, JsonNode>("value", PlantIrCompiler.scalarJson(value)),
                     new Tuple<string, JsonNode>("binding", JsonSerializer.SerializeToNode("DS_RT_PC_WIRE_COMMITTED")),
                     new Tuple<string, JsonNode>("isCurrentWriter", JsonSerializer.SerializeToNode(outIntent))
                 }));

@@ -83,7 +83,7 @@ namespace Melronor.Export.PlcVendors
 
         internal static JsonNode fileEntry(GeneratedFile file)
         {
-            return EngineeringCommon.obj(FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("name", (JsonNode)JsonValue.Create(file.FileName)),
+            return EngineeringCommon.CreateJsonObject(FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("name", (JsonNode)JsonValue.Create(file.FileName)),
                    FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("path", (JsonNode)JsonValue.Create(file.RelativePath)),
                    FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("mimeType", (JsonNode)JsonValue.Create(file.ContentType)),
                    FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("bytes", (JsonNode)JsonValue.Create(file.Bytes.Length)),
@@ -158,7 +158,7 @@ namespace Melronor.Export.PlcVendors
             // The field order in the report is fixed: identity first, then the vendor-specific
             // fields, then the NOT_RUN status fields, the address validation and the file list
             // last.
-            return EngineeringCommon.obj(ListModule.Append(
+            return EngineeringCommon.CreateJsonObject(ListModule.Append(
                    FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("vendor", (JsonNode)JsonValue.Create(vendor.KeyName)),
                    FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("title", (JsonNode)JsonValue.Create(vendor.TitleText)),
                    FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("zipFormat", (JsonNode)JsonValue.Create(vendor.ZipFormatName)),
@@ -186,7 +186,7 @@ namespace Melronor.Export.PlcVendors
             // The callers have already returned early on an Error result, so ResultValue is always
             // Ok here and reading it cannot fail.
             var collisionOk = matchValue.ResultValue;
-            var bundle = LsXgi.XgiUserFbEmitter.renderFromProgram(prog, ir.ProjectName);
+            var bundle = LsXgi.XgiUserFbEmitter.renderBundle(prog, ir.ProjectName);
             FSharpResult<LsXg5000Bundle, string> xgtResult;
             // Only an InvalidOperationException that isClosedProfileUnsupported accepts is turned
             // into an error value here; any other exception leaves this method and is mapped to a
@@ -228,7 +228,7 @@ namespace Melronor.Export.PlcVendors
         {
             // The callers return early on an Error result, so ResultValue is always Ok here.
             var collisionOk = matchValue.ResultValue;
-            var bundle = TiaUserFbEmitter.renderFromProgram(prog, ir.ProjectName);
+            var bundle = TiaUserFbEmitter.renderBundle(prog, ir.ProjectName);
             FSharpResult<SiemensOpennessBundle, string> siemensResult;
             try { siemensResult = FSharpResult<SiemensOpennessBundle, string>.NewOk(SiemensOpennessBundleEmitter.generateSiemensOpennessBundle(ir)); }
             catch (Exception ex) when (ex is InvalidOperationException ioe && isClosedProfileUnsupported(ioe))
@@ -521,7 +521,7 @@ namespace Melronor.Export.PlcVendors
 
             public override JsonNode Invoke(XgiIoModuleSlot slot)
             {
-                return EngineeringCommon.obj(FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("base", (JsonNode)JsonValue.Create(slot.baseIndex)),
+                return EngineeringCommon.CreateJsonObject(FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("base", (JsonNode)JsonValue.Create(slot.baseIndex)),
                        FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("slot", (JsonNode)JsonValue.Create(slot.slotIndex)),
                        FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("kind", (JsonNode)JsonValue.Create(slot.kindName)),
                        FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("module", (JsonNode)JsonValue.Create(slot.moduleName)),
@@ -570,7 +570,7 @@ namespace Melronor.Export.PlcVendors
 
             public override JsonNode Invoke(TiaIoModule m)
             {
-                return EngineeringCommon.obj(FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("position", (JsonNode)JsonValue.Create(m.PositionValue)),
+                return EngineeringCommon.CreateJsonObject(FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("position", (JsonNode)JsonValue.Create(m.PositionValue)),
                        FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("name", (JsonNode)JsonValue.Create(m.NameValue)),
                        FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("typeName", (JsonNode)JsonValue.Create(m.TypeNameValue)),
                        FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("orderNumber", (JsonNode)JsonValue.Create(m.OrderNumberValue)),
@@ -591,7 +591,7 @@ namespace Melronor.Export.PlcVendors
 
             public override JsonNode Invoke(IqrIoModule m)
             {
-                return EngineeringCommon.obj(FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("slot", (JsonNode)JsonValue.Create(m.slotNumber)),
+                return EngineeringCommon.CreateJsonObject(FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("slot", (JsonNode)JsonValue.Create(m.slotNumber)),
                        FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("module", (JsonNode)JsonValue.Create(m.moduleName)),
                        FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("headDevice", (JsonNode)JsonValue.Create(m.headDeviceName)),
                        FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("points", (JsonNode)JsonValue.Create(m.pointCount)),
@@ -720,7 +720,7 @@ namespace Melronor.Export.PlcVendors
 
             public override JsonNode Invoke(LogixModule m)
             {
-                return EngineeringCommon.obj(FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("slot", (JsonNode)JsonValue.Create(m.slotNumber)),
+                return EngineeringCommon.CreateJsonObject(FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("slot", (JsonNode)JsonValue.Create(m.slotNumber)),
                        FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("name", (JsonNode)JsonValue.Create(m.moduleName)),
                        FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("catalogNumber", (JsonNode)JsonValue.Create(m.moduleCatalogNumber)),
                        FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("kind", (JsonNode)JsonValue.Create(m.moduleKind)),
@@ -740,7 +740,7 @@ namespace Melronor.Export.PlcVendors
 
             public override JsonNode Invoke(Tuple<string, string> tupledArg)
             {
-                return EngineeringCommon.obj(FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("from", (JsonNode)JsonValue.Create(tupledArg.Item1)),
+                return EngineeringCommon.CreateJsonObject(FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("from", (JsonNode)JsonValue.Create(tupledArg.Item1)),
                        FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("to", (JsonNode)JsonValue.Create(tupledArg.Item2)),
                        FSharpList<Tuple<string, JsonNode>>.Empty)));
             }

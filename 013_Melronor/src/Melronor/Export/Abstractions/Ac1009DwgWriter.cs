@@ -871,6 +871,61 @@ namespace Melronor.Export.Abstractions
     /// Maps a color index to a four-value tuple for indexes 1 through 9. Every other index,
     /// including 0 and negative values, gets the default tuple.
     /// </summary>
+    /// <summary>
+    /// One R12 entity record: type, flags (1 = a colour byte follows), the record's total size,
+    /// layer index 0, no options, the colour, then the entity's own data. Coordinates are
+    /// little-endian doubles.
+    /// </summary>
+    internal static byte[] encodeDwgEntity(byte entityType, int color, byte[] data)
+    {
+      byte[] record = new byte[8 + data.Length];
+      int size = record.Length;
+      record[0] = entityType;
+      record[1] = 1;
+      record[2] = (byte)(size & 0xFF);
+      record[3] = (byte)((size >> 8) & 0xFF);
+      record[7] = (byte)color;
+      Buffer.BlockCopy(data, 0, record, 8, data.Length);
+      return record;
+    }
+
+    internal static byte[] packDoubles(params double[] values)
+    {
+      byte[] bytes = new byte[values.Length * 8];
+      for (int i = 0; i < values.Length; i++)
+      {
+        Buffer.BlockCopy(BitConverter.GetBytes(values[i]), 0, bytes, i * 8, 8);
+      }
+      return bytes;
+    }
+
+    /// <summary>LINE (type 1): start x, y, end x, y.</summary>
+    public static byte[] encodeDwgLine(int color, double x1, double y1, double x2, double y2)
+    {
+      return encodeDwgEntity(1, color, packDoubles(x1, y1, x2, y2));
+    }
+
+    /// <summary>CIRCLE (type 3): centre x, y, radius.</summary>
+    public static byte[] encodeDwgCircle(int color, double cx, double cy, double r)
+    {
+      return encodeDwgEntity(3, color, packDoubles(cx, cy, r));
+    }
+
+    /// <summary>
+    /// TEXT (type 7): insertion x, y, height, then the sanitized ASCII text with a 2-byte length.
+    /// </summary>
+    public static byte[] encodeDwgText(int color, double x, double y, double height, string text)
+    {
+      byte[] chars = System.Text.Encoding.ASCII.GetBytes(Ac1009DwgWriter.sanitizeCadText(text));
+      byte[] coords = packDoubles(x, y, height);
+      byte[] data = new byte[coords.Length + 2 + chars.Length];
+      Buffer.BlockCopy(coords, 0, data, 0, coords.Length);
+      data[coords.Length] = (byte)(chars.Length & 0xFF);
+      data[coords.Length + 1] = (byte)((chars.Length >> 8) & 0xFF);
+      Buffer.BlockCopy(chars, 0, data, coords.Length + 2, chars.Length);
+      return encodeDwgEntity(7, color, data);
+    }
+
     internal static System.Tuple<double, double, double, double> AciColorToRgba(int color)
     {
       switch (color)
@@ -1970,6 +2025,52 @@ namespace Melronor.Export.Abstractions
       internal List<byte[]> entities;
 
       internal List<Ac1009DwgWriter.CadPrimitive> primitives;
+
+      /// <summary>
+      /// A line with any non-finite coordinate is dropped, like the other shapes.
+      /// </summary>
+      public void AddLine(int color, double x1, double y1, double x2, double y2)
+      {
+        if (!(double.IsFinite(x1) && double.IsFinite(y1) && double.IsFinite(x2) && double.IsFinite(y2)))
+        {
+          return;
+        }
+
+        entities.Add(Ac1009DwgWriter.encodeDwgLine(color, x1, y1, x2, y2));
+        primitives.Add(Ac1009DwgWriter.CadPrimitive.NewCadPrimLine(color, x1, y1, x2, y2));
+      }
+
+      /// <summary>
+      /// Four lines from the lower-left corner (x, y): bottom, right, top, left.
+      /// </summary>
+      public void AddRect(int color, double x, double y, double w, double h)
+      {
+        AddLine(color, x, y, x + w, y);
+        AddLine(color, x + w, y, x + w, y + h);
+        AddLine(color, x + w, y + h, x, y + h);
+        AddLine(color, x, y + h, x, y);
+      }
+
+      /// <summary>
+      /// A shaft from (x1, y1) to the tip (x2, y2) and two head strokes of length headLen, 20
+      /// degrees either side of the shaft. A shaft of 0.001 or less draws nothing.
+      /// </summary>
+      public void AddArrow(int color, double x1, double y1, double x2, double y2, double headLen)
+      {
+        double vx = x2 - x1;
+        double vy = y2 - y1;
+        double d = Math.Sqrt(vx * vx + vy * vy);
+        if (!double.IsFinite(d) || d <= 0.001)
+        {
+          return;
+        }
+
+        AddLine(color, x1, y1, x2, y2);
+        double back = Math.Atan2(-vy, -vx);
+        double spread = 20.0 * Math.PI / 180.0;
+        AddLine(color, x2, y2, x2 + headLen * Math.Cos(back + spread), y2 + headLen * Math.Sin(back + spread));
+        AddLine(color, x2, y2, x2 + headLen * Math.Cos(back - spread), y2 + headLen * Math.Sin(back - spread));
+      }
 
       public void AddCircle(int color, double cx, double cy, double r)
       {

@@ -75,6 +75,66 @@ public static partial class DeterministicArchiveWriter {
     }
 
     /// <summary>
+    /// A path the archive refuses to hold (HTTP 400); the target is the path itself.
+    /// </summary>
+    internal static ExportDiagnostic unsafePath(string path, string reason) =>
+        new ExportDiagnostic("EXPORT-E400_UNSAFE_ARCHIVE_PATH", 400, "deterministic-archive", path, reason);
+
+    /// <summary>
+    /// An archive over the entry-count or size limit (HTTP 413).
+    /// </summary>
+    internal static ExportDiagnostic limitExceeded(string target, string message) =>
+        new ExportDiagnostic("EXPORT-E413_ARCHIVE_LIMIT", 413, "deterministic-archive", target, message);
+
+    internal static FSharpResult<Unit, ExportDiagnostic> validatePaths(FSharpList<ArchiveEntry> entries) {
+        var problem = findProblem(ListModule.Map<ArchiveEntry, Tuple<string, byte[]>>(
+            FSharpFunc<ArchiveEntry, Tuple<string, byte[]>>.FromConverter(entry => Tuple.Create(entry.Path, entry.Bytes)),
+            entries));
+        return problem == null
+            ? FSharpResult<Unit, ExportDiagnostic>.NewOk(null)
+            : FSharpResult<Unit, ExportDiagnostic>.NewError(problem.Value);
+    }
+
+    public static ArchiveEntry ofGeneratedFile(GeneratedFile file) =>
+        new ArchiveEntry(file.RelativePath, file.Bytes, file.ContentType, file.Provenance);
+
+    /// <summary>
+    /// The manifest is one compact JSON object, {"entries":[...]}, with one manifestEntry per
+    /// entry in archive order.
+    /// </summary>
+    internal static byte[] manifestBytes(FSharpList<ArchiveEntry> ordered) {
+        using var stream = new MemoryStream();
+        using (var writer = new Utf8JsonWriter(stream, ActiveJsonWriterOptions)) {
+            writer.WriteStartObject();
+            writer.WritePropertyName("entries");
+            writer.WriteStartArray();
+            foreach (var entry in ordered) {
+                manifestEntry(entry).WriteTo(writer);
+            }
+            writer.WriteEndArray();
+            writer.WriteEndObject();
+        }
+        return stream.ToArray();
+    }
+
+    /// <summary>
+    /// Writes the items in the given order, each with the fixed timestamp, so equal input gives
+    /// equal bytes.
+    /// </summary>
+    internal static byte[] writeZip(FSharpList<Tuple<string, byte[]>> items) {
+        using var stream = new MemoryStream();
+        using (var archive = new ZipArchive(stream, ZipArchiveMode.Create, true, Encoding.UTF8)) {
+            foreach (var item in items) {
+                var entry = archive.CreateEntry(item.Item1, CompressionLevel.Optimal);
+                entry.LastWriteTime = fixedTimestamp;
+                using var entryStream = entry.Open();
+                entryStream.Write(item.Item2, 0, item.Item2.Length);
+            }
+        }
+        return stream.ToArray();
+    }
+
+    /// <summary>
     /// Returns the problem for the first item that fails, in list order; TryPick stops there, so
     /// later items are never checked.
     /// </summary>

@@ -665,6 +665,19 @@ namespace Melronor.Export.Abstractions
     /// even for an optional key, and it also yields the fallback. The returned string is not
     /// trimmed.
     /// </summary>
+    /// <summary>
+    /// Adds one error for every property the schema does not know, in the object's own order, e.g.
+    /// "[0].modules[1].colour is not a known field".
+    /// </summary>
+    internal static void checkKeys(List<string> errors, string path, JsonObject node, FSharpList<string> allowed)
+    {
+      foreach (KeyValuePair<string, JsonNode?> property in node)
+      {
+        if (!ListModule.Contains<string>(property.Key, allowed))
+          errors.Add($"{path}.{property.Key} is not a known field");
+      }
+    }
+
     internal static string readString(List<string> errors, string path, JsonObject node, string key, bool required, string fallback)
     {
       JsonNode? jsonNode;

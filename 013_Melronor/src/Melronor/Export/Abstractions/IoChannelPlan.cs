@@ -130,7 +130,7 @@ public static partial class IoChannelPlan
         }
 
         var value = address.Value;
-        var key = NormalizeDeclarationKey(value);
+        var key = normalizePhysicalOrPlant(value);
         var signature = dir + "|" + dataType;
         if (declarations.TryGetValue(key, out var previous) && !string.Equals(previous, signature))
         {
@@ -139,6 +139,28 @@ public static partial class IoChannelPlan
         }
 
         declarations[key] = signature;
+    }
+
+    /// <summary>
+    /// Registers every input and output of one block of IO specs under its channel address.
+    /// </summary>
+    internal static void RegisterIoSpecDeclarations(Dictionary<string, string> declarations, FSharpList<string> ioSpecs)
+    {
+        var parsed = StructuredIoSpec.parseSpecs(ioSpecs);
+        for (var inputs = parsed.Inputs; !inputs.IsEmpty; inputs = inputs.Tail)
+            RegisterDeclaration(declarations, "input", inputs.Head.DataType, inputs.Head.ChannelOpt);
+        for (var outputs = parsed.Outputs; !outputs.IsEmpty; outputs = outputs.Tail)
+            RegisterDeclaration(declarations, "output", outputs.Head.DataType, outputs.Head.ChannelOpt);
+    }
+
+    /// <summary>
+    /// A physical PLC address ("%ix0.0") is trimmed and upper-cased; a plant channel name is only
+    /// trimmed, so its spelling is kept.
+    /// </summary>
+    internal static string normalizePhysicalOrPlant(string addr)
+    {
+        var text = (addr ?? "").Trim();
+        return text.StartsWith("%", StringComparison.Ordinal) ? text.ToUpperInvariant() : text;
     }
 
     internal static bool ListContainsValue<T>(string value, T element, FSharpList<string> xs1)
@@ -209,7 +231,7 @@ public static partial class IoChannelPlan
             var address = c.PlcAddressOpt ?? c.PlantChannel;
             if (address is not null)
             {
-                var key = NormalizeDeclarationKey(address.Value);
+                var key = normalizePhysicalOrPlant(address.Value);
                 var signature = string.Concat(showValue(c.Direction), "|", showValue(c.DataType));
                 if (bindingDirs.TryGetValue(key, out var previous) &&
                     !string.Equals(previous, signature, StringComparison.Ordinal))
@@ -497,6 +519,19 @@ public static partial class IoChannelPlan
         return CompareSizingCounts(@this, objTemp, null);
     }
 
+    internal static int CompareSizingAfterKind(IoModuleSizing @this, IoModuleSizing obj, Unit unitVar)
+    {
+        var result = @this.sizingUsed.CompareTo(obj.sizingUsed);
+        if (result != 0) return result;
+        result = @this.sizingTarget.CompareTo(obj.sizingTarget);
+        if (result != 0) return result;
+        result = @this.sizingWidth.CompareTo(obj.sizingWidth);
+        if (result != 0) return result;
+        result = @this.sizingCount.CompareTo(obj.sizingCount);
+        if (result < 0) return result;
+        return CompareSizingCapacity(@this, obj, result, null);
+    }
+
     /// <summary>
     /// This uses the same golden-ratio mix as rows. The integer fields are mixed as their raw
     /// values.
@@ -659,6 +694,46 @@ public static partial class IoChannelPlan
     }
 
     /// <summary>
+    /// Per work id, the input and output addresses the work itself declares and those its calls
+    /// declare for the work they target (the calling work when no target is found). Internal
+    /// scratch addresses are left out; each address is listed once, in first-seen order.
+    /// </summary>
+    public static FSharpMap<string, Tuple<FSharpList<string>, FSharpList<string>>> resolveWorkBoundIo(ControlProjectIr ir)
+    {
+        var inputs = new Dictionary<string, List<string>>(StringComparer.Ordinal);
+        var outputs = new Dictionary<string, List<string>>(StringComparer.Ordinal);
+        for (var works = ir.Works; !works.IsEmpty; works = works.Tail)
+        {
+            inputs[works.Head.Id] = new List<string>();
+            outputs[works.Head.Id] = new List<string>();
+        }
+
+        void register(string wid, FSharpList<string> ioSpecs)
+        {
+            var parsed = StructuredIoSpec.parseSpecs(ioSpecs);
+            for (var list = parsed.Inputs; !list.IsEmpty; list = list.Tail)
+                RegisterWorkAddress(inputs, wid, list.Head.ChannelOpt);
+            for (var list = parsed.Outputs; !list.IsEmpty; list = list.Tail)
+                RegisterWorkAddress(outputs, wid, list.Head.ChannelOpt);
+        }
+
+        for (var works = ir.Works; !works.IsEmpty; works = works.Tail)
+        {
+            var w = works.Head;
+            register(w.Id, w.IoSpecs);
+            for (var calls = w.CallBindings; !calls.IsEmpty; calls = calls.Tail)
+            {
+                var target = FindWorkForCall(ir, calls.Head);
+                register(target is null ? w.Id : target.Value.Id, calls.Head.IoSpecs);
+            }
+        }
+
+        return MapModule.OfSeq(inputs.Keys.Select(wid => new Tuple<string, Tuple<FSharpList<string>, FSharpList<string>>>(
+            wid,
+            new Tuple<FSharpList<string>, FSharpList<string>>(ListModule.OfSeq(inputs[wid]), ListModule.OfSeq(outputs[wid])))));
+    }
+
+    /// <summary>
     /// Blank ids are dropped, and list order records the first time an id was found.
     /// </summary>
     internal static void AddUniqueResolvedId(List<string> resolved, string id)
@@ -809,6 +884,31 @@ public static partial class IoChannelPlan
                 row.Safe, row.Bound, row.Symbol, row.Polarity, row.Direction, row.Release, row.Initial,
                 row.Controller, row.Scale, row.Offset, row.Unit);
         }), source);
+    }
+
+    /// <summary>
+    /// Sizes one module kind: the bound channels of that kind plus the spare margin, rounded up to
+    /// whole modules. A kind's entry in partsOverrides may set channelsPerModule, partNumber and
+    /// manufacturer; otherwise the given capacity and the built-in generic module are used.
+    /// </summary>
+    internal static IoModuleSizing sizeModule(FSharpList<IoChannelRow> channelList, double sparePct, string vendor, JsonObject overrides, Tuple<string, int> kindAndCapacity)
+    {
+        var kind = kindAndCapacity.Item1;
+        var part = getObj(overrides, kind);
+        var width = getInt(part, "channelsPerModule", kindAndCapacity.Item2);
+        require(width >= 1, "channelsPerModule", "channelsPerModule must be at least 1");
+        var kindOpt = HardwareCatalogSchema.kindOfText(kind);
+        var preset = kindOpt is null ? null : HardwareCatalogSchema.tryFindModule(HardwareCatalogSchema.builtInGeneric, kindOpt.Value);
+        var partNumber = getText(part, "partNumber", preset is null ? "" : preset.Value.PartNumber);
+        var manufacturer = getText(part, "manufacturer",
+            string.Equals(vendor.ToLowerInvariant(), "generic", StringComparison.Ordinal) && preset is not null ? preset.Value.Manufacturer : vendor);
+        var used = channelList.Count(row => string.Equals(row.Kind, kind, StringComparison.Ordinal) && row.Bound);
+        // Example: 10 used channels with 20 % spare give a target of 12, one 16-channel module,
+        // and 6 spare channels.
+        var target = (int)Math.Ceiling(used * (1.0 + sparePct / 100.0));
+        var count = target == 0 ? 0 : (target + width - 1) / width;
+        var capacity = count * width;
+        return new IoModuleSizing(kind, used, target, width, count, capacity, capacity - used, partNumber, manufacturer);
     }
 
     internal static bool ListContainsVendor<T>(string value, T element, FSharpList<string> xs1)

@@ -31,6 +31,13 @@ public static partial class SharedCpmEngine {
         });
     }
 
+    /// <summary>
+    /// The duration a work is scheduled with when no override is given: its own duration, or a
+    /// longer virtual sensing duration.
+    /// </summary>
+    public static double effectiveWorkNominalDurationMs(IrWork w) =>
+        (double)ClosedInitialGuard.effectiveClosedDurationMs(w);
+
     internal static FSharpList<string> PredecessorIds(FSharpList<Tuple<string, string>> filteredPairs, string id) =>
         ListModule.Choose(
             FSharpFunc<Tuple<string, string>, FSharpOption<string>>.FromConverter(tupledArg => {
@@ -285,6 +292,42 @@ public static partial class SharedCpmEngine {
         color[u] = 2;
     }
 
+    /// <summary>
+    /// CPM over the project's works and their causal edges. A cyclic round throws
+    /// ArgumentException with ParamName ENGINEERING_CPM_CYCLE.
+    /// </summary>
+    public static SharedCpmResult calculateCpm(ControlProjectIr ir, FSharpMap<string, double> durationOverrides) {
+        var selected = selectNodesAndPairs(ir);
+        return computeCpmFromPairs(selected.Item1, selected.Item2, selected.Item3, durationOverrides);
+    }
+
+    /// <summary>
+    /// Drops the back edges a depth-first walk finds (works visited in Id order, successors in
+    /// pair order) and runs CPM on what is left; the flag true marks the result as a fallback.
+    /// </summary>
+    internal static Tuple<SharedCpmResult, bool> cpmAcyclicFallback(ControlProjectIr ir, Unit unitVar) {
+        var selected = selectNodesAndPairs(ir);
+        var nodeIds = ListModule.Map(FSharpFunc<IrWork, string>.FromConverter(w => w.Id), selected.Item2);
+        var nodeIdSet = new FSharpSet<string>(nodeIds);
+        var pairs = ListModule.Filter(
+            FSharpFunc<Tuple<string, string>, bool>.FromConverter(p => nodeIdSet.Contains(p.Item1) && nodeIdSet.Contains(p.Item2)),
+            selected.Item3);
+        var outAdj = new Dictionary<string, FSharpList<string>>();
+        foreach (var id in nodeIds) {
+            outAdj[id] = SuccessorIds(pairs, id);
+        }
+        var color = new Dictionary<string, int>();
+        var backEdges = new HashSet<Tuple<string, string>>();
+        foreach (var id in nodeIds) {
+            if (!color.TryGetValue(id, out var state) || state == 0) {
+                DepthFirstVisit(outAdj, color, backEdges, id);
+            }
+        }
+        var acyclic = ListModule.Filter(FSharpFunc<Tuple<string, string>, bool>.FromConverter(p => !backEdges.Contains(p)), pairs);
+        return new Tuple<SharedCpmResult, bool>(
+            computeCpmFromPairs(selected.Item1, selected.Item2, acyclic, MapModule.Empty<string, double>()), true);
+    }
+
     /// <summary>Compute CPM; if the round is cyclic, fall back to the acyclic variant.</summary>
     public static Tuple<SharedCpmResult, bool> calculateCpmAcyclicFallback(ControlProjectIr ir) {
         try {
@@ -300,5 +343,17 @@ public static partial class SharedCpmEngine {
         internal EdgeGroupPairExpander(FSharpFunc<string, IrWork> resolve) {
             this.resolve = resolve;
         }
+
+        /// <summary>
+        /// Every source of the edge group precedes every target; references resolve to work Ids.
+        /// </summary>
+        public override FSharpList<Tuple<string, string>> Invoke(IrEdgeGroup edge) =>
+            ListModule.Collect<EndpointItem, Tuple<string, string>>(
+                FSharpFunc<EndpointItem, FSharpList<Tuple<string, string>>>.FromConverter(source =>
+                    ListModule.Map(
+                        FSharpFunc<EndpointItem, Tuple<string, string>>.FromConverter(target =>
+                            Tuple.Create(resolve.Invoke(source.Ref).Id, resolve.Invoke(target.Ref).Id)),
+                        edge.Targets)),
+                edge.Sources);
     }
 }

@@ -168,6 +168,15 @@ public static partial class SnapshotBuilder
         return cleanStem(string.IsNullOrWhiteSpace(ir.ProjectName) ? "flow" : ir.ProjectName);
     }
 
+    /// <summary>
+    /// Line endings become LF (CRLF and a lone CR alike), so the same source hashes the same on
+    /// every platform; nothing else is changed.
+    /// </summary>
+    public static string normalizeSource(string source)
+    {
+        return (source ?? "").Replace("\r\n", "\n").Replace('\r', '\n');
+    }
+
     public static ExportSnapshot buildFromCompiled(SnapshotInput input, SdfDocument sdf, ControlProjectIr ir)
     {
         var rawSource = input.RawSource != null ? input.RawSource : "";

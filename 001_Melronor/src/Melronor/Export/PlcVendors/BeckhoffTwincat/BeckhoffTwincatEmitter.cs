@@ -9,6 +9,7 @@ using System.Text.RegularExpressions;
 using Melronor.Codegen;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
+using static Melronor.Export.PlcVendors.IecAddressOffsets;
 using static Melronor.Codegen.Tc6UserFbCore;
 
 namespace Melronor.Export.PlcVendors.BeckhoffTwincat;

@@ -41,11 +41,11 @@ namespace Melronor.Export.PlcVendors.BeckhoffTwincat
             sb.Append($"  <{kind} Name=\"{VendorUserFbIr.xmlEscape(name)}\" Id=\"{guidOf($"{kind}:{name}")}\"{specialFunc}>\n");
             // The declaration and body are passed through cdata so text inside them cannot close
             // the CDATA section early.
-            sb.Append($"    <Declaration><![CDATA[{cdata(declaration)}]]></Declaration>\n");
+            sb.Append($"    <Declaration><![CDATA[{MitsubishiGxw3.MitsubishiGxw3Emitter.EscapeCdata(declaration)}]]></Declaration>\n");
             if (implementation != null)
             {
                 sb.Append("    <Implementation>\n");
-                sb.Append($"      <ST><![CDATA[{cdata(implementation.Value)}]]></ST>\n");
+                sb.Append($"      <ST><![CDATA[{MitsubishiGxw3.MitsubishiGxw3Emitter.EscapeCdata(implementation.Value)}]]></ST>\n");
                 sb.Append("    </Implementation>\n");
             }
             sb.Append($"  </{kind}>\n");
@@ -134,7 +134,7 @@ namespace Melronor.Export.PlcVendors.BeckhoffTwincat
             {
                 case VendorAddressBinding.Tags.ExplicitHardware:
                     return RenderAddressedGlobal(g, g.Binding, null);
-                case VendorAddressBinding.Tags.LogicalUnbound:
+                case VendorAddressBinding.Tags.UnboundInternal:
                     // The LOGICAL_UNBOUND prefix is kept even when the global has no comment of
                     // its own.
                     return $"{g.Name} : {typeName(g.DataType)} := {g.InitValue};{comment("LOGICAL_UNBOUND: no physical channel declared. " + g.Comment)}";
@@ -177,7 +177,7 @@ namespace Melronor.Export.PlcVendors.BeckhoffTwincat
                 ListModule.OfSeq(files),
                 physicalGlobals.Where(v => !v).Count(),
                 physicalGlobals.Where(v => v).Count(),
-                prog.Globals.Where(g => g.Binding.Tag == VendorAddressBinding.Tags.LogicalUnbound).Count(),
+                prog.Globals.Where(g => g.Binding.Tag == VendorAddressBinding.Tags.UnboundInternal).Count(),
                 "sha256:" + Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(EngineeringCommon.utf8.GetBytes(string.Join("\n---\n", files.Select(f => f.xml))))).ToLowerInvariant());
         }
 

@@ -5,6 +5,7 @@ using System.Text;
 using Melronor.Codegen;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
+using static Melronor.Export.PlcVendors.IecAddressOffsets;
 
 namespace Melronor.Export.PlcVendors.CodesysV3;
 
@@ -141,6 +142,12 @@ public static partial class CodesysUserFbEmitter
     internal static CodesysIecBinding MakeOutputBitBinding(int bitIdx) =>
         new CodesysIecBinding($"%QX{bitIdx / 8}.{bitIdx % 8}", IsPhysicalOutput: true);
 
+    internal static CodesysIecBinding MakeInputDwordBinding(int dwIdx) =>
+        new CodesysIecBinding($"%ID{dwIdx}", IsPhysicalOutput: false);
+
+    internal static CodesysIecBinding MakeOutputDwordBinding(int dwIdx) =>
+        new CodesysIecBinding($"%QD{dwIdx}", IsPhysicalOutput: true);
+
     /// <summary>CODESYS IEC address (if any) and physical-output flag of a global.</summary>
     internal sealed record CodesysIecBinding(string? IecAddressOpt, bool IsPhysicalOutput);
 
@@ -154,7 +161,7 @@ public static partial class CodesysUserFbEmitter
     {
         // The width comes from the global's own DataType. The dword helpers use it to size the
         // reserved span.
-        var spanBits = AddressCollisionValidator.dataTypeBits(g.DataType);
+        var spanBits = AddressCollisionValidator.dataTypeBits.Invoke(g.DataType);
         var b = g.Binding;
         if (isExplicitPass)
         {
@@ -192,7 +199,7 @@ public static partial class CodesysUserFbEmitter
         // Explicit globals are never placed in the auto pass. They are bound only in pass 1.
         if (b.IsExplicitHardware) return null;
 
-        if (b.IsAutoTemplate)
+        if (b.IsAutoTemplateIo)
         {
             var io = (VendorAddressBinding.AutoTemplateIo)b;
             if (io.isOutput)
@@ -223,7 +230,7 @@ public static partial class CodesysUserFbEmitter
             }
         }
 
-        if (b.IsHmiMailbox)
+        if (b.IsHmiMailboxSlot)
         {
             var hm = (VendorAddressBinding.HmiMailboxSlot)b;
             // Only BOOL mailbox slots in category PHYS_IN_VALID get a marker address. Other
@@ -308,7 +315,7 @@ public static partial class CodesysUserFbEmitter
         {
             return new VendorGlobalSym(
                 g.Name, g.DataType, g.Binding, g.InitValue,
-                AddressCollisionValidator.formatChannelComment(g.Binding, g.Comment),
+                FSharpFunc<VendorAddressBinding, string>.InvokeFast(AddressCollisionValidator.formatChannelComment, g.Binding, g.Comment),
                 g.IsHmiTag, g.HmiAccess, g.HmiCategory, g.IsPhysicalOutput);
         }
 

@@ -368,10 +368,10 @@ public static class Gxw3NativeLabelCsvEmitter
     public static IqrModuleMap buildModuleMap(string cpuModel, VendorUserFbProgram prog, FSharpList<Gxw3LabelRow> rows) {
         // If two rows share a label name, Map.ofList keeps the later row's device.
         var deviceByLabel = MapModule.OfList(ListModule.Map(FSharpFunc<Gxw3LabelRow, Tuple<string, string>>.FromConverter(r => new Tuple<string, string>(r.labelName, r.device)), rows));
-        var locatedNames = ListModule.Choose(FSharpFunc<VendorGlobalSym, FSharpOption<string>>.FromConverter(g => g.Binding.IsVarInDecl ? FSharpOption<string>.Some(g.Name) : null), prog.Globals);
+        var locatedNames = ListModule.Choose(FSharpFunc<VendorGlobalSym, FSharpOption<string>>.FromConverter(g => !g.Binding.IsUnboundInternal ? FSharpOption<string>.Some(g.Name) : null), prog.Globals);
         // InputRefTo globals have no device of their own, so they are reported by name only,
         // sorted, as logicalUnbound.
-        var unbound = ListModule.Sort(ListModule.Choose(FSharpFunc<VendorGlobalSym, FSharpOption<string>>.FromConverter(g => g.Binding.IsInputRefTo ? FSharpOption<string>.Some(g.Name) : null), prog.Globals));
+        var unbound = ListModule.Sort(ListModule.Choose(FSharpFunc<VendorGlobalSym, FSharpOption<string>>.FromConverter(g => g.Binding.IsUnboundInternal ? FSharpOption<string>.Some(g.Name) : null), prog.Globals));
         // Splits the VarInDecl globals in one pass. A label whose device parses as X or Y is
         // placed on a module, and any other label goes to the register-only list. That includes
         // one with no row, where TryFind misses and the empty token fails the X/Y pattern. Both
@@ -420,15 +420,15 @@ public static class Gxw3NativeLabelCsvEmitter
             return new IqrIoModule(slot, moduleName, PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<int, string>>, Unit, string, string, Tuple<string, int>>("%s%X")).Invoke(kind).Invoke(num), 16, pts.Length, ListModule.Sort(ListModule.Map(FSharpFunc<Tuple<string, string, int>, string>.FromConverter(v => v.Item1), pts)));
         })), ListModule.SortBy(FSharpFunc<Tuple<Tuple<string, int>, FSharpList<Tuple<string, string, int>>>, Tuple<int, int>>.FromConverter(p => new Tuple<int, int>(string.Equals(p.Item1.Item1, "X") ? 0 : 1, p.Item1.Item2)), ListModule.GroupBy(FSharpFunc<Tuple<string, string, int>, Tuple<string, int>>.FromConverter(v => new Tuple<string, int>(v.Item2, v.Item3 / 16 * 16)), placedDevices)));
         var labelJson = FSharpFunc<string, JsonNode>.FromConverter((value) => { var o = JsonValue.Create(value); return o; });
-        var moduleJson = FSharpFunc<IqrIoModule, JsonNode>.FromConverter(m => obj(
+        var moduleJson = FSharpFunc<IqrIoModule, JsonNode>.FromConverter(m => CreateJsonObject(
             FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("slot", JsonValue.Create(m.slotNumber)),
             FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("module", JsonValue.Create(m.moduleName)),
             FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("headDevice", JsonValue.Create(m.headDeviceName)),
             FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("points", JsonValue.Create(m.pointCount)),
-            FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("used", JsonValue.Create(m.pointsUsed)),
+            FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("used", JsonValue.Create(m.usedCount)),
             FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("labels", array(ListModule.Map(labelJson, m.labelList))),
             FSharpList<Tuple<string, JsonNode>>.Empty))))))));
-        var json = obj(
+        var json = CreateJsonObject(
             FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("schema", JsonValue.Create("melronor-mitsubishi-iqr-module-map/1")),
             FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("base", JsonValue.Create("R38B")),
             FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("powerSupply", JsonValue.Create("R61P")),

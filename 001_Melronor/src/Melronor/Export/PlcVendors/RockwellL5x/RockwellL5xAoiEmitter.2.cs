@@ -24,9 +24,9 @@ namespace Melronor.Export.PlcVendors.RockwellL5x
                 {
                     // Comment and logic text go through cdataSafe because a raw "]]>" inside
                     // either would end the CDATA section early and break the XML.
-                    sb.Append($"{indent}    <Comment><![CDATA[{cdataSafe(comment.Value)}]]></Comment>\n");
+                    sb.Append($"{indent}    <Comment><![CDATA[{MitsubishiGxw3.MitsubishiGxw3Emitter.EscapeCdata(comment.Value)}]]></Comment>\n");
                 }
-                sb.Append($"{indent}    <Text><![CDATA[{cdataSafe(r.Text)}]]></Text>\n");
+                sb.Append($"{indent}    <Text><![CDATA[{MitsubishiGxw3.MitsubishiGxw3Emitter.EscapeCdata(r.Text)}]]></Text>\n");
                 sb.Append($"{indent}  </Rung>\n");
             }
             sb.Append($"{indent}</RLLContent>\n");
@@ -58,7 +58,7 @@ namespace Melronor.Export.PlcVendors.RockwellL5x
             string radixAttr = logixRadixAttr(logixDT);
             xmlSb.Append($"      <Tag Name=\"{nm}\" TagType=\"Base\" DataType=\"{logixDT}\"{radixAttr} Constant=\"false\" ExternalAccess=\"Read/Write\">\n");
             // Description is always emitted, even when empty.
-            xmlSb.Append($"        <Description><![CDATA[{cdataSafe(desc)}]]></Description>\n");
+            xmlSb.Append($"        <Description><![CDATA[{MitsubishiGxw3.MitsubishiGxw3Emitter.EscapeCdata(desc)}]]></Description>\n");
             appendDecoratedTagDataXml(xmlSb, "        ", logixDT, initVal);
             xmlSb.Append("      </Tag>\n");
         }

@@ -62,7 +62,7 @@ namespace Melronor.Export.PlcVendors.RockwellL5x
             // in the returned bundle.
             sb.Append(PrintfModule.PrintFormatToStringThen(
                 new PrintfFormat<FSharpFunc<string,string>,Unit,string,string,string>(
-                    "    <Description><![CDATA[ROCKWELL_L5X_AOI_MINRUNG/1 | %s]]></Description>\n")).Invoke(cdataSafe(prjRaw)));
+                    "    <Description><![CDATA[ROCKWELL_L5X_AOI_MINRUNG/1 | %s]]></Description>\n")).Invoke(MitsubishiGxw3.MitsubishiGxw3Emitter.EscapeCdata(prjRaw)));
             sb.Append("    <DataTypes/>\n");
 
             // ---- Module topology ---------------------------------------------------
@@ -136,7 +136,7 @@ namespace Melronor.Export.PlcVendors.RockwellL5x
                         "      <AddOnInstructionDefinition Name=\"%s\" Revision=\"1.0\" ExecutePrescan=\"false\" ExecutePostscan=\"false\" ExecuteEnableInFalse=\"false\" CreatedDate=\"1970-01-01T00:00:00.000Z\" CreatedBy=\"ValleZo MELRONOR\" EditedDate=\"1970-01-01T00:00:00.000Z\" EditedBy=\"ValleZo MELRONOR\" SoftwareRevision=\"v33.00\">\n")).Invoke(aoiName));
                 sb.Append(PrintfModule.PrintFormatToStringThen(
                     new PrintfFormat<FSharpFunc<string,string>,Unit,string,string,string>(
-                        "        <Description><![CDATA[%s]]></Description>\n")).Invoke(cdataSafe(fb.Comment)));
+                        "        <Description><![CDATA[%s]]></Description>\n")).Invoke(MitsubishiGxw3.MitsubishiGxw3Emitter.EscapeCdata(fb.Comment)));
                 sb.Append("        <Parameters>\n");
                 // EnableIn and EnableOut are written first as hidden, optional BOOL parameters,
                 // ahead of the user pins. They come before the user pins in every definition.
@@ -158,7 +158,7 @@ namespace Melronor.Export.PlcVendors.RockwellL5x
                             "          <Parameter Name=\"%s\" TagType=\"Base\" DataType=\"%s\" Usage=\"Input\"%s Required=\"true\" Visible=\"true\" ExternalAccess=\"Read/Write\">\n")), pin.Name, dt, ra));
                     sb.Append(PrintfModule.PrintFormatToStringThen(
                         new PrintfFormat<FSharpFunc<string,string>,Unit,string,string,string>(
-                            "            <Description><![CDATA[%s]]></Description>\n")).Invoke(cdataSafe(pin.Comment)));
+                            "            <Description><![CDATA[%s]]></Description>\n")).Invoke(MitsubishiGxw3.MitsubishiGxw3Emitter.EscapeCdata(pin.Comment)));
                     // The default value goes through xmlEscape because it sits in an attribute.
                     // Descriptions go through cdataSafe because they sit in CDATA sections.
                     sb.Append(FSharpFunc<string,string>.InvokeFast(PrintfModule.PrintFormatToStringThen(
@@ -180,7 +180,7 @@ namespace Melronor.Export.PlcVendors.RockwellL5x
                             "          <Parameter Name=\"%s\" TagType=\"Base\" DataType=\"%s\" Usage=\"Output\"%s Required=\"true\" Visible=\"true\" ExternalAccess=\"Read Only\">\n")), pin.Name, dt, ra));
                     sb.Append(PrintfModule.PrintFormatToStringThen(
                         new PrintfFormat<FSharpFunc<string,string>,Unit,string,string,string>(
-                            "            <Description><![CDATA[%s]]></Description>\n")).Invoke(cdataSafe(pin.Comment)));
+                            "            <Description><![CDATA[%s]]></Description>\n")).Invoke(MitsubishiGxw3.MitsubishiGxw3Emitter.EscapeCdata(pin.Comment)));
                     sb.Append(FSharpFunc<string,string>.InvokeFast(PrintfModule.PrintFormatToStringThen(
                         new PrintfFormat<FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,string>>>,
                             Unit,string,string,Tuple<string,string,string>>(
@@ -211,7 +211,7 @@ namespace Melronor.Export.PlcVendors.RockwellL5x
                             "          <LocalTag Name=\"%s\" DataType=\"%s\"%s ExternalAccess=\"None\">\n")), intl.Name, dt, ra));
                     sb.Append(PrintfModule.PrintFormatToStringThen(
                         new PrintfFormat<FSharpFunc<string,string>,Unit,string,string,string>(
-                            "            <Description><![CDATA[%s]]></Description>\n")).Invoke(cdataSafe(intl.Comment)));
+                            "            <Description><![CDATA[%s]]></Description>\n")).Invoke(MitsubishiGxw3.MitsubishiGxw3Emitter.EscapeCdata(intl.Comment)));
                     sb.Append(FSharpFunc<string,string>.InvokeFast(PrintfModule.PrintFormatToStringThen(
                         new PrintfFormat<FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,string>>>,
                             Unit,string,string,Tuple<string,string,string>>(
@@ -283,7 +283,7 @@ namespace Melronor.Export.PlcVendors.RockwellL5x
                         "      <Tag Name=\"%s\" TagType=\"Base\" DataType=\"%s\"%s Constant=\"false\" ExternalAccess=\"%s\">\n")), g.Name, dt, ra, extAccess));
                 sb.Append(PrintfModule.PrintFormatToStringThen(
                     new PrintfFormat<FSharpFunc<string,string>,Unit,string,string,string>(
-                        "        <Description><![CDATA[%s]]></Description>\n")).Invoke(cdataSafe(combinedComment)));
+                        "        <Description><![CDATA[%s]]></Description>\n")).Invoke(MitsubishiGxw3.MitsubishiGxw3Emitter.EscapeCdata(combinedComment)));
                 appendDecoratedTagDataXml(sb, "        ", dt, g.InitValue);
                 sb.Append("      </Tag>\n");
             }
@@ -298,7 +298,7 @@ namespace Melronor.Export.PlcVendors.RockwellL5x
                         "      <Tag Name=\"%s\" TagType=\"Base\" DataType=\"%s\" Constant=\"false\" ExternalAccess=\"Read/Write\">\n")), fi.InstanceName, aoiName));
                 sb.Append(PrintfModule.PrintFormatToStringThen(
                     new PrintfFormat<FSharpFunc<string,string>,Unit,string,string,string>(
-                        "        <Description><![CDATA[%s]]></Description>\n")).Invoke(cdataSafe(fi.Comment)));
+                        "        <Description><![CDATA[%s]]></Description>\n")).Invoke(MitsubishiGxw3.MitsubishiGxw3Emitter.EscapeCdata(fi.Comment)));
                 sb.Append("      </Tag>\n");
             }
             sb.Append("    </Tags>\n");

@@ -110,7 +110,7 @@ public static partial class TiaHardwareAmlAndOpennessEmitter
         // declaration order.
         FSharpList<string> unbound = ListModule.OfSeq(
             prog.Globals
-                .Where(g => g.Binding.IsUnboundSymbol)
+                .Where(g => g.Binding.IsUnboundInternal)
                 .Select(g => g.Name)
                 .OrderBy(name => name, StringComparer.Ordinal));
 
