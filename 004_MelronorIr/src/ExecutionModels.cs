@@ -22,6 +22,18 @@ public class GuardInputUnavailableException : InvalidOperationException
 
     internal string? reference;
 
+    public GuardInputUnavailableException(string message, string? reference, string? snapshotHint)
+        : base(message)
+    {
+        this.reference = reference;
+        this.snapshotHint = snapshotHint;
+    }
+
+    public GuardInputUnavailableException(string message)
+        : this(message, null, null)
+    {
+    }
+
     /// <summary>
     /// The code is constant for this type. Subclasses inherit it unchanged, so a write-mask
     /// conflict also reports this code here. Its own report code is exposed through the static
@@ -72,6 +84,14 @@ public sealed class GuardArithmeticFaultException : GuardInputUnavailableExcepti
 
     internal int scan;
 
+    public GuardArithmeticFaultException(string message, string reference, string faultCode, string expression, string workId)
+        : base(message, reference, "")
+    {
+        this.faultCode = faultCode;
+        this.expression = expression;
+        this.workId = workId;
+    }
+
     /// <summary>
     /// Scan is settable after construction, so code that catches this exception can attach the scan
     /// number before rethrowing or reporting it.
@@ -113,6 +133,17 @@ public sealed class TokenWriteMaskConflictException : GuardInputUnavailableExcep
     internal string field;
 
     internal int scan;
+
+    public TokenWriteMaskConflictException(string message, string field, string forkSource, string firstWork, string firstValue, string secondWork, string secondValue)
+        : base(message, "token." + field, "")
+    {
+        this.field = field;
+        this.forkSource = forkSource;
+        this.firstWork = firstWork;
+        this.firstValue = firstValue;
+        this.secondWork = secondWork;
+        this.secondValue = secondValue;
+    }
 
     /// <summary>
     /// Static, so the report code can be read without an instance. It is separate from the

@@ -275,7 +275,6 @@ namespace Melronor.Ir
             FSharpMap<Tuple<string, string>, int> sysNameCount = MapModule.OfList(ListModule.CountBy(FirstAndThirdOfKey.Instance, keys));
             bool qualifyMultiSystemV2 = isV2 && proj.Systems.Length > 1;
             FSharpList<string> ids = ListModule.Map(new QualifiedName(nameCount, sysNameCount, qualifyMultiSystemV2), keys);
-            FSharpMap<Tuple<string, string, string>, int> declarationOrder = MapModule.OfList(ListModule.MapIndexed(KeyWithIndex.Instance, keys));
 
             // First pass: every work without its call specs, so calls can be resolved against the
             // whole lowered set.
@@ -307,7 +306,7 @@ namespace Melronor.Ir
                     Tuple<int, long> chain = flowCallChainTiming(sdf, s.Name, flowName, w, dtStep, callEdges, incomingCallVirtualPolicyByTargetUid, SetModule.Empty<string>()).Invoke(w.Calls.Head);
                     watchdogMs = (int)Math.Min(chain.Item2, int.MaxValue);
                 }
-                baseList.Add(new IrWork(w.Name, w.Uid, id, qualifiedId, declarationOrder[keyList[n]], s.Name, s.Name, resolveSystemKind(sdf, activeSet, s), flowName,
+                baseList.Add(new IrWork(w.Name, w.Uid, id, qualifiedId, n, s.Name, s.Name, resolveSystemKind(sdf, activeSet, s), flowName,
                     flow != null && flow.Value.IsOrigin, w.InitialFinished ? Phase.Finish : Phase.Ready, w.InitialFinished, durationMs, sensingMs, watchdogMs,
                     w.Action, w.Sensing, executionExpr(sdf, w.WhenExpr), executionExpr(sdf, w.SkipWhenExpr), executionExpr(sdf, w.WhileExpr),
                     interlockSpecs(sdf, w.Interlocks), w.TokenOps, w.Calls, FSharpList<IrCallSpec>.Empty, w.IoSpecs, w.MintedIds));

@@ -193,6 +193,22 @@ public static partial class AasType2Model
     return new Tuple<FSharpOption<string>, FSharpList<FSharpList<string>>>(null, ListModule.Empty<FSharpList<string>>());
   }
    /// <summary>
+   /// The template semantic id of an element and its supplemental key groups, from the owning
+   /// submodel's trimmed semantic id and the element's scoped idShort.
+   /// </summary>
+   internal static Tuple<FSharpOption<string>, FSharpList<FSharpList<string>>> resolveTemplateElementSemantics(string smSem, FSharpOption<string> parentIdShortOpt, FSharpOption<string> parentConceptOpt, string idShort)
+  {
+    return ResolveSubmodelElementUri(parentIdShortOpt, parentConceptOpt, (smSem ?? "").Trim(), idShort, null);
+  }
+   /// <summary>
+   /// The qualifiers written on a submodel, from its trimmed semantic id (a missing one counts as
+   /// empty).
+   /// </summary>
+   internal static FSharpList<Tuple<string, string, string>> submodelQualifiers(AasSubmodelDoc sm)
+  {
+    return GetDefaultQualifiers(sm.semanticIdValue == null ? "" : sm.semanticIdValue.Trim(), null);
+  }
+   /// <summary>
    /// Returns the qualifiers every submodel with this semantic id starts with. Standard or
    /// otherwise recognised submodels get none. Any other submodel gets exactly one owner qualifier.
    /// An empty string is not in the list, so it also gets the owner qualifier.

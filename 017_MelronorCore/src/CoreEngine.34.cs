@@ -182,7 +182,7 @@ namespace Melronor.Core {
             // Once a duplicate is found, the remaining items are still walked but no longer
             // parsed.
             if (firstDup == null) {
-              FSharpOption<Tuple<string, string>> litOpt = parseLiteralTypeAndNormalized(rawLit_);
+              FSharpOption<Tuple<string, string>> litOpt = doz(rawLit_);
               if (litOpt == null) {
               }
               else {
@@ -345,7 +345,7 @@ namespace Melronor.Core {
     /// silently, so null does not always mean an error was reported.
     /// </summary>
     internal static FSharpOption<Tuple<string, string>> inputScalarLiteralMatchFromRaw(List<Diagnostic> diags, FSharpRef<bool> msgIsDuplicate, FSharpSet<string> declarationKeywords, string path, AstInputSpec inp, bool isV2Lang, FSharpRef<FSharpOption<SdfSourceContext>> ctxOpt, bool allowIntForFloat, bool rejectNonLiteral, string rawLit) {
-      FSharpOption<Tuple<string, string>> matchValue = parseLiteralTypeAndNormalized(rawLit);
+      FSharpOption<Tuple<string, string>> matchValue = doz(rawLit);
       if (matchValue == null) {
       }
       else {

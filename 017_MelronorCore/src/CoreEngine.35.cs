@@ -11,7 +11,7 @@ public static partial class CoreEngine
     {
         // Only the exact dialect string "ds2/v2" enables the v2 literal rules passed to the
         // literal checks below.
-        var ds2v2 = string.Equals(sdf.dialect, "ds2/v2");
+        var ds2v2 = string.Equals(sdf.LanguageVersion, "ds2/v2");
         var condition = inp.Condition;
         if (condition is AstInputCondition.InputRange ir)
         {
@@ -145,17 +145,17 @@ public static partial class CoreEngine
         var domFullName = sysSeg.indices.TailOrNull == null
             ? sysSeg.name
             : FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s[%s]")), sysSeg.name, string.Join(",", sysSeg.indices));
-        var matchesOnDominant = ListModule.Filter(systemMatchesDominantName(sysSeg, domFullName), sdf.Project.systems);
+        var matchesOnDominant = ListModule.Filter(new SystemNamed(domFullName), sdf.Project.Systems);
         // Only an exact single match on the dominant system name is consulted; zero or several
         // matches leave the base outcome unchanged.
         if (matchesOnDominant.TailOrNull is { } xs1 && xs1.TailOrNull == null)
         {
             var sys = matchesOnDominant.HeadOrDefault;
-            var fromVar = ListModule.Filter(variableMatchesReferenceSegment(varSeg), sys.variables);
+            var fromVar = ListModule.Filter(new VariableHasName(varSeg.name), sys.Variables);
             if (fromVar.TailOrNull is { } xsv && xsv.TailOrNull == null)
             {
                 var vdecl = fromVar.HeadOrDefault;
-                var fromDecl = expressionScalarType(vdecl.varType);
+                var fromDecl = expressionScalarType(vdecl.TypeName);
                 // A variable type with no expression scalar type leaves the base result as it
                 // stands.
                 if (fromDecl == null)
@@ -168,9 +168,9 @@ public static partial class CoreEngine
                 else
                 {
                     var pk = GuardExpressions.ProblemKind.Unresolved;
-                    var rloc = reference.refLocation;
+                    var rloc = reference.Token;
                     var msgPref = PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("Expression reference '%s' is ambiguous between a variable and another declaration in '%s'."));
-                    return FSharpResult<GuardExpressions.ScalarType, GuardExpressions.Problem>.NewError(new GuardExpressions.Problem(pk, rloc, FSharpFunc<string, string>.InvokeFast(msgPref, GuardExpressions.referenceText(reference), sys.name)));
+                    return FSharpResult<GuardExpressions.ScalarType, GuardExpressions.Problem>.NewError(new GuardExpressions.Problem(pk, rloc, FSharpFunc<string, string>.InvokeFast(msgPref, GuardExpressions.referenceText(reference), sys.Name)));
                 }
             }
             else
@@ -196,27 +196,27 @@ public static partial class CoreEngine
         if (parsedOutcome.Tag != 0)
         {
             var prob = parsedOutcome.ErrorValue;
-            var diag = expressionDiagnosticFor(sdf.dialect, path, prob);
+            var diag = expressionDiagnosticFor(sdf.LanguageVersion, path, prob);
             if (exprToksOpt != null)
                 diags.Add(diag);
             else
-                addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, diag.code, FSharpOption<string>.Some(diag.specCode), "error", path, needleFallback, diag.message, diag.FixHint);
+                addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, diag.Code, FSharpOption<string>.Some(diag.SpecCode), "error", path, needleFallback, diag.Message, diag.FixHint);
         }
         else
         {
             var parsedSpan = parsedOutcome.ResultValue;
             // References resolve against the given system, optional flow and bound names, which
             // lets locally bound names typecheck.
-            FSharpFunc<GuardExpressions.Reference, FSharpResult<GuardExpressions.ScalarType, GuardExpressions.Problem>> resolveReferenceDominantConsultingVarBlocks = new DominantGuardTypeResolve(sdf, systemIdx, flowIdxOpt, boundNames);
-            var typechecked = GuardExpressions.typeCheck(resolveReferenceDominantConsultingVarBlocks, parsedSpan.expr);
+            FSharpFunc<GuardExpressions.Reference, FSharpResult<GuardExpressions.ScalarType, GuardExpressions.Problem>> resolveReferenceDominantConsultingVarBlocks = new bmo(sdf, systemIdx, flowIdxOpt, boundNames);
+            var typechecked = GuardExpressions.typeCheck(resolveReferenceDominantConsultingVarBlocks, parsedSpan.Expression);
             if (typechecked.Tag != 0)
             {
                 var prob = typechecked.ErrorValue;
-                var diag = expressionDiagnosticFor(sdf.dialect, path, prob);
+                var diag = expressionDiagnosticFor(sdf.LanguageVersion, path, prob);
                 if (exprToksOpt != null)
                     diags.Add(diag);
                 else
-                    addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, diag.code, FSharpOption<string>.Some(diag.specCode), "error", path, needleFallback, diag.message, diag.FixHint);
+                    addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, diag.Code, FSharpOption<string>.Some(diag.SpecCode), "error", path, needleFallback, diag.Message, diag.FixHint);
             }
             else
             {
@@ -224,8 +224,8 @@ public static partial class CoreEngine
                 var tyStr = expressionTypeToChannelSpecToken(ty);
                 // Channel types are matched as exact tokens, so int32 is not accepted where
                 // float32 is declared.
-                if (!string.Equals(tyStr, outp.channelType))
-                    transitionDiagnosticMaybeExpr(diags, msgIsDuplicate, declarationKeywords, path, needleFallback, exprToksOpt, ctxOpt, "DS2-E020", FSharpOption<string>.Some("DS2-E101"), true, FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>, Unit, string, string, Tuple<string, string, string, string>>("Output '%s' expression '%s' (%s) does not match declared channel type '%s'")), roleLabel, rawLit, tyStr, outp.channelType), defaultFixHintFor("DS2-E020"));
+                if (!string.Equals(tyStr, outp.DataType))
+                    transitionDiagnosticMaybeExpr(diags, msgIsDuplicate, declarationKeywords, path, needleFallback, exprToksOpt, ctxOpt, "DS2-E020", FSharpOption<string>.Some("DS2-E101"), true, FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>, Unit, string, string, Tuple<string, string, string, string>>("Output '%s' expression '%s' (%s) does not match declared channel type '%s'")), roleLabel, rawLit, tyStr, outp.DataType), defaultFixHintFor("DS2-E020"));
             }
         }
     }

@@ -147,8 +147,8 @@ public static partial class CoreEngine
 		{
 			return false;
 		}
-		bpo isPair = new bpo(wA, wB);
-		FSharpOption<SystemDecl> systemOpt = ListModule.TryFind<SystemDecl>(new bpp(sysName), sdf.Project.Systems);
+		FSharpFunc<MutexPair, bool> isPair = new MutexPairOf(wA, wB);
+		FSharpOption<SystemDecl> systemOpt = ListModule.TryFind<SystemDecl>(new SystemNamed(sysName), sdf.Project.Systems);
 		FSharpList<MutexPair> pairs;
 		if (systemOpt == null)
 		{
@@ -160,7 +160,7 @@ public static partial class CoreEngine
 		}
 		else
 		{
-			FSharpOption<FlowDecl> flowDeclOpt = ListModule.TryFind<FlowDecl>(new bpq(flowOpt.Value), systemOpt.Value.Flows);
+			FSharpOption<FlowDecl> flowDeclOpt = ListModule.TryFind<FlowDecl>(new FlowNamed(flowOpt.Value), systemOpt.Value.Flows);
 			pairs = flowDeclOpt != null ? flowDeclOpt.Value.Mutexes : FSharpList<MutexPair>.Empty;
 		}
 		return ListModule.Exists<MutexPair>(isPair, pairs);

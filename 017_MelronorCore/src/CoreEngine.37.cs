@@ -16,7 +16,7 @@ namespace Melronor.Core
         /// empty link list gets no hint at all.
         /// </summary>
         internal static void drx(List<Diagnostic> diags, FSharpRef<bool> msgIsDuplicate, FSharpSet<string> declarationKeywords, SystemDecl s, FSharpRef<FSharpOption<SdfSourceContext>> ctxOpt, string scopePath, string scopeNeedle, FSharpOption<string> flowNameOpt, FSharpList<WorkDecl> works, FSharpList<CausalLink> links) {
-            bool aFlag = ListModule.Exists(isResetLink, links);
+            bool aFlag = ListModule.Exists(bcm.Instance, links);
             // An F# list is empty exactly when its tail is null, so this returns early when there
             // are no causal links. The reset check above has already run over the same list.
             if (links.TailOrNull == null) return;

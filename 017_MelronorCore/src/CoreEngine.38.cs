@@ -36,7 +36,7 @@ namespace Melronor.Core
                 && (Regex.IsMatch(message, "Expected ';', got '(?:observe|command|product)'")
                     || Regex.IsMatch(line, "^\\s*api\\b.*=.*\\b(?:observe|command|product)\\b")))
             {
-                return new Diagnostic(d.Code, d.SpecCode, d.Severity, d.Stage, d.Line, d.Column, d.EndLine, d.EndColumn, d.Message,
+                return new Diagnostic(d.Code, d.SpecCode, d.Severity, d.Path, d.Line, d.Column, d.EndLine, d.EndColumn, d.Message,
                     "Two-ended or product-bound API declarations require block syntax: 'api Name { command Flow.Start; observe Flow.End; }' (with optional 'product Item;'). Shortcut '=' syntax only supports 'api Name = Flow.Work;' or 'api Name = reset Flow.Work;' without 'observe'.");
             }
 
@@ -47,7 +47,7 @@ namespace Melronor.Core
                     || message.Contains("found 'range'", StringComparison.Ordinal)
                     || Regex.IsMatch(line, "\\bvariable\\b.*\\{[^}]*\\brange\\b")))
             {
-                return new Diagnostic(d.Code, d.SpecCode, d.Severity, d.Stage, d.Line, d.Column, d.EndLine, d.EndColumn, d.Message,
+                return new Diagnostic(d.Code, d.SpecCode, d.Severity, d.Path, d.Line, d.Column, d.EndLine, d.EndColumn, d.Message,
                     "Variable attribute blocks accept ONLY 'writable <bool>;', 'min <Number>;', and 'max <Number>;' (e.g. 'variable int32 Floor = 1 { min 1; max 20; writable false; }'). Keywords such as 'range' are prohibited, and the '= <ValueLit>' initial literal must satisfy min <= initial <= max.");
             }
 
@@ -231,7 +231,7 @@ namespace Melronor.Core
 
             // The system and API names must each be unique in the source model, and the API must
             // equal the one passed in structurally; otherwise no origin is reported.
-            List<SystemDecl> systems = sourceContext.Value.Model.Systems.Where(s => string.Equals(s.Name, system.Name)).ToList();
+            List<SystemDecl> systems = sourceContext.Value.DeclaredProject.Systems.Where(s => string.Equals(s.Name, system.Name)).ToList();
             if (systems.Count != 1)
             {
                 return null;
@@ -435,11 +435,11 @@ namespace Melronor.Core
                 EndpointItem item = single.Item;
                 string name = render.Invoke(item.Ref);
                 // Drop is checked before clone, so only one modifier prefix is ever emitted.
-                if (item.Role.IsDrop)
+                if (item.Role.IsDropRole)
                 {
                     return "drop " + name;
                 }
-                if (item.Role.IsClone)
+                if (item.Role.IsCloneRole)
                 {
                     return "clone " + name;
                 }
@@ -472,7 +472,7 @@ namespace Melronor.Core
                     FSharpList<Diagnostic>.Cons(expressionDiagnosticFor(sdf.Schema, w.Name, parsed.ErrorValue), FSharpList<Diagnostic>.Empty));
             }
 
-            string formatted = GuardExpressions.format(false, parsed.ResultValue.Expr);
+            string formatted = GuardExpressions.format(false, parsed.ResultValue.Expression);
             // Output is always parenthesised once; for example "a and b" becomes "(a and b)".
             // Formatted text that already starts with '(' is left as is.
             if (formatted.StartsWith("(", StringComparison.Ordinal))

@@ -29,13 +29,13 @@ namespace Melronor.Core
         {
             string args;
             // An empty `cjv` yields no brackets at all rather than "[]". Two entries give "[x, y]"
-            // after mapping through `btq.ekm`.
+            // after mapping through `DimensionFormatter.Instance`.
             if (ListModule.IsEmpty(w.Dimensions))
             {
                 args = "";
             }
             else
-                args = "[" + String.Join(", ", ListModule.Map<DimensionDecl, string>(btq.ekm, w.Dimensions)) + "]";
+                args = "[" + String.Join(", ", ListModule.Map<DimensionDecl, string>(DimensionFormatter.Instance, w.Dimensions)) + "]";
             var args2 = args;
             string flag;
             // The suffix carries its own leading space so it can be concatenated directly after

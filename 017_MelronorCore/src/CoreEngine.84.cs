@@ -363,7 +363,7 @@ public static partial class CoreEngine {
     internal bvh() {
     }
     public override FSharpMap<Tuple<string, FSharpOption<string>>, FSharpList<CausalLink>> Invoke(SdfSourceContext ctx) {
-      return ctx.causalLinks;
+      return ctx.DeclaredLinks;
     }
     /// <summary>
     /// Holds no state, so a single shared instance serves every caller.
@@ -379,7 +379,7 @@ public static partial class CoreEngine {
     internal bvi() {
     }
     public override FSharpMap<Tuple<string, FSharpOption<string>>, FSharpList<MutexPair>> Invoke(SdfSourceContext ctx) {
-      return ctx.mutexPairs;
+      return ctx.DeclaredMutexes;
     }
     /// <summary>
     /// Holds no state, so a single shared instance serves every caller.
@@ -396,7 +396,7 @@ public static partial class CoreEngine {
     internal bvj() {
     }
     public override FSharpMap<Tuple<string, FSharpOption<string>>, FSharpList<ZoneMutexDecl>> Invoke(SdfSourceContext ctx) {
-      return ctx.zoneMutexes;
+      return ctx.DeclaredZoneMutexes;
     }
     /// <summary>
     /// Holds no state, so a single shared instance serves every caller.

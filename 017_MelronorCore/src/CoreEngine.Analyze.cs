@@ -183,6 +183,88 @@ namespace Melronor.Core
             return text.Substring(column - 1, endColumn - column);
         }
 
+        /// A channel binding is keyed by its address domain and channel text.
+        internal static string channelBindingKey(string addrDomain, string ch) => addrDomain + "|" + ch;
+
+        /// The type of a guard reference in a system, optional flow and bound index names.
+        internal static FSharpResult<GuardExpressions.ScalarType, GuardExpressions.Problem> expressionResolve(ProjectDecl project, int systemIndex, FSharpOption<int> flowIndex, FSharpList<string> boundNames, GuardExpressions.Reference reference)
+        {
+            return expressionResolveWithOptions(false, false, project, systemIndex, flowIndex, boundNames, reference);
+        }
+
+        /// As expressionResolve, with observes typed by their observed values.
+        internal static FSharpResult<GuardExpressions.ScalarType, GuardExpressions.Problem> expressionResolveWithObserveTypes(bool allowBareLocalVariable, ProjectDecl project, int systemIndex, FSharpOption<int> flowIndex, FSharpList<string> boundNames, GuardExpressions.Reference reference)
+        {
+            return expressionResolveWithOptions(allowBareLocalVariable, true, project, systemIndex, flowIndex, boundNames, reference);
+        }
+
+        /// A duration as the DurationLit the parser reads back (milliseconds).
+        internal static string formatDurationMs(int ms) => ms.ToString(System.Globalization.CultureInfo.InvariantCulture) + "ms";
+
+        /// The declared (source) value of a scope from the source context; the fallback when the
+        /// document has no source context or the scope is not recorded there.
+        internal static T dsz<T>(bool hasSourceContext, SystemDecl s, FSharpRef<SdfSourceContext> sourceContext, FSharpFunc<SdfSourceContext, FSharpMap<Tuple<string, FSharpOption<string>>, T>> select, Tuple<string, FSharpOption<string>> scopePath, T fallback)
+        {
+            if (!hasSourceContext || sourceContext.contents == null)
+                return fallback;
+            FSharpOption<T> found = MapModule.TryFind(scopePath, select.Invoke(sourceContext.contents));
+            return found != null ? found.Value : fallback;
+        }
+
+        /// The literal 'text' on a source line nearest to a 1-based column: (0-based column, text).
+        internal static FSharpOption<Tuple<int, string>> initializerNear(string lineText, int column, string text)
+        {
+            if (string.IsNullOrEmpty(lineText) || string.IsNullOrEmpty(text))
+                return null;
+            int best = -1;
+            for (int at = lineText.IndexOf(text, StringComparison.Ordinal); at >= 0; at = lineText.IndexOf(text, at + 1, StringComparison.Ordinal))
+                if (best < 0 || Math.Abs(at - (column - 1)) < Math.Abs(best - (column - 1)))
+                    best = at;
+            return best < 0 ? null : FSharpOption<Tuple<int, string>>.Some(Tuple.Create(best, text));
+        }
+
+        /// An API whose command (or shortcut) target names a work of this flow.
+        [Serializable]
+        internal sealed class ApiTargetsFlow : FSharpFunc<ApiDecl, bool>
+        {
+            public FSharpOption<string> flowNameOpt;
+            public FSharpList<WorkDecl> works;
+
+            internal ApiTargetsFlow(FSharpOption<string> flowNameOpt, FSharpList<WorkDecl> works)
+            {
+                this.flowNameOpt = flowNameOpt;
+                this.works = works;
+            }
+
+            public override bool Invoke(ApiDecl api)
+            {
+                FSharpOption<string> target = api.CommandRef ?? api.ShortcutRef;
+                if (target == null)
+                    return false;
+                var parts = authoredReferenceParts(target.Value).Select(p => p.Item1).ToArray();
+                string work = parts[parts.Length - 1];
+                bool inFlow = flowNameOpt == null || parts.Length < 2 || string.Equals(parts[parts.Length - 2], flowNameOpt.Value);
+                return inFlow && works.Any(w => string.Equals(w.Name, work));
+            }
+        }
+
+        /// The mutex pair of two works, in either order.
+        [Serializable]
+        internal sealed class MutexPairOf : FSharpFunc<MutexPair, bool>
+        {
+            public string wA;
+            public string wB;
+
+            internal MutexPairOf(string wA, string wB)
+            {
+                this.wA = wA;
+                this.wB = wB;
+            }
+
+            public override bool Invoke(MutexPair p) =>
+                (string.Equals(p.Left, wA) && string.Equals(p.Right, wB)) || (string.Equals(p.Left, wB) && string.Equals(p.Right, wA));
+        }
+
         /// Types an unsigned number token: digits give int32, digits.digits give float32.
         internal static FSharpOption<Tuple<string, string>> dow(Tok tok)
         {

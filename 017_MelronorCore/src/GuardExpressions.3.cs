@@ -108,17 +108,17 @@ internal static FSharpResult<Tuple<ScalarType, FSharpOption<Value>>, Problem> Fo
             switch (op)
             {
                 case "+":
-                    return esd(t, left + right);
+                    return Int32Result(t, left + right);
                 case "-":
-                    return esd(t, left - right);
+                    return Int32Result(t, left - right);
                 case "*":
-                    return esd(t, left * right);
+                    return Int32Result(t, left * right);
                 case "/":
-                    return esd(t, left / right);
+                    return Int32Result(t, left / right);
                 case "MOD":
                     // MOD exists only for integers; a real MOD reaches the unknown-operator error
                     // below.
-                    return esd(t, left % right);
+                    return Int32Result(t, left % right);
                 default:
                     return FSharpResult<Tuple<ScalarType, FSharpOption<Value>>, Problem>.NewError(new Problem(ProblemKind.Type, t, "Unknown arithmetic operator."));
             }

@@ -21,7 +21,7 @@ namespace Melronor.Core
     /// The only exception is an unhandled Expr case.
     /// </summary>
     internal static FSharpResult<Tuple<GuardExpressions.ScalarType, FSharpOption<GuardExpressions.Value>>, GuardExpressions.Problem> esn(int maxDepth, FSharpFunc<GuardExpressions.Reference, FSharpResult<GuardExpressions.ScalarType, GuardExpressions.Problem>> resolve, int depth, GuardExpressions.Expr expression) {
-      FSharpFunc<int, FSharpFunc<GuardExpressions.Expr, FSharpResult<Tuple<GuardExpressions.ScalarType, FSharpOption<GuardExpressions.Value>>, GuardExpressions.Problem>>> go = new GuardExpressions.chj(maxDepth, resolve);
+      FSharpFunc<int, FSharpFunc<GuardExpressions.Expr, FSharpResult<Tuple<GuardExpressions.ScalarType, FSharpOption<GuardExpressions.Value>>, GuardExpressions.Problem>>> go = new GuardExpressions.CheckAtDepth(maxDepth, resolve);
       GuardExpressions.Token token;
       // The budget is inclusive. With maxDepth 3, nodes at depths 0 to 3 are checked, and a node
       // at depth 4 fails. The error carries that node's own token, so the reported position is
@@ -39,13 +39,13 @@ namespace Melronor.Core
           var k = (GuardExpressions.Value.Integer)lit.Item2;
           var n = k.Item;
           token = lit.Item1;
-          return GuardExpressions.esf(token, n);
+          return GuardExpressions.Int32Result(token, n);
         }
         if (lit.Item2.IsReal) {
           var r = (GuardExpressions.Value.Real)lit.Item2;
           var f = r.Item;
           token = lit.Item1;
-          return GuardExpressions.ese(token, f);
+          return GuardExpressions.Float32Result(token, f);
         }
         // Literals other than integer and real keep their value unchanged, and their type comes
         // from valueType.
@@ -86,7 +86,7 @@ namespace Melronor.Core
                 token = unary.Item1;
                 // Any other negated integer literal is built from the negated number, for example
                 // "-5" from 5.
-                return GuardExpressions.esf(token, -n);
+                return GuardExpressions.Int32Result(token, -n);
               }
             }
           }
@@ -124,10 +124,10 @@ namespace Melronor.Core
               var operandValue = value.Value;
               if (operandValue.IsInteger) {
                 var n = ((GuardExpressions.Value.Integer)operandValue).Item;
-                return GuardExpressions.esd(token, -n);
+                return GuardExpressions.Int32Result(token, -n);
               } else if (operandValue.IsReal) {
                 var f = ((GuardExpressions.Value.Real)operandValue).Item;
-                return GuardExpressions.ese(token, -f);
+                return GuardExpressions.Float32Result(token, -f);
               } else {
                 return FSharpResult<Tuple<GuardExpressions.ScalarType, FSharpOption<GuardExpressions.Value>>, GuardExpressions.Problem>.NewOk(Tuple.Create(scalarType, (FSharpOption<GuardExpressions.Value>)null));
               }
@@ -155,7 +155,7 @@ namespace Melronor.Core
           var lType = left.ResultValue.Item1;
           token = binary.Item1;
           var op = binary.Item2;
-          if (esg<string>(op, op, ListModule.OfArray(new string[]{"AND", "OR"}))) {
+          if (ContainsOperator1<string>(op, op, ListModule.OfArray(new string[]{"AND", "OR"}))) {
             if (lType.Equals(GuardExpressions.ScalarType.Bool) && rType.Equals(GuardExpressions.ScalarType.Bool)) {
               Value rightValue, leftValue;
               FSharpOption<GuardExpressions.Value> result;
@@ -177,7 +177,7 @@ namespace Melronor.Core
             }
           } else {
             var comparison = op;
-            if (esh<string>(op, op, ListModule.OfArray(new string[]{"=", "<>", "<", "<=", ">", ">="}))) {
+            if (ContainsOperator2<string>(op, op, ListModule.OfArray(new string[]{"=", "<>", "<", "<=", ">", ">="}))) {
               // Comparison operands must have exactly the same scalar type, with no widening. An
               // Int32 compared with a Real is rejected.
               if (!lType.Equals(rType)) {
@@ -185,7 +185,7 @@ namespace Melronor.Core
               }
               // = and <> accept any matching type, including BOOL. The ordering operators accept
               // only Int32 or Real.
-              if (!esi<string>(comparison, comparison, ListModule.OfArray(new string[]{"=", "<>"}))) {
+              if (!ContainsOperator3<string>(comparison, comparison, ListModule.OfArray(new string[]{"=", "<>"}))) {
                 if (!lType.IsInt32 && !lType.IsFloat32) {
                   return FSharpResult<Tuple<GuardExpressions.ScalarType, FSharpOption<GuardExpressions.Value>>, GuardExpressions.Problem>.NewError(new GuardExpressions.Problem(GuardExpressions.ProblemKind.Type, token, "Ordering requires numeric operands."));
                 }
@@ -206,7 +206,7 @@ namespace Melronor.Core
                   return FSharpResult<Tuple<GuardExpressions.ScalarType, FSharpOption<GuardExpressions.Value>>, GuardExpressions.Problem>.NewError(new GuardExpressions.Problem(GuardExpressions.ProblemKind.Type, token, "MOD requires int32 operands."));
                 }
               }
-              if (esj<string>(op, op, ListModule.OfArray(new string[]{"/", "MOD"}))) {
+              if (ContainsOperator4<string>(op, op, ListModule.OfArray(new string[]{"/", "MOD"}))) {
                 // A zero divisor is detected only when the right side is a known constant equal to
                 // integer 0 or real 0. A divisor that comes from a reference is not caught at this
                 // point.
@@ -215,7 +215,7 @@ namespace Melronor.Core
                 }
               }
               // The result type passed on is the shared operand type lType.
-              return GuardExpressions.esk(token, op, rval, lval, lType, null);
+              return GuardExpressions.FoldArithmetic(token, op, rval, lval, lType, null);
             }
           }
         }
@@ -264,7 +264,7 @@ namespace Melronor.Core
           // or non-numeric types give the same message.
           if (type0.Equals(firstType) && type0.Equals(type1)) {
             if (type0.IsInt32 || type0.IsFloat32) {
-              return GuardExpressions.esl(token, value0, value1, null);
+              return GuardExpressions.CheckRangeBounds(token, value0, value1, null);
             } else {
               problem = new GuardExpressions.Problem(GuardExpressions.ProblemKind.Type, token, "Range operands require the same numeric type.");
             }
@@ -287,14 +287,14 @@ namespace Melronor.Core
           // Every set element is checked one level deeper, in list order.
           var evaluated = ListModule.Map(recur, expressions);
           // The first failing element, in list order, supplies the reported problem.
-          var problem = ListModule.TryPick<FSharpResult<Tuple<GuardExpressions.ScalarType, FSharpOption<GuardExpressions.Value>>, GuardExpressions.Problem>, GuardExpressions.Problem>(GuardExpressions.chk.etp, evaluated);
+          var problem = ListModule.TryPick<FSharpResult<Tuple<GuardExpressions.ScalarType, FSharpOption<GuardExpressions.Value>>, GuardExpressions.Problem>, GuardExpressions.Problem>(GuardExpressions.CheckError.Instance, evaluated);
           FSharpResult<Tuple<GuardExpressions.ScalarType, FSharpOption<GuardExpressions.Value>>, GuardExpressions.Problem> result;
           if (problem != null) {
             result = FSharpResult<Tuple<GuardExpressions.ScalarType, FSharpOption<GuardExpressions.Value>>, GuardExpressions.Problem>.NewError(problem.Value);
-          } else if (ListModule.Exists<FSharpResult<Tuple<GuardExpressions.ScalarType, FSharpOption<GuardExpressions.Value>>, GuardExpressions.Problem>>((FSharpFunc<FSharpResult<Tuple<GuardExpressions.ScalarType, FSharpOption<GuardExpressions.Value>>, GuardExpressions.Problem>, bool>)(new GuardExpressions.chl(scalarType)), evaluated)) {
+          } else if (ListModule.Exists<FSharpResult<Tuple<GuardExpressions.ScalarType, FSharpOption<GuardExpressions.Value>>, GuardExpressions.Problem>>((FSharpFunc<FSharpResult<Tuple<GuardExpressions.ScalarType, FSharpOption<GuardExpressions.Value>>, GuardExpressions.Problem>, bool>)(new GuardExpressions.HasOtherType(scalarType)), evaluated)) {
             result = FSharpResult<Tuple<GuardExpressions.ScalarType, FSharpOption<GuardExpressions.Value>>, GuardExpressions.Problem>.NewError(new GuardExpressions.Problem(GuardExpressions.ProblemKind.Type, token, "Set values require the same scalar type."));
           } else {
-            result = GuardExpressions.esm(expressions, evaluated, null);
+            result = GuardExpressions.CheckDistinctSetValues(expressions, evaluated, null);
           }
           return result;
         }

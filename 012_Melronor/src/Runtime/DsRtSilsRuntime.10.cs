@@ -242,15 +242,15 @@ public static partial class DsRtSilsRuntime
                     case RtSlotKind.RtRealSlot: dReals[m.WireTypeIndex] = engine.ReadRealSlot(m.SlotIndex); break;
                 }
             }
-            committedOutputs.contents = MapModule.OfList(ListModule.Map(new SlotValueReader(dReals, dInts, dBools), compiled.outputPlantChannels));
+            committedOutputs.Value = MapModule.OfList(ListModule.Map(new SlotValueReader(dReals, dInts, dBools), compiled.outputPlantChannels));
             foreach (var pm in machines)
             {
-                PlantSnapshot snap = pm.Item2.Step(new PlantOutputImage(runId, pm.Item2.snapshot.PlantIrSha256, scan, committedOutputs.contents));
+                PlantSnapshot snap = pm.Item2.Step(new PlantOutputImage(runId, pm.Item2.snapshot.PlantIrSha256, scan, committedOutputs.Value));
                 foreach (var kv in snap.SensorOutputs) sensors[kv.Key] = kv.Value;
             }
             durations.Add((Stopwatch.GetTimestamp() - t0) * 1000000000L / Stopwatch.Frequency);
 
-            JsonNode[] works = ListModule.ToArray(ListModule.Map(new WorkSlotOutputsMapper(engine, committedOutputs.contents), workRefs));
+            JsonNode[] works = ListModule.ToArray(ListModule.Map(new WorkSlotOutputsMapper(engine, committedOutputs.Value), workRefs));
             var signature = new System.Text.StringBuilder();
             foreach (JsonNode w in works) signature.Append(w["id"]).Append('=').Append(w["phase"]).Append(';');
             lastFrame = @record(ListModule.OfArray(new[]

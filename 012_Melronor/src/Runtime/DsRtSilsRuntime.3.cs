@@ -120,7 +120,7 @@ namespace Melronor.Runtime
             }
 
             // The engine result is passed through even though it has already been checked as Ok.
-            return hii(runId, documentKey, ds2Source, plants, scanPeriodMs, maxScans, injection, captureFramesLimit, compiled, entryWork, terminalWork, loopTargetOpt, engineResult, null);
+            return RunScanLoop(runId, documentKey, ds2Source, plants, scanPeriodMs, maxScans, injection, captureFramesLimit, compiled, entryWork, terminalWork, loopTargetOpt, engineResult, null);
         }
 
         internal static DsRtSilsRunSummary RunWithEntryWork(

@@ -567,10 +567,10 @@ namespace Melronor.Runtime {
       hash = -1640531527 + ((@this.requiresPlantIo ? 1 : 0) + ((int)((uint)hash << 6) + (hash >> 2)));
       hash = -1640531527 + (@this.outputPlantChannels.GetHashCode(comp) + ((int)((uint)hash << 6) + (hash >> 2)));
       hash = -1640531527 + (@this.inputPlantChannels.GetHashCode(comp) + ((int)((uint)hash << 6) + (hash >> 2)));
-      hash = -1640531527 + (@this.baseRt2.GetHashCode(comp) + ((int)((uint)hash << 6) + (hash >> 2)));
+      hash = -1640531527 + (@this.baseRt2.GetHashCode() + ((int)((uint)hash << 6) + (hash >> 2)));
       hash = -1640531527 + (@this.lowered.GetHashCode(comp) + ((int)((uint)hash << 6) + (hash >> 2)));
       hash = -1640531527 + (@this.ir2.GetHashCode(comp) + ((int)((uint)hash << 6) + (hash >> 2)));
-      hash = -1640531527 + (@this.plan.GetHashCode(comp) + ((int)((uint)hash << 6) + (hash >> 2)));
+      hash = -1640531527 + (@this.plan.GetHashCode() + ((int)((uint)hash << 6) + (hash >> 2)));
       int seed1 = -1640531527;
       string text1 = @this.bindingDiffJson;
       int textHash1;

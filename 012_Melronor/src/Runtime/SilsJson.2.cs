@@ -115,16 +115,16 @@ namespace Melronor.Runtime
             public override JsonObject Invoke(SilsCallLifecycle.Entry e)
             {
                 JsonNode callExecIdNode = JsonSerializer.SerializeToNode<string>(e.callExecId4, (JsonSerializerOptions)null);
-                JsonNode callIdNode = JsonSerializer.SerializeToNode<string>(e.request2.gqe, (JsonSerializerOptions)null);
-                JsonNode callerWorkIdNode = JsonSerializer.SerializeToNode<string>(e.request2.gqf, (JsonSerializerOptions)null);
+                JsonNode callIdNode = JsonSerializer.SerializeToNode<string>(e.request2.callId, (JsonSerializerOptions)null);
+                JsonNode callerWorkIdNode = JsonSerializer.SerializeToNode<string>(e.request2.callerWorkId, (JsonSerializerOptions)null);
                 // Numeric ids, counters and scans are written as invariant-culture strings rather
                 // than JSON numbers, so the value does not depend on the current locale and
                 // consumers must parse them back.
-                string callerExecIdText = e.request2.gqg.ToString(CultureInfo.InvariantCulture);
+                string callerExecIdText = e.request2.callerExecId.ToString(CultureInfo.InvariantCulture);
                 JsonNode callerExecIdNode = JsonSerializer.SerializeToNode<string>(callerExecIdText, (JsonSerializerOptions)null);
-                JsonNode targetWorkIdNode = JsonSerializer.SerializeToNode<string>(e.request2.gqh, (JsonSerializerOptions)null);
-                JsonNode deviceIdNode = JsonSerializer.SerializeToNode<string>(e.request2.gqi, (JsonSerializerOptions)null);
-                string deviceEpochText = e.request2.gqj.ToString(CultureInfo.InvariantCulture);
+                JsonNode targetWorkIdNode = JsonSerializer.SerializeToNode<string>(e.request2.targetWorkId, (JsonSerializerOptions)null);
+                JsonNode deviceIdNode = JsonSerializer.SerializeToNode<string>(e.request2.deviceId4, (JsonSerializerOptions)null);
+                string deviceEpochText = e.request2.deviceEpoch.ToString(CultureInfo.InvariantCulture);
                 JsonNode deviceEpochNode = JsonSerializer.SerializeToNode<string>(deviceEpochText, (JsonSerializerOptions)null);
                 JsonNode phaseNode = JsonSerializer.SerializeToNode<string>(SilsCallLifecycle.phaseName(e.phase), (JsonSerializerOptions)null);
                 Microsoft.FSharp.Core.FSharpOption<SilsCallLifecycle.Binding> targetBinding = e.binding3;

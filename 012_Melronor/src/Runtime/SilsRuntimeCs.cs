@@ -558,7 +558,7 @@ namespace Melronor.Runtime
                     // The LifecycleState option is read unguarded here, so assembly programs must
                     // produce a lifecycle state from the lifecycle evaluator.
                     FSharpMap<string, SilsCallLifecycle.Entry> entries =
-                        candidate.ControlState.LifecycleState.Value.gso;
+                        candidate.ControlState.LifecycleState.Value.entries;
 
                     FSharpMap<Tuple<string, int>, bool> guards =
                         MapModule.OfList<Tuple<string, int>, bool>(
@@ -1238,7 +1238,7 @@ namespace Melronor.Runtime
                                 entry.callExecId4),
                             machine.runId,
                             entry.callExecId4,
-                            entry.request2.gqj,
+                            entry.request2.deviceEpoch,
                             entry.binding3 is null
                                 ? null
                                 : FSharpOption<int>.Some(
@@ -1857,9 +1857,9 @@ namespace Melronor.Runtime
                 // reset.
                 if (
                     string.Equals(
-                        entry.request2.gqe,
+                        entry.request2.callId,
                         call.Id)
-                    && entry.request2.gqg == exec)
+                    && entry.request2.callerExecId == exec)
                 {
                     if (entry.phase.Equals(SilsCallLifecycle.Phase.Succeeded))
                     {
@@ -1900,7 +1900,7 @@ namespace Melronor.Runtime
                 return MapModule.Exists<
                     string,
                     SilsCallLifecycle.Entry
-                >(matcher, candidate.ControlState.LifecycleState.Value.gso);
+                >(matcher, candidate.ControlState.LifecycleState.Value.entries);
             }
         }
 
@@ -2131,9 +2131,9 @@ namespace Melronor.Runtime
             {
                 if (
                     string.Equals(
-                        entry.request2.gqe,
+                        entry.request2.callId,
                         call.Id)
-                    && entry.request2.gqg == exec)
+                    && entry.request2.callerExecId == exec)
                 {
                     if (entry.phase.Equals(SilsCallLifecycle.Phase.Succeeded))
                     {
@@ -2278,8 +2278,8 @@ namespace Melronor.Runtime
             {
                 // Groups by the request's work and exec fields, the same key shape the guards use.
                 return new Tuple<string, int>(
-                    e.request2.gqf,
-                    e.request2.gqg);
+                    e.request2.callerWorkId,
+                    e.request2.callerExecId);
             }
 
             internal static readonly EntryKeySelector Instance = new EntryKeySelector();

@@ -1273,7 +1273,7 @@ namespace AddressParsing
             text = @this.revision;
             fieldHash = (text != null) ? text.GetHashCode() : 0;
             hash = -1640531527 + (fieldHash + ((hash << 6) + (hash >> 2)));
-            text = @this.drawingNumber;
+            text = @this.drawingNo;
             fieldHash = (text != null) ? text.GetHashCode() : 0;
             hash = -1640531527 + (fieldHash + ((hash << 6) + (hash >> 2)));
             text = @this.drawingTitle;

@@ -192,7 +192,7 @@ namespace Melronor.Export.PlcVendors
             // into an error value here; any other exception leaves this method and is mapped to a
             // diagnostic by the catch blocks in buildVendorWithTargets.
             try { xgtResult = FSharpResult<LsXg5000Bundle, string>.NewOk(LsXgi.LsXg5000BundleEmitter.generateLsXg5000Bundle(ir)); }
-            catch (Exception ex) when (ex is InvalidOperationException ioe && isClosedProfileUnsupported(ioe))
+            catch (InvalidOperationException ioe) when (isClosedProfileUnsupported(ioe))
             { xgtResult = FSharpResult<LsXg5000Bundle, string>.NewError(ioe.Message); }
             var requestedXgt = SetModule.Intersect(requestedTargets, new FSharpSet<string>(FSharpList<string>.Cons("ls_xg5000_project.xml",
                 FSharpList<string>.Cons("ls_xg5000_symbols.csv", FSharpList<string>.Empty))));
@@ -231,7 +231,7 @@ namespace Melronor.Export.PlcVendors
             var bundle = TiaUserFbEmitter.renderBundle(prog, ir.ProjectName);
             FSharpResult<SiemensOpennessBundle, string> siemensResult;
             try { siemensResult = FSharpResult<SiemensOpennessBundle, string>.NewOk(SiemensOpennessBundleEmitter.generateSiemensOpennessBundle(ir)); }
-            catch (Exception ex) when (ex is InvalidOperationException ioe && isClosedProfileUnsupported(ioe))
+            catch (InvalidOperationException ioe) when (isClosedProfileUnsupported(ioe))
             { siemensResult = FSharpResult<SiemensOpennessBundle, string>.NewError(ioe.Message); }
             var requestedSiemens = SetModule.Intersect(requestedTargets, new FSharpSet<string>(FSharpList<string>.Cons("siemens_s7_1500.scl",
                 FSharpList<string>.Cons("siemens_flgnet_lad.xml", FSharpList<string>.Empty))));

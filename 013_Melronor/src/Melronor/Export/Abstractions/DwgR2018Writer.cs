@@ -1284,6 +1284,144 @@ public static partial class DwgR2018Writer
         return mapStream;
     }
 
+    /// <summary>
+    /// Closes one object: the merged streams are finished, the object's offset in the objects
+    /// section is recorded under its handle, and the object is written as its byte size (MS), the
+    /// bit size of its handle stream (MC), the data and a CRC (seed 0xC0C1) over all three.
+    /// </summary>
+    internal static void akp(Dictionary<ulong, long> handleOffsets, MemoryStream objStream, DwgAc1032Internal.DwgMergedWriter mw, ulong handle)
+    {
+        mw.WriteSpearShift();
+        byte[] data = mw.ToByteArray();
+        long handleBits = (long)data.Length * 8L - mw.HandleStartBits;
+        handleOffsets[handle] = objStream.Position;
+        MemoryStream record = new MemoryStream();
+        CreateSizeWriter(record).Invoke((uint)data.Length);
+        CreateHandleWriter(record).Invoke((ulong)Math.Max(0L, handleBits));
+        record.Write(data, 0, data.Length);
+        byte[] body = record.ToArray();
+        ushort crc = DwgAc1032Internal.computeCrc8(0xC0C1, body, 0, body.Length);
+        objStream.Write(body, 0, body.Length);
+        objStream.Write(BitConverter.GetBytes(crc), 0, 2);
+        mw.ResetStream();
+    }
+
+    /// <summary>
+    /// Closes one handle-map block that started at sectionStart: its size (the two size bytes
+    /// included) goes big-endian into those two bytes, and a big-endian CRC (seed 0xC0C1) over the
+    /// block follows it.
+    /// </summary>
+    internal static void ali(MemoryStream mapStream, long sectionStart)
+    {
+        long end = mapStream.Position;
+        int size = (int)(end - sectionStart);
+        byte[] buffer = mapStream.GetBuffer();
+        buffer[sectionStart] = (byte)((size >> 8) & 0xFF);
+        buffer[sectionStart + 1] = (byte)(size & 0xFF);
+        ushort crc = DwgAc1032Internal.computeCrc8(0xC0C1, buffer, (int)sectionStart, size);
+        mapStream.Position = end;
+        mapStream.WriteByte((byte)(crc >> 8));
+        mapStream.WriteByte((byte)(crc & 0xFF));
+    }
+
+    /// <summary>
+    /// LZ77 (AC18) compression of source[offset .. offset+totalSize): literal runs and matches
+    /// found through DwgAc1032Internal.FindLzMatch, closed by the end code 0x11 0x00 0x00.
+    /// </summary>
+    internal static void CompressLz77(byte[] source, int offset, int totalSize, MemoryStream dest)
+    {
+        int[] block = new int[32768];
+        for (int i = 0; i < block.Length; i++) block[i] = -1;
+        int totalOffset = offset + totalSize;
+        FSharpRef<int> currOffset = new FSharpRef<int>(offset);
+        FSharpRef<int> currPosition = new FSharpRef<int>(offset + 4);
+        int pendingLength = 0;
+        int pendingDistance = 0;
+        while (currPosition.contents < totalOffset - 19)
+        {
+            FSharpOption<Tuple<int, int>> match = DwgAc1032Internal.FindLzMatch(source, offset, block, totalOffset, currPosition, null);
+            if (match == null)
+            {
+                currPosition.contents++;
+                continue;
+            }
+            int literals = currPosition.contents - currOffset.contents;
+            if (pendingLength != 0)
+            {
+                DwgAc1032Internal.WriteMatchRecord(dest, pendingDistance, pendingLength, literals);
+            }
+            DwgAc1032Internal.WriteLiteralRun(source, dest, currOffset, literals);
+            currPosition.contents += match.Value.Item1;
+            currOffset.contents = currPosition.contents;
+            pendingLength = match.Value.Item1;
+            pendingDistance = match.Value.Item2;
+        }
+        int rest = totalOffset - currOffset.contents;
+        if (pendingLength != 0)
+        {
+            DwgAc1032Internal.WriteMatchRecord(dest, pendingDistance, pendingLength, rest);
+        }
+        DwgAc1032Internal.WriteLiteralRun(source, dest, currOffset, rest);
+        dest.WriteByte(0x11);
+        dest.WriteByte(0);
+        dest.WriteByte(0);
+    }
+
+    /// <summary>
+    /// Writes one data page of a section: padding to the page start, the 32-byte page header
+    /// (type 0x4163043B, section id, stored size, page size, offset in the section, header and data
+    /// checksums) masked with the page's own address, then the stored data and, for compressed
+    /// pages, padding to a multiple of 32. A compressed page always holds decompPageSize bytes,
+    /// zero-filled past the end of the section.
+    /// </summary>
+    internal static void alo(MemoryStream fileStream, List<DwgAc1032Internal.LocalSectionPage> localPages, bool isCompressed, int decompPageSize, int sectionIndex, DwgAc1032Internal.SectionDescriptor descriptor, byte[] data, int offset, int length)
+    {
+        MemoryStream stored = new MemoryStream();
+        if (isCompressed)
+        {
+            byte[] page = new byte[decompPageSize];
+            Buffer.BlockCopy(data, offset, page, 0, length);
+            CompressLz77(page, 0, decompPageSize, stored);
+        }
+        else
+        {
+            stored.Write(data, offset, length);
+        }
+        byte[] storedBytes = stored.ToArray();
+        int padding = isCompressed ? DwgAc1032Internal.padAlignment32(storedBytes.Length) : 0;
+        PadToPageBoundary(fileStream, null);
+        long seeker = fileStream.Position;
+        uint dataChecksum = DwgAc1032Internal.computeAdler32(0U, storedBytes, 0, storedBytes.Length);
+        var localPage = new DwgAc1032Internal.LocalSectionPage(localPages.Count + 1, 0, (ulong)offset, seeker, 0L, (ulong)storedBytes.Length, (ulong)length, (long)(storedBytes.Length + 32 + padding), 0UL, dataChecksum);
+        byte[] header = PageHeaderBytes(sectionIndex, localPage);
+        localPage.Checksum = DwgAc1032Internal.computeAdler32(dataChecksum, header, 0, header.Length);
+        header = PageHeaderBytes(sectionIndex, localPage);
+        XorBufferWithSeed(header, seeker);
+        fileStream.Write(header, 0, header.Length);
+        fileStream.Write(storedBytes, 0, storedBytes.Length);
+        if (padding > 0)
+        {
+            fileStream.Write(DwgAc1032Internal.magicSequence, 0, padding);
+        }
+        localPage.Size = fileStream.Position - seeker;
+        descriptor.PageCount = descriptor.PageCount + 1;
+        descriptor.Pages.Add(localPage);
+        localPages.Add(localPage);
+    }
+
+    internal static byte[] PageHeaderBytes(int sectionIndex, DwgAc1032Internal.LocalSectionPage page)
+    {
+        MemoryStream header = new MemoryStream();
+        header.Write(BitConverter.GetBytes(0x4163043B), 0, 4);
+        header.Write(BitConverter.GetBytes(sectionIndex), 0, 4);
+        header.Write(BitConverter.GetBytes((int)page.CompressedSize), 0, 4);
+        header.Write(BitConverter.GetBytes((int)page.PageSize), 0, 4);
+        header.Write(BitConverter.GetBytes((long)page.Offset), 0, 8);
+        header.Write(BitConverter.GetBytes((uint)page.Checksum), 0, 4);
+        header.Write(BitConverter.GetBytes(page.Oda), 0, 4);
+        return header.ToArray();
+    }
+
     internal static void PadToPageBoundary(MemoryStream fileStream, Unit unitVar0)
     {
         // padCount is the current position modulo 32, not the distance to the next multiple of 32.
@@ -1853,6 +1991,17 @@ public static partial class DwgR2018Writer
         internal SectionPageWriter(DwgAc1032Internal.LocalSectionPage page)
         {
             this.page = page;
+        }
+
+        /// <summary>
+        /// The page's entry in the section map: page number, stored size and offset in the section.
+        /// </summary>
+        public override Unit Invoke(Stream stream)
+        {
+            stream.Write(BitConverter.GetBytes(page.PageNumber), 0, 4);
+            stream.Write(BitConverter.GetBytes((int)page.CompressedSize), 0, 4);
+            stream.Write(BitConverter.GetBytes(page.Offset), 0, 8);
+            return null;
         }
     }
 

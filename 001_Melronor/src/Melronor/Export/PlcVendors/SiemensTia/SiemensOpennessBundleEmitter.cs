@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using Melronor.Codegen.TypedPlcIr;
+using static Melronor.Codegen.TypedPlcIr;
 using Melronor.Ir;
 
 namespace Melronor.Export.PlcVendors.SiemensTia {
