@@ -100,6 +100,15 @@ namespace Melronor.Runtime
             }
         }
         /// <summary>
+        /// Appends one event at the plan's scan, so the list stays in the order the commit saw
+        /// the effects.
+        /// </summary>
+        internal static void addEvent(SilsCallLifecycle.Plan plan, FSharpRef<FSharpList<SilsCallLifecycle.Event>> events, string kind, string callExecId, string detail)
+        {
+            events.contents = ListModule.Append(events.contents, FSharpList<SilsCallLifecycle.Event>.Cons(new SilsCallLifecycle.Event(plan.ScanNumber, kind, callExecId, detail), FSharpList<SilsCallLifecycle.Event>.Empty));
+        }
+
+        /// <summary>
         /// Applies one step of started, reset and abort receipts to the plan's current state. Every
         /// check runs before any state is rebuilt, so a rejected receipt throws and no partial
         /// state is returned. State values are only replaced, never changed in place. Empty receipt
@@ -199,7 +208,7 @@ namespace Melronor.Runtime
                 // is left unchanged.
                 SilsCallLifecycle.State state_2 = new SilsCallLifecycle.State(gsm, gsn, state_1.entries.Add(id, new SilsCallLifecycle.Entry(entry.callExecId4, entry.request2, entry.phase, entry.binding3, entry.queuedAt, entry.issuedScan, entry.completedAt, entry.abortedAt, entry.resetAt, entry.errorMessage, entry.ackRequested, true, entry.cancelRequested, false)), state_1.admissionRejections, state_1.commandLedger, state_1.nextRequestSequence, state_1.nextResultSequence, state_1.lastScan);
                 state = state_2;
-                SilsCallLifecycle.gqd(plan, events, "CALL_ACK_CONFIRMED", id, "Actual exact-owner Ready/unlatch commit observed");
+                SilsCallLifecycle.addEvent(plan, events, "CALL_ACK_CONFIRMED", id, "Actual exact-owner Ready/unlatch commit observed");
                 xs_1 = tail_3;
                 tail_3 = xs_1.TailOrNull;
             }
@@ -217,7 +226,7 @@ namespace Melronor.Runtime
                 var value = SilsCallLifecycle.finishEntry(plan.ScanNumber, SilsCallLifecycle.Phase.Cancelled, "CANCEL_CLOSED_SAFE_STOP_AND_ABORT_COMMITTED", new SilsCallLifecycle.Entry(patternInput.callExecId4, patternInput.request2, patternInput.phase, patternInput.binding3, patternInput.queuedAt, patternInput.issuedScan, patternInput.completedAt, patternInput.abortedAt, patternInput.resetAt, patternInput.errorMessage, patternInput.ackRequested, patternInput.ackConfirmed, patternInput.cancelRequested, false), state);
                 SilsCallLifecycle.State state_1 = value.Item1;
                 state = state_1;
-                SilsCallLifecycle.gqd(plan, events, "CALL_CANCELLED", id, "Actual safe stop and exact-owner abort committed");
+                SilsCallLifecycle.addEvent(plan, events, "CALL_CANCELLED", id, "Actual safe stop and exact-owner abort committed");
                 xs_2 = tail_4;
                 tail_4 = xs_2.TailOrNull;
             }
@@ -243,7 +252,7 @@ namespace Melronor.Runtime
                     int gsn = state_1.maxPendingRequests;
                     SilsCallLifecycle.State state_2 = new SilsCallLifecycle.State(gsm, gsn, state_1.entries.Add(value_owner, new SilsCallLifecycle.Entry(entry.callExecId4, entry.request2, entry.phase, entry.binding3, entry.queuedAt, entry.issuedScan, entry.completedAt, entry.abortedAt, entry.resetAt, entry.errorMessage, entry.ackRequested, true, entry.cancelRequested, false)), state_1.admissionRejections, state_1.commandLedger, state_1.nextRequestSequence, state_1.nextResultSequence, state_1.lastScan);
                     state = state_2;
-                    SilsCallLifecycle.gqd(plan, events, "CALL_OWNER_HANDOFF", value_owner, string.Concat("Declared opposite Started: ", binding.callExecId2));
+                    SilsCallLifecycle.addEvent(plan, events, "CALL_OWNER_HANDOFF", value_owner, string.Concat("Declared opposite Started: ", binding.callExecId2));
                 }
                 string id = binding.callExecId2;
                 SilsCallLifecycle.Entry entry_1 = state.entries[id];
@@ -254,7 +263,7 @@ namespace Melronor.Runtime
                 // goes into the completedAt position and the last Entry flag is set.
                 SilsCallLifecycle.State state_4 = new SilsCallLifecycle.State(gsm_1, gsn_1, state_3.entries.Add(id, new SilsCallLifecycle.Entry(entry_1.callExecId4, entry_1.request2, SilsCallLifecycle.Phase.Running, FSharpOption<SilsCallLifecycle.Binding>.Some(binding), entry_1.queuedAt, entry_1.issuedScan, FSharpOption<long>.Some(plan.ScanNumber), entry_1.abortedAt, entry_1.resetAt, entry_1.errorMessage, entry_1.ackRequested, entry_1.ackConfirmed, entry_1.cancelRequested, true)), state_3.admissionRejections, state_3.commandLedger, state_3.nextRequestSequence, state_3.nextResultSequence, state_3.lastScan);
                 state = state_4;
-                SilsCallLifecycle.gqd(plan, events, "CALL_RUNNING", binding.callExecId2, "Canonical Started effect observed");
+                SilsCallLifecycle.addEvent(plan, events, "CALL_RUNNING", binding.callExecId2, "Canonical Started effect observed");
                 xs_3 = tail_5;
                 tail_5 = xs_3.TailOrNull;
             }

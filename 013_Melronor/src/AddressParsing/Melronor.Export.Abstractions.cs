@@ -862,6 +862,14 @@ namespace AddressParsing
             {
             }
 
+            /// <summary>
+            /// An indirect reference to object n, e.g. 5 gives "5 0 R".
+            /// </summary>
+            public override string Invoke(int n)
+            {
+                return n.ToString(System.Globalization.CultureInfo.InvariantCulture) + " 0 R";
+            }
+
             internal static readonly IntToStringFormatter Instance = new IntToStringFormatter();
         }
 
