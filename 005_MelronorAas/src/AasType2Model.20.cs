@@ -423,6 +423,12 @@ public static partial class AasType2Model
         {
         }
 
+        public override FSharpOption<string> Invoke(string token)
+        {
+            // Empty pieces left by the split are dropped.
+            return string.IsNullOrEmpty(token) ? null : FSharpOption<string>.Some(token);
+        }
+
         internal static readonly OptionalStringMapper Instance = new OptionalStringMapper();
     }
 

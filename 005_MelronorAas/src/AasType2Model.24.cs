@@ -481,6 +481,23 @@ namespace Melronor.Aas
         this.targetSeqSmId = targetSeqSmId;
         this.workCoordsByRef = workCoordsByRef;
       }
+
+      /// <summary>
+      /// One port: its name, a reference to the bound work when the work resolves in the
+      /// coordinates (by work id first, then by qualified id), and the signal value.
+      /// </summary>
+      public override AasElementNode Invoke(global::Melronor.Ir.IoBindingEntry b)
+      {
+        var children = new global::System.Collections.Generic.List<AasElementNode>();
+        children.Add(propStr("PortName", null, b.QualifiedId));
+        FSharpOption<global::System.Tuple<int, int, bool>> coord = MapModule.TryFind(b.WorkId ?? "", workCoordsByRef) ?? MapModule.TryFind(b.QualifiedId ?? "", workCoordsByRef);
+        if (coord != null)
+        {
+          children.Add(makeModelRefWithConcept("TargetWork", "TargetWork", null, workCoordKeys(targetSeqSmId, coord.Value)));
+        }
+        children.Add(propBool("SignalValue", null, false));
+        return AasElementNode.NewAasSmc(makeScopedIdShort("Port", b.QualifiedId), FSharpOption<string>.Some(b.QualifiedId), ensureUniqueSiblings(ListModule.OfSeq(children)));
+      }
     }
 
     [Serializable]

@@ -98,15 +98,15 @@ public static partial class AasType2Model {
         string value = typeNameOpt.Value;
         list.Add(propStr("ReturnType", null, value));
       }
-      // The command work reference is added only when eta resolves the text. An empty or unknown
+      // The command work reference is added only when TryBuildRefElement resolves the text. An empty or unknown
       // reference leaves the API with no CommandWork child and no error.
-      FSharpOption<AasElementNode> fSharpOption = eta(selfRefIndex, selfSmId, "CommandWork", "CommandWork", text);
+      FSharpOption<AasElementNode> fSharpOption = TryBuildRefElement(selfRefIndex, selfSmId, "CommandWork", "CommandWork", text);
       if (fSharpOption != null) {
         FSharpOption<AasElementNode> item = fSharpOption;
         list.Add(item.Value);
       }
       if (!leanMode) {
-        fSharpOption = eta(selfRefIndex, selfSmId, "StatusWork", "StatusWork", text2);
+        fSharpOption = TryBuildRefElement(selfRefIndex, selfSmId, "StatusWork", "StatusWork", text2);
         if (fSharpOption != null) {
           FSharpOption<AasElementNode> item2 = fSharpOption;
           list.Add(item2.Value);
@@ -125,7 +125,7 @@ public static partial class AasType2Model {
         // status element here, even if it has a status expression.
         if (fSharpOption2 != null && null == a.ShortcutRef) {
           string value2 = fSharpOption2.Value;
-          fSharpOption = eta(selfRefIndex, selfSmId, "StatusWork", "StatusWork", value2);
+          fSharpOption = TryBuildRefElement(selfRefIndex, selfSmId, "StatusWork", "StatusWork", value2);
           if (fSharpOption != null) {
             FSharpOption<AasElementNode> item3 = fSharpOption;
             list.Add(item3.Value);
@@ -364,7 +364,7 @@ public static partial class AasType2Model {
       if (role.Equals(exitRole, LanguagePrimitives.GenericEqualityComparer)) {
         coll.Add(propBool("TargetExit", null, true));
       } else {
-        FSharpOption<AasElementNode> workRef = eta(selfRefIndex, selfSmId, "EndpointWork", "Work", it.Ref);
+        FSharpOption<AasElementNode> workRef = TryBuildRefElement(selfRefIndex, selfSmId, "EndpointWork", "Work", it.Ref);
         if (workRef != null) {
           coll.Add(workRef.Value);
         }

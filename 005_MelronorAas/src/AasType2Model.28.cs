@@ -421,6 +421,11 @@ public static partial class AasType2Model
         {
         }
 
+        public override string Invoke(int d)
+        {
+            return d.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        }
+
         internal static readonly DimensionFormatter Instance = new DimensionFormatter();
     }
     [System.Serializable]
@@ -429,6 +434,11 @@ public static partial class AasType2Model
         [System.Diagnostics.DebuggerNonUserCode]
         internal DimensionValueFormatter()
         {
+        }
+
+        public override string Invoke(int d)
+        {
+            return d.ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
 
         internal static readonly DimensionValueFormatter Instance = new DimensionValueFormatter();

@@ -583,6 +583,29 @@ public static partial class AasType2Model {
       this.sawOutput = sawOutput;
       this.sawToken = sawToken;
     }
+    /// <summary>
+    /// Replaces the runtime properties with the snapshot values and notes which ones were met;
+    /// every other child is kept as it is.
+    /// </summary>
+    public override AasElementNode Invoke(AasElementNode n) {
+      if (n is AasElementNode.AasProp p) {
+        switch (p._idShort) {
+          case "Phase":
+            sawPhase.contents = true;
+            return hotStr("Phase", p._displayLabel, PhaseValue);
+          case "ElapsedTime":
+            sawElapsed.contents = true;
+            return hotInt("ElapsedTime", p._displayLabel, ElapsedMillis);
+          case "OutputActive":
+            sawOutput.contents = true;
+            return hotBool("OutputActive", p._displayLabel, outAct);
+          case "TokenRootId":
+            sawToken.contents = true;
+            return hotInt("TokenRootId", p._displayLabel, TokenRootId);
+        }
+      }
+      return n;
+    }
   }
 }
 }

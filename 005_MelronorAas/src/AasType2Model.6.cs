@@ -391,7 +391,7 @@ namespace Melronor.Aas
       if (items.TailOrNull.TailOrNull == null
           && items.HeadOrDefault.Role.Equals(EndpointRole.NormalRole))
       {
-        var branch = sysSeqBranchContainer(selfRefIndex, selfSmId, "Source", "Source", items.HeadOrDefault.Ref);
+        var branch = TryBuildRefElement(selfRefIndex, selfSmId, "Source", "Source", items.HeadOrDefault.Ref);
         if (branch != null)
           return FSharpList<AasElementNode>.Cons(branch.Value, FSharpList<AasElementNode>.Empty);
         return FSharpList<AasElementNode>.Empty;
@@ -422,7 +422,7 @@ namespace Melronor.Aas
         // Matches: [item] where item.Role = NormalRole
         if (item.Role.Equals(EndpointRole.NormalRole))
         {
-          var branch = sysSeqBranchContainer(selfRefIndex, selfSmId, "Target", "Target", item.Ref);
+          var branch = TryBuildRefElement(selfRefIndex, selfSmId, "Target", "Target", item.Ref);
           if (branch != null)
             return FSharpList<AasElementNode>.Cons(branch.Value, FSharpList<AasElementNode>.Empty);
           return FSharpList<AasElementNode>.Empty;

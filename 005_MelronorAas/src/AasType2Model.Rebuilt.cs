@@ -71,5 +71,122 @@ namespace Melronor.Aas
         {
             return computeSystemSequenceStructureIndexed(null, leanMode, sysName, sysOpt, ir).Rest.Item2;
         }
+        /// <summary>
+        /// The key path of a work inside a sequence submodel: its flow group, then its position in
+        /// that group.
+        /// </summary>
+        internal static FSharpList<Tuple<string, string>> workCoordKeys(string smId, Tuple<int, int, bool> coord)
+        {
+            return ListModule.OfArray(new[]
+            {
+                Tuple.Create("Submodel", smId),
+                Tuple.Create("SubmodelElementList", "Flows"),
+                Tuple.Create("SubmodelElementCollection", coord.Item1.ToString(System.Globalization.CultureInfo.InvariantCulture)),
+                Tuple.Create("SubmodelElementList", "Works"),
+                Tuple.Create("SubmodelElementCollection", coord.Item2.ToString(System.Globalization.CultureInfo.InvariantCulture))
+            });
+        }
+
+        /// <summary>
+        /// A model reference to the work named by refText in the system's own sequence submodel;
+        /// None when the text is blank or names no work of the index.
+        /// </summary>
+        internal static FSharpOption<AasElementNode> TryBuildRefElement(SystemSeqRefIndex selfRefIndex, string selfSmId, string conceptKey, string idShort, string refText)
+        {
+            if (string.IsNullOrWhiteSpace(refText))
+            {
+                return null;
+            }
+            FSharpOption<Tuple<int, int, bool>> coord = MapModule.TryFind(refText.Trim(), selfRefIndex.workCoordsByRef2);
+            if (coord == null)
+            {
+                return null;
+            }
+            return FSharpOption<AasElementNode>.Some(makeModelRefWithConcept(conceptKey, idShort, null, workCoordKeys(selfSmId, coord.Value)));
+        }
+
+        /// <summary>
+        /// The Scope reference of a mutex or zone: the declared flow when the scope names one of the
+        /// system's flows, otherwise the system's sequence submodel itself.
+        /// </summary>
+        internal static AasElementNode BuildScopeRefElement(string sysName, SystemSeqRefIndex selfRefIndex, string selfSmId, string scope)
+        {
+            string s = scope == null ? "" : scope.Trim();
+            string prefix = sysName + ".";
+            string flowName = s.StartsWith(prefix, StringComparison.Ordinal) ? s.Substring(prefix.Length) : s;
+            FSharpOption<int> flowIdx = MapModule.TryFind(flowName, selfRefIndex.flowIndexByName);
+            FSharpList<Tuple<string, string>> keys = flowIdx != null
+                ? ListModule.OfArray(new[]
+                {
+                    Tuple.Create("Submodel", selfSmId),
+                    Tuple.Create("SubmodelElementList", "Flows"),
+                    Tuple.Create("SubmodelElementCollection", flowIdx.Value.ToString(System.Globalization.CultureInfo.InvariantCulture))
+                })
+                : FSharpList<Tuple<string, string>>.Cons(Tuple.Create("Submodel", selfSmId), FSharpList<Tuple<string, string>>.Empty);
+            return makeModelRefWithConcept("Scope", "Scope", string.IsNullOrWhiteSpace(s) ? null : FSharpOption<string>.Some(s), keys);
+        }
+
+        /// <summary>
+        /// The system uid segment that follows marker in a system submodel id
+        /// ("urn:melronor:aas:sm:system:&lt;segment&gt;:&lt;uid&gt;:..."); None when the id does not
+        /// start with the marker or the segment is blank.
+        /// </summary>
+        internal static FSharpOption<string> etk(string smId, string marker)
+        {
+            if (string.IsNullOrEmpty(smId) || !smId.StartsWith(marker, StringComparison.Ordinal))
+            {
+                return null;
+            }
+            string rest = smId.Substring(marker.Length);
+            int colon = rest.IndexOf(':');
+            string uid = colon >= 0 ? rest.Substring(0, colon) : rest;
+            return string.IsNullOrWhiteSpace(uid) ? null : FSharpOption<string>.Some(uid);
+        }
+
+        /// <summary>
+        /// The real work bindings first, then each declared variable/observe binding whose
+        /// qualified id no real binding already uses.
+        /// </summary>
+        internal static FSharpList<IoBindingEntry> mergeRealWorkAndDeclaredIoBindings(FSharpList<IoBindingEntry> real, FSharpList<IoBindingEntry> declared)
+        {
+            var seen = new HashSet<string>(StringComparer.Ordinal);
+            var merged = new List<IoBindingEntry>();
+            foreach (IoBindingEntry b in real)
+            {
+                seen.Add(b.QualifiedId ?? "");
+                merged.Add(b);
+            }
+            foreach (IoBindingEntry b in declared)
+            {
+                if (seen.Add(b.QualifiedId ?? ""))
+                {
+                    merged.Add(b);
+                }
+            }
+            return ListModule.OfSeq(merged);
+        }
+
+        /// <summary>
+        /// The first of the named properties (matched ignoring case) read as a number.
+        /// </summary>
+        internal static FSharpOption<double> tryGetFloatCi(System.Text.Json.Nodes.JsonObject obj, FSharpList<string> names)
+        {
+            FSharpOption<System.Text.Json.Nodes.JsonNode> node = tryGetPropCi(obj, names);
+            return node == null ? null : tryGetFloatNode(node.Value);
+        }
+
+        /// <summary>
+        /// Pushes every object of the array onto the stack, in array order.
+        /// </summary>
+        internal static void CollectObjects(List<System.Text.Json.Nodes.JsonObject> stack, System.Text.Json.Nodes.JsonArray arr)
+        {
+            foreach (System.Text.Json.Nodes.JsonNode item in arr)
+            {
+                if (item is System.Text.Json.Nodes.JsonObject o)
+                {
+                    stack.Add(o);
+                }
+            }
+        }
     }
 }

@@ -1304,7 +1304,7 @@ namespace Melronor.Runtime
             public override FSharpOption<Tuple<BaselineOutputPort, PlantValue, PlantValue>> Invoke(BaselineOutputPort op)
             {
                 PlantValue modelValue;
-                bool hasModelValue = mFrame.frameControl.flx.TryGetValue(op.plantChannel, out modelValue);
+                bool hasModelValue = mFrame.frameControl.OutputValues.TryGetValue(op.plantChannel, out modelValue);
                 var observedOpt = DsSilsBaseline.fyp(stAfter, op);
                 if (hasModelValue && observedOpt != null)
                 {
@@ -1316,7 +1316,7 @@ namespace Melronor.Runtime
                     // This is tolerated only when the model has no entry for the channel in fly,
                     // the model shows the port's safe value and the PLC shows the release value.
                     // Otherwise a value mismatch is a divergence.
-                    if (!mFrame.frameControl.fly.ContainsKey(op.plantChannel) && DsSilsBaseline.plantValEquals(modelValue, op.safeValue) && DsSilsBaseline.plantValEquals(observed, op.releaseValue))
+                    if (!mFrame.frameControl.WriterMap.ContainsKey(op.plantChannel) && DsSilsBaseline.plantValEquals(modelValue, op.safeValue) && DsSilsBaseline.plantValEquals(observed, op.releaseValue))
                     {
                         return null;
                     }

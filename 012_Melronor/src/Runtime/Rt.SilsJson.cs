@@ -97,7 +97,7 @@ public static partial class SilsJson
             SilsWriter writer = pair.Item2;
             // Returns None for writers of other works, so Choose keeps only the channels this work
             // wrote last.
-            return string.Equals(writer.workId, id) ? FSharpOption<Tuple<string, PlantValue>>.Some(new Tuple<string, PlantValue>(channel, current.frameControl.flx[channel])) : null;
+            return string.Equals(writer.workId, id) ? FSharpOption<Tuple<string, PlantValue>>.Some(new Tuple<string, PlantValue>(channel, current.frameControl.OutputValues[channel])) : null;
         }
     }
 
@@ -143,7 +143,7 @@ public static partial class SilsJson
         public override FSharpOption<Tuple<string, PlantValue>> Invoke(string channel)
         {
             // TryFind is used so an unwritten channel is skipped instead of throwing.
-            FSharpOption<PlantValue> value = MapModule.TryFind(channel, current.frameControl.flx);
+            FSharpOption<PlantValue> value = MapModule.TryFind(channel, current.frameControl.OutputValues);
             return value != null ? FSharpOption<Tuple<string, PlantValue>>.Some(new Tuple<string, PlantValue>(channel, value.Value)) : null;
         }
     }
@@ -165,7 +165,7 @@ public static partial class SilsJson
             PlantValue value = pair.Item2;
             // fly maps a channel to its last writer. A channel never written gives null for both
             // writer fields and false for isCurrentWriter.
-            FSharpOption<SilsWriter> writer = MapModule.TryFind(channel, current.frameControl.fly);
+            FSharpOption<SilsWriter> writer = MapModule.TryFind(channel, current.frameControl.WriterMap);
             FSharpOption<string> writerWorkId = writer != null ? FSharpOption<string>.Some(writer.Value.workId) : null;
             FSharpOption<int> writerExecId = writer != null ? FSharpOption<int>.Some(writer.Value.execId) : null;
             // This is true only when the channel's last writer is the work being reported, which
@@ -205,7 +205,7 @@ public static partial class SilsJson
             IrWork work = byId[id];
             // Collects the channels whose last recorded writer is this work. A writer entry whose
             // channel has no value in flx makes the indexer throw.
-            FSharpList<Tuple<string, PlantValue>> committed = ListModule.Choose(new MatchingWriterFilter(current, id), MapModule.ToList(current.frameControl.fly));
+            FSharpList<Tuple<string, PlantValue>> committed = ListModule.Choose(new MatchingWriterFilter(current, id), MapModule.ToList(current.frameControl.WriterMap));
             // The declared outputs are this work's own plan outputs plus the outputs of every call
             // that targets it. Distinct then Sort gives each channel once in ordinal order, so the
             // same state always serialises to the same array.

@@ -61,7 +61,7 @@ namespace Melronor.Runtime
             {
                 // The lookup comes before the filters, so every work in the IR must have an entry
                 // in the kernel state, including the target itself.
-                var peerState = state.KernelState.ewr[peer.Id];
+                var peerState = state.KernelState.works[peer.Id];
                 // Only works on the same system instance compete, and a work never conflicts with
                 // itself.
                 if (!string.Equals(peer.SystemInstanceId, target.SystemInstanceId) || string.Equals(peer.Id, target.Id))
@@ -86,7 +86,7 @@ namespace Melronor.Runtime
                 var receipt = calls.contents[c.Id];
                 // The execution id must match the target's current one, so receipts from an
                 // earlier run of the work are ignored.
-                return string.Equals(c.Target, id) && receipt.targetExecId == state.KernelState.ewr[id].execIdValue &&
+                return string.Equals(c.Target, id) && receipt.targetExecId == state.KernelState.works[id].execIdValue &&
                        (string.Equals(receipt.phase, "Running") || string.Equals(receipt.phase, "Succeeded"));
             }), program.Calls);
 
@@ -123,7 +123,7 @@ namespace Melronor.Runtime
             Melronor.Ir.IrWork w, Microsoft.FSharp.Core.Unit unitVar)
         {
             // A work that is Going is active, so it is never reported as stalled.
-            if (state.KernelState.ewr[w.Id].phaseValue.Equals(Melronor.Core.Phase.Going))
+            if (state.KernelState.works[w.Id].phaseValue.Equals(Melronor.Core.Phase.Going))
                 return SeqModule.Empty<string>();
             var plan = program.WorkPlans[w.Id];
             var group = MapModule.TryFind(w.Id, callGroups);

@@ -39,7 +39,7 @@ namespace Melronor.Runtime
                     new Tuple<string, JsonNode>("logicalHostWorkIds", JsonSerializer.SerializeToNode(
                         ListModule.Choose<Tuple<string, WorkRuntimeState>, string>(
                             new RootMatchFilter(binding),
-                            MapModule.ToList<string, WorkRuntimeState>(frame.frameControl.WorkRegistry.Pool)))),
+                            MapModule.ToList<string, WorkRuntimeState>(frame.frameControl.KernelState.works)))),
                     new Tuple<string, JsonNode>("conveyorId", JsonSerializer.SerializeToNode(product.ConveyorId)),
                     new Tuple<string, JsonNode>("positionM", JsonSerializer.SerializeToNode<double>(product.Position)),
                     new Tuple<string, JsonNode>("velocityMps", JsonSerializer.SerializeToNode<double>(product.Velocity)),
@@ -157,7 +157,7 @@ namespace Melronor.Runtime
                     new Tuple<string, JsonNode>("logicalHostWorkIds", JsonSerializer.SerializeToNode(
                         ListModule.Choose<Tuple<string, WorkRuntimeState>, string>(
                             new ComponentRootMatcher(binding),
-                            MapModule.ToList<string, WorkRuntimeState>(frame.frameControl.WorkRegistry.Pool)))),
+                            MapModule.ToList<string, WorkRuntimeState>(frame.frameControl.KernelState.works)))),
                     new Tuple<string, JsonNode>("conveyorId", JsonSerializer.SerializeToNode(product.ConveyorId)),
                     new Tuple<string, JsonNode>("positionM", JsonSerializer.SerializeToNode<double>(product.Position)),
                     new Tuple<string, JsonNode>("velocityMps", JsonSerializer.SerializeToNode<double>(product.Velocity)),

@@ -24,7 +24,7 @@ namespace Melronor.Runtime
                 // Collects the ids of every work state whose root matches this binding, in the key
                 // order of the WorkStates map, so the same runtime state always yields the same
                 // list.
-                FSharpList<string> logicalHostWorkIds = ListModule.Choose<Tuple<string, WorkRuntimeState>, string>(new ProductRootMatcher(binding), MapModule.ToList<string, WorkRuntimeState>(frame.frameControl.RuntimeState.WorkStates));
+                FSharpList<string> logicalHostWorkIds = ListModule.Choose<Tuple<string, WorkRuntimeState>, string>(new ProductRootMatcher(binding), MapModule.ToList<string, WorkRuntimeState>(frame.frameControl.KernelState.works));
 
                 JsonObject genealogyNode = null;
 
