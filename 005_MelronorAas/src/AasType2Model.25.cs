@@ -598,6 +598,24 @@ namespace Melronor.Aas
                 this.fIdx = fIdx;
                 this.wIdx = wIdx;
             }
+
+            /// <summary>
+            /// The i-th predecessor reference, pointing at the call at position pos of the same
+            /// work.
+            /// </summary>
+            public override AasElementNode Invoke(int i, int pos)
+            {
+                return makeModelRefWithConcept("Predecessor", "Predecessor_" + i.ToString(System.Globalization.CultureInfo.InvariantCulture), null, ListModule.OfArray(new[]
+                {
+                    Tuple.Create("Submodel", selfSmId),
+                    Tuple.Create("SubmodelElementList", "Flows"),
+                    Tuple.Create("SubmodelElementCollection", fIdx.ToString(System.Globalization.CultureInfo.InvariantCulture)),
+                    Tuple.Create("SubmodelElementList", "Works"),
+                    Tuple.Create("SubmodelElementCollection", wIdx.ToString(System.Globalization.CultureInfo.InvariantCulture)),
+                    Tuple.Create("SubmodelElementList", "Calls"),
+                    Tuple.Create("SubmodelElementCollection", pos.ToString(System.Globalization.CultureInfo.InvariantCulture))
+                }));
+            }
         }
 
         internal sealed partial class InterlockNodeBuilderPlain : OptimizedClosures.FSharpFunc<int, IrInterlockSpec, AasElementNode>

@@ -387,6 +387,20 @@ public static partial class AasType2Model
             this.projectUid = projectUid;
             this.Work = iw;
         }
+
+        /// <summary>
+        /// A call known only by its "System.Api" name: the part before the first dot names the
+        /// target system and the rest its API.
+        /// </summary>
+        public override AasElementNode Invoke(string callName)
+        {
+            string raw = callName == null ? "" : callName.Trim();
+            int dot = raw.IndexOf('.');
+            string targetSys = dot > 0 ? raw.Substring(0, dot) : raw;
+            FSharpOption<string> apiNameOpt = dot > 0 ? FSharpOption<string>.Some(raw.Substring(dot + 1)) : null;
+            return AasElementNode.NewAasSmc(makeScopedIdShort("Call", "Call_" + raw), FSharpOption<string>.Some(raw),
+                ensureUniqueSiblings(buildCallTargetNodes(sysShellIdBySysName, refIndexBySysName, targetSys, apiNameOpt)));
+        }
     }
 
     [Serializable]

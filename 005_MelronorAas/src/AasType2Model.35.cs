@@ -324,6 +324,17 @@ public static partial class AasType2Model {
       this.irIdx = irIdx;
       this.refIndexBySysNameLean = refIndexBySysNameLean;
     }
+    /// <summary>
+    /// Builds the port of one binding against its owner system's own sequence submodel.
+    /// </summary>
+    public override AasElementNode Invoke(IoBindingEntry b) {
+      string owner = AasType2Model.resolveIoBindingOwnerSystem(allSysNames, ir, b);
+      FSharpOption<AasType2Model.SystemSeqRefIndex> refIdx = MapModule.TryFind(owner, refIndexBySysNameLean);
+      if (refIdx == null) {
+        return new AasType2Model.IoBindingElementMapper("", MapModule.Empty<string, Tuple<int, int, bool>>()).Invoke(b);
+      }
+      return new AasType2Model.IoBindingElementMapper(refIdx.Value.submodelId, refIdx.Value.workCoordsByRef2).Invoke(b);
+    }
   }
   /// <summary>
   /// Matches the "IoPortBindings" element by exact, case-sensitive idShort.

@@ -188,5 +188,87 @@ namespace Melronor.Aas
                 }
             }
         }
+        /// <summary>
+        /// The target of a call: a reference to the called API in the target system's sequence
+        /// submodel and to the target system's shell (each only when known), then the target's
+        /// system and API names.
+        /// </summary>
+        internal static FSharpList<AasElementNode> buildCallTargetNodes(FSharpMap<string, string> sysShellIdBySysName, FSharpMap<string, SystemSeqRefIndex> refIndexBySysName, string targetSys, FSharpOption<string> apiNameOpt)
+        {
+            var nodes = new List<AasElementNode>();
+            FSharpOption<SystemSeqRefIndex> targetIdx = string.IsNullOrWhiteSpace(targetSys) ? null : MapModule.TryFind(targetSys, refIndexBySysName);
+            if (targetIdx != null && apiNameOpt != null)
+            {
+                FSharpOption<int> apiIdx = MapModule.TryFind(apiNameOpt.Value, targetIdx.Value.apiIndexByName);
+                if (apiIdx != null)
+                {
+                    nodes.Add(makeModelRefWithConcept("TargetApi", "TargetApi", null, ListModule.OfArray(new[]
+                    {
+                        Tuple.Create("Submodel", targetIdx.Value.submodelId),
+                        Tuple.Create("SubmodelElementList", "Apis"),
+                        Tuple.Create("SubmodelElementCollection", apiIdx.Value.ToString(System.Globalization.CultureInfo.InvariantCulture))
+                    })));
+                }
+            }
+            FSharpOption<string> shellId = string.IsNullOrWhiteSpace(targetSys) ? null : MapModule.TryFind(targetSys, sysShellIdBySysName);
+            if (shellId != null)
+            {
+                nodes.Add(AasElementNode.NewAasRefFull("TargetShellRef", FSharpOption<string>.Some("Target System AAS Shell Reference"), FSharpOption<string>.Some("https://vallezo.com/smt/SequenceControlData/1/0/TargetShellRef"), "ModelReference", null,
+                    FSharpList<Tuple<string, string>>.Cons(Tuple.Create("AssetAdministrationShell", shellId.Value), FSharpList<Tuple<string, string>>.Empty)));
+            }
+            if (!string.IsNullOrWhiteSpace(targetSys))
+            {
+                nodes.Add(propStr("TargetSystem", null, targetSys));
+            }
+            if (apiNameOpt != null && !string.IsNullOrWhiteSpace(apiNameOpt.Value))
+            {
+                nodes.Add(propStr("TargetApiName", null, apiNameOpt.Value));
+            }
+            return ListModule.OfSeq(nodes);
+        }
+
+        /// <summary>
+        /// One compiled call of a work: its index and target, the predecessor calls of the same
+        /// work (by call index, else by call id), its guards, observation and interlocks.
+        /// </summary>
+        internal static AasElementNode buildCallSpecNode(bool leanMode, string sysName, string selfSmId, int fIdx, int wIdx, FSharpMap<int, int> callPosByCallIndex, FSharpMap<string, int> callPosByCallId, FSharpMap<string, string> sysShellIdBySysName, FSharpMap<string, SystemSeqRefIndex> refIndexBySysName, string projectUid, FSharpOption<CallBindingDecl> authoredBinding, IrCallSpec cs)
+        {
+            var nodes = new List<AasElementNode>();
+            nodes.Add(propInt("CallIndex", null, cs.CallIndex));
+            nodes.AddRange(buildCallTargetNodes(sysShellIdBySysName, refIndexBySysName, cs.TargetSystemName, cs.TargetApiNameOpt));
+            if (!string.IsNullOrWhiteSpace(cs.TargetWorkId))
+            {
+                nodes.Add(propStr("TargetWorkId", null, cs.TargetWorkId));
+            }
+            if (cs.ReuseCompleted)
+            {
+                nodes.Add(propBool("ReuseCompleted", null, true));
+            }
+            FSharpList<int> predPositions = !cs.PredecessorCallIndices.IsEmpty
+                ? ListModule.Choose(new CallPosByIndexLookup(callPosByCallIndex), cs.PredecessorCallIndices)
+                : ListModule.Choose(new CallPosByIdLookup(callPosByCallId), ListModule.Filter(FuncConvert.FromFunc<string, bool>(p => !string.IsNullOrWhiteSpace(p)), cs.PredecessorCallIds));
+            if (!predPositions.IsEmpty)
+            {
+                nodes.Add(SubmodelList("Predecessors", "Predecessor", "Predecessors", null, ListModule.MapIndexed(new ElementNodeBuilder(selfSmId, fIdx, wIdx), ListModule.Distinct(predPositions))));
+            }
+            if (cs.WhenExpr != null && !string.IsNullOrWhiteSpace(cs.WhenExpr.Value))
+            {
+                nodes.Add(propStr("WhenGuard", null, cs.WhenExpr.Value));
+            }
+            if (cs.WhileExpr != null && !string.IsNullOrWhiteSpace(cs.WhileExpr.Value))
+            {
+                nodes.Add(propStr("WhileGuard", null, cs.WhileExpr.Value));
+            }
+            if (cs.ObserveExprOpt != null && !string.IsNullOrWhiteSpace(cs.ObserveExprOpt.Value))
+            {
+                nodes.Add(propStr("ObserveExpr", null, cs.ObserveExprOpt.Value));
+            }
+            if (!cs.Interlocks.IsEmpty)
+            {
+                nodes.Add(SubmodelList("Interlocks", "Interlock", "Interlocks", null, ListModule.MapIndexed(new InterlockNodeBuilderPlain(leanMode), cs.Interlocks)));
+            }
+            string raw = string.IsNullOrWhiteSpace(cs.RawTargetRef) ? cs.CallId : cs.RawTargetRef;
+            return AasElementNode.NewAasSmc(makeScopedIdShort("Call", "Call_" + raw), FSharpOption<string>.Some(raw), ensureUniqueSiblings(ListModule.OfSeq(nodes)));
+        }
     }
 }

@@ -71,6 +71,19 @@ public static partial class AasType2Model
       this.primaryActiveSysName = primaryActiveSysName;
       this.smSeqId = smSeqId;
     }
+
+    /// <summary>
+    /// Builds the port of one binding against its owner system's work coordinates. The primary
+    /// active system's works live in the shared SequenceControlData submodel.
+    /// </summary>
+    public override AasElementNode Invoke(IoBindingEntry b)
+    {
+      string owner = AasType2Model.resolveIoBindingOwnerSystem(allSysNames, ir, b);
+      FSharpOption<AasType2Model.SystemSeqRefIndex> refIdx = MapModule.TryFind(owner, refIndexBySysNameType2);
+      FSharpMap<string, global::System.Tuple<int, int, bool>> coords = refIdx != null ? refIdx.Value.workCoordsByRef2 : MapModule.Empty<string, global::System.Tuple<int, int, bool>>();
+      string smId = string.Equals(owner, primaryActiveSysName) || refIdx == null ? smSeqId : refIdx.Value.submodelId;
+      return new AasType2Model.IoBindingElementMapper(smId, coords).Invoke(b);
+    }
   }
 
   [global::System.Serializable]

@@ -30,17 +30,17 @@ public static partial class SilsAssemblyProduction {
         item.Binding,
         item.Phase,
         reason,
-        item.AdmittedScan,
-        item.AdmissionOrder,
-        item.ArrivedAtMarriageScan,
-        item.MarriedScan,
-        item.MarriedComponents,
-        item.OutputScan,
-        item.PackagedScan,
-        item.ExitedScan,
-        item.ExecId,
-        item.CallExecIds,
-        item.RetiredScan
+        item.AdmittedOrder,
+        item.CarrierAdmittedAtScan,
+        item.MarriageEyeSeenAtScan,
+        item.Genealogy,
+        item.ExitEyeSeenAtScan,
+        item.ReleasedAtScan,
+        item.QualifiedAtScan,
+        item.TerminalExecId,
+        item.ExitedAtScan,
+        item.ConveyorHistory,
+        item.WorkExecutions
       );
 
     static SilsAssemblyState withAssembly(SilsAssemblyState current, string id, SilsAssemblyItem item) =>
@@ -160,7 +160,7 @@ public static partial class SilsAssemblyProduction {
             var location = value.contents.lastPhysical[member.Id].Location;
             var reason =
               Equals(location, FSharpOption<string>.Some(member.EntryConveyorId))
-              && item.ArrivedAtMarriageScan is not null
+              && item.MarriageEyeSeenAtScan is not null
                 ? "COUNTERPART_NOT_READY"
                 : "CARRIER_NOT_AT_MARRIAGE";
             value.contents = withAssembly(
@@ -260,7 +260,7 @@ public static partial class SilsAssemblyProduction {
           // married twice. This is rejected rather than only blocked.
           if (
             !carrier.Phase.Equals(SilsAssemblyPhase.AssemblyAwaitingMarriage)
-            || carrier.MarriedScan is not null
+            || carrier.Genealogy is not null
           ) {
             consumedPairs = consumedPairs.Add(conveyor);
             var rejection = recordRejection(

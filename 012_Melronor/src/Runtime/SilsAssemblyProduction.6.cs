@@ -14,7 +14,7 @@ namespace Melronor.Runtime
             /// True only for items in the awaiting-marriage phase, despite the class name.
             /// </summary>
             public override bool Invoke(SilsAssemblyItem a) =>
-                a.frz.Equals(SilsAssemblyPhase.AssemblyAwaitingMarriage, LanguagePrimitives.GenericEqualityComparer);
+                a.phase.Equals(SilsAssemblyPhase.AssemblyAwaitingMarriage, LanguagePrimitives.GenericEqualityComparer);
 
             internal static readonly AcceptAllAssemblies AwaitingMarriageTest = new AcceptAllAssemblies();
         }
@@ -26,7 +26,7 @@ namespace Melronor.Runtime
             /// <summary>
             /// Having a product means fse is set; the phase is not checked here.
             /// </summary>
-            public override bool Invoke(SilsAssemblyItem a) => a.fse is not null;
+            public override bool Invoke(SilsAssemblyItem a) => a.genealogy is not null;
 
             internal static readonly AssignedProductPredicate AssignedProductTest = new AssignedProductPredicate();
         }
@@ -36,7 +36,7 @@ namespace Melronor.Runtime
             internal ExitedPhasePredicate() { }
 
             public override bool Invoke(SilsAssemblyItem a) =>
-                a.frz.Equals(SilsAssemblyPhase.AssemblyExited, LanguagePrimitives.GenericEqualityComparer);
+                a.phase.Equals(SilsAssemblyPhase.AssemblyExited, LanguagePrimitives.GenericEqualityComparer);
 
             internal static readonly ExitedPhasePredicate ExitedPhaseTest = new ExitedPhasePredicate();
         }
@@ -50,8 +50,8 @@ namespace Melronor.Runtime
             /// splits the assigned total.
             /// </summary>
             public override bool Invoke(SilsAssemblyItem a) =>
-                a.fse is not null
-                && !a.frz.Equals(SilsAssemblyPhase.AssemblyExited, LanguagePrimitives.GenericEqualityComparer);
+                a.genealogy is not null
+                && !a.phase.Equals(SilsAssemblyPhase.AssemblyExited, LanguagePrimitives.GenericEqualityComparer);
 
             internal static readonly ActiveAssignedPredicate ActiveAssignedTest = new ActiveAssignedPredicate();
         }
@@ -97,7 +97,7 @@ namespace Melronor.Runtime
             /// <summary>
             /// fry must be non-null, or this throws.
             /// </summary>
-            public override string Invoke(SilsAssemblyItem a) => a.fry.ProductType;
+            public override string Invoke(SilsAssemblyItem a) => a.binding.ProductType;
 
             internal static readonly ProductItemKeySelector ProductTypeDefault = new ProductItemKeySelector();
         }
@@ -110,7 +110,7 @@ namespace Melronor.Runtime
             /// fsb must be set; Value on a null option throws NullReferenceException. Use only
             /// after BothBoundTest.
             /// </summary>
-            public override int Invoke(SilsAssemblyItem a) => a.fsb.Value;
+            public override int Invoke(SilsAssemblyItem a) => a.admittedOrder.Value;
 
             internal static readonly BoundValueSelector BoundValueDefault = new BoundValueSelector();
         }
@@ -123,7 +123,7 @@ namespace Melronor.Runtime
             /// Guards ProductPairCheck and BoundValueSelector, which read fsj and fsb without null
             /// checks.
             /// </summary>
-            public override bool Invoke(SilsAssemblyItem a) => a.fsj is not null && a.fsb is not null;
+            public override bool Invoke(SilsAssemblyItem a) => a.exitedAtScan is not null && a.admittedOrder is not null;
 
             internal static readonly BothBoundPredicate BothBoundTest = new BothBoundPredicate();
         }
@@ -137,7 +137,7 @@ namespace Melronor.Runtime
             /// items need fsj set.
             /// </summary>
             public override bool Invoke(Tuple<SilsAssemblyItem, SilsAssemblyItem> tupledArg) =>
-                tupledArg.Item1.fsj.Value <= tupledArg.Item2.fsj.Value;
+                tupledArg.Item1.exitedAtScan.Value <= tupledArg.Item2.exitedAtScan.Value;
 
             internal static readonly ProductPairCheck SequenceOrderDefault = new ProductPairCheck();
         }

@@ -51,12 +51,12 @@ internal static Tuple<SilsAssemblyRejection, SilsAssemblyState, FSharpList<SilsA
     SilsAssemblyEvent rejectionEvent = new SilsAssemblyEvent("PRODUCTION_REJECTION", StringModule.Concat("+", subjectIds), 0, scan, workOpt, null, code + ": " + detail);
     // The same event is appended to pendingEvents and also returned, so the caller sees it without
     // draining the state.
-    return new Tuple<SilsAssemblyRejection, SilsAssemblyState, FSharpList<SilsAssemblyEvent>>(rejection, new SilsAssemblyState(state.ftp, state.assemblies, state.workExecOwners, state.nextAdmissionOrder, state.lastObservedScan, state.lastCommittedScan, state.lastPhysical, Operators.op_Append<SilsAssemblyRejection>(state.rejections, FSharpList<SilsAssemblyRejection>.Cons(rejection, FSharpList<SilsAssemblyRejection>.Empty)), state.rejectionKeys.Add(dedupKey), Operators.op_Append<SilsAssemblyEvent>(state.pendingEvents, FSharpList<SilsAssemblyEvent>.Cons(rejectionEvent, FSharpList<SilsAssemblyEvent>.Empty))), FSharpList<SilsAssemblyEvent>.Cons(rejectionEvent, FSharpList<SilsAssemblyEvent>.Empty));
+    return new Tuple<SilsAssemblyRejection, SilsAssemblyState, FSharpList<SilsAssemblyEvent>>(rejection, new SilsAssemblyState(state.components, state.assemblies, state.workExecOwners, state.nextAdmissionOrder, state.lastObservedScan, state.lastCommittedScan, state.lastPhysical, Operators.op_Append<SilsAssemblyRejection>(state.rejections, FSharpList<SilsAssemblyRejection>.Cons(rejection, FSharpList<SilsAssemblyRejection>.Empty)), state.rejectionKeys.Add(dedupKey), Operators.op_Append<SilsAssemblyEvent>(state.pendingEvents, FSharpList<SilsAssemblyEvent>.Cons(rejectionEvent, FSharpList<SilsAssemblyEvent>.Empty))), FSharpList<SilsAssemblyEvent>.Cons(rejectionEvent, FSharpList<SilsAssemblyEvent>.Empty));
 }
 
 public static SilsAssemblySummary summary(SilsAssemblyState state)
 {
-    FSharpList<SilsAssemblyComponentItem> components = ListModule.Map<Tuple<string, SilsAssemblyComponentItem>, SilsAssemblyComponentItem>(ComponentFromTupleSelector.Shared, MapModule.ToList(state.ftp));
+    FSharpList<SilsAssemblyComponentItem> components = ListModule.Map<Tuple<string, SilsAssemblyComponentItem>, SilsAssemblyComponentItem>(ComponentFromTupleSelector.Shared, MapModule.ToList(state.components));
     FSharpList<SilsAssemblyItem> products = ListModule.Map<Tuple<string, SilsAssemblyItem>, SilsAssemblyItem>(AssemblyFromTupleSelector.Shared, MapModule.ToList(state.assemblies));
     int stagedComponents = ListModule.Filter<SilsAssemblyComponentItem>(ComponentCodeFilter.Shared, components).Length;
     int admittedComponents = ListModule.Filter<SilsAssemblyComponentItem>(ComponentPhaseFilterB.Shared, components).Length;
@@ -68,7 +68,7 @@ public static SilsAssemblySummary summary(SilsAssemblyState state)
     int activeProducts = ListModule.Filter<SilsAssemblyItem>(ActiveAssemblyPredicate.Shared, products).Length;
     FSharpList<SilsAssemblyItem> productsWithParents = ListModule.Filter<SilsAssemblyItem>(AssemblyPhaseFilterE.Shared, products);
     // An empty list has a null TailOrNull, so the sum is skipped and 0 is used.
-    int consumedParentComponents = productsWithParents.TailOrNull == null ? 0 : (from item in productsWithParents select item.fry.ParentComponents.Length).Sum();
+    int consumedParentComponents = productsWithParents.TailOrNull == null ? 0 : (from item in productsWithParents select item.binding.ParentComponents.Length).Sum();
     // Each conservation level splits a total into disjoint phases. For example, 5 components = 2
     // staged + 3 admitted, and 3 admitted = 1 active + 2 consumed. Products follow the same rule.
     bool conservedComponents = (components.Length == stagedComponents + admittedComponents) && (admittedComponents == activeComponents + consumedComponents);
