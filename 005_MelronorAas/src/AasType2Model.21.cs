@@ -13,7 +13,7 @@ namespace Melronor.Aas
         /// ensureUniqueSiblings. All other node kinds are returned unchanged.
         /// </summary>
         [Serializable]
-        internal sealed class ElementMapper : FSharpFunc<AasElementNode, AasElementNode>
+        internal sealed partial class ElementMapper : FSharpFunc<AasElementNode, AasElementNode>
         {
             public override AasElementNode Invoke(AasElementNode n)
             {
