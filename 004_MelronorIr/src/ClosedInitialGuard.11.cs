@@ -97,7 +97,7 @@ namespace Melronor.Ir
             var reached = new HashSet<string>(StringComparer.Ordinal);
             // Visited states are collected into reached, which is seeded with start as the only
             // pending state.
-            ClosedInitialGuard.ddp(successors, reached, FSharpList<string>.Cons(start, FSharpList<string>.Empty));
+            ClosedInitialGuard.markReachable(successors, reached, FSharpList<string>.Cons(start, FSharpList<string>.Empty));
             return new FSharpSet<string>(reached);
         }
 

@@ -236,7 +236,7 @@ namespace Melronor.Ir
           }
           if (d)
           {
-            return ClosedInitialGuard.ddx(defaultFlowOpt, segments, work, null);
+            return ClosedInitialGuard.matchesApiSegments(defaultFlowOpt, segments, work);
           }
         }
         return false;

@@ -260,9 +260,9 @@ namespace Melronor.Ir
       }
       public override bool Invoke(IrWork b) {
         IrWork instanceWork = b;
-        string text = ClosedInitialGuard.dby(instanceWork);
-        if (ClosedInitialGuard.dbx(observe, isInstanceScope, instanceWork)) {
-          return ClosedInitialGuard.dbz(segTexts, reference, qualified, projectQualified, instanceWork, text, null);
+        string text = ClosedInitialGuard.localSourceName(instanceWork);
+        if (ClosedInitialGuard.scopeMatches(observe, isInstanceScope, instanceWork)) {
+          return ClosedInitialGuard.workMatchesReference(segTexts, reference, qualified, projectQualified, instanceWork, text, null);
         }
         return false;
       }
@@ -294,8 +294,8 @@ namespace Melronor.Ir
       }
       public override bool Invoke(IrWork a) {
         IrWork irWork = a;
-        string text = ClosedInitialGuard.dby(irWork);
-        if (ClosedInitialGuard.dbx(observe, isInstanceScope, irWork)) {
+        string text = ClosedInitialGuard.localSourceName(irWork);
+        if (ClosedInitialGuard.scopeMatches(observe, isInstanceScope, irWork)) {
           // A missing system option matches any system; otherwise azj must equal it exactly.
           bool flag = sysOpt == null || string.Equals(irWork.SystemName, sysOpt.Value);
           if (flag && irWork.FlowName.StartsWith("__api_boundary__", StringComparison.Ordinal)) {
@@ -334,9 +334,9 @@ namespace Melronor.Ir
         ApiDecl item2 = tuple.Item2;
         // Works are looked up only when the reference appears in the command, shortcut or status
         // expression of the API; otherwise the result is empty.
-        if (ClosedInitialGuard.dca(reference, qualified, projectQualified, item2.CommandRef) ||
-            ClosedInitialGuard.dca(reference, qualified, projectQualified, item2.ShortcutRef) ||
-            ClosedInitialGuard.dca(reference, qualified, projectQualified, item2.StatusExprOpt)) {
+        if (ClosedInitialGuard.referenceMatches(reference, qualified, projectQualified, item2.CommandRef) ||
+            ClosedInitialGuard.referenceMatches(reference, qualified, projectQualified, item2.ShortcutRef) ||
+            ClosedInitialGuard.referenceMatches(reference, qualified, projectQualified, item2.StatusExprOpt)) {
           // The short name is the part after the last '.', e.g. "a.b.Run" gives "Run"; a name with
           // no dot is used whole.
           int num = item2.Name.LastIndexOf('.');
@@ -391,10 +391,10 @@ namespace Melronor.Ir
       }
       public override bool Invoke(IrWork b) {
         IrWork irWork = b;
-        string text = ClosedInitialGuard.dby(irWork);
+        string text = ClosedInitialGuard.localSourceName(irWork);
         // The target system may match either azj or azk.
         if (string.Equals(irWork.SystemName, targetSys) || string.Equals(irWork.SystemInstanceId, targetSys)) {
-          return ClosedInitialGuard.dcc(reference, projectQualified, restSegs, rest, irWork, text, null);
+          return ClosedInitialGuard.workMatchesRest(reference, projectQualified, restSegs, rest, irWork, text, null);
         }
         return false;
       }

@@ -22,7 +22,7 @@ namespace Melronor.Ir
         public static bool productIsBound(FSharpList<string> bound, IrProductSchema product)
         {
             var name = product.Name;
-            return dce<string>(name, name, bound);
+            return containsName<string>(name, name, bound);
         }
 
         public static Tuple<IrWork, TokenAssignOp> pairWithWork(IrWork work, TokenAssignOp op) => new Tuple<IrWork, TokenAssignOp>(work, op);

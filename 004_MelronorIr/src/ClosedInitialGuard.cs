@@ -14,7 +14,7 @@ namespace Melronor.Ir;
 public static partial class ClosedInitialGuard
 {
     [CompilationMapping(SourceConstructFlags.Value)]
-    internal static Regex attributeBlock => ClosedInitialGuardStartup.attributeBlock;
+    internal static Regex attributeBlock => Internal.ProjectStartup.LiteralAttrsRegex;
 
     /// <summary>
     /// Returns the initial literal and whether the variable is writable. Structured attribute
@@ -188,11 +188,11 @@ public static partial class ClosedInitialGuard
     }
 
     [CompilationMapping(SourceConstructFlags.Value)]
-    internal static JsonSerializerOptions readableJson => ClosedInitialGuardStartup.readableJson;
+    internal static JsonSerializerOptions readableJson => Internal.ProjectStartup.RelaxedJsonOptions;
 
     [CompilationMapping(SourceConstructFlags.Value)]
-    internal static JsonSerializerOptions cachedJson { get => ClosedInitialGuardStartup.cachedJson;
-        set => ClosedInitialGuardStartup.cachedJson = value;
+    internal static JsonSerializerOptions cachedJson { get => Internal.ProjectStartup.JsonOptions;
+        set => Internal.ProjectStartup.JsonOptions = value;
     }
 
     /// <summary>

@@ -270,5 +270,12 @@ namespace Melronor.Aas
             string raw = string.IsNullOrWhiteSpace(cs.RawTargetRef) ? cs.CallId : cs.RawTargetRef;
             return AasElementNode.NewAasSmc(makeScopedIdShort("Call", "Call_" + raw), FSharpOption<string>.Some(raw), ensureUniqueSiblings(ListModule.OfSeq(nodes)));
         }
+        /// <summary>
+        /// True when (x, y, z) equals (ex, ey, ez) within 1e-6 per component.
+        /// </summary>
+        internal static bool etw(double x, double y, double z, double ex, double ey, double ez)
+        {
+            return Math.Abs(x - ex) < 1e-6 && Math.Abs(y - ey) < 1e-6 && Math.Abs(z - ez) < 1e-6;
+        }
     }
 }

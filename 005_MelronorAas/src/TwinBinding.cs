@@ -46,6 +46,41 @@ namespace Melronor.Aas
             return sorted.ToJsonString(jsonOpts).Replace("\r\n", "\n") + "\n";
         }
 
+        /// <summary>
+        /// A copy of the node with every object's keys in ordinal order, down to the same 32-level
+        /// cap as the prohibited-key scan; deeper parts are copied unchanged.
+        /// </summary>
+        internal static System.Text.Json.Nodes.JsonNode sortAndSanitizeNode(System.Text.Json.Nodes.JsonNode node, int d)
+        {
+            if ((object)node == null)
+            {
+                return null;
+            }
+            if (d > 32)
+            {
+                return node.DeepClone();
+            }
+            if (node is System.Text.Json.Nodes.JsonObject objNode)
+            {
+                var sorted = new System.Text.Json.Nodes.JsonObject();
+                foreach (var kv in System.Linq.Enumerable.OrderBy(objNode, kv => kv.Key, StringComparer.Ordinal))
+                {
+                    sorted[kv.Key] = sortAndSanitizeNode(kv.Value, d + 1);
+                }
+                return sorted;
+            }
+            if (node is System.Text.Json.Nodes.JsonArray arrNode)
+            {
+                var arr = new System.Text.Json.Nodes.JsonArray();
+                foreach (var item in arrNode)
+                {
+                    arr.Add(sortAndSanitizeNode(item, d + 1));
+                }
+                return arr;
+            }
+            return node.DeepClone();
+        }
+
         internal static bool ListContainsValue<T>(string value, T e, FSharpList<string> xs1)
         {
             // A non-null TailOrNull marks a non-empty cell, so every element is compared and an

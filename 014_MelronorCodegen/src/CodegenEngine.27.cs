@@ -10,7 +10,7 @@ public static partial class CodegenEngine
     /// True when at least one of the work's call bindings passes CallIoTest; a work with no
     /// bindings gives false.
     /// </summary>
-    internal sealed class WorkHasMatchingCall : FSharpFunc<IrWork, bool>
+    internal sealed partial class WorkHasMatchingCall : FSharpFunc<IrWork, bool>
     {
         public override bool Invoke(IrWork pw) =>
             ListModule.Exists(CallIoTest.SharedInstance, pw.CallBindings);

@@ -552,10 +552,10 @@ static internal class ProjectStartup {
     // This changes the shared options object held by ClosedInitialGuard, so every user of dwe gets
     // relaxed escaping. System.Text.Json throws if options are changed after their first use in
     // serialization, so this has to run before that.
-    Melronor.Ir.ClosedInitialGuard.dwe.Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping;
-    // RelaxedJsonOptions is the same instance as ClosedInitialGuard.dwe, not a copy, so changes to
+    Melronor.Ir.ClosedInitialGuard.cachedJson.Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping;
+    // RelaxedJsonOptions is the same instance as ClosedInitialGuard.cachedJson, not a copy, so changes to
     // either are seen by both.
-    RelaxedJsonOptions = Melronor.Ir.ClosedInitialGuard.dwe;
+    RelaxedJsonOptions = Melronor.Ir.ClosedInitialGuard.cachedJson;
     // ConditionalWeakTable keys on the project instance by reference and lets an entry be
     // collected with its project. A rebuilt but equal project gets its own cache entry.
     IndexCache = new ConditionalWeakTable<Melronor.Ir.ControlProjectIr, Tuple<Object, Dictionary<string, int>, Dictionary<long, int>>>();
