@@ -211,7 +211,7 @@ namespace Melronor.Ir
             {
                 // An F# list is empty exactly when its TailOrNull is null, so this is true only
                 // when the work has at least one assign.
-                return work.Assigns.TailOrNull != null;
+                return work.TokenOps.TailOrNull != null;
             }
 
             internal static readonly HasAssigns Instance = new HasAssigns();
@@ -243,7 +243,7 @@ namespace Melronor.Ir
             {
                 // The result keeps the assign order and may hold duplicates when one work assigns
                 // a field more than once.
-                return ListModule.Map<TokenAssignOp, string>(AssignField.Instance, work.Assigns);
+                return ListModule.Map<TokenAssignOp, string>(AssignField.Instance, work.TokenOps);
             }
 
             internal static readonly AssignedFields Instance = new AssignedFields();
@@ -328,7 +328,7 @@ namespace Melronor.Ir
 
             public override bool Invoke(GuardInputRecord input)
             {
-                return string.Equals(input.Name, name);
+                return string.Equals(input.GuardName, name);
             }
         }
 
@@ -370,21 +370,21 @@ namespace Melronor.Ir
                     // A scalar with no matching GuardInputRecord is treated as STATIC. Only the
                     // first record with this name counts, so duplicate records beyond the first
                     // are ignored.
-                    FSharpOption<GuardInputRecord> record = ListModule.TryFind<GuardInputRecord>(new RecordNamed(name), env.Records);
+                    FSharpOption<GuardInputRecord> record = ListModule.TryFind<GuardInputRecord>(new RecordNamed(name), env.GuardInputs);
                     string source;
                     if (record == null)
                     {
                         source = "STATIC";
                     }
-                    else if (record.Value.IsAssumed)
+                    else if (record.Value.GuardAssumed)
                     {
                         // Assumed inputs keep their record's source and gain an "_ASSUMED" suffix,
                         // so a source "X" becomes "X_ASSUMED".
-                        source = string.Concat(record.Value.Source, "_ASSUMED");
+                        source = string.Concat(record.Value.GuardSource, "_ASSUMED");
                     }
                     else
                     {
-                        source = record.Value.Source;
+                        source = record.Value.GuardSource;
                     }
                     // The third element carries the scalar rendered as JSON; for work finishes it
                     // carries the finishing work's name, and it is empty for token fields and

@@ -67,7 +67,7 @@ public static partial class ClosedInitialGuard
     {
         if (workHasOwnSensorInput(work))
         {
-            ParsedIoSummary a = StructuredIoSpec.parseSpecs(work.IoSpec);
+            ParsedIoSummary a = StructuredIoSpec.parseSpecs(work.IoSpecs);
             return evaluateParsedInputsWithLookup(new WorkSensorInputLookup(ir, work), a.Inputs);
         }
         // Works without their own sensor input give None rather than false.
@@ -76,7 +76,7 @@ public static partial class ClosedInitialGuard
 
     public static FSharpOption<bool> evaluateCallRawSensorSnapshotOverride(ControlProjectIr ir, IrCallSpec cb)
     {
-        ParsedIoSummary a = StructuredIoSpec.parseSpecs(cb.IoSpec);
+        ParsedIoSummary a = StructuredIoSpec.parseSpecs(cb.IoSpecs);
         // A call with no parsed inputs gives no override.
         if (a.Inputs.IsEmpty)
         {
@@ -91,7 +91,7 @@ public static partial class ClosedInitialGuard
         // names agree.
         if (!string.Equals(work.Id, cb.TargetName) && !string.Equals(work.QualifiedId, cb.TargetName))
         {
-            if (string.Equals(work.SystemName, cb.TargetSystem))
+            if (string.Equals(work.SystemName, cb.TargetSystemName))
             {
                 return string.Equals(work.LocalName, cb.TargetName);
             }
@@ -102,7 +102,7 @@ public static partial class ClosedInitialGuard
 
     public static bool callMatchesObservedWork(ControlProjectIr ir, IrWork work, IrCallSpec cb)
     {
-        FSharpOption<string> observed = cb.ObservedWorkOpt;
+        FSharpOption<string> observed = cb.ObserveWorkIdOpt;
         if (observed != null)
         {
             string c = observed.Value;
@@ -124,7 +124,7 @@ public static partial class ClosedInitialGuard
     {
         // Applies only to the ds2/v2 format. Works whose id begins with the API-boundary prefix
         // never report incoming actuator output.
-        if (string.Equals(ir.FormatVersion, "ds2/v2") && !work.Id.StartsWith("__api_boundary__", StringComparison.Ordinal))
+        if (string.Equals(ir.LanguageVersion, "ds2/v2") && !work.Id.StartsWith("__api_boundary__", StringComparison.Ordinal))
         {
             return ListModule.Exists(FuncConvert.FromFunc<IrWork, bool>(w =>
             {
@@ -146,7 +146,7 @@ public static partial class ClosedInitialGuard
 
     public static bool workHasIncomingCallSensorInput(ControlProjectIr ir, IrWork work)
     {
-        if (string.Equals(ir.FormatVersion, "ds2/v2"))
+        if (string.Equals(ir.LanguageVersion, "ds2/v2"))
         {
             return ListModule.Exists(FuncConvert.FromFunc<IrWork, bool>(w =>
             {
@@ -167,7 +167,7 @@ public static partial class ClosedInitialGuard
     public static int effectiveClosedDurationMs(IrWork work)
     {
         // A virtual sensing duration counts only when it is longer than the work's own duration.
-        if (work.Sensing is SensingPolicy.SensingVirtual virtualSensing
+        if (work.SensingPolicy is SensingPolicy.SensingVirtual virtualSensing
             && virtualSensing.durationMsOpt != null
             && virtualSensing.durationMsOpt.Value > work.DurationMs)
         {
@@ -179,7 +179,7 @@ public static partial class ClosedInitialGuard
     public static bool workForbidsZeroScanInstantComplete(IrWork work)
     {
         // A pulse actuation with a positive length always needs at least one scan.
-        if (work.Actuation is ActionPolicy.ActionPulse pulse && pulse.durationMs > 0)
+        if (work.ActionPolicy is ActionPolicy.ActionPulse pulse && pulse.durationMs > 0)
         {
             return true;
         }
@@ -255,22 +255,22 @@ public static partial class ClosedInitialGuard
 
     public static ValueTuple<byte, byte, int> workEffectiveSensingConfig(IrWork work)
     {
-        ParsedIoSummary a = StructuredIoSpec.parseSpecs(work.IoSpec);
+        ParsedIoSummary a = StructuredIoSpec.parseSpecs(work.IoSpecs);
         byte contactKind = parseContactKind(a.ContactOpt);
         // A sensing policy in the IO spec overrides the work's policy.
-        SensingPolicy sensing = a.SensingOpt != null ? a.SensingOpt.Value : work.Sensing;
+        SensingPolicy sensing = a.SensingOpt != null ? a.SensingOpt.Value : work.SensingPolicy;
         ValueTuple<byte, int> f = parseSensingKindAndDelayMs(sensing);
         return new ValueTuple<byte, byte, int>(contactKind, f.Item1, f.Item2);
     }
 
     public static ValueTuple<byte, byte, int> callEffectiveSensingConfig(ControlProjectIr ir, IrCallSpec cb, IrWork targetWork)
     {
-        ParsedIoSummary a = StructuredIoSpec.parseSpecs(cb.IoSpec);
+        ParsedIoSummary a = StructuredIoSpec.parseSpecs(cb.IoSpecs);
         // Settings on the call come before those parsed from its IO spec.
         FSharpOption<string> contactOpt = cb.ContactOpt ?? a.ContactOpt;
         // In ds2/v2 a call with its own inputs defaults to normal sensing with no delay, not to
         // the target work's policy.
-        SensingPolicy fallback = string.Equals(ir.FormatVersion, "ds2/v2") && !a.Inputs.IsEmpty
+        SensingPolicy fallback = string.Equals(ir.LanguageVersion, "ds2/v2") && !a.Inputs.IsEmpty
             ? SensingPolicy.NewSensingNormal(FSharpOption<int>.None)
             : targetWork.Sensing;
         FSharpOption<SensingPolicy> sensingOpt = cb.SensingOpt ?? a.SensingOpt;
@@ -383,7 +383,7 @@ public static partial class ClosedInitialGuard
 
     public static bool hasMultiSourceTransferJoin(ControlProjectIr ir)
     {
-        return ListModule.Exists<IrEdgeGroup>(MultiSourceTransferJoinCheck.Instance, ir.EdgeGroups);
+        return ListModule.Exists<IrEdgeGroup>(MultiSourceTransferJoinCheck.Instance, ir.Edges);
     }
 
     public static FSharpSet<string> productDeclaredFieldSet(ControlProjectIr ir, string productName)
@@ -393,12 +393,12 @@ public static partial class ClosedInitialGuard
         {
             return SetModule.Empty<string>();
         }
-        FSharpOption<IrProductSchema> product = ListModule.TryFind(FuncConvert.FromFunc<IrProductSchema, bool>(p => p.ProductName == productName), selectedProducts(ir));
+        FSharpOption<IrProductSchema> product = ListModule.TryFind(FuncConvert.FromFunc<IrProductSchema, bool>(p => p.Name == productName), selectedProducts(ir));
         if (product == null)
         {
             return SetModule.Empty<string>();
         }
-        FSharpList<string> names = ListModule.Map(FuncConvert.FromFunc<IrScalarField, string>(field => field.FieldName), product.Value.ScalarFields);
+        FSharpList<string> names = ListModule.Map(FuncConvert.FromFunc<IrScalarField, string>(field => field.Name), product.Value.Fields);
         return new FSharpSet<string>(names);
     }
 
@@ -476,27 +476,27 @@ public static partial class ClosedInitialGuard
         }
         // Selected products are searched before join products. Both paths fill defaults first and
         // then overlay the environment's scalar fields.
-        FSharpOption<IrProductSchema> a = ListModule.TryFind(FuncConvert.FromFunc<IrProductSchema, bool>(p => p.ProductName == productName), selectedProducts(env.ControlIr));
+        FSharpOption<IrProductSchema> a = ListModule.TryFind(FuncConvert.FromFunc<IrProductSchema, bool>(p => p.Name == productName), selectedProducts(env.GuardIr));
         if (a != null)
         {
             IrProductSchema prod = a.Value;
             FSharpMap<string, ScalarValue> defaults = ListModule.Fold(
                 FuncConvert.FromFunc<FSharpMap<string, ScalarValue>, IrScalarField, FSharpMap<string, ScalarValue>>((acc, field) =>
-                    MapModule.Add(field.FieldName, encodeJoinFieldValue(env.ControlIr, field.Kind, defaultScalarValueForKind(field.Kind)), acc)),
+                    MapModule.Add(field.Name, encodeJoinFieldValue(env.GuardIr, field.Kind, defaultScalarValueForKind(field.Kind)), acc)),
                 MapModule.Empty<string, ScalarValue>(),
-                prod.ScalarFields);
-            return ListModule.Fold(new ProductFieldInitialOverlay(env, prod), defaults, env.ProductScalarFields);
+                prod.Fields);
+            return ListModule.Fold(new ProductFieldInitialOverlay(env, prod), defaults, env.GuardProductFields);
         }
-        FSharpOption<IrProductSchema> f = ListModule.TryFind(FuncConvert.FromFunc<IrProductSchema, bool>(p => p.ProductName == productName), env.ControlIr.JoinProducts);
+        FSharpOption<IrProductSchema> f = ListModule.TryFind(FuncConvert.FromFunc<IrProductSchema, bool>(p => p.Name == productName), env.GuardIr.JoinProducts);
         if (f != null)
         {
             IrProductSchema prod = f.Value;
             FSharpMap<string, ScalarValue> defaults = ListModule.Fold(
                 FuncConvert.FromFunc<FSharpMap<string, ScalarValue>, IrScalarField, FSharpMap<string, ScalarValue>>((acc, field) =>
-                    MapModule.Add(field.FieldName, encodeJoinFieldValue(env.ControlIr, field.Kind, defaultScalarValueForKind(field.Kind)), acc)),
+                    MapModule.Add(field.Name, encodeJoinFieldValue(env.GuardIr, field.Kind, defaultScalarValueForKind(field.Kind)), acc)),
                 MapModule.Empty<string, ScalarValue>(),
-                prod.ScalarFields);
-            return ListModule.Fold(new ProductFieldInitialOverlay(env, prod), defaults, env.ProductScalarFields);
+                prod.Fields);
+            return ListModule.Fold(new ProductFieldInitialOverlay(env, prod), defaults, env.GuardProductFields);
         }
         return env.ProductFieldInitial;
     }

@@ -15,7 +15,7 @@ namespace Melronor.Ir
         {
             // The type is inferred before the literal shortcut, so a non-Boolean constant such as
             // 3 is still rejected rather than treated as a guard.
-            var kind = TypedInput.inferExecutionKind(env._ir._languageVersion, folded);
+            var kind = TypedInput.inferExecutionKind(env.GuardIr._languageVersion, folded);
             if (kind.IsError)
             {
                 return FSharpResult<GuardProgram, TypedInputError>.NewError(kind.ErrorValue);
@@ -108,7 +108,7 @@ namespace Melronor.Ir
         {
             return program is not GuardProgram.DynamicGuard guard
                 ? FSharpResult<bool, TypedInputError>.NewOk(((GuardProgram.StaticGuard)program).item)
-                : TypedInput.evaluateExecutionGuard(env._ir._languageVersion,
+                : TypedInput.evaluateExecutionGuard(env.GuardIr._languageVersion,
                     MapModule.OfList(ListModule.Map(
                         FuncConvert.FromFunc((Tuple<string, GuardDynamicRef> reference) => new Tuple<string, ScalarValue>(reference.Item1,
                             scalarForReference(env, finishOf, tokens, reference.Item2))),
@@ -122,7 +122,7 @@ namespace Melronor.Ir
         /// </summary>
         internal static bool initialFinishOf(GuardEnvironment env, string workId)
         {
-            return ListModule.Exists(FuncConvert.FromFunc((IrWork work) => work.id == workId), env._ir._works);
+            return ListModule.Exists(FuncConvert.FromFunc((IrWork work) => work.id == workId), env.GuardIr._works);
         }
 
         public static FSharpResult<bool, TypedInputError> evaluateWorkAt(GuardEnvironment env, FSharpFunc<string, bool> finishOf, FSharpMap<string, ScalarValue> tokens, IrWork work, bool fallback, FSharpOption<string> expression)
@@ -246,7 +246,7 @@ namespace Melronor.Ir
         /// </summary>
         internal static FSharpOption<GuardInputRecord> findScalarInput(GuardEnvironment env, string name)
         {
-            var selected = ListModule.TryFind(FuncConvert.FromFunc((GuardInputRecord candidate) => candidate._authority == name), env._inputs);
+            var selected = ListModule.TryFind(FuncConvert.FromFunc((GuardInputRecord candidate) => candidate._authority == name), env.GuardInputs);
             if (selected is null)
             {
                 return null;

@@ -32,13 +32,13 @@ public static partial class ClosedInitialGuard
         var error = compiled.ErrorValue;
         // An error without a location is pinned to the call id so the raised error always names a
         // place.
-        return raiseFor<GuardProgram>(FSharpOption<GuardEnvironment>.Some(env), new TypedInputError(error.Code, error.Message, string.IsNullOrEmpty(error.Location) ? call.CallId : error.Location, error.Detail));
+        return raiseFor<GuardProgram>(FSharpOption<GuardEnvironment>.Some(env), new TypedInputError(error.Code, error.Message, string.IsNullOrEmpty(error.Reference) ? call.CallId : error.Reference, error.Expression));
     }
 
     /// <summary>
     /// Same location fallback as the Call guard: an empty location becomes the call id.
     /// </summary>
-    internal static TypedInputError callWhileGuardError(IrCallSpec call, TypedInputError error) => new TypedInputError(error.Code, error.Message, string.IsNullOrEmpty(error.Location) ? call.CallId : error.Location, error.Detail);
+    internal static TypedInputError callWhileGuardError(IrCallSpec call, TypedInputError error) => new TypedInputError(error.Code, error.Message, string.IsNullOrEmpty(error.Reference) ? call.CallId : error.Reference, error.Expression);
 
     public static bool requireCallWhileGuardAt(GuardEnvironment env, FSharpFunc<string, bool> finishOf, FSharpMap<string, ScalarValue> tokens, IrWork callerWork, IrCallSpec call)
     {
@@ -56,37 +56,37 @@ public static partial class ClosedInitialGuard
         var compiled = callWhileGuardProgram(env, callerWork, call);
         if (compiled.IsOk) return compiled.ResultValue;
         var error = compiled.ErrorValue;
-        return raiseFor<GuardProgram>(FSharpOption<GuardEnvironment>.Some(env), new TypedInputError(error.Code, error.Message, string.IsNullOrEmpty(error.Location) ? call.CallId : error.Location, error.Detail));
+        return raiseFor<GuardProgram>(FSharpOption<GuardEnvironment>.Some(env), new TypedInputError(error.Code, error.Message, string.IsNullOrEmpty(error.Reference) ? call.CallId : error.Reference, error.Expression));
     }
 
     public static void requireCallSupported(IrCallSpec cb)
     {
         // An action override is accepted only when it is ActionNormal with no duration; any other
         // policy, or a duration, counts as an override.
-        var actionOverride = cb.ActionOverride != null && (!(cb.ActionOverride.Value is ActionPolicy.ActionNormal action) || action.durationMsOpt != null);
+        var actionOverride = cb.ActionOpt != null && (!(cb.ActionOpt.Value is ActionPolicy.ActionNormal action) || action.durationMsOpt != null);
         // Sensing overrides follow the same rule: only SensingNormal without a duration passes.
-        var sensingOverride = cb.SensingOverride != null && (!(cb.SensingOverride.Value is SensingPolicy.SensingNormal sensing) || sensing.durationMsOpt != null);
+        var sensingOverride = cb.SensingOpt != null && (!(cb.SensingOpt.Value is SensingPolicy.SensingNormal sensing) || sensing.durationMsOpt != null);
         // Any I/O binding, contact or override rejects the whole call, because closed SILS has no
         // driver to run it.
-        if (!cb.IoBindings.IsEmpty || cb.Contact != null || actionOverride || sensingOverride)
+        if (!cb.IoBindings.IsEmpty || cb.ContactOpt != null || actionOverride || sensingOverride)
             throw new GuardInputUnavailableException($"GUARD-E422_UNSUPPORTED_OR_UNMEASURED: CALL_GUARD_IO_UNSUPPORTED [{cb.CallId}] Call physical I/O, contact, or action/sensing policy override requires an explicit physical I/O binding and runtime driver; closed SILS cannot execute unmeasured Call I/O overrides.");
     }
 
     internal static GuardInputUnavailableException tokenOperationError(IrWork work, TokenAssignOp operation, TypedInputError error)
     {
         // Without a location from the error, the product field path is used.
-        var location = string.IsNullOrEmpty(error.Location) ? "token." + operation.Field : error.Location;
+        var location = string.IsNullOrEmpty(error.Reference) ? "token." + operation.Field : error.Reference;
         return new GuardInputUnavailableException($"GUARD-E422_UNSUPPORTED_OR_UNMEASURED: TOKEN_ASSIGN_{error.Code} [{location}] {error.Message} (work {work.Id}: token.{operation.Field} = {operation.ExprText}).", location, "");
     }
 
     public static void validateTokenAssignments(GuardEnvironment env)
     {
-        foreach (var work in env.Project.Works)
+        foreach (var work in env.GuardIr.Works)
         {
             var scope = IrInputBindings.workScope(work);
             // Counts assignments per field name; a count above one means the work writes one field
             // several times.
-            var repeated = ListModule.Filter(FSharpFunc<Tuple<string, int>, bool>.FromConverter(count => count.Item2 > 1), ListModule.CountBy(FSharpFunc<TokenAssignOp, string>.FromConverter(assign => assign.Field), work.TokenAssigns));
+            var repeated = ListModule.Filter(FSharpFunc<Tuple<string, int>, bool>.FromConverter(count => count.Item2 > 1), ListModule.CountBy(FSharpFunc<TokenAssignOp, string>.FromConverter(assign => assign.Field), work.TokenOps));
             if (!repeated.IsEmpty)
             {
                 // Only the first repeated field is reported, and the per-assignment checks below
@@ -94,16 +94,16 @@ public static partial class ClosedInitialGuard
                 var repeatedField = repeated.Head.Item1;
                 throw new GuardInputUnavailableException($"GUARD-E422_UNSUPPORTED_OR_UNMEASURED: TOKEN_ASSIGN_SEQUENCE_UNSUPPORTED [token.{repeatedField}] Work {work.Id} assigns the same product field more than once; ordered repeated-field assignment has no supported sequence policy.", $"token.{repeatedField}", "");
             }
-            foreach (var operation in work.TokenAssigns)
+            foreach (var operation in work.TokenOps)
             {
                 // A field is matched by name alone against the product's declared token fields.
                 var found = ListModule.TryFind(FSharpFunc<IrScalarField, bool>.FromConverter(candidate => operation.Field == candidate.Name), env.TokenFields);
                 if (found == null)
                     throw tokenOperationError(work, operation, new TypedInputError("UNKNOWN_FIELD", "The assigned field is not declared by the product bound to this project's apis", $"token.{operation.Field}", ""));
                 var field = found.Value;
-                var compiled = TypedInput.compileExecution(env.Project.Schema, scope, env.Symbols, operation.ExprText);
+                var compiled = TypedInput.compileExecution(env.GuardIr.LanguageVersion, scope, env.GuardBindings, operation.ExprText);
                 if (compiled.IsError) throw tokenOperationError(work, operation, compiled.ErrorValue);
-                var inferred = TypedInput.inferExecutionKind(env.Project.Schema, compiled.ResultValue);
+                var inferred = TypedInput.inferExecutionKind(env.GuardIr.LanguageVersion, compiled.ResultValue);
                 if (inferred.IsError) throw tokenOperationError(work, operation, inferred.ErrorValue);
                 var kind = inferred.ResultValue;
                 // The field kind is optional, so a declared field without a kind never matches and
@@ -118,7 +118,7 @@ public static partial class ClosedInitialGuard
     {
         // Only the ds2/v2 schema is checked; projects with other schema strings pass even if they
         // hold token assignments.
-        if (string.Equals(ir.Schema, "ds2/v2") && ir.Works.Any(work => work.TokenAssigns.Length > 0)) throw new GuardInputUnavailableException("TOKEN_ASSIGNMENT_EXECUTION_UNSUPPORTED: v2 product field writes are applied by melronor.verify.run closed execution only; this profile does not execute them.");
+        if (string.Equals(ir.LanguageVersion, "ds2/v2") && ir.Works.Any(work => work.TokenOps.Length > 0)) throw new GuardInputUnavailableException("TOKEN_ASSIGNMENT_EXECUTION_UNSUPPORTED: v2 product field writes are applied by melronor.verify.run closed execution only; this profile does not execute them.");
     }
 
     internal static void collectReferencedFields(HashSet<string> referenced, GuardProgram program)
@@ -142,12 +142,12 @@ public static partial class ClosedInitialGuard
         if (kind.IsBooleanKind || kind.IsIntegerKind)
         {
             // A missing initial value defaults to false for booleans and 0 for integers.
-            var value = env.InitialTokens.TryGetValue(key, out var current) ? current : (kind.IsBooleanKind ? ScalarValue.NewBooleanValue(false) : ScalarValue.NewIntegerValue(0));
+            var value = env.GuardTokenInitial.TryGetValue(key, out var current) ? current : (kind.IsBooleanKind ? ScalarValue.NewBooleanValue(false) : ScalarValue.NewIntegerValue(0));
             return SeqModule.Singleton(new Tuple<string, ScalarKind, ScalarValue>(field.Name, kind, value));
         }
         // Other kinds are stored as an integer register: a present value is encoded, and an absent
         // one becomes 0 directly, without going through the encoder.
-        var encoded = env.InitialTokens.TryGetValue(key, out var stored) ? ScalarValue.NewIntegerValue(encodeScalarForJoinRegister(env.Project, stored)) : ScalarValue.NewIntegerValue(0);
+        var encoded = env.GuardTokenInitial.TryGetValue(key, out var stored) ? ScalarValue.NewIntegerValue(encodeScalarForJoinRegister(env.GuardIr, stored)) : ScalarValue.NewIntegerValue(0);
         return SeqModule.Singleton(new Tuple<string, ScalarKind, ScalarValue>(field.Name, ScalarKind.IntegerKind, encoded));
     }
 
@@ -186,7 +186,7 @@ public static partial class ClosedInitialGuard
 
     internal static FSharpOption<ScalarValue> constantAssignment(GuardEnvironment env, IrWork work, TokenAssignOp operation)
     {
-        var compiled = TypedInput.compileExecution(env.Project.Schema, IrInputBindings.workScope(work), env.Symbols, operation.ExprText);
+        var compiled = TypedInput.compileExecution(env.GuardIr.LanguageVersion, IrInputBindings.workScope(work), env.GuardBindings, operation.ExprText);
         if (compiled.IsError) return FSharpOption<ScalarValue>.None;
         var folded = fold(env, compiled.ResultValue);
         // Only an expression that folds completely to a literal counts as constant; compile or
@@ -207,18 +207,18 @@ public static partial class ClosedInitialGuard
     /// The profile is built once per project with the environment of the first caller; later calls
     /// with another environment for the same project get that cached result.
     /// </summary>
-    internal static Tuple<FSharpOption<Tuple<string, IrWork, IrWork, string>>, FSharpList<ForkWriteTrack>> forkWriteProfile(GuardEnvironment env) => forkProfileCache.GetValue(env.Project, key => ClosedInitialGuard.buildForkProfile(env.Project, env));
+    internal static Tuple<FSharpOption<Tuple<string, IrWork, IrWork, string>>, FSharpList<ForkWriteTrack>> forkWriteProfile(GuardEnvironment env) => forkProfileCache.GetValue(env.GuardIr, key => ClosedInitialGuard.buildForkProfile(env.GuardIr, env));
 
     internal static FSharpOption<Tuple<string, IrWork, IrWork>> sameScanHandoverRead(GuardEnvironment env, FSharpSet<string> materialized)
     {
-        ControlProjectIr project = env.Project;
+        ControlProjectIr project = env.GuardIr;
         // Returns None unless the project is ds2/v2, has at least one token assignment and at
         // least one materialized entry.
-        if (!string.Equals(project.Schema, "ds2/v2") || !project.Works.Any(work => work.TokenAssigns.Length > 0) || materialized.IsEmpty) return FSharpOption<Tuple<string, IrWork, IrWork>>.None;
+        if (!string.Equals(project.LanguageVersion, "ds2/v2") || !project.Works.Any(work => work.TokenOps.Length > 0) || materialized.IsEmpty) return FSharpOption<Tuple<string, IrWork, IrWork>>.None;
         FSharpMap<string, IrWork> byWork = MapModule.OfList(ListModule.Map(FSharpFunc<IrWork, Tuple<string, IrWork>>.FromConverter(work => new Tuple<string, IrWork>(work.Id, work)), project.Works));
         // Picks the first Normal edge group whose two ends are both works in this project; edges
         // with unknown ends are skipped.
-        return ListModule.TryPick(FSharpFunc<IrEdgeGroup, FSharpOption<Tuple<string, IrWork, IrWork>>>.FromConverter(edge => (edge.Kind.IsNormal && byWork.TryGetValue(edge.Ends.Item1, out var source) && byWork.TryGetValue(edge.Ends.Item2, out var target)) ? FSharpOption<Tuple<string, IrWork, IrWork>>.Some(new Tuple<string, IrWork, IrWork>(source.Id, source, target)) : FSharpOption<Tuple<string, IrWork, IrWork>>.None), ListModule.Filter(FSharpFunc<IrEdgeGroup, bool>.FromConverter(group => group.Kind.IsNormal), project.EdgeGroups));
+        return ListModule.TryPick(FSharpFunc<IrEdgeGroup, FSharpOption<Tuple<string, IrWork, IrWork>>>.FromConverter(edge => (edge.Kind.IsNormal && byWork.TryGetValue(edge.Ends.Item1, out var source) && byWork.TryGetValue(edge.Ends.Item2, out var target)) ? FSharpOption<Tuple<string, IrWork, IrWork>>.Some(new Tuple<string, IrWork, IrWork>(source.Id, source, target)) : FSharpOption<Tuple<string, IrWork, IrWork>>.None), ListModule.Filter(FSharpFunc<IrEdgeGroup, bool>.FromConverter(group => group.Kind.IsNormal), project.Edges));
     }
 
     /// <summary>

@@ -20,7 +20,7 @@ namespace Melronor.Ir {
     public static FSharpList<Tuple<IrWork, TokenAssignOp>> findDroppedPassiveTokenWrites(ControlProjectIr ir, ControlProjectIr projected) {
       // Returns empty without work when the two models are the same object or there is no passive
       // work, since only passive writes can be recovered by a stub.
-      if (ReferenceEquals(ir, projected) || !ListModule.Exists(FuncConvert.FromFunc((IrWork w) => w.Subsystem.Tag == SystemKind.Tags.PassiveSystem), ir.Works)) return ListModule.Empty<Tuple<IrWork, TokenAssignOp>>();
+      if (ReferenceEquals(ir, projected) || !ListModule.Exists(FuncConvert.FromFunc((IrWork w) => w.SystemKind.Tag == SystemKind.Tags.PassiveSystem), ir.Works)) return ListModule.Empty<Tuple<IrWork, TokenAssignOp>>();
       var materialized = new FSharpSet<string>(ListModule.Map(FuncConvert.FromFunc((Tuple<string, ScalarKind, ScalarValue> t) => t.Item1), materializedTokenFields(environment(ir))));
       // With no materialized token fields, no write can be dropped, so the walk is skipped.
       return materialized.IsEmpty ? ListModule.Empty<Tuple<IrWork, TokenAssignOp>>() :
@@ -38,7 +38,7 @@ namespace Melronor.Ir {
         ControlProjectIr projected,
         FSharpSet<string> materialized,
         Unit unitVar) {
-      var projectedWritesById = MapModule.OfList(ListModule.Map(FuncConvert.FromFunc((IrWork w) => Tuple.Create(w.Id, w.TokenWrites)), projected.Works));
+      var projectedWritesById = MapModule.OfList(ListModule.Map(FuncConvert.FromFunc((IrWork w) => Tuple.Create(w.Id, w.TokenOps)), projected.Works));
       var projectedWorkById = MapModule.OfList(ListModule.Map(FuncConvert.FromFunc((IrWork w) => Tuple.Create(w.Id, w)), projected.Works));
       var origWorkById = MapModule.OfList(ListModule.Map(FuncConvert.FromFunc((IrWork w) => Tuple.Create(w.Id, w)), ir.Works));
       var reachingStubsByOrigWork = new Dictionary<string, HashSet<string>>(StringComparer.Ordinal);
@@ -47,19 +47,19 @@ namespace Melronor.Ir {
       // Only active-subsystem works and works listed in OperatorWorks act as callers; their calls
       // must survive projection and land on a work whose scope begins with "__api_boundary__".
       foreach (var caller in ir.Works) {
-        if (caller.Subsystem.Tag != SystemKind.Tags.ActiveSystem && !operatorWids.Contains(caller.Id)) continue;
+        if (caller.SystemKind.Tag != SystemKind.Tags.ActiveSystem && !operatorWids.Contains(caller.Id)) continue;
         var callerInProj = MapModule.TryFind(caller.Id, projectedWorkById);
         if (callerInProj == null) continue;
         var projectedCalls = callerInProj.Value;
-        var projCallSpecById = MapModule.OfList(ListModule.Map(FuncConvert.FromFunc((IrCallSpec cs) => Tuple.Create(cs.CallId, cs)), projectedCalls.CallChain));
-        foreach (var call in caller.CallChain) {
+        var projCallSpecById = MapModule.OfList(ListModule.Map(FuncConvert.FromFunc((IrCallSpec cs) => Tuple.Create(cs.CallId, cs)), projectedCalls.CallBindings));
+        foreach (var call in caller.CallBindings) {
           var pcOpt = MapModule.TryFind(call.Id, projCallSpecById);
           if (pcOpt == null) continue;
           var pc = pcOpt.Value;
           var apiWorkOpt = MapModule.TryFind(pc.TargetWorkId, projectedWorkById);
           if (apiWorkOpt == null) continue;
           var apiWork = apiWorkOpt.Value;
-          if (!apiWork.ControlScopeId.StartsWith("__api_boundary__", StringComparison.Ordinal)) continue;
+          if (!apiWork.FlowName.StartsWith("__api_boundary__", StringComparison.Ordinal)) continue;
           // The walk starts from the original call target, not the projected one, because the
           // dropped writes are looked up by original work id.
           recordReachableApiStub(ir, origWorkById, reachingStubsByOrigWork, passiveForwardEdges, call.TargetWorkId, call.Observer, apiWork.Id);
@@ -67,11 +67,11 @@ namespace Melronor.Ir {
       }
       var dropped = new List<Tuple<IrWork, TokenAssignOp>>();
       foreach (var origWork in ir.Works) {
-        foreach (var op in origWork.TokenWrites) {
+        foreach (var op in origWork.TokenOps) {
           if (!materialized.Contains(op.Field)) continue;
           var existing = MapModule.TryFind(origWork.Id, projectedWritesById);
           if (existing != null && ListModule.Exists(FuncConvert.FromFunc((TokenAssignOp w) => w.Field == op.Field), existing.Value)) continue;
-          if (origWork.Subsystem.Tag != SystemKind.Tags.PassiveSystem) { dropped.Add(Tuple.Create(origWork, op)); continue; }
+          if (origWork.SystemKind.Tag != SystemKind.Tags.PassiveSystem) { dropped.Add(Tuple.Create(origWork, op)); continue; }
           // A passive work that no kept call from an active or operator work reaches is not
           // reported; it is skipped here, not flagged.
           if (!reachingStubsByOrigWork.TryGetValue(origWork.Id, out var reachingStubSet)) continue;
@@ -123,7 +123,7 @@ namespace Melronor.Ir {
         var origWorkOpt = MapModule.TryFind(origWid, origWorkById);
         if (origWorkOpt == null) continue;
         var origWork = origWorkOpt.Value;
-        var calls = origWork.CallChain;
+        var calls = origWork.CallBindings;
         var callsTail = calls.TailOrNull;
         // Stops while the tail is null, so the loop visits each call cell whose tail is non-null
         // and never touches the empty list's head.
@@ -131,11 +131,11 @@ namespace Melronor.Ir {
           var c = calls.HeadOrDefault;
           // Only targets that exist in the original model and are passive are followed; calls into
           // active works end the walk along that branch.
-          if (MapModule.ContainsKey(c.TargetWorkId, origWorkById) && origWorkById[c.TargetWorkId].Subsystem.Tag == SystemKind.Tags.PassiveSystem) {
+          if (MapModule.ContainsKey(c.TargetWorkId, origWorkById) && origWorkById[c.TargetWorkId].SystemKind.Tag == SystemKind.Tags.PassiveSystem) {
             if (seen.Add(c.TargetWorkId)) queue.Enqueue(c.TargetWorkId);
             if (c.Observer != null) {
               var csObsorig = c.Observer.Value;
-              if (!string.Equals(csObsorig, c.TargetWorkId) && MapModule.ContainsKey(csObsorig, origWorkById) && origWorkById[csObsorig].Subsystem.Tag == SystemKind.Tags.PassiveSystem) {
+              if (!string.Equals(csObsorig, c.TargetWorkId) && MapModule.ContainsKey(csObsorig, origWorkById) && origWorkById[csObsorig].SystemKind.Tag == SystemKind.Tags.PassiveSystem) {
                 csObsorig = c.Observer.Value;
                 if (seen.Add(csObsorig)) queue.Enqueue(csObsorig);
               }
@@ -164,7 +164,7 @@ namespace Melronor.Ir {
                     var epWOpt = MapModule.TryFind(ep.Ref, origWorkById);
                     if (epWOpt != null) {
                       var epW = epWOpt.Value;
-                      if (string.Equals(epW.RepeatId, origWork.RepeatId) && string.Equals(epW.ControlScopeId, origWork.ControlScopeId)) {
+                      if (string.Equals(epW.RepeatId, origWork.RepeatId) && string.Equals(epW.FlowName, origWork.FlowName)) {
                         if (seen.Add(epW.Id)) queue.Enqueue(epW.Id);
                       }
                     }

@@ -232,7 +232,7 @@ public static partial class ClosedInitialGuard
                 ListModule.MapIndexed(
                     FuncConvert.FromFunc<int, IrProductSchema, Tuple<string, int>>(
                         (index, schema) => Tuple.Create(schema.Name, index)),
-                    ir.ProductSchemas));
+                    ir.Products));
     }
 
     /// <summary>Product index of each command-capable work that declares one.</summary>
@@ -258,7 +258,7 @@ public static partial class ClosedInitialGuard
         return
             ListModule.Exists(
                 FuncConvert.FromFunc<IrEdgeGroup, bool>(group => ListModule.Contains(wid, group.Members)),
-                ir.EdgeGroups);
+                ir.Edges);
     }
 
     /// <summary>
@@ -303,7 +303,7 @@ public static partial class ClosedInitialGuard
     {
         FSharpList<string> source =
             ListModule.Collect(
-                FuncConvert.FromFunc<IrWork, FSharpList<string>>(work => work.AssignedTokenFields),
+                FuncConvert.FromFunc<IrWork, FSharpList<string>>(work => assignedFields(work)),
                 ir.Works);
 
         // Only token fields that some TokenAssign writes matter. Fields that are materialised but
@@ -395,7 +395,7 @@ public static partial class ClosedInitialGuard
         // otherwise nothing written could leak across rounds.
         if ((tokenlessCount > 1 || (tokenlessCount >= 1 && !boundAdmitted.IsEmpty))
             && ListModule.Exists(
-                FuncConvert.FromFunc<IrWork, bool>(work => !work.AssignedTokenFields.IsEmpty),
+                FuncConvert.FromFunc<IrWork, bool>(work => !assignedFields(work).IsEmpty),
                 ir.Works))
         {
             rejectSharedTokenFields(ir, example, exampleScans, tokenlessCount, boundAdmitted);

@@ -23,7 +23,7 @@ public static partial class ClosedInitialGuard
     /// </summary>
     internal static Tuple<FSharpOption<string>, bool> variableLiteral(IrScopedVariable variable)
     {
-        string text = Operators.DefaultArg<string>(variable.Initial.InitialValueOpt, "");
+        string text = Operators.DefaultArg<string>(variable.Declaration.InitialValueOpt, "");
         FSharpOption<Tuple<string, bool>> fSharpOption = CoreEngine.tryVariableAttributeMetadata(text);
         if (fSharpOption != null)
         {
@@ -82,20 +82,20 @@ public static partial class ClosedInitialGuard
         FSharpOption<string> item2 = tuple.Item1;
         if (item2 == null)
         {
-            return new Tuple<FSharpOption<ScalarKind>, FSharpOption<ScalarValue>, bool>(variable.Ref.KindOpt, null, item);
+            return new Tuple<FSharpOption<ScalarKind>, FSharpOption<ScalarValue>, bool>(variable.Field.Kind, null, item);
         }
 
         FSharpOption<string> fSharpOption = item2;
         string value = fSharpOption.Value;
-        IrScalarField irScalarField = TypedInput.fieldMetadata(variable.Initial.Name, variable.Initial.TypeName + " = " + value);
+        IrScalarField irScalarField = TypedInput.fieldMetadata(variable.Declaration.Name, variable.Declaration.TypeName + " = " + value);
         FSharpOption<ScalarKind> item3;
-        if (irScalarField.KindOpt != null)
+        if (irScalarField.Kind != null)
         {
-            item3 = irScalarField.KindOpt;
+            item3 = irScalarField.Kind;
         }
         else
         {
-            item3 = variable.Ref.KindOpt;
+            item3 = variable.Field.Kind;
         }
 
         FSharpOption<ScalarValue> item4;
@@ -103,7 +103,7 @@ public static partial class ClosedInitialGuard
         // values gives no scalar value.
         if (irScalarField.ValuesTail.TailOrNull == null)
         {
-            item4 = irScalarField.ValueOpt;
+            item4 = irScalarField.DefaultValue;
         }
         else
         {

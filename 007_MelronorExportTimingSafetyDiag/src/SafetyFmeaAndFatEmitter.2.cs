@@ -18,7 +18,7 @@ namespace Melronor.Export.TimingSafetyDiag {
       foreach (var ev in ReportHelpers.getArray(options, "verificationEvidence")) {
         // Each evidence entry is restricted to these fields. They are later echoed as supplied
         // references and are not fetched or checked.
-        ReportHelpers.allowedKeys(ev, ListModule.OfArray(new[] { "sourceHash", "sourceSha", "buildCommit", "workId", "testId", "status", "method", "evidenceUri" }));
+        ReportHelpers.allowedKeys(ev.AsObject(), ListModule.OfArray(new[] { "sourceHash", "sourceSha", "buildCommit", "workId", "testId", "status", "method", "evidenceUri" }));
       }
       var rows = IoChannelPlan.channels(ir);
       var channelById = MapModule.OfList(ListModule.Map<IoChannelPlan.IoChannelRow, Tuple<string, FSharpList<string>>>(ChannelOwnerPairing.OwnersSelectorInstance, IoChannelPlan.channelsWithResolvedOwners(ir)));

@@ -28,6 +28,14 @@ public static partial class SafetyFmeaAndFatEmitter
         // This is a local function rather than a shared value, so each call makes a fresh editable
         // cell for a field filled in on site.
         XlCell blank() => XlCell.NewBlank(XlStyle.InputEditable);
+        static FSharpList<T> ofList<T>(params T[] xs) => ListModule.OfArray(xs);
+        // A verdict count cell: COUNTIF over the FAT_Items verdict range, cached with the count a
+        // fresh worksheet has.
+        static XlCell ann(string range, string verdict, int cached) =>
+            XlCell.NewFormula("COUNTIF(FAT_Items!" + range + ",\"" + verdict + "\")",
+                Microsoft.FSharp.Core.FSharpOption<string>.Some(cached.ToString(System.Globalization.CultureInfo.InvariantCulture)), XlStyle.BodyInt);
+        // A one-cell title banner row.
+        static FSharpList<XlCell> anm(string title) => ofList(XlCell.NewStr(title, XlStyle.TitleBanner));
         // Each row is label, value, note. The verdict rows count over FAT_Items by range. NOT_RUN
         // is given items.Length while the others get 0, which matches every item starting
         // unjudged.

@@ -21,7 +21,7 @@ namespace Melronor.Export.TimingSafetyDiag
     /// <summary>FS: sistemaHeaders</summary>
     public static FSharpList<string> sistemaHeaders {
       get {
-        return CycleTimeReport.FmeaComparison.app;
+        return CycleTimeReport.FmeaComparison.SafetyRequirementColumns;
       }
     }
 
@@ -30,8 +30,8 @@ namespace Melronor.Export.TimingSafetyDiag
       // A null options object acts like an empty one, so every field takes its default: Korean and
       // A4.
       JsonObject options1 = options ?? new JsonObject();
-      string lang = normalizeLang(getText(options1, "language", "ko"));
-      string paper = getText(options1, "paper_size", "A4").Trim().ToUpperInvariant();
+      string lang = EngineeringReportsVisualEmitter.normalizeLang(EngineeringCommon.getText(options1, "language", "ko"));
+      string paper = EngineeringCommon.getText(options1, "paper_size", "A4").Trim().ToUpperInvariant();
       // The check runs before any drawing, so a bad paper size fails with ENGINEERING_PAPER and
       // produces no partial document. Because of Trim and ToUpperInvariant, an input like " a3 "
       // is accepted.
@@ -49,12 +49,12 @@ namespace Melronor.Export.TimingSafetyDiag
       // added to every chain.
       string drawingDefault = string.Equals(lang, "ko") ? "FAT / SAT 시운전 검수 체크리스트" : (string.Equals(lang, "de") ? "FAT / SAT INBETRIEBNAHME-CHECKLISTE" : (string.Equals(lang, "ja") ? "FAT / SAT 試運転チェックリスト" : "FAT / SAT COMMISSIONING CHECKLIST"));
       string drawingNoDefault = ir.ProjectName + "-FAT";
-      PdfTitleBlock baseBlock = new PdfTitleBlock(ir.ProjectName, getText(options1, "title", drawingDefault), getText(options1, "drawing_no", drawingNoDefault), "", "NTS", "mm", "", "", "", "", "DETERMINISTIC", nodeText(report["sourceHash"]), sealDigest);
+      PdfTitleBlock baseBlock = new PdfTitleBlock(ir.ProjectName, EngineeringCommon.getText(options1, "title", drawingDefault), EngineeringCommon.getText(options1, "drawing_no", drawingNoDefault), "", "NTS", "mm", "", "", "", "", "DETERMINISTIC", nodeText(report["sourceHash"]), sealDigest);
       // This block copies project, title, number and source hash from baseBlock but overrides the
       // revision, the people fields and the issue date. It also puts "-" in the place where
       // baseBlock has "mm". The issue date defaults to the literal DETERMINISTIC rather than a
       // clock value, so the same inputs give the same bytes.
-      PdfTitleBlock block = new PdfTitleBlock(baseBlock.Project, baseBlock.DrawingTitle, baseBlock.DrawingNo, getText(options1, "revision", "DRAFT"), "NTS", "-", getText(options1, "owner", ""), getText(options1, "drawn_by", ""), getText(options1, "checked_by", ""), getText(options1, "approved_by", ""), getText(options1, "issue_date", "DETERMINISTIC"), baseBlock.SourceHash, sealDigest);
+      PdfTitleBlock block = new PdfTitleBlock(baseBlock.Project, baseBlock.DrawingTitle, baseBlock.DrawingNo, EngineeringCommon.getText(options1, "revision", "DRAFT"), "NTS", "-", EngineeringCommon.getText(options1, "owner", ""), EngineeringCommon.getText(options1, "drawn_by", ""), EngineeringCommon.getText(options1, "checked_by", ""), EngineeringCommon.getText(options1, "approved_by", ""), EngineeringCommon.getText(options1, "issue_date", "DETERMINISTIC"), baseBlock.SourceHash, sealDigest);
       // Column weights are scaled so the table spans (pw - 46).
       FSharpList<double> weights = ListModule.OfArray(new[] { 22.0, 68.0, 46.0, 88.0, 78.0, 118.0, 122.0, 114.0, 40.0, 46.0, 52.0 });
       // This value is a scale factor, not a width. The 11 weights sum to 794, so each column is

@@ -302,7 +302,7 @@ public static partial class SafetyFmeaAndFatEmitter
         // Works named in any mutex pair are collected into a set. The filter below uses it to
         // choose which works get a watchdog warning entry.
         var appSafeIds = new FSharpSet<string>(ListModule.Collect(MutexPairRowMapper.Singleton, ir.Mutexes));
-        var appSafetyFn = ListModule.Map(WatchdogWarningFormatter.Singleton, ListModule.Filter(new UnlockedWorkFilter(appSafeIds), ir.Works));
+        var appSafetyFn = ListModule.Map(WatchdogWarningFormatter.Instance, ListModule.Filter(new UnlockedWorkFilter(appSafeIds), ir.Works));
 
         // Only the first six I/O bindings get loop-check lines, which keeps the checklist short on
         // large projects. The jog stage below uses the same limit.

@@ -10,6 +10,38 @@ public static partial class SafetyFmeaAndFatEmitter
 {
 	internal sealed partial class FatItem : global::System.IEquatable<FatItem>, global::System.Collections.IStructuralEquatable, global::System.IComparable<FatItem>, global::System.IComparable, global::System.Collections.IStructuralComparable
 	{
+		internal readonly int ItemNo;
+
+		internal readonly string TestIdValue;
+
+		internal readonly string Description;
+
+		internal readonly FSharpList<string> Links;
+
+		internal readonly string AddressValue;
+
+		internal readonly string Device2;
+
+		internal readonly string FailureMode;
+
+		internal readonly string Construct2;
+
+		internal readonly string Mitigation2;
+
+		internal readonly int Severity2;
+
+		internal readonly int Occurrence2;
+
+		internal readonly int Detection2;
+
+		internal readonly int InitialRpnValue;
+
+		internal readonly string DeviceValue;
+
+		internal readonly string ConstructValue;
+
+		internal readonly int EvidenceCount;
+
 		/// <summary>
 		/// The second CompilationMapping argument gives this field's position in the record, 1 to
 		/// 15. Equality, comparison and hashing follow the same field order.

@@ -4,7 +4,7 @@ using System.Diagnostics;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Melronor.Export.Abstractions;
-using Melronor.Export.Abstractions.IoChannelPlan;
+using static Melronor.Export.Abstractions.IoChannelPlan;
 using Melronor.Ir;
 
 namespace Melronor.Export.TimingSafetyDiag;

@@ -393,7 +393,7 @@ namespace Melronor.Export.TimingSafetyDiag
         {
             var t1 = Melronor.Export.Abstractions.ReportHelpers.sourceHash(options);
             var t2 = Melronor.Export.Abstractions.ReportHelpers.sourceSha(options);
-            var t3 = Melronor.Export.Abstractions.ReportHelpers.getArray(options, "verificationEvidence");
+            var t3 = Microsoft.FSharp.Collections.ListModule.OfSeq(System.Linq.Enumerable.Select(Melronor.Export.Abstractions.ReportHelpers.getArray(options, "verificationEvidence"), e => e.AsObject()));
             var t4 = Microsoft.FSharp.Collections.ListModule.Partition(new SafetyFmeaAndFatEmitter.EvidenceFilter(projectName, options, workIds, device, testId, t1, t2), t3);
             // Partition puts predicate-true entries in Item1 (matched) and the others in Item2.
             var t5 = t4.Item2;

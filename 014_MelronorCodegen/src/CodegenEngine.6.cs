@@ -24,10 +24,10 @@ namespace Melronor.Codegen {
             FuncConvert.FromFunc((IrWork w) => Tuple.Create(w.Id, w)),
             ir.Works));
       FSharpList<IrWork> activeWorks =
-        ListModule.Filter(new ActiveWorkPredicate(ir), ir.Works);
+        ListModule.Filter(new IsActiveTargetWork(new SystemRoleInCut(ir)), ir.Works);
       FSharpList<string> declaredStubSystems =
         ListModule.Filter(
-          new ExternalSystemPredicate(ir),
+          new IsPassiveSubordinateSystem(new SystemRoleInCut(ir)),
           ListModule.Distinct(
             ListModule.Map(FuncConvert.FromFunc((IrWork w) => w.SystemName), ir.Works)));
       // Expressions may reference the active systems plus declared stub systems; this set defines
@@ -38,7 +38,7 @@ namespace Melronor.Codegen {
       FSharpSet<string> sharedInterlockWorkIds =
         collectInterlockReferencedWorkIds(ir, leafSystemSet);
       FSharpFunc<string, FSharpFunc<FSharpOption<string>, bool>> exprAllowedInCut =
-        new ExprAllowedInCutPredicate(ir, leafSystemSet);
+        new ExprAllowedInCut(ir, leafSystemSet);
       FSharpMap<string, FSharpSet<string>> worksBySystem =
         MapModule.OfList(
           ListModule.Map(
@@ -102,7 +102,7 @@ namespace Melronor.Codegen {
             // the coverage path.
             bool hasInnerConditions =
               !string.Equals(subRange.Id, entryWork.Id)
-              && ListModule.Exists(new MatchesTargetPredicate(entryWork), coverageWorks);
+              && ListModule.Exists(new OtherWorkGuardPredicate(entryWork), coverageWorks);
 
             if (entryWork.WhenExpr != null
                 && !FSharpFunc<string, FSharpOption<string>>.InvokeFast<bool>(
@@ -140,7 +140,7 @@ namespace Melronor.Codegen {
               int entryStubCount = foundCount != null ? foundCount.Value : 1;
               bool entryShared = entryStubCount > 1;
               FSharpList<IrEdgeGroup> innerEdges =
-                ListModule.Filter(new EntryEdgeGroupPredicate(subordinateIds, entryWork), ir.Edges);
+                ListModule.Filter(new EdgeFromWorkToSet(subordinateIds, entryWork.Id), ir.Edges);
               // A shared entry with inner transitions cannot be split into separate 1-Hop stubs,
               // because each API would drive the same follow-on path.
               if (entryShared && !innerEdges.IsEmpty)

@@ -27,7 +27,7 @@ public static partial class PlcProgram {
       Tuple<string, string> section = sections.HeadOrDefault;
       string header = section.Item2;
       string direction = section.Item1;
-      FSharpList<Variable> active = ListModule.Filter(new DirectionMatcher(direction), program.VariableList);
+      FSharpList<Variable> active = ListModule.Filter(new VariableDirectionMatcher(direction), program.VariableList);
       // A non-empty tail means at least one variable matched. Empty sections get no header and no
       // END_VAR.
       if (active.TailOrNull != null) {
@@ -54,7 +54,7 @@ public static partial class PlcProgram {
           }
           string suffix = comment;
           FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>> declarationFormat = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>, Unit, string, string, Tuple<string, string, string, string>>("    %s : %s := %s;%s"));
-          lines.Add(FSharpFunc<string, string>.InvokeFast(new PartialStringFunctionD(declarationFormat), variable.variableName, variable.variableDataType, variable.initialValue, suffix));
+          lines.Add(FSharpFunc<string, string>.InvokeFast(declarationFormat, variable.variableName, variable.variableDataType, variable.initialValue, suffix));
           matchValue = rest;
           rest = matchValue.TailOrNull;
         }
@@ -71,13 +71,13 @@ public static partial class PlcProgram {
       // text is later joined line by line.
       int lineLow = lines.Count + 1;
       FSharpFunc<string, FSharpFunc<int, FSharpFunc<string, string>>> headerFormat = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<int, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<int, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, int, string>>("(* %s / network %d / %s *)"));
-      lines.Add(FSharpFunc<string, int>.InvokeFast(new InstructionHeaderFormatter(headerFormat), node.stageName, node.instructionIndex, node.kindName));
+      lines.Add(FSharpFunc<string, int>.InvokeFast(headerFormat, node.stageName, node.instructionIndex, node.kindName));
       FSharpOption<ScalarExpression> matchValue = node.guardValue;
       // Without a guard the assignment is written bare. With a guard it is wrapped in IF/END_IF
       // and indented, so one network spans 2 or 4 lines.
       if (matchValue == null) {
         FSharpFunc<string, FSharpFunc<string, string>> assignmentFormat = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s := %s;"));
-        lines.Add(FSharpFunc<string, string>.InvokeFast(new AssignmentFormatter(assignmentFormat), node.targetName, expressionText(node.expressionValue)));
+        lines.Add(FSharpFunc<string, string>.InvokeFast(new StringStringClosure(assignmentFormat), node.targetName, expressionText(node.expressionValue)));
       }
       else {
         ScalarExpression expr = matchValue.Value;

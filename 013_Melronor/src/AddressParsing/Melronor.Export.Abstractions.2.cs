@@ -893,7 +893,7 @@ internal static class DxfWriterHelpers {
       return new Tuple<double, string>(reqH, text);
     }
     else {
-      double width = DxfInternal.textWidth(reqH, text);
+      double width = Iso5457Sheet.estimateTextWidthMm(reqH, text);
       if (width <= availW) {
         return new Tuple<double, string>(reqH, text);
       }
@@ -912,7 +912,7 @@ internal static class DxfWriterHelpers {
           // the text plus the ellipsis fits. At least one character is always kept, so the result
           // may still overflow.
           string truncated = text;
-          while (truncated.Length > 1 && DxfInternal.textWidth(minHeight, truncated + "…") > availW) {
+          while (truncated.Length > 1 && Iso5457Sheet.estimateTextWidthMm(minHeight, truncated + "…") > availW) {
             truncated = truncated.Substring(0, truncated.Length - 1);
           }
           return new Tuple<double, string>(minHeight, truncated + "…");
@@ -1304,7 +1304,7 @@ internal static class DxfWriterHelpers {
         // Zero asks for the default title-block height of 56 mm; any positive value is used as
         // given.
         double titleBlockHeight = layout.TitleBlockHeightMmValue > 0 ? layout.TitleBlockHeightMmValue : 56;
-        frameEntities = document.BuildSheetFrameEntities(x0, y0, sheetIndex, sheetCount, sheet, titleBlockHeight, layout.FrameOptionsValue);
+        frameEntities = document.BuildSheetFrameEntities(x0, y0, sheetIndex, sheetCount, sheet, titleBlockHeight, layout.UnitLabelValue);
       }
 
       FSharpList<DxfInternal.Entity> items = frameEntities;

@@ -981,7 +981,7 @@ public static partial class DwgR2018Writer
         // The line type control lists only named types. ByBlock and ByLayer are referenced
         // separately after them, yet the loop below still writes an object for every pattern,
         // including those two.
-        var namedLineTypes = ListModule.Filter(NotBlockOrLayerFilter.Default, DxfInternal.lineTypePatterns);
+        var namedLineTypes = ListModule.Filter(NotBlockOrLayerFilter.Default, AddressParsing.DxfWriterHelpers.LinetypeDefinitions);
         WriteObjectHeader(mw, 56, hLTypeCtrl, 0UL);
         mw.main.WriteBitLong(namedLineTypes.Length);
         foreach (var lt in namedLineTypes) mw.handles.HandleReference(2, ltypeHandles[lt.Item1]);
@@ -990,7 +990,7 @@ public static partial class DwgR2018Writer
         mw.handles.HandleReference(3, ltypeHandles["ByBlock"]);
         mw.handles.HandleReference(3, ltypeHandles["ByLayer"]);
         akp(handleOffsets, objStream, mw, hLTypeCtrl);
-        foreach (var lt in DxfInternal.lineTypePatterns)
+        foreach (var lt in AddressParsing.DxfWriterHelpers.LinetypeDefinitions)
         {
             FSharpList<double> dashes = lt.Item3;
             string ltName = lt.Item1;
@@ -1528,8 +1528,8 @@ public static partial class DwgR2018Writer
             ulong hLayout = nextSeed.contents++;
             // The tab order is at least 1, which keeps 0 for the Model layout written in
             // BuildObjectsSection.
-            int tabOrder = 1 < spec.afx ? spec.afx : 1;
-            return new Tuple<string, ulong, ulong, ulong, ulong, string, int, Tuple<double, double, FSharpList<DxfViewportSpec>, FSharpList<DxfInternal.Entity>>>(blockName, hRec, hBeg, hEnd, hLayout, spec.afw, tabOrder, new Tuple<double, double, FSharpList<DxfViewportSpec>, FSharpList<DxfInternal.Entity>>(spec.afy.afb, spec.afy.afc, spec.agb, ents));
+            int tabOrder = 1 < spec.TabOrderValue ? spec.TabOrderValue : 1;
+            return new Tuple<string, ulong, ulong, ulong, ulong, string, int, Tuple<double, double, FSharpList<DxfViewportSpec>, FSharpList<DxfInternal.Entity>>>(blockName, hRec, hBeg, hEnd, hLayout, spec.NameValue, tabOrder, new Tuple<double, double, FSharpList<DxfViewportSpec>, FSharpList<DxfInternal.Entity>>(spec.SheetValue.WidthMmValue, spec.SheetValue.HeightMmValue, spec.ViewportsValue, ents));
         }
     }
 

@@ -576,16 +576,16 @@ namespace Melronor.Export.Abstractions
         public void AddPaperSpaceLayout(DxfPaperLayoutSpec layoutSpec)
         {
             // The name, sheet size and viewports are all checked before the layout list changes.
-            DxfInternal.validateName("EXPORT-E422_DXF_INVALID_NAME", "layout", layoutSpec.name);
-            DxfInternal.requireFinite("paper sheet size", Microsoft.FSharp.Collections.ListModule.OfArray(new[] { layoutSpec.sheet.WidthMmValue, layoutSpec.sheet.HeightMmValue }));
-            if (layoutSpec.sheet.WidthMmValue < 120.0 || layoutSpec.sheet.HeightMmValue < 90.0)
+            DxfInternal.validateName("EXPORT-E422_DXF_INVALID_NAME", "layout", layoutSpec.NameValue);
+            DxfInternal.requireFinite("paper sheet size", Microsoft.FSharp.Collections.ListModule.OfArray(new[] { layoutSpec.SheetValue.WidthMmValue, layoutSpec.SheetValue.HeightMmValue }));
+            if (layoutSpec.SheetValue.WidthMmValue < 120.0 || layoutSpec.SheetValue.HeightMmValue < 90.0)
             {
                 throw new ArgumentException("sheet must be at least 120 x 90 mm", "EXPORT-E422_DXF_SHEET_SPEC");
             }
 
             // All viewports are validated before anything is stored, so a bad viewport leaves the
             // document unchanged.
-            for (var vs = layoutSpec.viewports; !vs.IsEmpty; vs = vs.TailOrNull)
+            for (var vs = layoutSpec.ViewportsValue; !vs.IsEmpty; vs = vs.TailOrNull)
             {
                 var spec = vs.HeadOrDefault;
                 DxfInternal.requireFinite("viewport coordinates", Microsoft.FSharp.Collections.ListModule.OfArray(new[] { spec.CenterPaperXValue, spec.CenterPaperYValue, spec.WidthPaperMmValue, spec.HeightPaperMmValue, spec.ModelCenterXValue, spec.ModelCenterYValue, spec.ModelViewHeightMmValue }));
@@ -599,20 +599,20 @@ namespace Melronor.Export.Abstractions
             var sheetNumber = Math.Max(1, paperLayouts.Count + 1);
             // A negative drawnSheetFrame means no frame. Zero falls back to the 56 default, and
             // any positive value is used as the title-block height.
-            var frame = layoutSpec.drawnSheetFrame < 0.0
+            var frame = layoutSpec.TitleBlockHeightMmValue < 0.0
                 ? Microsoft.FSharp.Collections.FSharpList<DxfInternal.Entity>.Empty
                 : this.BuildSheetFrameEntities(
                     0.0,
                     0.0,
                     paperLayouts.Count,
                     sheetNumber,
-                    layoutSpec.sheet,
-                    layoutSpec.drawnSheetFrame > 0.0 ? layoutSpec.drawnSheetFrame : 56.0,
-                    layoutSpec.unitLabel);
+                    layoutSpec.SheetValue,
+                    layoutSpec.TitleBlockHeightMmValue > 0.0 ? layoutSpec.TitleBlockHeightMmValue : 56.0,
+                    layoutSpec.UnitLabelValue);
             paperLayouts.Add(Tuple.Create(layoutSpec, frame));
             // Layouts count as one record plus one per viewport, regardless of how many frame
             // entities were built.
-            entityRecords += 1 + layoutSpec.viewports.Length;
+            entityRecords += 1 + layoutSpec.ViewportsValue.Length;
         }
 
         /// <summary>Renders the drawing as DXF text and returns it as UTF-8 bytes.</summary>

@@ -13,8 +13,8 @@ using Melronor.Ir;
 /// Shared ST-name-safety, value-text and query primitives for the HMI/SCADA
 /// exporters.
 public static class HmiScadaCommon {
-    public static FSharpList<string> serviceCodes { get; } = ExportAbstractions.serviceCodes;
-    public static System.Text.UTF8Encoding utf8 { get; } = ExportAbstractions.utf8;
+    public static FSharpList<string> serviceCodes { get; } = ListModule.OfArray(new[] { "SVC-11-HMI", "SVC-12-SCADA" });
+    public static System.Text.UTF8Encoding utf8 { get; } = Melronor.Export.Abstractions.EngineeringCommon.utf8;
 
     public static CultureInfo inv { get; } = CultureInfo.InvariantCulture;
 
@@ -56,11 +56,11 @@ public static class HmiScadaCommon {
     /// Any kind not listed falls back to BOOL.
     /// </summary>
     public static string scalarKindName(ScalarKind kind) =>
-        kind.IsScalarBool ? "BOOL" :
-        kind.IsScalarInt ? "DINT" :
-        kind.IsScalarReal ? "REAL" :
-        kind.IsScalarLReal ? "LREAL" :
-        kind.IsScalarString ? "STRING" :
+        kind.IsBooleanKind ? "BOOL" :
+        kind.IsIntegerKind ? "DINT" :
+        kind.IsRealKind ? "REAL" :
+        kind.IsLRealKind ? "LREAL" :
+        kind.IsStringKind ? "STRING" :
         "BOOL";
 
     /// <summary>
@@ -73,8 +73,8 @@ public static class HmiScadaCommon {
         value.IsRealValue ? ((ScalarValue.RealValue)value).Item.ToString("R", inv) :
         value.IsLRealValue ? ((ScalarValue.LRealValue)value).Item.ToString("R", inv) :
         value.IsStringValue ? (((ScalarValue.StringValue)value).Item ?? "") :
-        value.IsUnmeasured ? "UNMEASURED" :
-        value.IsNotApplicable ? "NOT_APPLICABLE" :
+        value.IsUnmeasuredValue ? "UNMEASURED" :
+        value.IsNotApplicableValue ? "NOT_APPLICABLE" :
         "";
 
     public static JsonNode textNode(string value) => JsonValue.Create(value ?? "");
@@ -93,10 +93,19 @@ public static class HmiScadaCommon {
                v.IsRealValue ? JsonValue.Create((double)((ScalarValue.RealValue)v).Item) :
                v.IsLRealValue ? JsonValue.Create(((ScalarValue.LRealValue)v).Item) :
                v.IsStringValue ? textNode(((ScalarValue.StringValue)v).Item) :
-               v.IsUnmeasured ? textNode("UNMEASURED") :
-               v.IsNotApplicable ? textNode("NOT_APPLICABLE") :
+               v.IsUnmeasuredValue ? textNode("UNMEASURED") :
+               v.IsNotApplicableValue ? textNode("NOT_APPLICABLE") :
                null;
     }
+
+    public static JsonNode stringArray(FSharpList<string> values) =>
+        new JsonArray(values.Select(v => (JsonNode)textNode(v)).ToArray());
+
+    public static JsonNode objectArray(FSharpList<JsonObject> values) =>
+        new JsonArray(values.Select(v => (JsonNode)v).ToArray());
+
+    /// <summary>CRLF and lone CR become LF.</summary>
+    public static string lf(string text) => (text ?? "").Replace("\r\n", "\n").Replace("\r", "\n");
 
     public static JsonObject jsonObject(FSharpList<Tuple<string, JsonNode>> fields) {
         var o = new JsonObject();
@@ -157,6 +166,20 @@ public static class HmiScadaCommon {
                          c.Writers)),
             channels);
 
+    /// <summary>
+    /// Pairs each declared observe with the input channels whose logical path is the observe's
+    /// qualified name, in observe order; an observe without such a channel is left out.
+    /// </summary>
+    public static FSharpList<Tuple<IrScopedObserve, IoChannelBindingV2>> resolveObserveChannels(ControlProjectIr ir, FSharpList<IoChannelBindingV2> channels) =>
+        ListModule.Collect<IrScopedObserve, Tuple<IrScopedObserve, IoChannelBindingV2>>(
+            FuncConvert.FromFunc<IrScopedObserve, FSharpList<Tuple<IrScopedObserve, IoChannelBindingV2>>>(o =>
+                ListModule.Map<IoChannelBindingV2, Tuple<IrScopedObserve, IoChannelBindingV2>>(
+                    FuncConvert.FromFunc<IoChannelBindingV2, Tuple<IrScopedObserve, IoChannelBindingV2>>(c => Tuple.Create(o, c)),
+                    ListModule.Filter<IoChannelBindingV2>(
+                        FuncConvert.FromFunc<IoChannelBindingV2, bool>(c => c.Direction.Equals(IoDirectionV2.IoDirInput) && string.Equals(c.LogicalPath, o.QualifiedName)),
+                        channels))),
+            ir.Observes);
+
     public static string joinAddresses(FSharpList<IoChannelBindingV2> channels) {
         // Blank and unbound addresses are dropped before deduplication, so duplicates keep their
         // first-seen order in the joined text.
@@ -182,6 +205,15 @@ public static class HmiScadaCommon {
                 : string.Equals(m.Right, work.Id) || string.Equals(m.Right, work.QualifiedId)
                     ? FSharpList<string>.Cons(m.Left, FSharpList<string>.Empty)
                 : FSharpList<string>.Empty), ir.Mutexes));
+
+    /// <summary>
+    /// The work's PLC symbol from a per-work symbol map, or NOT_EXPOSED_BY_PLC_PROGRAM when the
+    /// program exposes none; report and tag JSON compare against that sentinel.
+    /// </summary>
+    public static string lookupWorkSymbol(FSharpMap<string, string> symbols, string workId) {
+        var found = MapModule.TryFind<string, string>(workId, symbols);
+        return found == null ? "NOT_EXPOSED_BY_PLC_PROGRAM" : found.Value;
+    }
 
     /// <summary>
     /// Returns the first work whose id or qualified id matches, or None if none does.

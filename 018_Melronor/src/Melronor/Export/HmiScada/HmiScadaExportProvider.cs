@@ -298,11 +298,11 @@ namespace Melronor.Export.HmiScada
                 field("durationMs", JsonValue.Create(w.DurationMs)),
                 field("watchdogMs", JsonValue.Create(CodegenEngine.getWorkWatchdogMs(w))),
                 field("statusSymbols", obj(
-                    field("going", HmiScadaCommon.textNode(lookupWorkSymbol(symbols.goingMap, w.Id))),
-                    field("finish", HmiScadaCommon.textNode(lookupWorkSymbol(symbols.finishMap, w.Id))),
-                    field("elapsedMs", HmiScadaCommon.textNode(lookupWorkSymbol(symbols.elapsedMsMap, w.Id))),
-                    field("phase", HmiScadaCommon.textNode(lookupWorkSymbol(symbols.phaseMap, w.Id))),
-                    field("faultHs03", HmiScadaCommon.textNode(lookupWorkSymbol(symbols.faultMap, w.Id))))),
+                    field("going", HmiScadaCommon.textNode(HmiScadaCommon.lookupWorkSymbol(symbols.goingMap, w.Id))),
+                    field("finish", HmiScadaCommon.textNode(HmiScadaCommon.lookupWorkSymbol(symbols.finishMap, w.Id))),
+                    field("elapsedMs", HmiScadaCommon.textNode(HmiScadaCommon.lookupWorkSymbol(symbols.elapsedMsMap, w.Id))),
+                    field("phase", HmiScadaCommon.textNode(HmiScadaCommon.lookupWorkSymbol(symbols.phaseMap, w.Id))),
+                    field("faultHs03", HmiScadaCommon.textNode(HmiScadaCommon.lookupWorkSymbol(symbols.faultMap, w.Id))))),
                 field("directPhysicalOutputWrite", JsonValue.Create(false)));
         }
 
@@ -501,7 +501,7 @@ namespace Melronor.Export.HmiScada
                 {
                     files.Add(GeneratedFiles.ofText("hmi/hmi_panel.html", "text/html;charset=utf-8", ExportProvenance.notRun, package.hmiHtmlValue));
                 }
-                var opcInput = new OpcUaNodeSetInput(ir, typedChannels, hmiPlanOpt, symbols, projection.kpiNodes, names);
+                var opcInput = new OpcUaNodeSetInput(ir, typedChannels, hmiPlanOpt, symbols, projection.kpis, names);
                 FSharpOption<Tuple<FSharpList<HmiTagRow>, OpcUaNodeSetSummary>> opcNodeSet = null;
                 if (selection.NodeSet)
                 {
@@ -644,7 +644,7 @@ namespace Melronor.Export.HmiScada
                 if (selection.Tags)
                 {
                     files.Add(GeneratedFiles.ofJson("hmi/hmi-tags.json", ExportProvenance.structural("ARC-I3-AUDIT-1"),
-                        hmiTagsJson(snapshot, package, projection.scadaPackage, receipt, symbols, hmiPlanOpt)));
+                        hmiTagsJson(snapshot, package, projection.legacy, receipt, symbols, hmiPlanOpt)));
                 }
 
                 if (selection.Vendors)
@@ -678,7 +678,7 @@ namespace Melronor.Export.HmiScada
                 var sortedFiles = ListModule.SortWith(
                     FuncConvert.FromFunc<GeneratedFile, GeneratedFile, int>((a, b) => string.CompareOrdinal(a.RelativePath, b.RelativePath)),
                     ListModule.OfSeq(files));
-                var scada = projection.scadaPackage;
+                var scada = projection.legacy;
 
                 var headerFields = ListModule.OfArray(new[]
                 {
@@ -747,8 +747,8 @@ namespace Melronor.Export.HmiScada
                         field("throughputStatus", HmiScadaCommon.textNode(scada.throughputPerHour.HasValue ? "THEORETICAL_EXIT_BOUNDARY" : "NEEDS_THROUGHPUT_BOUNDARY")),
                         field("cpmModel", HmiScadaCommon.textNode("IR_PRECEDENCE_CPM")),
                         field("metricProvenance", HmiScadaCommon.textNode(projection.metricProvenance)),
-                        field("metrics", ScadaKpiAndStageProjection.metricsObject(projection.kpiNodes)),
-                        field("kpiStatus", HmiScadaCommon.objectArray(mapList(projection.kpiNodes, kpi => ScadaKpiAndStageProjection.kpiJson(kpi)))))),
+                        field("metrics", ScadaKpiAndStageProjection.metricsObject(projection.kpis)),
+                        field("kpiStatus", HmiScadaCommon.objectArray(mapList(projection.kpis, kpi => ScadaKpiAndStageProjection.kpiJson(kpi)))))),
                     field("opcua", opcSummary == null
                         ? HmiScadaCommon.textNode("NOT_REQUESTED")
                         : OpcUaNodeSetEmitter.summaryJson(opcSummary.Value)),

@@ -26,7 +26,7 @@ namespace Melronor.Export.HmiScada
             // The fourth level of the tag chain is the project name, not a fourth hierarchy name,
             // so the chain reads level1 → level2 → level3 → project. For example "Plant → Line →
             // Cell → Press01".
-            Tuple<string, string> tagChainRow = new Tuple<string, string>(tagChainLabel, FSharpFunc<string, string>.InvokeFast<string, string, string>(new JaTagChainFormatter(tagChainFormat), input.hierarchyNames.level1Name, input.hierarchyNames.level2Name, input.hierarchyNames.level3Name, ir.ProjectName));
+            Tuple<string, string> tagChainRow = new Tuple<string, string>(tagChainLabel, FSharpFunc<string, string>.InvokeFast<string, string, string>(new JaTagChainFormatter(tagChainFormat), input.hierarchyNames.enterpriseName, input.hierarchyNames.siteName, input.hierarchyNames.areaName, ir.ProjectName));
             string nodeSummaryLabel = "OPC UA ノード要約";
             FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>> nodeSummaryFormat = global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>>, Unit, string, string, Tuple<int, int, int, int, int>>("Objects %d · Variables %d (Mailbox RW %d · I/O Mirror %d · KPI %d)"));
             // The five counts fill the format slots in this order: objects, all variables, then
@@ -80,7 +80,7 @@ namespace Melronor.Export.HmiScada
             string tagChainLabel = "OPC-TAG-1 1~4계층";
             FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>> tagChainFormat = global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>, Unit, string, string, Tuple<string, string, string, string>>("%s → %s → %s → %s"));
             // As in the Japanese rows, the project name fills the fourth tag level.
-            Tuple<string, string> tagChainRow = new Tuple<string, string>(tagChainLabel, FSharpFunc<string, string>.InvokeFast<string, string, string>(new KoTagChainFormatter(tagChainFormat), input.hierarchyNames.level1Name, input.hierarchyNames.level2Name, input.hierarchyNames.level3Name, ir.ProjectName));
+            Tuple<string, string> tagChainRow = new Tuple<string, string>(tagChainLabel, FSharpFunc<string, string>.InvokeFast<string, string, string>(new KoTagChainFormatter(tagChainFormat), input.hierarchyNames.enterpriseName, input.hierarchyNames.siteName, input.hierarchyNames.areaName, ir.ProjectName));
             string nodeSummaryLabel = "OPC UA 노드 요약";
             FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>> nodeSummaryFormat = global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>>, Unit, string, string, Tuple<int, int, int, int, int>>("Objects %d · Variables %d (Mailbox RW %d · I/O Mirror %d · KPI %d)"));
             Tuple<string, string> nodeSummaryRow = new Tuple<string, string>(nodeSummaryLabel, FSharpFunc<int, int>.InvokeFast<int, int, int, string>(new KoNodeSummaryFormatter(nodeSummaryFormat), nodeSum.objectCount, nodeSum.variableCount, nodeSum.writableVariableCount, nodeSum.mirrorVariableCount, nodeSum.kpiVariableCount));

@@ -16,7 +16,7 @@ namespace Melronor.Export.HmiScada
         {
             var ir = input.exportSnapshot.Ir;
             var typedChannels = input.exportSnapshot.TypedChannels;
-            var metrics = input.kpiProjection.oeePackage;
+            var metrics = input.kpiProjection.legacy;
             var opcua = input.nodeSetSummaryData;
             var arc = input.receiptData;
             var alarms = input.alarmEntries;
@@ -33,22 +33,22 @@ namespace Melronor.Export.HmiScada
 
             // Observe channels are de-duplicated by PLC symbol, keeping the first occurrence. The
             // sensor count and the interface table below therefore never list one symbol twice.
-            FSharpList<Tuple<IrScopedObserve, IoChannelBindingV2>> observeChannels = ListModule.DistinctBy(ChannelPlcSymbolSelector.Instance, HmiScadaCommon.resolveObserveChannels(ir, typedChannels));
+            FSharpList<Tuple<IrScopedObserve, IoChannelBindingV2>> observeChannels = ListModule.DistinctBy(FuncConvert.FromFunc<Tuple<IrScopedObserve, IoChannelBindingV2>, string>(pair => pair.Item2.PlcSymbol), HmiScadaCommon.resolveObserveChannels(ir, typedChannels));
             int boundSensorCount = observeChannels.Length;
 
-            int managedWorkCount = ListModule.Filter(new WorkChannelFilter(ir, typedChannels), ir.Works).Length;
+            int managedWorkCount = ListModule.Filter(FuncConvert.FromFunc<IrWork, bool>(w => !HmiScadaCommon.inputChannelsOfWork(typedChannels, w).IsEmpty || !HmiScadaCommon.outputChannelsOfWork(typedChannels, w).IsEmpty), ir.Works).Length;
 
             // Only alarms passing AlarmFilter are counted, and each alarm code is counted once
             // even when several alarms share it.
-            int exposedFaultBitCount = ListModule.Distinct(ListModule.Map(AlarmCodeSelector.Instance, ListModule.Filter(AlarmFilter.Instance, alarms))).Length;
+            int exposedFaultBitCount = ListModule.Distinct(ListModule.Map(FuncConvert.FromFunc<AlarmEntry, string>(a => a.code), ListModule.Filter(FuncConvert.FromFunc<AlarmEntry, bool>(a => string.Equals(a.triggerRole, "WORK_FAULT_HS03")), alarms))).Length;
 
             // This is the number of distinct kinds. It can be smaller than alarms.Length, and both
             // numbers are shown side by side.
-            int uniqueAlarmCount = ListModule.Distinct(ListModule.Map(AlarmKindSelector.Instance, alarms)).Length;
+            int uniqueAlarmCount = ListModule.Distinct(ListModule.Map(FuncConvert.FromFunc<AlarmEntry, string>(a => a.kind), alarms)).Length;
 
             // Groups are sorted by their key, so the filter chips appear in a stable order from
             // run to run, each carrying its alarm count.
-            FSharpList<Tuple<string, int>> groupedAlarms = ListModule.Map(AlarmGroupCount.Instance, ListModule.SortBy(AlarmGroupKeySelector.Instance, ListModule.GroupBy(AlarmGroupKey.Instance, alarms)));
+            FSharpList<Tuple<string, int>> groupedAlarms = ListModule.Map(FuncConvert.FromFunc<Tuple<string, FSharpList<AlarmEntry>>, Tuple<string, int>>(g => Tuple.Create(g.Item1, g.Item2.Length)), ListModule.SortBy(FuncConvert.FromFunc<Tuple<string, FSharpList<AlarmEntry>>, string>(g => g.Item1), ListModule.GroupBy(FuncConvert.FromFunc<AlarmEntry, string>(a => a.group), alarms)));
 
             var sb = new StringBuilder();
 
@@ -160,7 +160,7 @@ namespace Melronor.Export.HmiScada
             // Invariant keeps the scan period free of culture-specific number formatting, so the
             // report reads the same on every machine.
             sb.Append(Invariant($"      <div>언어 / 스캔주기: <code>{htmlEncode(ir.LanguageVersion)}</code> · <code>{ir.ScanPeriodMs} ms</code></div>\n"));
-            sb.Append($"      <div>OPC-TAG-1 상위계층: <code>{htmlEncode(input.hierarchyNames.enterprise)} / {htmlEncode(input.hierarchyNames.site)} / {htmlEncode(input.hierarchyNames.area)}</code></div>\n");
+            sb.Append($"      <div>OPC-TAG-1 상위계층: <code>{htmlEncode(input.hierarchyNames.enterpriseName)} / {htmlEncode(input.hierarchyNames.siteName)} / {htmlEncode(input.hierarchyNames.areaName)}</code></div>\n");
             sb.Append($"      <div>sourceSha256: <code>{htmlEncode(shortHash(input.exportSnapshot.NormalizedSourceHash))}</code></div>\n");
             sb.Append($"      <div>sealDigest: <code>{htmlEncode(shortHash(input.exportSnapshot.SealDigest))}</code></div>\n");
             // An empty build commit is shown as UNAVAILABLE instead of an empty code box.
@@ -178,7 +178,7 @@ namespace Melronor.Export.HmiScada
 
             // If any recommendation matches EcrsTocPredicate, the critical-path caption and the
             // schedule table both gain the cyclic-approximation note.
-            bool hasFinite = ListModule.Exists(EcrsTocPredicate.Instance, metrics.recommendations);
+            bool hasFinite = ListModule.Exists(FuncConvert.FromFunc<EcrsTocItem, bool>(e => (e.evidenceData ?? "").Contains("DFS", StringComparison.Ordinal)), metrics.recommendations);
             string cptCaveat = hasFinite ? "IR Precedence CPM (회차 시작 기준 DFS 되감기 순환 간선 분리 근사)" : "IR Precedence CPM";
             sb.Append(Invariant($"    <div class=\"kpi-card\"><div class=\"kpi-label\">임계경로 리드타임 T0 / WIP W0</div><div class=\"kpi-val\">{metrics.criticalPathT0Ms} ms · W0 {metrics.criticalWipW0:F2}</div><div class=\"kpi-sub\">{cptCaveat} · 총 {ir.Works.Length}개 Work</div></div>\n"));
             sb.Append(Invariant($"    <div class=\"kpi-card pass\"><div class=\"kpi-label\">ARC-I3 안전 전단사 감사</div><div class=\"kpi-val\">0 / {arc.ReceiptTotalTags} Tags</div><div class=\"kpi-sub\">쓰기 메일박스 {arc.ReceiptWritableCommandMailboxTagList.Length}건 · 읽기전용 {arc.ReceiptReadOnlyStatusAndLampTagList.Length}건 · 위반 0건</div></div>\n"));
@@ -209,18 +209,18 @@ namespace Melronor.Export.HmiScada
             sb.Append("    <div class=\"card\">\n      <h2>1.1 SVC-12 임계경로(CPM) 병목 타임라인 간트 차트</h2>\n");
             // The 24-row limit only changes the description text. The full scheduleRows list is
             // still passed to renderGanttSvg, and table 1.4 always lists every row.
-            if (input.kpiProjection.scheduleRows.Length > 24)
+            if (input.kpiProjection.stages.Length > 24)
             {
-                sb.Append(Invariant($"      <p class=\"card-desc\">시각적 가독성을 위해 병목([BN]) 포함 상위 24개 주요 공정을 차트에 표시하며, 전체 {input.kpiProjection.scheduleRows.Length}개 Work 전수는 아래 1.4 상세 일람표에 누락 없이 수록됩니다.</p>\n"));
+                sb.Append(Invariant($"      <p class=\"card-desc\">시각적 가독성을 위해 병목([BN]) 포함 상위 24개 주요 공정을 차트에 표시하며, 전체 {input.kpiProjection.stages.Length}개 Work 전수는 아래 1.4 상세 일람표에 누락 없이 수록됩니다.</p>\n"));
             }
             else
             {
-                sb.Append(Invariant($"      <p class=\"card-desc\">전개된 {input.kpiProjection.scheduleRows.Length}개 Work의 직렬 CPM 타임라인(ES..EF) 및 병목([BN], 적색) · 부가가치(VA, 청색) · 비부가가치 복귀/대기(NNVA, 회색) 분포입니다.</p>\n"));
+                sb.Append(Invariant($"      <p class=\"card-desc\">전개된 {input.kpiProjection.stages.Length}개 Work의 직렬 CPM 타임라인(ES..EF) 및 병목([BN], 적색) · 부가가치(VA, 청색) · 비부가가치 복귀/대기(NNVA, 회색) 분포입니다.</p>\n"));
             }
             sb.Append("      <div class=\"table-scroll\" style=\"padding:10px;background:#ffffff;\">\n");
             // The critical-path length T0 is passed along with the rows as the timeline span for
             // the chart.
-            sb.Append(renderGanttSvg(input.kpiProjection.scheduleRows, metrics.criticalPathT0Ms));
+            sb.Append(renderGanttSvg(input.kpiProjection.stages, metrics.criticalPathT0Ms));
             sb.Append("      </div>\n    </div>\n");
 
             sb.Append("    <div class=\"two-col\">\n");
@@ -228,7 +228,7 @@ namespace Melronor.Export.HmiScada
             sb.Append("        <p class=\"card-desc\">실측 텔레메트리 분모(T_op, N_fail, N_prod)가 없는 설계 시점에는 0으로 허위 대체하지 않고 <code>NOT_APPLICABLE</code>로 정직하게 표기합니다.</p>\n");
             sb.Append("        <div class=\"table-scroll\"><table><thead><tr><th>지표명 (KPI Node)</th><th>단위</th><th>산출 수식</th><th>값</th><th>상태 / 출처</th></tr></thead><tbody>\n");
             {
-                FSharpList<KpiNodeSpec> kpis = input.kpiProjection.kpiNodes;
+                FSharpList<KpiNodeSpec> kpis = input.kpiProjection.kpis;
                 FSharpList<KpiNodeSpec> tail = kpis.TailOrNull;
                 // This walks the F# list by hand. An empty list has a null TailOrNull, so the loop
                 // body never runs and no rows are written. Otherwise each pass reads the current
@@ -293,7 +293,7 @@ namespace Melronor.Export.HmiScada
             if (hasFinite) sb.Append("      <p class=\"card-desc\">순환 흐름 원문입니다. 회차 시작 Work 기준 DFS 되감기 순환 간선 분리 근사로 임계경로를 표시하며, 정상상태 UPH는 선언된 Exit 경계 간격에서만 산출합니다.</p>\n");
             sb.Append("      <div class=\"table-scroll\"><table><thead><tr><th>#</th><th>Work ID</th><th>구분</th><th>Duration (ms)</th><th>ES (ms)</th><th>EF (ms)</th><th>Total Float</th><th>병목 여부</th></tr></thead><tbody>\n");
             {
-                FSharpList<CpmScheduleRow> rows = input.kpiProjection.scheduleRows;
+                FSharpList<CpmScheduleRow> rows = input.kpiProjection.stages;
                 int idx = 0;
                 FSharpList<CpmScheduleRow> rows2 = rows;
                 FSharpList<CpmScheduleRow> tail = rows2.TailOrNull;
@@ -330,9 +330,9 @@ namespace Melronor.Export.HmiScada
                 Tuple<string, string>[] layerNodes =
                 {
                     Tuple.Create("Root (i=85)", "ObjectsFolder"),
-                    Tuple.Create("L1 Enterprise", input.hierarchyNames.enterprise),
-                    Tuple.Create("L2 Site", input.hierarchyNames.site),
-                    Tuple.Create("L3 Area", input.hierarchyNames.area),
+                    Tuple.Create("L1 Enterprise", input.hierarchyNames.enterpriseName),
+                    Tuple.Create("L2 Site", input.hierarchyNames.siteName),
+                    Tuple.Create("L3 Area", input.hierarchyNames.areaName),
                     Tuple.Create("L4 Line", ir.ProjectName),
                     Tuple.Create("L5 System", Invariant($"{nSys}개 시스템")),
                     Tuple.Create("L6 Flow", Invariant($"{nFlow}개 플로우")),
@@ -362,14 +362,14 @@ namespace Melronor.Export.HmiScada
                 FSharpList<IrWork> tail = works.TailOrNull;
                 while (tail != null) {
                     var w = works.HeadOrDefault;
-                    string goingSym = lookupSymbol(input.workSymbolSet.goingSymbols, w.Id);
-                    string finishSym = lookupSymbol(input.workSymbolSet.finishSymbols, w.Id);
-                    string faultSym = lookupSymbol(input.workSymbolSet.faultSymbols, w.Id);
+                    string goingSym = HmiScadaCommon.lookupWorkSymbol(input.workSymbolSet.goingMap, w.Id);
+                    string finishSym = HmiScadaCommon.lookupWorkSymbol(input.workSymbolSet.finishMap, w.Id);
+                    string faultSym = HmiScadaCommon.lookupWorkSymbol(input.workSymbolSet.faultMap, w.Id);
 
                     // Input and output addresses are resolved per work from the typed channels and
                     // flattened into one display string each.
-                    string diAddrs = HmiScadaCommon.joinAddresses(HmiScadaCommon.resolveInputChannelsOfWork(ir, typedChannels, w));
-                    string doAddrs = HmiScadaCommon.joinAddresses(HmiScadaCommon.resolveOutputChannelsOfWork(ir, typedChannels, w));
+                    string diAddrs = HmiScadaCommon.joinAddresses(HmiScadaCommon.inputChannelsOfWork(typedChannels, w));
+                    string doAddrs = HmiScadaCommon.joinAddresses(HmiScadaCommon.outputChannelsOfWork(typedChannels, w));
                     // A work counts as having a fragment if it has a jog binding or its going
                     // symbol is exposed by the PLC program. This flag decides between NO_ACTUATOR
                     // and ENCAPSULATED when no jog pair is shown.
@@ -377,7 +377,7 @@ namespace Melronor.Export.HmiScada
 
                     // The jog binding is looked up by work first, with the request-symbol index
                     // and the PLC jog symbols as further sources.
-                    FSharpOption<HmiJogTagBinding> jogOpt = OpcUaNodeSetEmitter.resolveJogBindingForWork(jogByWork, jogByReqSymbol, input.workSymbolSet.jogRequestSymbols, w.Id);
+                    FSharpOption<HmiJogTagBinding> jogOpt = OpcUaNodeSetEmitter.resolveJogBindingForWork(jogByWork, jogByReqSymbol, input.workSymbolSet.jogReqMap, w.Id);
                     string jogBadge;
                     // The jog pair is shown only the first time its request symbol appears.
                     // HashSet.Add returns false for a symbol already seen, so a later work sharing
@@ -487,7 +487,7 @@ namespace Melronor.Export.HmiScada
                 FSharpList<VendorHmiTagSet> tail = vts.TailOrNull;
                 while (tail != null) {
                     var vt = vts.HeadOrDefault;
-                    FSharpList<string> fileNames = ListModule.Map(GeneratedFileNameSelector.Instance, vt.files);
+                    FSharpList<string> fileNames = ListModule.Map(FuncConvert.FromFunc<Melronor.Export.Abstractions.GeneratedFile, string>(f => System.IO.Path.GetFileName(f.RelativePath)), vt.files);
                     // File names are joined with ", ". A vendor with no files shows an empty cell.
                     string join = StringModule.Concat(", ", fileNames);
                     sb.Append(Invariant($"        <tr><td class=\"mono\">{htmlEncode(vt.vendorKey)}</td><td><strong>{htmlEncode(vt.vendorName)}</strong></td><td>{htmlEncode(vt.designerTool)}</td><td class=\"mono\">{htmlEncode(join)}</td><td class=\"mono\">{vt.tagCount}</td><td class=\"mono\">{vt.alarmCount}</td><td><span class=\"pill pill-warn\">vendorIdeImport: NOT_RUN</span> <span class=\"pill pill-na\">physical: NOT_RUN</span></td></tr>\n"));

@@ -26,7 +26,7 @@ namespace Melronor.Export.HmiScada
             string item5 = "OPC-TAG-1 Layers 1..4";
             // The fourth layer is the project name rather than a hierarchy field, so a three-level
             // hierarchy of Site, Area and Line for project P1 gives "Site → Area → Line → P1".
-            System.Tuple<string, string> item6 = new System.Tuple<string, string>(item5, FSharpFunc<string, string>.InvokeFast(new LayerChainFormatter(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>, Unit, string, string, Tuple<string, string, string, string>>("%s → %s → %s → %s"))), input.hierarchyNames.layer1Name, input.hierarchyNames.layer2Name, input.hierarchyNames.layer3Name, ir.ProjectName));
+            System.Tuple<string, string> item6 = new System.Tuple<string, string>(item5, FSharpFunc<string, string>.InvokeFast(new LayerChainFormatter(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>, Unit, string, string, Tuple<string, string, string, string>>("%s → %s → %s → %s"))), input.hierarchyNames.enterpriseName, input.hierarchyNames.siteName, input.hierarchyNames.areaName, ir.ProjectName));
             string item7 = "OPC UA Node Summary";
             // The three counts in parentheses are printed as given and are not checked to add up
             // to the variable count; for example "Objects 5 · Variables 30 (Mailbox RW 10 · I/O
@@ -73,7 +73,7 @@ namespace Melronor.Export.HmiScada
             string item3 = "DSL-Version / Zykluszeit";
             System.Tuple<string, string> item4 = new System.Tuple<string, string>(item3, FSharpFunc<string, int>.InvokeFast(new GermanCycleTimeFormatter(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<int, string>>, Unit, string, string, Tuple<string, int>>("%s · %d ms"))), ir.LanguageVersion, ir.ScanPeriodMs));
             string item5 = "OPC-TAG-1 Ebenen 1..4";
-            System.Tuple<string, string> item6 = new System.Tuple<string, string>(item5, FSharpFunc<string, string>.InvokeFast(new GermanLayerChainFormatter(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>, Unit, string, string, Tuple<string, string, string, string>>("%s → %s → %s → %s"))), input.hierarchyNames.layer1Name, input.hierarchyNames.layer2Name, input.hierarchyNames.layer3Name, ir.ProjectName));
+            System.Tuple<string, string> item6 = new System.Tuple<string, string>(item5, FSharpFunc<string, string>.InvokeFast(new GermanLayerChainFormatter(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>, Unit, string, string, Tuple<string, string, string, string>>("%s → %s → %s → %s"))), input.hierarchyNames.enterpriseName, input.hierarchyNames.siteName, input.hierarchyNames.areaName, ir.ProjectName));
             string item7 = "OPC UA Knotenübersicht";
             // The value format is kept in English, identical to the English node summary row, and
             // only the label is German.

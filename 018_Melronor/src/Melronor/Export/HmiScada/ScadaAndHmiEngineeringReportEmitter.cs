@@ -8,6 +8,9 @@ namespace Melronor.Export.HmiScada
 {
     public static partial class ScadaAndHmiEngineeringReportEmitter
     {
+        /// <summary>HTML text encoding for model-supplied strings; null encodes as empty.</summary>
+        internal static string htmlEncode(string value) => System.Net.WebUtility.HtmlEncode(value ?? "");
+
         internal static string shortHash(string value)
         {
             if (string.IsNullOrWhiteSpace(value))

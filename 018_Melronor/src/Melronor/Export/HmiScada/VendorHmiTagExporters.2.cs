@@ -19,10 +19,10 @@ public static partial class VendorHmiTagExporters
   internal static string tiaTypeName(string _arg1) =>
     string.Equals(_arg1, "BOOL", StringComparison.Ordinal) ? "Bool" : string.Equals(_arg1, "REAL", StringComparison.Ordinal) ? "Real" : "DInt";
   /// <summary>
-  /// Globals that have an HmiControlTarget are left out, so the tag table and the WinCC alarm list
-  /// only cover globals without one.
+  /// Only HMI-flagged globals without an explicit hardware address (HmiGlobalFilters) go into the
+  /// tag table and the WinCC alarm list.
   /// </summary>
-  public static FSharpList<VendorGlobalSym> winCcHmiGlobals(VendorUserFbProgram program) => ListModule.Filter(FuncConvert.FromFunc<VendorGlobalSym, bool>(g => { switch (OptionModule.IsSome(g.HmiControlTarget)) { case true: return false; default: return true; } }), program.Globals);
+  public static FSharpList<VendorGlobalSym> winCcHmiGlobals(VendorUserFbProgram program) => ListModule.Filter(HmiGlobalFilters.SharedInstance, program.Globals);
   public static string winCcHmiTagsXml(VendorUserFbProgram program)
   {
     var sb = new StringBuilder();
@@ -80,7 +80,7 @@ public static partial class VendorHmiTagExporters
   {
     var dir = "hmi/vendors/" + "siemens-wincc" + "/";
     var tags = winCcHmiTagsXml(program);
-    FSharpList<HmiTagRow> rows = ListModule.Map(FuncConvert.FromFunc<VendorGlobalSym, HmiTagRow>(g => new HmiTagRow(g.Name, "SYMBOLIC", tiaTypeName(g.DataType), g.HmiAccess, "100 ms", g.HmiCategory, g.Comment)), winCcHmiGlobals(program));
+    FSharpList<HmiTagRow> rows = ListModule.Map(HmiTagRowMappers.SharedInstance, winCcHmiGlobals(program));
     // Alarms are keyed by symbol name here. The GOT2000 export passes a device-address function
     // instead.
     var source = alarmSources(program, ir, entries, FuncConvert.FromFunc<VendorGlobalSym, string>(v => v.Name));
@@ -162,8 +162,8 @@ public static partial class VendorHmiTagExporters
         __tail = __tailList.TailOrNull;
       }
     }
-    // These summary rows repeat the CSV values, with a fixed 100 ms cycle added.
-    FSharpList<HmiTagRow> rows = ListModule.Map(FuncConvert.FromFunc<VendorGlobalSym, HmiTagRow>(g => new HmiTagRow(g.Name, LookupTagAddress(addrByName, g), got2000DataType(g.DataType), g.HmiAccess, "100 ms", g.HmiCategory, g.Comment)), tags);
+    // Audit rows carry the same device addresses as the CSV.
+    FSharpList<HmiTagRow> rows = ListModule.Map(new HmiTagRowMapper(addrByName), tags);
     var source = alarmSources(program, ir, entries, addrOf);
     var comments = new StringBuilder();
     comments.Append("No\tDevice\tComment_KO\tComment_EN\tGroup\tRecoveryGuide\r\n");

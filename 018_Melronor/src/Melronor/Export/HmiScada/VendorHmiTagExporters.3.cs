@@ -16,8 +16,8 @@ public static partial class VendorHmiTagExporters
     internal static VendorHmiTagSet rockwellFtView(global::Melronor.Ir.ControlProjectIr ir, global::Melronor.Codegen.VendorUserFbProgram program, global::Microsoft.FSharp.Collections.FSharpList<AlarmEntry> entries)
     {
         string dir = string.Concat("hmi/vendors/", "rockwell-ftview", "/");
-        FSharpFunc<global::Melronor.Codegen.VendorGlobalSym, string> aliasFor = HmiTagNameMapper.Instance;
-        global::Microsoft.FSharp.Collections.FSharpList<HmiTagRow> tagRows = ListModule.Map<global::Melronor.Codegen.VendorGlobalSym, HmiTagRow>(HmiTagRowMapper2.Instance, hmiTags(program));
+        FSharpFunc<global::Melronor.Codegen.VendorGlobalSym, string> aliasFor = HmiTagNameMapper.PlcNameFormatterInstance;
+        global::Microsoft.FSharp.Collections.FSharpList<HmiTagRow> tagRows = ListModule.Map<global::Melronor.Codegen.VendorGlobalSym, HmiTagRow>(HmiTagRowMapper2.RockwellTagRowBuilderInstance, hmiTags(program));
         global::Microsoft.FSharp.Collections.FSharpList<AlarmSource> alarms = alarmSources(program, ir, entries, aliasFor);
         global::System.Text.StringBuilder alarmXml = new global::System.Text.StringBuilder();
         // The XML prolog and root are written as literal text, so every value placed inside it

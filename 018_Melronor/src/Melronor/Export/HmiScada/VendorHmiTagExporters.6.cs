@@ -92,7 +92,7 @@ public static partial class VendorHmiTagExporters
         {
             // All three conditions must hold, and a symbol that fails any one of them is dropped
             // without error.
-            if (g.Binding.IsAbstract && g.IsHmiTag && !g.IsPhysicalOutput)
+            if (!g.Binding.IsExplicitHardware && g.IsHmiTag && !g.IsPhysicalOutput)
             {
                 return true;
             }

@@ -30,9 +30,8 @@ public static partial class VendorHmiTagExporters {
             // Each call peels off exactly one string argument; the inner function is applied first
             // so any work it does for this argument happens before the next wrapper exists.
             Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, string>>>>>>> next = this.Inner.Invoke(value);
-            // Accepts the second of the eight strings and hands back a wrapper that takes the
-            // rest; abl is not shown, so what it does with the remaining arguments is left to it.
-            return new VendorHmiTagExporters.abl(next);
+            // Accepts the second of the eight strings; the partial result takes the rest.
+            return next;
         }
     }
 
@@ -59,7 +58,7 @@ public static partial class VendorHmiTagExporters {
     }
 
     [System.Serializable]
-    internal sealed class CodesysWebvisuRowFunc : Microsoft.FSharp.Core.FSharpFunc<Melronor.Codegen.VendorGlobalSym, VendorHmiTagExporters.HmiTagRow>
+    internal sealed class CodesysWebvisuRowFunc : Microsoft.FSharp.Core.FSharpFunc<Melronor.Codegen.VendorGlobalSym, HmiTagRow>
     {
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
         internal CodesysWebvisuRowFunc() : base()
@@ -351,7 +350,7 @@ public static partial class VendorHmiTagExporters {
     }
 
     [System.Serializable]
-    internal sealed class BeckhoffTchmiRowFunc : Microsoft.FSharp.Core.FSharpFunc<Melronor.Codegen.VendorGlobalSym, VendorHmiTagExporters.HmiTagRow>
+    internal sealed class BeckhoffTchmiRowFunc : Microsoft.FSharp.Core.FSharpFunc<Melronor.Codegen.VendorGlobalSym, HmiTagRow>
     {
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
         internal BeckhoffTchmiRowFunc() : base()
