@@ -94,7 +94,7 @@ internal sealed partial class FirstEnvironmentPredicate : FSharpFunc<string, boo
 /// matched back by name.
 /// </summary>
 [Serializable]
-internal sealed class ResolveDynamicRef : FSharpFunc<Tuple<string, GuardDynamicRef>, Tuple<string, ScalarValue>>
+internal sealed class DynamicRefScalar : FSharpFunc<Tuple<string, GuardDynamicRef>, Tuple<string, ScalarValue>>
 {
     public GuardEnvironment env;
 
@@ -106,7 +106,7 @@ internal sealed class ResolveDynamicRef : FSharpFunc<Tuple<string, GuardDynamicR
     /// </summary>
     public FSharpMap<string, ScalarValue> tokens;
 
-    internal ResolveDynamicRef(GuardEnvironment env, FSharpFunc<string, bool> finishOf, FSharpMap<string, ScalarValue> tokens)
+    internal DynamicRefScalar(GuardEnvironment env, FSharpFunc<string, bool> finishOf, FSharpMap<string, ScalarValue> tokens)
     {
         this.env = env;
         this.finishOf = finishOf;

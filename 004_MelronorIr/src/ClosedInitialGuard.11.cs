@@ -14,11 +14,6 @@ namespace Melronor.Ir
             return entry.Item2 > 1;
         }
 
-        internal static string assignedField(TokenAssignOp operation)
-        {
-            return operation.Field;
-        }
-
         internal static bool isAssignedField(TokenAssignOp operation, IrScalarField field)
         {
             return string.Equals(field.Name, operation.Field);
@@ -49,11 +44,6 @@ namespace Melronor.Ir
                 return true;
             }
             return string.Equals("token." + operation.Field, error.Reference);
-        }
-
-        internal static string fieldName(IrScalarField field)
-        {
-            return field.Name;
         }
 
         internal static string extentName(Tuple<string, ScalarKind, ScalarValue> extent)

@@ -10,8 +10,6 @@ public static partial class ClosedInitialGuard
 {
     static Tuple<string, IrWork> workEntry(IrWork work) => Tuple.Create(work.Id, work);
 
-    static string assignedField(TokenAssignOp operation) => operation.Field;
-
     static string sourceRef(EndpointItem source) => source.Ref;
 
     /// <summary>

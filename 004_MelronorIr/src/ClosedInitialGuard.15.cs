@@ -344,7 +344,7 @@ namespace Melronor.Ir
 
             public override bool Invoke(IrWork candidate)
             {
-                return string.Equals(candidate.FinishName, name);
+                return string.Equals(candidate.QualifiedId, name);
             }
         }
 
@@ -364,7 +364,7 @@ namespace Melronor.Ir
                 // whose FinishName matches, token field, else UNMEASURED. A name present in
                 // Scalars is always reported as a scalar, even if a work step also finishes under
                 // that name.
-                FSharpOption<ScalarValue> scalar = MapModule.TryFind<string, ScalarValue>(name, env.Scalars);
+                FSharpOption<ScalarValue> scalar = MapModule.TryFind<string, ScalarValue>(name, env.GuardStatics);
                 if (scalar != null)
                 {
                     // A scalar with no matching GuardInputRecord is treated as STATIC. Only the
@@ -392,7 +392,7 @@ namespace Melronor.Ir
                     return new Tuple<string, string, string>(name, source, scalarJson(scalar.Value));
                 }
 
-                FSharpOption<string> finish = MapModule.TryFind<string, string>(name, env.WorkFinishes);
+                FSharpOption<string> finish = MapModule.TryFind<string, string>(name, env.GuardWorkAliases);
                 if (finish != null)
                 {
                     return new Tuple<string, string, string>(name, "WORK_FINISH", finish.Value);
@@ -401,7 +401,7 @@ namespace Melronor.Ir
                 // This fallback scans every work in the graph, so a name absent from WorkFinishes
                 // can still resolve when some work declares it as its FinishName; the first such
                 // work wins.
-                FSharpOption<IrWork> work = ListModule.TryFind<IrWork>(new WorkFinishing(name), env.Graph.Works);
+                FSharpOption<IrWork> work = ListModule.TryFind<IrWork>(new WorkFinishing(name), env.GuardIr.Works);
                 if (work != null)
                 {
                     return new Tuple<string, string, string>(name, "WORK_FINISH", work.Value.Id);
@@ -410,7 +410,7 @@ namespace Melronor.Ir
                 // The prefix test is case-sensitive, and the six characters of "token." are
                 // stripped before the lookup, so "token.owner" is checked against TokenFields as
                 // "owner". "Token.owner" falls through to UNMEASURED.
-                bool isTokenField = name.StartsWith("token.", StringComparison.Ordinal) && env.TokenFields.Contains(name.Substring(6));
+                bool isTokenField = name.StartsWith("token.", StringComparison.Ordinal) && env.GuardDynamicTokenFields.Contains(name.Substring(6));
                 if (isTokenField)
                 {
                     return new Tuple<string, string, string>(name, "TOKEN_FIELD", "");

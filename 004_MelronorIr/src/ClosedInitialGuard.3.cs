@@ -285,7 +285,7 @@ public static partial class ClosedInitialGuard
     FSharpOption<string> finishRef = MapModule.TryFind<string, string>(name, env.GuardWorkAliases);
     if (finishRef != null)
       return FSharpResult<Tuple<FSharpOption<GuardDynamicRef>, FSharpOption<ScalarValue>>, TypedInputError>.NewOk(new Tuple<FSharpOption<GuardDynamicRef>, FSharpOption<ScalarValue>>(FSharpOption<GuardDynamicRef>.Some(GuardDynamicRef.NewWorkFinishRef(finishRef.Value)), null));
-    FSharpOption<IrWork> irWork = ListModule.TryFind<IrWork>(FSharpFunc<IrWork, bool>.FromConverter((Converter<IrWork, bool>)(work => Operators.Equals(work.abv, name))), env.GuardIr.Works);
+    FSharpOption<IrWork> irWork = ListModule.TryFind<IrWork>(FSharpFunc<IrWork, bool>.FromConverter((Converter<IrWork, bool>)(work => Operators.Equals(work.QualifiedId, name))), env.GuardIr.Works);
     if (irWork != null)
       return FSharpResult<Tuple<FSharpOption<GuardDynamicRef>, FSharpOption<ScalarValue>>, TypedInputError>.NewOk(new Tuple<FSharpOption<GuardDynamicRef>, FSharpOption<ScalarValue>>(FSharpOption<GuardDynamicRef>.Some(GuardDynamicRef.NewWorkFinishRef(irWork.Value.Id)), null));
     // Substring(6) strips the "token." prefix. A token field counts as measured only if it is

@@ -15,7 +15,7 @@ namespace Melronor.Ir
         {
             // The type is inferred before the literal shortcut, so a non-Boolean constant such as
             // 3 is still rejected rather than treated as a guard.
-            var kind = TypedInput.inferExecutionKind(env.GuardIr._languageVersion, folded);
+            var kind = TypedInput.inferExecutionKind(env.GuardIr.LanguageVersion, folded);
             if (kind.IsError)
             {
                 return FSharpResult<GuardProgram, TypedInputError>.NewError(kind.ErrorValue);
@@ -108,21 +108,18 @@ namespace Melronor.Ir
         {
             return program is not GuardProgram.DynamicGuard guard
                 ? FSharpResult<bool, TypedInputError>.NewOk(((GuardProgram.StaticGuard)program).item)
-                : TypedInput.evaluateExecutionGuard(env.GuardIr._languageVersion,
-                    MapModule.OfList(ListModule.Map(
-                        FuncConvert.FromFunc((Tuple<string, GuardDynamicRef> reference) => new Tuple<string, ScalarValue>(reference.Item1,
-                            scalarForReference(env, finishOf, tokens, reference.Item2))),
-                        guard._references)),
+                : TypedInput.evaluateExecutionGuard(env.GuardIr.LanguageVersion,
+                    MapModule.OfList(ListModule.Map(new DynamicRefScalar(env, finishOf, tokens), guard._references)),
                     guard._expression);
         }
 
         /// <summary>
-        /// At initial state, a Work counts as finished exactly when a Work with that id exists in
-        /// the IR.
+        /// At initial state, a Work counts as finished when the Work with that id is initially
+        /// finished.
         /// </summary>
         internal static bool initialFinishOf(GuardEnvironment env, string workId)
         {
-            return ListModule.Exists(FuncConvert.FromFunc((IrWork work) => work.id == workId), env.GuardIr._works);
+            return ListModule.Exists(new IsFinishedWork(workId), env.GuardIr.Works);
         }
 
         public static FSharpResult<bool, TypedInputError> evaluateWorkAt(GuardEnvironment env, FSharpFunc<string, bool> finishOf, FSharpMap<string, ScalarValue> tokens, IrWork work, bool fallback, FSharpOption<string> expression)
@@ -142,7 +139,7 @@ namespace Melronor.Ir
 
         internal static string formatError(TypedInputError error)
         {
-            return $"GUARD-E422_UNSUPPORTED_OR_UNMEASURED: {error.Code} [{error._source}] {error.Message}.";
+            return $"GUARD-E422_UNSUPPORTED_OR_UNMEASURED: {error.Code} [{error.Reference}] {error.Message}.";
         }
 
         /// <summary>
@@ -152,14 +149,14 @@ namespace Melronor.Ir
         /// </summary>
         internal static T raiseFor<T>(FSharpOption<GuardEnvironment> env, TypedInputError error)
         {
-            var stateRoot = env is null ? null : MapModule.TryFind(error._source, env.Value._parameterValues);
+            var stateRoot = env is null ? null : MapModule.TryFind(error.Reference, env.Value.GuardHints);
             var stateRootUri = stateRoot is null ? "" : stateRoot.Value;
             // Unmeasured and token errors already describe the cause, so the hint about initial
             // values and inputSnapshot is added only for other codes.
             var message = error.Code == "TYPED_INPUT_UNMEASURED" || error.Code.StartsWith("TOKEN_", StringComparison.Ordinal)
                 ? formatError(error)
                 : $"{formatError(error)} Closed SILS guards use declared initial values and the fixed inputSnapshot argument.";
-            throw new GuardInputUnavailableException(message, error._source, stateRootUri);
+            throw new GuardInputUnavailableException(message, error.Reference, stateRootUri);
         }
 
         /// <summary>
@@ -181,7 +178,7 @@ namespace Melronor.Ir
         {
             // The error's own source is preferred, with the whole expression used when the source
             // is empty.
-            var expressionSource = string.IsNullOrEmpty(error._source) ? expression : error._source;
+            var expressionSource = string.IsNullOrEmpty(error.Reference) ? expression : error.Reference;
             var message = $"DS2-R505_ARITHMETIC_FAULT: {error.Code} [{expressionSource}] {error.Message} while evaluating {role} of Work {workId}: {expression}. SPEC-01 §4.3 diagnoses int32 overflow, division/modulo by zero, and non-finite float (NaN/Inf) as a model fault; change the expression or the values that reach it.";
             throw new GuardArithmeticFaultException(message, expressionSource, error.Code, expression, workId);
         }
@@ -213,14 +210,14 @@ namespace Melronor.Ir
             var result = evaluateProgram(env, finishOf, tokens, program);
             return result.IsOk
                 ? result.ResultValue
-                : raiseEvaluation<bool>(env, "a guard", work.id,
+                : raiseEvaluation<bool>(env, "a guard", work.Id,
                     FSharpOption<string>.get_IsSome(expression) ? expression.Value : "", result.ErrorValue);
         }
 
         /// <summary>
         /// Targets that emit only constants accept just a static guard. A dynamic guard always
         /// throws and lists every scan-dependent reference, with Finish facts written as
-        /// Work(id).Finish == value.
+        /// Work(id).Finish.
         /// </summary>
         public static string compileWork(ControlProjectIr ir, IrWork work, bool defaultValue, FSharpOption<string> expression)
         {
@@ -230,9 +227,9 @@ namespace Melronor.Ir
             {
                 return ((GuardProgram.StaticGuard)program).item ? "TRUE" : "FALSE";
             }
-            var references = ListModule.Map(FuncConvert.FromFunc((Tuple<string, GuardDynamicRef> reference) => reference.Item2 is GuardDynamicRef.FinishFact finish
-                    ? $"Work({finish.item1}).Finish == {finish.item2}"
-                    : $"{((GuardDynamicRef.TokenField)reference.Item2).item}"),
+            var references = ListModule.Map(FuncConvert.FromFunc((Tuple<string, GuardDynamicRef> reference) => reference.Item2 is GuardDynamicRef.WorkFinishRef finish
+                    ? $"Work({finish._workId}).Finish"
+                    : $"token.{((GuardDynamicRef.TokenFieldRef)reference.Item2)._field}"),
                 guard._references);
             var joined = string.Join(", ", references);
             throw new GuardInputUnavailableException(
@@ -246,14 +243,14 @@ namespace Melronor.Ir
         /// </summary>
         internal static FSharpOption<GuardInputRecord> findScalarInput(GuardEnvironment env, string name)
         {
-            var selected = ListModule.TryFind(FuncConvert.FromFunc((GuardInputRecord candidate) => candidate._authority == name), env.GuardInputs);
+            var selected = ListModule.TryFind(FuncConvert.FromFunc((GuardInputRecord candidate) => candidate.GuardName == name), env.GuardInputs);
             if (selected is null)
             {
                 return null;
             }
             var input = selected.Value;
             // The availability flag is not consulted for INPUT_SNAPSHOT.
-            return (input._status == "DECLARED_INITIAL" && input._available) || input._status == "INPUT_SNAPSHOT"
+            return (input.GuardSource == "DECLARED_INITIAL" && input.GuardValue != null) || input.GuardSource == "INPUT_SNAPSHOT"
                 ? FSharpOption<GuardInputRecord>.Some(input)
                 : null;
         }
@@ -264,8 +261,8 @@ namespace Melronor.Ir
         internal static FSharpOption<ScalarValue> scalarValueForReference(ControlProjectIr ir, string name)
         {
             var selected = ListModule.TryFind(FuncConvert.FromFunc((IrScopedVariable candidate) =>
-                candidate._path == name || candidate._uri == name || candidate._localName == name),
-                ir._bindings);
+                candidate.QualifiedName == name || candidate.SystemName + "." + candidate.Declaration.Name == name || candidate.Declaration.Name == name),
+                ir.Variables);
             if (selected is not null)
             {
                 return decodeVariable(selected.Value).Item2;
@@ -308,7 +305,7 @@ namespace Melronor.Ir
                         // The recorded value is the declared binding value, if any, and the
                         // reference itself is left unfolded.
                         inputs[name] = new Tuple<string, ScalarKind, FSharpOption<ScalarValue>>(
-                            input.Value._key, kind, scalarValueForReference(ir, name));
+                            input.Value.GuardName, kind, scalarValueForReference(ir, name));
                         return node;
                     }
                     var classification = classifyReference(env, name);
@@ -322,7 +319,7 @@ namespace Melronor.Ir
                     }
                     var error = classification.ErrorValue;
                     return raiseFor<ScalarExpression>(FSharpOption<GuardEnvironment>.Some(env),
-                        new TypedInputError(error._code, error._message, error._source, source));
+                        new TypedInputError(error.Code, error.Message, error.Reference, source));
                 // Unbound references should not survive binding, so reaching this case is treated
                 // as an error.
                 case ScalarExpression.ScalarReference reference:
@@ -384,7 +381,7 @@ namespace Melronor.Ir
         internal static TypedInputError contextualizeError(IrCallSpec call, TypedInputError error)
         {
             return new TypedInputError(error.Code, error.Message,
-                string.IsNullOrEmpty(error._source) ? call._updateSource : error._source, error._expressionId);
+                string.IsNullOrEmpty(error.Reference) ? call.CallId : error.Reference, error.Expression);
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Melronor.Ir
       } else {
         dynamicRefs = FSharpList<string>.Empty;
       }
-      FSharpFunc<string, Tuple<string, string, string>> closedInitial = new aih(env0);
+      FSharpFunc<string, Tuple<string, string, string>> closedInitial = new DescribeName(env0);
       FSharpOption<bool> staticValue;
       var wprog = workProgram(env0, work, true, expression);
       // The always-true/false value is only reported when the program reduces to a StaticGuard; a
@@ -46,12 +46,12 @@ namespace Melronor.Ir
       if (!wprog.IsOk) {
         initialValue = null;
       } else if (wprog.ResultValue is GuardProgram.DynamicGuard dynGuard) {
-        // The starting value is only evaluated when every dynamic reference passes the aii.did
+        // The starting value is only evaluated when every dynamic reference passes the IsNotTokenFieldRef.Instance
         // check; if any one fails, the starting value stays None instead of being guessed.
-        if (!ListModule.ForAll(aii.did, dynGuard._references)) {
+        if (!ListModule.ForAll(IsNotTokenFieldRef.Instance, dynGuard._references)) {
           initialValue = null;
         } else {
-          var r = evaluateProgram(env0, aij.die, env0.GuardTokenInitial, wprog.ResultValue);
+          var r = evaluateProgram(env0, Never.Instance, env0.GuardTokenInitial, wprog.ResultValue);
           // An evaluation error gives None rather than propagating.
           initialValue = r.IsOk ? FSharpOption<bool>.Some(r.ResultValue) : null;
         }
@@ -80,7 +80,7 @@ namespace Melronor.Ir
                 Unit, string, string,
                 Tuple<string, string>>(
                   "GUARD-E422_UNSUPPORTED_OR_UNMEASURED: GUARD_EXPRESSION_UNSUPPORTED [%s] %s; the finite verification targets evaluate NOT/AND/OR, comparisons and int32 +, -, %% over bool and int32 operands."));
-      throw new GuardInputUnavailableException(FSharpFunc<string, string>.InvokeFast(new ail(fmt), reference, detail), reference, "");
+      throw new GuardInputUnavailableException(FSharpFunc<string, string>.InvokeFast(new xe(fmt), reference, detail), reference, "");
     }
     internal static void dec(string reference, ScalarExpression _arg1) {
       // The loop walks unary and right-hand binary operands iteratively; only the left binary
@@ -105,7 +105,7 @@ namespace Melronor.Ir
                          new Microsoft.FSharp.Core.PrintfFormat<
                            FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>(
                              "%s has type %s"));
-          deb<Unit>(reference, FSharpFunc<string, string>.InvokeFast(new ain(hasType), _arg3.item1, typeNameOf(FSharpOption<ScalarKind>.Some(kind))));
+          deb<Unit>(reference, FSharpFunc<string, string>.InvokeFast(new xe(hasType), _arg3.item1, typeNameOf(FSharpOption<ScalarKind>.Some(kind))));
           return; }
         case 3: { var _arg4=(ScalarExpression.ScalarUnary)_arg1;
                   // "not" is the only unary operator allowed; the comparison is ordinal and
@@ -155,7 +155,7 @@ namespace Melronor.Ir
     /// </summary>
     internal static void ded(List<string> refs, Expr _arg1) {
       for (;;) { switch (_arg1.Tag) { case 0: return;
-        case 1: { refs.Add(canonicalReferenceText(((Expr.Ref)_arg1).Item)); return; }
+        case 1: { refs.Add(referenceText(((Expr.Ref)_arg1).Item)); return; }
         case 2: { var inner = ((Expr.Unary)_arg1).Item3; _arg1 = inner; continue; }
         case 3: { var _arg4=(Expr.Binary)_arg1; ded(refs, _arg4.Item3); _arg1 = _arg4.Item4; continue; }
         case 4: { var _arg2=(Expr.Range)_arg1; ded(refs, _arg2.Item2); ded(refs, _arg2.Item3); _arg1 = _arg2.Item4; continue; }
@@ -183,7 +183,7 @@ namespace Melronor.Ir
       // This is a cheap textual pre-check that is case-insensitive, so a guard with no "token."
       // substring anywhere skips parsing altogether.
       if (string.IsNullOrWhiteSpace(exprText) || exprText.IndexOf("token.", StringComparison.OrdinalIgnoreCase) < 0) return false;
-      return ListModule.Exists(aio.dif, guardExprRefs(isV1, exprText));
+      return ListModule.Exists(IsTokenNameIgnoreCase.Instance, guardExprRefs(isV1, exprText));
     }
     public static bool exprReferencesBoundToken(ControlProjectIr ir, string exprText) {
       // Unlike the case-insensitive pre-check above, this test is ordinal, so only the exact
@@ -192,7 +192,7 @@ namespace Melronor.Ir
       // Only the exact "ds2/v1" value selects the v1 dialect; every other value is parsed as the
       // other dialect first.
       var isV1 = string.Equals(ir.LanguageVersion, "ds2/v1");
-      if (!ListModule.Exists(aip.dig, guardExprRefs(isV1, exprText))) return false;
+      if (!ListModule.Exists(IsTokenName.Instance, guardExprRefs(isV1, exprText))) return false;
       // A token reference only counts as bound when the project has at least one product field; an
       // empty field list gives false.
       return !(productFields(ir).TailOrNull == null);

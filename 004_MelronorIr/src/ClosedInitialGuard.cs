@@ -99,9 +99,8 @@ public static partial class ClosedInitialGuard
         }
 
         FSharpOption<ScalarValue> item4;
-        // A value is kept only when the parser produced a single value; a literal yielding several
-        // values gives no scalar value.
-        if (irScalarField.ValuesTail.TailOrNull == null)
+        // A value is kept only when the literal parsed without errors.
+        if (irScalarField.Errors.TailOrNull == null)
         {
             item4 = irScalarField.DefaultValue;
         }
@@ -211,10 +210,10 @@ public static partial class ClosedInitialGuard
     {
         if (isInstanceScope)
         {
-            return string.Equals(work.InstanceName, observe.ScopeName);
+            return string.Equals(work.SystemInstanceId, observe.SystemName);
         }
 
-        return string.Equals(work.OwnerName, observe.ScopeName);
+        return string.Equals(work.SystemName, observe.SystemName);
     }
 
     /// <summary>
@@ -223,9 +222,9 @@ public static partial class ClosedInitialGuard
     /// </summary>
     internal static string localSourceName(IrWork work)
     {
-        if (!string.IsNullOrWhiteSpace(work.InstanceName) && work.SourceName.StartsWith(work.InstanceName + ".", StringComparison.Ordinal))
+        if (!string.IsNullOrWhiteSpace(work.SystemInstanceId) && work.SourceName.StartsWith(work.SystemInstanceId + ".", StringComparison.Ordinal))
         {
-            return work.SourceName.Substring(work.InstanceName.Length + 1);
+            return work.SourceName.Substring(work.SystemInstanceId.Length + 1);
         }
 
         return work.SourceName;
@@ -239,7 +238,7 @@ public static partial class ClosedInitialGuard
     /// </summary>
     internal static bool workMatchesReference(FSharpList<string> segTexts, string reference, string qualified, string projectQualified, IrWork work, string localSrc, Unit unitVar)
     {
-        if (string.Equals(work.QualifiedId, qualified) || string.Equals(work.QualifiedId, projectQualified) || string.Equals(work.Reference, reference) || string.Equals(work.SourceName, reference) || string.Equals(localSrc, reference) || (!string.Equals(work.ProductName, "root") && string.Equals(work.ProductName + "." + localSrc, reference)))
+        if (string.Equals(work.QualifiedId, qualified) || string.Equals(work.QualifiedId, projectQualified) || string.Equals(work.Id, reference) || string.Equals(work.SourceName, reference) || string.Equals(localSrc, reference) || (!string.Equals(work.FlowName, "root") && string.Equals(work.FlowName + "." + localSrc, reference)))
         {
             return true;
         }
@@ -250,7 +249,7 @@ public static partial class ClosedInitialGuard
             if (fSharpList.TailOrNull.TailOrNull == null)
             {
                 string name = fSharpList.HeadOrDefault;
-                if (string.Equals(work.ProductName, "root"))
+                if (string.Equals(work.FlowName, "root"))
                 {
                     return string.Equals(localSrc, name) || string.Equals(work.SourceName, name);
                 }
@@ -263,7 +262,7 @@ public static partial class ClosedInitialGuard
             {
                 string name2 = tailOrNull.HeadOrDefault;
                 string product = fSharpList.HeadOrDefault;
-                if (!string.Equals(work.ProductName, "root") && string.Equals(work.ProductName, product))
+                if (!string.Equals(work.FlowName, "root") && string.Equals(work.FlowName, product))
                 {
                     return string.Equals(localSrc, name2) || string.Equals(work.SourceName, name2);
                 }
@@ -294,7 +293,7 @@ public static partial class ClosedInitialGuard
             else
             {
                 FSharpOption<GuardExpressions.Reference> fSharpOption3 = fSharpOption2;
-                text = GuardExpressions.canonicalReferenceText(fSharpOption3.Value);
+                text = GuardExpressions.referenceText(fSharpOption3.Value);
             }
 
             string text2 = text;
@@ -311,18 +310,18 @@ public static partial class ClosedInitialGuard
 
     internal static FSharpOption<IrWork> uniqueApiWork(ControlProjectIr ir, IrScopedObserve observe, string reference, bool isInstanceScope, string qualified, string projectQualified, Unit unitVar0)
     {
-        WorkKey key = WorkKey.Instance;
-        ApiWorks apiWorks = new ApiWorks(ir, observe, reference, isInstanceScope, qualified, projectQualified);
+        xi key = xi.def;
+        xk apiWorks = new xk(ir, observe, reference, isInstanceScope, qualified, projectQualified);
         FSharpList<Tuple<FSharpOption<string>, ApiDecl>> fSharpList;
         // Scoped API declarations take precedence; the unscoped list is used only when no scoped
         // ones exist.
         if (ir.ScopedApis.TailOrNull == null)
         {
-            fSharpList = ListModule.Map<ApiDecl, Tuple<FSharpOption<string>, ApiDecl>>(UnscopedApiEntry.Instance, ir.Apis);
+            fSharpList = ListModule.Map<ApiDecl, Tuple<FSharpOption<string>, ApiDecl>>(xm.deh, ir.Apis);
         }
         else
         {
-            fSharpList = ListModule.Map<Tuple<string, ApiDecl>, Tuple<FSharpOption<string>, ApiDecl>>(ScopedApiEntry.Instance, ir.ScopedApis);
+            fSharpList = ListModule.Map<Tuple<string, ApiDecl>, Tuple<FSharpOption<string>, ApiDecl>>(xl.deg, ir.ScopedApis);
         }
 
         FSharpList<Tuple<FSharpOption<string>, ApiDecl>> source = fSharpList;
@@ -344,7 +343,7 @@ public static partial class ClosedInitialGuard
 
     internal static bool workMatchesRest(string reference, string projectQualified, FSharpList<string> restSegs, string rest, IrWork work, string localSrc, Unit unitVar)
     {
-        if (string.Equals(work.QualifiedId, projectQualified) || string.Equals(work.Reference, reference) || string.Equals(work.ProductName + "." + work.SourceName, rest) || string.Equals(work.ProductName + "." + localSrc, rest) || string.Equals(work.SourceName, rest) || string.Equals(localSrc, rest))
+        if (string.Equals(work.QualifiedId, projectQualified) || string.Equals(work.Id, reference) || string.Equals(work.FlowName + "." + work.SourceName, rest) || string.Equals(work.FlowName + "." + localSrc, rest) || string.Equals(work.SourceName, rest) || string.Equals(localSrc, rest))
         {
             return true;
         }
@@ -355,7 +354,7 @@ public static partial class ClosedInitialGuard
             if (fSharpList.TailOrNull.TailOrNull == null)
             {
                 string name = fSharpList.HeadOrDefault;
-                if (string.Equals(work.ProductName, "root"))
+                if (string.Equals(work.FlowName, "root"))
                 {
                     return string.Equals(localSrc, name) || string.Equals(work.SourceName, name);
                 }
@@ -368,7 +367,7 @@ public static partial class ClosedInitialGuard
             {
                 string name2 = tailOrNull.HeadOrDefault;
                 string product = fSharpList.HeadOrDefault;
-                if (!string.Equals(work.ProductName, "root") && string.Equals(work.ProductName, product))
+                if (!string.Equals(work.FlowName, "root") && string.Equals(work.FlowName, product))
                 {
                     return string.Equals(localSrc, name2) || string.Equals(work.SourceName, name2);
                 }
@@ -392,12 +391,12 @@ public static partial class ClosedInitialGuard
         string item2 = fSharpOption.Value.Item1;
         // The observe counts as instance-scoped if any work carries that scope as its instance
         // name; scope comparison then uses instance names instead of owner names.
-        bool isInstanceScope = ListModule.Exists<IrWork>(new HasInstanceScope(observe), ir.Works);
+        bool isInstanceScope = ListModule.Exists<IrWork>(new xg(observe), ir.Works);
         // Example: project "P", scope "S", reference "a.b" gives qualified "P.S.a.b" and
         // projectQualified "P.a.b".
-        string qualified = ir.ProjectName + "." + observe.ScopeName + "." + item2;
+        string qualified = ir.ProjectName + "." + observe.SystemName + "." + item2;
         string projectQualified = ir.ProjectName + "." + item2;
-        FSharpList<IrWork> fSharpList = ListModule.Filter<IrWork>(new DirectTargetMatch(observe, item, item2, isInstanceScope, qualified, projectQualified), ir.Works);
+        FSharpList<IrWork> fSharpList = ListModule.Filter<IrWork>(new xh(observe, item, item2, isInstanceScope, qualified, projectQualified), ir.Works);
         if (fSharpList.TailOrNull != null)
         {
             if (fSharpList.TailOrNull.TailOrNull != null)
@@ -428,7 +427,7 @@ public static partial class ClosedInitialGuard
         // The segments after the first are rejoined with dots, so ["prod", "x", "y"] gives head
         // "prod" and rest "x.y".
         string text = StringModule.Concat(".", tail);
-        fSharpList = ListModule.Filter<IrWork>(new ProductTargetMatch(item2, projectQualified, head, tail, text), ir.Works);
+        fSharpList = ListModule.Filter<IrWork>(new xn(item2, projectQualified, head, tail, text), ir.Works);
         if (fSharpList.TailOrNull != null)
         {
             if (fSharpList.TailOrNull.TailOrNull == null)
@@ -444,8 +443,8 @@ public static partial class ClosedInitialGuard
     [CompilationArgumentCounts(new int[] { 1, 1 })]
     public static FSharpOption<IrWork> aliasTarget(ControlProjectIr ir, IrScopedObserve observe)
     {
-        FSharpOption<string> addressOpt = observe.Value.AddressOpt;
-        FSharpOption<string> sourceExprOpt = observe.Value.SourceExprOpt;
+        FSharpOption<string> addressOpt = observe.Declaration.AddressOpt;
+        FSharpOption<string> sourceExprOpt = observe.Declaration.SourceExprOpt;
         // Only source-expression aliases are resolved; an observe with an address, or a source
         // that is blank or starts with "{" (an inline object), has no alias target.
         if (addressOpt == null && sourceExprOpt != null)
@@ -480,7 +479,7 @@ public static partial class ClosedInitialGuard
                     }
                     else
                     {
-                        fSharpOption2 = FSharpOption<Tuple<string, FSharpList<string>>>.Some(new Tuple<string, FSharpList<string>>(GuardExpressions.canonicalReferenceText(value2), ListModule.Map<GuardExpressions.Segment, string>(SegmentText.Instance, value2.Segments)));
+                        fSharpOption2 = FSharpOption<Tuple<string, FSharpList<string>>>.Some(new Tuple<string, FSharpList<string>>(GuardExpressions.referenceText(value2), ListModule.Map<GuardExpressions.Segment, string>(xf.dee, value2.Segments)));
                     }
                 }
                 else
@@ -537,13 +536,13 @@ public static partial class ClosedInitialGuard
     /// </summary>
     public static FSharpList<IrProductSchema> selectedProducts(ControlProjectIr ir)
     {
-        FSharpList<string> fSharpList = ListModule.Distinct<string>(ListModule.Filter<string>(new KnownProduct(ir), ListModule.Choose<ApiDecl, string>(ApiProductName.Instance, ir.Apis)));
+        FSharpList<string> fSharpList = ListModule.Distinct<string>(ListModule.Filter<string>(FuncConvert.FromFunc<string, bool>(name => productExists(name, ir)), ListModule.Choose<ApiDecl, string>(FuncConvert.FromFunc<ApiDecl, FSharpOption<string>>(apiTypeName), ir.Apis)));
         if (fSharpList.TailOrNull == null)
         {
             return ir.Products;
         }
 
-        return ListModule.Filter<IrProductSchema>(new SelectedProduct(fSharpList), ir.Products);
+        return ListModule.Filter<IrProductSchema>(FuncConvert.FromFunc<IrProductSchema, bool>(product => productIsBound(fSharpList, product)), ir.Products);
     }
 
     /// <summary>

@@ -14,13 +14,13 @@ namespace Melronor.Ir
         {
             // A scope of exactly "root" (ordinal, case-sensitive) means the work sits at the
             // system itself, so the label gets no suffix.
-            if (string.Equals(work.ScopeSystem, "root", StringComparison.Ordinal))
+            if (string.Equals(work.FlowName, "root", StringComparison.Ordinal))
             {
                 return work.SystemName;
             }
             else
             {
-                return work.SystemName + "." + work.ScopeSystem;
+                return work.SystemName + "." + work.FlowName;
             }
         }
 

@@ -291,7 +291,7 @@ namespace Melronor.Export.TimingSafetyDiag
         {
             public override JsonNode Invoke(SharedCpmRow r)
             {
-                return EngineeringCommon.obj(
+                return EngineeringCommon.CreateJsonObject(
                     FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("workId", JsonValue.Create(r.WorkId)),
                     FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("durationMs", JsonValue.Create(r.DurationMs)),
                     FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("esMs", JsonValue.Create(r.EarliestStartMs)),

@@ -46,7 +46,7 @@ public static partial class CpmAndScanQuantizedTimingEngine
     }
 
     internal static JsonObject cpmJson(SharedCpmResult result) =>
-        EngineeringCommon.obj(ListModule.OfArray(new[]
+        EngineeringCommon.CreateJsonObject(ListModule.OfArray(new[]
         {
             new Tuple<string, JsonNode?>("criticalPathMs", JsonValue.Create(result.CriticalPathMs)),
             new Tuple<string, JsonNode?>("criticalWorkIds", EngineeringCommon.array(SeqModule.Map(StringToJsonNodeConverter.Instance, result.CriticalWorkIds))),

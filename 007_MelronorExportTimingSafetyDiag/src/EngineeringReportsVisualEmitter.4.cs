@@ -227,7 +227,7 @@ public static partial class EngineeringReportsVisualEmitter
       Microsoft.FSharp.Collections.FSharpList<Tuple<string, JsonNode>> fatMetaFields = Microsoft.FSharp.Collections.ListModule.OfArray(new Tuple<string, JsonNode>[4]{ tuple5, tuple6, tuple7, tuple8 });
       // The metadata object is passed through safeJsonForScript before it is placed inside the
       // script block.
-      string str3 = probe + safeJsonForScript(EngineeringCommon.obj(fatMetaFields)) + ";\n" + jsFat;
+      string str3 = probe + safeJsonForScript(EngineeringCommon.CreateJsonObject(fatMetaFields)) + ";\n" + jsFat;
       Microsoft.FSharp.Collections.FSharpList<Tuple<string, string, string>> sections = Microsoft.FSharp.Collections.ListModule.OfArray(new Tuple<string, string, string>[4] {
         Tuple.Create<string, string, string>("summary", "1. 안전 요약 · 확장 점검", summaryHtml),
         Tuple.Create<string, string, string>("fmea", "2. 모델 FMEA 분석표", fmeaHtml),

@@ -220,7 +220,7 @@ namespace Melronor.Export.TimingSafetyDiag
             );
             // The root object holds "signal" (one node per trace), "config.hscale" = 2, "head"
             // with the title and tick 0, and "sampling".
-            JsonObject _m77 = EngineeringCommon.obj(
+            JsonObject _m77 = EngineeringCommon.CreateJsonObject(
                 FSharpList<
                     Tuple<
                         string,
@@ -240,7 +240,7 @@ namespace Melronor.Export.TimingSafetyDiag
                         >(
                             "config",
                             (
-                                EngineeringCommon.obj(
+                                EngineeringCommon.CreateJsonObject(
                                     FSharpList<
                                         Tuple<
                                             string,
@@ -276,7 +276,7 @@ namespace Melronor.Export.TimingSafetyDiag
                             >(
                                 "head",
                                 (
-                                    EngineeringCommon.obj(
+                                    EngineeringCommon.CreateJsonObject(
                                         FSharpList<
                                             Tuple<
                                                 string,
@@ -331,7 +331,7 @@ namespace Melronor.Export.TimingSafetyDiag
                                     JsonNode
                                 >(
                                     "sampling",
-                                    EngineeringCommon.obj(
+                                    EngineeringCommon.CreateJsonObject(
                                         FSharpList<
                                             Tuple<
                                                 string,

@@ -23,7 +23,7 @@ namespace Melronor.Core
       string d2 = toks[startIdx + 1].dup;
       // The second token must be a call opener, 'reuse' or '{'; otherwise the call-shape check is
       // skipped.
-      if (!isCallOpenToken(d2) && !string.Equals(d2, "reuse"))
+      if (!dff(d2) && !string.Equals(d2, "reuse"))
       {
         if (!string.Equals(d2, "{"))
         {
@@ -40,7 +40,7 @@ namespace Melronor.Core
         }
         return false;
       }
-      return callLikeParenOpen(toks, startIdx, null);
+      return dfg(toks, startIdx, null);
     }
 
     /// <summary>
@@ -445,7 +445,8 @@ namespace Melronor.Core
 
     internal static void recordCapturedCallOwnerIdentity(int[] originalStarts, List<CallCaptureIssue> callCaptureIssues, Dictionary<string, Tuple<string, string, FSharpOption<string>, string>> capturedOwnerIdentities, string projName, string sysName, FSharpOption<string> flowOpt, FSharpOption<CoreEngine.Tok> nameToken, string wName, Unit unitVar)
     {
-      string uiKey = mint4IdBundle(projName, sysName, flowOpt, wName).uiKey;
+      // The owner key is the qualified work path; two different owners that print the same path collide.
+      string uiKey = flowOpt == null ? $"{projName}.{sysName}.{wName}" : $"{projName}.{sysName}.{flowOpt.Value}.{wName}";
       Tuple<string, string, FSharpOption<string>, string> value = new Tuple<string, string, FSharpOption<string>, string>(projName, sysName, flowOpt, wName);
       Tuple<string, string, FSharpOption<string>, string> existing;
       if (capturedOwnerIdentities.TryGetValue(uiKey, out existing))

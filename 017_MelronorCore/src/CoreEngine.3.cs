@@ -464,7 +464,7 @@ namespace Melronor.Core
                 FSharpList<GuardExpressions.Segment> segments =
                     ListModule.Map(
                         FuncConvert.FromFunc<GuardExpressions.Segment, GuardExpressions.Segment>(
-                            s => GuardExpressions.Segment.NewIndex(substituteStExpression(bindings, s.Token))),
+                            s => new GuardExpressions.Segment(s.Name, s.RawName, ListModule.Map(FuncConvert.FromFunc<string, string>(index => substituteStExpression(bindings, index)), s.Indices), s.Token)),
                         reference.Segments);
                 return GuardExpressions.referenceText(new GuardExpressions.Reference(segments, reference.Token));
             }
@@ -583,8 +583,8 @@ namespace Melronor.Core
 
         /// <summary>
         /// Returns a new WorkDecl with the bindings put into its start, end and period texts, its
-        /// interlocks, its port assignments and its string lists. Call bindings go through
-        /// TieCore.substituteTie1Text instead of being wrapped. All other fields are passed through
+        /// interlocks, its port assignments and its string lists. Call binding targets go through
+        /// substituteStReference instead of being wrapped. All other fields are passed through
         /// unchanged.
         /// </summary>
         internal static WorkDecl applyStBindings(FSharpMap<string, int> bindings, WorkDecl work)
@@ -607,13 +607,13 @@ namespace Melronor.Core
             FSharpList<InterlockDecl> interlocks =
                 ListModule.Map(
                     FuncConvert.FromFunc<InterlockDecl, InterlockDecl>(
-                        i => new InterlockDecl(i.ckn, i.cko, substituteWrapped(bindings, i.ckp), i.ckq, i.ckr, i.cks, i.ckt, i.cku)),
+                        i => new InterlockDecl(substituteWrapped(bindings, i.Expr), i.ReasonOpt)),
                     work.Interlocks);
 
             FSharpList<TokenAssignOp> port =
                 ListModule.Map(
                     FuncConvert.FromFunc<TokenAssignOp, TokenAssignOp>(
-                        u => new TokenAssignOp(u.ckv, substituteWrapped(bindings, u.ckw))),
+                        u => new TokenAssignOp(u.Field, substituteWrapped(bindings, u.ExprText))),
                     work.TokenOps);
 
             FSharpFunc<string, string> listSub = FuncConvert.FromFunc<string, string>(s => substituteWrapped(bindings, s));
@@ -626,7 +626,7 @@ namespace Melronor.Core
             FSharpList<CallBindingDecl> callBindings =
                 ListModule.Map(
                     FuncConvert.FromFunc<CallBindingDecl, CallBindingDecl>(
-                        c => new CallBindingDecl(c.ckx, TieCore.substituteTie1Text(bindings, c.cky))),
+                        c => new CallBindingDecl(c.CallIndex, substituteStReference(bindings, c.TargetRef), c.PredecessorTargets, c.PredecessorCallIndices, c.ReuseCompleted, c.WhenExpr, c.WhileExpr, c.Interlocks, c.ActionOpt, c.SensingOpt, c.ContactOpt, c.IoSpecs)),
                     work.CallBindings);
 
             // Argument order follows the constructor, not the order above. readsFields comes

@@ -2290,7 +2290,7 @@ namespace AddressParsing
             FSharpFunc<int, FSharpFunc<string, string>> format = PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<int, FSharpFunc<string, string>>, Unit, string, string, Tuple<int, string>>("<< /Length %d%s >>\nstream\n"));
             PdfHelpers.WriteAscii(memory, FSharpFunc<int, string>.InvokeFast<string>(new IntToStringStringCurry(format), bytes.Length, extra));
             memory.Write(bytes, 0, bytes.Length);
-            PdfHelpers.WriteAscii(memory, "");
+            PdfHelpers.WriteAscii(memory, "\nendstream\nendobj\n");
         }
     }
 }

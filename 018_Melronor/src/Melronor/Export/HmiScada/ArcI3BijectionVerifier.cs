@@ -121,6 +121,17 @@ namespace Melronor.Export.HmiScada
       }), physicalOutputs);
     }
 
+    /// <summary>
+    /// A row violates ARC-I3 when it is writable and its address is a physical output, bit-overlaps
+    /// one of the listed outputs, or its name is a non-mailbox writable signal.
+    /// </summary>
+    internal static bool isViolationWithPhysicalOutputs(FSharpList<Tuple<string, string, string>> physicalOutputs, HmiTagRow row)
+    {
+      if (!isWritable(row))
+        return false;
+      return isPhysicalOutputAddress(row.BitAddress) || overlapsPhysicalOutput(physicalOutputs, row) || isNonMailboxWritableLeak(row.TagName);
+    }
+
     internal static int ordinal(string a, string b)
     {
       return string.CompareOrdinal(a, b);

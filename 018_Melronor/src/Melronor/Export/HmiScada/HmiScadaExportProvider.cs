@@ -22,7 +22,7 @@ namespace Melronor.Export.HmiScada
 
         public static string targetScadaReportPdfFile => HmiScadaExportDefaults.ReportPdfFileName;
 
-        public static FSharpSet<string> supportedTargets => HmiScadaExportDefaults.SupportedTargetSet;
+        public static FSharpSet<string> supportedTargets => HmiScadaExportDefaults.AllTargetSet;
 
         internal static FSharpList<string> allTargetCodes => HmiScadaExportDefaults.AllTargetCodes;
 
@@ -692,7 +692,7 @@ namespace Melronor.Export.HmiScada
                     field("exactRequestSha256", HmiScadaCommon.textNode(snapshot.ExactRequestSha256)),
                     field("sourceSha", HmiScadaCommon.textNode(snapshot.SourceCommitSha)),
                     field("sourceShaStatus", HmiScadaCommon.textNode(
-                        string.Equals(snapshot.SourceCommitSha, ExportSnapshotBuilder.unavailableNotProvided) ? "UNAVAILABLE_NOT_INFERRED" : "PROVIDED")),
+                        string.IsNullOrEmpty(snapshot.SourceCommitSha) ? "UNAVAILABLE_NOT_INFERRED" : "PROVIDED")),
                     field("buildCommit", HmiScadaCommon.textNode(snapshot.BuildCommit)),
                     field("sealDigest", HmiScadaCommon.textNode(snapshot.SealDigest)),
                 });
@@ -804,6 +804,81 @@ namespace Melronor.Export.HmiScada
                 return FSharpOption<Tuple<string, string, string>>.Some(Tuple.Create("*", hardware.rawAddr.Trim(), g.DataType));
             }
             return null;
+        }
+
+        /// <summary>
+        /// ARC-I3 rows of the HMI slot table: each utility slot's read tag as a read-only row and
+        /// its (non-blank) write tag as a read-write mailbox row.
+        /// </summary>
+        internal static FSharpList<HmiTagRow> slotRows(HmiPackage package)
+        {
+            var rows = new List<HmiTagRow>();
+            foreach (var slot in package.utilitySlotsValue)
+            {
+                if (!string.IsNullOrWhiteSpace(slot.plcReadTagValue))
+                {
+                    rows.Add(new HmiTagRow("hmi", "hmi-tags.json", slot.plcReadTagValue, slot.plcReadTagValue, HmiTagAccess.HmiReadOnly, "HMI_SLOT_STATUS",
+                        ArcI3BijectionVerifier.isPhysicalOutputAddress(slot.plcReadTagValue)));
+                }
+                if (!string.IsNullOrWhiteSpace(slot.plcWriteTagValue))
+                {
+                    rows.Add(new HmiTagRow("hmi", "hmi-tags.json", slot.plcWriteTagValue, slot.plcWriteTagValue, HmiTagAccess.HmiReadWrite, "HMI_SLOT_COMMAND",
+                        ArcI3BijectionVerifier.isPhysicalOutputAddress(slot.plcWriteTagValue)));
+                }
+            }
+            return ListModule.OfSeq(rows);
+        }
+
+        /// <summary>
+        /// The `vendors` option: absent or empty means every vendor key; otherwise each entry is
+        /// trimmed and lowercased and must name a known vendor.
+        /// </summary>
+        internal static FSharpResult<FSharpList<string>, FSharpList<ExportDiagnostic>> requestedVendors(JsonObject options)
+        {
+            if (!options.TryGetPropertyValue("vendors", out JsonNode node) || node == null)
+            {
+                return FSharpResult<FSharpList<string>, FSharpList<ExportDiagnostic>>.NewOk(VendorHmiTagExporters.vendorKeys);
+            }
+            if (node is not JsonArray array)
+            {
+                return FSharpResult<FSharpList<string>, FSharpList<ExportDiagnostic>>.NewError(FSharpList<ExportDiagnostic>.Cons(
+                    ExportDiagnostics.unsupported(familyId, "vendors", "Option 'vendors' must be an array of vendor keys."), FSharpList<ExportDiagnostic>.Empty));
+            }
+            var keys = new List<string>();
+            var errors = new List<ExportDiagnostic>();
+            foreach (JsonNode item in array)
+            {
+                string key = item == null ? "" : item.GetValue<string>().Trim().ToLowerInvariant();
+                if (ListModule.Contains(key, VendorHmiTagExporters.vendorKeys))
+                {
+                    if (!keys.Contains(key)) keys.Add(key);
+                }
+                else
+                {
+                    errors.Add(ExportDiagnostics.unsupported(familyId, key, "Unsupported HMI vendor: " + key));
+                }
+            }
+            if (errors.Count > 0)
+            {
+                return FSharpResult<FSharpList<string>, FSharpList<ExportDiagnostic>>.NewError(ListModule.OfSeq(errors));
+            }
+            return FSharpResult<FSharpList<string>, FSharpList<ExportDiagnostic>>.NewOk(keys.Count == 0 ? VendorHmiTagExporters.vendorKeys : ListModule.OfSeq(keys));
+        }
+
+        /// Flags after Html, in declaration order, false before true.
+        internal static int compareSelectionTail(TargetSelection @this, TargetSelection obj, Unit unitVar)
+        {
+            int c = @this.TagsFlag.CompareTo(obj.TagsFlag);
+            if (c == 0) c = @this.NodeSetFlag.CompareTo(obj.NodeSetFlag);
+            if (c == 0) c = @this.VendorsFlag.CompareTo(obj.VendorsFlag);
+            if (c == 0) c = @this.ScadaHtmlFlag.CompareTo(obj.ScadaHtmlFlag);
+            if (c == 0) c = @this.ScadaPdfFlag.CompareTo(obj.ScadaPdfFlag);
+            return c;
+        }
+
+        internal static int compareSelectionTailWith(TargetSelection @this, TargetSelection obj, Unit unitVar)
+        {
+            return compareSelectionTail(@this, obj, unitVar);
         }
 
         private static DeterministicArchiveWriter.ArchiveEntry vendorArchiveEntry(GeneratedFile file)

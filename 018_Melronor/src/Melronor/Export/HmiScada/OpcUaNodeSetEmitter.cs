@@ -198,6 +198,14 @@ public static partial class OpcUaNodeSetEmitter
         return id;
     }
 
+    /// ARC-I3 row of a read-only NodeSet variable mirroring a PLC symbol.
+    internal static FSharpOption<HmiTagRow> readOnlyRow(string browse, string plcSymbol, bool isPhysicalOutput) =>
+        FSharpOption<HmiTagRow>.Some(new HmiTagRow("opcua", "scada_opcua_nodeset.xml", browse, plcSymbol, HmiTagAccess.HmiReadOnly, "OPCUA_STATUS", isPhysicalOutput));
+
+    /// ARC-I3 row of a writable CommandMailbox variable (access level 3).
+    internal static FSharpOption<HmiTagRow> mailboxRow(string browse, string plcSymbol) =>
+        FSharpOption<HmiTagRow>.Some(new HmiTagRow("opcua", "scada_opcua_nodeset.xml", browse, plcSymbol, HmiTagAccess.HmiReadWrite, "OPCUA_COMMAND_MAILBOX", false));
+
     internal static string AddVariableNode(List<NodeSpec> nodes, string path, string browse, string display, string description, string parentId, string dataType, int accessLevel, FSharpOption<string> valueXml, FSharpOption<HmiTagRow> row, bool isKpi, bool isMirror)
     {
         string id = "ns=1;s=" + path;
@@ -213,7 +221,7 @@ public static partial class OpcUaNodeSetEmitter
         string kpiPath = parentPath + "/KPIs";
         string kpis = AddObjectNode(nodes, kpiPath, "KPIs", "KPIs", "N-KPI-01..08 reliability and maintenance indicators (SPEC-02 6.5); values need field telemetry unless THEORETICAL_MODEL", parentId);
         string provenanceValue = lineLevel ? "THEORETICAL_MODEL" : "THEORETICAL_MODEL";
-        AddVariableNode(nodes, kpiPath + "/MetricProvenance", "MetricProvenance", "MetricProvenance", "THEORETICAL_MODEL until MEASURED_SHADOW telemetry is bound", kpis, "String", 1, FSharpOption<string>.Some(valueOf("String", provenanceValue)), atw("MetricProvenance", "", false), true, false);
+        AddVariableNode(nodes, kpiPath + "/MetricProvenance", "MetricProvenance", "MetricProvenance", "THEORETICAL_MODEL until MEASURED_SHADOW telemetry is bound", kpis, "String", 1, FSharpOption<string>.Some(valueOf("String", provenanceValue)), readOnlyRow("MetricProvenance", "", false), true, false);
 
         foreach (KpiNodeSpec kpi in input.kpiSpecs)
         {
@@ -235,10 +243,10 @@ public static partial class OpcUaNodeSetEmitter
             FSharpOption<string> valueXml = valueOpt == null
                 ? null
                 : FSharpOption<string>.Some(valueOf("Double", valueOpt.Value.ToString("R", (IFormatProvider)HmiScadaCommon.inv)));
-            AddVariableNode(nodes, kpiPath + "/" + kpiId, kpi.name, kpi.name, description, kpis, "Double", 1, valueXml, atw(kpi.name, "", false), true, false);
+            AddVariableNode(nodes, kpiPath + "/" + kpiId, kpi.name, kpi.name, description, kpis, "Double", 1, valueXml, readOnlyRow(kpi.name, "", false), true, false);
             // Each KPI produces two variables, value then status, and both are read-only (access
             // level 1).
-            AddVariableNode(nodes, kpiPath + "/" + kpiId + "_Status", kpi.name + "_Status", kpi.name + "_Status", "NOT_APPLICABLE when the denominator has no measured value", kpis, "String", 1, FSharpOption<string>.Some(valueOf("String", status)), atw(kpi.name + "_Status", "", false), true, false);
+            AddVariableNode(nodes, kpiPath + "/" + kpiId + "_Status", kpi.name + "_Status", kpi.name + "_Status", "NOT_APPLICABLE when the denominator has no measured value", kpis, "String", 1, FSharpOption<string>.Some(valueOf("String", status)), readOnlyRow(kpi.name + "_Status", "", false), true, false);
         }
     }
 
@@ -268,7 +276,7 @@ public static partial class OpcUaNodeSetEmitter
         // Status mirrors are read-only (access level 1) and carry no initial value.
         foreach ((string browse, string plcSymbol, string dataType) in statusScalars)
         {
-            AddVariableNode(nodes, statusPath + "/" + browse, browse, browse, "PLC symbol " + plcSymbol, statusNode, dataType, 1, null, atw(browse, plcSymbol, false), false, false);
+            AddVariableNode(nodes, statusPath + "/" + browse, browse, browse, "PLC symbol " + plcSymbol, statusNode, dataType, 1, null, readOnlyRow(browse, plcSymbol, false), false, false);
         }
 
         // Writable parameter write-applied ACK mirrors (read-only).
@@ -278,7 +286,7 @@ public static partial class OpcUaNodeSetEmitter
             // The same ACK symbol is used as BrowseName and, after escaping, as the path segment.
             // Two parameters sharing an AppliedSymbol therefore produce a duplicate NodeId, which
             // structuralCheck rejects.
-            AddVariableNode(nodes, statusPath + "/" + escapeNodeIdSegment(wp.AppliedSymbol), wp.AppliedSymbol, wp.DisplayName + " Applied", description, statusNode, "Boolean", 1, null, atw(wp.AppliedSymbol, wp.AppliedSymbol, false), false, false);
+            AddVariableNode(nodes, statusPath + "/" + escapeNodeIdSegment(wp.AppliedSymbol), wp.AppliedSymbol, wp.DisplayName + " Applied", description, statusNode, "Boolean", 1, null, readOnlyRow(wp.AppliedSymbol, wp.AppliedSymbol, false), false, false);
         }
 
         string mailboxPath = linePath + "/CommandMailbox";
@@ -302,7 +310,7 @@ public static partial class OpcUaNodeSetEmitter
         };
         foreach ((string browse, string plcSymbol, string dataType, string note) in commands)
         {
-            AddVariableNode(nodes, mailboxPath + "/" + browse, browse, browse, "PLC mailbox symbol " + plcSymbol + note, mailboxNode, dataType, 3, null, atx(browse, plcSymbol), false, false);
+            AddVariableNode(nodes, mailboxPath + "/" + browse, browse, browse, "PLC mailbox symbol " + plcSymbol + note, mailboxNode, dataType, 3, null, mailboxRow(browse, plcSymbol), false, false);
         }
 
         // Writable parameter value mailboxes and request strobes.
@@ -330,9 +338,9 @@ public static partial class OpcUaNodeSetEmitter
             string valueDescription = $"PLC writable parameter value mailbox {wp.WriteValSymbol} for {wp.QualifiedName}{range}";
             // The setpoint's data type follows the parameter's scalar kind, while its request
             // strobe is always Boolean.
-            AddVariableNode(nodes, mailboxPath + "/" + escapeNodeIdSegment(wp.WriteValSymbol), wp.WriteValSymbol, wp.DisplayName + " Setpoint", valueDescription, mailboxNode, dataTypeAlias(wp.DataType), 3, null, atx(wp.WriteValSymbol, wp.WriteValSymbol), false, false);
+            AddVariableNode(nodes, mailboxPath + "/" + escapeNodeIdSegment(wp.WriteValSymbol), wp.WriteValSymbol, wp.DisplayName + " Setpoint", valueDescription, mailboxNode, dataTypeAlias(wp.DataType), 3, null, mailboxRow(wp.WriteValSymbol, wp.WriteValSymbol), false, false);
             string strobeDescription = $"PLC writable parameter request strobe {wp.WriteReqSymbol} for {wp.QualifiedName} (ACK: {wp.AppliedSymbol})";
-            AddVariableNode(nodes, mailboxPath + "/" + escapeNodeIdSegment(wp.WriteReqSymbol), wp.WriteReqSymbol, wp.DisplayName + " WriteReq", strobeDescription, mailboxNode, "Boolean", 3, null, atx(wp.WriteReqSymbol, wp.WriteReqSymbol), false, false);
+            AddVariableNode(nodes, mailboxPath + "/" + escapeNodeIdSegment(wp.WriteReqSymbol), wp.WriteReqSymbol, wp.DisplayName + " WriteReq", strobeDescription, mailboxNode, "Boolean", 3, null, mailboxRow(wp.WriteReqSymbol, wp.WriteReqSymbol), false, false);
         }
     }
 

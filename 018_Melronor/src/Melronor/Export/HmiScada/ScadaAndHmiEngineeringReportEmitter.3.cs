@@ -487,7 +487,7 @@ namespace Melronor.Export.HmiScada
                 FSharpList<VendorHmiTagSet> tail = vts.TailOrNull;
                 while (tail != null) {
                     var vt = vts.HeadOrDefault;
-                    FSharpList<string> fileNames = ListModule.Map(FuncConvert.FromFunc<Melronor.Export.Abstractions.GeneratedFile, string>(f => System.IO.Path.GetFileName(f.RelativePath)), vt.files);
+                    FSharpList<string> fileNames = ListModule.Map(FuncConvert.FromFunc<Melronor.Export.Abstractions.GeneratedFile, string>(f => f.FileName), vt.files);
                     // File names are joined with ", ". A vendor with no files shows an empty cell.
                     string join = StringModule.Concat(", ", fileNames);
                     sb.Append(Invariant($"        <tr><td class=\"mono\">{htmlEncode(vt.vendorKey)}</td><td><strong>{htmlEncode(vt.vendorName)}</strong></td><td>{htmlEncode(vt.designerTool)}</td><td class=\"mono\">{htmlEncode(join)}</td><td class=\"mono\">{vt.tagCount}</td><td class=\"mono\">{vt.alarmCount}</td><td><span class=\"pill pill-warn\">vendorIdeImport: NOT_RUN</span> <span class=\"pill pill-na\">physical: NOT_RUN</span></td></tr>\n"));

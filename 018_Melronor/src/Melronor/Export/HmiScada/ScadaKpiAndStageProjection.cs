@@ -278,6 +278,25 @@ namespace Melronor.Export.HmiScada
         /// Turns one telemetry metric into a KPI record. Only finite values are kept, rounded to 4
         /// decimals.
         /// </summary>
+        /// <summary>
+        /// A reliability KPI without telemetry: formula and unit only, no value, NOT_APPLICABLE
+        /// under the theoretical model.
+        /// </summary>
+        internal static KpiNodeSpec BuildTheoreticalKpi(string name, string unit, string formula)
+        {
+            return new KpiNodeSpec(
+                name,
+                unit,
+                formula,
+                "NOT_APPLICABLE",
+                null,
+                "THEORETICAL_MODEL",
+                "NEEDS_FIELD_TELEMETRY",
+                "NO_TELEMETRY_WINDOW",
+                "NONE"
+            );
+        }
+
         internal static KpiNodeSpec BuildMeasuredKpi(
             string prov,
             string sampleDesc,

@@ -294,7 +294,16 @@ namespace Melronor.Export.HmiScada
 
         public static JsonNode summaryJson(FSharpList<VendorHmiTagSet> sets)
         {
-            return HmiScadaCommon.objectArray(ListModule.Map<VendorHmiTagSet, JsonObject>(SummaryJsonProjector.Instance, sets));
+            return HmiScadaCommon.objectArray(ListModule.Map<VendorHmiTagSet, JsonObject>(FuncConvert.FromFunc<VendorHmiTagSet, JsonObject>(s => HmiScadaCommon.jsonObject(ListModule.OfArray(new[]
+            {
+                new Tuple<string, JsonNode>("vendor", HmiScadaCommon.textNode(s.vendorKey)),
+                new Tuple<string, JsonNode>("manufacturer", HmiScadaCommon.textNode(s.vendorName)),
+                new Tuple<string, JsonNode>("designerTool", HmiScadaCommon.textNode(s.designerTool)),
+                new Tuple<string, JsonNode>("files", HmiScadaCommon.stringArray(ListModule.Map(FuncConvert.FromFunc<GeneratedFile, string>(f => f.RelativePath), s.files))),
+                new Tuple<string, JsonNode>("tagCount", JsonValue.Create(s.tagCount)),
+                new Tuple<string, JsonNode>("alarmCount", JsonValue.Create(s.alarmCount)),
+                new Tuple<string, JsonNode>("vendorIdeImport", HmiScadaCommon.textNode("NOT_RUN"))
+            }))), sets));
         }
     }
 }

@@ -404,5 +404,21 @@ public static partial class VendorHmiTagExporters {
         internal AlarmJsonBuilder() : base()
         {
         }
+
+        /// <summary>
+        /// One TcHMI alarm per source, numbered from ALM_001 like the other vendors' alarm files;
+        /// the symbol is the PLC1-qualified ADS path.
+        /// </summary>
+        public override JsonObject Invoke(int index, VendorHmiTagExporters.AlarmSource alarm) =>
+            HmiScadaCommon.jsonObject(Microsoft.FSharp.Collections.ListModule.OfArray(new[] {
+                new System.Tuple<string, JsonNode>("id", HmiScadaCommon.textNode($"ALM_{index + 1:D3}")),
+                new System.Tuple<string, JsonNode>("symbol", HmiScadaCommon.textNode(alarm.address)),
+                new System.Tuple<string, JsonNode>("group", HmiScadaCommon.textNode(alarm.group)),
+                new System.Tuple<string, JsonNode>("messageKo", HmiScadaCommon.textNode(alarm.messageKo)),
+                new System.Tuple<string, JsonNode>("messageEn", HmiScadaCommon.textNode(alarm.messageEn)),
+                new System.Tuple<string, JsonNode>("recoveryGuideKo", HmiScadaCommon.textNode(alarm.recoveryGuideKo)),
+                new System.Tuple<string, JsonNode>("recoveryGuideEn", HmiScadaCommon.textNode(alarm.recoveryGuideEn)) }));
+
+        internal static readonly VendorHmiTagExporters.AlarmJsonBuilder Instance = new VendorHmiTagExporters.AlarmJsonBuilder();
     }
 }
