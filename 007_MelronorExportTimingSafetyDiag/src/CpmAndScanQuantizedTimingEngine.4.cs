@@ -137,7 +137,7 @@ namespace Melronor.Export.TimingSafetyDiag
                         return flag2;
                     }
 
-                    return awv(this, obj, null);
+                    return CompareScanTail(this, obj, null);
                 }
 
                 return 1;
@@ -189,7 +189,7 @@ namespace Melronor.Export.TimingSafetyDiag
                         return num2;
                     }
 
-                    return awx(comp, this, other, null);
+                    return CompareScanTailWith(comp, this, other, null);
                 }
 
                 return 1;
@@ -223,7 +223,7 @@ namespace Melronor.Export.TimingSafetyDiag
 
                 if ((object)obj != null)
                 {
-                    return awz(this, obj, comp, null);
+                    return ScanTailEquals(this, obj, comp, null);
                 }
 
                 return false;
@@ -256,7 +256,7 @@ namespace Melronor.Export.TimingSafetyDiag
                     && (nominalPhysicalCtMs == obj.nominalPhysicalCtMs || (double.IsNaN(nominalPhysicalCtMs) && double.IsNaN(obj.nominalPhysicalCtMs)))
                     && scanPeriodMs == obj.scanPeriodMs)
                 {
-                    return axa(this, obj, null);
+                    return ScanTailEqualsER(this, obj, null);
                 }
 
                 return false;

@@ -15,6 +15,13 @@ public static partial class CpmAndScanQuantizedTimingEngine
 {
     public sealed partial class ProductionCpmAnalysis : IEquatable<ProductionCpmAnalysis>, IStructuralEquatable, IComparable<ProductionCpmAnalysis>, IComparable, IStructuralComparable
     {
+        internal readonly SharedCpmResult Cpm2;
+        internal readonly ScanQuantizedCycleTime Quantized2;
+        internal readonly string ScheduleMode2;
+        internal readonly FSharpList<Tuple<string, string>> DelimitedResetBackEdges2;
+        internal readonly FSharpList<string> ExcludedOriginWorkIds2;
+        internal readonly FSharpList<Tuple<string, double, int>> StationDemands2;
+
         /// <summary>
         /// This keeps the fields and properties during trimming, because the %+A printer in
         /// ToString reaches them through reflection.
@@ -61,9 +68,9 @@ public static partial class CpmAndScanQuantizedTimingEngine
                         return quantizedResult;
                     }
                     // A negative quantized result decides the order here. A zero or positive
-                    // result is passed to axg along with both records, so axg settles the order
+                    // result is passed to CompareProductionCpmAnalysis along with both records, which settles the order
                     // from that point.
-                    return CpmAndScanQuantizedTimingEngine.axg(this, obj, quantizedResult, null);
+                    return CpmAndScanQuantizedTimingEngine.CompareProductionCpmAnalysis(this, obj, quantizedResult, null);
                 }
                 return 1;
             }

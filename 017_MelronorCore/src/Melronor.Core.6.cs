@@ -13,6 +13,78 @@ namespace Melronor.Core
 {
     public static partial class CoreEngine
     {
+        /// <summary>
+        /// Resolves a dotted name through resolve. A name that resolves but is not waiver-eligible
+        /// clears waiverEligible for the whole guard; an unresolved name gives None.
+        /// </summary>
+        internal static FSharpOption<CoreEngine.GuardArithmeticType> djw(FSharpFunc<FSharpList<CoreEngine.Tok>, FSharpOption<Tuple<CoreEngine.GuardArithmeticType, bool>>> resolve, FSharpRef<bool> waiverEligible, FSharpList<CoreEngine.Tok> segments)
+        {
+            FSharpOption<Tuple<CoreEngine.GuardArithmeticType, bool>> resolved = resolve.Invoke(segments);
+            if (resolved == null)
+            {
+                return null;
+            }
+            if (!resolved.Value.Item2)
+            {
+                waiverEligible.contents = false;
+            }
+            return FSharpOption<CoreEngine.GuardArithmeticType>.Some(resolved.Value.Item1);
+        }
+
+        /// <summary>Consumes the token at the cursor when its text is value.</summary>
+        internal static bool djy(CoreEngine.Tok[] tokens, FSharpRef<int> cursor, string value)
+        {
+            if (IsTokenValueAt(tokens, cursor, value))
+            {
+                cursor.contents++;
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>Expects value at the cursor; when it is missing the guard becomes unknown.</summary>
+        internal static void djz(CoreEngine.Tok[] tokens, FSharpRef<int> cursor, FSharpRef<bool> known, string value)
+        {
+            if (!djy(tokens, cursor, value))
+            {
+                known.contents = false;
+            }
+        }
+
+        /// <summary>
+        /// Counts one parse step and tells whether the depth and the shared step budget (the guard
+        /// expression limits) still allow going on.
+        /// </summary>
+        internal static bool dka(FSharpRef<bool> known, FSharpRef<int> steps, int depth)
+        {
+            steps.contents++;
+            return depth <= GuardExpressions.MaxExpressionDepth && steps.contents <= GuardExpressions.MaxExpressionSteps;
+        }
+
+        /// <summary>The whole guard: 'or' ('||') over 'and' terms, each side Bool.</summary>
+        internal static Tuple<CoreEngine.GuardArithmeticType, FSharpOption<double>> dkk(CoreEngine.Tok[] tokens, List<CoreEngine.Tok> unaryNotErrors, List<CoreEngine.Tok> stringOrderingErrors, FSharpFunc<FSharpList<CoreEngine.Tok>, FSharpOption<Tuple<CoreEngine.GuardArithmeticType, bool>>> resolve, FSharpRef<int> cursor, FSharpRef<bool> known, FSharpRef<bool> valid, FSharpRef<bool> waiverEligible, FSharpRef<int> steps, int depth)
+        {
+            Tuple<CoreEngine.GuardArithmeticType, FSharpOption<double>> left = dkl(tokens, unaryNotErrors, stringOrderingErrors, resolve, cursor, known, valid, waiverEligible, steps, depth);
+            while (djy(tokens, cursor, "or") || djy(tokens, cursor, "||"))
+            {
+                Tuple<CoreEngine.GuardArithmeticType, FSharpOption<double>> right = dkl(tokens, unaryNotErrors, stringOrderingErrors, resolve, cursor, known, valid, waiverEligible, steps, depth);
+                left = EvaluateLogical<double>(valid, left.Item1, left.Item2, right.Item1, right.Item2);
+            }
+            return left;
+        }
+
+        /// <summary>'and' ('&amp;&amp;') over unary terms, each side Bool.</summary>
+        internal static Tuple<CoreEngine.GuardArithmeticType, FSharpOption<double>> dkl(CoreEngine.Tok[] tokens, List<CoreEngine.Tok> unaryNotErrors, List<CoreEngine.Tok> stringOrderingErrors, FSharpFunc<FSharpList<CoreEngine.Tok>, FSharpOption<Tuple<CoreEngine.GuardArithmeticType, bool>>> resolve, FSharpRef<int> cursor, FSharpRef<bool> known, FSharpRef<bool> valid, FSharpRef<bool> waiverEligible, FSharpRef<int> steps, int depth)
+        {
+            Tuple<CoreEngine.GuardArithmeticType, FSharpOption<double>> left = ParseUnaryNot(tokens, unaryNotErrors, stringOrderingErrors, resolve, cursor, known, valid, waiverEligible, steps, depth);
+            while (djy(tokens, cursor, "and") || djy(tokens, cursor, "&&"))
+            {
+                Tuple<CoreEngine.GuardArithmeticType, FSharpOption<double>> right = ParseUnaryNot(tokens, unaryNotErrors, stringOrderingErrors, resolve, cursor, known, valid, waiverEligible, steps, depth);
+                left = EvaluateLogical<double>(valid, left.Item1, left.Item2, right.Item1, right.Item2);
+            }
+            return left;
+        }
+
         internal static bool GuardTypeEquals(CoreEngine.GuardArithmeticType leftKind, CoreEngine.GuardArithmeticType listElement)
         {
             return leftKind.Equals(listElement, LanguagePrimitives.GenericEqualityComparer);
@@ -56,7 +128,7 @@ namespace Melronor.Core
             {
                 string dup = tokens[cursor.contents].dup;
                 FSharpList<string> xs = FSharpList<string>.Cons("==", FSharpList<string>.Cons("!=", FSharpList<string>.Cons("<", FSharpList<string>.Cons("<=", FSharpList<string>.Cons(">", FSharpList<string>.Cons(">=", FSharpList<string>.Empty))))));
-                if (CoreEngine.dkr(dup, dup, xs))
+                if (CoreEngine.ContainsValue(dup, dup, xs))
                 {
                     Tok tok = tokens[cursor.contents];
                     dup = tok.dup;
@@ -69,13 +141,13 @@ namespace Melronor.Core
                     if (string.Equals(tok.duo, "OP"))
                     {
                         xs = FSharpList<string>.Cons("<", FSharpList<string>.Cons("<=", FSharpList<string>.Cons(">", FSharpList<string>.Cons(">=", FSharpList<string>.Empty))));
-                        if (CoreEngine.dks(dup, dup, xs))
+                        if (CoreEngine.ContainsOperator(dup, dup, xs))
                         {
                             FSharpList<CoreEngine.GuardArithmeticType> xs2 = FSharpList<CoreEngine.GuardArithmeticType>.Cons(CoreEngine.GuardArithmeticType.BoolOperand, FSharpList<CoreEngine.GuardArithmeticType>.Cons(CoreEngine.GuardArithmeticType.IntOperand, FSharpList<CoreEngine.GuardArithmeticType>.Cons(CoreEngine.GuardArithmeticType.FloatOperand, FSharpList<CoreEngine.GuardArithmeticType>.Cons(CoreEngine.GuardArithmeticType.StringOperand, FSharpList<CoreEngine.GuardArithmeticType>.Empty))));
-                            if (CoreEngine.dku(item, item, xs2))
+                            if (CoreEngine.ContainsLeftKind(item, item, xs2))
                             {
                                 FSharpList<CoreEngine.GuardArithmeticType> xs3 = FSharpList<CoreEngine.GuardArithmeticType>.Cons(CoreEngine.GuardArithmeticType.BoolOperand, FSharpList<CoreEngine.GuardArithmeticType>.Cons(CoreEngine.GuardArithmeticType.IntOperand, FSharpList<CoreEngine.GuardArithmeticType>.Cons(CoreEngine.GuardArithmeticType.FloatOperand, FSharpList<CoreEngine.GuardArithmeticType>.Cons(CoreEngine.GuardArithmeticType.StringOperand, FSharpList<CoreEngine.GuardArithmeticType>.Empty))));
-                                if (CoreEngine.dkw(item2, item2, xs3))
+                                if (CoreEngine.ContainsRightKind(item2, item2, xs3))
                                 {
                                     CoreEngine.GuardArithmeticType guardArithmeticType2 = CoreEngine.GuardArithmeticType.StringOperand;
                                     if (item.Equals(guardArithmeticType2, LanguagePrimitives.GenericEqualityComparer) || item2.Equals(guardArithmeticType2, LanguagePrimitives.GenericEqualityComparer))
@@ -94,14 +166,14 @@ namespace Melronor.Core
                     if (!item.Equals(guardArithmeticType3, LanguagePrimitives.GenericEqualityComparer) && item.Equals(item2, LanguagePrimitives.GenericEqualityComparer))
                     {
                         xs = FSharpList<string>.Cons("==", FSharpList<string>.Cons("!=", FSharpList<string>.Empty));
-                        if (CoreEngine.dkx(dup, dup, xs))
+                        if (CoreEngine.ContainsComparisonOperator(dup, dup, xs))
                         {
                             comparable = true;
                         }
                         else
                         {
                             FSharpList<CoreEngine.GuardArithmeticType> xs4 = FSharpList<CoreEngine.GuardArithmeticType>.Cons(CoreEngine.GuardArithmeticType.IntOperand, FSharpList<CoreEngine.GuardArithmeticType>.Cons(CoreEngine.GuardArithmeticType.FloatOperand, FSharpList<CoreEngine.GuardArithmeticType>.Empty));
-                            comparable = CoreEngine.dkz(item, item, xs4);
+                            comparable = CoreEngine.ContainsOperandKind(item, item, xs4);
                         }
                     }
                     if (!comparable)
@@ -119,7 +191,7 @@ namespace Melronor.Core
                 {
                     // An empty set literal "{}" cannot be checked and makes the result unknown,
                     // but the closing brace is still expected below.
-                    if (CoreEngine.djx(tokens, cursor, "}"))
+                    if (CoreEngine.IsTokenValueAt(tokens, cursor, "}"))
                     {
                         known.contents = false;
                     }
@@ -176,7 +248,7 @@ namespace Melronor.Core
             Tuple<CoreEngine.GuardArithmeticType, FSharpOption<double>> tuple = CoreEngine.ParseMultiplicative(tokens, unaryNotErrors, stringOrderingErrors, resolve, cursor, known, valid, waiverEligible, steps, depth);
             // Left-associative: "a - b - c" folds as (a - b) - c through dki, which also merges
             // the types and constant values.
-            while (CoreEngine.djx(tokens, cursor, "+") || CoreEngine.djx(tokens, cursor, "-"))
+            while (CoreEngine.IsTokenValueAt(tokens, cursor, "+") || CoreEngine.IsTokenValueAt(tokens, cursor, "-"))
             {
                 string duo = tokens[cursor.contents].dup;
                 cursor.contents++;
@@ -190,7 +262,7 @@ namespace Melronor.Core
         {
             Tuple<CoreEngine.GuardArithmeticType, FSharpOption<double>> tuple = CoreEngine.ParsePrimary(tokens, unaryNotErrors, stringOrderingErrors, resolve, cursor, known, valid, waiverEligible, steps, depth);
             // Binds tighter than + and -, because each additive operand is parsed here first.
-            while (CoreEngine.djx(tokens, cursor, "*") || CoreEngine.djx(tokens, cursor, "/") || CoreEngine.djx(tokens, cursor, "%"))
+            while (CoreEngine.IsTokenValueAt(tokens, cursor, "*") || CoreEngine.IsTokenValueAt(tokens, cursor, "/") || CoreEngine.IsTokenValueAt(tokens, cursor, "%"))
             {
                 string duo = tokens[cursor.contents].dup;
                 cursor.contents++;
@@ -259,9 +331,9 @@ namespace Melronor.Core
             bool flag2 = flag;
             bool flag3 = false;
             // flag3 ends true only for tokens that are not numeric literals: not INT, not matched
-            // by dkc, not a sign, not a standalone STR, and not a standalone true/false. Those
+            // by IsNumericToken, not a sign, not a standalone STR, and not a standalone true/false. Those
             // literal cases go to dke instead.
-            if (!string.Equals(tok.duo, "INT") && !CoreEngine.dkc(tok) && !CoreEngine.djx(tokens, cursor, "+") && !CoreEngine.djx(tokens, cursor, "-"))
+            if (!string.Equals(tok.duo, "INT") && !CoreEngine.IsNumericToken(tok) && !CoreEngine.IsTokenValueAt(tokens, cursor, "+") && !CoreEngine.IsTokenValueAt(tokens, cursor, "-"))
             {
                 bool flag4;
                 if (string.Equals(tok.duo, "STR"))
@@ -396,7 +468,7 @@ namespace Melronor.Core
                 // Both token lists are emitted only when the parse is known and complete.
                 // Duplicates are dropped by a four-int key and the rest sorted by a two-int key,
                 // so one token reached twice is reported once, in a stable order.
-                diagnosticsEmission = SeqModule.ToList<CoreEngine.Tok>(SeqModule.SortBy<CoreEngine.Tok, Tuple<int, int>>(CoreEngine.afp.ecw, SeqModule.DistinctBy<CoreEngine.Tok, Tuple<int, int, int, int>>(CoreEngine.afq.ecx, errors)));
+                diagnosticsEmission = SeqModule.ToList<CoreEngine.Tok>(SeqModule.SortBy<CoreEngine.Tok, Tuple<int, int>>(FSharpFunc<CoreEngine.Tok, Tuple<int, int>>.FromConverter(t => Tuple.Create(t.duq, t.dur)), SeqModule.DistinctBy<CoreEngine.Tok, Tuple<int, int, int, int>>(FSharpFunc<CoreEngine.Tok, Tuple<int, int, int, int>>.FromConverter(t => Tuple.Create(t.duq, t.dur, t.dus, t.dut)), errors)));
             }
             else
             {
@@ -406,7 +478,7 @@ namespace Melronor.Core
             FSharpList<CoreEngine.Tok> item3;
             if (flag2)
             {
-                item3 = SeqModule.ToList<CoreEngine.Tok>(SeqModule.SortBy<CoreEngine.Tok, Tuple<int, int>>(CoreEngine.afr.ecy, SeqModule.DistinctBy<CoreEngine.Tok, Tuple<int, int, int, int>>(CoreEngine.afs.ecz, orderingErrors)));
+                item3 = SeqModule.ToList<CoreEngine.Tok>(SeqModule.SortBy<CoreEngine.Tok, Tuple<int, int>>(FSharpFunc<CoreEngine.Tok, Tuple<int, int>>.FromConverter(t => Tuple.Create(t.duq, t.dur)), SeqModule.DistinctBy<CoreEngine.Tok, Tuple<int, int, int, int>>(FSharpFunc<CoreEngine.Tok, Tuple<int, int, int, int>>.FromConverter(t => Tuple.Create(t.duq, t.dur, t.dus, t.dut)), orderingErrors)));
             }
             else
             {

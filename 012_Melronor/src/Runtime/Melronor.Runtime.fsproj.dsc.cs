@@ -254,6 +254,15 @@ namespace Melronor.Runtime
             return ResolveCallSpecByIndex(call, callee2, null);
         }
 
+        /// <summary>
+        /// The observe work registered for the call, or the one resolved from the work table.
+        /// </summary>
+        internal static string ObserveWorkIdOf(FSharpMap<string, IrWork> byId, FSharpMap<string, string> observeByCallId, MilsCall call)
+        {
+            FSharpOption<string> found = MapModule.TryFind<string, string>(call.identifier, observeByCallId);
+            return found != null ? found.Value : resolveObserveWorkId(byId, call);
+        }
+
         internal static string resolveObserveWorkId(FSharpMap<string, IrWork> byId, MilsCall call)
         {
             FSharpOption<IrCallSpec> binding = tryResolveCallBinding(byId, call);

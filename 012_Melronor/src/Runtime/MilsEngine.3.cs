@@ -37,7 +37,7 @@ namespace Melronor.Runtime
             /// </summary>
             public override string Invoke(MilsCall call)
             {
-                return resultName(WorkById, observeByCallId, call);
+                return ObserveWorkIdOf(WorkById, observeByCallId, call);
             }
 
             public FSharpMap<string, IrWork> WorkById;

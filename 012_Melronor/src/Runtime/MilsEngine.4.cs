@@ -93,7 +93,7 @@ public static partial class MilsEngine
         {
             // Produces a two-element list: the call's target, then the observation target resolved
             // for that call.
-            return FSharpList<string>.Cons(call.targetName, FSharpList<string>.Cons(ObserveTargetOf(byId, observeByCallId, call), FSharpList<string>.Empty));
+            return FSharpList<string>.Cons(call.targetName, FSharpList<string>.Cons(ObserveWorkIdOf(byId, observeByCallId, call), FSharpList<string>.Empty));
         }
     }
 

@@ -91,7 +91,7 @@ namespace Melronor.Runtime
       }
 
       [CompilationArgumentCounts(new int[] {1, 1})]
-      internal MilsFrame fullFrame(int scan, FSharpList<int> fired) => new(scan, scan * ir.ScanPeriodMs, true, ListModule.Map<Tuple<string, WorkRuntimeState>, MilsWorkState>(new WorkViewProjection(this), MapModule.ToList<string, WorkRuntimeState>(state.works)), ListModule.Map<Tuple<string, MilsCallState>, MilsCallState>(CallStateSelector.Instance, MapModule.ToList<string, MilsCallState>(ledger)), fired);
+      internal MilsFrame fullFrame(int scan, FSharpList<int> fired) => new(scan, scan * ir.ScanPeriodMs, true, ListModule.Map<Tuple<string, WorkRuntimeState>, MilsWorkState>(WorkStateBuilder.Instance, MapModule.ToList<string, WorkRuntimeState>(state.works)), ListModule.Map<Tuple<string, MilsCallState>, MilsCallState>(CallStateFromEntry.Instance, MapModule.ToList<string, MilsCallState>(ledger)), fired);
 
       /// <summary>
       /// Returns the two shared boolean values, so no new value is allocated per lookup.
@@ -207,7 +207,7 @@ namespace Melronor.Runtime
       /// needs it.
       /// </summary>
       [CompilationArgumentCounts(new int[] {1, 1, 1})]
-      internal FSharpFunc<IrWork, FSharpFunc<bool, FSharpFunc<FSharpOption<string>, bool>>> guardAt(FSharpOption<IrWork> fallbackTokenWorkOpt, ScanState snapshot, MilsScanInput input) => new GuardEvaluator(this, fallbackTokenWorkOpt, snapshot, LazyExtensions.Create<FSharpMap<string, ScalarValue>>(new EnvironmentProvider(this, snapshot, input)));
+      internal FSharpFunc<IrWork, FSharpFunc<bool, FSharpFunc<FSharpOption<string>, bool>>> guardAt(FSharpOption<IrWork> fallbackTokenWorkOpt, ScanState snapshot, MilsScanInput input) => new ScanContext(this.ir, this.bindings, this.tokCtx, this.compiled, fallbackTokenWorkOpt, snapshot, LazyExtensions.Create<FSharpMap<string, ScalarValue>>(new EnvironmentProvider(this, snapshot, input)));
 
       [CompilationArgumentCounts(new int[] {1, 1})]
       internal FSharpFunc<IrWork, FSharpFunc<bool, FSharpFunc<FSharpOption<string>, bool>>> guardFor(ScanState snapshot, MilsScanInput input)

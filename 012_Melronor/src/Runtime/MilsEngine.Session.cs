@@ -206,7 +206,7 @@ namespace Melronor.Runtime
           }
           FSharpSet<string> starts = input.starts;
           HashSet<string> claimed = new HashSet<string>(StringComparer.Ordinal);
-          foreach (MilsCall call in ListModule.SortWith<MilsCall>(new CallOrder(this), ready))
+          foreach (MilsCall call in ListModule.SortBy<MilsCall, Tuple<int, string, string, string>>(new CallSortKeySelector(this), ready))
           {
             IrWork caller = this.byId[call.callerName];
             string observeId = this.observeOf(call);
@@ -289,24 +289,6 @@ namespace Melronor.Runtime
           pendingEdges = allFinished && RuntimeEngine.isEdgeUnconsumed(next.edgeConsumed, edge.EdgeIndex, execIds);
         }
         return new MilsStepOutcome(this.scans, null, false, changed, running, terminalFinished, pendingEdges, false, false, stateTransition, fired, false);
-      }
-    }
-
-    /// <summary>
-    /// Orders ready calls by the key CallSortKeySelector gives: eligibility scan, then target Uid,
-    /// target name and arbitration id.
-    /// </summary>
-    [Serializable]
-    internal sealed class CallOrder : OptimizedClosures.FSharpFunc<MilsCall, MilsCall, int>
-    {
-      public MilsSession Session;
-
-      internal CallOrder(MilsSession session) => this.Session = session;
-
-      public override int Invoke(MilsCall left, MilsCall right)
-      {
-        CallSortKeySelector key = new CallSortKeySelector(Session);
-        return LanguagePrimitives.HashCompare.GenericComparisonIntrinsic<Tuple<int, string, string, string>>(key.Invoke(left), key.Invoke(right));
       }
     }
 

@@ -37,6 +37,14 @@ namespace Melronor.Export.HmiScada
                     buttonLabel,
                     offlineReason);
         }
+        /// <summary>
+        /// The HMI package of a project without a given SDF or symbol table: both are resolved
+        /// from the IR.
+        /// </summary>
+        public static HmiPackage generateHmiPackage(ControlProjectIr ir)
+        {
+            return generateHmiPackageWithResolved(null, null, ir);
+        }
         public static HmiPackage generateHmiPackageWithResolved(
             FSharpOption<SdfDocument> sdfOpt,
             FSharpOption<CanonicalHmiSymbolTable> canonOpt,
