@@ -277,9 +277,4 @@ public static partial class ClosedInitialGuard
     /// </summary>
     public static bool workForbidsZeroScanInstantCompleteWithIr(ControlProjectIr ir, IrWork work) =>
         workForbidsZeroScanInstantComplete(work) || (effectiveClosedDurationMs(work) <= 0 && workHasIncomingCallActuatorOutput(ir, work));
-
-    internal static FSharpOption<bool> evaluateParsedInputsWithLookup(FSharpFunc<AstInputSpec, FSharpOption<ScalarValue>> tryLookup, FSharpList<AstInputSpec> inputs) =>
-        evaluateInputsLoop(tryLookup, true, inputs);
-
-    internal static FSharpOption<ScalarValue> lookupKey(ControlProjectIr ir, string key) => tryFindMeasured(key, ir);
 }

@@ -42,7 +42,7 @@ public static partial class ClosedInitialGuard
     internal static FSharpOption<ScalarValue> lookupSnapshotKeys(ControlProjectIr ir, FSharpList<string> keys)
     {
         // Keys are tried in order, and the first one found in the snapshot wins.
-        return ListModule.TryPick(FuncConvert.FromFunc<string, FSharpOption<ScalarValue>>(key => lookupKey(ir, key)), keys);
+        return ListModule.TryPick(FuncConvert.FromFunc<string, FSharpOption<ScalarValue>>(key => tryFindMeasured(key, ir)), keys);
     }
 
     internal static FSharpList<string> channelLookupKeys(AstInputSpec inp)
@@ -68,7 +68,7 @@ public static partial class ClosedInitialGuard
         if (workHasOwnSensorInput(work))
         {
             ParsedIoSummary a = StructuredIoSpec.parseSpecs(work.IoSpecs);
-            return evaluateParsedInputsWithLookup(new WorkSensorInputLookup(ir, work), a.Inputs);
+            return evaluateInputsLoop(FuncConvert.FromFunc<AstInputSpec, FSharpOption<ScalarValue>>(inp => lookupWorkInput(ir, work, inp)), true, a.Inputs);
         }
         // Works without their own sensor input give None rather than false.
         return null;
@@ -82,18 +82,18 @@ public static partial class ClosedInitialGuard
         {
             return null;
         }
-        return evaluateParsedInputsWithLookup(new CallSensorInputLookup(ir, cb), a.Inputs);
+        return evaluateInputsLoop(FuncConvert.FromFunc<AstInputSpec, FSharpOption<ScalarValue>>(inp => lookupCallInput(ir, cb, inp)), true, a.Inputs);
     }
 
     public static bool callMatchesTargetWork(IrWork work, IrCallSpec cb)
     {
         // Name or qualified name matches directly. The local name counts only when the system
         // names agree.
-        if (!string.Equals(work.Id, cb.TargetName) && !string.Equals(work.QualifiedId, cb.TargetName))
+        if (!string.Equals(work.Id, cb.TargetWorkId) && !string.Equals(work.QualifiedId, cb.TargetWorkId))
         {
             if (string.Equals(work.SystemName, cb.TargetSystemName))
             {
-                return string.Equals(work.LocalName, cb.TargetName);
+                return string.Equals(localSourceName(work), cb.RawTargetRef);
             }
             return false;
         }
@@ -108,7 +108,7 @@ public static partial class ClosedInitialGuard
             string c = observed.Value;
             // The observed name is used only when some work in the project carries it. Otherwise
             // matching falls back to the call's target.
-            if (ListModule.Exists<IrWork>(new ObservedWorkNameMatch(c), ir.Works))
+            if (ListModule.Exists<IrWork>(FuncConvert.FromFunc<IrWork, bool>(w => workHasId(c, w)), ir.Works))
             {
                 if (string.Equals(work.Id, c))
                 {
@@ -128,17 +128,16 @@ public static partial class ClosedInitialGuard
         {
             return ListModule.Exists(FuncConvert.FromFunc<IrWork, bool>(w =>
             {
-                // The work itself is in ir.Works, so this branch makes Exists true whenever the
-                // work is listed.
+                // A work is not its own caller.
                 if (w == work)
                 {
-                    return true;
+                    return false;
                 }
                 if (!workHasOwnActuatorOutput(w))
                 {
                     return false;
                 }
-                return ir.AssignTargets.Any(tgt => targetMatchesActionCall(ir, work, tgt, w.ActionName));
+                return workDrivesTarget(ir, work, w);
             }), ir.Works);
         }
         return false;
@@ -152,13 +151,13 @@ public static partial class ClosedInitialGuard
             {
                 if (w == work)
                 {
-                    return true;
+                    return false;
                 }
                 if (!workHasOwnSensorInput(w))
                 {
                     return false;
                 }
-                return ir.Calls.Where(cb => callMatchesTargetWork(w, cb)).Any(cb => callMatchesObservedWork(ir, work, cb));
+                return workObservesTarget(ir, work, w);
             }), ir.Works);
         }
         return false;
@@ -272,7 +271,7 @@ public static partial class ClosedInitialGuard
         // the target work's policy.
         SensingPolicy fallback = string.Equals(ir.LanguageVersion, "ds2/v2") && !a.Inputs.IsEmpty
             ? SensingPolicy.NewSensingNormal(FSharpOption<int>.None)
-            : targetWork.Sensing;
+            : targetWork.SensingPolicy;
         FSharpOption<SensingPolicy> sensingOpt = cb.SensingOpt ?? a.SensingOpt;
         ValueTuple<byte, int> k = parseSensingKindAndDelayMs(sensingOpt != null ? sensingOpt.Value : fallback);
         return new ValueTuple<byte, byte, int>(parseContactKind(contactOpt), k.Item1, k.Item2);

@@ -23,7 +23,7 @@ public static partial class ClosedInitialGuard
       ListModule.Filter<ScalarBinding>(
         FSharpFunc<ScalarBinding, bool>.FromConverter((Converter<ScalarBinding, bool>)(binding => Operators.Equals(binding.QualifiedName, name1))),
         ListModule.Filter<ScalarBinding>(
-          FSharpFunc<ScalarBinding, bool>.FromConverter((Converter<ScalarBinding, bool>)isSnapshotCandidate),
+          IsNotWorkBinding.Instance,
           env.GuardBindings)));
     if (matches.TailOrNull != null)
     {
@@ -67,7 +67,7 @@ public static partial class ClosedInitialGuard
   {
     // If no variable has this qualified name, or it has no attribute block, both bounds are absent
     // and every numeric value passes the range check.
-    FSharpOption<IrScopedVariable> fsharpOption = ListModule.TryFind<IrScopedVariable>(FSharpFunc<IrScopedVariable, bool>.FromConverter((Converter<IrScopedVariable, bool>)(variable => Operators.Equals(variable.DefaultValue, qualifiedName))), ir.Variables);
+    FSharpOption<IrScopedVariable> fsharpOption = ListModule.TryFind<IrScopedVariable>(FSharpFunc<IrScopedVariable, bool>.FromConverter((Converter<IrScopedVariable, bool>)(variable => Operators.Equals(variable.QualifiedName, qualifiedName))), ir.Variables);
     if (fsharpOption == null)
       return new Tuple<FSharpOption<double>, FSharpOption<double>>(null, null);
     // Attributes are read from the declaration's initial-value text. A declaration without one is

@@ -15,14 +15,14 @@ public static partial class ClosedInitialGuard
         var compiled = callGuardProgram(env, callerWork, call);
         // A compile failure is raised before evaluation, so evaluation below always runs on a
         // compiled program.
-        if (compiled.IsError) return raiseFor<bool>(FSharpOption<GuardEnvironment>.Some(env), callGuardError(call, compiled.ErrorValue));
+        if (compiled.IsError) return raiseFor<bool>(FSharpOption<GuardEnvironment>.Some(env), contextualizeError(call, compiled.ErrorValue));
         var program = compiled.ResultValue;
         var evaluated = evaluateProgram(env, finishOf, tokens, program);
         if (evaluated.IsOk) return evaluated.ResultValue;
         // A static guard has no stored expression, so its boolean is wrapped as a literal only to
         // give the evaluation error some expression text.
         var expression = program is GuardProgram.StaticGuard staticGuard ? ScalarExpression.NewScalarLiteral(ScalarValue.NewBooleanValue(staticGuard.Item)) : ((GuardProgram.DynamicGuard)program)._expression;
-        return raiseEvaluation<bool>(env, "the Call guard", call.CallId, TypedInput.expressionText(expression), callGuardError(call, evaluated.ErrorValue));
+        return raiseEvaluation<bool>(env, "the Call guard", call.CallId, TypedInput.expressionText(expression), contextualizeError(call, evaluated.ErrorValue));
     }
 
     public static GuardProgram requireCallGuardProgram(GuardEnvironment env, IrWork callerWork, IrCallSpec call)
@@ -68,7 +68,7 @@ public static partial class ClosedInitialGuard
         var sensingOverride = cb.SensingOpt != null && (!(cb.SensingOpt.Value is SensingPolicy.SensingNormal sensing) || sensing.durationMsOpt != null);
         // Any I/O binding, contact or override rejects the whole call, because closed SILS has no
         // driver to run it.
-        if (!cb.IoBindings.IsEmpty || cb.ContactOpt != null || actionOverride || sensingOverride)
+        if (!cb.IoSpecs.IsEmpty || cb.ContactOpt != null || actionOverride || sensingOverride)
             throw new GuardInputUnavailableException($"GUARD-E422_UNSUPPORTED_OR_UNMEASURED: CALL_GUARD_IO_UNSUPPORTED [{cb.CallId}] Call physical I/O, contact, or action/sensing policy override requires an explicit physical I/O binding and runtime driver; closed SILS cannot execute unmeasured Call I/O overrides.");
     }
 
@@ -97,7 +97,7 @@ public static partial class ClosedInitialGuard
             foreach (var operation in work.TokenOps)
             {
                 // A field is matched by name alone against the product's declared token fields.
-                var found = ListModule.TryFind(FSharpFunc<IrScalarField, bool>.FromConverter(candidate => operation.Field == candidate.Name), env.TokenFields);
+                var found = ListModule.TryFind(FSharpFunc<IrScalarField, bool>.FromConverter(candidate => operation.Field == candidate.Name), env.GuardProductFields);
                 if (found == null)
                     throw tokenOperationError(work, operation, new TypedInputError("UNKNOWN_FIELD", "The assigned field is not declared by the product bound to this project's apis", $"token.{operation.Field}", ""));
                 var field = found.Value;
@@ -188,7 +188,7 @@ public static partial class ClosedInitialGuard
     {
         var compiled = TypedInput.compileExecution(env.GuardIr.LanguageVersion, IrInputBindings.workScope(work), env.GuardBindings, operation.ExprText);
         if (compiled.IsError) return FSharpOption<ScalarValue>.None;
-        var folded = fold(env, compiled.ResultValue);
+        var folded = foldExpression(env, env.GuardIr.LanguageVersion, compiled.ResultValue);
         // Only an expression that folds completely to a literal counts as constant; compile or
         // fold failures give None instead of throwing.
         if (folded.IsOk && folded.ResultValue is ScalarExpression.ScalarLiteral literal) return FSharpOption<ScalarValue>.Some(literal.Item);

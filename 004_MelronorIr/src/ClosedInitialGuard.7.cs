@@ -20,7 +20,7 @@ public static partial class ClosedInitialGuard
     {
         // With no tracked forks the state is returned unchanged, so callers can pass any state
         // through this cheaply.
-        FSharpList<ForkWriteTrack> tracks = forkWriteTracks(ir);
+        FSharpList<ForkWriteTrack> tracks = forkWriteProfile(environment(ir)).Item2;
         if (tracks.IsEmpty)
         {
             return state;
@@ -54,7 +54,7 @@ public static partial class ClosedInitialGuard
                         continue;
                     }
 
-                    FSharpOption<int> branch = MapModule.TryFind<string, int>(work.Id, track.BranchOfWork);
+                    FSharpOption<int> branch = MapModule.TryFind<string, int>(work.Id, track.BranchOf);
                     if (branch == null)
                     {
                         continue;
@@ -62,7 +62,7 @@ public static partial class ClosedInitialGuard
 
                     // Keying by branch means a second write on the same branch in the same round
                     // replaces the first. Only writes from different branches can conflict.
-                    Tuple<int, string, int, int> key = Tuple.Create(track.ForkIndex, name, round, branch.Value);
+                    Tuple<int, string, int, int> key = Tuple.Create(track.ForkEdgeIndex, name, round, branch.Value);
                     state2 = state2.Add(key, new ForkBranchWrite(value, work.QualifiedId));
                 }
             }
@@ -76,7 +76,7 @@ public static partial class ClosedInitialGuard
             {
                 int node = firing.Item1;
                 int round = firing.Item2;
-                if (!ListModule.Contains(node, track.JoinIndices))
+                if (!ListModule.Contains(node, track.JoinEdgeIndices))
                 {
                     continue;
                 }
@@ -84,7 +84,7 @@ public static partial class ClosedInitialGuard
                 FSharpList<ForkBranchWrite> matching =
                     ListModule.Choose(
                         FuncConvert.FromFunc<Tuple<Tuple<int, string, int, int>, ForkBranchWrite>, FSharpOption<ForkBranchWrite>>(
-                            entry => entry.Item1.Item1 == track.ForkIndex
+                            entry => entry.Item1.Item1 == track.ForkEdgeIndex
                                      && string.Equals(entry.Item1.Item2, track.Field)
                                      && entry.Item1.Item3 == round
                                 ? FSharpOption<ForkBranchWrite>.Some(entry.Item2)
@@ -109,9 +109,9 @@ public static partial class ClosedInitialGuard
                         const string code = "DS2-R501_WRITE_MASK_CONFLICT";
 
                         string result =
-                            $"{code}: [token.{track.Field}] Works {x.Work} and {other.Work}, in different branches of the fork from {track.ForkName}, wrote token.{track.Field} with different values in one fork round ({scalarJson(x.Value)} and {scalarJson(other.Value)}), and the branches reached their join. SPEC-01 §5.2 (X-09) blocks that join with WriteMaskConflict. Let one branch write the field (for example with complementary skip when), write the same value, or write separate fields and combine them after the join.";
-                        throw new TokenWriteMaskConflictException(result, track.Field, track.ForkName, x.Work,
-                            scalarJson(x.Value), other.Work, scalarJson(other.Value));
+                            $"{code}: [token.{track.Field}] Works {x.WorkId} and {other.WorkId}, in different branches of the fork from {track.ForkSource}, wrote token.{track.Field} with different values in one fork round ({scalarJson(x.Value)} and {scalarJson(other.Value)}), and the branches reached their join. SPEC-01 §5.2 (X-09) blocks that join with WriteMaskConflict. Let one branch write the field (for example with complementary skip when), write the same value, or write separate fields and combine them after the join.";
+                        throw new TokenWriteMaskConflictException(result, track.Field, track.ForkSource, x.WorkId,
+                            scalarJson(x.Value), other.WorkId, scalarJson(other.Value));
                     }
                 }
 
@@ -121,7 +121,7 @@ public static partial class ClosedInitialGuard
                 state2 =
                     MapModule.Filter(
                         FuncConvert.FromFunc<Tuple<int, string, int, int>, ForkBranchWrite, bool>(
-                            (key, _) => !(key.Item1 == track.ForkIndex
+                            (key, _) => !(key.Item1 == track.ForkEdgeIndex
                                           && string.Equals(key.Item2, track.Field)
                                           && key.Item3 == round)),
                         state2);
@@ -184,7 +184,7 @@ public static partial class ClosedInitialGuard
 
         if (string.Equals(work.Id, workName) && string.Equals(work.FlowName, flowName))
         {
-            return string.Equals(work.System, systemName);
+            return string.Equals(work.SystemName, systemName);
         }
 
         return false;
@@ -208,7 +208,7 @@ public static partial class ClosedInitialGuard
 
         return ListModule.Filter(
             FuncConvert.FromFunc<IrWork, bool>(
-                work => (sysOpt == null || string.Equals(work.System, sysOpt.Value))
+                work => (sysOpt == null || string.Equals(work.SystemName, sysOpt.Value))
                         && matchesApiSegments(defaultFlowOpt, segments, work)),
             ir.Works);
     }
@@ -257,7 +257,7 @@ public static partial class ClosedInitialGuard
     {
         return
             ListModule.Exists(
-                FuncConvert.FromFunc<IrEdgeGroup, bool>(group => ListModule.Contains(wid, group.Members)),
+                FuncConvert.FromFunc<IrEdgeGroup, bool>(group => ListModule.Exists(FuncConvert.FromFunc<EndpointItem, bool>(item => string.Equals(item.Ref, wid)), ListModule.Append(group.Sources, group.Targets))),
                 ir.Edges);
     }
 

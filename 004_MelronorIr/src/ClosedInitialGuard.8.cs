@@ -195,7 +195,7 @@ namespace Melronor.Ir
       if (!ListModule.Exists(IsTokenName.Instance, guardExprRefs(isV1, exprText))) return false;
       // A token reference only counts as bound when the project has at least one product field; an
       // empty field list gives false.
-      return !(productFields(ir).TailOrNull == null);
+      return !(environment(ir).GuardProductFields.TailOrNull == null);
     }
 
     [Serializable]

@@ -61,7 +61,7 @@ namespace Melronor.Ir
         {
             // The null/whitespace check runs before StartsWith, so a missing SystemId is skipped.
             // Distinct collapses the many work items that share one instance.
-            var instances = ir.AllWork
+            var instances = ir.Works
                 .Where(work =>
                     string.Equals(work.SystemName, sysName, StringComparison.Ordinal)
                     && !string.IsNullOrWhiteSpace(work.SystemId)
@@ -84,16 +84,53 @@ namespace Melronor.Ir
                 systemInstancesOf(ir, observe.SystemName)
                     .Select(instSysId => new IrScopedObserve(
                         instSysId,
-                        instSysId + ".observe." + observe.Info.Name,
-                        observe.Info,
+                        instSysId + ".observe." + observe.Declaration.Name,
+                        observe.Declaration,
                         observe.Field)));
         }
 
         public static FSharpList<IrScopedObserve> instanceObserves(ControlProjectIr ir)
         {
             return ListModule.OfSeq(
-                ir.AllObserves
+                ir.Observes
                     .SelectMany(observe => instanceObservesFor(ir, observe)));
+        }
+
+        /// <summary>
+        /// The scalars a guard of the project can name: variables, observes, Works (their Finish,
+        /// as bool) and the token fields of the given product. A declaration without a known type
+        /// is left unbound.
+        /// </summary>
+        public static FSharpResult<FSharpList<ScalarBinding>, TypedInputError> create(ControlProjectIr ir, FSharpOption<string> productOpt) =>
+            bindingsWith(ir, productOpt == null
+                ? FSharpList<IrScalarField>.Empty
+                : ListModule.Collect(FuncConvert.FromFunc<IrProductSchema, FSharpList<IrScalarField>>(p => p.Fields),
+                    ListModule.Filter(FuncConvert.FromFunc<IrProductSchema, bool>(p => string.Equals(p.Name, productOpt.Value)), ir.Products)));
+
+        /// <summary>
+        /// As create, with the token fields of every product; a field name that the products
+        /// declare with different types is left unbound.
+        /// </summary>
+        public static FSharpResult<FSharpList<ScalarBinding>, TypedInputError> createWithAllProducts(ControlProjectIr ir) =>
+            bindingsWith(ir, ListModule.Choose(FuncConvert.FromFunc<Tuple<string, FSharpList<IrScalarField>>, FSharpOption<IrScalarField>>(ClosedInitialGuard.uniformKindField),
+                ListModule.GroupBy(FuncConvert.FromFunc<IrScalarField, string>(ClosedInitialGuard.fieldName),
+                    ListModule.Collect(FuncConvert.FromFunc<IrProductSchema, FSharpList<IrScalarField>>(p => p.Fields), ir.Products))));
+
+        internal static FSharpResult<FSharpList<ScalarBinding>, TypedInputError> bindingsWith(ControlProjectIr ir, FSharpList<IrScalarField> tokenFields)
+        {
+            var bindings = new List<ScalarBinding>();
+            foreach (IrScopedVariable variable in ir.Variables)
+                if (variable.Field.Kind != null)
+                    bindings.Add(new ScalarBinding(variable.QualifiedName, variable.SystemName, variable.Declaration.Name, "variable", variable.Field.Kind.Value, variable.Declaration.TypeName));
+            foreach (IrScopedObserve observe in ir.Observes)
+                if (observe.Field.Kind != null)
+                    bindings.Add(new ScalarBinding(observe.QualifiedName, observe.SystemName, observe.Declaration.Name, "observe", observe.Field.Kind.Value, observe.Declaration.TypeName));
+            foreach (IrWork work in ir.Works)
+                bindings.Add(new ScalarBinding(work.QualifiedId, workScope(work), work.SourceName, "work", ScalarKind.BooleanKind, "bool"));
+            foreach (IrScalarField field in tokenFields)
+                if (field.Kind != null)
+                    bindings.Add(new ScalarBinding("token." + field.Name, "token", field.Name, "token", field.Kind.Value, field.RawTypeName));
+            return FSharpResult<FSharpList<ScalarBinding>, TypedInputError>.NewOk(ListModule.OfSeq(bindings.Distinct()));
         }
     }
 }

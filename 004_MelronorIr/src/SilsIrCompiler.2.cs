@@ -115,7 +115,7 @@ public static partial class SilsIrCompiler
 
 
         // The input is checked against the plant inputs before the contact is read.
-        bzy(inputs, silsInputTest);
+        checkInputPort(inputs, silsInputTest);
         message = contact(list);
         if (!string.Equals(message, "no") && !string.Equals(message, "nc"))
         {

@@ -34,18 +34,18 @@ public static partial class SilsIrCompiler
       {
         throw new InvalidOperationException("SILS_ECAPABILITY" + ": " + ("Timed action/sensing kernel unsupported: " + w.Id));
       }
-      // Each guard text is registered through bzx before any IO is compiled, so a bad guard fails
+      // Each guard text is registered through addExecutionGuard before any IO is compiled, so a bad guard fails
       // the work before its outputs are checked.
-      SilsIrCompiler.bzx(ir, bindings, guards, w, w.WhenExpr);
-      SilsIrCompiler.bzx(ir, bindings, guards, w, w.WhileExpr);
-      SilsIrCompiler.bzx(ir, bindings, guards, w, w.SkipWhenExpr);
+      SilsIrCompiler.addExecutionGuard(ir, bindings, guards, w, w.WhenExpr);
+      SilsIrCompiler.addExecutionGuard(ir, bindings, guards, w, w.WhileExpr);
+      SilsIrCompiler.addExecutionGuard(ir, bindings, guards, w, w.SkipWhenExpr);
       FSharpList<IrInterlockSpec> fSharpList = w.Interlocks;
       // An F# list ends in an empty node whose TailOrNull is null, so this loop visits every
       // element once and does nothing for an empty list.
       for (FSharpList<IrInterlockSpec> fSharpList2 = fSharpList.TailOrNull; fSharpList2 != null; fSharpList2 = fSharpList.TailOrNull)
       {
         IrInterlockSpec headOrDefault = fSharpList.HeadOrDefault;
-        SilsIrCompiler.bzx(ir, bindings, guards, w, FSharpOption<string>.Some(headOrDefault.Expr));
+        SilsIrCompiler.addExecutionGuard(ir, bindings, guards, w, FSharpOption<string>.Some(headOrDefault.Expr));
         fSharpList = fSharpList2;
       }
       // Only the IO entries kept by cp.ccd are turned into tests or writes.
@@ -61,11 +61,11 @@ public static partial class SilsIrCompiler
         string item3 = tuple.Item1;
         string item4 = tuple.Item3;
         // Input entries become sensor tests and are checked against the declared input ports by
-        // bzy. All other entries are handled as output assignments below.
+        // checkInputPort. All other entries are handled as output assignments below.
         if (string.Equals(item3, "input"))
         {
           SilsInputTest silsInputTest = SilsIrCompiler.inputTest(item2, item4, item);
-          SilsIrCompiler.bzy(inputs, silsInputTest);
+          SilsIrCompiler.checkInputPort(inputs, silsInputTest);
           list.Add(silsInputTest);
           continue;
         }
@@ -293,7 +293,7 @@ public static partial class SilsIrCompiler
           if (string.Equals(item3, "input"))
           {
             SilsInputTest silsInputTest = SilsIrCompiler.inputTest(item2, item4, item);
-            SilsIrCompiler.bzy(inputs, silsInputTest);
+            SilsIrCompiler.checkInputPort(inputs, silsInputTest);
             list.Add(silsInputTest);
             continue;
           }
@@ -331,7 +331,7 @@ public static partial class SilsIrCompiler
           IrInterlockSpec cilk = fSharpList4.HeadOrDefault;
           // Call guards are registered in the shared guards list under the caller work, so they
           // are compiled in the caller's scope.
-          SilsIrCompiler.bzx(ir, bindings, guards, caller, FSharpOption<string>.Some(cilk.Expr));
+          SilsIrCompiler.addExecutionGuard(ir, bindings, guards, caller, FSharpOption<string>.Some(cilk.Expr));
         }
         return new SilsCallPlan(c.CallId, caller.Id, irWork.Id, c.PredecessorCallIds, c.ReuseCompleted, SilsIrCompiler.bzz(ir, bindings, caller, c.WhenExpr), SilsIrCompiler.bzz(ir, bindings, caller, c.WhileExpr), ListModule.Map(new cy(ir, bindings, caller), c.Interlocks), CoreEngine.computeUid("call", c.CallId), SeqModule.ToList(list), SeqModule.ToList(list2));
       }

@@ -9,7 +9,7 @@ namespace Melronor.Ir;
 public static partial class SilsIrCompiler
 {
     /// <summary>
-    /// Predicate over one endpoint of an edge group: asks SilsIrCompiler.caa whether that
+    /// Predicate over one endpoint of an edge group: asks SilsIrCompiler.reachesConveyor whether that
     /// endpoint's reference meets the test, with the current node added to the visited set passed
     /// in. Adding current before the call is what stops a walk that loops back through the same
     /// node from recursing forever.
@@ -38,7 +38,7 @@ public static partial class SilsIrCompiler
             // seen is an immutable F# set, so Add returns a new set and leaves the captured one
             // unchanged; sibling endpoints of the same node each start from the same visited set
             // rather than from one another's paths.
-            return SilsIrCompiler.caa(edges, b, seen.Add(current), t.Ref);
+            return SilsIrCompiler.reachesConveyor(edges, b, seen.Add(current), t.Ref);
         }
     }
 
@@ -314,7 +314,7 @@ public static partial class SilsIrCompiler
             string workId = entry.NodeId;
             // Membership test for the entry's work id in the zone's member list, through the
             // shared helper cab.
-            return SilsIrCompiler.cab<string>(workId, workId, z.MemberWorkIds);
+            return SilsIrCompiler.containsEntry<string>(workId, workId, z.MemberWorkIds);
         }
     }
 

@@ -136,7 +136,7 @@ public static partial class CpmAndScanQuantizedTimingEngine
             {
                 // The first entry after sorting the predecessors' finish times supplies the start
                 // of this Call; with no predecessors the Call starts at 0 and its path is empty.
-                var headOption = ListModule.TryHead(ListModule.SortWith(DurationComparer.DurationComparerInstance, ListModule.Map(new DoneCallLookup2(durations1), b.PredecessorCallIds)));
+                var headOption = ListModule.TryHead(ListModule.SortWith(DurationPathOrderer.Instance, ListModule.Map(new DoneCallLookup(durations1), b.PredecessorCallIds)));
                 var predHeadFinish = headOption is null ? 0.0 : headOption.Value.Item1;
                 var predIds = headOption is null ? FSharpList<string>.Empty : headOption.Value.Item2;
                 var targetWork = resolve.Invoke(b.TargetWorkId);
@@ -150,10 +150,10 @@ public static partial class CpmAndScanQuantizedTimingEngine
                 FSharpList<string> path = Operators.op_Append(predIds, FSharpList<string>.Cons(b.CallId, FSharpList<string>.Empty));
                 durations1.contents = durations1.contents.Add(b.CallId, new Tuple<double, FSharpList<string>>(finishMs, path));
             }
-            var booked = new FSharpSet<string>(ListModule.Map<IrCallSpec, string>(CallIdSelector2.CallIdSelectorInstance, ready));
-            pending = ListModule.Filter(new NotReadyFilter(booked), pending);
+            var booked = new FSharpSet<string>(ListModule.Map<IrCallSpec, string>(CallIdSelector.Instance, ready));
+            pending = ListModule.Filter(new NotReadyCallFilter(booked), pending);
         }
-        var headSorted = ListModule.TryHead(ListModule.SortWith(DurationOrderComparer.DurationOrderComparerInstance, ListModule.Map(DurationEntrySelector.DurationEntrySelectorInstance, MapModule.ToList<string, Tuple<double, FSharpList<string>>>(durations1.contents))));
+        var headSorted = ListModule.TryHead(ListModule.SortWith(DurationPathOrderer.Instance, ListModule.Map(PathSelector.Instance, MapModule.ToList<string, Tuple<double, FSharpList<string>>>(durations1.contents))));
         var predFinish = headSorted is null ? 0.0 : headSorted.Value.Item1;
         var predJoin = headSorted is null ? FSharpList<string>.Empty : headSorted.Value.Item2;
         // An override keyed by the plain ID wins over one keyed by the qualified ID; either

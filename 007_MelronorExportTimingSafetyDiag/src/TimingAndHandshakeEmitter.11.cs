@@ -124,9 +124,9 @@ internal InactiveSystemWorkFilter(Melronor.Ir.ControlProjectIr ir)
 public override bool Invoke(Melronor.Ir.IrWork wk)
 {
 var sysName = wk.SystemName;
-// sysName is passed twice to ListContains. Both arguments must stay the same value for the
+// sysName is passed twice to ContainsValue. Both arguments must stay the same value for the
 // membership test to match on system name alone.
-var activeFirst = Project.ActiveSystems;    return !TimingAndHandshakeEmitter.ListContains<string>(sysName,sysName,activeFirst);
+var activeFirst = Project.ActiveSystems;    return !TimingAndHandshakeEmitter.ContainsValue<string>(sysName,sysName,activeFirst);
 }    }
 internal sealed class ChartFilter : FSharpFunc<TimingAndHandshakeEmitter.Chart, bool>
     {

@@ -174,7 +174,7 @@ namespace Melronor.Export.TimingSafetyDiag
                 {
                     return byKind;
                 }
-                return CompareSegments(this, obj);
+                return CompareSegments(this, obj, null);
             }
 
             public int CompareTo(object obj)
@@ -200,12 +200,12 @@ namespace Melronor.Export.TimingSafetyDiag
                 {
                     return byKind;
                 }
-                return CompareSegmentsWith(comp, this, other);
+                return CompareSegmentsWith(comp, this, other, null);
             }
 
             public int GetHashCode(IEqualityComparer comp)
             {
-                return HashSegment(comp, this);
+                return HashSegment(comp, this, null);
             }
 
             public override int GetHashCode()

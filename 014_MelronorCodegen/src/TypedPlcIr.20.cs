@@ -225,7 +225,7 @@ namespace Melronor.Codegen
                         FSharpList<ScalarExpression>.Cons(
                             ScalarExpression.NewScalarBoundReference(globalGateSym, ScalarKind.BooleanKind, "BOOL"),
                             FSharpList<ScalarExpression>.Cons(
-                                TypedPlcIr.GetExecPermitCondition(hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, byWorkId[target]),
+                                TypedPlcIr.BuildExecPermitCondition(hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, byWorkId[target]),
                                 FSharpList<ScalarExpression>.Cons(
                                     TypedPlcIr.sNot(ScalarExpression.NewScalarBoundReference(wFaultHs03[target], ScalarKind.BooleanKind, "BOOL")),
                                     FSharpList<ScalarExpression>.Cons(

@@ -20,7 +20,7 @@ namespace Melronor.Core
         // Comparisons and "in" count here too, so any relational operator marks the switch to the
         // right-hand side, not only "=" and ":=".
         FSharpList<string> op_xs = FSharpList<string>.Cons("=", FSharpList<string>.Cons(":=", FSharpList<string>.Cons("==", FSharpList<string>.Cons("!=", FSharpList<string>.Cons("<>", FSharpList<string>.Cons("<", FSharpList<string>.Cons("<=", FSharpList<string>.Cons(">", FSharpList<string>.Cons(">=", FSharpList<string>.Empty)))))))));
-        if (memberFuncOp<string>(value, value, op_xs))
+        if (memberFuncV1<string>(value, value, op_xs))
         {
           return true;
         }
@@ -223,29 +223,29 @@ namespace Melronor.Core
     internal static WorkDecl applyBindingsToWork(FSharpMap<string, int> bmap, WorkDecl work)
     {
       // Each field gets the mode that fits its role: predicate and conditions use V1Expr, token
-      // lists use bracket, IO or call modes. The callback tokens, raw contribution and chunk are
-      // copied over without substitution.
+      // lists use bracket, IO or call modes. The required capability, candidate pool and minted
+      // ids are copied over without substitution.
       FSharpFunc<string, string> func = FuncConvert.FromFunc<string, string>(s => substituteV1Text(bmap, V1SubstMode.V1Expr, s));
       FSharpFunc<FSharpOption<string>, FSharpOption<string>> substOpt = FuncConvert.FromFunc<FSharpOption<string>, FSharpOption<string>>(opt => OptionModule.Map<string, string>(func, opt));
-      string kind = work.kind;
-      string label = work.label;
-      int line = work.line;
+      string kind = work.Uid;
+      string label = work.Name;
+      int line = work.DeclarationOrder;
       FSharpList<DimensionDecl> dims = work.Dimensions;
-      bool hasDecl = work.hasDecl;
-      int declLine = work.declLine;
-      string declText = work.declText;
-      ActionPolicy timing = work.timing;
-      SensingPolicy sensing = work.sensing;
-      FSharpOption<string> pred = substOpt.Invoke(work.predicateExpr);
-      FSharpOption<string> preCond = substOpt.Invoke(work.preCondition);
-      FSharpOption<string> postCond = substOpt.Invoke(work.postCondition);
-      FSharpList<InterlockDecl> interlocks = ListModule.Map<InterlockDecl, InterlockDecl>(new InterlockBinder(bmap), work.Interlocks);
-      FSharpList<TokenAssignOp> tokAssignOps = ListModule.Map<TokenAssignOp, TokenAssignOp>(new TokenAssignBinder(bmap), work.tokenAssignOps);
-      FSharpList<string> acc = ListModule.Map<string, string>(FuncConvert.FromFunc<string, string>(s => substituteV1Text(bmap, V1SubstMode.V1BracketOnly, s)), work.bracketTokens);
-      FSharpList<string> acc1 = ListModule.Map<string, string>(FuncConvert.FromFunc<string, string>(s => substituteV1Text(bmap, V1SubstMode.V1IoSpec, s)), work.ioSpecTokens);
-      FSharpList<string> acc2 = ListModule.Map<string, string>(FuncConvert.FromFunc<string, string>(s => substituteV1Text(bmap, V1SubstMode.V1CallSpec, s)), work.callSpecTokens);
-      FSharpList<CallBindingDecl> acc4 = ListModule.Map<CallBindingDecl, CallBindingDecl>(new CallBindingBinder(bmap, substOpt), work.CallBindings);
-      return new WorkDecl(kind, label, line, dims, hasDecl, declLine, declText, timing, sensing, pred, preCond, postCond, interlocks, tokAssignOps, acc, acc1, acc2, acc4, work.callbackTokens, work.rawContribution, work.chunk);
+      bool hasDecl = work.InitialFinished;
+      int declLine = work.DurationMs;
+      string declText = work.DurationRaw;
+      ActionPolicy timing = work.Action;
+      SensingPolicy sensing = work.Sensing;
+      FSharpOption<string> pred = substOpt.Invoke(work.WhenExpr);
+      FSharpOption<string> preCond = substOpt.Invoke(work.SkipWhenExpr);
+      FSharpOption<string> postCond = substOpt.Invoke(work.WhileExpr);
+      FSharpList<InterlockDecl> interlocks = ListModule.Map<InterlockDecl, InterlockDecl>(new V1InterlockSubstitution(bmap), work.Interlocks);
+      FSharpList<TokenAssignOp> tokAssignOps = ListModule.Map<TokenAssignOp, TokenAssignOp>(new V1AssignOpSubstitution(bmap), work.TokenOps);
+      FSharpList<string> acc = ListModule.Map<string, string>(FuncConvert.FromFunc<string, string>(s => substituteV1Text(bmap, V1SubstMode.V1BracketOnly, s)), work.Calls);
+      FSharpList<string> acc1 = ListModule.Map<string, string>(FuncConvert.FromFunc<string, string>(s => substituteV1Text(bmap, V1SubstMode.V1IoSpec, s)), work.IoSpecs);
+      FSharpList<string> acc2 = ListModule.Map<string, string>(FuncConvert.FromFunc<string, string>(s => substituteV1Text(bmap, V1SubstMode.V1CallSpec, s)), work.CallSpecs);
+      FSharpList<CallBindingDecl> acc4 = ListModule.Map<CallBindingDecl, CallBindingDecl>(new fq(bmap, substOpt), work.CallBindings);
+      return new WorkDecl(kind, label, line, dims, hasDecl, declLine, declText, timing, sensing, pred, preCond, postCond, interlocks, tokAssignOps, acc, acc1, acc2, acc4, work.RequiredCapability, work.CandidatePool, work.MintedIds);
     }
 
     // v3: Resolve all selector formats - Keep

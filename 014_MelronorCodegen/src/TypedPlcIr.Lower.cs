@@ -1,0 +1,328 @@
+using System;
+using System.Collections.Generic;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+using Melronor.Core;
+using Melronor.Ir;
+using CallSiteRecord = System.Tuple<Melronor.Ir.IrWork, Melronor.Ir.IrCallSpec, Melronor.Ir.IrWork, Melronor.Ir.IrWork, string, string, string, System.Tuple<string>>;
+
+namespace Melronor.Codegen
+{
+  public static partial class TypedPlcIr
+  {
+    /// <summary>
+    /// A work has a positive-pulse caller when any incoming call policy passes isPosPulse.
+    /// </summary>
+    internal static bool HasPositivePulseCaller(FSharpFunc<ActionPolicy, bool> isPosPulse, FSharpMap<string, FSharpList<ActionPolicy>> incomingCallPolsByTarget, IrWork w)
+    {
+      FSharpOption<FSharpList<ActionPolicy>> pols = MapModule.TryFind(w.Id, incomingCallPolsByTarget);
+      return pols != null && ListModule.Exists(isPosPulse, pols.Value);
+    }
+
+    /// <summary>
+    /// Callers conflict when the calls into w carry more than one distinct action policy.
+    /// </summary>
+    internal static bool HasConflictingCallerActions(ControlProjectIr ir, FSharpSet<string> entrySet, FSharpMap<string, FSharpList<CallSiteRecord>> callsByTarget, IrWork w)
+    {
+      FSharpOption<FSharpList<CallSiteRecord>> calls = MapModule.TryFind(w.Id, callsByTarget);
+      if (calls == null)
+      {
+        return false;
+      }
+      var seen = new HashSet<ActionPolicy>();
+      foreach (CallSiteRecord r in calls.Value)
+      {
+        seen.Add(r.Item2.ActionOpt != null ? r.Item2.ActionOpt.Value : w.ActionPolicy);
+      }
+      return seen.Count > 1;
+    }
+
+    /// <summary>
+    /// Auto works run under the auto permit; works that also serve the origin flow run under
+    /// either permit.
+    /// </summary>
+    internal static ScalarExpression BuildExecPermitCondition(string hmiAutoExecPermit, string hmiOrgExecPermit, FSharpSet<string> originReachableHelperIds, IrWork w)
+    {
+      ScalarExpression auto = ScalarExpression.NewScalarBoundReference(hmiAutoExecPermit, ScalarKind.BooleanKind, "BOOL");
+      if (originReachableHelperIds.Contains(w.Id))
+      {
+        return SimplifyOr(auto, ScalarExpression.NewScalarBoundReference(hmiOrgExecPermit, ScalarKind.BooleanKind, "BOOL"));
+      }
+      return auto;
+    }
+
+    /// <summary>
+    /// Lowers a control project to the typed PLC program: global and per-work symbols, then the
+    /// rungs by stage (B0 snapshots and gates, B2 call requests, B3 completion, B4 starts, B5
+    /// finish and timers, B6 responses). Rungs run in list order, so the stages are emitted in
+    /// that order.
+    /// </summary>
+    public static LoweredPlcBundle lowerProject(SdfDocument doc, ControlProjectIr ir)
+    {
+      IoBindingPlanV2 ioPlan = IoBindingBuilderV2.build(doc, ir);
+      var usedNames = new HashSet<string>(StringComparer.Ordinal);
+      var vars = new List<PlcVarSpec>();
+      var rungs = new List<PlcRungSpec>();
+      ScalarExpression B(string s) => ScalarExpression.NewScalarBoundReference(s, ScalarKind.BooleanKind, "BOOL");
+      ScalarExpression D(string s) => ScalarExpression.NewScalarBoundReference(s, ScalarKind.IntegerKind, "DINT");
+      ScalarExpression BL(bool v) => ScalarExpression.NewScalarLiteral(ScalarValue.NewBooleanValue(v));
+      ScalarExpression DL(int v) => ScalarExpression.NewScalarLiteral(ScalarValue.NewIntegerValue(v));
+      FSharpList<ScalarExpression> L(params ScalarExpression[] xs) => ListModule.OfArray(xs);
+      string Sys(string name, string dt, string init, string dir, string label, string role) =>
+        AddPlcVariable(usedNames, vars, name, dt, init, dir, "system." + name, label, role, null, "");
+
+      // Global symbols.
+      string scanDtSym = Sys("SCAN_DT_MS", "DINT", "0", "local", "스캔 주기(ms)", "TIMER_MS");
+      string errMathDiv0Sym = Sys("ERR_MATH_DIV0", "BOOL", "FALSE", "local", "산술 0 나눗셈", "FAULT_LATCH");
+      string errMathOverflowSym = Sys("ERR_MATH_OVERFLOW", "BOOL", "FALSE", "local", "산술 오버플로", "FAULT_LATCH");
+      string errMathNonFiniteSym = Sys("ERR_MATH_NONFINITE", "BOOL", "FALSE", "local", "산술 비유한", "FAULT_LATCH");
+      string errMathFaultSym = Sys("ERR_MATH_FAULT", "BOOL", "FALSE", "local", "산술 오류 종합", "FAULT_LATCH");
+      string hmiPbStop = Sys("HMI_PB_STOP", "BOOL", "FALSE", "input", "HMI 정지", "HMI_STATE");
+      string hmiPbEstop = Sys("HMI_PB_ESTOP", "BOOL", "FALSE", "input", "HMI 비상정지", "HMI_STATE");
+      string hmiPbHoming = Sys("HMI_PB_HOMING", "BOOL", "FALSE", "input", "HMI 원점복귀", "HMI_STATE");
+      string hmiAutoExecPermit = Sys("HMI_AUTO_EXEC_PERMIT", "BOOL", "FALSE", "local", "자동 실행 허가", "HMI_INTERNAL");
+      string hmiOrgExecPermit = Sys("HMI_ORG_EXEC_PERMIT", "BOOL", "FALSE", "local", "원점 실행 허가", "HMI_INTERNAL");
+      string globalGateSym = Sys("GLOBAL_GATE_SNAP", "BOOL", "FALSE", "local", "전역 실행 게이트", "HMI_INTERNAL");
+      string hmiCycleDonePulse = Sys("HMI_CYCLE_DONE_PULSE", "BOOL", "FALSE", "output", "사이클 완료 펄스", "HMI_STATE");
+      string hmiCycleCount = Sys("HMI_CYCLE_COUNT", "DINT", "0", "output", "사이클 횟수", "HMI_STATE");
+
+      FSharpMap<string, IrWork> byWorkId = MapModule.OfList(ListModule.Map(FSharpFunc<IrWork, Tuple<string, IrWork>>.FromConverter(w => Tuple.Create(w.Id, w)), ir.Works));
+      FSharpSet<string> originReachableHelperIds = computeOriginReachableWorkIds(ir);
+      FSharpSet<string> calledTargets = new FSharpSet<string>(ListModule.Collect(FSharpFunc<IrWork, FSharpList<string>>.FromConverter(w => ListModule.Map(FSharpFunc<IrCallSpec, string>.FromConverter(c => c.TargetWorkId), w.CallBindings)), ir.Works));
+      FSharpSet<string> entrySet = new FSharpSet<string>(ir.EntryWorkIds);
+      FSharpSet<string> autoEntrySet = computeAutoEntrySet(ir, entrySet, calledTargets);
+
+      // Per-work symbols.
+      var workSid = new Dictionary<string, string>();
+      var wGoing = new Dictionary<string, string>();
+      var wFinish = new Dictionary<string, string>();
+      var wGoingSnap = new Dictionary<string, string>();
+      var wFinishSnap = new Dictionary<string, string>();
+      var wExecId = new Dictionary<string, string>();
+      var wExecSnap = new Dictionary<string, string>();
+      var wElapsed = new Dictionary<string, string>();
+      var wDurSym = new Dictionary<string, string>();
+      var wPhase = new Dictionary<string, string>();
+      var wTokenRoot = new Dictionary<string, string>();
+      var wFaultHs03 = new Dictionary<string, string>();
+      var wWhileOk = new Dictionary<string, string>();
+      var wIlkOk = new Dictionary<string, string>();
+      var wStartedAcc = new Dictionary<string, string>();
+      var wStartSig = new Dictionary<string, string>();
+      var wCmd = new Dictionary<string, string>();
+      foreach (IrWork w in ir.Works)
+      {
+        string sid = CodegenEngine.safeStId(w.Id);
+        workSid[w.Id] = sid;
+        string initGoing = w.InitialPhase.IsGoing ? "TRUE" : "FALSE";
+        string initFinish = w.InitialFinished ? "TRUE" : "FALSE";
+        string initExec = w.InitialFinished ? "1" : "0";
+        string initPhase = w.InitialFinished ? "2" : (w.InitialPhase.IsGoing ? "1" : "0");
+        string V(string suffix, string dt, string init, string label, string role) =>
+          AddPlcVariable(usedNames, vars, "W_" + sid + "_" + suffix, dt, init, "local", w.QualifiedId, w.SourceName + " · " + label, role, null, w.Id);
+        wGoing[w.Id] = V("GOING", "BOOL", initGoing, "진행", "GOING");
+        wFinish[w.Id] = V("FINISH", "BOOL", initFinish, "완료", "FINISH");
+        wGoingSnap[w.Id] = V("GOING_SNAP", "BOOL", initGoing, "진행 스냅샷", "GOING_SNAP");
+        wFinishSnap[w.Id] = V("FINISH_SNAP", "BOOL", initFinish, "완료 스냅샷", "FINISH_SNAP");
+        wExecId[w.Id] = V("EXEC_ID", "DINT", initExec, "실행 회차", "EXEC_ID");
+        wExecSnap[w.Id] = V("EXEC_SNAP", "DINT", initExec, "실행 회차 스냅샷", "EXEC_SNAP");
+        wElapsed[w.Id] = V("ELAPSED_MS", "DINT", "0", "경과(ms)", "ELAPSED_MS");
+        wDurSym[w.Id] = V("DURATION_MS", "DINT", ClosedInitialGuard.effectiveClosedDurationMs(w).ToString(System.Globalization.CultureInfo.InvariantCulture), "기준 시간(ms)", "DURATION_MS");
+        wPhase[w.Id] = V("PHASE", "DINT", initPhase, "상태(0=Ready,1=Going,2=Finish)", "PHASE");
+        wTokenRoot[w.Id] = V("TOKEN_ROOT", "DINT", "0", "토큰", "TOKEN_ROOT");
+        wFaultHs03[w.Id] = V("FAULT_HS03", "BOOL", "FALSE", "감시시간 초과", "FAULT_HS03");
+        wWhileOk[w.Id] = V("WHILE_OK", "BOOL", "TRUE", "유지조건", "WHILE_OK");
+        wIlkOk[w.Id] = V("ILK_OK", "BOOL", "TRUE", "인터록", "INTERLOCK_OK");
+        wStartedAcc[w.Id] = V("STARTED_ACCEPTED", "BOOL", "FALSE", "착수 수락", "STARTED_ACCEPTED");
+        wStartSig[w.Id] = V("START_SIG", "BOOL", "FALSE", "착수 신호", "START_SIG");
+        if (entrySet.Contains(w.Id))
+        {
+          wCmd[w.Id] = AddPlcVariable(usedNames, vars, "W_" + sid + "_CMD", "BOOL", "FALSE", "input", w.QualifiedId, w.SourceName + " · 시작 명령", "COMMAND_INPUT", null, w.Id);
+        }
+      }
+
+      // Call sites, in work order and call order.
+      var incomingCallGrants = new Dictionary<string, List<Tuple<string, bool>>>();
+      var callRecords = new List<CallSiteRecord>();
+      var callTgtExecSym = new Dictionary<string, string>();
+      var callExecLaunchedSym = new Dictionary<string, string>();
+      var callPolOwnSym = new Dictionary<string, string>();
+      foreach (IrWork w in ir.Works)
+      {
+        foreach (IrCallSpec cb in w.CallBindings)
+        {
+          FSharpOption<IrWork> targetOpt = MapModule.TryFind(cb.TargetWorkId, byWorkId);
+          if (targetOpt == null)
+          {
+            continue;
+          }
+          foreach (CallSiteRecord r in GenerateCallSignals(ir, usedNames, vars, incomingCallGrants, w, workSid[w.Id], cb, targetOpt, null))
+          {
+            callRecords.Add(r);
+            string prefix = "C_" + workSid[w.Id] + "_" + cb.CallIndex.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            callTgtExecSym[cb.CallId] = AddPlcVariable(usedNames, vars, prefix + "_TGT_EXEC", "DINT", "-1", "local", cb.CallId, w.SourceName + " → " + r.Item3.SourceName + " · 피호출 회차", "CALL_TGT_EXEC", null, w.Id);
+            callExecLaunchedSym[cb.CallId] = AddPlcVariable(usedNames, vars, prefix + "_LAUNCHED", "BOOL", "FALSE", "local", cb.CallId, w.SourceName + " → " + r.Item3.SourceName + " · 피호출 착수", "CALL_LAUNCHED", null, w.Id);
+            callPolOwnSym[cb.CallId] = r.Item7;
+          }
+        }
+      }
+      FSharpList<CallSiteRecord> callSiteRecords = ListModule.OfSeq(callRecords);
+      var byTarget = new Dictionary<string, List<CallSiteRecord>>();
+      var polsByTarget = new Dictionary<string, List<ActionPolicy>>();
+      foreach (CallSiteRecord r in callRecords)
+      {
+        string tid = r.Item3.Id;
+        if (!byTarget.ContainsKey(tid)) { byTarget[tid] = new List<CallSiteRecord>(); polsByTarget[tid] = new List<ActionPolicy>(); }
+        byTarget[tid].Add(r);
+        if (r.Item2.ActionOpt != null) { polsByTarget[tid].Add(r.Item2.ActionOpt.Value); }
+      }
+      FSharpMap<string, FSharpList<CallSiteRecord>> callsByTarget = MapModule.Empty<string, FSharpList<CallSiteRecord>>();
+      FSharpMap<string, FSharpList<ActionPolicy>> incomingCallPolsByTarget = MapModule.Empty<string, FSharpList<ActionPolicy>>();
+      foreach (var kv in byTarget)
+      {
+        callsByTarget = callsByTarget.Add(kv.Key, ListModule.OfSeq(kv.Value));
+        incomingCallPolsByTarget = incomingCallPolsByTarget.Add(kv.Key, ListModule.OfSeq(polsByTarget[kv.Key]));
+      }
+      FSharpFunc<ActionPolicy, bool> isPosPulse = PolicyPredicateFirst.Instance;
+
+      // Pulse state for works driven by a pulse caller; their completion waits on it.
+      var wPulseOn = new Dictionary<string, string>();
+      var wPulseOnSnap = new Dictionary<string, string>();
+      var wPulseEt = new Dictionary<string, string>();
+      var wPulseEtSnap = new Dictionary<string, string>();
+      var wPulseLock = new Dictionary<string, string>();
+      var wPulseLockSnap = new Dictionary<string, string>();
+      var wPulseExp = new Dictionary<string, string>();
+      var wPulseExpSnap = new Dictionary<string, string>();
+      foreach (IrWork w in ir.Works)
+      {
+        if (!HasPositivePulseCaller(isPosPulse, incomingCallPolsByTarget, w))
+        {
+          continue;
+        }
+        string sid = workSid[w.Id];
+        string V(string suffix, string dt, string init, string label) =>
+          AddPlcVariable(usedNames, vars, "W_" + sid + "_" + suffix, dt, init, "local", w.QualifiedId, w.SourceName + " · " + label, "PULSE_STATE", null, w.Id);
+        wPulseOn[w.Id] = V("PULSE_ON", "BOOL", "FALSE", "펄스 점화");
+        wPulseOnSnap[w.Id] = V("PULSE_ON_SNAP", "BOOL", "FALSE", "펄스 점화 스냅샷");
+        wPulseEt[w.Id] = V("PULSE_ELAPSED_MS", "DINT", "0", "펄스 경과(ms)");
+        wPulseEtSnap[w.Id] = V("PULSE_ELAPSED_SNAP", "DINT", "0", "펄스 경과 스냅샷");
+        wPulseLock[w.Id] = V("PULSE_LOCKED", "BOOL", "FALSE", "펄스 잠금");
+        wPulseLockSnap[w.Id] = V("PULSE_LOCKED_SNAP", "BOOL", "FALSE", "펄스 잠금 스냅샷");
+        wPulseExp[w.Id] = V("PULSE_EXP", "BOOL", "FALSE", "펄스 만료");
+        wPulseExpSnap[w.Id] = V("PULSE_EXP_SNAP", "BOOL", "FALSE", "펄스 만료 스냅샷");
+      }
+
+      var apiCmdInByRound = new Dictionary<Tuple<string, string>, string>();
+      var apiBusyOutByRound = new Dictionary<Tuple<string, string>, string>();
+      var apiDoneOutByRound = new Dictionary<Tuple<string, string>, string>();
+      DeclareApiRoundVars(ir, usedNames, vars, apiCmdInByRound, apiBusyOutByRound, apiDoneOutByRound, null);
+
+      // B0: permits, global gate and the scan-start snapshots.
+      AddPlcRung(rungs, "B0", hmiAutoExecPermit, sAnd(sNot(B(hmiPbStop)), sNot(B(hmiPbEstop))), null, "ASSIGN", null, "자동 실행 허가");
+      AddPlcRung(rungs, "B0", hmiOrgExecPermit, sAnd(B(hmiPbHoming), sNot(B(hmiPbEstop))), null, "ASSIGN", null, "원점 실행 허가");
+      AddPlcRung(rungs, "B0", globalGateSym, sAnd(sNot(B(hmiPbEstop)), sNot(B(errMathFaultSym))), null, "ASSIGN", null, "전역 실행 게이트");
+      foreach (IrWork w in ir.Works)
+      {
+        var owner = FSharpOption<IrWork>.Some(w);
+        AddPlcRung(rungs, "B0", wGoingSnap[w.Id], B(wGoing[w.Id]), null, "ASSIGN", owner, w.SourceName + " 진행 스냅샷");
+        AddPlcRung(rungs, "B0", wFinishSnap[w.Id], B(wFinish[w.Id]), null, "ASSIGN", owner, w.SourceName + " 완료 스냅샷");
+        AddPlcRung(rungs, "B0", wExecSnap[w.Id], D(wExecId[w.Id]), null, "ASSIGN", owner, w.SourceName + " 실행 회차 스냅샷");
+        if (wPulseOn.ContainsKey(w.Id))
+        {
+          AddPlcRung(rungs, "B0", wPulseOnSnap[w.Id], B(wPulseOn[w.Id]), null, "ASSIGN", owner, w.SourceName + " 펄스 점화 스냅샷");
+          AddPlcRung(rungs, "B0", wPulseEtSnap[w.Id], D(wPulseEt[w.Id]), null, "ASSIGN", owner, w.SourceName + " 펄스 경과 스냅샷");
+          AddPlcRung(rungs, "B0", wPulseLockSnap[w.Id], B(wPulseLock[w.Id]), null, "ASSIGN", owner, w.SourceName + " 펄스 잠금 스냅샷");
+          AddPlcRung(rungs, "B0", wPulseExpSnap[w.Id], B(wPulseExp[w.Id]), null, "ASSIGN", owner, w.SourceName + " 펄스 만료 스냅샷");
+        }
+      }
+
+      // B2: a going caller requests each call once its predecessor calls are done; the grant
+      // starts the callee when it is idle, and the call stays active until B3 releases it.
+      foreach (CallSiteRecord r in callRecords)
+      {
+        IrWork caller = r.Item1;
+        IrCallSpec cb = r.Item2;
+        IrWork callee = r.Item3;
+        var owner = FSharpOption<IrWork>.Some(caller);
+        FSharpList<ScalarExpression> predDone = ListModule.Map(FSharpFunc<CallSiteRecord, ScalarExpression>.FromConverter(p => B(p.Rest.Item1)),
+          ListModule.Filter(FSharpFunc<CallSiteRecord, bool>.FromConverter(p => string.Equals(p.Item1.Id, caller.Id) && ListModule.Contains(p.Item2.CallId, cb.PredecessorCallIds)), callSiteRecords));
+        AddPlcRung(rungs, "B2", r.Item5, sAndAll(L(B(wGoingSnap[caller.Id]), sNot(B(r.Rest.Item1)), sNot(B(r.Item7)), sAndAll(predDone))), null, "ASSIGN", owner, caller.SourceName + " → " + callee.SourceName + " 호출 요청");
+        AddPlcRung(rungs, "B2", r.Item6, sAndAll(L(B(r.Item5), sNot(B(wGoing[callee.Id])), B(globalGateSym), BuildExecPermitCondition(hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, callee))), null, "ASSIGN", owner, caller.SourceName + " → " + callee.SourceName + " 호출 허가");
+        AddPlcRung(rungs, "B2", wExecId[callee.Id], ScalarExpression.NewScalarBinary("+", D(wExecId[callee.Id]), DL(1)), FSharpOption<ScalarExpression>.Some(B(r.Item6)), "ASSIGN", owner, callee.SourceName + " 실행 회차 증가");
+        AddPlcRung(rungs, "B2", callTgtExecSym[cb.CallId], D(wExecId[callee.Id]), FSharpOption<ScalarExpression>.Some(B(r.Item6)), "ASSIGN", owner, caller.SourceName + " → " + callee.SourceName + " 피호출 회차 기록");
+        AddPlcRung(rungs, "B2", wGoing[callee.Id], BL(true), FSharpOption<ScalarExpression>.Some(B(r.Item6)), "ASSIGN", owner, callee.SourceName + " 호출 착수");
+        AddPlcRung(rungs, "B2", wFinish[callee.Id], BL(false), FSharpOption<ScalarExpression>.Some(B(r.Item6)), "ASSIGN", owner, callee.SourceName + " 완료 해제");
+        AddPlcRung(rungs, "B2", r.Item7, BL(true), FSharpOption<ScalarExpression>.Some(B(r.Item6)), "ASSIGN", owner, caller.SourceName + " → " + callee.SourceName + " 호출 진행");
+      }
+
+      // B3: call completion capture and each work's completion pulse.
+      var wSenseQual = new Dictionary<string, string>();
+      var wCallsDone = new Dictionary<string, string>();
+      var wCompletePulse = new Dictionary<string, string>();
+      var callWhileOkByTarget = new Dictionary<string, string>();
+      var wTokAppliedInB3 = new HashSet<string>();
+      var heightMemo = new Dictionary<string, int>();
+      var heightVisiting = new HashSet<string>();
+      FSharpMap<string, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>> rCalls = MapModule.OfList(ListModule.Map(new WorkCallSpecsMapper(ir), ir.Works));
+      foreach (IrWork w in ir.Works)
+      {
+        ComputeHeight(byWorkId, rCalls, heightMemo, heightVisiting, w.Id);
+      }
+      FSharpList<IrWork> bottomUpWorks = ListModule.SortWith(FSharpFunc<IrWork, FSharpFunc<IrWork, int>>.FromConverter(a => FSharpFunc<IrWork, int>.FromConverter(b => new HeightKeySelector(heightMemo).Invoke(a).CompareTo(new HeightKeySelector(heightMemo).Invoke(b)))), ir.Works);
+      EmitCallSiteRungs(ir, ioPlan, usedNames, vars, rungs, errMathDiv0Sym, errMathOverflowSym, errMathNonFiniteSym, errMathFaultSym,
+        new Dictionary<string, string>(), new Dictionary<string, ScalarExpression>(), globalGateSym, workSid,
+        new HashSet<string>(), new Dictionary<string, Tuple<ScalarKind, string>>(), new HashSet<string>(), new Dictionary<string, string>(),
+        wGoingSnap, wFinishSnap, wElapsed, wDurSym, wExecId, wWhileOk, wIlkOk, wSenseQual, wCallsDone, wCompletePulse, wFaultHs03,
+        wPulseLockSnap, wPulseExpSnap, isPosPulse, incomingCallPolsByTarget, entrySet, MapModule.Empty<string, string>(),
+        FSharpList<Tuple<string, ScalarKind, string>>.Empty, false,
+        new Dictionary<Tuple<string, string>, string>(), new Dictionary<Tuple<string, string>, string>(), new Dictionary<Tuple<string, string>, string>(), new Dictionary<Tuple<string, string>, string>(),
+        new Dictionary<string, ScalarExpression>(), FSharpList<SymEntry>.Empty, ir.Works, new List<FSharpFunc<Unit, Unit>>(), new Dictionary<string, string>(),
+        hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, callSiteRecords, callTgtExecSym, callExecLaunchedSym, callsByTarget, bottomUpWorks,
+        callPolOwnSym, callWhileOkByTarget, wTokAppliedInB3, new FSharpRef<int>(0), new FSharpRef<FSharpOption<string>>(null), null);
+
+      // B4: entry works start on their command; a started work leaves Ready.
+      foreach (IrWork w in ir.Works)
+      {
+        var owner = FSharpOption<IrWork>.Some(w);
+        if (wCmd.TryGetValue(w.Id, out string cmd))
+        {
+          ScalarExpression start = sAndAll(L(B(cmd), sNot(B(wGoingSnap[w.Id])), B(globalGateSym), BuildExecPermitCondition(hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, w), B(wWhileOk[w.Id]), B(wIlkOk[w.Id])));
+          AddPlcRung(rungs, "B4", wStartSig[w.Id], start, null, "ASSIGN", owner, w.SourceName + " 착수 신호");
+          AddPlcRung(rungs, "B4", wExecId[w.Id], ScalarExpression.NewScalarBinary("+", D(wExecId[w.Id]), DL(1)), FSharpOption<ScalarExpression>.Some(B(wStartSig[w.Id])), "ASSIGN", owner, w.SourceName + " 실행 회차 증가");
+          AddPlcRung(rungs, "B4", wGoing[w.Id], BL(true), FSharpOption<ScalarExpression>.Some(B(wStartSig[w.Id])), "ASSIGN", owner, w.SourceName + " 착수");
+          AddPlcRung(rungs, "B4", wFinish[w.Id], BL(false), FSharpOption<ScalarExpression>.Some(B(wStartSig[w.Id])), "ASSIGN", owner, w.SourceName + " 완료 해제");
+        }
+        AddPlcRung(rungs, "B4", wStartedAcc[w.Id], sAnd(B(wGoing[w.Id]), sNot(B(wGoingSnap[w.Id]))), null, "ASSIGN", owner, w.SourceName + " 착수 수락");
+      }
+
+      // B5: pulse timing, finish on the completion pulse, elapsed time and phase.
+      foreach (IrWork w in ir.Works)
+      {
+        var owner = FSharpOption<IrWork>.Some(w);
+        if (wPulseOn.ContainsKey(w.Id))
+        {
+          BuildPulseRungs(usedNames, vars, rungs, scanDtSym, globalGateSym, workSid, wGoing, wFinish, wExecId, wWhileOk, wIlkOk, wFaultHs03, wExecSnap,
+            wPulseOn, wPulseOnSnap, wPulseEt, wPulseEtSnap, wPulseLock, wPulseLockSnap, wPulseExp, wPulseExpSnap, callWhileOkByTarget, w,
+            BL(true), B(wGoingSnap[w.Id]), D(wDurSym[w.Id]));
+        }
+        AddPlcRung(rungs, "B5", wElapsed[w.Id], ScalarExpression.NewScalarBinary("+", D(wElapsed[w.Id]), D(scanDtSym)), FSharpOption<ScalarExpression>.Some(B(wGoingSnap[w.Id])), "ASSIGN", owner, w.SourceName + " 경과 시간 가산");
+        AddPlcRung(rungs, "B5", wFinish[w.Id], BL(true), FSharpOption<ScalarExpression>.Some(B(wCompletePulse[w.Id])), "ASSIGN", owner, w.SourceName + " 완료");
+        AddPlcRung(rungs, "B5", wGoing[w.Id], BL(false), FSharpOption<ScalarExpression>.Some(B(wCompletePulse[w.Id])), "ASSIGN", owner, w.SourceName + " 진행 종료");
+        AddPlcRung(rungs, "B5", wElapsed[w.Id], DL(0), FSharpOption<ScalarExpression>.Some(B(wStartedAcc[w.Id])), "ASSIGN", owner, w.SourceName + " 경과 시간 초기화");
+        AddPlcRung(rungs, "B5", wPhase[w.Id], DL(2), FSharpOption<ScalarExpression>.Some(B(wFinish[w.Id])), "ASSIGN", owner, w.SourceName + " 상태 완료");
+        AddPlcRung(rungs, "B5", wPhase[w.Id], DL(1), FSharpOption<ScalarExpression>.Some(B(wGoing[w.Id])), "ASSIGN", owner, w.SourceName + " 상태 진행");
+      }
+
+      // B6: API responses and the cycle counter on the last work of the flow.
+      EmitApiRoundResponses(ir, rungs, wGoing, wFinish, apiBusyOutByRound, apiDoneOutByRound, null);
+      FSharpList<IrWork> leafCandidates = ListModule.Filter(FSharpFunc<IrWork, bool>.FromConverter(w => !calledTargets.Contains(w.Id) && !ListModule.Exists(FSharpFunc<IrEdgeGroup, bool>.FromConverter(e => ListModule.Exists(FSharpFunc<EndpointItem, bool>.FromConverter(s => string.Equals(s.Ref, w.Id)), e.Sources)), ir.Edges)), ir.Works);
+      if (!leafCandidates.IsEmpty)
+      {
+        EmitCycleCompletion(ir, rungs, hmiCycleDonePulse, hmiCycleCount, wGoing, new Dictionary<string, string>(), wSenseQual, wCallsDone, wCompletePulse, wStartedAcc, callsByTarget, false, wStartSig, leafCandidates, null);
+      }
+
+      return new LoweredPlcBundle(CodegenEngine.safeAsciiPouName(ir.ProjectName), ioPlan, ListModule.OfSeq(vars), ListModule.OfSeq(rungs));
+    }
+  }
+}
