@@ -59,15 +59,15 @@ namespace Melronor.Ir
         // (observe1,...,observe9,observe_t) not lexically.
         public static FSharpList<string> systemInstancesOf(ControlProjectIr ir, string sysName)
         {
-            // The null/whitespace check runs before StartsWith, so a missing SystemId is skipped.
+            // The null/whitespace check runs before StartsWith, so a missing SystemInstanceId is skipped.
             // Distinct collapses the many work items that share one instance.
             var instances = ir.Works
                 .Where(work =>
                     string.Equals(work.SystemName, sysName, StringComparison.Ordinal)
-                    && !string.IsNullOrWhiteSpace(work.SystemId)
-                    && !string.Equals(work.SystemId, sysName, StringComparison.Ordinal)
-                    && work.SystemId.StartsWith(sysName + "[", StringComparison.Ordinal))
-                .Select(work => work.SystemId)
+                    && !string.IsNullOrWhiteSpace(work.SystemInstanceId)
+                    && !string.Equals(work.SystemInstanceId, sysName, StringComparison.Ordinal)
+                    && work.SystemInstanceId.StartsWith(sysName + "[", StringComparison.Ordinal))
+                .Select(work => work.SystemInstanceId)
                 .Distinct();
             // F# lists compare element by element, so [2;10] sorts after [2;9], and an empty list
             // comes before any list of coordinates.

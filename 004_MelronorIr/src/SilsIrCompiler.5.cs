@@ -314,7 +314,7 @@ public static partial class SilsIrCompiler
             string workId = entry.NodeId;
             // Membership test for the entry's work id in the zone's member list, through the
             // shared helper cab.
-            return SilsIrCompiler.containsEntry<string>(workId, workId, z.MemberWorkIds);
+            return SilsIrCompiler.containsEntry<string>(workId, workId, z.Members);
         }
     }
 

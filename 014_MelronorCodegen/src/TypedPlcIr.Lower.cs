@@ -20,24 +20,6 @@ namespace Melronor.Codegen
     }
 
     /// <summary>
-    /// Callers conflict when the calls into w carry more than one distinct action policy.
-    /// </summary>
-    internal static bool HasConflictingCallerActions(ControlProjectIr ir, FSharpSet<string> entrySet, FSharpMap<string, FSharpList<CallSiteRecord>> callsByTarget, IrWork w)
-    {
-      FSharpOption<FSharpList<CallSiteRecord>> calls = MapModule.TryFind(w.Id, callsByTarget);
-      if (calls == null)
-      {
-        return false;
-      }
-      var seen = new HashSet<ActionPolicy>();
-      foreach (CallSiteRecord r in calls.Value)
-      {
-        seen.Add(r.Item2.ActionOpt != null ? r.Item2.ActionOpt.Value : w.ActionPolicy);
-      }
-      return seen.Count > 1;
-    }
-
-    /// <summary>
     /// Auto works run under the auto permit; works that also serve the origin flow run under
     /// either permit.
     /// </summary>
@@ -269,7 +251,7 @@ namespace Melronor.Codegen
       {
         ComputeHeight(byWorkId, rCalls, heightMemo, heightVisiting, w.Id);
       }
-      FSharpList<IrWork> bottomUpWorks = ListModule.SortWith(FSharpFunc<IrWork, FSharpFunc<IrWork, int>>.FromConverter(a => FSharpFunc<IrWork, int>.FromConverter(b => new HeightKeySelector(heightMemo).Invoke(a).CompareTo(new HeightKeySelector(heightMemo).Invoke(b)))), ir.Works);
+      FSharpList<IrWork> bottomUpWorks = ListModule.SortBy(new HeightKeySelector(heightMemo), ir.Works);
       EmitCallSiteRungs(ir, ioPlan, usedNames, vars, rungs, errMathDiv0Sym, errMathOverflowSym, errMathNonFiniteSym, errMathFaultSym,
         new Dictionary<string, string>(), new Dictionary<string, ScalarExpression>(), globalGateSym, workSid,
         new HashSet<string>(), new Dictionary<string, Tuple<ScalarKind, string>>(), new HashSet<string>(), new Dictionary<string, string>(),
