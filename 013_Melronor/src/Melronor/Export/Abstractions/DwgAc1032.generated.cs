@@ -1072,7 +1072,7 @@ internal static class DwgAc1032Internal
   [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
   internal class DwgBitStream
   {
-    internal global::System.IO.MemoryStream Buffer;
+    internal global::System.IO.MemoryStream Buffer = new global::System.IO.MemoryStream();
 
     internal int bitShift;
 
@@ -1701,11 +1701,11 @@ internal static class DwgAc1032Internal
   [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
   internal class DwgMergedWriter
   {
-    internal DwgBitStream main;
+    internal DwgBitStream main = new DwgBitStream();
 
-    internal DwgBitStream text;
+    internal DwgBitStream text = new DwgBitStream();
 
-    internal DwgBitStream handles;
+    internal DwgBitStream handles = new DwgBitStream();
 
     internal bool hasSavedSizePos;
 
