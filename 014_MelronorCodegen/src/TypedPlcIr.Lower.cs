@@ -20,6 +20,20 @@ namespace Melronor.Codegen
     }
 
     /// <summary>
+    /// Allocates a PLC identifier for name: the normalised name itself when it is free and not a
+    /// reserved word, else a hashed unique name from MakeUniqueName.
+    /// </summary>
+    internal static string allocIdent(HashSet<string> usedNames, string name, string seed)
+    {
+      string cleaned = NormalizePlcIdentifier(name, seed);
+      if (!reservedPlcWords.Contains(cleaned.ToUpperInvariant()) && usedNames.Add(cleaned))
+      {
+        return cleaned;
+      }
+      return MakeUniqueName(usedNames, seed, cleaned, null);
+    }
+
+    /// <summary>
     /// Auto works run under the auto permit; works that also serve the origin flow run under
     /// either permit.
     /// </summary>

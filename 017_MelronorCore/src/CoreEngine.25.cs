@@ -32,7 +32,7 @@ public static partial class CoreEngine
       Tuple<CoreEngine.Tok, FSharpList<CoreEngine.Tok>> third = segments.Tail.Tail.Head;
       CoreEngine.Tok head = second.Item1;
       if (second.Item2.IsEmpty && third.Item2.IsEmpty && head.duo == "IDENT" && head.dup == "variable")
-        return isKnownNameToken(first.Item1) && dii(first.Item2) && isKnownNameToken(third.Item1);
+        return isKnownNameToken(first.Item1) && AllIndexTokensMatch(first.Item2) && isKnownNameToken(third.Item1);
     }
     // Any other shape is accepted only if every segment passes ecm. A shape that matched a length
     // above but failed its checks also falls through to here.
@@ -297,7 +297,7 @@ public static partial class CoreEngine
     // The variable is looked up only when exactly one System matches. Zero or several matches give
     // no candidates and end in the unresolved diagnostic.
     if (matches.Length == 1)
-      variables = ListModule.Filter<VariableDecl>(new CoreEngine.aet(targetMemberToken), matches.Head.Variables);
+      variables = ListModule.Filter<VariableDecl>(new CoreEngine.VariableHasName(observeSegmentName(targetMemberToken)), matches.Head.Variables);
     else
       variables = FSharpList<VariableDecl>.Empty;
     // Exactly one variable must match. None or duplicates both report DS2-E005.

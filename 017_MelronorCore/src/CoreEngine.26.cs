@@ -16,7 +16,7 @@ public static partial class CoreEngine
     /// </summary>
     internal static CoreEngine.GuardArithmeticType dix(FSharpList<VariableDecl> variables, string name)
     {
-        var matchValue = Microsoft.FSharp.Collections.ListModule.Filter<VariableDecl>(new CoreEngine.afe(name), variables);
+        var matchValue = Microsoft.FSharp.Collections.ListModule.Filter<VariableDecl>(new CoreEngine.VariableHasName(name), variables);
         // A non-null tail means the filtered list is non-empty.
         if (matchValue.TailOrNull != null)
         {
@@ -472,87 +472,6 @@ public static partial class CoreEngine
     }
 
     /// <summary>
-    /// First matches brackets over all tokens, then hands the results to djk for the whole range
-    /// 0..Length. The collected tokens are de-duplicated by the key from afi.ect and returned as a
-    /// list.
-    /// </summary>
-    internal static FSharpList<CoreEngine.Tok> djl(FSharpList<VariableDecl> variables, FSharpList<string> boundNames, CoreEngine.Tok[] tokens)
-    {
-        var res = new List<CoreEngine.Tok>();
-        // Maps each "(" index to its matching ")" index. Square and curly pairs are checked for
-        // balance but never recorded here.
-        var opens = new Dictionary<int, int>(0);
-        var opensStack = new List<Tuple<int, string>>();
-        var bracketsBalanced = new Microsoft.FSharp.Core.FSharpRef<bool>(true);
-        for (var i = 0; tokens.Length > i; i++)
-        {
-            var e = tokens[i].dup;
-            const string e_1 = "(";
-            const string e_2 = "[";
-            const string e_3 = "{";
-            var tmp = FSharpList<string>.Empty;
-            var tmp2 = FSharpList<string>.Cons(e_3, tmp);
-            var tmp3 = FSharpList<string>.Cons(e_2, tmp2);
-            var xs1 = FSharpList<string>.Cons(e_1, tmp3);
-            if (dja<string>(e, e, xs1))
-            {
-                // The opener's position is kept with its text so the closer can be checked against
-                // the right kind.
-                opensStack.Add(new Tuple<int, string>(i, e));
-            }
-            else
-            {
-                const string e_5 = ")";
-                const string e_6 = "]";
-                const string e_7 = "}";
-                var tmp4 = FSharpList<string>.Empty;
-                var tmp5 = FSharpList<string>.Cons(e_7, tmp4);
-                var tmp6 = FSharpList<string>.Cons(e_6, tmp5);
-                var xs2 = FSharpList<string>.Cons(e_5, tmp6);
-                if (djb<string>(e, e, xs2))
-                {
-                    // A closer with nothing open marks the brackets as unbalanced, and scanning
-                    // continues.
-                    if (opensStack.Count == 0)
-                    {
-                        bracketsBalanced.contents = false;
-                    }
-                    else
-                    {
-                        var match_4 = opensStack[opensStack.Count - 1];
-                        var opening = match_4.Item2;
-                        var openIndex = match_4.Item1;
-                        // The top opener is popped even on a kind mismatch. With "( ]" the "(" is
-                        // consumed and the brackets are marked unbalanced.
-                        opensStack.RemoveAt(opensStack.Count - 1);
-                        if (string.Equals(opening, "(") && string.Equals(e, ")"))
-                        {
-                            opens[openIndex] = i;
-                        }
-                        else
-                        {
-                            var tmp9 = string.Equals(opening, "[") && string.Equals(e, "]") ? true : string.Equals(opening, "{") && string.Equals(e, "}");
-                            if (tmp9)
-                            {
-                            }
-                            else
-                            {
-                                bracketsBalanced.contents = false;
-                            }
-                        }
-                    }
-                }
-            }
-        }
-
-        // opensStack may still hold unclosed openers at this point. djk receives them, with
-        // bracketsBalanced, unchanged.
-        CoreEngine.djk(variables, boundNames, tokens, res, opens, opensStack, bracketsBalanced, 0, 0, tokens.Length);
-        var tmp13 = Microsoft.FSharp.Collections.SeqModule.ToList<CoreEngine.Tok>(Microsoft.FSharp.Collections.SeqModule.DistinctBy<CoreEngine.Tok, Tuple<int, int, int, int>>(CoreEngine.afi.ect, res));
-        return tmp13;
-    }
-
-    /// <summary>
     /// Maps a type id to an operand type. An unknown id gives null, which is None for FSharpOption.
     /// </summary>
     internal static FSharpOption<CoreEngine.GuardArithmeticType> djm(string _arg1)
@@ -655,7 +574,7 @@ public static partial class CoreEngine
     /// </summary>
     internal static FSharpOption<CoreEngine.GuardArithmeticType> djo(SystemDecl owner, string name)
     {
-        var matchValue = Microsoft.FSharp.Collections.ListModule.Filter<VariableDecl>(new CoreEngine.afj(name), owner.Variables);
+        var matchValue = Microsoft.FSharp.Collections.ListModule.Filter<VariableDecl>(new CoreEngine.VariableHasNameAlt(name), owner.Variables);
         if (matchValue.TailOrNull != null)
         {
             var matchValue_1 = matchValue;
@@ -693,7 +612,7 @@ public static partial class CoreEngine
     {
         // Pairs each system with its position before filtering, so the caller gets the index along
         // with the decl. The name must be unique: none or several give None.
-        var matchValue = Microsoft.FSharp.Collections.ListModule.Filter<Tuple<int, SystemDecl>>(new CoreEngine.afk(name), Microsoft.FSharp.Collections.ListModule.MapIndexed<SystemDecl, Tuple<int, SystemDecl>>(CoreEngine.afl.ecu, rawSdf.Project.Systems));
+        var matchValue = Microsoft.FSharp.Collections.ListModule.Filter<Tuple<int, SystemDecl>>(new CoreEngine.IndexedSystemHasName(name), Microsoft.FSharp.Collections.ListModule.MapIndexed<SystemDecl, Tuple<int, SystemDecl>>(CoreEngine.PairSystemWithIndex.Instance, rawSdf.Project.Systems));
         if (matchValue.TailOrNull != null)
         {
             var matchValue_1 = matchValue;
@@ -790,7 +709,7 @@ public static partial class CoreEngine
     /// </summary>
     internal static FSharpOption<CoreEngine.GuardArithmeticType> djr(FSharpMap<Tuple<int, int>, Tuple<bool, CoreEngine.Tok[]>> observeOrigins, SdfDocument rawSdf, int ownerIndex, SystemDecl owner, string name)
     {
-        var matchValue = Microsoft.FSharp.Collections.ListModule.Filter<Tuple<int, ObserveDecl>>(new CoreEngine.afm(name), Microsoft.FSharp.Collections.ListModule.MapIndexed<ObserveDecl, Tuple<int, ObserveDecl>>(CoreEngine.afn.ecv, owner.Observes));
+        var matchValue = Microsoft.FSharp.Collections.ListModule.Filter<Tuple<int, ObserveDecl>>(new CoreEngine.IndexedObserveHasName(name), Microsoft.FSharp.Collections.ListModule.MapIndexed<ObserveDecl, Tuple<int, ObserveDecl>>(CoreEngine.PairObserveWithIndex.Instance, owner.Observes));
         if (matchValue.TailOrNull != null)
         {
             var matchValue_1 = matchValue;
@@ -847,11 +766,11 @@ public static partial class CoreEngine
     }
 
     /// <summary>
-    /// Builds the closure from afo, which captures these arguments for later calls on token lists.
+    /// Builds the closure GuardOperandType, which captures these arguments for later calls on token lists.
     /// </summary>
     internal static FSharpFunc<FSharpList<CoreEngine.Tok>, FSharpOption<Tuple<CoreEngine.GuardArithmeticType, bool>>> djt(FSharpMap<Tuple<int, int>, Tuple<bool, CoreEngine.Tok[]>> observeOrigins, SdfDocument rawSdf, int systemIndex, SystemDecl system, FSharpList<string> boundNames)
     {
-        return new CoreEngine.afo(observeOrigins, rawSdf, systemIndex, system, boundNames);
+        return new CoreEngine.GuardOperandType(observeOrigins, rawSdf, systemIndex, system, boundNames);
     }
 
     /// <summary>

@@ -324,7 +324,7 @@ public static partial class CoreEngine {
       }
     }
 
-    return dld(tokens, unaryNotErrors, stringOrderingErrors, resolve, cursor, known, valid, waiverEligible, steps, depth);
+    return ParseComparison(tokens, unaryNotErrors, stringOrderingErrors, resolve, cursor, known, valid, waiverEligible, steps, depth);
   }
 
   internal static bool ContainsValue<T>(string value, T element, FSharpList<string> list) {

@@ -441,7 +441,7 @@ public static partial class CoreEngine
                 }
                 if (isName)
                 {
-                    return withQualifier(nameArithmeticType(observeOrigins, rawSdf, systemIndex, system, single.Val), false);
+                    return withQualifier(djr(observeOrigins, rawSdf, systemIndex, system, single.Val), false);
                 }
                 // A single token that is not a known IDENT name gives no type.
                 return null;
@@ -456,14 +456,14 @@ public static partial class CoreEngine
                 // rvelteria.
                 if (string.Equals(first.Kind, "IDENT") && string.Equals(first.Val, "variable") && isKnownNameToken(second))
                 {
-                    return withQualifier(variableArithmeticType(system, observeSegmentName(second)), true);
+                    return withQualifier(djo(system, observeSegmentName(second)), true);
                 }
                 // The form "<system> <name>" resolves the name inside the named system. The result
                 // is marked qualified even when no type is found.
                 if (isKnownNameToken(first) && isKnownNameToken(second))
                 {
                     FSharpOption<GuardArithmeticType> type = null;
-                    FSharpOption<Tuple<int, SystemDecl>> found = tryFindSystem(rawSdf, observeSegmentName(first));
+                    FSharpOption<Tuple<int, SystemDecl>> found = djp(rawSdf, observeSegmentName(first));
                     if (found != null)
                     {
                         int ownerIndex = found.Value.Item1;
@@ -474,7 +474,7 @@ public static partial class CoreEngine
                         {
                             // The owner's own index is passed so its observe origins are used, not
                             // those of the current system.
-                            type = nameArithmeticType(observeOrigins, rawSdf, ownerIndex, owner, observeSegmentName(second));
+                            type = djr(observeOrigins, rawSdf, ownerIndex, owner, observeSegmentName(second));
                         }
                     }
                     return withQualifier(type, true);

@@ -116,6 +116,116 @@ public static class AlarmAndInterlockDictionary
             ko, en, guideKo, guideEn);
     }
 
+    /// Comment suffix and HMI category of the per-Work watchdog fault bit (HS03) in the lowered
+    /// vendor program; the bit's comment is one of the commentCandidates keys.
+    internal const string WorkFaultCommentSuffix = " Watchdog Fault";
+    internal const string AlarmCategory = "ALARM";
+    internal const string NotExposed = "NOT_EXPOSED_BY_PLC_PROGRAM";
+
+    /// <summary>
+    /// The alarm and interlock dictionary: per Work the DS2-HS01..HS05 fault rows (sensor short,
+    /// sensor interlock with each mutex peer, on/off time-over, sensor open, call re-entry) and
+    /// one DS2-ILK row per interlock and while condition. Only the HS03 watchdog row names a PLC
+    /// bit, taken from the lowered program when there is one.
+    /// </summary>
+    public static FSharpList<AlarmEntry> build(
+        ControlProjectIr ir, FSharpList<IoChannelBindingV2> typedChannels,
+        FSharpOption<VendorUserFbProgram> programOpt, FSharpOption<HmiInterfacePlan> hmiPlanOpt)
+    {
+        var queues = programOpt == null
+            ? new Dictionary<string, Queue<string>>(StringComparer.Ordinal)
+            : buildSymbolQueues(programOpt.Value, WorkFaultCommentSuffix, AlarmCategory);
+        var result = new List<AlarmEntry>();
+        foreach (var w in ir.Works)
+        {
+            string s = w.QualifiedId;
+            string di = HmiScadaCommon.joinAddresses(HmiScadaCommon.inputChannelsOfWork(typedChannels, w));
+            string doAddr = HmiScadaCommon.joinAddresses(HmiScadaCommon.outputChannelsOfWork(typedChannels, w));
+            int wd = CodegenEngine.getWorkWatchdogMs(w);
+            string diag = "DIAGNOSTIC_TEXT_ONLY";
+
+            result.Add(entry("DS2-HS01", "FaultSensorShort", "SENSOR", w, di, doAddr, "", "", wd, "", "", diag, NotExposed,
+                $"[예기치않은 감지] {s} 미구동 중 완료센서({di}) 점등",
+                $"[Unexpected sensing] {s} end sensor ({di}) ON while not driven",
+                "작업자 수동 간섭, 공작물 오투입, 센서 신호선 단락 확인",
+                "Check manual interference, misplaced parts and a shorted sensor line"));
+
+            var peers = HmiScadaCommon.mutexPeers(ir, w);
+            foreach (var peerRef in peers)
+            {
+                var peerOpt = HmiScadaCommon.tryWork(ir, peerRef);
+                string peerId = peerOpt == null ? peerRef : peerOpt.Value.Id;
+                string peerDi = peerOpt == null
+                    ? "LOGICAL_UNBOUND"
+                    : HmiScadaCommon.joinAddresses(HmiScadaCommon.inputChannelsOfWork(typedChannels, peerOpt.Value));
+                result.Add(entry("DS2-HS02", "FaultSensorInterlock", "SENSOR", w, di, doAddr, peerId, peerDi, wd, "", "", diag, NotExposed,
+                    $"[센서 경합] {s} 자측 센서({di})·반대측 센서({peerId}, {peerDi}) 동시 감지",
+                    $"[Sensor conflict] {s} own sensor ({di}) and opposite sensor ({peerId}, {peerDi}) ON together",
+                    "센서 도그 간섭 또는 센서 단락 점검",
+                    "Check sensor dog overlap or a shorted sensor"));
+            }
+
+            var symbolOpt = dequeueFirst(queues, commentCandidates(w, WorkFaultCommentSuffix));
+            result.Add(entry("DS2-HS03", "FaultOnTimeOver", "TIMEOUT", w, di, doAddr, "", "", wd, "", "",
+                symbolOpt == null ? diag : "WORK_FAULT_HS03", symbolOpt == null ? NotExposed : symbolOpt.Value,
+                $"[시간 초과] {s} 동작 완료센서({di}) 미감지 (감시 {wd}ms)",
+                $"[Time-over] {s} end sensor ({di}) not reached within {wd} ms",
+                $"구동 에너지 공급, 출력({doAddr}), 완료센서({di}) 위치 및 배선 확인",
+                $"Check drive energy, output ({doAddr}) and the position and wiring of sensor ({di})"));
+
+            foreach (var peerRef in peers)
+            {
+                var peerOpt = HmiScadaCommon.tryWork(ir, peerRef);
+                string peerId = peerOpt == null ? peerRef : peerOpt.Value.Id;
+                string peerDi = peerOpt == null
+                    ? "LOGICAL_UNBOUND"
+                    : HmiScadaCommon.joinAddresses(HmiScadaCommon.inputChannelsOfWork(typedChannels, peerOpt.Value));
+                result.Add(entry("DS2-HS03", "FaultOffTimeOver", "TIMEOUT", w, di, doAddr, peerId, peerDi, wd, "", "", diag, NotExposed,
+                    $"[복귀 불량] {s} 구동 중 반대측 센서({peerId}, {peerDi}) 미해제 (감시 {wd}ms)",
+                    $"[Return fault] {s} opposite sensor ({peerId}, {peerDi}) still ON while driven ({wd} ms)",
+                    "기구 고착, 반대측 출력 잔류, 반대측 센서 융착 확인",
+                    "Check mechanical jamming, residual opposite output and a welded opposite sensor"));
+            }
+
+            result.Add(entry("DS2-HS04", "FaultSensorOpen", "SENSOR", w, di, doAddr, "", "", wd, "", "", diag, NotExposed,
+                $"[감지 이탈] {s} 유지 구간 중 센서({di}) 신호 끊김",
+                $"[Sensing lost] {s} sensor ({di}) dropped during the hold phase",
+                "유지 압력 저하, 진동에 의한 센서 위치 이탈, 케이블 단선 점검",
+                "Check hold pressure loss, sensor shift from vibration and a broken cable"));
+
+            if (isCallTargetWithoutReuse(ir, w))
+            {
+                result.Add(entry("DS2-HS05", "HandshakeReentry", "HANDSHAKE", w, di, doAddr, "", "", wd, "", "", diag, NotExposed,
+                    $"[재진입 경합] {s} 미복귀 완료 상태에서 재호출 (reuse completed 미선언)",
+                    $"[Re-entry] {s} called again before returning (no reuse completed)",
+                    "복귀 경로(<|> 또는 =|>) 완료 후 재호출하거나 reuse completed 선언 검토",
+                    "Complete the return path (<|> or =|>) before calling again, or declare reuse completed"));
+            }
+
+            foreach (var il in w.Interlocks)
+            {
+                string reason = il.ReasonOpt == null ? "" : il.ReasonOpt.Value;
+                string suffix = string.IsNullOrEmpty(reason) ? "" : $" ({reason})";
+                result.Add(entry("DS2-ILK", "InterlockBlocked", "INTERLOCK", w, di, doAddr, "", "", wd, il.SourceExpr, reason, diag, NotExposed,
+                    $"[인터록 차단] {s} 안전/선행 조건 미충족: {il.SourceExpr}{suffix}",
+                    $"[Interlock] {s} safety/precondition not met: {il.SourceExpr}{suffix}",
+                    "표시된 인터록 입력 조건을 정상 복구 후 재기동",
+                    "Restore the listed interlock condition, then restart"));
+            }
+
+            if (w.WhileExpr != null)
+            {
+                string expr = w.WhileExpr.Value;
+                result.Add(entry("DS2-ILK", "WhileConditionReleased", "INTERLOCK", w, di, doAddr, "", "", wd, expr, "", diag, NotExposed,
+                    $"[유지조건 해제] {s} while 조건 해제: {expr}",
+                    $"[Hold condition] {s} while condition released: {expr}",
+                    "while 조건 입력을 복구한 뒤 재기동",
+                    "Restore the while condition input, then restart"));
+            }
+        }
+        return ListModule.OfSeq(result);
+    }
+
     /// <summary>
     /// Column names are the CSV contract for consumers; "system" and "flow" hold systemName and
     /// flowName, matching the JSON keys.

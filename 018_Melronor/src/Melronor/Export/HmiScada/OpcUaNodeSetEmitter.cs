@@ -344,6 +344,77 @@ public static partial class OpcUaNodeSetEmitter
         }
     }
 
+    /// <summary>
+    /// The node tree in XML order: Enterprise/Site/Area/Line objects under Objects (i=85), the
+    /// line KPIs, the line status and command mailbox (when there is an HMI plan), then one
+    /// object per Work with its read-only PLC state mirrors, its IO channel mirrors, its JOG
+    /// request mailbox (only for a JOG declared in the PLC) and its own KPI folder.
+    /// </summary>
+    internal static FSharpList<NodeSpec> buildNodes(OpcUaNodeSetInput input)
+    {
+        var nodes = new List<NodeSpec>();
+        ControlProjectIr ir = input.controlProject;
+        OpcUaHierarchyNames names = input.hierarchyNames;
+        string enterprisePath = escapeNodeIdSegment(names.enterpriseName);
+        string enterprise = AddObjectNode(nodes, enterprisePath, names.enterpriseName, names.enterpriseName, "ISA-95 Enterprise", "i=85");
+        string sitePath = enterprisePath + "/" + escapeNodeIdSegment(names.siteName);
+        string site = AddObjectNode(nodes, sitePath, names.siteName, names.siteName, "ISA-95 Site", enterprise);
+        string areaPath = sitePath + "/" + escapeNodeIdSegment(names.areaName);
+        string area = AddObjectNode(nodes, areaPath, names.areaName, names.areaName, "ISA-95 Area", site);
+        string linePath = areaPath + "/" + escapeNodeIdSegment(ir.ProjectName);
+        string line = AddObjectNode(nodes, linePath, ir.ProjectName, ir.ProjectName, "ISA-95 Line (project " + ir.ProjectUid + ")", area);
+        AddKpiNodes(input, nodes, linePath, line, true);
+        if (input.hmiPlan != null)
+        {
+            AddLineNodes(nodes, linePath, line, input.hmiPlan, null);
+        }
+
+        var jog = indexJogBindings(input.hmiPlan);
+        OpcUaWorkSymbols symbols = input.workSymbols;
+        string worksPath = linePath + "/Works";
+        string works = AddObjectNode(nodes, worksPath, "Works", "Works", "DS2 Works of the active systems", line);
+        foreach (IrWork w in ir.Works)
+        {
+            string workPath = worksPath + "/" + escapeNodeIdSegment(w.Id);
+            string work = AddObjectNode(nodes, workPath, w.Id, w.QualifiedId, $"{w.SystemName}.{w.FlowName}.{w.SourceName}", works);
+            (string, FSharpMap<string, string>, string)[] mirrors =
+            {
+                ("Going", symbols.goingMap, "Boolean"),
+                ("Finish", symbols.finishMap, "Boolean"),
+                ("ElapsedMs", symbols.elapsedMsMap, "Int32"),
+                ("Phase", symbols.phaseMap, "Int32"),
+                ("TokenRoot", symbols.tokenRootMap, "Int32"),
+                ("Fault", symbols.faultMap, "Boolean"),
+            };
+            // Only symbols the PLC program exposes become variables.
+            foreach ((string browse, FSharpMap<string, string> map, string dataType) in mirrors)
+            {
+                FSharpOption<string> sym = MapModule.TryFind(w.Id, map);
+                if (sym == null)
+                    continue;
+                AddVariableNode(nodes, workPath + "/" + browse, browse, browse, "PLC symbol " + sym.Value, work, dataType, 1, null, readOnlyRow(w.Id + "." + browse, sym.Value, false), false, false);
+            }
+            foreach (IoChannelBindingV2 ch in HmiScadaCommon.inputChannelsOfWork(input.channelBindings, w))
+            {
+                string browse = "DI_" + ch.PlcSymbol;
+                AddVariableNode(nodes, workPath + "/" + escapeNodeIdSegment(browse), browse, browse, $"Input mirror {ch.PlcSymbol} at {HmiScadaCommon.channelAddress(ch)}", work, dataTypeAlias(ch.DataType), 1, null, readOnlyRow(browse, ch.PlcSymbol, false), false, true);
+            }
+            foreach (IoChannelBindingV2 ch in HmiScadaCommon.outputChannelsOfWork(input.channelBindings, w))
+            {
+                string browse = "DO_" + ch.PlcSymbol;
+                AddVariableNode(nodes, workPath + "/" + escapeNodeIdSegment(browse), browse, browse, $"Output mirror {ch.PlcSymbol} at {HmiScadaCommon.channelAddress(ch)} (read-only, ARC-I3)", work, dataTypeAlias(ch.DataType), 1, null, readOnlyRow(browse, ch.PlcSymbol, true), false, true);
+            }
+            FSharpOption<HmiJogTagBinding> jogOpt = resolveJogBindingForWork(jog.Item1, jog.Item2, symbols.jogReqMap, w.Id);
+            if (jogOpt != null)
+            {
+                HmiJogTagBinding j = jogOpt.Value;
+                AddVariableNode(nodes, workPath + "/CMD_JOG_REQ", "CMD_JOG_REQ", "CMD_JOG_REQ", "PLC JOG request mailbox " + j.JogReqSymbol + " (grant: " + j.JogGrantSymbol + ")", work, "Boolean", 3, null, mailboxRow(w.Id + ".CMD_JOG_REQ", j.JogReqSymbol), false, false);
+            }
+            AddKpiNodes(input, nodes, workPath, work, false);
+        }
+        return ListModule.OfSeq(nodes);
+    }
+
     /// Structural invariants beyond the schema: unique NodeIds, resolved parents, non-empty
     /// BrowseNames, aliased DataTypes and access levels 1 or 3.
     internal static FSharpList<string> structuralCheck(FSharpList<NodeSpec> nodes)

@@ -257,6 +257,125 @@ namespace Melronor.Export.HmiScada
             return new ExportDiagnostic("EXPORT-E422_ADDRESS_COLLISION", 422, "hmi-scada", hmiKey, msg);
         }
 
+        /// <summary>
+        /// The vendor's program and its address validation report under the PLC target and
+        /// address style of plcVendorSpec; None for an unknown key.
+        /// </summary>
+        internal static FSharpOption<VendorAddressValidationReport> vendorAddressReport(VendorUserFbProgram asciiProgram, VendorUserFbProgram xgiProgram, string hmiVendorKey)
+        {
+            var spec = plcVendorSpec(hmiVendorKey);
+            if (spec == null)
+                return null;
+            var program = spec.Value.Item3 ? xgiProgram : asciiProgram;
+            return FSharpOption<VendorAddressValidationReport>.Some(VendorAddressValidation.validateForVendor(spec.Value.Item1, spec.Value.Item2, program));
+        }
+
+        /// <summary>
+        /// One diagnostic per unknown vendor key. Address errors of known vendors are not raised
+        /// here: without an explicit `vendors` option such vendors are filtered out afterwards.
+        /// </summary>
+        public static FSharpResult<Unit, FSharpList<ExportDiagnostic>> validateRequestedVendors(VendorUserFbProgram asciiProgram, VendorUserFbProgram xgiProgram, FSharpList<string> requested)
+        {
+            FSharpList<string> candidates = requested.IsEmpty ? vendorKeys : requested;
+            var diags = new List<ExportDiagnostic>();
+            foreach (var key in candidates)
+            {
+                if (plcVendorSpec(key) == null)
+                    diags.Add(mkAddrDiag(key, $"EXPORT-E422_ADDRESS_COLLISION: Unknown HMI vendor target '{key}'."));
+            }
+            return diags.Count == 0
+                ? FSharpResult<Unit, FSharpList<ExportDiagnostic>>.NewOk(null)
+                : FSharpResult<Unit, FSharpList<ExportDiagnostic>>.NewError(ListModule.OfSeq(diags));
+        }
+
+        /// <summary>
+        /// Every explicitly requested vendor must accept all explicit PLC addresses: each error
+        /// finding of its address validation becomes one diagnostic, after the unknown keys.
+        /// </summary>
+        public static FSharpResult<Unit, FSharpList<ExportDiagnostic>> validateExplicitlyRequestedVendors(VendorUserFbProgram asciiProgram, VendorUserFbProgram xgiProgram, FSharpList<string> requested)
+        {
+            var unknown = validateRequestedVendors(asciiProgram, xgiProgram, requested);
+            var diags = new List<ExportDiagnostic>();
+            if (unknown.IsError)
+                diags.AddRange(unknown.ErrorValue);
+            FSharpList<string> candidates = requested.IsEmpty ? vendorKeys : requested;
+            foreach (var key in candidates)
+            {
+                var report = vendorAddressReport(asciiProgram, xgiProgram, key);
+                if (report == null)
+                    continue;
+                foreach (var f in report.Value.Findings)
+                {
+                    if (string.Equals(f.Severity, "ERROR"))
+                        diags.Add(mkAddrDiag(key, $"EXPORT-E422_ADDRESS_COLLISION: {key}: {f.Code} {f.Symbol} '{f.Address}': {f.Message}"));
+                }
+            }
+            return diags.Count == 0
+                ? FSharpResult<Unit, FSharpList<ExportDiagnostic>>.NewOk(null)
+                : FSharpResult<Unit, FSharpList<ExportDiagnostic>>.NewError(ListModule.OfSeq(diags));
+        }
+
+        /// <summary>
+        /// Physical outputs as (vendor key, vendor address, data type) for ARC-I3: LS XP-Builder
+        /// and GOT2000 at the addresses their tag files allocate, every other vendor at the
+        /// explicit hardware address.
+        /// </summary>
+        public static FSharpList<Tuple<string, string, string>> collectPhysicalOutputBindings(VendorUserFbProgram asciiProgram, VendorUserFbProgram xgiProgram, FSharpList<string> requested)
+        {
+            FSharpList<string> candidates = requested.IsEmpty ? vendorKeys : requested;
+            var result = new List<Tuple<string, string, string>>();
+            foreach (var key in ListModule.Distinct(candidates))
+            {
+                if (string.Equals(key, "ls-xpbuilder") || string.Equals(key, "mitsubishi-got2000"))
+                {
+                    bool xgi = string.Equals(key, "ls-xpbuilder");
+                    var program = xgi ? xgiProgram : asciiProgram;
+                    var map = xgi
+                        ? buildXgiAddressMap(FSharpList<VendorGlobalSym>.Cons(xgiSystemOnSymbol, program.Globals))
+                        : buildMelsecAddressMap(program);
+                    foreach (var g in program.Globals)
+                    {
+                        var addr = MapModule.TryFind(g.Name, map);
+                        if (g.IsPhysicalOutput && addr != null && !string.IsNullOrWhiteSpace(addr.Value))
+                            result.Add(Tuple.Create(key, addr.Value.Trim(), g.DataType));
+                    }
+                }
+                else if (plcVendorSpec(key) != null)
+                {
+                    foreach (var g in asciiProgram.Globals)
+                    {
+                        if (g.IsPhysicalOutput && g.Binding is VendorAddressBinding.ExplicitHardware hw && !string.IsNullOrWhiteSpace(hw.rawAddr))
+                            result.Add(Tuple.Create(key, hw.rawAddr.Trim(), g.DataType));
+                    }
+                }
+            }
+            return ListModule.OfSeq(result);
+        }
+
+        /// <summary>
+        /// Alarm rows of a vendor file: the per-Work watchdog fault bits (matched to their Work as
+        /// AlarmAndInterlockDictionary.build does) and every other ALARM-category global, in
+        /// declaration order, each with the address addressOf gives it.
+        /// </summary>
+        internal static FSharpList<AlarmSource> alarmSources(VendorUserFbProgram program, ControlProjectIr ir, FSharpList<AlarmEntry> entries, FSharpFunc<VendorGlobalSym, string> addressOf)
+        {
+            var queues = AlarmAndInterlockDictionary.buildSymbolQueues(program, AlarmAndInterlockDictionary.WorkFaultCommentSuffix, AlarmAndInterlockDictionary.AlarmCategory);
+            var workBySymbol = MapModule.Empty<string, string>();
+            foreach (var w in ir.Works)
+            {
+                var sym = AlarmAndInterlockDictionary.dequeueFirst(queues, AlarmAndInterlockDictionary.commentCandidates(w, AlarmAndInterlockDictionary.WorkFaultCommentSuffix));
+                if (sym != null)
+                    workBySymbol = workBySymbol.Add(sym.Value, w.Id);
+            }
+            var sources = new List<AlarmSource>();
+            foreach (var g in program.Globals)
+            {
+                if (workBySymbol.ContainsKey(g.Name) || string.Equals(g.HmiCategory, AlarmAndInterlockDictionary.AlarmCategory))
+                    sources.AddRange(AlarmSourcesFor(entries, addressOf, workBySymbol, g, null));
+            }
+            return ListModule.OfSeq(sources);
+        }
+
         public static FSharpList<string> filterValidVendors(VendorUserFbProgram asciiProgram, VendorUserFbProgram xgiProgram, FSharpList<string> requested)
         {
             var isValid = new TagBindingValidator(asciiProgram, xgiProgram);
@@ -266,6 +385,29 @@ namespace Melronor.Export.HmiScada
             // TagBindingValidator acts as the predicate, so the result keeps the order of the
             // candidate list.
             return ListModule.Filter<string>(isValid, candidates);
+        }
+
+        /// <summary>
+        /// Predicate over HMI vendor keys: true when the vendor is known and its address
+        /// validation has no error finding.
+        /// </summary>
+        [Serializable]
+        internal sealed class TagBindingValidator : FSharpFunc<string, bool>
+        {
+            public VendorUserFbProgram asciiProgram;
+            public VendorUserFbProgram xgiProgram;
+
+            internal TagBindingValidator(VendorUserFbProgram asciiProgram, VendorUserFbProgram xgiProgram)
+            {
+                this.asciiProgram = asciiProgram;
+                this.xgiProgram = xgiProgram;
+            }
+
+            public override bool Invoke(string hmiVendorKey)
+            {
+                var report = vendorAddressReport(asciiProgram, xgiProgram, hmiVendorKey);
+                return report != null && !string.Equals(report.Value.Status, "REJECTED");
+            }
         }
 
         public static FSharpList<VendorHmiTagSet> generate(ControlProjectIr ir, VendorUserFbProgram asciiProgram, VendorUserFbProgram xgiProgram, FSharpList<AlarmEntry> entries, FSharpList<string> requested)

@@ -455,6 +455,55 @@ namespace Melronor.Export.HmiScada
                     html);
         }
         /// <summary>
+        /// The offline panel page: project header, the disabled operator commands (the page is
+        /// not connected to a runtime) and one unit card per system instance listing its works
+        /// with their initial state.
+        /// </summary>
+        internal static string render(ControlProjectIr ir)
+        {
+            var sb = new StringBuilder();
+            var title = WebUtility.HtmlEncode(ir.ProjectName);
+            sb.Append("<!DOCTYPE html>\n<html lang=\"ko\">\n<head>\n<meta charset=\"utf-8\"/>\n<meta name=\"viewport\" content=\"width=device-width, initial-scale=1\"/>\n");
+            sb.Append("<title>").Append(title).Append(" · HMI</title>\n");
+            sb.Append("<style>body{font-family:sans-serif;margin:0;background:#0f172a;color:#e2e8f0}header,main{padding:12px 16px}.commands{display:flex;flex-wrap:wrap;gap:8px}.command{padding:8px 14px;border-radius:6px;border:0}.command.green{background:#166534;color:#fff}.command.amber{background:#92400e;color:#fff}.command.red{background:#991b1b;color:#fff}.command-hint .reason{display:none}.command-hint:hover .reason,.command-hint:focus .reason{display:block;font-size:12px}.units{display:grid;grid-template-columns:repeat(auto-fill,minmax(260px,1fr));gap:12px}.unit{background:#1e293b;border-radius:8px;padding:10px}.work{display:flex;justify-content:space-between;font-family:monospace}.state{color:#94a3b8}</style>\n");
+            sb.Append("</head>\n<body>\n<header>\n");
+            sb.Append("<h1>").Append(title).Append("</h1>\n");
+            sb.Append("<p class=\"mono\">").Append(WebUtility.HtmlEncode(ir.ProjectUid)).Append(" · scan ").Append(ir.ScanPeriodMs).Append(" ms</p>\n");
+            sb.Append("<p id=\"hmi-offline-note\">내보낸 HMI 파일은 오프라인 모델 뷰입니다. 조작은 DS Studio의 HMI 창에서 실행 장치에 연결한 뒤 가능합니다.</p>\n");
+            sb.Append("</header>\n<main>\n<section class=\"commands\" aria-label=\"operator commands\">\n");
+            var commands = new Tuple<string, string, string>[] {
+                Tuple.Create("AUTO_MODE", "자동", "green"),
+                Tuple.Create("MANUAL_MODE", "수동", "amber"),
+                Tuple.Create("CYCLE_START", "기동", "green"),
+                Tuple.Create("CYCLE_STOP", "정지", "amber"),
+                Tuple.Create("CYCLE_HOLD", "일시정지", "amber"),
+                Tuple.Create("ORIGIN_RETURN", "원점복귀", "green"),
+                Tuple.Create("SINGLE_STEP", "스텝", "amber"),
+                Tuple.Create("SINGLE_CYCLE", "1사이클", "green"),
+                Tuple.Create("ALARM_RESET", "알람 리셋", "red"),
+                Tuple.Create("BUZZER_SILENCE", "부저 정지", "amber"),
+                Tuple.Create("ESTOP", "비상정지", "red"),
+            };
+            foreach (var c in commands)
+                sb.Append(RenderDisabledCommandButton(c.Item1, c.Item2, c.Item3)).Append("\n");
+            sb.Append("</section>\n<section class=\"units\" aria-label=\"units\">\n");
+            foreach (var unit in ListModule.GroupBy(WorkSystemIdSelector.Instance, ir.Works))
+            {
+                sb.Append("<div class=\"unit\" data-system=\"").Append(WebUtility.HtmlEncode(unit.Item1)).Append("\">\n<h2>").Append(WebUtility.HtmlEncode(unit.Item1)).Append("</h2>\n");
+                foreach (var w in unit.Item2)
+                {
+                    var state = w.InitialFinished ? "Finish" : (w.InitialPhase.IsGoing ? "Going" : "Ready");
+                    sb.Append("<div class=\"work\" data-work-id=\"").Append(WebUtility.HtmlEncode(w.Id)).Append("\"><span>")
+                      .Append(WebUtility.HtmlEncode(w.FlowName)).Append(".").Append(WebUtility.HtmlEncode(w.SourceName))
+                      .Append("</span><span class=\"state\">").Append(state).Append("</span></div>\n");
+                }
+                sb.Append("</div>\n");
+            }
+            sb.Append("</section>\n</main>\n</body>\n</html>\n");
+            return sb.ToString();
+        }
+
+        /// <summary>
         /// Maps a work to its system instance id, as a reusable F# function object.
         /// </summary>
         [Serializable()]
