@@ -351,7 +351,7 @@ namespace Melronor.Codegen
                 {
                     case Core.GuardExpressions.Expr.Ref reference:
                         // References are appended in left-to-right order, and duplicates are kept.
-                        acc.Add(Core.GuardExpressions.canonicalReferenceText(reference.Item));
+                        acc.Add(Core.GuardExpressions.referenceText(reference.Item));
                         return;
                     case Core.GuardExpressions.Expr.Unary unary:
                         expr = unary.Item3;

@@ -108,7 +108,7 @@ namespace Melronor.Codegen {
         return FSharpOption<ScalarExpression>.None;
       }
 
-      var refText = Melronor.Core.GuardExpressions.canonicalReferenceText(reference);
+      var refText = Melronor.Core.GuardExpressions.referenceText(reference);
       if (refText.StartsWith("token.", StringComparison.Ordinal)) {
         // The 6 is the length of "token.", so the remainder is the product field name.
         var measName = refText.Substring(6);
@@ -212,7 +212,7 @@ namespace Melronor.Codegen {
       }
 
       if (matched) {
-        var refText = Melronor.Core.GuardExpressions.canonicalReferenceText(reference);
+        var refText = Melronor.Core.GuardExpressions.referenceText(reference);
         if (refText.StartsWith("token.", StringComparison.Ordinal)) {
           var measName = refText.Substring(6);
           if (productFieldIsTriBool.Contains(measName)) {

@@ -70,7 +70,7 @@ namespace Melronor.Codegen
             else if (expr.IsRef)
             {
                 GuardExpressions.Reference reference = ((Expr.Ref)expr).Item;
-                tuple = TranslateReference(ir, usedNames, vars, tokSymToMeasSym, notApplicableOrUnmeasuredFields, productFieldsByName, productFieldIsTriBool, tokMeasByName, wFinishSnap, allEntries, orderedWorksForRef, scope, GuardExpressions.canonicalReferenceText(reference));
+                tuple = TranslateReference(ir, usedNames, vars, tokSymToMeasSym, notApplicableOrUnmeasuredFields, productFieldsByName, productFieldIsTriBool, tokMeasByName, wFinishSnap, allEntries, orderedWorksForRef, scope, GuardExpressions.referenceText(reference));
             }
             else if (expr.IsUnary)
             {
@@ -274,7 +274,7 @@ namespace Melronor.Codegen
             FSharpList<string> references;
             if (e.IsRef)
             {
-                string refText = GuardExpressions.canonicalReferenceText(((Expr.Ref)e).Item);
+                string refText = GuardExpressions.referenceText(((Expr.Ref)e).Item);
                 if (refText.StartsWith("token.", StringComparison.Ordinal))
                 {
                     // Strips the six-character "token." prefix, so "token.width" becomes "width".

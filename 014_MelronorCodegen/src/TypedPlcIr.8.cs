@@ -38,7 +38,7 @@ namespace Melronor.Codegen
                 {
                     case Expr.Ref refExpr:
                     {
-                        string refText = canonicalReferenceText(refExpr.Item);
+                        string refText = referenceText(refExpr.Item);
                         // Token references are excluded before rvelteria, so ieh is never called
                         // for them and they add no validity condition.
                         if (refText.StartsWith("token.", StringComparison.Ordinal))

@@ -45,7 +45,7 @@ public static partial class TypedPlcIr
         case Expr.Ref reference:
           {
             Reference item3 = reference.Item;
-            string text = GuardExpressions.canonicalReferenceText(item3);
+            string text = GuardExpressions.referenceText(item3);
             // Token references get their own pair builder; passing the canonical text keeps
             // different spellings of the same reference resolving to one symbol.
             if (text.StartsWith("token.", StringComparison.Ordinal))

@@ -27,7 +27,7 @@ public static partial class VendorUserFbIr
                     global::Melronor.Core.GuardExpressions.Expr.Ref edgeExpr = (global::Melronor.Core.GuardExpressions.Expr.Ref)e;
                     FSharpList<string> reports;
                     Melronor.Core.GuardExpressions.Reference r = edgeExpr.Item;
-                    string refText = Melronor.Core.GuardExpressions.canonicalReferenceText(r);
+                    string refText = Melronor.Core.GuardExpressions.referenceText(r);
                     // The check is ordinal and case-sensitive, so "Token.x" is not treated as a
                     // token reference.
                     bool flag = refText.StartsWith("token.", global::System.StringComparison.Ordinal);
@@ -130,7 +130,7 @@ public static partial class VendorUserFbIr
                     {
                         global::Melronor.Core.GuardExpressions.Expr.Ref edgeExpr = (global::Melronor.Core.GuardExpressions.Expr.Ref)e;
                         Melronor.Core.GuardExpressions.Reference r = edgeExpr.Item;
-                        string refText = Melronor.Core.GuardExpressions.canonicalReferenceText(r);
+                        string refText = Melronor.Core.GuardExpressions.referenceText(r);
                         // Token fields come from the token itself, not from an observation
                         // snapshot. They are skipped before any symbol rvelteria, so no symbol is
                         // created for them here; their applicability is handled by
@@ -260,7 +260,7 @@ public static partial class VendorUserFbIr
                     {
                         global::Melronor.Core.GuardExpressions.Expr.Ref edgeExpr = (global::Melronor.Core.GuardExpressions.Expr.Ref)e;
                         Melronor.Core.GuardExpressions.Reference r = edgeExpr.Item;
-                        string refText = Melronor.Core.GuardExpressions.canonicalReferenceText(r);
+                        string refText = Melronor.Core.GuardExpressions.referenceText(r);
                         // The kind of a reference comes from the symbol it resolves to. Rvelteria
                         // runs with the full generator state, so asking only for a type can still
                         // allocate names, globals or statements as a side effect.

@@ -33,7 +33,7 @@ public static partial class VendorUserFbIr
             // that symbol is a token field, an observed snapshot, or a plain value.
             case Expr.Ref r0:
             {
-                string refRaw = GuardExpressions.canonicalReferenceText(r0.Item);
+                string refRaw = GuardExpressions.referenceText(r0.Item);
                 // Resolving the reference may declare globals, add statements to mainStmts, or
                 // advance the shared index counters, so this call has side effects even though
                 // only the symbol name is kept.

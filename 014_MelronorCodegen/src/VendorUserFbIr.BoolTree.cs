@@ -68,7 +68,7 @@ namespace Melronor.Codegen
                 var item3 = ((Expr.Ref)expr).Item;
                 // The reference is canonicalized before resolving, so differently spelled
                 // references to the same target resolve through the same text.
-                var tuple2 = ResolveSymbolRef(policy, ir, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wFinishSnap, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, scope, global::Melronor.Core.GuardExpressions.canonicalReferenceText(item3));
+                var tuple2 = ResolveSymbolRef(policy, ir, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wFinishSnap, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, scope, global::Melronor.Core.GuardExpressions.referenceText(item3));
                 var sym = tuple2.Item1;
                 var k = tuple2.Item2;
                 RecordExternalSymbol(externalsUsed, sym);

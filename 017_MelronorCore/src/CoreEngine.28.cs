@@ -23,7 +23,7 @@ public static partial class CoreEngine {
       || ListModule.Exists<ApiDecl>(new ApiNameMatches(observeName), target.Apis)
       || ListModule.Exists<WorkDecl>(new WorkNameMatches(observeName), target.Works)
       || ListModule.Exists<FlowDecl>(new FlowNameMatches(observeName), target.Flows);
-    FSharpList<HeaderSpan> headers = ListModule.OfSeq<HeaderSpan>(SeqModule.Filter<HeaderSpan>(new HeaderBelongsTo(target), systemHeaderSpans));
+    FSharpList<HeaderSpan> headers = ListModule.OfSeq<HeaderSpan>(SeqModule.Filter<HeaderSpan>(new SystemEntryMatchesTarget(target), systemHeaderSpans));
     // The hint is offered only when the target has exactly one header span; with zero or several,
     // the insertion point would be ambiguous.
     if (!nameTaken && !headers.IsEmpty && headers.Tail.IsEmpty) {
@@ -41,13 +41,20 @@ public static partial class CoreEngine {
         string original = repair.Item1;
         // If the repair leaves the token unchanged or the guard line lacks it, an empty hint is
         // returned rather than a partial edit.
-        if (!string.Equals(original, replacement) && ContainsToken(guardLine, original)) {
+        if (!string.Equals(original, replacement) && OccursExactlyOnce(guardLine, original)) {
           return string.Concat(" ", insertAfterSentence(header.Line, observeLine), " ", repairSentence(line, original, replacement));
         }
         return "";
       }
     }
     return "";
+  }
+
+  internal static string ObserveRepairHint(string[] sourceLines, List<HeaderSpan> systemHeaderSpans, SystemDecl target, string leaf, FSharpOption<string> explicitFlowOpt, string refText, int line, int column, Unit unitVar) {
+    // The observe names the work as flow.work, the same path CrossSystemWorkDiagnostic shows.
+    FSharpOption<string> flowOpt = explicitFlowOpt != null ? explicitFlowOpt : TryFindFlowOfWork(target, leaf);
+    string flowPath = flowOpt != null ? string.Concat(flowOpt.Value, ".", leaf) : leaf;
+    return ObserveInsertionHint(sourceLines, systemHeaderSpans, target, leaf, refText, line, column, flowPath, sourceLineAt(sourceLines, line), null);
   }
 
   internal static string CrossSystemRepairHint(string[] sourceLines, List<HeaderSpan> systemHeaderSpans, string currentSysName, SystemDecl target, string leaf, FSharpOption<string> explicitFlowOpt, string refText, int line, int column) {
@@ -64,7 +71,7 @@ public static partial class CoreEngine {
   }
 
   internal static FSharpOption<string> TryFindFlowOfWork(SystemDecl system, string workName) {
-    FSharpOption<FlowDecl> flow = ListModule.TryFind<FlowDecl>(new FlowHoldingWork(workName), system.Flows);
+    FSharpOption<FlowDecl> flow = ListModule.TryFind<FlowDecl>(new FlowContainsWork(workName), system.Flows);
     if (flow == null) {
       return null;
     }
@@ -72,11 +79,11 @@ public static partial class CoreEngine {
   }
 
   internal static bool HasVariable(SystemDecl system, string name) {
-    return ListModule.Exists<VariableDecl>(new VariableNamed(name), system.Variables);
+    return ListModule.Exists<VariableDecl>(new VariableHasName(name), system.Variables);
   }
 
   internal static bool HasObserve(SystemDecl system, string name) {
-    return ListModule.Exists<ObserveDecl>(new ObserveNamed(name), system.Observes);
+    return ListModule.Exists<ObserveDecl>(new ObserveHasName(name), system.Observes);
   }
 
   internal static bool HasWork(SystemDecl system, string name) {
@@ -88,11 +95,11 @@ public static partial class CoreEngine {
   }
 
   internal static FSharpOption<ProductDecl> TryFindProduct(SdfDocument rawSdf, string name) {
-    return ListModule.TryFind<ProductDecl>(new ProductNamed(name), rawSdf.Project.Products);
+    return ListModule.TryFind<ProductDecl>(new ProductHasName(name), rawSdf.Project.Products);
   }
 
   internal static bool HasProductField(ProductDecl prod, string fieldName) {
-    return ListModule.Exists<ProductField>(new ProductFieldNamed(fieldName), prod.Fields);
+    return ListModule.Exists<ProductField>(new ProductFieldHasName(fieldName), prod.Fields);
   }
 
   internal static FSharpOption<Diagnostic> CrossSystemWorkDiagnostic(string[] sourceLines, List<HeaderSpan> systemHeaderSpans, ExpressionOrigin origin, SystemDecl sys, string reference, GuardExpressions.Token token, FSharpRef<string> sourceLanguageVersion, SystemDecl target, FSharpOption<string> explicitFlowOpt, string leaf) {
@@ -109,7 +116,7 @@ public static partial class CoreEngine {
       whenClause = $"when ({target.Name}.{leaf}됨 = true)";
     }
     string message = $"다른 시스템 '{target.Name}' 의 Work '{leaf}' 는 가드에서 직접 읽을 수 없다. '{target.Name}' 에 'observe {leaf}됨 = {workPath};' 을 선언하고 이 가드를 '{whenClause}' 로 읽는다. 예: system {target.Name} {{ observe {leaf}됨 = {workPath}; ... }}  system {sys.Name} {{ work ... {{ {whenClause}; }} }}{insertionHint}";
-    return GuardDiagnostic(origin, token, message, "'observe 이름 = 흐름.작업;' 은 그 Work 의 완료를 다른 시스템에 공개하고, 공개한 이름은 '<시스템>.이름' 으로 읽는다. 다른 시스템의 변수는 '<시스템>.variable.<이름>' 으로 읽는다.");
+    return dlo(origin, token, message, "'observe 이름 = 흐름.작업;' 은 그 Work 의 완료를 다른 시스템에 공개하고, 공개한 이름은 '<시스템>.이름' 으로 읽는다. 다른 시스템의 변수는 '<시스템>.variable.<이름>' 으로 읽는다.");
   }
 
   internal static FSharpOption<Diagnostic> CrossSystemReferenceDiagnostic(string[] sourceLines, List<HeaderSpan> systemHeaderSpans, SdfDocument rawSdf, ExpressionOrigin origin, SystemDecl sys, string reference, GuardExpressions.Token token, string lineText, FSharpList<string> rest, string first, FSharpRef<string> sourceLanguageVersion, Unit unitVar) {
@@ -130,7 +137,7 @@ public static partial class CoreEngine {
         string replacement = repair.Item2;
         string original = repair.Item1;
         string message = $"'{name}' 은 시스템 '{first}' 의 변수다. 다른 시스템의 변수는 '{first}.variable.{name}' 로 읽는다. {repairSentence(token.Line, original, replacement)}";
-        return GuardDiagnostic(origin, token, message, "'observe 이름 = 흐름.작업;' 은 그 Work 의 완료를 다른 시스템에 공개하고, 공개한 이름은 '<시스템>.이름' 으로 읽는다. 다른 시스템의 변수는 '<시스템>.variable.<이름>' 으로 읽는다.");
+        return dlo(origin, token, message, "'observe 이름 = 흐름.작업;' 은 그 Work 의 완료를 다른 시스템에 공개하고, 공개한 이름은 '<시스템>.이름' 으로 읽는다. 다른 시스템의 변수는 '<시스템>.variable.<이름>' 으로 읽는다.");
       } else if (HasWork(target, rest.Head)) {
         return CrossSystemWorkDiagnostic(sourceLines, systemHeaderSpans, origin, sys, reference, token, sourceLanguageVersion, target, null, rest.Head);
       }

@@ -50,7 +50,7 @@ namespace Melronor.Core
             // system lookup for it succeeds.
             bool IsOtherProduct(String name)
             {
-                return !string.Equals(name, item.Name) && dlp(rawSdf, name) != null;
+                return !string.Equals(name, item.Name) && TryFindSystem(rawSdf, name) != null;
             }
 
             bool IsMiscasedPrefix(String name)
@@ -65,11 +65,11 @@ namespace Melronor.Core
             {
                 // A name that resolves as a system takes priority, so it is never treated as a
                 // product-name field access.
-                if (dlp(rawSdf, name) != null)
+                if (TryFindSystem(rawSdf, name) != null)
                 {
                     return false;
                 }
-                FSharpOption<ProductDecl> product = dlv(rawSdf, name);
+                FSharpOption<ProductDecl> product = TryFindProduct(rawSdf, name);
                 return product != null && HasProductField(product.Value, field);
             }
 
@@ -96,7 +96,7 @@ namespace Melronor.Core
             // prefix, because unprefixed names resolve to Work or observe.
             if (parts.TailOrNull.TailOrNull == null)
             {
-                if (dlr(item, head))
+                if (HasVariable(item, head))
                 {
                     Tuple<String, String> repair = repairForToken(line, token.Column, head, "variable." + head);
                     return dlo(origin, token, $"변수 '{head}' 는 'variable.{head}' 로 참조한다(접두어 없는 이름은 Work·observe 로 해석된다). {repairSentence(token.Line, repair.Item1, repair.Item2)}", "가드의 변수 참조에는 'variable.' 접두어를 붙인다: 'when (variable.준비 = true);'. 같은 시스템의 observe 만 접두어 없이 쓴다.");
@@ -131,7 +131,7 @@ namespace Melronor.Core
                     String caseSuffix = RepairSuffix(repairForToken(line, token.Column, value, fixedPath));
                     return dlo(origin, token, $"구조 접두어 '{prefix}.' 는 소문자 전용이다. '{value}' 대신 '{fixedPath}' 로 참조한다.{caseSuffix}", $"구조 접두어 'variable.' 와 'token.' 는 소문자로 작성한다('{fixedPath}').");
                 }
-                if (string.Equals(head, "variable") && !dlr(item, field))
+                if (string.Equals(head, "variable") && !HasVariable(item, field))
                 {
                     FSharpList<SystemDecl> owners = ListModule.Filter<SystemDecl>(new aif(item, field), rawSdf.Project.Systems);
                     // A suggestion is made only when exactly one other system declares the
@@ -148,12 +148,12 @@ namespace Melronor.Core
                 {
                     return ResolveInProduct();
                 }
-                if (string.Equals(head, item.Name) && dlr(item, field))
+                if (string.Equals(head, item.Name) && HasVariable(item, field))
                 {
                     Tuple<String, String> repair = repairForToken(line, token.Column, head + "." + field, "variable." + field);
                     return dlo(origin, token, $"같은 시스템의 변수는 시스템 이름 없이 'variable.{field}' 로 참조한다. {repairSentence(token.Line, repair.Item1, repair.Item2)}", "가드의 변수 참조에는 'variable.' 접두어를 붙인다: 'when (variable.준비 = true);'.");
                 }
-                if (string.Equals(head, item.Name) && dls(item, field))
+                if (string.Equals(head, item.Name) && HasObserve(item, field))
                 {
                     Tuple<String, String> repair = repairForToken(line, token.Column, head + "." + field, field);
                     return dlo(origin, token, $"같은 시스템의 observe 는 접두어 없이 '{field}' 로 참조한다. {repairSentence(token.Line, repair.Item1, repair.Item2)}", "같은 시스템의 observe 센서는 이름만 쓴다: 'when (센서 = true);'.");
@@ -170,7 +170,7 @@ namespace Melronor.Core
                 String lastField = ListModule.Last<String>(rest.TailOrNull);
                 String tokenPath = "token." + lastField;
                 String suffix = RepairSuffix(repairForToken(line, token.Column, value, tokenPath));
-                if (dlv(rawSdf, productName) != null)
+                if (TryFindProduct(rawSdf, productName) != null)
                 {
                     return dlo(origin, token, $"토큰 참조 '{value}' 에 product 이름 '{productName}' 을 적지 않는다. 프로젝트의 모든 product는 하나의 공용 단일 토큰 구조체(unified token struct)를 공유하므로 '{tokenPath}' 로 참조한다.{suffix}", $"모든 product는 공용 단일 토큰 구조체를 공유합니다. '{value}' 대신 'token.{lastField}' 로 참조하세요.");
                 }

@@ -149,7 +149,7 @@ public sealed class HmiUnitSlot {
 /// <summary>The SVC-11 HMI package: menus, utility and unit slots, the slot table CSV and the panel HTML.</summary>
 [Serializable]
 [CompilationMapping(SourceConstructFlags.RecordType)]
-public sealed class HmiPackage {
+public sealed class HmiPackage : System.Collections.IStructuralEquatable {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)] internal string serviceIdValue;
     [DebuggerBrowsable(DebuggerBrowsableState.Never)] internal string standardValue;
     [DebuggerBrowsable(DebuggerBrowsableState.Never)] internal FSharpList<string> standardMenusValue;
@@ -175,6 +175,24 @@ public sealed class HmiPackage {
         slotTableCsvValue = slotTableCsv;
         hmiHtmlValue = hmiHtml;
     }
+
+    /// <summary>Field-by-field F# structural equality under the given comparer.</summary>
+    public bool Equals(object obj, System.Collections.IEqualityComparer comp) =>
+        obj is HmiPackage o
+        && string.Equals(serviceIdValue, o.serviceIdValue)
+        && string.Equals(standardValue, o.standardValue)
+        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, standardMenusValue, o.standardMenusValue)
+        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, utilitySlotsValue, o.utilitySlotsValue)
+        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, unitSlotsValue, o.unitSlotsValue)
+        && string.Equals(slotTableCsvValue, o.slotTableCsvValue)
+        && string.Equals(hmiHtmlValue, o.hmiHtmlValue);
+
+    public int GetHashCode(System.Collections.IEqualityComparer comp) =>
+        HashCode.Combine(serviceIdValue, standardValue,
+            LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, standardMenusValue),
+            LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, utilitySlotsValue),
+            LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, unitSlotsValue),
+            slotTableCsvValue, hmiHtmlValue);
 }
 
 /// <summary>Field telemetry counters and metrics read by ScadaKpiAndStageProjection.telemetryFromJsonObject.</summary>

@@ -39,14 +39,14 @@ namespace Melronor.Export.HmiScada
       }
       
       /// <summary>
-      /// The function returned from Inner is handed to rj, which takes the remaining arguments.
+      /// The function returned from Inner is handed to IntCurriedForwarder, which takes the remaining arguments.
       /// Calling Inner again on each Invoke lets a partly applied stage be reused with different
       /// later values.
       /// </summary>
       public override global::Microsoft.FSharp.Core.FSharpFunc<int, global::Microsoft.FSharp.Core.FSharpFunc<int, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>> Invoke(int arg20)
       {
         global::Microsoft.FSharp.Core.FSharpFunc<int, global::Microsoft.FSharp.Core.FSharpFunc<int, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>> next = this.Inner.Invoke(arg20);
-        return new rj(next);
+        return new IntCurriedForwarder(next);
       }
     }
     
@@ -414,7 +414,7 @@ namespace AlarmExport
       // shift that keeps the sign. For example, num = 8 gives (512 + 2) = 514 before the constant
       // and this field's hash are added. Overflow wraps silently because C# int arithmetic is
       // unchecked by default.
-      num = -1640531527 + (@this.app.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+      num = -1640531527 + (@this.vendorTagSets.GetHashCode(comp) + ((num << 6) + (num >> 2)));
       num = -1640531527 + (@this.nodeSetSummaryData.GetHashCode(comp) + ((num << 6) + (num >> 2)));
       num = -1640531527 + (@this.receiptData.GetHashCode(comp) + ((num << 6) + (num >> 2)));
       num = -1640531527 + (@this.alarmEntries.GetHashCode(comp) + ((num << 6) + (num >> 2)));
@@ -424,7 +424,7 @@ namespace AlarmExport
       // the field. This matters because None is represented as null, so calling a method on it
       // directly could throw.
       num = -1640531527 + (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<global::Melronor.Ir.HmiInterfacePlan>>(comp, @this.hmiPlanOption) + ((num << 6) + (num >> 2)));
-      num = -1640531527 + (@this.api.GetHashCode(comp) + ((num << 6) + (num >> 2)));
+      num = -1640531527 + (@this.hmiPackageData.GetHashCode(comp) + ((num << 6) + (num >> 2)));
       num = -1640531527 + (@this.hierarchyNames.GetHashCode(comp) + ((num << 6) + (num >> 2)));
       num = -1640531527 + (@this.exportSnapshot.GetHashCode(comp) + ((num << 6) + (num >> 2)));
       // The result depends on the comparer passed in. Two inputs only hash alike under the same
@@ -434,7 +434,7 @@ namespace AlarmExport
     
     /// <summary>
     /// This comparison is driven by a caller-supplied comparer and compares kpiProjection,
-    /// workSymbolSet, alarmEntries, receiptData, nodeSetSummaryData, app and optionsObject in that
+    /// workSymbolSet, alarmEntries, receiptData, nodeSetSummaryData, vendorTagSets and optionsObject in that
     /// order. It stops at the first field that differs, so placing the cheapest or most often
     /// different fields first saves work.
     /// </summary>
@@ -465,9 +465,9 @@ namespace AlarmExport
               global::Melronor.Export.HmiScada.OpcUaNodeSetSummary otherNodeSet = obj.nodeSetSummaryData;
               if (thisNodeSet.Equals(otherNodeSet, comp))
               {
-                global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Export.HmiScada.VendorHmiTagSet> thisTagSets = @this.app;
-                global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Export.HmiScada.VendorHmiTagSet> otherTagSets = obj.app;
-                // app is a list of tag sets and is compared element by element with the same
+                global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Export.HmiScada.VendorHmiTagSet> thisTagSets = @this.vendorTagSets;
+                global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Export.HmiScada.VendorHmiTagSet> otherTagSets = obj.vendorTagSets;
+                // vendorTagSets is a list of tag sets and is compared element by element with the same
                 // comparer, just like alarmEntries.
                 if (thisTagSets.Equals((object) otherTagSets, comp))
                 {
@@ -512,7 +512,7 @@ namespace AlarmExport
     /// <summary>
     /// This comparison uses no comparer and applies the F# equivalence-relation rules. Under those
     /// rules a floating-point NaN equals itself, so an input holding NaN still equals itself here.
-    /// The check begins with hierarchyNames, api and hmiPlanOption, which the comparer-based
+    /// The check begins with hierarchyNames, hmiPackageData and hmiPlanOption, which the comparer-based
     /// overload does not compare, and then follows the same field order as that overload.
     /// </summary>
     internal static bool EqualsStructural(global::Melronor.Export.HmiScada.ScadaEngineeringReportInput @this, global::Melronor.Export.HmiScada.ScadaEngineeringReportInput obj, global::Microsoft.FSharp.Core.Unit unitVar)
@@ -520,7 +520,7 @@ namespace AlarmExport
       bool flag;
       if (@this.hierarchyNames.Equals(obj.hierarchyNames))
       {
-        if (@this.api.Equals(obj.api))
+        if (@this.hmiPackageData.Equals(obj.hmiPackageData))
         {
           // Comparing the option through the generic helper handles None, which is null, on either
           // side without throwing. Two Nones are equal.
@@ -538,7 +538,7 @@ namespace AlarmExport
                   {
                     if (@this.nodeSetSummaryData.Equals(obj.nodeSetSummaryData))
                     {
-                      if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<global::Melronor.Export.HmiScada.VendorHmiTagSet>>(@this.app, obj.app))
+                      if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpList<global::Melronor.Export.HmiScada.VendorHmiTagSet>>(@this.vendorTagSets, obj.vendorTagSets))
                       {
                         // optionsObject is compared last here as well. Its result becomes the
                         // result of the whole method.

@@ -349,6 +349,54 @@ namespace Melronor.Export.HmiScada
     internal sealed partial class IntCurriedHolder : global::Microsoft.FSharp.Core.FSharpFunc<int, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>
     {
       public global::Microsoft.FSharp.Core.FSharpFunc<int, global::Microsoft.FSharp.Core.FSharpFunc<int, string>> Inner;
+
+      internal IntCurriedHolder(global::Microsoft.FSharp.Core.FSharpFunc<int, global::Microsoft.FSharp.Core.FSharpFunc<int, string>> inner)
+      {
+        this.Inner = inner;
+      }
+
+      public override global::Microsoft.FSharp.Core.FSharpFunc<int, string> Invoke(int arg10)
+      {
+        return new IntToStringWrapper(this.Inner.Invoke(arg10));
+      }
+    }
+
+    /// <summary>
+    /// Sort key of a schedule row for the "most important first" ordering: bottleneck, then
+    /// critical path, then duration.
+    /// </summary>
+    internal static global::System.Tuple<bool, bool, int> ScheduleSortKey(CpmScheduleRow s)
+    {
+      return new global::System.Tuple<bool, bool, int>(s.isBottleneck, s.isCriticalPath, s.durationMs);
+    }
+
+    /// <summary>
+    /// Draws line i of a table cell: 3 points of inset, 8.2 points of line pitch from the row
+    /// top, text shrunk from 6.6 toward 4.8 points to fit the column.
+    /// </summary>
+    internal sealed class CellLineDrawer : global::Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, string, global::Microsoft.FSharp.Core.Unit>
+    {
+      public global::Melronor.Export.Abstractions.PdfDocument doc;
+      public double[] widths;
+      public global::Microsoft.FSharp.Core.FSharpRef<double> rowTop;
+      public global::Microsoft.FSharp.Core.FSharpRef<double> left;
+      public int col;
+
+      internal CellLineDrawer(global::Melronor.Export.Abstractions.PdfDocument doc, double[] widths, global::Microsoft.FSharp.Core.FSharpRef<double> rowTop, global::Microsoft.FSharp.Core.FSharpRef<double> left, int col)
+      {
+        this.doc = doc;
+        this.widths = widths;
+        this.rowTop = rowTop;
+        this.left = left;
+        this.col = col;
+      }
+
+      public override global::Microsoft.FSharp.Core.Unit Invoke(int lineIndex, string line)
+      {
+        var fitted = FitTextToWidth(this.doc, 6.6, 4.8, this.widths[this.col] - 6.0, line);
+        this.doc.DrawText(this.left.contents + 3.0, this.rowTop.contents - 9.0 - lineIndex * 8.2, fitted.Item1, fitted.Item2);
+        return null;
+      }
     }
   }
 }

@@ -38,6 +38,25 @@ public static partial class ScadaAndHmiEngineeringReportEmitter
     }
 
     /// <summary>
+    /// Stage of the schedule row chain for the remaining two strings, four ints and the last
+    /// string; it binds one string and hands the rest back unwrapped.
+    /// </summary>
+    internal sealed class TwoStringFourIntStringCurryBinder : FSharpFunc<string, FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, string>>>>>>>
+    {
+        public FSharpFunc<string, FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, string>>>>>>> Wrapped;
+
+        internal TwoStringFourIntStringCurryBinder(FSharpFunc<string, FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, string>>>>>>> wrapped)
+        {
+            Wrapped = wrapped;
+        }
+
+        public override FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, string>>>>>> Invoke(string argument)
+        {
+            return Wrapped.Invoke(argument);
+        }
+    }
+
+    /// <summary>
     /// Second stage of the schedule row chain. It applies the single int and returns the stage for
     /// the following string.
     /// </summary>

@@ -8,14 +8,21 @@ namespace Melronor.Export.HmiScada
   {
     internal sealed partial class KoNodeSummaryFormatter : FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>>
     {
+      public FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>> Inner;
+
+      internal KoNodeSummaryFormatter(FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>> inner)
+      {
+        Inner = inner;
+      }
+
       /// <summary>
       /// Applies the first of the five int arguments to Inner and wraps the remaining four-argument
-      /// function in PartialIntQuadWrapper.
+      /// function in KoHmiMenuFormatter.
       /// </summary>
       public override FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>> Invoke(int first)
       {
         var rest = Inner.Invoke(first);
-        return new PartialIntQuadWrapper(rest);
+        return new KoHmiMenuFormatter(rest);
       }
     }
 
@@ -221,8 +228,8 @@ namespace Melronor.Export.HmiScada
       /// </summary>
       public override int Invoke(CpmScheduleRow a, CpmScheduleRow b)
       {
-        var keyOfB = asn(b);
-        var keyOfA = asn(a);
+        var keyOfB = ScheduleSortKey(b);
+        var keyOfA = ScheduleSortKey(a);
         // Math.Sign keeps the result to -1, 0 or 1 whatever magnitude CompareTo returns.
         int byFirst = Math.Sign(keyOfB.Item1.CompareTo(keyOfA.Item1));
         if (byFirst != 0) return byFirst;
@@ -290,6 +297,12 @@ namespace Melronor.Export.HmiScada
       internal VendorHmiTagSetSelector()
       {
       }
+
+      /// <summary>
+      /// A generated vendor tag set: manufacturer, designer tool, tag and alarm counts.
+      /// </summary>
+      public override Tuple<string, string, string, string, string> Invoke(VendorHmiTagSet set) =>
+        new Tuple<string, string, string, string, string>(set.vendorName, set.designerTool, set.tagCount.ToString(System.Globalization.CultureInfo.InvariantCulture), set.alarmCount.ToString(System.Globalization.CultureInfo.InvariantCulture), "GENERATED");
 
       /// <summary>
       /// The selector holds no state, so one shared instance is enough.
