@@ -295,6 +295,12 @@ public sealed class IoDirectionV2 : IEquatable<IoDirectionV2>, IStructuralEquata
     }
   }
 
+  public static class Tags
+  {
+    public const int IoDirInput = 0;
+    public const int IoDirOutput = 1;
+  }
+
   [DebuggerNonUserCode]
   [DebuggerBrowsable(DebuggerBrowsableState.Never)]
   public int Tag

@@ -13,13 +13,8 @@ namespace Melronor.Ir;
 public static class IrSafetyInterlock
 {
 	[CompilationMapping(SourceConstructFlags.Value)]
-	internal static ConditionalWeakTable<ControlProjectIr, ConcurrentDictionary<string, FSharpList<Tuple<IrWork, IrInterlockSpec>>>> interlockCache
-	{
-		get
-		{
-			return h.awq.dsr;
-		}
-	}
+	internal static ConditionalWeakTable<ControlProjectIr, ConcurrentDictionary<string, FSharpList<Tuple<IrWork, IrInterlockSpec>>>> interlockCache { get; } =
+		new ConditionalWeakTable<ControlProjectIr, ConcurrentDictionary<string, FSharpList<Tuple<IrWork, IrInterlockSpec>>>>();
 
 	internal static string scopeKeyOf(IrWork sw)
 	{
@@ -353,6 +348,13 @@ public static class IrSafetyInterlock
 		HashSet<string> visited = new HashSet<string>(StringComparer.Ordinal);
 		IrSafetyInterlock.collectInterlocks(ir, acc, seen, isV2, activeSet, rangeInteriorPredPairs, visited, w);
 		return SeqModule.ToList(acc);
+	}
+
+	/// <summary>The work's own interlocks and those inherited from its callers, cached per project and work id.</summary>
+	public static FSharpList<Tuple<IrWork, IrInterlockSpec>> effectiveWorkInterlocks(ControlProjectIr ir, IrWork w)
+	{
+		ConcurrentDictionary<string, FSharpList<Tuple<IrWork, IrInterlockSpec>>> cache = interlockCache.GetValue(ir, CacheFactory.Invoke);
+		return cache.GetOrAdd(w.Id, new CachedComputation(ir, w).Invoke);
 	}
 
 	[Serializable]

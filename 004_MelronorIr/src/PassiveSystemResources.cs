@@ -35,7 +35,7 @@ public static partial class PassiveSystemResources
     /// </summary>
     public static bool allowsHoldHandoff(ControlProjectIr ir, string left, string right)
     {
-        return ListModule.Exists(new MatchesHandoffPair(left, right), ir.handoffPairs);
+        return ListModule.Exists(new MatchesHandoffPair(left, right), ir.Mutexes);
     }
 
     /// <summary>
@@ -43,6 +43,17 @@ public static partial class PassiveSystemResources
     /// </summary>
     internal static ConditionalWeakTable<ControlProjectIr, FSharpList<Tuple<string, string, string, bool>>> pairCache { get; }
         = new ConditionalWeakTable<ControlProjectIr, FSharpList<Tuple<string, string, string, bool>>>();
+
+    internal static FSharpList<Tuple<string, FSharpList<IrWork>>> groups(ControlProjectIr ir) => groupCache.GetValue(ir, BuildGroups.Invoke);
+
+    /// <summary>The other passive works of the work's system; none for an unknown or active work.</summary>
+    public static FSharpList<IrWork> peers(ControlProjectIr ir, string workId)
+    {
+        FSharpOption<FSharpList<IrWork>> found = MapModule.TryFind(workId, peerCache.GetValue(ir, BuildPeers.Invoke));
+        return found == null ? FSharpList<IrWork>.Empty : found.Value;
+    }
+
+    public static FSharpList<Tuple<string, string, string, bool>> pairs(ControlProjectIr ir) => pairCache.GetValue(ir, BuildPairs.Invoke);
 
     [Serializable]
     internal sealed class WorkSortKey : FSharpFunc<IrWork, Tuple<string, string>>
@@ -58,7 +69,7 @@ public static partial class PassiveSystemResources
         /// </summary>
         public override Tuple<string, string> Invoke(IrWork work)
         {
-            return new Tuple<string, string>(work.constraintName, work.id);
+            return new Tuple<string, string>(work.FlowName, work.Id);
         }
     }
 
@@ -106,7 +117,7 @@ public static partial class PassiveSystemResources
         }
         public override string Invoke(IrWork work)
         {
-            return work.systemName;
+            return work.SystemName;
         }
     }
 
@@ -123,7 +134,7 @@ public static partial class PassiveSystemResources
         /// </summary>
         public override bool Invoke(IrWork work)
         {
-            SystemKind system = work.system;
+            SystemKind system = work.SystemKind;
             SystemKind passiveSystem = SystemKind.PassiveSystem;
             return system.Equals(passiveSystem, LanguagePrimitives.GenericEqualityComparer);
         }
@@ -138,14 +149,14 @@ public static partial class PassiveSystemResources
         /// </summary>
         internal static FSharpList<Tuple<string, FSharpList<IrWork>>> Invoke(ControlProjectIr ir)
         {
-            if (string.Equals(ir.dslSpec, "ds2/v2"))
+            if (string.Equals(ir.LanguageVersion, "ds2/v2"))
             {
                 return FSharpList<Tuple<string, FSharpList<IrWork>>>.Empty;
             }
             // Steps: keep the passive works, group them by system name, sort the groups by system
             // name, then sort inside each group. Groups and pairs come out in a fixed order
-            // whatever order ir.works has.
-            return ListModule.Map(SortGroupMembers.Instance, ListModule.SortBy(GroupKey.Instance, ListModule.GroupBy(SystemNameOfWork.Instance, ListModule.Filter(IsPassiveWork.Instance, ir.works))));
+            // whatever order ir.Works has.
+            return ListModule.Map(SortGroupMembers.Instance, ListModule.SortBy(GroupKey.Instance, ListModule.GroupBy(SystemNameOfWork.Instance, ListModule.Filter(IsPassiveWork.Instance, ir.Works))));
         }
     }
 
@@ -163,15 +174,15 @@ public static partial class PassiveSystemResources
 
         public override bool Invoke(IrMutex pair)
         {
-            if (string.Equals(pair.first, left) && string.Equals(pair.second, right))
+            if (string.Equals(pair.Left, left) && string.Equals(pair.Right, right))
             {
                 return true;
             }
             // Checks the reversed orientation. A pair whose two names are equal matches when both
             // arguments are that same name.
-            if (string.Equals(pair.first, right))
+            if (string.Equals(pair.Left, right))
             {
-                return string.Equals(pair.second, left);
+                return string.Equals(pair.Right, left);
             }
             return false;
         }
@@ -193,7 +204,7 @@ public static partial class PassiveSystemResources
         /// </summary>
         public override bool Invoke(IrWork other)
         {
-            return !string.Equals(other.id, work.id);
+            return !string.Equals(other.Id, work.Id);
         }
     }
 
@@ -209,7 +220,7 @@ public static partial class PassiveSystemResources
 
         public override Tuple<string, FSharpList<IrWork>> Invoke(IrWork work)
         {
-            return new Tuple<string, FSharpList<IrWork>>(work.id, ListModule.Filter(new IsOtherWork(work), members));
+            return new Tuple<string, FSharpList<IrWork>>(work.Id, ListModule.Filter(new IsOtherWork(work), members));
         }
     }
 
@@ -255,7 +266,7 @@ public static partial class PassiveSystemResources
 
         public override Tuple<string, string, string, bool> Invoke(IrWork right)
         {
-            return new Tuple<string, string, string, bool>(system, left.id, right.id, PassiveSystemResources.allowsHoldHandoff(ir, left.id, right.id));
+            return new Tuple<string, string, string, bool>(system, left.Id, right.Id, PassiveSystemResources.allowsHoldHandoff(ir, left.Id, right.Id));
         }
     }
 

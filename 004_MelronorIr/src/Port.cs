@@ -83,6 +83,15 @@ namespace Melronor.Ir
         [DebuggerNonUserCode, DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public bool IsUnitless => Tag == 4;
 
+        public static class Tags
+        {
+            public const int Metre = 0;
+            public const int Millimetre = 1;
+            public const int Radian = 2;
+            public const int Degree = 3;
+            public const int Unitless = 4;
+        }
+
         /// <summary>
         /// Tag values match the case index given in each UnionCase mapping.
         /// </summary>

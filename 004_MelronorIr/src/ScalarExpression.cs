@@ -71,6 +71,15 @@ namespace Melronor.Ir
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public bool IsScalarBinary => _tag == 4;
 
+        public static class Tags
+        {
+            public const int ScalarLiteral = 0;
+            public const int ScalarReference = 1;
+            public const int ScalarBoundReference = 2;
+            public const int ScalarUnary = 3;
+            public const int ScalarBinary = 4;
+        }
+
         [DebuggerNonUserCode]
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public int Tag => _tag;

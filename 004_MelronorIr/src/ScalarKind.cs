@@ -107,6 +107,14 @@ namespace Melronor.Ir {
       get { return Tag == 4; }
     }
 
+    public static class Tags {
+      public const int BooleanKind = 0;
+      public const int IntegerKind = 1;
+      public const int RealKind = 2;
+      public const int LRealKind = 3;
+      public const int StringKind = 4;
+    }
+
     [global::System.Diagnostics.DebuggerNonUserCode]
     [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
     public int Tag {

@@ -119,6 +119,16 @@ public class ScalarValue : IEquatable<ScalarValue>, IStructuralEquatable, ICompa
     get { return this.Tag == 6; }
   }
 
+  public static class Tags {
+    public const int BooleanValue = 0;
+    public const int IntegerValue = 1;
+    public const int RealValue = 2;
+    public const int LRealValue = 3;
+    public const int StringValue = 4;
+    public const int UnmeasuredValue = 5;
+    public const int NotApplicableValue = 6;
+  }
+
   [DebuggerBrowsable(DebuggerBrowsableState.Never)]
   [DebuggerNonUserCode]
   public int Tag {

@@ -40,7 +40,7 @@ namespace Melronor.Export.CadTwinMedia
                     Tuple.Create<string, JsonNode>("item", JsonValue.Create(row.item)),
                     Tuple.Create<string, JsonNode>("mappedSteps", JsonValue.Create(row.mappedSteps)),
                 });
-                return EngineeringCommon.obj(fields);
+                return EngineeringCommon.CreateJsonObject(fields);
             }
         }
     }

@@ -92,7 +92,7 @@ public static partial class AssemblySopEmitter
     /// </summary>
     public static System.Text.Json.Nodes.JsonObject reportJson(SopDocument document)
     {
-        return EngineeringCommon.obj(ListModule.OfArray(new[]
+        return EngineeringCommon.CreateJsonObject(ListModule.OfArray(new[]
         {
             Tuple.Create("schema", (System.Text.Json.Nodes.JsonNode)System.Text.Json.Nodes.JsonValue.Create("melronor.engineering.sop/1")),
             Tuple.Create("project", (System.Text.Json.Nodes.JsonNode)System.Text.Json.Nodes.JsonValue.Create(document.projectName)),

@@ -211,12 +211,12 @@ public static partial class EquipmentLayoutCadEmitter {
         // Metres are converted to millimetres. The clearance is added on both sides in plan, but
         // only once in height, above the top.
         double num = clearance * 1000.0;
-        double num2 = (value.MaxCorner.componentX - value.MinCorner.componentX) * 1000.0 + 2.0 * num;
-        double num3 = (value.MaxCorner.componentZ - value.MinCorner.componentZ) * 1000.0 + 2.0 * num;
+        double num2 = (value.MaxCorner.X - value.MinCorner.X) * 1000.0 + 2.0 * num;
+        double num3 = (value.MaxCorner.Z - value.MinCorner.Z) * 1000.0 + 2.0 * num;
         // Height is measured from 0 up to the top corner, not from MinCorner. It is floored at 1
         // mm so a flat layout still has a nonzero extent. Example: max Y 2.5 m with 1 m clearance
         // gives 2500 + 1000 = 3500 mm.
-        double num4 = Math.Max(1.0, value.MaxCorner.componentY * 1000.0) + num;
+        double num4 = Math.Max(1.0, value.MaxCorner.Y * 1000.0) + num;
         double a;
         double a2;
         double b;
@@ -225,9 +225,9 @@ public static partial class EquipmentLayoutCadEmitter {
             SceneVector3 value2 = fSharpOption.Value;
             // The envelope can only widen the extent, never shrink it. Negative envelope
             // components are clamped to 0 before the comparison.
-            a = Math.Max(num2, Math.Max(0.0, value2.componentX) * 1000.0);
-            a2 = Math.Max(num3, Math.Max(0.0, value2.componentZ) * 1000.0);
-            b = Math.Max(num4, Math.Max(0.0, value2.componentY) * 1000.0 + num);
+            a = Math.Max(num2, Math.Max(0.0, value2.X) * 1000.0);
+            a2 = Math.Max(num3, Math.Max(0.0, value2.Z) * 1000.0);
+            b = Math.Max(num4, Math.Max(0.0, value2.Y) * 1000.0 + num);
         }
         else {
             a = num2;
@@ -271,7 +271,7 @@ public static partial class EquipmentLayoutCadEmitter {
             SceneVector3 value = fSharpOption.Value;
             // All three envelope axes must be strictly positive. Zero or negative values are
             // rejected rather than ignored.
-            if (value.componentX <= 0.0 || value.componentY <= 0.0 || value.componentZ <= 0.0) {
+            if (value.X <= 0.0 || value.Y <= 0.0 || value.Z <= 0.0) {
                 throw new ArgumentException("envelopeMeters [X, Y, Z] must have positive values in metres", "envelopeMeters");
             }
         }

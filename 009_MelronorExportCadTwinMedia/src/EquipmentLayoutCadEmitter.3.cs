@@ -80,7 +80,7 @@ public static partial class EquipmentLayoutCadEmitter
             else
             {
                 SceneAssetGrade grade = candidates.Head.gradeValue;
-                model = grade.IsLogicalAsset ? "LOGICAL" : grade.IsDisplayPreview ? "DISPLAY_PREVIEW" : "PHYSICAL";
+                model = grade.IsLogicalAsset ? "LOGICAL" : grade.IsDisplayPreviewAsset ? "DISPLAY_PREVIEW" : "PHYSICAL";
             }
 
             // Scene positions are in metres and are converted to millimetres, rounded to 0.1 mm.
@@ -179,7 +179,7 @@ public static partial class EquipmentLayoutCadEmitter
             string workPath = $"(unmapped:{i.instanceIdValue})";
             string assetId = Operators.DefaultArg<string>(i.assetIdOptValue, "NOT_PROVIDED");
             SceneAssetGrade grade = i.gradeValue;
-            string model = grade.IsLogicalAsset ? "LOGICAL" : grade.IsDisplayPreview ? "DISPLAY_PREVIEW" : "PHYSICAL";
+            string model = grade.IsLogicalAsset ? "LOGICAL" : grade.IsDisplayPreviewAsset ? "DISPLAY_PREVIEW" : "PHYSICAL";
             return new LayoutScheduleRow(0, i.unitIdValue, workPath, assetId, model,
                 FSharpOption<Tuple<double, double, double>>.Some(new Tuple<double, double, double>(
                     Math.Round(i.positionValue.X * 1000.0, 1),

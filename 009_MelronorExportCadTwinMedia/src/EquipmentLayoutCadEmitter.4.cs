@@ -387,8 +387,8 @@ namespace Melronor.Export.CadTwinMedia
                 // gives 62 and x=1.23 gives 62 as well, so instances that close share a key. The
                 // row index in the pair is ignored.
                 return new Tuple<int, int>(
-                    (int)Math.Round(inst.positionValue.componentX * 50.0),
-                    (int)Math.Round(inst.positionValue.componentY * 50.0));
+                    (int)Math.Round(inst.positionValue.X * 50.0),
+                    (int)Math.Round(inst.positionValue.Y * 50.0));
             }
         }
 
@@ -451,9 +451,9 @@ namespace Melronor.Export.CadTwinMedia
                 // Converts the base Y and the Y half extent from metres to millimetres; y=0.4 with
                 // half extent 0.15 gives 400+150=550. An instance with no half extents counts its
                 // base height only.
-                double baseMm = inst.positionValue.componentY * 1000.0;
+                double baseMm = inst.positionValue.Y * 1000.0;
                 var halfExtents = inst.halfExtentsOptValue;
-                double extraMm = halfExtents != null ? halfExtents.Value.componentY * 1000.0 : 0.0;
+                double extraMm = halfExtents != null ? halfExtents.Value.Y * 1000.0 : 0.0;
                 return baseMm + extraMm;
             }
         }

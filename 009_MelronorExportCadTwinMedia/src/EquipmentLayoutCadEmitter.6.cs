@@ -180,7 +180,7 @@ public static partial class EquipmentLayoutCadEmitter
             Tuple<string, JsonNode> specEntry = new Tuple<string, JsonNode>("spec", (JsonNode)JsonValue.Create(spec, options));
             // The list is built with code consed before spec, so the object lists "code" first and
             // "spec" second.
-            return EngineeringCommon.obj(FSharpList<Tuple<string, JsonNode>>.Cons(codeEntry, FSharpList<Tuple<string, JsonNode>>.Cons(specEntry, FSharpList<Tuple<string, JsonNode>>.Empty)));
+            return EngineeringCommon.CreateJsonObject(FSharpList<Tuple<string, JsonNode>>.Cons(codeEntry, FSharpList<Tuple<string, JsonNode>>.Cons(specEntry, FSharpList<Tuple<string, JsonNode>>.Empty)));
         }
 
         internal static readonly CodeSpecNodeBuilder CodeSpecNodeBuilderInstance = new CodeSpecNodeBuilder();

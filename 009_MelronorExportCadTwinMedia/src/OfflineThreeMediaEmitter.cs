@@ -234,7 +234,7 @@ public static partial class OfflineThreeMediaEmitter {
         // This stays false when no object added a finite point, and then both extents are written
         // as null.
         var hasBounds = double.IsFinite(minX.contents) && double.IsFinite(maxX.contents) && double.IsFinite(minY.contents) && double.IsFinite(maxY.contents) && double.IsFinite(minZ.contents) && double.IsFinite(maxZ.contents);
-        var snapshots = EngineeringCommon.obj(ListModule.OfArray(new[] {
+        var snapshots = EngineeringCommon.CreateJsonObject(ListModule.OfArray(new[] {
             Tuple.Create("protectedHtmlFile", (JsonNode)JsonValue.Create(htmlFileName)),
             Tuple.Create("htmlSha256", (JsonNode)(htmlShaOpt is not null ? JsonValue.Create(htmlShaOpt.Value) : JsonValue.Create("PENDING"))),
             Tuple.Create("sceneCodeProtectedNoEval", (JsonNode)JsonValue.Create(true)),
@@ -249,7 +249,7 @@ public static partial class OfflineThreeMediaEmitter {
             fields.Add(Tuple.Create("patched_targets", (JsonNode)EngineeringCommon.array(SeqModule.Map(PatchTargetConverter.Instance, targets))));
         }
 
-        fields.Add(Tuple.Create("metric_bounds", (JsonNode)EngineeringCommon.obj(ListModule.OfArray(new[] {
+        fields.Add(Tuple.Create("metric_bounds", (JsonNode)EngineeringCommon.CreateJsonObject(ListModule.OfArray(new[] {
             Tuple.Create("declaredStationCount", (JsonNode)JsonValue.Create(ir.Works.Length)),
             Tuple.Create("declaredObjectCount", (JsonNode)JsonValue.Create(objectCount)),
             Tuple.Create("sceneExtentMinM", hasBounds ? CreateVectorNode(minX.contents, minY.contents, minZ.contents) : null),
@@ -259,7 +259,7 @@ public static partial class OfflineThreeMediaEmitter {
         }))));
         fields.Add(Tuple.Create("snapshots", (JsonNode)snapshots));
         fields.Add(Tuple.Create("physicalAcceptance", (JsonNode)JsonValue.Create("NOT_RUN")));
-        return EngineeringCommon.obj(ListModule.OfSeq(fields));
+        return EngineeringCommon.CreateJsonObject(ListModule.OfSeq(fields));
     }
     internal static JsonArray ledgerObjectsArray(SceneLedger ledger) {
         var objects = new JsonArray();
@@ -282,23 +282,23 @@ public static partial class OfflineThreeMediaEmitter {
             if (visualSize is not null) {
                 var t0 = visualSize;
                 var p = t0.Value;
-                widthMm = Math.Max(0.05, (p.componentX * 2.0));
-                heightMm = Math.Max(0.05, (p.componentY * 2.0));
-                thicknessMm = Math.Max(0.05, (p.componentZ * 2.0));
+                widthMm = Math.Max(0.05, (p.X * 2.0));
+                heightMm = Math.Max(0.05, (p.Y * 2.0));
+                thicknessMm = Math.Max(0.05, (p.Z * 2.0));
             }
             else {
-                widthMm = Math.Max(0.05, (0.9 * x.scaleValue.componentX));
-                heightMm = Math.Max(0.05, (0.9 * x.scaleValue.componentY));
-                thicknessMm = Math.Max(0.05, (0.9 * x.scaleValue.componentZ));
+                widthMm = Math.Max(0.05, (0.9 * x.scaleValue.X));
+                heightMm = Math.Max(0.05, (0.9 * x.scaleValue.Y));
+                thicknessMm = Math.Max(0.05, (0.9 * x.scaleValue.Z));
             }
 
-            var geometry = EngineeringCommon.obj(ListModule.OfArray(new[] {
+            var geometry = EngineeringCommon.CreateJsonObject(ListModule.OfArray(new[] {
                 Tuple.Create("kind", (JsonNode)JsonValue.Create("box")),
                 Tuple.Create("size", (JsonNode)EngineeringCommon.array(ListModule.OfArray(new[] { (JsonNode)JsonValue.Create((double)widthMm), (JsonNode)JsonValue.Create((double)heightMm), (JsonNode)JsonValue.Create((double)thicknessMm) }))),
             }));
-            var obj = EngineeringCommon.obj(ListModule.OfArray(new[] {
+            var obj = EngineeringCommon.CreateJsonObject(ListModule.OfArray(new[] {
                 Tuple.Create("id", (JsonNode)JsonValue.Create(x.instanceIdValue)),
-                Tuple.Create("position", (JsonNode)EngineeringCommon.array(ListModule.OfArray(new[] { (JsonNode)JsonValue.Create((double)(x.positionValue.componentX)), (JsonNode)JsonValue.Create((double)(x.positionValue.componentY)), (JsonNode)JsonValue.Create((double)(x.positionValue.componentZ)) }))),
+                Tuple.Create("position", (JsonNode)EngineeringCommon.array(ListModule.OfArray(new[] { (JsonNode)JsonValue.Create((double)(x.positionValue.X)), (JsonNode)JsonValue.Create((double)(x.positionValue.Y)), (JsonNode)JsonValue.Create((double)(x.positionValue.Z)) }))),
                 Tuple.Create("rotation", (JsonNode)EngineeringCommon.array(ListModule.OfArray(new[] { (JsonNode)JsonValue.Create(rotationX), (JsonNode)JsonValue.Create(rotationY), (JsonNode)JsonValue.Create(rotationZ) }))),
                 Tuple.Create("geometry", (JsonNode)geometry),
             }));
@@ -372,7 +372,7 @@ public static partial class OfflineThreeMediaEmitter {
             // There are exactly eight speeds, so the index must be 0 to 7. A larger index throws
             // on lookup.
             var speeds = FSharpList<double>.Cons(1.0, FSharpList<double>.Cons(0.6, FSharpList<double>.Cons(1.4, FSharpList<double>.Cons(1.0, FSharpList<double>.Cons(0.5, FSharpList<double>.Cons(0.8, FSharpList<double>.Cons(1.3, FSharpList<double>.Cons(0.6, FSharpList<double>.Empty))))))));
-            var item = EngineeringCommon.obj(ListModule.OfArray(new[] {
+            var item = EngineeringCommon.CreateJsonObject(ListModule.OfArray(new[] {
                 Tuple.Create("id", (JsonNode)JsonValue.Create(arg.Invoke(index + 1))),
                 Tuple.Create("title", (JsonNode)JsonValue.Create(label)),
                 Tuple.Create("startSeconds", (JsonNode)JsonValue.Create(duration * ((double)index) / 8.0)),
@@ -489,7 +489,7 @@ public static partial class OfflineThreeMediaEmitter {
         internal WorkToJsonConverter() { }
 
         public override JsonNode Invoke(IrWork work) {
-            return EngineeringCommon.obj(ListModule.OfArray(new[] { Tuple.Create("id", (JsonNode)JsonValue.Create(work.Id)), Tuple.Create("system", (JsonNode)JsonValue.Create(work.SystemName)), Tuple.Create("flow", (JsonNode)JsonValue.Create(work.FlowName)), Tuple.Create("durationMs", (JsonNode)JsonValue.Create(work.DurationMs)), Tuple.Create("watchdogMs", (JsonNode)JsonValue.Create(work.ResolvedWatchdogMs)) }));
+            return EngineeringCommon.CreateJsonObject(ListModule.OfArray(new[] { Tuple.Create("id", (JsonNode)JsonValue.Create(work.Id)), Tuple.Create("system", (JsonNode)JsonValue.Create(work.SystemName)), Tuple.Create("flow", (JsonNode)JsonValue.Create(work.FlowName)), Tuple.Create("durationMs", (JsonNode)JsonValue.Create(work.DurationMs)), Tuple.Create("watchdogMs", (JsonNode)JsonValue.Create(work.ResolvedWatchdogMs)) }));
         }
 
         internal static readonly WorkToJsonConverter Instance = new OfflineThreeMediaEmitter.WorkToJsonConverter();

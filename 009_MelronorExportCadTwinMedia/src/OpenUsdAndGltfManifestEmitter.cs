@@ -97,10 +97,10 @@ public static class OpenUsdAndGltfManifestEmitter
 
             lines.Append($"        def Xform \"{name}\"\n");
             lines.Append("        {\n");
-            lines.Append($"            double3 xformOp:translate = ({FormatNumber(i.positionValue.componentX)}, {FormatNumber(i.positionValue.componentY)}, {FormatNumber(i.positionValue.componentZ)})\n");
+            lines.Append($"            double3 xformOp:translate = ({FormatNumber(i.positionValue.X)}, {FormatNumber(i.positionValue.Y)}, {FormatNumber(i.positionValue.Z)})\n");
             // USD quatd literals put the real part first, so W precedes X, Y, Z here.
-            lines.Append($"            quatd xformOp:orient = ({FormatNumber(i.orientationValue.componentW)}, {FormatNumber(i.orientationValue.componentX)}, {FormatNumber(i.orientationValue.componentY)}, {FormatNumber(i.orientationValue.componentZ)})\n");
-            lines.Append($"            double3 xformOp:scale = ({FormatNumber(i.scaleValue.componentX)}, {FormatNumber(i.scaleValue.componentY)}, {FormatNumber(i.scaleValue.componentZ)})\n");
+            lines.Append($"            quatd xformOp:orient = ({FormatNumber(i.orientationValue.QW)}, {FormatNumber(i.orientationValue.QX)}, {FormatNumber(i.orientationValue.QY)}, {FormatNumber(i.orientationValue.QZ)})\n");
+            lines.Append($"            double3 xformOp:scale = ({FormatNumber(i.scaleValue.X)}, {FormatNumber(i.scaleValue.Y)}, {FormatNumber(i.scaleValue.Z)})\n");
             // Ops apply in this order, and the names must match the attributes written above.
             lines.Append("            uniform token[] xformOpOrder = [\"xformOp:translate\", \"xformOp:orient\", \"xformOp:scale\"]\n");
             
@@ -111,8 +111,8 @@ public static class OpenUsdAndGltfManifestEmitter
             
             // Any grade that is neither physical nor logical is labelled as a display preview.
             var kind = i.gradeValue switch {
-                var k when k.IsPhysical => "PHYSICAL",
-                var k when k.IsLogical => "LOGICAL",
+                var k when k.IsPhysicalAsset => "PHYSICAL",
+                var k when k.IsLogicalAsset => "LOGICAL",
                 _ => "DISPLAY_PREVIEW"
             };
             lines.Append($"            custom string melronor:kind = {usdString(kind)}\n");
@@ -133,7 +133,7 @@ public static class OpenUsdAndGltfManifestEmitter
             // Written only when the instance has half extents.
             if (i.halfExtentsOptValue?.Value is SceneVector3 half)
             {
-                lines.Append($"            custom double3 melronor:halfExtentsM = ({FormatNumber(half.componentX)}, {FormatNumber(half.componentY)}, {FormatNumber(half.componentZ)})\n");
+                lines.Append($"            custom double3 melronor:halfExtentsM = ({FormatNumber(half.X)}, {FormatNumber(half.Y)}, {FormatNumber(half.Z)})\n");
             }
 
             lines.Append("        }\n");
@@ -156,7 +156,7 @@ public static class OpenUsdAndGltfManifestEmitter
             .Where(i => i.assetTypeIdValue != "")
             .GroupBy(i => i.assetTypeIdValue)
             .OrderBy(g => g.Key, StringComparer.Ordinal)
-            .Select(g => (JsonNode)obj(fields(
+            .Select(g => (JsonNode)CreateJsonObject(fields(
                 ("assetTypeId", JsonValue.Create(g.Key)),
                 ("instanceCount", JsonValue.Create(g.Count())),
                 ("instanceIds", array(g.Select(i => (JsonNode)JsonValue.Create(i.instanceIdValue)))),
@@ -165,7 +165,7 @@ public static class OpenUsdAndGltfManifestEmitter
             )))
             .ToList();
 
-        return obj(fields(
+        return CreateJsonObject(fields(
             ("schema", JsonValue.Create("melronor-digital-twin-scene-manifest/1")),
             ("project", JsonValue.Create(ir.ProjectName)),
             ("projectUid", JsonValue.Create(ir.ProjectUid)),

@@ -112,7 +112,7 @@ public static partial class SceneCoordinateProjector
     internal static SceneVector3 readScale(string path, JsonNode? node)
     {
         var s = readVector3(path, node);
-        foreach (var v in ListModule.OfArray<double>(new double[] { s.componentX, s.componentY, s.componentZ }).AsEnumerable())
+        foreach (var v in ListModule.OfArray<double>(new double[] { s.X, s.Y, s.Z }).AsEnumerable())
             if (v < 0.05 || v > 20.0) throw new ArgumentException($"{path} components must stay within 0.05 .. 20.0.", "EXPORT-E400_TWIN_BINDING");
         return s;
     }
@@ -274,7 +274,7 @@ public static partial class SceneCoordinateProjector
     FSharpOption<SceneVector3> env_;
     // Half extents are envelope × scale / 2. For example, envelope [2,1,4] with scale [1,1,0.5]
     // gives [1,0.5,1]. Zero or negative envelope sizes are rejected before scaling.
-    if (env == null) env_ = null; else { e = readVector3(p + ".envelope_bbox_m", env); if (e.componentX <= 0.0 || e.componentY <= 0.0 || e.componentZ <= 0.0) { var cs = p + ".envelope_bbox_m must be positive."; throw new ArgumentException(cs, "EXPORT-E400_TWIN_BINDING"); } else env_ = FSharpOption<SceneVector3>.Some(new SceneVector3(e.componentX * scale.componentX / 2.0, e.componentY * scale.componentY / 2.0, e.componentZ * scale.componentZ / 2.0)); } env1 = env_;
+    if (env == null) env_ = null; else { e = readVector3(p + ".envelope_bbox_m", env); if (e.X <= 0.0 || e.Y <= 0.0 || e.Z <= 0.0) { var cs = p + ".envelope_bbox_m must be positive."; throw new ArgumentException(cs, "EXPORT-E400_TWIN_BINDING"); } else env_ = FSharpOption<SceneVector3>.Some(new SceneVector3(e.X * scale.X / 2.0, e.Y * scale.Y / 2.0, e.Z * scale.Z / 2.0)); } env1 = env_;
     var assetId = textOf(p + ".assetId", pick(o, FSharpList<string>.Cons("assetId", FSharpList<string>.Cons("asset_id", FSharpList<string>.Empty))), "").Trim();
     var assetType = textOf(p + ".assetTypeId", pick(o, FSharpList<string>.Cons("assetTypeId", FSharpList<string>.Cons("asset_type_id", FSharpList<string>.Cons("libraryAssetId", FSharpList<string>.Cons("library_asset_id", FSharpList<string>.Empty))))), "").Trim();
     var verified = boolOf(p + ".sourceBindingVerified", pick(o, FSharpList<string>.Cons("sourceBindingVerified", FSharpList<string>.Cons("source_binding_verified", FSharpList<string>.Empty))), false);
@@ -336,16 +336,16 @@ public static partial class SceneCoordinateProjector
             // Values are rounded to three decimals before hashing, so differences below 0.0005 do
             // not change the id. Unit, Work, envelope, mass and anchor fields are not part of the
             // hash.
-            b.Append(i.positionValue.componentX.ToString("0.###", inv)).Append(',');
-            b.Append(i.positionValue.componentY.ToString("0.###", inv)).Append(',');
-            b.Append(i.positionValue.componentZ.ToString("0.###", inv)).Append('|');
-            b.Append(i.orientationValue.rotX.ToString("0.###", inv)).Append(',');
-            b.Append(i.orientationValue.rotY.ToString("0.###", inv)).Append(',');
-            b.Append(i.orientationValue.rotZ.ToString("0.###", inv)).Append(',');
-            b.Append(i.orientationValue.rotW.ToString("0.###", inv)).Append('|');
-            b.Append(i.scaleValue.componentX.ToString("0.###", inv)).Append(',');
-            b.Append(i.scaleValue.componentY.ToString("0.###", inv)).Append(',');
-            b.Append(i.scaleValue.componentZ.ToString("0.###", inv)).Append('|');
+            b.Append(i.positionValue.X.ToString("0.###", inv)).Append(',');
+            b.Append(i.positionValue.Y.ToString("0.###", inv)).Append(',');
+            b.Append(i.positionValue.Z.ToString("0.###", inv)).Append('|');
+            b.Append(i.orientationValue.QX.ToString("0.###", inv)).Append(',');
+            b.Append(i.orientationValue.QY.ToString("0.###", inv)).Append(',');
+            b.Append(i.orientationValue.QZ.ToString("0.###", inv)).Append(',');
+            b.Append(i.orientationValue.QW.ToString("0.###", inv)).Append('|');
+            b.Append(i.scaleValue.X.ToString("0.###", inv)).Append(',');
+            b.Append(i.scaleValue.Y.ToString("0.###", inv)).Append(',');
+            b.Append(i.scaleValue.Z.ToString("0.###", inv)).Append('|');
             b.Append(Operators.DefaultArg<string>(i.assetIdOptValue, "")).Append('\n');
         }
         // The hash is lowercase hex with a "sha256:" prefix, computed over the UTF-8 bytes of the
@@ -375,9 +375,9 @@ public static partial class SceneCoordinateProjector
             // is considered, and the Y half extent is never widened.
             var cos = Math.Abs(Math.Cos(yaw));
             var sin = Math.Abs(Math.Sin(yaw));
-            var halfX = cos * half.componentX + sin * half.componentZ;
-            var halfZ = sin * half.componentX + cos * half.componentZ;
-            return new SceneVector3(i.positionValue.componentX + sign * halfX, i.positionValue.componentY + sign * half.componentY, i.positionValue.componentZ + sign * halfZ);
+            var halfX = cos * half.X + sin * half.Z;
+            var halfZ = sin * half.X + cos * half.Z;
+            return new SceneVector3(i.positionValue.X + sign * halfX, i.positionValue.Y + sign * half.Y, i.positionValue.Z + sign * halfZ);
         });
     }
 
@@ -393,8 +393,8 @@ public static partial class SceneCoordinateProjector
         var largest = ListModule.Map(CornerOffsetSelector(1.0), instances);
         // Minimums are taken over the -1 corners and maximums over the +1 corners. Point instances
         // contribute their position to both.
-        var min = new SceneVector3(corners.Min(v => v.componentX), corners.Min(v => v.componentY), corners.Min(v => v.componentZ));
-        var max = new SceneVector3(largest.Max(v => v.componentX), largest.Max(v => v.componentY), largest.Max(v => v.componentZ));
+        var min = new SceneVector3(corners.Min(v => v.X), corners.Min(v => v.Y), corners.Min(v => v.Z));
+        var max = new SceneVector3(largest.Max(v => v.X), largest.Max(v => v.Y), largest.Max(v => v.Z));
         return FSharpOption<SceneAabb>.Some(new SceneAabb(min, max));
     }
 
@@ -461,9 +461,9 @@ public static partial class SceneCoordinateProjector
     {
         return EngineeringCommon.array(new JsonNode[]
         {
-            JsonValue.Create(v.componentX),
-            JsonValue.Create(v.componentY),
-            JsonValue.Create(v.componentZ)
+            JsonValue.Create(v.X),
+            JsonValue.Create(v.Y),
+            JsonValue.Create(v.Z)
         });
     }
 
@@ -473,7 +473,7 @@ public static partial class SceneCoordinateProjector
         var kind = i.gradeValue.Equals(SceneAssetGrade.LogicalAsset) ? "LOGICAL"
             : i.gradeValue.Equals(SceneAssetGrade.DisplayPreviewAsset) ? "DISPLAY_PREVIEW"
             : "PHYSICAL";
-        return EngineeringCommon.obj(ListModule.OfArray(new Tuple<string, JsonNode>[] {
+        return EngineeringCommon.CreateJsonObject(ListModule.OfArray(new Tuple<string, JsonNode>[] {
             new Tuple<string, JsonNode>("instanceId", JsonValue.Create(i.instanceIdValue)),
             new Tuple<string, JsonNode>("unitId", JsonValue.Create(i.unitIdValue)),
             new Tuple<string, JsonNode>("workId", JsonValue.Create(i.workIdValue)),
@@ -490,10 +490,10 @@ public static partial class SceneCoordinateProjector
             new Tuple<string, JsonNode>("quaternion",
                 EngineeringCommon.array(new JsonNode[]
                 {
-                    JsonValue.Create(i.orientationValue.rotX),
-                    JsonValue.Create(i.orientationValue.rotY),
-                    JsonValue.Create(i.orientationValue.rotZ),
-                    JsonValue.Create(i.orientationValue.rotW)
+                    JsonValue.Create(i.orientationValue.QX),
+                    JsonValue.Create(i.orientationValue.QY),
+                    JsonValue.Create(i.orientationValue.QZ),
+                    JsonValue.Create(i.orientationValue.QW)
                 })),
             new Tuple<string, JsonNode>("scale", vectorJson(i.scaleValue)),
             new Tuple<string, JsonNode>("halfExtentsM",
@@ -527,7 +527,7 @@ public static partial class SceneCoordinateProjector
     /// </summary>
     public static JsonObject ledgerJson(SceneLedger ledger)
     {
-        return EngineeringCommon.obj(ListModule.OfArray(
+        return EngineeringCommon.CreateJsonObject(ListModule.OfArray(
             new Tuple<string, JsonNode>[]
             {
                 new Tuple<string, JsonNode>("schema", JsonValue.Create("melronor-scene-ledger/1")),
@@ -539,7 +539,7 @@ public static partial class SceneCoordinateProjector
                 new Tuple<string, JsonNode>("quaternionOrder", JsonValue.Create("xyzw")),
                 new Tuple<string, JsonNode>("mode", JsonValue.Create(ledger.ModeValue)),
                 new Tuple<string, JsonNode>("counts",
-                    EngineeringCommon.obj(ListModule.OfArray(new Tuple<string, JsonNode>[]
+                    EngineeringCommon.CreateJsonObject(ListModule.OfArray(new Tuple<string, JsonNode>[]
                     {
                         new Tuple<string, JsonNode>("physical",
                             JsonValue.Create(SceneCoordinateProjector.CountByGrade(ledger, SceneAssetGrade.PhysicalAsset))),
@@ -551,7 +551,7 @@ public static partial class SceneCoordinateProjector
                 new Tuple<string, JsonNode>("placedAabbM",
                     (ledger.PlacedAabbValue == null)
                         ? null
-                        : EngineeringCommon.obj(ListModule.OfArray(new Tuple<string, JsonNode>[]
+                        : EngineeringCommon.CreateJsonObject(ListModule.OfArray(new Tuple<string, JsonNode>[]
                         {
                             new Tuple<string, JsonNode>("min", vectorJson(ledger.PlacedAabbValue.Value.MinCorner)),
                             new Tuple<string, JsonNode>("max", vectorJson(ledger.PlacedAabbValue.Value.MaxCorner))

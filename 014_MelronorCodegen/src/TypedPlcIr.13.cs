@@ -19,7 +19,7 @@ namespace Melronor.Codegen
       if (observeWorkIdOpt != null)
       {
         string obsWid = observeWorkIdOpt.Value;
-        observedByIdOpt = ListModule.TryFind<Melronor.Ir.IrWork>(new ObserveWorkFinder(obsWid), ir.Works);
+        observedByIdOpt = ListModule.TryFind<Melronor.Ir.IrWork>(new OwnerWorkIdMatcher(obsWid), ir.Works);
       }
       else
         observedByIdOpt = null;
@@ -37,7 +37,7 @@ namespace Melronor.Codegen
         else
         {
           string oe = observeExprOpt.Value;
-          observedByExprOpt = ListModule.TryFind<Melronor.Ir.IrWork>(new ObserveExprFinder(defaultTarget, oe), ir.Works);
+          observedByExprOpt = ListModule.TryFind<Melronor.Ir.IrWork>(new ObserverWorkMatcher(defaultTarget, oe), ir.Works);
         }
         obs = observedByExprOpt != null ? observedByExprOpt.Value : defaultTarget;
       }
@@ -49,26 +49,26 @@ namespace Melronor.Codegen
       // Names follow "C_<csid>_<callIndex>_<suffix>", for example csid "W3" with call index 2
       // gives "C_W3_2_REQ". The four signals share one prefix, so csid and CallIndex together must
       // be unique per call.
-      string reqName = FSharpFunc<string, int>.InvokeFast<string>(new CallRequestFormatter(reqNameFormat), csid, cb.CallIndex);
+      string reqName = FSharpFunc<string, int>.InvokeFast<string>(new StringIntStringCurry(reqNameFormat), csid, cb.CallIndex);
       FSharpFunc<string, FSharpFunc<string, string>> reqNoteFormat = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s → %s 호출요청"));
       // Later code refers to the name AddPlcVariable returns, not to reqName, so use reqSig
       // downstream.
-      string reqSig = AddPlcVariable(usedNames, vars, reqName, "BOOL", "FALSE", "local", cb.CallId, FSharpFunc<string, string>.InvokeFast<string>(new CallRequestLabeler(reqNoteFormat), w.SourceName, defaultTarget.SourceName), "CALL_REQ", null, w.Id);
+      string reqSig = AddPlcVariable(usedNames, vars, reqName, "BOOL", "FALSE", "local", cb.CallId, FSharpFunc<string, string>.InvokeFast<string>(new StringPairCurry(reqNoteFormat), w.SourceName, defaultTarget.SourceName), "CALL_REQ", null, w.Id);
 
       FSharpFunc<string, FSharpFunc<int, string>> grantNameFormat = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<int, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<int, string>>, Unit, string, string, Tuple<string, int>>("C_%s_%d_GRANT"));
-      string grantName = FSharpFunc<string, int>.InvokeFast<string>(new CallGrantFormatter(grantNameFormat), csid, cb.CallIndex);
+      string grantName = FSharpFunc<string, int>.InvokeFast<string>(new StringIntStringMapper(grantNameFormat), csid, cb.CallIndex);
       FSharpFunc<string, FSharpFunc<string, string>> grantNoteFormat = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s → %s 호출승인"));
-      string grantSig = AddPlcVariable(usedNames, vars, grantName, "BOOL", "FALSE", "local", cb.CallId, FSharpFunc<string, string>.InvokeFast<string>(new CallGrantLabeler(grantNoteFormat), w.SourceName, defaultTarget.SourceName), "CALL_GRANT", null, w.Id);
+      string grantSig = AddPlcVariable(usedNames, vars, grantName, "BOOL", "FALSE", "local", cb.CallId, FSharpFunc<string, string>.InvokeFast<string>(new StringPairMapper(grantNoteFormat), w.SourceName, defaultTarget.SourceName), "CALL_GRANT", null, w.Id);
 
       FSharpFunc<string, FSharpFunc<int, string>> actNameFormat = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<int, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<int, string>>, Unit, string, string, Tuple<string, int>>("C_%s_%d_ACTIVE"));
-      string actName = FSharpFunc<string, int>.InvokeFast<string>(new CallActiveFormatter(actNameFormat), csid, cb.CallIndex);
+      string actName = FSharpFunc<string, int>.InvokeFast<string>(new StringCurryIntFunc(actNameFormat), csid, cb.CallIndex);
       FSharpFunc<string, FSharpFunc<string, string>> actNoteFormat = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s → %s 호출수행중"));
-      string actSig = AddPlcVariable(usedNames, vars, actName, "BOOL", "FALSE", "local", cb.CallId, FSharpFunc<string, string>.InvokeFast<string>(new CallActiveLabeler(actNoteFormat), w.SourceName, defaultTarget.SourceName), "CALL_ACTIVE", null, w.Id);
+      string actSig = AddPlcVariable(usedNames, vars, actName, "BOOL", "FALSE", "local", cb.CallId, FSharpFunc<string, string>.InvokeFast<string>(new StringCurryAdapter02(actNoteFormat), w.SourceName, defaultTarget.SourceName), "CALL_ACTIVE", null, w.Id);
 
       FSharpFunc<string, FSharpFunc<int, string>> doneNameFormat = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<int, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<int, string>>, Unit, string, string, Tuple<string, int>>("C_%s_%d_DONE"));
-      string doneName = FSharpFunc<string, int>.InvokeFast<string>(new CallDoneFormatter(doneNameFormat), csid, cb.CallIndex);
+      string doneName = FSharpFunc<string, int>.InvokeFast<string>(new StringCurryIntRelay(doneNameFormat), csid, cb.CallIndex);
       FSharpFunc<string, FSharpFunc<string, string>> doneNoteFormat = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s → %s 호출완료"));
-      string doneSig = AddPlcVariable(usedNames, vars, doneName, "BOOL", "FALSE", "local", cb.CallId, FSharpFunc<string, string>.InvokeFast<string>(new CallDoneLabeler(doneNoteFormat), w.SourceName, defaultTarget.SourceName), "CALL_DONE", null, w.Id);
+      string doneSig = AddPlcVariable(usedNames, vars, doneName, "BOOL", "FALSE", "local", cb.CallId, FSharpFunc<string, string>.InvokeFast<string>(new StringCurryAdapter03(doneNoteFormat), w.SourceName, defaultTarget.SourceName), "CALL_DONE", null, w.Id);
 
       // The list must exist before the recorder runs, because the recorder only appends to it.
       if (!incomingCallGrants.ContainsKey(defaultTarget.Id))

@@ -309,7 +309,7 @@ public static partial class GrafcetExportProvider
 
     private static Tuple<string, JsonNode> Field(string key, JsonNode value) => new Tuple<string, JsonNode>(key, value);
 
-    private static JsonObject ObjectOf(params Tuple<string, JsonNode>[] fields) => EngineeringCommon.obj(ListModule.OfArray(fields));
+    private static JsonObject ObjectOf(params Tuple<string, JsonNode>[] fields) => EngineeringCommon.CreateJsonObject(ListModule.OfArray(fields));
 
     internal static FSharpResult<ExportFamilyOutput, FSharpList<ExportDiagnostic>> BuildExportOutput(ExportSnapshot snapshot, FSharpSet<string> normalizedTargets, Settings cfg, GrafcetSemanticModel model, GrafcetDrawingDocument doc, Unit unitVar)
     {
@@ -354,7 +354,7 @@ public static partial class GrafcetExportProvider
         // diagnostic.
         if (wantSvg || wantHtml)
         {
-            FSharpResult<int, FSharpList<string>> sv = SvgSheetWriter.verifyStructure(svgBytes.Value);
+            FSharpResult<int, FSharpList<string>> sv = SvgSheetWriter.ValidateSvgBytes(svgBytes.Value, null);
 
             if (sv.IsError)
             {
@@ -603,6 +603,25 @@ public static partial class GrafcetExportProvider
     }
 
     public static IExportProvider provider => ExportConstants.GrafcetExportSettings.ExportProvider;
+
+    public static FSharpResult<JsonObject, FSharpList<ExportDiagnostic>> validateOptions(JsonObject familyOptions) => ExportOptionsValidator.validate("grafcet", optionSpecs, familyOptions);
+
+    /// <summary>
+    /// A file is wanted when one of its target names is requested or when a bundle target
+    /// ("grafcet" or "grafcet-zip") is.
+    /// </summary>
+    internal static bool wantsAny(FSharpSet<string> targets, FSharpList<string> names) => targets.Contains("grafcet") || targets.Contains("grafcet-zip") || ListModule.Exists(FSharpFunc<string, bool>.FromConverter(targets.Contains), names);
+
+    internal sealed class GrafcetExportProviderImpl : IExportProvider
+    {
+        string IExportProvider.FamilyId => "grafcet";
+        FSharpList<string> IExportProvider.ServiceCodes => serviceCodes;
+        FSharpSet<string> IExportProvider.SupportedTargets => supportedTargets;
+        FSharpSet<string> IExportProvider.SupportedSingleFormats => supportedSingleFormats;
+        FSharpResult<JsonObject, FSharpList<ExportDiagnostic>> IExportProvider.ValidateOptions(JsonObject familyOptions) => validateOptions(familyOptions);
+        FSharpResult<ExportFamilyOutput, FSharpList<ExportDiagnostic>> IExportProvider.Generate(ExportSnapshot snapshot, FSharpSet<string> targets, JsonObject validatedOptions) => generate(snapshot, targets, validatedOptions);
+    }
+
 
     /// <summary>
     /// This is an immutable options record built by settingsOf. Equality, hashing and ordering all

@@ -125,7 +125,7 @@ public static partial class PlcOpenExportProvider
   /// Null values are passed through as null fields.
   /// </summary>
   private static ExportJsonObject obj(params (string Name, ExportJson? Value)[] fields) =>
-    Itc.obj(ListModule.OfArray(Array.ConvertAll(fields, f => new Tuple<string, ExportJson>(f.Name, f.Value!))));
+    Itc.CreateJsonObject(ListModule.OfArray(Array.ConvertAll(fields, f => new Tuple<string, ExportJson>(f.Name, f.Value!))));
 
   // -------- lossless IR sidecar --------
 
@@ -409,12 +409,12 @@ public static partial class PlcOpenExportProvider
           ("traceComments", System.Text.Json.Nodes.JsonValue.Create(opts.TraceComments)!))),
         ("canonicalCompile", obj(
           ("status", text(canonicalOk ? "OK" : "UNSUPPORTED")),
-          ("schema", cloneOrNull(canonicalOut["schema"])),
-          ("sourceHash", cloneOrNull(canonicalOut["sourceHash"])),
-          ("irHash", cloneOrNull(canonicalOut["irHash"])),
-          ("programHash", cloneOrNull(canonicalOut["programHash"])),
-          ("programName", cloneOrNull(canonicalOut["programName"])),
-          ("targetProfile", cloneOrNull(canonicalOut["targetProfile"])),
+          ("schema", Itc.clone(canonicalOut["schema"])),
+          ("sourceHash", Itc.clone(canonicalOut["sourceHash"])),
+          ("irHash", Itc.clone(canonicalOut["irHash"])),
+          ("programHash", Itc.clone(canonicalOut["programHash"])),
+          ("programName", Itc.clone(canonicalOut["programName"])),
+          ("targetProfile", Itc.clone(canonicalOut["targetProfile"])),
           ("networkCount", System.Text.Json.Nodes.JsonValue.Create(canonicalStCount)!),
           ("diagnostics", compileDiagnostics(canonicalOut)))),
         ("artifactSources", obj(
@@ -497,6 +497,26 @@ public static partial class PlcOpenExportProvider
         return GenerateOutput(snapshot, targets, validatedOptions, null!);
       }
     }
+  }
+
+  /// <summary>
+  /// A file is wanted when one of its target names is requested or when the whole "plc" family
+  /// target is.
+  /// </summary>
+  internal static bool wantsAny(FSharpSet<string> targets, FSharpList<string> names) =>
+    targets.Contains("plc") || ListModule.Exists(FSharpFunc<string, bool>.FromConverter(targets.Contains), names);
+
+  [Serializable]
+  internal sealed class DefaultProvider : FamilyProviderContract
+  {
+    string FamilyProviderContract.FamilyId => "plc";
+    FSharpList<string> FamilyProviderContract.ServiceCodes => serviceCodes;
+    FSharpSet<string> FamilyProviderContract.SupportedTargets => supportedTargets;
+    FSharpSet<string> FamilyProviderContract.SupportedSingleFormats => supportedSingleFormats;
+    FSharpResult<ExportJsonObject, FSharpList<ExportDiagnosticContract>> FamilyProviderContract.ValidateOptions(ExportJsonObject familyOptions) =>
+      ExportOptionsValidator.validate("plc", optionSpecs, familyOptions);
+    FSharpResult<ExportFamilyOutput, FSharpList<ExportDiagnosticContract>> FamilyProviderContract.Generate(ExportSnapshot snapshot, FSharpSet<string> targets, ExportJsonObject validatedOptions) =>
+      generate(snapshot, targets, validatedOptions);
   }
 
   /// <summary>Closed, composable PLC-family engine node. `provider` is the only wiring surface.</summary>

@@ -518,7 +518,7 @@ namespace Melronor.Export.PlcOpen
         // segment 1. Stage ids are compared by ordinal value.
         b0InFirstSegment = ListModule.Filter(B0NetworkFilter.Instance, plan.segments.Head.networks).Length == plan.b0NetworkCount;
       }
-      return EngineeringCommon.obj(ListModule.OfArray(new Tuple<string, JsonNode>[]
+      return EngineeringCommon.CreateJsonObject(ListModule.OfArray(new Tuple<string, JsonNode>[]
       {
         new Tuple<string, JsonNode>("schema", text("melronor-pou-segmentation-plan/1")),
         new Tuple<string, JsonNode>("policy", text("POU-SEGMENT-200R-28000Y/1")),
@@ -547,7 +547,7 @@ namespace Melronor.Export.PlcOpen
     /// </summary>
     public static JsonObject notSegmentableJson(string reason)
     {
-      return EngineeringCommon.obj(ListModule.OfArray(new Tuple<string, JsonNode>[]
+      return EngineeringCommon.CreateJsonObject(ListModule.OfArray(new Tuple<string, JsonNode>[]
       {
         new Tuple<string, JsonNode>("schema", text("melronor-pou-segmentation-plan/1")),
         new Tuple<string, JsonNode>("policy", text("POU-SEGMENT-200R-28000Y/1")),
@@ -2345,7 +2345,7 @@ namespace Melronor.Export.PlcOpen
         }
         // Distinct keeps the first-seen order of stages, so the list follows network order.
         FSharpList<string> stages = ListModule.Distinct(ListModule.Map(StageIdProjection.Instance, segment.networks));
-        return EngineeringCommon.obj(ListModule.OfArray(new Tuple<string, JsonNode>[]
+        return EngineeringCommon.CreateJsonObject(ListModule.OfArray(new Tuple<string, JsonNode>[]
         {
           new Tuple<string, JsonNode>("ordinal", PlcOpenPouSegmenter.number(segment.ordinal)),
           new Tuple<string, JsonNode>("pouName", PlcOpenPouSegmenter.text(segment.pouName)),

@@ -48,6 +48,19 @@ namespace Melronor.Export.PlcOpen
             }
         }
 
+        /// CRLF and lone CR become LF; null reads as "".
+        public static string normalizeLf(string text) =>
+            (text ?? "").Replace("\r\n", "\n").Replace('\r', '\n');
+
+        /// Text placed inside an ST comment: comment delimiters and line breaks are neutralised so
+        /// the text cannot close the comment or spill onto another line.
+        internal static string commentSafe(string text) =>
+            (text ?? "").Replace("(*", "( *").Replace("*)", "* )").Replace("\r", " ").Replace("\n", " ");
+
+        /// Addresses joined with ","; "-" when there are none.
+        internal static string addressList(FSharpList<string> addresses) =>
+            addresses.IsEmpty ? "-" : string.Join(",", addresses);
+
         // ---- PLCopen helpers ----------------------------------------------------------------
 
         public static bool isCompiledOk(JsonObject compiled)

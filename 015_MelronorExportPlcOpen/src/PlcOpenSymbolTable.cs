@@ -226,7 +226,7 @@ namespace Melronor.Export.PlcOpen
         internal static JsonNode channelJson(FSharpMap<string, IrWork> works, IoChannelBindingV2 channel)
         {
             FSharpList<JsonNode> values = ListModule.Map<IoChannelWriterSpecV2, JsonNode>(new WriterSpecJsonMapper(works), channel.Writers);
-            return EngineeringCommon.obj(ListModule.OfArray(new[]
+            return EngineeringCommon.CreateJsonObject(ListModule.OfArray(new[]
             {
                 new Tuple<string, JsonNode>("channelUid", text(channel.ChannelUid)),
                 new Tuple<string, JsonNode>("logicalPath", text(channel.LogicalPath)),
@@ -390,7 +390,7 @@ namespace Melronor.Export.PlcOpen
             // VarHasAddressPredicate, so the physicalSymbols count agrees with each symbol's
             // addressStatus.
             bool hasAddress = variable.AddressOpt != null && !string.Equals(variable.AddressOpt.Value, "");
-            return EngineeringCommon.obj(ListModule.OfArray(new[]
+            return EngineeringCommon.CreateJsonObject(ListModule.OfArray(new[]
             {
                 new Tuple<string, JsonNode>("name", text(variable.Name)),
                 new Tuple<string, JsonNode>("iecType", text(variable.DataType)),
@@ -503,7 +503,7 @@ namespace Melronor.Export.PlcOpen
             // is the same test as channelJson's non-LOGICAL_UNBOUND status. Unbound is then the
             // rest of the channels.
             int value3 = ListModule.Filter<IoChannelBindingV2>(ChannelHasAddressPredicate.Instance, channels).Length;
-            ((JsonNode)jsonObject)["counts"] = (JsonNode)EngineeringCommon.obj(ListModule.OfArray(new[]
+            ((JsonNode)jsonObject)["counts"] = (JsonNode)EngineeringCommon.CreateJsonObject(ListModule.OfArray(new[]
             {
                 new Tuple<string, JsonNode>("symbols", (JsonNode)JsonValue.Create(variables.Length, (JsonNodeOptions?)null)),
                 new Tuple<string, JsonNode>("physicalSymbols", (JsonNode)JsonValue.Create(ListModule.Filter<TypedPlcIr.PlcVarSpec>(VarHasAddressPredicate.Instance, variables).Length, (JsonNodeOptions?)null)),
@@ -534,7 +534,7 @@ namespace Melronor.Export.PlcOpen
                 // A writer whose work is known uses the current work's Uid. Otherwise it falls
                 // back to the uid recorded in the writer spec.
                 string workUid = (work != null) ? work.Value.Uid : w.WriterWorkUid;
-                return EngineeringCommon.obj(ListModule.OfArray(new[]
+                return EngineeringCommon.CreateJsonObject(ListModule.OfArray(new[]
                 {
                     new Tuple<string, JsonNode>("workId", text(w.WriterWorkId)),
                     new Tuple<string, JsonNode>("workUid", text(workUid)),
@@ -595,7 +595,7 @@ namespace Melronor.Export.PlcOpen
 
             public override JsonNode Invoke(IoBindingEntry b)
             {
-                return EngineeringCommon.obj(ListModule.OfArray(new[]
+                return EngineeringCommon.CreateJsonObject(ListModule.OfArray(new[]
                 {
                     new Tuple<string, JsonNode>("workId", text(b.WorkId)),
                     new Tuple<string, JsonNode>("qualifiedId", text(b.QualifiedId)),

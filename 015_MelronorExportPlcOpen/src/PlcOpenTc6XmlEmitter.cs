@@ -163,7 +163,7 @@ public static partial class PlcOpenTc6XmlEmitter
     internal static System.Text.UTF8Encoding utf8 { get; } = new System.Text.UTF8Encoding(false);
 
     public static JsonObject verificationJson(Tc6Verification verification) =>
-        EngineeringCommon.obj(ListModule.OfArray(new[]
+        EngineeringCommon.CreateJsonObject(ListModule.OfArray(new[]
         {
             Tuple.Create("offlineValidation", (JsonNode)JsonValue.Create(ExportProvenance.offlineValidationText(verification.Provenance.OfflineValidation))!),
             Tuple.Create("structuralRuleSet", (JsonNode)JsonValue.Create("TC6-STRUCT-1")!),

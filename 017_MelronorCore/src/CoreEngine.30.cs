@@ -18,7 +18,7 @@ public static partial class CoreEngine {
   /// the diagnostic is returned unchanged.
   /// </summary>
   internal static Diagnostic explainProductReference(string[] sourceLines, SdfDocument rawSdf, Diagnostic diagnostic, string refText, FSharpList<Segment> rest, Segment prodSeg, Unit unitVar) {
-    FSharpOption<ProductDecl> productOpt = ListModule.TryFind(new ProductNamedBySegment(prodSeg), rawSdf.Project.Products);
+    FSharpOption<ProductDecl> productOpt = ListModule.TryFind(new ProductHasName(prodSeg.Name), rawSdf.Project.Products);
     if (productOpt != null) {
       ProductDecl product = productOpt.Value;
       // The last segment is the field, so 'P.blk.f' suggests 'token.f'.
@@ -37,9 +37,9 @@ public static partial class CoreEngine {
         repairNote = "";
       }
       FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> noteFormat = PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>(" (참고: '%s' 는 product 이름이며 모든 product는 프로젝트 전체 공용 단일 토큰 구조체(unified token struct)를 공유합니다. product 이름 없이 '%s' 로 참조하세요.%s)"));
-      string message = String.Concat(diagnostic.Message, FSharpFunc<string, string>.InvokeFast(new ProductNoteFormat(noteFormat), product.Name, tokenRef, repairNote));
+      string message = String.Concat(diagnostic.Message, FSharpFunc<string, string>.InvokeFast(new Format3AltFirst(noteFormat), product.Name, tokenRef, repairNote));
       FSharpFunc<string, FSharpFunc<string, string>> hintFormat = PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("'skip when' 및 토큰 가드에는 product 이름('%s') 대신 'token.%s' 를 사용하세요(프로젝트 공용 단일 토큰 구조체)."));
-      return new Diagnostic(diagnostic.Code, diagnostic.Severity, diagnostic.Category, diagnostic.Path, diagnostic.Line, diagnostic.Column, diagnostic.EndLine, diagnostic.EndColumn, message, FSharpFunc<string, string>.InvokeFast(new ProductHintFormat(hintFormat), product.Name, fieldName));
+      return new Diagnostic(diagnostic.Code, diagnostic.SpecCode, diagnostic.Severity, diagnostic.Path, diagnostic.Line, diagnostic.Column, diagnostic.EndLine, diagnostic.EndColumn, message, FSharpFunc<string, string>.InvokeFast(new Format2First(hintFormat), product.Name, fieldName));
     }
     return diagnostic;
   }
@@ -61,43 +61,43 @@ public static partial class CoreEngine {
     Segment head = segments.Head;
     FSharpList<Segment> rest = segments.Tail;
     if (rest.Tail.IsEmpty) {
-      if (!String.Equals(head.Name, curSys.Name) && ListModule.Exists(new HeadNamesSystemOfTwo(head), rawSdf.Project.Systems)) {
-        FSharpOption<SystemDecl> targetOpt = ListModule.TryFind(new SystemNamedByHeadOfTwo(head), rawSdf.Project.Systems);
+      if (!String.Equals(head.Name, curSys.Name) && ListModule.Exists(new SystemMatchesOwner(head), rawSdf.Project.Systems)) {
+        FSharpOption<SystemDecl> targetOpt = ListModule.TryFind(new SystemMatchesOwner(head), rawSdf.Project.Systems);
         if (targetOpt != null) {
           string note = CrossSystemRepairHint(sourceLines, systemHeaderSpans, curSys.Name, targetOpt.Value, rest.Head.Name, null, refText, diagnostic.Line, diagnostic.Column);
           // An empty note means nothing useful could be said; the original diagnostic is returned
           // as is.
           if (!String.Equals(note, "")) {
-            return new Diagnostic(diagnostic.Code, diagnostic.Severity, diagnostic.Category, diagnostic.Path, diagnostic.Line, diagnostic.Column, diagnostic.EndLine, diagnostic.EndColumn, String.Concat(diagnostic.Message, note), diagnostic.FixHint);
+            return new Diagnostic(diagnostic.Code, diagnostic.SpecCode, diagnostic.Severity, diagnostic.Path, diagnostic.Line, diagnostic.Column, diagnostic.EndLine, diagnostic.EndColumn, String.Concat(diagnostic.Message, note), diagnostic.FixHint);
           }
         }
         return diagnostic;
       }
-      if (!ListModule.Exists(new HeadIsSystemOfTwo(head), rawSdf.Project.Systems)) {
+      if (!ListModule.Exists(new SystemMatchesOwner(head), rawSdf.Project.Systems)) {
         return explainProductReference(sourceLines, rawSdf, diagnostic, refText, rest, head, null);
       }
       return diagnostic;
     }
     if (rest.Tail.Tail.IsEmpty) {
-      if (!String.Equals(head.Name, curSys.Name) && ListModule.Exists(new HeadNamesSystemOfThree(head), rawSdf.Project.Systems)) {
+      if (!String.Equals(head.Name, curSys.Name) && ListModule.Exists(new SystemMatchesOwner(head), rawSdf.Project.Systems)) {
         Segment member = rest.Tail.Head;
         Segment block = rest.Head;
-        FSharpOption<SystemDecl> targetOpt = ListModule.TryFind(new SystemNamedByHeadOfThree(head), rawSdf.Project.Systems);
+        FSharpOption<SystemDecl> targetOpt = ListModule.TryFind(new SystemMatchesOwner(head), rawSdf.Project.Systems);
         if (targetOpt != null) {
           string note = CrossSystemRepairHint(sourceLines, systemHeaderSpans, curSys.Name, targetOpt.Value, member.Name, FSharpOption<string>.Some(block.Name), refText, diagnostic.Line, diagnostic.Column);
           if (!String.Equals(note, "")) {
-            return new Diagnostic(diagnostic.Code, diagnostic.Severity, diagnostic.Category, diagnostic.Path, diagnostic.Line, diagnostic.Column, diagnostic.EndLine, diagnostic.EndColumn, String.Concat(diagnostic.Message, note), diagnostic.FixHint);
+            return new Diagnostic(diagnostic.Code, diagnostic.SpecCode, diagnostic.Severity, diagnostic.Path, diagnostic.Line, diagnostic.Column, diagnostic.EndLine, diagnostic.EndColumn, String.Concat(diagnostic.Message, note), diagnostic.FixHint);
           }
         }
         return diagnostic;
       }
-      if (!ListModule.Exists(new HeadIsSystemOfThree(head), rawSdf.Project.Systems)) {
+      if (!ListModule.Exists(new SystemMatchesOwner(head), rawSdf.Project.Systems)) {
         return explainProductReference(sourceLines, rawSdf, diagnostic, refText, rest, head, null);
       }
       return diagnostic;
     }
     // Four or more segments never get a cross-system note, only the product explanation.
-    if (!ListModule.Exists(new HeadIsSystemOfLonger(head), rawSdf.Project.Systems)) {
+    if (!ListModule.Exists(new SystemMatchesOwner(head), rawSdf.Project.Systems)) {
       return explainProductReference(sourceLines, rawSdf, diagnostic, refText, rest, head, null);
     }
     return diagnostic;
@@ -127,7 +127,7 @@ public static partial class CoreEngine {
   /// products, which expectedExpressionType must then reconcile.
   /// </summary>
   internal static FSharpList<ProductField> productFieldsNamed(SdfDocument rawSdf, string field) {
-    return ListModule.Filter(new FieldNamed(field), ListModule.Collect(ProductFieldsOf.Instance, rawSdf.Project.Products));
+    return ListModule.Filter(new bav(field), ListModule.Collect(baw.egy, rawSdf.Project.Products));
   }
 
   /// <summary>
@@ -160,125 +160,6 @@ public static partial class CoreEngine {
     // The flag is true only when no product declares the field; a field with a missing scalar type
     // gives no type with the flag false.
     return new Tuple<FSharpOption<ScalarType>, bool>(null, fields.IsEmpty);
-  }
-
-  internal static void checkExpressions(bool recoverOnError, List<Diagnostic> syntaxDiags, string[] sourceLines, List<ExpressionOrigin> expressionOrigins, HashSet<Tuple<int, int>> invalidStExpressions, List<Tuple<string, SystemKind, FSharpOption<Tok>, FSharpOption<Tok>, Tok>> systemHeaderSpans, SdfDocument rawSdf, FSharpRef<string> sourceLanguageVersion, Unit unitVar) {
-    foreach (ExpressionOrigin origin in expressionOrigins) {
-      Tok[] tokens = origin.Tokens;
-      bool isInvalid;
-      // An expression is looked up in invalidStExpressions by the line and column of its first
-      // token, or of its anchor token when it has no tokens, so each expression is reported at
-      // most once.
-      if (tokens.Length > 0) {
-        isInvalid = invalidStExpressions.Contains(new Tuple<int, int>(tokens[0].Line, tokens[0].Column));
-      }
-      else if (origin.FallbackToken != null) {
-        Tok anchorTok = origin.FallbackToken.Value;
-        isInvalid = invalidStExpressions.Contains(new Tuple<int, int>(anchorTok.Line, anchorTok.Column));
-      }
-      else {
-        isInvalid = false;
-      }
-      // With neither tokens nor an anchor there is nothing to parse and no position to report at,
-      // so such an origin is skipped without a diagnostic.
-      bool isEmpty = tokens.Length == 0 && origin.FallbackToken == null;
-      if (isInvalid || isEmpty) {
-        continue;
-      }
-      Token[] expressionTokens = new Token[tokens.Length];
-      for (int n = 0; n < expressionTokens.Length; n = n + 1) {
-        expressionTokens[n] = expressionToken(tokens[n]);
-      }
-      FSharpResult<Parsed, Problem> parseResult = GuardExpressions.parseTokens(false, expressionTokens);
-      if (parseResult.IsError) {
-        Problem parseProblem = parseResult.ErrorValue;
-        Problem located;
-        // A parse error on an empty token array carries no useful position, so it is moved onto
-        // the anchor token.
-        if (tokens.Length == 0 && origin.FallbackToken != null) {
-          located = new Problem(parseProblem.Kind, expressionToken(origin.FallbackToken.Value), parseProblem.Message);
-        }
-        else {
-          located = parseProblem;
-        }
-        reportSyntaxDiagnostic(recoverOnError, syntaxDiags, problemToDiagnostic(sourceLanguageVersion, origin.Source, located));
-        continue;
-      }
-      Parsed parsed = parseResult.ResultValue;
-      // Scope is checked before type checking; the first scope problem is reported and type
-      // checking is skipped for that expression.
-      FSharpOption<Diagnostic> scopeProblem = expressionScopeProblem(rawSdf.FileName, rawSdf.Project, origin.SystemIndex, origin.FlowIndex, new FSharpSet<string>((IEnumerable<string>)origin.BoundNames), origin.Kind, parsed.Expression);
-      if (scopeProblem != null) {
-        Diagnostic explained = explainScopeDiagnostic(sourceLines, systemHeaderSpans, rawSdf, origin, scopeProblem.Value, parsed.Expression);
-        // The explained diagnostic is rebuilt with origin.Source so that it points at the
-        // expression's own source and not the one the scope check filled in.
-        reportSyntaxDiagnostic(recoverOnError, syntaxDiags, new Diagnostic(explained.Code, explained.Severity, explained.Category, origin.Source, explained.Line, explained.Column, explained.EndLine, explained.EndColumn, explained.Message, explained.FixHint));
-        continue;
-      }
-      FSharpFunc<Reference, FSharpResult<ScalarType, Problem>> resolve = new ReferenceResolver(rawSdf.Project, origin.SystemIndex, origin.FlowIndex, origin.BoundNames);
-      FSharpResult<Tuple<ScalarType, FSharpOption<Value>>, Problem> typeResult = GuardExpressions.typeCheck(resolve, parsed.Expression);
-      if (typeResult.IsError) {
-        Problem typeProblem = typeResult.ErrorValue;
-        // A type problem with an override is reported as that override instead of the generic
-        // text.
-        FSharpOption<Diagnostic> overridden = dlz(sourceLines, systemHeaderSpans, rawSdf, sourceLanguageVersion, origin, typeProblem);
-        if (overridden != null) {
-          reportSyntaxDiagnostic(recoverOnError, syntaxDiags, overridden.Value);
-          continue;
-        }
-        // Pulls the bare field name out of a message quoted as 'token.NAME'; the class stops at
-        // brackets, dots, whitespace and quotes, so 'token.a.b' captures only "a".
-        Match fieldMatch = Regex.Match(typeProblem.Message, "'token\\.([^\\[\\]\\.\\s']+)'");
-        // Only an unresolved reference whose field no product declares gets the product-block
-        // wording; a declared field that still fails to resolve falls through to the generic
-        // problem report.
-        if (typeProblem.Kind.Equals(GuardExpressions.ProblemKind.Unresolved, LanguagePrimitives.GenericEqualityComparer) && fieldMatch.Success && productFieldsNamed(rawSdf, fieldMatch.Groups[1].Value).IsEmpty) {
-          reportSyntaxDiagnostic(recoverOnError, syntaxDiags, diagnosticAt(sourceLanguageVersion, origin.Source, typeProblem.Token, PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Undeclared token field 'token.%s'; field is not declared in any 'product' block")).Invoke(fieldMatch.Groups[1].Value)));
-          continue;
-        }
-        reportSyntaxDiagnostic(recoverOnError, syntaxDiags, problemToDiagnostic(sourceLanguageVersion, origin.Source, typeProblem));
-        continue;
-      }
-      ScalarType actualType = typeResult.ResultValue.Item1;
-      Tuple<FSharpOption<ScalarType>, bool> expected = expectedExpressionType(rawSdf, origin);
-      bool undeclaredTarget = expected.Item2;
-      FSharpOption<ScalarType> expectedType = expected.Item1;
-      Token anchor;
-      if (tokens.Length > 0) {
-        anchor = expressionToken(tokens[0]);
-      }
-      else if (origin.FallbackToken != null) {
-        anchor = expressionToken(origin.FallbackToken.Value);
-      }
-      else {
-        anchor = parsed.FirstToken;
-      }
-      // No single expected type: either the target field exists in no product (undeclaredTarget),
-      // or it exists with a missing type or with conflicting types across products.
-      if (expectedType == null) {
-        if (undeclaredTarget) {
-          reportSyntaxDiagnostic(recoverOnError, syntaxDiags, diagnosticAt(sourceLanguageVersion, origin.Source, anchor, PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Undeclared token field 'token.%s' in assignment; field is not declared in any 'product' block")).Invoke(Operators.DefaultArg(origin.TargetField, ""))));
-          continue;
-        }
-        reportSyntaxDiagnostic(recoverOnError, syntaxDiags, problemToDiagnostic(sourceLanguageVersion, origin.Source, new Problem(GuardExpressions.ProblemKind.Unresolved, anchor, "Token assignment target must resolve to one declared scalar product field.")));
-        continue;
-      }
-      // Types must match exactly; no coercion is applied.
-      if (actualType.Equals(expectedType.Value, LanguagePrimitives.GenericEqualityComparer)) {
-        continue;
-      }
-      string mismatchMessage;
-      if (origin.TargetField != null) {
-        mismatchMessage = "Token assignment value must match the declared field type without coercion.";
-      }
-      else if (string.Equals(origin.Kind, "output")) {
-        mismatchMessage = "Output value expression must match declared channel scalar type without coercion.";
-      }
-      else {
-        mismatchMessage = "A guard expression must produce BOOL.";
-      }
-      reportSyntaxDiagnostic(recoverOnError, syntaxDiags, problemToDiagnostic(sourceLanguageVersion, origin.Source, new Problem(GuardExpressions.ProblemKind.Type, anchor, mismatchMessage)));
-    }
   }
 
   /// <summary>

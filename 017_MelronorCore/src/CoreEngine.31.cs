@@ -10,7 +10,7 @@ namespace Melronor.Core
   public static partial class CoreEngine
   {
     /// <summary>
-    /// Walks the list from the head and returns true at the first element for which dmn(right,
+    /// Walks the list from the head and returns true at the first element for which sameRightType(right,
     /// element) holds. An empty list returns false. The middle argument is never read.
     /// </summary>
     internal static bool existsArithmeticType<T>(CoreEngine.GuardArithmeticType right, T ignored, FSharpList<CoreEngine.GuardArithmeticType> xs1)
@@ -25,7 +25,7 @@ namespace Melronor.Core
         }
         FSharpList<CoreEngine.GuardArithmeticType> fSharpList = xs1.TailOrNull;
         CoreEngine.GuardArithmeticType headOrDefault = xs1.HeadOrDefault;
-        bool value = dmn(right, headOrDefault);
+        bool value = sameRightType(right, headOrDefault);
         if (value)
         {
           return true;
@@ -209,7 +209,7 @@ namespace Melronor.Core
                 if (fSharpOption4 != null)
                 {
                   FlowDecl value6 = fSharpOption4.Value;
-                  fSharpOption5 = FSharpOption<FSharpList<string>>.Some(ListModule.Map<WorkDecl, string>(akf.edk, value6.Works));
+                  fSharpOption5 = FSharpOption<FSharpList<string>>.Some(ListModule.Map<WorkDecl, string>(WorkNameSelector.Instance, value6.Works));
                 }
                 else
                 {
@@ -228,7 +228,7 @@ namespace Melronor.Core
               }
               else
               {
-                fSharpList = ListModule.Map<WorkDecl, string>(akg.edl, value4.Works);
+                fSharpList = ListModule.Map<WorkDecl, string>(WorkNameSelector.Instance, value4.Works);
               }
               FSharpList<string> fSharpList2 = fSharpList;
               // These sets hold only duplicated names (variables, observes, works). akl decides
@@ -290,8 +290,8 @@ namespace Melronor.Core
               continue;
             }
 
-            FSharpFunc<GuardExpressions.Reference, FSharpResult<GuardExpressions.ScalarType, GuardExpressions.Problem>> fSharpFunc = new akm(rawSdf.Project, current.SystemIndex, current.FlowIndex, current.BoundNames);
-            FSharpResult<Tuple<GuardExpressions.ScalarType, FSharpOption<GuardExpressions.Value>>, GuardExpressions.Problem> fSharpResult1 = GuardExpressions.typeCheckLegacy(fSharpFunc, resultValue.Expression);
+            FSharpFunc<GuardExpressions.Reference, FSharpResult<GuardExpressions.ScalarType, GuardExpressions.Problem>> fSharpFunc = new ResolveReference(rawSdf.Project, current.SystemIndex, current.FlowIndex, current.BoundNames);
+            FSharpResult<Tuple<GuardExpressions.ScalarType, FSharpOption<GuardExpressions.Value>>, GuardExpressions.Problem> fSharpResult1 = GuardExpressions.typeCheck(fSharpFunc, resultValue.Expression);
             if (fSharpResult1.IsError)
             {
               GuardExpressions.Problem errorValue1 = fSharpResult1.ErrorValue;
@@ -572,6 +572,20 @@ namespace Melronor.Core
       }
     }
 
+    /// <summary>An unresolved token-field reference reported at token with message.</summary>
+    internal static Diagnostic dmg(FSharpRef<string> sourceLanguageVersion, string path, GuardExpressions.Token token, string message)
+    {
+      return CoreEngine.problemToDiagnostic(sourceLanguageVersion, path, new GuardExpressions.Problem(GuardExpressions.ProblemKind.Unresolved, token, message));
+    }
+
+    /// <summary>A parse problem of an origin without tokens is moved onto the origin's target token.</summary>
+    internal static GuardExpressions.Problem dmu(CoreEngine.ExpressionOrigin origin, CoreEngine.Tok[] tokens, GuardExpressions.Problem problem)
+    {
+      if (tokens.Length == 0 && origin.FallbackToken != null)
+        return new GuardExpressions.Problem(problem.Kind, expressionToken(origin.FallbackToken.Value), problem.Message);
+      return problem;
+    }
+
     /// <summary>
     /// An empty list gives "", not "[]". Otherwise the result is the elements joined by commas with
     /// no spaces, for example [1,2].
@@ -588,12 +602,12 @@ namespace Melronor.Core
 
     /// <summary>
     /// An exact work name wins. A reference with a bracket is returned as is. Otherwise the text is
-    /// compared after any bracketed groups are removed, which yields every work that als matches.
+    /// compared after any bracketed groups are removed, which yields every work that CleanWorkNameMatches matches.
     /// When there is no match, the raw reference comes back alone.
     /// </summary>
     internal static FSharpList<string> resolveWorkEndpointNames(FSharpList<WorkDecl> wList, string rawRef)
     {
-      bool flag = ListModule.Exists<WorkDecl>(new alq(rawRef), wList);
+      bool flag = ListModule.Exists<WorkDecl>(new WorkNameMatches(rawRef), wList);
       if (flag)
       {
         return FSharpList<string>.Cons(rawRef, FSharpList<string>.Empty);
@@ -604,8 +618,8 @@ namespace Melronor.Core
         // This removes every "[...]" group. Because the branch runs only when rawRef has no '[',
         // the replacement leaves the string unchanged here.
         string value = Regex.Replace(rawRef, "\\[[^\\]]*\\]", "");
-        FSharpList<WorkDecl> arg00002 = ListModule.Filter<WorkDecl>(new als(value), wList);
-        FSharpList<string> fSharpList = ListModule.Map<WorkDecl, string>(alr.efa, arg00002);
+        FSharpList<WorkDecl> arg00002 = ListModule.Filter<WorkDecl>(new CleanWorkNameMatches(value), wList);
+        FSharpList<string> fSharpList = ListModule.Map<WorkDecl, string>(WorkNameSelector.Instance, arg00002);
         if (fSharpList.TailOrNull == null)
         {
           return FSharpList<string>.Cons(rawRef, FSharpList<string>.Empty);

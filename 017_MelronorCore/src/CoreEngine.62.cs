@@ -7,40 +7,6 @@ namespace Melronor.Core;
 
 public static partial class CoreEngine
 {
-    internal sealed partial class Format3Second : FSharpFunc<string, FSharpFunc<string, string>>
-    {
-        /// <summary>
-        /// Middle stage: takes the second argument and passes the rest to the third stage.
-        /// </summary>
-        internal Format3Second(FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> clo2)
-        {
-            this.clo2 = clo2;
-        }
-
-        public override FSharpFunc<string, string> Invoke(string arg)
-        {
-            FSharpFunc<string, string> next = clo2.Invoke(arg);
-            return new Format3Third(next);
-        }
-    }
-
-    [Serializable]
-    internal sealed class Format3First : FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>
-    {
-        public FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>> inner;
-
-        internal Format3First(FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>> inner)
-        {
-            this.inner = inner;
-        }
-
-        public override FSharpFunc<string, FSharpFunc<string, string>> Invoke(string arg)
-        {
-            FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> next = inner.Invoke(arg);
-            return new Format3Second(next);
-        }
-    }
-
     [Serializable]
     internal sealed class Format3AltThird : FSharpFunc<string, string>
     {

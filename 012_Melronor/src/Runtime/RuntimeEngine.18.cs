@@ -471,7 +471,7 @@ namespace Melronor.Runtime
 
             public override FSharpMap<string, ScalarValue> Invoke(string wid)
             {
-                return RuntimeEngine.LookupWorkTf(this.state, this.workTf, wid);
+                return RuntimeEngine.ResolveWorkTf(this.state, this.workTf, wid);
             }
 
             public ScanState state;
@@ -493,7 +493,7 @@ namespace Melronor.Runtime
 
             public override FSharpSet<string> Invoke(string wid)
             {
-                return RuntimeEngine.LookupWorkOwn(this.workOwn, wid);
+                return RuntimeEngine.ResolveWorkOwn(this.workOwn, wid);
             }
 
             public FSharpRef<FSharpMap<string, FSharpSet<string>>> workOwn;
@@ -513,7 +513,7 @@ namespace Melronor.Runtime
 
             public override FSharpSet<string> Invoke(string wid)
             {
-                return RuntimeEngine.LookupWorkWm(this.workWm, wid);
+                return RuntimeEngine.ResolveWorkWm(this.workWm, wid);
             }
 
             public FSharpRef<FSharpMap<string, FSharpSet<string>>> workWm;

@@ -327,7 +327,7 @@ namespace Melronor.Runtime
                 // A missing while expression counts as holding; otherwise it is evaluated against
                 // the caller's transfer fields.
                 bool workWhileHolds = workWhile == null
-                    || EvaluateGuard(observer, state, guardEnv, finishOf, observationOrdinal, TransferFieldsOf(state, workTf, callerId), callerWork, "while", true, FSharpOption<string>.Some(workWhile.Value));
+                    || EvaluateGuard(observer, state, guardEnv, finishOf, observationOrdinal, ResolveWorkTf(state, workTf, callerId), callerWork, "while", true, FSharpOption<string>.Some(workWhile.Value));
                 // Interlocks are checked only after the work-level while holds, which avoids
                 // needless guard evaluation and observations.
                 bool workReady = workWhileHolds
@@ -340,7 +340,7 @@ namespace Melronor.Runtime
                 // The call's own while guard is evaluated even when the work is not ready, so its
                 // observation is still recorded.
                 bool callWhileHolds = callWhile == null
-                    || EvaluateGuard(observer, state, guardEnv, finishOf, observationOrdinal, TransferFieldsOf(state, workTf, callerId), callerWork, "while", true, FSharpOption<string>.Some(callWhile.Value));
+                    || EvaluateGuard(observer, state, guardEnv, finishOf, observationOrdinal, ResolveWorkTf(state, workTf, callerId), callerWork, "while", true, FSharpOption<string>.Some(callWhile.Value));
 
                 if (workReady && callWhileHolds)
                 {

@@ -265,7 +265,7 @@ namespace Melronor.Runtime
                 // The when guard passes the default true, and the skip-when guard below passes
                 // false. An empty guard therefore lets the step start, but it does not trigger a
                 // skip.
-                return RuntimeEngine.EvaluateGuard(observer, state, guardEnv, finishOf, observationOrdinal, RuntimeEngine.jgk(state, workTf, pendingEdgeTf, WorkIr.Id), WorkIr, "when", true, whenExpr);
+                return RuntimeEngine.EvaluateGuard(observer, state, guardEnv, finishOf, observationOrdinal, RuntimeEngine.WorkTransferFields(state, workTf, pendingEdgeTf, WorkIr.Id), WorkIr, "when", true, whenExpr);
             }
         }
 
@@ -298,7 +298,7 @@ namespace Melronor.Runtime
                 FSharpOption<string> skipWhenExpr = WorkIr.SkipWhenExpr;
                 // The label strings name the guard in what EvaluateGuard produces, so keep them
                 // stable if anything reads them.
-                return RuntimeEngine.EvaluateGuard(observer, state, guardEnv, finishOf, observationOrdinal, RuntimeEngine.jgk(state, workTf, pendingEdgeTf, WorkIr.Id), WorkIr, "skip-when", false, skipWhenExpr);
+                return RuntimeEngine.EvaluateGuard(observer, state, guardEnv, finishOf, observationOrdinal, RuntimeEngine.WorkTransferFields(state, workTf, pendingEdgeTf, WorkIr.Id), WorkIr, "skip-when", false, skipWhenExpr);
             }
         }
 
@@ -337,7 +337,7 @@ namespace Melronor.Runtime
             public override bool Invoke(Unit unitVar0)
             {
                 FSharpOption<string> whileExpr = WorkIr.WhileExpr;
-                if (RuntimeEngine.EvaluateGuard(observer, state, guardEnv, finishOf, observationOrdinal, RuntimeEngine.jgk(state, workTf, pendingEdgeTf, WorkIr.Id), WorkIr, "while", true, whileExpr))
+                if (RuntimeEngine.EvaluateGuard(observer, state, guardEnv, finishOf, observationOrdinal, RuntimeEngine.WorkTransferFields(state, workTf, pendingEdgeTf, WorkIr.Id), WorkIr, "while", true, whileExpr))
                 {
                     // The null argument is None for that optional parameter.
                     return RuntimeEngine.AllWorkInterlocksHold(observer, ControlIr, state, index, guardEnv, finishOf, workTf, pendingEdgeTf, observationOrdinal, null, WorkIr);

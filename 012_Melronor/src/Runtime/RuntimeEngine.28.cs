@@ -681,10 +681,10 @@ namespace Melronor.Runtime
                 if (this.candEdgeTfOpt != null)
                 {
                     FSharpOption<FSharpMap<string, ScalarValue>> edgeTfOpt = this.candEdgeTfOpt;
-                    if (RuntimeEngine.jhz(this.EdgeGroup, this.Work))
+                    if (RuntimeEngine.EdgeTransfersToWork(this.EdgeGroup, this.Work))
                     {
                         FSharpMap<string, ScalarValue> edgeTf = edgeTfOpt.Value;
-                        return RuntimeEngine.jii(this.inputs, this.observer, this.ir, this.state, this.index, this.guardEnvLazy, this.finishOf, this.workTf, this.pendingEdgeTf, this.pendingCallTf, this.observationOrdinal, edgeTf, this.Work);
+                        return RuntimeEngine.CanAdmitWorkWithTransfer(this.inputs, this.observer, this.ir, this.state, this.index, this.guardEnvLazy, this.finishOf, this.workTf, this.pendingEdgeTf, this.pendingCallTf, this.observationOrdinal, edgeTf, this.Work);
                     }
                 }
                 return RuntimeEngine.CanAdmitWork(this.inputs, this.observer, this.ir, this.state, this.index, this.guardEnvLazy, this.finishOf, this.workTf, this.pendingEdgeTf, this.pendingCallTf, this.observationOrdinal, this.Work);

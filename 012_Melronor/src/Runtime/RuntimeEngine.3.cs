@@ -211,9 +211,9 @@ namespace Melronor.Runtime
       var w = work.WhenExpr;
       // Checks run in order: when, then while, then interlocks. Each later check runs only if the
       // earlier ones pass, and both guards use a fallback of true.
-      if (EvaluateGuard(observer, state, guardEnv, finishOf, observationOrdinal, jgk(state, workTf, pendingEdgeTf, work.Id), work, "when", true, w)) {
+      if (EvaluateGuard(observer, state, guardEnv, finishOf, observationOrdinal, WorkTransferFields(state, workTf, pendingEdgeTf, work.Id), work, "when", true, w)) {
         w = work.WhileExpr;
-        if (EvaluateGuard(observer, state, guardEnv, finishOf, observationOrdinal, jgk(state, workTf, pendingEdgeTf, work.Id), work, "while", true, w))
+        if (EvaluateGuard(observer, state, guardEnv, finishOf, observationOrdinal, WorkTransferFields(state, workTf, pendingEdgeTf, work.Id), work, "while", true, w))
           return AllWorkInterlocksHold(observer, ir, state, index, guardEnv, finishOf, workTf, pendingEdgeTf, observationOrdinal, null, work);
         else
           return false;

@@ -48,7 +48,7 @@ namespace Melronor.Runtime
         // come from the current contents of the three shared refs, so edits made earlier in the
         // scan are visible. The "while" label and the true flag are passed together to the shared
         // guard evaluator; what an absent expression yields is decided there.
-        return global::Melronor.Runtime.RuntimeEngine.EvaluateGuardCondition(inputs, observer, state, guardEnvLazy, finishOf, observationOrdinal, global::Melronor.Runtime.RuntimeEngine.BuildWorkTokenFields(state, workTf, pendingEdgeTf, pendingCallTf, Work.Id), Work, "while", true, whileExpr);
+        return global::Melronor.Runtime.RuntimeEngine.EvaluateGuardCondition(inputs, observer, state, guardEnvLazy, finishOf, observationOrdinal, global::Melronor.Runtime.RuntimeEngine.ResolveGuardTf(state, workTf, pendingEdgeTf, pendingCallTf, Work.Id), Work, "while", true, whileExpr);
       }
     }
 

@@ -344,8 +344,8 @@ namespace Melronor.Runtime
             FSharpRef<int> observationOrdinal,
             IrWork work)
         {
-            if (EvaluateGuardCondition(inputs, observer, state, guardEnvLazy, finishOf, observationOrdinal, CurrentTokenFields(state, workTf, pendingEdgeTf, pendingCallTf, work.Id), work, "when", true, work.WhenExpr)
-                && EvaluateGuardCondition(inputs, observer, state, guardEnvLazy, finishOf, observationOrdinal, CurrentTokenFields(state, workTf, pendingEdgeTf, pendingCallTf, work.Id), work, "while", true, work.WhileExpr)
+            if (EvaluateGuardCondition(inputs, observer, state, guardEnvLazy, finishOf, observationOrdinal, ResolveGuardTf(state, workTf, pendingEdgeTf, pendingCallTf, work.Id), work, "when", true, work.WhenExpr)
+                && EvaluateGuardCondition(inputs, observer, state, guardEnvLazy, finishOf, observationOrdinal, ResolveGuardTf(state, workTf, pendingEdgeTf, pendingCallTf, work.Id), work, "while", true, work.WhileExpr)
                 && CheckWorkInterlocks(inputs, observer, ir, state, index, guardEnvLazy, finishOf, workTf, pendingEdgeTf, pendingCallTf, observationOrdinal, null, work))
             {
                 // Without external scan settings, passing the checks is enough. With them, the

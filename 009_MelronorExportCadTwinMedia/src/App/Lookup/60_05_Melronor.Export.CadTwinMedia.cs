@@ -14,8 +14,8 @@ namespace App.Lookup
             // The shared F# generic comparer is used only when a component is NaN. Ordinary
             // numbers are settled by the direct operators above it.
             global::System.Collections.IComparer comp = global::Microsoft.FSharp.Core.LanguagePrimitives.@GenericComparer;
-            double x = @this.componentX;
-            double y = obj.componentX;
+            double x = @this.X;
+            double y = obj.X;
             int xDone;
             // When either value is NaN, all three tests (<, >, ==) are false. Control then falls
             // to the comparer call, so the comparer alone decides how NaN ranks.
@@ -40,8 +40,8 @@ namespace App.Lookup
             // The comparer is fetched again for each component. The value is the same shared
             // instance each time.
             comp = global::Microsoft.FSharp.Core.LanguagePrimitives.@GenericComparer;
-            x = @this.componentY;
-            y = obj.componentY;
+            x = @this.Y;
+            y = obj.Y;
             int yDone;
             if (x < y) yDone = -1;
             else if (x > y) yDone = 1;
@@ -61,8 +61,8 @@ namespace App.Lookup
             }
             // Z is the last key, so its result is returned as is, with no further tie-break.
             comp = global::Microsoft.FSharp.Core.LanguagePrimitives.@GenericComparer;
-            x = @this.componentZ;
-            y = obj.componentZ;
+            x = @this.Z;
+            y = obj.Z;
             {
                 if (x < y)
                 {
@@ -97,8 +97,8 @@ namespace App.Lookup
         internal static int CompareVector3With(global::System.Collections.IComparer comp, global::Melronor.Export.CadTwinMedia.SceneVector3 @this, global::Melronor.Export.CadTwinMedia.SceneVector3 objTemp, global::Microsoft.FSharp.Core.Unit unitVar)
         {
             int result;
-            double x = @this.componentX;
-            double y = objTemp.componentX;
+            double x = @this.X;
+            double y = objTemp.X;
             int xDone;
             // Ties and ordinary values never touch comp. It is consulted only when a NaN makes all
             // three direct tests false.
@@ -118,8 +118,8 @@ namespace App.Lookup
                     return result;
                 }
             }
-            x = @this.componentY;
-            y = objTemp.componentY;
+            x = @this.Y;
+            y = objTemp.Y;
             int yDone;
             if (x < y) yDone = -1;
             else if (x > y) yDone = 1;
@@ -137,8 +137,8 @@ namespace App.Lookup
                     return eDone;
                 }
             }
-            x = @this.componentZ;
-            y = objTemp.componentZ;
+            x = @this.Z;
+            y = objTemp.Z;
             {
                 if (x < y)
                 {
@@ -175,8 +175,8 @@ namespace App.Lookup
         {
             int result;
             global::System.Collections.IComparer comp = global::Microsoft.FSharp.Core.LanguagePrimitives.@GenericComparer;
-            double x = @this.rotY;
-            double y = obj.rotY;
+            double x = @this.QY;
+            double y = obj.QY;
             int xDone;
             // For any NaN operand these three tests all fail, so the generic comparer settles the
             // order.
@@ -197,8 +197,8 @@ namespace App.Lookup
                 }
             }
             comp = global::Microsoft.FSharp.Core.LanguagePrimitives.@GenericComparer;
-            x = @this.rotZ;
-            y = obj.rotZ;
+            x = @this.QZ;
+            y = obj.QZ;
             int yDone;
             if (x < y) yDone = -1;
             else if (x > y) yDone = 1;
@@ -218,8 +218,8 @@ namespace App.Lookup
             }
             // This is the last component read, so its result is the final answer.
             comp = global::Microsoft.FSharp.Core.LanguagePrimitives.@GenericComparer;
-            x = @this.rotW;
-            y = obj.rotW;
+            x = @this.QW;
+            y = obj.QW;
             {
                 if (x < y)
                 {
@@ -253,8 +253,8 @@ namespace App.Lookup
         internal static int CompareQuaternionWith(global::System.Collections.IComparer comp, global::Melronor.Export.CadTwinMedia.SceneQuaternion @this, global::Melronor.Export.CadTwinMedia.SceneQuaternion objTemp, global::Microsoft.FSharp.Core.Unit unitVar)
         {
             int result;
-            double x = @this.rotY;
-            double y = objTemp.rotY;
+            double x = @this.QY;
+            double y = objTemp.QY;
             int xDone;
             if (x < y) xDone = -1;
             else if (x > y) xDone = 1;
@@ -272,8 +272,8 @@ namespace App.Lookup
                     return result;
                 }
             }
-            x = @this.rotZ;
-            y = objTemp.rotZ;
+            x = @this.QZ;
+            y = objTemp.QZ;
             int yDone;
             if (x < y) yDone = -1;
             else if (x > y) yDone = 1;
@@ -291,8 +291,8 @@ namespace App.Lookup
                     return eDone;
                 }
             }
-            x = @this.rotW;
-            y = objTemp.rotW;
+            x = @this.QW;
+            y = objTemp.QW;
             {
                 // This is the last component read. Its comparison result is returned directly.
                 if (x < y)
@@ -326,8 +326,8 @@ namespace App.Lookup
         /// </summary>
         internal static bool EqualsQuaternion(global::Melronor.Export.CadTwinMedia.SceneQuaternion @this, global::Melronor.Export.CadTwinMedia.SceneQuaternion obj, global::Microsoft.FSharp.Core.Unit unitVar)
         {
-            double x = @this.rotX;
-            double y = obj.rotX;
+            double x = @this.QX;
+            double y = obj.QX;
             bool equalsResult;
             // Equal numbers match here, and so do +0.0 and -0.0, because == treats them as equal.
             if (x == y)
@@ -350,8 +350,8 @@ namespace App.Lookup
             // Each later component is read only if every earlier one matched.
             if (equalsResult)
             {
-                x = @this.rotY;
-                y = obj.rotY;
+                x = @this.QY;
+                y = obj.QY;
                 bool equalsResult1;
                 if (x == y)
                 {
@@ -370,8 +370,8 @@ namespace App.Lookup
                 }
                 if (equalsResult1)
                 {
-                    x = @this.rotZ;
-                    y = obj.rotZ;
+                    x = @this.QZ;
+                    y = obj.QZ;
                     bool equalsResult2;
                     if (x == y)
                     {
@@ -390,8 +390,8 @@ namespace App.Lookup
                     }
                     if (equalsResult2)
                     {
-                        x = @this.rotW;
-                        y = obj.rotW;
+                        x = @this.QW;
+                        y = obj.QW;
                         // The final component returns its result directly, with the same
                         // NaN-equals-NaN rule.
                         if (x == y)

@@ -250,7 +250,7 @@ public sealed class ScadaTelemetrySnapshot {
 /// <summary>SCADA KPI projection: the CPM/OEE package with its KPI nodes, stages and provenance.</summary>
 [Serializable]
 [CompilationMapping(SourceConstructFlags.RecordType)]
-public sealed class ScadaKpiProjection {
+public sealed class ScadaKpiProjection : System.Collections.IStructuralEquatable {
     internal string schema;
     internal ScadaAndOeePackage legacy;
     internal string metricProvenance;
@@ -272,4 +272,22 @@ public sealed class ScadaKpiProjection {
         this.stages = stages;
         this.reliabilityV2Raw = reliabilityV2Raw;
     }
+
+    /// <summary>Field-by-field F# structural equality under the given comparer.</summary>
+    public bool Equals(object obj, System.Collections.IEqualityComparer comp) =>
+        obj is ScadaKpiProjection o
+        && string.Equals(schema, o.schema)
+        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, legacy, o.legacy)
+        && string.Equals(metricProvenance, o.metricProvenance)
+        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, kpis, o.kpis)
+        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, stages, o.stages)
+        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, reliabilityV2Raw, o.reliabilityV2Raw);
+
+    public int GetHashCode(System.Collections.IEqualityComparer comp) =>
+        HashCode.Combine(schema,
+            LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, legacy),
+            metricProvenance,
+            LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, kpis),
+            LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, stages),
+            LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, reliabilityV2Raw));
 }

@@ -53,13 +53,13 @@ public static partial class OpcUaNodeSetEmitter
     {
         switch (kind.Tag)
         {
-            case ScalarKind.Tags.SInt:
+            case ScalarKind.Tags.IntegerKind:
                 return "Int32";
-            case ScalarKind.Tags.SReal:
+            case ScalarKind.Tags.RealKind:
                 return "Float";
-            case ScalarKind.Tags.SLReal:
+            case ScalarKind.Tags.LRealKind:
                 return "Double";
-            case ScalarKind.Tags.SString:
+            case ScalarKind.Tags.StringKind:
                 return "String";
             default:
                 return "Boolean";

@@ -1,3 +1,4 @@
+using System.Linq;
 namespace Melronor.Export.HmiScada
 {
   public static partial class ScadaAndHmiEngineeringReportEmitter
@@ -172,6 +173,121 @@ namespace Melronor.Export.HmiScada
         }
         chunkIndex++;
       }
+    }
+
+    public static global::Melronor.Export.Abstractions.GeneratedFile generateHtml(ScadaEngineeringReportInput input)
+    {
+      return global::Melronor.Export.Abstractions.GeneratedFiles.ofText("scada/scada_engineering_report.html", "text/html;charset=utf-8", global::Melronor.Export.Abstractions.ExportProvenance.notRun, renderHtml(input));
+    }
+
+    /// <summary>
+    /// The engineering report as ISO 7200 sheets in the requested language and paper size: the
+    /// ten summary rows, the CPM schedule, the alarm dictionary and the vendor tag sets, each
+    /// section split into as many sheets as its rows need.
+    /// </summary>
+    internal static byte[] renderPdf(ScadaEngineeringReportInput input)
+    {
+      var ir = input.exportSnapshot.Ir;
+      var options = input.optionsObject;
+      string Opt(string key, string fallback)
+      {
+        if (options != null && options.TryGetPropertyValue(key, out var node) && node is global::System.Text.Json.Nodes.JsonValue v && v.TryGetValue<string>(out var text) && !string.IsNullOrWhiteSpace(text))
+          return text.Trim();
+        return fallback;
+      }
+      var lang = normalizeLang(Opt("language", "ko"));
+      var paper = string.Equals(Opt("paper_size", "A3").ToUpperInvariant(), "A4")
+        ? global::Melronor.Export.Abstractions.PdfPaper.A4Landscape
+        : global::Melronor.Export.Abstractions.PdfPaper.A3Landscape;
+      var doc = new global::Melronor.Export.Abstractions.PdfDocument(paper, global::Melronor.Export.Abstractions.PdfFontPolicy.EmbeddedOnly);
+      doc.Language = lang;
+
+      var legacy = input.kpiProjection.legacy;
+      var alarms = input.alarmEntries;
+      var writableParams = input.hmiPlanOption != null ? input.hmiPlanOption.Value.WritableParams : global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.HmiWritableParamBinding>.Empty;
+      int distinctAlarms = global::Microsoft.FSharp.Collections.ListModule.Distinct(global::Microsoft.FSharp.Collections.ListModule.Map(global::Microsoft.FSharp.Core.FuncConvert.FromFunc<AlarmEntry, string>(a => a.alarmId), alarms)).Length;
+      string uph = legacy.throughputPerHour.HasValue
+        ? global::System.FormattableString.Invariant($"{legacy.throughputPerHour.Value:F2} UPH · W0 {legacy.criticalWipW0:F2}")
+        : "NEEDS_THROUGHPUT_BOUNDARY";
+      global::Microsoft.FSharp.Collections.FSharpList<global::System.Tuple<string, string>> summary;
+      string title;
+      string[] sectionTitles;
+      switch (lang)
+      {
+        case "en":
+          summary = BuildEnglishReportRows(input, ir, legacy, input.nodeSetSummaryData, input.receiptData, alarms, writableParams, distinctAlarms, uph, null);
+          title = "SCADA / HMI Engineering Report";
+          sectionTitles = new[] { "1. Summary", "2. CPM Schedule", "3. Alarm & Interlock Dictionary", "4. HMI Vendor Tag Sets" };
+          break;
+        case "de":
+          summary = BuildGermanReportRows(input, ir, legacy, input.nodeSetSummaryData, input.receiptData, alarms, writableParams, distinctAlarms, uph, null);
+          title = "SCADA / HMI Engineering-Bericht";
+          sectionTitles = new[] { "1. Übersicht", "2. CPM-Ablaufplan", "3. Alarm- & Verriegelungsverzeichnis", "4. HMI-Hersteller-Tagsätze" };
+          break;
+        case "ja":
+          summary = BuildJapaneseReportRows(input, ir, legacy, input.nodeSetSummaryData, input.receiptData, alarms, writableParams, distinctAlarms, uph, null);
+          title = "SCADA / HMI エンジニアリング報告書";
+          sectionTitles = new[] { "1. 要約", "2. CPM 工程表", "3. 警報・インターロック辞書", "4. HMI ベンダータグセット" };
+          break;
+        default:
+          summary = BuildKoreanReportRows(input, ir, legacy, input.nodeSetSummaryData, input.receiptData, alarms, writableParams, distinctAlarms, uph, null);
+          title = "SCADA / HMI 엔지니어링 보고서";
+          sectionTitles = new[] { "1. 요약", "2. CPM 공정표", "3. 경보·인터록 사전", "4. HMI 벤더 태그셋" };
+          break;
+      }
+      var block = new global::Melronor.Export.Abstractions.PdfTitleBlock(ir.ProjectName, title, Opt("drawing_no", "SCADA-" + shortHash(ir.ProjectUid)), Opt("revision", "A"), "NTS", "ms",
+        Opt("owner", ""), Opt("drawn_by", ""), Opt("checked_by", ""), Opt("approved_by", ""), Opt("issue_date", ""), input.exportSnapshot.NormalizedSourceHash, input.exportSnapshot.SealDigest);
+
+      string I(int n) => n.ToString(global::System.Globalization.CultureInfo.InvariantCulture);
+      var schedule = global::Microsoft.FSharp.Collections.ListModule.SortBy(ScheduleRowKeySelector.SharedSelector, input.kpiProjection.stages);
+      var vendorRows = global::Microsoft.FSharp.Collections.ListModule.Map(VendorHmiTagSetSelector.SharedSelector, input.vendorTagSets);
+      foreach (var d in VendorHmiTagExporters.vendors)
+      {
+        if (!global::Microsoft.FSharp.Collections.ListModule.Exists(global::Microsoft.FSharp.Core.FuncConvert.FromFunc<VendorHmiTagSet, bool>(s => string.Equals(s.vendorKey, d.tagName)), input.vendorTagSets))
+          vendorRows = global::Microsoft.FSharp.Collections.ListModule.Append(vendorRows, global::Microsoft.FSharp.Collections.FSharpList<global::System.Tuple<string, string, string, string, string>>.Cons(VendorDescriptorRowMapper.SharedMapper.Invoke(d), global::Microsoft.FSharp.Collections.FSharpList<global::System.Tuple<string, string, string, string, string>>.Empty));
+      }
+      var sections = new (string, string[], double[], global::System.Collections.Generic.List<string[]>)[]
+      {
+        (sectionTitles[0], new[] { "Item", "Value" }, new[] { 1.0, 3.0 },
+          summary.Select(r => new[] { r.Item1, r.Item2 }).ToList()),
+        (sectionTitles[1], new[] { "Work", "Duration ms", "ES", "EF", "LS", "LF", "Float", "CP / BN" }, new[] { 3.0, 1.0, 1.0, 1.0, 1.0, 1.0, 1.0, 1.2 },
+          schedule.Select(s => new[] { s.workId, I(s.durationMs), I(s.esMs), I(s.efMs), I(s.lsMs), I(s.lfMs), I(s.totalFloatMs), (s.isCriticalPath ? "CP" : "") + (s.isBottleneck ? " " + s.bottleneckTag : "") }).ToList()),
+        (sectionTitles[2], new[] { "AlarmId", "Code / Kind", "DI / DO", "WD ms", "Message", "Recovery" }, new[] { 2.6, 1.4, 1.4, 0.6, 3.2, 2.6 },
+          alarms.Select(a => { var mg = alarmMsgAndGuideFor(lang, ir.ProjectName, a); return new[] { a.alarmId, a.code + " " + a.kind, a.diAddress + " / " + a.doAddress, I(a.watchdogMs), mg.Item1, mg.Item2 }; }).ToList()),
+        (sectionTitles[3], new[] { "Manufacturer", "Designer tool", "Tags", "Alarms", "Status" }, new[] { 1.6, 2.4, 0.8, 0.8, 1.2 },
+          vendorRows.Select(v => new[] { v.Item1, v.Item2, v.Item3, v.Item4, v.Item5 }).ToList()),
+      };
+
+      var navy = new global::Melronor.Export.Abstractions.PdfColor(0.09, 0.2, 0.4);
+      var slate = new global::Melronor.Export.Abstractions.PdfColor(0.35, 0.4, 0.47);
+      var border = new global::Melronor.Export.Abstractions.PdfColor(0.75, 0.8, 0.86);
+      var headerBg = new global::Melronor.Export.Abstractions.PdfColor(0.9, 0.93, 0.97);
+      var zebraBg = new global::Melronor.Export.Abstractions.PdfColor(0.97, 0.98, 0.99);
+      const double rowHeight = 12.0;
+      double tableTopY = doc.PageHeight - 64.0;
+      // The title block occupies the bottom band of each sheet, so rows stop 140 points above
+      // the page edge.
+      int rowsPerSheet = global::System.Math.Max(1, (int)((tableTopY - 20.0 - 140.0) / rowHeight));
+      var chunked = sections.Select(sec =>
+      {
+        var chunks = new global::System.Collections.Generic.List<global::System.Tuple<int, global::Microsoft.FSharp.Collections.FSharpList<global::System.Tuple<double, string[][]>>>>();
+        for (int start = 0; start == 0 || start < sec.Item4.Count; start += rowsPerSheet)
+        {
+          var part = sec.Item4.Skip(start).Take(rowsPerSheet).Select(cells => global::System.Tuple.Create(rowHeight, cells.Select(c => new[] { c ?? "" }).ToArray()));
+          chunks.Add(global::System.Tuple.Create(start + 1, global::Microsoft.FSharp.Collections.ListModule.OfSeq(part)));
+        }
+        return chunks;
+      }).ToList();
+      int totalSheets = chunked.Sum(c => c.Count);
+      int sheet = 1;
+      for (int i = 0; i < sections.Length; i++)
+      {
+        var widths = ComputeColumnWidths(doc.PageWidth - 72.0, global::Microsoft.FSharp.Collections.ListModule.OfArray(sections[i].Item3));
+        DrawSheetPages(lang, ir, doc, block, tableTopY, totalSheets, navy, slate, border, headerBg, zebraBg, sheet, sections[i].Item1,
+          global::Microsoft.FSharp.Collections.ListModule.OfArray(sections[i].Item2), widths, sections[i].Item4.Count, global::Microsoft.FSharp.Collections.ListModule.OfSeq(chunked[i]));
+        sheet += chunked[i].Count;
+      }
+      return doc.ToBytes();
     }
 
     public static global::Melronor.Export.Abstractions.GeneratedFile generatePdf(ScadaEngineeringReportInput input)

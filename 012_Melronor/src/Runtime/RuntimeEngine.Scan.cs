@@ -1,0 +1,427 @@
+using System;
+using System.Collections.Generic;
+using Melronor.Codegen;
+using Melronor.Core;
+using Melronor.Ir;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+
+namespace Melronor.Runtime;
+
+/// <summary>
+/// The SILS scan kernel of the reference runtime: the initial state, one scan step and the entry
+/// points the simulators call. The stage order is the one the RT kernel (RtScanKernel.stepScan)
+/// walks: timers and completion, batch arbitration over a token snapshot (direct starts and edges,
+/// mutex and zone checks), edge consumption and token effects, start, resets, call dispatch,
+/// output, epilogue.
+/// </summary>
+public static partial class RuntimeEngine
+{
+    /// <summary>
+    /// An edge is unconsumed while the exec ids its sources have now differ from the ones it last
+    /// consumed; a new execution of any source re-arms it. An edge never fired is unconsumed.
+    /// </summary>
+    internal static bool isEdgeUnconsumed(FSharpMap<int, FSharpList<int>> edgeConsumed, int edgeIndex, FSharpList<int> sourceExecIds)
+    {
+        FSharpOption<FSharpList<int>> consumed = MapModule.TryFind(edgeIndex, edgeConsumed);
+        return consumed == null || !consumed.Value.Equals(sourceExecIds);
+    }
+
+    /// <summary>A work's next execution id.</summary>
+    internal static int NextExecId(int execId) => execId + 1;
+
+    /// <summary>
+    /// The token fields work wid holds: what it took over this scan, else what it held at scan
+    /// start, else none.
+    /// </summary>
+    internal static FSharpMap<string, ScalarValue> ResolveWorkTf(ScanState state, FSharpRef<FSharpMap<string, FSharpMap<string, ScalarValue>>> workTf, string wid)
+    {
+        FSharpOption<FSharpMap<string, ScalarValue>> found = MapModule.TryFind(wid, workTf.contents);
+        if (found == null) found = MapModule.TryFind(wid, state.workTokenFields);
+        return found != null ? found.Value : MapModule.Empty<string, ScalarValue>();
+    }
+
+    /// <summary>The token fields work wid owns; none when it holds no token.</summary>
+    internal static FSharpSet<string> ResolveWorkOwn(FSharpRef<FSharpMap<string, FSharpSet<string>>> workOwn, string wid)
+    {
+        FSharpOption<FSharpSet<string>> found = MapModule.TryFind(wid, workOwn.contents);
+        return found != null ? found.Value : SetModule.Empty<string>();
+    }
+
+    /// <summary>The token fields work wid has written this execution (its write mask).</summary>
+    internal static FSharpSet<string> ResolveWorkWm(FSharpRef<FSharpMap<string, FSharpSet<string>>> workWm, string wid)
+    {
+        FSharpOption<FSharpSet<string>> found = MapModule.TryFind(wid, workWm.contents);
+        return found != null ? found.Value : SetModule.Empty<string>();
+    }
+
+    /// <summary>
+    /// The token fields a work sees while an edge is handing it a token: the pending edge
+    /// transfer first, else its own fields.
+    /// </summary>
+    internal static FSharpMap<string, ScalarValue> WorkTransferFields(ScanState state, FSharpRef<FSharpMap<string, FSharpMap<string, ScalarValue>>> workTf, FSharpRef<FSharpMap<string, FSharpMap<string, ScalarValue>>> pendingEdgeTf, string wid)
+    {
+        FSharpOption<FSharpMap<string, ScalarValue>> found = MapModule.TryFind(wid, pendingEdgeTf.contents);
+        return found != null ? found.Value : ResolveWorkTf(state, workTf, wid);
+    }
+
+    /// <summary>
+    /// The token fields a guard of work wid reads: a pending call transfer first, then a pending
+    /// edge transfer, then what the work holds.
+    /// </summary>
+    internal static FSharpMap<string, ScalarValue> ResolveGuardTf(ScanState state, FSharpRef<FSharpMap<string, FSharpMap<string, ScalarValue>>> workTf, FSharpRef<FSharpMap<string, FSharpMap<string, ScalarValue>>> pendingEdgeTf, FSharpRef<FSharpMap<string, FSharpMap<string, ScalarValue>>> pendingCallTf, string wid)
+    {
+        FSharpOption<FSharpMap<string, ScalarValue>> found = MapModule.TryFind(wid, pendingCallTf.contents);
+        return found != null ? found.Value : WorkTransferFields(state, workTf, pendingEdgeTf, wid);
+    }
+
+    /// <summary>True when the edge group is a transfer that delivers into work w.</summary>
+    internal static bool EdgeTransfersToWork(IrEdgeGroup ed, IrWork w)
+    {
+        if (!ed.IsTransfer) return false;
+        foreach (EndpointItem tgt in ed.Targets)
+            if (string.Equals(tgt.Ref, w.Id) && !IsExitFilter.Shared.Invoke(tgt)) return true;
+        return false;
+    }
+
+    /// <summary>
+    /// CanAdmitWork for a work an edge is handing a token: its guards and interlocks read the
+    /// fields the edge transfers instead of the work's own.
+    /// </summary>
+    internal static bool CanAdmitWorkWithTransfer(FSharpOption<MilsScanSettings> inputs, FSharpOption<FSharpFunc<ControlRuntimeDecision, Unit>> observer, ControlProjectIr ir, ScanState state, WorkIndex index, Lazy<GuardEnvironment> guardEnvLazy, FSharpFunc<string, bool> finishOf, FSharpRef<FSharpMap<string, FSharpMap<string, ScalarValue>>> workTf, FSharpRef<FSharpMap<string, FSharpMap<string, ScalarValue>>> pendingEdgeTf, FSharpRef<FSharpMap<string, FSharpMap<string, ScalarValue>>> pendingCallTf, FSharpRef<int> observationOrdinal, FSharpMap<string, ScalarValue> edgeTf, IrWork work)
+    {
+        if (EvaluateGuardCondition(inputs, observer, state, guardEnvLazy, finishOf, observationOrdinal, edgeTf, work, "when", true, work.WhenExpr)
+            && EvaluateGuardCondition(inputs, observer, state, guardEnvLazy, finishOf, observationOrdinal, edgeTf, work, "while", true, work.WhileExpr)
+            && CheckWorkInterlocks(inputs, observer, ir, state, index, guardEnvLazy, finishOf, workTf, pendingEdgeTf, pendingCallTf, observationOrdinal, FSharpOption<Tuple<string, FSharpMap<string, ScalarValue>>>.Some(Tuple.Create(work.Id, edgeTf)), work))
+            return inputs == null || inputs.Value.executionPermitted.Contains(work.Id);
+        return false;
+    }
+
+    /// <summary>A private copy of a per-call receipt array, so the next state never shares it.</summary>
+    internal static int[] copyReceipts(int[] receipts) => (int[])receipts.Clone();
+
+    /// <summary>
+    /// A per-call array sized to the work's call count: the receipts that fit are kept, missing
+    /// slots start at 0.
+    /// </summary>
+    internal static int[] copyCommandReceipts(int callCount, int[] receipts)
+    {
+        var copy = new int[callCount];
+        Array.Copy(receipts, copy, Math.Min(callCount, receipts.Length));
+        return copy;
+    }
+
+    internal static byte[] copyByteReceipts(int callCount, byte[] receipts)
+    {
+        var copy = new byte[callCount];
+        Array.Copy(receipts, copy, Math.Min(callCount, receipts.Length));
+        return copy;
+    }
+
+    /// <summary>
+    /// Default start tokens: every product command work (a work that brings a product into a flow)
+    /// holds one token, numbered in declaration order from 1.
+    /// </summary>
+    public static FSharpMap<string, int> defaultInitialTokens(ControlProjectIr ir)
+    {
+        FSharpMap<string, string> productCommandWorks = ClosedInitialGuard.productKindOfCommandWork(ir);
+        FSharpMap<string, int> tokens = MapModule.Empty<string, int>();
+        int next = 1;
+        foreach (IrWork w in ir.Works)
+        {
+            if (productCommandWorks.ContainsKey(w.Id)) { tokens = tokens.Add(w.Id, next); next++; }
+        }
+        return tokens;
+    }
+
+    /// <summary>
+    /// The stimulus a run uses: the caller's when it names any scan, else the start the project
+    /// itself names (default command group, API entry or entry work) at scan 0.
+    /// </summary>
+    public static FSharpMap<int, FSharpSet<string>> resolveStimulus(ControlProjectIr ir, FSharpMap<int, FSharpSet<string>> externalStimulus)
+    {
+        if (!externalStimulus.IsEmpty) return externalStimulus;
+        return ResolveStartStates(ir, null);
+    }
+
+    public static VerificationReport verifyIrAndStEquivalence(ControlProjectIr ir, int numScans, FSharpMap<string, int> initialTokens, bool runMutationHarness)
+    {
+        return verifyIrAndStEquivalenceWithStimulus(ir, numScans, initialTokens, MapModule.Empty<int, FSharpSet<string>>(), runMutationHarness);
+    }
+
+    public static Tuple<VerificationReport, ApiAdmissionReport> verifyWithApiAdmissionAndSdf(FSharpOption<SdfDocument> sdfOpt, ControlProjectIr ir, int numScans, bool adaptive, bool repeatDefault, FSharpMap<string, int> initialTokens, FSharpMap<int, FSharpSet<string>> externalStimulus, bool runMutationHarness, System.Threading.CancellationToken ct, FSharpFunc<Tuple<int, int>, Unit> onProgress)
+    {
+        return verifyWithApiAdmissionAndSdfWithPlan(sdfOpt, ir, numScans, adaptive, repeatDefault, null, initialTokens, externalStimulus, runMutationHarness, ct, onProgress);
+    }
+
+    /// <summary>
+    /// The state before scan 0: every work as WorkStateInitializer builds it from the tokens, token
+    /// works holding their product's initial fields. originBooted marks the origin boot as already
+    /// done (stage 1) instead of pending (stage 0).
+    /// </summary>
+    public static ScanState initScanStateWithOriginBoot(ControlProjectIr ir, FSharpMap<string, int> initialTokens, bool originBooted)
+    {
+        FSharpMap<string, WorkRuntimeState> works = MapModule.OfList(ListModule.Map(new WorkStateInitializer(initialTokens, ClosedInitialGuard.productSpecOfCommandWork(ir)), ir.Works));
+        FSharpMap<string, string> productCommandWorks = ClosedInitialGuard.productKindOfCommandWork(ir);
+        var workTf = MapModule.Empty<string, FSharpMap<string, ScalarValue>>();
+        var workOwn = MapModule.Empty<string, FSharpSet<string>>();
+        int nextTokenId = 1;
+        foreach (var kv in works)
+        {
+            int token = kv.Value.tokenRootIdValue;
+            if (token <= 0) continue;
+            nextTokenId = Math.Max(nextTokenId, token + 1);
+            FSharpOption<string> product = MapModule.TryFind(kv.Key, productCommandWorks);
+            if (product == null) continue;
+            var fields = initProductWorkTokenState(ir, ClosedInitialGuard.environment(ir), product.Value);
+            workTf = workTf.Add(kv.Key, fields.Item1);
+            workOwn = workOwn.Add(kv.Key, fields.Item2);
+        }
+        return new ScanState(0, 0, 0, 0, nextTokenId, works, MapModule.Empty<int, FSharpList<int>>(), MapModule.Empty<int, FSharpList<int>>(), MapModule.Empty<int, FSharpList<int>>(), SetModule.Empty<int>(), SetModule.Empty<int>(), SetModule.Empty<int>(), MapModule.Empty<string, ScalarValue>(), workTf, workOwn, MapModule.Empty<string, FSharpSet<string>>(), MapModule.Empty<Tuple<int, string, int, int>, ForkBranchWrite>(), MapModule.Empty<int, Tuple<string, string>>(), originBooted ? 1 : 0);
+    }
+
+    /// <summary>One scan of the closed IR with the project's own guards; sensorInputs lets own sensors finish works.</summary>
+    public static Tuple<ScanState, ScanSnapshot> stepScan1(ControlProjectIr ir, ScanState state, FSharpSet<string> starts, bool sensorInputs)
+    {
+        return stepScanCore(true, null, null, ir, state, starts, SetModule.Empty<string>(), MapModule.Empty<string, int>(), sensorInputs, true);
+    }
+
+    /// <summary>One MILS scan: guards, durations, completion and execution come from the settings.</summary>
+    public static Tuple<ScanState, ScanSnapshot> stepMilsScan1(MilsScanSettings settings, ControlProjectIr ir, ScanState state, FSharpSet<string> starts)
+    {
+        return stepScanCore(true, FSharpOption<MilsScanSettings>.Some(settings), null, ir, state, starts, SetModule.Empty<string>(), MapModule.Empty<string, int>(), false, true);
+    }
+
+    /// <summary>
+    /// One MILS scan with aborts, latch resumes and the global start gate; only the state is
+    /// wanted, so no snapshot is built.
+    /// </summary>
+    public static ScanState stepMilsScan1GatedWithLatchResumesStateOnly(MilsScanSettings settings, ControlProjectIr ir, ScanState state, FSharpSet<string> starts, FSharpSet<string> aborts, FSharpMap<string, int> latchResumes, bool globalGate)
+    {
+        return stepScanCore(false, FSharpOption<MilsScanSettings>.Some(settings), null, ir, state, starts, aborts, latchResumes, false, globalGate).Item1;
+    }
+
+    /// <summary>A copy of s with the scan-varying fields replaced.</summary>
+    internal static WorkRuntimeState WithScanFields(WorkRuntimeState s, Phase phase, int elapsedMs, int execId, int prevExecId, int tokenRoot, int tokenSpec, bool latchMem, bool outputIntent, int eligibleSince, int[] callPhases, int[] callTargetExec, int[] callCommandExec)
+    {
+        return new WorkRuntimeState(phase, s.initialFinishedFlag && phase.IsFinish, elapsedMs, execId, prevExecId, s.prevPermitFlag, tokenRoot, tokenSpec, latchMem, s.everDrivenFlag || outputIntent, s.prevLatchPermitFlag, s.latchResumeRequiredFlag, s.blockGenValue, eligibleSince, outputIntent, phase.IsFinish ? 1.0 : s.qCommittedValue, s.senseFlagsValue, s.senseTonMsValue, s.senseExecPrevValue, callPhases, callTargetExec, callCommandExec, s.callSenseFlagValues, s.callSenseTonMsValues, s.callSenseExecPrevValues, s.pulseEverOnFlag, s.pulseElapsedMsValue, s.pulseLockedOutFlag, s.pulseExpiredFlag, s.normalEverDrivenFlag, s.tailActiveFlag, s.tailElapsedMsValue);
+    }
+
+    /// <summary>
+    /// One scan. Every stage reads the scan-start snapshot (snap) and writes the next states, as
+    /// the RT kernel reads its current buffers and writes the next ones.
+    /// </summary>
+    internal static Tuple<ScanState, ScanSnapshot> stepScanCore(bool emitSnapshot, FSharpOption<MilsScanSettings> inputs, FSharpOption<FSharpFunc<ControlRuntimeDecision, Unit>> observer, ControlProjectIr ir, ScanState state, FSharpSet<string> starts, FSharpSet<string> aborts, FSharpMap<string, int> latchResumes, bool sensorInputs, bool globalGate)
+    {
+        int dt = ir.ScanPeriodMs;
+        FSharpMap<string, WorkRuntimeState> snap = state.works;
+        var worksById = new Dictionary<string, IrWork>();
+        foreach (IrWork w in ir.Works) if (snap.ContainsKey(w.Id)) worksById[w.Id] = w;
+        var next = new Dictionary<string, WorkRuntimeState>();
+        foreach (var kv in MapModule.Map(new AbortWorkReset(aborts, snap), snap)) next[kv.Key] = kv.Value;
+        var resolvedCalls = new Dictionary<string, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>>();
+        foreach (IrWork w in worksById.Values) resolvedCalls[w.Id] = CodegenEngine.resolveCallSpecs(ir, w);
+        var guardEnvLazy = new Lazy<GuardEnvironment>(() => ClosedInitialGuard.environment(ir));
+        FSharpFunc<string, bool> finishOf = FuncConvert.FromFunc<string, bool>(wid => snap.ContainsKey(wid) && snap[wid].phaseValue.IsFinish);
+        var workTf = new FSharpRef<FSharpMap<string, FSharpMap<string, ScalarValue>>>(state.workTokenFields);
+        var workOwn = new FSharpRef<FSharpMap<string, FSharpSet<string>>>(state.workTokenOwned);
+        var pendingEdgeTf = new FSharpRef<FSharpMap<string, FSharpMap<string, ScalarValue>>>(MapModule.Empty<string, FSharpMap<string, ScalarValue>>());
+        var pendingCallTf = new FSharpRef<FSharpMap<string, FSharpMap<string, ScalarValue>>>(MapModule.Empty<string, FSharpMap<string, ScalarValue>>());
+        var observationOrdinal = new FSharpRef<int>(0);
+        WorkIndex index = new WorkIndex(FSharpList<string>.Empty, MapModule.OfSeq(ListModule.Map(WorkIdPairer.Instance, ir.Works)), FSharpList<IrWork>.Empty, MapModule.Empty<string, int>(), MapModule.Empty<string, bool>(), MapModule.Empty<string, bool>(), MapModule.OfSeq(ListModule.Map(FuncConvert.FromFunc<IrWork, Tuple<string, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>>>(w => Tuple.Create(w.Id, resolvedCalls.TryGetValue(w.Id, out var c) ? c : FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>.Empty)), ir.Works)), MapModule.Empty<string, Tuple<FSharpList<Tuple<string, int, IrCallSpec>>, bool>>(), MapModule.Empty<string, ActionPolicy>(), FSharpList<IrWork>.Empty, FSharpList<IrWork>.Empty, FSharpList<Tuple<int, FSharpList<IrWork>>>.Empty, FSharpList<Tuple<string, string>>.Empty, MapModule.Empty<string, bool>(), MapModule.Empty<string, FSharpOption<Tuple<byte, byte, int, bool, bool>>>(), MapModule.Empty<string, FSharpList<Tuple<string, int, byte, byte, int, bool, FSharpOption<bool>>>>(), new Dictionary<string, int>(), new Dictionary<string, int>(), new Dictionary<string, bool>(), MapModule.Empty<string, string>(), MapModule.Empty<string, int>(), SetModule.Empty<string>(), SetModule.Empty<string>(), SetModule.Empty<Tuple<string, string>>(), MapModule.Empty<string, FSharpList<string>>(), MapModule.Empty<string, int>(), FSharpList<IrScalarField>.Empty, new Lazy<bool>(() => false), new Lazy<FSharpList<ForkWriteTrack>>(() => FSharpList<ForkWriteTrack>.Empty), new Dictionary<string, FSharpList<Tuple<IrWork, IrInterlockSpec>>>(), FSharpList<Tuple<Tuple<string, string>, FSharpList<IrWork>>>.Empty, new Dictionary<string, bool>(), false, SetModule.Empty<string>(), FSharpList<string>.Empty);
+
+        var completed = new HashSet<string>();
+        var started = new HashSet<string>();
+        var firedEdges = new HashSet<int>();
+        var traceEvents = new List<PartTraceEvent>();
+        FSharpMap<int, FSharpList<int>> edgeConsumed = state.edgeConsumed;
+        FSharpSet<int> exitedRoots = state.traceExitedRoots;
+        int exitCount = state.exitCount;
+        int nextTokenId = state.nextTokenId;
+
+        bool IsLatch(IrWork w) => CodegenEngine.effectiveWorkActionPolicy(ir, w) is ActionPolicy.ActionLatch;
+        bool NextIs(string wid, Phase p) => next.TryGetValue(wid, out var s) && s.phaseValue.Equals(p);
+        bool SnapPhase(string wid, Phase p) => snap.ContainsKey(wid) && snap[wid].phaseValue.Equals(p);
+
+        // Timers and completion. A running call succeeds once its observed work has finished the
+        // execution the call started; a Going work finishes when its duration has run out and
+        // every call it issued has succeeded (or was bypassed).
+        foreach (IrWork w in worksById.Values)
+        {
+            WorkRuntimeState s = next[w.Id];
+            int[] cp = (int[])s.callPhasesValues.Clone();
+            int k = 0;
+            foreach (var call in resolvedCalls[w.Id])
+            {
+                if (k >= cp.Length) break;
+                string observed = call.Item1.ObserveWorkIdOpt != null && snap.ContainsKey(call.Item1.ObserveWorkIdOpt.Value) ? call.Item1.ObserveWorkIdOpt.Value : call.Item2;
+                if (cp[k] == 1 && SnapPhase(observed, Core.Phase.Finish) && snap[observed].execIdValue == s.callTargetExecIdValues[k]) cp[k] = 2;
+                k++;
+            }
+            if (!s.phaseValue.IsGoing) { next[w.Id] = WithScanFields(s, s.phaseValue, s.elapsedMsValue, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, s.latchMemFlag, s.outputIntentFlag, s.eligibleSinceScanValue, cp, s.callTargetExecIdValues, s.callCommandExecIdValues); continue; }
+            bool timePermitted = inputs == null || inputs.Value.durationPermitted.Contains(w.Id);
+            int elapsed = timePermitted ? s.elapsedMsValue + dt : s.elapsedMsValue;
+            FSharpOption<int> ownDuration = inputs != null ? MapModule.TryFind(w.Id, inputs.Value.ownDurations) : null;
+            int duration = ownDuration != null ? ownDuration.Value : w.DurationMs;
+            bool callsDone = ArrayModule.ForAll(PhaseCompletionCheck.SharedInstance, cp);
+            bool completionPermitted = inputs == null || inputs.Value.completionPermitted.Contains(w.Id);
+            if (elapsed >= duration && callsDone && completionPermitted)
+            {
+                completed.Add(w.Id);
+                next[w.Id] = WithScanFields(s, Core.Phase.Finish, elapsed, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, IsLatch(w), s.outputIntentFlag, -1, cp, s.callTargetExecIdValues, s.callCommandExecIdValues);
+            }
+            else
+                next[w.Id] = WithScanFields(s, s.phaseValue, elapsed, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, s.latchMemFlag, s.outputIntentFlag, s.eligibleSinceScanValue, cp, s.callTargetExecIdValues, s.callCommandExecIdValues);
+        }
+
+        // Batch arbitration over the snapshot: a candidate needs its guards (when, while,
+        // interlocks, and with settings the execution permit), no mutex partner Going or started
+        // this scan, and room in every zone it belongs to.
+        bool Admissible(IrWork w) => CanAdmitWork(inputs, observer, ir, state, index, guardEnvLazy, finishOf, workTf, pendingEdgeTf, pendingCallTf, observationOrdinal, w);
+        bool MutexClear(string wid)
+        {
+            foreach (IrMutex m in ir.Mutexes)
+            {
+                string peer = string.Equals(m.Left, wid) ? m.Right : string.Equals(m.Right, wid) ? m.Left : null;
+                if (peer != null && (SnapPhase(peer, Core.Phase.Going) || started.Contains(peer))) return false;
+            }
+            foreach (IrZoneMutex z in ir.ZoneMutexes)
+            {
+                if (!ListModule.Contains(wid, z.Members)) continue;
+                int active = 0;
+                foreach (string mem in z.Members) if (SnapPhase(mem, Core.Phase.Going) || started.Contains(mem)) active++;
+                if (active >= z.Capacity) return false;
+            }
+            return true;
+        }
+        void Start(string wid, int tokenRoot, int tokenSpec)
+        {
+            WorkRuntimeState s = next[wid];
+            int execId = NextExecId(snap[wid].execIdValue);
+            int n = s.callPhasesValues.Length;
+            started.Add(wid);
+            next[wid] = WithScanFields(s, Core.Phase.Going, 0, execId, snap[wid].execIdValue, tokenRoot, tokenSpec, false, true, -1, new int[n], new int[n], new int[n]);
+        }
+        bool StartAllowed(IrWork w, bool rearm) => globalGate && !started.Contains(w.Id) && (rearm ? SnapPhase(w.Id, Core.Phase.Finish) : SnapPhase(w.Id, Core.Phase.Ready)) && MutexClear(w.Id) && Admissible(w);
+
+        // Direct starts (the stimulus of this scan), in declaration order.
+        foreach (IrWork w in ir.Works)
+            if (starts.Contains(w.Id) && worksById.ContainsKey(w.Id) && StartAllowed(w, false)) Start(w.Id, next[w.Id].tokenRootIdValue, next[w.Id].tokenSpecIdValue);
+
+        // Edges, by priority rank then index. An edge fires once per source execution: all its
+        // sources Finished in the snapshot and not yet consumed, every non-exit target startable
+        // (a self cycle re-arms its Finished target). Firing consumes the sources' executions and
+        // moves the token of the first token-holding source to the targets of a transfer edge.
+        FSharpList<IrEdgeGroup> edges = ListModule.SortWith(FuncConvert.FromFunc<IrEdgeGroup, IrEdgeGroup, int>((a, b) => a.PriorityRank != b.PriorityRank ? a.PriorityRank.CompareTo(b.PriorityRank) : a.EdgeIndex.CompareTo(b.EdgeIndex)), ir.Edges);
+        foreach (IrEdgeGroup ed in edges)
+        {
+            if (ed.IsExplicitReset || ed.IsReset || ed.Sources.IsEmpty) continue;
+            bool sourcesDone = true;
+            foreach (EndpointItem src in ed.Sources) if (!SnapPhase(src.Ref, Core.Phase.Finish)) sourcesDone = false;
+            if (!sourcesDone) continue;
+            FSharpList<int> execIds = ListModule.Map(FuncConvert.FromFunc<EndpointItem, int>(src => snap[src.Ref].execIdValue), ed.Sources);
+            if (!isEdgeUnconsumed(edgeConsumed, ed.EdgeIndex, execIds)) continue;
+            bool targetsOk = true;
+            foreach (EndpointItem tgt in ed.Targets)
+            {
+                if (IsExitFilter.Shared.Invoke(tgt)) continue;
+                if (!worksById.TryGetValue(tgt.Ref, out IrWork tw) || !StartAllowed(tw, ed.IsSelfCycle)) { targetsOk = false; break; }
+            }
+            if (!targetsOk) continue;
+            int token = 0, spec = 0;
+            foreach (EndpointItem src in ed.Sources)
+                if (token == 0 && snap[src.Ref].tokenRootIdValue > 0) { token = snap[src.Ref].tokenRootIdValue; spec = snap[src.Ref].tokenSpecIdValue; }
+            edgeConsumed = edgeConsumed.Add(ed.EdgeIndex, execIds);
+            firedEdges.Add(ed.EdgeIndex);
+            foreach (EndpointItem tgt in ed.Targets)
+            {
+                if (IsExitFilter.Shared.Invoke(tgt))
+                {
+                    if (ed.IsTransfer && token > 0) { exitCount++; exitedRoots = exitedRoots.Add(token); }
+                    continue;
+                }
+                Start(tgt.Ref, ed.IsTransfer ? token : next[tgt.Ref].tokenRootIdValue, ed.IsTransfer ? spec : next[tgt.Ref].tokenSpecIdValue);
+                if (ed.IsTransfer && token > 0)
+                {
+                    FSharpOption<FSharpMap<string, ScalarValue>> tf = null;
+                    foreach (EndpointItem src in ed.Sources) if (tf == null) tf = MapModule.TryFind(src.Ref, workTf.contents);
+                    if (tf != null) workTf.contents = workTf.contents.Add(tgt.Ref, tf.Value);
+                }
+            }
+            if (ed.IsTransfer && token > 0)
+                foreach (EndpointItem src in ed.Sources)
+                {
+                    WorkRuntimeState s = next[src.Ref];
+                    if (started.Contains(src.Ref)) continue;
+                    next[src.Ref] = WithScanFields(s, s.phaseValue, s.elapsedMsValue, s.execIdValue, s.prevExecIdValue, 0, 0, s.latchMemFlag, s.outputIntentFlag, s.eligibleSinceScanValue, s.callPhasesValues, s.callTargetExecIdValues, s.callCommandExecIdValues);
+                    workTf.contents = workTf.contents.Remove(src.Ref);
+                }
+        }
+
+        // Resets: an explicit reset needs every source started this scan, a ds2/v2 token reset any
+        // one of them; its Finished targets go back to Ready.
+        bool isDs2V2 = string.Equals(ir.LanguageVersion, "ds2/v2");
+        foreach (IrEdgeGroup ed in ir.Edges)
+        {
+            if (!ed.IsExplicitReset && !ed.IsReset) continue;
+            bool any = false, all = !ed.Sources.IsEmpty;
+            foreach (EndpointItem src in ed.Sources) { if (started.Contains(src.Ref)) any = true; else all = false; }
+            if (!(ed.IsReset && isDs2V2 ? any : all)) continue;
+            foreach (EndpointItem tgt in ed.Targets)
+            {
+                if (IsExitFilter.Shared.Invoke(tgt) || !NextIs(tgt.Ref, Core.Phase.Finish)) continue;
+                WorkRuntimeState s = next[tgt.Ref];
+                next[tgt.Ref] = WithScanFields(s, Core.Phase.Ready, 0, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, false, false, state.scanIndex, s.callPhasesValues, s.callTargetExecIdValues, s.callCommandExecIdValues);
+            }
+        }
+
+        // Call dispatch: a Going caller issues a call once its predecessor calls have succeeded
+        // and the target is Ready; the target starts and the call runs with both exec ids.
+        foreach (IrWork w in worksById.Values)
+        {
+            if (!NextIs(w.Id, Core.Phase.Going)) continue;
+            WorkRuntimeState s = next[w.Id];
+            int[] cp = (int[])s.callPhasesValues.Clone(), te = (int[])s.callTargetExecIdValues.Clone(), ce = (int[])s.callCommandExecIdValues.Clone();
+            bool changed = false;
+            int k = 0;
+            foreach (var call in resolvedCalls[w.Id])
+            {
+                if (k >= cp.Length) break;
+                string target = call.Item2;
+                bool predsDone = true;
+                foreach (int p in call.Item3) if (p >= 0 && p < cp.Length && !PhaseCompletionCheck.SharedInstance.Invoke(cp[p])) predsDone = false;
+                if (cp[k] == 0 && predsDone && next.ContainsKey(target) && NextIs(target, Core.Phase.Ready) && worksById.ContainsKey(target) && MutexClear(target))
+                {
+                    Start(target, next[target].tokenRootIdValue, next[target].tokenSpecIdValue);
+                    te[k] = next[target].execIdValue;
+                    ce[k] = s.execIdValue;
+                    cp[k] = 1;
+                    changed = true;
+                }
+                k++;
+            }
+            if (changed) next[w.Id] = WithScanFields(next[w.Id], s.phaseValue, s.elapsedMsValue, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, s.latchMemFlag, s.outputIntentFlag, s.eligibleSinceScanValue, cp, te, ce);
+        }
+
+        // Output: a Going work drives its output; a latch keeps it while Finished, until a latch
+        // resume hands the work back.
+        foreach (IrWork w in worksById.Values)
+        {
+            WorkRuntimeState s = next[w.Id];
+            bool latch = IsLatch(w) && s.phaseValue.IsFinish && !latchResumes.ContainsKey(w.Id);
+            next[w.Id] = WithScanFields(s, s.phaseValue, s.elapsedMsValue, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, latch, s.phaseValue.IsGoing || latch, s.eligibleSinceScanValue, s.callPhasesValues, s.callTargetExecIdValues, s.callCommandExecIdValues);
+        }
+
+        // Epilogue.
+        FSharpMap<string, WorkRuntimeState> nextWorks = MapModule.OfSeq(SeqModule.Map(FuncConvert.FromFunc<KeyValuePair<string, WorkRuntimeState>, Tuple<string, WorkRuntimeState>>(kv => Tuple.Create(kv.Key, kv.Value)), next));
+        foreach (var kv in next) if (kv.Value.tokenRootIdValue >= nextTokenId) nextTokenId = kv.Value.tokenRootIdValue + 1;
+        int timeMs = state.timeMs + dt;
+        var nextState = new ScanState(state.scanIndex + 1, state.eligClock + 1, timeMs, exitCount, nextTokenId, nextWorks, edgeConsumed, state.mergedSubRoots, state.batchSubRoots, state.traceDroppedRoots, exitedRoots, state.traceScrappedRoots, state.tokenFields, workTf.contents, workOwn.contents, state.workWriteMask, state.forkWrites, state.heteroViolations, state.originBootStage);
+        if (!emitSnapshot) return Tuple.Create(nextState, (ScanSnapshot)null);
+        var nextRef = new FSharpRef<FSharpMap<string, WorkRuntimeState>>(nextWorks);
+        FSharpMap<string, bool> ids = MapModule.Map(FuncConvert.FromFunc<string, WorkRuntimeState, bool>((_, __) => false), nextWorks);
+        FSharpMap<string, int> tokens = MapModule.Map(new WorkCountNSelector(nextRef), ids);
+        var snapshot = new ScanSnapshot(state.scanIndex, timeMs, MapModule.Map(new WorkPhaseNameSelector(nextRef), ids), MapModule.Map(new WorkOutputFlagSelector(nextRef), ids), tokens, MapModule.Map(new WorkCountJSelector(nextRef), ids), MapModule.Map(new WorkRunCountSelector(nextRef), ids), new FSharpSet<string>(completed), state.tokenFields, MapModule.Map(new WorkWeightSelector(nextRef), ids), MapModule.Map(new WorkFlagJSelector(nextRef), ids), MapModule.Map(new WorkFlagLSelector(nextRef), ids), exitCount, state.mergedSubRoots, new FSharpSet<int>(firedEdges), partTraceFrame(ir.ProjectName, tokens, state.mergedSubRoots, SeqModule.ToList(traceEvents), state.traceDroppedRoots, exitedRoots, state.traceScrappedRoots));
+        return Tuple.Create(nextState, snapshot);
+    }
+}
