@@ -60,7 +60,7 @@ namespace Melronor.Ir {
     public static FSharpList<string> sensorIds(FSharpList<PlantPneumatic> ps,FSharpList<PlantConveyor> cs)=>ListModule.OfSeq(ps.SelectMany(p=>new[]{p.id+".extended",p.id+".retracted"}).Concat(cs.SelectMany(c=>c.photoeyes.Select(s=>s.id))));
     internal static PlantPort checkPort(FSharpMap<string,PlantPort> byPort,string label,PlantPortDirection direction,PlantPortType typ,FSharpList<PlantUnit> unit,string role,string portId){
       var found=MapModule.TryFind(portId,byPort);var port=found!=null?found.Value:invalid<PlantPort>(label+" unknown port "+portId);
-      demand(port.Direction.Equals(direction)&&port.typ.Equals(typ)&&ListModule.Contains(port.Unit,unit),label+" incompatible port role "+role);
+      demand(port.Direction.Equals(direction)&&port.ValueType.Equals(typ)&&ListModule.Contains(port.Unit,unit),label+" incompatible port role "+role);
       // Actuator inputs must declare a safe value because safeCommand reads it for the initial
       // command.
       if(direction.Equals(PlantPortDirection.ActuatorInput)){demand(port.SafeValue!=null,label+" missing safe value");}
@@ -103,13 +103,13 @@ namespace Melronor.Ir {
       unique("pneumatic block ID",ListModule.Map(FSharpFunc<PlantPneumatic,string>.FromConverter(p=>p.id),pneumatics));unique("pneumatic joint ID",ListModule.Map(FSharpFunc<PlantPneumatic,string>.FromConverter(p=>p.jointId),pneumatics));
       // A pneumatic joint must not already be driven by an axis, which leaves the cylinder as its
       // only writer.
-      foreach(var p in pneumatics){demand(!ListModule.Exists(FSharpFunc<PlantAxis,bool>.FromConverter(a=>a.aid==p.jointId),axes),"Pneumatic joint already has an axis writer");}
+      foreach(var p in pneumatics){demand(!ListModule.Exists(FSharpFunc<PlantAxis,bool>.FromConverter(a=>a.Id==p.jointId),axes),"Pneumatic joint already has an axis writer");}
       var conveyors=ListModule.Map(FSharpFunc<JsonNode,PlantConveyor>.FromConverter(node=>{
         var o=obj("conveyor",node);
         exact("conveyor",FSharpList<string>.Cons("id",FSharpList<string>.Cons("axisId",FSharpList<string>.Cons("solver",FSharpList<string>.Cons("length",FSharpList<string>.Cons("nextConveyor",FSharpList<string>.Cons("gatePort",FSharpList<string>.Cons("exitCountPort",FSharpList<string>.Cons("blockedPort",FSharpList<string>.Cons("friction",FSharpList<string>.Cons("internalStepNs",FSharpList<string>.Cons("products",FSharpList<string>.Cons("photoeyes",FSharpList<string>.Empty)))))))))))),o);
-        var cid=id("conveyor.id",o["id"]);var axisId=id("axisId",o["axisId"]);var foundAxis=ListModule.TryFind(FSharpFunc<PlantAxis,bool>.FromConverter(a=>a.aid==axisId),axes);var axis=foundAxis!=null?foundAxis.Value:invalid<PlantAxis>("Unknown conveyor belt axis");
-        // bscale must be non-negative so that the belt only runs forward.
-        demand(axis.jointKind.Equals(PlantJointKind.PrismaticJoint)&&axis.unit.Equals(PlantUnit.Metre)&&axis.bscale>=0.0,"Conveyor requires a forward SI linear belt axis");
+        var cid=id("conveyor.id",o["id"]);var axisId=id("axisId",o["axisId"]);var foundAxis=ListModule.TryFind(FSharpFunc<PlantAxis,bool>.FromConverter(a=>a.Id==axisId),axes);var axis=foundAxis!=null?foundAxis.Value:invalid<PlantAxis>("Unknown conveyor belt axis");
+        // The belt's initial velocity must be non-negative, so the belt only runs forward.
+        demand(axis.Kind.Equals(PlantJointKind.PrismaticJoint)&&axis.Unit.Equals(PlantUnit.Metre)&&axis.Velocity>=0.0,"Conveyor requires a forward SI linear belt axis");
         var length=number("length",o["length"]);var friction=number("friction",o["friction"]);demand(length>0.0&&length<=10000.0&&friction>=0.0&&friction<=2.0,"Invalid lane length or Coulomb coefficient");
         // Substeps per scan round up: periodNs 2500 with a 1000 ns step gives (2500+999)/1000 = 3.
         // The 10000 cap bounds work per scan.

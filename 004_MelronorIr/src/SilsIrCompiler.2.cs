@@ -596,7 +596,7 @@ public static partial class SilsIrCompiler
                 while (axesTail != null)
                 {
                     PlantAxis axis = axes.HeadOrDefault;
-                    listCollector.Add(new Tuple<string, PlantUnit>(axis.bmh, axis.bmj));
+                    listCollector.Add(new Tuple<string, PlantUnit>(axis.Id, axis.Unit));
                     axes = axesTail;
                     axesTail = axes.TailOrNull;
                 }

@@ -672,7 +672,7 @@ namespace Melronor.Ir
             if (MapModule.TryFind(
                     i.Channel,
                     inputs) is { } found &&
-                found.Value.Type.Equals(i.Kind))
+                found.Value.ValueType.Equals(i.Kind))
             {
                 return;
             }

@@ -26,7 +26,7 @@ public static partial class OfflineBuildShowEmitter
     /// The map is loaded once on first use through Lazy, so its contents are fixed for the process
     /// lifetime.
     /// </summary>
-    internal static Lazy<FSharpMap<string, string>> coreLib3dMap => global::App.Lookup.CultureRegistry.LazyLookupTable.AkaMap;
+    internal static Lazy<FSharpMap<string, string>> coreLib3dMap => global::App.Lookup.LazyLookupTable.AkaMap;
 
     public static bool hasCoreLib3dAsset(string assetTypeId)
     {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 
 namespace Melronor.Export.CadTwinMedia;
 
@@ -7,7 +8,7 @@ namespace Melronor.Export.CadTwinMedia;
 /// the shared static one.
 /// </summary>
 [Serializable]
-public sealed class SceneAssetGrade : IEquatable<SceneAssetGrade>, IComparable<SceneAssetGrade>, IComparable
+public sealed class SceneAssetGrade : IEquatable<SceneAssetGrade>, IComparable<SceneAssetGrade>, IComparable, IStructuralComparable, IStructuralEquatable
 {
     private static readonly SceneAssetGrade physicalAsset = new SceneAssetGrade(0);
     private static readonly SceneAssetGrade logicalAsset = new SceneAssetGrade(1);
@@ -97,5 +98,20 @@ public sealed class SceneAssetGrade : IEquatable<SceneAssetGrade>, IComparable<S
     public override int GetHashCode()
     {
         return tag;
+    }
+
+    public int CompareTo(object obj, IComparer comp)
+    {
+        return CompareTo((SceneAssetGrade)obj);
+    }
+
+    public int GetHashCode(IEqualityComparer comp)
+    {
+        return tag;
+    }
+
+    public bool Equals(object obj, IEqualityComparer comp)
+    {
+        return Equals(obj);
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 
 namespace Melronor.Export.CadTwinMedia;
 
@@ -7,7 +8,7 @@ namespace Melronor.Export.CadTwinMedia;
 /// and also unequal.
 /// </summary>
 [Serializable]
-public sealed record SceneQuaternion(double QX, double QY, double QZ, double QW) : IComparable<SceneQuaternion>, IComparable
+public sealed record SceneQuaternion(double QX, double QY, double QZ, double QW) : IComparable<SceneQuaternion>, IComparable, IStructuralComparable, IStructuralEquatable
 {
     public int CompareTo(SceneQuaternion obj)
     {
@@ -39,5 +40,30 @@ public sealed record SceneQuaternion(double QX, double QY, double QZ, double QW)
     public int CompareTo(object obj)
     {
         return CompareTo((SceneQuaternion)obj);
+    }
+
+    /// <summary>
+    /// Structural forms used by the records that hold a rotation: QX decides first, the rest go to
+    /// the shared ordering with the caller's comparer.
+    /// </summary>
+    public int CompareTo(object obj, IComparer comp)
+    {
+        if (obj is null)
+        {
+            return 1;
+        }
+        SceneQuaternion other = (SceneQuaternion)obj;
+        int result = QX.CompareTo(other.QX);
+        return result != 0 ? result : App.Lookup.SceneOrdering.CompareQuaternionWith(comp, this, other, null);
+    }
+
+    public int GetHashCode(IEqualityComparer comp)
+    {
+        return GetHashCode();
+    }
+
+    public bool Equals(object obj, IEqualityComparer comp)
+    {
+        return obj is SceneQuaternion other && App.Lookup.SceneOrdering.EqualsQuaternion(this, other, null);
     }
 }

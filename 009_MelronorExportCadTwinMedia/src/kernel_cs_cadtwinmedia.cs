@@ -225,7 +225,7 @@ namespace Melronor.Export.CadTwinMedia
 
   /// <summary>
   /// Record for one exported scene. Option-typed fields stay None when a value was not produced,
-  /// and ordering, hashing and equality are delegated to CultureRegistry.SceneOrdering, so changes
+  /// and ordering, hashing and equality are delegated to SceneOrdering, so changes
   /// to field sets must be mirrored there.
   /// </summary>
   [CompilationMapping(SourceConstructFlags.RecordType)]
@@ -376,7 +376,7 @@ namespace Melronor.Export.CadTwinMedia
         {
           // The actual field-by-field ordering lives in the shared helper; this method only
           // handles the null cases.
-          return CultureRegistry.SceneOrdering.CompareLedgerByStrings(this, obj, null);
+          return App.Lookup.SceneOrdering.CompareLedgerByStrings(this, obj, null);
         }
         return 1;
       }
@@ -399,7 +399,7 @@ namespace Melronor.Export.CadTwinMedia
       {
         // The boxed variant receives both the original object and the cast value; a wrong-typed
         // obj has already thrown at the cast above.
-        return CultureRegistry.SceneOrdering.CompareLedgerBoxed(comp, this, obj, other, null);
+        return App.Lookup.SceneOrdering.CompareLedgerBoxed(comp, this, obj, other, null);
       }
       if ((SceneLedger)obj != null)
       {
@@ -412,7 +412,7 @@ namespace Melronor.Export.CadTwinMedia
     {
       if (this != null)
       {
-        return CultureRegistry.SceneOrdering.HashLedgerWith(comp, this, null);
+        return App.Lookup.SceneOrdering.HashLedgerWith(comp, this, null);
       }
       return 0;
     }
@@ -432,7 +432,7 @@ namespace Melronor.Export.CadTwinMedia
           // shared helper compares the remaining fields.
           if (string.Equals(SceneIdValue, obj.SceneIdValue))
           {
-            return CultureRegistry.SceneOrdering.EqualsLedgerWith(this, obj, comp, null);
+            return App.Lookup.SceneOrdering.EqualsLedgerWith(this, obj, comp, null);
           }
           return false;
         }
@@ -458,7 +458,7 @@ namespace Melronor.Export.CadTwinMedia
       {
         // Equality without a comparer goes straight to the helper, which also receives a
         // possibly-null obj.
-        return CultureRegistry.SceneOrdering.EqualsLedger(this, obj, null);
+        return App.Lookup.SceneOrdering.EqualsLedger(this, obj, null);
       }
       return !(obj != null);
     }
@@ -798,7 +798,7 @@ namespace Melronor.Export.CadTwinMedia
           {
             return num;
           }
-          return CultureRegistry.SceneOrdering.CompareWorkIoFacts(this, obj, null);
+          return App.Lookup.SceneOrdering.CompareWorkIoFacts(this, obj, null);
         }
         return 1;
       }
@@ -832,7 +832,7 @@ namespace Melronor.Export.CadTwinMedia
           }
           // The structural overload uses the ordinal helper and ignores comp, so the supplied
           // comparer has no effect on ordering.
-          return CultureRegistry.SceneOrdering.CompareWorkIoFactsOrdinal(this, workIoFacts, null);
+          return App.Lookup.SceneOrdering.CompareWorkIoFactsOrdinal(this, workIoFacts, null);
         }
         return 1;
       }
@@ -849,7 +849,7 @@ namespace Melronor.Export.CadTwinMedia
       {
         // The hash ignores comp and is computed by the shared helper, which must cover the same
         // fields that Equals checks so equal facts hash alike.
-        return CultureRegistry.SceneOrdering.HashWorkIoFacts(this, null);
+        return App.Lookup.SceneOrdering.HashWorkIoFacts(this, null);
       }
       return 0;
     }

@@ -254,8 +254,8 @@ public static partial class GrafcetDisplayNotation {
   internal static FSharpOption<GrafcetAction> AdjustQualifiedAction(string stem, GrafcetAction act, Unit unitVar) {
     GrafcetActionKind kind = act.amg;
     if (kind is GrafcetActionKind.ContinuousAction continuous) {
-      FSharpOption<int> timeLimitMsOpt = continuous._timeLimitMsOpt;
-      GrafcetTerm condition = continuous._assignationCondition;
+      FSharpOption<int> timeLimitMsOpt = continuous.timeLimitMsOpt;
+      GrafcetTerm condition = continuous.assignationCondition;
       string name;
       if (act.amh.StartsWith("Q_", StringComparison.Ordinal)) {
         FSharpOption<string> textOpt = act.ami;

@@ -59,7 +59,7 @@ namespace Melronor.Export.PlcOpen
 
             // The title's hit box is capped at the frame width minus 3 mm, so an underestimated
             // text width cannot extend past the banner.
-            double titleWidth = Math.Min(outerFrame.aqj - 3.0, estimateTextWidthMm(1.92, sectionTitle));
+            double titleWidth = Math.Min(outerFrame.aqj - 3.0, Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(1.92, sectionTitle));
 
             var sheetContext = draftSheets[curSheetIdx.contents];
             var targetGroupList = sheetContext.Item3;

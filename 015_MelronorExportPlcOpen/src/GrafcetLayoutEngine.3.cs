@@ -189,11 +189,11 @@ public static partial class GrafcetLayoutEngine {
     if (string.IsNullOrEmpty(txt)) {
     return "";
     }
-    if (estimateTextWidthMm(fontSz, txt) <= maxW) {
+    if (Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(fontSz, txt) <= maxW) {
     return txt;
     }
     int n = txt.Length - 1;
-    while (n > 3 ? estimateTextWidthMm(fontSz, txt.Substring(0, n) + "…") > maxW : false) {
+    while (n > 3 ? Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(fontSz, txt.Substring(0, n) + "…") > maxW : false) {
     n = n - 1;
     }
     return txt.Substring(0, Math.Max(1, n)) + "…";
@@ -280,11 +280,11 @@ public static partial class GrafcetLayoutEngine {
     if (string.IsNullOrEmpty(txt)) {
     return "-";
     }
-    if (estimateTextWidthMm(fontSz, txt) <= maxW) {
+    if (Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(fontSz, txt) <= maxW) {
     return txt;
     }
     int n = txt.Length - 1;
-    while (n > 3 ? estimateTextWidthMm(fontSz, txt.Substring(0, n) + "…") > maxW : false) {
+    while (n > 3 ? Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(fontSz, txt.Substring(0, n) + "…") > maxW : false) {
     n = n - 1;
     }
     return txt.Substring(0, Math.Max(1, n)) + "…";

@@ -138,7 +138,7 @@ namespace Melronor.Export.PlcOpen
                 string headerTitleAlt = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("■ %s · %s")).Invoke(m.chartIdValue).Invoke(m.titleValue);
                 headerTitle = TruncateOrDash(tHw, tHmw, headerTitleAlt);
                 // The header's hit box is the rendered text width, capped at the space available.
-                double headerW = Math.Min(tHmw, estimateTextWidthMm(tHw, headerTitle));
+                double headerW = Math.Min(tHmw, Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(tHw, headerTitle));
 
                 // The three step boxes are stacked at 6.8–12.0, 15.2–20.8 and 24.0–29.2 mm inside
                 // the 31 mm block. This leaves room for the link lines and transition bars between
@@ -187,13 +187,13 @@ namespace Melronor.Export.PlcOpen
                     
                 string infoWizardText2 = TruncateOrDash(tInfoHw2, tInfoW, infoWizard2);
 
-                double tw1 = Math.Min(textMaxW, estimateTextWidthMm(1.72, infoWizardText));
-                double tw2 = Math.Min(textMaxW, estimateTextWidthMm(1.8, actText));
-                double tw3 = Math.Min(textMaxW, estimateTextWidthMm(1.72, infoWizardText2));
+                double tw1 = Math.Min(textMaxW, Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(1.72, infoWizardText));
+                double tw2 = Math.Min(textMaxW, Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(1.8, actText));
+                double tw3 = Math.Min(textMaxW, Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(1.72, infoWizardText2));
 
-                double obsW = estimateTextWidthMm(1.85, entryStepId);
-                double stW = estimateTextWidthMm(1.85, bodyStepId);
-                double sgW = estimateTextWidthMm(1.85, exitStepId);
+                double obsW = Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(1.85, entryStepId);
+                double stW = Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(1.85, bodyStepId);
+                double sgW = Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(1.85, exitStepId);
 
                 List<GrafcetPrimitive> macroGeom = new List<GrafcetPrimitive>();
                 macroGeom.Add(GrafcetPrimitive.NewGpRect("FRAME_ISO7200", rect, 0.3, "#4338ca", FSharpOption<string>.Some("#ffffff")));
@@ -249,14 +249,14 @@ namespace Melronor.Export.PlcOpen
             if (string.IsNullOrEmpty(txt)) {
                 return "-";
             }
-            if (estimateTextWidthMm(fontSz, txt) <= maxW) {
+            if (Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(fontSz, txt) <= maxW) {
                 return txt;
             }
             // Characters are dropped one at a time until the prefix plus "…" fits. The loop stops
             // at 2 characters even if the text still overflows, so the result can be wider than
             // maxW.
             int cutIdx = txt.Length - 1;
-            while (cutIdx > 2 && estimateTextWidthMm(fontSz, txt.Substring(0, cutIdx) + "…") > maxW) {
+            while (cutIdx > 2 && Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(fontSz, txt.Substring(0, cutIdx) + "…") > maxW) {
                 cutIdx--;
             }
             // Math.Max keeps at least one character. This only matters when the text is 1

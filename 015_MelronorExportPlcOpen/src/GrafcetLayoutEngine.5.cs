@@ -100,7 +100,7 @@ public static partial class GrafcetLayoutEngine
         // The summary is trimmed to the canvas width minus 2 mm margins on each side; the measured
         // width is capped to the same bound so its box never exceeds the strip.
         string summaryLine = TruncateTextToWidth(1.68, canvasW - 4.0, summaryText);
-        double summaryWidth = Math.Min(canvasW - 4.0, estimateTextWidthMm(1.68, summaryLine));
+        double summaryWidth = Math.Min(canvasW - 4.0, Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(1.68, summaryLine));
         prims.Add(GrafcetPrimitive.NewGPrimText("DIMENSION", canvasX0 + 1.8, summaryTop + 3.1, canvasW - 3.6, 1.68, summaryLine, "#334155", "start", false, new GrafcetRectMm(canvasX0 + 1.8, summaryTop + 0.9, summaryWidth, 2.4)));
         prims.Add(GrafcetPrimitive.NewGpRect("FRAME_ISO7200", new GrafcetRectMm(canvasX0, legendTop, canvasW, 13.8), 0.3, "#94a3b8", FSharpOption<string>.Some("#f8fafc")));
 
@@ -212,8 +212,8 @@ public static partial class GrafcetLayoutEngine
             double textMaxWidth = Math.Max(14.0, cellWidth - 14.4);
             string titleLine = TruncateTextToWidth(1.85, textMaxWidth, title);
             string descriptionLine = TruncateTextToWidth(1.64, textMaxWidth, description);
-            double titleWidth = Math.Min(textMaxWidth, estimateTextWidthMm(1.85, titleLine));
-            double descriptionWidth = Math.Min(textMaxWidth, estimateTextWidthMm(1.64, descriptionLine));
+            double titleWidth = Math.Min(textMaxWidth, Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(1.85, titleLine));
+            double descriptionWidth = Math.Min(textMaxWidth, Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(1.64, descriptionLine));
             prims.Add(GrafcetPrimitive.NewGPrimText("TITLE_TEXT", textX, legendTop + 5.4, textMaxWidth, 1.85, titleLine, "#0f172a", "start", true, new GrafcetRectMm(textX, legendTop + 2.8, titleWidth, 2.5)));
             prims.Add(GrafcetPrimitive.NewGPrimText("DIMENSION", textX, legendTop + 10.6, textMaxWidth, 1.64, descriptionLine, "#475569", "start", false, new GrafcetRectMm(textX, legendTop + 8.1, descriptionWidth, 2.3)));
         }

@@ -28,7 +28,7 @@ namespace Melronor.Export.PlcOpen
         // last character of the token is never tested here, so the final piece simply takes what
         // is left.
         while (i + take < token.Length
-              && estimateTextWidthMm(fontSizeMm, token.Substring(i, take + 1)) <= safeWidth)
+              && Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(fontSizeMm, token.Substring(i, take + 1)) <= safeWidth)
           take++;
 
         lines.Add(token.Substring(i, take));
@@ -52,7 +52,7 @@ namespace Melronor.Export.PlcOpen
         string w = wordsArray[index];
         if (current.Length == 0)
         {
-          if (estimateTextWidthMm(fontSizeMm, w) <= safeWidth)
+          if (Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(fontSizeMm, w) <= safeWidth)
             current.Append(w);
           else
             breakLongToken(fontSizeMm, safeWidth, lines, w);
@@ -60,14 +60,14 @@ namespace Melronor.Export.PlcOpen
         else
         {
           var candidate = $"{current.ToString()} {w}";
-          if (estimateTextWidthMm(fontSizeMm, candidate) <= safeWidth)
+          if (Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(fontSizeMm, candidate) <= safeWidth)
             current.Append(' ').Append(w);
           else
           {
             // The pending line is flushed before the overflowing word starts a new one, so lines
             // stay in reading order ahead of any pieces from breakLongToken.
             Commit(lines, current, null);
-            if (estimateTextWidthMm(fontSizeMm, w) <= safeWidth)
+            if (Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(fontSizeMm, w) <= safeWidth)
               current.Append(w);
             else
               breakLongToken(fontSizeMm, safeWidth, lines, w);
@@ -220,7 +220,7 @@ namespace Melronor.Export.PlcOpen
       else
         title = sheetTitle.Substring(0, titleMax - 1) + "…";
 
-      var wTitle = Math.Min(maxTitleW, estimateTextWidthMm(2.45d, title));
+      var wTitle = Math.Min(maxTitleW, Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(2.45d, title));
       var prims = new List<GrafcetPrimitive>();
       prims.Add(GrafcetPrimitive.NewGpRect("FRAME_ISO7200", bannerRect, 0.3, "#94a3b8", FSharpOption<string>.Some("#f1f5f9")));
       prims.Add(GrafcetPrimitive.NewGPrimText("TITLE_TEXT", canvasX0 + 2.2d, headerY0 + 4d, maxTitleW, 2.45d, title, "#0f172a", "start", true, new GrafcetRectMm(canvasX0 + 2d, headerY0 + 1d, wTitle, 3.4d)));
@@ -236,7 +236,7 @@ namespace Melronor.Export.PlcOpen
         else
           note = bannerRightNote.Substring(0, maxR - 1) + "…";
 
-        var wN = Math.Min(rw, estimateTextWidthMm(1.85d, note));
+        var wN = Math.Min(rw, Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(1.85d, note));
         var nx = canvasX1 - 2.2d - wN;
 
         // The note is drawn only if it starts more than 3 mm to the right of the title's estimated

@@ -387,7 +387,7 @@ public static partial class GrafcetLayoutEngine
         }
 
         string bitPill = string.Concat("(", tr.Id, ")");
-        double pitNoteW = estimateTextWidthMm(1.8, bitPill);
+        double pitNoteW = Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(1.8, bitPill);
         // The id label sits to the right of the macro axis inside a parallel region. Otherwise it
         // sits left of the bar, but never closer than 3.2 mm to the column edge.
         double pitCbX = inParMacroPreHeight ? xMaj + 3.6 : Math.Max(ft + 3.2, tx1 - 4.3 - pitNoteW);

@@ -15,7 +15,7 @@ namespace Melronor.Core;
 
 public static partial class CoreEngine
 {
-    internal static global::System.Tuple<global::Melronor.Core.SdfDocument, string, global::Microsoft.FSharp.Collections.FSharpList<string>> dtw(string rawSource, global::Melronor.Core.SdfDocument sdf, global::Microsoft.FSharp.Core.FSharpOption<string> incomingSourceSha256Opt, global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Core.ElementUidEntry> incomingElements, global::Microsoft.FSharp.Core.Unit unitVar)
+    internal static global::System.Tuple<global::Melronor.Core.SdfDocument, string, global::Microsoft.FSharp.Collections.FSharpList<string>> rebindSdfWithMeta(string rawSource, global::Melronor.Core.SdfDocument sdf, global::Microsoft.FSharp.Core.FSharpOption<string> incomingSourceSha256Opt, global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Core.ElementUidEntry> incomingElements)
     {
         // The hash is taken over text with CRLF turned into LF, so a file that differs only in
         // line endings gives the same hash and does not count as drifted.
@@ -291,7 +291,7 @@ public static partial class CoreEngine
     }
 
     /// <summary>
-    /// Makes at most one diagnostic from a status returned by dtw. The status is compared by exact
+    /// Makes at most one diagnostic from a status returned by rebindSdfWithMeta. The status is compared by exact
     /// ordinal match, and an unknown status or UID_PRESERVED_100PCT gives an empty list.
     /// </summary>
     [CompilationArgumentCounts(new int[] { 1, 1 })]
@@ -306,7 +306,7 @@ public static partial class CoreEngine
             FSharpFunc<int, FSharpFunc<string, string>> arg;
             arg = PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<string, string>>>(new Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<int, FSharpFunc<string, string>>, Microsoft.FSharp.Core.Unit, string, string, Tuple<int, string>>("Sidecar meta rebound with %d orphaned UID(s): %s"));
             // The message holds the orphan count and the UIDs joined with ", ", e.g. 2 and "a, b".
-            return global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Core.Diagnostic>.Cons(new global::Melronor.Core.Diagnostic("META_PARTIAL_REBOUND_WITH_ORPHANS", "META_PARTIAL_REBOUND_WITH_ORPHANS", "warning", "meta", 1, 1, 1, 1, FSharpFunc<int, string>.InvokeFast(new global::Melronor.Core.CoreEngine.ccl(arg), orphanedUids.Length, StringModule.Concat(", ", orphanedUids)), "Verify removed or replaced elements and update the meta sidecar."), global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Core.Diagnostic>.Empty);
+            return global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Core.Diagnostic>.Cons(new global::Melronor.Core.Diagnostic("META_PARTIAL_REBOUND_WITH_ORPHANS", "META_PARTIAL_REBOUND_WITH_ORPHANS", "warning", "meta", 1, 1, 1, 1, FSharpFunc<int, string>.InvokeFast(new global::Melronor.Core.CoreEngine.IntStringCurry(arg), orphanedUids.Length, StringModule.Concat(", ", orphanedUids)), "Verify removed or replaced elements and update the meta sidecar."), global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Core.Diagnostic>.Empty);
         }
         return global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Core.Diagnostic>.@Empty;
     }
@@ -418,13 +418,13 @@ public static partial class CoreEngine
                 var items = endpoint.item;
                 // Group members are rewritten and kept in list order, so the same members listed
                 // in another order give a different fingerprint.
-                return "G(" + string.Join(",", ListModule.Map(new global::Melronor.Core.CoreEngine.cdz(refUidMap), items)) + ")";
+                return "G(" + string.Join(",", ListModule.Map(new global::Melronor.Core.CoreEngine.EndpointKeyOfItem(refUidMap), items)) + ")";
             case Endpoint.SingleEndpoint endpoint2:
                 {
                     var item = endpoint2.item;
                     FSharpFunc<EndpointRole, FSharpFunc<string, string>> arg;
                     arg = PrintfModule.PrintFormatToStringThen<FSharpFunc<EndpointRole, FSharpFunc<string, string>>>(new Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<EndpointRole, FSharpFunc<string, string>>, Microsoft.FSharp.Core.Unit, string, string, Tuple<EndpointRole, string>>("%A:%s"));
-                    return FSharpFunc<EndpointRole, string>.InvokeFast(new global::Melronor.Core.CoreEngine.cdw(arg), item.Role, global::Melronor.Core.CoreEngine.dty(refUidMap, item.Ref));
+                    return FSharpFunc<EndpointRole, string>.InvokeFast(new global::Melronor.Core.CoreEngine.EndpointFormat(arg), item.Role, global::Melronor.Core.CoreEngine.dty(refUidMap, item.Ref));
                 }
             default:
                 // Any endpoint that is neither a group nor a single endpoint is written as the
@@ -446,7 +446,7 @@ public static partial class CoreEngine
         while (tmp_1TailLoopKind != null)
         {
             var wTailLoopKind = tmp_1.HeadOrDefault;
-            var tmp_3 = tmp_2.Append(wTailLoopKind.Uid).Append(":").Append(string.Join(",", ListModule.Map(global::Melronor.Core.CoreEngine.cdr.emh, wTailLoopKind.Dimensions))).Append(":").Append(wTailLoopKind.InitialFinished).Append(":").Append(wTailLoopKind.DurationMs).Append(":");
+            var tmp_3 = tmp_2.Append(wTailLoopKind.Uid).Append(":").Append(string.Join(",", ListModule.Map(global::Melronor.Core.CoreEngine.DimensionFormatter.Instance, wTailLoopKind.Dimensions))).Append(":").Append(wTailLoopKind.InitialFinished).Append(":").Append(wTailLoopKind.DurationMs).Append(":");
             ActionPolicy actionPolicy;
             actionPolicy = wTailLoopKind.Action;
             string policyName;
@@ -466,7 +466,7 @@ public static partial class CoreEngine
             // "pulse" and 50 become "pulse50".
             tmp_2 = tmp_3.Append(policyName).Append(wTailLoopKind.Action.DurationMs).Append(":").Append(wTailLoopKind.Sensing.PolicyName).Append(wTailLoopKind.Sensing.DurationMs).Append(":")
                 .Append(global::Melronor.Core.CoreEngine.dua(sdf, refUidMap, varObsApiProdMap, wTailLoopKind.WhenExpr)).Append(":").Append(global::Melronor.Core.CoreEngine.dua(sdf, refUidMap, varObsApiProdMap, wTailLoopKind.SkipWhenExpr)).Append(":").Append(global::Melronor.Core.CoreEngine.dua(sdf, refUidMap, varObsApiProdMap, wTailLoopKind.WhileExpr)).Append(":")
-                .Append(string.Join(",", ListModule.Map(new global::Melronor.Core.CoreEngine.cdu(sdf, refUidMap, varObsApiProdMap), wTailLoopKind.Interlocks))).Append(":")
+                .Append(string.Join(",", ListModule.Map(new global::Melronor.Core.CoreEngine.InterlockKeyOfDecl(sdf, refUidMap, varObsApiProdMap), wTailLoopKind.Interlocks))).Append(":")
                 .Append(string.Join(",", wTailLoopKind.IoSpecs)).Append(":")
                 .Append(string.Join(",", ListModule.Map(resolveWorkRef, wTailLoopKind.Calls))).Append(";");
             tmp_1 = tmp_1.TailOrNull;
