@@ -758,9 +758,9 @@ public static partial class ClosedInitialGuard
         internal static readonly DistinctSeconds Instance = new DistinctSeconds();
     }
 
-    internal sealed partial class PairProjection : FSharpFunc<Tuple<string, string>, string>
+    internal sealed partial class EdgeSource : FSharpFunc<Tuple<string, string>, string>
     {
-        internal PairProjection()
+        internal EdgeSource()
         {
         }
     }

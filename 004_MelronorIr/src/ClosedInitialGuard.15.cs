@@ -43,13 +43,13 @@ namespace Melronor.Ir
 
             public override bool Invoke(IrEdgeGroup edge)
             {
-                // A back edge is never active here, whatever its IsActive flag says, so cycles
+                // A reset edge is never active here, whatever its transfer flag says, so cycles
                 // cannot feed the forward ordering.
-                if (edge.IsBackEdge)
+                if (edge.IsReset)
                 {
                     return false;
                 }
-                return edge.IsActive;
+                return edge.IsTransfer;
             }
 
             internal static readonly IsActiveEdge Instance = new IsActiveEdge();

@@ -471,7 +471,7 @@ public static partial class ClosedInitialGuard
         if (string.IsNullOrEmpty(productName))
         {
             // Without a product name, the environment's shared initial map is used.
-            return env.ProductFieldInitial;
+            return ListModule.Fold(new ProductFieldInitialOverlay(env, null), MapModule.Empty<string, ScalarValue>(), env.GuardProductFields);
         }
         // Selected products are searched before join products. Both paths fill defaults first and
         // then overlay the environment's scalar fields.
@@ -481,22 +481,22 @@ public static partial class ClosedInitialGuard
             IrProductSchema prod = a.Value;
             FSharpMap<string, ScalarValue> defaults = ListModule.Fold(
                 FuncConvert.FromFunc<FSharpMap<string, ScalarValue>, IrScalarField, FSharpMap<string, ScalarValue>>((acc, field) =>
-                    MapModule.Add(field.Name, encodeJoinFieldValue(env.GuardIr, field.Kind, defaultScalarValueForKind(field.Kind)), acc)),
+                    field.Kind == null ? acc : MapModule.Add(field.Name, encodeJoinFieldValue(env.GuardIr, field.Kind.Value, IoBindingBuilderV2.defaultZeroValue(field.Kind.Value)), acc)),
                 MapModule.Empty<string, ScalarValue>(),
                 prod.Fields);
             return ListModule.Fold(new ProductFieldInitialOverlay(env, prod), defaults, env.GuardProductFields);
         }
-        FSharpOption<IrProductSchema> f = ListModule.TryFind(FuncConvert.FromFunc<IrProductSchema, bool>(p => p.Name == productName), env.GuardIr.JoinProducts);
+        FSharpOption<IrProductSchema> f = ListModule.TryFind(FuncConvert.FromFunc<IrProductSchema, bool>(p => p.Name == productName), env.GuardIr.Products);
         if (f != null)
         {
             IrProductSchema prod = f.Value;
             FSharpMap<string, ScalarValue> defaults = ListModule.Fold(
                 FuncConvert.FromFunc<FSharpMap<string, ScalarValue>, IrScalarField, FSharpMap<string, ScalarValue>>((acc, field) =>
-                    MapModule.Add(field.Name, encodeJoinFieldValue(env.GuardIr, field.Kind, defaultScalarValueForKind(field.Kind)), acc)),
+                    field.Kind == null ? acc : MapModule.Add(field.Name, encodeJoinFieldValue(env.GuardIr, field.Kind.Value, IoBindingBuilderV2.defaultZeroValue(field.Kind.Value)), acc)),
                 MapModule.Empty<string, ScalarValue>(),
                 prod.Fields);
             return ListModule.Fold(new ProductFieldInitialOverlay(env, prod), defaults, env.GuardProductFields);
         }
-        return env.ProductFieldInitial;
+        return ListModule.Fold(new ProductFieldInitialOverlay(env, null), MapModule.Empty<string, ScalarValue>(), env.GuardProductFields);
     }
 }

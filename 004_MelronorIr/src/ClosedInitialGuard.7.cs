@@ -225,14 +225,10 @@ public static partial class ClosedInitialGuard
     /// <summary>Product index by name, for the declared `product` schemas.</summary>
     public static FSharpMap<string, int> productSpecIndexByName(ControlProjectIr ir)
     {
-        // The index is the schema's position in ProductSchemas. MapModule.OfList keeps the last
-        // entry for a repeated name, so duplicate names map to their last position.
-        return
-            MapModule.OfList(
-                ListModule.MapIndexed(
-                    FuncConvert.FromFunc<int, IrProductSchema, Tuple<string, int>>(
-                        (index, schema) => Tuple.Create(schema.Name, index)),
-                    ir.Products));
+        // The index is the schema's one-based position in Products, the numbering the runtime's
+        // per-spec initial maps use (0 means no spec). MapModule.OfList keeps the last entry for a
+        // repeated name, so duplicate names map to their last position.
+        return MapModule.OfList(ListModule.MapIndexed(ProductOrdinal.Instance, ir.Products));
     }
 
     /// <summary>Product index of each command-capable work that declares one.</summary>

@@ -87,35 +87,34 @@ public static partial class AssemblySopEmitter {
     }
 
     internal static FSharpList<string> originOrder(ControlProjectIr ir) {
-        // Transport works are left out of the ordering entirely. Edges that touch them are still
-        // collected, but they cannot block anything because those names are never pending.
-        FSharpList<IrWork> works = ListModule.Filter<IrWork>((IrWork w) => !w.IsTransport, ir.Works);
-        FSharpSet<string> workNames = new FSharpSet<string>(ListModule.Map<IrWork, string>((IrWork w) => w.Name, works));
-        FSharpList<Tuple<string, string>> edges = ListModule.Distinct<Tuple<string, string>>(ListModule.Collect<IrEdgeGroup, Tuple<string, string>>((IrEdgeGroup eg) => new FSharpList<Tuple<string, string>>(Tuple.Create(eg.Upstream, eg.Downstream), FSharpList<Tuple<string, string>>.Empty), ListModule.Filter<IrEdgeGroup>((IrEdgeGroup eg) => true, ir.Edges)));
-        FSharpList<string> pending = ListModule.Map<IrWork, string>((IrWork w) => w.Name, works);
+        // Only origin works are ordered. Edges are kept when both ends are origin works, so an
+        // edge from any other work never blocks anything.
+        FSharpList<IrWork> works = ListModule.Filter<IrWork>(OriginWorkFilter.OriginWorkFilterInstance, ir.Works);
+        FSharpSet<string> workNames = new FSharpSet<string>(ListModule.Map<IrWork, string>(WorkIdSelector.WorkIdSelectorInstance, works));
+        FSharpList<Tuple<string, string>> edges = ListModule.Distinct<Tuple<string, string>>(ListModule.Collect<IrEdgeGroup, Tuple<string, string>>(new EdgeGroupPairSelector(workNames), ListModule.Filter<IrEdgeGroup>(EdgeGroupFilter.NonResetEdgePredicateInstance, ir.Edges)));
+        FSharpRef<FSharpList<string>> pending = new FSharpRef<FSharpList<string>>(ListModule.Map<IrWork, string>(WorkIdProjection.WorkIdProjectionInstance, works));
         FSharpList<string> res = FSharpList<string>.Empty;
         bool progressed = true;
         // The loop stops when the list is empty or a pass finds no ready work. This guarantees it
         // ends even when the graph has cycles.
-        while (pending.TailOrNull != null && progressed) {
+        while (pending.contents.TailOrNull != null && progressed) {
             // A pending work is ready when no edge into it comes from a work that is still
-            // pending. Edges from transport works or from names outside the work list never block
-            // it.
-            FSharpList<string> xs = ListModule.Filter<string>((string n) => !ListModule.Exists<Tuple<string, string>>((Tuple<string, string> e) => string.Equals(e.Item2, n) && ContainsLabel<FSharpList<Tuple<string, string>>>(e.Item1, edges, pending), edges), pending);
+            // pending.
+            FSharpList<string> xs = ListModule.Filter<string>(new IdAllEdgesPredicate(edges, pending), pending.contents);
             if (xs.TailOrNull != null) {
                 // Taking the first ready work keeps the original list order among peers. For works
                 // A, B, C with only the edge A→C, the result is A, B, C.
                 string n = xs.HeadOrDefault;
                 res = Operators.op_Append<string>(res, FSharpList<string>.Cons(n, FSharpList<string>.Empty));
-                pending = ListModule.Filter<string>((string x) => !string.Equals(x, n), pending);
+                pending.contents = ListModule.Filter<string>(new NotFirstIdPredicate(n), pending.contents);
             } else {
                 progressed = false;
             }
         }
         // Works caught in a cycle never become ready, so they are appended in their original list
-        // order. This way every non-transport work appears exactly once. Example: for works A, B,
+        // order. This way every origin work appears exactly once. Example: for works A, B,
         // C with edges B→C and C→B, the result is A, B, C.
-        return Operators.op_Append<string>(res, pending);
+        return Operators.op_Append<string>(res, pending.contents);
     }
 
     /// <summary>

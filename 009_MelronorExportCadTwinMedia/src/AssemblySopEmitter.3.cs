@@ -135,7 +135,7 @@ public static partial class AssemblySopEmitter
         // depend on grouping order.
         var sheets = ListModule.Map<Tuple<int, int, SopFlowSheet>, SopFlowSheet>(SheetFromTupleSelector.SheetFromTupleSelectorInstance, ListModule.SortBy<Tuple<int, int, SopFlowSheet>, Tuple<int, int>>(GroupKeySelector.GroupKeySelectorInstance, ListModule.MapIndexed<Tuple<Tuple<string, string>, FSharpList<IrWork>>, Tuple<int, int, SopFlowSheet>>(new FlowSheetBuilder(snapshot, ir), ListModule.GroupBy<IrWork, Tuple<string, string>>(SystemFlowKeySelector.SystemFlowKeySelectorInstance, ir.Works))));
         var steps = ListModule.Collect<SopFlowSheet, SopStep>(SheetStepsSelector.SheetStepsSelectorInstance, sheets);
-        FSharpFunc<SopStep, string> label = StepLabelFormatter.Instance;
+        FSharpFunc<SopStep, string> label = StepLabelFormatter.StepLabelFormatterInstance;
         // One interlock coverage row per distinct requirement string across all steps.
         var interlockRows = ListModule.Map<string, SopCoverageRow>(new InterlockCoverageRowBuilder(steps, label), ListModule.Distinct(ListModule.Collect<SopStep, string>(StepRequirementsSelector.StepRequirementsSelectorInstance, steps)));
         var mutexRows = ListModule.Map<IrMutex, SopCoverageRow>(new MutexCoverageBuilder(steps, label), ir.Mutexes);

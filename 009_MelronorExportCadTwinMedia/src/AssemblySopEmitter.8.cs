@@ -18,7 +18,6 @@ namespace Melronor.Export.CadTwinMedia
     internal class IntCurryStep : FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, string>>>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      [DebuggerNonUserCode]
       public FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, string>>> InnerFunction;
 
       [DebuggerNonUserCode]
@@ -35,7 +34,7 @@ namespace Melronor.Export.CadTwinMedia
         
         // This curried wrapper peels off one int argument per call and wraps the remaining
         // function in the next stage, so the arguments are applied strictly in order.
-        return new AssemblySopEmitter.dq(arg20);
+        return new AssemblySopEmitter.IntToStringBinder(arg20);
       }
     }
 
@@ -43,7 +42,6 @@ namespace Melronor.Export.CadTwinMedia
     internal class StringCurryStep : FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, string>>>>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      [DebuggerNonUserCode]
       public FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, string>>>> InnerFunction;
 
       [DebuggerNonUserCode]
@@ -67,7 +65,6 @@ namespace Melronor.Export.CadTwinMedia
     internal class StringPairCurryStep : FSharpFunc<string, FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, string>>>>>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      [DebuggerNonUserCode]
       public FSharpFunc<string, FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, string>>>>> InnerFunction;
 
       [DebuggerNonUserCode]
@@ -91,7 +88,6 @@ namespace Melronor.Export.CadTwinMedia
     internal class IntStringsCurryStep : FSharpFunc<int, FSharpFunc<string, FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, string>>>>>>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      [DebuggerNonUserCode]
       public FSharpFunc<int, FSharpFunc<string, FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, string>>>>>> InnerFunction;
 
       [DebuggerNonUserCode]
@@ -165,6 +161,18 @@ namespace Melronor.Export.CadTwinMedia
       internal EdgeGroupPairSelector(FSharpSet<string> ids)
       {
         this.ids = ids;
+      }
+
+      [DebuggerNonUserCode]
+      public override FSharpList<Tuple<string, string>> Invoke(Melronor.Ir.IrEdgeGroup e)
+      {
+        // Every (source, target) pair of the group whose ends are both in the id set.
+        var pairs = new System.Collections.Generic.List<Tuple<string, string>>();
+        foreach (var source in e.Sources)
+          foreach (var target in e.Targets)
+            if (this.ids.Contains(source.Ref) && this.ids.Contains(target.Ref))
+              pairs.Add(new Tuple<string, string>(source.Ref, target.Ref));
+        return SeqModule.ToList(pairs);
       }
     }
 
@@ -368,6 +376,18 @@ namespace Melronor.Export.CadTwinMedia
       {
         this.declIdx = declIdx;
         this.idSet = idSet;
+      }
+
+      [DebuggerNonUserCode]
+      public override FSharpList<Tuple<string, string>> Invoke(Melronor.Ir.IrEdgeGroup e)
+      {
+        // (source, target) pairs inside this flow; a work's edge to itself orders nothing.
+        var pairs = new System.Collections.Generic.List<Tuple<string, string>>();
+        foreach (var source in e.Sources)
+          foreach (var target in e.Targets)
+            if (this.declIdx.ContainsKey(source.Ref) && this.idSet.Contains(target.Ref) && !string.Equals(source.Ref, target.Ref))
+              pairs.Add(new Tuple<string, string>(source.Ref, target.Ref));
+        return SeqModule.ToList(pairs);
       }
     }
 
@@ -695,7 +715,6 @@ namespace Melronor.Export.CadTwinMedia
     internal class IntStringInvoker : FSharpFunc<int, string>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      [DebuggerNonUserCode]
       public FSharpFunc<int, string> InnerFunction;
 
       [DebuggerHidden]
@@ -717,7 +736,6 @@ namespace Melronor.Export.CadTwinMedia
     internal class StringToIntStringWrapper : FSharpFunc<string, FSharpFunc<int, string>>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      [DebuggerNonUserCode]
       public FSharpFunc<string, FSharpFunc<int, string>> InnerFunction;
 
       [DebuggerNonUserCode]

@@ -111,19 +111,19 @@ namespace Melronor.Export.CadTwinMedia
       doc.Language = model.LanguageStore;
       var projectName = model.ProjectNameStore;
       var drawingTitle = drawingTitleFor(model.LanguageStore);
-      var drawingNumber = model.TitleStore.zq;
-      var revision = model.TitleStore.zr;
+      var drawingNumber = model.TitleStore.DrawingNo;
+      var revision = model.TitleStore.Revision;
       string scaleLabel;
-      if (isA3 && model.ScaleStore.zi > 1)
+      if (isA3 && model.ScaleStore.Denominator > 1)
       {
         var fitFormat = new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("%s (A3 FIT)");
-        scaleLabel = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(fitFormat).Invoke(model.ScaleStore.zj);
+        scaleLabel = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(fitFormat).Invoke(model.ScaleStore.Label);
       }
       else
       {
-        scaleLabel = model.ScaleStore.zj;
+        scaleLabel = model.ScaleStore.Label;
       }
-      var tb = new PdfTitleBlock(projectName, drawingTitle, drawingNumber, revision, scaleLabel, "mm", model.TitleStore.zs, model.TitleStore.zt, model.TitleStore.zu, model.TitleStore.zv, model.TitleStore.zw, model.SourceHashStore, model.SealDigestStore);
+      var tb = new PdfTitleBlock(projectName, drawingTitle, drawingNumber, revision, scaleLabel, "mm", model.TitleStore.Owner, model.TitleStore.DrawnBy, model.TitleStore.CheckedBy, model.TitleStore.ApprovedBy, model.TitleStore.IssueDate, model.SourceHashStore, model.SealDigestStore);
       var px = new FSharpRef<FSharpFunc<double, double>>(null);
       var py = new FSharpRef<FSharpFunc<double, double>>(null);
       FSharpFunc<double, double> scaleLength;

@@ -178,4 +178,27 @@ public static class OpenUsdAndGltfManifestEmitter
             ("physicalAcceptance", JsonValue.Create("NOT_RUN"))
         ));
     }
+    /// <summary>
+    /// The legacy OpenUSD package: the USDA of the IR's own (logical fallback) ledger and an
+    /// eight-chapter cinematic storyboard of 7.5 s chapters, each looking at the placed scene.
+    /// </summary>
+    public static UsdAndCinematicPackage generate3dUsdAndCinematicPackage(ControlProjectIr ir)
+    {
+        var ledger = SceneCoordinateProjector.build(ir, null);
+        var usda = renderLedgerUsda(ir, ledger);
+        const double durationSec = 60.0;
+        var aabb = SceneCoordinateProjector.aabbOf(ledger.InstancesValue);
+        var center = aabb == null
+            ? new SceneVector3(0.0, 0.0, 0.0)
+            : new SceneVector3((aabb.Value.MinCorner.X + aabb.Value.MaxCorner.X) / 2.0, (aabb.Value.MinCorner.Y + aabb.Value.MaxCorner.Y) / 2.0, (aabb.Value.MinCorner.Z + aabb.Value.MaxCorner.Z) / 2.0);
+        var warp = new[] { 1.0, 0.6, 1.4, 1.0, 0.5, 0.8, 1.3, 0.6 };
+        var chapters = ListModule.OfSeq(Enumerable.Range(0, 8).Select(index =>
+        {
+            var angle = index * Math.PI / 4.0;
+            var eye = ListModule.OfArray(new[] { center.X + 8.0 * Math.Cos(angle), center.Y + 4.0, center.Z + 8.0 * Math.Sin(angle) });
+            var target = ListModule.OfArray(new[] { center.X, center.Y, center.Z });
+            return new CinematicChapter($"chapter-{index + 1:00}", durationSec * index / 8.0, durationSec * (index + 1) / 8.0, warp[index], eye, target, $"{ir.ProjectName} {index + 1}/8", $"{ir.ProjectName} chapter {index + 1} of 8");
+        }));
+        return new UsdAndCinematicPackage("SVC-13-3D", "OpenUSD usda 1.0", usda, durationSec, chapters);
+    }
 }

@@ -287,7 +287,7 @@ namespace Melronor.Export.CadTwinMedia
             {
                 return result;
             }
-            return StructuralOperations.CompareFields(this, obj, null);
+            return App.Lookup.StructuralOperations.CompareFields(this, obj, null);
         }
 
         /// <summary>
@@ -328,7 +328,7 @@ namespace Melronor.Export.CadTwinMedia
             {
                 return versionResult;
             }
-            return StructuralOperations.CompareFieldsWith(comp, this, other, versionResult, null);
+            return App.Lookup.StructuralOperations.CompareFieldsWith(comp, this, other, versionResult, null);
         }
 
         /// <summary>
@@ -337,7 +337,7 @@ namespace Melronor.Export.CadTwinMedia
         /// </summary>
         public int GetHashCode(IEqualityComparer comp)
         {
-            return StructuralOperations.HashFields(comp, this, null);
+            return App.Lookup.StructuralOperations.HashFields(comp, this, null);
         }
 
         /// <summary>
@@ -364,7 +364,7 @@ namespace Melronor.Export.CadTwinMedia
                 && string.Equals(languageVersion, obj.languageVersion)
                 && scanPeriodMs == obj.scanPeriodMs
                 && string.Equals(sourceHash, obj.sourceHash)
-                && StructuralOperations.EqualsFieldsWith(this, obj, comp, null);
+                && App.Lookup.StructuralOperations.EqualsFieldsWith(this, obj, comp, null);
         }
 
         public bool Equals(object obj, IEqualityComparer comp)
@@ -390,7 +390,7 @@ namespace Melronor.Export.CadTwinMedia
                 return false;
             }
             return string.Equals(projectName, obj.projectName)
-                && StructuralOperations.EqualsFields(this, obj, null);
+                && App.Lookup.StructuralOperations.EqualsFields(this, obj, null);
         }
 
         public override bool Equals(object obj)

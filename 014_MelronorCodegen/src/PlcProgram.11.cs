@@ -84,7 +84,7 @@ public static partial class PlcProgram
                                 "sha256:" + compilation.sourceHash2
                             ),
                             compilation.projectedIr.ProjectName,
-                            compilation.bundle.ioNormalization.IoBindingSha256,
+                            compilation.bundle.IoPlan.IoBindingSha256,
                             compilation.stSha256,
                             compilation.sourceMapSha256,
                             period.ToString(null, CultureInfo.InvariantCulture)

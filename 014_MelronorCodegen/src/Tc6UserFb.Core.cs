@@ -80,7 +80,7 @@ public static partial class Tc6UserFbCore
   {
     if (t is VendorBoolTree.VBAnd andNode && !andNode.item.IsEmpty)
       return ListModule.Fold<VendorBoolTree, int>(new BoolTreeFoldStep(y), y + 20, andNode.item);
-    if (t is VendorBoolTree.BoolOr orNode && !orNode.item.IsEmpty)
+    if (t is VendorBoolTree.VBOr orNode && !orNode.item.IsEmpty)
     {
       // With two or more OR branches, the branches are stacked downwards with a 4-unit gap between
       // them. For example, two leaves starting at y=0 give 0→24→48, minus the last gap, which is

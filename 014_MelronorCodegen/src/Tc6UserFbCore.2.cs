@@ -75,7 +75,7 @@ namespace Melronor.Codegen
                     }
                     case VendorBoolTree.Tags.VBOr:
                     {
-                        FSharpList<VendorBoolTree> orItems = ((VendorBoolTree.BoolOr)tree).Item;
+                        FSharpList<VendorBoolTree> orItems = ((VendorBoolTree.VBOr)tree).Item;
                         if (orItems.IsEmpty)
                             return SingleContact(WriteContact(indent, contactH, pinMidY, sb, nextLocalId, nextExecOrder, x, y, false, alwaysOnSym, sources));
                         // Single-element OR: draw the element itself.

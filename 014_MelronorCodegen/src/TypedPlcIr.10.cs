@@ -72,7 +72,7 @@ namespace Melronor.Codegen
             ScalarKind booleanKind = ScalarKind.BooleanKind;
             if (targetKind.Equals(booleanKind, LanguagePrimitives.GenericEqualityComparer))
             {
-                FSharpList<Tuple<string, string>> source = global::Melronor.Codegen.TypedPlcIr.CollectTokenReferences(notApplicableOrUnmeasuredFields, tokMeasByName, astExpr);
+                FSharpList<string> source = global::Melronor.Codegen.TypedPlcIr.CollectTokenReferences(notApplicableOrUnmeasuredFields, tokMeasByName, astExpr);
                 bool flag;
                 // A non-null TailOrNull means the list is non-empty. Token references are checked
                 // first, so validity expressions are collected only when no token is referenced.
@@ -82,7 +82,7 @@ namespace Melronor.Codegen
                 }
                 else
                 {
-                    FSharpList<Tuple<string, string, string>> source2 = global::Melronor.Codegen.TypedPlcIr.CollectValidityExpressions(ir, usedNames, vars, tokSymToMeasSym, notApplicableOrUnmeasuredFields, productFieldsByName, productFieldIsTriBool, tokMeasByName, wFinishSnap, obsValidExprBySnapSym, allEntries, orderedWorksForRef, scope, astExpr);
+                    FSharpList<ScalarExpression> source2 = global::Melronor.Codegen.TypedPlcIr.CollectValidityExpressions(ir, usedNames, vars, tokSymToMeasSym, notApplicableOrUnmeasuredFields, productFieldsByName, productFieldIsTriBool, tokMeasByName, wFinishSnap, obsValidExprBySnapSym, allEntries, orderedWorksForRef, scope, astExpr);
                     flag = !((object)source2.TailOrNull == null);
                 }
                 if (flag)
@@ -184,7 +184,7 @@ namespace Melronor.Codegen
                     // built reference expression, so both paths gate Boolean results the same way.
                     if (targetKind.Equals(booleanKind, LanguagePrimitives.GenericEqualityComparer))
                     {
-                        FSharpList<Tuple<string, string>> source = global::Melronor.Codegen.TypedPlcIr.CollectTokenReferences(notApplicableOrUnmeasuredFields, tokMeasByName, expr);
+                        FSharpList<string> source = global::Melronor.Codegen.TypedPlcIr.CollectTokenReferences(notApplicableOrUnmeasuredFields, tokMeasByName, expr);
                         bool flag2;
                         if (!((object)source.TailOrNull == null))
                         {
@@ -192,7 +192,7 @@ namespace Melronor.Codegen
                         }
                         else
                         {
-                            FSharpList<Tuple<string, string, string>> source2 = global::Melronor.Codegen.TypedPlcIr.CollectValidityExpressions(ir, usedNames, vars, tokSymToMeasSym, notApplicableOrUnmeasuredFields, productFieldsByName, productFieldIsTriBool, tokMeasByName, wFinishSnap, obsValidExprBySnapSym, allEntries, orderedWorksForRef, scope, expr);
+                            FSharpList<ScalarExpression> source2 = global::Melronor.Codegen.TypedPlcIr.CollectValidityExpressions(ir, usedNames, vars, tokSymToMeasSym, notApplicableOrUnmeasuredFields, productFieldsByName, productFieldIsTriBool, tokMeasByName, wFinishSnap, obsValidExprBySnapSym, allEntries, orderedWorksForRef, scope, expr);
                             flag2 = !((object)source2.TailOrNull == null);
                         }
                         if (flag2)

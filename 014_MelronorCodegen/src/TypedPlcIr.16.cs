@@ -80,7 +80,7 @@ public static partial class TypedPlcIr
                 {
                     // Token symbols in the expression are rewritten through the prefix map before
                     // assignment, gated by the condition symbol.
-                    EmitMathAssignRung(ioPlan, usedNames, vars, rungs, errMathDiv0Sym, errMathOverflowSym, errMathNonFiniteSym, errMathFaultSym, tokSymToMeasSym, mathResMeasGate, mathStepSeq, globalGateSymbolOpt, stage, arg00_01, RemapSymbols(tokPrefix, arg00_00), FSharpOption<ScalarExpression>.Some(ScalarExpression.NewScalarBoundReference(condSym, ScalarKind.BooleanKind, "BOOL")), "ASSIGN", FSharpOption<IrWork>.Some(w), String.Concat(w.SourceName, " 품종 생략 조건 갱신"), true);
+                    EmitConditionalAssign(ioPlan, usedNames, vars, rungs, errMathDiv0Sym, errMathOverflowSym, errMathNonFiniteSym, errMathFaultSym, tokSymToMeasSym, mathResMeasGate, mathStepSeq, globalGateSymbolOpt, stage, arg00_01, RemapSymbols(tokPrefix, arg00_00), FSharpOption<ScalarExpression>.Some(ScalarExpression.NewScalarBoundReference(condSym, ScalarKind.BooleanKind, "BOOL")), "ASSIGN", FSharpOption<IrWork>.Some(w), String.Concat(w.SourceName, " 품종 생략 조건 갱신"), true);
                 }
                 // The out variables are cleared and reused for the while lookup; each block reads
                 // only its own fresh lookup result.
@@ -92,7 +92,7 @@ public static partial class TypedPlcIr
 
                 if (matchValue_0 && matchValue_1 == true && ReferencesAnyTarget(globalTokRefs, arg00_00))
                 {
-                    EmitMathAssignRung(ioPlan, usedNames, vars, rungs, errMathDiv0Sym, errMathOverflowSym, errMathNonFiniteSym, errMathFaultSym, tokSymToMeasSym, mathResMeasGate, mathStepSeq, globalGateSymbolOpt, stage, arg00_01, RemapSymbols(tokPrefix, arg00_00), FSharpOption<ScalarExpression>.Some(ScalarExpression.NewScalarBoundReference(condSym, ScalarKind.BooleanKind, "BOOL")), "ASSIGN", FSharpOption<IrWork>.Some(w), String.Concat(w.SourceName, " 유지 안전 인터록 갱신"), true);
+                    EmitConditionalAssign(ioPlan, usedNames, vars, rungs, errMathDiv0Sym, errMathOverflowSym, errMathNonFiniteSym, errMathFaultSym, tokSymToMeasSym, mathResMeasGate, mathStepSeq, globalGateSymbolOpt, stage, arg00_01, RemapSymbols(tokPrefix, arg00_00), FSharpOption<ScalarExpression>.Some(ScalarExpression.NewScalarBoundReference(condSym, ScalarKind.BooleanKind, "BOOL")), "ASSIGN", FSharpOption<IrWork>.Some(w), String.Concat(w.SourceName, " 유지 안전 인터록 갱신"), true);
                 }
                 FSharpList<Tuple<IrInterlockSpec, ScalarExpression>> arg00_02;
                 matchValue_0 = compiledEffWorkIlkMap.TryGetValue(w.Id, out arg00_02);
@@ -182,7 +182,7 @@ public static partial class TypedPlcIr
             if (matchValue != null && matchValue.Value.TailOrNull != null)
             {
                 FSharpList<Tuple<IrWork, IrCallSpec, IrWork, IrWork, String, String, String, Tuple<String>>> invs = matchValue.Value;
-                FSharpList<String> allPols = ListModule.Map<Tuple<IrWork, IrCallSpec, IrWork, IrWork, String, String, String, Tuple<String>>, String>((FSharpFunc<Tuple<IrWork, IrCallSpec, IrWork, IrWork, String, String, String, Tuple<String>>, String>)(new CallSiteTextFunction(ir, w)), ListModule.Filter<Tuple<IrWork, IrCallSpec, IrWork, IrWork, String, String, String, Tuple<String>>>((FSharpFunc<Tuple<IrWork, IrCallSpec, IrWork, IrWork, String, String, String, Tuple<String>>, Boolean>)(new CallerActionFilter(ir, w)), invs));
+                FSharpList<String> allPols = ListModule.Map<Tuple<IrWork, IrCallSpec, IrWork, IrWork, String, String, String, Tuple<String>>, String>((FSharpFunc<Tuple<IrWork, IrCallSpec, IrWork, IrWork, String, String, String, Tuple<String>>, String>)(new CallSiteTextFunction(ir, w)), ListModule.Filter<Tuple<IrWork, IrCallSpec, IrWork, IrWork, String, String, String, Tuple<String>>>((FSharpFunc<Tuple<IrWork, IrCallSpec, IrWork, IrWork, String, String, String, Tuple<String>>, Boolean>)(new CallerPolicyFilter(ir, w)), invs));
                 FSharpList<String> allPols2;
                 // An entry step also runs on its own, so its own policy joins the caller policies
                 // being compared.
@@ -252,7 +252,7 @@ public static partial class TypedPlcIr
                 FSharpList<Tuple<IrWork, IrCallSpec, IrWork, IrWork, String, String, String, Tuple<String>>> symInvs = ListModule.Filter<Tuple<IrWork, IrCallSpec, IrWork, IrWork, String, String, String, Tuple<String>>>((FSharpFunc<Tuple<IrWork, IrCallSpec, IrWork, IrWork, String, String, String, Tuple<String>>, Boolean>)(new CallerPolicyFilter(ir, w)), invs);
                 FSharpList<ActionPolicy> valid = ListModule.Choose<Tuple<IrWork, IrCallSpec, IrWork, IrWork, String, String, String, Tuple<String>>, ActionPolicy>((FSharpFunc<Tuple<IrWork, IrCallSpec, IrWork, IrWork, String, String, String, Tuple<String>>, FSharpOption<ActionPolicy>>)ActionOptionSelector.Instance, symInvs);
                 // A latching caller wins over every other caller regardless of list order.
-                FSharpOption<ActionPolicy> matchValue_0 = ListModule.TryFind<ActionPolicy>((FSharpFunc<ActionPolicy, Boolean>)ActionLatchPredicate.Instance, valid);
+                FSharpOption<ActionPolicy> matchValue_0 = ListModule.TryFind<ActionPolicy>((FSharpFunc<ActionPolicy, Boolean>)CodegenEngine.ActionPolicyPredicate.Instance, valid);
                 if (matchValue_0 != null)
                 {
                     return matchValue_0.Value;

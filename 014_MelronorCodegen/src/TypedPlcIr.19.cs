@@ -88,7 +88,7 @@ public static partial class TypedPlcIr
     /// </summary>
     internal static ScalarExpression BuildWhileOkCondition2(Dictionary<string, string> wWhileOk, Dictionary<string, string> wIlkOk, Dictionary<string, string> callWhileOkByTarget, string wid)
     {
-        ScalarExpression scalarExpression = CombineInterlockOk(wIlkOk, GetWhileCondition(wWhileOk, wid), wid);
+        ScalarExpression scalarExpression = AndInterlockOk(wIlkOk, GetWhileCondition(wWhileOk, wid), wid);
         // A target with no registered caller while-ok symbol keeps only its own combined
         // condition.
         if (!callWhileOkByTarget.TryGetValue(wid, out var callWhileOkSym))

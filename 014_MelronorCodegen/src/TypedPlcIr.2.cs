@@ -169,7 +169,7 @@ namespace Melronor.Codegen
     {
       get
       {
-        return global::PlcExportCache.CodegenStatics.PlcKeywordSet.Keywords;
+        return global::PlcExportCache.VendorComparers.ReservedWords;
       }
     }
 

@@ -103,7 +103,7 @@ namespace Melronor.Codegen
             // The math assign runs only while cPreSym holds and goes through EmitMathAssignRung,
             // so division-by-zero, overflow and non-finite faults are routed to the shared error
             // symbols.
-            global::Melronor.Codegen.TypedPlcIr.EmitMathAssignRung(ioPlan, usedNames, vars, rungs, errMathDiv0Sym, errMathOverflowSym, errMathNonFiniteSym, errMathFaultSym, tokSymToMeasSym, mathResMeasGate, mathStepSeq, globalGateSymbolOpt, "B4", text, scalarExpression, FSharpOption<global::Melronor.Ir.ScalarExpression>.Some(ScalarExpression.NewScalarBoundReference(cPreSym, global::Melronor.Ir.ScalarKind.BooleanKind, "BOOL")), "ASSIGN", FSharpOption<global::Melronor.Ir.IrWork>.Some(caller), desc, true);
+            global::Melronor.Codegen.TypedPlcIr.EmitConditionalAssign(ioPlan, usedNames, vars, rungs, errMathDiv0Sym, errMathOverflowSym, errMathNonFiniteSym, errMathFaultSym, tokSymToMeasSym, mathResMeasGate, mathStepSeq, globalGateSymbolOpt, "B4", text, scalarExpression, FSharpOption<global::Melronor.Ir.ScalarExpression>.Some(ScalarExpression.NewScalarBoundReference(cPreSym, global::Melronor.Ir.ScalarKind.BooleanKind, "BOOL")), "ASSIGN", FSharpOption<global::Melronor.Ir.IrWork>.Some(caller), desc, true);
             return FSharpOption<global::Melronor.Ir.ScalarExpression>.Some(ScalarExpression.NewScalarBoundReference(text, global::Melronor.Ir.ScalarKind.BooleanKind, "BOOL"));
           }
           return FSharpOption<global::Melronor.Ir.ScalarExpression>.Some(scalarExpression);

@@ -106,7 +106,7 @@ namespace Melronor.Codegen {
 
         // Latch conditions exist only for latch-policy calls. For any other policy the list stays
         // empty and the hold reduces to the two site flags.
-        bool isLatch = TypedPlcIr.igx(ProjectIr, work, callSpec, targetCmd) is ActionPolicy.ActionLatch;
+        bool isLatch = TypedPlcIr.ResolveCallSitePolicy(ProjectIr, work, callSpec, targetCmd) is ActionPolicy.ActionLatch;
         FSharpList<ScalarExpression> latchConditions = isLatch
           ? TypedPlcIr.BuildLatchConditions(wLatchMem, callPolOwnSym, callLatchSiteOwnSym, TaskId, siblings, callSpec, null)
           : FSharpList<ScalarExpression>.Empty;

@@ -557,7 +557,7 @@ namespace Melronor.Codegen
             }
             else
             {
-                return string.Equals(NormalizeSymbolRef(e.name), normRaw);
+                return string.Equals(NormalizeReference(e.name), normRaw);
             }
         }
         /// <summary>
@@ -599,7 +599,7 @@ namespace Melronor.Codegen
         {
             // Returns the first entry in list order whose category equals cat, whose scope is one
             // of scopes, and whose name matches; an empty scope list never matches.
-            return ListModule.TryFind(FuncConvert.FromFunc<SymEntry, bool>(e => { if (!string.Equals(e.cat, cat, StringComparison.Ordinal)) { return false; } else { if (!ListContainsValue(e.scope, e, scopes)) { return false; } else { if (!(SymEntryMatches(rawRef, normRaw, e))) { return false; } else { return true; } } } }), allEntries);
+            return ListModule.TryFind(FuncConvert.FromFunc<SymEntry, bool>(e => { if (!string.Equals(e.category, cat, StringComparison.Ordinal)) { return false; } else { if (!ListContainsValue(e.scope2, e, scopes)) { return false; } else { if (!(SymEntryMatches(rawRef, normRaw, e))) { return false; } else { return true; } } } }), allEntries);
         }
     }
 }

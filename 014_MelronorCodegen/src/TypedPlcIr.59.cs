@@ -94,7 +94,7 @@ public static partial class TypedPlcIr
             // Only a latching action contributes a condition; normal and pulse actions return
             // None, so a call whose policy is not ActionLatch adds nothing to the latch set for
             // this work.
-            ActionPolicy actionPolicy = igx(Project, callWork, callSpec, Work);
+            ActionPolicy actionPolicy = ResolveCallSitePolicy(Project, callWork, callSpec, Work);
             if (actionPolicy is ActionPolicy.ActionLatch)
             {
                 // The own symbol is read from callPolOwnSym by CallId, so every call reaching here
@@ -241,7 +241,7 @@ public static partial class TypedPlcIr
             // A call is held active by its own symbol only when it has no timed duration. Normal
             // with a positive durationMsOpt and pulse with a positive durationMs are left to the
             // timed selectors below, so each call lands in exactly one of the two groups.
-            ActionPolicy actionPolicy = igx(Project, callWork, callSpec, Work);
+            ActionPolicy actionPolicy = ResolveCallSitePolicy(Project, callWork, callSpec, Work);
             if (actionPolicy is ActionPolicy.ActionNormal actionNormal)
             {
                 FSharpOption<int> durationMsOpt = actionNormal.durationMsOpt;
@@ -287,7 +287,7 @@ public static partial class TypedPlcIr
             // This is the counterpart of the pulse branch in ActionActiveCondition: only pulses
             // with durationMs greater than 0 come out here, paired with their own symbol and
             // length, for example (symbol, 500).
-            ActionPolicy actionPolicy = igx(Project, callWork, callSpec, Work);
+            ActionPolicy actionPolicy = ResolveCallSitePolicy(Project, callWork, callSpec, Work);
             if (actionPolicy is ActionPolicy.ActionPulse)
             {
                 ActionPolicy.ActionPulse actionPulse = (ActionPolicy.ActionPulse)actionPolicy;
@@ -361,7 +361,7 @@ public static partial class TypedPlcIr
             // Only normal actions with a positive duration are selected, the counterpart of the
             // untimed case in ActionActiveCondition; None, Some 0 and negative values give None
             // here.
-            ActionPolicy actionPolicy = igx(Project, callWork, callSpec, Work);
+            ActionPolicy actionPolicy = ResolveCallSitePolicy(Project, callWork, callSpec, Work);
             if (actionPolicy is ActionPolicy.ActionNormal)
             {
                 ActionPolicy.ActionNormal actionNormal = (ActionPolicy.ActionNormal)actionPolicy;

@@ -18,10 +18,10 @@ namespace Melronor.Codegen {
       // Contexts from the literal scope come before those from the normalized scope, so the more
       // specific form is tried first.
       var scopeContexts = !string.Equals(normalizedScope, scope)
-        ? Operators.op_Append<string>(contexts(scope), contexts(normalizedScope))
-        : contexts(scope);
+        ? Operators.op_Append<string>(VendorUserFbIr.contexts(scope), VendorUserFbIr.contexts(normalizedScope))
+        : VendorUserFbIr.contexts(scope);
       var scopedCandidates = ListModule.Collect<string, string>(new RefCandidateBuilder(rawRef), scopeContexts);
-      var unscoped = idy(rawRef);
+      var unscoped = NormalizeReference(rawRef);
       var directCandidates = !string.Equals(unscoped, rawRef)
         ? FSharpList<string>.Cons(rawRef, FSharpList<string>.Cons(unscoped, FSharpList<string>.Empty))
         : FSharpList<string>.Cons(rawRef, FSharpList<string>.Empty);

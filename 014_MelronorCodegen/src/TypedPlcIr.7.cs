@@ -70,7 +70,7 @@ namespace Melronor.Codegen
             else if (expr.IsRef)
             {
                 GuardExpressions.Reference reference = ((Expr.Ref)expr).Item;
-                tuple = TranslateReference(ir, usedNames, vars, tokSymToMeasSym, notApplicableOrUnmeasuredFields, productFieldsByName, productFieldIsTriBool, tokMeasByName, wFinishSnap, allEntries, orderedWorksForRef, scope, GuardExpressions.referenceText(reference));
+                tuple = ResolveReferenceScalar(ir, usedNames, vars, tokSymToMeasSym, notApplicableOrUnmeasuredFields, productFieldsByName, productFieldIsTriBool, tokMeasByName, wFinishSnap, allEntries, orderedWorksForRef, scope, GuardExpressions.referenceText(reference));
             }
             else if (expr.IsUnary)
             {

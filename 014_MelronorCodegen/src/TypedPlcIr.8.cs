@@ -46,7 +46,7 @@ namespace Melronor.Codegen
                             return FSharpList<ScalarExpression>.Empty;
                         }
 
-                        Tuple<ScalarExpression, ScalarKind> resolved = ieh(ir, usedNames, vars, tokSymToMeasSym, notApplicableOrUnmeasuredFields, productFieldsByName, productFieldIsTriBool, tokMeasByName, wFinishSnap, allEntries, orderedWorksForRef, scope, refText);
+                        Tuple<ScalarExpression, ScalarKind> resolved = ResolveReferenceScalar(ir, usedNames, vars, tokSymToMeasSym, notApplicableOrUnmeasuredFields, productFieldsByName, productFieldIsTriBool, tokMeasByName, wFinishSnap, allEntries, orderedWorksForRef, scope, refText);
                         // Only a resolved bound reference can name a snapshot symbol; literals and
                         // other scalar forms yield an empty list here.
                         if (resolved.Item1 is ScalarExpression.ScalarBoundReference boundRef)

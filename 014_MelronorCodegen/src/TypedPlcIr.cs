@@ -682,7 +682,7 @@ namespace Melronor.Codegen
             return entrySet;
         }
         FSharpSet<string> fSharpSet;
-        FSharpList<string> source = ListModule.Collect<IrWork, string>(TypedPlcIr.WorkCallTargetIdsSelector.Shared, ir.Works);
+        FSharpList<string> source = ListModule.Collect<IrWork, string>(CodegenEngine.CallBindingNameMapper.Instance, ir.Works);
         FSharpSet<string> fSharpSet2 = new FSharpSet<string>(source);
         // The call targets passed in are merged with every call target declared on any work.
         fSharpSet = calledTargets + fSharpSet2;
@@ -692,8 +692,8 @@ namespace Melronor.Codegen
         fSharpSet2 = new FSharpSet<string>(source);
         // Computed once over all works and passed to the per-work predicate, so each work's
         // decision can depend on whether any work has inbound flow.
-        bool hasInbound = ListModule.Exists<IrWork>(new TypedPlcIr.ActiveCausalWorkPredicate(fSharpSet2), ir.Works);
-        source = ListModule.Map<IrWork, string>(TypedPlcIr.WorkIdSelector.Shared, ListModule.Filter<IrWork>(new TypedPlcIr.ActiveWorkFlowPredicate(fSharpSet2, hasInbound), ir.Works));
+        bool hasInbound = ListModule.Exists<IrWork>(new TypedPlcIr.ActiveSystemEntryMatcher(fSharpSet2), ir.Works);
+        source = ListModule.Map<IrWork, string>(TypedPlcIr.WorkIdOf.Instance, ListModule.Filter<IrWork>(new TypedPlcIr.ActiveWorkFlowPredicate(fSharpSet2, hasInbound), ir.Works));
         FSharpSet<string> autoEntries = new FSharpSet<string>(source);
         source = ir.EntryWorkIds;
         FSharpSet<string> set2 = new FSharpSet<string>(source);

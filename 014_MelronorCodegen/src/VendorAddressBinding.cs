@@ -28,6 +28,15 @@ public class VendorAddressBinding
 
     public int Tag => _tag;
 
+    /// <summary>Case numbers of the union, as read through Tag.</summary>
+    public static class Tags
+    {
+        public const int UnboundInternal = 0;
+        public const int ExplicitHardware = 1;
+        public const int AutoTemplateIo = 2;
+        public const int HmiMailboxSlot = 3;
+    }
+
     public static VendorAddressBinding UnboundInternal => _unique_UnboundInternal;
 
     public bool IsUnboundInternal => Tag == 0;

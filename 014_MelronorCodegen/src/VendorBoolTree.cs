@@ -106,14 +106,14 @@ public class VendorBoolTree : IEquatable<VendorBoolTree>, IStructuralEquatable, 
 	[SpecialName]
 	[DebuggerTypeProxy(typeof(VBOrView))]
 	[DebuggerDisplay("{__DebugDisplay(),nq}")]
-	public class BoolOr : VendorBoolTree
+	public class VBOr : VendorBoolTree
 	{
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 		internal readonly FSharpList<VendorBoolTree> item;
 
 		[DynamicDependency(DynamicallyAccessedMemberTypes.PublicFields | DynamicallyAccessedMemberTypes.NonPublicFields | DynamicallyAccessedMemberTypes.PublicProperties | DynamicallyAccessedMemberTypes.NonPublicProperties, typeof(VendorBoolTree))]
 		[DebuggerNonUserCode]
-		internal BoolOr(FSharpList<VendorBoolTree> item)
+		internal VBOr(FSharpList<VendorBoolTree> item)
 			: base(4)
 		{
 			this.item = item;
@@ -196,11 +196,11 @@ public class VendorBoolTree : IEquatable<VendorBoolTree>, IStructuralEquatable, 
 	internal class VBOrView
 	{
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-		internal BoolOr _obj;
+		internal VBOr _obj;
 
 		[DynamicDependency(DynamicallyAccessedMemberTypes.PublicFields | DynamicallyAccessedMemberTypes.NonPublicFields | DynamicallyAccessedMemberTypes.PublicProperties | DynamicallyAccessedMemberTypes.NonPublicProperties, typeof(VendorBoolTree))]
 		[DebuggerNonUserCode]
-		public VBOrView(BoolOr obj)
+		public VBOrView(VBOr obj)
 		{
 			_obj = obj;
 		}
@@ -329,7 +329,7 @@ public class VendorBoolTree : IEquatable<VendorBoolTree>, IStructuralEquatable, 
 	[DebuggerNonUserCode]
 	public static VendorBoolTree NewVBOr(FSharpList<VendorBoolTree> item)
 	{
-		return new BoolOr(item);
+		return new VBOr(item);
 	}
 
 	[DebuggerNonUserCode]
@@ -444,7 +444,7 @@ public class VendorBoolTree : IEquatable<VendorBoolTree>, IStructuralEquatable, 
 			}
 			case 4:
 			{
-				BoolOr vBOr = (BoolOr)this;
+				VBOr vBOr = (VBOr)this;
 				num = 4;
 				num = -1640531527 + vBOr.item.GetHashCode(comp) + ((num << 6) + (num >> 2));
 				break;
@@ -505,8 +505,8 @@ public class VendorBoolTree : IEquatable<VendorBoolTree>, IStructuralEquatable, 
 					}
 					case 4:
 					{
-						BoolOr vBOr = (BoolOr)this;
-						BoolOr vBOr2 = (BoolOr)obj;
+						VBOr vBOr = (VBOr)this;
+						VBOr vBOr2 = (VBOr)obj;
 						FSharpList<VendorBoolTree> fSharpList = vBOr.item;
 						FSharpList<VendorBoolTree> fSharpList2 = vBOr2.item;
 						return fSharpList.Equals((object)fSharpList2, comp);
@@ -572,8 +572,8 @@ public class VendorBoolTree : IEquatable<VendorBoolTree>, IStructuralEquatable, 
 					}
 					case 4:
 					{
-						BoolOr vBOr = (BoolOr)this;
-						BoolOr vBOr2 = (BoolOr)obj;
+						VBOr vBOr = (VBOr)this;
+						VBOr vBOr2 = (VBOr)obj;
 						return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(vBOr.item, vBOr2.item);
 					}
 					default:

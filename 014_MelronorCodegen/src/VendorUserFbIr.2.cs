@@ -71,9 +71,9 @@ namespace Melronor.Codegen
         return VendorBoolTree.VBTrue;
       if (tree is VendorBoolTree.VBAnd vbAnd)
         return VendorBoolTree.NewVBOr(ListModule.Map<VendorBoolTree, VendorBoolTree>(global::Melronor.Codegen.VendorUserFbIr.NegateAndTerm.Instance, vbAnd.item));
-      // Any case not handled above is cast to BoolOr. Any other tree shape throws
+      // Any case not handled above is cast to VBOr. Any other tree shape throws
       // InvalidCastException here.
-      VendorBoolTree.BoolOr vbOr = (VendorBoolTree.BoolOr) tree;
+      VendorBoolTree.VBOr vbOr = (VendorBoolTree.VBOr) tree;
       return VendorBoolTree.NewVBAnd(ListModule.Map<VendorBoolTree, VendorBoolTree>(global::Melronor.Codegen.VendorUserFbIr.NegateOrTerm.Instance, vbOr.item));
     }
 
@@ -116,7 +116,7 @@ namespace Melronor.Codegen
     {
       // OR trees are flattened, and each branch is split on its own before the branch count is
       // limited. This way nested ORs count toward maxBranches as siblings.
-      if (tree is VendorBoolTree.BoolOr vbOr)
+      if (tree is VendorBoolTree.VBOr vbOr)
       {
         global::Melronor.Codegen.VendorUserFbIr.SplitWideTreeFunc splitOr = new global::Melronor.Codegen.VendorUserFbIr.SplitWideTreeFunc(maxCols, maxBranches, allocBoolScratch, emitSubCoil);
         FSharpFunc<VendorBoolTree, FSharpList<VendorBoolTree>> flattenOr = global::Melronor.Codegen.VendorUserFbIr.FlattenOrSelectorAlt.Instance;
@@ -227,7 +227,7 @@ namespace Melronor.Codegen
           tree = fsharpList.HeadOrDefault;
           continue;
         }
-        if (tree is VendorBoolTree.BoolOr vbOr)
+        if (tree is VendorBoolTree.VBOr vbOr)
         {
           FSharpFunc<VendorBoolTree, FSharpList<VendorBoolTree>> flattenOr = global::Melronor.Codegen.VendorUserFbIr.FlattenOrSelectorSecond.Instance;
           FSharpList<VendorBoolTree> fsharpList2 = ListModule.Collect<VendorBoolTree, VendorBoolTree>(flattenOr, vbOr.item);

@@ -111,7 +111,7 @@ namespace Melronor.Codegen
             case 2:
                 return;
             case 4:
-                FSharpList<VendorBoolTree> items_ = ((VendorBoolTree.BoolOr)(object)t).item;
+                FSharpList<VendorBoolTree> items_ = ((VendorBoolTree.VBOr)(object)t).item;
                 while (!ListModule.IsEmpty(items_))
                 {
                     VendorBoolTree x_ = items_.HeadOrDefault;
@@ -445,7 +445,7 @@ namespace Melronor.Codegen
         internal static bool MatchesSymRef(string rawRef, string normRaw, SymRefEntry e)
         {
             // A reference matches on either the exact path or the normalized path.
-            return string.Equals(e.Path, rawRef) || string.Equals(NormalizeSymRef(e.Path), normRaw);
+            return string.Equals(e.Path, rawRef) || string.Equals(TypedPlcIr.NormalizeReference(e.Path), normRaw);
         }
 
         internal static bool ContainsValue<T>(string value, T e, FSharpList<string> xs1)

@@ -94,7 +94,7 @@ namespace Melronor.Codegen
                     ? ListModule.Append(contexts(scope), contexts(scopeOnly))
                     : contexts(scope);
             FSharpList<string> contextRefs = ListModule.Collect<string, string>(new ContextRefExpander(rawRef), scoped);
-            string classRoot = ToClassRoot(rawRef);
+            string classRoot = TypedPlcIr.NormalizeReference(rawRef);
             FSharpList<string> leadingRefs =
                 !string.Equals(classRoot, rawRef, StringComparison.Ordinal)
                     ? ListModule.OfArray(new[] { rawRef, classRoot })

@@ -728,7 +728,7 @@ namespace Melronor.Codegen
         {
             if (t.Tag == 4)
             {
-                VendorBoolTree.BoolOr orNode = (VendorBoolTree.BoolOr)t;
+                VendorBoolTree.VBOr orNode = (VendorBoolTree.VBOr)t;
                 return Microsoft.FSharp.Collections.ListModule.Collect<VendorBoolTree, VendorBoolTree>(VendorUserFbIr.FlattenOrSelector.Instance, orNode.Item);
             }
             return Microsoft.FSharp.Collections.FSharpList<VendorBoolTree>.Cons(t, Microsoft.FSharp.Collections.FSharpList<VendorBoolTree>.Empty);
@@ -756,7 +756,7 @@ namespace Melronor.Codegen
                     }
                 case 4:
                     {
-                        VendorBoolTree.BoolOr orNode = (VendorBoolTree.BoolOr)t;
+                        VendorBoolTree.VBOr orNode = (VendorBoolTree.VBOr)t;
                         // An OR's width is the largest width among its branches, and never less
                         // than 1.
                         return Microsoft.FSharp.Collections.ListModule.Fold<int, int>(VendorUserFbIr.MaxFolder.Instance, 1, Microsoft.FSharp.Collections.ListModule.Map<VendorBoolTree, int>(VendorUserFbIr.TreeWidthSelector.Instance, orNode.Item));
@@ -806,7 +806,7 @@ namespace Melronor.Codegen
             }
             if (tree is VendorBoolTree.VBAnd andNode)
                 return VendorBoolTree.NewVBAnd(ListModule.Map<VendorBoolTree, VendorBoolTree>(FuncConvert.FromFunc<VendorBoolTree, VendorBoolTree>(t => RewriteTokenAtoms(orderIndex, hasTokSymLookup, uIdx, t)), andNode.item));
-            if (tree is VendorBoolTree.BoolOr orNode)
+            if (tree is VendorBoolTree.VBOr orNode)
                 return VendorBoolTree.NewVBOr(ListModule.Map<VendorBoolTree, VendorBoolTree>(FuncConvert.FromFunc<VendorBoolTree, VendorBoolTree>(t => RewriteTokenAtoms(orderIndex, hasTokSymLookup, uIdx, t)), orNode.item));
             return tree;
         }

@@ -116,7 +116,7 @@ public static partial class GrafcetDisplayNotation {
   }
 
   public static FSharpList<string> transNotesForViewWithLang(string lang, GrafcetTransition tr) {
-    return ListModule.Choose<string, string>(new GrafcetDisplayNotation.LocalizedNoteTranslator(lang), tr.ano);
+    return ListModule.Choose<string, string>(new GrafcetDisplayNotation.LocalizedNoteTranslator(lang), tr.notes);
   }
 
   internal static string FormatFinishedLabel(string normLang, FSharpOption<string> callerSysOpt, FSharpOption<string> calleeSysOpt, string stem) {
@@ -252,13 +252,13 @@ public static partial class GrafcetDisplayNotation {
   /// keeps every other field; this always returns Some.
   /// </summary>
   internal static FSharpOption<GrafcetAction> AdjustQualifiedAction(string stem, GrafcetAction act, Unit unitVar) {
-    GrafcetActionKind kind = act.amg;
+    GrafcetActionKind kind = act.action;
     if (kind is GrafcetActionKind.ContinuousAction continuous) {
       FSharpOption<int> timeLimitMsOpt = continuous.timeLimitMsOpt;
       GrafcetTerm condition = continuous.assignationCondition;
       string name;
-      if (act.amh.StartsWith("Q_", StringComparison.Ordinal)) {
-        FSharpOption<string> textOpt = act.ami;
+      if (act.note.StartsWith("Q_", StringComparison.Ordinal)) {
+        FSharpOption<string> textOpt = act.text;
         if ((textOpt != null) && !string.IsNullOrWhiteSpace(textOpt.Value)) {
           FSharpFunc<string, FSharpFunc<string, string>> format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s (%s)"));
           name = FSharpFunc<string, string>.InvokeFast(new GrafcetDisplayNotation.StringCurryStage(format), stem, textOpt.Value);
@@ -266,12 +266,12 @@ public static partial class GrafcetDisplayNotation {
           name = stem;
         }
       } else {
-        name = act.amh;
+        name = act.note;
       }
       // The rebuilt action drops the last constructor argument and passes null in its place.
-      return FSharpOption<GrafcetAction>.Some(new GrafcetAction(act.ame, act.amf, GrafcetActionKind.NewContinuousAction(condition, timeLimitMsOpt), name, act.ami, null));
+      return FSharpOption<GrafcetAction>.Some(new GrafcetAction(act.actionId, act.stepId, GrafcetActionKind.NewContinuousAction(condition, timeLimitMsOpt), name, act.text, null));
     }
-    return FSharpOption<GrafcetAction>.Some(new GrafcetAction(act.ame, act.amf, act.amg, act.amh, act.ami, null));
+    return FSharpOption<GrafcetAction>.Some(new GrafcetAction(act.actionId, act.stepId, act.action, act.note, act.text, null));
   }
 
   internal static FSharpList<GrafcetAction> GetGoingStepActions(GrafcetStep goingStep) {
@@ -282,8 +282,8 @@ public static partial class GrafcetDisplayNotation {
   internal static FSharpList<string> GetTransitionWorkIds(Dictionary<string, string> finishStepToWorkId, GrafcetTransition tr) {
     // Work ids are collected only for a transition with at most one entry in anf and a pure start
     // comment; duplicates are removed.
-    if ((tr.anf.TailOrNull == null) && ListModule.Exists<string>(GrafcetDisplayNotation.PureStartCommentPredicate.Instance, tr.ano)) {
-      return ListModule.Distinct<string>(ListModule.Choose<GrafcetTerm, string>(new GrafcetDisplayNotation.FinishStepWorkIdLookup(finishStepToWorkId), flattenAnd(tr.anh)));
+    if ((tr.fromStepsValue.TailOrNull == null) && ListModule.Exists<string>(GrafcetDisplayNotation.PureStartCommentPredicate.Instance, tr.notes)) {
+      return ListModule.Distinct<string>(ListModule.Choose<GrafcetTerm, string>(new GrafcetDisplayNotation.FinishStepWorkIdLookup(finishStepToWorkId), flattenAnd(tr.receptivityValue)));
     }
     return FSharpList<string>.Empty;
   }

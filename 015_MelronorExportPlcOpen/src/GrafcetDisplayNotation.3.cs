@@ -269,12 +269,12 @@ public static partial class GrafcetDisplayNotation {
       FSharpList<GrafcetAction> fsharpList1 = m;
       GrafcetAction firstAct = fsharpList1.HeadOrDefault;
       string arg20_1 = normLang == "ko" ? "전 공정 현재 Step 동결 G_*{*}" : (normLang == "de" ? "Alle Teil-GRAFCETs einfrieren G_*{*}" : (normLang == "ja" ? "全工程 現在Step凍結 G_*{*}" : "Freeze all subordinate flows G_*{*}"));
-      acts = FSharpList<GrafcetAction>.Cons(new GrafcetAction("ACT_M50_SUMMARY", firstAct.amf, firstAct.amg, (string) arg20_1, firstAct.ami, firstAct.amj), FSharpList<GrafcetAction>.Empty);
+      acts = FSharpList<GrafcetAction>.Cons(new GrafcetAction("ACT_M50_SUMMARY", firstAct.stepId, firstAct.action, (string) arg20_1, firstAct.text, firstAct.target_dur_ms), FSharpList<GrafcetAction>.Empty);
     } else if (string.Equals(sid, "99") && m.TailOrNull is not null) {
       FSharpList<GrafcetAction> fsharpList1 = m;
       GrafcetAction firstAct = fsharpList1.HeadOrDefault;
       string arg2_1 = normLang == "ko" ? "전 공정 즉시 해제 · 출력 차단 G_*{ }" : (normLang == "de" ? "Alle Teil-GRAFCETs rücksetzen G_*{ }" : (normLang == "ja" ? "全工程 即時解除・出力遮断 G_*{ }" : "Deactivate all subordinate flows G_*{ }"));
-      acts = FSharpList<GrafcetAction>.Cons(new GrafcetAction("ACT_M99_SUMMARY", firstAct.amf, firstAct.amg, (string) arg2_1, firstAct.ami, firstAct.amj), FSharpList<GrafcetAction>.Empty);
+      acts = FSharpList<GrafcetAction>.Cons(new GrafcetAction("ACT_M99_SUMMARY", firstAct.stepId, firstAct.action, (string) arg2_1, firstAct.text, firstAct.target_dur_ms), FSharpList<GrafcetAction>.Empty);
     } else
       acts = s.actions;
     FSharpList<GrafcetAction> acts_1 = acts;
@@ -350,7 +350,7 @@ public static partial class GrafcetDisplayNotation {
     // Fixed operating-mode links as (from, to, flag); only the 50-to-40 resume link has the flag
     // set. A link with no matching transition in the chart is left out.
     FSharpList<Tuple<string, string, bool>> operatingTransRules = FSharpList<Tuple<string, string, bool>>.Cons(new Tuple<string, string, bool>("10", "20", false), FSharpList<Tuple<string, string, bool>>.Cons(new Tuple<string, string, bool>("20", "30", false), FSharpList<Tuple<string, string, bool>>.Cons(new Tuple<string, string, bool>("30", "40", false), FSharpList<Tuple<string, string, bool>>.Cons(new Tuple<string, string, bool>("40", "50", false), FSharpList<Tuple<string, string, bool>>.Cons(new Tuple<string, string, bool>("50", "40", true), FSharpList<Tuple<string, string, bool>>.Cons(new Tuple<string, string, bool>("0", "10", false), FSharpList<Tuple<string, string, bool>>.Cons(new Tuple<string, string, bool>("99", "10", false), FSharpList<Tuple<string, string, bool>>.Empty)))))));
-    return new GrafcetPartialChart(chart.chartIdValue, chart.titleValue, chart.categoryValue, chart.systemNameOptValue, chart.systemKindOptValue, chart.flowNameOptValue, chart.any, visibleSteps, ListModule.Choose<Tuple<string, string, bool>, GrafcetTransition>((FSharpFunc<Tuple<string, string, bool>, FSharpOption<GrafcetTransition>>) new GrafcetDisplayNotation.StandardLinkTransitionFinder(chart), operatingTransRules), chart.bookkeepingVarsValue);
+    return new GrafcetPartialChart(chart.chartIdValue, chart.titleValue, chart.categoryValue, chart.systemNameOptValue, chart.systemKindOptValue, chart.flowNameOptValue, chart.enclosedByStepIdOptValue, visibleSteps, ListModule.Choose<Tuple<string, string, bool>, GrafcetTransition>((FSharpFunc<Tuple<string, string, bool>, FSharpOption<GrafcetTransition>>) new GrafcetDisplayNotation.StandardLinkTransitionFinder(chart), operatingTransRules), chart.bookkeepingVarsValue);
   }
   public static FSharpList<GrafcetPartialChart> projectChartsForDesignSpecWithLang(string lang, GrafcetSemanticModel model) {
     // A null, blank or whitespace-only language becomes "ko"; other values are trimmed and
@@ -413,7 +413,7 @@ public static partial class GrafcetDisplayNotation {
         if (!(returnTransOption is null)) {
           FSharpOption<GrafcetTransition> fsharpOption = returnTransOption;
           GrafcetTransition returnTrans = fsharpOption.Value;
-          maybeReturn = FSharpOption<GrafcetTerm>.Some(returnTrans.anh);
+          maybeReturn = FSharpOption<GrafcetTerm>.Some(returnTrans.receptivityValue);
         } else
           maybeReturn = null;
         FSharpOption<GrafcetTerm> matchValue = maybeReturn;

@@ -432,14 +432,14 @@ public static partial class GrafcetDisplayNotation
 
         public override bool Invoke(GrafcetTransition t)
         {
-            FSharpList<string> actual = t.anf;
+            FSharpList<string> actual = t.fromStepsValue;
             FSharpList<string> expected = FSharpList<string>.Cons(FromStepId, FSharpList<string>.Empty);
             // The transition must have exactly one source step equal to FromStepId. A list of two
             // sources that contains it does not match, and the target list is only checked after
             // the source list matches.
             if (actual.Equals(expected, LanguagePrimitives.GenericEqualityComparer))
             {
-                actual = t.ang;
+                actual = t.toStepsValue;
                 expected = FSharpList<string>.Cons(ToStepId, FSharpList<string>.Empty);
                 // The target side has the same single-element rule, so only one-to-one links
                 // between the two steps are found.
@@ -477,22 +477,22 @@ public static partial class GrafcetDisplayNotation
             // to StandardLink, the third tuple element replaces the flag in that position, and one
             // list field is emptied. All other fields are carried over unchanged.
             return FSharpOption<GrafcetTransition>.Some(new GrafcetTransition(
-                f.anb,
-                f.anc,
+                f.transitionIdValue,
+                f.chartIdValue,
                 GrafcetTransitionTopology.StandardLink,
-                f.anf,
-                f.ang,
-                f.anh,
-                f.ani,
+                f.fromStepsValue,
+                f.toStepsValue,
+                f.receptivityValue,
+                f.actionsValue,
                 flag,
-                f.ank,
-                f.anl,
-                f.anm,
-                f.ann,
+                f.priorityOptValue,
+                f.edgeUidOptValue,
+                f.edgeIndexOptValue,
+                f.workUidOptValue,
                 FSharpList<string>.Empty,
-                f.anp,
-                f.anq,
-                f.anr));
+                f.aasScdPath,
+                f.internalElementId,
+                f.plcopenSfc));
         }
     }
 

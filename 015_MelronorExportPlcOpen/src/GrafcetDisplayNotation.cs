@@ -32,7 +32,7 @@ namespace Melronor.Export.PlcOpen
             while (true) {
                 // Constants render as "= 1"/"= 0" so an empty condition still reads as a complete
                 // Grafcet receptivity.
-                if (term.IsGtTrue) return "= 1"; if (term.IsGtFalse) return "= 0";
+                if (term.IsGtConstTrue) return "= 1"; if (term.IsGtConstFalse) return "= 0";
                 if (term is GrafcetTerm.GtStepVar sv) return "X" + sv._stepId;
                 if (term is GrafcetTerm.GtBoolVar bv) return bv._symbol;
                 if (term is GrafcetTerm.GtNot notT) {
@@ -62,7 +62,7 @@ namespace Melronor.Export.PlcOpen
         }
 
         internal static FSharpList<GrafcetTerm> flattenAnd(GrafcetTerm t) {
-            if (t.IsGtTrue) return FSharpList<GrafcetTerm>.Empty;
+            if (t.IsGtConstTrue) return FSharpList<GrafcetTerm>.Empty;
             if (t is GrafcetTerm.GtAnd a) return ListModule.Collect(FSharpFunc<GrafcetTerm, FSharpList<GrafcetTerm>>.FromConverter(flattenAnd), a.item);
             return FSharpList<GrafcetTerm>.Cons(t, FSharpList<GrafcetTerm>.Empty);
         }

@@ -429,15 +429,15 @@ public static partial class GrafcetExportProvider
             Field("fullStandardAudit", ToJsonValue("INCONCLUSIVE")),
             Field("staticCheckRuleSet", ToJsonValue(model.staticCheck.ruleSetId)),
             Field("staticCheckPassed", JsonValue.Create(model.staticCheck.passed)),
-            Field("layoutCheckRuleSet", ToJsonValue(doc.verificationResult.ruleSetId)),
+            Field("layoutCheckRuleSet", ToJsonValue(doc.verificationResult.ruleSet)),
             Field("layoutCheckPassed", JsonValue.Create(doc.verificationResult.passed)));
 
         JsonObject coverageLedger = ObjectOf(
-            Field("works", JsonValue.Create(model.coverageLedger.works.Length)),
-            Field("edges", JsonValue.Create(model.coverageLedger.edges.Length)),
-            Field("calls", JsonValue.Create(model.coverageLedger.calls.Length)),
-            Field("mutexes", JsonValue.Create(model.coverageLedger.mutexes.Length)),
-            Field("zoneMutexes", JsonValue.Create(model.coverageLedger.zoneMutexes.Length)),
+            Field("works", JsonValue.Create(model.coverageLedger.expectedWorkIds.Length)),
+            Field("edges", JsonValue.Create(model.coverageLedger.expectedEdgeUids.Length)),
+            Field("calls", JsonValue.Create(model.coverageLedger.expectedCallIds.Length)),
+            Field("mutexes", JsonValue.Create(model.coverageLedger.expectedMutexPairs.Length)),
+            Field("zoneMutexes", JsonValue.Create(model.coverageLedger.expectedZoneMutexes.Length)),
             Field("omittedCount", JsonValue.Create(model.coverageLedger.omittedIds.Length)));
 
         JsonObject pdfDiagnostics = ObjectOf(
@@ -503,9 +503,9 @@ public static partial class GrafcetExportProvider
 
         if (!doc.verificationResult.passed)
         {
-            // As with the static check, only the first six issues are kept, in the order overlap,
-            // bounds, spacing, text.
-            FSharpList<string> issues = ListModule.Truncate<string>(6, ListModule.Append(doc.verificationResult.overlapIssues, ListModule.Append(doc.verificationResult.boundsIssues, ListModule.Append(doc.verificationResult.spacingIssues, doc.verificationResult.textIssues))));
+            // As with the static check, only the first six issues are kept, in the order border,
+            // title block, text overlap, unpaired connector.
+            FSharpList<string> issues = ListModule.Truncate<string>(6, ListModule.Append(doc.verificationResult.outOfBoundsHitList, ListModule.Append(doc.verificationResult.titleBlockHitList, ListModule.Append(doc.verificationResult.labelOverlapList, doc.verificationResult.unpairedConnectorList))));
             string js = StringModule.Concat(" | ", issues);
             return FSharpResult<ExportFamilyOutput, FSharpList<ExportDiagnostic>>.NewError(ListModule.OfArray(new ExportDiagnostic[1] { ExportDiagnostics.internalFailure("grafcet", "layout", String.Concat("ISO 5457 / GRAFCET layout geometry verification failed: ", js)) }));
         }

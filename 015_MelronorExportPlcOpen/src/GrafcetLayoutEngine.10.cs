@@ -34,7 +34,7 @@ namespace Melronor.Export.PlcOpen
             {
                 // Multi-line action text is flattened onto one line so each action fits one table
                 // cell; "\r" is left as it is.
-                return action.amh.Replace("\n", " + ");
+                return action.note.Replace("\n", " + ");
             }
 
             internal static readonly ActionLineFlattener Instance = new ActionLineFlattener();

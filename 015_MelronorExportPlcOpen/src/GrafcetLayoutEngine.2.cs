@@ -59,7 +59,7 @@ namespace Melronor.Export.PlcOpen
 
             // The title's hit box is capped at the frame width minus 3 mm, so an underestimated
             // text width cannot extend past the banner.
-            double titleWidth = Math.Min(outerFrame.aqj - 3.0, Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(1.92, sectionTitle));
+            double titleWidth = Math.Min(outerFrame.width - 3.0, Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(1.92, sectionTitle));
 
             var sheetContext = draftSheets[curSheetIdx.contents];
             var targetGroupList = sheetContext.Item3;
@@ -82,15 +82,15 @@ namespace Melronor.Export.PlcOpen
                         FSharpOption<string>.Some(subHdrFill.contents)),
                     GrafcetPrimitive.NewGPrimText(
                         "TITLE_TEXT",
-                        outerFrame.aqh + 1.6,
-                        outerFrame.aqi + 3.45,
-                        outerFrame.aqj - 2.8,
+                        outerFrame.x + 1.6,
+                        outerFrame.y + 3.45,
+                        outerFrame.width - 2.8,
                         1.92,
                         sectionTitle,
                         "#0f172a",
                         "start",
                         true,
-                        new GrafcetRectMm(outerFrame.aqh + 1.5, outerFrame.aqi + 0.9, titleWidth, 2.8)),
+                        new GrafcetRectMm(outerFrame.x + 1.5, outerFrame.y + 0.9, titleWidth, 2.8)),
                 })));
 
             // Records the banner's sheet, column, top Y, stroke and the half-open group index

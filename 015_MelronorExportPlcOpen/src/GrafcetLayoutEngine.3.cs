@@ -23,10 +23,10 @@ public static partial class GrafcetLayoutEngine {
     string pitHintText;
     // An F# list is empty when TailOrNull is null. A pit transition or one with no target steps
     // gets no "→ Step" hint, so the label ends right after the receptivity.
-    if (topology.Equals(equalityValue, LanguagePrimitives.GenericEqualityComparer) || tr.targetStepIdsValue.TailOrNull == null) {
+    if (topology.Equals(equalityValue, LanguagePrimitives.GenericEqualityComparer) || tr.toStepsValue.TailOrNull == null) {
     pitHintText = "";
     } else {
-    pitHintText = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string>("  → Step %s")).Invoke(StringModule.Concat(", ", tr.targetStepIdsValue));
+    pitHintText = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string>("  → Step %s")).Invoke(StringModule.Concat(", ", tr.toStepsValue));
     }
     pitHint = pitHintText;
     string transLabel;
@@ -53,7 +53,7 @@ public static partial class GrafcetLayoutEngine {
     double xManualMacroVerticalMm = pitPathMm + xMacroAxisOffset;
     // ForAll is true on an empty list, so the non-empty check keeps a source-less transition from
     // being routed to the macro axis. Every source step must be a key in parallelMacroStepToGoing.
-    bool JogManual = (inParallelMacroRegion.contents && tr.sourceStepIdsValue.TailOrNull != null) && ListModule.ForAll<string>(new MacroStepGoingKeyTest(parallelMacroStepToGoing), tr.sourceStepIdsValue);
+    bool JogManual = (inParallelMacroRegion.contents && tr.fromStepsValue.TailOrNull != null) && ListModule.ForAll<string>(new MacroStepGoingKeyTest(parallelMacroStepToGoing), tr.fromStepsValue);
     double macroPitGuideX = JogManual ? xManualMacroVerticalMm : pitX;
     double sensorStackLeftM = JogManual ? (xManualMacroVerticalMm + 5.2) : (pitX + 6.8);
     double receptivityTextLeftM = JogManual ? (pitX + 5.4) : (sensorStackLeftM + 3.8);
@@ -81,7 +81,7 @@ public static partial class GrafcetLayoutEngine {
     equalityValue = GrafcetTransitionTopology.PitTransition;
     // This is the same condition as the pit hint. The arrowhead appears exactly when the label
     // names target steps.
-    if (!topology.Equals(equalityValue, LanguagePrimitives.GenericEqualityComparer) && tr.targetStepIdsValue.TailOrNull != null) {
+    if (!topology.Equals(equalityValue, LanguagePrimitives.GenericEqualityComparer) && tr.toStepsValue.TailOrNull != null) {
     primRevInvariant.Add(GrafcetPrimitive.NewGpArrowHead("SENSOR_TAG", sensorStackLeftM, junctionMergeAbsY + 1.9, 0.0, 1.0, 1.2, "#0369a1"));
     }
     GrafcetRectMm trBlockRect = new GrafcetRectMm(receptivityTextLeftM, curY.contents + 0.7, receptivityTextWidth, pitTrBlockH);

@@ -38,15 +38,15 @@ public static partial class GrafcetLayoutEngine
         // order.
         var partial = FSharpFunc<int, int>.InvokeFast<int, int, int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, string>>>>>(
             summary,
-            ledger.coveredWorkIds.Length,
-            ledger.allWorkIds.Length,
-            ledger.coveredEdgeIds.Length,
-            ledger.allEdgeIds.Length,
-            ledger.coveredCallIds.Length);
+            ledger.mappedWorkIds.Length,
+            ledger.expectedWorkIds.Length,
+            ledger.mappedEdgeUids.Length,
+            ledger.expectedEdgeUids.Length,
+            ledger.mappedCallIds.Length);
         // The last four arguments complete the nine-slot format; order must match the
         // placeholders: calls covered/total, omitted count, scan period, then the zone suffix
         // appended by the trailing %s.
-        return FSharpFunc<int, int>.InvokeFast<int, string, string>(partial, ledger.allCallIds.Length, ledger.omittedIds.Length, model.scanPeriodMs, zonePart);
+        return FSharpFunc<int, int>.InvokeFast<int, string, string>(partial, ledger.expectedCallIds.Length, ledger.omittedIds.Length, model.scanPeriodMs, zonePart);
     }
 
     /// <summary>
@@ -85,12 +85,12 @@ public static partial class GrafcetLayoutEngine
             var ledger = model.coverageLedger;
             var partial = FSharpFunc<int, int>.InvokeFast<int, int, int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, string>>>>>(
                 summary,
-                ledger.coveredWorkIds.Length,
-                ledger.allWorkIds.Length,
-                ledger.coveredEdgeIds.Length,
-                ledger.allEdgeIds.Length,
-                ledger.coveredCallIds.Length);
-            summaryText = FSharpFunc<int, int>.InvokeFast<int, string, string>(partial, ledger.allCallIds.Length, ledger.omittedIds.Length, model.scanPeriodMs, zonePart);
+                ledger.mappedWorkIds.Length,
+                ledger.expectedWorkIds.Length,
+                ledger.mappedEdgeUids.Length,
+                ledger.expectedEdgeUids.Length,
+                ledger.mappedCallIds.Length);
+            summaryText = FSharpFunc<int, int>.InvokeFast<int, string, string>(partial, ledger.expectedCallIds.Length, ledger.omittedIds.Length, model.scanPeriodMs, zonePart);
         }
         else
         {

@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
+using ExportConstants;
 using Melronor.Export.Abstractions;
 using ExportConstants;
 

@@ -11,6 +11,19 @@ namespace Melronor.Export.PlcOpen
         IEquatable<GrafcetTransitionTopology>,
         IComparable<GrafcetTransitionTopology>, IComparable, IStructuralEquatable, IStructuralComparable
     {
+        /// <summary>Case tags, in the order the cases are declared.</summary>
+        public static class Tags
+        {
+            public const int StandardLink = 0;
+            public const int SelectionBranch = 1;
+            public const int SelectionMerge = 2;
+            public const int SimultaneousFork = 3;
+            public const int SimultaneousJoin = 4;
+            public const int SimultaneousForkJoin = 5;
+            public const int SourceTransition = 6;
+            public const int PitTransition = 7;
+        }
+
         [global::System.Diagnostics.CodeAnalysis.DynamicDependency(global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.PublicFields | global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.NonPublicFields | global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.PublicNestedTypes | global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.NonPublicNestedTypes | global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.PublicProperties | global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.NonPublicProperties, typeof(global::Melronor.Export.PlcOpen.GrafcetTransitionTopology))]
         [System.Diagnostics.DebuggerNonUserCode]
         internal GrafcetTransitionTopology(int _tag)

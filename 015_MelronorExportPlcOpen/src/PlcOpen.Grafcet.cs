@@ -23,7 +23,7 @@ public static partial class GrafcetLayoutEngine
         double textMaxW = Math.Max(28.0, colWidthMm - (rightTextX - colX) - 2.0);
         string recDisp = GrafcetDisplayNotation.formatReceptivityForView(chart, tr);
         FSharpList<string> recLines = wrapTextNoTruncate(2.0, textMaxW, recDisp);
-        FSharpList<string> notesNorm = ListModule.Collect<string, string>(new GrafcetLayoutEngine.NoteLineWrapper(textMaxW), ListModule.Map<Tuple<string, string>, string>(GrafcetLayoutEngine.ActionPairFormatter.Instance, tr.Notes));
+        FSharpList<string> notesNorm = ListModule.Collect<string, string>(new GrafcetLayoutEngine.NoteLineWrapper(textMaxW), ListModule.Map<Tuple<string, string>, string>(GrafcetLayoutEngine.ActionPairFormatter.Instance, tr.Actions));
         FSharpList<string> notesTree = ListModule.Collect<string, string>(new GrafcetLayoutEngine.QuotedTextWrapper18(textMaxW), GrafcetDisplayNotation.transNotesForViewWithLang(lang, tr));
         GrafcetTransitionTopology topology = tr.Topology;
         FSharpOption<string> bitStr;
@@ -83,7 +83,7 @@ public static partial class GrafcetLayoutEngine
         else
         {
             FSharpList<string> recM = wrapTextNoTruncate(1.55, textMaxW, recDisp);
-            FSharpList<string> notesMi = ListModule.Collect<string, string>(new GrafcetLayoutEngine.ActionLineWrapper(textMaxW), ListModule.Map<Tuple<string, string>, string>(GrafcetLayoutEngine.ActionTextFormatter.Instance, tr.Notes));
+            FSharpList<string> notesMi = ListModule.Collect<string, string>(new GrafcetLayoutEngine.ActionLineWrapper(textMaxW), ListModule.Map<Tuple<string, string>, string>(GrafcetLayoutEngine.ActionTextFormatter.Instance, tr.Actions));
             FSharpList<string> notesTr = ListModule.Collect<string, string>(new GrafcetLayoutEngine.QuotedTextWrapper155(textMaxW), GrafcetDisplayNotation.transNotesForViewWithLang(lang, tr));
             FSharpList<string> merged = Operators.op_Append(recM, Operators.op_Append(notesMi, Operators.op_Append(notesTr, futLines)));
             // The compact line budget is at least 6. For example, a 190 mm estimate gives

@@ -348,7 +348,7 @@ namespace Melronor.Export.PlcOpen
 
     internal static FSharpResult<ParsedProgram, string> parseProgram(byte[] xmlBytes)
     {
-      FSharpResult<XDocument, string> loaded = loadDocument(xmlBytes);
+      FSharpResult<XDocument, string> loaded = XmlSchemaVerifier.loadDocument(xmlBytes);
       if (loaded.IsError)
       {
         return FSharpResult<ParsedProgram, string>.NewError(loaded.ErrorValue);
@@ -485,6 +485,38 @@ namespace Melronor.Export.PlcOpen
       }
       return RenderDocument(plan, program, root, fileHeader, contentHeader, null);
     }
+
+    /// <summary>The value of an unqualified attribute, or None when the element lacks it.</summary>
+    internal static FSharpOption<string> attributeText(string name, XElement element)
+    {
+      XAttribute attribute = element.Attribute(XName.Get(name));
+      return attribute == null ? null : FSharpOption<string>.Some(attribute.Value);
+    }
+
+    /// <summary>An element in the TC6 namespace holding the given attributes and children.</summary>
+    internal static XElement elx(string localName, FSharpList<object> content) =>
+      new XElement(XmlNamespace + localName, SeqModule.ToArray(content));
+
+    /// <summary>
+    /// A variable as an external declaration: name, type and attributes are kept, the initial
+    /// value is dropped because the owning program initialises it.
+    /// </summary>
+    internal static XElement declarationOnly(XElement variable)
+    {
+      XElement copy = new XElement(variable);
+      copy.Elements(XmlNamespace + "initialValue").Remove();
+      return copy;
+    }
+
+    /// <summary>Marks a segment POU with its place in the segmentation plan.</summary>
+    internal static XElement segmentMarker(SegmentationPlan plan, PouSegment segment) =>
+      new XElement(XName.Get("segment", "urn:melronor:pou-segment:1"),
+        new XAttribute(XName.Get("program"), plan.programName3),
+        new XAttribute(XName.Get("ordinal"), segment.ordinal.ToString(InvariantCulture)),
+        new XAttribute(XName.Get("segments"), plan.segments.Length.ToString(InvariantCulture)),
+        new XAttribute(XName.Get("networkFrom"), segment.networks.Head.networkId),
+        new XAttribute(XName.Get("networkTo"), ListModule.Last(segment.networks).networkId),
+        new XAttribute(XName.Get("yOffset"), segment.yOffset.ToString(InvariantCulture)));
 
     internal static JsonNode text(string value)
     {

@@ -34,6 +34,20 @@ public static partial class PlcOpenTc6XmlEmitter
         if (result.IsError) errors.AddRange(result.ErrorValue);
     }
 
+    /// <summary>
+    /// The required TC6 sections are present and POU names are unique; every failing check adds
+    /// its messages.
+    /// </summary>
+    internal static FSharpResult<Unit, FSharpList<string>> checkStructure(byte[] xmlBytes, Unit unitVar)
+    {
+        var errors = new List<string>();
+        collect(XmlSchemaVerifier.requireElements(xmlBytes, requiredElements), errors);
+        collect(XmlSchemaVerifier.checkUniqueAttributeValues(xmlBytes, FSharpOption<string>.Some("pou"), "name"), errors);
+        return errors.Count == 0
+            ? FSharpResult<Unit, FSharpList<string>>.NewOk(null)
+            : FSharpResult<Unit, FSharpList<string>>.NewError(ListModule.OfSeq(errors));
+    }
+
     /// <summary>Commissioned normal-form structure verdict exposed for
     /// the normative Structure family. The larger schema-subset verdict
     /// remains under the separately declared subset provenance.</summary>

@@ -439,7 +439,7 @@ namespace Melronor.Export.PlcOpen
 
             public override FSharpList<string> Invoke(GrafcetTransition t)
             {
-                return t.ang;
+                return t.toStepsValue;
             }
         }
 
@@ -453,7 +453,7 @@ namespace Melronor.Export.PlcOpen
 
             public override FSharpList<string> Invoke(GrafcetTransition t)
             {
-                return t.anf;
+                return t.fromStepsValue;
             }
         }
 

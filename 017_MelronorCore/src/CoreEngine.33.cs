@@ -32,8 +32,8 @@ namespace Melronor.Core
 
         internal static FSharpList<string> mapFbEndpoints(CausalLink l)
         {
-            // Only Fb-role sink items are returned, while mapEndpoints returns every source item.
-            return ListModule.OfSeq(l.Target.Items.Where(e => e.Role.Equals(EndpointRole.FbRole)).Select(e => e.Name));
+            // Only normal-role sink items are returned, while mapEndpoints returns every source item.
+            return ListModule.OfSeq(l.Target.Items.Where(e => e.Role.IsNormalRole).Select(e => e.Ref));
         }
 
         internal static bool nodeReachesSameWorkFbOrExitRole<T>(string name, T e, FSharpList<string> v)
@@ -47,7 +47,7 @@ namespace Melronor.Core
 
         internal static FSharpList<CausalLink> getLinksBySource(FSharpRef<FSharpList<CausalLink>> links, CausalOp op, string name)
         {
-            return ListModule.OfSeq(links.Value.Where(l => string.Equals(name, l.Source.EntityName) && l.Source.EntityOp.Equals(op)));
+            return ListModule.OfSeq(links.Value.Where(l => l.Source.Items.Any(e => string.Equals(name, e.Ref)) && l.Op.Equals(op)));
         }
 
         internal static bool hasSameWorkFbOrExitRole(FSharpRef<FSharpList<MutexPair>> mutexes, string name)
@@ -68,7 +68,7 @@ namespace Melronor.Core
         {
             return ListModule.OfSeq(
                 links.Value
-                    .Where(l => string.Equals(name, l.Target.EntityName))
+                    .Where(l => l.Target.Items.Any(e => string.Equals(name, e.Ref)))
                     .SelectMany(l => sources.Invoke(l))
                     .Where(s => !string.Equals(name, s))
                     .Distinct());
@@ -84,7 +84,7 @@ namespace Melronor.Core
             {
                 return true;
             }
-            // Otherwise the name still counts when a TokenStart link from it reaches an Fb-role
+            // Otherwise the name still counts when a TokenStart link from it reaches a normal-role
             // sink that has a cause of its own.
             return getLinksBySource(links, CausalOp.TokenStart, name)
                 .Any(l => mapFbEndpoints(l).Any(endpoint => !findRootCause(sources, links, endpoint).IsEmpty));
@@ -129,14 +129,12 @@ namespace Melronor.Core
                 string prefix = flow.Name + ".";
                 if (!rawRef.StartsWith(prefix, StringComparison.Ordinal)) continue;
                 string rest = rawRef.Substring(prefix.Length);
-                // A flow with no works falls back to its POU list; the same rule applies to global
-                // works below and in resolveCrossWorkCalls.
-                var flowWorks = flow.Works.IsEmpty ? flow.Pous : flow.Works;
+                var flowWorks = flow.Works;
                 var hits = ListModule.OfSeq(flowWorks.Where(w => w.Name == rest).Select(w => Tuple.Create(FSharpOption<string>.Some(flow.Name), w.Name)));
                 if (!hits.IsEmpty) return hits;
             }
 
-            var globalWorks = s.Works.IsEmpty ? s.GlobalPous : s.Works;
+            var globalWorks = s.Works;
             // A system-qualified reference such as "Sys.W" is reduced to "W" before the global
             // lookup; other references are used as they are.
             string localRef = rawRef.StartsWith(s.Name + ".", StringComparison.Ordinal) ? rawRef.Substring(s.Name.Length + 1) : rawRef;
@@ -160,78 +158,6 @@ namespace Melronor.Core
             }
             // Duplicate edges are ignored, so each target appears once per source.
             if (!targets.Contains(v)) targets.Add(v);
-        }
-
-        internal static FSharpList<WorkDecl> resolveCrossWorkCalls(SystemDecl ts, FSharpOption<FlowDecl> tfOpt, WorkDecl tw, WorkDecl ow)
-        {
-            FSharpList<WorkDecl> allWorks;
-            if (tfOpt != null)
-            {
-                FlowDecl tf = tfOpt.Value;
-                allWorks = tf.Works.IsEmpty ? tf.Pous : tf.Works;
-            }
-            else
-            {
-                allWorks = ts.Works.IsEmpty ? ts.GlobalPous : ts.Works;
-            }
-
-            FSharpList<CausalLink> allCalls = tfOpt != null ? tfOpt.Value.Calls : ts.Links;
-            var filteredCalls = allCalls.Where(l => l.Op.Equals(CausalOp.Call)).ToList();
-
-            var forward = new HashSet<string>(StringComparer.Ordinal);
-            var pending = new Queue<string>();
-            if (forward.Add(tw.Name)) pending.Enqueue(tw.Name);
-
-            while (pending.Count > 0)
-            {
-                string curActor = pending.Dequeue();
-                // The search never expands past the target work, so calls leaving ow do not widen
-                // the forward set.
-                if (string.Equals(curActor, ow.Name)) continue;
-                foreach (CausalLink l in filteredCalls)
-                {
-                    if (!l.Source.Items.Any(e => string.Equals(curActor, e.Ref))) continue;
-                    foreach (EndpointItem ep in l.Target.Items)
-                    {
-                        // Exit-role sinks are not followed. The forward set is every work
-                        // reachable from tw through Call links without passing ow.
-                        if (!ep.Role.Equals(EndpointRole.ExitRole) && forward.Add(ep.Ref))
-                            pending.Enqueue(ep.Ref);
-                    }
-                }
-            }
-
-            // If ow cannot be reached from tw, the result is just tw, never an empty list.
-            if (!forward.Contains(ow.Name))
-                return FSharpList<WorkDecl>.Cons(tw, FSharpList<WorkDecl>.Empty);
-
-            var backward = new HashSet<string>(StringComparer.Ordinal);
-            var pendingRev = new Queue<string>();
-            if (backward.Add(ow.Name)) pendingRev.Enqueue(ow.Name);
-
-            while (pendingRev.Count > 0)
-            {
-                string curActor = pendingRev.Dequeue();
-                if (string.Equals(curActor, tw.Name)) continue;
-                foreach (CausalLink l in filteredCalls)
-                {
-                    if (!l.Target.Items.Any(e => string.Equals(curActor, e.Name))) continue;
-                    foreach (EndpointItem ep in l.Source.Items)
-                    {
-                        // The backward walk keeps only works already in the forward set, so
-                        // forward ∩ backward is the set of works that lie on some call path from
-                        // tw to ow.
-                        if (forward.Contains(ep.Ref) && backward.Add(ep.Ref))
-                            pendingRev.Enqueue(ep.Ref);
-                    }
-                }
-            }
-
-            // The result keeps the declaration order of allWorks, not the order of the search.
-            var between = ListModule.OfSeq(allWorks.Where(w => forward.Contains(w.Name) && backward.Contains(w.Name)));
-            if (between.IsEmpty)
-                return FSharpList<WorkDecl>.Cons(tw, FSharpList<WorkDecl>.Empty);
-            return between;
         }
 
         internal static bool detectDeadlockCycles(Dictionary<Tuple<string, string, string, string>, List<Tuple<string, string, string, string>>> workCallAdj, Tuple<string, string, string, string> startKey, Tuple<string, string, string, string> goalKey, FSharpSet<Tuple<string, string, string, string>> visited)

@@ -14,6 +14,48 @@ namespace Melronor.Core
 {
     public static partial class CoreEngine
     {
+        /// <summary>
+        /// Blanks '//' and '/* */' comments (outside string literals) with spaces, keeping line
+        /// breaks, so positions in the result match the source.
+        /// </summary>
+        internal static string maskSourceComments(string source)
+        {
+            char[] chars = source.ToCharArray();
+            int i = 0;
+            while (i < chars.Length)
+            {
+                if (chars[i] == '"')
+                {
+                    i++;
+                    while (i < chars.Length && chars[i] != '"' && chars[i] != '\n')
+                        i += chars[i] == '\\' && i + 1 < chars.Length ? 2 : 1;
+                    i++;
+                }
+                else if (chars[i] == '/' && i + 1 < chars.Length && chars[i + 1] == '/')
+                {
+                    while (i < chars.Length && chars[i] != '\n') chars[i++] = ' ';
+                }
+                else if (chars[i] == '/' && i + 1 < chars.Length && chars[i + 1] == '*')
+                {
+                    int close = source.IndexOf("*/", i + 2, StringComparison.Ordinal);
+                    int end = close < 0 ? chars.Length : close + 2;
+                    for (; i < end; i++)
+                        if (chars[i] != '\n') chars[i] = ' ';
+                }
+                else
+                {
+                    i++;
+                }
+            }
+            return new string(chars);
+        }
+
+        /// <summary>The names the pattern captures, from its first group or else its second.</summary>
+        internal static FSharpSet<string> drz(string text, string pattern)
+        {
+            return SetModule.OfSeq(Regex.Matches(text, pattern).Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value));
+        }
+
         public static Diagnostic enrichDiagnosticForRepair(string source, Diagnostic d)
         {
             // CRLF is folded to LF so line numbers count the same for both endings; null source is
@@ -131,12 +173,12 @@ namespace Melronor.Core
 
         internal static FSharpOption<string> trySourceBackedObserveReference(SdfDocument sdf, bool sourceBackedObserveProfile, int systemIndex, ObserveDecl observe)
         {
-            if (observe.SourceExprOpt != null || observe.Reference == null)
+            if (observe.SourceExprOpt == null)
             {
                 return null;
             }
 
-            string reference = observe.Reference.Value;
+            string reference = observe.SourceExprOpt.Value;
             if (!sourceBackedObserveProfile || !isQuotableName(observe.Name) || reference.StartsWith("{", StringComparison.Ordinal))
             {
                 return null;
@@ -153,7 +195,7 @@ namespace Melronor.Core
             }
 
             GuardExpressions.Reference target = new GuardExpressions.Reference(
-                ListModule.Map(FuncConvert.FromFunc<CoreEngine.Tok, GuardExpressions.Segment>(tok => new GuardExpressions.Segment(observeSegmentName(tok), expressionToken(tok))), segments.Value),
+                ListModule.Map(FuncConvert.FromFunc<CoreEngine.Tok, GuardExpressions.Segment>(tok => new GuardExpressions.Segment(observeSegmentName(tok), tok.dup, FSharpList<string>.Empty, expressionToken(tok))), segments.Value),
                 expressionToken(tokens[0]));
             FSharpResult<GuardExpressions.ScalarType, GuardExpressions.Problem> resolved =
                 expressionResolveWithObserveTypes(true, sdf.Project, systemIndex, null, FSharpList<string>.Empty, target);
@@ -244,8 +286,8 @@ namespace Melronor.Core
             }
 
             ApiDecl declared = apis[0];
-            List<CoreEngine.ApiDeclarationOrigin> origins = sourceContext.Value.ApiOrigins
-                .Where(o => string.Equals(o.SystemName, system.Name) && string.Equals(o.ApiName, declared.Name))
+            List<CoreEngine.ApiDeclarationOrigin> origins = sourceContext.Value.ApiDeclarationOrigins
+                .Where(o => string.Equals(o.Owner.Item1, system.Name) && string.Equals(o.Declaration.Name, declared.Name))
                 .ToList();
             if (origins.Count != 1)
             {
@@ -269,19 +311,19 @@ namespace Melronor.Core
             {
                 // The shortcut form only carries a target, so only the target role can match it,
                 // and only when the target equals this reference.
-                declared = role.IsApiTargetRole && Equals(api.Target, expected);
+                declared = role.IsApiShortcutRole && Equals(api.ShortcutRef, expected);
             }
-            else if (origin.Form.IsApiBlockForm || origin.Form.IsApiCompactBlockForm)
+            else if (origin.Form.IsApiBlockForm || origin.Form.IsApiRangeForm)
             {
                 if (role.IsApiCommandRole)
                 {
                     // Block forms must have no target; a command or observe reference counts only
                     // when it equals the API's stored value for that role.
-                    declared = api.Target == null && Equals(api.CommandRef, expected);
+                    declared = api.ShortcutRef == null && Equals(api.CommandRef, expected);
                 }
                 else if (role.IsApiObserveRole)
                 {
-                    declared = api.Target == null && Equals(api.StatusExprOpt, expected);
+                    declared = api.ShortcutRef == null && Equals(api.StatusExprOpt, expected);
                 }
                 else
                 {
@@ -316,7 +358,7 @@ namespace Melronor.Core
             // that the joined names equal the reference; other roles need an exact match below.
             if (origin.Form.IsApiBlockForm && role.IsApiObserveRole)
             {
-                return FSharpOption<Tuple<string, FSharpList<string>>>.Some(new Tuple<string, FSharpList<string>>(match.Text, names));
+                return FSharpOption<Tuple<string, FSharpList<string>>>.Some(new Tuple<string, FSharpList<string>>(string.Concat(match.Tokens.Select(t => t.Val)), names));
             }
 
             if (string.Equals(string.Join(".", names), reference))
@@ -418,12 +460,12 @@ namespace Melronor.Core
             {
                 return origin.Value.Item1;
             }
-            return tryResolveReference(sdf, system, SetModule.Empty<string>(), reference);
+            return Operators.DefaultArg(tryResolveReference(sdf, system, SetModule.Empty<string>(), reference), reference);
         }
 
         internal static FSharpFunc<string, string> referenceRenderer(SdfDocument sdf, SystemDecl sys, FSharpSet<string> localNames)
         {
-            return FuncConvert.FromFunc<string, string>(reference => tryResolveReference(sdf, sys, localNames, reference));
+            return FuncConvert.FromFunc<string, string>(reference => Operators.DefaultArg(tryResolveReference(sdf, sys, localNames, reference), reference));
         }
 
         internal static string renderEndpoint(SdfDocument sdf, SystemDecl sys, FSharpSet<string> localNames, Endpoint ep)

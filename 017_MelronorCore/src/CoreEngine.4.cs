@@ -18,10 +18,10 @@ public static partial class CoreEngine
     {
         return ListModule.Map<Tuple<FSharpList<FSharpList<EndpointItem>>, FSharpMap<string, int>>, Tuple<FSharpList<EndpointItem>, FSharpMap<string, int>>>
         (
-            CoreEngine.FlattenRow.Instance,
+            CoreEngine.FlattenReversedPaths.Instance,
             ListModule.Fold<FSharpList<Tuple<FSharpList<EndpointItem>, FSharpMap<string, int>>>, FSharpList<Tuple<FSharpList<FSharpList<EndpointItem>>, FSharpMap<string, int>>>>
             (
-                CoreEngine.ExtendRows.Instance,
+                CoreEngine.CreateCombiner.Instance,
                 FSharpList<Tuple<FSharpList<FSharpList<EndpointItem>>, FSharpMap<string, int>>>.Cons
                 (
                     new Tuple<FSharpList<FSharpList<EndpointItem>>, FSharpMap<string, int>>(FSharpList<FSharpList<EndpointItem>>.Empty, initialBindings),
@@ -38,14 +38,14 @@ public static partial class CoreEngine
         ListCollector<ZoneMutexDecl> result = default(ListCollector<ZoneMutexDecl>);
         foreach (ZoneMutexDecl zm in zms)
         {
-            result.Add(new ZoneMutexDecl(zm.Name, zm.Name, ListModule.Collect<string, string>(new CoreEngine.ExpandZoneMember(works), zm.Members)));
+            result.Add(new ZoneMutexDecl(zm.Name, zm.Capacity, ListModule.Collect<string, string>(new CoreEngine.ExpandRefString(works), zm.Members)));
         }
         return result.Close();
     }
 
     internal static FSharpFunc<FSharpOption<int>, FSharpFunc<FSharpOption<int>, FSharpFunc<string, FSharpFunc<IEnumerable<int>, int>>>> workInstanceCounter(FSharpRef<FSharpOption<CoreEngine.WorkBudgetFailure>> failure, int systemIndex)
     {
-        return new CoreEngine.WorkInstanceCounter(failure, systemIndex);
+        return new CoreEngine.hs(failure, systemIndex);
     }
 
     /// <summary>
@@ -67,7 +67,7 @@ public static partial class CoreEngine
             {
                 format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s.%s"));
                 string workPath = FSharpFunc<string, string>.InvokeFast<string>(format, scopePath, wk.Name);
-                int instances = FSharpFunc<int, FSharpOption<int>>.InvokeFast<FSharpOption<int>, string, FSharpList<int>, int>(new CoreEngine.CountWorkInstances(failure), systemIndex, flowIndex, FSharpOption<int>.Some(ix), workPath, ListModule.Map<DimensionDecl, int>(CoreEngine.DimensionSize.Instance, wk.Dimensions));
+                int instances = FSharpFunc<int, FSharpOption<int>>.InvokeFast<FSharpOption<int>, string, FSharpList<int>, int>(new CoreEngine.il(failure), systemIndex, flowIndex, FSharpOption<int>.Some(ix), workPath, ListModule.Map<DimensionDecl, int>(CoreEngine.im.dyx, wk.Dimensions));
                 // Counting instances may itself record a failure, such as a bad dimension. In that
                 // case the total is left unchanged.
                 if (failure.contents == null)
@@ -78,7 +78,7 @@ public static partial class CoreEngine
                     // The limit is inclusive: exactly 1000 passes and 1001 fails.
                     if (projectedTotal.contents > 1000)
                     {
-                        CoreEngine.recordFailure(failure, systemIndex, flowIndex, FSharpOption<int>.Some(ix), null, workPath, "Project requires at least 1001 expanded Work instances; SPEC-00 section 8.1 permits at most 1000 across all Systems, root scopes and Flows. No partial model was generated.");
+                        CoreEngine.recordExpandedWorkBudgetFailure(failure, systemIndex, flowIndex, FSharpOption<int>.Some(ix), null, workPath, "Project requires at least 1001 expanded Work instances; SPEC-00 section 8.1 permits at most 1000 across all Systems, root scopes and Flows. No partial model was generated.");
                     }
                 }
             }
@@ -98,7 +98,7 @@ public static partial class CoreEngine
                 if (emittedTotal.contents > 1000)
                 {
                     format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s.%s"));
-                    CoreEngine.recordFailure(failure, systemIndex, flowIndex, FSharpOption<int>.Some(ix), null, FSharpFunc<string, string>.InvokeFast<string>(format, scopePath, wk.Name), "Project contains more than 1000 expanded Works; SPEC-00 section 8.1 forbids a partial model.");
+                    CoreEngine.recordExpandedWorkBudgetFailure(failure, systemIndex, flowIndex, FSharpOption<int>.Some(ix), null, FSharpFunc<string, string>.InvokeFast<string>(format, scopePath, wk.Name), "Project contains more than 1000 expanded Works; SPEC-00 section 8.1 forbids a partial model.");
                 }
             }
         }
@@ -232,7 +232,7 @@ public static partial class CoreEngine
         {
             // When either side carries bindings, pairs are counted by matching bindings rather
             // than by a plain product.
-            return CoreEngine.boundPairCount(ListModule.Map<Tuple<string, FSharpMap<string, int>>, FSharpMap<string, int>>(CoreEngine.LeftBindings.Instance, sourceRows), ListModule.Map<Tuple<string, FSharpMap<string, int>>, FSharpMap<string, int>>(CoreEngine.RightBindings.Instance, targetRows));
+            return CoreEngine.boundPairCount(ListModule.Map<Tuple<string, FSharpMap<string, int>>, FSharpMap<string, int>>(CoreEngine.RightBindings.Instance, sourceRows), ListModule.Map<Tuple<string, FSharpMap<string, int>>, FSharpMap<string, int>>(CoreEngine.RightBindings.Instance, targetRows));
         }
         // Two equal-length multi-reference sides pair element by element. For example, 4 sources
         // and 4 targets give 4 links, not 16.

@@ -57,7 +57,7 @@ namespace Melronor.Core {
                     // The system kind is written as "active" or "passive", and the dimensions are
                     // joined with "x". For example, [2;3] gives "dims=2x3", and an empty list
                     // gives "dims=".
-                    entries.Add(new ElementUidEntry("system", systemQualified, ensureValidUid128("system", systemQualified, system.Uid), computeUid("arbitration", FSharpFunc<string, string>.InvokeFast<string, string>(PrintfModule.PrintFormatToStringThen(new Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>,Unit,string,string,System.Tuple<string, string, string>>("system:%s|kind=%s|dims=%s")), project.Name, (system.Kind.IsActive ? "active" : "passive"), string.Join("x", ListModule.Map(FSharpFunc<int, string>.FromConverter((dim) => {
+                    entries.Add(new ElementUidEntry("system", systemQualified, ensureValidUid128("system", systemQualified, system.Uid), computeUid("arbitration", FSharpFunc<string, string>.InvokeFast<string, string>(PrintfModule.PrintFormatToStringThen(new Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>,Unit,string,string,System.Tuple<string, string, string>>("system:%s|kind=%s|dims=%s")), project.Name, (system.Kind.IsActiveSystem ? "active" : "passive"), string.Join("x", ListModule.Map(FSharpFunc<int, string>.FromConverter((dim) => {
                         return dim.ToString();
                     }), system.Dimensions))))));
                     for (FSharpList<VariableDecl> _enum4 = system.Variables; !_enum4.IsEmpty; _enum4 = _enum4.TailOrNull) {

@@ -148,12 +148,12 @@ public static partial class CoreEngine
             matchLoopKindAuxTail = matchLoopKindAux.TailOrNull;
         }
         // Second pass: incoming entries not yet matched are grouped under a three-part key from
-        // cbr.ema, and these groups are what the loop below walks.
+        // ScopedArbitrationKey, and these groups are what the loop below walks.
         var tmp_2 =
-            ListModule.GroupBy<global::System.Tuple<int, ElementUidEntry>, global::System.Tuple<string, string, string>>(global::Melronor.Core.CoreEngine.cbr.ema, ListModule.Filter<global::System.Tuple<int, ElementUidEntry>>(new global::Melronor.Core.CoreEngine.cbs(matchedNewIndices), ListModule.Indexed<global::Melronor.Core.ElementUidEntry>(incomingElements)));
+            ListModule.GroupBy<global::System.Tuple<int, ElementUidEntry>, global::System.Tuple<string, string, string>>(global::Melronor.Core.CoreEngine.ScopedArbitrationKey.Instance, ListModule.Filter<global::System.Tuple<int, ElementUidEntry>>(new global::Melronor.Core.CoreEngine.UnmatchedIndexedEntry(matchedNewIndices), ListModule.Indexed<global::Melronor.Core.ElementUidEntry>(incomingElements)));
         // Only new elements not yet bound take part, grouped under the matching three-part key
-        // from cbt.emb, so a pair bound earlier can never be bound again.
-        var newByDomainKindCtx = MapModule.OfList(ListModule.GroupBy<global::System.Tuple<int, ElementUidEntry>, global::System.Tuple<string, string, string>>(global::Melronor.Core.CoreEngine.cbt.emb, ListModule.Filter<global::System.Tuple<int, ElementUidEntry>>(new global::Melronor.Core.CoreEngine.cbu(matchedOldIndices), ListModule.Indexed<global::Melronor.Core.ElementUidEntry>(newElements))));
+        // from ScopedArbitrationKey, so a pair bound earlier can never be bound again.
+        var newByDomainKindCtx = MapModule.OfList(ListModule.GroupBy<global::System.Tuple<int, ElementUidEntry>, global::System.Tuple<string, string, string>>(global::Melronor.Core.CoreEngine.ScopedArbitrationKey.Instance, ListModule.Filter<global::System.Tuple<int, ElementUidEntry>>(new global::Melronor.Core.CoreEngine.UnmatchedIndexedEntry(matchedOldIndices), ListModule.Indexed<global::Melronor.Core.ElementUidEntry>(newElements))));
         var tmp_1 =
             tmp_2;
         var tmp_1TailLoopKind = tmp_1.TailOrNull;
@@ -200,11 +200,11 @@ public static partial class CoreEngine
             tmp_1 = tmp_1TailLoopKind;
             tmp_1TailLoopKind = tmp_1.TailOrNull;
         }
-        // Third pass uses a two-part key from cbv.emc and cbx.emd. Its lookup table is built here,
+        // Third pass uses a two-part key from ArbitrationKeyOnly. Its lookup table is built here,
         // after the second pass, so pairs bound there are already left out.
         var tmp_11 =
-            ListModule.GroupBy<global::System.Tuple<int, ElementUidEntry>, global::System.Tuple<string, string>>(global::Melronor.Core.CoreEngine.cbv.emc, ListModule.Filter<global::System.Tuple<int, ElementUidEntry>>(new global::Melronor.Core.CoreEngine.cbw(matchedNewIndices), ListModule.Indexed<global::Melronor.Core.ElementUidEntry>(incomingElements)));
-        var newByDomainCtx = MapModule.OfList(ListModule.GroupBy<global::System.Tuple<int, ElementUidEntry>, global::System.Tuple<string, string>>(global::Melronor.Core.CoreEngine.cbx.emd, ListModule.Filter<global::System.Tuple<int, ElementUidEntry>>(new global::Melronor.Core.CoreEngine.cby(matchedOldIndices), ListModule.Indexed<global::Melronor.Core.ElementUidEntry>(newElements))));
+            ListModule.GroupBy<global::System.Tuple<int, ElementUidEntry>, global::System.Tuple<string, string>>(global::Melronor.Core.CoreEngine.ArbitrationKeyOnly.Instance, ListModule.Filter<global::System.Tuple<int, ElementUidEntry>>(new global::Melronor.Core.CoreEngine.UnmatchedIndexedEntry(matchedNewIndices), ListModule.Indexed<global::Melronor.Core.ElementUidEntry>(incomingElements)));
+        var newByDomainCtx = MapModule.OfList(ListModule.GroupBy<global::System.Tuple<int, ElementUidEntry>, global::System.Tuple<string, string>>(global::Melronor.Core.CoreEngine.ArbitrationKeyOnly.Instance, ListModule.Filter<global::System.Tuple<int, ElementUidEntry>>(new global::Melronor.Core.CoreEngine.UnmatchedIndexedEntry(matchedOldIndices), ListModule.Indexed<global::Melronor.Core.ElementUidEntry>(newElements))));
         var tmp_10 =
             tmp_11;
         var tmp_10TailLoopKind = tmp_10.TailOrNull;
@@ -249,7 +249,7 @@ public static partial class CoreEngine
         }
         // Orphans are the UIDs of incoming entries still unmatched after all three passes, given
         // once each and in sorted order, so the diagnostic text is the same from run to run.
-        FSharpList<string> orphanedUids = ListModule.Sort<string>(ListModule.Distinct<string>(ListModule.Choose<global::System.Tuple<int, global::Melronor.Core.ElementUidEntry>, string>(new global::Melronor.Core.CoreEngine.cbz(matchedNewIndices), ListModule.Indexed<global::Melronor.Core.ElementUidEntry>(incomingElements))));
+        FSharpList<string> orphanedUids = ListModule.Sort<string>(ListModule.Distinct<string>(ListModule.Choose<global::System.Tuple<int, global::Melronor.Core.ElementUidEntry>, string>(new global::Melronor.Core.CoreEngine.OrphanedUid(matchedNewIndices), ListModule.Indexed<global::Melronor.Core.ElementUidEntry>(incomingElements))));
         var refUidMap = new Dictionary<string, string>(StringComparer.Ordinal);
         ProjectDecl projOld = sdf.Project;
         string pjaId;

@@ -442,7 +442,7 @@ namespace Melronor.Core
                     }
                   // Reached only when Kind is equal under ordinal comparison.
                   int num2 = string.CompareOrdinal(this.dup, other.dup);
-                  return (num2 == 0) ? CoreEngine.cya(this, other, null) : ((num2 < 0) ? num2 : ((num2 > 0) ? num2 : 0));
+                  return (num2 == 0) ? CoreEngine.cxz(this, other, null) : ((num2 < 0) ? num2 : ((num2 > 0) ? num2 : 0));
                 }
                 return 1;
               }

@@ -41,14 +41,14 @@ namespace Melronor.Core {
         CoreEngine.V1SubstMode mode = CoreEngine.V1SubstMode.V1BracketOnly;
         // The closure captures mode now, while it is still V1BracketOnly. The reassignment below
         // therefore does not affect the arguments.
-        Microsoft.FSharp.Collections.FSharpList<string> args = Microsoft.FSharp.Collections.ListModule.Map<string, string>((Microsoft.FSharp.Core.FSharpFunc<string, string>)new CoreEngine.fm(bmap, mode), cb.PredecessorTargets);
+        Microsoft.FSharp.Collections.FSharpList<string> args = Microsoft.FSharp.Collections.ListModule.Map<string, string>((Microsoft.FSharp.Core.FSharpFunc<string, string>)new CoreEngine.V1TextMapping(bmap, mode), cb.PredecessorTargets);
         Microsoft.FSharp.Collections.FSharpList<int> indices = cb.PredecessorCallIndices;
         bool flag = cb.ReuseCompleted;
         // Both optional expressions go through the supplied substExpr closure rather than a fixed
         // mode. A None input is passed to that closure unchanged.
         Microsoft.FSharp.Core.FSharpOption<string> firstExpr = this.substExpr.Invoke(cb.WhenExpr);
         Microsoft.FSharp.Core.FSharpOption<string> secondExpr = this.substExpr.Invoke(cb.WhileExpr);
-        Microsoft.FSharp.Collections.FSharpList<global::Melronor.Core.InterlockDecl> interlocks = Microsoft.FSharp.Collections.ListModule.Map<global::Melronor.Core.InterlockDecl, global::Melronor.Core.InterlockDecl>((Microsoft.FSharp.Core.FSharpFunc<global::Melronor.Core.InterlockDecl, global::Melronor.Core.InterlockDecl>)new CoreEngine.fo(bmap), cb.Interlocks);
+        Microsoft.FSharp.Collections.FSharpList<global::Melronor.Core.InterlockDecl> interlocks = Microsoft.FSharp.Collections.ListModule.Map<global::Melronor.Core.InterlockDecl, global::Melronor.Core.InterlockDecl>((Microsoft.FSharp.Core.FSharpFunc<global::Melronor.Core.InterlockDecl, global::Melronor.Core.InterlockDecl>)new CoreEngine.V1InlineInterlockSubstitution(bmap), cb.Interlocks);
         Microsoft.FSharp.Core.FSharpOption<global::Melronor.Core.ActionPolicy> actionPolicy = cb.ActionOpt;
         Microsoft.FSharp.Core.FSharpOption<global::Melronor.Core.SensingPolicy> sensingPolicy = cb.SensingOpt;
         Microsoft.FSharp.Core.FSharpOption<string> note = cb.ContactOpt;
@@ -269,7 +269,7 @@ namespace Melronor.Core {
         }
         // Specs that are neither a range nor a count go to the general resolver, which gets the
         // same maxIndex.
-        return CoreEngine.dah(this.works, this.workOpt, dimIdx, spec, maxIndex, null);
+        return CoreEngine.resolveSelector(this.works, this.workOpt, dimIdx, spec, maxIndex);
       }
     }
     [Serializable]
@@ -439,6 +439,17 @@ namespace Melronor.Core {
         return acc.Add(k, v);
       }
     }
+    /// <summary>A selector that binds a set of indices by name (a forAll selector, see ForAllSelector).</summary>
+    internal static bool isSetSelectorToken(string value) {
+      return ForAllSelector.Instance.Invoke(value);
+    }
+
+    /// <summary>The bound name of a forAll selector; None for an index, a range or the legacy star.</summary>
+    internal static Microsoft.FSharp.Core.FSharpOption<string> tryExtractSymbolSelector(string spec) {
+      string s = spec.Trim();
+      return ForAllSelector.Instance.Invoke(s) ? Microsoft.FSharp.Core.FSharpOption<string>.Some(s) : null;
+    }
+
     [Serializable]
     internal sealed class gn : Microsoft.FSharp.Core.FSharpFunc<string, bool> {
       internal static readonly CoreEngine.gn dyf = new CoreEngine.gn();

@@ -97,6 +97,29 @@ public static partial class CoreEngine
         {
             this.acc = acc;
         }
+
+        /// <summary>
+        /// Extends every path so far with every alternative of the next endpoint whose bindings
+        /// agree with the path's, prepending the alternative's items and merging the bindings.
+        /// </summary>
+        public override ReducedWorkItems Invoke(ReducedSymsMapping alternatives)
+        {
+            var result = new List<PathsMapping>();
+            foreach (PathsMapping path in acc)
+            {
+                foreach (Tuple<FSharpList<EndpointItem>, SymRefDictionary> alternative in alternatives)
+                {
+                    if (compatibleBindings(path.Item2, alternative.Item2))
+                    {
+                        SymRefDictionary merged = path.Item2;
+                        foreach (KeyValuePair<string, int> binding in alternative.Item2)
+                            merged = merged.Add(binding.Key, binding.Value);
+                        result.Add(new PathsMapping(FSharpList<FSharpList<EndpointItem>>.Cons(alternative.Item1, path.Item1), merged));
+                    }
+                }
+            }
+            return ListModule.OfSeq(result);
+        }
     }
 
     [Serializable]
@@ -174,7 +197,7 @@ public static partial class CoreEngine
         /// </summary>
         public override FSharpFunc<ReducedSymsMapping, ReducedWorkItems> Invoke(ReducedWorkItems pathsMappings)
         {
-            FSharpFunc<ReducedSymsMapping, ReducedWorkItems> combine = CoreEngine.dal(pathsMappings);
+            FSharpFunc<ReducedSymsMapping, ReducedWorkItems> combine = CoreEngine.concatMapSeq(pathsMappings);
             return new CoreEngine.ApplyCombiner(combine);
         }
 

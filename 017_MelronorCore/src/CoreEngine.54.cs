@@ -239,6 +239,11 @@ public static partial class CoreEngine
             this.failure = failure;
             this.systemIndex = systemIndex;
         }
+
+        public override int Invoke(global::Microsoft.FSharp.Core.FSharpOption<int> flowIndex, global::Microsoft.FSharp.Core.FSharpOption<int> workIndex, string path, global::System.Collections.Generic.IEnumerable<int> sizes)
+        {
+            return global::Melronor.Core.CoreEngine.expandedInstanceCount(failure, systemIndex, flowIndex, workIndex, path, sizes);
+        }
     }
 
     /// <summary>

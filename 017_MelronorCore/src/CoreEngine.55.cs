@@ -424,43 +424,5 @@ namespace Melronor.Core
                 return new global::Melronor.Core.WorkDecl(uw.Uid, uw.Name, idx, uw.Dimensions, uw.InitialFinished, uw.DurationMs, uw.DurationRaw, uw.Action, uw.Sensing, uw.WhenExpr, uw.SkipWhenExpr, uw.WhileExpr, uw.Interlocks, uw.TokenOps, uw.Calls, uw.IoSpecs, uw.CallSpecs, uw.CallBindings, uw.RequiredCapability, uw.CandidatePool, uw.MintedIds);
             }
         }
-
-        /// <summary>
-        /// Captures the process name, language version, system name and optional flow, so that one
-        /// work declaration can be expanded into a list of declarations with a single-argument
-        /// call.
-        /// </summary>
-        [global::System.Serializable]
-        internal sealed class ExpandProcessWork : global::Microsoft.FSharp.Core.FSharpFunc<global::Melronor.Core.WorkDecl, global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Core.WorkDecl>> {
-            public string pName;
-            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public string languageVersion;
-            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public string sysName;
-            /// <summary>
-            /// When the option is None, expandWork receives no flow. The effect of that is decided
-            /// there.
-            /// </summary>
-            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::Microsoft.FSharp.Core.FSharpOption<string> flowOpt;
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-            internal ExpandProcessWork(string pName, string languageVersion, string sysName, global::Microsoft.FSharp.Core.FSharpOption<string> flowOpt) {
-                this.pName = pName;
-                this.languageVersion = languageVersion;
-                this.sysName = sysName;
-                this.flowOpt = flowOpt;
-            }
-            /// <summary>
-            /// Each declaration may expand to any number of items, including none, because the
-            /// result is a list. A caller that flattens these lists keeps the order of the
-            /// declarations.
-            /// </summary>
-            public override global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Core.WorkDecl> Invoke(global::Melronor.Core.WorkDecl w) {
-                // The arguments are passed in a different order from the constructor: language
-                // version first, then process name. Keep this order in line with the expandWork
-                // signature, because both are strings and a swap would still compile.
-                return global::Melronor.Core.CoreEngine.expandWork(this.languageVersion, this.pName, this.sysName, this.flowOpt, w);
-            }
-        }
     }
 }

@@ -184,9 +184,9 @@ namespace Melronor.Core
         // the second list is always patched.
         FSharpList<WorkDecl> b = ((object)s.Dimensions.TailOrNull == null) ? ListModule.Map<WorkDecl, WorkDecl>(patchWorkMinted, f.Works) : f.Works;
         FSharpList<WorkDecl> clb = ListModule.Map<WorkDecl, WorkDecl>(patchWorkMinted, f.UnrolledWorks);
-        string clc = f.Links;
-        string cld = f.Mutexes;
-        string cle = f.ZoneMutexes;
+        FSharpList<CausalLink> clc = f.Links;
+        FSharpList<MutexPair> cld = f.Mutexes;
+        FSharpList<ZoneMutexDecl> cle = f.ZoneMutexes;
         return new FlowDecl(chn, cho, ckz, b, clb, clc, cld, cle);
       }
     }
@@ -224,9 +224,9 @@ namespace Melronor.Core
         // patcher shared across systems would apply one system's dimension rule to another
         // system's flows.
         FSharpList<FlowDecl> clo = ListModule.Map<FlowDecl, FlowDecl>((FSharpFunc<FlowDecl, FlowDecl>)new mv(patchWorkMinted, s), s.Flows);
-        FSharpList<StreamDecl> clp = s.Links;
-        FSharpList<ConnectDecl> clq = s.Mutexes;
-        FSharpList<ConstDecl> clr = s.ZoneMutexes;
+        FSharpList<CausalLink> clp = s.Links;
+        FSharpList<MutexPair> clq = s.Mutexes;
+        FSharpList<ZoneMutexDecl> clr = s.ZoneMutexes;
         return new SystemDecl(clf, clg, clh, cli, clj, clk, cll, b, cln, clo, clp, clq, clr);
       }
     }

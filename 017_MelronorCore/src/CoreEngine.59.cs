@@ -12,9 +12,15 @@ using Melronor.Core;
 namespace Melronor.Core {
   public static partial class CoreEngine {
     internal sealed partial class ym : FSharpFunc<int, FSharpFunc<int, string>> {
+      [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+      public FSharpFunc<int, FSharpFunc<int, string>> clo2;
+      [DebuggerNonUserCode]
+      internal ym(FSharpFunc<int, FSharpFunc<int, string>> clo2) {
+        this.clo2 = clo2;
+      }
       public override FSharpFunc<int, string> Invoke(int arg20) {
         FSharpFunc<int, string> next = clo2.Invoke(arg20);
-        return new CoreEngine.yl(next);
+        return new CoreEngine.mz(next);
       }
     }
 
@@ -613,6 +619,9 @@ namespace Melronor.Core {
       [DebuggerNonUserCode]
       internal zu(FSharpFunc<string, FSharpFunc<string, string>> clo2) {
         this.clo2 = clo2;
+      }
+      public override FSharpFunc<string, string> Invoke(string arg20) {
+        return new CoreEngine.zt(this.clo2.Invoke(arg20));
       }
     }
   }

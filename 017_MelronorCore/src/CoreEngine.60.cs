@@ -33,7 +33,7 @@ namespace Melronor.Core
       public override FSharpFunc<string, FSharpFunc<string, string>> Invoke(string arg10)
       {
         FSharpFunc<string, FSharpFunc<string, string>> f = this.clo1.Invoke(arg10);
-        return new aay(f);
+        return new Format3AltSecond(f);
       }
     }
 

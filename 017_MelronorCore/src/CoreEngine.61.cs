@@ -617,5 +617,15 @@ public static partial class CoreEngine
     /// of the other tail stages.
     /// </summary>
     public FSharpFunc<string, string> func;
+
+    internal CurryTail14(FSharpFunc<string, string> func)
+    {
+      this.func = func;
+    }
+
+    public override string Invoke(string arg)
+    {
+      return func.Invoke(arg);
+    }
   }
 }

@@ -157,7 +157,7 @@ public static partial class CoreEngine
                     // is resolved, so this sees whatever list the ref holds at that moment. The
                     // filtered list may be empty or hold several systems.
                     target = FSharpOption<Tuple<FSharpList<SystemDecl>, Tok>>.Some(
-                        new Tuple<FSharpList<SystemDecl>, Tok>(ListModule.Filter(new SystemMatchesToken(parts[0]), normalizedSystems.contents), parts[2]));
+                        new Tuple<FSharpList<SystemDecl>, Tok>(ListModule.Filter(new SystemHasName(observeSegmentName(parts[0])), normalizedSystems.contents), parts[2]));
                 }
             }
 
@@ -198,25 +198,25 @@ public static partial class CoreEngine
             // Systems past the end of systemIndexNames get no bound names rather than an index
             // error.
             FSharpList<string> boundNames = systemIndex < systemIndexNames.Count
-                ? ListModule.Filter(NameFilter.Instance, systemIndexNames[systemIndex].Item2)
+                ? ListModule.Filter(ForAllSelector.Instance, systemIndexNames[systemIndex].Item2)
                 : FSharpList<string>.Empty;
 
             // Only Observes is rebuilt. Every other part of the system is carried over as is, and
             // each observe keeps its position in the list.
             return new SystemDecl(
-                system.Span,
+                system.Uid,
                 system.Name,
-                system.Doc,
+                system.Kind,
                 system.Dimensions,
                 system.Variables,
                 ListModule.MapIndexed(new ResolveObserveClosure(recoverOnError, syntaxDiags, projName, normalizedSystems, rawSdf, observeOrigins, systemIndex, system, boundNames), system.Observes),
+                system.Apis,
                 system.Works,
+                system.UnrolledWorks,
                 system.Flows,
                 system.Links,
-                system.Calls,
-                system.Apis,
-                system.Options,
-                system.Extras);
+                system.Mutexes,
+                system.ZoneMutexes);
         }
     }
 

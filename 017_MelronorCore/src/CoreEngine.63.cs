@@ -6,7 +6,7 @@ namespace Melronor.Core
 {
     public static partial class CoreEngine
     {
-        internal sealed partial class ObserveMatchesFlow : FSharpFunc<ObserveDecl, bool>
+        internal sealed partial class ObserveMatchesTarget : FSharpFunc<ObserveDecl, bool>
         {
             /// <summary>
             /// Returns true when the observation's flow reference names the path held in this
@@ -15,7 +15,7 @@ namespace Melronor.Core
             /// </summary>
             public override bool Invoke(ObserveDecl o)
             {
-                FSharpOption<string> source = o.FlowRef;
+                FSharpOption<string> source = o.SourceExprOpt;
                 // FSharpOption represents None as null, so this null check is the "no flow
                 // reference" case, and such an observation matches nothing.
                 if (source == null)
@@ -361,12 +361,11 @@ namespace Melronor.Core
             }
 
             /// <summary>
-            /// Field names are compared through their token text, not a stored string. Whatever
-            /// TokText yields for the token must equal fieldName exactly.
+            /// The field's name must equal fieldName exactly.
             /// </summary>
             public override bool Invoke(ProductField pf)
             {
-                return string.Equals(TokText(pf.Name), fieldName);
+                return string.Equals(pf.Name, fieldName);
             }
         }
 

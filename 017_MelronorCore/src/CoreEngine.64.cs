@@ -317,7 +317,7 @@ namespace Melronor.Core
             {
                 // %+A prints the record structurally, including field names, so the output changes
                 // whenever a field is renamed or added.
-                return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<DroppedInputSummary, string>, Unit, string, string, DroppedInputSummary>("%+A")).Invoke(this);
+                return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<DroppedInputSummary, string>, Unit, string, string, DroppedInputSummary>("%+A")).Invoke(this);
             }
 
             public int CompareTo(DroppedInputSummary obj)
@@ -563,7 +563,7 @@ namespace Melronor.Core
 
             public override string ToString()
             {
-                return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<WorkProductInfo, string>, Unit, string, string, WorkProductInfo>("%+A")).Invoke(this);
+                return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<WorkProductInfo, string>, Unit, string, string, WorkProductInfo>("%+A")).Invoke(this);
             }
 
             public int CompareTo(WorkProductInfo obj)
@@ -810,7 +810,7 @@ namespace Melronor.Core
 
             public override string ToString()
             {
-                return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<WorkProductTopology, string>, Unit, string, string, WorkProductTopology>("%+A")).Invoke(this);
+                return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<WorkProductTopology, string>, Unit, string, string, WorkProductTopology>("%+A")).Invoke(this);
             }
 
             public int CompareTo(WorkProductTopology obj)

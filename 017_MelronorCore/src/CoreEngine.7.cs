@@ -21,7 +21,7 @@ namespace Melronor.Core
           string name = binding.Item1;
           // A bare name with no selector that matches an observe declaration is accepted without a
           // work lookup, but only when the caller allows observes.
-          if (binding.Item2 == null && allowObserve && ListModule.Exists(FuncConvert.FromFunc<ObserveDecl, bool>(observe => StringComparer.Ordinal.Equals(observe.cky, name)), system.Observes))
+          if (binding.Item2 == null && allowObserve && ListModule.Exists(FuncConvert.FromFunc<ObserveDecl, bool>(observe => StringComparer.Ordinal.Equals(observe.Name, name)), system.Observes))
             return null;
           // Inside a flow, only that flow's works are candidates, so a same-named work elsewhere
           // in the system is never considered.
@@ -31,7 +31,7 @@ namespace Melronor.Core
           }
           // Outside a flow, the search covers system-level works plus every flow's works. Matching
           // is ordinal, so names differing only in case do not match.
-          FSharpList<WorkDecl> matches = ListModule.Filter(FuncConvert.FromFunc<WorkDecl, bool>(work => StringComparer.Ordinal.Equals(work.ckt, binding.Item1)), ListModule.Append(system.Works, ListModule.Collect(FuncConvert.FromFunc<FlowDecl, FSharpList<WorkDecl>>(owner => owner.clp), system.Flows)));
+          FSharpList<WorkDecl> matches = ListModule.Filter(FuncConvert.FromFunc<WorkDecl, bool>(work => StringComparer.Ordinal.Equals(work.Name, binding.Item1)), ListModule.Append(system.Works, ListModule.Collect(FuncConvert.FromFunc<FlowDecl, FSharpList<WorkDecl>>(owner => owner.Works), system.Flows)));
           // With no match, standalone references get the lexical-scope message. Other kinds fall
           // through to the "undefined or ambiguous" message below.
           if ((matches.TailOrNull == null)) {
@@ -82,7 +82,7 @@ namespace Melronor.Core
         // Unlike the ordinal check above, this comparison ignores case. A flow of this system with
         // the same name takes priority, so the head is then read as a flow rather than a foreign
         // system.
-        if (_source_.Length > 1 && ListModule.Exists(FuncConvert.FromFunc<SystemDecl, bool>(item => StringComparer.OrdinalIgnoreCase.Equals(item.cne, head)), project.Systems) && ListModule.Exists(FuncConvert.FromFunc<FlowDecl, bool>(item => StringComparer.OrdinalIgnoreCase.Equals(item.Name, head)), system.Flows) == false) {
+        if (_source_.Length > 1 && ListModule.Exists(FuncConvert.FromFunc<SystemDecl, bool>(item => StringComparer.OrdinalIgnoreCase.Equals(item.Name, head)), project.Systems) && ListModule.Exists(FuncConvert.FromFunc<FlowDecl, bool>(item => StringComparer.OrdinalIgnoreCase.Equals(item.Name, head)), system.Flows) == false) {
           string text = "DS2-E008";
           return FSharpOption<Tuple<string, string>>.Some(new Tuple<string, string>(text, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Cross-system direct work reference '%s' is prohibited; use an API call")).Invoke(reference)));
         }

@@ -834,7 +834,7 @@ public static partial class CoreEngine
 
         public override string Invoke(SystemDecl sys, FSharpSet<string> localNames, string reference)
         {
-            return tryResolveReference(sdf, sys, localNames, reference);
+            return Operators.DefaultArg(tryResolveReference(sdf, sys, localNames, reference), reference);
         }
     }
 

@@ -5,7 +5,7 @@ using Microsoft.FSharp.Core;
 namespace Melronor.Core
 {
     // A discriminated union representing the four endpoint roles
-    [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.UnionType)]
+    [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
     [System.Serializable]
     [System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
     public sealed class EndpointRole : System.IEquatable<EndpointRole>, System.Collections.IStructuralEquatable, System.IComparable<EndpointRole>, System.IComparable, System.Collections.IStructuralComparable
@@ -40,6 +40,13 @@ namespace Melronor.Core
         public bool IsExitRole => Tag == 3;
 
         public int Tag => _tag;
+        public static class Tags
+        {
+            public const int NormalRole = 0;
+            public const int DropRole = 1;
+            public const int CloneRole = 2;
+            public const int ExitRole = 3;
+        }
 
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
         internal object __DebugDisplay() {

@@ -271,13 +271,13 @@ namespace Melronor.Core
       {
         value = workOpt.Value;
         // When the owning work has dimensions, a named selector spans that dimension's full range
-        // 1..collections. For example, collections 3 gives [1;2;3]. An out-of-range dimIdx gives
+        // 1..Size. For example, collections 3 gives [1;2;3]. An out-of-range dimIdx gives
         // empty.
         if (value.Dimensions.TailOrNull != null)
         {
-          if (dimIdx < value.Dimensions.Length && value.Dimensions[dimIdx].collections >= 1)
+          if (dimIdx < value.Dimensions.Length && value.Dimensions[dimIdx].Size >= 1)
           {
-            item = value.Dimensions[dimIdx].collections;
+            item = value.Dimensions[dimIdx].Size;
             long count = item < 1 ? 0L : unchecked(item - 1 + 1L);
             ulong endOrLength = (ulong)count;
             ListCollector<int> res = default;
@@ -295,14 +295,14 @@ namespace Melronor.Core
         }
       }
       // Otherwise the name is looked up as a dimension among all works, again giving
-      // 1..collections.
+      // 1..Size.
       FSharpOption<DimensionDecl> fSharpOption = ListModule.TryPick<WorkDecl, DimensionDecl>(new DimensionByName(spec), works);
       if (fSharpOption != null)
       {
         DimensionDecl value2 = fSharpOption.Value;
-        if (value2.collections >= 1)
+        if (value2.Size >= 1)
         {
-          item = value2.collections;
+          item = value2.Size;
           long count2 = item < 1 ? 0L : unchecked(item - 1 + 1L);
           ulong endOrLength2 = (ulong)count2;
           ListCollector<int> res2 = default;
@@ -333,7 +333,7 @@ namespace Melronor.Core
         array2[i] = array[i].Trim();
       }
       FSharpList<string> selectors = ArrayModule.ToList<string>(array2);
-      FSharpOption<WorkDecl> fSharpOption = ListModule.TryFind<WorkDecl>(new WorkByLabel(value), works);
+      FSharpOption<WorkDecl> fSharpOption = ListModule.TryFind<WorkDecl>(new WorkNamed(value), works);
       FSharpList<FSharpList<int>> source2;
       // A known work that has no dimensions, or that gets the wrong number of selectors, is not
       // resolved per selector. One empty selection is used in its place.
@@ -370,12 +370,12 @@ namespace Melronor.Core
       if (refStr.StartsWith("\"") && refStr.EndsWith("\""))
       {
         string name = refStr.Trim('"');
-        fSharpOption = ListModule.TryFind<WorkDecl>(new QuotedWorkMatch(name), works);
+        fSharpOption = ListModule.TryFind<WorkDecl>(new DimensionedWorkNamed(name), works);
         if (fSharpOption != null)
         {
           WorkDecl quoted = fSharpOption.Value;
           ListCollector<string> quotedRes = default;
-          foreach (FSharpList<int> head in expandCartesian(ListModule.Map<DimensionDecl, FSharpList<int>>(QuotedDimensionRange.Instance, quoted.Dimensions)))
+          foreach (FSharpList<int> head in expandCartesian(ListModule.Map<DimensionDecl, FSharpList<int>>(DimensionRange.Instance, quoted.Dimensions)))
           {
             quotedRes.Add(string.Format("{0}[{1}]", name, string.Join(",", head.Select(n => n.ToString(CultureInfo.InvariantCulture)))));
           }
@@ -389,7 +389,7 @@ namespace Melronor.Core
         return expandBare(works, refStr, bareMatch);
       }
       // A bare label with no brackets expands to every index combination of its dimensions.
-      fSharpOption = ListModule.TryFind<WorkDecl>(new WorkMatch(refStr), works);
+      fSharpOption = ListModule.TryFind<WorkDecl>(new DimensionedWorkNamed(refStr), works);
       if (fSharpOption == null)
       {
         // Unknown references pass through as given, so no error is raised here.
@@ -399,7 +399,7 @@ namespace Melronor.Core
       ListCollector<string> res = default;
       foreach (FSharpList<int> head in expandCartesian(ListModule.Map<DimensionDecl, FSharpList<int>>(DimensionRange.Instance, value.Dimensions)))
       {
-        res.Add(string.Format("{0}[{1}]", value.label, string.Join(",", head.Select(n => n.ToString(CultureInfo.InvariantCulture)))));
+        res.Add(string.Format("{0}[{1}]", value.Name, string.Join(",", head.Select(n => n.ToString(CultureInfo.InvariantCulture)))));
       }
       return res.Close();
     }
@@ -447,7 +447,7 @@ namespace Melronor.Core
       string text = text2;
       // A reference with no selectors that names a work expands to all instances, so it is
       // reported like a legacy star.
-      bool hasLegacyStar = (ListModule.Exists<string>(LegacyStarSelector.Instance, fSharpList) ? true : ((fSharpList.TailOrNull != null) ? false : ListModule.Exists<WorkDecl>(new WorkByText(text), works)));
+      bool hasLegacyStar = (ListModule.Exists<string>(LegacyStarSelector.Instance, fSharpList) ? true : ((fSharpList.TailOrNull != null) ? false : ListModule.Exists<WorkDecl>(new DimensionedWorkNamed(text), works)));
       bool hasForAll = ListModule.Exists<string>(ForAllSelector.Instance, fSharpList);
       // Instances are taken from expandRef, then filtered and paired with bindings against the
       // parsed selectors.
@@ -460,13 +460,13 @@ namespace Melronor.Core
       FSharpRef<bool> hasForAll = new FSharpRef<bool>(false);
       // The flag is read after the map has run. ListModule.Map is eager, so the expander has
       // already set it by then.
-      return new Tuple<FSharpList<FSharpList<Tuple<FSharpList<EndpointItem>, FSharpMap<string, int>>>>, bool>(ListModule.Map<EndpointItem, FSharpList<Tuple<FSharpList<EndpointItem>, FSharpMap<string, int>>>>(new EndpointExpander(works, hasForAll), items), hasForAll.contents);
+      return new Tuple<FSharpList<FSharpList<Tuple<FSharpList<EndpointItem>, FSharpMap<string, int>>>>, bool>(ListModule.Map<EndpointItem, FSharpList<Tuple<FSharpList<EndpointItem>, FSharpMap<string, int>>>>(new ExpandEndpointWithBindings(works, hasForAll), items), hasForAll.contents);
     }
 
     // v12: cartesian product without 0-dimension collapse
     internal static FSharpFunc<FSharpList<Tuple<FSharpList<EndpointItem>, FSharpMap<string, int>>>, FSharpList<Tuple<FSharpList<FSharpList<EndpointItem>>, FSharpMap<string, int>>>> concatMapSeq(IEnumerable<Tuple<FSharpList<FSharpList<EndpointItem>>, FSharpMap<string, int>>> acc)
     {
-      return new EndpointCartesianStep(acc);
+      return new CombineWithAccumulator(acc);
     }
   }
 }

@@ -141,7 +141,7 @@ public static partial class StructuredIoSpec
 
   public static FSharpOption<ParsedIoSummary> parseObserveBlock(ObserveDecl obs)
   {
-    FSharpOption<string> body = obs.Body;
+    FSharpOption<string> body = obs.SourceExprOpt;
     if (body != null)
     {
       FSharpOption<string> fSharpOption = body;

@@ -14,6 +14,15 @@ namespace Melronor.Runtime
     {
         internal partial struct EligStampKey : IComparable<RuntimeEngine.EligStampKey>, IEquatable<RuntimeEngine.EligStampKey>, IComparable
         {
+            internal int item;
+
+            internal static EligStampKey NewEligStampKey(int item)
+            {
+                EligStampKey key = default;
+                key.item = item;
+                return key;
+            }
+
             [DebuggerNonUserCode]
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             internal int Tag

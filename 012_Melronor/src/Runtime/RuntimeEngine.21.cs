@@ -10,7 +10,7 @@ namespace Melronor.Runtime
     public static partial class RuntimeEngine
     {
         /// <summary>
-        /// Deferred start check for one work, passed to jgw. The FSharpRef fields are shared with
+        /// Deferred start check for one work, passed to EvaluateOrDefault. The FSharpRef fields are shared with
         /// the creating scan, so any writes CanStartWork makes to workTf, pendingEdgeTf or
         /// observationOrdinal are visible to all other closures of that scan.
         /// </summary>
@@ -54,7 +54,7 @@ namespace Melronor.Runtime
 
             public override bool Invoke(Unit unitVar0)
             {
-                // Evaluated only when jgw invokes it, not at construction.
+                // Evaluated only when EvaluateOrDefault invokes it, not at construction.
                 return CanStartWork(observer, ir, state, index, guardEnv, finishOf, workTf, pendingEdgeTf, observationOrdinal, w);
             }
         }
@@ -108,7 +108,7 @@ namespace Melronor.Runtime
             }
 
             /// <summary>
-            /// Uses the edge-specific path only when a candidate map exists and jgl accepts this
+            /// Uses the edge-specific path only when a candidate map exists and EdgeTransfersToWork accepts this
             /// edge and work. In every other case, including self cycles where the option is null,
             /// it falls back to the plain CanStartWork check.
             /// </summary>
@@ -117,10 +117,10 @@ namespace Melronor.Runtime
                 if (this.candEdgeTfOpt != null)
                 {
                     FSharpOption<FSharpMap<string, Melronor.Ir.ScalarValue>> copyOfStruct = this.candEdgeTfOpt;
-                    if (jgl(this.ed, this.w))
+                    if (EdgeTransfersToWork(this.ed, this.w))
                     {
                         FSharpMap<string, Melronor.Ir.ScalarValue> edgeTf = copyOfStruct.Value;
-                        return jgu(this.observer, this.ir, this.state, this.index, this.guardEnv, this.finishOf, this.workTf, this.pendingEdgeTf, this.observationOrdinal, edgeTf, this.w);
+                        return CanStartWorkWithTransfer(this.observer, this.ir, this.state, this.index, this.guardEnv, this.finishOf, this.workTf, this.pendingEdgeTf, this.observationOrdinal, edgeTf, this.w);
                     }
                 }
 
@@ -213,7 +213,7 @@ namespace Melronor.Runtime
                     {
                         FSharpOption<Melronor.Ir.IrWork> copyOfStruct = wOpt;
                         Melronor.Ir.IrWork w = copyOfStruct.Value;
-                        eg = jgw(false, new EdgeGroupEvaluation(this.observer, this.ir, this.state, this.index, this.guardEnv, this.finishOf, this.workTf, this.pendingEdgeTf, this.observationOrdinal, this.ed, this.candEdgeTfOpt, w));
+                        eg = EvaluateOrDefault(false, new EdgeGroupEvaluation(this.observer, this.ir, this.state, this.index, this.guardEnv, this.finishOf, this.workTf, this.pendingEdgeTf, this.observationOrdinal, this.ed, this.candEdgeTfOpt, w));
                     }
                     else
                     {
@@ -249,10 +249,10 @@ namespace Melronor.Runtime
                     Phase phase = ts.phaseValue;
                     Phase ready = Phase.Ready;
                     // Phase must be exactly Ready, and both the token and work conditions must
-                    // hold, before jgg is asked. Otherwise the answer is false without calling it.
+                    // hold, before IsWorkAdmissible is asked. Otherwise the answer is false without calling it.
                     if (phase.Equals(ready, LanguagePrimitives.GenericEqualityComparer) && tokenOk && eg)
                     {
-                        return jgg(this.index, this.globalGate, this.effOriginStage, t.Ref);
+                        return IsWorkAdmissible(this.index, this.globalGate, this.effOriginStage, t.Ref);
                     }
 
                     return false;
@@ -383,7 +383,7 @@ namespace Melronor.Runtime
                 // then goes straight to CanStartWork.
                 if (!ed.IsSelfCycle)
                 {
-                    candEdgeTfOpt = FSharpOption<FSharpMap<string, Melronor.Ir.ScalarValue>>.Some(jgy(this.flowExitSpecs, this.tfOf, this.ownOf, this.wmOf, this.tokOf, this.specOf, ed));
+                    candEdgeTfOpt = FSharpOption<FSharpMap<string, Melronor.Ir.ScalarValue>>.Some(BuildEdgeTf(this.flowExitSpecs, this.tfOf, this.ownOf, this.wmOf, this.tokOf, this.specOf, ed));
                 }
                 else
                 {
@@ -402,23 +402,23 @@ namespace Melronor.Runtime
                     FSharpOption<Melronor.Ir.IrWork> wOpt = MapModule.TryFind(selfRef, this.worksById);
                     bool eg;
                     // A source with no IrWork entry is treated as passing the work check. It still
-                    // has to pass jgg.
+                    // has to pass IsWorkAdmissible.
                     if (wOpt != null)
                     {
                         FSharpOption<Melronor.Ir.IrWork> copyOfStruct = wOpt;
                         Melronor.Ir.IrWork w = copyOfStruct.Value;
-                        eg = jgw(false, new WorkEvaluation(this.observer, this.ir, this.state, this.index, this.guardEnv, this.finishOf, this.workTf, this.pendingEdgeTf, this.observationOrdinal, w));
+                        eg = EvaluateOrDefault(false, new WorkEvaluation(this.observer, this.ir, this.state, this.index, this.guardEnv, this.finishOf, this.workTf, this.pendingEdgeTf, this.observationOrdinal, w));
                     }
                     else
                     {
                         eg = true;
                     }
 
-                    // jgg is consulted only after the work check passes. A failed work check
+                    // IsWorkAdmissible is consulted only after the work check passes. A failed work check
                     // rejects the edge without calling it.
                     if (eg)
                     {
-                        item2 = jgg(this.index, this.globalGate, this.effOriginStage, selfRef);
+                        item2 = IsWorkAdmissible(this.index, this.globalGate, this.effOriginStage, selfRef);
                     }
                     else
                     {
@@ -489,7 +489,7 @@ namespace Melronor.Runtime
         }
 
         /// <summary>
-        /// Admits a work by id. jgw must accept the start check before jgg is consulted.
+        /// Admits a work by id. EvaluateOrDefault must accept the start check before IsWorkAdmissible is consulted.
         /// </summary>
         [Serializable]
         internal sealed class WorkIdAdmission : FSharpFunc<string, bool>
@@ -537,10 +537,10 @@ namespace Melronor.Runtime
 
             public override bool Invoke(string wid)
             {
-                if (jgw(false, new WorkIdEvaluation(this.observer, this.ir, this.state, this.index, this.worksById, this.guardEnv, this.finishOf, this.workTf, this.pendingEdgeTf, this.observationOrdinal, wid)))
+                if (EvaluateOrDefault(false, new WorkIdEvaluation(this.observer, this.ir, this.state, this.index, this.worksById, this.guardEnv, this.finishOf, this.workTf, this.pendingEdgeTf, this.observationOrdinal, wid)))
                 {
                     // Reached only after the work check has passed.
-                    return jgg(this.index, this.globalGate, this.effOriginStage, wid);
+                    return IsWorkAdmissible(this.index, this.globalGate, this.effOriginStage, wid);
                 }
 
                 return false;

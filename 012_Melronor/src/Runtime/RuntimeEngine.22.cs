@@ -26,7 +26,7 @@ public static partial class RuntimeEngine
         {
             // A mutex pair is checked from both sides: if either member is being started, the
             // other must allow it. Pairs where neither side is a target pass untouched.
-            if (targets.Contains(pair.Left) && !PeerAllowsStart(snap, targets, startSig, resetSig, selfRearm, admissionReserved, pair.Right))
+            if (targets.Contains(pair.Left) && !IsMutexPeerClear(snap, targets, startSig, resetSig, selfRearm, admissionReserved, pair.Right))
             {
                 return false;
             }
@@ -36,7 +36,7 @@ public static partial class RuntimeEngine
             {
                 return true;
             }
-            return PeerAllowsStart(snap, targets, startSig, resetSig, selfRearm, admissionReserved, pair.Left);
+            return IsMutexPeerClear(snap, targets, startSig, resetSig, selfRearm, admissionReserved, pair.Left);
         }
     }
 

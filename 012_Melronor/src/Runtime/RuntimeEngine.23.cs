@@ -56,9 +56,9 @@ namespace Melronor.Runtime {
               }
             }
             // A start signal is pending only when the source is ready, the work is in Ready phase
-            // and its start flag is still false. That flag is handed to jgw together with a
+            // and its start flag is still false. That flag is handed to EvaluateOrDefault together with a
             // deferred edge check, so the edge check is built lazily rather than evaluated here.
-            callsReady = RuntimeEngine.jgw(startPending, new RuntimeEngine.DeferredEdgeCheck(observer, ir, state, index, guardEnv, finishOf, workTf, pendingEdgeTf, observationOrdinal, edgeGroup, candEdgeTfOpt, work));
+            callsReady = RuntimeEngine.EvaluateOrDefault(startPending, new RuntimeEngine.DeferredEdgeCheck(observer, ir, state, index, guardEnv, finishOf, workTf, pendingEdgeTf, observationOrdinal, edgeGroup, candEdgeTfOpt, work));
           }
           bool tokensFree;
           // Only transfer edge groups look at tokens. A transfer is free only when the work holds
@@ -82,13 +82,13 @@ namespace Melronor.Runtime {
           // true. This read covers both cases.
           phase = snap[endpoint.Ref].phaseValue;
           readyPhase = global::Melronor.Core.Phase.Ready;
-          // Every admission condition must hold before jgg is consulted: Ready phase, no start
+          // Every admission condition must hold before IsWorkAdmissible is consulted: Ready phase, no start
           // signal, no reservation from this scan, free tokens and ready calls. The checks run
           // left to right and stop at the first false one.
           if (phase.Equals(readyPhase, global::Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer) && !startSig.contents[endpoint.Ref] && !admissionReserved.contents.Contains(endpoint.Ref) && tokensFree && callsReady) {
-            // The last word belongs to jgg, which is given the index, the global gate and the
+            // The last word belongs to IsWorkAdmissible, which is given the index, the global gate and the
             // effective origin stage for this Ref.
-            return RuntimeEngine.jgg(index, globalGate, effOriginStage, endpoint.Ref);
+            return RuntimeEngine.IsWorkAdmissible(index, globalGate, effOriginStage, endpoint.Ref);
           }
           else {
             return false;

@@ -126,7 +126,7 @@ namespace Melronor.Runtime
             /// <summary>
             /// Decides whether a ready step may start this scan. It needs a start trigger (Ready
             /// phase with a start signal, or a self-rearm not cancelled by a reset), a passing
-            /// mutex result, and the jgg gate; only then does it run the full CanStartWork check.
+            /// mutex result, and the IsWorkAdmissible gate; only then does it run the full CanStartWork check.
             /// The key lookups into snap and the signal maps throw if wid is absent, so every
             /// scanned id must have an entry in each.
             /// </summary>
@@ -153,7 +153,7 @@ namespace Melronor.Runtime
                 // The cheap map and gate tests run before CanStartWork, so guard evaluation, and
                 // anything it reports to the observer or counts through observationOrdinal,
                 // happens only for steps that already passed them.
-                if (c && mutexOk.contents[wid] && RuntimeEngine.jgg(index, globalGate, effOriginStage, wid))
+                if (c && mutexOk.contents[wid] && RuntimeEngine.IsWorkAdmissible(index, globalGate, effOriginStage, wid))
                 {
                     return RuntimeEngine.CanStartWork(observer, ControlIr, state, index, guardEnv, finishOf, workTf, pendingEdgeTf, observationOrdinal, worksById[wid]);
                 }

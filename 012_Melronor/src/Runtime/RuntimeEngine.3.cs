@@ -74,7 +74,7 @@ namespace Melronor.Runtime
         _as_1 = as_1.TailOrNull;
       }
       // Counts are derived from the final admitted map, so both passes above must finish first.
-      var counts = MapModule.Map<string, bool, int>((FSharpFunc<string, FSharpFunc<bool, int>>) (new CandidateCountMapper(snap, eligClock, admitted)), index.AllFalseFlags);
+      var counts = MapModule.Map<string, bool, int>((FSharpFunc<string, FSharpFunc<bool, int>>) (new PreEligStampByWork(snap, eligClock, admitted)), index.AllFalseFlags);
       FSharpFunc<string, Tuple<EligStampKey, int>> cycleStamp = new EligStampByWork(uidRanks, counts);
       FSharpFunc<string, Tuple<EligStampKey, int, int, int>> csStamp = new EligStampWithRank(uidRanks, counts);
       FSharpFunc<IrEdgeGroup, Tuple<EligStampKey, int, int, int>> joinStamp = new EdgeGroupOrder(eligClock, edgeBaseOk, uidRanks, counts);

@@ -35,12 +35,12 @@ public static partial class RuntimeEngine
             root = currentRoot;
             // Assignments start from this work's current token fields, and the result replaces
             // that entry in workTf before the writes are walked.
-            Tuple<FSharpMap<string, ScalarValue>, FSharpList<Tuple<IrWork, FSharpList<Tuple<string, ScalarValue>>>>> applied = ClosedInitialGuard.applyTokenAssignmentsRecorded(guardEnv, finishOf, jgh(state, workTf, workId), FSharpList<IrWork>.Cons(wIr, FSharpList<IrWork>.Empty));
+            Tuple<FSharpMap<string, ScalarValue>, FSharpList<Tuple<IrWork, FSharpList<Tuple<string, ScalarValue>>>>> applied = ClosedInitialGuard.applyTokenAssignmentsRecorded(guardEnv, finishOf, ResolveWorkTf(state, workTf, workId), FSharpList<IrWork>.Cons(wIr, FSharpList<IrWork>.Empty));
             FSharpList<Tuple<IrWork, FSharpList<Tuple<string, ScalarValue>>>> writesByWork = applied.Item2;
             FSharpMap<string, ScalarValue> tokenFields = applied.Item1;
             workTf.contents = MapModule.Add(workId, tokenFields, workTf.contents);
-            FSharpSet<string> owned = jgi(workOwn, workId);
-            FSharpSet<string> written = jgj(workWm, workId);
+            FSharpSet<string> owned = ResolveWorkOwn(workOwn, workId);
+            FSharpSet<string> written = ResolveWorkWm(workWm, workId);
             FSharpList<Tuple<IrWork, FSharpList<Tuple<string, ScalarValue>>>> remaining = writesByWork;
             while (remaining.IsCons)
             {

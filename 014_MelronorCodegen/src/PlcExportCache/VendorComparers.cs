@@ -398,7 +398,7 @@ internal static class VendorComparers {
     }
     /// <summary>
     /// Orders bool trees. Different cases order by tag difference, so a VBAtom (tag 0) sorts before
-    /// VBAnd (3) and BoolOr (4). Atoms order by the _isNo flag first, then by symbol ordinal.
+    /// VBAnd (3) and VBOr (4). Atoms order by the _isNo flag first, then by symbol ordinal.
     /// </summary>
     internal static int CompareBoolTrees(VendorBoolTree @this, VendorBoolTree obj, Microsoft.FSharp.Core.Unit unitVar) {
         int thisTag = @this._tag;
@@ -432,8 +432,8 @@ internal static class VendorComparers {
                     return thisItem.CompareTo((object)thatItem, comp);
                 }
             case 4: {
-                    var thisCastud = (VendorBoolTree.BoolOr)@this;
-                    var thatCastud = (VendorBoolTree.BoolOr)obj;
+                    var thisCastud = (VendorBoolTree.VBOr)@this;
+                    var thatCastud = (VendorBoolTree.VBOr)obj;
                     System.Collections.IComparer comp = Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer;
                     var thisItem = thisCastud.item;
                     var thatItem = thatCastud.item;
@@ -482,8 +482,8 @@ internal static class VendorComparers {
                         return thisItem.CompareTo((object)thatItem, comp);
                     }
                 case 4: {
-                        var thisCastud = (VendorBoolTree.BoolOr)@this;
-                        var thatCastud = (VendorBoolTree.BoolOr)objTemp;
+                        var thisCastud = (VendorBoolTree.VBOr)@this;
+                        var thatCastud = (VendorBoolTree.VBOr)objTemp;
                         var thisItem = thisCastud.item;
                         var thatItem = thatCastud.item;
                         return thisItem.CompareTo((object)thatItem, comp);

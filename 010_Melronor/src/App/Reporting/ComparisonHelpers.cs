@@ -28,8 +28,8 @@ namespace App.Reporting
       IComparer comp = LanguagePrimitives.GenericComparer;
       // Lines are ordered by item3, then item4, then item5, and the first difference decides.
       // Swapping these steps changes the sort order of every exported line list.
-      double item = thisCast.item3;
-      double item2 = objCast.item3;
+      double item = thisCast.Item3;
+      double item2 = objCast.Item3;
       // The first three tests settle every ordered pair of numbers, so the generic comparer is
       // reached only when a NaN is involved. This keeps NaN ordering in one place rather than
       // leaving it to the raw operators.
@@ -39,16 +39,16 @@ namespace App.Reporting
         return num2;
       }
       comp = LanguagePrimitives.GenericComparer;
-      double item3 = thisCast.item4;
-      double item4 = objCast.item4;
+      double item3 = thisCast.Item4;
+      double item4 = objCast.Item4;
       int num3 = (item3 < item4) ? -1 : ((item3 == item4) ? 0 : (item3 > item4) ? 1 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item3, item4));
       if ((num2 = (num3)) != 0)
       {
         return num2;
       }
       comp = LanguagePrimitives.GenericComparer;
-      double item5 = thisCast.item5;
-      double item6 = objCast.item5;
+      double item5 = thisCast.Item5;
+      double item6 = objCast.Item5;
       return (item5 < item6) ? -1 : ((item5 == item6) ? 0 : (item5 > item6) ? 1 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item5, item6));
     }
 
@@ -56,8 +56,8 @@ namespace App.Reporting
     {
       int num2;
       IComparer comp = LanguagePrimitives.GenericComparer;
-      double item = thisCast.item3;
-      double item2 = objCast.item3;
+      double item = thisCast.Item3;
+      double item2 = objCast.Item3;
       // This checks greater-than before equality, unlike the line comparison. Both orders give the
       // same result for ordinary numbers, and NaN still falls through to the generic comparer.
       int num = (item < item2) ? -1 : ((item > item2) ? 1 : ((item == item2) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item, item2)));
@@ -66,16 +66,16 @@ namespace App.Reporting
         return num2;
       }
       comp = LanguagePrimitives.GenericComparer;
-      double item3 = thisCast.item4;
-      double item4 = objCast.item4;
+      double item3 = thisCast.Item4;
+      double item4 = objCast.Item4;
       int num3 = (item3 < item4) ? -1 : ((item3 > item4) ? 1 : ((item3 == item4) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item3, item4)));
       if ((num2 = (num3)) != 0)
       {
         return num2;
       }
       comp = LanguagePrimitives.GenericComparer;
-      double item5 = thisCast.item5;
-      double item6 = objCast.item5;
+      double item5 = thisCast.Item5;
+      double item6 = objCast.Item5;
       return (item5 < item6) ? -1 : ((item5 > item6) ? 1 : ((item5 == item6) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item5, item6)));
     }
 
@@ -84,24 +84,24 @@ namespace App.Reporting
       int num2;
       IComparer comp = LanguagePrimitives.GenericComparer;
       // Circles begin their ordering at item2, one field earlier than lines, rectangles and text.
-      double item = thisCast.item2;
-      double item2 = objCast.item2;
+      double item = thisCast.Item2;
+      double item2 = objCast.Item2;
       int num = (item < item2) ? -1 : ((item > item2) ? 1 : ((item == item2) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item, item2)));
       if ((num2 = (num)) != 0)
       {
         return num2;
       }
       comp = LanguagePrimitives.GenericComparer;
-      double item3 = thisCast.item3;
-      double item4 = objCast.item3;
+      double item3 = thisCast.Item3;
+      double item4 = objCast.Item3;
       int num3 = (item3 < item4) ? -1 : ((item3 > item4) ? 1 : ((item3 == item4) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item3, item4)));
       if ((num2 = (num3)) != 0)
       {
         return num2;
       }
       comp = LanguagePrimitives.GenericComparer;
-      double item5 = thisCast.item4;
-      double item6 = objCast.item4;
+      double item5 = thisCast.Item4;
+      double item6 = objCast.Item4;
       return (item5 < item6) ? -1 : ((item5 > item6) ? 1 : ((item5 == item6) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item5, item6)));
     }
 
@@ -111,24 +111,24 @@ namespace App.Reporting
       IComparer comp = LanguagePrimitives.GenericComparer;
       // Arcs are ordered by item4, item5 and item6 only. CompareArcsWithRank adds item2 and item3
       // ahead of these.
-      double item = thisCast.item4;
-      double item2 = objCast.item4;
+      double item = thisCast.Item4;
+      double item2 = objCast.Item4;
       int num = (item < item2) ? -1 : ((item > item2) ? 1 : ((item == item2) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item, item2)));
       if ((num2 = (num)) != 0)
       {
         return num2;
       }
       comp = LanguagePrimitives.GenericComparer;
-      double item3 = thisCast.item5;
-      double item4 = objCast.item5;
+      double item3 = thisCast.Item5;
+      double item4 = objCast.Item5;
       int num3 = (item3 < item4) ? -1 : ((item3 > item4) ? 1 : ((item3 == item4) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item3, item4)));
       if ((num2 = (num3)) != 0)
       {
         return num2;
       }
       comp = LanguagePrimitives.GenericComparer;
-      double item5 = thisCast.item6;
-      double item6 = objCast.item6;
+      double item5 = thisCast.Item6;
+      double item6 = objCast.Item6;
       return (item5 < item6) ? -1 : ((item5 > item6) ? 1 : ((item5 == item6) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item5, item6)));
     }
 
@@ -144,16 +144,16 @@ namespace App.Reporting
       }
       int num2;
       IComparer comp = LanguagePrimitives.GenericComparer;
-      double item = thisCast.item2;
-      double item2 = objCast.item2;
+      double item = thisCast.Item2;
+      double item2 = objCast.Item2;
       int num = (item < item2) ? -1 : ((item > item2) ? 1 : ((item == item2) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item, item2)));
       if ((num2 = (num)) != 0)
       {
         return num2;
       }
       comp = LanguagePrimitives.GenericComparer;
-      double item3 = thisCast.item3;
-      double item4 = objCast.item3;
+      double item3 = thisCast.Item3;
+      double item4 = objCast.Item3;
       int num3 = (item3 < item4) ? -1 : ((item3 > item4) ? 1 : ((item3 == item4) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item3, item4)));
       if ((num2 = (num3)) != 0)
       {
@@ -168,16 +168,16 @@ namespace App.Reporting
     {
       int num2;
       IComparer comp = LanguagePrimitives.GenericComparer;
-      double item = thisCast.item3;
-      double item2 = objCast.item3;
+      double item = thisCast.Item3;
+      double item2 = objCast.Item3;
       int num = (item < item2) ? -1 : ((item > item2) ? 1 : ((item == item2) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item, item2)));
       if ((num2 = (num)) != 0)
       {
         return num2;
       }
       comp = LanguagePrimitives.GenericComparer;
-      double item3 = thisCast.item4;
-      double item4 = objCast.item4;
+      double item3 = thisCast.Item4;
+      double item4 = objCast.Item4;
       int num3 = (item3 < item4) ? -1 : ((item3 > item4) ? 1 : ((item3 == item4) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item3, item4)));
       if ((num2 = (num3)) != 0)
       {
@@ -185,7 +185,7 @@ namespace App.Reporting
       }
       // Text falls back to an ordinal comparison of item5, so letter case and culture never change
       // the order. A null string sorts before any non-null string.
-      return string.CompareOrdinal(thisCast.item5, objCast.item5);
+      return string.CompareOrdinal(thisCast.Item5, objCast.Item5);
     }
 
     /// <summary>
@@ -195,88 +195,88 @@ namespace App.Reporting
     internal static int CompareLinesUsing(IComparer comp, SchematicPrimitive.SLine thisCastu, SchematicPrimitive.SLine thatCastu, Unit unitVar)
     {
       int num2;
-      double item = thisCastu.item3;
-      double item2 = thatCastu.item3;
+      double item = thisCastu.Item3;
+      double item2 = thatCastu.Item3;
       int num = (item < item2) ? -1 : ((item > item2) ? 1 : ((item == item2) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item, item2)));
       if ((num2 = (num)) != 0)
       {
         return num2;
       }
-      double item3 = thisCastu.item4;
-      double item4 = thatCastu.item4;
+      double item3 = thisCastu.Item4;
+      double item4 = thatCastu.Item4;
       int num3 = (item3 < item4) ? -1 : ((item3 > item4) ? 1 : ((item3 == item4) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item3, item4)));
       if ((num2 = (num3)) != 0)
       {
         return num2;
       }
-      double item5 = thisCastu.item5;
-      double item6 = thatCastu.item5;
+      double item5 = thisCastu.Item5;
+      double item6 = thatCastu.Item5;
       return (item5 < item6) ? -1 : ((item5 > item6) ? 1 : ((item5 == item6) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item5, item6)));
     }
 
     internal static int CompareRectsUsing(IComparer comp, SchematicPrimitive.SRect thisCastu, SchematicPrimitive.SRect thatCastu, Unit unitVar)
     {
       int num2;
-      double item = thisCastu.item3;
-      double item2 = thatCastu.item3;
+      double item = thisCastu.Item3;
+      double item2 = thatCastu.Item3;
       int num = (item < item2) ? -1 : ((item > item2) ? 1 : ((item == item2) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item, item2)));
       if ((num2 = (num)) != 0)
       {
         return num2;
       }
-      double item3 = thisCastu.item4;
-      double item4 = thatCastu.item4;
+      double item3 = thisCastu.Item4;
+      double item4 = thatCastu.Item4;
       int num3 = (item3 < item4) ? -1 : ((item3 > item4) ? 1 : ((item3 == item4) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item3, item4)));
       if ((num2 = (num3)) != 0)
       {
         return num2;
       }
-      double item5 = thisCastu.item5;
-      double item6 = thatCastu.item5;
+      double item5 = thisCastu.Item5;
+      double item6 = thatCastu.Item5;
       return (item5 < item6) ? -1 : ((item5 > item6) ? 1 : ((item5 == item6) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item5, item6)));
     }
 
     internal static int CompareCirclesUsing(IComparer comp, SchematicPrimitive.SCircle thisCastu, SchematicPrimitive.SCircle thatCastu, Unit unitVar)
     {
       int num2;
-      double item = thisCastu.item2;
-      double item2 = thatCastu.item2;
+      double item = thisCastu.Item2;
+      double item2 = thatCastu.Item2;
       int num = (item < item2) ? -1 : ((item > item2) ? 1 : ((item == item2) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item, item2)));
       if ((num2 = (num)) != 0)
       {
         return num2;
       }
-      double item3 = thisCastu.item3;
-      double item4 = thatCastu.item3;
+      double item3 = thisCastu.Item3;
+      double item4 = thatCastu.Item3;
       int num3 = (item3 < item4) ? -1 : ((item3 > item4) ? 1 : ((item3 == item4) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item3, item4)));
       if ((num2 = (num3)) != 0)
       {
         return num2;
       }
-      double item5 = thisCastu.item4;
-      double item6 = thatCastu.item4;
+      double item5 = thisCastu.Item4;
+      double item6 = thatCastu.Item4;
       return (item5 < item6) ? -1 : ((item5 > item6) ? 1 : ((item5 == item6) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item5, item6)));
     }
 
     internal static int CompareArcsUsing(IComparer comp, SchematicPrimitive.SArc thisCastu, SchematicPrimitive.SArc thatCastu, Unit unitVar)
     {
       int num2;
-      double item = thisCastu.item4;
-      double item2 = thatCastu.item4;
+      double item = thisCastu.Item4;
+      double item2 = thatCastu.Item4;
       int num = (item < item2) ? -1 : ((item > item2) ? 1 : ((item == item2) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item, item2)));
       if ((num2 = (num)) != 0)
       {
         return num2;
       }
-      double item3 = thisCastu.item5;
-      double item4 = thatCastu.item5;
+      double item3 = thisCastu.Item5;
+      double item4 = thatCastu.Item5;
       int num3 = (item3 < item4) ? -1 : ((item3 > item4) ? 1 : ((item3 == item4) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item3, item4)));
       if ((num2 = (num3)) != 0)
       {
         return num2;
       }
-      double item5 = thisCastu.item6;
-      double item6 = thatCastu.item6;
+      double item5 = thisCastu.Item6;
+      double item6 = thatCastu.Item6;
       return (item5 < item6) ? -1 : ((item5 > item6) ? 1 : ((item5 == item6) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item5, item6)));
     }
 
@@ -291,15 +291,15 @@ namespace App.Reporting
         return n;
       }
       int num2;
-      double item = thisCastu.item2;
-      double item2 = thatCastu.item2;
+      double item = thisCastu.Item2;
+      double item2 = thatCastu.Item2;
       int num = (item < item2) ? -1 : ((item > item2) ? 1 : ((item == item2) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item, item2)));
       if ((num2 = (num)) != 0)
       {
         return num2;
       }
-      double item3 = thisCastu.item3;
-      double item4 = thatCastu.item3;
+      double item3 = thisCastu.Item3;
+      double item4 = thatCastu.Item3;
       int num3 = (item3 < item4) ? -1 : ((item3 > item4) ? 1 : ((item3 == item4) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item3, item4)));
       if ((num2 = (num3)) != 0)
       {
@@ -311,21 +311,21 @@ namespace App.Reporting
     internal static int CompareTextsUsing(IComparer comp, SchematicPrimitive.SText thisCastu, SchematicPrimitive.SText thatCastu, Unit unitVar)
     {
       int num2;
-      double item = thisCastu.item3;
-      double item2 = thatCastu.item3;
+      double item = thisCastu.Item3;
+      double item2 = thatCastu.Item3;
       int num = (item < item2) ? -1 : ((item > item2) ? 1 : ((item == item2) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item, item2)));
       if ((num2 = (num)) != 0)
       {
         return num2;
       }
-      double item3 = thisCastu.item4;
-      double item4 = thatCastu.item4;
+      double item3 = thisCastu.Item4;
+      double item4 = thatCastu.Item4;
       int num3 = (item3 < item4) ? -1 : ((item3 > item4) ? 1 : ((item3 == item4) ? 0 : LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<double>(comp, item3, item4)));
       if ((num2 = (num3)) != 0)
       {
         return num2;
       }
-      return string.CompareOrdinal(thisCastu.item5, thatCastu.item5);
+      return string.CompareOrdinal(thisCastu.Item5, thatCastu.Item5);
     }
 
     /// <summary>
@@ -334,8 +334,8 @@ namespace App.Reporting
     /// </summary>
     internal static bool EqualLines(SchematicPrimitive.SLine thisCast, SchematicPrimitive.SLine objCast, Unit unitVar)
     {
-      double num = thisCast.item2;
-      double num2 = objCast.item2;
+      double num = thisCast.Item2;
+      double num2 = objCast.Item2;
       // Two NaNs count as equal here, because NaN is the only value not equal to itself. This
       // gives reflexive equality, and a NaN coordinate does not make a drawing differ from its own
       // copy.
@@ -343,45 +343,45 @@ namespace App.Reporting
       {
         return false;
       }
-      num = thisCast.item3;
-      num2 = objCast.item3;
+      num = thisCast.Item3;
+      num2 = objCast.Item3;
       if (!(num == num2 || (num != num && num2 != num2)))
       {
         return false;
       }
-      num = thisCast.item4;
-      num2 = objCast.item4;
+      num = thisCast.Item4;
+      num2 = objCast.Item4;
       if (!(num == num2 || (num != num && num2 != num2)))
       {
         return false;
       }
-      num = thisCast.item5;
-      num2 = objCast.item5;
+      num = thisCast.Item5;
+      num2 = objCast.Item5;
       return num == num2 || (num != num && num2 != num2);
     }
 
     internal static bool EqualRects(SchematicPrimitive.SRect thisCast, SchematicPrimitive.SRect objCast, Unit unitVar)
     {
-      double num = thisCast.item2;
-      double num2 = objCast.item2;
+      double num = thisCast.Item2;
+      double num2 = objCast.Item2;
       if (!(num == num2 || (num != num && num2 != num2)))
       {
         return false;
       }
-      num = thisCast.item3;
-      num2 = objCast.item3;
+      num = thisCast.Item3;
+      num2 = objCast.Item3;
       if (!(num == num2 || (num != num && num2 != num2)))
       {
         return false;
       }
-      num = thisCast.item4;
-      num2 = objCast.item4;
+      num = thisCast.Item4;
+      num2 = objCast.Item4;
       if (!(num == num2 || (num != num && num2 != num2)))
       {
         return false;
       }
-      num = thisCast.item5;
-      num2 = objCast.item5;
+      num = thisCast.Item5;
+      num2 = objCast.Item5;
       return num == num2 || (num != num && num2 != num2);
     }
 
@@ -390,26 +390,26 @@ namespace App.Reporting
     /// </summary>
     internal static bool EqualArcs(SchematicPrimitive.SArc thisCast, SchematicPrimitive.SArc objCast, Unit unitVar)
     {
-      double num = thisCast.item3;
-      double num2 = objCast.item3;
+      double num = thisCast.Item3;
+      double num2 = objCast.Item3;
       if (!(num == num2 || (num != num && num2 != num2)))
       {
         return false;
       }
-      num = thisCast.item4;
-      num2 = objCast.item4;
+      num = thisCast.Item4;
+      num2 = objCast.Item4;
       if (!(num == num2 || (num != num && num2 != num2)))
       {
         return false;
       }
-      num = thisCast.item5;
-      num2 = objCast.item5;
+      num = thisCast.Item5;
+      num2 = objCast.Item5;
       if (!(num == num2 || (num != num && num2 != num2)))
       {
         return false;
       }
-      num = thisCast.item6;
-      num2 = objCast.item6;
+      num = thisCast.Item6;
+      num2 = objCast.Item6;
       return num == num2 || (num != num && num2 != num2);
     }
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Diagnostics;
 using System.Globalization;
 using System.Text.RegularExpressions;
-using Melronor.Export.Abstractions.IoChannelPlan;
+using static Melronor.Export.Abstractions.IoChannelPlan;
 using Melronor.Export.Electrical;
 using Melronor.Ir;
 using Microsoft.FSharp.Collections;

@@ -173,8 +173,8 @@ namespace App.Reporting
                 return n;
             }
 
-            int capacityThis = @this.totalCapacityChannels;
-            int capacityOther = obj.totalCapacityChannels;
+            int capacityThis = @this.TotalCapacityChannels;
+            int capacityOther = obj.TotalCapacityChannels;
             // (a > b) - (a < b) gives -1, 0 or 1 without subtracting the two ints. a - b could
             // overflow, for example int.MinValue - 1, and flip the sign.
             int capacityOrder = (capacityThis > capacityOther ? 1 : 0) - (capacityThis < capacityOther ? 1 : 0);
@@ -188,8 +188,8 @@ namespace App.Reporting
                 return capacityOrder;
             }
 
-            int spareThis = @this.spareChannels;
-            int spareOther = obj.spareChannels;
+            int spareThis = @this.SpareChannels;
+            int spareOther = obj.SpareChannels;
             int spareOrder = (spareThis > spareOther ? 1 : 0) - (spareThis < spareOther ? 1 : 0);
             if (spareOrder < 0)
             {
@@ -204,8 +204,8 @@ namespace App.Reporting
             // Only reached for the ratio step. The ratio step uses it just when neither <, > nor
             // == holds, which happens only when a NaN is involved.
             IComparer comparer = LanguagePrimitives.GenericComparer;
-            double ratioThis = @this.spareRatioPct;
-            double ratioOther = obj.spareRatioPct;
+            double ratioThis = @this.SpareRatioPct;
+            double ratioOther = obj.SpareRatioPct;
             if (ratioThis < ratioOther)
             {
                 return -1;
@@ -238,8 +238,8 @@ namespace App.Reporting
         /// </summary>
         internal static int CompareModuleSizingOrdinal(global::Melronor.Export.Electrical.ModuleSizingInfo @this, global::Melronor.Export.Electrical.ModuleSizingInfo obj, Microsoft.FSharp.Core.Unit unitVar)
         {
-            int perModuleThis = @this.channelsPerModule;
-            int perModuleOther = obj.channelsPerModule;
+            int perModuleThis = @this.ChannelsPerModule;
+            int perModuleOther = obj.ChannelsPerModule;
             int perModuleOrder = (perModuleThis > perModuleOther ? 1 : 0) - (perModuleThis < perModuleOther ? 1 : 0);
             if (perModuleOrder < 0)
             {
@@ -251,8 +251,8 @@ namespace App.Reporting
                 return perModuleOrder;
             }
 
-            int usedThis = @this.usedChannels;
-            int usedOther = obj.usedChannels;
+            int usedThis = @this.UsedChannels;
+            int usedOther = obj.UsedChannels;
             int usedOrder = (usedThis > usedOther ? 1 : 0) - (usedThis < usedOther ? 1 : 0);
             if (usedOrder < 0)
             {
@@ -264,8 +264,8 @@ namespace App.Reporting
                 return usedOrder;
             }
 
-            int targetThis = @this.targetChannelsWith20PctSpare;
-            int targetOther = obj.targetChannelsWith20PctSpare;
+            int targetThis = @this.TargetChannelsWith20PctSpare;
+            int targetOther = obj.TargetChannelsWith20PctSpare;
             int targetOrder = (targetThis > targetOther ? 1 : 0) - (targetThis < targetOther ? 1 : 0);
             if (targetOrder < 0)
             {
@@ -277,8 +277,8 @@ namespace App.Reporting
                 return targetOrder;
             }
 
-            int countThis = @this.moduleCount;
-            int countOther = obj.moduleCount;
+            int countThis = @this.ModuleCount;
+            int countOther = obj.ModuleCount;
             int countOrder = (countThis > countOther ? 1 : 0) - (countThis < countOther ? 1 : 0);
             if (countOrder < 0)
             {
@@ -297,8 +297,8 @@ namespace App.Reporting
         /// </summary>
         internal static int CompareModuleSizingFields(IComparer comp, global::Melronor.Export.Electrical.ModuleSizingInfo @this, global::Melronor.Export.Electrical.ModuleSizingInfo objTemp, Microsoft.FSharp.Core.Unit unitVar)
         {
-            int countThis = @this.moduleCount;
-            int countOther = objTemp.moduleCount;
+            int countThis = @this.ModuleCount;
+            int countOther = objTemp.ModuleCount;
             int countOrder = (countThis > countOther ? 1 : 0) - (countThis < countOther ? 1 : 0);
             if (countOrder < 0)
             {
@@ -310,8 +310,8 @@ namespace App.Reporting
                 return countOrder;
             }
 
-            int capacityThis = @this.totalCapacityChannels;
-            int capacityOther = objTemp.totalCapacityChannels;
+            int capacityThis = @this.TotalCapacityChannels;
+            int capacityOther = objTemp.TotalCapacityChannels;
             int capacityOrder = (capacityThis > capacityOther ? 1 : 0) - (capacityThis < capacityOther ? 1 : 0);
             if (capacityOrder < 0)
             {
@@ -323,8 +323,8 @@ namespace App.Reporting
                 return capacityOrder;
             }
 
-            int spareThis = @this.spareChannels;
-            int spareOther = objTemp.spareChannels;
+            int spareThis = @this.SpareChannels;
+            int spareOther = objTemp.SpareChannels;
             int spareOrder = (spareThis > spareOther ? 1 : 0) - (spareThis < spareOther ? 1 : 0);
             if (spareOrder < 0)
             {
@@ -336,8 +336,8 @@ namespace App.Reporting
                 return spareOrder;
             }
 
-            double ratioThis = @this.spareRatioPct;
-            double ratioOther = objTemp.spareRatioPct;
+            double ratioThis = @this.SpareRatioPct;
+            double ratioOther = objTemp.SpareRatioPct;
             if (ratioThis < ratioOther)
             {
                 return -1;
@@ -370,7 +370,7 @@ namespace App.Reporting
         {
             // string.CompareOrdinal compares UTF-16 code units, so the result ignores culture and
             // case folding. "Z" sorts before "a".
-            int descriptionOrder = string.CompareOrdinal(@this.description, objTemp.description);
+            int descriptionOrder = string.CompareOrdinal(@this.Description, objTemp.Description);
             if (descriptionOrder < 0)
             {
                 return descriptionOrder;
@@ -381,8 +381,8 @@ namespace App.Reporting
                 return descriptionOrder;
             }
 
-            int perModuleThis = @this.channelsPerModule;
-            int perModuleOther = objTemp.channelsPerModule;
+            int perModuleThis = @this.ChannelsPerModule;
+            int perModuleOther = objTemp.ChannelsPerModule;
             int perModuleOrder = (perModuleThis > perModuleOther ? 1 : 0) - (perModuleThis < perModuleOther ? 1 : 0);
             if (perModuleOrder < 0)
             {
@@ -394,8 +394,8 @@ namespace App.Reporting
                 return perModuleOrder;
             }
 
-            int usedThis = @this.usedChannels;
-            int usedOther = objTemp.usedChannels;
+            int usedThis = @this.UsedChannels;
+            int usedOther = objTemp.UsedChannels;
             int usedOrder = (usedThis > usedOther ? 1 : 0) - (usedThis < usedOther ? 1 : 0);
             if (usedOrder < 0)
             {
@@ -407,8 +407,8 @@ namespace App.Reporting
                 return usedOrder;
             }
 
-            int targetThis = @this.targetChannelsWith20PctSpare;
-            int targetOther = objTemp.targetChannelsWith20PctSpare;
+            int targetThis = @this.TargetChannelsWith20PctSpare;
+            int targetOther = objTemp.TargetChannelsWith20PctSpare;
             int targetOrder = (targetThis > targetOther ? 1 : 0) - (targetThis < targetOther ? 1 : 0);
             if (targetOrder < 0)
             {
@@ -434,15 +434,15 @@ namespace App.Reporting
             int hash = 0;
             // The ratio's hash goes through comp, so how NaN and -0.0 hash depends on that
             // comparer and not on a plain bit pattern.
-            hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.spareRatioPct) + ((hash << 6) + (hash >> 2)));
-            hash = -1640531527 + (@this.spareChannels + ((hash << 6) + (hash >> 2)));
-            hash = -1640531527 + (@this.totalCapacityChannels + ((hash << 6) + (hash >> 2)));
-            hash = -1640531527 + (@this.moduleCount + ((hash << 6) + (hash >> 2)));
-            hash = -1640531527 + (@this.targetChannelsWith20PctSpare + ((hash << 6) + (hash >> 2)));
-            hash = -1640531527 + (@this.usedChannels + ((hash << 6) + (hash >> 2)));
-            hash = -1640531527 + (@this.channelsPerModule + ((hash << 6) + (hash >> 2)));
+            hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.SpareRatioPct) + ((hash << 6) + (hash >> 2)));
+            hash = -1640531527 + (@this.SpareChannels + ((hash << 6) + (hash >> 2)));
+            hash = -1640531527 + (@this.TotalCapacityChannels + ((hash << 6) + (hash >> 2)));
+            hash = -1640531527 + (@this.ModuleCount + ((hash << 6) + (hash >> 2)));
+            hash = -1640531527 + (@this.TargetChannelsWith20PctSpare + ((hash << 6) + (hash >> 2)));
+            hash = -1640531527 + (@this.UsedChannels + ((hash << 6) + (hash >> 2)));
+            hash = -1640531527 + (@this.ChannelsPerModule + ((hash << 6) + (hash >> 2)));
             int descriptionSeed = -1640531527;
-            string text = @this.description;
+            string text = @this.Description;
             int descriptionHash;
             // A null string adds 0, so null and any string whose hash is 0 add the same amount.
             if (text == null)
@@ -457,7 +457,7 @@ namespace App.Reporting
             // Same mixing step as the int fields, only with the string's hash as the field value.
             hash = descriptionSeed + (descriptionHash + ((hash << 6) + (hash >> 2)));
             int modelSeed = -1640531527;
-            text = @this.modelCode;
+            text = @this.ModelCode;
             int modelHash;
             if (text == null)
             {
@@ -479,23 +479,23 @@ namespace App.Reporting
         /// </summary>
         internal static bool ModuleSizingEquals(global::Melronor.Export.Electrical.ModuleSizingInfo @this, global::Melronor.Export.Electrical.ModuleSizingInfo obj, Microsoft.FSharp.Core.Unit unitVar)
         {
-            if (string.Equals(@this.modelCode, obj.modelCode))
+            if (string.Equals(@this.ModelCode, obj.ModelCode))
             {
-                if (string.Equals(@this.description, obj.description))
+                if (string.Equals(@this.Description, obj.Description))
                 {
-                    if (@this.channelsPerModule == obj.channelsPerModule)
+                    if (@this.ChannelsPerModule == obj.ChannelsPerModule)
                     {
-                        if (@this.usedChannels == obj.usedChannels)
+                        if (@this.UsedChannels == obj.UsedChannels)
                         {
-                            if (@this.targetChannelsWith20PctSpare == obj.targetChannelsWith20PctSpare)
+                            if (@this.TargetChannelsWith20PctSpare == obj.TargetChannelsWith20PctSpare)
                             {
-                                if (@this.moduleCount == obj.moduleCount)
+                                if (@this.ModuleCount == obj.ModuleCount)
                                 {
-                                    if (@this.totalCapacityChannels == obj.totalCapacityChannels)
+                                    if (@this.TotalCapacityChannels == obj.TotalCapacityChannels)
                                     {
-                                        if (@this.spareChannels == obj.spareChannels)
+                                        if (@this.SpareChannels == obj.SpareChannels)
                                         {
-                                            return @this.spareRatioPct == obj.spareRatioPct;
+                                            return @this.SpareRatioPct == obj.SpareRatioPct;
                                         }
 
                                         return false;
@@ -528,22 +528,22 @@ namespace App.Reporting
         /// </summary>
         internal static bool ModuleSizingValueEquals(global::Melronor.Export.Electrical.ModuleSizingInfo @this, global::Melronor.Export.Electrical.ModuleSizingInfo obj, Microsoft.FSharp.Core.Unit unitVar)
         {
-            if (string.Equals(@this.description, obj.description))
+            if (string.Equals(@this.Description, obj.Description))
             {
-                if (@this.channelsPerModule == obj.channelsPerModule)
+                if (@this.ChannelsPerModule == obj.ChannelsPerModule)
                 {
-                    if (@this.usedChannels == obj.usedChannels)
+                    if (@this.UsedChannels == obj.UsedChannels)
                     {
-                        if (@this.targetChannelsWith20PctSpare == obj.targetChannelsWith20PctSpare)
+                        if (@this.TargetChannelsWith20PctSpare == obj.TargetChannelsWith20PctSpare)
                         {
-                            if (@this.moduleCount == obj.moduleCount)
+                            if (@this.ModuleCount == obj.ModuleCount)
                             {
-                                if (@this.totalCapacityChannels == obj.totalCapacityChannels)
+                                if (@this.TotalCapacityChannels == obj.TotalCapacityChannels)
                                 {
-                                    if (@this.spareChannels == obj.spareChannels)
+                                    if (@this.SpareChannels == obj.SpareChannels)
                                     {
-                                        double ratioThis = @this.spareRatioPct;
-                                        double ratioOther = obj.spareRatioPct;
+                                        double ratioThis = @this.SpareRatioPct;
+                                        double ratioOther = obj.SpareRatioPct;
                                         if (ratioThis == ratioOther)
                                         {
                                             return true;
@@ -592,8 +592,8 @@ namespace App.Reporting
                 return n;
             }
 
-            int valveQtyThis = @this.valveQty;
-            int valveQtyOther = obj.valveQty;
+            int valveQtyThis = @this.ValveQty;
+            int valveQtyOther = obj.ValveQty;
             int valveQtyOrder = (valveQtyThis > valveQtyOther ? 1 : 0) - (valveQtyThis < valveQtyOther ? 1 : 0);
             if (valveQtyOrder < 0)
             {
@@ -605,7 +605,7 @@ namespace App.Reporting
                 return valveQtyOrder;
             }
 
-            int sensorPartOrder = string.CompareOrdinal(@this.sensorPartNo, obj.sensorPartNo);
+            int sensorPartOrder = string.CompareOrdinal(@this.SensorPartNo, obj.SensorPartNo);
             if (sensorPartOrder < 0)
             {
                 return sensorPartOrder;
@@ -616,8 +616,8 @@ namespace App.Reporting
                 return sensorPartOrder;
             }
 
-            int sensorQtyThis = @this.sensorQty;
-            int sensorQtyOther = obj.sensorQty;
+            int sensorQtyThis = @this.SensorQty;
+            int sensorQtyOther = obj.SensorQty;
             int sensorQtyOrder = (sensorQtyThis > sensorQtyOther ? 1 : 0) - (sensorQtyThis < sensorQtyOther ? 1 : 0);
             if (sensorQtyOrder < 0)
             {
@@ -631,7 +631,7 @@ namespace App.Reporting
 
             // The last key decides directly. Both null compare as 0, and null sorts before any
             // string.
-            return string.CompareOrdinal(@this.iec81346Dt, obj.iec81346Dt);
+            return string.CompareOrdinal(@this.Iec81346Dt, obj.Iec81346Dt);
         }
 
         /// <summary>
@@ -646,7 +646,7 @@ namespace App.Reporting
                 return n;
             }
 
-            int actuatorOrder = string.CompareOrdinal(@this.actuatorType, obj.actuatorType);
+            int actuatorOrder = string.CompareOrdinal(@this.ActuatorType, obj.ActuatorType);
             if (actuatorOrder < 0)
             {
                 return actuatorOrder;
@@ -657,7 +657,7 @@ namespace App.Reporting
                 return actuatorOrder;
             }
 
-            int cylinderPartOrder = string.CompareOrdinal(@this.cylinderPartNo, obj.cylinderPartNo);
+            int cylinderPartOrder = string.CompareOrdinal(@this.CylinderPartNo, obj.CylinderPartNo);
             if (cylinderPartOrder < 0)
             {
                 return cylinderPartOrder;
@@ -668,8 +668,8 @@ namespace App.Reporting
                 return cylinderPartOrder;
             }
 
-            int cylinderQtyThis = @this.cylinderQty;
-            int cylinderQtyOther = obj.cylinderQty;
+            int cylinderQtyThis = @this.CylinderQty;
+            int cylinderQtyOther = obj.CylinderQty;
             int cylinderQtyOrder = (cylinderQtyThis > cylinderQtyOther ? 1 : 0) - (cylinderQtyThis < cylinderQtyOther ? 1 : 0);
             if (cylinderQtyOrder < 0)
             {
@@ -681,7 +681,7 @@ namespace App.Reporting
                 return cylinderQtyOrder;
             }
 
-            int valvePartOrder = string.CompareOrdinal(@this.valvePartNo, obj.valvePartNo);
+            int valvePartOrder = string.CompareOrdinal(@this.ValvePartNo, obj.ValvePartNo);
             if (valvePartOrder < 0)
             {
                 return valvePartOrder;
@@ -698,7 +698,7 @@ namespace App.Reporting
         /// </summary>
         internal static int CompareBomLineFields(global::Melronor.Export.Electrical.HardwareBomItem @this, global::Melronor.Export.Electrical.HardwareBomItem objTemp, Microsoft.FSharp.Core.Unit unitVar)
         {
-            int valvePartOrder = string.CompareOrdinal(@this.valvePartNo, objTemp.valvePartNo);
+            int valvePartOrder = string.CompareOrdinal(@this.ValvePartNo, objTemp.ValvePartNo);
             if (valvePartOrder < 0)
             {
                 return valvePartOrder;
@@ -709,8 +709,8 @@ namespace App.Reporting
                 return valvePartOrder;
             }
 
-            int valveQtyThis = @this.valveQty;
-            int valveQtyOther = objTemp.valveQty;
+            int valveQtyThis = @this.ValveQty;
+            int valveQtyOther = objTemp.ValveQty;
             int valveQtyOrder = (valveQtyThis > valveQtyOther ? 1 : 0) - (valveQtyThis < valveQtyOther ? 1 : 0);
             if (valveQtyOrder < 0)
             {
@@ -722,7 +722,7 @@ namespace App.Reporting
                 return valveQtyOrder;
             }
 
-            int sensorPartOrder = string.CompareOrdinal(@this.sensorPartNo, objTemp.sensorPartNo);
+            int sensorPartOrder = string.CompareOrdinal(@this.SensorPartNo, objTemp.SensorPartNo);
             if (sensorPartOrder < 0)
             {
                 return sensorPartOrder;
@@ -733,8 +733,8 @@ namespace App.Reporting
                 return sensorPartOrder;
             }
 
-            int sensorQtyThis = @this.sensorQty;
-            int sensorQtyOther = objTemp.sensorQty;
+            int sensorQtyThis = @this.SensorQty;
+            int sensorQtyOther = objTemp.SensorQty;
             int sensorQtyOrder = (sensorQtyThis > sensorQtyOther ? 1 : 0) - (sensorQtyThis < sensorQtyOther ? 1 : 0);
             if (sensorQtyOrder < 0)
             {
@@ -746,7 +746,7 @@ namespace App.Reporting
                 return sensorQtyOrder;
             }
 
-            return string.CompareOrdinal(@this.iec81346Dt, objTemp.iec81346Dt);
+            return string.CompareOrdinal(@this.Iec81346Dt, objTemp.Iec81346Dt);
         }
 
         /// <summary>
@@ -761,7 +761,7 @@ namespace App.Reporting
                 return n;
             }
 
-            int groupOrder = string.CompareOrdinal(@this.deviceGroup, objTemp.deviceGroup);
+            int groupOrder = string.CompareOrdinal(@this.DeviceGroup, objTemp.DeviceGroup);
             if (groupOrder < 0)
             {
                 return groupOrder;
@@ -772,7 +772,7 @@ namespace App.Reporting
                 return groupOrder;
             }
 
-            int actuatorOrder = string.CompareOrdinal(@this.actuatorType, objTemp.actuatorType);
+            int actuatorOrder = string.CompareOrdinal(@this.ActuatorType, objTemp.ActuatorType);
             if (actuatorOrder < 0)
             {
                 return actuatorOrder;
@@ -783,7 +783,7 @@ namespace App.Reporting
                 return actuatorOrder;
             }
 
-            int cylinderPartOrder = string.CompareOrdinal(@this.cylinderPartNo, objTemp.cylinderPartNo);
+            int cylinderPartOrder = string.CompareOrdinal(@this.CylinderPartNo, objTemp.CylinderPartNo);
             if (cylinderPartOrder < 0)
             {
                 return cylinderPartOrder;
@@ -794,8 +794,8 @@ namespace App.Reporting
                 return cylinderPartOrder;
             }
 
-            int cylinderQtyThis = @this.cylinderQty;
-            int cylinderQtyOther = objTemp.cylinderQty;
+            int cylinderQtyThis = @this.CylinderQty;
+            int cylinderQtyOther = objTemp.CylinderQty;
             int cylinderQtyOrder = (cylinderQtyThis > cylinderQtyOther ? 1 : 0) - (cylinderQtyThis < cylinderQtyOther ? 1 : 0);
             if (cylinderQtyOrder < 0)
             {
@@ -820,7 +820,7 @@ namespace App.Reporting
         {
             int hash = 0;
             int dtSeed = -1640531527;
-            string text = @this.iec81346Dt;
+            string text = @this.Iec81346Dt;
             int dtHash;
             // A null part or tag adds 0 to the mix.
             if (text == null)
@@ -833,9 +833,9 @@ namespace App.Reporting
             }
 
             hash = dtSeed + (dtHash + ((hash << 6) + (hash >> 2)));
-            hash = -1640531527 + (@this.sensorQty + ((hash << 6) + (hash >> 2)));
+            hash = -1640531527 + (@this.SensorQty + ((hash << 6) + (hash >> 2)));
             int sensorSeed = -1640531527;
-            text = @this.sensorPartNo;
+            text = @this.SensorPartNo;
             int sensorHash;
             if (text == null)
             {
@@ -847,9 +847,9 @@ namespace App.Reporting
             }
 
             hash = sensorSeed + (sensorHash + ((hash << 6) + (hash >> 2)));
-            hash = -1640531527 + (@this.valveQty + ((hash << 6) + (hash >> 2)));
+            hash = -1640531527 + (@this.ValveQty + ((hash << 6) + (hash >> 2)));
             int valveSeed = -1640531527;
-            text = @this.valvePartNo;
+            text = @this.ValvePartNo;
             int valveHash;
             if (text == null)
             {
@@ -861,9 +861,9 @@ namespace App.Reporting
             }
 
             hash = valveSeed + (valveHash + ((hash << 6) + (hash >> 2)));
-            hash = -1640531527 + (@this.cylinderQty + ((hash << 6) + (hash >> 2)));
+            hash = -1640531527 + (@this.CylinderQty + ((hash << 6) + (hash >> 2)));
             int cylinderSeed = -1640531527;
-            text = @this.cylinderPartNo;
+            text = @this.CylinderPartNo;
             int cylinderHash;
             if (text == null)
             {
@@ -876,7 +876,7 @@ namespace App.Reporting
 
             hash = cylinderSeed + (cylinderHash + ((hash << 6) + (hash >> 2)));
             int actuatorSeed = -1640531527;
-            text = @this.actuatorType;
+            text = @this.ActuatorType;
             int actuatorHash;
             if (text == null)
             {
@@ -889,7 +889,7 @@ namespace App.Reporting
 
             hash = actuatorSeed + (actuatorHash + ((hash << 6) + (hash >> 2)));
             int groupSeed = -1640531527;
-            text = @this.deviceGroup;
+            text = @this.DeviceGroup;
             int groupHash;
             if (text == null)
             {
@@ -903,7 +903,7 @@ namespace App.Reporting
             hash = groupSeed + (groupHash + ((hash << 6) + (hash >> 2)));
             // itemNo is mixed last, so numbering lines differently changes the hash even when the
             // content matches.
-            hash = -1640531527 + (@this.itemNo + ((hash << 6) + (hash >> 2)));
+            hash = -1640531527 + (@this.ItemNo + ((hash << 6) + (hash >> 2)));
             return hash;
         }
 
@@ -913,23 +913,23 @@ namespace App.Reporting
         /// </summary>
         internal static bool BomLineEquals(global::Melronor.Export.Electrical.HardwareBomItem @this, global::Melronor.Export.Electrical.HardwareBomItem obj, Microsoft.FSharp.Core.Unit unitVar)
         {
-            if (string.Equals(@this.deviceGroup, obj.deviceGroup))
+            if (string.Equals(@this.DeviceGroup, obj.DeviceGroup))
             {
-                if (string.Equals(@this.actuatorType, obj.actuatorType))
+                if (string.Equals(@this.ActuatorType, obj.ActuatorType))
                 {
-                    if (string.Equals(@this.cylinderPartNo, obj.cylinderPartNo))
+                    if (string.Equals(@this.CylinderPartNo, obj.CylinderPartNo))
                     {
-                        if (@this.cylinderQty == obj.cylinderQty)
+                        if (@this.CylinderQty == obj.CylinderQty)
                         {
-                            if (string.Equals(@this.valvePartNo, obj.valvePartNo))
+                            if (string.Equals(@this.ValvePartNo, obj.ValvePartNo))
                             {
-                                if (@this.valveQty == obj.valveQty)
+                                if (@this.ValveQty == obj.ValveQty)
                                 {
-                                    if (string.Equals(@this.sensorPartNo, obj.sensorPartNo))
+                                    if (string.Equals(@this.SensorPartNo, obj.SensorPartNo))
                                     {
-                                        if (@this.sensorQty == obj.sensorQty)
+                                        if (@this.SensorQty == obj.SensorQty)
                                         {
-                                            return string.Equals(@this.iec81346Dt, obj.iec81346Dt);
+                                            return string.Equals(@this.Iec81346Dt, obj.Iec81346Dt);
                                         }
 
                                         return false;
@@ -962,25 +962,25 @@ namespace App.Reporting
         /// </summary>
         internal static bool BomLineFullEquals(global::Melronor.Export.Electrical.HardwareBomItem @this, global::Melronor.Export.Electrical.HardwareBomItem obj, Microsoft.FSharp.Core.Unit unitVar)
         {
-            if (@this.itemNo == obj.itemNo)
+            if (@this.ItemNo == obj.ItemNo)
             {
-                if (string.Equals(@this.deviceGroup, obj.deviceGroup))
+                if (string.Equals(@this.DeviceGroup, obj.DeviceGroup))
                 {
-                    if (string.Equals(@this.actuatorType, obj.actuatorType))
+                    if (string.Equals(@this.ActuatorType, obj.ActuatorType))
                     {
-                        if (string.Equals(@this.cylinderPartNo, obj.cylinderPartNo))
+                        if (string.Equals(@this.CylinderPartNo, obj.CylinderPartNo))
                         {
-                            if (@this.cylinderQty == obj.cylinderQty)
+                            if (@this.CylinderQty == obj.CylinderQty)
                             {
-                                if (string.Equals(@this.valvePartNo, obj.valvePartNo))
+                                if (string.Equals(@this.ValvePartNo, obj.ValvePartNo))
                                 {
-                                    if (@this.valveQty == obj.valveQty)
+                                    if (@this.ValveQty == obj.ValveQty)
                                     {
-                                        if (string.Equals(@this.sensorPartNo, obj.sensorPartNo))
+                                        if (string.Equals(@this.SensorPartNo, obj.SensorPartNo))
                                         {
-                                            if (@this.sensorQty == obj.sensorQty)
+                                            if (@this.SensorQty == obj.SensorQty)
                                             {
-                                                return string.Equals(@this.iec81346Dt, obj.iec81346Dt);
+                                                return string.Equals(@this.Iec81346Dt, obj.Iec81346Dt);
                                             }
 
                                             return false;

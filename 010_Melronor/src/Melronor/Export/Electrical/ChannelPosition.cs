@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using Microsoft.FSharp.Core;
 using App.Reporting;
-using Melronor.Export.Abstractions.IoChannelPlan;
+using static Melronor.Export.Abstractions.IoChannelPlan;
 
 namespace Melronor.Export.Electrical;
 

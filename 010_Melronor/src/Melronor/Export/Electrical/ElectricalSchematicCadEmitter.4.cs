@@ -60,8 +60,8 @@ namespace Melronor.Export.Electrical
             ElectricalSchematicCadEmitter.HeaderFormatter3 headerFormatter = new ElectricalSchematicCadEmitter.HeaderFormatter3(headerFormat);
             int slot = m.slotValue;
             string kind = m.kindValue;
-            string moduleName = m.moduleValue.wi;
-            int channelCount = m.moduleValue.wk;
+            string moduleName = m.moduleValue.partNumberValue;
+            int channelCount = m.moduleValue.channelsPerModuleValue;
             int num = item;
             int num2 = item2;
             int num3 = pageIndex + 1;
@@ -110,7 +110,7 @@ namespace Melronor.Export.Electrical
             double num13 = 218.0;
             double num14 = 3.5;
             FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> fSharpFunc = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("%s   %s (%s)"));
-            canvas3.Text(schematicLayer2, num10, num11, num12, fitMm(num13, num14, fSharpFunc.Invoke(m.designationValue).Invoke(m.moduleValue.wi).Invoke(m.kindValue)));
+            canvas3.Text(schematicLayer2, num10, num11, num12, fitMm(num13, num14, fSharpFunc.Invoke(m.designationValue).Invoke(m.moduleValue.partNumberValue).Invoke(m.kindValue)));
             canvas.Text(SchematicLayer.LTerminal, 266.0 - 20.0, num7 + 14.5, 2.5, PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("TB %s (+/- PAIR)")).Invoke(RackSlotChannelAllocator.terminalStrip(m.kindValue)));
             canvas.Text(SchematicLayer.LNote, 50.0, num7 + 14.5, 2.5, text4);
             canvas.Line(SchematicLayer.LEquipment, 244.0, num9 - 2.0, 244.0, num7 + 6.0);
@@ -277,7 +277,7 @@ namespace Melronor.Export.Electrical
         {
             // Collect lets each module contribute zero, one or several sheets. The rack allocation
             // order is kept, so sheets come out in slot order.
-            return ListModule.Collect<ModuleAllocation, Tuple<int, string, FSharpList<SchematicPrimitive>>>(new ElectricalSchematicCadEmitter.ModuleSchematicMapper(lang, plan), plan.rackAllocation.zd);
+            return ListModule.Collect<ModuleAllocation, Tuple<int, string, FSharpList<SchematicPrimitive>>>(new ElectricalSchematicCadEmitter.ModuleSchematicMapper(lang, plan), plan.rackAllocation.moduleAllocationList);
         }
 
         [global::Microsoft.FSharp.Core.CompilationArgumentCounts(new int[] { 1, 1, 1, 1, 1 })]

@@ -281,34 +281,34 @@ public static partial class ElectricalSchematicCadEmitter
         // Frame has no case of its own and reaches the default, as does any tag not listed.
         switch (layer.Tag)
         {
-            case SchematicLayer.Tags.Title:
+            case SchematicLayer.Tags.LTitle:
                 return "TITLE_TEXT";
 
-            case SchematicLayer.Tags.Power:
+            case SchematicLayer.Tags.LPowerAc:
                 return "WIRE_AC_POWER";
 
-            case SchematicLayer.Tags.Signal:
+            case SchematicLayer.Tags.LPower24:
                 return "WIRE_24VDC";
 
-            case SchematicLayer.Tags.Safety:
+            case SchematicLayer.Tags.LSafety:
                 return "SAFETY_CIRCUIT";
 
-            case SchematicLayer.Tags.Sensor:
+            case SchematicLayer.Tags.LSensor:
                 return "SENSOR_TAG";
 
-            case SchematicLayer.Tags.Actuator:
+            case SchematicLayer.Tags.LActuator:
                 return "ACTUATOR_TAG";
 
-            case SchematicLayer.Tags.TerminalBlock:
+            case SchematicLayer.Tags.LTerminal:
                 return "TERMINAL_BLOCK";
 
-            case SchematicLayer.Tags.EquipOutline:
+            case SchematicLayer.Tags.LEquipment:
                 return "EQUIP_OUTLINE";
 
-            case SchematicLayer.Tags.Annotation:
+            case SchematicLayer.Tags.LNote:
                 return "NOTE_TEXT";
 
-            case SchematicLayer.Tags.PreviewOnly:
+            case SchematicLayer.Tags.LPreview:
                 return "PREVIEW_UNVERIFIED";
 
             default:
@@ -325,37 +325,37 @@ public static partial class ElectricalSchematicCadEmitter
         // both 7, and PreviewOnly matches the default, 8.
         switch (layer.Tag)
         {
-            case SchematicLayer.Tags.Title:
+            case SchematicLayer.Tags.LTitle:
                 return 4;
 
-            case SchematicLayer.Tags.Power:
+            case SchematicLayer.Tags.LPowerAc:
                 // Power and Safety differ only by layer name in DXF. Changing one colour here does
                 // not change the other.
                 return 1;
 
-            case SchematicLayer.Tags.Signal:
+            case SchematicLayer.Tags.LPower24:
                 return 5;
 
-            case SchematicLayer.Tags.Safety:
+            case SchematicLayer.Tags.LSafety:
                 return 1;
 
-            case SchematicLayer.Tags.Sensor:
+            case SchematicLayer.Tags.LSensor:
                 return 3;
 
-            case SchematicLayer.Tags.Actuator:
+            case SchematicLayer.Tags.LActuator:
                 return 6;
 
-            case SchematicLayer.Tags.TerminalBlock:
+            case SchematicLayer.Tags.LTerminal:
                 return 2;
 
-            case SchematicLayer.Tags.EquipOutline:
+            case SchematicLayer.Tags.LEquipment:
                 // ACI 7 is drawn black or white depending on the CAD background.
                 return 7;
 
-            case SchematicLayer.Tags.Annotation:
+            case SchematicLayer.Tags.LNote:
                 return 7;
 
-            case SchematicLayer.Tags.PreviewOnly:
+            case SchematicLayer.Tags.LPreview:
                 return 8;
 
             default:
@@ -370,61 +370,61 @@ public static partial class ElectricalSchematicCadEmitter
         // they stay apart in the PDF even though they share ACI 1 in DXF.
         switch (layer.Tag)
         {
-            case SchematicLayer.Tags.Title:
+            case SchematicLayer.Tags.LTitle:
                 return new PdfColor(
                     0.01,
                     0.44,
                     0.66);
 
-            case SchematicLayer.Tags.Power:
+            case SchematicLayer.Tags.LPowerAc:
                 return new PdfColor(
                     0.82,
                     0.12,
                     0.15);
 
-            case SchematicLayer.Tags.Signal:
+            case SchematicLayer.Tags.LPower24:
                 return new PdfColor(
                     0.11,
                     0.31,
                     0.78);
 
-            case SchematicLayer.Tags.Safety:
+            case SchematicLayer.Tags.LSafety:
                 return new PdfColor(
                     0.72,
                     0.10,
                     0.12);
 
-            case SchematicLayer.Tags.Sensor:
+            case SchematicLayer.Tags.LSensor:
                 return new PdfColor(
                     0.06,
                     0.48,
                     0.24);
 
-            case SchematicLayer.Tags.Actuator:
+            case SchematicLayer.Tags.LActuator:
                 return new PdfColor(
                     0.58,
                     0.14,
                     0.72);
 
-            case SchematicLayer.Tags.TerminalBlock:
+            case SchematicLayer.Tags.LTerminal:
                 return new PdfColor(
                     0.72,
                     0.42,
                     0.02);
 
-            case SchematicLayer.Tags.EquipOutline:
+            case SchematicLayer.Tags.LEquipment:
                 return new PdfColor(
                     0.06,
                     0.09,
                     0.16);
 
-            case SchematicLayer.Tags.Annotation:
+            case SchematicLayer.Tags.LNote:
                 return new PdfColor(
                     0.20,
                     0.24,
                     0.30);
 
-            case SchematicLayer.Tags.PreviewOnly:
+            case SchematicLayer.Tags.LPreview:
                 return new PdfColor(
                     0.55,
                     0.60,
@@ -446,13 +446,13 @@ public static partial class ElectricalSchematicCadEmitter
         // thickest at 0.9. Every other tag gets 0.7.
         switch (layer.Tag)
         {
-            case SchematicLayer.Tags.Frame:
-            case SchematicLayer.Tags.Annotation:
-            case SchematicLayer.Tags.PreviewOnly:
+            case SchematicLayer.Tags.LFrame:
+            case SchematicLayer.Tags.LNote:
+            case SchematicLayer.Tags.LPreview:
                 return 0.5;
 
-            case SchematicLayer.Tags.Power:
-            case SchematicLayer.Tags.Safety:
+            case SchematicLayer.Tags.LPowerAc:
+            case SchematicLayer.Tags.LSafety:
                 return 0.9;
 
             default:

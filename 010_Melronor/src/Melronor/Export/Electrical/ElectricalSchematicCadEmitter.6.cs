@@ -469,11 +469,11 @@ public static partial class ElectricalSchematicCadEmitter
     /// heavier than every named layer.
     /// </summary>
     internal static double cadLineWeightOf(SchematicLayer layer) =>
-        layer == SchematicLayer.Wire ? 0.35
-        : layer == SchematicLayer.Bus ? 0.25
-        : layer == SchematicLayer.Border ? 0.25
-        : layer == SchematicLayer.Title ? 0.25
-        : layer == SchematicLayer.Symbol ? 0.18
-        : layer == SchematicLayer.Text ? 0.18
+        layer == SchematicLayer.LPower24 ? 0.35
+        : layer == SchematicLayer.LPowerAc ? 0.25
+        : layer == SchematicLayer.LFrame ? 0.25
+        : layer == SchematicLayer.LTitle ? 0.25
+        : layer == SchematicLayer.LEquipment ? 0.18
+        : layer == SchematicLayer.LNote ? 0.18
         : 0.5;
 }

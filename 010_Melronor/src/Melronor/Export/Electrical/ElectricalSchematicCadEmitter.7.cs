@@ -57,45 +57,45 @@ namespace Melronor.Export.Electrical {
           var p = prims_.HeadOrDefault;
           if (p.Tag == 0) {
             var sl = p as SchematicPrimitive.SLine;
-            var y2 = sl.item5;
-            var y1 = sl.item3;
-            var x2 = sl.item4;
-            var x1 = sl.item2;
-            var ly = sl.item1;
+            var y2 = sl.Item5;
+            var y1 = sl.Item3;
+            var x2 = sl.Item4;
+            var x1 = sl.Item2;
+            var ly = sl.Item1;
             d.AddLine(dxfLayerOf(ly), (dx + x1), (dy + y1), (dx + x2),
                       (dy + y2));
           } else if (p.Tag == 1) {
             var sr = p as SchematicPrimitive.SRect;
-            var h = sr.item3;
-            var y = sr.item2;
-            var w = sr.item4;
-            var ly = sr.item1;
-            var x = sr.item5;
+            var h = sr.Item3;
+            var y = sr.Item2;
+            var w = sr.Item4;
+            var ly = sr.Item1;
+            var x = sr.Item5;
             d.AddRect(dxfLayerOf(ly), (dx + y), (dy + h), w, x);
           } else if (p.Tag == 2) {
             var sc = p as SchematicPrimitive.SCircle;
-            var rr = sc.item4;
-            var ly = sc.item1;
-            var y = sc.item3;
-            var x = sc.item2;
+            var rr = sc.Item4;
+            var ly = sc.Item1;
+            var y = sc.Item3;
+            var x = sc.Item2;
             d.AddCircle(dxfLayerOf(ly), (dx + x), (dy + y), rr);
           } else if (p.Tag == 3) {
             var sa = p as SchematicPrimitive.SArc;
-            var rr = sa.item4;
-            var ly = sa.item1;
-            var y = sa.item3;
-            var x = sa.item2;
-            var e1 = sa.item6;
-            var e0 = sa.item5;
+            var rr = sa.Item4;
+            var ly = sa.Item1;
+            var y = sa.Item3;
+            var x = sa.Item2;
+            var e1 = sa.Item6;
+            var e0 = sa.Item5;
             d.AddArc(dxfLayerOf(ly), (dx + x),
                      (dy + y), rr, e0, e1);
           } else {
             var st = p as SchematicPrimitive.SText;
-            var y = st.item3;
-            var x = st.item2;
-            var txt = st.item5;
-            var ly = st.item1;
-            var hh = st.item4;
+            var y = st.Item3;
+            var x = st.Item2;
+            var txt = st.Item5;
+            var ly = st.Item1;
+            var hh = st.Item4;
             d.AddText(dxfLayerOf(ly), (dx + x),
                       (dy + y), hh,
                       localizePrimitiveText(model.language,
@@ -305,11 +305,11 @@ namespace Melronor.Export.Electrical {
           var p = prims_.HeadOrDefault;
           if (p.Tag == 0) {
             var sl = p as SchematicPrimitive.SLine;
-            var y1 = sl.item5;
-            var x1 = sl.item3;
-            var x2 = sl.item4;
-            var y2 = sl.item2;
-            var ly = sl.item1;
+            var y1 = sl.Item5;
+            var x1 = sl.Item3;
+            var x2 = sl.Item4;
+            var y2 = sl.Item2;
+            var ly = sl.Item1;
             // Preview geometry is drawn dashed (5 on, 2.5 off), matching the DASHED linetype its
             // DXF layer receives.
             if (ly.Equals(SchematicLayer.LPreview)) {
@@ -321,11 +321,11 @@ namespace Melronor.Export.Electrical {
             }
           } else if (p.Tag == 1) {
             var sr = p as SchematicPrimitive.SRect;
-            var y = sr.item3;
-            var x = sr.item2;
-            var w = sr.item4;
-            var ly = sr.item1;
-            var h = sr.item5;
+            var y = sr.Item3;
+            var x = sr.Item2;
+            var w = sr.Item4;
+            var ly = sr.Item1;
+            var h = sr.Item5;
             // The rectangle is drawn as a closed five-point polyline; the first corner is repeated
             // to close it.
             d.DrawPolyline(
@@ -336,29 +336,29 @@ namespace Melronor.Export.Electrical {
               pdfColorOf(ly));
           } else if (p.Tag == 2) {
             var sc = p as SchematicPrimitive.SCircle;
-            var rr = sc.item4;
-            var ly = sc.item1;
-            var y = sc.item3;
-            var x = sc.item2;
+            var rr = sc.Item4;
+            var ly = sc.Item1;
+            var y = sc.Item3;
+            var x = sc.Item2;
             d.DrawPolyline(circlePoints(x, y, rr, k), pdfLineWidth(ly),
                            pdfColorOf(ly));
           } else if (p.Tag == 3) {
             var sa = p as SchematicPrimitive.SArc;
-            var rr = sa.item4;
-            var ly = sa.item1;
-            var y = sa.item3;
-            var x = sa.item2;
-            var e1 = sa.item6;
-            var e0 = sa.item5;
+            var rr = sa.Item4;
+            var ly = sa.Item1;
+            var y = sa.Item3;
+            var x = sa.Item2;
+            var e1 = sa.Item6;
+            var e0 = sa.Item5;
             d.DrawPolyline(arcPoints(x, y, rr, e0, e1, k), pdfLineWidth(ly),
                            pdfColorOf(ly));
           } else {
             var st = p as SchematicPrimitive.SText;
-            var y = st.item3;
-            var x = st.item2;
-            var txt = st.item5;
-            var ly = st.item1;
-            var hh = st.item4;
+            var y = st.Item3;
+            var x = st.Item2;
+            var txt = st.Item5;
+            var ly = st.Item1;
+            var hh = st.Item4;
             d.DrawTextColored((x * k), (y * k), (hh * k),
                               localizePrimitiveText(model.language, txt),
                               pdfColorOf(ly));

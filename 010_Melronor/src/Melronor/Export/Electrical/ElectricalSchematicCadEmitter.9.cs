@@ -60,11 +60,11 @@ namespace Melronor.Export.Electrical
                     m.designationValue,
                     m.moduleValue.partNumberValue,
                     m.moduleValue.manufacturerValue,
-                    string.Format(CultureInfo.InvariantCulture, "{0} / {1}", used, m.moduleValue.channelCountValue),
-                    (m.moduleValue.channelCountValue - used).ToString(CultureInfo.InvariantCulture),
+                    string.Format(CultureInfo.InvariantCulture, "{0} / {1}", used, m.moduleValue.channelsPerModuleValue),
+                    (m.moduleValue.channelsPerModuleValue - used).ToString(CultureInfo.InvariantCulture),
                     RackSlotChannelAllocator.terminalStrip(m.kindValue),
-                    m.moduleValue.backplaneCurrentValue.ToString(CultureInfo.InvariantCulture),
-                    m.moduleValue.fieldCurrentValue.ToString(CultureInfo.InvariantCulture),
+                    m.moduleValue.backplaneCurrentMaValue.ToString(CultureInfo.InvariantCulture),
+                    m.moduleValue.external24vCurrentMaValue.ToString(CultureInfo.InvariantCulture),
                     m.moduleValue.orderNumberValue,
                     sheet
                 });
@@ -235,7 +235,7 @@ namespace Melronor.Export.Electrical
             {
                 return ListModule.OfArray(new[]
                 {
-                    string.Format(CultureInfo.InvariantCulture, "=CTRL+R{0}-{1}", plan.rackAllocation.rackNumberValue, inf.roleValue),
+                    string.Format(CultureInfo.InvariantCulture, "=CTRL+R{0}-{1}", plan.rackAllocation.rackNumber, inf.roleValue),
                     inf.roleValue,
                     inf.partNumberValue,
                     inf.manufacturerValue,

@@ -19,7 +19,7 @@ public static partial class ElectricalSchematicCadEmitter
         Tuple<int, int> channelRange = firstAndLastChannel(page); int firstCh = channelRange.Item1; int lastCh = channelRange.Item2;
         sheetHeader(c, plan, string.Format(
             "SLOT {0:D2} DO WIRING: {1} ({2} PT) - CHANNELS {3}..{4} - PAGE {5}/{6}",
-            m.slotValue, m.moduleValue.nameValue, m.moduleValue.pointCountValue,
+            m.slotValue, m.moduleValue.partNumberValue, m.moduleValue.channelsPerModuleValue,
             firstCh,
             lastCh,
             pageIndex + 1,
@@ -31,7 +31,7 @@ public static partial class ElectricalSchematicCadEmitter
         int lastIndex = page.Length - 1; int lastRow = ((lastIndex < 0) ? 0 : lastIndex);
         double titleBottom = 514d - (lastRow) * 22.8 - 14d;
         c.Rect(SchematicLayer.LActuator, 35d, titleBottom, 165d, titleTop - titleBottom + 22d);
-        c.Text(SchematicLayer.LActuator, 35d + 3.5, titleTop + 14.5, 3.5, fitMm(132d, 3.5, string.Format("{0}  {1}", m.designationValue, m.moduleValue.nameValue)));
+        c.Text(SchematicLayer.LActuator, 35d + 3.5, titleTop + 14.5, 3.5, fitMm(132d, 3.5, string.Format("{0}  {1}", m.designationValue, m.moduleValue.partNumberValue)));
         c.Line(SchematicLayer.LPower24, 480d, titleBottom, 480d, titleTop + 12d);
         c.Text(SchematicLayer.LPower24, 480d - 6d, titleTop + 14.5, 2.5, "N24 (0V)");
         // the terminal-strip label `TB <strip>` of the DO bank

@@ -10,7 +10,7 @@ namespace Melronor.Export.Electrical
 {
     public static partial class ElectricalSchematicCadEmitter
     {
-        internal static CultureInfo InvariantCulture => ExportConstants.ComparisonHelpers.InvariantCulture;
+        internal static CultureInfo InvariantCulture => App.Reporting.ComparisonHelpers.InvariantCulture;
 
         internal static double LatinCharWidthFactor(char ch, Unit unitVar)
         {
@@ -366,7 +366,7 @@ namespace Melronor.Export.Electrical
         internal static int boundCount(ElectricalPlan plan, string kind)
         {
             // A kind missing from the sizings counts as 0 rather than failing.
-            FSharpOption<KindSizing> fsharpOption = ListModule.TryFind<KindSizing>(new BoundSizingPredicate(kind), plan.rackAllocation.kindSizings);
+            FSharpOption<KindSizing> fsharpOption = ListModule.TryFind<KindSizing>(new BoundSizingPredicate(kind), plan.rackAllocation.kindSizingList);
             if (fsharpOption == null)
             {
                 return 0;
@@ -378,7 +378,7 @@ namespace Melronor.Export.Electrical
 
         internal static int moduleCount(ElectricalPlan plan, string kind)
         {
-            FSharpOption<KindSizing> fsharpOption = ListModule.TryFind<KindSizing>(new KindSizingMatchCopy(kind), plan.rackAllocation.kindSizings);
+            FSharpOption<KindSizing> fsharpOption = ListModule.TryFind<KindSizing>(new KindSizingMatchCopy(kind), plan.rackAllocation.kindSizingList);
             if (fsharpOption == null)
             {
                 return 0;

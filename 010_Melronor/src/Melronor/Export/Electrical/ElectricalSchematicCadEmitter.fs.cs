@@ -24,8 +24,8 @@ public static partial class ElectricalSchematicCadEmitter
     PrintfFormat<FSharpFunc<int, FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>>>>, Unit, string, string, Tuple<int, string, int, int, int, int, int>> printfFormat = new("SLOT %02d DI WIRING: %s (%d PT) - CHANNELS %d..%d - PAGE %d/%d");
     FSharpFunc<int, FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>>>> f = PrintfModule.PrintFormatToStringThen(printfFormat);
     int slotValue = m.slotValue;
-    string modelValue = m.moduleValue.modelValue;
-    int pointCountValue = m.moduleValue.pointCountValue;
+    string modelValue = m.moduleValue.partNumberValue;
+    int pointCountValue = m.moduleValue.channelsPerModuleValue;
     // Page numbers in the title are 1-based, while pageIndex is 0-based.
     int xp = pageIndex + 1;
     int count2 = pageCount;
@@ -42,7 +42,7 @@ public static partial class ElectricalSchematicCadEmitter
     // This is the bottom edge, 14 below the last row. For 16 rows: 514 - 15 * 22.8 - 14 = 158.0.
     double num3 = 514.0 - num2 * 22.8 - 14.0;
     string text2 = (m.moduleValue.descriptionValue ?? "").ToLowerInvariant();
-    string text3 = (m.moduleValue.modelValue ?? "").ToUpperInvariant();
+    string text3 = (m.moduleValue.partNumberValue ?? "").ToUpperInvariant();
     // A description containing "sink/source" does not count as sinking, so a dual-mode card falls
     // back to the model text, where NPN or SINK marks it as sinking.
     bool flag = (text2.Contains("sink") && !text2.Contains("sink/source")) ? true : text3.Contains("NPN");
@@ -55,7 +55,7 @@ public static partial class ElectricalSchematicCadEmitter
     canvas.Rect(SchematicLayer.LSensor, 314.0, num3, 246.0, num - num3 + 22.0);
     canvas.Line(SchematicLayer.LFrame, 344.0, num3, 344.0, num + 12.0);
     FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> printfFormat3 = PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("%s   %s (%s)"));
-    canvas.Text(SchematicLayer.LSensor, 318.0, num + 15.0, 3.5, fitMm(238.0, 3.5, FSharpFunc<string, string>.InvokeFast(printfFormat3, m.designationValue, m.moduleValue.modelValue, m.moduleValue.vendorValue)));
+    canvas.Text(SchematicLayer.LSensor, 318.0, num + 15.0, 3.5, fitMm(238.0, 3.5, FSharpFunc<string, string>.InvokeFast(printfFormat3, m.designationValue, m.moduleValue.partNumberValue, m.moduleValue.manufacturerValue)));
     // The COM feed runs 5.5 above the top rail so it clears the first channel row.
     double num4 = num + 5.5;
     // The common goes to the opposite rail from the sensor output. A sinking (NPN) card ties COM

@@ -25,6 +25,15 @@ public static partial class EplanAmlAndPartsEmitter
             new XAttribute(XName.Get("RefBaseRoleClassPath"), $"AutomationProjectConfigurationRoleClassLib/{name}"));
 
     /// <summary>
+    /// A CAEX attribute: its name, XML Schema data type and value.
+    /// </summary>
+    internal static XElement amlAttr(string name, string dataType, string value) =>
+        new XElement(XName.Get("Attribute"),
+            new XAttribute(XName.Get("Name"), name),
+            new XAttribute(XName.Get("AttributeDataType"), dataType),
+            new XElement(XName.Get("Value"), value ?? ""));
+
+    /// <summary>
     /// Builds a stable AML ID from the project UID and a suffix. Each suffix must be unique within
     /// one document, or two elements end up with the same ID.
     /// </summary>
@@ -189,7 +198,7 @@ public static partial class EplanAmlAndPartsEmitter
                 amlAttr("Manufacturer", "xs:string", module.moduleValue.Manufacturer),
                 amlAttr("OrderNumber", "xs:string", module.moduleValue.OrderNumber),
                 amlAttr("ChannelType", "xs:string", module.kindValue),
-                amlAttr("ChannelsPerModule", "xs:integer", module.moduleValue.Channels.ToString(CultureInfo.InvariantCulture)),
+                amlAttr("ChannelsPerModule", "xs:integer", module.moduleValue.ChannelsPerModule.ToString(CultureInfo.InvariantCulture)),
                 amlAttr("SelectionBasis", "xs:string", module.moduleValue.SelectionBasis),
                 amlAttr("TerminalStrip", "xs:string", RackSlotChannelAllocator.terminalStrip(module.kindValue)));
             // Channels are added in list order, which sets their order in the document.

@@ -65,7 +65,7 @@ public static partial class IoBomWorkbookEmitter
     }
 
     /// <summary>JSON object for a digital-output channel pair.</summary>
-    internal static J pairJson(DoChannelPair p) => EngineeringCommon.obj(ListModule.OfArray(new Tuple<string, J>[]
+    internal static J pairJson(DoChannelPair p) => EngineeringCommon.CreateJsonObject(ListModule.OfArray(new Tuple<string, J>[]
                 {
                    new Tuple<string, J>("pairId", JsonValue.Create(p.pairKey)),
                    new Tuple<string, J>("leftWorkId", JsonValue.Create(p.leftWork)),
@@ -78,7 +78,7 @@ public static partial class IoBomWorkbookEmitter
                }));
 
     /// <summary>JSON object for a channel position.</summary>
-    internal static J positionJson(ChannelPosition c) => EngineeringCommon.obj(ListModule.OfArray(new Tuple<string, J>[]
+    internal static J positionJson(ChannelPosition c) => EngineeringCommon.CreateJsonObject(ListModule.OfArray(new Tuple<string, J>[]
                 {
                    new Tuple<string, J>("channel", JsonValue.Create(c.channelValue)),
                    new Tuple<string, J>("pin", JsonValue.Create(c.pinValue)),
@@ -95,7 +95,7 @@ public static partial class IoBomWorkbookEmitter
                }));
 
     /// <summary>JSON object for an address/layout diagnostic.</summary>
-    internal static J diagnosticJson(AddressLayoutDiagnostic d) => EngineeringCommon.obj(ListModule.OfArray(new Tuple<string, J>[]
+    internal static J diagnosticJson(AddressLayoutDiagnostic d) => EngineeringCommon.CreateJsonObject(ListModule.OfArray(new Tuple<string, J>[]
                 {
                    new Tuple<string, J>("code", JsonValue.Create(d.codeValue)),
                    new Tuple<string, J>("subcode", JsonValue.Create(d.subcodeValue)),

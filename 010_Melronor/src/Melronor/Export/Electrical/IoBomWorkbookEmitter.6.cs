@@ -26,7 +26,7 @@ namespace Melronor.Export.Electrical
             // pairs in the same table, so pairs always list first.
             var defectRows = ListModule.Map<Tuple<string, string, string>, FSharpList<string>>(DividerRowBuilder.Instance, a.unpairedMutexList);
 
-            var powerRows = ListModule.Map<PowerBudgetLine, FSharpList<string>>(PowerBudgetRow.Instance, plan.powerBudgetValue.zt);
+            var powerRows = ListModule.Map<PowerBudgetLine, FSharpList<string>>(PowerBudgetRow.Instance, plan.powerBudgetValue.budgetLines);
 
             int boundChannels = 0;
             foreach (KindSizing sizing in a.kindSizingList)
@@ -68,7 +68,7 @@ namespace Melronor.Export.Electrical
                 + $"<div class=\"iobom-kpi\"><div class=\"k-label\">Vendor Preset</div><div class=\"k-val\">{WebUtility.HtmlEncode(plan.vendorName.ToUpperInvariant())}</div><div class=\"k-sub\">Spare policy {plan.sparePercentValue.ToString("0.###", ReportHelpers.inv)}% · {(plan.interposingRelayFlag ? "Interposing Relay (-RY)" : "Direct DO")}</div></div>"
                 + $"<div class=\"iobom-kpi\"><div class=\"k-label\">Bound Physical I/O</div><div class=\"k-val\">{boundChannels.ToString(CultureInfo.InvariantCulture)} ch</div><div class=\"k-sub\">Sized PLC cards: {sizedModules.ToString(CultureInfo.InvariantCulture)} module(s)</div></div>"
                 + $"<div class=\"iobom-kpi\"><div class=\"k-label\">Logical Unbound</div><div class=\"k-val\">{a.logicalUnboundRows.Length.ToString(CultureInfo.InvariantCulture)} port(s)</div><div class=\"k-sub\">Zero hardware procured / synthesized</div></div>"
-                + $"<div class=\"iobom-kpi\"><div class=\"k-label\">24VDC Design Load</div><div class=\"k-val\">{plan.powerBudgetValue.zw.ToString("0.###", ReportHelpers.inv)} mA</div><div class=\"k-sub\">Recommended SMPS: {WebUtility.HtmlEncode(plan.powerBudgetValue.zx)} (5V: {plan.powerBudgetValue.zy.ToString(CultureInfo.InvariantCulture)} mA)</div></div>"
+                + $"<div class=\"iobom-kpi\"><div class=\"k-label\">24VDC Design Load</div><div class=\"k-val\">{plan.powerBudgetValue.designMilliamps.ToString("0.###", ReportHelpers.inv)} mA</div><div class=\"k-sub\">Recommended SMPS: {WebUtility.HtmlEncode(plan.powerBudgetValue.recommendedSmpsModel)} (5V: {plan.powerBudgetValue.backplaneMilliamps.ToString(CultureInfo.InvariantCulture)} mA)</div></div>"
                 + "</div>";
 
             FSharpList<string> layoutIssueHeaders = ListModule.OfArray(new[] { "Code", "Subcode", "Severity", "Kind", "Address", "Logical path", "Message" });
@@ -93,7 +93,7 @@ namespace Melronor.Export.Electrical
                           + "<section class=\"panel\"><h2>Double-acting pairing (2n / 2n+1)</h2><p>" + WebUtility.HtmlEncode("Mutually exclusive (<|>) Works that each own exactly one bound DO channel share adjacent channels (2n, 2n+1) of one module; declared addresses are never changed.") + "</p><div class=\"table-scroll\">" + ReportHelpers.table(pairH, Microsoft.FSharp.Core.Operators.op_Append<FSharpList<string>>(pairRows, defectRows)) + "</div></section>"
                           + "<section class=\"panel\"><h2>Typed I/O schedule</h2>" + styledScheduleTable(scheduleHeaders, scheduleTextRows(plan)) + "</section>"
                           + "<section class=\"panel\"><h2>24VDC power budget (planning)</h2><div class=\"table-scroll\">" + ReportHelpers.table(powerHeaders, powerRows) + "</div>"
-                          + $"<p>Total {plan.powerBudgetValue.zu.ToString("0.###", ReportHelpers.inv)} mA · design {plan.powerBudgetValue.zw.ToString("0.###", ReportHelpers.inv)} mA · recommended SMPS {WebUtility.HtmlEncode(plan.powerBudgetValue.zx)} · backplane {plan.powerBudgetValue.zy.ToString(CultureInfo.InvariantCulture)} mA</p></section>";
+                          + $"<p>Total {plan.powerBudgetValue.totalMilliamps.ToString("0.###", ReportHelpers.inv)} mA · design {plan.powerBudgetValue.designMilliamps.ToString("0.###", ReportHelpers.inv)} mA · recommended SMPS {WebUtility.HtmlEncode(plan.powerBudgetValue.recommendedSmpsModel)} · backplane {plan.powerBudgetValue.backplaneMilliamps.ToString(CultureInfo.InvariantCulture)} mA</p></section>";
 
             return EngineeringCommon.htmlDocument("Typed I/O and hardware BOM", body, "");
         }
@@ -256,7 +256,7 @@ namespace Melronor.Export.Electrical
             /// Each text-transport row becomes an object with its channel id and a fixed reason.
             /// The list is built by consing onto Empty, so channelId comes before reason.
             /// </summary>
-            public override JsonNode Invoke(IoChannelPlan.IoChannelRow c) => EngineeringCommon.obj(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("channelId", JsonValue.Create(c.Id)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("reason", JsonValue.Create("Text transport is not a discrete or analog hardware channel; choose a bus/interface explicitly")), FSharpList<Tuple<string, JsonNode>>.Empty)));
+            public override JsonNode Invoke(IoChannelPlan.IoChannelRow c) => EngineeringCommon.CreateJsonObject(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("channelId", JsonValue.Create(c.Id)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("reason", JsonValue.Create("Text transport is not a discrete or analog hardware channel; choose a bus/interface explicitly")), FSharpList<Tuple<string, JsonNode>>.Empty)));
 
             internal static readonly ChannelRowJsonMapper Instance = new ChannelRowJsonMapper();
         }

@@ -20,7 +20,7 @@ public static partial class IoBomWorkbookEmitter {
         /// output format.
         /// </summary>
         public override JsonNode Invoke(IoChannelRow c) =>
-            EngineeringCommon.obj(ListModule.OfArray(new[] {
+            EngineeringCommon.CreateJsonObject(ListModule.OfArray(new[] {
                 Tuple.Create("channelId", (JsonNode)JsonValue.Create(c.Id)),
                 Tuple.Create("kind", (JsonNode)JsonValue.Create(c.Kind)),
                 Tuple.Create("logicalPath", (JsonNode)JsonValue.Create(c.Logical)),
@@ -54,7 +54,7 @@ public static partial class IoBomWorkbookEmitter {
         }
 
         public override JsonNode Invoke(IoModuleSizing s) =>
-            EngineeringCommon.obj(ListModule.OfArray(new[] {
+            EngineeringCommon.CreateJsonObject(ListModule.OfArray(new[] {
                 Tuple.Create("kind", (JsonNode)JsonValue.Create(s.Kind)),
                 Tuple.Create("usedChannels", (JsonNode)JsonValue.Create(s.Used)),
                 Tuple.Create("targetChannels", (JsonNode)JsonValue.Create(s.Target)),

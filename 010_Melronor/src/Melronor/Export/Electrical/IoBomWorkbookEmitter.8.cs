@@ -92,7 +92,7 @@ namespace Melronor.Export.Electrical {
           XlCell.NewStr("MODULE", XlStyle.BodyText),
           XlCell.NewStr(RackSlotChannelAllocator.terminalStrip(m.kindValue), XlStyle.BodyText),
           XlCell.NewStr("", XlStyle.BodyText),
-          XlCell.NewStr(m.moduleValue.sourceValue, XlStyle.BodyText)
+          XlCell.NewStr(m.moduleValue.selectionBasisValue, XlStyle.BodyText)
         });
         // The module row is consed ahead of its channel rows, so each module heads its own block;
         // the channel rows keep the order of channelsValue.
@@ -175,9 +175,9 @@ namespace Melronor.Export.Electrical {
           s.spareValue.ToString(CultureInfo.InvariantCulture),
           s.moduleSelection.partNumberValue,
           s.moduleSelection.manufacturerValue,
-          (s.countValue * s.moduleSelection.channelCountValue).ToString(CultureInfo.InvariantCulture),
+          (s.countValue * s.moduleSelection.channelsPerModuleValue).ToString(CultureInfo.InvariantCulture),
           s.pairingGapValue.ToString(CultureInfo.InvariantCulture),
-          s.moduleSelection.sourceValue
+          s.moduleSelection.selectionBasisValue
         });
       }
     }

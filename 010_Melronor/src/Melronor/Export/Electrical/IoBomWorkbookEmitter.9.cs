@@ -49,7 +49,7 @@ namespace Melronor.Export.Electrical
         Tuple<string, JsonNode> tuple5 = new Tuple<string, JsonNode>(key5, JsonValue.Create(partNumber4, options5));
         string key6 = "channels";
         FSharpList<ChannelPosition> fSharpList = m.channelsValue;
-        return EngineeringCommon.obj(FSharpList<Tuple<string, JsonNode>>.Cons(tuple, FSharpList<Tuple<string, JsonNode>>.Cons(tuple2, FSharpList<Tuple<string, JsonNode>>.Cons(tuple3, FSharpList<Tuple<string, JsonNode>>.Cons(tuple4, FSharpList<Tuple<string, JsonNode>>.Cons(tuple5, FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>(key6, EngineeringCommon.array(SeqModule.Map<ChannelPosition, JsonNode>(ChannelPositionJsonMapper.Instance, fSharpList))), FSharpList<Tuple<string, JsonNode>>.Empty)))))));
+        return EngineeringCommon.CreateJsonObject(FSharpList<Tuple<string, JsonNode>>.Cons(tuple, FSharpList<Tuple<string, JsonNode>>.Cons(tuple2, FSharpList<Tuple<string, JsonNode>>.Cons(tuple3, FSharpList<Tuple<string, JsonNode>>.Cons(tuple4, FSharpList<Tuple<string, JsonNode>>.Cons(tuple5, FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>(key6, EngineeringCommon.array(SeqModule.Map<ChannelPosition, JsonNode>(ChannelPositionJsonMapper.Instance, fSharpList))), FSharpList<Tuple<string, JsonNode>>.Empty)))))));
       }
 
       /// <summary>
@@ -98,7 +98,7 @@ namespace Melronor.Export.Electrical
         string key4 = "reason";
         text = reason;
         JsonNodeOptions? options3 = null;
-        return EngineeringCommon.obj(FSharpList<Tuple<string, JsonNode>>.Cons(item, FSharpList<Tuple<string, JsonNode>>.Cons(item2, FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>(key4, JsonValue.Create(text, options3)), FSharpList<Tuple<string, JsonNode>>.Empty))));
+        return EngineeringCommon.CreateJsonObject(FSharpList<Tuple<string, JsonNode>>.Cons(item, FSharpList<Tuple<string, JsonNode>>.Cons(item2, FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>(key4, JsonValue.Create(text, options3)), FSharpList<Tuple<string, JsonNode>>.Empty))));
       }
 
       internal static readonly ReasonTupleJsonMapper Instance = new ReasonTupleJsonMapper();
@@ -144,7 +144,7 @@ namespace Melronor.Export.Electrical
         // say.
         string infrastructureTag6 = "CATALOG_PRESET";
         JsonNodeOptions? options6 = null;
-        return EngineeringCommon.obj(FSharpList<Tuple<string, JsonNode>>.Cons(tuple, FSharpList<Tuple<string, JsonNode>>.Cons(tuple2, FSharpList<Tuple<string, JsonNode>>.Cons(tuple3, FSharpList<Tuple<string, JsonNode>>.Cons(tuple4, FSharpList<Tuple<string, JsonNode>>.Cons(tuple5, FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>(key6, JsonValue.Create(infrastructureTag6, options6)), FSharpList<Tuple<string, JsonNode>>.Empty)))))));
+        return EngineeringCommon.CreateJsonObject(FSharpList<Tuple<string, JsonNode>>.Cons(tuple, FSharpList<Tuple<string, JsonNode>>.Cons(tuple2, FSharpList<Tuple<string, JsonNode>>.Cons(tuple3, FSharpList<Tuple<string, JsonNode>>.Cons(tuple4, FSharpList<Tuple<string, JsonNode>>.Cons(tuple5, FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>(key6, JsonValue.Create(infrastructureTag6, options6)), FSharpList<Tuple<string, JsonNode>>.Empty)))))));
       }
 
       internal static readonly InfrastructureJsonMapper Instance = new InfrastructureJsonMapper();
@@ -339,7 +339,7 @@ namespace Melronor.Export.Electrical
         // There are eight cells in this order: designation, kind, slot, part number, description,
         // used/total, terminal strip and subrack. Table headers built elsewhere have to follow the
         // same order.
-        return FSharpList<string>.Cons(designation, FSharpList<string>.Cons(kind, FSharpList<string>.Cons(slot, FSharpList<string>.Cons(partNumber, FSharpList<string>.Cons(description, FSharpList<string>.Cons(FSharpFunc<int, int>.InvokeFast<string>(ratio, source.Length, m.moduleValue.channelCountValue), FSharpList<string>.Cons(RackSlotChannelAllocator.terminalStrip(m.kindValue), FSharpList<string>.Cons(m.moduleValue.subrackValue, FSharpList<string>.Empty))))))));
+        return FSharpList<string>.Cons(designation, FSharpList<string>.Cons(kind, FSharpList<string>.Cons(slot, FSharpList<string>.Cons(partNumber, FSharpList<string>.Cons(description, FSharpList<string>.Cons(FSharpFunc<int, int>.InvokeFast<string>(ratio, source.Length, m.moduleValue.channelsPerModuleValue), FSharpList<string>.Cons(RackSlotChannelAllocator.terminalStrip(m.kindValue), FSharpList<string>.Cons(m.moduleValue.orderNumberValue, FSharpList<string>.Empty))))))));
       }
 
       internal static readonly AllocationSummaryRow Instance = new AllocationSummaryRow();

@@ -87,7 +87,7 @@ public static partial class IoBomWorkbookEmitter
                 // The Name carries the rack-wide slot instead.
                 var moduleName = "=CTRL+R1-A" + slot.ToString("00", System.Globalization.CultureInfo.InvariantCulture); var moduleId = $"module-{module.Kind}-{mod + 1}";
                 var mdl = new XElement("InternalElement", new XAttribute("Name", moduleName), new XAttribute("ID", moduleId));
-                mdl.Add(new object[] { Attr("Rack", "xs:integer", "1"), Attr("Slot", "xs:integer", slot.ToString(System.Globalization.CultureInfo.InvariantCulture)), Attr("PartNumber", "xs:string", module.Part), Attr("ChannelType", "xs:string", module.Kind) });
+                mdl.Add(new object[] { EplanAmlAndPartsEmitter.amlAttr("Rack", "xs:integer", "1"), EplanAmlAndPartsEmitter.amlAttr("Slot", "xs:integer", slot.ToString(System.Globalization.CultureInfo.InvariantCulture)), EplanAmlAndPartsEmitter.amlAttr("PartNumber", "xs:string", module.Part), EplanAmlAndPartsEmitter.amlAttr("ChannelType", "xs:string", module.Kind) });
                 // Each module adds one MODULE row to the device sheet, followed by one row per
                 // channel. Rack is fixed at "1" here and in the AML Rack attribute.
                 partRows.Add(ListModule.OfArray(new[] { moduleName, module.Part, module.Manufacturer, module.Kind, "1", slot.ToString(System.Globalization.CultureInfo.InvariantCulture), "", "", "MODULE" }));
@@ -105,10 +105,10 @@ public static partial class IoBomWorkbookEmitter
                     var ch2 = new XElement("InternalElement",
                         new XAttribute("Name", "CH" + (ch + 1).ToString("00", System.Globalization.CultureInfo.InvariantCulture)),
                         new XAttribute("ID", moduleId + "-ch-" + (ch + 1).ToString(System.Globalization.CultureInfo.InvariantCulture)));
-                    ch2.Add(new object[] { Attr("ChannelIndex", "xs:integer", (ch + 1).ToString(System.Globalization.CultureInfo.InvariantCulture)), Attr("IsSpare", "xs:boolean", channel is null ? "true" : "false") });
+                    ch2.Add(new object[] { EplanAmlAndPartsEmitter.amlAttr("ChannelIndex", "xs:integer", (ch + 1).ToString(System.Globalization.CultureInfo.InvariantCulture)), EplanAmlAndPartsEmitter.amlAttr("IsSpare", "xs:boolean", channel is null ? "true" : "false") });
                     if (channel is not null)
                     {
-                        var item = channel.Value; ch2.Add(new object[] { Attr("Address", "xs:string", item.Address), Attr("LogicalPath", "xs:string", item.Logical), Attr("DataType", "xs:string", item.DataType) });
+                        var item = channel.Value; ch2.Add(new object[] { EplanAmlAndPartsEmitter.amlAttr("Address", "xs:string", item.Address), EplanAmlAndPartsEmitter.amlAttr("LogicalPath", "xs:string", item.Logical), EplanAmlAndPartsEmitter.amlAttr("DataType", "xs:string", item.DataType) });
                         // A bound channel row puts the address and logical path into the Address
                         // and Function columns. A spare channel row has an empty address and the
                         // Function "SPARE".

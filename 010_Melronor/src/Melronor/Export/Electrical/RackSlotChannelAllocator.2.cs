@@ -20,23 +20,23 @@ namespace Melronor.Export.Electrical {
                     a = 0;
                     // Each step mixes the previous value with shifts before adding the next field.
                     // Reordering the fields changes every stored hash.
-                    a = -1640531527 + (b._pin+((a<<6)+(a>>2)));
-                    a = -1640531527 + (b._slot+((a<<6)+(a>>2)));
+                    a = -1640531527 + (b.pin+((a<<6)+(a>>2)));
+                    a = -1640531527 + (b.slot+((a<<6)+(a>>2)));
                     return a;
                 }
                 case 1: {
                     var b = ((AddressRvelteria.RelativeGroupPin)(object)@this);
                     a = 1;
-                    a = -1640531527 + (b._pin+((a<<6)+(a>>2)));
-                    a = -1640531527 + (b._groupIndex+((a<<6)+(a>>2)));
+                    a = -1640531527 + (b.pin+((a<<6)+(a>>2)));
+                    a = -1640531527 + (b.groupIndex+((a<<6)+(a>>2)));
                     return a;
                 }
                 case 2: {
                     var b = ((AddressRvelteria.ProvisionalUnconfirmed)(object)@this);
                     a = 2;
-                    a = -1640531527 + (((b._message is null) ? (0) : b._message.GetHashCode())+((a<<6)+(a>>2)));
-                    a = -1640531527 + (((b._severity is null) ? (0) : b._severity.GetHashCode())+((a<<6)+(a>>2)));
-                    a = -1640531527 + (((b._subcode is null) ? (0) : b._subcode.GetHashCode())+((a<<6)+(a>>2)));
+                    a = -1640531527 + (((b.message is null) ? (0) : b.message.GetHashCode())+((a<<6)+(a>>2)));
+                    a = -1640531527 + (((b.severity is null) ? (0) : b.severity.GetHashCode())+((a<<6)+(a>>2)));
+                    a = -1640531527 + (((b.subcode is null) ? (0) : b.subcode.GetHashCode())+((a<<6)+(a>>2)));
                     return a;
                 }
                 case 3: {
@@ -44,9 +44,9 @@ namespace Melronor.Export.Electrical {
                     a = 3;
                     // The optional slot hint is hashed through comp so that it stays consistent
                     // with the comparer-based equality.
-                    a = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<int>>(comp,b._slotHintOpt)+((a<<6)+(a>>2)));
-                    a = -1640531527 + (((b._message is null) ? (0) : b._message.GetHashCode())+((a<<6)+(a>>2)));
-                    a = -1640531527 + (((b._subcode is null) ? (0) : b._subcode.GetHashCode())+((a<<6)+(a>>2)));
+                    a = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<int>>(comp,b.slotHintOpt)+((a<<6)+(a>>2)));
+                    a = -1640531527 + (((b.message is null) ? (0) : b.message.GetHashCode())+((a<<6)+(a>>2)));
+                    a = -1640531527 + (((b.subcode is null) ? (0) : b.subcode.GetHashCode())+((a<<6)+(a>>2)));
                     return a;
                 }
             }
@@ -61,21 +61,21 @@ namespace Melronor.Export.Electrical {
                 default: {
                     var a = ((AddressRvelteria.ExactChassisSlot)(object)@this);
                     var b = ((AddressRvelteria.ExactChassisSlot)(object)obj);
-                    if (a._slot==b._slot) return a._pin==b._pin;
+                    if (a.slot==b.slot) return a.pin==b.pin;
                     return false;
                 }
                 case 1: {
                     var a = ((AddressRvelteria.RelativeGroupPin)(object)@this);
                     var b = ((AddressRvelteria.RelativeGroupPin)(object)obj);
-                    if (a._groupIndex==b._groupIndex) return a._pin==b._pin;
+                    if (a.groupIndex==b.groupIndex) return a.pin==b.pin;
                     return false;
                 }
                 case 2: {
                     var a = ((AddressRvelteria.ProvisionalUnconfirmed)(object)@this);
                     var b = ((AddressRvelteria.ProvisionalUnconfirmed)(object)obj);
                     // Strings are compared ordinally, and two nulls are equal.
-                    if (string.Equals(a._subcode,b._subcode)) {
-                        if (string.Equals(a._severity,b._severity)) return string.Equals(a._message,b._message);
+                    if (string.Equals(a.subcode,b.subcode)) {
+                        if (string.Equals(a.severity,b.severity)) return string.Equals(a.message,b.message);
                         else return false;
                     }
                     else return false;
@@ -83,10 +83,10 @@ namespace Melronor.Export.Electrical {
                 case 3: {
                     var a = ((AddressRvelteria.HardConflictUnplaced)(object)@this);
                     var b = ((AddressRvelteria.HardConflictUnplaced)(object)obj);
-                    if (string.Equals(a._subcode,b._subcode)) {
+                    if (string.Equals(a.subcode,b.subcode)) {
                         // The slot hint is compared last and only through comp. Two absent hints
                         // are equal.
-                        if (string.Equals(a._message,b._message)) return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpOption<int>>(comp,a._slotHintOpt,b._slotHintOpt);
+                        if (string.Equals(a.message,b.message)) return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpOption<int>>(comp,a.slotHintOpt,b.slotHintOpt);
                         else return false;
                     }
                     else return false;
@@ -103,20 +103,20 @@ namespace Melronor.Export.Electrical {
                 default: {
                     var a = ((AddressRvelteria.ExactChassisSlot)(object)@this);
                     var b = ((AddressRvelteria.ExactChassisSlot)(object)obj);
-                    if (a._slot==b._slot) return a._pin==b._pin;
+                    if (a.slot==b.slot) return a.pin==b.pin;
                     return false;
                 }
                 case 1: {
                     var a = ((AddressRvelteria.RelativeGroupPin)(object)@this);
                     var b = ((AddressRvelteria.RelativeGroupPin)(object)obj);
-                    if (a._groupIndex==b._groupIndex) return a._pin==b._pin;
+                    if (a.groupIndex==b.groupIndex) return a.pin==b.pin;
                     return false;
                 }
                 case 2: {
                     var a = ((AddressRvelteria.ProvisionalUnconfirmed)(object)@this);
                     var b = ((AddressRvelteria.ProvisionalUnconfirmed)(object)obj);
-                    if (string.Equals(a._subcode,b._subcode)) {
-                        if (string.Equals(a._severity,b._severity)) return string.Equals(a._message,b._message);
+                    if (string.Equals(a.subcode,b.subcode)) {
+                        if (string.Equals(a.severity,b.severity)) return string.Equals(a.message,b.message);
                         else return false;
                     }
                     else return false;
@@ -124,10 +124,10 @@ namespace Melronor.Export.Electrical {
                 case 3: {
                     var a = ((AddressRvelteria.HardConflictUnplaced)(object)@this);
                     var b = ((AddressRvelteria.HardConflictUnplaced)(object)obj);
-                    if (string.Equals(a._subcode,b._subcode)) {
+                    if (string.Equals(a.subcode,b.subcode)) {
                         // ER equality is used here instead of comp, so this overload needs no
                         // comparer.
-                        if (string.Equals(a._message,b._message)) return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<int>>(a._slotHintOpt,b._slotHintOpt);
+                        if (string.Equals(a.message,b.message)) return LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<int>>(a.slotHintOpt,b.slotHintOpt);
                         else return false;
                     }
                     else return false;

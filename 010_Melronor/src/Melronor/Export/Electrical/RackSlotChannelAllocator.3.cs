@@ -1,7 +1,7 @@
 using Microsoft.FSharp.Core;
 using System.Globalization;
 using System.Text.RegularExpressions;
-using Melronor.Export.Abstractions.IoChannelPlan;
+using static Melronor.Export.Abstractions.IoChannelPlan;
 
 namespace Melronor.Export.Electrical;
 

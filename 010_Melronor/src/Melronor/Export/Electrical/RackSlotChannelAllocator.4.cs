@@ -13,6 +13,41 @@ public static partial class RackSlotChannelAllocator
     /// </summary>
     internal abstract partial class AddressRvelteria : IEquatable<AddressRvelteria>, IStructuralEquatable, IComparable<AddressRvelteria>, IComparable, IStructuralComparable
     {
+        internal readonly int _tag;
+
+        internal AddressRvelteria(int tag)
+        {
+            _tag = tag;
+        }
+
+        public int Tag => _tag;
+
+        internal static AddressRvelteria NewExactChassisSlot(int slot, int pin) => new ExactChassisSlot(slot, pin);
+
+        internal static AddressRvelteria NewRelativeGroupPin(int groupIndex, int pin) => new RelativeGroupPin(groupIndex, pin);
+
+        internal static AddressRvelteria NewProvisionalUnconfirmed(string subcode, string severity, string message) => new ProvisionalUnconfirmed(subcode, severity, message);
+
+        internal static AddressRvelteria NewHardConflictUnplaced(string subcode, string message, FSharpOption<int> slotHintOpt) => new HardConflictUnplaced(subcode, message, slotHintOpt);
+
+        public int CompareTo(AddressRvelteria? obj)
+        {
+            if (obj == null)
+                return 1;
+            // Different cases order by tag; the same case compares its fields.
+            return _tag != obj._tag ? _tag - obj._tag : CompareRvelterias(this, obj, null);
+        }
+
+        public int CompareTo(object? obj) => CompareTo((AddressRvelteria?)obj);
+
+        public int CompareTo(object? obj, IComparer comp)
+        {
+            var other = (AddressRvelteria?)obj;
+            if (other == null)
+                return 1;
+            return _tag != other._tag ? _tag - other._tag : CompareRvelteriasWith(comp, this, other, null);
+        }
+
         public int GetHashCode(IEqualityComparer comp)
         {
             // Hashing goes through the structural comparer so that two rvelterias that are equal

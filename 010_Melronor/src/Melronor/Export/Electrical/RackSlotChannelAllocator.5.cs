@@ -10,6 +10,14 @@ namespace Melronor.Export.Electrical
     {
         internal sealed partial class PendingKindPlan : IEquatable<PendingKindPlan>
         {
+            internal readonly SelectedIoModule Selected2;
+            internal readonly string Kind2;
+            internal readonly int Width2;
+            internal readonly int Used2;
+            internal readonly int Target2;
+            internal readonly int ChannelCount;
+            internal readonly List<ModuleBuffer> BufferList;
+
             /// <summary>
             /// Fields are stored as given, with no range checks on width, used, target or count.
             /// </summary>

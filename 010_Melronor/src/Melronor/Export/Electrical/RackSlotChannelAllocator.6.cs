@@ -568,7 +568,7 @@ namespace Melronor.Export.Electrical
 
       public override string Invoke(KindSizing s)
       {
-        return s.moduleSelection.Name;
+        return s.moduleSelection.PartNumber;
       }
     }
 

@@ -360,13 +360,13 @@ namespace Melronor.Export.Electrical
                 {
                     AddressRvelteria.RelativeGroupPin left = (AddressRvelteria.RelativeGroupPin)@this;
                     AddressRvelteria.RelativeGroupPin right = (AddressRvelteria.RelativeGroupPin)obj;
-                    int byGroup = left._groupIndex.CompareTo(right._groupIndex);
+                    int byGroup = left.groupIndex.CompareTo(right.groupIndex);
                     if (byGroup != 0)
                     {
                         return byGroup;
                     }
 
-                    return left._pin.CompareTo(right._pin);
+                    return left.pin.CompareTo(right.pin);
                 }
                 case 2:
                 {
@@ -374,31 +374,31 @@ namespace Melronor.Export.Electrical
                     AddressRvelteria.ProvisionalUnconfirmed right = (AddressRvelteria.ProvisionalUnconfirmed)obj;
                     // Ordered by subcode, then severity, then message, all by ordinal comparison,
                     // so the order is culture-independent and case-sensitive.
-                    int bySubcode = string.CompareOrdinal(left._subcode, right._subcode);
+                    int bySubcode = string.CompareOrdinal(left.subcode, right.subcode);
                     if (bySubcode != 0)
                     {
                         return bySubcode;
                     }
 
-                    int bySeverity = string.CompareOrdinal(left._severity, right._severity);
+                    int bySeverity = string.CompareOrdinal(left.severity, right.severity);
                     if (bySeverity != 0)
                     {
                         return bySeverity;
                     }
 
-                    return string.CompareOrdinal(left._message, right._message);
+                    return string.CompareOrdinal(left.message, right.message);
                 }
                 case 3:
                 {
                     AddressRvelteria.HardConflictUnplaced left = (AddressRvelteria.HardConflictUnplaced)@this;
                     AddressRvelteria.HardConflictUnplaced right = (AddressRvelteria.HardConflictUnplaced)obj;
-                    int bySubcode = string.CompareOrdinal(left._subcode, right._subcode);
+                    int bySubcode = string.CompareOrdinal(left.subcode, right.subcode);
                     if (bySubcode != 0)
                     {
                         return bySubcode;
                     }
 
-                    int byMessage = string.CompareOrdinal(left._message, right._message);
+                    int byMessage = string.CompareOrdinal(left.message, right.message);
                     if (byMessage != 0)
                     {
                         return byMessage;
@@ -406,19 +406,19 @@ namespace Melronor.Export.Electrical
 
                     // The optional slot hint is only a final tie-breaker, and it uses F#
                     // structural comparison.
-                    return LanguagePrimitives.GenericComparisonWithComparer(LanguagePrimitives.GenericComparer, left._slotHintOpt, right._slotHintOpt);
+                    return LanguagePrimitives.GenericComparisonWithComparer(LanguagePrimitives.GenericComparer, left.slotHintOpt, right.slotHintOpt);
                 }
                 default:
                 {
                     AddressRvelteria.ExactChassisSlot left = (AddressRvelteria.ExactChassisSlot)@this;
                     AddressRvelteria.ExactChassisSlot right = (AddressRvelteria.ExactChassisSlot)obj;
-                    int bySlot = left._slot.CompareTo(right._slot);
+                    int bySlot = left.slot.CompareTo(right.slot);
                     if (bySlot != 0)
                     {
                         return bySlot;
                     }
 
-                    return left._pin.CompareTo(right._pin);
+                    return left.pin.CompareTo(right.pin);
                 }
             }
         }
@@ -435,61 +435,61 @@ namespace Melronor.Export.Electrical
                 {
                     AddressRvelteria.RelativeGroupPin left = (AddressRvelteria.RelativeGroupPin)@this;
                     AddressRvelteria.RelativeGroupPin right = (AddressRvelteria.RelativeGroupPin)objTemp;
-                    int byGroup = left._groupIndex.CompareTo(right._groupIndex);
+                    int byGroup = left.groupIndex.CompareTo(right.groupIndex);
                     if (byGroup != 0)
                     {
                         return byGroup;
                     }
 
-                    return left._pin.CompareTo(right._pin);
+                    return left.pin.CompareTo(right.pin);
                 }
                 case 2:
                 {
                     AddressRvelteria.ProvisionalUnconfirmed left = (AddressRvelteria.ProvisionalUnconfirmed)@this;
                     AddressRvelteria.ProvisionalUnconfirmed right = (AddressRvelteria.ProvisionalUnconfirmed)objTemp;
-                    int bySubcode = string.CompareOrdinal(left._subcode, right._subcode);
+                    int bySubcode = string.CompareOrdinal(left.subcode, right.subcode);
                     if (bySubcode != 0)
                     {
                         return bySubcode;
                     }
 
-                    int bySeverity = string.CompareOrdinal(left._severity, right._severity);
+                    int bySeverity = string.CompareOrdinal(left.severity, right.severity);
                     if (bySeverity != 0)
                     {
                         return bySeverity;
                     }
 
-                    return string.CompareOrdinal(left._message, right._message);
+                    return string.CompareOrdinal(left.message, right.message);
                 }
                 case 3:
                 {
                     AddressRvelteria.HardConflictUnplaced left = (AddressRvelteria.HardConflictUnplaced)@this;
                     AddressRvelteria.HardConflictUnplaced right = (AddressRvelteria.HardConflictUnplaced)objTemp;
-                    int bySubcode = string.CompareOrdinal(left._subcode, right._subcode);
+                    int bySubcode = string.CompareOrdinal(left.subcode, right.subcode);
                     if (bySubcode != 0)
                     {
                         return bySubcode;
                     }
 
-                    int byMessage = string.CompareOrdinal(left._message, right._message);
+                    int byMessage = string.CompareOrdinal(left.message, right.message);
                     if (byMessage != 0)
                     {
                         return byMessage;
                     }
 
-                    return LanguagePrimitives.GenericComparisonWithComparer(comp, left._slotHintOpt, right._slotHintOpt);
+                    return LanguagePrimitives.GenericComparisonWithComparer(comp, left.slotHintOpt, right.slotHintOpt);
                 }
                 default:
                 {
                     AddressRvelteria.ExactChassisSlot left = (AddressRvelteria.ExactChassisSlot)@this;
                     AddressRvelteria.ExactChassisSlot right = (AddressRvelteria.ExactChassisSlot)objTemp;
-                    int bySlot = left._slot.CompareTo(right._slot);
+                    int bySlot = left.slot.CompareTo(right.slot);
                     if (bySlot != 0)
                     {
                         return bySlot;
                     }
 
-                    return left._pin.CompareTo(right._pin);
+                    return left.pin.CompareTo(right.pin);
                 }
             }
         }

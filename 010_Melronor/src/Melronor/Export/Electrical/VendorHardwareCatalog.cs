@@ -16,16 +16,16 @@ namespace Melronor.Export.Electrical
     public static partial class VendorHardwareCatalog
     {
         public static FSharpList<string> supportedVendors =>
-            ExportConstants.ModuleOrdering.VendorNames;
+            App.Reporting.ModuleOrdering.VendorNames;
 
         public static FSharpList<string> ioKinds =>
-            ExportConstants.ModuleOrdering.ChannelTypes;
+            App.Reporting.ModuleOrdering.ChannelTypes;
 
         public static FSharpList<string> overrideKeys =>
-            ExportConstants.ModuleOrdering.ModuleAttributeNames;
+            App.Reporting.ModuleOrdering.ModuleAttributeNames;
 
         public static FSharpList<HardwareModuleKind> infrastructureRoles =>
-            ExportConstants.ModuleOrdering.ModuleKinds;
+            App.Reporting.ModuleOrdering.ModuleKinds;
 
         internal static bool ContainsText(string value, FSharpList<string> values)
         {
@@ -69,7 +69,7 @@ namespace Melronor.Export.Electrical
         // once from the SSoT JSON and fails immediately when packaging drift
         // leaves the supported channel table incomplete.
         internal static Lazy<FSharpList<VendorCatalog>> loaded =>
-            ExportConstants.ModuleOrdering.VendorCatalogs;
+            App.Reporting.ModuleOrdering.VendorCatalogs;
 
         public static FSharpOption<VendorCatalog> tryFindVendor(string vendor)
         {
