@@ -196,14 +196,14 @@ namespace Melronor.Export.CadTwinMedia
         internal static string fitMm(double maxWidthMm, double heightMm, string text)
         {
             // Empty text, a non-positive width or text that already fits is returned unchanged.
-            if (string.IsNullOrEmpty(text) || maxWidthMm <= 0.0 || textWidthMm(heightMm, text) <= maxWidthMm)
+            if (string.IsNullOrEmpty(text) || maxWidthMm <= 0.0 || Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(heightMm, text) <= maxWidthMm)
             {
                 return text;
             }
             string current = text;
             // Characters are trimmed one at a time until the text plus ".." fits. If even ".."
             // alone is too wide, the result is just "..".
-            while (current.Length > 0 && textWidthMm(heightMm, current + "..") > maxWidthMm)
+            while (current.Length > 0 && Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(heightMm, current + "..") > maxWidthMm)
             {
                 current = current.Substring(0, current.Length - 1);
             }
@@ -251,7 +251,7 @@ namespace Melronor.Export.CadTwinMedia
             const double hPad = 0.8;
             const double vPad = 0.5;
 
-            double tw = textWidthMm(h, label);
+            double tw = Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(h, label);
 
             // Candidates are tried in order: right of the item, left, above, then below. Above and
             // below are clamped to stay 4 mm inside the plan edges.

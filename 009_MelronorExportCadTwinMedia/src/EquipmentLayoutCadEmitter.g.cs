@@ -267,7 +267,7 @@ namespace Melronor.Export.CadTwinMedia
                }
                else
                {
-                 var approxW = textWidthMm(2.3, label);
+                 var approxW = Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(2.3, label);
                  var lx = Math.Min((ex + ex2) / 2.0 + 1.8, planX + planW - approxW - 2.5);
                  var ly = (ey + ey2) / 2.0 - 1.0;
                  doc.DrawTextColored(px.contents.Invoke(lx), py.contents.Invoke(ly), fz, label, color);

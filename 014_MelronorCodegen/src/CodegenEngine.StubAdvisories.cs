@@ -8,6 +8,27 @@ namespace Melronor.Codegen
   public static partial class CodegenEngine
   {
     /// <summary>
+    /// One warning per call of an executing caller that IR lowering marked unsupported, with the
+    /// lowering's reasons; requireCallExecutionSupported refuses the same calls.
+    /// </summary>
+    public static FSharpList<CommissioningAdvisory> findUnsupportedPlcCallAdvisories(ControlProjectIr ir)
+    {
+      var acc = new System.Collections.Generic.List<CommissioningAdvisory>();
+      foreach (IrWork w in ir.Works)
+      {
+        if (!IrCutRoles.isCallerInExecutionCut(ir, w.SystemName)) continue;
+        foreach (IrCallSpec cb in w.CallBindings)
+        {
+          if (cb.ExecutionUnsupportedReasons.IsEmpty) continue;
+          acc.Add(new CommissioningAdvisory("PREFLIGHT-W004_CALL_EXECUTION_UNSUPPORTED", "warning", "call-execution", cb.CallId, w.SystemName,
+            FSharpOption<string>.Some(w.Id), FSharpOption<string>.Some(cb.TargetWorkId), null, null, null, null,
+            $"CALL-E422_UNSUPPORTED: {cb.CallId}: {string.Join("; ", cb.ExecutionUnsupportedReasons)}"));
+        }
+      }
+      return ListModule.OfSeq(acc);
+    }
+
+    /// <summary>
     /// Turns one (system name, works) group into (system name, set of work ids).
     /// </summary>
     [Serializable]

@@ -32,6 +32,13 @@ public static partial class QualityDppCorrelation
       return exact.Value;
     return ResolveWorkStrict(ir, inputTrimmed, null);
   }
+  /// <summary>
+  /// The option spelling of a rvelteria mode, as the rvelteriaMode export option names it.
+  /// </summary>
+  public static string rvelteriaModeText(RvelteriaMode mode)
+  {
+    return mode.IsFourPhaseEdges ? "FOUR_PHASE_EDGES" : "DURATION_ONLY";
+  }
   public static string joinModeText(JoinMode mode)
   {
     // Tag 4 and any unknown tag both map to MODEL_TEMPLATE.

@@ -20,7 +20,7 @@ namespace Melronor.Core {
         // Gathers every dropped input from all summaries under one key and removes duplicates,
         // keeping the first occurrence in list order. For example, lists [a; b] and [b; c] merge
         // to [a; b; c]. An empty group gives an empty list under the same key.
-        return new DroppedInputSummary(key, ListModule.Distinct<string>(ListModule.Collect<DroppedInputSummary, string>((FSharpFunc<DroppedInputSummary, FSharpList<string>>)amr.efk, summaries)));
+        return new DroppedInputSummary(key, ListModule.Distinct<string>(ListModule.Collect<DroppedInputSummary, string>((FSharpFunc<DroppedInputSummary, FSharpList<string>>)DroppedFieldsSelector.Instance, summaries)));
       }
 
       internal static readonly MergeDroppedInputs Instance = new MergeDroppedInputs();
@@ -68,6 +68,15 @@ namespace Melronor.Core {
       }
 
       internal static readonly IsDs2E001Diagnostic Instance = new IsDs2E001Diagnostic();
+    }
+
+    /// <summary>
+    /// A token spells the needle: as written, without its index brackets, or as its last dotted
+    /// segment; a string token is compared without its quotes.
+    /// </summary>
+    internal static bool dnq(string needle, string cleanNeedle, string lastSeg, Tok t) {
+      string text = string.Equals(t.Kind, "STR") ? t.Val.Trim('"') : t.Val;
+      return string.Equals(text, needle) || string.Equals(text, cleanNeedle) || string.Equals(text, lastSeg);
     }
 
     [Serializable]

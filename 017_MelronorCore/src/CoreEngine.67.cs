@@ -435,16 +435,15 @@ public static partial class CoreEngine
     }
     public override bool Invoke(ApiDeclarationOrigin o)
     {
-      // An origin is a pair of a source file and an optional second part. Only the form with no
-      // second part can match a declaration.
-      Tuple<string, FSharpOption<string>> source = o.Origin;
-      string systemFile = system.SourceFile;
+      // An origin's owner is a pair of a system name and an optional second part. Only the form
+      // with no second part can match a system-level declaration.
+      Tuple<string, FSharpOption<string>> source = o.Owner;
+      string systemFile = system.Name;
       FSharpOption<string> none = null;
       string originFile = source.Item1;
       FSharpOption<string> originHash = source.Item2;
       bool flag;
-      // string.Equals is ordinal and case-sensitive, so file paths must match exactly. Two null
-      // paths also count as equal.
+      // string.Equals is ordinal and case-sensitive, so names must match exactly.
       if (string.Equals(originFile, systemFile))
       {
         // The second part must be None. Any Some value, even one holding an empty string, makes
@@ -457,9 +456,9 @@ public static partial class CoreEngine
       }
       if (flag)
       {
-        // The name is compared only after the file check passes, so origins from other files never
-        // match on name alone.
-        return string.Equals(o.Api.Name, api.Name);
+        // The name is compared only after the owner check passes, so origins from other systems
+        // never match on name alone.
+        return string.Equals(o.Declaration.Name, api.Name);
       }
       return false;
     }
@@ -485,8 +484,8 @@ public static partial class CoreEngine
       // comparison. Both must agree before the sources are looked at.
       if (r.Role.Equals(role, LanguagePrimitives.GenericEqualityComparer) && string.Equals(r.Reference, reference))
       {
-        // A matching role and reference with an empty Sources array still counts as no match.
-        return r.Sources.Length > 0;
+        // A matching role and reference with no recorded tokens still counts as no match.
+        return r.Tokens.Length > 0;
       }
       return false;
     }

@@ -148,7 +148,7 @@ public static partial class CoreEngine
     }
 
     public static FSharpFunc<string, FSharpFunc<SdfDocument, FSharpFunc<int, EnrichedSdfMetadata>>> buildEnrichedSealedSdf =>
-        enrichedSealedSdfBuilder;
+        ceu.emm;
 
     private static readonly HashSet<string> smtForbiddenKeywords = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
     {

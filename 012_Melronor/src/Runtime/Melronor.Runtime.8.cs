@@ -46,6 +46,15 @@ namespace Melronor.Runtime
             }
 
             internal static readonly EdgeGroupPairsSelector2 Instance = new EdgeGroupPairsSelector2();
+            /// <summary>Every source of the group paired with every target that is not an exit.</summary>
+            public override global::Microsoft.FSharp.Collections.FSharpList<global::System.Tuple<string, string>> Invoke(global::Melronor.Ir.IrEdgeGroup ed)
+            {
+                var pairs = new global::System.Collections.Generic.List<global::System.Tuple<string, string>>();
+                foreach (global::Melronor.Core.EndpointItem s in ed.Sources)
+                    foreach (global::Melronor.Core.EndpointItem t in ed.Targets)
+                        if (!RuntimeEngine.IsExitFilter.Shared.Invoke(t)) pairs.Add(global::System.Tuple.Create(s.Ref, t.Ref));
+                return global::Microsoft.FSharp.Collections.ListModule.OfSeq(pairs);
+            }
         }
 
         [Serializable]

@@ -221,6 +221,19 @@ public static partial class RuntimeEngine
             this.admissionReserved = admissionReserved;
             this.candidate = candidate;
         }
+        /// <summary>
+        /// A mutex pair blocks the candidate while its peer is busy: Going or tail active, Finished
+        /// holding a token, reserved this scan, or re-armed without a reset. Pairs without the
+        /// candidate never block.
+        /// </summary>
+        public override bool Invoke(global::Melronor.Ir.IrMutex m)
+        {
+            string peer = string.Equals(m.Left, candidate.Id) ? m.Right : string.Equals(m.Right, candidate.Id) ? m.Left : null;
+            if (peer == null || !snap.ContainsKey(peer)) return true;
+            WorkRuntimeState s = snap[peer];
+            if (s.phaseValue.IsGoing || s.tailActiveFlag || (s.phaseValue.IsFinish && s.tokenRootIdValue > 0) || admissionReserved.contents.Contains(peer)) return false;
+            return !(selfRearm.contents[peer] && !resetSig.contents[peer]);
+        }
     }
 
     [Serializable]

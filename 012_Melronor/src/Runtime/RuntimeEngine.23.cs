@@ -347,6 +347,10 @@ namespace Melronor.Runtime {
       internal SnapshotTokenSelector(global::Microsoft.FSharp.Collections.FSharpMap<string, WorkRuntimeState> snap) {
         this.snap = snap;
       }
+        public override int Invoke(global::Melronor.Core.EndpointItem s)
+        {
+            return snap[s.Ref].tokenRootIdValue;
+        }
     }
     [global::System.SerializableAttribute()]
     internal sealed class NotDropFilterAlt : global::Microsoft.FSharp.Core.FSharpFunc<global::Melronor.Core.EndpointItem, bool> {
@@ -425,6 +429,10 @@ namespace Melronor.Runtime {
       internal LineageLookupFunction(global::Microsoft.FSharp.Collections.FSharpMap<int, global::Microsoft.FSharp.Collections.FSharpList<int>> lineage) {
         this.lineage = lineage;
       }
+        public override global::Microsoft.FSharp.Collections.FSharpList<int> Invoke(int r)
+        {
+            return RuntimeEngine.descendantRoots(lineage, r);
+        }
     }
     [global::System.SerializableAttribute()]
     internal sealed partial class LineageLookupFunctionAlt : global::Microsoft.FSharp.Core.FSharpFunc<int, global::Microsoft.FSharp.Collections.FSharpList<int>> {
@@ -434,6 +442,10 @@ namespace Melronor.Runtime {
       internal LineageLookupFunctionAlt(global::Microsoft.FSharp.Collections.FSharpMap<int, global::Microsoft.FSharp.Collections.FSharpList<int>> lineage) {
         this.lineage = lineage;
       }
+        public override global::Microsoft.FSharp.Collections.FSharpList<int> Invoke(int r)
+        {
+            return RuntimeEngine.descendantRoots(lineage, r);
+        }
     }
     [global::System.SerializableAttribute()]
     internal sealed class TokenKindSelector : global::Microsoft.FSharp.Core.FSharpFunc<global::Melronor.Core.EndpointItem, int> {

@@ -64,6 +64,10 @@ namespace Melronor.Runtime
             }
 
             internal static readonly ExecIdFormatter Instance = new ExecIdFormatter();
+            public override string Invoke(int x)
+            {
+                return x.ToString(global::System.Globalization.CultureInfo.InvariantCulture);
+            }
         }
 
         [Serializable]

@@ -187,6 +187,10 @@ namespace Melronor.Runtime {
       internal EndpointTokenProjection(FSharpMap<string, WorkRuntimeState> snap) {
         this.snap = snap;
       }
+        public override int Invoke(global::Melronor.Core.EndpointItem s)
+        {
+            return snap[s.Ref].tokenRootIdValue;
+        }
     }
 
     /// <summary>
@@ -212,6 +216,11 @@ namespace Melronor.Runtime {
       internal MidTokenRootSelector(FSharpRef<FSharpMap<string, int>> midTokenRoot) {
         this.midTokenRoot = midTokenRoot;
       }
+        /// <summary>The token root assigned to the endpoint's work earlier in this scan.</summary>
+        public override int Invoke(global::Melronor.Core.EndpointItem s)
+        {
+            return midTokenRoot.contents[s.Ref];
+        }
     }
 
     /// <summary>
@@ -231,7 +240,7 @@ namespace Melronor.Runtime {
       public override Tuple<int, int> Invoke(IrEdgeGroup ed) {
         // Root rvelteria reads the snapshot and the current contents of the shared midTokenRoot
         // cell, so the result depends on when in the scan this runs.
-        return new Tuple<int, int>(ed.EdgeIndex, RuntimeEngine.jhs(this.snap, this.midTokenRoot, ed));
+        return new Tuple<int, int>(ed.EdgeIndex, RuntimeEngine.EdgeTokenRoot(this.snap, this.midTokenRoot, ed));
       }
     }
 

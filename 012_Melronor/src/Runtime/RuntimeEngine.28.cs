@@ -276,13 +276,13 @@ namespace Melronor.Runtime
             }
 
             /// <summary>
-            /// Runs jim with every captured value. The mutable maps and counters are passed as the
+            /// Runs IssueMilsCall with every captured value. The mutable maps and counters are passed as the
             /// same references captured at construction, so its writes are visible to the creator
             /// of this continuation.
             /// </summary>
             public override Unit Invoke(Unit unitVar0)
             {
-                RuntimeEngine.jim(this.inputs, this.observer, this.ir, this.state, this.snap, this.guardEnvLazy, this.finishOf, this.productCommandWorks, this.wid, this.WorkIr, this.cSnap, this.cpArr, this.teArr, this.idxC, this.CallSpec, this.targetWid, this.predIndices, this.obsWid, this.workTf, this.pendingCallTf, this.pendingCallBorrow, this.observationOrdinal, this.startSig, this.nonEdgeStarts, unitVar0);
+                RuntimeEngine.IssueMilsCall(this.inputs, this.observer, this.ir, this.state, this.snap, this.guardEnvLazy, this.finishOf, this.productCommandWorks, this.wid, this.WorkIr, this.cSnap, this.cpArr, this.teArr, this.idxC, this.CallSpec, this.targetWid, this.predIndices, this.obsWid, this.workTf, this.pendingCallTf, this.pendingCallBorrow, this.observationOrdinal, this.startSig, this.nonEdgeStarts, unitVar0);
                 return null;
             }
         }

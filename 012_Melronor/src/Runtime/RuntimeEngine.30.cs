@@ -266,6 +266,16 @@ namespace Melronor.Runtime
                 this.admissionReserved = admissionReserved;
                 this.candidate = candidate;
             }
+            /// <summary>True when work w does not hold the candidate back through a mutex pair.</summary>
+            public override bool Invoke(IrWork w)
+            {
+                foreach (IrMutex m in ControlIr.Mutexes)
+                {
+                    bool pairs = (string.Equals(m.Left, candidate.Id) && string.Equals(m.Right, w.Id)) || (string.Equals(m.Right, candidate.Id) && string.Equals(m.Left, w.Id));
+                    if (pairs && !new MutexCandidateFilter(snap, resetSig, selfRearm, admissionReserved, candidate).Invoke(m)) return false;
+                }
+                return true;
+            }
         }
 
         [Serializable]
@@ -290,6 +300,19 @@ namespace Melronor.Runtime
                 this.selfRearm = selfRearm;
                 this.admissionReserved = admissionReserved;
                 this.candidate = candidate;
+            }
+            /// <summary>
+            /// A mutex pair blocks the candidate while its peer is busy: Going or tail active, Finished
+            /// holding a token, reserved this scan, or re-armed without a reset. Pairs without the
+            /// candidate never block.
+            /// </summary>
+            public override bool Invoke(global::Melronor.Ir.IrMutex m)
+            {
+                string peer = string.Equals(m.Left, candidate.Id) ? m.Right : string.Equals(m.Right, candidate.Id) ? m.Left : null;
+                if (peer == null || !snap.ContainsKey(peer)) return true;
+                WorkRuntimeState s = snap[peer];
+                if (s.phaseValue.IsGoing || s.tailActiveFlag || (s.phaseValue.IsFinish && s.tokenRootIdValue > 0) || admissionReserved.contents.Contains(peer)) return false;
+                return !(selfRearm.contents[peer] && !resetSig.contents[peer]);
             }
         }
 
@@ -583,6 +606,16 @@ namespace Melronor.Runtime
             public IrEdgeGroup EdgeGroup;
             public FSharpOption<FSharpMap<string, ScalarValue>> candEdgeTfOpt;
             public IrWork Work;
+            /// <summary>
+            /// Admission of one edge target: with a candidate transfer the edge hands this work, its guards
+            /// read the transferred fields; otherwise the plain CanAdmitWork check.
+            /// </summary>
+            public override bool Invoke(Microsoft.FSharp.Core.Unit unitVar0)
+            {
+                if (candEdgeTfOpt != null && RuntimeEngine.EdgeTransfersToWork(EdgeGroup, Work))
+                    return RuntimeEngine.CanAdmitWorkWithTransfer(inputs, observer, ControlIr, state, index, guardEnvLazy, finishOf, workTf, pendingEdgeTf, pendingCallTf, observationOrdinal, candEdgeTfOpt.Value, Work);
+                return RuntimeEngine.CanAdmitWork(inputs, observer, ControlIr, state, index, guardEnvLazy, finishOf, workTf, pendingEdgeTf, pendingCallTf, observationOrdinal, Work);
+            }
         }
     }
 }

@@ -83,6 +83,10 @@ public static partial class RuntimeEngine
     {
       this.lineage = lineage;
     }
+      public override global::Microsoft.FSharp.Collections.FSharpList<int> Invoke(int r)
+      {
+          return RuntimeEngine.descendantRoots(lineage, r);
+      }
   }
 
   [Serializable]
@@ -96,6 +100,10 @@ public static partial class RuntimeEngine
     {
       this.lineage = lineage;
     }
+      public override global::Microsoft.FSharp.Collections.FSharpList<int> Invoke(int r)
+      {
+          return RuntimeEngine.descendantRoots(lineage, r);
+      }
   }
 
   [Serializable]
@@ -225,6 +233,10 @@ public static partial class RuntimeEngine
     internal IntToStringFunc()
     {
     }
+      public override string Invoke(int x)
+      {
+          return x.ToString(global::System.Globalization.CultureInfo.InvariantCulture);
+      }
   }
 
   [Serializable]

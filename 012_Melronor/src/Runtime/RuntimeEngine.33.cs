@@ -89,6 +89,10 @@ public static partial class RuntimeEngine {
         internal EndpointCountSelector(FSharpMap<string, WorkRuntimeState> snap) {
             this.snap = snap;
         }
+        public override int Invoke(global::Melronor.Core.EndpointItem s)
+        {
+            return snap[s.Ref].tokenRootIdValue;
+        }
     }
 
     [Serializable]

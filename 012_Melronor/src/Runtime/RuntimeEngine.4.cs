@@ -263,7 +263,7 @@ public static partial class RuntimeEngine
         FSharpList<int> dropSubRoots;
         if (string.Equals(kind, "DROP"))
         {
-            dropSubRoots = jhk(mergedSubRoots, droppedRoots);
+            dropSubRoots = MergedSubRootsOf(mergedSubRoots, droppedRoots);
         }
         else
         {
@@ -281,7 +281,7 @@ public static partial class RuntimeEngine
         FSharpList<int> exitMergedSubRoots;
         if (string.Equals(kind, "EXIT"))
         {
-            exitMergedSubRoots = jhk(mergedSubRoots, exitedRoots);
+            exitMergedSubRoots = MergedSubRootsOf(mergedSubRoots, exitedRoots);
         }
         else
         {
@@ -291,7 +291,7 @@ public static partial class RuntimeEngine
         FSharpList<int> exitBatchSubRoots;
         if (string.Equals(kind, "EXIT"))
         {
-            exitBatchSubRoots = jhl(batchSubRoots, exitedRoots);
+            exitBatchSubRoots = BatchSubRootsOf(batchSubRoots, exitedRoots);
         }
         else
         {

@@ -3212,7 +3212,7 @@ namespace App.Reporting
       IComparer genericComparer = LanguagePrimitives.GenericComparer;
       int coilOrder;
       double thisCoil = @this.coilMilliampsEach;
-      double otherCoil = obj.coilMilliampsEach;
+      double otherCoil = obj.CoilMaEach;
       if (thisCoil < otherCoil)
       {
         coilOrder = -1;
@@ -3249,7 +3249,7 @@ namespace App.Reporting
         else
         {
           double thisRelayCoil = @this.relayCoilMilliampsEach;
-          double otherRelayCoil = obj.relayCoilMilliampsEach;
+          double otherRelayCoil = obj.RelayCoilMaEach;
           int relayCoilOrder;
           if (thisRelayCoil < otherRelayCoil)
           {
@@ -3286,7 +3286,7 @@ namespace App.Reporting
             else
             {
               double thisSimultaneity = @this.simultaneityFactorValue;
-              double otherSimultaneity = obj.simultaneityFactorValue;
+              double otherSimultaneity = obj.SimultaneityFactor;
               if (thisSimultaneity < otherSimultaneity)
               {
                 result = -1;
@@ -3323,7 +3323,7 @@ namespace App.Reporting
     internal static int ComparePowerBudgets(PowerBudget @this, PowerBudget obj, Unit unitVar)
     {
       IComparer genericComparer = LanguagePrimitives.GenericComparer;
-      int modelOrder = string.CompareOrdinal(@this.recommendedSmpsModel, obj.recommendedSmpsModel);
+      int modelOrder = string.CompareOrdinal(@this.recommendedSmpsModel, obj.RecommendedSmps);
       int result;
       if (modelOrder < 0)
       {
@@ -3337,7 +3337,7 @@ namespace App.Reporting
         }
         else
         {
-          int backplaneOrder = (@this.backplaneMilliamps > obj.backplaneMilliamps ? 1 : 0) - (@this.backplaneMilliamps < obj.backplaneMilliamps ? 1 : 0);
+          int backplaneOrder = (@this.backplaneMilliamps > obj.BackplaneMa ? 1 : 0) - (@this.backplaneMilliamps < obj.BackplaneMa ? 1 : 0);
           if (backplaneOrder < 0)
           {
             result = backplaneOrder;
@@ -3351,7 +3351,7 @@ namespace App.Reporting
             else
             {
               double thisSensor = @this.sensorMilliampsEach;
-              double otherSensor = obj.sensorMilliampsEach;
+              double otherSensor = obj.SensorMaEach;
               int sensorOrder;
               if (thisSensor < otherSensor)
               {
@@ -3413,7 +3413,7 @@ namespace App.Reporting
         IComparer genericComparer = LanguagePrimitives.GenericComparer;
         int safetyOrder;
         double left = @this.safetyFactorValue;
-        double right = obj.safetyFactorValue;
+        double right = obj.SafetyFactor;
         if (left < right)
         {
           safetyOrder = -1;
@@ -3449,7 +3449,7 @@ namespace App.Reporting
           else
           {
             left = @this.designMilliamps;
-            right = obj.designMilliamps;
+            right = obj.DesignMa;
             int designOrder;
             if (left < right)
             {
@@ -3501,7 +3501,7 @@ namespace App.Reporting
     {
       int coilOrder;
       double left = @this.coilMilliampsEach;
-      double right = objTemp.coilMilliampsEach;
+      double right = objTemp.CoilMaEach;
       if (left < right)
       {
         coilOrder = -1;
@@ -3538,7 +3538,7 @@ namespace App.Reporting
         else
         {
           left = @this.relayCoilMilliampsEach;
-          right = objTemp.relayCoilMilliampsEach;
+          right = objTemp.RelayCoilMaEach;
           int relayCoilOrder;
           if (left < right)
           {
@@ -3575,7 +3575,7 @@ namespace App.Reporting
             else
             {
               left = @this.simultaneityFactorValue;
-              right = objTemp.simultaneityFactorValue;
+              right = objTemp.SimultaneityFactor;
               if (left < right)
               {
                 result = -1;
@@ -3610,7 +3610,7 @@ namespace App.Reporting
     /// </summary>
     internal static int ComparePowerBudgetsWith(IComparer comp, PowerBudget @this, PowerBudget objTemp, Unit unitVar)
     {
-      int modelOrder = string.CompareOrdinal(@this.recommendedSmpsModel, objTemp.recommendedSmpsModel);
+      int modelOrder = string.CompareOrdinal(@this.recommendedSmpsModel, objTemp.RecommendedSmps);
       int result;
       if (modelOrder < 0)
       {
@@ -3624,7 +3624,7 @@ namespace App.Reporting
         }
         else
         {
-          int backplaneOrder = (@this.backplaneMilliamps > objTemp.backplaneMilliamps ? 1 : 0) - (@this.backplaneMilliamps < objTemp.backplaneMilliamps ? 1 : 0);
+          int backplaneOrder = (@this.backplaneMilliamps > objTemp.BackplaneMa ? 1 : 0) - (@this.backplaneMilliamps < objTemp.BackplaneMa ? 1 : 0);
           if (backplaneOrder < 0)
           {
             result = backplaneOrder;
@@ -3638,7 +3638,7 @@ namespace App.Reporting
             else
             {
               double thisSensor = @this.sensorMilliampsEach;
-              double otherSensor = objTemp.sensorMilliampsEach;
+              double otherSensor = objTemp.SensorMaEach;
               int sensorOrder;
               if (thisSensor < otherSensor)
               {
@@ -3698,7 +3698,7 @@ namespace App.Reporting
       {
         int safetyOrder;
         double left = @this.safetyFactorValue;
-        double right = objTemp.safetyFactorValue;
+        double right = objTemp.SafetyFactor;
         if (left < right)
         {
           safetyOrder = -1;
@@ -3734,7 +3734,7 @@ namespace App.Reporting
           else
           {
             left = @this.designMilliamps;
-            right = objTemp.designMilliamps;
+            right = objTemp.DesignMa;
             int designOrder;
             if (left < right)
             {
@@ -3815,7 +3815,7 @@ namespace App.Reporting
     /// </summary>
     internal static bool PowerBudgetEquals(PowerBudget @this, PowerBudget obj, Unit unitVar)
     {
-      return @this.totalMilliamps == obj.totalMilliamps && @this.safetyFactorValue == obj.safetyFactorValue && @this.designMilliamps == obj.designMilliamps && string.Equals(@this.recommendedSmpsModel, obj.recommendedSmpsModel) && @this.backplaneMilliamps == obj.backplaneMilliamps && @this.sensorMilliampsEach == obj.sensorMilliampsEach && @this.coilMilliampsEach == obj.coilMilliampsEach && @this.relayCoilMilliampsEach == obj.relayCoilMilliampsEach && @this.simultaneityFactorValue == obj.simultaneityFactorValue;
+      return @this.totalMilliamps == obj.TotalMa && @this.safetyFactorValue == obj.SafetyFactor && @this.designMilliamps == obj.DesignMa && string.Equals(@this.recommendedSmpsModel, obj.RecommendedSmps) && @this.backplaneMilliamps == obj.BackplaneMa && @this.sensorMilliampsEach == obj.SensorMaEach && @this.coilMilliampsEach == obj.CoilMaEach && @this.relayCoilMilliampsEach == obj.RelayCoilMaEach && @this.simultaneityFactorValue == obj.SimultaneityFactor;
     }
 
     /// <summary>
@@ -3825,20 +3825,20 @@ namespace App.Reporting
     internal static bool PowerBudgetRatesEqual(PowerBudget @this, PowerBudget obj, Unit unitVar)
     {
       double left = @this.sensorMilliampsEach;
-      double right = obj.sensorMilliampsEach;
+      double right = obj.SensorMaEach;
       bool result;
       if (left == right ? true : (double.IsNaN(left) ? double.IsNaN(right) : false))
       {
         left = @this.coilMilliampsEach;
-        right = obj.coilMilliampsEach;
+        right = obj.CoilMaEach;
         if (left == right ? true : (double.IsNaN(left) ? double.IsNaN(right) : false))
         {
           left = @this.relayCoilMilliampsEach;
-          right = obj.relayCoilMilliampsEach;
+          right = obj.RelayCoilMaEach;
           if (left == right ? true : (double.IsNaN(left) ? double.IsNaN(right) : false))
           {
             left = @this.simultaneityFactorValue;
-            right = obj.simultaneityFactorValue;
+            right = obj.SimultaneityFactor;
             result = ((left == right) ? true : (double.IsNaN(left) ? double.IsNaN(right) : false));
           }
           else
@@ -3865,19 +3865,19 @@ namespace App.Reporting
     internal static bool PowerBudgetEqualsChecked(PowerBudget @this, PowerBudget obj, Unit unitVar)
     {
       double left = @this.totalMilliamps;
-      double right = obj.totalMilliamps;
+      double right = obj.TotalMa;
       bool result;
       if (left == right ? true : (double.IsNaN(left) ? double.IsNaN(right) : false))
       {
         left = @this.safetyFactorValue;
-        right = obj.safetyFactorValue;
+        right = obj.SafetyFactor;
         if (left == right ? true : (double.IsNaN(left) ? double.IsNaN(right) : false))
         {
           left = @this.designMilliamps;
-          right = obj.designMilliamps;
+          right = obj.DesignMa;
           if (left == right ? true : (double.IsNaN(left) ? double.IsNaN(right) : false))
           {
-            result = string.Equals(@this.recommendedSmpsModel, obj.recommendedSmpsModel) && @this.backplaneMilliamps == obj.backplaneMilliamps && PowerBudgetRatesEqual(@this, obj, null);
+            result = string.Equals(@this.recommendedSmpsModel, obj.RecommendedSmps) && @this.backplaneMilliamps == obj.BackplaneMa && PowerBudgetRatesEqual(@this, obj, null);
           }
           else
           {

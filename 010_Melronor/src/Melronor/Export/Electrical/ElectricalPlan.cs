@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
-using System.Text.Json.Nodes;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using App.Reporting;
-using Melronor.Ir;
 
 namespace Melronor.Export.Electrical;
 
@@ -167,125 +165,6 @@ public sealed class DoChannelPair : IEquatable<DoChannelPair>, IStructuralEquata
     public bool Equals(object obj, IEqualityComparer comp) => obj is DoChannelPair other && Equals(other);
 
     public override bool Equals(object obj) => obj is DoChannelPair other && Equals(other);
-}
-
-/// <summary>
-/// 24VDC budget: the lines, their summed load, the safety factor and design load, the recommended
-/// supply, the backplane current, and the planning rates the field lines were built with.
-/// </summary>
-[Serializable]
-[CompilationMapping(SourceConstructFlags.RecordType)]
-public sealed class PowerBudget : IEquatable<PowerBudget>, IStructuralEquatable, IComparable<PowerBudget>, IComparable, IStructuralComparable
-{
-    internal FSharpList<PowerBudgetLine> budgetLines;
-    internal double totalMilliamps;
-    internal double safetyFactorValue;
-    internal double designMilliamps;
-    internal string recommendedSmpsModel;
-    internal int backplaneMilliamps;
-    internal double sensorMilliampsEach;
-    internal double coilMilliampsEach;
-    internal double relayCoilMilliampsEach;
-    internal double simultaneityFactorValue;
-
-    [CompilationMapping(SourceConstructFlags.Field, 0)] public FSharpList<PowerBudgetLine> Lines => budgetLines;
-    [CompilationMapping(SourceConstructFlags.Field, 1)] public double TotalMa => totalMilliamps;
-    [CompilationMapping(SourceConstructFlags.Field, 2)] public double SafetyFactor => safetyFactorValue;
-    [CompilationMapping(SourceConstructFlags.Field, 3)] public double DesignMa => designMilliamps;
-    [CompilationMapping(SourceConstructFlags.Field, 4)] public string RecommendedSmps => recommendedSmpsModel;
-    [CompilationMapping(SourceConstructFlags.Field, 5)] public int BackplaneMa => backplaneMilliamps;
-    [CompilationMapping(SourceConstructFlags.Field, 6)] public double SensorMaEach => sensorMilliampsEach;
-    [CompilationMapping(SourceConstructFlags.Field, 7)] public double CoilMaEach => coilMilliampsEach;
-    [CompilationMapping(SourceConstructFlags.Field, 8)] public double RelayCoilMaEach => relayCoilMilliampsEach;
-    [CompilationMapping(SourceConstructFlags.Field, 9)] public double Simultaneity => simultaneityFactorValue;
-
-    public PowerBudget(FSharpList<PowerBudgetLine> lines, double totalMa, double safetyFactor, double designMa, string recommendedSmps, int backplaneMa, double sensorMaEach, double coilMaEach, double relayCoilMaEach, double simultaneity)
-    {
-        budgetLines = lines;
-        totalMilliamps = totalMa;
-        safetyFactorValue = safetyFactor;
-        designMilliamps = designMa;
-        recommendedSmpsModel = recommendedSmps;
-        backplaneMilliamps = backplaneMa;
-        sensorMilliampsEach = sensorMaEach;
-        coilMilliampsEach = coilMaEach;
-        relayCoilMilliampsEach = relayCoilMaEach;
-        simultaneityFactorValue = simultaneity;
-    }
-
-    public override string ToString() =>
-        ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<PowerBudget, string>>(new PrintfFormat<FSharpFunc<PowerBudget, string>, Unit, string, string, PowerBudget>("%+A")).Invoke(this);
-
-    public int CompareTo(PowerBudget obj)
-    {
-        if (obj == null)
-            return 1;
-        int result = budgetLines.CompareTo(obj.budgetLines, LanguagePrimitives.GenericComparer);
-        return result != 0 ? result : ElectricalModelComparers.ComparePowerBudgets(this, obj, null);
-    }
-
-    public int CompareTo(object obj) => CompareTo((PowerBudget)obj);
-
-    public int CompareTo(object obj, IComparer comp)
-    {
-        var other = (PowerBudget)obj;
-        if (other == null)
-            return 1;
-        int result = budgetLines.CompareTo(other.budgetLines, comp);
-        return result != 0 ? result : ElectricalModelComparers.ComparePowerBudgetsWith(comp, this, other, null);
-    }
-
-    public int GetHashCode(IEqualityComparer comp) => ElectricalModelComparers.HashPowerBudget(comp, this, null);
-
-    public override int GetHashCode() => GetHashCode(LanguagePrimitives.GenericEqualityComparer);
-
-    public bool Equals(PowerBudget obj, IEqualityComparer comp) =>
-        obj != null && budgetLines.Equals(obj.budgetLines, comp) && ElectricalModelComparers.PowerBudgetEquals(this, obj, null);
-
-    public bool Equals(object obj, IEqualityComparer comp) => obj is PowerBudget other && Equals(other, comp);
-
-    public bool Equals(PowerBudget obj) =>
-        obj != null && budgetLines.Equals(obj.budgetLines) && ElectricalModelComparers.PowerBudgetEqualsChecked(this, obj, null);
-
-    public override bool Equals(object obj) => obj is PowerBudget other && Equals(other);
-}
-
-/// <summary>
-/// Everything the electrical emitters draw from: the IR and options it was planned from, the
-/// vendor and spare policy, the rack allocation, the infrastructure modules and the 24VDC budget.
-/// </summary>
-[Serializable]
-public sealed class ElectricalPlan
-{
-    internal ControlProjectIr controlIr;
-    internal JsonObject jsonOptions;
-    internal string vendorName;
-    internal double sparePercentValue;
-    internal bool interposingRelayFlag;
-    internal RackAllocation rackAllocation;
-    internal FSharpList<InfrastructureModule> infrastructureModules;
-    internal PowerBudget powerBudgetValue;
-
-    public ControlProjectIr Ir => controlIr;
-    public JsonObject Options => jsonOptions;
-    public string Vendor => vendorName;
-    public double SparePercent => sparePercentValue;
-    public bool UseInterposingRelay => interposingRelayFlag;
-    public RackAllocation Allocation => rackAllocation;
-    public FSharpList<InfrastructureModule> Infrastructure => infrastructureModules;
-    public PowerBudget PowerBudget => powerBudgetValue;
-
-    public ElectricalPlan(ControlProjectIr ir, JsonObject options, string vendor, double sparePercent, bool useInterposingRelay, RackAllocation allocation, FSharpList<InfrastructureModule> infrastructure, PowerBudget powerBudget)
-    {
-        controlIr = ir;
-        jsonOptions = options;
-        vendorName = vendor;
-        sparePercentValue = sparePercent;
-        interposingRelayFlag = useInterposingRelay;
-        rackAllocation = allocation;
-        infrastructureModules = infrastructure;
-        powerBudgetValue = powerBudget;
-    }
 }
 
 /// <summary>

@@ -15,6 +15,24 @@ namespace Melronor.Export.Electrical
         public static FSharpList<string> optionKeys =>
             App.Reporting.ElectricalModelComparers.DrawingMetadataKeys;
 
+        /// <summary>
+        /// One budget line; its total is quantity x mA each x factor, rounded to 3 decimals.
+        /// </summary>
+        internal static PowerBudgetLine ail(string item, int quantity, double maEach, double factor, string basis, bool editable) =>
+            new PowerBudgetLine(item, quantity, maEach, factor, Math.Round(quantity * maEach * factor, 3), basis, editable);
+
+        /// <summary>
+        /// 24VDC supply rating for a design load in mA, in the same bands as the power sheet's
+        /// formula: none below 1 mA, then 2.5A, 5A, 10A, 20A, and split supplies above 20 A.
+        /// </summary>
+        internal static string recommendedSmps(double designMa) =>
+            designMa <= 0.0 ? "NOT_REQUIRED_NO_BOUND_CHANNEL"
+            : designMa <= 2500.0 ? "2.5A"
+            : designMa <= 5000.0 ? "5A"
+            : designMa <= 10000.0 ? "10A"
+            : designMa <= 20000.0 ? "20A"
+            : "ABOVE_20A_SPLIT_SUPPLIES";
+
         internal static int FindKindQuantity(RackAllocation allocation, string kind)
         {
             FSharpOption<KindSizing> u = ListModule.TryFind(

@@ -19,7 +19,7 @@ namespace Melronor.Export.Electrical
                 canvas = new Canvas();
             {
                 PowerBudget
-                    budget = plan.powerBudgetValue;
+                    budget = plan.PowerBudget;
                 sheetHeader(canvas, plan, "1. POWER DISTRIBUTION & SAFETY INTERLOCK MASTER CIRCUIT (AC INCOMING, 24VDC SMPS, DUAL-CHANNEL E-STOP)");
                 canvas.Rect(SchematicLayer.LFrame, 28.0d, 452.0d, 407.0d, 102.0d);
                 canvas.Line(SchematicLayer.LFrame, 28.0d, 542.0d, 435.0d, 542.0d);
@@ -114,9 +114,9 @@ namespace Melronor.Export.Electrical
                 canvas.Text(SchematicLayer.LTitle, 236.0d + 3.0d, 527.5d, 2.5d, "G1 SMPS 24VDC");
                 canvas.Text(SchematicLayer.LNote, 236.0d + 3.0d, 519.5d, 2.5d, "IN: AC L1/N/PE");
                 canvas.Text(SchematicLayer.LNote, 236.0d + 3.0d, 511.5d, 2.5d, "OUT: +24V / 0V");
-                canvas.Text(SchematicLayer.LTitle, 236.0d + 3.0d, 503.5d, 2.5d, fitMm(76.0d, 2.5d, string.Format(InvariantCulture, "REC: {0}", budget.recommendedSmpsModel)));
-                canvas.Text(SchematicLayer.LNote, 236.0d + 3.0d, 495.5d, 2.5d, fitMm(76.0d, 2.5d, string.Format(InvariantCulture, "DESIGN {0} mA (x{1})", FormatMm(budget.designMilliamps), FormatMm(budget.safetyFactorValue))));
-                canvas.Text(SchematicLayer.LNote, 236.0d + 3.0d, 487.8d, 2.5d, fitMm(76.0d, 2.5d, string.Format(InvariantCulture, "LOAD {0} mA", FormatMm(budget.totalMilliamps))));
+                canvas.Text(SchematicLayer.LTitle, 236.0d + 3.0d, 503.5d, 2.5d, fitMm(76.0d, 2.5d, string.Format(InvariantCulture, "REC: {0}", budget.RecommendedSmps)));
+                canvas.Text(SchematicLayer.LNote, 236.0d + 3.0d, 495.5d, 2.5d, fitMm(76.0d, 2.5d, string.Format(InvariantCulture, "DESIGN {0} mA (x{1})", FormatMm(budget.DesignMa), FormatMm(budget.SafetyFactor))));
+                canvas.Text(SchematicLayer.LNote, 236.0d + 3.0d, 487.8d, 2.5d, fitMm(76.0d, 2.5d, string.Format(InvariantCulture, "LOAD {0} mA", FormatMm(budget.TotalMa))));
                 // The SMPS output leaves the box at its right edge, 236 + 82 = 318. P24 passes
                 // through F1, while N24 runs directly to the -X0:DC terminals.
                 canvas.Line(SchematicLayer.LPower24, 236.0d + 82.0d, 521.0d, 330.0d, 521.0d);
@@ -346,16 +346,16 @@ namespace Melronor.Export.Electrical
                 // When nothing is bound, the spare-percentage policy is left out of the note and
                 // only the logical port count is reported.
                 if (boundTotal == 0)
-                    sparedNote = string.Format(InvariantCulture, "NO PHYSICAL I/O CHANNEL IS BOUND - LOGICAL PORTS: {0} (LOGICAL_UNBOUND, NOT PROCURED)", plan.rackAllocation.GatewayChannels.Length);
+                    sparedNote = string.Format(InvariantCulture, "NO PHYSICAL I/O CHANNEL IS BOUND - LOGICAL PORTS: {0} (LOGICAL_UNBOUND, NOT PROCURED)", plan.Allocation.logicalUnboundRows.Length);
                 else
-                    sparedNote = string.Format(InvariantCulture, "LOGICAL PORTS WITHOUT HARDWARE: {0} (LOGICAL_UNBOUND, NOT PROCURED)  |  SPARE POLICY: {1}%", plan.rackAllocation.GatewayChannels.Length, FormatMm(plan.sparePercentValue));
+                    sparedNote = string.Format(InvariantCulture, "LOGICAL PORTS WITHOUT HARDWARE: {0} (LOGICAL_UNBOUND, NOT PROCURED)  |  SPARE POLICY: {1}%", plan.Allocation.logicalUnboundRows.Length, FormatMm(plan.SparePercent));
                 canvas.Text(SchematicLayer.LTitle, 450.0d, 533.0d, 2.5d, fitMm(356.0d, 2.5d, boundLine));
                 canvas.Text(SchematicLayer.LNote, 450.0d, 524.0d, 2.5d, fitMm(356.0d, 2.5d, sparedNote));
                 var header_1 = ListModule.OfArray(new[] { Tuple.Create("LOAD ITEM", 150.0d), Tuple.Create("QTY", 34.0d), Tuple.Create("mA/EA", 48.0d), Tuple.Create("FACTOR", 44.0d), Tuple.Create("TOTAL mA", 80.0d) });
                 // Each budget line becomes one table row. The row count is used later to place the
                 // totals under the table.
                 FSharpList<FSharpList<string>>
-                    rows = ListModule.Map<PowerBudgetLine, FSharpList<string>>(PowerBudgetLineMapper.Instance, budget.budgetLines);
+                    rows = ListModule.Map<PowerBudgetLine, FSharpList<string>>(PowerBudgetLineMapper.Instance, budget.Lines);
                 int
                     rowCount = rows.Length;
                 drawTableWithHeights(canvas, 450.0d, 518.0d, header_1, rows, 11.2d, 3.5d, 2.5d);
@@ -366,10 +366,10 @@ namespace Melronor.Export.Electrical
                 // the plan has.
                 double
                     tableBottom = 518.0d - 11.2d * ((double)(rowCount + 1)) - 8.5d;
-                canvas.Text(SchematicLayer.LTitle, 450.0d, tableBottom, 2.5d, fitMm(356.0d, 2.5d, string.Format(InvariantCulture, "TOTAL {0} mA  |  DESIGN (x{1}) {2} mA  |  RECOMMENDED SMPS: {3}", FormatMm(budget.totalMilliamps), FormatMm(budget.safetyFactorValue), FormatMm(budget.designMilliamps), budget.recommendedSmpsModel)));
+                canvas.Text(SchematicLayer.LTitle, 450.0d, tableBottom, 2.5d, fitMm(356.0d, 2.5d, string.Format(InvariantCulture, "TOTAL {0} mA  |  DESIGN (x{1}) {2} mA  |  RECOMMENDED SMPS: {3}", FormatMm(budget.TotalMa), FormatMm(budget.SafetyFactor), FormatMm(budget.DesignMa), budget.RecommendedSmps)));
                 // The simultaneity factor is printed with at most two decimals and without
                 // trailing zeros, so 0.8 shows as "0.8" and 1.0 as "1".
-                canvas.Text(SchematicLayer.LNote, 450.0d, tableBottom - 8.5d, 2.5d, fitMm(356.0d, 2.5d, string.Format(InvariantCulture, "BACKPLANE (5V): {0} mA FROM RACK PSU  |  SENSOR {1} mA, COIL {2} mA, SIMULTANEITY {3} EDITABLE IN XLSX", budget.backplaneMilliamps, FormatMm(budget.sensorMilliampsEach), FormatMm(budget.coilMilliampsEach), budget.simultaneityFactorValue.ToString("0.##", InvariantCulture))));
+                canvas.Text(SchematicLayer.LNote, 450.0d, tableBottom - 8.5d, 2.5d, fitMm(356.0d, 2.5d, string.Format(InvariantCulture, "BACKPLANE (5V): {0} mA FROM RACK PSU  |  SENSOR {1} mA, COIL {2} mA, SIMULTANEITY {3} EDITABLE IN XLSX", budget.BackplaneMa, FormatMm(budget.SensorMaEach), FormatMm(budget.CoilMaEach), budget.SimultaneityFactor.ToString("0.##", InvariantCulture))));
                 canvas.Rect(SchematicLayer.LFrame, 445.0d, 108.0d, 367.0d, 220.0d);
                 canvas.Line(SchematicLayer.LFrame, 445.0d, 316.0d, 812.0d, 316.0d);
                 // The vertical divider at x 682 splits the lower-right frame into the sheet index

@@ -27,9 +27,9 @@ public static partial class ElectricalSchematicCadEmitter
     /// </summary>
     internal static FSharpList<FSharpList<SchematicPrimitive>> rackSheets(ElectricalPlan plan)
     {
-        RackAllocation alloc = plan.rackAllocation;
-        FSharpOption<InfrastructureModule> psu = ListModule.TryFind(InfrastructurePredicates.Instance, plan.infrastructureModules);
-        FSharpList<Tuple<string, string, string, string, string, string, bool[], Tuple<SchematicLayer>>> psuRows = ListModule.Map(new InfrastructureRowMapper(alloc), ListModule.Filter(InfrastructureSelector.Instance, plan.infrastructureModules));
+        RackAllocation alloc = plan.Allocation;
+        FSharpOption<InfrastructureModule> psu = ListModule.TryFind(InfrastructurePredicates.Instance, plan.Infrastructure);
+        FSharpList<Tuple<string, string, string, string, string, string, bool[], Tuple<SchematicLayer>>> psuRows = ListModule.Map(new InfrastructureRowMapper(alloc), ListModule.Filter(InfrastructureSelector.Instance, plan.Infrastructure));
         FSharpList<Tuple<string, string, string, string, string, string, bool[], Tuple<SchematicLayer>>> cards = ListModule.Map(BoxTupleBuilder.Instance, alloc.moduleAllocationList);
         // Power-supply infrastructure rows come before the module cards, so they head the first
         // rack page.
@@ -37,8 +37,8 @@ public static partial class ElectricalSchematicCadEmitter
         // An empty row list still yields one empty chunk, so a sheet with headers is always drawn.
         // Otherwise rows are split into pages of 48.
         FSharpList<FSharpList<Tuple<string, string, string, string, string, string, bool[], Tuple<SchematicLayer>>>> chunks = (moduleRows.TailOrNull == null) ? FSharpList<FSharpList<Tuple<string, string, string, string, string, string, bool[], Tuple<SchematicLayer>>>>.Cons(FSharpList<Tuple<string, string, string, string, string, string, bool[], Tuple<SchematicLayer>>>.Empty, FSharpList<FSharpList<Tuple<string, string, string, string, string, string, bool[], Tuple<SchematicLayer>>>>.Empty) : ListModule.ChunkBySize<Tuple<string, string, string, string, string, string, bool[], Tuple<SchematicLayer>>>(48, moduleRows);
-        FSharpOption<InfrastructureModule> network = ListModule.TryFind(NetModuleFilter.Instance, plan.infrastructureModules);
-        FSharpOption<InfrastructureModule> cpu = ListModule.TryFind(CpuModuleFilter.Instance, plan.infrastructureModules);
+        FSharpOption<InfrastructureModule> network = ListModule.TryFind(NetModuleFilter.Instance, plan.Infrastructure);
+        FSharpOption<InfrastructureModule> cpu = ListModule.TryFind(CpuModuleFilter.Instance, plan.Infrastructure);
         return ListModule.MapIndexed(new PageBuildState(plan, alloc, psu, moduleRows, chunks, network, cpu), chunks);
     }
 
@@ -52,10 +52,10 @@ public static partial class ElectricalSchematicCadEmitter
         var moduleColumns = FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("SLOT", 30.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("KIND", 30.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("DESIGNATION", 80.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("PART NUMBER", 122.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("MANUFACTURER", 100.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("USED / CH", 54.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("SPARE", 38.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("TB", 32.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("5V mA", 42.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("24V mA", 46.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("BASIS", 90.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("WIRING SHEET", 96.0), FSharpList<Tuple<string, double>>.Empty))))))))))));
         var pairingColumns = FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("PAIR", 42.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("LEFT WORK", 140.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("RIGHT WORK", 140.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("SLOT", 42.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("LEFT CH", 84.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("RIGHT CH", 84.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("TERMINAL PAIR", 118.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("STATUS", 70.0), FSharpList<Tuple<string, double>>.Empty))))))));
         var infraColumns = FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("DEVICE TAG", 110.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("ROLE", 64.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("PART NUMBER", 170.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("MANUFACTURER", 146.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("ORDER NUMBER", 150.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("SELECTION BASIS", 120.0), FSharpList<Tuple<string, double>>.Empty))))));
-        var moduleRows = ListModule.Map(new ModuleSlotRowMapper(slotFirstSheetMap), plan.rackAllocation.moduleAllocationList);
+        var moduleRows = ListModule.Map(new ModuleSlotRowMapper(slotFirstSheetMap), plan.Allocation.moduleAllocationList);
         // Paired DO channels are listed first, then unpaired mutex entries.
-        var pairingRows = Operators.op_Append(ListModule.Map(DoChannelPairRowMapper.Instance, plan.rackAllocation.doChannelPairList), ListModule.Map(SheetEntryRowMapper.Instance, plan.rackAllocation.unpairedMutexList));
-        var hardwareRows = ListModule.Map(new InfraRowBuilder(plan), plan.infrastructureModules);
+        var pairingRows = Operators.op_Append(ListModule.Map(DoChannelPairRowMapper.Instance, plan.Allocation.doChannelPairList), ListModule.Map(SheetEntryRowMapper.Instance, plan.Allocation.unpairedMutexList));
+        var hardwareRows = ListModule.Map(new InfraRowBuilder(plan), plan.Infrastructure);
         FSharpList<FSharpList<FSharpList<string>>> modChunks = (moduleRows.TailOrNull == null) ? FSharpList<FSharpList<FSharpList<string>>>.Cons(FSharpList<FSharpList<string>>.Empty, FSharpList<FSharpList<FSharpList<string>>>.Empty) : ListModule.ChunkBySize<FSharpList<string>>(28, moduleRows);
         // With no module rows there is a single empty module page, and pairing and infrastructure
         // rows are cleared, so they are neither drawn nor carried onto continuation sheets.
@@ -125,7 +125,7 @@ public static partial class ElectricalSchematicCadEmitter
     internal static FSharpList<FSharpList<SchematicPrimitive>> logicalPortSheets(ElectricalPlan plan)
     {
         var columns = FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("CHANNEL ID", 148.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("KIND", 58.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("DIRECTION", 52.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("DATA TYPE", 56.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("LOGICAL PATH", 236.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("OWNER WORKS", 126.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("STATUS", 84.0), FSharpList<Tuple<string, double>>.Empty)))))));
-        var rows = ListModule.Map(ChannelRowFormatter.Instance, Operators.op_Append(plan.rackAllocation.logicalUnboundRows, plan.rackAllocation.unsupportedTextRows));
+        var rows = ListModule.Map(ChannelRowFormatter.Instance, Operators.op_Append(plan.Allocation.logicalUnboundRows, plan.Allocation.unsupportedTextRows));
         FSharpList<FSharpList<FSharpList<string>>> chunks = (rows.TailOrNull == null) ? FSharpList<FSharpList<FSharpList<string>>>.Cons(FSharpList<FSharpList<string>>.Empty, FSharpList<FSharpList<FSharpList<string>>>.Empty) : ListModule.ChunkBySize<FSharpList<string>>(28, rows);
         return ListModule.MapIndexed(new LogicalPortPageBuilder(plan, columns, rows, chunks), chunks);
     }
@@ -138,7 +138,7 @@ public static partial class ElectricalSchematicCadEmitter
     internal static FSharpList<FSharpList<SchematicPrimitive>> addressConflictSheets(ElectricalPlan plan)
     {
         var columns = FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("SUBCODE", 132.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("SEVERITY", 56.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("KIND", 36.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("ADDRESS", 96.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("LOGICAL PATH", 200.0), FSharpList<Tuple<string, double>>.Cons(new Tuple<string, double>("MESSAGE", 240.0), FSharpList<Tuple<string, double>>.Empty))))));
-        var rows = ListModule.Map(AddressDiagnosticRowMapper.Instance, plan.rackAllocation.diagnosticList);
+        var rows = ListModule.Map(AddressDiagnosticRowMapper.Instance, plan.Allocation.diagnosticList);
         FSharpList<FSharpList<FSharpList<string>>> chunks = (rows.TailOrNull == null) ? FSharpList<FSharpList<FSharpList<string>>>.Cons(FSharpList<FSharpList<string>>.Empty, FSharpList<FSharpList<FSharpList<string>>>.Empty) : ListModule.ChunkBySize<FSharpList<string>>(28, rows);
         return ListModule.MapIndexed(new AddressConflictPageBuilder(plan, columns, rows, chunks), chunks);
     }

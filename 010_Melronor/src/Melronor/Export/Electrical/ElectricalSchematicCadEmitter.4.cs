@@ -277,7 +277,7 @@ namespace Melronor.Export.Electrical
         {
             // Collect lets each module contribute zero, one or several sheets. The rack allocation
             // order is kept, so sheets come out in slot order.
-            return ListModule.Collect<ModuleAllocation, Tuple<int, string, FSharpList<SchematicPrimitive>>>(new ElectricalSchematicCadEmitter.ModuleSchematicMapper(lang, plan), plan.rackAllocation.moduleAllocationList);
+            return ListModule.Collect<ModuleAllocation, Tuple<int, string, FSharpList<SchematicPrimitive>>>(new ElectricalSchematicCadEmitter.ModuleSchematicMapper(lang, plan), plan.Allocation.moduleAllocationList);
         }
 
         [global::Microsoft.FSharp.Core.CompilationArgumentCounts(new int[] { 1, 1, 1, 1, 1 })]
@@ -300,7 +300,7 @@ namespace Melronor.Export.Electrical
         /// </summary>
         internal static string ReadPlanTextOrFallback(ElectricalPlan plan, string key, string fallback)
         {
-            string text = ReportHelpers.getText(plan.jsonOptions, key, "").Trim();
+            string text = ReportHelpers.getText(plan.Options, key, "").Trim();
             if (string.Equals(text, ""))
             {
                 return fallback;

@@ -334,12 +334,12 @@ namespace Melronor.Export.Electrical
         }
 
         [Serializable]
-        internal sealed class SheetIndexPageBuilder : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Collections.FSharpList<string>>, Microsoft.FSharp.Collections.FSharpList<global::SchematicPrimitive>>
+        internal sealed class SheetIndexPageBuilder : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Collections.FSharpList<string>>, Microsoft.FSharp.Collections.FSharpList<SchematicPrimitive>>
         {
             /// <summary>
             /// The plan whose data goes into the header of every directory page.
             /// </summary>
-            public global::ElectricalPlan plan;
+            public ElectricalPlan plan;
             public Microsoft.FSharp.Collections.FSharpList<Tuple<string, double>> columns;
             /// <summary>
             /// All directory rows, not only this page's rows. Its length is the "OF" total in the
@@ -351,7 +351,7 @@ namespace Melronor.Export.Electrical
             /// </summary>
             public Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Collections.FSharpList<string>>> pages;
             [System.Diagnostics.DebuggerNonUserCode]
-            internal SheetIndexPageBuilder(global::ElectricalPlan plan, Microsoft.FSharp.Collections.FSharpList<Tuple<string, double>> columns, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Collections.FSharpList<string>> rows, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Collections.FSharpList<string>>> pages)
+            internal SheetIndexPageBuilder(ElectricalPlan plan, Microsoft.FSharp.Collections.FSharpList<Tuple<string, double>> columns, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Collections.FSharpList<string>> rows, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Collections.FSharpList<string>>> pages)
             {
                 this.plan = plan;
                 this.columns = columns;
@@ -363,13 +363,13 @@ namespace Melronor.Export.Electrical
             /// Builds one directory page. pageIndex is zero-based, and page holds the rows for this
             /// page, already split out of rows.
             /// </summary>
-            public override Microsoft.FSharp.Collections.FSharpList<global::SchematicPrimitive> Invoke(int pageIndex, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Collections.FSharpList<string>> page)
+            public override Microsoft.FSharp.Collections.FSharpList<SchematicPrimitive> Invoke(int pageIndex, Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Collections.FSharpList<string>> page)
             {
                 ElectricalSchematicCadEmitter.Canvas canvas = new ElectricalSchematicCadEmitter.Canvas();
                 // Header primitives are added to the canvas before the table, so they come first
                 // in the returned list. The header and the table share this one canvas.
                 ElectricalSchematicCadEmitter.Canvas headerCanvas = canvas;
-                global::ElectricalPlan headerPlan = this.plan;
+                ElectricalPlan headerPlan = this.plan;
                 var titleFormat = Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen(new Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>>, Microsoft.FSharp.Core.Unit, string, string, Tuple<int, int, int, int, int>>("1E. COMPLETE DRAWING SHEET DIRECTORY - PAGE %d/%d (SHEETS %d..%d OF %d)"));
                 // Sheet numbers assume every page before this one holds exactly 28 rows, and only
                 // the last page may be shorter. For example, with 60 rows the third page
@@ -452,7 +452,7 @@ namespace Melronor.Export.Electrical
         }
 
         [Serializable]
-        internal sealed class InfrastructureRowMapper : Microsoft.FSharp.Core.FSharpFunc<InfrastructureModule, Tuple<string, string, string, string, string, string, bool[], Tuple<global::SchematicLayer>>>
+        internal sealed class InfrastructureRowMapper : Microsoft.FSharp.Core.FSharpFunc<InfrastructureModule, Tuple<string, string, string, string, string, string, bool[], Tuple<SchematicLayer>>>
         {
             /// <summary>
             /// Supplies the rack number used in every reference this mapper builds.
@@ -469,7 +469,7 @@ namespace Melronor.Export.Electrical
             /// label, reference, part number, maker, bay name, connection text, an empty flag
             /// array, and the drawing layer.
             /// </summary>
-            public override Tuple<string, string, string, string, string, string, bool[], Tuple<global::SchematicLayer>> Invoke(InfrastructureModule i)
+            public override Tuple<string, string, string, string, string, string, bool[], Tuple<SchematicLayer>> Invoke(InfrastructureModule i)
             {
                 string reference;
                 var referenceFormat = Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen(new Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<string, string>>, Microsoft.FSharp.Core.Unit, string, string, Tuple<int, string>>("=CTRL+R%d-%s"));
@@ -497,7 +497,7 @@ namespace Melronor.Export.Electrical
                 connection = description;
                 // The label is "SYS " followed by the raw role, so "NET" becomes "SYS NET". The
                 // empty bool array means this row carries no flags.
-                return new Tuple<string, string, string, string, string, string, bool[], Tuple<global::SchematicLayer>>(Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen(new Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string, string>("SYS %s")).Invoke(i.roleValue), reference, i.partNumberValue, i.manufacturerValue, "SYSTEM BAY", connection, new bool[0], new Tuple<global::SchematicLayer>(global::SchematicLayer.LEquipment));
+                return new Tuple<string, string, string, string, string, string, bool[], Tuple<SchematicLayer>>(Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen(new Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<string, string>, Microsoft.FSharp.Core.Unit, string, string, string>("SYS %s")).Invoke(i.roleValue), reference, i.partNumberValue, i.manufacturerValue, "SYSTEM BAY", connection, new bool[0], new Tuple<SchematicLayer>(SchematicLayer.LEquipment));
             }
 
         }

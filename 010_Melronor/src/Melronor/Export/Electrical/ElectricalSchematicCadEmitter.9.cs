@@ -235,7 +235,7 @@ namespace Melronor.Export.Electrical
             {
                 return ListModule.OfArray(new[]
                 {
-                    string.Format(CultureInfo.InvariantCulture, "=CTRL+R{0}-{1}", plan.rackAllocation.rackNumber, inf.roleValue),
+                    string.Format(CultureInfo.InvariantCulture, "=CTRL+R{0}-{1}", plan.Allocation.rackNumber, inf.roleValue),
                     inf.roleValue,
                     inf.partNumberValue,
                     inf.manufacturerValue,

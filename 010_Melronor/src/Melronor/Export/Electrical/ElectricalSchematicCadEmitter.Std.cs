@@ -39,7 +39,7 @@ public static partial class ElectricalSchematicCadEmitter
         // These vertical P24 and 24V_MCR buses at x 282 and 304 are where the node dots of relay
         // rows land. The relay rows themselves are chosen per channel by relayTag, not by this
         // flag.
-        if (plan.interposingRelayFlag)
+        if (plan.UseInterposingRelay)
         {
             c.Line(SchematicLayer.LPower24, 282d, titleBottom, 282d, titleTop + 12d);
             c.Line(SchematicLayer.LSafety, 304d, titleBottom, 304d, titleTop + 12d);
@@ -122,7 +122,7 @@ public static partial class ElectricalSchematicCadEmitter
                 c.Line(SchematicLayer.LSafety, 378d + 2.3, gy, 412d, gy);
                 c.Rect(SchematicLayer.LActuator, 412d, gy - 4.2, 48d, 8.4);
                 c.Line(SchematicLayer.LActuator, 412d, gy - 4.2, 412d + 7.5, gy + 4.2);
-                FSharpList<string> directWriters = RackSlotChannelAllocator.directWritersOf(plan.rackAllocation.slotMapValue, w);
+                FSharpList<string> directWriters = RackSlotChannelAllocator.directWritersOf(plan.Allocation.bindingsByName, w);
                 // The load label uses the first direct writer, then the first owner, then a
                 // compacted logical tag. A TailOrNull that is not null means the list is not
                 // empty.

@@ -277,10 +277,10 @@ namespace Melronor.Export.Electrical
             canvas.Rect(SchematicLayer.LFrame, 25.0, 575.0 - 13.0, 815.0 - 25.0, 13.0);
             canvas.Line(SchematicLayer.LFrame, 25.0, 575.0 - 11.8, 815.0, 575.0 - 11.8);
             canvas.Text(SchematicLayer.LTitle, 29.5, 566.0, 3.5, ElectricalSchematicCadEmitter.fitMm(540.0, 3.5, title));
-            string outputMode = plan.interposingRelayFlag ? "RELAY -RY" : "DIRECT DO";
+            string outputMode = plan.UseInterposingRelay ? "RELAY -RY" : "DIRECT DO";
             // The marker appears only while the rack allocation still holds unconfirmed items.
-            string str2 = plan.rackAllocation.unconfirmedItems.IsEmpty ? "" : "  |  UNCONFIRMED";
-            string text = string.Format(ElectricalSchematicCadEmitter.InvariantCulture, "VENDOR: {0}  |  SPARE: {1}%  |  {2}{3}", plan.vendorName.ToUpperInvariant(), plan.sparePercentValue.ToString("0.#", ElectricalSchematicCadEmitter.InvariantCulture), outputMode, str2);
+            string str2 = plan.Allocation.diagnosticList.IsEmpty ? "" : "  |  UNCONFIRMED";
+            string text = string.Format(ElectricalSchematicCadEmitter.InvariantCulture, "VENDOR: {0}  |  SPARE: {1}%  |  {2}{3}", plan.Vendor.ToUpperInvariant(), plan.SparePercent.ToString("0.#", ElectricalSchematicCadEmitter.InvariantCulture), outputMode, str2);
             // The note block is sized to its own text plus 8 mm padding and sits against the right
             // frame edge. A separator line is drawn 3 mm left of it.
             double num2 = ElectricalSchematicCadEmitter.textWidthMm(2.5, text) + 8.0;
@@ -366,7 +366,7 @@ namespace Melronor.Export.Electrical
         internal static int boundCount(ElectricalPlan plan, string kind)
         {
             // A kind missing from the sizings counts as 0 rather than failing.
-            FSharpOption<KindSizing> fsharpOption = ListModule.TryFind<KindSizing>(new BoundSizingPredicate(kind), plan.rackAllocation.kindSizingList);
+            FSharpOption<KindSizing> fsharpOption = ListModule.TryFind<KindSizing>(new BoundSizingPredicate(kind), plan.Allocation.kindSizingList);
             if (fsharpOption == null)
             {
                 return 0;
@@ -378,7 +378,7 @@ namespace Melronor.Export.Electrical
 
         internal static int moduleCount(ElectricalPlan plan, string kind)
         {
-            FSharpOption<KindSizing> fsharpOption = ListModule.TryFind<KindSizing>(new KindSizingMatchCopy(kind), plan.rackAllocation.kindSizingList);
+            FSharpOption<KindSizing> fsharpOption = ListModule.TryFind<KindSizing>(new KindSizingMatchCopy(kind), plan.Allocation.kindSizingList);
             if (fsharpOption == null)
             {
                 return 0;

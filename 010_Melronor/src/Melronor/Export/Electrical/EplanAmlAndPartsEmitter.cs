@@ -116,8 +116,8 @@ public static partial class EplanAmlAndPartsEmitter
 
     public static string renderAml(ElectricalPlan plan)
     {
-        ControlProjectIr ir = plan.controlIr;
-        RackAllocation rack = plan.rackAllocation;
+        ControlProjectIr ir = plan.Ir;
+        RackAllocation rack = plan.Allocation;
         XElement root = new XElement(XName.Get("CAEXFile"),
             new XAttribute(XName.Get("SchemaVersion"), "2.15"),
             new XAttribute(XName.Get("FileName"), "artifact.eplan.aml"));
@@ -134,7 +134,7 @@ public static partial class EplanAmlAndPartsEmitter
         // claims those steps happened.
         root.Add(new XElement(XName.Get("AdditionalInformation"),
             new XAttribute(XName.Get("Generator"), "DS Studio Melronor.Export.Electrical"),
-            new XAttribute(XName.Get("Vendor"), plan.vendorName),
+            new XAttribute(XName.Get("Vendor"), plan.Vendor),
             new XAttribute(XName.Get("ProcurementStatus"), rack.procurementStatusText),
             new XAttribute(XName.Get("LayoutStatus"), rack.layoutStatusText),
             new XAttribute(XName.Get("DiagnosticCount"), rack.diagnosticList.Length.ToString(CultureInfo.InvariantCulture)),
@@ -155,9 +155,9 @@ public static partial class EplanAmlAndPartsEmitter
             new XAttribute(XName.Get("ID"), plcId));
         plc.Add(
             amlAttr("ProjectUid", "xs:string", ir.ProjectUid),
-            amlAttr("Vendor", "xs:string", plan.vendorName),
-            amlAttr("SparePercent", "xs:double", plan.sparePercentValue.ToString("0.###", ReportHelpers.inv)),
-            amlAttr("UseInterposingRelay", "xs:boolean", plan.interposingRelayFlag ? "true" : "false"));
+            amlAttr("Vendor", "xs:string", plan.Vendor),
+            amlAttr("SparePercent", "xs:double", plan.SparePercent.ToString("0.###", ReportHelpers.inv)),
+            amlAttr("UseInterposingRelay", "xs:boolean", plan.UseInterposingRelay ? "true" : "false"));
 
         string rackTag = $"=CTRL+R{rack.rackNumber}";
         string rackId = idOf(ir, "rack-1");
@@ -165,7 +165,7 @@ public static partial class EplanAmlAndPartsEmitter
             new XAttribute(XName.Get("Name"), rackTag),
             new XAttribute(XName.Get("ID"), rackId));
         rackElement.Add(amlAttr("Rack", "xs:integer", rack.rackNumber.ToString(CultureInfo.InvariantCulture)));
-        foreach (InfrastructureModule item in plan.infrastructureModules)
+        foreach (InfrastructureModule item in plan.Infrastructure)
         {
             string tag = infrastructureTag(item);
             // The ID is keyed only by role, so the infrastructure roles in a plan must differ for
@@ -231,16 +231,16 @@ public static partial class EplanAmlAndPartsEmitter
 
     public static string renderPartsXml(ElectricalPlan plan)
     {
-        ControlProjectIr ir = plan.controlIr;
+        ControlProjectIr ir = plan.Ir;
         XElement parts = new XElement(XName.Get("partsmanagement"),
             new XAttribute(XName.Get("project"), ir.ProjectName),
             new XAttribute(XName.Get("generator"), "DS Studio"),
             new XAttribute(XName.Get("version"), "1.1"),
-            new XAttribute(XName.Get("vendor"), plan.vendorName),
-            new XAttribute(XName.Get("procurementStatus"), plan.rackAllocation.procurementStatusText),
-            new XAttribute(XName.Get("layoutStatus"), plan.rackAllocation.layoutStatusText),
+            new XAttribute(XName.Get("vendor"), plan.Vendor),
+            new XAttribute(XName.Get("procurementStatus"), plan.Allocation.procurementStatusText),
+            new XAttribute(XName.Get("layoutStatus"), plan.Allocation.layoutStatusText),
             new XAttribute(XName.Get("importValidation"), "NOT_RUN"));
-        foreach (KindSizing item in plan.rackAllocation.kindSizingList)
+        foreach (KindSizing item in plan.Allocation.kindSizingList)
         {
             // Kinds with no modules are skipped, so no part is ordered with a quantity of zero or
             // less.
@@ -260,7 +260,7 @@ public static partial class EplanAmlAndPartsEmitter
                 new XAttribute(XName.Get("P_ARTICLE_CHANNELS"), item.widthValue.ToString(CultureInfo.InvariantCulture))));
             parts.Add(part);
         }
-        foreach (InfrastructureModule item in plan.infrastructureModules)
+        foreach (InfrastructureModule item in plan.Infrastructure)
         {
             XElement part = new XElement(XName.Get("part"),
                 new XAttribute(XName.Get("P_ARTICLE_PARTNR"), item.partNumberValue),

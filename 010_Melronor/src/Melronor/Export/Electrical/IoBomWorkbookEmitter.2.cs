@@ -94,7 +94,7 @@ namespace Melronor.Export.Electrical
       }
       // Bindings are keyed by channel id, so a row whose id has no binding falls through to its
       // own safe text rather than failing.
-      FSharpOption<IoChannelBindingV2> fSharpOption = MapModule.TryFind<string, IoChannelBindingV2>(row.Id, plan.rackAllocation.bindingsByName);
+      FSharpOption<IoChannelBindingV2> fSharpOption = MapModule.TryFind<string, IoChannelBindingV2>(row.Id, plan.Allocation.bindingsByName);
       if (fSharpOption != null)
       {
         FSharpOption<IoChannelBindingV2> fSharpOption2 = fSharpOption;
@@ -124,7 +124,7 @@ namespace Melronor.Export.Electrical
     {
       // Flattens every module's channel positions on each call, so calling this per row costs a
       // full scan of the rack each time.
-      FSharpList<ChannelPosition> source = ListModule.Collect<ModuleAllocation, ChannelPosition>(IoBomWorkbookEmitter.ModuleChannelsSelector.Instance, plan.rackAllocation.moduleAllocationList);
+      FSharpList<ChannelPosition> source = ListModule.Collect<ModuleAllocation, ChannelPosition>(IoBomWorkbookEmitter.ModuleChannelsSelector.Instance, plan.Allocation.moduleAllocationList);
       IoBomWorkbookEmitter.PositionRowMatcher matcher = new IoBomWorkbookEmitter.PositionRowMatcher(row);
       // Returns the first matching position, or None when the row was never placed on a module.
       return ListModule.TryFind<ChannelPosition>(matcher, source);
@@ -202,10 +202,10 @@ namespace Melronor.Export.Electrical
 
     public static FSharpList<FSharpList<XlCell>> devicesRows(ElectricalPlan plan)
     {
-      RackAllocation rack = plan.rackAllocation;
+      RackAllocation rack = plan.Allocation;
       // Infrastructure modules come first, in their own order, followed by IO modules in
       // allocation order; each allocation may add any number of rows.
-      return Operators.op_Append<FSharpList<XlCell>>(ListModule.Map<InfrastructureModule, FSharpList<XlCell>>(new IoBomWorkbookEmitter.DeviceRowMapper(rack), plan.infrastructureModules), ListModule.Collect<ModuleAllocation, FSharpList<XlCell>>(IoBomWorkbookEmitter.DeviceRowCollector.Instance, rack.moduleAllocationList));
+      return Operators.op_Append<FSharpList<XlCell>>(ListModule.Map<InfrastructureModule, FSharpList<XlCell>>(new IoBomWorkbookEmitter.DeviceRowMapper(rack), plan.Infrastructure), ListModule.Collect<ModuleAllocation, FSharpList<XlCell>>(IoBomWorkbookEmitter.DeviceRowCollector.Instance, rack.moduleAllocationList));
     }
 
     public static FSharpList<string> devicesHeaders => ReportTables.WireScheduleColumns;
@@ -222,18 +222,18 @@ namespace Melronor.Export.Electrical
 
     public static FSharpList<FSharpList<string>> scheduleTextRows(ElectricalPlan plan)
     {
-      return ListModule.Map<IoChannelRow, FSharpList<string>>(new IoBomWorkbookEmitter.ChannelRowFormatter(plan), plan.rackAllocation.channelRows);
+      return ListModule.Map<IoChannelRow, FSharpList<string>>(new IoBomWorkbookEmitter.ChannelRowFormatter(plan), plan.Allocation.channelRows);
     }
 
     public static FSharpList<FSharpList<string>> sizingTextRows(ElectricalPlan plan)
     {
-      return ListModule.Map<KindSizing, FSharpList<string>>(new IoBomWorkbookEmitter.KindSizingRowFormatter(plan), plan.rackAllocation.kindSizingList);
+      return ListModule.Map<KindSizing, FSharpList<string>>(new IoBomWorkbookEmitter.KindSizingRowFormatter(plan), plan.Allocation.kindSizingList);
     }
 
     public static FSharpList<FSharpList<XlCell>> terminalRows(ElectricalPlan plan)
     {
       // One terminal row per channel position, spares included, in module allocation order.
-      FSharpList<ChannelPosition> positions = ListModule.Collect<ModuleAllocation, ChannelPosition>(IoBomWorkbookEmitter.AllocationChannelsSelector.Instance, plan.rackAllocation.moduleAllocationList);
+      FSharpList<ChannelPosition> positions = ListModule.Collect<ModuleAllocation, ChannelPosition>(IoBomWorkbookEmitter.AllocationChannelsSelector.Instance, plan.Allocation.moduleAllocationList);
       return ListModule.Map<ChannelPosition, FSharpList<XlCell>>(IoBomWorkbookEmitter.ChannelBomRowMapper.Instance, positions);
     }
   }

@@ -13,8 +13,8 @@ public static partial class IoBomWorkbookEmitter
   /// </summary>
   internal static XlSheet powerSheet(ElectricalPlan plan)
   {
-    PowerBudget budget = plan.powerBudgetValue;
-    Microsoft.FSharp.Collections.FSharpList<PowerBudgetLine> sortedLines = budget.budgetLines;
+    PowerBudget budget = plan.PowerBudget;
+    Microsoft.FSharp.Collections.FSharpList<PowerBudgetLine> sortedLines = budget.Lines;
     // The builder gets each line's zero-based index, so it can work out that line's own sheet row.
     Microsoft.FSharp.Collections.FSharpList<Microsoft.FSharp.Collections.FSharpList<XlCell>> lineRows =
       Microsoft.FSharp.Collections.ListModule.MapIndexed<PowerBudgetLine, Microsoft.FSharp.Collections.FSharpList<XlCell>>(
@@ -64,7 +64,7 @@ public static partial class IoBomWorkbookEmitter
           XlCell.NewFormula(
             Microsoft.FSharp.Core.FSharpFunc<int, int>.InvokeFast<string>(
               (Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<int, string>>)new LabelClosureTwo(totalPrinter), 3, totalRow - 1),
-            Microsoft.FSharp.Core.FSharpOption<string>.Some(budget.totalMilliamps.ToString("R", ReportHelpers.inv)),
+            Microsoft.FSharp.Core.FSharpOption<string>.Some(budget.TotalMa.ToString("R", ReportHelpers.inv)),
             XlStyle.BodyDecimal2),
           XlCell.NewStr("sum of the lines above", XlStyle.BodyText)
         }),
@@ -73,11 +73,11 @@ public static partial class IoBomWorkbookEmitter
           XlCell.NewStr("Design current (mA) = total x safety factor", XlStyle.SectionHeader),
           XlCell.NewBlank(XlStyle.SectionHeader),
           XlCell.NewBlank(XlStyle.SectionHeader),
-          XlCell.NewNum(budget.safetyFactorValue, XlStyle.InputEditable),
+          XlCell.NewNum(budget.SafetyFactor, XlStyle.InputEditable),
           XlCell.NewFormula(
             Microsoft.FSharp.Core.FSharpFunc<int, int>.InvokeFast<string>(
               (Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<int, string>>)new DesignCurrentFormulaBuilder(designPrinter), totalRow, supplyRow),
-            Microsoft.FSharp.Core.FSharpOption<string>.Some(budget.designMilliamps.ToString("R", ReportHelpers.inv)),
+            Microsoft.FSharp.Core.FSharpOption<string>.Some(budget.DesignMa.ToString("R", ReportHelpers.inv)),
             XlStyle.BodyDecimal2),
           XlCell.NewStr("safety factor editable", XlStyle.BodyText)
         }),
@@ -87,13 +87,13 @@ public static partial class IoBomWorkbookEmitter
           XlCell.NewBlank(XlStyle.SectionHeader),
           XlCell.NewBlank(XlStyle.SectionHeader),
           XlCell.NewBlank(XlStyle.SectionHeader),
-          XlCell.NewFormula(supplyFormula, Microsoft.FSharp.Core.FSharpOption<string>.Some(budget.recommendedSmpsModel), XlStyle.BodyText),
+          XlCell.NewFormula(supplyFormula, Microsoft.FSharp.Core.FSharpOption<string>.Some(budget.RecommendedSmps), XlStyle.BodyText),
           XlCell.NewStr("2.5A / 5A / 10A / 20A thresholds on the design current", XlStyle.BodyText)
         }),
         Microsoft.FSharp.Collections.ListModule.OfArray<XlCell>(new XlCell[]
         {
           XlCell.NewStr("Backplane (5V) current total (mA), supplied by the rack PSU", XlStyle.BodyText),
-          XlCell.NewInt(budget.backplaneMilliamps, XlStyle.BodyInt),
+          XlCell.NewInt(budget.BackplaneMa, XlStyle.BodyInt),
           XlCell.NewBlank(XlStyle.BodyText),
           XlCell.NewBlank(XlStyle.BodyText),
           XlCell.NewBlank(XlStyle.BodyText),
@@ -140,7 +140,7 @@ public static partial class IoBomWorkbookEmitter
 
   internal static XlSheet purchaseSheet(ElectricalPlan plan)
   {
-    RackAllocation allocation = plan.rackAllocation;
+    RackAllocation allocation = plan.Allocation;
     // Presets with a quantity of zero or less are dropped, so they never show up as purchase
     // lines.
     Microsoft.FSharp.Collections.FSharpList<Tuple<string, string, string, int, string, string>> presetRows =
@@ -150,7 +150,7 @@ public static partial class IoBomWorkbookEmitter
 
     Microsoft.FSharp.Collections.FSharpList<Tuple<string, string, string, int, string, string>> infrastructureRows =
       Microsoft.FSharp.Collections.ListModule.Map<InfrastructureModule, Tuple<string, string, string, int, string, string>>(
-        (Microsoft.FSharp.Core.FSharpFunc<InfrastructureModule, Tuple<string, string, string, int, string, string>>)InfrastructureModuleRowMapper.Instance, plan.infrastructureModules);
+        (Microsoft.FSharp.Core.FSharpFunc<InfrastructureModule, Tuple<string, string, string, int, string, string>>)InfrastructureModuleRowMapper.Instance, plan.Infrastructure);
 
     // Preset rows come first and infrastructure rows follow. Each row builder gets its position in
     // this combined list.

@@ -22,7 +22,7 @@ public static partial class IoBomWorkbookEmitter
         // The banner depends only on whether the diagnostic list is empty: TailOrNull is null just
         // for the empty F# list, so any diagnostic at all switches the title to the review
         // warning.
-        RackAllocation a = plan.rackAllocation;
+        RackAllocation a = plan.Allocation;
         string banner;
         // With diagnostics, the title carries the procurement status, the layout status and the
         // diagnostic count, for example "Devices - <procurement> (<layout>: 3 diagnostic(s);
@@ -51,7 +51,7 @@ public static partial class IoBomWorkbookEmitter
         // There is one sizing row for each entry of kindSizingList, in list order. The banner
         // states the rule for each row: modules equal ceil(used x (1 + spare%)), and 0 when
         // nothing is bound. For example, 10 used channels with 20% spare give 12.
-        FSharpList<FSharpList<OoxmlWorkbookWriter.XlCell>> sizingRowsData = ListModule.Map<KindSizing, FSharpList<OoxmlWorkbookWriter.XlCell>>(FSharpFunc<KindSizing, FSharpList<OoxmlWorkbookWriter.XlCell>>.FromConverter((KindSizing r) => sizingRow(plan, r)), plan.rackAllocation.kindSizingList);
+        FSharpList<FSharpList<OoxmlWorkbookWriter.XlCell>> sizingRowsData = ListModule.Map<KindSizing, FSharpList<OoxmlWorkbookWriter.XlCell>>(FSharpFunc<KindSizing, FSharpList<OoxmlWorkbookWriter.XlCell>>.FromConverter((KindSizing r) => sizingRow(plan, r)), plan.Allocation.kindSizingList);
         OoxmlWorkbookWriter.XlSheet sizing = OoxmlWorkbookWriter.sheet("Module sizing", sizingHeaders, sizingRowsData);
         OoxmlWorkbookWriter.XlSheet sizingSheet = new OoxmlWorkbookWriter.XlSheet(sizing.Name, FSharpList<FSharpList<OoxmlWorkbookWriter.XlCell>>.Cons(FSharpList<OoxmlWorkbookWriter.XlCell>.Cons(OoxmlWorkbookWriter.XlCell.NewStr("Module sizing - ceil(used x (1 + spare%)) per kind; 0 modules when nothing is bound", OoxmlWorkbookWriter.XlStyle.TitleBanner), FSharpList<OoxmlWorkbookWriter.XlCell>.Empty), FSharpList<FSharpList<OoxmlWorkbookWriter.XlCell>>.Empty), sizing.Headers, sizing.Rows, sizing.FreezeHeader, sizing.AutoFilter, sizing.Validations, sizing.Landscape, sizing.PaperSize, sizing.ColumnWidthOverrides);
 

@@ -25,20 +25,20 @@ return (JsonNode)_;
 /// </summary>
 public static JsonObject buildReport(ElectricalPlan plan)
 {
-RackAllocation layout = plan.rackAllocation;
+RackAllocation layout = plan.Allocation;
 JsonObject _ =
     ReportHelpers.metadata(
-        plan.controlIr,
-        plan.jsonOptions,
+        plan.Ir,
+        plan.Options,
         "iobom");
 JsonObject _1 = _;
-_1["sparePercent"] = (JsonNode)JsonValue.Create((plan.sparePercentValue), default(JsonNodeOptions?));
+_1["sparePercent"] = (JsonNode)JsonValue.Create((plan.SparePercent), default(JsonNodeOptions?));
 JsonObject _2 = _;
 // The policy text documents the sizing rule consumers should expect. With 10 used channels and
 // sparePercent 20 it gives ceil(10 * 1.2) = 12.
 _2["sparePolicy"] = (JsonNode)JsonValue.Create(("ceil(used * (1 + sparePercent/100)); unused capacity reported separately"), default(JsonNodeOptions?));
 JsonObject _3 = _;
-_3["vendor"] = (JsonNode)JsonValue.Create((plan.vendorName), default(JsonNodeOptions?));
+_3["vendor"] = (JsonNode)JsonValue.Create((plan.Vendor), default(JsonNodeOptions?));
 JsonObject _4 = _;
 _4["procurementStatus"] = (JsonNode)JsonValue.Create((layout.procurementStatusText), default(JsonNodeOptions?));
 JsonObject _5 = _;
@@ -48,7 +48,7 @@ JsonObject _6 = _;
 // report external validation as not run.
 _6["importValidation"] = (JsonNode)JsonValue.Create(("NOT_RUN: EPLAN application import requires target-version review"), default(JsonNodeOptions?));
 JsonObject _7 = _;
-_7["useInterposingRelay"] = (JsonNode)JsonValue.Create((plan.interposingRelayFlag), default(JsonNodeOptions?));
+_7["useInterposingRelay"] = (JsonNode)JsonValue.Create((plan.UseInterposingRelay), default(JsonNodeOptions?));
 JsonObject _8 = _;
 _8["diagnostics"] = EngineeringCommon.array(Microsoft.FSharp.Collections.SeqModule.Map<AddressLayoutDiagnostic, JsonNode>(DiagnosticJson.Instance, (layout.diagnosticList)));
 JsonObject _9 = _;
@@ -78,8 +78,8 @@ JsonObject _15 = _;
 // could not be paired go to unpaired as string triples rather than being dropped.
 _15["doPairing"] = (JsonNode)EngineeringCommon.CreateJsonObject(Microsoft.FSharp.Collections.FSharpList<System.Tuple<string, JsonNode>>.Cons(System.Tuple.Create<string, JsonNode>("rule", (JsonNode)JsonValue.Create(("Mutually exclusive (<|>) Works that each own exactly one bound DO channel share adjacent channels (2n, 2n+1) of one module; declared addresses are never changed."), default(JsonNodeOptions?))), Microsoft.FSharp.Collections.FSharpList<System.Tuple<string, JsonNode>>.Cons(System.Tuple.Create<string, JsonNode>("pairs", EngineeringCommon.array(Microsoft.FSharp.Collections.SeqModule.Map<DoChannelPair, JsonNode>(DoPairJson.Instance, (layout.doChannelPairList)))), Microsoft.FSharp.Collections.FSharpList<System.Tuple<string, JsonNode>>.Cons(System.Tuple.Create<string, JsonNode>("unpaired", EngineeringCommon.array(Microsoft.FSharp.Collections.SeqModule.Map<System.Tuple<string, string, string>, JsonNode>(ReasonTupleJsonMapper.Instance, (layout.unpairedMutexList)))), Microsoft.FSharp.Collections.FSharpList<System.Tuple<string, JsonNode>>.Empty))));
 JsonObject _16 = _;
-_16["infrastructure"] = EngineeringCommon.array(Microsoft.FSharp.Collections.SeqModule.Map<InfrastructureModule, JsonNode>(InfrastructureJsonMapper.Instance, (plan.infrastructureModules)));
-PowerBudget power = plan.powerBudgetValue;
+_16["infrastructure"] = EngineeringCommon.array(Microsoft.FSharp.Collections.SeqModule.Map<InfrastructureModule, JsonNode>(InfrastructureJsonMapper.Instance, (plan.Infrastructure)));
+PowerBudget power = plan.PowerBudget;
 JsonObject _17 = _;
 // designMa, safetyFactor and simultaneityFactor are copied from the PowerBudget as computed. This
 // method derives no current values itself, and the basis text marks them as nominal rather than

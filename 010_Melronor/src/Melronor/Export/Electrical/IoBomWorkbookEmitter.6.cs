@@ -15,7 +15,7 @@ namespace Melronor.Export.Electrical
         /// <summary>The rendered I/O BOM document as HTML, with a KPI summary and provenance.</summary>
         public static string buildHtml(ElectricalPlan plan)
         {
-            RackAllocation a = plan.rackAllocation;
+            RackAllocation a = plan.Allocation;
             FSharpList<string> rackH = ListModule.OfArray(new[] { "Device tag", "Kind", "Slot", "Part number", "Manufacturer", "Used / width", "Terminal strip", "Selection basis" });
             var rackRows = ListModule.Map<ModuleAllocation, FSharpList<string>>(AllocationSummaryRow.Instance, a.moduleAllocationList);
 
@@ -26,7 +26,7 @@ namespace Melronor.Export.Electrical
             // pairs in the same table, so pairs always list first.
             var defectRows = ListModule.Map<Tuple<string, string, string>, FSharpList<string>>(DividerRowBuilder.Instance, a.unpairedMutexList);
 
-            var powerRows = ListModule.Map<PowerBudgetLine, FSharpList<string>>(PowerBudgetRow.Instance, plan.powerBudgetValue.budgetLines);
+            var powerRows = ListModule.Map<PowerBudgetLine, FSharpList<string>>(PowerBudgetRow.Instance, plan.PowerBudget.Lines);
 
             int boundChannels = 0;
             foreach (KindSizing sizing in a.kindSizingList)
@@ -65,10 +65,10 @@ namespace Melronor.Export.Electrical
                 + "</style>";
 
             string kpiSummary = "<div class=\"iobom-kpi-grid\">"
-                + $"<div class=\"iobom-kpi\"><div class=\"k-label\">Vendor Preset</div><div class=\"k-val\">{WebUtility.HtmlEncode(plan.vendorName.ToUpperInvariant())}</div><div class=\"k-sub\">Spare policy {plan.sparePercentValue.ToString("0.###", ReportHelpers.inv)}% · {(plan.interposingRelayFlag ? "Interposing Relay (-RY)" : "Direct DO")}</div></div>"
+                + $"<div class=\"iobom-kpi\"><div class=\"k-label\">Vendor Preset</div><div class=\"k-val\">{WebUtility.HtmlEncode(plan.Vendor.ToUpperInvariant())}</div><div class=\"k-sub\">Spare policy {plan.SparePercent.ToString("0.###", ReportHelpers.inv)}% · {(plan.UseInterposingRelay ? "Interposing Relay (-RY)" : "Direct DO")}</div></div>"
                 + $"<div class=\"iobom-kpi\"><div class=\"k-label\">Bound Physical I/O</div><div class=\"k-val\">{boundChannels.ToString(CultureInfo.InvariantCulture)} ch</div><div class=\"k-sub\">Sized PLC cards: {sizedModules.ToString(CultureInfo.InvariantCulture)} module(s)</div></div>"
                 + $"<div class=\"iobom-kpi\"><div class=\"k-label\">Logical Unbound</div><div class=\"k-val\">{a.logicalUnboundRows.Length.ToString(CultureInfo.InvariantCulture)} port(s)</div><div class=\"k-sub\">Zero hardware procured / synthesized</div></div>"
-                + $"<div class=\"iobom-kpi\"><div class=\"k-label\">24VDC Design Load</div><div class=\"k-val\">{plan.powerBudgetValue.designMilliamps.ToString("0.###", ReportHelpers.inv)} mA</div><div class=\"k-sub\">Recommended SMPS: {WebUtility.HtmlEncode(plan.powerBudgetValue.recommendedSmpsModel)} (5V: {plan.powerBudgetValue.backplaneMilliamps.ToString(CultureInfo.InvariantCulture)} mA)</div></div>"
+                + $"<div class=\"iobom-kpi\"><div class=\"k-label\">24VDC Design Load</div><div class=\"k-val\">{plan.PowerBudget.DesignMa.ToString("0.###", ReportHelpers.inv)} mA</div><div class=\"k-sub\">Recommended SMPS: {WebUtility.HtmlEncode(plan.PowerBudget.RecommendedSmps)} (5V: {plan.PowerBudget.BackplaneMa.ToString(CultureInfo.InvariantCulture)} mA)</div></div>"
                 + "</div>";
 
             FSharpList<string> layoutIssueHeaders = ListModule.OfArray(new[] { "Code", "Subcode", "Severity", "Kind", "Address", "Logical path", "Message" });
@@ -80,7 +80,7 @@ namespace Melronor.Export.Electrical
             // Sections appear in a fixed order: style, source panel, status and KPIs, diagnostics,
             // sizing, rack, pairing, schedule, power.
             string body = kpiStyle
-                          + ReportHelpers.sourcePanel(plan.jsonOptions)
+                          + ReportHelpers.sourcePanel(plan.Options)
                           + "<section class=\"panel\">"
                           + "<p>" + WebUtility.HtmlEncode(procurementNote) + "</p>"
                           + "<p><strong>Layout status:</strong> " + WebUtility.HtmlEncode(a.layoutStatusText)
@@ -93,7 +93,7 @@ namespace Melronor.Export.Electrical
                           + "<section class=\"panel\"><h2>Double-acting pairing (2n / 2n+1)</h2><p>" + WebUtility.HtmlEncode("Mutually exclusive (<|>) Works that each own exactly one bound DO channel share adjacent channels (2n, 2n+1) of one module; declared addresses are never changed.") + "</p><div class=\"table-scroll\">" + ReportHelpers.table(pairH, Microsoft.FSharp.Core.Operators.op_Append<FSharpList<string>>(pairRows, defectRows)) + "</div></section>"
                           + "<section class=\"panel\"><h2>Typed I/O schedule</h2>" + styledScheduleTable(scheduleHeaders, scheduleTextRows(plan)) + "</section>"
                           + "<section class=\"panel\"><h2>24VDC power budget (planning)</h2><div class=\"table-scroll\">" + ReportHelpers.table(powerHeaders, powerRows) + "</div>"
-                          + $"<p>Total {plan.powerBudgetValue.totalMilliamps.ToString("0.###", ReportHelpers.inv)} mA · design {plan.powerBudgetValue.designMilliamps.ToString("0.###", ReportHelpers.inv)} mA · recommended SMPS {WebUtility.HtmlEncode(plan.powerBudgetValue.recommendedSmpsModel)} · backplane {plan.powerBudgetValue.backplaneMilliamps.ToString(CultureInfo.InvariantCulture)} mA</p></section>";
+                          + $"<p>Total {plan.PowerBudget.TotalMa.ToString("0.###", ReportHelpers.inv)} mA · design {plan.PowerBudget.DesignMa.ToString("0.###", ReportHelpers.inv)} mA · recommended SMPS {WebUtility.HtmlEncode(plan.PowerBudget.RecommendedSmps)} · backplane {plan.PowerBudget.BackplaneMa.ToString(CultureInfo.InvariantCulture)} mA</p></section>";
 
             return EngineeringCommon.htmlDocument("Typed I/O and hardware BOM", body, "");
         }
@@ -108,14 +108,14 @@ namespace Melronor.Export.Electrical
             // Markdown carries only status, sizing, schedule and diagnostics. It has no rack,
             // pairing or power tables.
             string s;
-            if (plan.rackAllocation.diagnosticList.IsEmpty)
+            if (plan.Allocation.diagnosticList.IsEmpty)
             {
                 s = "";
             }
             else
             {
                 FSharpList<string> iH = ListModule.OfArray(new[] { "Code", "Subcode", "Severity", "Kind", "Address", "Logical path", "Message" });
-                var iR = ListModule.Map<AddressLayoutDiagnostic, FSharpList<string>>(AddressDiagnosticSummaryRow.Instance, plan.rackAllocation.diagnosticList);
+                var iR = ListModule.Map<AddressLayoutDiagnostic, FSharpList<string>>(AddressDiagnosticSummaryRow.Instance, plan.Allocation.diagnosticList);
                 // Uses the summary row builder, unlike the HTML path, so the diagnostic cell text
                 // can differ between the two outputs.
                 s = "\n\n## Address layout diagnostics\n\n" + ReportHelpers.mdTable(iH, iR);
@@ -123,7 +123,7 @@ namespace Melronor.Export.Electrical
 
             // Status values are wrapped in backticks unescaped, so a value containing a backtick
             // would break the inline code span.
-            return "# I/O and hardware BOM\n\n" + ReportHelpers.sourceMarkdown(plan.jsonOptions) + procurementNote + "\n\n" + $"LayoutStatus: `{plan.rackAllocation.layoutStatusText}` · ProcurementStatus: `{plan.rackAllocation.procurementStatusText}`\n\n" + ReportHelpers.mdTable(sizingHeaders, sizingTextRows(plan)) + "\n\n" + ReportHelpers.mdTable(scheduleHeaders, scheduleTextRows(plan)) + s + "\n";
+            return "# I/O and hardware BOM\n\n" + ReportHelpers.sourceMarkdown(plan.Options) + procurementNote + "\n\n" + $"LayoutStatus: `{plan.Allocation.layoutStatusText}` · ProcurementStatus: `{plan.Allocation.procurementStatusText}`\n\n" + ReportHelpers.mdTable(sizingHeaders, sizingTextRows(plan)) + "\n\n" + ReportHelpers.mdTable(scheduleHeaders, scheduleTextRows(plan)) + s + "\n";
         }
 
         #endregion

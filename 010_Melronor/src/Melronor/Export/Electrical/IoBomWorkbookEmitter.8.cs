@@ -167,7 +167,7 @@ namespace Melronor.Export.Electrical {
         return ListModule.OfArray(new[] {
           s.kindText,
           s.usedCount.ToString(CultureInfo.InvariantCulture),
-          plan.sparePercentValue.ToString("0.###", ReportHelpers.inv),
+          plan.SparePercent.ToString("0.###", ReportHelpers.inv),
           s.targetCount.ToString(CultureInfo.InvariantCulture),
           s.widthValue.ToString(CultureInfo.InvariantCulture),
           s.countValue.ToString(CultureInfo.InvariantCulture),
