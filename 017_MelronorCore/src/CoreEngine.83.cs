@@ -27,7 +27,7 @@ public static partial class CoreEngine
         public override FSharpFunc<string, FSharpFunc<string, string>> Invoke(string arg10)
         {
             FSharpFunc<string, FSharpFunc<string, string>> fSharpFunc = clo1.Invoke(arg10);
-            return new brs(fSharpFunc);
+            return new Format3AltSecond(fSharpFunc);
         }
     }
 
@@ -59,7 +59,7 @@ public static partial class CoreEngine
 
         public override string Invoke(CallNodeSource node)
         {
-            return node.cnb;
+            return node.TargetRef;
         }
 
         internal static readonly brv ejw = new brv();
@@ -122,14 +122,14 @@ public static partial class CoreEngine
         }
 
         /// <summary>
-        /// dsi is called only after isKnownNameToken accepts the token, so observeSegmentName gets
+        /// isQuotableName is called only after isKnownNameToken accepts the token, so observeSegmentName gets
         /// only known name tokens.
         /// </summary>
         public override bool Invoke(Tok name)
         {
             if (isKnownNameToken(name))
             {
-                return dsi(observeSegmentName(name));
+                return isQuotableName(observeSegmentName(name));
             }
             return false;
         }
@@ -149,7 +149,7 @@ public static partial class CoreEngine
         {
             if (isKnownNameToken(name))
             {
-                return dsi(observeSegmentName(name));
+                return isQuotableName(observeSegmentName(name));
             }
             return false;
         }
@@ -169,7 +169,7 @@ public static partial class CoreEngine
         {
             if (isKnownNameToken(name))
             {
-                return dsi(observeSegmentName(name));
+                return isQuotableName(observeSegmentName(name));
             }
             return false;
         }
@@ -189,7 +189,7 @@ public static partial class CoreEngine
         {
             if (isKnownNameToken(name))
             {
-                return dsi(observeSegmentName(name));
+                return isQuotableName(observeSegmentName(name));
             }
             return false;
         }
@@ -266,13 +266,13 @@ public static partial class CoreEngine
         }
 
         /// <summary>
-        /// An observe passes when dsi accepts its cig and then either an alias source is recorded
+        /// An observe passes when isQuotableName accepts its cig and then either an alias source is recorded
         /// for this (system, observe) pair, or it has no cii, type "bool" and a source text written
         /// as a brace block.
         /// </summary>
         public override bool Invoke(int observeIndex, ObserveDecl observe)
         {
-            if (dsi(observe.Name))
+            if (isQuotableName(observe.Name))
             {
                 var key = new Tuple<int, int>(systemIndex, observeIndex);
                 // A recorded alias source is enough on its own. The type and source checks below
@@ -318,12 +318,12 @@ public static partial class CoreEngine
         }
 
         /// <summary>
-        /// True only when dsi accepts the system name and every observe passes bsg. A system with
+        /// True only when isQuotableName accepts the system name and every observe passes bsg. A system with
         /// no observes passes as long as its name passes.
         /// </summary>
         public override bool Invoke(int systemIndex, SystemDecl system)
         {
-            if (dsi(system.Name))
+            if (isQuotableName(system.Name))
             {
                 // MapIndexed provides the position within clk, and that position is part of the
                 // alias key together with systemIndex.
@@ -487,7 +487,7 @@ public static partial class CoreEngine
         {
             if (isKnownNameToken(token))
             {
-                return dsi(observeSegmentName(token));
+                return isQuotableName(observeSegmentName(token));
             }
             return false;
         }

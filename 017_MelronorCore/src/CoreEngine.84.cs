@@ -22,7 +22,7 @@ public static partial class CoreEngine {
     }
     public override FSharpFunc<string, string> Invoke(string pad) {
       FSharpFunc<string, string> a = clo1.Invoke(pad);
-      return new bui(a);
+      return new buk(a);
     }
   }
   /// <summary>

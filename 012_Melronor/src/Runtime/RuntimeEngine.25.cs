@@ -317,7 +317,7 @@ namespace Melronor.Runtime
                 else
                 {
                     FSharpOption<string> whileExpr = irWork.WhileExpr;
-                    bool flag4 = whileExpr == null || EvaluateGuard(observer, state, guardEnv, finishOf, observationOrdinal, scopedReadTf(state, workTf, item), irWork, "while", true, FSharpOption<string>.Some(whileExpr.Value));
+                    bool flag4 = whileExpr == null || EvaluateGuard(observer, state, guardEnv, finishOf, observationOrdinal, ResolveWorkTf(state, workTf, item), irWork, "while", true, FSharpOption<string>.Some(whileExpr.Value));
                     flag3 = flag4
                         && AllWorkInterlocksHold(observer, ir, state, index, guardEnv, finishOf, workTf, pendingEdgeTf, observationOrdinal, null, irWork)
                         && AllIncomingCallSitesSatisfied(observer, ir, state, snap, index, guardEnv, finishOf, resolvedCallsByWork, incomingCallSitesByTarget, worksById, workTf, pendingEdgeTf, observationOrdinal, nextCallPhases, nextCallTgtExec, nextCallCmdExec, midPhase, midExec, acceptedStarts, depth + 1, item, midExec.contents[item], snap[item], midPhase.contents[item], irWork);
@@ -337,11 +337,11 @@ namespace Melronor.Runtime
                         // scoped read, but a latched site reads through the pending-edge view of
                         // the caller, so values staged on this edge in this scan are visible to
                         // it.
-                        flag5 = EvaluateGuard(observer, state, guardEnv, finishOf, observationOrdinal, scopedReadTf(state, workTf, item), irWork, "while", true, FSharpOption<string>.Some(value));
+                        flag5 = EvaluateGuard(observer, state, guardEnv, finishOf, observationOrdinal, ResolveWorkTf(state, workTf, item), irWork, "while", true, FSharpOption<string>.Some(value));
                     }
                     else if (flag6)
                     {
-                        flag5 = EvaluateGuard(observer, state, guardEnv, finishOf, observationOrdinal, scopedEdgeReadTf(state, workTf, pendingEdgeTf, irWork.Id), irWork, "while", true, FSharpOption<string>.Some(value));
+                        flag5 = EvaluateGuard(observer, state, guardEnv, finishOf, observationOrdinal, WorkTransferFields(state, workTf, pendingEdgeTf, irWork.Id), irWork, "while", true, FSharpOption<string>.Some(value));
                     }
                 }
 
@@ -441,7 +441,7 @@ namespace Melronor.Runtime
                 FSharpOption<string> whileExpr = wIr.WhileExpr;
                 // An absent "while" expression is passed straight to EvaluateGuard, so whatever it
                 // does with None decides the result here.
-                if (EvaluateGuard(observer, state, guardEnv, finishOf, observationOrdinal, scopedEdgeReadTf(state, workTf, pendingEdgeTf, wIr.Id), wIr, "while", true, whileExpr) && AllWorkInterlocksHold(observer, ir, state, index, guardEnv, finishOf, workTf, pendingEdgeTf, observationOrdinal, null, wIr))
+                if (EvaluateGuard(observer, state, guardEnv, finishOf, observationOrdinal, WorkTransferFields(state, workTf, pendingEdgeTf, wIr.Id), wIr, "while", true, whileExpr) && AllWorkInterlocksHold(observer, ir, state, index, guardEnv, finishOf, workTf, pendingEdgeTf, observationOrdinal, null, wIr))
                 {
                     return AllIncomingCallSitesSatisfied(observer, ir, state, snap, index, guardEnv, finishOf, resolvedCallsByWork, incomingCallSitesByTarget, worksById, workTf, pendingEdgeTf, observationOrdinal, nextCallPhases, nextCallTgtExec, nextCallCmdExec, midPhase, midExec, acceptedStarts, 0, wid, nextExec, cur, nextPhase, wIr);
                 }

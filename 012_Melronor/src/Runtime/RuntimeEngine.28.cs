@@ -670,13 +670,13 @@ namespace Melronor.Runtime
 
             /// <summary>
             /// Returns the admission result for this work on this scan. All shared state is held as
-            /// references, so any updates that jii or CanAdmitWork make to workTf, pendingEdgeTf,
+            /// references, so any updates that CanAdmitWorkWithTransfer or CanAdmitWork make to workTf, pendingEdgeTf,
             /// pendingCallTf or observationOrdinal are seen by later callbacks in the same scan.
             /// </summary>
             public override bool Invoke(Unit unitVar0)
             {
-                // The edge-specific admission path, jii, runs only when a candidate edge transfer
-                // value is present and jhz accepts this edge group and work. In every other case,
+                // The edge-specific admission path, CanAdmitWorkWithTransfer, runs only when a candidate edge transfer
+                // value is present and EdgeTransfersToWork accepts this edge group and work. In every other case,
                 // including when candEdgeTfOpt is absent, the plain CanAdmitWork check runs.
                 if (this.candEdgeTfOpt != null)
                 {

@@ -374,9 +374,9 @@ public static partial class RuntimeEngine
           triggered = !resetSig.contents[wid];
         }
       }
-      // The checks are ordered cheapest first and short-circuit, so jht and the guard evaluation
+      // The checks are ordered cheapest first and short-circuit, so IsWorkAdmissible and the guard evaluation
       // inside CanAdmitWork run only for triggered works that pass the mutual-exclusion map.
-      if (triggered && mutexOk.contents[wid] && jht(index, globalGate, effOriginStage, wid))
+      if (triggered && mutexOk.contents[wid] && IsWorkAdmissible(index, globalGate, effOriginStage, wid))
       {
         // The guard evaluation may advance observationOrdinal and report to the observer, so it is
         // reached only after every cheaper condition has passed.
@@ -510,7 +510,7 @@ public static partial class RuntimeEngine
       FSharpOption<string> whenExpr = WorkIr.WhenExpr;
       // The when guard passes true where skip-when passes false; this flag is the only argument
       // that differs between the two evaluators apart from the label and the expression.
-      return EvaluateGuardCondition(inputs, observer, state, guardEnvLazy, finishOf, observationOrdinal, jhy(state, workTf, pendingEdgeTf, pendingCallTf, WorkIr.Id), WorkIr, "when", true, whenExpr);
+      return EvaluateGuardCondition(inputs, observer, state, guardEnvLazy, finishOf, observationOrdinal, ResolveGuardTf(state, workTf, pendingEdgeTf, pendingCallTf, WorkIr.Id), WorkIr, "when", true, whenExpr);
     }
   }
 
@@ -557,7 +557,7 @@ public static partial class RuntimeEngine
       FSharpOption<string> skipWhenExpr = WorkIr.SkipWhenExpr;
       // Uses the same transfer-state lookup for this work as the when guard, so both guards see
       // one view of workTf and the pending edge and call maps.
-      return EvaluateGuardCondition(inputs, observer, state, guardEnvLazy, finishOf, observationOrdinal, jhy(state, workTf, pendingEdgeTf, pendingCallTf, WorkIr.Id), WorkIr, "skip-when", false, skipWhenExpr);
+      return EvaluateGuardCondition(inputs, observer, state, guardEnvLazy, finishOf, observationOrdinal, ResolveGuardTf(state, workTf, pendingEdgeTf, pendingCallTf, WorkIr.Id), WorkIr, "skip-when", false, skipWhenExpr);
     }
   }
 

@@ -3211,7 +3211,7 @@ namespace App.Reporting
     {
       IComparer genericComparer = LanguagePrimitives.GenericComparer;
       int coilOrder;
-      double thisCoil = @this.coilMilliampsEach;
+      double thisCoil = @this.CoilMaEach;
       double otherCoil = obj.CoilMaEach;
       if (thisCoil < otherCoil)
       {
@@ -3248,7 +3248,7 @@ namespace App.Reporting
         }
         else
         {
-          double thisRelayCoil = @this.relayCoilMilliampsEach;
+          double thisRelayCoil = @this.RelayCoilMaEach;
           double otherRelayCoil = obj.RelayCoilMaEach;
           int relayCoilOrder;
           if (thisRelayCoil < otherRelayCoil)
@@ -3285,7 +3285,7 @@ namespace App.Reporting
             }
             else
             {
-              double thisSimultaneity = @this.simultaneityFactorValue;
+              double thisSimultaneity = @this.SimultaneityFactor;
               double otherSimultaneity = obj.SimultaneityFactor;
               if (thisSimultaneity < otherSimultaneity)
               {
@@ -3323,7 +3323,7 @@ namespace App.Reporting
     internal static int ComparePowerBudgets(PowerBudget @this, PowerBudget obj, Unit unitVar)
     {
       IComparer genericComparer = LanguagePrimitives.GenericComparer;
-      int modelOrder = string.CompareOrdinal(@this.recommendedSmpsModel, obj.RecommendedSmps);
+      int modelOrder = string.CompareOrdinal(@this.RecommendedSmps, obj.RecommendedSmps);
       int result;
       if (modelOrder < 0)
       {
@@ -3337,7 +3337,7 @@ namespace App.Reporting
         }
         else
         {
-          int backplaneOrder = (@this.backplaneMilliamps > obj.BackplaneMa ? 1 : 0) - (@this.backplaneMilliamps < obj.BackplaneMa ? 1 : 0);
+          int backplaneOrder = (@this.BackplaneMa > obj.BackplaneMa ? 1 : 0) - (@this.BackplaneMa < obj.BackplaneMa ? 1 : 0);
           if (backplaneOrder < 0)
           {
             result = backplaneOrder;
@@ -3350,7 +3350,7 @@ namespace App.Reporting
             }
             else
             {
-              double thisSensor = @this.sensorMilliampsEach;
+              double thisSensor = @this.SensorMaEach;
               double otherSensor = obj.SensorMaEach;
               int sensorOrder;
               if (thisSensor < otherSensor)
@@ -3412,7 +3412,7 @@ namespace App.Reporting
       {
         IComparer genericComparer = LanguagePrimitives.GenericComparer;
         int safetyOrder;
-        double left = @this.safetyFactorValue;
+        double left = @this.SafetyFactor;
         double right = obj.SafetyFactor;
         if (left < right)
         {
@@ -3448,7 +3448,7 @@ namespace App.Reporting
           }
           else
           {
-            left = @this.designMilliamps;
+            left = @this.DesignMa;
             right = obj.DesignMa;
             int designOrder;
             if (left < right)
@@ -3500,7 +3500,7 @@ namespace App.Reporting
     internal static int ComparePowerBudgetRatesWith(IComparer comp, PowerBudget @this, PowerBudget objTemp, Unit unitVar)
     {
       int coilOrder;
-      double left = @this.coilMilliampsEach;
+      double left = @this.CoilMaEach;
       double right = objTemp.CoilMaEach;
       if (left < right)
       {
@@ -3537,7 +3537,7 @@ namespace App.Reporting
         }
         else
         {
-          left = @this.relayCoilMilliampsEach;
+          left = @this.RelayCoilMaEach;
           right = objTemp.RelayCoilMaEach;
           int relayCoilOrder;
           if (left < right)
@@ -3574,7 +3574,7 @@ namespace App.Reporting
             }
             else
             {
-              left = @this.simultaneityFactorValue;
+              left = @this.SimultaneityFactor;
               right = objTemp.SimultaneityFactor;
               if (left < right)
               {
@@ -3610,7 +3610,7 @@ namespace App.Reporting
     /// </summary>
     internal static int ComparePowerBudgetsWith(IComparer comp, PowerBudget @this, PowerBudget objTemp, Unit unitVar)
     {
-      int modelOrder = string.CompareOrdinal(@this.recommendedSmpsModel, objTemp.RecommendedSmps);
+      int modelOrder = string.CompareOrdinal(@this.RecommendedSmps, objTemp.RecommendedSmps);
       int result;
       if (modelOrder < 0)
       {
@@ -3624,7 +3624,7 @@ namespace App.Reporting
         }
         else
         {
-          int backplaneOrder = (@this.backplaneMilliamps > objTemp.BackplaneMa ? 1 : 0) - (@this.backplaneMilliamps < objTemp.BackplaneMa ? 1 : 0);
+          int backplaneOrder = (@this.BackplaneMa > objTemp.BackplaneMa ? 1 : 0) - (@this.BackplaneMa < objTemp.BackplaneMa ? 1 : 0);
           if (backplaneOrder < 0)
           {
             result = backplaneOrder;
@@ -3637,7 +3637,7 @@ namespace App.Reporting
             }
             else
             {
-              double thisSensor = @this.sensorMilliampsEach;
+              double thisSensor = @this.SensorMaEach;
               double otherSensor = objTemp.SensorMaEach;
               int sensorOrder;
               if (thisSensor < otherSensor)
@@ -3697,7 +3697,7 @@ namespace App.Reporting
       else
       {
         int safetyOrder;
-        double left = @this.safetyFactorValue;
+        double left = @this.SafetyFactor;
         double right = objTemp.SafetyFactor;
         if (left < right)
         {
@@ -3733,7 +3733,7 @@ namespace App.Reporting
           }
           else
           {
-            left = @this.designMilliamps;
+            left = @this.DesignMa;
             right = objTemp.DesignMa;
             int designOrder;
             if (left < right)
@@ -3786,13 +3786,13 @@ namespace App.Reporting
     internal static int HashPowerBudget(IEqualityComparer comp, PowerBudget @this, Unit unitVar)
     {
       int hash = 0;
-      hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.simultaneityFactorValue) + ((hash << 6) + (hash >> 2)));
-      hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.relayCoilMilliampsEach) + ((hash << 6) + (hash >> 2)));
-      hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.coilMilliampsEach) + ((hash << 6) + (hash >> 2)));
-      hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.sensorMilliampsEach) + ((hash << 6) + (hash >> 2)));
-      hash = -1640531527 + (@this.backplaneMilliamps + ((hash << 6) + (hash >> 2)));
+      hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.SimultaneityFactor) + ((hash << 6) + (hash >> 2)));
+      hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.RelayCoilMaEach) + ((hash << 6) + (hash >> 2)));
+      hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.CoilMaEach) + ((hash << 6) + (hash >> 2)));
+      hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.SensorMaEach) + ((hash << 6) + (hash >> 2)));
+      hash = -1640531527 + (@this.BackplaneMa + ((hash << 6) + (hash >> 2)));
       int textHash;
-      string text = @this.recommendedSmpsModel;
+      string text = @this.RecommendedSmps;
       if (text == null)
       {
         textHash = 0;
@@ -3802,10 +3802,10 @@ namespace App.Reporting
         textHash = text.GetHashCode();
       }
       hash = -1640531527 + (textHash + ((hash << 6) + (hash >> 2)));
-      hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.designMilliamps) + ((hash << 6) + (hash >> 2)));
-      hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.safetyFactorValue) + ((hash << 6) + (hash >> 2)));
-      hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.totalMilliamps) + ((hash << 6) + (hash >> 2)));
-      hash = -1640531527 + (@this.budgetLines.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
+      hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.DesignMa) + ((hash << 6) + (hash >> 2)));
+      hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.SafetyFactor) + ((hash << 6) + (hash >> 2)));
+      hash = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<double>(comp, @this.TotalMa) + ((hash << 6) + (hash >> 2)));
+      hash = -1640531527 + (@this.Lines.GetHashCode(comp) + ((hash << 6) + (hash >> 2)));
       return hash;
     }
 
@@ -3815,7 +3815,7 @@ namespace App.Reporting
     /// </summary>
     internal static bool PowerBudgetEquals(PowerBudget @this, PowerBudget obj, Unit unitVar)
     {
-      return @this.totalMilliamps == obj.TotalMa && @this.safetyFactorValue == obj.SafetyFactor && @this.designMilliamps == obj.DesignMa && string.Equals(@this.recommendedSmpsModel, obj.RecommendedSmps) && @this.backplaneMilliamps == obj.BackplaneMa && @this.sensorMilliampsEach == obj.SensorMaEach && @this.coilMilliampsEach == obj.CoilMaEach && @this.relayCoilMilliampsEach == obj.RelayCoilMaEach && @this.simultaneityFactorValue == obj.SimultaneityFactor;
+      return @this.TotalMa == obj.TotalMa && @this.SafetyFactor == obj.SafetyFactor && @this.DesignMa == obj.DesignMa && string.Equals(@this.RecommendedSmps, obj.RecommendedSmps) && @this.BackplaneMa == obj.BackplaneMa && @this.SensorMaEach == obj.SensorMaEach && @this.CoilMaEach == obj.CoilMaEach && @this.RelayCoilMaEach == obj.RelayCoilMaEach && @this.SimultaneityFactor == obj.SimultaneityFactor;
     }
 
     /// <summary>
@@ -3824,20 +3824,20 @@ namespace App.Reporting
     /// </summary>
     internal static bool PowerBudgetRatesEqual(PowerBudget @this, PowerBudget obj, Unit unitVar)
     {
-      double left = @this.sensorMilliampsEach;
+      double left = @this.SensorMaEach;
       double right = obj.SensorMaEach;
       bool result;
       if (left == right ? true : (double.IsNaN(left) ? double.IsNaN(right) : false))
       {
-        left = @this.coilMilliampsEach;
+        left = @this.CoilMaEach;
         right = obj.CoilMaEach;
         if (left == right ? true : (double.IsNaN(left) ? double.IsNaN(right) : false))
         {
-          left = @this.relayCoilMilliampsEach;
+          left = @this.RelayCoilMaEach;
           right = obj.RelayCoilMaEach;
           if (left == right ? true : (double.IsNaN(left) ? double.IsNaN(right) : false))
           {
-            left = @this.simultaneityFactorValue;
+            left = @this.SimultaneityFactor;
             right = obj.SimultaneityFactor;
             result = ((left == right) ? true : (double.IsNaN(left) ? double.IsNaN(right) : false));
           }
@@ -3864,20 +3864,20 @@ namespace App.Reporting
     /// </summary>
     internal static bool PowerBudgetEqualsChecked(PowerBudget @this, PowerBudget obj, Unit unitVar)
     {
-      double left = @this.totalMilliamps;
+      double left = @this.TotalMa;
       double right = obj.TotalMa;
       bool result;
       if (left == right ? true : (double.IsNaN(left) ? double.IsNaN(right) : false))
       {
-        left = @this.safetyFactorValue;
+        left = @this.SafetyFactor;
         right = obj.SafetyFactor;
         if (left == right ? true : (double.IsNaN(left) ? double.IsNaN(right) : false))
         {
-          left = @this.designMilliamps;
+          left = @this.DesignMa;
           right = obj.DesignMa;
           if (left == right ? true : (double.IsNaN(left) ? double.IsNaN(right) : false))
           {
-            result = string.Equals(@this.recommendedSmpsModel, obj.RecommendedSmps) && @this.backplaneMilliamps == obj.BackplaneMa && PowerBudgetRatesEqual(@this, obj, null);
+            result = string.Equals(@this.RecommendedSmps, obj.RecommendedSmps) && @this.BackplaneMa == obj.BackplaneMa && PowerBudgetRatesEqual(@this, obj, null);
           }
           else
           {

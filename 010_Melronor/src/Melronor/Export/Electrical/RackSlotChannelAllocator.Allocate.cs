@@ -290,13 +290,13 @@ public static partial class RackSlotChannelAllocator
 
             void putFree(IoChannelRow row, bool confirmed, FSharpOption<string> diagnosticCode)
             {
-                ModuleBuffer target = buffers.FirstOrDefault(b => HasUnplacedSource.Instance.Invoke(b)) ?? bufferFor(null, null);
-                if (FindFirstEmptySlot(target) == null)
+                ModuleBuffer freeTarget = buffers.FirstOrDefault(b => HasUnplacedSource.Instance.Invoke(b)) ?? bufferFor(null, null);
+                if (FindFirstEmptySlot(freeTarget) == null)
                 {
-                    target = new ModuleBuffer(kind, null, null, width);
-                    buffers.Add(target);
+                    freeTarget = new ModuleBuffer(kind, null, null, width);
+                    buffers.Add(freeTarget);
                 }
-                target.slots[FindFirstEmptySlot(target).Value] = FSharpOption<BufferSlot>.Some(new BufferSlot(FSharpOption<IoChannelRow>.Some(row), "BOUND", confirmed, diagnosticCode, null));
+                freeTarget.slots[FindFirstEmptySlot(freeTarget).Value] = FSharpOption<BufferSlot>.Some(new BufferSlot(FSharpOption<IoChannelRow>.Some(row), "BOUND", confirmed, diagnosticCode, null));
             }
 
             // DO channels interlocked by a mutex are paired first, so they can share a module.
@@ -310,19 +310,19 @@ public static partial class RackSlotChannelAllocator
                     // A pair with a declared address stays at its declared pins instead.
                     if (declared.Invoke(pair.Item4) || declared.Invoke(pair.Item5))
                         continue;
-                    ModuleBuffer target = buffers.FirstOrDefault(b => b.slotOpt == null && b.groupKeyOpt == null && TryFindPairSlot(b) != null);
-                    if (target == null)
+                    ModuleBuffer pairTarget = buffers.FirstOrDefault(b => b.slotOpt == null && b.groupKeyOpt == null && TryFindPairSlot(b) != null);
+                    if (pairTarget == null)
                     {
-                        target = new ModuleBuffer(kind, null, null, width);
-                        buffers.Add(target);
+                        pairTarget = new ModuleBuffer(kind, null, null, width);
+                        buffers.Add(pairTarget);
                     }
-                    int pin = TryFindPairSlot(target).Value;
+                    int pin = TryFindPairSlot(pairTarget).Value;
                     FSharpOption<string> pairId = FSharpOption<string>.Some(pair.Item1);
-                    target.slots[pin] = FSharpOption<BufferSlot>.Some(new BufferSlot(FSharpOption<IoChannelRow>.Some(pair.Item4), "BOUND", true, null, pairId));
-                    target.slots[pin + 1] = FSharpOption<BufferSlot>.Some(new BufferSlot(FSharpOption<IoChannelRow>.Some(pair.Item5), "BOUND", true, null, pairId));
+                    pairTarget.slots[pin] = FSharpOption<BufferSlot>.Some(new BufferSlot(FSharpOption<IoChannelRow>.Some(pair.Item4), "BOUND", true, null, pairId));
+                    pairTarget.slots[pin + 1] = FSharpOption<BufferSlot>.Some(new BufferSlot(FSharpOption<IoChannelRow>.Some(pair.Item5), "BOUND", true, null, pairId));
                     pairedIds.Add(pair.Item4.Id);
                     pairedIds.Add(pair.Item5.Id);
-                    pairSlots.Add(Tuple.Create(pair, target, pin));
+                    pairSlots.Add(Tuple.Create(pair, pairTarget, pin));
                 }
             }
 
@@ -381,7 +381,7 @@ public static partial class RackSlotChannelAllocator
             int count = Math.Max(target == 0 ? 0 : (target + width - 1) / width, buffers.Count);
             while (buffers.Count < count)
                 buffers.Add(new ModuleBuffer(kind, null, null, width));
-            buffers.Sort((a, b) => BufferSortKey.Instance.Invoke(a).CompareTo(BufferSortKey.Instance.Invoke(b)));
+            buffers.Sort((a, b) => ((IComparable)BufferSortKey.Instance.Invoke(a)).CompareTo(BufferSortKey.Instance.Invoke(b)));
             plans.Add(new PendingKindPlan(selected, kind, width, used, target, count, buffers));
         }
 
@@ -459,7 +459,7 @@ public static partial class RackSlotChannelAllocator
 
         FSharpList<AddressLayoutDiagnostic> diagnosticList = ListModule.SortWith(
             FuncConvert.FromFunc<AddressLayoutDiagnostic, AddressLayoutDiagnostic, int>((a, b) =>
-                AddressDiagnosticTupleProjector.Shared.Invoke(a).CompareTo(AddressDiagnosticTupleProjector.Shared.Invoke(b))),
+                ((IComparable)AddressDiagnosticTupleProjector.Shared.Invoke(a)).CompareTo(AddressDiagnosticTupleProjector.Shared.Invoke(b))),
             ListModule.OfSeq(diagnostics));
         string layoutStatus = ListModule.Exists(AddressDiagnosticIsErrorPredicate.Shared, diagnosticList) ? "CONFLICT_REVIEW_REQUIRED"
             : diagnosticList.IsEmpty ? "CONFIRMED" : "UNCONFIRMED_REVIEW_REQUIRED";
@@ -467,7 +467,7 @@ public static partial class RackSlotChannelAllocator
         string procurementStatus = ListModule.Exists(PositiveSizingPredicate.Shared, sizingList) ? "ENGINEERING_SELECTION_REQUIRED" : "NOT_REQUIRED_NO_BOUND_CHANNEL";
         FSharpList<ModuleAllocation> moduleList = ListModule.SortWith(
             FuncConvert.FromFunc<ModuleAllocation, ModuleAllocation, int>((a, b) =>
-                ModuleAllocationPairSelector.Shared.Invoke(a).CompareTo(ModuleAllocationPairSelector.Shared.Invoke(b))),
+                ((IComparable)ModuleAllocationPairSelector.Shared.Invoke(a)).CompareTo(ModuleAllocationPairSelector.Shared.Invoke(b))),
             ListModule.OfSeq(moduleAllocations));
         return new RackAllocation(vendor, sparePercent, useInterposingRelay, 1, channels, bindings, basis, sizingList, moduleList,
             ListModule.OfSeq(pairs), unpairedMutexes, diagnosticList, ListModule.DistinctBy(IoChannelRowIdSelector.Shared, ListModule.OfSeq(conflicts)),
