@@ -591,5 +591,10 @@ public static partial class RuntimeEngine
         /// Per-work lists of incoming observe-call sensor settings, keyed by the observed work id.
         /// </summary>
         public Dictionary<string, List<Tuple<string, int, byte, byte, int, bool, FSharpOption<bool>>>> obsCallSensorBuckets;
+        /// <summary>A work's incoming observe-call sensor settings; none when no call observes it.</summary>
+        public override Tuple<string, FSharpList<Tuple<string, int, byte, byte, int, bool, FSharpOption<bool>>>> Invoke(string wid)
+        {
+            return new Tuple<string, FSharpList<Tuple<string, int, byte, byte, int, bool, FSharpOption<bool>>>>(wid, obsCallSensorBuckets.TryGetValue(wid, out var bucket) ? SeqModule.ToList(bucket) : FSharpList<Tuple<string, int, byte, byte, int, bool, FSharpOption<bool>>>.Empty);
+        }
     }
 }

@@ -265,6 +265,6 @@ public static partial class RuntimeEngine
         {
             return Tuple.Create(MapModule.Empty<string, ScalarValue>(), SetModule.Empty<string>());
         }
-        return jfz(flowExitSpecs, ed, tokOf, specOf, tfOf, ownOf, wmOf, sortedSrcs, null);
+        return mergeEdgeSourceTokenState(flowExitSpecs, ed, tokOf, specOf, tfOf, ownOf, wmOf, sortedSrcs, null);
     }
 }

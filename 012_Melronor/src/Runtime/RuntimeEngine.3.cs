@@ -158,7 +158,7 @@ namespace Melronor.Runtime
       // Writes are scheduled only for two or more sources, and only when every cached fork track
       // passes the check for this edge.
       if (sorted.Length >= 2 && ListModule.ForAll<ForkWriteTrack>((FSharpFunc<ForkWriteTrack, bool>) (new ForkWriteCheck(ed)), index.ForkTracksCache.Value))
-        jgo(state, sorted, worksById, workTf, workWm, null);
+        MergeJoinSourceFields(state, sorted, worksById, workTf, workWm, null);
       return;
     }
 
