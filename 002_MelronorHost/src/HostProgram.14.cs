@@ -348,6 +348,36 @@ namespace Melronor.Host
             return RunSelfTestCommand(repo_root, null);
         }
 
+        /// <summary>
+        /// Records a usage error. Only the first one is kept, since parsing stops at the first.
+        /// </summary>
+        internal static void RecordCliUsageError(FSharpRef<FSharpOption<string>> cliError, string message)
+        {
+            if (cliError.contents == null)
+            {
+                cliError.contents = FSharpOption<string>.Some(message);
+            }
+        }
+
+        /// <summary>
+        /// Reads the value of an option: the inline "--name=value" part when given, else the next
+        /// argument, moving the shared index onto it. A missing value records a usage error.
+        /// </summary>
+        internal static FSharpOption<string> ReadCliOptionValue(string[] argv, FSharpRef<FSharpOption<string>> cliError, FSharpRef<int> i, string optionName, FSharpOption<string> inlineValue)
+        {
+            if (inlineValue != null)
+            {
+                return inlineValue;
+            }
+            if (i.contents + 1 < argv.Length)
+            {
+                i.contents++;
+                return FSharpOption<string>.Some(argv[i.contents]);
+            }
+            RecordCliUsageError(cliError, $"CLI option '{optionName}' requires a value.");
+            return null;
+        }
+
         [Serializable]
         internal sealed class ZeroAllocGateSerializer : FSharpFunc<ZeroAllocGateReport, JsonObject>
         {

@@ -50,33 +50,52 @@ public static partial class CommissioningPreflight
         ListModule.OfSeq(
             opposingTokenPairs.SelectMany(p => new[] { Tuple.Create(p.Item1, p.Item2), Tuple.Create(p.Item2, p.Item1) }));
 
+    /// <summary>
+    /// The (stem, role) pairs of a Work name: each role token found in the lower-cased name
+    /// (longest tokens first), with the rest of the name, separators trimmed, as the actuator stem.
+    /// For example "Clamp1_Open" gives ("clamp1", "open").
+    /// </summary>
+    internal static List<Tuple<string, string>> extractActuatorStemAndRole(string name)
+    {
+        var result = new List<Tuple<string, string>>();
+        string lower = (name ?? "").ToLowerInvariant();
+        foreach (string token in allTokensSorted)
+        {
+            int at = lower.IndexOf(token, StringComparison.Ordinal);
+            if (at < 0) continue;
+            string stem = (lower.Substring(0, at) + lower.Substring(at + token.Length)).Trim('_', '-', '.', ' ');
+            result.Add(Tuple.Create(stem, token));
+        }
+        return result;
+    }
+
     internal static bool hasMutexCoverage(ControlProjectIr ir, string idA, string idB)
     {
         bool hasDirectMutex =
             ir.Mutexes.Any(m =>
-                (m.MutexWorkA == idA && m.MutexWorkB == idB) ||
-                (m.MutexWorkA == idB && m.MutexWorkB == idA));
+                (m.Left == idA && m.Right == idB) ||
+                (m.Left == idB && m.Right == idA));
         if (hasDirectMutex) return true;
         // A direct pair mutex is not needed when one zone mutex lists both ids and its
         // domain-exclusion value is at most 1. A zone with a higher value never counts as coverage
         // here.
         return ir.ZoneMutexes.Any(zm =>
-            zm.ZoneMutexDomainExclusion <= 1 &&
-            zm.ZoneMutexWorkIds.Contains(idA) &&
-            zm.ZoneMutexWorkIds.Contains(idB));
+            zm.Capacity <= 1 &&
+            zm.Members.Contains(idA) &&
+            zm.Members.Contains(idB));
     }
 
     /// Static Missing Complementary Mutex Detector
     public static FSharpList<CommissioningAdvisory> findMissingComplementaryMutexes(ControlProjectIr ir)
     {
-        // 1. Gather root-level Works
-        var roots = ir.Works.Where(w => w.WorkPathSegments.IsEmpty).ToList();
+        // 1. Gather the Works (the control IR holds every Work at root level)
+        var roots = ir.Works.ToList();
 
         var advisories = new List<CommissioningAdvisory>();
         var emittedPairs = new HashSet<string>(StringComparer.Ordinal);
 
         // 2. Group sibling Works within same flow and parent flow
-        var groups = roots.GroupBy(w => Tuple.Create(w.WorkFlowName, w.WorkParentFlowName));
+        var groups = roots.GroupBy(w => Tuple.Create(w.SystemName, w.FlowName));
 
         foreach (var group in groups)
         {
@@ -85,12 +104,12 @@ public static partial class CommissioningPreflight
             // Works are sorted by declaration order, with the ordinal raw name breaking ties, so
             // advisories come out in a repeatable order.
             var ordered = group
-                .OrderBy(w => w.WorkDeclarationOrder)
-                .ThenBy(w => w.WorkRawName, StringComparer.Ordinal)
+                .OrderBy(w => w.DeclarationOrder)
+                .ThenBy(w => w.Id, StringComparer.Ordinal)
                 .ToList();
 
             // 3. Extract actuator base stem and opposing role constituents for each Work
-            var profiles = ordered.Select(w => Tuple.Create(w, extractActuatorStemAndRole(w.WorkEffectRef))).ToList();
+            var profiles = ordered.Select(w => Tuple.Create(w, extractActuatorStemAndRole(w.SourceName))).ToList();
 
             // 4. Pairwise check
             for (int i = 0; i < profiles.Count; i++)
@@ -104,8 +123,8 @@ public static partial class CommissioningPreflight
 
                     // Two Works with the same raw name are never flagged against each other. Pairs
                     // already covered by a mutex are skipped before any role matching is done.
-                    if (wA.WorkRawName != wB.WorkRawName &&
-                        !hasMutexCoverage(ir, wA.WorkRawName, wB.WorkRawName))
+                    if (wA.Id != wB.Id &&
+                        !hasMutexCoverage(ir, wA.Id, wB.Id))
                     {
                         // Check if stems match and roles are opposed
                         bool opposedMatched =
@@ -119,15 +138,15 @@ public static partial class CommissioningPreflight
                         string outA, outB;
                         // The ordinal comparison builds an order-independent key, so ("B","A") and
                         // ("A","B") map to the same "A|B" entry in emittedPairs.
-                        if (string.CompareOrdinal(wA.WorkRawName, wB.WorkRawName) <= 0)
+                        if (string.CompareOrdinal(wA.Id, wB.Id) <= 0)
                         {
-                            outA = wA.WorkRawName;
-                            outB = wB.WorkRawName;
+                            outA = wA.Id;
+                            outB = wB.Id;
                         }
                         else
                         {
-                            outA = wB.WorkRawName;
-                            outB = wA.WorkRawName;
+                            outA = wB.Id;
+                            outB = wA.Id;
                         }
 
                         // emittedPairs is shared across every flow group, so two Works with the
@@ -141,9 +160,9 @@ public static partial class CommissioningPreflight
                             string whereStr = parentFlow == "root" ? domain : domain + "." + parentFlow;
                             // The target keeps the wA/wB order of the loop, not the sorted
                             // outA/outB order used for deduplication.
-                            string target = $"{wA.WorkFullName} <|> {wB.WorkFullName}";
+                            string target = $"{wA.QualifiedId} <|> {wB.QualifiedId}";
 
-                            string msg = $"동일 흐름({whereStr})의 상보 구동 Work '{wA.WorkEffectRef}'와 '{wB.WorkEffectRef}' 사이에 명시적 상호배타 선언('{wA.WorkEffectRef} <|> {wB.WorkEffectRef};')이 없습니다. 복동 솔레노이드 동시 여자 방지 및 2n/2n+1 DO 채널 페어링을 위해 '<|>' 선언을 권장합니다.";
+                            string msg = $"동일 흐름({whereStr})의 상보 구동 Work '{wA.SourceName}'와 '{wB.SourceName}' 사이에 명시적 상호배타 선언('{wA.SourceName} <|> {wB.SourceName};')이 없습니다. 복동 솔레노이드 동시 여자 방지 및 2n/2n+1 DO 채널 페어링을 위해 '<|>' 선언을 권장합니다.";
 
                             advisories.Add(new CommissioningAdvisory(
                                 "PREFLIGHT-W001_MISSING_COMPLEMENTARY_MUTEX",
@@ -151,8 +170,8 @@ public static partial class CommissioningPreflight
                                 "actuator-mutex",
                                 target,
                                 whereStr,
-                                FSharpOption<string>.Some(wA.WorkRawName),
-                                FSharpOption<string>.Some(wB.WorkRawName),
+                                FSharpOption<string>.Some(wA.Id),
+                                FSharpOption<string>.Some(wB.Id),
                                 FSharpOption<string>.None,
                                 FSharpOption<string>.None,
                                 FSharpOption<string>.None,
@@ -172,31 +191,31 @@ public static partial class CommissioningPreflight
     public static JsonObject toJsonObject(CommissioningAdvisory adv)
     {
         var o = new JsonObject();
-        o["code"] = JsonValue.Create(adv.CommissioningAdvisoryCode);
-        o["severity"] = JsonValue.Create(adv.CommissioningAdvisorySeverity);
-        o["category"] = JsonValue.Create(adv.CommissioningAdvisoryCategory);
-        o["target"] = JsonValue.Create(adv.CommissioningAdvisoryTarget);
-        if (!string.IsNullOrWhiteSpace(adv.CommissioningAdvisoryScope))
-            o["scope"] = JsonValue.Create(adv.CommissioningAdvisoryScope);
+        o["code"] = JsonValue.Create(adv.Code);
+        o["severity"] = JsonValue.Create(adv.Severity);
+        o["category"] = JsonValue.Create(adv.Category);
+        o["target"] = JsonValue.Create(adv.Target);
+        if (!string.IsNullOrWhiteSpace(adv.Scope))
+            o["scope"] = JsonValue.Create(adv.Scope);
 
         // F# represents Option None as null, so a null check is enough to tell Some from None.
         // Keys with no value are left out of the object rather than written as JSON null.
-        if (adv.CommissioningAdvisoryWorkA != null)
-            o["workA"] = JsonValue.Create(adv.CommissioningAdvisoryWorkA.Value);
-        if (adv.CommissioningAdvisoryWorkB != null)
-            o["workB"] = JsonValue.Create(adv.CommissioningAdvisoryWorkB.Value);
+        if (adv.WorkA != null)
+            o["workA"] = JsonValue.Create(adv.WorkA.Value);
+        if (adv.WorkB != null)
+            o["workB"] = JsonValue.Create(adv.WorkB.Value);
         // Optional string fields are also left out when they are blank or whitespace, not only
         // when they are None.
-        if (adv.CommissioningAdvisorySensorInputAddress != null && !string.IsNullOrWhiteSpace(adv.CommissioningAdvisorySensorInputAddress.Value))
-            o["sensorInputAddress"] = JsonValue.Create(adv.CommissioningAdvisorySensorInputAddress.Value);
-        if (adv.CommissioningAdvisoryActuatorOutputAddress != null && !string.IsNullOrWhiteSpace(adv.CommissioningAdvisoryActuatorOutputAddress.Value))
-            o["actuatorOutputAddress"] = JsonValue.Create(adv.CommissioningAdvisoryActuatorOutputAddress.Value);
-        if (adv.CommissioningAdvisoryPreviousSourceSha256 != null && !string.IsNullOrWhiteSpace(adv.CommissioningAdvisoryPreviousSourceSha256.Value))
-            o["previousSourceSha256"] = JsonValue.Create(adv.CommissioningAdvisoryPreviousSourceSha256.Value);
-        if (adv.CommissioningAdvisoryCurrentSourceSha256 != null && !string.IsNullOrWhiteSpace(adv.CommissioningAdvisoryCurrentSourceSha256.Value))
-            o["currentSourceSha256"] = JsonValue.Create(adv.CommissioningAdvisoryCurrentSourceSha256.Value);
+        if (adv.SensorInputAddress != null && !string.IsNullOrWhiteSpace(adv.SensorInputAddress.Value))
+            o["sensorInputAddress"] = JsonValue.Create(adv.SensorInputAddress.Value);
+        if (adv.ActuatorOutputAddress != null && !string.IsNullOrWhiteSpace(adv.ActuatorOutputAddress.Value))
+            o["actuatorOutputAddress"] = JsonValue.Create(adv.ActuatorOutputAddress.Value);
+        if (adv.PreviousSourceSha256 != null && !string.IsNullOrWhiteSpace(adv.PreviousSourceSha256.Value))
+            o["previousSourceSha256"] = JsonValue.Create(adv.PreviousSourceSha256.Value);
+        if (adv.CurrentSourceSha256 != null && !string.IsNullOrWhiteSpace(adv.CurrentSourceSha256.Value))
+            o["currentSourceSha256"] = JsonValue.Create(adv.CurrentSourceSha256.Value);
 
-        o["message"] = JsonValue.Create(adv.CommissioningAdvisoryMessage);
+        o["message"] = JsonValue.Create(adv.Message);
         return o;
     }
 

@@ -12,13 +12,8 @@ namespace Melronor.Ir
   public static partial class HmiBinding
   {
     [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-    public static FSharpList<string> forbiddenTargets
-    {
-      get
-      {
-        return h.xc.czr;
-      }
-    }
+    public static FSharpList<string> forbiddenTargets { get; } =
+      FSharpList<string>.Cons("work", FSharpList<string>.Cons("output", FSharpList<string>.Cons("plc_address", FSharpList<string>.Empty)));
 
     [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
     internal static FSharpList<global::System.Tuple<string, string>> controlTags
@@ -30,13 +25,8 @@ namespace Melronor.Ir
     }
 
     [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-    internal static global::System.Text.RegularExpressions.Regex analogInput
-    {
-      get
-      {
-        return h.xc.czt;
-      }
-    }
+    internal static global::System.Text.RegularExpressions.Regex analogInput { get; } =
+      new global::System.Text.RegularExpressions.Regex("^\\s*input\\s+(int32|float32|float64)\\b", global::System.Text.RegularExpressions.RegexOptions.Compiled);
 
     /// <summary>
     /// HMI-07(4) ライフサイクルはロール既定で派生する。理由付きの上書きを認めない。

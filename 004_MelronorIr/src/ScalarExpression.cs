@@ -276,6 +276,46 @@ namespace Melronor.Ir
             return x != null ? Equals(x) : false;
         }
 
+        /// <summary>
+        /// The comparer-taking ordering; it follows the typed overload, which passes the generic
+        /// comparer down to nested values and subexpressions.
+        /// </summary>
+        public int CompareTo(object obj, System.Collections.IComparer comp) => CompareTo((ScalarExpression)obj);
+
+        /// <summary>
+        /// Same case and equal fields, field by field in declaration order; nested values and
+        /// subexpressions use the comparer passed in. A null argument is unequal.
+        /// </summary>
+        public bool Equals(ScalarExpression obj, System.Collections.IEqualityComparer comp)
+        {
+            if (obj == null || _tag != obj._tag) return false;
+            switch (this)
+            {
+                case ScalarExpression.ScalarLiteral x:
+                    return x.item.Equals((object)((ScalarExpression.ScalarLiteral)obj).item, comp);
+                case ScalarExpression.ScalarReference x:
+                    return string.Equals(x.item, ((ScalarExpression.ScalarReference)obj).item);
+                case ScalarExpression.ScalarBoundReference x:
+                {
+                    var y = (ScalarExpression.ScalarBoundReference)obj;
+                    return string.Equals(x.item1, y.item1) && x.item2.Equals((object)y.item2, comp) && string.Equals(x.item3, y.item3);
+                }
+                case ScalarExpression.ScalarUnary x:
+                {
+                    var y = (ScalarExpression.ScalarUnary)obj;
+                    return string.Equals(x.item1, y.item1) && x.item2.Equals(y.item2, comp);
+                }
+                case ScalarExpression.ScalarBinary x:
+                {
+                    var y = (ScalarExpression.ScalarBinary)obj;
+                    return string.Equals(x.item1, y.item1) && x.item2.Equals(y.item2, comp) && x.item3.Equals(y.item3, comp);
+                }
+            }
+            return true;
+        }
+
+        public bool Equals(ScalarExpression obj) => Equals(obj, LanguagePrimitives.GenericEqualityComparer);
+
         [Serializable]
         [SpecialName]
         [DebuggerTypeProxy(typeof(ScalarExpression.ScalarLiteralDebugTypeProxy))]

@@ -394,6 +394,12 @@ internal static partial class ApiRequestFilters
     [Serializable]
     internal sealed class ActiveControllerWorkPredicate : FSharpFunc<IrWork, bool>
     {
+        internal ActiveControllerWorkPredicate(OperatorSession Session, FSharpList<string> flows)
+        {
+            this.Session = Session;
+            this.flows = flows;
+        }
+
         public OperatorSession Session;
         public FSharpList<string> flows;
 
@@ -543,6 +549,11 @@ internal static partial class ApiRequestFilters
     [Serializable]
     internal sealed class StopTermBuilder : FSharpFunc<MilsGuardTerm, OperatorStopTerm>
     {
+        internal StopTermBuilder(OperatorSession Session)
+        {
+            this.Session = Session;
+        }
+
         public OperatorSession Session;
 
         /// <summary>

@@ -38,6 +38,11 @@ namespace PlantFeatures
     [Serializable]
     internal sealed class DisplayedIdLookup : FSharpFunc<IrWork, string>
     {
+        internal DisplayedIdLookup(OperatorSession @this)
+        {
+            this.@this = @this;
+        }
+
       public OperatorSession @this;
 
       public override string Invoke(IrWork w)
@@ -55,6 +60,11 @@ namespace PlantFeatures
     [Serializable]
     internal sealed class FaultedWorkFilter : FSharpFunc<IrWork, bool>
     {
+        internal FaultedWorkFilter(OperatorSession @this)
+        {
+            this.@this = @this;
+        }
+
       public OperatorSession @this;
 
       public override bool Invoke(IrWork w)
@@ -66,6 +76,11 @@ namespace PlantFeatures
     [Serializable]
     internal sealed class OriginUnitFilter : FSharpFunc<HmiUnit, bool>
     {
+        internal OriginUnitFilter(OperatorSession @this)
+        {
+            this.@this = @this;
+        }
+
       public OperatorSession @this;
 
       public override bool Invoke(HmiUnit u)
@@ -77,6 +92,12 @@ namespace PlantFeatures
     [Serializable]
     internal sealed class ControllerFlowNameSelector : FSharpFunc<IrWork, FSharpOption<string>>
     {
+        internal ControllerFlowNameSelector(OperatorSession @this, HmiApiBinding api)
+        {
+            this.@this = @this;
+            this.api = api;
+        }
+
       public OperatorSession @this;
 
       public HmiApiBinding api;
@@ -109,6 +130,12 @@ namespace PlantFeatures
     [Serializable]
     internal sealed class OwnWorkSystemSelector : FSharpFunc<MilsCall, FSharpOption<string>>
     {
+        internal OwnWorkSystemSelector(OperatorSession @this, FSharpSet<string> ownWorkIds)
+        {
+            this.@this = @this;
+            this.ownWorkIds = ownWorkIds;
+        }
+
       public OperatorSession @this;
 
       public FSharpSet<string> ownWorkIds;
@@ -141,6 +168,12 @@ namespace PlantFeatures
     [Serializable]
     internal sealed class GoingOtherFlowWorkSelector : FSharpFunc<IrWork, FSharpOption<string>>
     {
+        internal GoingOtherFlowWorkSelector(OperatorSession @this, FSharpSet<string> goingOtherFlowNames)
+        {
+            this.@this = @this;
+            this.goingOtherFlowNames = goingOtherFlowNames;
+        }
+
       public OperatorSession @this;
 
       public FSharpSet<string> goingOtherFlowNames;
@@ -170,6 +203,12 @@ namespace PlantFeatures
     [Serializable]
     internal sealed class OtherWorkSystemSelector : FSharpFunc<MilsCall, FSharpOption<string>>
     {
+        internal OtherWorkSystemSelector(OperatorSession @this, FSharpSet<string> otherWorkIds)
+        {
+            this.@this = @this;
+            this.otherWorkIds = otherWorkIds;
+        }
+
       public OperatorSession @this;
 
       public FSharpSet<string> otherWorkIds;
@@ -201,6 +240,13 @@ namespace PlantFeatures
     [Serializable]
     internal sealed class OtherDeviceUnitFilter : FSharpFunc<HmiUnit, bool>
     {
+        internal OtherDeviceUnitFilter(OperatorSession @this, FSharpSet<string> ownDevices, FSharpSet<string> otherDevices)
+        {
+            this.@this = @this;
+            this.ownDevices = ownDevices;
+            this.otherDevices = otherDevices;
+        }
+
       public OperatorSession @this;
 
       public FSharpSet<string> ownDevices;
@@ -243,6 +289,11 @@ namespace PlantFeatures
     [Serializable]
     internal sealed class LiveRequestFilter : FSharpFunc<OperatorRequest, bool>
     {
+        internal LiveRequestFilter(OperatorSession @this)
+        {
+            this.@this = @this;
+        }
+
       public OperatorSession @this;
 
       public override bool Invoke(OperatorRequest request)
@@ -534,6 +585,12 @@ namespace PlantFeatures
     [Serializable]
     internal sealed class InterlockScanner : OptimizedClosures.FSharpFunc<IrWork, IrInterlockSpec, FSharpOption<Tuple<string, string, FSharpList<OperatorStopTerm>>>>
     {
+        internal InterlockScanner(OperatorSession @this, MilsScanInput input)
+        {
+            this.@this = @this;
+            this.input = input;
+        }
+
       public OperatorSession @this;
 
       public MilsScanInput input;
@@ -551,6 +608,12 @@ namespace PlantFeatures
     [Serializable]
     internal sealed class TupledInterlockScanner : FSharpFunc<Tuple<IrWork, IrInterlockSpec>, FSharpOption<Tuple<string, string, FSharpList<OperatorStopTerm>>>>
     {
+        internal TupledInterlockScanner(OperatorSession @this, MilsScanInput input)
+        {
+            this.@this = @this;
+            this.input = input;
+        }
+
       public OperatorSession @this;
 
       public MilsScanInput input;
@@ -622,6 +685,14 @@ namespace PlantFeatures
     [Serializable]
     internal sealed class CallSpecInterlockFinder : FSharpFunc<IrCallSpec, FSharpOption<Tuple<string, string, FSharpList<OperatorStopTerm>>>>
     {
+        internal CallSpecInterlockFinder(OperatorSession @this, IrWork work, MilsScanInput input, FSharpFunc<IrWork, FSharpFunc<IrInterlockSpec, FSharpOption<Tuple<string, string, FSharpList<OperatorStopTerm>>>>> checkInterlockClause)
+        {
+            this.@this = @this;
+            this.work = work;
+            this.input = input;
+            this.checkInterlockClause = checkInterlockClause;
+        }
+
       public OperatorSession @this;
 
       public IrWork work;
@@ -676,6 +747,11 @@ namespace PlantFeatures
     [Serializable]
     internal sealed class PassiveWorkTest : FSharpFunc<string, bool>
     {
+        internal PassiveWorkTest(OperatorSession @this)
+        {
+            this.@this = @this;
+        }
+
       public OperatorSession @this;
 
       /// <summary>
@@ -701,6 +777,13 @@ namespace PlantFeatures
     [Serializable]
     internal sealed partial class ActiveTargetFilter : FSharpFunc<IrWork, bool>
     {
+        internal ActiveTargetFilter(OperatorSession @this, FSharpList<string> targets, string device)
+        {
+            this.@this = @this;
+            this.targets = targets;
+            this.device = device;
+        }
+
       public OperatorSession @this;
 
       public FSharpList<string> targets;

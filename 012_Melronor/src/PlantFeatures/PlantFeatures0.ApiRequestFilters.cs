@@ -96,6 +96,12 @@ namespace PlantFeatures
         internal sealed class RunningTargetFilter
             : FSharpFunc<OperatorRequest, bool>
         {
+            internal RunningTargetFilter(OperatorSession @this, FSharpList<string> targets)
+            {
+                this.@this = @this;
+                this.targets = targets;
+            }
+
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
             public OperatorSession @this;
 
@@ -154,6 +160,11 @@ namespace PlantFeatures
         internal sealed class EstopLatchedCheck
             : FSharpFunc<Unit, FSharpOption<Tuple<string, string>>>
         {
+            internal EstopLatchedCheck(OperatorSession @this)
+            {
+                this.@this = @this;
+            }
+
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
             public OperatorSession @this;
 
@@ -174,6 +185,11 @@ namespace PlantFeatures
         internal sealed class FaultsCheck
             : FSharpFunc<Unit, FSharpOption<Tuple<string, string>>>
         {
+            internal FaultsCheck(OperatorSession @this)
+            {
+                this.@this = @this;
+            }
+
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
             public OperatorSession @this;
 
@@ -330,6 +346,11 @@ namespace PlantFeatures
         internal sealed class BusyRunningCheck
             : FSharpFunc<Unit, FSharpOption<Tuple<string, string>>>
         {
+            internal BusyRunningCheck(OperatorSession @this)
+            {
+                this.@this = @this;
+            }
+
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
             public OperatorSession @this;
 
@@ -432,6 +453,11 @@ namespace PlantFeatures
         internal sealed class BusyOrHeldCheck
             : FSharpFunc<Unit, FSharpOption<Tuple<string, string>>>
         {
+            internal BusyOrHeldCheck(OperatorSession @this)
+            {
+                this.@this = @this;
+            }
+
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
             public OperatorSession @this;
 
@@ -474,6 +500,12 @@ namespace PlantFeatures
         [Serializable]
         internal sealed class OriginCheck : FSharpFunc<Unit, FSharpOption<Tuple<string, string>>>
         {
+            internal OriginCheck(OperatorSession @this, HmiApiBinding api)
+            {
+                this.@this = @this;
+                this.api = api;
+            }
+
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
             public OperatorSession @this;
 
@@ -496,6 +528,12 @@ namespace PlantFeatures
         internal sealed class GuardCheck
             : FSharpFunc<Unit, FSharpOption<Tuple<string, string, FSharpList<OperatorStopTerm>>>>
         {
+            internal GuardCheck(OperatorSession @this, HmiApiBinding api)
+            {
+                this.@this = @this;
+                this.api = api;
+            }
+
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
             public OperatorSession @this;
 
@@ -533,6 +571,11 @@ namespace PlantFeatures
         internal sealed class EstopSwitchCheck
             : FSharpFunc<Unit, FSharpOption<Tuple<string, string>>>
         {
+            internal EstopSwitchCheck(OperatorSession @this)
+            {
+                this.@this = @this;
+            }
+
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
             public OperatorSession @this;
 
@@ -617,10 +660,24 @@ namespace PlantFeatures
         internal sealed partial class ApiSessionCheck
             : FSharpFunc<Unit, FSharpOption<Tuple<string, string>>>
         {
+            internal ApiSessionCheck(OperatorSession @this, HmiApiBinding api)
+            {
+                this.@this = @this;
+                this.api = api;
+            }
+
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
             public OperatorSession @this;
 
             public HmiApiBinding api;
+            /// <summary>Refuses while the api already has a live request.</summary>
+            public override FSharpOption<Tuple<string, string>> Invoke(Unit unit)
+            {
+                FSharpOption<OperatorRequest> live = this.@this.liveOf(this.api);
+                if (live != null)
+                    return new FSharpOption<Tuple<string, string>>(new Tuple<string, string>("BUSY", this.api.Name + " is running (" + live.Value.requestIdField + ")"));
+                return null;
+            }
         }
     }
 }

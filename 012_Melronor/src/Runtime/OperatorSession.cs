@@ -497,7 +497,7 @@ namespace Melronor.Runtime
             this.modelPreviewActive = true;
             // The start is taken at once by stepping one scan.
             MilsStepOutcome outcome = self.Step();
-            FSharpOption<string> unavailable = outcome.unavailableInput;
+            FSharpOption<string> unavailable = outcome.Blocked;
             if (unavailable != null)
             {
                 string note = unavailable.Value;
@@ -1242,7 +1242,7 @@ namespace Melronor.Runtime
         {
             OperatorSession self = this;
             // The waiting requests are collected into a list before their states change.
-            FSharpList<OperatorRequest> waiting = SeqModule.ToList<OperatorRequest>(SeqModule.Filter<OperatorRequest>(ApiRequestFilters.QueuedStateMatch.Instance, this.requests));
+            FSharpList<OperatorRequest> waiting = SeqModule.ToList<OperatorRequest>(SeqModule.Filter<OperatorRequest>(ApiRequestFilters.IsRequestQueued.Instance, this.requests));
             foreach (OperatorRequest r in waiting)
             {
                 self.setState(r, "DISCARDED", code, note);
@@ -1279,12 +1279,12 @@ namespace Melronor.Runtime
             List<OperatorRequest> all = this.requests;
             // Request ids are idempotent. A repeated id returns the first request unchanged with
             // true and creates no new ledger line.
-            FSharpOption<OperatorRequest> known = SeqModule.TryFind<OperatorRequest>(new ApiRequestFilters.RequestIdMatch(requestId), all);
+            FSharpOption<OperatorRequest> known = SeqModule.TryFind<OperatorRequest>(new ApiRequestFilters.RequestIdMatcher(requestId), all);
             if (known != null)
             {
                 return new Tuple<OperatorRequest, bool>(known.Value, true);
             }
-            FSharpOption<HmiApiBinding> found = ListModule.TryFind<HmiApiBinding>(new ApiRequestFilters.ApiIdOrNameMatch(apiName), this.controllerApis);
+            FSharpOption<HmiApiBinding> found = ListModule.TryFind<HmiApiBinding>(new ApiRequestFilters.ApiBindingMatcher(apiName), this.controllerApis);
             // An unknown name still gets a request record, built on a placeholder binding with
             // role "undeclared". That way it is logged and rejected below instead of being
             // dropped.
@@ -1305,7 +1305,7 @@ namespace Melronor.Runtime
             if (found == null)
             {
                 bool isPassive = ListModule.Exists<HmiPassiveApi>(new ApiRequestFilters.PassiveApiIdOrNameMatch(apiName), this.plan.PassiveApis);
-                bool isOtherSystem = ListModule.Exists<HmiApiBinding>(new ApiRequestFilters.BindingIdOrNameMatch(apiName), this.plan.Apis);
+                bool isOtherSystem = ListModule.Exists<HmiApiBinding>(new ApiRequestFilters.ApiBindingMatcher(apiName), this.plan.Apis);
                 string note;
                 if (isPassive)
                 {

@@ -71,6 +71,12 @@ namespace Melronor.Export.Electrical
         internal static Lazy<FSharpList<VendorCatalog>> loaded =>
             App.Reporting.ModuleOrdering.VendorCatalogs;
 
+        /// <summary>Vendor key as matched: trimmed and lower case ("LS " and "ls" are one vendor).</summary>
+        internal static string normalizeVendor(string vendor) => (vendor ?? "").Trim().ToLowerInvariant();
+
+        /// <summary>The embedded catalogs, loaded and validated on first use.</summary>
+        public static FSharpList<VendorCatalog> catalogs() => loaded.Value;
+
         public static FSharpOption<VendorCatalog> tryFindVendor(string vendor)
         {
             var key = normalizeVendor(vendor);
