@@ -46,6 +46,25 @@ namespace Melronor.Host {
       internal readonly Lazy<JsonObject> schema;
       internal readonly object diagnosticGate;
 
+      /// <summary>
+      /// The worker starts on first use (or on prewarm); its store lives under the repository's
+      /// obj folder and the contract schema is read from the repository when first needed.
+      /// </summary>
+      public Client(string repoRoot) {
+        this.repoRoot = repoRoot;
+        this.gate = new object();
+        this.child = null;
+        this.storeDir = Path.Combine(repoRoot, "obj", "evdaza-recovery");
+        this.schema = new Lazy<JsonObject>(new Func<JsonObject>(new RepoSchemaLoader { @this = this }.Invoke0));
+        this.diagnosticGate = new object();
+      }
+
+      void IDisposable.Dispose() {
+        lock (this.gate) {
+          this.stop();
+        }
+      }
+
       public JsonObject InputSchema(string name) => HostEvdazaContracts.inputSchema(this.schema.Value, name);
       public JsonObject OutputSchema(string name) => HostEvdazaContracts.outputSchema(this.schema.Value, name);
 
@@ -204,6 +223,8 @@ namespace Melronor.Host {
       public Client @this;
 
       public override JsonObject Invoke(Unit unitVar) => HostEvdazaContracts.load(this.@this.repoRoot);
+
+      internal JsonObject Invoke0() => this.Invoke(null);
     }
 
     internal sealed partial class PrewarmRunner {

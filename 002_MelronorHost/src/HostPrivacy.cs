@@ -137,6 +137,12 @@ public static partial class HostPrivacy
         localAgentFlag.contents ||
         string.Equals(Environment.GetEnvironmentVariable("MELRONOR_LOCAL_AGENT"), "1", StringComparison.OrdinalIgnoreCase);
 
+    /// <summary>
+    /// Turns local agent mode on or off for the whole process (--local-agent, --stdio).
+    /// </summary>
+    public static void setLocalAgentMode(bool enabled) =>
+        localAgentFlag.contents = enabled;
+
     internal static AsyncLocal<bool> zeroRetentionLocal => PrivacyPolicyLists.ScopedFlag;
 
     /// <summary>
@@ -261,6 +267,13 @@ public static partial class HostPrivacy
         return RemotePrivacyMode.StrictZeroExposure.Equals(mode);
     }
 
+    /// <summary>
+    /// Remote callers that are not verified owners get the slim read-only tool list while Strict
+    /// Zero-Exposure is enforced.
+    /// </summary>
+    public static bool shouldSlimRemoteMcpToolList(bool isRemoteHttp, bool isVerifiedOwner) =>
+        isRemoteHttp && !isVerifiedOwner && isStrictZeroExposureEnforced();
+
     public static bool isLoopbackRemoteIp(HttpContext ctx)
     {
         if (ctx == null || ctx.Connection == null || ctx.Connection.RemoteIpAddress == null)
@@ -344,7 +357,7 @@ public static partial class HostPrivacy
         FSharpOption<string> providedOpt;
 
         expectedToken = Environment.GetEnvironmentVariable("MELRONOR_AUTH_TOKEN");
-        providedOpt = extractHttpAuthTokenOpt(ctx);
+        providedOpt = ExtractHttpAuthTokenOpt(ctx, null);
         // When a token is configured, loopback callers get no special treatment and must present a
         // matching token.
         if (!string.IsNullOrWhiteSpace(expectedToken))
@@ -356,7 +369,7 @@ public static partial class HostPrivacy
         // No token configured: only a direct loopback owner without credentials is trusted
         if (providedOpt == null)
         {
-            return isDirectLoopbackOwner(ctx);
+            return HostProduction.isDirectLoopback(ctx);
         }
 
         return false;
@@ -450,7 +463,7 @@ public static partial class HostPrivacy
     {
         // The forbidden-field scan runs before the null and object-type checks, so a forbidden
         // field inside a top-level array is reported as forbidden rather than as invalid JSON.
-        var forbidden = findForbiddenGateField(node);
+        var forbidden = findForbiddenInNode(0, node);
         if (forbidden != null)
         {
             var f = forbidden.Value;
@@ -630,7 +643,7 @@ public static partial class HostPrivacy
     {
         // A payload carrying any forbidden field always requires owner rights, even for ops in the
         // public set.
-        if (payloadOpt != null && findForbiddenGateField(payloadOpt.Value) != null) return true;
+        if (payloadOpt != null && findForbiddenInNode(0, payloadOpt.Value) != null) return true;
         if (strictAllowedPublicOps.Contains(trimmedOp))
             return false;
         if (string.Equals(trimmedOp, "melronor.scene.layout"))
@@ -679,6 +692,54 @@ public static partial class HostPrivacy
         internal          Dictionary<K, LinkedListNode<Tuple<K, V>>> dict;
         internal readonly LinkedList<Tuple<K, V>> lru;
 
+        public BoundedLruCache(int capacity)
+        {
+            this.cap = capacity;
+            this.gate = new object();
+            this.dict = new Dictionary<K, LinkedListNode<Tuple<K, V>>>();
+            this.lru = new LinkedList<Tuple<K, V>>();
+        }
+
         public int Capacity => this.cap;
+
+        /// <summary>
+        /// Returns the cached value and marks it most recently used.
+        /// </summary>
+        public FSharpOption<V> TryGet(K key)
+        {
+            lock (this.gate)
+            {
+                if (this.dict.TryGetValue(key, out var node))
+                {
+                    this.lru.Remove(node);
+                    this.lru.AddFirst(node);
+                    return FSharpOption<V>.Some(node.Value.Item2);
+                }
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Stores the value as most recently used; the least recently used entries beyond the
+        /// capacity are dropped.
+        /// </summary>
+        public void Set(K key, V value)
+        {
+            lock (this.gate)
+            {
+                if (this.dict.TryGetValue(key, out var old))
+                {
+                    this.lru.Remove(old);
+                    this.dict.Remove(key);
+                }
+                this.dict[key] = this.lru.AddFirst(new Tuple<K, V>(key, value));
+                while (this.dict.Count > this.cap && this.lru.Last != null)
+                {
+                    var last = this.lru.Last;
+                    this.lru.RemoveLast();
+                    this.dict.Remove(last.Value.Item1);
+                }
+            }
+        }
     }
 }

@@ -97,7 +97,7 @@ namespace Melronor.Ir
                 int index = indexed.Item2;
                 // The direction is from this work to the candidate: the index is returned when the
                 // candidate is reachable from work.Name through forwardAdj.
-                if (IsDescendant(forwardAdj, work.Id, candidate.Id))
+                if (reaches(forwardAdj, work.Id, candidate.Id))
                 {
                     return FSharpOption<int>.Some(index);
                 }

@@ -242,4 +242,103 @@ public static partial class ClosedInitialGuard
             ListModule.Map(DistinctSeconds.Instance, ListModule.GroupBy(FirstOfPair.Instance, reached)));
         return MapModule.OfList(ListModule.Choose(new ResolveByName(productSpecIndexByName(ir)), unambiguous));
     }
+
+    internal static FSharpOption<double> scalarNumber(ScalarValue value) => value switch
+    {
+        ScalarValue.IntegerValue i => FSharpOption<double>.Some(i.Item),
+        ScalarValue.RealValue r => FSharpOption<double>.Some(r.Item),
+        ScalarValue.LRealValue l => FSharpOption<double>.Some(l.Item),
+        _ => null,
+    };
+
+    /// <summary>
+    /// Whether a measured value meets an input statement's condition: a comparison against its
+    /// literal, a closed numeric range, or membership in a literal set. Literals are read in the
+    /// input's data type; one that does not parse is never met.
+    /// </summary>
+    internal static bool inputSatisfiedBy(AstInputSpec input, ScalarValue value)
+    {
+        ScalarKind kind = IoBindingBuilderV2.scalarKindOfTypeName(input.DataType);
+        switch (input.Condition)
+        {
+            case AstInputCondition.InputCompare compare:
+            {
+                FSharpOption<ScalarValue> rhs = IoBindingBuilderV2.tryParseScalarLiteral(kind, compare.rhs);
+                if (rhs == null)
+                    return false;
+                FSharpOption<double> a = scalarNumber(value), b = scalarNumber(rhs.Value);
+                int order = a != null && b != null ? a.Value.CompareTo(b.Value) : LanguagePrimitives.HashCompare.GenericComparisonIntrinsic(value, rhs.Value);
+                bool equal = a != null && b != null ? a.Value == b.Value : value.Equals(rhs.Value);
+                switch (compare.op)
+                {
+                    case "==": return equal;
+                    case "!=": return !equal;
+                    case "<": return order < 0;
+                    case "<=": return order <= 0;
+                    case ">": return order > 0;
+                    case ">=": return order >= 0;
+                    default: return false;
+                }
+            }
+            case AstInputCondition.InputRange range:
+            {
+                FSharpOption<double> v = scalarNumber(value);
+                FSharpOption<ScalarValue> lo = IoBindingBuilderV2.tryParseScalarLiteral(kind, range.lo), hi = IoBindingBuilderV2.tryParseScalarLiteral(kind, range.hi);
+                if (v == null || lo == null || hi == null || scalarNumber(lo.Value) == null || scalarNumber(hi.Value) == null)
+                    return false;
+                return v.Value >= scalarNumber(lo.Value).Value && v.Value <= scalarNumber(hi.Value).Value;
+            }
+            case AstInputCondition.InputSet set:
+                return ListModule.Exists(FuncConvert.FromFunc<string, bool>(item =>
+                {
+                    FSharpOption<ScalarValue> parsed = IoBindingBuilderV2.tryParseScalarLiteral(kind, item);
+                    return parsed != null && (scalarNumber(value) != null && scalarNumber(parsed.Value) != null ? scalarNumber(value).Value == scalarNumber(parsed.Value).Value : value.Equals(parsed.Value));
+                }), set.items);
+            default:
+                return false;
+        }
+    }
+
+    /// <summary>
+    /// Fork write tracks: for each fork (one source, two or more non-exit targets over a live
+    /// transfer) and each materialized token field written on two or more of its branches, the
+    /// branch of every work (reachable from one branch target only) and the edges that join
+    /// branches. The first item names a static conflict, (field, work A, work B, fork source),
+    /// when two branches assign different constant values to the same field.
+    /// </summary>
+    internal static Tuple<FSharpOption<Tuple<string, IrWork, IrWork, string>>, FSharpList<ForkWriteTrack>> buildForkProfile(ControlProjectIr ir, GuardEnvironment env)
+    {
+        FSharpMap<string, FSharpList<string>> successors = productForwardAdjacency(ir);
+        FSharpMap<string, IrWork> byId = MapModule.OfList(ListModule.Map(WorkById.Instance, ir.Works));
+        FSharpList<string> materialized = ListModule.Map(FuncConvert.FromFunc<Tuple<string, ScalarKind, ScalarValue>, string>(extentName), materializedTokenFields(env));
+        var tracks = new List<ForkWriteTrack>();
+        FSharpOption<Tuple<string, IrWork, IrWork, string>> conflict = null;
+        foreach (IrEdgeGroup fork in ir.Edges)
+        {
+            FSharpList<EndpointItem> targets = ListModule.Filter(IsNonExitEndpoint.Instance, fork.Targets);
+            if (!fork.IsTransfer || fork.IsSelfCycle || fork.IsExplicitReset || targets.Length < 2 || !isSingleOpenBranch(fork))
+                continue;
+            string forkSource = fork.Sources.Head.Ref;
+            FSharpList<FSharpSet<string>> reached = ListModule.Map(FuncConvert.FromFunc<EndpointItem, FSharpSet<string>>(t => reachableFrom(successors, t.Ref)), targets);
+            FSharpList<FSharpSet<string>> branches = ListModule.MapIndexed(FuncConvert.FromFunc<int, FSharpSet<string>, FSharpSet<string>>((i, b) => exclusiveMembers(reached, i, b)), reached);
+            FSharpMap<string, int> branchOf = MapModule.OfSeq(branches.SelectMany((b, i) => b.Select(id => Tuple.Create(id, i))));
+            FSharpList<int> joins = ListModule.OfSeq(ir.Edges
+                .Where(e => e.IsTransfer && !e.IsReset && e.Sources.Select(src => MapModule.TryFind(src.Ref, branchOf)).Where(o => o != null).Select(o => o.Value).Distinct().Count() >= 2)
+                .Select(e => e.EdgeIndex));
+            foreach (string field in materialized)
+            {
+                var writers = branches.Select((b, i) => Tuple.Create(i, branchWorks(byId, b).Where(w => w.TokenOps.Any(op => string.Equals(op.Field, field))).ToList())).Where(t => t.Item2.Count > 0).ToList();
+                if (writers.Count < 2)
+                    continue;
+                tracks.Add(new ForkWriteTrack(fork.EdgeIndex, forkSource, field, branchOf, joins));
+                if (conflict != null)
+                    continue;
+                var constants = writers.SelectMany(t => t.Item2.SelectMany(w => w.TokenOps.Where(op => string.Equals(op.Field, field)).Select(op => Tuple.Create(t.Item1, w, constantAssignment(env, w, op))))).Where(c => c.Item3 != null).ToList();
+                var pair = constants.SelectMany(x => constants.Where(y => y.Item1 != x.Item1 && !x.Item3.Value.Equals(y.Item3.Value)).Select(y => Tuple.Create(x, y))).FirstOrDefault();
+                if (pair != null)
+                    conflict = FSharpOption<Tuple<string, IrWork, IrWork, string>>.Some(Tuple.Create(field, pair.Item1.Item2, pair.Item2.Item2, forkSource));
+            }
+        }
+        return Tuple.Create(conflict, ListModule.OfSeq(tracks));
+    }
 }

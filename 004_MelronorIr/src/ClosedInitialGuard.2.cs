@@ -182,11 +182,11 @@ public static partial class ClosedInitialGuard
         {
             return true;
         }
-        // With a zero closed duration, an initial snapshot or an own actuator output still rules
-        // out completing on scan zero.
+        // With a zero closed duration, an own sensor input (read from the scan snapshot) or an own
+        // actuator output still rules out completing on scan zero.
         if (effectiveClosedDurationMs(work) <= 0)
         {
-            if (!work.InitialSnapshot.IsEmpty)
+            if (workHasOwnSensorInput(work))
             {
                 return true;
             }
@@ -382,7 +382,7 @@ public static partial class ClosedInitialGuard
 
     public static bool hasMultiSourceTransferJoin(ControlProjectIr ir)
     {
-        return ListModule.Exists<IrEdgeGroup>(MultiSourceTransferJoinCheck.Instance, ir.Edges);
+        return ListModule.Exists<IrEdgeGroup>(FuncConvert.FromFunc<IrEdgeGroup, bool>(isPlainFanEdge), ir.Edges);
     }
 
     public static FSharpSet<string> productDeclaredFieldSet(ControlProjectIr ir, string productName)

@@ -216,9 +216,9 @@ public static partial class ClosedInitialGuard
         // least one materialized entry.
         if (!string.Equals(project.LanguageVersion, "ds2/v2") || !project.Works.Any(work => work.TokenOps.Length > 0) || materialized.IsEmpty) return FSharpOption<Tuple<string, IrWork, IrWork>>.None;
         FSharpMap<string, IrWork> byWork = MapModule.OfList(ListModule.Map(FSharpFunc<IrWork, Tuple<string, IrWork>>.FromConverter(work => new Tuple<string, IrWork>(work.Id, work)), project.Works));
-        // Picks the first Normal edge group whose two ends are both works in this project; edges
+        // Picks the first normal (transfer, non-reset) edge group whose two ends are both works in this project; edges
         // with unknown ends are skipped.
-        return ListModule.TryPick(FSharpFunc<IrEdgeGroup, FSharpOption<Tuple<string, IrWork, IrWork>>>.FromConverter(edge => (edge.Kind.IsNormal && byWork.TryGetValue(edge.Ends.Item1, out var source) && byWork.TryGetValue(edge.Ends.Item2, out var target)) ? FSharpOption<Tuple<string, IrWork, IrWork>>.Some(new Tuple<string, IrWork, IrWork>(source.Id, source, target)) : FSharpOption<Tuple<string, IrWork, IrWork>>.None), ListModule.Filter(FSharpFunc<IrEdgeGroup, bool>.FromConverter(group => group.Kind.IsNormal), project.Edges));
+        return ListModule.TryPick(FSharpFunc<IrEdgeGroup, FSharpOption<Tuple<string, IrWork, IrWork>>>.FromConverter(edge => (edge.Sources.Length == 1 && edge.Targets.Length == 1 && byWork.TryGetValue(edge.Sources.Head.Ref, out var source) && byWork.TryGetValue(edge.Targets.Head.Ref, out var target)) ? FSharpOption<Tuple<string, IrWork, IrWork>>.Some(new Tuple<string, IrWork, IrWork>(source.Id, source, target)) : FSharpOption<Tuple<string, IrWork, IrWork>>.None), ListModule.Filter(FSharpFunc<IrEdgeGroup, bool>.FromConverter(group => group.IsTransfer && !group.IsReset), project.Edges));
     }
 
     /// <summary>

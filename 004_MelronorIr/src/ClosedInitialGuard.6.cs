@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using Melronor.Core;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using static Melronor.Core.Prelude;
-using static Melronor.Core.EndpointOps;
-using static Melronor.Core.Effects;
-using static Melronor.Core.Canonical;
 
 namespace Melronor.Ir {
   public static partial class ClosedInitialGuard {
@@ -43,7 +39,7 @@ namespace Melronor.Ir {
       var origWorkById = MapModule.OfList(ListModule.Map(FuncConvert.FromFunc((IrWork w) => Tuple.Create(w.Id, w)), ir.Works));
       var reachingStubsByOrigWork = new Dictionary<string, HashSet<string>>(StringComparer.Ordinal);
       FSharpList<IrEdgeGroup> passiveForwardEdges = ListModule.Filter(FuncConvert.FromFunc<IrEdgeGroup, bool>(IsPassiveForward), ir.Edges);
-      FSharpSet<string> operatorWids = new FSharpSet<string>(ir.OperatorWorks);
+      FSharpSet<string> operatorWids = new FSharpSet<string>(ir.ApiCommandWorkIds);
       // Only active-subsystem works and works listed in OperatorWorks act as callers; their calls
       // must survive projection and land on a work whose scope begins with "__api_boundary__".
       foreach (var caller in ir.Works) {
@@ -53,7 +49,7 @@ namespace Melronor.Ir {
         var projectedCalls = callerInProj.Value;
         var projCallSpecById = MapModule.OfList(ListModule.Map(FuncConvert.FromFunc((IrCallSpec cs) => Tuple.Create(cs.CallId, cs)), projectedCalls.CallBindings));
         foreach (var call in caller.CallBindings) {
-          var pcOpt = MapModule.TryFind(call.Id, projCallSpecById);
+          var pcOpt = MapModule.TryFind(call.CallId, projCallSpecById);
           if (pcOpt == null) continue;
           var pc = pcOpt.Value;
           var apiWorkOpt = MapModule.TryFind(pc.TargetWorkId, projectedWorkById);
@@ -62,7 +58,7 @@ namespace Melronor.Ir {
           if (!apiWork.FlowName.StartsWith("__api_boundary__", StringComparison.Ordinal)) continue;
           // The walk starts from the original call target, not the projected one, because the
           // dropped writes are looked up by original work id.
-          recordReachableApiStub(ir, origWorkById, reachingStubsByOrigWork, passiveForwardEdges, call.TargetWorkId, call.Observer, apiWork.Id);
+          recordReachableApiStub(ir, origWorkById, reachingStubsByOrigWork, passiveForwardEdges, call.TargetWorkId, call.ObserveWorkIdOpt, apiWork.Id);
         }
       }
       var dropped = new List<Tuple<IrWork, TokenAssignOp>>();
@@ -78,7 +74,7 @@ namespace Melronor.Ir {
           if (reachingStubSet.Count > 0) {
             // A conditional passive write cannot be reproduced by a stub's unconditional write, so
             // it counts as dropped even when every stub writes the field.
-            if (origWork.Condition != null || !SeqModule.ForAll(FuncConvert.FromFunc((string stubId) => {
+            if (origWork.WhenExpr != null || !SeqModule.ForAll(FuncConvert.FromFunc((string stubId) => {
               var sOpt = MapModule.TryFind(stubId, projectedWritesById);
               return sOpt != null && ListModule.Exists(FuncConvert.FromFunc((TokenAssignOp w) => w.Field == op.Field), sOpt.Value);
             }), reachingStubSet)) { dropped.Add(Tuple.Create(origWork, op)); }
@@ -111,7 +107,7 @@ namespace Melronor.Ir {
         var obsOrig = obsOpt.Value;
         if (MapModule.ContainsKey(obsOrig, origWorkById)) origObsCanonOpt = FSharpOption<string>.Some(obsOrig);
         else {
-          var obsWork = ListModule.TryFind(FuncConvert.FromFunc((IrWork w) => string.Equals(w.Ref, obsOrig, StringComparison.Ordinal)), ir.Works);
+          var obsWork = ListModule.TryFind(FuncConvert.FromFunc((IrWork w) => string.Equals(w.QualifiedId, obsOrig, StringComparison.Ordinal)), ir.Works);
           if (obsWork != null) origObsCanonOpt = FSharpOption<string>.Some(obsWork.Value.Id);
         }
       }
@@ -133,10 +129,10 @@ namespace Melronor.Ir {
           // active works end the walk along that branch.
           if (MapModule.ContainsKey(c.TargetWorkId, origWorkById) && origWorkById[c.TargetWorkId].SystemKind.Tag == SystemKind.Tags.PassiveSystem) {
             if (seen.Add(c.TargetWorkId)) queue.Enqueue(c.TargetWorkId);
-            if (c.Observer != null) {
-              var csObsorig = c.Observer.Value;
+            if (c.ObserveWorkIdOpt != null) {
+              var csObsorig = c.ObserveWorkIdOpt.Value;
               if (!string.Equals(csObsorig, c.TargetWorkId) && MapModule.ContainsKey(csObsorig, origWorkById) && origWorkById[csObsorig].SystemKind.Tag == SystemKind.Tags.PassiveSystem) {
-                csObsorig = c.Observer.Value;
+                csObsorig = c.ObserveWorkIdOpt.Value;
                 if (seen.Add(csObsorig)) queue.Enqueue(csObsorig);
               }
             }
@@ -155,8 +151,8 @@ namespace Melronor.Ir {
             var edgesTail = edges.TailOrNull;
             while (edgesTail != null) {
               var g = edges.HeadOrDefault;
-              if (ListModule.Exists(FuncConvert.FromFunc((EndpointItem callerEp) => string.Equals(callerEp.Ref, origWid)), g.Callers)) {
-                var eps = g.Endpoints;
+              if (ListModule.Exists(FuncConvert.FromFunc((EndpointItem callerEp) => string.Equals(callerEp.Ref, origWid)), g.Sources)) {
+                var eps = g.Targets;
                 var epsTail = eps.TailOrNull;
                 while (epsTail != null) {
                   var ep = eps.HeadOrDefault;
@@ -164,7 +160,7 @@ namespace Melronor.Ir {
                     var epWOpt = MapModule.TryFind(ep.Ref, origWorkById);
                     if (epWOpt != null) {
                       var epW = epWOpt.Value;
-                      if (string.Equals(epW.RepeatId, origWork.RepeatId) && string.Equals(epW.FlowName, origWork.FlowName)) {
+                      if (string.Equals(epW.SystemInstanceId, origWork.SystemInstanceId) && string.Equals(epW.FlowName, origWork.FlowName)) {
                         if (seen.Add(epW.Id)) queue.Enqueue(epW.Id);
                       }
                     }
@@ -203,8 +199,11 @@ namespace Melronor.Ir {
         "TOKEN_ASSIGN_PASSIVE_SYSTEM_UNSUPPORTED",
         "token." + first.Item2.Field,
         PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>(
-          "Work %s of a passive subsystem writes token.%s, which a guard reads. This conditional or multi-branch passive write could not be folded into the 1-Hop PLC API boundary stub (also omitted from exported PLC). Keep the source and move the token assignment into the calling Work or simplify the passive path.")).Invoke(first.Item1.Ref).Invoke(first.Item2.Field));
+          "Work %s of a passive subsystem writes token.%s, which a guard reads. This conditional or multi-branch passive write could not be folded into the 1-Hop PLC API boundary stub (also omitted from exported PLC). Keep the source and move the token assignment into the calling Work or simplify the passive path.")).Invoke(first.Item1.QualifiedId).Invoke(first.Item2.Field));
     }
+
+    /// <summary>Forward edges the passive walk may follow: not a reset and not a self cycle.</summary>
+    internal static bool IsPassiveForward(IrEdgeGroup edge) => !edge.IsReset && !edge.IsSelfCycle;
 
     internal static bool containsEdge<T>(int edge, T e, FSharpList<int> xs1) {
       while (!xs1.IsEmpty) {

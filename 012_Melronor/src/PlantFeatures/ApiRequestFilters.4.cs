@@ -538,6 +538,11 @@ internal static partial class ApiRequestFilters
     [Serializable]
     internal sealed class SignalNameMapper : FSharpFunc<Tuple<string, ScalarValue>, Tuple<string, ScalarValue>>
     {
+        internal SignalNameMapper(OperatorSession Session)
+        {
+            this.Session = Session;
+        }
+
         public OperatorSession Session;
 
         public override Tuple<string, ScalarValue> Invoke(Tuple<string, ScalarValue> pair)

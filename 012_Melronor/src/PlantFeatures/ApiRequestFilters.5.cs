@@ -378,6 +378,11 @@ namespace PlantFeatures
     [Serializable]
     internal sealed partial class PendingPassiveWorkFilter : FSharpFunc<IrWork, bool>
     {
+        internal PendingPassiveWorkFilter(OperatorSession @this)
+        {
+            this.@this = @this;
+        }
+
       public OperatorSession @this;
 
       public override bool Invoke(IrWork pw)
@@ -385,9 +390,9 @@ namespace PlantFeatures
         bool flag;
         // Pending means eti is false and etk is above zero. The ewr indexer is used without a
         // presence check, so pw.Id has to be a key of ewr.
-        if (!this.@this.mils.state.ewr[pw.Id].eti)
+        if (!this.@this.mils.state.works[pw.Id].eti)
         {
-          flag = this.@this.mils.state.ewr[pw.Id].etk > 0;
+          flag = this.@this.mils.state.works[pw.Id].etk > 0;
         }
         else
         {
@@ -451,7 +456,7 @@ namespace PlantFeatures
             }
             if (!flag)
             {
-              Phase b2 = this.@this.mils.state.ewr[wid].eth;
+              Phase b2 = this.@this.mils.state.works[wid].eth;
               Phase a4 = Phase.Ready;
               // A Ready passive work runs only if some work in the same system and flow has a
               // positive etk with eti false. If that system and flow has no entry in
@@ -670,6 +675,12 @@ namespace PlantFeatures
     [Serializable]
     internal sealed partial class InterlockClauseScanner : FSharpFunc<Tuple<IrWork, IrInterlockSpec>, FSharpOption<Tuple<string, string, FSharpList<OperatorStopTerm>>>>
     {
+        internal InterlockClauseScanner(OperatorSession @this, MilsScanInput input)
+        {
+            this.@this = @this;
+            this.input = input;
+        }
+
       public OperatorSession @this;
 
       public MilsScanInput input;

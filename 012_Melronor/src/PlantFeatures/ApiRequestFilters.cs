@@ -457,7 +457,7 @@ namespace PlantFeatures
 
             public override FSharpOption<Tuple<string, string, int, bool, bool, bool>> Invoke(IrWork w)
             {
-                WorkRuntimeState state = session.mils.state.ewr[w.Id];
+                WorkRuntimeState state = session.mils.state.works[w.Id];
                 // A work is summarised only while it is latched, needs a resume, or has a positive
                 // block generation. Idle works yield None and drop out of the list.
                 if (state.latchMemFlag || state.latchResumeRequiredFlag || state.blockGenValue > 0)

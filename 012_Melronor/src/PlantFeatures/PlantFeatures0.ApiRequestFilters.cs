@@ -282,6 +282,13 @@ namespace PlantFeatures
         internal sealed class ApiBindingFinder
             : FSharpFunc<Unit, FSharpOption<Tuple<string, string>>>
         {
+            internal ApiBindingFinder(HmiApiBinding api, string wanted, OperatorSession @this)
+            {
+                this.api = api;
+                this.wanted = wanted;
+                this.@this = @this;
+            }
+
             public HmiApiBinding api;
 
             public string wanted;

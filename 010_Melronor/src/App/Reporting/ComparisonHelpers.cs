@@ -440,7 +440,7 @@ namespace App.Reporting
       {
         return num2;
       }
-      int num7 = string.CompareOrdinal(@this.description, obj.description);
+      int num7 = string.CompareOrdinal(@this.drawingNo, obj.drawingNo);
       if ((num2 = (num7)) != 0)
       {
         return num2;
@@ -471,7 +471,7 @@ namespace App.Reporting
       {
         return num2;
       }
-      int num7 = string.CompareOrdinal(@this.description, objTemp.description);
+      int num7 = string.CompareOrdinal(@this.drawingNo, objTemp.drawingNo);
       if ((num2 = (num7)) != 0)
       {
         return num2;
