@@ -85,7 +85,7 @@ public static partial class HostStateModule
                 canonicalPayload = "{}";
             }
 
-            return this.computeSha256Hex($"{opName}|{canonicalPayload}");
+            return HostSerializers.computeSha256Hex($"{opName}|{canonicalPayload}");
         }
 
         internal FSharpOption<Tuple<string, string>> studioViewsPaths(string normShaHex)
@@ -179,7 +179,7 @@ public static partial class HostStateModule
                     string htmlContent = File.ReadAllText(htmlAbs, Encoding.UTF8);
                     // The hash is recomputed from the HTML read now, not taken from the stored
                     // meta sha256, so it always describes the returned content.
-                    string actualSha = this.computeSha256Hex(htmlContent);
+                    string actualSha = HostSerializers.computeSha256Hex(htmlContent);
                     return FSharpOption<Tuple<string, string, string, string>>.Some(
                         new Tuple<string, string, string, string>("ds_studio_views.html", "hmi", actualSha, htmlContent));
                 }

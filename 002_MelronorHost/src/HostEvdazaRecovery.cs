@@ -55,7 +55,7 @@ namespace Melronor.Host {
         this.gate = new object();
         this.child = null;
         this.storeDir = Path.Combine(repoRoot, "obj", "evdaza-recovery");
-        this.schema = new Lazy<JsonObject>(new Func<JsonObject>(new RepoSchemaLoader { @this = this }.Invoke0));
+        this.schema = LazyExtensions.Create<JsonObject>(new RepoSchemaLoader { @this = this });
         this.diagnosticGate = new object();
       }
 
@@ -223,8 +223,6 @@ namespace Melronor.Host {
       public Client @this;
 
       public override JsonObject Invoke(Unit unitVar) => HostEvdazaContracts.load(this.@this.repoRoot);
-
-      internal JsonObject Invoke0() => this.Invoke(null);
     }
 
     internal sealed partial class PrewarmRunner {

@@ -1,3 +1,4 @@
+using System;
 using System.Text.Json.Nodes;
 using Melronor.Ir;
 using Melronor.Runtime;

@@ -45,19 +45,19 @@ public static partial class HostMcpSpecs
                                                                 : null;
 
     // The materialized wire catalog.
-    public static FSharpList<ToolSpec> allExposedMcpToolSpecs => AppRuntime.ToolCatalog.ExtraTools;
+    public static FSharpList<ToolSpec> allExposedMcpToolSpecs => Serialization.ToolCatalog.ExtraTools;
 
-    internal static FSharpList<ToolSpec> SlimToolSpecs => AppRuntime.ToolCatalog.ReadOnlyTools;
+    internal static FSharpList<ToolSpec> SlimToolSpecs => Serialization.ToolCatalog.ReadOnlyTools;
 
-    internal static FSharpList<ToolSpec> OwnerToolSpecs => AppRuntime.ToolCatalog.WriteTools;
+    internal static FSharpList<ToolSpec> OwnerToolSpecs => Serialization.ToolCatalog.WriteTools;
 
-    internal static Tuple<FSharpList<ToolSpec>, FSharpList<ToolSpec>> ToolSpecPartitions => AppRuntime.ToolCatalog.ToolPartitions;
+    internal static Tuple<FSharpList<ToolSpec>, FSharpList<ToolSpec>> ToolSpecPartitions => Serialization.ToolCatalog.ToolPartitions;
 
-    internal static FSharpList<ToolSpec> ReadOnlyToolSpecs => AppRuntime.ToolCatalog.SearchTools;
+    internal static FSharpList<ToolSpec> ReadOnlyToolSpecs => Serialization.ToolCatalog.SearchTools;
 
-    internal static FSharpList<ToolSpec> ProjectToolSpecs => AppRuntime.ToolCatalog.FileTools;
+    internal static FSharpList<ToolSpec> ProjectToolSpecs => Serialization.ToolCatalog.FileTools;
 
-    internal static FSharpList<ToolSpec> ExtraToolSpecs => AppRuntime.ToolCatalog.ShellTools;
+    internal static FSharpList<ToolSpec> ExtraToolSpecs => Serialization.ToolCatalog.ShellTools;
 
     // Whether the family occurs in the list.
     internal static bool ListContainsFamily<T>(string family, T e, FSharpList<string> xs1)
@@ -105,11 +105,11 @@ public static partial class HostMcpSpecs
             : allExposedMcpToolSpecs;
     }
 
-    public static FSharpMap<string, ToolSpec> toolSpecMap => AppRuntime.ToolCatalog.ToolsByName;
+    public static FSharpMap<string, ToolSpec> toolSpecMap => Serialization.ToolCatalog.ToolsByName;
 
-    internal static FSharpSet<string> fixturePreviewOpNames => AppRuntime.ToolCatalog.BlockedNames;
+    internal static FSharpSet<string> fixturePreviewOpNames => Serialization.ToolCatalog.BlockedNames;
 
-    internal static FSharpList<string> FixturePreviewOrder => AppRuntime.ToolCatalog.Prefixes;
+    internal static FSharpList<string> FixturePreviewOrder => Serialization.ToolCatalog.Prefixes;
 
     // Is the bare operation name known? Recovery tools and preview names count.
     public static bool isKnownOperation(string op) =>

@@ -14,10 +14,10 @@ namespace Melronor.Host
     public static partial class HostMcpSpecs
     {
         [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-        internal static global::Microsoft.FSharp.Collections.FSharpSet<string> remoteOwnerRequiredOperations => global::AppRuntime.ToolCatalog.ReservedNames;
+        internal static global::Microsoft.FSharp.Collections.FSharpSet<string> remoteOwnerRequiredOperations => global::Serialization.ToolCatalog.ReservedNames;
 
         [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-        internal static global::Microsoft.FSharp.Collections.FSharpList<string> RequiredOperationList => global::AppRuntime.ToolCatalog.NameList;
+        internal static global::Microsoft.FSharp.Collections.FSharpList<string> RequiredOperationList => global::Serialization.ToolCatalog.NameList;
 
         /// <summary>
         /// Null or whitespace input returns false rather than throwing.
@@ -114,10 +114,10 @@ namespace Melronor.Host
         }
 
         [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-        internal static global::Microsoft.FSharp.Collections.FSharpSet<string> publicSourceExportTargets => global::AppRuntime.ToolCatalog.KeywordSet;
+        internal static global::Microsoft.FSharp.Collections.FSharpSet<string> publicSourceExportTargets => global::Serialization.ToolCatalog.KeywordSet;
 
         [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-        internal static global::Microsoft.FSharp.Collections.FSharpList<string> PublicSourceExportTargetList => global::AppRuntime.ToolCatalog.KeywordList;
+        internal static global::Microsoft.FSharp.Collections.FSharpList<string> PublicSourceExportTargetList => global::Serialization.ToolCatalog.KeywordList;
 
         [Microsoft.FSharp.Core.CompilationArgumentCounts(new int[] { 1, 1 })]
         internal static string withRemoteOwnerDescription(string op, string description)
@@ -132,10 +132,10 @@ namespace Melronor.Host
         }
 
         [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-        public static string mcpStartInstructions => global::AppRuntime.ToolCatalog.Banner;
+        public static string mcpStartInstructions => global::Serialization.ToolCatalog.Banner;
 
         [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-        public static global::Microsoft.FSharp.Collections.FSharpList<global::System.Tuple<string, string, string, string>> mcpResourceFiles => global::AppRuntime.ToolCatalog.ArgumentRules;
+        public static global::Microsoft.FSharp.Collections.FSharpList<global::System.Tuple<string, string, string, string>> mcpResourceFiles => global::Serialization.ToolCatalog.ArgumentRules;
 
         /// <summary>
         /// The guide is parsed fresh on each call, so every caller gets its own mutable node tree
@@ -291,6 +291,62 @@ namespace Melronor.Host
         }
 
         /// <summary>
+        /// Parses one MCP input text: a JSON-RPC object, or a batch array of at most 100 entries
+        /// whose elements are checked one by one. Unparseable JSON, repeated property names and
+        /// other top-level values become a ready protocol error.
+        /// </summary>
+        public static McpBatchParseResult parseMcpRequestOrBatch(string text)
+        {
+            JsonNode root;
+            try
+            {
+                using (var doc = JsonDocument.Parse(text))
+                {
+                    if (!uniqueJsonProperties(doc.RootElement))
+                    {
+                        return McpBatchParseResult.NewTopLevelProtocolError(mcpProtocolError(-32600, "Invalid JSON-RPC envelope: duplicate property names.", null));
+                    }
+                }
+                root = JsonNode.Parse(text);
+            }
+            catch (JsonException)
+            {
+                return McpBatchParseResult.NewTopLevelProtocolError(mcpProtocolError(-32700, "Parse error", null));
+            }
+            if (root is JsonObject rpc)
+            {
+                var checkedRpc = validateSingleRpcObject(rpc);
+                return checkedRpc.IsChoice1Of2
+                    ? McpBatchParseResult.NewSingleRpc(((FSharpChoice<JsonObject, JsonObject>.Choice1Of2)checkedRpc).Item)
+                    : McpBatchParseResult.NewTopLevelProtocolError(((FSharpChoice<JsonObject, JsonObject>.Choice2Of2)checkedRpc).Item);
+            }
+            if (root is JsonArray batch && batch.Count > 0)
+            {
+                if (batch.Count > 100)
+                {
+                    return McpBatchParseResult.NewBatchTooLarge(batch.Count);
+                }
+                var elements = new List<McpBatchElement>();
+                foreach (var entry in batch)
+                {
+                    if (entry is JsonObject entryObj)
+                    {
+                        var checkedEntry = validateSingleRpcObject(entryObj);
+                        elements.Add(checkedEntry.IsChoice1Of2
+                            ? McpBatchElement.NewValidRpc(((FSharpChoice<JsonObject, JsonObject>.Choice1Of2)checkedEntry).Item)
+                            : McpBatchElement.NewInvalidRpc(((FSharpChoice<JsonObject, JsonObject>.Choice2Of2)checkedEntry).Item));
+                    }
+                    else
+                    {
+                        elements.Add(McpBatchElement.NewInvalidRpc(mcpProtocolError(-32600, "Invalid JSON-RPC envelope. Use jsonrpc=2.0, a string method, and structured params.", null)));
+                    }
+                }
+                return McpBatchParseResult.NewBatchRpc(ListModule.OfSeq(elements));
+            }
+            return McpBatchParseResult.NewTopLevelProtocolError(mcpProtocolError(-32600, "Invalid JSON-RPC envelope. Use jsonrpc=2.0, a string method, and structured params.", null));
+        }
+
+        /// <summary>
         /// Returns exactly one populated side: the parsed request on the left, or a ready JSON-RPC
         /// error response on the right. The unused side is null, which F# reads as None.
         /// </summary>
@@ -437,15 +493,15 @@ namespace Melronor.Host
         }
 
         [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-        public static bool fixturePreviewEnabled => global::AppRuntime.ToolCatalog.IsEnabled;
+        public static bool fixturePreviewEnabled => global::Serialization.ToolCatalog.IsEnabled;
 
         [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-        internal static global::Microsoft.FSharp.Collections.FSharpList<ToolSpec> fixturePreviewSpecs => global::AppRuntime.ToolCatalog.CoreTools;
+        internal static global::Microsoft.FSharp.Collections.FSharpList<ToolSpec> fixturePreviewSpecs => global::Serialization.ToolCatalog.CoreTools;
 
         [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-        public static global::Microsoft.FSharp.Collections.FSharpList<global::System.Tuple<string, string, string>> canonical28Operations => global::AppRuntime.ToolCatalog.AliasTable;
+        public static global::Microsoft.FSharp.Collections.FSharpList<global::System.Tuple<string, string, string>> canonical28Operations => global::Serialization.ToolCatalog.AliasTable;
 
         [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-        public static global::Microsoft.FSharp.Collections.FSharpList<global::System.Tuple<string, string, string, global::Microsoft.FSharp.Core.FSharpOption<string>>> scenarioAndAliasOperations => global::AppRuntime.ToolCatalog.OptionalArguments;
+        public static global::Microsoft.FSharp.Collections.FSharpList<global::System.Tuple<string, string, string, global::Microsoft.FSharp.Core.FSharpOption<string>>> scenarioAndAliasOperations => global::Serialization.ToolCatalog.OptionalArguments;
     }
 }

@@ -247,6 +247,11 @@ public static partial class HostPrivacy
         return false;
     }
 
+    /// <summary>
+    /// True when the current flow opted into Zero-Retention explicitly (withZeroRetention).
+    /// </summary>
+    public static bool hasExplicitZeroRetentionOptIn() => zeroRetentionLocal.Value;
+
     public static T withZeroRetention<T>(bool enabled, FSharpFunc<Unit, T> run)
     {
         var prev = zeroRetentionLocal.Value;

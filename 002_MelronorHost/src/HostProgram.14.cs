@@ -349,6 +349,42 @@ namespace Melronor.Host
         }
 
         /// <summary>
+        /// MCP over stdio: one JSON-RPC message per line in, one response per line out.
+        /// Notifications (no id) are handled but not answered; unparseable input gets the
+        /// protocol error. Returns 0 when stdin ends.
+        /// </summary>
+        internal static int runStdioMcp(string repoRoot, string channel)
+        {
+            var state = new HostStateModule.HostState(repoRoot, null);
+            string line;
+            while ((line = Console.In.ReadLine()) != null)
+            {
+                if (string.IsNullOrWhiteSpace(line))
+                {
+                    continue;
+                }
+                var parsed = HostMcpSpecs.parseMcpInput(line);
+                JsonObject response;
+                if (parsed.Item2 != null)
+                {
+                    response = parsed.Item2.Value;
+                }
+                else
+                {
+                    var rpc = parsed.Item1.Value;
+                    response = state.HandleMcpJsonRpc(rpc, channel, false);
+                    if (!rpc.ContainsKey("id"))
+                    {
+                        continue;
+                    }
+                }
+                Console.Out.WriteLine(response.ToJsonString(HostSerializers.jsonOptions));
+                Console.Out.Flush();
+            }
+            return 0;
+        }
+
+        /// <summary>
         /// Records a usage error. Only the first one is kept, since parsing stops at the first.
         /// </summary>
         internal static void RecordCliUsageError(FSharpRef<FSharpOption<string>> cliError, string message)

@@ -127,19 +127,19 @@ public static partial class HostScada {
   }
 
   /// <summary>SVG fragments for the block-symbol library.</summary>
-  internal static string symbolDefs => AppRuntime.SymbolLibrary.SymbolSheet;
+  internal static string symbolDefs => Serialization.SymbolLibrary.SymbolSheet;
 
-  internal static FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> ThreePartFormatter => AppRuntime.SymbolLibrary.CylinderSymbol;
+  internal static FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> ThreePartFormatter => Serialization.SymbolLibrary.CylinderSymbol;
 
-  internal static FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>> FourPartFormatter => AppRuntime.SymbolLibrary.ClampSymbol;
+  internal static FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>> FourPartFormatter => Serialization.SymbolLibrary.ClampSymbol;
 
-  internal static FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> ThreePartJoiner => AppRuntime.SymbolLibrary.GateSymbol;
+  internal static FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> ThreePartJoiner => Serialization.SymbolLibrary.GateSymbol;
 
-  internal static FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> ThreePartSelector => AppRuntime.SymbolLibrary.RobotSymbol;
+  internal static FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> ThreePartSelector => Serialization.SymbolLibrary.RobotSymbol;
 
-  internal static FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> ThreePartComposer => AppRuntime.SymbolLibrary.SpindleSymbol;
+  internal static FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> ThreePartComposer => Serialization.SymbolLibrary.SpindleSymbol;
 
-  internal static FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>>> SevenPartFormatter => AppRuntime.SymbolLibrary.ConveyorSymbol;
+  internal static FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>>> SevenPartFormatter => Serialization.SymbolLibrary.ConveyorSymbol;
 
-  internal static FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>> ThreePartNamer => AppRuntime.SymbolLibrary.WelderSymbol;
+  internal static FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>> ThreePartNamer => Serialization.SymbolLibrary.WelderSymbol;
 }

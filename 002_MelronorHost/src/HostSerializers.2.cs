@@ -143,7 +143,7 @@ public static partial class HostSerializers
   }
 
   [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-  public static JsonSerializerOptions jsonOptions => AppRuntime.CacheState.JsonWriteOptions;
+  public static JsonSerializerOptions jsonOptions => Serialization.CacheState.JsonWriteOptions;
 
   /// <summary>
   /// Reads and writes shared runtime state, so setting this changes the options for every later
@@ -152,8 +152,8 @@ public static partial class HostSerializers
   [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Value)]
   internal static JsonSerializerOptions ActiveJsonOptions
   {
-    get => AppRuntime.CacheState.DefaultJsonOptions;
-    set => AppRuntime.CacheState.DefaultJsonOptions = value;
+    get => Serialization.CacheState.DefaultJsonOptions;
+    set => Serialization.CacheState.DefaultJsonOptions = value;
   }
 
   /// <summary>

@@ -245,6 +245,43 @@ public static partial class HostStateModule
     internal Dictionary<string, int> active;
     internal int running;
 
+    internal PublicExecutionGate(int total, int perPeer)
+    {
+      this.total = total;
+      this.perPeer = perPeer;
+      this.gate = new object();
+      this.active = new Dictionary<string, int>(StringComparer.Ordinal);
+      this.running = 0;
+    }
+
+    /// <summary>
+    /// Admits one public execution for the peer unless the peer or the whole host is at its
+    /// limit; an admitted slot is given back with Exit.
+    /// </summary>
+    internal PublicSlotResult TryEnter(string peer)
+    {
+      lock (this.gate)
+      {
+        this.active.TryGetValue(peer, out var mine);
+        if (mine >= this.perPeer) return PublicSlotResult.SlotBusyPeer;
+        if (this.running >= this.total) return PublicSlotResult.SlotBusyTotal;
+        this.active[peer] = mine + 1;
+        this.running = this.running + 1;
+        return PublicSlotResult.SlotAdmitted;
+      }
+    }
+
+    internal void Exit(string peer)
+    {
+      lock (this.gate)
+      {
+        if (this.active.TryGetValue(peer, out var mine))
+        {
+          if (mine <= 1) this.active.Remove(peer); else this.active[peer] = mine - 1;
+          this.running = Math.Max(0, this.running - 1);
+        }
+      }
+    }
   }
 
   /// <summary>

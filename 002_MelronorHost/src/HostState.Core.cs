@@ -111,7 +111,7 @@ namespace Melronor.Host
                 this.publicWorkScanBudget = 200000;
                 this.publicCostBudget = 20000000L;
                 this.publicVerifyWallClockSeconds = 30;
-                this.publicExecutions = new PublicExecutionGate();
+                this.publicExecutions = new PublicExecutionGate(8, 2);
 
                 this.activeSource = HostSerializers.buildMinimalStarterObj()["source"].GetValue<string>();
                 this.activeSdf = CoreEngine.parseAndAnalyzeDs2(this.activeSource).Item1;

@@ -334,7 +334,7 @@ public static partial class HostStateModule
             }
             // The expected value is lowercased, and so is the source digest, so hex case in the
             // request does not matter.
-            var source = self.computeSha256Hex(self.activeSource).ToLowerInvariant();
+            var source = HostSerializers.computeSha256Hex(self.activeSource).ToLowerInvariant();
             if (String.Equals(expected, source))
             {
                 return true;

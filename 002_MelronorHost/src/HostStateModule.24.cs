@@ -37,7 +37,7 @@ namespace Melronor.Host
                 // sealing and the returned tuple still use the unmodified sourceCode.
                 string key = FSharpFunc<string, int>.InvokeFast<string, string>(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<int, FSharpFunc<string, string>>>>(
                     new PrintfFormat<FSharpFunc<string, FSharpFunc<int, FSharpFunc<string, string>>>, Unit, string, string, global::System.Tuple<string, int, string>>("%s|%d|%s")
-                ), this.computeSha256Hex(normalizedSource), targetSpecVersion, HostStateModule.specVersionOfLanguage(HostStateModule.languageVersionOfDslSource(sourceCode)));
+                ), HostSerializers.computeSha256Hex(normalizedSource), targetSpecVersion, HostStateModule.specVersionOfLanguage(HostStateModule.languageVersionOfDslSource(sourceCode)));
 
                 Stopwatch queueSw = Stopwatch.StartNew();
                 // The cache is bypassed when incoming meta is present, because rebinding depends

@@ -1,3 +1,4 @@
+using System;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 

@@ -31,7 +31,7 @@ public static partial class HostWorkbench
 internal static Tuple<bool, FSharpOption<string>> ResolveAuthorization(HttpContext ctx)
 {
 FSharpOption<string> bearer;
-bearer = HostPrivacy.extractHttpAuthTokenOpt(ctx);
+bearer = HostPrivacy.ExtractHttpAuthTokenOpt(ctx, null);
 string expectedRaw;
 expectedRaw = Environment.GetEnvironmentVariable("MELRONOR_AUTH_TOKEN");
 if (string.IsNullOrWhiteSpace(expectedRaw))
@@ -54,7 +54,7 @@ if ((object)bearer != null)
 }
 // A request that carries a bearer while no token is configured is refused even from loopback,
 // because the bearer must be absent.
-if ((object)bearer == null && HostPrivacy.isDirectLoopbackOwner(ctx))
+if ((object)bearer == null && HostProduction.isDirectLoopback(ctx))
 {
     return Tuple.Create(true, (FSharpOption<string>)null);
 }

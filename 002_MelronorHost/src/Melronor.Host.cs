@@ -10,7 +10,7 @@ public static partial class HostProgram
         /// pass the same modifier straight to the handler. This route wraps it with CreateHandler
         /// instead, so the same modifier reaches the handler along two differently wrapped paths.
         /// </summary>
-        public ModifierByIdReferenceRoute(string defaultChannel, global::Melronor.Rt.HostStateModule.HostState state, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::System.Threading.Tasks.Task>> handleSubmodelModifierByIdHttp)
+        public ModifierByIdReferenceRoute(string defaultChannel, global::Melronor.Host.HostStateModule.HostState state, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::System.Threading.Tasks.Task>> handleSubmodelModifierByIdHttp)
         {
             this.defaultChannel = defaultChannel;
             this.state = state;
@@ -48,11 +48,11 @@ public static partial class HostProgram
         /// </summary>
         public string defaultChannel;
 
-        public global::Melronor.Rt.HostStateModule.HostState state;
+        public global::Melronor.Host.HostStateModule.HostState state;
 
         public global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::System.Threading.Tasks.Task>> handleSubmodelModifierByIdHttp;
 
-        public ModifierByIdPathRoute(string defaultChannel, global::Melronor.Rt.HostStateModule.HostState state, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::System.Threading.Tasks.Task>> handleSubmodelModifierByIdHttp)
+        public ModifierByIdPathRoute(string defaultChannel, global::Melronor.Host.HostStateModule.HostState state, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::System.Threading.Tasks.Task>> handleSubmodelModifierByIdHttp)
         {
             this.defaultChannel = defaultChannel;
             this.state = state;
@@ -77,7 +77,7 @@ public static partial class HostProgram
     {
         public string defaultChannel;
 
-        public global::Melronor.Rt.HostStateModule.HostState state;
+        public global::Melronor.Host.HostStateModule.HostState state;
 
         /// <summary>
         /// The first argument is an FSharpOption&lt;string&gt;, so the handler distinguishes "no
@@ -85,7 +85,7 @@ public static partial class HostProgram
         /// </summary>
         public global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.FSharpOption<string>, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::System.Threading.Tasks.Task>> handleSubmodelElementsCollectionHttp;
 
-        public ElementsCollectionRoute(string defaultChannel, global::Melronor.Rt.HostStateModule.HostState state, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.FSharpOption<string>, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::System.Threading.Tasks.Task>> handleSubmodelElementsCollectionHttp)
+        public ElementsCollectionRoute(string defaultChannel, global::Melronor.Host.HostStateModule.HostState state, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.FSharpOption<string>, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::System.Threading.Tasks.Task>> handleSubmodelElementsCollectionHttp)
         {
             this.defaultChannel = defaultChannel;
             this.state = state;
@@ -112,11 +112,11 @@ public static partial class HostProgram
     {
         public string defaultChannel;
 
-        public global::Melronor.Rt.HostStateModule.HostState state;
+        public global::Melronor.Host.HostStateModule.HostState state;
 
         public global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::System.Threading.Tasks.Task> handlePostSubmodelElementHttp;
 
-        public PostSubmodelElementRoute(string defaultChannel, global::Melronor.Rt.HostStateModule.HostState state, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::System.Threading.Tasks.Task> handlePostSubmodelElementHttp)
+        public PostSubmodelElementRoute(string defaultChannel, global::Melronor.Host.HostStateModule.HostState state, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::System.Threading.Tasks.Task> handlePostSubmodelElementHttp)
         {
             this.defaultChannel = defaultChannel;
             this.state = state;
@@ -144,11 +144,11 @@ public static partial class HostProgram
     {
         public string defaultChannel;
 
-        public global::Melronor.Rt.HostStateModule.HostState state;
+        public global::Melronor.Host.HostStateModule.HostState state;
 
         public global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::System.Threading.Tasks.Task> handleSubmodelElementByPathHttp;
 
-        public SubmodelElementByPathRoute(string defaultChannel, global::Melronor.Rt.HostStateModule.HostState state, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::System.Threading.Tasks.Task> handleSubmodelElementByPathHttp)
+        public SubmodelElementByPathRoute(string defaultChannel, global::Melronor.Host.HostStateModule.HostState state, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::System.Threading.Tasks.Task> handleSubmodelElementByPathHttp)
         {
             this.defaultChannel = defaultChannel;
             this.state = state;
@@ -173,11 +173,11 @@ public static partial class HostProgram
     {
         public string defaultChannel;
 
-        public global::Melronor.Rt.HostStateModule.HostState state;
+        public global::Melronor.Host.HostStateModule.HostState state;
 
         public global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::System.Threading.Tasks.Task> handleMutateSubmodelElementByPathHttp;
 
-        public MutateSubmodelElementRoute(string defaultChannel, global::Melronor.Rt.HostStateModule.HostState state, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::System.Threading.Tasks.Task> handleMutateSubmodelElementByPathHttp)
+        public MutateSubmodelElementRoute(string defaultChannel, global::Melronor.Host.HostStateModule.HostState state, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::System.Threading.Tasks.Task> handleMutateSubmodelElementByPathHttp)
         {
             this.defaultChannel = defaultChannel;
             this.state = state;
@@ -202,11 +202,11 @@ public static partial class HostProgram
     {
         public string defaultChannel;
 
-        public global::Melronor.Rt.HostStateModule.HostState state;
+        public global::Melronor.Host.HostStateModule.HostState state;
 
         public global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::System.Threading.Tasks.Task> handleDeleteSubmodelElementByPathHttp;
 
-        public DeleteSubmodelElementRoute(string defaultChannel, global::Melronor.Rt.HostStateModule.HostState state, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::System.Threading.Tasks.Task> handleDeleteSubmodelElementByPathHttp)
+        public DeleteSubmodelElementRoute(string defaultChannel, global::Melronor.Host.HostStateModule.HostState state, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::System.Threading.Tasks.Task> handleDeleteSubmodelElementByPathHttp)
         {
             this.defaultChannel = defaultChannel;
             this.state = state;
@@ -234,7 +234,7 @@ public static partial class HostProgram
     {
         public string defaultChannel;
 
-        public global::Melronor.Rt.HostStateModule.HostState state;
+        public global::Melronor.Host.HostStateModule.HostState state;
 
         /// <summary>
         /// The origin, the explicit origin list and the expected token are handed to the callee
@@ -250,7 +250,7 @@ public static partial class HostProgram
 
         public string localAgentExpectedToken;
 
-        public StrictOriginRoute(string defaultChannel, global::Melronor.Rt.HostStateModule.HostState state, string publicOrigin, global::Microsoft.FSharp.Collections.FSharpList<string> explicitOrigins, string localAgentExpectedToken)
+        public StrictOriginRoute(string defaultChannel, global::Melronor.Host.HostStateModule.HostState state, string publicOrigin, global::Microsoft.FSharp.Collections.FSharpList<string> explicitOrigins, string localAgentExpectedToken)
         {
             this.defaultChannel = defaultChannel;
             this.state = state;
@@ -279,7 +279,7 @@ public static partial class HostProgram
     {
         public string defaultChannel;
 
-        public global::Melronor.Rt.HostStateModule.HostState state;
+        public global::Melronor.Host.HostStateModule.HostState state;
 
         public string publicOrigin;
 
@@ -287,7 +287,7 @@ public static partial class HostProgram
 
         public string localAgentExpectedToken;
 
-        public StrictOriginFallbackRoute(string defaultChannel, global::Melronor.Rt.HostStateModule.HostState state, string publicOrigin, global::Microsoft.FSharp.Collections.FSharpList<string> explicitOrigins, string localAgentExpectedToken)
+        public StrictOriginFallbackRoute(string defaultChannel, global::Melronor.Host.HostStateModule.HostState state, string publicOrigin, global::Microsoft.FSharp.Collections.FSharpList<string> explicitOrigins, string localAgentExpectedToken)
         {
             this.defaultChannel = defaultChannel;
             this.state = state;
@@ -315,7 +315,7 @@ public static partial class HostProgram
     {
         public string defaultChannel;
 
-        public global::Melronor.Rt.HostStateModule.HostState state;
+        public global::Melronor.Host.HostStateModule.HostState state;
 
         /// <summary>
         /// The set is passed as-is. Nothing in these routes lowercases or otherwise normalises its
@@ -324,7 +324,7 @@ public static partial class HostProgram
         /// </summary>
         public global::Microsoft.FSharp.Collections.FSharpSet<string> sensitiveAasSourceKeysLower;
 
-        public SensitiveKeysRoute(string defaultChannel, global::Melronor.Rt.HostStateModule.HostState state, global::Microsoft.FSharp.Collections.FSharpSet<string> sensitiveAasSourceKeysLower)
+        public SensitiveKeysRoute(string defaultChannel, global::Melronor.Host.HostStateModule.HostState state, global::Microsoft.FSharp.Collections.FSharpSet<string> sensitiveAasSourceKeysLower)
         {
             this.defaultChannel = defaultChannel;
             this.state = state;
@@ -348,11 +348,11 @@ public static partial class HostProgram
     {
         public string defaultChannel;
 
-        public global::Melronor.Rt.HostStateModule.HostState state;
+        public global::Melronor.Host.HostStateModule.HostState state;
 
         public global::Microsoft.FSharp.Collections.FSharpSet<string> sensitiveAasSourceKeysLower;
 
-        public SensitiveKeysFallbackRoute(string defaultChannel, global::Melronor.Rt.HostStateModule.HostState state, global::Microsoft.FSharp.Collections.FSharpSet<string> sensitiveAasSourceKeysLower)
+        public SensitiveKeysFallbackRoute(string defaultChannel, global::Melronor.Host.HostStateModule.HostState state, global::Microsoft.FSharp.Collections.FSharpSet<string> sensitiveAasSourceKeysLower)
         {
             this.defaultChannel = defaultChannel;
             this.state = state;
@@ -378,11 +378,11 @@ public static partial class HostProgram
     {
         public string defaultChannel;
 
-        public global::Melronor.Rt.HostStateModule.HostState state;
+        public global::Melronor.Host.HostStateModule.HostState state;
 
         public global::Microsoft.FSharp.Collections.FSharpSet<string> sensitiveAasSourceKeysLower;
 
-        public SensitiveKeysAltRoute(string defaultChannel, global::Melronor.Rt.HostStateModule.HostState state, global::Microsoft.FSharp.Collections.FSharpSet<string> sensitiveAasSourceKeysLower)
+        public SensitiveKeysAltRoute(string defaultChannel, global::Melronor.Host.HostStateModule.HostState state, global::Microsoft.FSharp.Collections.FSharpSet<string> sensitiveAasSourceKeysLower)
         {
             this.defaultChannel = defaultChannel;
             this.state = state;
@@ -407,7 +407,7 @@ public static partial class HostProgram
     {
         public string defaultChannel;
 
-        public global::Melronor.Rt.HostStateModule.HostState state;
+        public global::Melronor.Host.HostStateModule.HostState state;
 
         public string publicOrigin;
 
@@ -415,7 +415,7 @@ public static partial class HostProgram
 
         public string localAgentExpectedToken;
 
-        public LenientOriginRoute(string defaultChannel, global::Melronor.Rt.HostStateModule.HostState state, string publicOrigin, global::Microsoft.FSharp.Collections.FSharpList<string> explicitOrigins, string localAgentExpectedToken)
+        public LenientOriginRoute(string defaultChannel, global::Melronor.Host.HostStateModule.HostState state, string publicOrigin, global::Microsoft.FSharp.Collections.FSharpList<string> explicitOrigins, string localAgentExpectedToken)
         {
             this.defaultChannel = defaultChannel;
             this.state = state;
@@ -443,7 +443,7 @@ public static partial class HostProgram
     {
         public string defaultChannel;
 
-        public global::Melronor.Rt.HostStateModule.HostState state;
+        public global::Melronor.Host.HostStateModule.HostState state;
 
         public string publicOrigin;
 
@@ -451,7 +451,7 @@ public static partial class HostProgram
 
         public string localAgentExpectedToken;
 
-        public LenientOriginFallbackRoute(string defaultChannel, global::Melronor.Rt.HostStateModule.HostState state, string publicOrigin, global::Microsoft.FSharp.Collections.FSharpList<string> explicitOrigins, string localAgentExpectedToken)
+        public LenientOriginFallbackRoute(string defaultChannel, global::Melronor.Host.HostStateModule.HostState state, string publicOrigin, global::Microsoft.FSharp.Collections.FSharpList<string> explicitOrigins, string localAgentExpectedToken)
         {
             this.defaultChannel = defaultChannel;
             this.state = state;
@@ -480,7 +480,7 @@ public static partial class HostProgram
     {
         public string defaultChannel;
 
-        public global::Melronor.Rt.HostStateModule.HostState state;
+        public global::Melronor.Host.HostStateModule.HostState state;
 
         public string publicOrigin;
 
@@ -488,7 +488,7 @@ public static partial class HostProgram
 
         public string localAgentExpectedToken;
 
-        public StrictOriginTokenRoute(string defaultChannel, global::Melronor.Rt.HostStateModule.HostState state, string publicOrigin, global::Microsoft.FSharp.Collections.FSharpList<string> explicitOrigins, string localAgentExpectedToken)
+        public StrictOriginTokenRoute(string defaultChannel, global::Melronor.Host.HostStateModule.HostState state, string publicOrigin, global::Microsoft.FSharp.Collections.FSharpList<string> explicitOrigins, string localAgentExpectedToken)
         {
             this.defaultChannel = defaultChannel;
             this.state = state;
@@ -516,7 +516,7 @@ public static partial class HostProgram
     {
         public string defaultChannel;
 
-        public global::Melronor.Rt.HostStateModule.HostState state;
+        public global::Melronor.Host.HostStateModule.HostState state;
 
         public string publicOrigin;
 
@@ -524,7 +524,7 @@ public static partial class HostProgram
 
         public string localAgentExpectedToken;
 
-        public StrictOriginTokenFallbackRoute(string defaultChannel, global::Melronor.Rt.HostStateModule.HostState state, string publicOrigin, global::Microsoft.FSharp.Collections.FSharpList<string> explicitOrigins, string localAgentExpectedToken)
+        public StrictOriginTokenFallbackRoute(string defaultChannel, global::Melronor.Host.HostStateModule.HostState state, string publicOrigin, global::Microsoft.FSharp.Collections.FSharpList<string> explicitOrigins, string localAgentExpectedToken)
         {
             this.defaultChannel = defaultChannel;
             this.state = state;
@@ -600,7 +600,7 @@ public static partial class HostProgram
     {
         public string defaultChannel;
 
-        public global::Melronor.Rt.HostStateModule.HostState state;
+        public global::Melronor.Host.HostStateModule.HostState state;
 
         public global::Microsoft.FSharp.Collections.FSharpSet<string> sensitiveAasSourceKeysLower;
 
@@ -611,7 +611,7 @@ public static partial class HostProgram
         /// </summary>
         public global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Text.Json.Nodes.JsonNode, global::System.Text.Json.Nodes.JsonNode>> redactAasNodeForHttp;
 
-        public ValueRedactionRoute(string defaultChannel, global::Melronor.Rt.HostStateModule.HostState state, global::Microsoft.FSharp.Collections.FSharpSet<string> sensitiveAasSourceKeysLower, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Text.Json.Nodes.JsonNode, global::System.Text.Json.Nodes.JsonNode>> redactAasNodeForHttp)
+        public ValueRedactionRoute(string defaultChannel, global::Melronor.Host.HostStateModule.HostState state, global::Microsoft.FSharp.Collections.FSharpSet<string> sensitiveAasSourceKeysLower, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Text.Json.Nodes.JsonNode, global::System.Text.Json.Nodes.JsonNode>> redactAasNodeForHttp)
         {
             this.defaultChannel = defaultChannel;
             this.state = state;
@@ -639,13 +639,13 @@ public static partial class HostProgram
     {
         public string defaultChannel;
 
-        public global::Melronor.Rt.HostStateModule.HostState state;
+        public global::Melronor.Host.HostStateModule.HostState state;
 
         public global::Microsoft.FSharp.Collections.FSharpSet<string> sensitiveAasSourceKeysLower;
 
         public global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Text.Json.Nodes.JsonNode, global::System.Text.Json.Nodes.JsonNode>> redactAasNodeForHttp;
 
-        public ValueRedactionFallbackRoute(string defaultChannel, global::Melronor.Rt.HostStateModule.HostState state, global::Microsoft.FSharp.Collections.FSharpSet<string> sensitiveAasSourceKeysLower, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Text.Json.Nodes.JsonNode, global::System.Text.Json.Nodes.JsonNode>> redactAasNodeForHttp)
+        public ValueRedactionFallbackRoute(string defaultChannel, global::Melronor.Host.HostStateModule.HostState state, global::Microsoft.FSharp.Collections.FSharpSet<string> sensitiveAasSourceKeysLower, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Text.Json.Nodes.JsonNode, global::System.Text.Json.Nodes.JsonNode>> redactAasNodeForHttp)
         {
             this.defaultChannel = defaultChannel;
             this.state = state;
@@ -671,13 +671,13 @@ public static partial class HostProgram
     {
         public string defaultChannel;
 
-        public global::Melronor.Rt.HostStateModule.HostState state;
+        public global::Melronor.Host.HostStateModule.HostState state;
 
         public global::Microsoft.FSharp.Collections.FSharpSet<string> sensitiveAasSourceKeysLower;
 
         public global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Text.Json.Nodes.JsonNode, global::System.Text.Json.Nodes.JsonNode>> redactAasNodeForHttp;
 
-        public ValueRedactionAltRoute(string defaultChannel, global::Melronor.Rt.HostStateModule.HostState state, global::Microsoft.FSharp.Collections.FSharpSet<string> sensitiveAasSourceKeysLower, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Text.Json.Nodes.JsonNode, global::System.Text.Json.Nodes.JsonNode>> redactAasNodeForHttp)
+        public ValueRedactionAltRoute(string defaultChannel, global::Melronor.Host.HostStateModule.HostState state, global::Microsoft.FSharp.Collections.FSharpSet<string> sensitiveAasSourceKeysLower, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.AspNetCore.Http.HttpContext, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Text.Json.Nodes.JsonNode, global::System.Text.Json.Nodes.JsonNode>> redactAasNodeForHttp)
         {
             this.defaultChannel = defaultChannel;
             this.state = state;

@@ -79,14 +79,14 @@ namespace Melronor.Host
         {
             get
             {
-                return AppRuntime.SvgRules.SvgNamespace;
+                return Serialization.SvgRules.SvgNamespace;
             }
         }
         internal static XNamespace xmlNs
         {
             get
             {
-                return AppRuntime.SvgRules.XmlNamespace;
+                return Serialization.SvgRules.XmlNamespace;
             }
         }
         /// <summary>
@@ -404,7 +404,7 @@ namespace Melronor.Host
         {
             get
             {
-                return AppRuntime.SvgRules.SvgElementNames;
+                return Serialization.SvgRules.SvgElementNames;
             }
         }
         /// <summary>
@@ -529,7 +529,7 @@ namespace Melronor.Host
             }));
             return new JsonArray(array);
         }
-        internal static Regex svgPattern { get { return AppRuntime.SvgRules.SvgElementPattern; } }
+        internal static Regex svgPattern { get { return Serialization.SvgRules.SvgElementPattern; } }
         /// <summary>
         /// Drops a leading Markdown code fence line and everything from the last closing fence
         /// onward, then trims. Text that does not start with three backticks is returned trimmed
@@ -632,38 +632,38 @@ namespace Melronor.Host
             }
             return new System.Tuple<string, string>(item, match.Value);
         }
-        internal static Regex forbiddenText { get { return AppRuntime.SvgRules.UnsafeMarkupPattern; } }
-        internal static FSharpSet<string> allowedElements { get { return AppRuntime.SvgRules.AllowedElements; } }
-        internal static FSharpSet<string> presentation { get { return AppRuntime.SvgRules.GlobalAttributeNames; } }
-        internal static FSharpList<string> ListedElements { get { return AppRuntime.SvgRules.PresentationAttributes; } }
-        internal static FSharpSet<string> globalAttributes { get { return AppRuntime.SvgRules.AllowedAttributes; } }
-        internal static FSharpSet<string> StructuralElements { get { return AppRuntime.SvgRules.GroupElements; } }
-        internal static FSharpList<string> AnimationElements { get { return AppRuntime.SvgRules.CoreAttributes; } }
-        internal static FSharpMap<string, FSharpSet<string>> elementAttributes { get { return AppRuntime.SvgRules.ElementAttributeMap; } }
-        internal static FSharpList<string> SizedAttributes { get { return AppRuntime.SvgRules.SvgRootAttributes; } }
-        internal static FSharpList<string> PresentationValues { get { return AppRuntime.SvgRules.RectAttributes; } }
-        internal static FSharpList<string> ReferenceAttributes { get { return AppRuntime.SvgRules.CircleAttributes; } }
-        internal static FSharpList<string> ShapeAttributes { get { return AppRuntime.SvgRules.EllipseAttributes; } }
-        internal static FSharpList<string> TextAttributes { get { return AppRuntime.SvgRules.LineAttributes; } }
-        internal static FSharpList<string> PaintAttributes { get { return AppRuntime.SvgRules.PolylineAttributes; } }
-        internal static FSharpList<string> LinkAttributes { get { return AppRuntime.SvgRules.PolygonAttributes; } }
-        internal static FSharpList<string> FilterElements { get { return AppRuntime.SvgRules.PathAttributes; } }
-        internal static FSharpList<string> GradientElements { get { return AppRuntime.SvgRules.TextAttributes; } }
-        internal static FSharpList<string> ContainerElements { get { return AppRuntime.SvgRules.TspanAttributes; } }
-        internal static FSharpList<string> ClipElements { get { return AppRuntime.SvgRules.UseAttributes; } }
-        internal static FSharpList<string> PatternElements { get { return AppRuntime.SvgRules.SymbolAttributes; } }
-        internal static FSharpList<string> MaskElements { get { return AppRuntime.SvgRules.LinearGradientAttributes; } }
-        internal static FSharpList<string> MarkerElements { get { return AppRuntime.SvgRules.RadialGradientAttributes; } }
-        internal static FSharpList<string> StyleNames { get { return AppRuntime.SvgRules.StopAttributes; } }
-        internal static FSharpList<string> TransformNames { get { return AppRuntime.SvgRules.ClipPathAttributes; } }
-        internal static FSharpList<string> AnimationNames { get { return AppRuntime.SvgRules.MarkerAttributes; } }
-        internal static Regex unsafeStyle { get { return AppRuntime.SvgRules.UnsafeStylePattern; } }
-        internal static Regex localHref { get { return AppRuntime.SvgRules.LocalIdPattern; } }
-        internal static Regex localUrl { get { return AppRuntime.SvgRules.UrlReferencePattern; } }
-        internal static FSharpSet<string> drawable { get { return AppRuntime.SvgRules.ShapeElements; } }
-        internal static FSharpList<string> DrawableNames { get { return AppRuntime.SvgRules.ShapeElementNames; } }
-        internal static FSharpSet<string> unrenderedContainers { get { return AppRuntime.SvgRules.DefinitionElements; } }
-        internal static FSharpList<string> ListedContainers { get { return AppRuntime.SvgRules.DefinitionElementNames; } }
+        internal static Regex forbiddenText { get { return Serialization.SvgRules.UnsafeMarkupPattern; } }
+        internal static FSharpSet<string> allowedElements { get { return Serialization.SvgRules.AllowedElements; } }
+        internal static FSharpSet<string> presentation { get { return Serialization.SvgRules.GlobalAttributeNames; } }
+        internal static FSharpList<string> ListedElements { get { return Serialization.SvgRules.PresentationAttributes; } }
+        internal static FSharpSet<string> globalAttributes { get { return Serialization.SvgRules.AllowedAttributes; } }
+        internal static FSharpSet<string> StructuralElements { get { return Serialization.SvgRules.GroupElements; } }
+        internal static FSharpList<string> AnimationElements { get { return Serialization.SvgRules.CoreAttributes; } }
+        internal static FSharpMap<string, FSharpSet<string>> elementAttributes { get { return Serialization.SvgRules.ElementAttributeMap; } }
+        internal static FSharpList<string> SizedAttributes { get { return Serialization.SvgRules.SvgRootAttributes; } }
+        internal static FSharpList<string> PresentationValues { get { return Serialization.SvgRules.RectAttributes; } }
+        internal static FSharpList<string> ReferenceAttributes { get { return Serialization.SvgRules.CircleAttributes; } }
+        internal static FSharpList<string> ShapeAttributes { get { return Serialization.SvgRules.EllipseAttributes; } }
+        internal static FSharpList<string> TextAttributes { get { return Serialization.SvgRules.LineAttributes; } }
+        internal static FSharpList<string> PaintAttributes { get { return Serialization.SvgRules.PolylineAttributes; } }
+        internal static FSharpList<string> LinkAttributes { get { return Serialization.SvgRules.PolygonAttributes; } }
+        internal static FSharpList<string> FilterElements { get { return Serialization.SvgRules.PathAttributes; } }
+        internal static FSharpList<string> GradientElements { get { return Serialization.SvgRules.TextAttributes; } }
+        internal static FSharpList<string> ContainerElements { get { return Serialization.SvgRules.TspanAttributes; } }
+        internal static FSharpList<string> ClipElements { get { return Serialization.SvgRules.UseAttributes; } }
+        internal static FSharpList<string> PatternElements { get { return Serialization.SvgRules.SymbolAttributes; } }
+        internal static FSharpList<string> MaskElements { get { return Serialization.SvgRules.LinearGradientAttributes; } }
+        internal static FSharpList<string> MarkerElements { get { return Serialization.SvgRules.RadialGradientAttributes; } }
+        internal static FSharpList<string> StyleNames { get { return Serialization.SvgRules.StopAttributes; } }
+        internal static FSharpList<string> TransformNames { get { return Serialization.SvgRules.ClipPathAttributes; } }
+        internal static FSharpList<string> AnimationNames { get { return Serialization.SvgRules.MarkerAttributes; } }
+        internal static Regex unsafeStyle { get { return Serialization.SvgRules.UnsafeStylePattern; } }
+        internal static Regex localHref { get { return Serialization.SvgRules.LocalIdPattern; } }
+        internal static Regex localUrl { get { return Serialization.SvgRules.UrlReferencePattern; } }
+        internal static FSharpSet<string> drawable { get { return Serialization.SvgRules.ShapeElements; } }
+        internal static FSharpList<string> DrawableNames { get { return Serialization.SvgRules.ShapeElementNames; } }
+        internal static FSharpSet<string> unrenderedContainers { get { return Serialization.SvgRules.DefinitionElements; } }
+        internal static FSharpList<string> ListedContainers { get { return Serialization.SvgRules.DefinitionElementNames; } }
         /// <summary>
         /// Cap on use elements. Together with maxExpansion, it bounds how much content symbol and
         /// use references can multiply at render time.
@@ -815,7 +815,7 @@ namespace Melronor.Host
         {
             get
             {
-                return AppRuntime.SvgRules.EntryCache;
+                return Serialization.SvgRules.EntryCache;
             }
         }
         internal static int cacheLimit

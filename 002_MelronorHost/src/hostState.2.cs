@@ -85,7 +85,7 @@ public static partial class HostStateModule
                    !string.Equals(bundleId, ".") &&
                    !string.Equals(bundleId, "..")
                 ? bundleId
-                : "b_" + @this.computeSha256Hex(bundleId).Substring(7, 24);
+                : "b_" + HostSerializers.computeSha256Hex(bundleId).Substring(7, 24);
         }
 
         /// <summary>

@@ -87,6 +87,9 @@ internal sealed partial class FirstEnvironmentPredicate : FSharpFunc<string, boo
     {
         this.env = env;
     }
+
+    /// <summary>Whether the name is one of the environment's fixed (static) inputs.</summary>
+    public override bool Invoke(string name) => env.GuardStatics.ContainsKey(name);
 }
 
 /// <summary>
@@ -242,6 +245,9 @@ internal sealed partial class ThirdEnvironmentPredicate : FSharpFunc<string, boo
     {
         this.env = env;
     }
+
+    /// <summary>Whether the name is one of the environment's dynamic token fields.</summary>
+    public override bool Invoke(string name) => env.GuardDynamicTokenFields.Contains(name);
 }
 
 /// <summary>
@@ -334,6 +340,9 @@ internal sealed partial class SecondEnvironmentPredicate : FSharpFunc<string, bo
     {
         this.env = env;
     }
+
+    /// <summary>Whether the name is one of the environment's work aliases.</summary>
+    public override bool Invoke(string name) => env.GuardWorkAliases.ContainsKey(name);
 }
 
 /// <summary>
@@ -367,6 +376,9 @@ internal sealed partial class FourthEnvironmentPredicate : FSharpFunc<string, bo
     {
         this.env = env;
     }
+
+    /// <summary>Whether the name is one of the environment's not-applicable token fields.</summary>
+    public override bool Invoke(string name) => env.GuardNotApplicableTokenFields.Contains(name);
 }
 
 /// <summary>
@@ -548,6 +560,12 @@ internal sealed partial class SixArgFormat2 : FSharpFunc<string, FSharpFunc<stri
     internal SixArgFormat2(FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>> clo2)
     {
         this.clo2 = clo2;
+    }
+
+    public override FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>> Invoke(string arg20)
+    {
+        FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>> fSharpFunc = clo2.Invoke(arg20);
+        return new SixArgFormat3(fSharpFunc);
     }
 }
 

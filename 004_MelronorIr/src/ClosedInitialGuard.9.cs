@@ -46,9 +46,22 @@ namespace Melronor.Ir
 
         public static FSharpList<IrScalarField> productFields(IrProductSchema product) => product.Fields;
 
-        public static void collectName(ControlProjectIr ir, FSharpList<ScalarBinding> bindings, HashSet<string> names, string scope, string text) => dcm(ir, bindings, names, scope, text);
+        public static void collectName(ControlProjectIr ir, FSharpList<ScalarBinding> bindings, HashSet<string> names, string scope, string text)
+        {
+            // The names an expression of this project's language refers to.
+            foreach (string name in guardExprRefs(!string.Equals(ir.LanguageVersion, "ds2/v2"), text))
+                names.Add(name);
+        }
 
-        public static bool literalMatches(ScalarValue value, string dt, FSharpOption<double> valueAsFloatOpt, string rawLit) => dcq(value, dt, valueAsFloatOpt, rawLit);
+        public static bool literalMatches(ScalarValue value, string dt, FSharpOption<double> valueAsFloatOpt, string rawLit)
+        {
+            // The literal is read in the declared type; numbers compare by value, others structurally.
+            FSharpOption<ScalarValue> parsed = IoBindingBuilderV2.tryParseScalarLiteral(IoBindingBuilderV2.scalarKindOfTypeName(dt), rawLit);
+            if (parsed == null)
+                return false;
+            FSharpOption<double> literal = scalarNumber(parsed.Value);
+            return valueAsFloatOpt != null && literal != null ? valueAsFloatOpt.Value == literal.Value : value.Equals(parsed.Value);
+        }
 
         public static FSharpOption<ScalarValue> tryFindMeasured(string k, ControlProjectIr ir)
         {

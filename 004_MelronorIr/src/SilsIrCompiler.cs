@@ -40,7 +40,7 @@ namespace Melronor.Ir
             var info = error.Code;
 
             var location =
-                error.Subject + " " + error.Span;
+                error.Reference + " " + error.Expression;
 
             var text =
                 info + ": " + location;

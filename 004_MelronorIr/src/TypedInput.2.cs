@@ -15,21 +15,21 @@ namespace Melronor.Ir {
   {
     /// <summary>
     /// Precedence-climbing parser. It reads one primary and then folds in infix operators whose
-    /// precedence from drc is at least the minimum. The shared position is advanced in place, so a
+    /// precedence from precedence is at least the minimum. The shared position is advanced in place, so a
     /// caller sees where parsing stopped. Errors are raised as InputFailure and turned into results
     /// by the public entry points.
     /// </summary>
     internal static global::Melronor.Ir.ScalarExpression parseExpression(bool allowModulo, string source, global::Melronor.Ir.TypedInput.Lexeme[] tokens, FSharpRef<int> position, int minimum)
     {
       FSharpRef<global::Melronor.Ir.ScalarExpression> left;
-      var matchValue = dqy(tokens, position, null);
+      var matchValue = nextLexeme(tokens, position, null);
       string value;
       global::Melronor.Ir.ScalarExpression expression;
       switch (matchValue.Tag) {
         case 0:
           {
             value = ((global::Melronor.Ir.TypedInput.Lexeme.Number)matchValue).item;
-            expression = global::Melronor.Ir.ScalarExpression.NewScalarLiteral(dqz(value));
+            expression = global::Melronor.Ir.ScalarExpression.NewScalarLiteral(parseNumber(value));
             break;
           }
         case 1:
@@ -70,7 +70,7 @@ namespace Melronor.Ir {
               // literal int.MinValue. TrimStart('0') makes "-02147483648" take the same path.
               // Unary minus over a parenthesized operand still goes through the normal path.
               if (matchValue_1.Tag == 0 ? string.Equals(((global::Melronor.Ir.TypedInput.Lexeme.Number)matchValue_1).item.TrimStart('0'), "2147483648") : false) {
-                dqy(tokens, position, null);
+                nextLexeme(tokens, position, null);
                 expression = global::Melronor.Ir.ScalarExpression.NewScalarLiteral(global::Melronor.Ir.ScalarValue.NewIntegerValue(int.MinValue));
               }
               else {
@@ -92,7 +92,7 @@ namespace Melronor.Ir {
         case 4:
           {
             var left_1 = parseExpression(allowModulo, source, tokens, position, 0);
-            var matchValue_2 = dqy(tokens, position, null);
+            var matchValue_2 = nextLexeme(tokens, position, null);
             var right = global::Melronor.Ir.TypedInput.Lexeme.Right;
             // A parenthesized group resets the minimum to 0 inside and must end with Right.
             if (!(matchValue_2.Equals(right, LanguagePrimitives.GenericEqualityComparer))) {
@@ -118,22 +118,22 @@ namespace Melronor.Ir {
             {
               var token_2 = (global::Melronor.Ir.TypedInput.Lexeme.Operator)matchValue_3;
               var op = token_2.item;
-              if (drc(op) >= minimum) {
+              if (precedence(op) >= minimum) {
                 // Two comparisons at level 3 on the same operand chain, such as "a < b < c", are
                 // rejected rather than nested. The flag is kept for the whole loop, so a level-3
                 // operator after an "in" test is rejected too.
-                if (drc(op) == 3 ? nonAssociative : false) {
+                if (precedence(op) == 3 ? nonAssociative : false) {
                   throw new global::Melronor.Ir.TypedInput.InputFailure(new global::Melronor.Ir.TypedInputError("TYPED_INPUT_PARSE", "Comparison operators are non-associative; use explicit parentheses", source, ""));
                 }
 
-                if (drc(op) == 3) {
+                if (precedence(op) == 3) {
                   nonAssociative = true;
                 }
 
-                dqy(tokens, position, null);
+                nextLexeme(tokens, position, null);
                 // Using precedence + 1 as the right-hand minimum makes operators of equal level
                 // group to the left. For example, "a - b - c" parses as "(a - b) - c".
-                var rightMinimum = drc(op) + 1;
+                var rightMinimum = precedence(op) + 1;
                 var right_1 = parseExpression(allowModulo, source, tokens, position, rightMinimum);
                 left.contents = global::Melronor.Ir.ScalarExpression.NewScalarBinary(op, left.contents, right_1);
               }
@@ -158,25 +158,25 @@ namespace Melronor.Ir {
                   }
 
                   nonAssociative = true;
-                  dqy(tokens, position, null);
-                  var matchValue_4 = dqy(tokens, position, null);
+                  nextLexeme(tokens, position, null);
+                  var matchValue_4 = nextLexeme(tokens, position, null);
                   switch (matchValue_4.Tag) {
                     case 6:
                       {
                         Tuple<global::Melronor.Ir.ScalarExpression, global::Melronor.Ir.ScalarValue> tuple_1;
-                        tuple_1 = drb(source, tokens, position, null);
+                        tuple_1 = collectionLiteral(source, tokens, position, null);
                         var lower = tuple_1.Item2;
                         var lowerExpression = tuple_1.Item1;
-                        _arg5 = dqy(tokens, position, null);
+                        _arg5 = nextLexeme(tokens, position, null);
                         var comma = global::Melronor.Ir.TypedInput.Lexeme.Comma;
                         if (!(_arg5.Equals(comma, LanguagePrimitives.GenericEqualityComparer))) {
                           throw new global::Melronor.Ir.TypedInput.InputFailure(new global::Melronor.Ir.TypedInputError("TYPED_INPUT_PARSE", "Expected ',' between range bounds", source, ""));
                         }
 
-                        tuple_1 = drb(source, tokens, position, null);
+                        tuple_1 = collectionLiteral(source, tokens, position, null);
                         var upper = tuple_1.Item2;
                         var upperExpression = tuple_1.Item1;
-                        _arg5 = dqy(tokens, position, null);
+                        _arg5 = nextLexeme(tokens, position, null);
                         var rightBracket = global::Melronor.Ir.TypedInput.Lexeme.RightBracket;
                         if (!(_arg5.Equals(rightBracket, LanguagePrimitives.GenericEqualityComparer))) {
                           throw new global::Melronor.Ir.TypedInput.InputFailure(new global::Melronor.Ir.TypedInputError("TYPED_INPUT_PARSE", "Missing closing ']' in range collection", source, ""));
@@ -220,7 +220,7 @@ namespace Melronor.Ir {
                     case 8:
                       {
                         var alternatives = new List<Tuple<global::Melronor.Ir.ScalarExpression, global::Melronor.Ir.ScalarValue>>();
-                        alternatives.Add(drb(source, tokens, position, null));
+                        alternatives.Add(collectionLiteral(source, tokens, position, null));
                         while (true) {
                           _arg5 = tokens[position.contents];
                           var comma_1 = global::Melronor.Ir.TypedInput.Lexeme.Comma;
@@ -228,11 +228,11 @@ namespace Melronor.Ir {
                             break;
                           }
 
-                          _arg5 = dqy(tokens, position, null);
-                          alternatives.Add(drb(source, tokens, position, null));
+                          _arg5 = nextLexeme(tokens, position, null);
+                          alternatives.Add(collectionLiteral(source, tokens, position, null));
                         }
 
-                        _arg5 = dqy(tokens, position, null);
+                        _arg5 = nextLexeme(tokens, position, null);
                         var rightBrace = global::Melronor.Ir.TypedInput.Lexeme.RightBrace;
                         if (!(_arg5.Equals(rightBrace, LanguagePrimitives.GenericEqualityComparer))) {
                           throw new global::Melronor.Ir.TypedInput.InputFailure(new global::Melronor.Ir.TypedInputError("TYPED_INPUT_PARSE", "Missing closing '}' in set collection", source, ""));
@@ -336,7 +336,7 @@ namespace Melronor.Ir {
 
     internal static FSharpResult<global::Melronor.Ir.ScalarExpression, TypedInputError> parseRaw(bool allowModulo, string source)
     {
-      return protect(parseThunk(allowModulo, source));
+      return protect(FSharpFunc<Unit, global::Melronor.Ir.ScalarExpression>.FromConverter(_ => parseSource(allowModulo, source)));
     }
     
     /// <summary>
@@ -352,7 +352,7 @@ namespace Melronor.Ir {
       }
       else {
         var error = legacy.ErrorValue;
-        result = FSharpResult<global::Melronor.Ir.ScalarExpression, TypedInputError>.NewError(new TypedInputError(error.kind, error.message, error.context, source));
+        result = FSharpResult<global::Melronor.Ir.ScalarExpression, TypedInputError>.NewError(new TypedInputError(error.Code, error.Message, error.Reference, source));
       }
 
       return result;
@@ -370,7 +370,7 @@ namespace Melronor.Ir {
         }
         else {
           var error = parseResult.ErrorValue;
-          result = FSharpResult<global::Melronor.Ir.ScalarExpression, TypedInputError>.NewError(new TypedInputError(error.kind, error.message, error.context, source));
+          result = FSharpResult<global::Melronor.Ir.ScalarExpression, TypedInputError>.NewError(new TypedInputError(error.Code, error.Message, error.Reference, source));
         }
 
         return result;
@@ -403,17 +403,17 @@ namespace Melronor.Ir {
     /// </summary>
     internal static FSharpList<string> referenceNames(string languageVersion, bool preferNonVar, global::Melronor.Ir.ScalarBinding binding)
     {
-      if (string.Equals(binding.kind, "token")) {
-        return FSharpList<string>.Cons(binding.qualifiedRef, FSharpList<string>.Empty);
+      if (string.Equals(binding.Category, "token")) {
+        return FSharpList<string>.Cons(binding.QualifiedName, FSharpList<string>.Empty);
       }
-      else if (!string.Equals(binding.kind, "variable")) {
-        return FSharpList<string>.Cons(binding.qualifiedRef, FSharpList<string>.Cons(string.Concat(binding.owner, ".", binding.kind, ".", binding.Name), FSharpList<string>.Cons(string.Concat(binding.owner, ".", binding.Name), FSharpList<string>.Empty)));
+      else if (!string.Equals(binding.Category, "variable")) {
+        return FSharpList<string>.Cons(binding.QualifiedName, FSharpList<string>.Cons(string.Concat(binding.Scope, ".", binding.Category, ".", binding.Name), FSharpList<string>.Cons(string.Concat(binding.Scope, ".", binding.Name), FSharpList<string>.Empty)));
       }
       else if (preferNonVar ? true : string.Equals(languageVersion, "ds2/v2")) {
-        return FSharpList<string>.Cons(binding.qualifiedRef, FSharpList<string>.Cons(string.Concat(binding.owner, ".", binding.kind, ".", binding.Name), FSharpList<string>.Empty));
+        return FSharpList<string>.Cons(binding.QualifiedName, FSharpList<string>.Cons(string.Concat(binding.Scope, ".", binding.Category, ".", binding.Name), FSharpList<string>.Empty));
       }
       else {
-        return FSharpList<string>.Cons(binding.qualifiedRef, FSharpList<string>.Cons(string.Concat(binding.owner, ".", binding.kind, ".", binding.Name), FSharpList<string>.Cons(string.Concat(binding.owner, ".", binding.Name), FSharpList<string>.Empty)));
+        return FSharpList<string>.Cons(binding.QualifiedName, FSharpList<string>.Cons(string.Concat(binding.Scope, ".", binding.Category, ".", binding.Name), FSharpList<string>.Cons(string.Concat(binding.Scope, ".", binding.Name), FSharpList<string>.Empty)));
       }
     }
     
@@ -479,18 +479,18 @@ namespace Melronor.Ir {
 
     internal static global::Melronor.Ir.ScalarBinding resolveReference(string languageVersion, string scope, FSharpList<global::Melronor.Ir.ScalarBinding> bindings, string sysScope, string name)
     {
-      // Candidates are the bare name, then the name qualified by each scope from contexts. A "sys"
+      // Candidates are the bare name, then the name qualified by each scope from scopeChain. A "sys"
       // owner adds the bare name, and Distinct removes that repeat.
-      var candidates = ListModule.Distinct(FSharpList<string>.Cons(name, ListModule.Map(FuncConvert.FromFunc<string, string>(owner => string.Equals(owner, "sys") ? name : owner + "." + name), contexts(scope))));
+      var candidates = ListModule.Distinct(FSharpList<string>.Cons(name, ListModule.Map(FuncConvert.FromFunc<string, string>(owner => string.Equals(owner, "sys") ? name : owner + "." + name), scopeChain(scope))));
       // An undotted name is looked up first among sysScope bindings and then among bindings owned
       // by the current scope. Only after both fail is the general candidate search used. A dotted
       // name goes straight to that search.
       if (!(name.Contains('.'))) {
-        var sysScoped = ListModule.Filter(FuncConvert.FromFunc<global::Melronor.Ir.ScalarBinding, bool>(binding => string.Equals(binding.owner, sysScope)), bindings);
-        var value = drj(name, sysScoped);
+        var sysScoped = ListModule.Filter(FuncConvert.FromFunc<global::Melronor.Ir.ScalarBinding, bool>(binding => string.Equals(binding.Scope, sysScope)), bindings);
+        var value = ListModule.TryFind(FuncConvert.FromFunc<global::Melronor.Ir.ScalarBinding, bool>(binding => isObserveBinding(sysScope, name, binding)), sysScoped);
         if (value == null) {
-          var scoped = ListModule.Filter(FuncConvert.FromFunc<global::Melronor.Ir.ScalarBinding, bool>(binding => string.Equals(binding.owner, scope)), bindings);
-          var value_1 = drj(name, scoped);
+          var scoped = ListModule.Filter(FuncConvert.FromFunc<global::Melronor.Ir.ScalarBinding, bool>(binding => string.Equals(binding.Scope, scope)), bindings);
+          var value_1 = ListModule.TryFind(FuncConvert.FromFunc<global::Melronor.Ir.ScalarBinding, bool>(binding => isWorkBinding(scope, name, binding)), scoped);
           if (value_1 == null) {
             return resolveCandidates(languageVersion, bindings, name, candidates, null);
           }
@@ -517,7 +517,7 @@ namespace Melronor.Ir {
       if (literal.Tag == 1) {
         var item = ((global::Melronor.Ir.ScalarExpression.ScalarReference)literal).item;
         var binding = resolveReference(languageVersion, scope, bindings, sysScope, item);
-        return global::Melronor.Ir.ScalarExpression.NewScalarBoundReference(binding.qualifiedRef, binding.valueProvider, binding.usesValueOf);
+        return global::Melronor.Ir.ScalarExpression.NewScalarBoundReference(binding.QualifiedName, binding.Kind, binding.DeclaredTypeName);
       }
       else if (literal.Tag == 3) {
         var unary3 = (global::Melronor.Ir.ScalarExpression.ScalarUnary)literal;
@@ -541,7 +541,7 @@ namespace Melronor.Ir {
     /// </summary>
     public static FSharpResult<global::Melronor.Ir.ScalarExpression, TypedInputError> bindWithLanguage(string languageVersion, string scope, FSharpList<global::Melronor.Ir.ScalarBinding> bindings, global::Melronor.Ir.ScalarExpression expression)
     {
-      return protect(bindThunk(languageVersion, scope, bindings, expression));
+      return protect(FSharpFunc<Unit, global::Melronor.Ir.ScalarExpression>.FromConverter(_ => bindFromRoot(languageVersion, scope, bindings, expression)));
     }
 
     internal static bool isNumericKind(global::Melronor.Ir.ScalarKind kind)

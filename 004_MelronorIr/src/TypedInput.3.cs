@@ -53,7 +53,7 @@ namespace Melronor.Ir
                     else if (unaryOp == "+" || unaryOp == "-" || unaryOp == "ABS")
                     {
                         ScalarKind operandKind = kindAllowing(allowModulo, unaryExpression.Item2);
-                        if (isNumeric(operandKind))
+                        if (isNumericKind(operandKind))
                         {
                             return operandKind;
                         }
@@ -84,7 +84,7 @@ namespace Melronor.Ir
                     }
                     if ((op == "+" || op == "-" || op == "*")
                         && leftKind.Equals(rightKind)
-                        && isNumeric(leftKind))
+                        && isNumericKind(leftKind))
                     {
                         return leftKind;
                     }
@@ -96,7 +96,7 @@ namespace Melronor.Ir
                     }
                     if (op == "/"
                         && leftKind.Equals(rightKind)
-                        && isNumeric(leftKind))
+                        && isNumericKind(leftKind))
                     {
                         return leftKind;
                     }
@@ -108,7 +108,7 @@ namespace Melronor.Ir
                     }
                     if ((op == "<" || op == "<=" || op == ">" || op == ">=")
                         && leftKind.Equals(rightKind)
-                        && isNumeric(leftKind))
+                        && isNumericKind(leftKind))
                     {
                         return ScalarKind.BooleanKind;
                     }
@@ -178,7 +178,7 @@ namespace Melronor.Ir
             }
             else
             {
-                FSharpResult<ScalarKind, TypedInputError> kind = inferKind(bound.ResultValue);
+                FSharpResult<ScalarKind, TypedInputError> kind = inferKindWith(false, bound.ResultValue);
                 result = kind.IsError
                     ? FSharpResult<ScalarExpression, TypedInputError>.NewError(kind.ErrorValue)
                     : FSharpResult<ScalarExpression, TypedInputError>.NewOk(bound.ResultValue);
@@ -190,7 +190,7 @@ namespace Melronor.Ir
             {
                 TypedInputError error = result.ErrorValue;
                 return FSharpResult<ScalarExpression, TypedInputError>.NewError(
-                    new TypedInputError(error.Code, error.Message, error.Detail, source));
+                    new TypedInputError(error.Code, error.Message, error.Reference, source));
             }
             return result;
         }
@@ -205,7 +205,7 @@ namespace Melronor.Ir
             ScalarExpression expression = compiled.ResultValue;
             // Inference runs a second time because compile returns only the expression and not its
             // kind.
-            FSharpResult<ScalarKind, TypedInputError> kind = inferKind(expression);
+            FSharpResult<ScalarKind, TypedInputError> kind = inferKindWith(false, expression);
             if (kind.IsError)
             {
                 return FSharpResult<ScalarExpression, TypedInputError>.NewError(kind.ErrorValue);
@@ -252,7 +252,7 @@ namespace Melronor.Ir
             {
                 TypedInputError error = result.ErrorValue;
                 return FSharpResult<ScalarExpression, TypedInputError>.NewError(
-                    new TypedInputError(error.Code, error.Message, error.Detail, source));
+                    new TypedInputError(error.Code, error.Message, error.Reference, source));
             }
             return result;
         }

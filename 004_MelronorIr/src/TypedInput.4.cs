@@ -21,17 +21,17 @@ public static partial class TypedInput
         switch (op)
         {
             // "and" and "or" read both operands, which are already evaluated, so neither side
-            // short-circuits evaluation. A non-Boolean operand fails inside asBoolean.
+            // short-circuits evaluation. A non-Boolean operand fails inside boolean.
             case "and":
                 {
-                    bool leftFlag = asBoolean(left);
-                    bool rightFlag = asBoolean(right);
+                    bool leftFlag = boolean(left);
+                    bool rightFlag = boolean(right);
                     return ScalarValue.NewBooleanValue(leftFlag && rightFlag);
                 }
             case "or":
                 {
-                    bool leftFlag = asBoolean(left);
-                    bool rightFlag = asBoolean(right);
+                    bool leftFlag = boolean(left);
+                    bool rightFlag = boolean(right);
                     return ScalarValue.NewBooleanValue(leftFlag || rightFlag);
                 }
             case "+" when left is ScalarValue.IntegerValue lhs && right is ScalarValue.IntegerValue rhs:
@@ -58,39 +58,39 @@ public static partial class TypedInput
                 // dividend: -7 % 3 is -1.
                 return ScalarValue.NewIntegerValue((int)((long)lhs.Item % rhs.Item));
             case "+" when left is ScalarValue.RealValue lhs && right is ScalarValue.RealValue rhs:
-                return finiteReal(lhs.Item + rhs.Item);
+                return ensureFloat32(lhs.Item + rhs.Item);
             case "-" when left is ScalarValue.RealValue lhs && right is ScalarValue.RealValue rhs:
-                return finiteReal(lhs.Item - rhs.Item);
+                return ensureFloat32(lhs.Item - rhs.Item);
             case "*" when left is ScalarValue.RealValue lhs && right is ScalarValue.RealValue rhs:
-                return finiteReal(lhs.Item * rhs.Item);
+                return ensureFloat32(lhs.Item * rhs.Item);
             case "/" when left is ScalarValue.RealValue lhs && right is ScalarValue.RealValue rhs:
                 // A zero divisor is rejected before dividing. Otherwise the division would give an
                 // infinity or NaN instead of an error.
                 if (rhs.Item == 0.0f) throw new InputFailure(new TypedInputError("TYPED_INPUT_DIVIDE_BY_ZERO", "Division by zero", "", ""));
-                return finiteReal(lhs.Item / rhs.Item);
+                return ensureFloat32(lhs.Item / rhs.Item);
             case "==" when left is ScalarValue.RealValue lhs && right is ScalarValue.RealValue rhs:
-                // The operands are handed to compareReal as right then left, the reverse of the
+                // The operands are handed to floats as right then left, the reverse of the
                 // LREAL branch below, which compares left to right inline.
-                return compareReal(op, rhs.Item, lhs.Item, null);
+                return floats(op, rhs.Item, lhs.Item);
             case "!=" when left is ScalarValue.RealValue lhs && right is ScalarValue.RealValue rhs:
-                return compareReal(op, rhs.Item, lhs.Item, null);
+                return floats(op, rhs.Item, lhs.Item);
             case "<" when left is ScalarValue.RealValue lhs && right is ScalarValue.RealValue rhs:
-                return compareReal(op, rhs.Item, lhs.Item, null);
+                return floats(op, rhs.Item, lhs.Item);
             case "<=" when left is ScalarValue.RealValue lhs && right is ScalarValue.RealValue rhs:
-                return compareReal(op, rhs.Item, lhs.Item, null);
+                return floats(op, rhs.Item, lhs.Item);
             case ">" when left is ScalarValue.RealValue lhs && right is ScalarValue.RealValue rhs:
-                return compareReal(op, rhs.Item, lhs.Item, null);
+                return floats(op, rhs.Item, lhs.Item);
             case ">=" when left is ScalarValue.RealValue lhs && right is ScalarValue.RealValue rhs:
-                return compareReal(op, rhs.Item, lhs.Item, null);
+                return floats(op, rhs.Item, lhs.Item);
             case "+" when left is ScalarValue.LRealValue lhs && right is ScalarValue.LRealValue rhs:
-                return finiteLReal(lhs.Item + rhs.Item);
+                return ensureFloat64(lhs.Item + rhs.Item);
             case "-" when left is ScalarValue.LRealValue lhs && right is ScalarValue.LRealValue rhs:
-                return finiteLReal(lhs.Item - rhs.Item);
+                return ensureFloat64(lhs.Item - rhs.Item);
             case "*" when left is ScalarValue.LRealValue lhs && right is ScalarValue.LRealValue rhs:
-                return finiteLReal(lhs.Item * rhs.Item);
+                return ensureFloat64(lhs.Item * rhs.Item);
             case "/" when left is ScalarValue.LRealValue lhs && right is ScalarValue.LRealValue rhs:
                 if (rhs.Item == 0.0) throw new InputFailure(new TypedInputError("TYPED_INPUT_DIVIDE_BY_ZERO", "Division by zero", "", ""));
-                return finiteLReal(lhs.Item / rhs.Item);
+                return ensureFloat64(lhs.Item / rhs.Item);
             case "==" or "!=" or "<" or "<=" or ">" or ">=" when left is ScalarValue.LRealValue lhs && right is ScalarValue.LRealValue rhs:
                 {
                     double leftValue = lhs.Item;
@@ -116,7 +116,7 @@ public static partial class TypedInput
                     }
                     return ScalarValue.NewBooleanValue(result);
                 }
-            // The mixed and other-kind comparisons that reach this point go to compareValues. The
+            // The mixed and other-kind comparisons that reach this point go to relational. The
             // real and LREAL pairs are matched earlier.
             case "==":
             case "!=":
@@ -124,7 +124,7 @@ public static partial class TypedInput
             case "<=":
             case ">":
             case ">=":
-                return compareValues(op, left, right, null);
+                return relational(op, left, right);
             default:
                 throw new InputFailure(new TypedInputError("TYPED_INPUT_UNSUPPORTED", "Unsupported operator", op, ""));
         }
@@ -169,24 +169,24 @@ public static partial class TypedInput
                         FSharpOption<ScalarKind> expectedKind = FSharpOption<ScalarKind>.Some(boundKind);
                         // The bound kind must match the kind of the snapshot value exactly. There
                         // is no widening, so an INT value bound as REAL is a type error.
-                        if (!FSharpOption<ScalarKind>.Equals(actualKind, expectedKind)) throw new InputFailure(new TypedInputError("TYPED_INPUT_TYPE", "Snapshot value does not match the bound scalar type", name, ""));
+                        if (!object.Equals(actualKind, expectedKind)) throw new InputFailure(new TypedInputError("TYPED_INPUT_TYPE", "Snapshot value does not match the bound scalar type", name, ""));
                         return value;
                     }
                     throw new InputFailure(new TypedInputError("TYPED_INPUT_MISSING_VALUE", "Declared input has no value in this snapshot", name, ""));
                 }
             case 3:
                 {
-                    var unary = (ScalarExpression.ScalarUnary)expression;
-                    string op = unary.Item1;
-                    ScalarValue operand = evaluateNode(allowModulo, allowNaKleene, environment, unary.Item2);
+                    var unaryNode = (ScalarExpression.ScalarUnary)expression;
+                    string op = unaryNode.Item1;
+                    ScalarValue operand = evaluateNode(allowModulo, allowNaKleene, environment, unaryNode.Item2);
                     // Only these unary operators pass a non-applicable operand through. Any other
-                    // unary operator still receives it in applyUnary.
+                    // unary operator still receives it in unary.
                     if (allowNaKleene && operand.IsNotApplicableValue
                         && (op == "not" || op == "-" || op == "+" || op == "REAL_TO_LREAL" || op == "ABS"))
                     {
                         return ScalarValue.NotApplicableValue;
                     }
-                    return applyUnary(op, operand, null);
+                    return unary(op, operand);
                 }
             case 4:
                 {
@@ -220,16 +220,16 @@ public static partial class TypedInput
     {
         // Kind inference runs before any value is read, so a statically ill-typed expression fails
         // without touching the snapshot. Here modulo is never allowed.
-        FSharpResult<ScalarKind, TypedInputError> kind = inferKind(expression);
+        FSharpResult<ScalarKind, TypedInputError> kind = inferKindWith(false, expression);
         FSharpResult<ScalarValue, TypedInputError> result = kind.IsError
             ? FSharpResult<ScalarValue, TypedInputError>.NewError(kind.ErrorValue)
-            : evaluateRaw(false, environment, expression);
+            : evaluateRawWithKleene(false, false, environment, expression);
         if (result.IsError)
         {
             TypedInputError error = result.ErrorValue;
             // The code, message and symbol are kept, and the expression text is attached for the
             // caller.
-            return FSharpResult<ScalarValue, TypedInputError>.NewError(new TypedInputError(error.Code, error.Message, error.Symbol, expressionText(expression)));
+            return FSharpResult<ScalarValue, TypedInputError>.NewError(new TypedInputError(error.Code, error.Message, error.Reference, expressionText(expression)));
         }
         return FSharpResult<ScalarValue, TypedInputError>.NewOk(result.ResultValue);
     }
@@ -274,12 +274,12 @@ public static partial class TypedInput
             FSharpResult<ScalarKind, TypedInputError> kind = inferKindWith(allowModulo, expression);
             result = kind.IsError
                 ? FSharpResult<ScalarValue, TypedInputError>.NewError(kind.ErrorValue)
-                : evaluateRaw(allowModulo, environment, expression);
+                : evaluateRawWithKleene(allowModulo, false, environment, expression);
         }
         if (result.IsError)
         {
             TypedInputError error = result.ErrorValue;
-            return FSharpResult<ScalarValue, TypedInputError>.NewError(new TypedInputError(error.Code, error.Message, error.Symbol, expressionText(expression)));
+            return FSharpResult<ScalarValue, TypedInputError>.NewError(new TypedInputError(error.Code, error.Message, error.Reference, expressionText(expression)));
         }
         return FSharpResult<ScalarValue, TypedInputError>.NewOk(result.ResultValue);
     }
@@ -308,7 +308,7 @@ public static partial class TypedInput
         if (result.IsError)
         {
             TypedInputError error = result.ErrorValue;
-            return FSharpResult<bool, TypedInputError>.NewError(new TypedInputError(error.Code, error.Message, error.Symbol, expressionText(expression)));
+            return FSharpResult<bool, TypedInputError>.NewError(new TypedInputError(error.Code, error.Message, error.Reference, expressionText(expression)));
         }
         ScalarValue value = result.ResultValue;
         if (value is ScalarValue.BooleanValue flag)
@@ -363,7 +363,7 @@ public static partial class TypedInput
         if (evaluated.IsError)
         {
             TypedInputError error = evaluated.ErrorValue;
-            outcome = FSharpResult<bool, TypedInputError>.NewError(new TypedInputError(error.Code, error.Message, error.Symbol, source));
+            outcome = FSharpResult<bool, TypedInputError>.NewError(new TypedInputError(error.Code, error.Message, error.Reference, source));
         }
         else
         {
@@ -378,7 +378,7 @@ public static partial class TypedInput
         {
             TypedInputError error = parsed.ErrorValue;
             observations = FSharpList<ScalarObservation>.Cons(
-                new ScalarObservation(source, null, FSharpOption<TypedInputError>.Some(new TypedInputError(error.Code, error.Message, error.Symbol, source))),
+                new ScalarObservation(source, null, FSharpOption<TypedInputError>.Some(new TypedInputError(error.Code, error.Message, error.Reference, source))),
                 FSharpList<ScalarObservation>.Empty);
         }
         else

@@ -18,6 +18,16 @@ namespace Melronor.Ir
     /// <summary>Deterministic typed input patch context.</summary>
     public static partial class TypedInput
     {
+        /// <summary>
+        /// Field metadata from a declaration's type text, which may carry its default after the
+        /// first '=' ("int32 = 3").
+        /// </summary>
+        public static IrScalarField fieldMetadata(string rawName, string rawType)
+        {
+            int splitIndex = rawType.IndexOf('=');
+            return fieldMetadataWithDefault(rawName, rawType, splitIndex < 0 ? null : FSharpOption<string>.Some(rawType.Substring(splitIndex + 1).Trim()));
+        }
+
         internal static IrScalarField fieldMetadataWithDefault(string rawName, string rawType, FSharpOption<string> defaultText)
         {
             var errors = new ListCollector<TypedInputError>();
@@ -38,7 +48,7 @@ namespace Melronor.Ir
                 var evaluatedDefault = parsedDefault.IsOk ? evaluate(MapModule.Empty<string, ScalarValue>(), parsedDefault.ResultValue) : FSharpResult<ScalarValue, TypedInputError>.NewError(parsedDefault.ErrorValue);
                 // The error keeps its code, message and field but carries the raw default text, so
                 // the report points at what was written.
-                defaultResult = evaluatedDefault.IsOk ? evaluatedDefault : FSharpResult<ScalarValue, TypedInputError>.NewError(new TypedInputError(evaluatedDefault.ErrorValue.Code, evaluatedDefault.ErrorValue.Message, evaluatedDefault.ErrorValue.Field, defaultText.Value));
+                defaultResult = evaluatedDefault.IsOk ? evaluatedDefault : FSharpResult<ScalarValue, TypedInputError>.NewError(new TypedInputError(evaluatedDefault.ErrorValue.Code, evaluatedDefault.ErrorValue.Message, evaluatedDefault.ErrorValue.Reference, defaultText.Value));
             }
             var defaultValue = defaultResult.HasValue && defaultResult.Value.IsOk ? FSharpOption<ScalarValue>.Some(defaultResult.Value.ResultValue) : null;
             // An empty type takes its kind from the evaluated default; with no type and no usable
@@ -91,7 +101,7 @@ namespace Melronor.Ir
         internal static FSharpResult<TokenAssignmentPatch, TypedInputError> assignmentsWith(FSharpFunc<string, FSharpFunc<FSharpList<ScalarBinding>, FSharpFunc<string, FSharpResult<ScalarExpression, TypedInputError>>>> compileExpression, FSharpFunc<FSharpMap<string, ScalarValue>, FSharpFunc<ScalarExpression, FSharpResult<ScalarValue, TypedInputError>>> evaluateExpression, string scope, FSharpList<ScalarBinding> bindings, FSharpList<IrScalarField> fields, FSharpList<Melronor.Core.TokenAssignOp> operations, FSharpMap<string, ScalarValue> environment, FSharpMap<string, ScalarValue> values)
         {
             // Repeated fields are rejected instead of guessing before the ordered visible-field semantics are specified.
-            if (ListModule.Exists(FuncConvert.FromFunc((Tuple<string, int> item) => item.Item2 > 1), ListModule.CountBy(FuncConvert.FromFunc((Melronor.Core.TokenAssignOp operation) => operation.Item1), operations))) return FSharpResult<TokenAssignmentPatch, TypedInputError>.NewError(new TypedInputError("TYPED_INPUT_ASSIGNMENT_SEQUENCE_UNSUPPORTED", "Ordered repeated-field assignment semantics are not implemented by this bounded patch evaluator", "", ""));
+            if (ListModule.Exists(FuncConvert.FromFunc((Tuple<string, int> item) => item.Item2 > 1), ListModule.CountBy(FuncConvert.FromFunc((Melronor.Core.TokenAssignOp operation) => operation.Field), operations))) return FSharpResult<TokenAssignmentPatch, TypedInputError>.NewError(new TypedInputError("TYPED_INPUT_ASSIGNMENT_SEQUENCE_UNSUPPORTED", "Ordered repeated-field assignment semantics are not implemented by this bounded patch evaluator", "", ""));
             // Field values are layered over the environment, so a name present in both resolves to
             // the field value.
             var boundEnvironment = MapModule.Fold(FuncConvert.FromFunc((FSharpMap<string, ScalarValue> acc, string name, ScalarValue value) => acc.Add(name, value)), environment, values);
@@ -100,13 +110,13 @@ namespace Melronor.Ir
                 // The first failure short-circuits the remaining operations and is returned as is;
                 // no partial patch is produced.
                 if (acc.IsError) return acc;
-                var compiled = compileExpression.Invoke(scope).Invoke(bindings).Invoke(operation.Item2);
+                var compiled = compileExpression.Invoke(scope).Invoke(bindings).Invoke(operation.ExprText);
                 if (compiled.IsError) return FSharpResult<FSharpMap<string, ScalarValue>, TypedInputError>.NewError(compiled.ErrorValue);
                 // Every operation is evaluated against the environment captured before the fold,
                 // never against earlier results, so one assignment cannot see a value set by
                 // another in the same patch.
                 var evaluated = evaluateExpression.Invoke(boundEnvironment).Invoke(compiled.ResultValue);
-                return evaluated.IsOk ? FSharpResult<FSharpMap<string, ScalarValue>, TypedInputError>.NewOk(acc.ResultValue.Add(operation.Item1, evaluated.ResultValue)) : FSharpResult<FSharpMap<string, ScalarValue>, TypedInputError>.NewError(evaluated.ErrorValue);
+                return evaluated.IsOk ? FSharpResult<FSharpMap<string, ScalarValue>, TypedInputError>.NewOk(acc.ResultValue.Add(operation.Field, evaluated.ResultValue)) : FSharpResult<FSharpMap<string, ScalarValue>, TypedInputError>.NewError(evaluated.ErrorValue);
             }), FSharpResult<FSharpMap<string, ScalarValue>, TypedInputError>.NewOk(MapModule.Empty<string, ScalarValue>()), operations);
             if (result.IsError) return FSharpResult<TokenAssignmentPatch, TypedInputError>.NewError(result.ErrorValue);
             var finalEnvironment = result.ResultValue;
@@ -118,11 +128,11 @@ namespace Melronor.Ir
         /// <summary>Compiles and applies assignments in operation order.</summary>
         public static FSharpResult<TokenAssignmentPatch, TypedInputError> assignments(string scope, FSharpList<ScalarBinding> bindings, FSharpList<IrScalarField> fields, FSharpList<Melronor.Core.TokenAssignOp> operations, FSharpMap<string, ScalarValue> environment, FSharpMap<string, ScalarValue> values)
         {
-            return assignmentsWith(FuncConvert.FromFunc((string compileScope, FSharpList<ScalarBinding> compileBindings, string text) => compileBound(compileScope, compileBindings, text)), FuncConvert.FromFunc((FSharpMap<string, ScalarValue> evaluationEnvironment, ScalarExpression expression) => evaluate(evaluationEnvironment, expression)), scope, bindings, fields, operations, environment, values);
+            return assignmentsWith(FuncConvert.FromFunc((string compileScope, FSharpList<ScalarBinding> compileBindings, string text) => compile(compileScope, compileBindings, text)), FuncConvert.FromFunc((FSharpMap<string, ScalarValue> evaluationEnvironment, ScalarExpression expression) => evaluate(evaluationEnvironment, expression)), scope, bindings, fields, operations, environment, values);
         }
         public static FSharpResult<TokenAssignmentPatch, TypedInputError> assignmentsExecution(string languageVersion, string scope, FSharpList<ScalarBinding> bindings, FSharpList<IrScalarField> fields, FSharpList<Melronor.Core.TokenAssignOp> operations, FSharpMap<string, ScalarValue> environment, FSharpMap<string, ScalarValue> values)
         {
-            return assignmentsWith(FuncConvert.FromFunc((string compileScope, FSharpList<ScalarBinding> compileBindings, string text) => compileSelected(languageVersion, compileScope, compileBindings, text)), FuncConvert.FromFunc((FSharpMap<string, ScalarValue> selectedEnvironment, ScalarExpression expression) => evaluateSelected(languageVersion, selectedEnvironment, expression)), scope, bindings, fields, operations, environment, values);
+            return assignmentsWith(FuncConvert.FromFunc((string compileScope, FSharpList<ScalarBinding> compileBindings, string text) => compileExecution(languageVersion, compileScope, compileBindings, text)), FuncConvert.FromFunc((FSharpMap<string, ScalarValue> selectedEnvironment, ScalarExpression expression) => evaluateExecution(languageVersion, selectedEnvironment, expression)), scope, bindings, fields, operations, environment, values);
         }
 
         /// <summary>Applies assignments once; a repeated completion ID must carry the same receipt.</summary>
@@ -136,9 +146,9 @@ namespace Melronor.Ir
             // order therefore changes the receipt.
             var canonical = JsonSerializer.Serialize(new
             {
-                Bindings = ListModule.Sort(ListModule.Map(FuncConvert.FromFunc((ScalarBinding binding) => Tuple.Create(binding.Ordinal.ToString(), binding.Kind, binding.RawName, binding.Source.ToString(), binding.LineNumber.ToString(), binding.Expression)), bindings)),
-                Fields = ListModule.Map(FuncConvert.FromFunc((IrScalarField field) => Tuple.Create(field.Name, field.RawType)), fields),
-                Operations = ListModule.Map(FuncConvert.FromFunc((Melronor.Core.TokenAssignOp operation) => Tuple.Create(operation.Item1, operation.Item2)), operations),
+                Bindings = ListModule.Sort(ListModule.Map(FuncConvert.FromFunc((ScalarBinding binding) => Tuple.Create(binding.QualifiedName, binding.Scope, binding.Name, binding.Category, binding.Kind.ToString(), binding.DeclaredTypeName)), bindings)),
+                Fields = ListModule.Map(FuncConvert.FromFunc((IrScalarField field) => Tuple.Create(field.Name, field.RawTypeName)), fields),
+                Operations = ListModule.Map(FuncConvert.FromFunc((Melronor.Core.TokenAssignOp operation) => Tuple.Create(operation.Field, operation.ExprText)), operations),
                 scope
             });
             var existing = MapModule.TryFind(completionId, receipts);
@@ -151,7 +161,7 @@ namespace Melronor.Ir
             // the receipts unchanged so the same ID can be retried.
             var applied = assignments(scope, bindings, fields, operations, environment, values);
             if (applied.IsError) return FSharpResult<AssignmentApplication, TypedInputError>.NewError(applied.ErrorValue);
-            return FSharpResult<AssignmentApplication, TypedInputError>.NewOk(new AssignmentApplication(applied.ResultValue.Values, applied.ResultValue.ReplacedFields, receipts.Add(completionId, canonical), true));
+            return FSharpResult<AssignmentApplication, TypedInputError>.NewOk(new AssignmentApplication(applied.ResultValue.Values, applied.ResultValue.WriteMask, receipts.Add(completionId, canonical), true));
         }
 
         [Serializable]

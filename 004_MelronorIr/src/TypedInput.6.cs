@@ -81,7 +81,7 @@ namespace Melronor.Ir
 
             public int GetHashCode(IEqualityComparer comp)
             {
-                return TypedInput.dqs(this, null);
+                return TypedInput.lexemeHash(this, null);
             }
 
             public sealed override int GetHashCode()

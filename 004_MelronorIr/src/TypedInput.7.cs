@@ -22,7 +22,7 @@ namespace Melronor.Ir
       }
       Lexeme[] lexemes = lex(allowModulo, source);
       FSharpRef<int> position = new FSharpRef<int>(0);
-      ScalarExpression expression = parseBinary(allowModulo, source, lexemes, position, 0);
+      ScalarExpression expression = parseExpression(allowModulo, source, lexemes, position, 0);
       // The parser must stop exactly at the End lexeme. Anything left over, such as a call's
       // argument list after a name, is rejected here rather than dropped without notice.
       if (!lexemes[position.Value].Equals(Lexeme.End))
@@ -52,7 +52,7 @@ namespace Melronor.Ir
     {
       FSharpList<ScalarBinding> matches = ListModule.Distinct(
         ListModule.Filter(
-          FuncConvert.FromFunc<ScalarBinding, bool>(binding => ListModule.Contains(candidate, bindingNames(languageVersion, preferNonVar, binding))),
+          FuncConvert.FromFunc<ScalarBinding, bool>(binding => ListModule.Contains(candidate, referenceNames(languageVersion, preferNonVar, binding))),
           bindings));
       if (matches.IsEmpty)
       {
@@ -63,7 +63,7 @@ namespace Melronor.Ir
 
     internal static bool isObserveBinding(string sysScope, string name, ScalarBinding b)
     {
-      if (string.Equals(b.Kind, "observe") && string.Equals(b.Scope, sysScope))
+      if (string.Equals(b.Category, "observe") && string.Equals(b.Scope, sysScope))
       {
         return string.Equals(b.Name, name);
       }
@@ -72,7 +72,7 @@ namespace Melronor.Ir
 
     internal static bool isWorkBinding(string scope, string name, ScalarBinding b)
     {
-      if (string.Equals(b.Kind, "work") && string.Equals(b.Scope, scope))
+      if (string.Equals(b.Category, "work") && string.Equals(b.Scope, scope))
       {
         return string.Equals(b.Name, name);
       }
@@ -85,17 +85,17 @@ namespace Melronor.Ir
       // scope with no dot, or one that starts with a dot, is used whole.
       int dot = scope.IndexOf('.');
       string root = dot > 0 ? scope.Substring(0, dot) : scope;
-      return bindScoped(languageVersion, scope, bindings, root, expression);
+      return bindReferences(languageVersion, scope, bindings, root, expression);
     }
 
     internal static ScalarKind kindOfExpression(bool allowModulo, ScalarExpression expression)
     {
-      return inferKindIn(allowModulo, expression);
+      return kindAllowing(allowModulo, expression);
     }
 
     internal static ScalarValue evaluateWith(bool allowModulo, bool allowNaKleene, FSharpMap<string, ScalarValue> environment, ScalarExpression expression)
     {
-      return evaluateScalar(allowModulo, allowNaKleene, environment, expression);
+      return evaluateNode(allowModulo, allowNaKleene, environment, expression);
     }
 
     internal static ScalarObservation observeExpression(string scope, FSharpList<ScalarBinding> bindings, FSharpMap<string, ScalarValue> environment, ScalarExpression expression)
@@ -114,7 +114,7 @@ namespace Melronor.Ir
       TypedInputError error = result.ErrorValue;
       // The error is rebuilt so that its last slot holds the expression text, which ties the
       // recorded failure to the expression the user typed.
-      return new ScalarObservation(text, null, FSharpOption<TypedInputError>.Some(new TypedInputError(error.Code, error.Message, error.Subject, text)));
+      return new ScalarObservation(text, null, FSharpOption<TypedInputError>.Some(new TypedInputError(error.Code, error.Message, error.Reference, text)));
     }
 
     internal static ScalarValue checkedFieldValue(IrScalarField field, ScalarValue value)
@@ -203,7 +203,7 @@ namespace Melronor.Ir
         // If the expression reads a field that another operation in the list writes, the result
         // would depend on the order of the operations. That case is turned into a sequence error
         // rather than evaluated.
-        if (ListModule.Exists(FuncConvert.FromFunc<string, bool>(name => SetModule.Contains(name, otherWrites)), referencedNames(compiled.ResultValue)))
+        if (ListModule.Exists(FuncConvert.FromFunc<string, bool>(name => SetModule.Contains(name, otherWrites)), dry(compiled.ResultValue)))
         {
           compiled = FSharpResult<ScalarExpression, TypedInputError>.NewError(
             new TypedInputError("TYPED_INPUT_ASSIGNMENT_SEQUENCE_UNSUPPORTED", "Cross-field assignment ordering needs an explicit supported sequence policy", operation.Field, operation.ExprText));
@@ -242,7 +242,7 @@ namespace Melronor.Ir
 
     internal static Tuple<string, string> fieldSignature(IrScalarField f)
     {
-      return new Tuple<string, string>(f.Path, f.TypeName);
+      return new Tuple<string, string>(f.Name, f.RawTypeName);
     }
   }
 }

@@ -70,9 +70,9 @@ public static partial class TypedInput
                 throw new InputFailure(new TypedInputError("TYPED_INPUT_RANGE", "Float64 value must be finite", reference, ""));
             return _arg1;
         }
-        if (_arg1.IsUnmeasured)
+        if (_arg1.IsUnmeasuredValue)
             throw new InputFailure(new TypedInputError("TYPED_INPUT_UNMEASURED", "Value is unmeasured", reference, ""));
-        if (_arg1.IsNotApplicable)
+        if (_arg1.IsNotApplicableValue)
             throw new InputFailure(new TypedInputError("TYPED_INPUT_NOT_APPLICABLE", "Value is not applicable", reference, ""));
         // Booleans and integers need no range check, so they pass through unchanged.
         return _arg1;
@@ -96,7 +96,7 @@ public static partial class TypedInput
                 return "LREAL#" + ((ScalarValue.LRealValue)literal).item.ToString("R", CultureInfo.InvariantCulture);
             if (literal.IsStringValue)
                 return JsonSerializer.Serialize<string>(((ScalarValue.StringValue)literal).item, (JsonSerializerOptions)null);
-            if (literal.IsUnmeasured)
+            if (literal.IsUnmeasuredValue)
                 return "UNMEASURED";
             return "NOT_APPLICABLE";
         }
@@ -145,6 +145,37 @@ public static partial class TypedInput
         return -1640531527 + (itemHash + ((tag << 6) + (tag >> 2)));
     }
 
+    /// <summary>
+    /// Reads the double-quoted text starting at i (which points at the opening quote) and moves i
+    /// past the closing quote. A backslash takes the next character literally, so \" and \\ stand
+    /// for a quote and a backslash. Text without a closing quote is a parse error.
+    /// </summary>
+    internal static string quotedText(string source, FSharpRef<int> i, Unit unitVar)
+    {
+        StringBuilder sb = new StringBuilder();
+        int at = i.contents + 1;
+        while (at < source.Length)
+        {
+            char c = source[at];
+            if (c == '\\' && at + 1 < source.Length)
+            {
+                sb.Append(source[at + 1]);
+                at += 2;
+            }
+            else if (c == '"')
+            {
+                i.contents = at + 1;
+                return sb.ToString();
+            }
+            else
+            {
+                sb.Append(c);
+                at++;
+            }
+        }
+        throw new TypedInput.InputFailure(new TypedInputError("TYPED_INPUT_PARSE", "Unterminated quoted text", source, ""));
+    }
+
     internal static void scanNameTail(bool allowModulo, string source, FSharpRef<int> i, bool isUnquoted, StringBuilder sb)
     {
         bool flag = true;
@@ -190,10 +221,10 @@ public static partial class TypedInput
             {
                 sb.Append('.');
                 i.contents = i.contents + 1;
-                // A quoted segment after a dot, as in a."b c", is appended through dqu, which
+                // A quoted segment after a dot, as in a."b c", is appended through quotedText, which
                 // moves i past it.
                 if (i.contents < source.Length && source[i.contents] == '"')
-                    sb.Append(TypedInput.dqu(source, i, null));
+                    sb.Append(TypedInput.quotedText(source, i, null));
             }
             else
                 flag = false;
@@ -271,7 +302,7 @@ public static partial class TypedInput
             }
             else if (c == '"')
             {
-                string str = TypedInput.dqu(source, fSharpRef, null);
+                string str = TypedInput.quotedText(source, fSharpRef, null);
                 // A quoted string directly followed by '.' or '[' is the start of a name, as in
                 // "x".y, and not a text literal. Any other quoted string is a Text lexeme.
                 if (fSharpRef.contents >= source.Length || (source[fSharpRef.contents] != '.' && source[fSharpRef.contents] != '['))
@@ -283,7 +314,7 @@ public static partial class TypedInput
                     lexemes.Add(TypedInput.Lexeme.NewName(stringBuilder.ToString()));
                 }
             }
-            else if (TypedInput.dqt(c) || (c == '.' && fSharpRef.contents + 1 < source.Length && TypedInput.dqt(source[fSharpRef.contents + 1])))
+            else if (char.IsAsciiDigit(c) || (c == '.' && fSharpRef.contents + 1 < source.Length && char.IsAsciiDigit(source[fSharpRef.contents + 1])))
             {
                 // This is the numeric lexer. It accepts "12", "12.", ".5" and "1e-3". It has no
                 // sign; '-' is always lexed as an operator.

@@ -20,13 +20,13 @@ public static partial class EquipmentLayoutCadEmitter {
         string c = string.Equals(lang, "de", StringComparison.Ordinal) ? ("LOGICAL · ohne Masse/Anker") : (string.Equals(lang, "en", StringComparison.Ordinal) ? ("LOGICAL · excluded from mass/anchors") : (string.Equals(lang, "ja", StringComparison.Ordinal) ? ("LOGICAL · 質量/アンカー集計除外") : ("LOGICAL · 질량/앵커 집계 제외")));
         FSharpFunc<int, FSharpFunc<int, string>> d;
         if (string.Equals(lang, "de", StringComparison.Ordinal)) {
-            d = GermanNoteFormats.GermanNoteInstance;
+            d = global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<int, string>>>(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>("Weitere %d Instanzen ausgelassen (%d gezeichnet)."));
         } else if (string.Equals(lang, "en", StringComparison.Ordinal)) {
-            d = EnglishNoteFormats.EnglishNoteInstance;
+            d = global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<int, string>>>(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>("%d instances in total; only the first %d are drawn."));
         } else if (string.Equals(lang, "ja", StringComparison.Ordinal)) {
-            d = JapaneseNoteFormats.JapaneseNoteInstance;
+            d = global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<int, string>>>(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>("全 %d インスタンス中 %d 件のみ描画。"));
         } else {
-            d = KoreanNoteFormats.KoreanNoteInstance;
+            d = global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<int, string>>>(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>("전체 %d 인스턴스 중 %d 개만 표시."));
         }
         string e = string.Equals(lang, "de", StringComparison.Ordinal) ? ("Vorderansicht entfällt: keine physischen Instanzen vorhanden.") : (string.Equals(lang, "en", StringComparison.Ordinal) ? ("Front elevation omitted: no placed physical instances.") : (string.Equals(lang, "ja", StringComparison.Ordinal) ? ("正面図省略: 物理配置インスタンスなし。") : ("정면도 생략: 물리 배치 인스턴스가 없다.")));
         string f = string.Equals(lang, "de", StringComparison.Ordinal) ? ("[LOGICAL FLOW ARCHITECTURE SUMMARY · Steuerungssystem-/Ablaufübersicht — KEIN PHYSIK-LAYOUT]") : (string.Equals(lang, "en", StringComparison.Ordinal) ? ("[LOGICAL FLOW ARCHITECTURE SUMMARY · Control System/Flow Overview — NOT A PHYSICAL LAYOUT]") : (string.Equals(lang, "ja", StringComparison.Ordinal) ? ("[LOGICAL FLOW ARCHITECTURE SUMMARY · 制御システム/フロー構成要約 — 物理配置ではない]") : ("[LOGICAL FLOW ARCHITECTURE SUMMARY · 제어 시스템/흐름 구성 요약 — 물리 배치 아님]")));
@@ -42,7 +42,7 @@ public static partial class EquipmentLayoutCadEmitter {
         }
         prims.Add(SheetPrimitive.NewSText("NOTE_TEXT", planX + 6.0, planY + planH - 22.0, 2.5, a));
         prims.Add(SheetPrimitive.NewSText("NOTE_TEXT", planX + 6.0, planY + planH - 28.5, 2.0, b));
-        FSharpList<SceneInstance> instances = ListModule.Filter<SceneInstance>(InstanceNotePredicate.LogicalAssetFilterInstance, ledger.InstancesValue);
+        FSharpList<SceneInstance> instances = ListModule.Filter<SceneInstance>(new AssetGradeFilter(SceneAssetGrade.LogicalAsset), ledger.InstancesValue);
         // This is the number of block rows that fit the plan area, truncated toward zero. For
         // example, planH = 400 gives (400 - 56) / 17 = 20 rows, which is room for 120 blocks at 6
         // per row.
@@ -65,7 +65,7 @@ public static partial class EquipmentLayoutCadEmitter {
                 FSharpFunc<int, FSharpFunc<string, string>> a2 = global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<int, FSharpFunc<string, string>>, Unit, string, string>("%02d %s"));
                 // The label is "%02d %s" with a 1-based index and the stripped work id, shrunk by
                 // fitMm to 83 mm so it stays inside the 86 mm box.
-                string text2 = fitMm(83.0, 1.75, FSharpFunc<int, string>.InvokeFast<string>(new BlockLabelFormatter(a2), num3 + 1, strip(ir, head.workQualifiedIdValue)));
+                string text2 = fitMm(83.0, 1.75, FSharpFunc<int, string>.InvokeFast<string>(a2, num3 + 1, strip(ir, head.workQualifiedIdValue)));
                 prims.Add(SheetPrimitive.NewSRect("LOGICAL_BLOCK", num6, num7, 86.0, 12.0));
                 prims.Add(SheetPrimitive.NewSText("LOGICAL_BLOCK", num6 + 1.5, num7 + 6.6, 1.75, text2));
                 prims.Add(SheetPrimitive.NewSText("LOGICAL_BLOCK", num6 + 1.5, num7 + 2.0, 1.35, c));
@@ -81,7 +81,7 @@ public static partial class EquipmentLayoutCadEmitter {
         prims.Add(SheetPrimitive.NewSText("TITLE_TEXT", elevX + 6.0, elevY + elevH - 28.0, 2.0, f));
         // Works are grouped by system key (two names plus kind), and only the first 10 groups go
         // into the table. The frame height below follows this truncated count.
-        FSharpList<Tuple<Tuple<string, string, SystemKind>, FSharpList<IrWork>>> fSharpList2 = ListModule.Truncate(10, ListModule.GroupBy<IrWork, Tuple<string, string, SystemKind>>(WorkSystemInfoSelector.WorkSystemInfoSelectorInstance, ir.Works));
+        FSharpList<Tuple<Tuple<string, string, SystemKind>, FSharpList<IrWork>>> fSharpList2 = ListModule.Truncate(10, ListModule.GroupBy<IrWork, Tuple<string, string, SystemKind>>(WorkSystemInfoSelector.Instance, ir.Works));
         double num8 = elevX + 6.0;
         double num9 = elevY + elevH - 34.0;
         double num10 = elevW - 12.0;
@@ -157,7 +157,7 @@ public static partial class EquipmentLayoutCadEmitter {
                 num17 = num16;
             }
             int num18 = num17;
-            FSharpList<string> items = ListModule.Map<IrWork, string>(WorkIdSelector.WorkIdSelectorInstance, item4);
+            FSharpList<string> items = ListModule.Map<IrWork, string>(OfflineThreeMediaEmitter.WorkIdSelector.Instance, item4);
             FSharpSet<string> v = new FSharpSet<string>(items);
             // This counts the project mutexes that MutexMembershipFilter accepts for the set of
             // work ids in this group. A mutex is counted once however many of its members fall in

@@ -24,7 +24,7 @@ public static partial class EquipmentLayoutCadEmitter
             // Candidates are the instances left after the logical-asset exclusion filter. When the
             // work has no entry in byWork, the list is empty rather than null.
             FSharpList<SceneInstance> candidates = found != null
-                ? ListModule.Filter<SceneInstance>(LogicalAssetExclusionFilter.LogicalAssetExclusionFilterValue, found.Value)
+                ? ListModule.Filter<SceneInstance>(NonLogicalAssetFilter.Instance, found.Value)
                 : FSharpList<SceneInstance>.Empty;
 
             // madeBy prefers the first candidate. Failing that, it takes the first instance of any

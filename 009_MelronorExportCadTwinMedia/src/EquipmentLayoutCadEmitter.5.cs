@@ -24,7 +24,7 @@ public static partial class EquipmentLayoutCadEmitter
         public override FSharpFunc<int, string> Invoke(int arg10)
         {
             var b = this.Inner.Invoke(arg10);
-            return new LabelWrapper(b);
+            return new LabelForwarderTwo(b);
         }
     }
 

@@ -134,13 +134,13 @@ namespace Melronor.Export.CadTwinMedia
         /// Builds the equipment schedule table rows.
         public static FSharpList<LayoutScheduleRow> scheduleRows(ControlProjectIr ir, FSharpList<IoChannelBindingV2> typedChannels, SceneLedger ledger)
         {
-            // Instances with an empty instance id are filtered out before grouping, so they never
+            // Instances with an empty work id are filtered out before grouping, so they never
             // join a work's group.
             FSharpMap<string, FSharpList<SceneInstance>> typedByWork =
                 MapModule.OfList(
-                    ListModule.GroupBy<SceneInstance, string>(
-                        InstanceIdSelector.InstanceIdSelectorValue,
-                        ListModule.Filter<SceneInstance>(InstanceFilter.NonEmptyInstanceIdFilterValue, ledger.InstancesValue)));
+                    ListModule.Map(GroupByKeyBuilder.Instance, ListModule.GroupBy<Tuple<string, SceneInstance>, string>(
+                        PairKeySelector.Instance,
+                        ListModule.Collect(new LookupKeysProjector(ir), ListModule.Filter<SceneInstance>(HasIdFilter.Instance, ledger.InstancesValue)))));
             FSharpList<Tuple<int, FSharpList<SceneInstance>, LayoutScheduleRow>> workRows =
                 ListModule.MapIndexed<IrWork, Tuple<int, FSharpList<SceneInstance>, LayoutScheduleRow>>(
                     new LayoutRowBuilder(ir, typedChannels, typedByWork),

@@ -304,7 +304,7 @@ namespace Melronor.Export.CadTwinMedia
       var schedLw = isA3 ? 0.50 : 1.0;
       var headers = scheduleHeadersFor(model.LanguageStore);
       var schedWidths = ListModule.Map(new ColumnWidthScaler(schedLw), FSharpList<double>.Cons(60.0, FSharpList<double>.Cons(300.0, FSharpList<double>.Cons(520.0, FSharpList<double>.Cons(420.0, FSharpList<double>.Cons(130.0, FSharpList<double>.Cons(120.0, FSharpList<double>.Cons(120.0, FSharpList<double>.Cons(120.0, FSharpList<double>.Cons(120.0, FSharpList<double>.Cons(200.0, FSharpList<double>.Cons(200.0, FSharpList<double>.Empty))))))))))));
-      var schedRows = ListModule.Map(RowCellsSelector.any, model.RowsStore);
+      var schedRows = ListModule.Map(RowCellsSelector.Instance, model.RowsStore);
       var pt = new PdfTable(headers, schedWidths, schedRows, ts, sz);
       doc.RenderPaginatedTable(tb, pt, topBanner, bottomInset);
       return Iso7200PdfWriter.generatedFile("layout.pdf", doc).Bytes;

@@ -54,7 +54,7 @@ internal static global::Microsoft.FSharp.Collections.FSharpList<string> parseGua
     [global::Microsoft.FSharp.Core.CompilationArgumentCounts([1, 1, 1, 1])]
 internal static bool refAllowedInCutWith(global::Melronor.Ir.ControlProjectIr ir, global::Microsoft.FSharp.Collections.FSharpSet<string> keptSystemSet, string sysScope, string refTxt)
     {
-        var normalized = normGuardExprRef(refTxt);
+        var normalized = TypedPlcIr.NormalizeReference(refTxt);
         // Token references always survive the cut, whatever systems are kept.
         if (normalized.StartsWith("token.", global::System.StringComparison.Ordinal))
         {
@@ -238,7 +238,7 @@ internal static global::Microsoft.FSharp.Collections.FSharpList<global::Melronor
 
     internal static global::Microsoft.FSharp.Collections.FSharpList<string> splitGuardRefSegments(string rawRef)
     {
-        var baseTxt = normGuardExprRef(rawRef);
+        var baseTxt = TypedPlcIr.NormalizeReference(rawRef);
         var resultSegs = new System.Collections.Generic.List<string>();
         var currentSb = new System.Text.StringBuilder();
 
@@ -396,8 +396,25 @@ internal static FSharpOption<global::Melronor.Ir.IrWork> resolveWorkRefInIr(glob
             return global::Microsoft.FSharp.Collections.ListModule.TryFind(new WorkSegmentMatcher(hop3, h1, h2), ir.Works);
         }
 
-        var cand = normGuardExprRef(rawRef);
+        var cand = TypedPlcIr.NormalizeReference(rawRef);
         return global::Microsoft.FSharp.Collections.ListModule.TryFind(new NormalizedWorkIdMatcher(cand), ir.Works);
+    }
+
+
+    /// <summary>
+    /// Adds to set the id of every work that a reference in the guard text exprText resolves to,
+    /// resolving from scopeWork.
+    /// </summary>
+    internal static void AddReferencedWorkIds(global::Melronor.Ir.ControlProjectIr ir, bool isV1, System.Collections.Generic.HashSet<string> set, global::Melronor.Ir.IrWork scopeWork, string exprText)
+    {
+        foreach (var rawRef in parseGuardExprRefs(isV1, exprText))
+        {
+            var resolved = resolveWorkRefInIr(ir, scopeWork, rawRef);
+            if (resolved != null)
+            {
+                set.Add(resolved.Value.Id);
+            }
+        }
     }
 
 
@@ -417,8 +434,8 @@ internal static global::Microsoft.FSharp.Collections.FSharpSet<string> collectIn
                 while (matchInts.TailOrNull != null)
                 {
                     var ilk = matchInts.HeadOrDefault;
-                    itv(ir, isV1, set, work, ilk.Expr);
-                    itv(ir, isV1, set, work, ilk.SourceExpr);
+                    AddReferencedWorkIds(ir, isV1, set, work, ilk.Expr);
+                    AddReferencedWorkIds(ir, isV1, set, work, ilk.SourceExpr);
                     matchInts = matchInts.TailOrNull;
                 }
 
@@ -430,8 +447,8 @@ internal static global::Microsoft.FSharp.Collections.FSharpSet<string> collectIn
                     while (innerInts.TailOrNull != null)
                     {
                         var ilk = innerInts.HeadOrDefault;
-                        itv(ir, isV1, set, work, ilk.Expr);
-                        itv(ir, isV1, set, work, ilk.SourceExpr);
+                        AddReferencedWorkIds(ir, isV1, set, work, ilk.Expr);
+                        AddReferencedWorkIds(ir, isV1, set, work, ilk.SourceExpr);
                         innerInts = innerInts.TailOrNull;
                     }
 
@@ -444,8 +461,8 @@ internal static global::Microsoft.FSharp.Collections.FSharpSet<string> collectIn
                     var pair = matchEffInts.HeadOrDefault;
                     var idWork = pair.Item1;
                     var ilk = pair.Item2;
-                    itv(ir, isV1, set, idWork, ilk.Expr);
-                    itv(ir, isV1, set, idWork, ilk.SourceExpr);
+                    AddReferencedWorkIds(ir, isV1, set, idWork, ilk.Expr);
+                    AddReferencedWorkIds(ir, isV1, set, idWork, ilk.SourceExpr);
                     matchEffInts = matchEffInts.TailOrNull;
                 }
             }

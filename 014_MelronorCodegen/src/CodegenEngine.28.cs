@@ -182,8 +182,8 @@ namespace Melronor.Codegen
             /// </summary>
             public override FSharpOption<string> Invoke(string r)
             {
-                string normalized = normGuardExprRef(r);
-                // The check runs after normalization, so any spelling normGuardExprRef maps onto
+                string normalized = TypedPlcIr.NormalizeReference(r);
+                // The check runs after normalization, so any spelling NormalizeReference maps onto
                 // the prefix is also accepted.
                 if (normalized.StartsWith("token.", StringComparison.Ordinal))
                 {

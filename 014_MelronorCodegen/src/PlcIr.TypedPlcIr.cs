@@ -177,6 +177,53 @@ namespace Melronor.Codegen
                 return hash;
             }
 
+            /// <summary>
+            /// Structural forms of GetHashCode, Equals and CompareTo, as an F# record has them; the
+            /// fields are taken in declaration order with the caller's comparer.
+            /// </summary>
+            public int GetHashCode(System.Collections.IEqualityComparer comp)
+            {
+                int hash = 0;
+                hash = MixHash(hash, LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, ManagedLatchWorkIds2));
+                hash = MixHash(hash, LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, TerminalDirectOriginWorks2));
+                hash = MixHash(hash, LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, TerminalOriginCalls2));
+                hash = MixHash(hash, LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, AllOriginCalls2));
+                hash = MixHash(hash, LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, OriginSinkSetValue));
+                hash = MixHash(hash, LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, OriginEntries));
+                hash = MixHash(hash, HasOriginFlow2 ? 1 : 0);
+                return hash;
+            }
+
+            public bool Equals(object obj, System.Collections.IEqualityComparer comp)
+            {
+                OriginPostureSummary other = obj as OriginPostureSummary;
+                return other != null
+                    && HasOriginFlow2 == other.HasOriginFlow2
+                    && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, OriginEntries, other.OriginEntries)
+                    && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, OriginSinkSetValue, other.OriginSinkSetValue)
+                    && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, AllOriginCalls2, other.AllOriginCalls2)
+                    && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, TerminalOriginCalls2, other.TerminalOriginCalls2)
+                    && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, TerminalDirectOriginWorks2, other.TerminalDirectOriginWorks2)
+                    && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, ManagedLatchWorkIds2, other.ManagedLatchWorkIds2);
+            }
+
+            public int CompareTo(object obj, System.Collections.IComparer comp)
+            {
+                OriginPostureSummary other = (OriginPostureSummary)obj;
+                if (other == null)
+                {
+                    return 1;
+                }
+                int result = HasOriginFlow2.CompareTo(other.HasOriginFlow2);
+                if (result == 0) result = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, OriginEntries, other.OriginEntries);
+                if (result == 0) result = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, OriginSinkSetValue, other.OriginSinkSetValue);
+                if (result == 0) result = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, AllOriginCalls2, other.AllOriginCalls2);
+                if (result == 0) result = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, TerminalOriginCalls2, other.TerminalOriginCalls2);
+                if (result == 0) result = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, TerminalDirectOriginWorks2, other.TerminalDirectOriginWorks2);
+                if (result == 0) result = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, ManagedLatchWorkIds2, other.ManagedLatchWorkIds2);
+                return result;
+            }
+
             private static int MixHash(int hash, int value)
             {
                 // Golden-ratio style mix: 0x9E3779B9 as a signed int, plus the shifted previous

@@ -10,7 +10,7 @@ namespace Melronor.Codegen
     {
         /// <summary>
         /// Wraps a two-argument curried string function. Each partial application is returned
-        /// wrapped in a StringClosure instead of as the raw inner result.
+        /// wrapped in an ApplyStringFunc instead of as the raw inner result.
         /// </summary>
         internal sealed class CurriedStringClosure : FSharpFunc<string, FSharpFunc<string, string>>
         {
@@ -26,7 +26,7 @@ namespace Melronor.Codegen
                 // The first argument is applied right away. The second is applied later, through
                 // the returned closure.
                 FSharpFunc<string, string> partial = innerFunction.Invoke(value);
-                return new StringClosure(partial);
+                return new ApplyStringFunc(partial);
             }
         }
 

@@ -74,7 +74,7 @@ namespace Melronor.Codegen
                 int id = PlcProgram.AddNode(nextId, nodes, "block", ty, "", ty, x, y, 168, h, inputs, global::Microsoft.FSharp.Collections.FSharpList<PlcProgram.Port>.Cons(new PlcProgram.Port("ENO", 168, 42), global::Microsoft.FSharp.Collections.FSharpList<PlcProgram.Port>.Cons(new PlcProgram.Port("OUT", 168, 68), global::Microsoft.FSharp.Collections.FSharpList<PlcProgram.Port>.Empty)), false);
                 // EN is powered before the input wires are added. The block must already exist in
                 // nodes, so AddNode has to run first.
-                PlcProgram.ConnectPower(nodes, wires, rail, enable, id, "EN");
+                PlcProgram.ConnectSources(nodes, wires, rail, enable, id, "EN");
                 int k = 0;
                 global::Microsoft.FSharp.Collections.FSharpList<PlcProgram.Signal> xs = signals;
                 // The walk stops at the empty-list sentinel, whose TailOrNull is null. An empty

@@ -31,7 +31,7 @@ public static partial class CoreEngine
         public override FSharpFunc<string, string> Invoke(string arg10)
         {
             FSharpFunc<string, string> arg20 = this.clo1.Invoke(arg10);
-            return new bop(arg20);
+            return new FormatArgB2(arg20);
         }
     }
 
@@ -751,5 +751,7 @@ public static partial class CoreEngine
     internal sealed partial class WorkReferenceMatches : FSharpFunc<WorkDecl, bool>
     {
         public string reference;
+
+        public override bool Invoke(WorkDecl w) => MatchesReference(reference, w);
     }
 }

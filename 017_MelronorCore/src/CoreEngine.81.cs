@@ -13,16 +13,16 @@ public static partial class CoreEngine
   /// </summary>
   internal static bool MatchesReference(string reference, WorkDecl w)
   {
-    if (string.Equals(reference, w.component))
+    if (string.Equals(reference, w.Name))
       return true;
 
-    return reference.EndsWith("." + w.component, StringComparison.Ordinal);
+    return reference.EndsWith("." + w.Name, StringComparison.Ordinal);
   }
 
   internal static bool MatchesFlowWork(ApiDecl api, FSharpList<WorkDecl> works, FSharpOption<string> flowNameOpt)
   {
-    // The api name takes precedence over the route path.
-    var value = api.api ?? api.routePath;
+    // The command target takes precedence over the shortcut target.
+    var value = api.CommandRef ?? api.ShortcutRef;
     if (value is null)
       return false;
 

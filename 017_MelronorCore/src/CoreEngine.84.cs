@@ -437,8 +437,7 @@ public static partial class CoreEngine {
     }
   }
   /// <summary>
-  /// Predicate bound to one document. Its answer can change if that document gains or loses names
-  /// between calls.
+  /// Predicate bound to one document: the reserved names depend on that document's schema.
   /// </summary>
   [Serializable]
   internal sealed class bvm : FSharpFunc<string, bool> {
@@ -449,7 +448,7 @@ public static partial class CoreEngine {
     }
     /// <summary>
     /// Returns true when the name is empty, or is a valid identifier that the document does not
-    /// already use.
+    /// reserve.
     /// </summary>
     public override bool Invoke(string name) {
       // An empty name is accepted at once and is never looked up in the document.
@@ -460,10 +459,10 @@ public static partial class CoreEngine {
       // is searched, so invalid names never cost a lookup. For example "Pump1" can pass the
       // pattern and "1Pump" or "my-pump" cannot.
       if (Regex.IsMatch(name, "^[^\\W\\d][\\w]*$") && GuardExpressions.isValidUnquotedIdent(name)) {
-        // A valid name is accepted only if the document does not already use it.
-        return !CoreEngine.exists(sdf, name);
+        // A valid name is accepted only if it is not reserved under the document's schema.
+        return !CoreEngine.isReservedName(sdf, name);
       }
-      // Anything that fails either check is rejected, even when the document does not contain it.
+      // Anything that fails either check is rejected, even when it is not reserved.
       return false;
     }
   }

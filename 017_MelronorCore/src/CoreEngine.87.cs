@@ -50,12 +50,12 @@ namespace Melronor.Core
                 // The bindings are numbered before the origin filter and the match step run.
                 // Because of this, the indices later stored in applied are positions in the full
                 // edgeBindings list, not in the filtered one.
-                FSharpList<Tuple<int, GuardEdgeBinding>> directMatchBindings = ListModule.Choose<Tuple<int, GuardEdgeBinding>, Tuple<int, GuardEdgeBinding>>((FSharpFunc<Tuple<int, GuardEdgeBinding>, FSharpOption<Tuple<int, GuardEdgeBinding>>>)new byy(edge), Microsoft.FSharp.Collections.ListModule.Filter<Tuple<int, GuardEdgeBinding>>((FSharpFunc<Tuple<int, GuardEdgeBinding>, bool>)new byz(origin), Microsoft.FSharp.Collections.ListModule.MapIndexed<GuardEdgeBinding, Tuple<int, GuardEdgeBinding>>((FSharpFunc<int, FSharpFunc<GuardEdgeBinding, Tuple<int, GuardEdgeBinding>>>)bza.eln, edgeBindings)));
+                FSharpList<Tuple<int, GuardEdgeBinding>> directMatchBindings = ListModule.Choose<Tuple<int, GuardEdgeBinding>, Tuple<int, GuardEdgeBinding>>((FSharpFunc<Tuple<int, GuardEdgeBinding>, FSharpOption<Tuple<int, GuardEdgeBinding>>>)new MatchEdgeBinding(edge), Microsoft.FSharp.Collections.ListModule.Filter<Tuple<int, GuardEdgeBinding>>((FSharpFunc<Tuple<int, GuardEdgeBinding>, bool>)new BindingMatchesOrigin(origin), Microsoft.FSharp.Collections.ListModule.MapIndexed<GuardEdgeBinding, Tuple<int, GuardEdgeBinding>>((FSharpFunc<int, FSharpFunc<GuardEdgeBinding, Tuple<int, GuardEdgeBinding>>>)PairIndexWithBinding.Instance, edgeBindings)));
                 // Targets are made distinct by their string key. Several matched bindings that
                 // share one key count as a single target and do not cause a failure here.
-                FSharpList<Tuple<string, Reference>> leafReferences = Microsoft.FSharp.Collections.ListModule.DistinctBy<Tuple<string, Reference>, string>((FSharpFunc<Tuple<string, Reference>, string>)bzb.elo, Microsoft.FSharp.Collections.ListModule.Choose<Tuple<int, GuardEdgeBinding>, Tuple<string, Reference>>((FSharpFunc<Tuple<int, GuardEdgeBinding>, FSharpOption<Tuple<string, Reference>>>)bzc.elp, directMatchBindings));
+                FSharpList<Tuple<string, Reference>> leafReferences = Microsoft.FSharp.Collections.ListModule.DistinctBy<Tuple<string, Reference>, string>((FSharpFunc<Tuple<string, Reference>, string>)ReferenceTextSelector.Instance, Microsoft.FSharp.Collections.ListModule.Choose<Tuple<int, GuardEdgeBinding>, Tuple<string, Reference>>((FSharpFunc<Tuple<int, GuardEdgeBinding>, FSharpOption<Tuple<string, Reference>>>)ParseBindingReference.Instance, directMatchBindings));
                 // No match, or more than one distinct target among the matched bindings.
-                if (directMatchBindings.TailOrNull == null || leafReferences.Length != 1 || leafReferences.Length != Microsoft.FSharp.Collections.ListModule.Distinct<string>(Microsoft.FSharp.Collections.ListModule.Map<Tuple<int, GuardEdgeBinding>, string>((FSharpFunc<Tuple<int, GuardEdgeBinding>, string>)bzd.elq, directMatchBindings)).Length)
+                if (directMatchBindings.TailOrNull == null || leafReferences.Length != 1 || leafReferences.Length != Microsoft.FSharp.Collections.ListModule.Distinct<string>(Microsoft.FSharp.Collections.ListModule.Map<Tuple<int, GuardEdgeBinding>, string>((FSharpFunc<Tuple<int, GuardEdgeBinding>, string>)TrimBindingValue.Instance, directMatchBindings)).Length)
                 {
                     return dtl(origin, dummyToken, null);
                 }
@@ -65,12 +65,12 @@ namespace Melronor.Core
                 FSharpList<Segment> segments = leaf_header.segments;
                 bool directResult;
                 // A path of exactly one segment is looked up in the current system. The segment
-                // must have an empty identtype list, and it must match exactly one observation
+                // must have an empty index list, and it must match exactly one observation
                 // there.
                 if (segments.TailOrNull != null && segments.TailOrNull.TailOrNull == null)
                 {
                     Segment single = segments.HeadOrDefault;
-                    if (single.identtype.TailOrNull != null)
+                    if (single.Indices.TailOrNull != null)
                     {
                         directResult = false;
                     }
@@ -78,24 +78,24 @@ namespace Melronor.Core
                     {
                         // If currentSystemIndex is outside the systems list, TryItem yields None.
                         // The reference then counts as unresolved instead of throwing.
-                        FSharpOption<SystemDecl> singleContextOpt = Microsoft.FSharp.Collections.ListModule.TryItem<SystemDecl>(origin.SystemIndex, context.contents.model.systems);
+                        FSharpOption<SystemDecl> singleContextOpt = Microsoft.FSharp.Collections.ListModule.TryItem<SystemDecl>(origin.SystemIndex, context.contents.DeclaredProject.Systems);
                         // The count must be exactly one. Zero matches fail, and so do duplicate
                         // observations with the same name.
-                        FSharpOption<bool> @bool = singleContextOpt != null ? FSharpOption<bool>.Some(Microsoft.FSharp.Collections.ListModule.Filter<ObserveDecl>((FSharpFunc<ObserveDecl, bool>)new bze(single), singleContextOpt.Value.Observes).Length == 1) : null;
+                        FSharpOption<bool> @bool = singleContextOpt != null ? FSharpOption<bool>.Some(Microsoft.FSharp.Collections.ListModule.Filter<ObserveDecl>((FSharpFunc<ObserveDecl, bool>)new ObserveMatchesAlias(single), singleContextOpt.Value.Observes).Length == 1) : null;
                         directResult = @bool != null ? @bool.Value : false;
                     }
                 }
-                else if (segments.TailOrNull != null && segments.TailOrNull.TailOrNull.TailOrNull == null && segments.TailOrNull.HeadOrDefault.identtype.TailOrNull == null)
+                else if (segments.TailOrNull != null && segments.TailOrNull.TailOrNull.TailOrNull == null && segments.TailOrNull.HeadOrDefault.Indices.TailOrNull == null)
                 {
                     Segment sysSeg = segments.HeadOrDefault;
                     Segment varSeg = segments.TailOrNull.HeadOrDefault;
-                    FSharpList<SystemDecl> systemMatches = Microsoft.FSharp.Collections.ListModule.Filter<SystemDecl>((FSharpFunc<SystemDecl, bool>)new bzf(sysSeg), context.contents.model.systems);
+                    FSharpList<SystemDecl> systemMatches = Microsoft.FSharp.Collections.ListModule.Filter<SystemDecl>((FSharpFunc<SystemDecl, bool>)new SystemMatchesOwner(sysSeg), context.contents.DeclaredProject.Systems);
                     // The system name must match exactly one declared system. A missing name or a
                     // duplicated system name both fail.
                     if (systemMatches.TailOrNull != null && systemMatches.TailOrNull.TailOrNull == null)
                     {
                         SystemDecl m = systemMatches.HeadOrDefault;
-                        directResult = Microsoft.FSharp.Collections.ListModule.Filter<ObserveDecl>((FSharpFunc<ObserveDecl, bool>)new bzg(varSeg), m.Observes).Length == 1;
+                        directResult = Microsoft.FSharp.Collections.ListModule.Filter<ObserveDecl>((FSharpFunc<ObserveDecl, bool>)new ObserveMatchesAlias2(varSeg), m.Observes).Length == 1;
                     }
                     else
                     {
@@ -136,6 +136,17 @@ namespace Melronor.Core
 
                 return dtl(origin, dummyToken, null);
             }
+        }
+
+        /// <summary>
+        /// A legacy edge that no guard edge binding resolves: no binding for this scope and
+        /// expression, several different pulse targets, or a target that is not exactly one
+        /// declared BOOL observe.
+        /// </summary>
+        internal static FSharpResult<Expr, Problem> dtl(ExpressionOrigin origin, Token token, Unit unitVar)
+        {
+            return FSharpResult<Expr, Problem>.NewError(new Problem(ProblemKind.Unresolved, token,
+                "Legacy edge in '" + origin.ScopePath + "' needs exactly one guard edge binding for this scope and expression whose pulse reference names one declared BOOL observe; no implicit pulse is created."));
         }
 
         [Serializable]
@@ -221,7 +232,7 @@ namespace Melronor.Core
             {
                 // Identifiers are compared ordinally and case-sensitively against the segment
                 // text.
-                return string.Equals(v.identifier, this.single.chars);
+                return string.Equals(v.Name, this.single.Name);
             }
         }
 
@@ -239,7 +250,7 @@ namespace Melronor.Core
             public override bool Invoke(SystemDecl s)
             {
                 // System names must match the segment text exactly, including case.
-                return string.Equals(s.Name, this.sysSeg.chars);
+                return string.Equals(s.Name, this.sysSeg.Name);
             }
         }
 
@@ -257,7 +268,7 @@ namespace Melronor.Core
             public override bool Invoke(VariableDecl v)
             {
                 // Observation names must match the segment text exactly, including case.
-                return string.Equals(v.identifier, this.varSeg.chars);
+                return string.Equals(v.Name, this.varSeg.Name);
             }
         }
 
@@ -358,8 +369,8 @@ namespace Melronor.Core
 
             public override string Invoke(Minted4IdBundle item)
             {
-                // Projects the sdmid field, for use as a key or a value in list operations.
-                return item.sdmid;
+                // Projects the LogicId field, for use as a key or a value in list operations.
+                return item.LogicId;
             }
 
             internal static readonly bzt elx = new bzt();
@@ -373,7 +384,7 @@ namespace Melronor.Core
 
             public override string Invoke(Minted4IdBundle t) {
                 // Same projection as bzt, kept as a separate closure instance.
-                return t.sdmid;
+                return t.LogicId;
             }
 
             internal static readonly bzu ely = new bzu();
@@ -669,6 +680,12 @@ namespace Melronor.Core
         internal sealed partial class cak : FSharpFunc<string, FSharpFunc<string, string>> {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             public FSharpFunc<string, FSharpFunc<string, string>> clo1;
+
+            public override FSharpFunc<string, string> Invoke(string arg10)
+            {
+                FSharpFunc<string, string> clo2 = this.clo1.Invoke(arg10);
+                return new caj(clo2);
+            }
         }
     }
 }

@@ -34,7 +34,7 @@ namespace Melronor.Core
                 // Builds the "ref:label" key; both parts are strings, so a key like "A.B:open"
                 // comes from ref "A.B" and label "open".
                 var format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s:%s"));
-                InterlockKeyFormat clo = new InterlockKeyFormat(format);
+                FormatArgB1 clo = new FormatArgB1(format);
                 // The ref path goes through the uid and observer maps first, so two declarations
                 // that name the same target by different paths give the same key.
                 string item = dua(sdf, refUidMap, varObsApiProdMap, FSharpOption<string>.Some(ilk.Expr));
@@ -134,18 +134,6 @@ namespace Melronor.Core
                 FSharpFunc<EndpointRole, FSharpFunc<string, string>> format = PrintfModule.PrintFormatToStringThen<FSharpFunc<EndpointRole, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<EndpointRole, FSharpFunc<string, string>>, Unit, string, string, Tuple<EndpointRole, string>>("%A:%s"));
                 return FSharpFunc<EndpointRole, string>.InvokeFast(new EndpointFormat(format), it.Role, dty(refUidMap, it.Ref));
             }
-        }
-
-        internal sealed class TextMapFunc : FSharpFunc<string, string>
-        {
-            internal static readonly TextMapFunc Instance = new TextMapFunc();
-
-            [DebuggerNonUserCode]
-            internal TextMapFunc()
-            {
-            }
-
-            public override string Invoke(string text) => transformText(text);
         }
 
         internal sealed class Format3Tail : FSharpFunc<string, string>
@@ -385,10 +373,10 @@ namespace Melronor.Core
             }
 
             /// <summary>
-            /// Two-argument closure so evaluateBinding can recurse with a growing visited set while
+            /// Two-argument closure so evalCallChain can recurse with a growing visited set while
             /// cbByIdx and targetEvals stay fixed for the whole work.
             /// </summary>
-            public override Tuple<int, int, int> Invoke(FSharpSet<int> visited, int idx) => evaluateBinding(cbByIdx, targetEvals, visited, idx);
+            public override Tuple<int, int, int> Invoke(FSharpSet<int> visited, int idx) => evalCallChain(cbByIdx, targetEvals, visited, idx);
         }
 
         internal sealed class UnvisitedBindingFilter : FSharpFunc<int, bool>
@@ -426,7 +414,7 @@ namespace Melronor.Core
             /// Each root evaluation starts from an empty visited set, so visits in one binding's
             /// walk do not hide nodes from another's.
             /// </summary>
-            public override Tuple<int, int, int> Invoke(CallBindingDecl cb) => evaluateBinding(cbByIdx, targetEvals, SetModule.Empty<int>(), cb.CallIndex);
+            public override Tuple<int, int, int> Invoke(CallBindingDecl cb) => evalCallChain(cbByIdx, targetEvals, SetModule.Empty<int>(), cb.CallIndex);
         }
 
         /// <summary>

@@ -9,7 +9,19 @@ using Microsoft.FSharp.Core.CompilerServices;
 
 namespace Melronor.Core {
   public static partial class CoreEngine {
-    internal sealed partial class cet : FSharpFunc<Tuple<string, FSharpOption<string>, FSharpList<WorkDecl>, FSharpList<CausalLink>>, Tuple<int, int, int>> {
+    /// <summary>
+    /// Score of one chain as (total, first), reckoned as the final pick below reckons it: steps =
+    /// depth + second + flagged, rest = steps * dt + third, total = first + rest; every sum
+    /// saturates to 0..int.MaxValue.
+    /// </summary>
+    internal static Tuple<int, int> duk(int dt, int first, int depth, int second, int flagged, int third) {
+      static int Saturate(long value) => (int)Math.Clamp(value, 0L, 2147483647L);
+      int steps = Saturate((long)depth + Saturate((long)second + flagged));
+      int rest = Saturate((long)Saturate((long)steps * dt) + third);
+      return new Tuple<int, int>(Saturate((long)first + rest), first);
+    }
+
+    internal sealed partial class ProjectWhenEval : FSharpFunc<Tuple<string, FSharpOption<string>, FSharpList<WorkDecl>, FSharpList<CausalLink>>, Tuple<int, int, int>> {
       /// <summary>
       /// Builds a step graph from the causal links and orders it topologically. Each step takes the
       /// costliest chain through its predecessors, and the method returns the largest (total,
@@ -104,10 +116,10 @@ namespace Melronor.Core {
           }
         }
         // Steps left unplaced lie on a cycle or downstream of one. They go at the end, sorted by
-        // the key that cer builds from the steps, so the order covers every index exactly once.
+        // the key that NodeOrderKey builds from the steps, so the order covers every index exactly once.
         if (order.Count < count) {
-          cer sortKey = new cer(works);
-          ces isLeft = new ces(placed);
+          NodeOrderKey sortKey = new NodeOrderKey(works);
+          NotInTopo isLeft = new NotInTopo(placed);
           ListCollector<int> allIndices = default(ListCollector<int>);
           for (int i = 0; i < count; i++) {
             allIndices.Add(i);
@@ -161,7 +173,7 @@ namespace Melronor.Core {
           // The score of each predecessor's path is computed as if the current step were added to
           // it, so predecessors are compared on the whole extended chain and not on their own
           // totals alone.
-          Tuple<int, int> bestScore = CoreEngine.duk<int>(dt,
+          Tuple<int, int> bestScore = CoreEngine.duk(dt,
             Saturate((long)firstTotals[best] + first),
             Saturate((long)depths[best] + 1L),
             Saturate((long)secondTotals[best] + second),
@@ -169,7 +181,7 @@ namespace Melronor.Core {
             Saturate((long)thirdTotals[best] + third));
           for (int p = 1; p < preds.Count; p++) {
             int candidate = preds[p];
-            Tuple<int, int> score = CoreEngine.duk<int>(dt,
+            Tuple<int, int> score = CoreEngine.duk(dt,
               Saturate((long)firstTotals[candidate] + first),
               Saturate((long)depths[candidate] + 1L),
               Saturate((long)secondTotals[candidate] + second),

@@ -108,7 +108,7 @@ namespace Melronor.Export.Electrical
                 // LOGICAL_UNBOUND.
                 string severity = string.Equals(r.Kind, "UNSUPPORTED_TEXT") ? "UNSUPPORTED_TEXT" : "LOGICAL_UNBOUND";
                 // The cell order must match the order of the table's columns.
-                return ListModule.OfArray(new string[] { r.Id, r.Kind, r.Direction, r.DataType, r.Logical, ownersText(r), severity });
+                return ListModule.OfArray(new string[] { r.Id, r.Kind, r.Direction, r.DataType, r.Logical, OwnerChainMapper.Instance.Invoke(r.Owners), severity });
             }
 
             internal static readonly ChannelRowFormatter Instance = new ChannelRowFormatter();

@@ -10,6 +10,8 @@ namespace Melronor.Export.Electrical
   {
     internal sealed partial class CurriedStringPartial : FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>>>
     {
+      public FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>>> CapturedStringFunction;
+
       internal CurriedStringPartial(FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>>> capturedStringFunction)
       {
         this.CapturedStringFunction = capturedStringFunction;
@@ -22,7 +24,7 @@ namespace Melronor.Export.Electrical
       public override FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>> Invoke(string argument)
       {
         FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>> next = CapturedStringFunction.Invoke(argument);
-        return new Int5ToStringForwarder(next);
+        return new IntQuintPartial(next);
       }
     }
 
@@ -421,6 +423,16 @@ namespace Melronor.Export.Electrical
       /// Holds a function taking four strings one at a time and returning a string.
       /// </summary>
       public FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>> CapturedStringQuadrupleFunction;
+
+      internal StringCurryCapture3(FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>> capturedStringQuadrupleFunction)
+      {
+        this.CapturedStringQuadrupleFunction = capturedStringQuadrupleFunction;
+      }
+
+      public override FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> Invoke(string argument)
+      {
+        return new StringTripleCallPartial(CapturedStringQuadrupleFunction.Invoke(argument));
+      }
     }
   }
 }

@@ -14,6 +14,13 @@ namespace Melronor.Export.Electrical
   {
     internal sealed partial class EnglishAddressConflictsProgress : FSharpFunc<int, FSharpFunc<int, string>>
     {
+      public FSharpFunc<int, FSharpFunc<int, string>> clo1;
+
+      internal EnglishAddressConflictsProgress(FSharpFunc<int, FSharpFunc<int, string>> clo1)
+      {
+        this.clo1 = clo1;
+      }
+
       /// <summary>
       /// Applies the first argument, then wraps the partial result in km so the second argument is
       /// taken by a separate call.
@@ -21,7 +28,7 @@ namespace Melronor.Export.Electrical
       public override FSharpFunc<int, string> Invoke(int value)
       {
         FSharpFunc<int, string> applied = clo1.Invoke(value);
-        return new ElectricalSchematicCadEmitter.km(applied);
+        return new ElectricalSchematicCadEmitter.IntForwarder(applied);
       }
     }
 

@@ -355,7 +355,7 @@ namespace Melronor.Export.Electrical
                 // Each budget line becomes one table row. The row count is used later to place the
                 // totals under the table.
                 FSharpList<FSharpList<string>>
-                    rows = ListModule.Map<PowerBudgetLine, FSharpList<string>>(PowerBudgetLineMapper.Instance, budget.Lines);
+                    rows = ListModule.Map<PowerBudgetLine, FSharpList<string>>(IoBomWorkbookEmitter.PowerBudgetRow.Instance, budget.Lines);
                 int
                     rowCount = rows.Length;
                 drawTableWithHeights(canvas, 450.0d, 518.0d, header_1, rows, 11.2d, 3.5d, 2.5d);

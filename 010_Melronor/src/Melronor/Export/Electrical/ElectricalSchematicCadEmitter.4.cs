@@ -291,7 +291,7 @@ namespace Melronor.Export.Electrical
             // The sheet id is the drawing base plus the 1-based number padded to two digits. For
             // base "E" and index 2 this gives "E-03". From index 99 on, the number is three digits
             // wide.
-            return new SchematicSheet(i, kind2, title2, FSharpFunc<string, int>.InvokeFast<string>(new ElectricalSchematicCadEmitter.SheetIdFormatter(fSharpFunc), dwgBase, index + 1), primitives);
+            return new SchematicSheet(i, kind2, title2, FSharpFunc<string, int>.InvokeFast<string>(new ElectricalSchematicCadEmitter.StringIntCurry(fSharpFunc), dwgBase, index + 1), primitives);
         }
 
         /// <summary>
@@ -318,7 +318,7 @@ namespace Melronor.Export.Electrical
                 if (n > 1)
                 {
                     FSharpFunc<int, FSharpFunc<int, string>> fSharpFunc = PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<int, string>>>(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>("Blattverzeichnis Fortsetzung (%d/%d)"));
-                    return FSharpFunc<int, int>.InvokeFast<string>(new ElectricalSchematicCadEmitter.GermanDirectoryFormatter(fSharpFunc), i + 1, n);
+                    return FSharpFunc<int, int>.InvokeFast<string>(new ElectricalSchematicCadEmitter.IntIntCurry(fSharpFunc), i + 1, n);
                 }
                 return "Blattverzeichnis (Vollständig)";
             }
@@ -327,7 +327,7 @@ namespace Melronor.Export.Electrical
                 if (n > 1)
                 {
                     FSharpFunc<int, FSharpFunc<int, string>> fSharpFunc2 = PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<int, string>>>(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>("図面シート目次 (%d/%d)"));
-                    return FSharpFunc<int, int>.InvokeFast<string>(new ElectricalSchematicCadEmitter.JapaneseDirectoryFormatter(fSharpFunc2), i + 1, n);
+                    return FSharpFunc<int, int>.InvokeFast<string>(new ElectricalSchematicCadEmitter.IntIntCurry(fSharpFunc2), i + 1, n);
                 }
                 return "図面シート目次 (全件)";
             }
@@ -336,7 +336,7 @@ namespace Melronor.Export.Electrical
                 if (n > 1)
                 {
                     FSharpFunc<int, FSharpFunc<int, string>> fSharpFunc3 = PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<int, string>>>(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>("전체 도면 목차 (%d/%d)"));
-                    return FSharpFunc<int, int>.InvokeFast<string>(new ElectricalSchematicCadEmitter.KoreanDirectoryFormatter(fSharpFunc3), i + 1, n);
+                    return FSharpFunc<int, int>.InvokeFast<string>(new ElectricalSchematicCadEmitter.IntIntCurry(fSharpFunc3), i + 1, n);
                 }
                 return "전체 도면 목차 (Sheet Directory)";
             }
@@ -345,7 +345,7 @@ namespace Melronor.Export.Electrical
             if (n > 1)
             {
                 FSharpFunc<int, FSharpFunc<int, string>> fSharpFunc4 = PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<int, string>>>(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>("Complete drawing sheet directory (%d/%d)"));
-                return FSharpFunc<int, int>.InvokeFast<string>(new ElectricalSchematicCadEmitter.EnglishDirectoryFormatter(fSharpFunc4), i + 1, n);
+                return FSharpFunc<int, int>.InvokeFast<string>(new ElectricalSchematicCadEmitter.IntIntCurry(fSharpFunc4), i + 1, n);
             }
             return "Complete drawing sheet directory";
         }

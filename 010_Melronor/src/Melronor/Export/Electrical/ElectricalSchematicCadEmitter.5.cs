@@ -30,7 +30,7 @@ public static partial class ElectricalSchematicCadEmitter
                 // n = 3 gives "(1/3)", and the last page, i = 2, gives "(3/3)". Neither value is
                 // checked against the other.
                 return FSharpFunc<int, int>.InvokeFast<string>(
-                    new GermanRackLayoutProgress(a),
+                    new IntIntCurry(a),
                     i + 1,
                     n);
             }
@@ -47,7 +47,7 @@ public static partial class ElectricalSchematicCadEmitter
                         new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>(
                             "PLC ラック構成およびネットワークトポロジ (%d/%d)"));
                 return FSharpFunc<int, int>.InvokeFast<string>(
-                    new JapaneseRackLayoutProgress(a),
+                    new IntIntCurry(a),
                     i + 1,
                     n);
             }
@@ -64,7 +64,7 @@ public static partial class ElectricalSchematicCadEmitter
                         new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>(
                             "PLC 랙 실장도 및 네트워크 구성도 (%d/%d)"));
                 return FSharpFunc<int, int>.InvokeFast<string>(
-                    new KoreanRackLayoutProgress(a),
+                    new IntIntCurry(a),
                     i + 1,
                     n);
             }
@@ -80,7 +80,7 @@ public static partial class ElectricalSchematicCadEmitter
                     new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>(
                         "PLC rack layout and network topology (%d/%d)"));
             return FSharpFunc<int, int>.InvokeFast<string>(
-                new EnglishRackLayoutProgress(a),
+                new IntIntCurry(a),
                 i + 1,
                 n);
         }
@@ -104,7 +104,7 @@ public static partial class ElectricalSchematicCadEmitter
                         new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>(
                             "E/A-Baugruppenübersicht (%d/%d)"));
                 return FSharpFunc<int, int>.InvokeFast<string>(
-                    new GermanIoSummaryProgress(a),
+                    new IntIntCurry(a),
                     i + 1,
                     n);
             }
@@ -121,7 +121,7 @@ public static partial class ElectricalSchematicCadEmitter
                         new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>(
                             "I/O モジュール一覧 (%d/%d)"));
                 return FSharpFunc<int, int>.InvokeFast<string>(
-                    new JapaneseIoSummaryProgress(a),
+                    new IntIntCurry(a),
                     i + 1,
                     n);
             }
@@ -138,7 +138,7 @@ public static partial class ElectricalSchematicCadEmitter
                         new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>(
                             "I/O 모듈 및 하드웨어 집계표 (%d/%d)"));
                 return FSharpFunc<int, int>.InvokeFast<string>(
-                    new KoreanIoSummaryProgress(a),
+                    new IntIntCurry(a),
                     i + 1,
                     n);
             }
@@ -153,7 +153,7 @@ public static partial class ElectricalSchematicCadEmitter
                     new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>(
                         "I/O module summary (%d/%d)"));
             return FSharpFunc<int, int>.InvokeFast<string>(
-                new EnglishIoSummaryProgress(a),
+                new IntIntCurry(a),
                 i + 1,
                 n);
         }
@@ -177,7 +177,7 @@ public static partial class ElectricalSchematicCadEmitter
                         new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>(
                             "Logische Ports ohne Hardwarebindung (%d/%d)"));
                 return FSharpFunc<int, int>.InvokeFast<string>(
-                    new GermanLogicalPortsProgress(a),
+                    new IntIntCurry(a),
                     i + 1,
                     n);
             }
@@ -194,7 +194,7 @@ public static partial class ElectricalSchematicCadEmitter
                         new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>(
                             "ハードウェア未割当の論理ポート (%d/%d)"));
                 return FSharpFunc<int, int>.InvokeFast<string>(
-                    new JapaneseLogicalPortsProgress(a),
+                    new IntIntCurry(a),
                     i + 1,
                     n);
             }
@@ -211,7 +211,7 @@ public static partial class ElectricalSchematicCadEmitter
                         new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>(
                             "하드웨어 미할당 논리 포트 (%d/%d)"));
                 return FSharpFunc<int, int>.InvokeFast<string>(
-                    new KoreanLogicalPortsProgress(a),
+                    new IntIntCurry(a),
                     i + 1,
                     n);
             }
@@ -226,7 +226,7 @@ public static partial class ElectricalSchematicCadEmitter
                     new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>(
                         "Logical ports without hardware (%d/%d)"));
             return FSharpFunc<int, int>.InvokeFast<string>(
-                new EnglishLogicalPortsProgress(a),
+                new IntIntCurry(a),
                 i + 1,
                 n);
         }
@@ -251,7 +251,7 @@ public static partial class ElectricalSchematicCadEmitter
                         new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>(
                             "주소 배치 진단 및 충돌 (%d/%d)"));
                 return FSharpFunc<int, int>.InvokeFast<string>(
-                    new KoreanAddressConflictsProgress(a),
+                    new IntIntCurry(a),
                     i + 1,
                     n);
             }

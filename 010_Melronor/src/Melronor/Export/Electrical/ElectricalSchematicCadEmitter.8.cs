@@ -7,6 +7,8 @@ namespace Melronor.Export.Electrical
     {
         internal sealed partial class StringCombineStage1 : FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, string>>>>
         {
+            public Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, string>>>> InnerFunction;
+
             /// <summary>
             /// Applies the first string argument to InnerFunction and wraps the partial result, so
             /// the remaining arguments are consumed one at a time in order.
@@ -14,7 +16,7 @@ namespace Melronor.Export.Electrical
             public override Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<string, string>>> Invoke(string arg10)
             {
                 var next = this.InnerFunction.Invoke(arg10);
-                return new ElectricalSchematicCadEmitter.StringCurryWrap2(next);
+                return new ElectricalSchematicCadEmitter.StringCombineStage3(next);
             }
 
         }

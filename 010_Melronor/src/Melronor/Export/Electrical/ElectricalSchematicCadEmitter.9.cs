@@ -9,6 +9,8 @@ namespace Melronor.Export.Electrical
     {
         internal sealed partial class CurriedFormatter : FSharpFunc<int, FSharpFunc<int, string>>
         {
+            public FSharpFunc<int, FSharpFunc<int, string>> Formatter;
+
             internal CurriedFormatter(FSharpFunc<int, FSharpFunc<int, string>> formatter)
             {
                 this.Formatter = formatter;
@@ -21,7 +23,7 @@ namespace Melronor.Export.Electrical
             public override FSharpFunc<int, string> Invoke(int first)
             {
                 FSharpFunc<int, string> partial = Formatter.Invoke(first);
-                return new FormatWrapper(partial);
+                return new IntAdapter(partial);
             }
         }
 
@@ -46,7 +48,7 @@ namespace Melronor.Export.Electrical
                 // Counts only the channels that BoundChannelFilter keeps; the spare count below is
                 // channelCount minus this value, so it goes negative if more channels pass the
                 // filter than the module declares.
-                int used = ListModule.Filter<ChannelPosition>(BoundChannelFilter.Instance, m.channelsValue).Length;
+                int used = ListModule.Filter<ChannelPosition>(IsBoundChannel.Instance, m.channelsValue).Length;
                 // Slots with no entry in slotFirstSheetMap get "-" in the sheet column rather than
                 // failing the lookup.
                 FSharpOption<string> found = MapModule.TryFind(m.slotValue, slotFirstSheetMap);

@@ -309,7 +309,7 @@ namespace Melronor.Export.Electrical
             }
 
             int index = 0;
-            using (var rowIterator = rows.GetEnumerator())
+            using (var rowIterator = ((System.Collections.Generic.IEnumerable<FSharpList<string>>)rows).GetEnumerator())
             {
                 while (rowIterator.MoveNext())
                 {
@@ -319,7 +319,7 @@ namespace Melronor.Export.Electrical
                     canvas.Line(SchematicLayer.LFrame, x, num2, x + a, num2);
                     double c = x;
                     int loopVar2 = 0;
-                    using (var columnIterator = columns.GetEnumerator())
+                    using (var columnIterator = ((System.Collections.Generic.IEnumerable<Tuple<string, double>>)columns).GetEnumerator())
                     {
                         while (columnIterator.MoveNext())
                         {
@@ -348,7 +348,7 @@ namespace Melronor.Export.Electrical
             // every row.
             double num5 = yTop - rowPitch * (rows.Length + 1);
             double num6 = x;
-            using (var fEnumerator = columns.GetEnumerator())
+            using (var fEnumerator = ((System.Collections.Generic.IEnumerable<Tuple<string, double>>)columns).GetEnumerator())
             {
                 while (fEnumerator.MoveNext())
                 {
@@ -378,7 +378,7 @@ namespace Melronor.Export.Electrical
 
         internal static int moduleCount(ElectricalPlan plan, string kind)
         {
-            FSharpOption<KindSizing> fsharpOption = ListModule.TryFind<KindSizing>(new KindSizingMatchCopy(kind), plan.Allocation.kindSizingList);
+            FSharpOption<KindSizing> fsharpOption = ListModule.TryFind<KindSizing>(new BoundSizingPredicate(kind), plan.Allocation.kindSizingList);
             if (fsharpOption == null)
             {
                 return 0;

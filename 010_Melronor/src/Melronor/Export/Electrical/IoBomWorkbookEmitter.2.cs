@@ -233,7 +233,7 @@ namespace Melronor.Export.Electrical
     public static FSharpList<FSharpList<XlCell>> terminalRows(ElectricalPlan plan)
     {
       // One terminal row per channel position, spares included, in module allocation order.
-      FSharpList<ChannelPosition> positions = ListModule.Collect<ModuleAllocation, ChannelPosition>(IoBomWorkbookEmitter.AllocationChannelsSelector.Instance, plan.Allocation.moduleAllocationList);
+      FSharpList<ChannelPosition> positions = ListModule.Collect<ModuleAllocation, ChannelPosition>(IoBomWorkbookEmitter.ModuleChannelsSelector.Instance, plan.Allocation.moduleAllocationList);
       return ListModule.Map<ChannelPosition, FSharpList<XlCell>>(IoBomWorkbookEmitter.ChannelBomRowMapper.Instance, positions);
     }
   }

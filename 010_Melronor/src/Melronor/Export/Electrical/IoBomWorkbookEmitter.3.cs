@@ -36,7 +36,7 @@ public static partial class IoBomWorkbookEmitter
     // fill the other E%d references, so all of them read the same design-row cell.
     string supplyFormula =
       Microsoft.FSharp.Core.FSharpFunc<int, string>.InvokeFast<int, int, int, Microsoft.FSharp.Core.FSharpFunc<int, string>>(
-        (Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<int, string>>>>>>)new CurrentFuseRatingFormatter(supplyPrinter),
+        supplyPrinter,
         supplyRow, "NOT_REQUIRED_NO_BOUND_CHANNEL", supplyRow, supplyRow, supplyRow).Invoke(supplyRow);
 
     XlCell xlStr = XlCell.NewStr("Total 24VDC load (mA)", XlStyle.SectionHeader);
@@ -63,7 +63,7 @@ public static partial class IoBomWorkbookEmitter
           blank3,
           XlCell.NewFormula(
             Microsoft.FSharp.Core.FSharpFunc<int, int>.InvokeFast<string>(
-              (Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<int, string>>)new LabelClosureTwo(totalPrinter), 3, totalRow - 1),
+              (Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<int, string>>)new CountRatioFormatterFactory(totalPrinter), 3, totalRow - 1),
             Microsoft.FSharp.Core.FSharpOption<string>.Some(budget.TotalMa.ToString("R", ReportHelpers.inv)),
             XlStyle.BodyDecimal2),
           XlCell.NewStr("sum of the lines above", XlStyle.BodyText)
@@ -76,7 +76,7 @@ public static partial class IoBomWorkbookEmitter
           XlCell.NewNum(budget.SafetyFactor, XlStyle.InputEditable),
           XlCell.NewFormula(
             Microsoft.FSharp.Core.FSharpFunc<int, int>.InvokeFast<string>(
-              (Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<int, string>>)new DesignCurrentFormulaBuilder(designPrinter), totalRow, supplyRow),
+              (Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<int, string>>)new CountRatioFormatterFactory(designPrinter), totalRow, supplyRow),
             Microsoft.FSharp.Core.FSharpOption<string>.Some(budget.DesignMa.ToString("R", ReportHelpers.inv)),
             XlStyle.BodyDecimal2),
           XlCell.NewStr("safety factor editable", XlStyle.BodyText)
@@ -146,7 +146,7 @@ public static partial class IoBomWorkbookEmitter
     Microsoft.FSharp.Collections.FSharpList<Tuple<string, string, string, int, string, string>> presetRows =
       Microsoft.FSharp.Collections.ListModule.Map<KindSizing, Tuple<string, string, string, int, string, string>>(
         (Microsoft.FSharp.Core.FSharpFunc<KindSizing, Tuple<string, string, string, int, string, string>>)KindSizingRowMapper.Instance,
-        Microsoft.FSharp.Collections.ListModule.Filter<KindSizing>((Microsoft.FSharp.Core.FSharpFunc<KindSizing, bool>)HasPositiveQuantity.Instance, allocation.kindSizingList));
+        Microsoft.FSharp.Collections.ListModule.Filter<KindSizing>((Microsoft.FSharp.Core.FSharpFunc<KindSizing, bool>)RackSlotChannelAllocator.PositiveSizingPredicate.Shared, allocation.kindSizingList));
 
     Microsoft.FSharp.Collections.FSharpList<Tuple<string, string, string, int, string, string>> infrastructureRows =
       Microsoft.FSharp.Collections.ListModule.Map<InfrastructureModule, Tuple<string, string, string, int, string, string>>(
@@ -195,7 +195,7 @@ public static partial class IoBomWorkbookEmitter
       {
         new XlValidation(
           Microsoft.FSharp.Core.FSharpFunc<int, int>.InvokeFast<string>(
-            (Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<int, string>>)new IndexCurryFunc(rangePrinter), 3, lastDataRow),
+            (Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<int, string>>)new CountRatioFormatterFactory(rangePrinter), 3, lastDataRow),
           Microsoft.FSharp.Collections.ListModule.OfArray<string>(new[] { "CATALOG_PRESET", "USER_OVERRIDE", "ENGINEER_CONFIRMED" })
         )
       });

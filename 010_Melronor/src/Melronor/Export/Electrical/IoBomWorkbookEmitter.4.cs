@@ -42,7 +42,7 @@ public static partial class IoBomWorkbookEmitter
 
         // Every schedule value becomes a text cell in the TextPin style, so channel and address
         // strings stay text rather than being read as numbers or dates.
-        FSharpList<FSharpList<OoxmlWorkbookWriter.XlCell>> cellRows = ListModule.Map<FSharpList<string>, FSharpList<OoxmlWorkbookWriter.XlCell>>(FSharpFunc<FSharpList<string>, FSharpList<OoxmlWorkbookWriter.XlCell>>.FromConverter((FSharpList<string> r) => ListModule.Map<string, OoxmlWorkbookWriter.XlCell>(FSharpFunc<string, OoxmlWorkbookWriter.XlCell>.FromConverter((string arg0) => OoxmlWorkbookWriter.XlCell.NewStr(arg0, OoxmlWorkbookWriter.XlStyle.TextPin)), r)), scheduleTextRows(plan));
+        FSharpList<FSharpList<OoxmlWorkbookWriter.XlCell>> cellRows = ListModule.Map<FSharpList<string>, FSharpList<OoxmlWorkbookWriter.XlCell>>(FSharpFunc<FSharpList<string>, FSharpList<OoxmlWorkbookWriter.XlCell>>.FromConverter((FSharpList<string> r) => ListModule.Map<string, OoxmlWorkbookWriter.XlCell>(FSharpFunc<string, OoxmlWorkbookWriter.XlCell>.FromConverter((string arg0) => OoxmlWorkbookWriter.XlCell.NewStr(arg0, OoxmlWorkbookWriter.XlStyle.BodyMono)), r)), scheduleTextRows(plan));
         OoxmlWorkbookWriter.XlSheet schedule = OoxmlWorkbookWriter.sheet("I-O Schedule", scheduleHeaders, cellRows);
         // The schedule sheet is rebuilt in the same way as the devices sheet, with a fixed title
         // banner added and every other sheet setting carried over unchanged.

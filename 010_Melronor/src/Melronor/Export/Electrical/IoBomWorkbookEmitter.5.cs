@@ -50,14 +50,14 @@ _6["importValidation"] = (JsonNode)JsonValue.Create(("NOT_RUN: EPLAN application
 JsonObject _7 = _;
 _7["useInterposingRelay"] = (JsonNode)JsonValue.Create((plan.UseInterposingRelay), default(JsonNodeOptions?));
 JsonObject _8 = _;
-_8["diagnostics"] = EngineeringCommon.array(Microsoft.FSharp.Collections.SeqModule.Map<AddressLayoutDiagnostic, JsonNode>(DiagnosticJson.Instance, (layout.diagnosticList)));
+_8["diagnostics"] = EngineeringCommon.array(Microsoft.FSharp.Collections.SeqModule.Map<AddressLayoutDiagnostic, JsonNode>(Microsoft.FSharp.Core.FSharpFunc<AddressLayoutDiagnostic, JsonNode>.FromConverter(d => diagnosticJson(d)), (layout.diagnosticList)));
 JsonObject _9 = _;
 // Channels that could not be placed because of conflicts and channels with unsupported text are
 // written to separate arrays with their own mappers. That lets consumers tell placement failures
 // from input they could not interpret.
-_9["unplacedChannels"] = EngineeringCommon.array(Microsoft.FSharp.Collections.SeqModule.Map<Melronor.Export.Abstractions.IoChannelPlan.IoChannelRow, JsonNode>(ChannelJsonMapper.Instance, (layout.unplacedConflictRows)));
+_9["unplacedChannels"] = EngineeringCommon.array(Microsoft.FSharp.Collections.SeqModule.Map<Melronor.Export.Abstractions.IoChannelPlan.IoChannelRow, JsonNode>(ChannelRowJsonFunction.Instance, (layout.unplacedConflictRows)));
 JsonObject _10 = _;
-_10["unallocatedChannels"] = EngineeringCommon.array(Microsoft.FSharp.Collections.SeqModule.Map<Melronor.Export.Abstractions.IoChannelPlan.IoChannelRow, JsonNode>(TextChannelJsonMapper.Instance, (layout.unsupportedTextRows)));
+_10["unallocatedChannels"] = EngineeringCommon.array(Microsoft.FSharp.Collections.SeqModule.Map<Melronor.Export.Abstractions.IoChannelPlan.IoChannelRow, JsonNode>(ChannelRowJsonMapper.Instance, (layout.unsupportedTextRows)));
 JsonObject _11 = _;
 // ChannelJson is constructed per report because it needs the plan and layout, unlike the stateless
 // singleton mappers used elsewhere.

@@ -137,7 +137,7 @@ namespace Melronor.Export.Electrical {
           displayKind(r),
           r.Kind,
           r.Bound ? "TRUE" : "FALSE",
-          addressOf(r),
+          r.Address,
           r.DataType,
           r.Logical,
           safeStateOf(plan, r),

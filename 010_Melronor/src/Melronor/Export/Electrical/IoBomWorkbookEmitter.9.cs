@@ -49,7 +49,7 @@ namespace Melronor.Export.Electrical
         Tuple<string, JsonNode> tuple5 = new Tuple<string, JsonNode>(key5, JsonValue.Create(partNumber4, options5));
         string key6 = "channels";
         FSharpList<ChannelPosition> fSharpList = m.channelsValue;
-        return EngineeringCommon.CreateJsonObject(FSharpList<Tuple<string, JsonNode>>.Cons(tuple, FSharpList<Tuple<string, JsonNode>>.Cons(tuple2, FSharpList<Tuple<string, JsonNode>>.Cons(tuple3, FSharpList<Tuple<string, JsonNode>>.Cons(tuple4, FSharpList<Tuple<string, JsonNode>>.Cons(tuple5, FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>(key6, EngineeringCommon.array(SeqModule.Map<ChannelPosition, JsonNode>(ChannelPositionJsonMapper.Instance, fSharpList))), FSharpList<Tuple<string, JsonNode>>.Empty)))))));
+        return EngineeringCommon.CreateJsonObject(FSharpList<Tuple<string, JsonNode>>.Cons(tuple, FSharpList<Tuple<string, JsonNode>>.Cons(tuple2, FSharpList<Tuple<string, JsonNode>>.Cons(tuple3, FSharpList<Tuple<string, JsonNode>>.Cons(tuple4, FSharpList<Tuple<string, JsonNode>>.Cons(tuple5, FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>(key6, EngineeringCommon.array(SeqModule.Map<ChannelPosition, JsonNode>(FSharpFunc<ChannelPosition, JsonNode>.FromConverter(c => positionJson(c)), fSharpList))), FSharpList<Tuple<string, JsonNode>>.Empty)))))));
       }
 
       /// <summary>

@@ -325,5 +325,10 @@ public static partial class RackSlotChannelAllocator
         {
             Target9 = target;
         }
+
+        public override FSharpFunc<string, string> Invoke(string value)
+        {
+            return new PartialStringClosure(Target9.Invoke(value));
+        }
     }
 }
