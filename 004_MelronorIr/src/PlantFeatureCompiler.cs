@@ -75,7 +75,7 @@ namespace Melronor.Ir
             /// Projects a joint onto its name. It is typically used as the key when checking joint
             /// names for duplicates.
             /// </summary>
-            public override string Invoke(Melronor.Ir.PlantFeatureJoint j) { return j.Name; }
+            public override string Invoke(Melronor.Ir.PlantFeatureJoint j) { return j.Id; }
             internal static readonly Melronor.Ir.PlantFeatureCompiler.JointName Instance = new Melronor.Ir.PlantFeatureCompiler.JointName();
         }
         [System.Serializable]
@@ -111,7 +111,7 @@ namespace Melronor.Ir
             /// <summary>
             /// Performs the same projection as JointName but is held as a separate instance.
             /// </summary>
-            public override string Invoke(Melronor.Ir.PlantFeatureJoint x) { return x.Name; }
+            public override string Invoke(Melronor.Ir.PlantFeatureJoint x) { return x.Id; }
             internal static readonly Melronor.Ir.PlantFeatureCompiler.JointNameSelector Instance = new Melronor.Ir.PlantFeatureCompiler.JointNameSelector();
         }
     }

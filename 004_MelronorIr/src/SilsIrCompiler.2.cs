@@ -621,7 +621,7 @@ public static partial class SilsIrCompiler
                     featureUnits = FSharpOption<FSharpList<Tuple<string, PlantUnit>>>.Some(
                         ListModule.Map<PlantFeatureJoint, Tuple<string, PlantUnit>>(
                             SilsIrCompiler.jl.cfg,
-                            PlantFeatureCompiler.jointDefinitions(features.Value)));
+                            PlantTransportCompiler.jointDefinitions(features.Value.Pneumatics, features.Value.Conveyors)));
                 }
                 else
                 {

@@ -32,7 +32,7 @@ public static partial class PlcProgram
 			bool hasExpectedPort = ListModule.Exists<PlcProgram.Port>(new PlcProgram.OutputPortNameMatcher(name), rail2.nodeOutputs);
 			// The pin is added only once, however many targets sit at the same height.
 			if (!hasExpectedPort) {
-				ReplaceNode2(nodes, new PlcProgram.Node(rail2.nodeId, rail2.nodeKind, rail2.nodeTypeName, rail2.nodeVariable, rail2.nodeLabel, rail2.nodeX, rail2.nodeY, rail2.nodeWidth, rail2.nodeHeight, rail2.nodeInputs, Operators.op_Append(rail2.nodeOutputs, FSharpList<PlcProgram.Port>.Cons(new PlcProgram.Port(name, 4, height), FSharpList<PlcProgram.Port>.Empty)), rail2.nodeOrder, rail2.nodeNegated, rail2.nodeExpression));
+				ReplaceNode(nodes, new PlcProgram.Node(rail2.nodeId, rail2.nodeKind, rail2.nodeTypeName, rail2.nodeVariable, rail2.nodeLabel, rail2.nodeX, rail2.nodeY, rail2.nodeWidth, rail2.nodeHeight, rail2.nodeInputs, Operators.op_Append(rail2.nodeOutputs, FSharpList<PlcProgram.Port>.Cons(new PlcProgram.Port(name, 4, height), FSharpList<PlcProgram.Port>.Empty)), rail2.nodeOrder, rail2.nodeNegated, rail2.nodeExpression));
 			}
 			sourcePort = name;
 		}

@@ -245,4 +245,27 @@ public static partial class PlcProgram
         }
         return Tuple.Create(SeqModule.ToList(nodes), SeqModule.ToList(wires));
     }
+
+    /// <summary>The fields of two nodes after the label and X, compared with the caller's comparer.</summary>
+    internal static bool NodesEqualWithComparer(Node self, Node obj, System.Collections.IEqualityComparer comp, Unit unitVar)
+    {
+        return self.nodeY == obj.nodeY
+            && self.nodeWidth == obj.nodeWidth
+            && self.nodeHeight == obj.nodeHeight
+            && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, self.nodeInputs, obj.nodeInputs)
+            && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, self.nodeOutputs, obj.nodeOutputs)
+            && self.nodeOrder == obj.nodeOrder
+            && self.nodeNegated == obj.nodeNegated
+            && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, self.nodeExpression, obj.nodeExpression);
+    }
+
+    internal sealed partial class NodeIdPredicate
+    {
+        public override bool Invoke(Node n) => n.nodeId == id;
+    }
+
+    internal sealed partial class NodeIdFinder
+    {
+        public override bool Invoke(Node n) => n.nodeId == id;
+    }
 }
