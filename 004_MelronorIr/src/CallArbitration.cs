@@ -64,6 +64,9 @@ public static partial class CallArbitration
             || ListModule.Exists(FuncConvert.FromFunc((IrWork p) => boundSet.Contains(p.Id)), PassiveSystemResources.peers(ir, tid))),
             boundSet);
     }
+    /// <summary>The contended call targets of the project (see contendedFresh), computed once per project.</summary>
+    internal static FSharpSet<string> contendedTargets(ControlProjectIr ir) => contendedCache.GetValue(ir, contendedFresh);
+
     /// <summary>Arbitration key for a call into a shared target: the target work's identity and the call's arbitration UID.</summary>
     public static Tuple<string, string, string> order(ControlProjectIr ir, string targetId, IrCallSpec call)
     {

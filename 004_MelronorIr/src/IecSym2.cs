@@ -9,6 +9,27 @@ using Microsoft.FSharp.Core;
 namespace Melronor.Ir {
   [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Module)]
   public static partial class IecSym2 {
+    /// <summary>
+    /// IEC 61131-3 keywords, elementary type names and standard function/block names, matched
+    /// case-insensitively, so a minted symbol never collides with the language.
+    /// </summary>
+    internal static class ReservedWordsHolder {
+      internal static readonly global::System.Collections.Generic.HashSet<string> Words = new global::System.Collections.Generic.HashSet<string>(new[] {
+        "ACTION", "END_ACTION", "ARRAY", "OF", "AT", "CASE", "END_CASE", "CONFIGURATION", "END_CONFIGURATION", "CONSTANT",
+        "DO", "ELSE", "ELSIF", "EN", "ENO", "EXIT", "FALSE", "TRUE", "FOR", "END_FOR", "TO", "BY", "FROM",
+        "FUNCTION", "END_FUNCTION", "FUNCTION_BLOCK", "END_FUNCTION_BLOCK", "IF", "THEN", "END_IF", "INITIAL_STEP", "STEP", "END_STEP",
+        "PROGRAM", "END_PROGRAM", "READ_ONLY", "READ_WRITE", "REPEAT", "UNTIL", "END_REPEAT", "RESOURCE", "END_RESOURCE", "RETAIN", "NON_RETAIN",
+        "RETURN", "STRUCT", "END_STRUCT", "TASK", "TRANSITION", "END_TRANSITION", "TYPE", "END_TYPE", "VAR", "VAR_INPUT", "VAR_OUTPUT",
+        "VAR_IN_OUT", "VAR_TEMP", "VAR_EXTERNAL", "VAR_ACCESS", "VAR_CONFIG", "VAR_GLOBAL", "END_VAR", "WHILE", "END_WHILE", "WITH",
+        "AND", "OR", "XOR", "NOT", "MOD", "R_EDGE", "F_EDGE", "R_TRIG", "F_TRIG", "TON", "TOF", "TP", "CTU", "CTD", "CTUD", "SR", "RS",
+        "BOOL", "SINT", "INT", "DINT", "LINT", "USINT", "UINT", "UDINT", "ULINT", "REAL", "LREAL", "TIME", "LTIME", "DATE", "TIME_OF_DAY", "TOD",
+        "DATE_AND_TIME", "DT", "STRING", "WSTRING", "CHAR", "WCHAR", "BYTE", "WORD", "DWORD", "LWORD", "ANY", "POINTER", "REF", "REF_TO", "THIS", "SUPER",
+        "ABS", "SQRT", "LN", "LOG", "EXP", "EXPT", "SIN", "COS", "TAN", "ASIN", "ACOS", "ATAN", "SEL", "MAX", "MIN", "LIMIT", "MUX",
+        "ADD", "SUB", "MUL", "DIV", "MOVE", "SHL", "SHR", "ROL", "ROR", "GT", "GE", "EQ", "LE", "LT", "NE", "LEN", "LEFT", "RIGHT", "MID",
+        "CONCAT", "INSERT", "DELETE", "REPLACE", "FIND", "JMP", "LD", "ST", "CAL", "RET"
+      }, global::System.StringComparer.OrdinalIgnoreCase);
+    }
+
     [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
     internal static global::System.Collections.Generic.HashSet<string> reservedWords {
       get {

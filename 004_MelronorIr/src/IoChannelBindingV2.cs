@@ -5,7 +5,6 @@ using System.Collections;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Melronor.Core;
-using static Melronor.Core.ControllerV3TypesV2;
 using static Microsoft.FSharp.Core.LanguagePrimitives;
 
 namespace Melronor.Ir

@@ -832,6 +832,15 @@ namespace Melronor.Ir
       return FSharpList<string>.Empty;
     }
 
+    /// <summary>
+    /// A panel button that requests an Active API: admitted by the role's guards, with the role's
+    /// request lifetime, observing the API's status work.
+    /// </summary>
+    internal static global::Melronor.Ir.HmiButton apiButton(string id, global::Melronor.Ir.HmiApiBinding a)
+    {
+      return new global::Melronor.Ir.HmiButton(id, "api_request", a.ApiId, a.Role, roleGuards(a.Role), requestLifetime(a), "", a.ObserveWork, a.CommandWork, "", "", "");
+    }
+
     internal static global::Melronor.Ir.HmiButton runtimeButton(string id, string command)
     {
       string value = id;
@@ -2579,7 +2588,7 @@ namespace Melronor.Ir
 
       public override global::Melronor.Ir.HmiButton Invoke(string id, global::Melronor.Ir.HmiApiBinding a)
       {
-        return HmiBinding.cyf(id, a);
+        return HmiBinding.apiButton(id, a);
       }
 
       static ButtonForApi()

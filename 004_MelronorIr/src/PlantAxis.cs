@@ -28,6 +28,8 @@ namespace Melronor.Ir
         public override int GetHashCode() => _tag;
         public int CompareTo(PlantJointKind obj) => obj == null ? 1 : _tag.CompareTo(obj._tag);
         public int CompareTo(object obj) => CompareTo((PlantJointKind)obj);
+        public int CompareTo(object obj, System.Collections.IComparer comp) => CompareTo((PlantJointKind)obj);
+        public int GetHashCode(System.Collections.IEqualityComparer comp) => _tag;
         public override string ToString() => _tag switch { 1 => "BoundedRevoluteJoint", 2 => "ContinuousRevoluteJoint", _ => "PrismaticJoint" };
     }
 

@@ -27,6 +27,10 @@ namespace Melronor.Ir
     internal static object[] Of(HmiApiBinding r) => new object[] { r.ApiId, r.Name, r.OwnerSystem, r.OwnerKind, r.Pattern, r.Role, r.CommandWork, r.ObserveWork, r.CommandQualifiedId, r.ObserveQualifiedId, r.Flow, r.Product, r.Calls, r.CallWorks, r.Device, r.DeviceApi, r.DeviceWork, r.JogMode, r.When, r.While, r.Interlocks, r.Declaration, r.ControlBar, r.OpPanelChip, r.ManualRow, r.InApiCommandWorkIds, r.Repeatable };
     internal static object[] Of(SilsSceneBinding r) => new object[] { r.InstanceId, r.AssetTypeId, r.ModulePath, r.SourceSha256, r.PackageSha256, r.DeliverySha256, r.PackageContentSha256, r.SdkSha256, r.Projection };
 
+    internal static object[] Of(SilsObserve r) => new object[] { r.Name, r.Input, r.Invert, r.WorkId, r.Address };
+    internal static object[] Of(SilsWorkPlan r) => new object[] { r.WorkId, r.Inputs, r.Outputs, r.Contact, r.OwnDurationMs };
+    internal static object[] Of(SilsProgram r) => new object[] { r.Schema, r.CompilerVersion, r.Source, r.SourceHash, r.EntryWorkId, r.ActiveScope, r.Ir, r.WorkPlans, r.Calls, r.Observes, r.Guards, r.InputPorts, r.OutputPorts, r.Plants, r.BindingPlanSha256, r.ControlIrSha256, r.ManifestCanonicalJson, r.ManifestSha256, r.ExecutionOptions, r.SceneBindings, r.ProductBindings, r.CallLifecycle, r.Production, r.AssemblyProduction };
+
     internal static int Combine(int acc, int hash) => -1640531527 + (hash + ((acc << 6) + (acc >> 2)));
 
     internal static int Compare(IComparer comp, object[] left, object[] right)
@@ -172,5 +176,23 @@ namespace Melronor.Ir
       internal static bool EqualsWith(SilsSceneBinding @this, SilsSceneBinding obj, IEqualityComparer comp, Unit unitVar) => RecordFields.Equal(comp, RecordFields.Of(@this), RecordFields.OfNullable(obj, RecordFields.Of));
       internal static bool AreEqual(SilsSceneBinding @this, SilsSceneBinding obj, Unit unitVar) => RecordFields.EqualER(RecordFields.Of(@this), RecordFields.OfNullable(obj, RecordFields.Of));
     }
+  }
+
+  internal static class SilsProgramOrdering
+  {
+    internal static int CompareRemaining(SilsProgram @this, SilsProgram obj, Unit unitVar) => RecordFields.Compare(LanguagePrimitives.GenericComparer, RecordFields.Of(@this), RecordFields.Of(obj));
+    internal static int CompareRemainingWith(IComparer comp, SilsProgram @this, SilsProgram obj, Unit unitVar) => RecordFields.Compare(comp, RecordFields.Of(@this), RecordFields.Of(obj));
+  }
+
+  public sealed partial class SilsObserve
+  {
+    internal static int Compare(SilsObserve @this, SilsObserve obj) => RecordFields.Compare(LanguagePrimitives.GenericComparer, RecordFields.Of(@this), RecordFields.Of(obj));
+    internal static int Compare(IComparer comp, SilsObserve @this, SilsObserve obj) => RecordFields.Compare(comp, RecordFields.Of(@this), RecordFields.Of(obj));
+  }
+
+  public sealed partial class SilsWorkPlan
+  {
+    internal static int Compare(SilsWorkPlan @this, SilsWorkPlan obj, int num) => num > 0 ? num : RecordFields.Compare(LanguagePrimitives.GenericComparer, RecordFields.Of(@this), RecordFields.Of(obj));
+    internal static int Compare(IComparer comp, SilsWorkPlan @this, SilsWorkPlan obj, int num) => num > 0 ? num : RecordFields.Compare(comp, RecordFields.Of(@this), RecordFields.Of(obj));
   }
 }

@@ -66,7 +66,7 @@ namespace Melronor.Core {
           return FSharpResult<Unit, Tuple<string, string>>.NewOk((Unit)null);
         }
         string indexCode = "DS2-E014";
-        return FSharpResult<Unit, Tuple<string, string>>.NewError(new Tuple<string, string>(indexCode, $"Array index or slice out of bounds in '{label}'; valid bounds are [{string.Join(", ", ListModule.Map<int, string>(NumericIndexBoundText.Instance, dimensions))}]"));
+        return FSharpResult<Unit, Tuple<string, string>>.NewError(new Tuple<string, string>(indexCode, $"Array index or slice out of bounds in '{label}'; valid bounds are [{string.Join(", ", ListModule.Map<int, string>(nf.dzv, dimensions))}]"));
       }
       // A named index such as "i: 3" is checked only on its number; the name before the colon is
       // not checked against declared names.
@@ -76,7 +76,7 @@ namespace Melronor.Core {
           return FSharpResult<Unit, Tuple<string, string>>.NewOk((Unit)null);
         }
         string namedCode = "DS2-E014";
-        return FSharpResult<Unit, Tuple<string, string>>.NewError(new Tuple<string, string>(namedCode, $"Array index or slice out of bounds in '{label}'; valid bounds are [{string.Join(", ", ListModule.Map<int, string>(NamedIndexBoundText.Instance, dimensions))}]"));
+        return FSharpResult<Unit, Tuple<string, string>>.NewError(new Tuple<string, string>(namedCode, $"Array index or slice out of bounds in '{label}'; valid bounds are [{string.Join(", ", ListModule.Map<int, string>(ni.dzw, dimensions))}]"));
       }
       if (Regex.IsMatch(value, "^[\\p{L}_][\\p{L}\\p{Nd}_]*$")) {
         // Undeclared identifiers are reported only when dimension names exist; with no names any
@@ -88,7 +88,7 @@ namespace Melronor.Core {
         return FSharpResult<Unit, Tuple<string, string>>.NewOk((Unit)null);
       }
       string code = "DS2-E014";
-      return FSharpResult<Unit, Tuple<string, string>>.NewError(new Tuple<string, string>(code, $"Invalid array index selector '{value}' in '{label}'; valid bounds are [{string.Join(", ", ListModule.Map<int, string>(SelectorBoundText.Instance, dimensions))}]"));
+      return FSharpResult<Unit, Tuple<string, string>>.NewError(new Tuple<string, string>(code, $"Invalid array index selector '{value}' in '{label}'; valid bounds are [{string.Join(", ", ListModule.Map<int, string>(nl.dzx, dimensions))}]"));
     }
     internal static FSharpResult<Unit, Tuple<string, string>> checkSelector(string label, FSharpList<int> dimensions, FSharpOption<FSharpList<string>> dimNamesOpt, FSharpSet<string> allowedIdents, int limit, string value) {
       // A range accepts ".." or "=>" as separator, and each end is bounds-checked on its own, so a
@@ -99,7 +99,7 @@ namespace Melronor.Core {
           return FSharpResult<Unit, Tuple<string, string>>.NewOk((Unit)null);
         }
         string code = "DS2-E014";
-        return FSharpResult<Unit, Tuple<string, string>>.NewError(new Tuple<string, string>(code, $"Array index or slice out of bounds in '{label}'; valid bounds are [{string.Join(", ", ListModule.Map<int, string>(RangeBoundText.Instance, dimensions))}]"));
+        return FSharpResult<Unit, Tuple<string, string>>.NewError(new Tuple<string, string>(code, $"Array index or slice out of bounds in '{label}'; valid bounds are [{string.Join(", ", ListModule.Map<int, string>(nr.dzy, dimensions))}]"));
       }
       return checkSingleSelector(label, dimensions, dimNamesOpt, allowedIdents, limit, value, null);
     }
@@ -119,7 +119,7 @@ namespace Melronor.Core {
       FSharpSet<string> scoped;
       if (dimNamesOpt != null) {
         var dimensionNames = dimNamesOpt.Value;
-        FSharpList<string> dimensionNamesNotNull = ListModule.Filter(DimensionNamePresent.Instance, dimensionNames);
+        FSharpList<string> dimensionNamesNotNull = ListModule.Filter(nc.dzu, dimensionNames);
         FSharpSet<string> localDimensionNames = new FSharpSet<string>(dimensionNamesNotNull);
         // Identifiers allowed in selectors are the outer bound names plus this target's declared
         // dimension names, with absent names filtered out.
@@ -131,7 +131,7 @@ namespace Melronor.Core {
       var scopedIdents = scoped;
       // Selectors are paired with dimensions in order, and only the first failing pair is
       // reported.
-      return ListModule.TryPick<Tuple<int, string>, Tuple<string, string>>(new SelectorErrorPicker(label, dimensions, dimNamesOpt, scopedIdents), ListModule.Zip(dimensions, values));
+      return ListModule.TryPick<Tuple<int, string>, Tuple<string, string>>(new ns(label, dimensions, dimNamesOpt, scopedIdents), ListModule.Zip(dimensions, values));
     }
     internal static bool containsInvalidPlaceholder(string text) {
       if (string.IsNullOrEmpty(text)) {
@@ -145,8 +145,8 @@ namespace Melronor.Core {
       FSharpOption<WorkDecl> workOpt = ListModule.TryFind(new WorkNamed(name), works);
       if (workOpt != null) {
         var work = workOpt.Value;
-        FSharpList<int> workCoordSizes = ListModule.Map(DimensionSize.Instance, work.Dimensions);
-        FSharpList<string> dimNames = ListModule.Map(DimensionName.Instance, work.Dimensions);
+        FSharpList<int> workCoordSizes = ListModule.Map(nv.eaa, work.Dimensions);
+        FSharpList<string> dimNames = ListModule.Map(nw.eab, work.Dimensions);
         return authoredCoordinateError(reference, workCoordSizes, FSharpOption<FSharpList<string>>.Some(dimNames), extraBoundNames, selectors);
       }
       string code = "DS2-E005";

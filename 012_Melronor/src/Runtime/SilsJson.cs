@@ -57,7 +57,7 @@ namespace Melronor.Runtime {
       // from this one result.
       var result = machine.ReadCalls();
       var policy = machine.program.CallLifecycle;
-      var a = result.frameControl.flz;
+      var a = result.frameControl.LifecycleState;
       FSharpList<SilsCallLifecycle.Entry> entries;
       // With no lifecycle state, the entries become an empty list, not null, so "entries" is
       // always an array.
@@ -95,7 +95,7 @@ namespace Melronor.Runtime {
       var aa = new Tuple<String, JsonNode>(x, JsonSerializer.SerializeToNode(y));
       var ab = new Tuple<String, JsonNode>("entries", SilsJson.array(ListModule.Map<SilsCallLifecycle.Entry, JsonObject>(SilsJson.CallEntryToJson.Instance, entries)));
       var ac = "admissionRejections";
-      var ad = result.frameControl.flz;
+      var ad = result.frameControl.LifecycleState;
       FSharpList<JsonObject> ah;
       // Admission rejections are map pairs turned into objects. With no lifecycle state the array
       // is empty.

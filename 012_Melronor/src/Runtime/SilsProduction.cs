@@ -42,7 +42,7 @@ namespace Melronor.Runtime
             // events to the shared list in map key order, so the event order follows binding IDs.
             FSharpMap<string, SilsProductionItem> next = MapModule.Map<string, SilsProductionItem, SilsProductionItem>(new ProductionItemUpdater(scan, imgsNow, imgsOld, defs, events), state.items);
             var evs = SeqModule.ToList<SilsProductionEvent>(events);
-            SilsProductionState st2 = new SilsProductionState(next, state.context, scan, state.lastCommittedScan, imgsNow, evs);
+            SilsProductionState st2 = new SilsProductionState(next, state.workExecOwners, scan, state.lastCommittedScan, imgsNow, evs);
             // The counts are computed here for their conservation check. If the new state breaks
             // the balance, the observation throws before it is returned.
             SilsProductionCounts c = counts(st2);

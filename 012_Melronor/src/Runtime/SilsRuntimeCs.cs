@@ -300,7 +300,7 @@ namespace Melronor.Runtime
                 FSharpOption<FSharpFunc<ControlRuntimeDecision, Unit>> monitor =
                     monitorEnabled
                         ? FSharpOption<FSharpFunc<ControlRuntimeDecision, Unit>>.Some(
-                            (FSharpFunc<ControlRuntimeDecision, Unit>)new oj(this))
+                            (FSharpFunc<ControlRuntimeDecision, Unit>)new MonitorDecisionCollector(this))
                         : null;
 
                 FSharpOption<SilsProductionPolicy> production = program.Production;
@@ -387,7 +387,7 @@ namespace Melronor.Runtime
                         new FSharpSet<Tuple<string, int>>(
                             SeqModule.Map<Tuple<Tuple<string, int>, int>, Tuple<string, int>>(
                                 ProductionCountKeySelector.Instance,
-                                MapModule.ToSeq<Tuple<string, int>, int>(observation.state.foo)));
+                                MapModule.ToSeq<Tuple<string, int>, int>(observation.state.workExecOwners)));
 
                     FSharpSet<Tuple<string, int>> executions =
                         new FSharpSet<Tuple<string, int>>(

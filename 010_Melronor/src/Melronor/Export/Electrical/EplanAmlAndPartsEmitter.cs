@@ -291,6 +291,38 @@ public static partial class EplanAmlAndPartsEmitter
             : FSharpResult<Unit, FSharpList<string>>.NewError(errors);
     }
 
+    /// <summary>
+    /// CAEX structure of a well-formed document: a CAEXFile 2.15 root with an instance
+    /// hierarchy, every internal element named and carrying an ID of its own, and every role
+    /// requirement pointing at a role class that the document declares.
+    /// </summary>
+    internal static FSharpResult<Unit, FSharpList<string>> validateAmlStructure(byte[] bytes, Unit unitVar)
+    {
+        XDocument doc = XDocument.Parse(EngineeringCommon.utf8.GetString(bytes));
+        XElement root = doc.Root;
+        FSharpResult<Unit, FSharpList<string>> check(bool ok, string message) => ok
+            ? FSharpResult<Unit, FSharpList<string>>.NewOk(null!)
+            : FSharpResult<Unit, FSharpList<string>>.NewError(FSharpList<string>.Cons(message, FSharpList<string>.Empty));
+        var elements = root.Descendants(XName.Get("InternalElement")).ToList();
+        var ids = elements.Select(e => (string)e.Attribute(XName.Get("ID")) ?? "").ToList();
+        var declaredRoles = root.Elements(XName.Get("RoleClassLib"))
+            .SelectMany(lib => lib.Elements(XName.Get("RoleClass")).Select(rc => $"{(string)lib.Attribute(XName.Get("Name"))}/{(string)rc.Attribute(XName.Get("Name"))}"))
+            .ToHashSet(StringComparer.Ordinal);
+        var unresolved = root.Descendants(XName.Get("RoleRequirements"))
+            .Select(r => (string)r.Attribute(XName.Get("RefBaseRoleClassPath")) ?? "")
+            .Where(path => !declaredRoles.Contains(path)).Distinct().ToList();
+        return collect(ListModule.OfArray(new[]
+        {
+            check(root.Name.LocalName == "CAEXFile", $"root element is {root.Name.LocalName}, not CAEXFile"),
+            check((string)root.Attribute(XName.Get("SchemaVersion")) == "2.15", "CAEXFile SchemaVersion is not 2.15"),
+            check(root.Elements(XName.Get("InstanceHierarchy")).Any(), "no InstanceHierarchy"),
+            check(elements.All(e => !string.IsNullOrEmpty((string)e.Attribute(XName.Get("Name")))), "an InternalElement has no Name"),
+            check(ids.All(id => id != ""), "an InternalElement has no ID"),
+            check(ids.Distinct(StringComparer.Ordinal).Count() == ids.Count, "InternalElement IDs are not unique"),
+            check(unresolved.Count == 0, "unresolved role class path(s): " + string.Join(", ", unresolved))
+        }));
+    }
+
     public static FSharpResult<Unit, FSharpList<string>> verifyAml(byte[] bytes)
     {
         FSharpResult<Unit, string> fw = XmlSchemaVerifier.wellFormed(bytes);

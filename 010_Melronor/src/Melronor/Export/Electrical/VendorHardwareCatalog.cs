@@ -37,6 +37,17 @@ namespace Melronor.Export.Electrical
             return false;
         }
 
+        /// <summary>
+        /// The packaged catalog JSON, embedded in this assembly under the name the report cites.
+        /// </summary>
+        internal static string readResourceText()
+        {
+            using var stream = typeof(VendorHardwareCatalog).Assembly.GetManifestResourceStream("Melronor.Export.Electrical.HardwareCatalog.json")
+                ?? throw new InvalidOperationException("EXPORT-E500_CATALOG_INVALID: embedded resource Melronor.Export.Electrical.HardwareCatalog.json is missing");
+            using var reader = new System.IO.StreamReader(stream, System.Text.Encoding.UTF8);
+            return reader.ReadToEnd();
+        }
+
         // Preset tables come only from the SSoT catalog.  Any parse,
         // validation or path failure is an engineering error.
         internal static FSharpList<VendorCatalog> LoadCatalogOnce()
