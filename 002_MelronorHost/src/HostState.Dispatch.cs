@@ -29,6 +29,30 @@ namespace Melronor.Host
             }
 
             /// <summary>
+            /// Wraps a handler's result: Ok becomes the result payload, Error (code, message) the
+            /// REJECTED error.
+            /// </summary>
+            internal JsonObject resultEnvelope(string op, string reqId, FSharpResult<JsonObject, Tuple<string, string>> result)
+            {
+                if (result.IsOk) return operationEnvelope(op, reqId, result.ResultValue, null);
+                var err = new JsonObject();
+                err["code"] = JsonValue.Create(result.ErrorValue.Item1);
+                err["message"] = JsonValue.Create(result.ErrorValue.Item2);
+                return operationEnvelope(op, reqId, null, err);
+            }
+
+            /// <summary>The first of the given payload keys holding a non-blank string, trimmed; "" when none does.</summary>
+            internal static string firstPayloadString(FSharpOption<JsonObject> payloadOpt, params string[] keys)
+            {
+                foreach (var key in keys)
+                {
+                    var value = HostMcpSpecs.GetTrimmedStringOrEmpty(payloadOpt, key);
+                    if (value.Length > 0) return value;
+                }
+                return "";
+            }
+
+            /// <summary>
             /// Runs one tool operation for a caller. Remote callers that are not verified owners
             /// are refused operations that need the owner (PRIVACY-E403). Any failure of the
             /// operation comes back as a REJECTED envelope, never as an exception.
@@ -94,6 +118,42 @@ namespace Melronor.Host
                         result["sdf"] = HostSerializers.sdfToEnrichedJsonNode(source, sdf, ir);
                         return operationEnvelope(op, reqId, result, null);
                     }
+                    case "docs_search":
+                    case "melronor.docs.search":
+                    {
+                        var p = payloadOpt == null ? new JsonObject() : payloadOpt.Value;
+                        return resultEnvelope(op, reqId, this.SearchDocsJsonForScope(
+                            isRemoteHttp,
+                            firstPayloadString(payloadOpt, "query", "q", "keyword", "search", "text", "term", "queryStr"),
+                            firstPayloadString(payloadOpt, "version"),
+                            firstPayloadString(payloadOpt, "category"),
+                            ReadIntOrDefault(p, "limit", 15)));
+                    }
+                    case "docs_read":
+                    case "melronor.docs.read":
+                        return resultEnvelope(op, reqId, this.ReadDocJsonForScope(
+                            isRemoteHttp,
+                            firstPayloadString(payloadOpt, "document_id", "documentId", "docId", "name", "id", "document", "doc_id", "path", "file", "title"),
+                            firstPayloadString(payloadOpt, "section", "sec", "heading", "anchor", "section_id", "sectionId"),
+                            firstPayloadString(payloadOpt, "version", "ver", "targetVersion", "specVersion")));
+                    case "melronor.library.search":
+                    case "lib3d.assets.search":
+                        return resultEnvelope(op, reqId, HostLibrary.mcpSearch(payloadOpt));
+                    case "melronor.library.download":
+                    case "lib3d.assets.download_info":
+                        return resultEnvelope(op, reqId, HostLibrary.mcpDownload(payloadOpt));
+                    case "melronor.plc.formats":
+                    case "melronor.plc.analyze":
+                    case "melronor.plc.convert":
+                        return resultEnvelope(op, reqId, HostPlcReverse.executeMcpOperation(op, !isRemoteHttp, null, payloadOpt));
+                    case "melronor.scene.from_photo":
+                    case "melronor.scene.from_drawing":
+                        return resultEnvelope(op, reqId, HostSceneFromMedia.executeMcpOperation(op, !isRemoteHttp, new PayloadSceneBuilder { @this = this }, payloadOpt));
+                    case "melronor.capability_fixture.catalog":
+                    case "melronor.capability_fixture.check":
+                    case "melronor.private_preview.catalog":
+                    case "melronor.private_preview.chunk":
+                        return resultEnvelope(op, reqId, HostCapabilityFixture.dispatch(this.repoRoot, op, payloadOpt));
                     default:
                     {
                         var err = new JsonObject();

@@ -270,7 +270,7 @@ public static partial class PlantIrCompiler {
         demand(within(minimum, maximum, position), "Initial position outside axis " + id);
         demand(Math.Abs(velocity) <= motion.HighSpeed, "Initial velocity exceeds highSpeed for " + id);
         var bindings = asObject("axis." + id + ".ports", value["ports"]);
-        var roles = profile.Equals(PlantDriveKind.ServoPosition1D) ? servoRoles : vfdRoles;
+        var roles = profile.Equals(PlantDriveKind.ServoPosition1D) ? PlantFeatureTables.axisPorts : PlantFeatureTables.conveyorPorts;
         exact("axis." + id + ".ports", ListModule.OfSeq(roles.Select(role => role.Item1)), bindings);
         var ports = MapModule.OfList(ListModule.OfSeq(roles.Select(role => bindRole(portMap, usedInputs, outputWriters, id, axisUnit, bindings, role))));
         // Two roles of one axis may not bind the same port, for example moveRequest and
@@ -334,6 +334,47 @@ public static partial class PlantIrCompiler {
         new("owner", JsonSerializer.SerializeToNode(value.Owner)),
         new("safeValue", value.SafeValue is null ? null : scalarJson(value.SafeValue.Value))
     }));
+    /// <summary>
+    /// Canonical JSON text: object members ordered by ordinal key, arrays in order, and values as
+    /// System.Text.Json writes them, with no whitespace. Equal documents give equal text.
+    /// </summary>
+    internal static string canonical(JsonNode? node) {
+        switch (node) {
+            case null: return "null";
+            case JsonObject value: {
+                var members = value.ToList();
+                members.Sort(compareMembers);
+                return "{" + string.Join(",", members.Select(canonicalMember)) + "}";
+            }
+            case JsonArray items: return "[" + string.Join(",", items.Select(canonical)) + "]";
+            default: return node.ToJsonString();
+        }
+    }
+    internal static JsonNode? optionalJson(FSharpOption<double> value) => value is null ? null : JsonSerializer.SerializeToNode(value.Value);
+    internal static JsonArray arrayOf(IEnumerable<JsonNode?> items) => new JsonArray(items.ToArray());
+    internal static JsonNode axisJson(PlantAxis value) => objectOf(ListModule.OfArray(new Tuple<string, JsonNode?>[] {
+        new("id", JsonSerializer.SerializeToNode(value.Id)),
+        new("kind", JsonSerializer.SerializeToNode(kindText(value.Kind))),
+        new("unit", JsonSerializer.SerializeToNode(unitText(value.Unit))),
+        new("profile", JsonSerializer.SerializeToNode(value.Drive.Equals(PlantDriveKind.ServoPosition1D) ? "SERVO_POSITION_1D" : "VFD_SENSOR_1D")),
+        new("minimum", optionalJson(value.Minimum)),
+        new("maximum", optionalJson(value.Maximum)),
+        new("initialPosition", JsonSerializer.SerializeToNode(value.Position)),
+        new("initialVelocity", JsonSerializer.SerializeToNode(value.Velocity)),
+        new("parameters", objectOf(ListModule.OfArray(new Tuple<string, JsonNode?>[] {
+            new("highSpeed", JsonSerializer.SerializeToNode(value.Parameters.HighSpeed)),
+            new("lowSpeed", JsonSerializer.SerializeToNode(value.Parameters.LowSpeed)),
+            new("acceleration", JsonSerializer.SerializeToNode(value.Parameters.Acceleration)),
+            new("deceleration", JsonSerializer.SerializeToNode(value.Parameters.Deceleration)),
+            new("positionTolerance", JsonSerializer.SerializeToNode(value.Parameters.PositionTolerance)),
+            new("stoppedSpeed", JsonSerializer.SerializeToNode(value.Parameters.StoppedSpeed)),
+            new("ackDelayScans", JsonSerializer.SerializeToNode(value.Parameters.AckDelayScans)),
+            new("ackReleaseScans", JsonSerializer.SerializeToNode(value.Parameters.AckReleaseScans))
+        }))),
+        new("ports", objectOf(ListModule.OfSeq(MapModule.ToList(value.Ports).Select(pair => new Tuple<string, JsonNode?>(pair.Item1, JsonSerializer.SerializeToNode(pair.Item2)))))),
+        new("provenance", JsonSerializer.SerializeToNode(value.Provenance)),
+        new("calibration", JsonSerializer.SerializeToNode(value.Calibration))
+    }));
     internal static JsonNode couplingJson(PlantCoupling value) => objectOf(ListModule.OfArray(new Tuple<string, JsonNode?>[] {
         new("id", JsonSerializer.SerializeToNode(value.id)),
         new("sourceJoint", JsonSerializer.SerializeToNode(value.sourceJoint)),
@@ -357,7 +398,7 @@ public static partial class PlantIrCompiler {
         if (ReferenceEquals(program, null)) invalid<Unit>("Compiled program is required");
         // Both sources are reparsed from the canonical text held inside the program, not from any
         // outside input.
-        var profile = parseGeneratedObject("profile", program.profileCanonical); var instance = parseGeneratedObject("instance", program.instanceCanonical);
+        var profile = parseGeneratedObject("profile", program.profileCanonicalJson); var instance = parseGeneratedObject("instance", program.instanceCanonicalJson);
         var recomputed = compile(profile, instance);
         // The stored program must match a fresh compile of its own canonical sources exactly. The
         // recomputed value is what callers get.
@@ -366,7 +407,7 @@ public static partial class PlantIrCompiler {
     public static JsonObject toJson(PlantProgram program) {
         var value = validateCompiled(program);
         // Fidelity follows only from whether a feature projection is present.
-        var fidelity = value.featureProjection is null ? "KINEMATIC_SEQUENCE_MODEL" : "DECLARED_KINEMATIC_AND_1D_CONTACT_MODEL";
+        var fidelity = value.features is null ? "KINEMATIC_SEQUENCE_MODEL" : "DECLARED_KINEMATIC_AND_1D_CONTACT_MODEL";
         var result = objectOf(ListModule.OfArray(new Tuple<string, JsonNode?>[] {
             new("schema", JsonSerializer.SerializeToNode(value.schema)),
             new("readOnly", JsonSerializer.SerializeToNode(true)),
@@ -382,13 +423,13 @@ public static partial class PlantIrCompiler {
             new("sensors", arrayOf(value.sensors.Select(sensorJson))),
             new("modelSha256", JsonSerializer.SerializeToNode(value.modelSha256)),
             new("instanceSha256", JsonSerializer.SerializeToNode(value.instanceSha256)),
-            new("plantIrSha256", JsonSerializer.SerializeToNode(value.plantIrSha256)),
+            new("plantIrSha256", JsonSerializer.SerializeToNode(value.irSha256)),
             new("physicalExecution", JsonSerializer.SerializeToNode("NOT_RUN")),
             new("fidelity", JsonSerializer.SerializeToNode(fidelity))
         }));
         // Features are copied from the canonical profile text and are written only when a feature
         // projection exists.
-        if (value.featureProjection is not null) result["features"] = JsonNode.Parse(value.profileCanonical)!["features"]!.DeepClone();
+        if (value.features is not null) result["features"] = JsonNode.Parse(value.profileCanonicalJson)!["features"]!.DeepClone();
         return result;
     }
 }

@@ -26,7 +26,7 @@ namespace Melronor.Ir
         // Keys are written in the order they are consed, so the JSON object lists expr, sourceExpr
         // and reason in that order. A None reason is a null reference, and the serializer writes
         // it as JSON null rather than leaving the key out.
-        return SilsIrCompiler.@record(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("expr", JsonSerializer.SerializeToNode<string>(i.Expr, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("sourceExpr", JsonSerializer.SerializeToNode<string>(i.SourceExpr, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("reason", JsonSerializer.SerializeToNode<FSharpOption<string>>(i.Reason, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Empty))));
+        return SilsIrCompiler.@record(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("expr", JsonSerializer.SerializeToNode<string>(i.Expr, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("sourceExpr", JsonSerializer.SerializeToNode<string>(i.SourceExpr, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("reason", JsonSerializer.SerializeToNode<FSharpOption<string>>(i.ReasonOpt, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Empty))));
       }
 
       /// <summary>
@@ -56,7 +56,7 @@ namespace Melronor.Ir
         // therefore set here, not by the serializer's defaults. Passing null options means default
         // serializer settings. Null strings come out as JSON null, and the int index as a plain
         // number.
-        return SilsIrCompiler.@record(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("id", JsonSerializer.SerializeToNode<string>(c.CallId, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("caller", JsonSerializer.SerializeToNode<string>(c.Caller, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("target", JsonSerializer.SerializeToNode<string>(c.Target, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("system", JsonSerializer.SerializeToNode<string>(c.System, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("rawTarget", JsonSerializer.SerializeToNode<string>(c.RawTarget, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("index", JsonSerializer.SerializeToNode<int>(c.Index, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("predecessors", JsonSerializer.SerializeToNode<FSharpList<string>>(c.Predecessors, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("observe", JsonSerializer.SerializeToNode<FSharpOption<string>>(c.Observe, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("when", JsonSerializer.SerializeToNode<FSharpOption<string>>(c.When, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("while", JsonSerializer.SerializeToNode<FSharpOption<string>>(c.While, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("interlocks", SilsIrCompiler.array<JsonObject>(ListModule.Map<IrInterlockSpec, JsonObject>(SilsIrCompiler.InterlockSpecToJson.Instance, c.Interlocks))), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("reuseCompleted", JsonSerializer.SerializeToNode<bool>(c.ReuseCompleted, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("unsupported", JsonSerializer.SerializeToNode<FSharpList<string>>(c.Unsupported, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Empty))))))))))))));
+        return SilsIrCompiler.@record(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("id", JsonSerializer.SerializeToNode<string>(c.CallId, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("caller", JsonSerializer.SerializeToNode<string>(c.CallerWorkId, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("target", JsonSerializer.SerializeToNode<string>(c.TargetWorkId, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("system", JsonSerializer.SerializeToNode<string>(c.TargetSystemName, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("rawTarget", JsonSerializer.SerializeToNode<string>(c.RawTargetRef, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("index", JsonSerializer.SerializeToNode<int>(c.CallIndex, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("predecessors", JsonSerializer.SerializeToNode<FSharpList<string>>(c.PredecessorCallIds, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("observe", JsonSerializer.SerializeToNode<FSharpOption<string>>(c.ObserveWorkIdOpt, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("when", JsonSerializer.SerializeToNode<FSharpOption<string>>(c.WhenExpr, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("while", JsonSerializer.SerializeToNode<FSharpOption<string>>(c.WhileExpr, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("interlocks", SilsIrCompiler.array<JsonObject>(ListModule.Map<IrInterlockSpec, JsonObject>(SilsIrCompiler.InterlockSpecToJson.Instance, c.Interlocks))), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("reuseCompleted", JsonSerializer.SerializeToNode<bool>(c.ReuseCompleted, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("unsupported", JsonSerializer.SerializeToNode<FSharpList<string>>(c.ExecutionUnsupportedReasons, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Empty))))))))))))));
       }
 
       internal static readonly SilsIrCompiler.CallSpecToJson Instance = new SilsIrCompiler.CallSpecToJson();
@@ -71,12 +71,12 @@ namespace Melronor.Ir
       }
 
       /// <summary>
-      /// Yields one JSON object per call of the work, in the order of w.Calls. A work with no calls
+      /// Yields one JSON object per call of the work, in the order of w.CallBindings. A work with no calls
       /// gives an empty list.
       /// </summary>
       public override FSharpList<JsonObject> Invoke(IrWork w)
       {
-        return ListModule.Map<IrCallSpec, JsonObject>(SilsIrCompiler.CallSpecToJson.Instance, w.Calls);
+        return ListModule.Map<IrCallSpec, JsonObject>(SilsIrCompiler.CallSpecToJson.Instance, w.CallBindings);
       }
 
       internal static readonly SilsIrCompiler.WorkCallsToJson Instance = new SilsIrCompiler.WorkCallsToJson();
@@ -90,6 +90,9 @@ namespace Melronor.Ir
       {
       }
 
+      /// <summary>An endpoint as (reference, role).</summary>
+      public override Tuple<string, string> Invoke(EndpointItem endpoint) => new Tuple<string, string>(endpoint.Ref, endpoint.Role.ToString());
+
       internal static readonly SilsIrCompiler.SourceEndpointToPair Instance = new SilsIrCompiler.SourceEndpointToPair();
     }
 
@@ -100,6 +103,9 @@ namespace Melronor.Ir
       internal TargetEndpointToPair()
       {
       }
+
+      /// <summary>An endpoint as (reference, role).</summary>
+      public override Tuple<string, string> Invoke(EndpointItem endpoint) => new Tuple<string, string>(endpoint.Ref, endpoint.Role.ToString());
 
       internal static readonly SilsIrCompiler.TargetEndpointToPair Instance = new SilsIrCompiler.TargetEndpointToPair();
     }
@@ -121,7 +127,7 @@ namespace Melronor.Ir
         // Sources and targets are lists of string pairs serialized with default options. Each
         // Tuple is therefore written as an object with Item1 and Item2 properties, not as a
         // two-element array. Renaming or replacing the tuple type changes the JSON shape.
-        return SilsIrCompiler.@record(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("uid", JsonSerializer.SerializeToNode<string>(e.Uid, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("index", JsonSerializer.SerializeToNode<int>(e.Index, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("priority", JsonSerializer.SerializeToNode<int>(e.Priority, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("op", JsonSerializer.SerializeToNode<string>(e.Op.Symbol, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("isReset", JsonSerializer.SerializeToNode<bool>(e.IsReset, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("isTransfer", JsonSerializer.SerializeToNode<bool>(e.IsTransfer, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("isExplicitReset", JsonSerializer.SerializeToNode<bool>(e.IsExplicitReset, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("isSelfCycle", JsonSerializer.SerializeToNode<bool>(e.IsSelfCycle, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("sources", JsonSerializer.SerializeToNode<FSharpList<Tuple<string, string>>>(ListModule.Map<EndpointItem, Tuple<string, string>>(SilsIrCompiler.SourceEndpointToPair.Instance, e.Sources), (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("targets", JsonSerializer.SerializeToNode<FSharpList<Tuple<string, string>>>(ListModule.Map<EndpointItem, Tuple<string, string>>(SilsIrCompiler.TargetEndpointToPair.Instance, e.Targets), (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Empty)))))))))));
+        return SilsIrCompiler.@record(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("uid", JsonSerializer.SerializeToNode<string>(e.Uid, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("index", JsonSerializer.SerializeToNode<int>(e.EdgeIndex, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("priority", JsonSerializer.SerializeToNode<int>(e.PriorityRank, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("op", JsonSerializer.SerializeToNode<string>(e.Op.Symbol, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("isReset", JsonSerializer.SerializeToNode<bool>(e.IsReset, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("isTransfer", JsonSerializer.SerializeToNode<bool>(e.IsTransfer, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("isExplicitReset", JsonSerializer.SerializeToNode<bool>(e.IsExplicitReset, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("isSelfCycle", JsonSerializer.SerializeToNode<bool>(e.IsSelfCycle, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("sources", JsonSerializer.SerializeToNode<FSharpList<Tuple<string, string>>>(ListModule.Map<EndpointItem, Tuple<string, string>>(SilsIrCompiler.SourceEndpointToPair.Instance, e.Sources), (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("targets", JsonSerializer.SerializeToNode<FSharpList<Tuple<string, string>>>(ListModule.Map<EndpointItem, Tuple<string, string>>(SilsIrCompiler.TargetEndpointToPair.Instance, e.Targets), (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Empty)))))))))));
       }
 
       internal static readonly SilsIrCompiler.EdgeGroupToJson Instance = new SilsIrCompiler.EdgeGroupToJson();
@@ -137,11 +143,11 @@ namespace Melronor.Ir
 
       /// <summary>
       /// Flattens a mutex to its id and the two sides it joins, in that order. Whoever consumes the
-      /// triple relies on Item1, Item2 and Item3 holding Id, Left and Right.
+      /// triple relies on Item1, Item2 and Item3 holding Scope, Left and Right.
       /// </summary>
       public override Tuple<string, string, string> Invoke(IrMutex m)
       {
-        return new Tuple<string, string, string>(m.Id, m.Left, m.Right);
+        return new Tuple<string, string, string>(m.Scope, m.Left, m.Right);
       }
 
       internal static readonly SilsIrCompiler.MutexToTuple Instance = new SilsIrCompiler.MutexToTuple();
@@ -156,12 +162,12 @@ namespace Melronor.Ir
       }
 
       /// <summary>
-      /// Predicate for keeping only plant programs whose Program is set. Entries with a null
-      /// Program fail it.
+      /// Predicate for keeping only plant programs whose feature projection is set. Entries
+      /// without features fail it.
       /// </summary>
       public override bool Invoke(PlantProgram p)
       {
-        return p.Program != null;
+        return p.Features != null;
       }
 
       internal static readonly SilsIrCompiler.HasProgram Instance = new SilsIrCompiler.HasProgram();
@@ -201,7 +207,7 @@ namespace Melronor.Ir
       /// </summary>
       public override JsonObject Invoke(PlantProgram p)
       {
-        return SilsIrCompiler.@record(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("instanceId", JsonSerializer.SerializeToNode<string>(p.InstanceId, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("modelSha256", JsonSerializer.SerializeToNode<string>(p.ModelSha256, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("instanceSha256", JsonSerializer.SerializeToNode<string>(p.InstanceSha256, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("plantIrSha256", JsonSerializer.SerializeToNode<string>(p.PlantIrSha256, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Empty)))));
+        return SilsIrCompiler.@record(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("instanceId", JsonSerializer.SerializeToNode<string>(p.InstanceId, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("modelSha256", JsonSerializer.SerializeToNode<string>(p.ModelSha256, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("instanceSha256", JsonSerializer.SerializeToNode<string>(p.InstanceSha256, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("plantIrSha256", JsonSerializer.SerializeToNode<string>(p.IrSha256, (JsonSerializerOptions) null)), FSharpList<Tuple<string, JsonNode>>.Empty)))));
       }
 
       internal static readonly SilsIrCompiler.PlantProgramToJson Instance = new SilsIrCompiler.PlantProgramToJson();
@@ -234,6 +240,11 @@ namespace Melronor.Ir
       {
       }
 
+      public override JsonObject Invoke(SilsInputTest i) => SilsIrCompiler.@record(ListModule.OfArray(new[] {
+        new Tuple<string, JsonNode>("channel", JsonSerializer.SerializeToNode<string>(i.Channel, (JsonSerializerOptions) null)),
+        new Tuple<string, JsonNode>("type", JsonSerializer.SerializeToNode<string>(PlantIrCompiler.portTypeText(i.ValueType), (JsonSerializerOptions) null)),
+        new Tuple<string, JsonNode>("predicate", JsonSerializer.SerializeToNode<string>(TypedInput.expressionText(i.Predicate), (JsonSerializerOptions) null)) }));
+
       internal static readonly SilsIrCompiler.InputTestToJson Instance = new SilsIrCompiler.InputTestToJson();
     }
 
@@ -244,6 +255,11 @@ namespace Melronor.Ir
       internal OutputWriteToJson()
       {
       }
+
+      public override JsonObject Invoke(SilsOutputWrite o) => SilsIrCompiler.@record(ListModule.OfArray(new[] {
+        new Tuple<string, JsonNode>("channel", JsonSerializer.SerializeToNode<string>(o.Channel, (JsonSerializerOptions) null)),
+        new Tuple<string, JsonNode>("type", JsonSerializer.SerializeToNode<string>(PlantIrCompiler.portTypeText(o.ValueType), (JsonSerializerOptions) null)),
+        new Tuple<string, JsonNode>("expression", JsonSerializer.SerializeToNode<string>(TypedInput.expressionText(o.Expression), (JsonSerializerOptions) null)) }));
 
       internal static readonly SilsIrCompiler.OutputWriteToJson Instance = new SilsIrCompiler.OutputWriteToJson();
     }
@@ -358,7 +374,7 @@ namespace Melronor.Ir
       /// </summary>
       public override bool Invoke(PlantProgram p)
       {
-        return p.Program != null;
+        return p.Features != null;
       }
 
       internal static readonly SilsIrCompiler.HasProgramForProduction Instance = new SilsIrCompiler.HasProgramForProduction();
@@ -371,6 +387,8 @@ namespace Melronor.Ir
       internal ProductionBindingToJson()
       {
       }
+
+      public override JsonObject Invoke(SilsProductionBinding p) => SilsIrCompiler.serializeProductBinding(p);
     }
   }
 }

@@ -18,7 +18,7 @@ public static partial class SilsIrCompiler
     private static JsonObject serializeProductBinding(SilsProductionBinding b) =>
         record(ListModule.OfArray(new[]
         {
-            Tuple.Create<string, JsonNode?>("id", JsonSerializer.SerializeToNode(b.bindingId)),
+            Tuple.Create<string, JsonNode?>("id", JsonSerializer.SerializeToNode(b.Id)),
             Tuple.Create<string, JsonNode?>("instanceId", JsonSerializer.SerializeToNode(b.InstanceId)),
             Tuple.Create<string, JsonNode?>("physicalProductId", JsonSerializer.SerializeToNode(b.PhysicalProductId)),
             Tuple.Create<string, JsonNode?>("productType", JsonSerializer.SerializeToNode(b.ProductType)),
@@ -36,7 +36,7 @@ public static partial class SilsIrCompiler
     /// Selects the value written under "id", so lookups by this key agree with the serialized
     /// record.
     /// </summary>
-    private static string productBindingId(SilsProductionBinding b) => b.bindingId;
+    private static string productBindingId(SilsProductionBinding b) => b.Id;
 
     /// <summary>
     /// Component bindings carry role and lotId and end at a handoff work and sensor instead of a
@@ -45,7 +45,7 @@ public static partial class SilsIrCompiler
     private static JsonObject serializeComponentBinding(SilsAssemblyComponentBinding c) =>
         record(ListModule.OfArray(new[]
         {
-            Tuple.Create<string, JsonNode?>("id", JsonSerializer.SerializeToNode(c.bindingId)),
+            Tuple.Create<string, JsonNode?>("id", JsonSerializer.SerializeToNode(c.Id)),
             Tuple.Create<string, JsonNode?>("instanceId", JsonSerializer.SerializeToNode(c.InstanceId)),
             Tuple.Create<string, JsonNode?>("physicalProductId", JsonSerializer.SerializeToNode(c.PhysicalProductId)),
             Tuple.Create<string, JsonNode?>("productType", JsonSerializer.SerializeToNode(c.ProductType)),
@@ -63,7 +63,7 @@ public static partial class SilsIrCompiler
     /// <summary>
     /// Same rule as productBindingId: the key matches the record's "id" field.
     /// </summary>
-    private static string componentBindingId(SilsAssemblyComponentBinding c) => c.bindingId;
+    private static string componentBindingId(SilsAssemblyComponentBinding c) => c.Id;
 
     /// <summary>
     /// Links an assembly to one component binding by role; componentBindingId is expected to match
@@ -84,7 +84,7 @@ public static partial class SilsIrCompiler
     private static JsonObject serializeAssemblyBinding(SilsAssemblyProductBinding a) =>
         record(ListModule.OfArray(new[]
         {
-            Tuple.Create<string, JsonNode?>("id", JsonSerializer.SerializeToNode(a.bindingId)),
+            Tuple.Create<string, JsonNode?>("id", JsonSerializer.SerializeToNode(a.Id)),
             Tuple.Create<string, JsonNode?>("instanceId", JsonSerializer.SerializeToNode(a.InstanceId)),
             Tuple.Create<string, JsonNode?>("physicalProductId", JsonSerializer.SerializeToNode(a.PhysicalProductId)),
             Tuple.Create<string, JsonNode?>("productType", JsonSerializer.SerializeToNode(a.ProductType)),
@@ -106,7 +106,7 @@ public static partial class SilsIrCompiler
     /// <summary>
     /// Same rule as productBindingId: the key matches the record's "id" field.
     /// </summary>
-    private static string assemblyBindingId(SilsAssemblyProductBinding a) => a.bindingId;
+    private static string assemblyBindingId(SilsAssemblyProductBinding a) => a.Id;
 
     /// <summary>
     /// Returns true for every key unless excluding is requested, in which case only the exact key

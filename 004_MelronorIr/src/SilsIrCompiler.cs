@@ -196,8 +196,24 @@ namespace Melronor.Ir
             throw new InvalidOperationException(message);
         }
 
+        /// <summary>
+        /// "input|output TYPE at "channel" body": the direction, the scalar type, the JSON-quoted
+        /// channel and the rest of the statement.
+        /// </summary>
+        internal static readonly Regex ioRegex =
+            new Regex("^\\s*(input|output)\\s+(bool|int32|float32)\\s+at\\s+(\"(?:[^\"\\\\]|\\\\.)*\")\\s*(.*)$", RegexOptions.Compiled | RegexOptions.Singleline);
+
         internal static Regex ioPattern =>
             ioRegex;
+
+        /// <summary>The single binding an input test compiles against: "sample", typed as the port.</summary>
+        internal static ScalarBinding sampleBinding(PlantPortType kind) =>
+            kind.Tag switch
+            {
+                0 => new ScalarBinding("sample", "", "sample", "input", ScalarKind.BooleanKind, "bool"),
+                1 => new ScalarBinding("sample", "", "sample", "input", ScalarKind.IntegerKind, "int32"),
+                _ => new ScalarBinding("sample", "", "sample", "input", ScalarKind.RealKind, "float32"),
+            };
 
         /// <summary>
         /// Splits an IO declaration using regex groups 1 to 4: a leading token, the scalar type, a
@@ -459,7 +475,7 @@ namespace Melronor.Ir
 
             var value = found.Value;
             var converted =
-                plantValue(input.Kind, scalar(value));
+                plantValue(input.ValueType, scalar(value));
 
             var bindings =
                 MapModule.OfList(
@@ -472,7 +488,7 @@ namespace Melronor.Ir
             return require(
                 TypedInput.evaluateGuard(
                     bindings,
-                    input.Expression));
+                    input.Predicate));
         }
 
         /// <summary>
@@ -672,7 +688,7 @@ namespace Melronor.Ir
             if (MapModule.TryFind(
                     i.Channel,
                     inputs) is { } found &&
-                found.Value.ValueType.Equals(i.Kind))
+                found.Value.ValueType.Equals(i.ValueType))
             {
                 return;
             }

@@ -171,7 +171,7 @@ namespace Melronor.Export.Registry
                 // absent they get empty options.
                 var media = envelope["cad-twin-media"];
                 @object = media is JsonObject mediaObject
-                    ? ki(mediaObject, null)
+                    ? EngineeringCommon.clone(mediaObject).AsObject()
                     : new JsonObject();
             }
             else if (family == "shadow" && envelope["dpp"] is JsonObject dpp)
@@ -371,7 +371,7 @@ namespace Melronor.Export.Registry
         public static JsonObject manifest(string family, EngineeringArtifact artifact)
         {
             var provenance = TimingSafetyDiagExportProvider.provenanceFor(artifact.ContentType, artifact.FileName, artifact.Bytes);
-            return EngineeringCommon.obj(ListModule.OfArray(new Tuple<string, JsonNode>[]
+            return EngineeringCommon.CreateJsonObject(ListModule.OfArray(new Tuple<string, JsonNode>[]
             {
                 Tuple.Create("kind", (JsonNode)JsonValue.Create(family)),
                 Tuple.Create("name", (JsonNode)JsonValue.Create(artifact.FileName)),
@@ -383,6 +383,80 @@ namespace Melronor.Export.Registry
                 Tuple.Create("vendorIdeImport", (JsonNode)JsonValue.Create("NOT_RUN")),
                 Tuple.Create("physicalAcceptance", (JsonNode)JsonValue.Create("NOT_RUN"))
             }));
+        }
+
+        /// <summary>
+        /// Resolves the shared title-block envelope for the given families. A title-block
+        /// mismatch or a read-only provenance key keeps its own ENGINEERING_ code; any other
+        /// problem is invalid options. All messages are joined with "; ".
+        /// </summary>
+        public static JsonObject resolveEnvelopeForFamilies(FSharpList<string> families, JsonObject allOptions)
+        {
+            var resolved = ExportOptionsValidator.resolveTitleBlockEnvelope(families, allOptions);
+            if (!resolved.IsError)
+                return resolved.ResultValue;
+            var diagnostics = resolved.ErrorValue;
+            string message = StringModule.Concat("; ", ListModule.Map<ExportDiagnostic, string>(DiagnosticMessageSelector.Instance, diagnostics));
+            if (ListModule.Exists<ExportDiagnostic>(TitleBlockMismatchPredicate.Instance, diagnostics))
+                throw new ArgumentException(message, "ENGINEERING_TITLEBLOCK_MISMATCH");
+            if (ListModule.Exists<ExportDiagnostic>(ProvenanceReadonlyPredicate.Instance, diagnostics))
+                throw new ArgumentException(message, "ENGINEERING_PROVENANCE_READONLY");
+            throw new ArgumentException(message, "ENGINEERING_INVALID_OPTIONS");
+        }
+
+        internal static EngineeringArtifact toArtifact(GeneratedFile file) =>
+            new EngineeringArtifact(file.FileName, file.ContentType, file.Bytes);
+
+        /// <summary>
+        /// The io-bom family: the electrical provider's whole IO BOM set, its report kept as the
+        /// export report.
+        /// </summary>
+        internal static EngineeringExport ioBom(ExportSnapshot snapshot, JsonObject options)
+        {
+            var validated = ElectricalExportProvider.validateOptions(options);
+            if (validated.IsError)
+                return reject(validated.ErrorValue);
+            var result = ElectricalExportProvider.generate(snapshot, SetModule.Singleton<string>("io-bom"), validated.ResultValue);
+            if (result.IsError)
+                return reject(result.ErrorValue);
+            var output = result.ResultValue;
+            return new EngineeringExport(output.ReportJson != null ? output.ReportJson.Value : new JsonObject(), ListModule.Map<GeneratedFile, EngineeringArtifact>(GeneratedFileToArtifact.Instance, output.Files));
+        }
+
+        /// <summary>
+        /// Packs the artifacts of every family into one deterministic zip, in ordinal name order,
+        /// with an engineering manifest holding the reports and one entry per artifact. A single
+        /// family gives "&lt;family&gt;.zip", several give "engineering.zip".
+        /// </summary>
+        public static EngineeringArtifact package(FSharpList<Tuple<string, EngineeringExport>> exports)
+        {
+            var artifacts = ListModule.SortWith<Tuple<string, EngineeringArtifact>>(ArtifactNameComparerFactory.Instance, ListModule.Collect<Tuple<string, EngineeringExport>, Tuple<string, EngineeringArtifact>>(ExportArtifactFlattener.Instance, exports));
+            var names = ListModule.Map<Tuple<string, EngineeringArtifact>, string>(ArtifactPairFileName.Instance, artifacts);
+            EngineeringCommon.require(ListModule.Distinct<string>(names).Length == names.Length,
+                "ENGINEERING_DUPLICATE_ARTIFACT",
+                "Duplicate artifact names across engineering families.");
+            var families = ListModule.Map<Tuple<string, EngineeringExport>, string>(FSharpFunc<Tuple<string, EngineeringExport>, string>.FromConverter(pair => pair.Item1), exports);
+            var statuses = ListModule.Map<Tuple<string, EngineeringExport>, string>(FSharpFunc<Tuple<string, EngineeringExport>, string>.FromConverter(pair => EngineeringCommon.getText(pair.Item2.Report, "status", "READY")), exports);
+            var firstReport = exports.IsEmpty ? null : FSharpOption<JsonObject>.Some(exports.Head.Item2.Report);
+            var manifest = EngineeringCommon.CreateJsonObject(ListModule.OfArray(new Tuple<string, JsonNode>[]
+            {
+                Tuple.Create("schema", (JsonNode)JsonValue.Create("melronor-engineering-package/1")),
+                Tuple.Create("families", EngineeringCommon.array(ListModule.Map<string, JsonNode>(FSharpFunc<string, JsonNode>.FromConverter(family => JsonValue.Create(family)), families))),
+                Tuple.Create("status", (JsonNode)JsonValue.Create(ContainsValueTagged("INCONCLUSIVE", 0, statuses) ? "INCONCLUSIVE" : "READY")),
+                Tuple.Create("sourceHash", (JsonNode)JsonValue.Create(ReadReportText(firstReport, "sourceHash", ""))),
+                Tuple.Create("sourceSha", (JsonNode)JsonValue.Create(ReadReportText(firstReport, "sourceSha", ""))),
+                Tuple.Create("buildCommit", (JsonNode)JsonValue.Create(ReadReportText(firstReport, "buildCommit", ""))),
+                Tuple.Create("reports", EngineeringCommon.array(ListModule.Map<Tuple<string, EngineeringExport>, JsonNode>(ExportReportCloner.Instance, exports))),
+                Tuple.Create("artifacts", EngineeringCommon.array(ListModule.Map<Tuple<string, EngineeringArtifact>, JsonNode>(ManifestBuilder.Instance, artifacts))),
+                Tuple.Create("vendorIdeImport", (JsonNode)JsonValue.Create("NOT_RUN")),
+                Tuple.Create("physicalAcceptance", (JsonNode)JsonValue.Create("NOT_RUN"))
+            }));
+            var files = ListModule.Append(ListModule.Map<Tuple<string, EngineeringArtifact>, EngineeringArtifact>(ArtifactOfPair.Instance, artifacts),
+                FSharpList<EngineeringArtifact>.Cons(EngineeringCommon.jsonArtifact("engineering-manifest.json", manifest), FSharpList<EngineeringArtifact>.Empty));
+            var entries = ListModule.Map<EngineeringArtifact, DeterministicArchiveWriter.ArchiveEntry>(FSharpFunc<EngineeringArtifact, DeterministicArchiveWriter.ArchiveEntry>.FromConverter(artifact =>
+                new DeterministicArchiveWriter.ArchiveEntry(artifact.FileName, artifact.Bytes, artifact.ContentType, TimingSafetyDiagExportProvider.provenanceFor(artifact.ContentType, artifact.FileName, artifact.Bytes))), files);
+            string fileName = families.Length == 1 ? families.Head + ".zip" : "engineering.zip";
+            return new EngineeringArtifact(fileName, "application/zip", DeterministicArchiveWriter.buildOrFail(entries, true));
         }
 
         /// <summary>

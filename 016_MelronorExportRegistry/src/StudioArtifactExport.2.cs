@@ -278,5 +278,38 @@ namespace Melronor.Export.Registry {
         }
       }
     }
+    /// <summary>
+    /// The studio package with its bundle options: the "aasx-bundle" section wins over "aasx";
+    /// without either, the top-level lifecycle options are the bundle options.
+    /// </summary>
+    internal static FSharpResult<StudioArtifactExportResult, Tuple<string, string>> ExportAasxArtifact(JsonObject engineeringOptions, string stem, ExportSnapshot snapshot, Unit unitVar) {
+      JsonObject bundleOptions = engineeringOptions["aasx-bundle"] is JsonObject
+        ? familyOptions(engineeringOptions, "aasx-bundle")
+        : engineeringOptions["aasx"] is JsonObject
+          ? familyOptions(engineeringOptions, "aasx")
+          : engineeringOptions.DeepClone().AsObject();
+      return ExportAasxBundleTarget("aasx", stem + ".aasx", snapshot, bundleOptions);
+    }
+    /// <summary>
+    /// The product passport package; its options are the "dpp" section, else "aasx-bundle".
+    /// </summary>
+    internal static FSharpResult<StudioArtifactExportResult, Tuple<string, string>> ExportDppAasxArtifact(string stem, ExportSnapshot snapshot, FSharpResult<JsonObject, FSharpList<ExportDiagnostic>> envelopeResult, Unit unitVar) {
+      JsonObject envelope = envelopeResult.ResultValue;
+      JsonObject bundleOptions = envelope["dpp"] is JsonObject
+        ? familyOptions(envelope, "dpp")
+        : familyOptions(envelope, "aasx-bundle");
+      return ExportAasxBundleTarget("dpp-aasx", stem + ".dpp.aasx", snapshot, bundleOptions);
+    }
+    internal static FSharpResult<StudioArtifactExportResult, Tuple<string, string>> ExportAasxBundleTarget(string target, string fileName, ExportSnapshot snapshot, JsonObject bundleOptions) {
+      var validated = Melronor.Export.AasxBundle.AasxBundleExportProvider.provider.ValidateOptions(bundleOptions);
+      if (validated.IsError) {
+        return failed(validated.ErrorValue);
+      }
+      var package = pickFile(Melronor.Export.AasxBundle.AasxBundleExportProvider.generate(snapshot, SetModule.Singleton<string>(target), validated.ResultValue), new GeneratedFileExtensionFilter(".aasx"));
+      if (package.IsError) {
+        return failed(package.ErrorValue);
+      }
+      return CreateExportResult(target, fileName, "application/aas+zip", package.ResultValue.Bytes);
+    }
   }
 }

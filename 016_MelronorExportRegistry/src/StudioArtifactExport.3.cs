@@ -458,7 +458,7 @@ public static partial class StudioArtifactExport
 
             else if (fmt is "grafcet-svg" or "grafcet.svg")
             {
-                var grafcetSvg = pickFile(generateGrafcet(snapProject, "grafcet-svg", engineeringOptions), SvgFilter.SvgInstance);
+                var grafcetSvg = pickFile(generateGrafcet(snapProject, "grafcet-svg", engineeringOptions), new GeneratedFileExtensionFilter(".svg"));
 
                 if (grafcetSvg.IsError)
                 {
@@ -470,7 +470,7 @@ public static partial class StudioArtifactExport
 
             else if (fmt is "grafcet-html" or "grafcet.html")
             {
-                var grafcetHtml = pickFile(generateGrafcet(snapProject, "grafcet-html", engineeringOptions), HtmlFilter.HtmlInstance);
+                var grafcetHtml = pickFile(generateGrafcet(snapProject, "grafcet-html", engineeringOptions), new GeneratedFileExtensionFilter(".html"));
 
                 if (grafcetHtml.IsError)
                 {
@@ -482,7 +482,7 @@ public static partial class StudioArtifactExport
 
             else if (fmt is "grafcet-pdf" or "grafcet.pdf")
             {
-                var grafcetPdf = pickFile(generateGrafcet(snapProject, "grafcet-pdf", engineeringOptions), PdfFilter.PdfInstance);
+                var grafcetPdf = pickFile(generateGrafcet(snapProject, "grafcet-pdf", engineeringOptions), PdfFileFilter.Instance);
 
                 if (grafcetPdf.IsError)
                 {
@@ -494,7 +494,7 @@ public static partial class StudioArtifactExport
 
             else if (fmt is "grafcet-dxf" or "grafcet.dxf")
             {
-                var grafcetDxf = pickFile(generateGrafcet(snapProject, "grafcet-dxf", engineeringOptions), DxfFilter.DxfInstance);
+                var grafcetDxf = pickFile(generateGrafcet(snapProject, "grafcet-dxf", engineeringOptions), DxfFileFilter.Instance);
 
                 if (grafcetDxf.IsError)
                 {
@@ -506,7 +506,7 @@ public static partial class StudioArtifactExport
 
             else if (fmt is "grafcet-agrafe" or "grafcet.agrafe.xmi")
             {
-                var grafcetXmi = pickFile(generateGrafcet(snapProject, "grafcet-agrafe", engineeringOptions), XmiFilter.XmiInstance);
+                var grafcetXmi = pickFile(generateGrafcet(snapProject, "grafcet-agrafe", engineeringOptions), new GeneratedFileExtensionFilter(".xmi"));
 
                 if (grafcetXmi.IsError)
                 {

@@ -120,6 +120,11 @@ namespace Melronor.Export.Registry
                 this.vendorTarget = vendorTarget;
                 this.scanPeriodMs = scanPeriodMs;
             }
+
+            public override FSharpResult<SilsArtifactExternalIec.PreparedStudioArtifactBundle, Tuple<string, string, string>> Invoke(DsRtSilsRuntime.CompiledSilsRtBundle compiled, bool verifyLdLockstep)
+            {
+                return prepareVendorTargetSilsBundle(ds2Source, scanPeriodMs, vendorTarget, compiled, verifyLdLockstep);
+            }
         }
     }
 }

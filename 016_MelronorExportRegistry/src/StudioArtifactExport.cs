@@ -137,6 +137,24 @@ public static partial class StudioArtifactExport
   }
 
   /// <summary>
+  /// Every object-valued section of the engineering options must be one of the allowed aliases;
+  /// each other section gives one invalid-options diagnostic. Plain values (the shared
+  /// title-block keys) are left to the title-block check.
+  /// </summary>
+  internal static FSharpResult<Unit, FSharpList<ExportDiagnostic>> validateEnvelope(FSharpList<string> allowedAliases, JsonObject engineeringOptions)
+  {
+    var errors = new System.Collections.Generic.List<ExportDiagnostic>();
+    foreach (var pair in engineeringOptions)
+    {
+      if (pair.Value is JsonObject && !ContainsString(pair.Key, 0, allowedAliases))
+        errors.Add(ExportDiagnostics.invalidOptions("engineering", pair.Key, "Option section '" + pair.Key + "' does not apply to this export; accepted: " + string.Join(", ", allowedAliases) + "."));
+    }
+    return errors.Count == 0
+      ? FSharpResult<Unit, FSharpList<ExportDiagnostic>>.NewOk(null)
+      : FSharpResult<Unit, FSharpList<ExportDiagnostic>>.NewError(SeqModule.ToList(errors));
+  }
+
+  /// <summary>
   /// Alias validation runs before title-block rvelteria, so an unknown alias section is rejected
   /// before any envelope merge happens.
   /// </summary>

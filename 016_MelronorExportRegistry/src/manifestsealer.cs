@@ -160,6 +160,45 @@ public static partial class ManifestSealer
         return Utf8Encoding.GetBytes(root.ToJsonString(jsonOptions).Replace("\r\n", "\n") + "\n");
     }
 
+    /// <summary>
+    /// Compact JSON with every object's keys in ordinal order and the top-level manifestDigest
+    /// left out, so seal and verify hash the same text whatever the key order.
+    /// </summary>
+    internal static string canonicalText(System.Text.Json.Nodes.JsonObject root)
+    {
+        var canonical = (System.Text.Json.Nodes.JsonObject)canonicalNode(root);
+        canonical.Remove("manifestDigest");
+        return canonical.ToJsonString();
+    }
+
+    internal static System.Text.Json.Nodes.JsonNode canonicalNode(System.Text.Json.Nodes.JsonNode node)
+    {
+        if (node is System.Text.Json.Nodes.JsonObject obj)
+        {
+            var sorted = new System.Text.Json.Nodes.JsonObject();
+            var keys = Microsoft.FSharp.Collections.ListModule.SortWith<string>(OrdinalStringComparer.Instance, Microsoft.FSharp.Collections.ListModule.Map<System.Collections.Generic.KeyValuePair<string, System.Text.Json.Nodes.JsonNode>, string>(KeyOfEntry.Instance, Microsoft.FSharp.Collections.ListModule.OfSeq(obj)));
+            foreach (string key in keys)
+            {
+                sorted[key] = canonicalNode(obj[key]);
+            }
+
+            return sorted;
+        }
+
+        if (node is System.Text.Json.Nodes.JsonArray array)
+        {
+            var items = new System.Text.Json.Nodes.JsonArray();
+            foreach (System.Text.Json.Nodes.JsonNode item in array)
+            {
+                items.Add(canonicalNode(item));
+            }
+
+            return items;
+        }
+
+        return node?.DeepClone();
+    }
+
     [Serializable]
     internal sealed class OrdinalStringComparer : OptimizedClosures.FSharpFunc<string, string, int>
     {

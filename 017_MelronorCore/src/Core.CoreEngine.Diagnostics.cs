@@ -12,8 +12,8 @@ namespace Melronor.Core {
         /// whose range or set is not made entirely of literal values.
         /// </summary>
         internal static void checkInputCollectionLiterals(List<Diagnostic> diags, FSharpTypeFunc uniqueOrigin, FSharpRef<FSharpOption<SdfSourceContext>> ctxOpt, FSharpOption<IoAddressOwner> owner, string path, FSharpList<string> specs) {
-            FSharpFunc<string, bool> isLiteralMember = ani.efr;
-            FSharpList<string> inputSpecs = ListModule.Filter<string>(anj.efs, specs);
+            FSharpFunc<string, bool> isLiteralMember = TextCheck.Instance;
+            FSharpList<string> inputSpecs = ListModule.Filter<string>(IsInputSpec.Instance, specs);
             // The index counts only the filtered input specs, and the origin filter at line 48
             // matches source origins by that same index, so both must use the filtered list.
             foreach (Tuple<int, string> indexed in ListModule.Indexed<string>(inputSpecs)) {
@@ -60,7 +60,7 @@ namespace Melronor.Core {
                     FSharpOption<Tok> originTok = null;
                     FSharpOption<SdfSourceContext> ctx = ctxOpt.contents;
                     if (ctx != null && owner != null) {
-                        FSharpList<IoAddressOrigin> origins = ListModule.Filter<IoAddressOrigin>(new ank(index, owner.Value), ctx.Value.IoAddressOrigins);
+                        FSharpList<IoAddressOrigin> origins = ListModule.Filter<IoAddressOrigin>(new InputSyntaxOriginMatches(index, owner.Value), ctx.Value.IoAddressOrigins);
                         FSharpOption<IoAddressOrigin> origin = dod<IoAddressOrigin>(origins);
                         if (origin != null) {
                             originTok = FSharpOption<Tok>.Some(origin.Value.Token);
@@ -107,7 +107,7 @@ namespace Melronor.Core {
                 endLine = tok.dus;
                 endCol = tok.dut;
             }
-            FSharpList<string> activeCandidates = ListModule.Choose<Tuple<string, SystemKind, FSharpOption<Tok>, FSharpOption<Tok>, Tok>, string>(anw.efu, ctx.SystemHeaderSpans);
+            FSharpList<string> activeCandidates = ListModule.Choose<Tuple<string, SystemKind, FSharpOption<Tok>, FSharpOption<Tok>, Tok>, string>(bxy.Instance, ctx.SystemHeaderSpans);
             string repair = "";
             // A repair line is offered only when the project token is known and at least one
             // header yields an active candidate; otherwise the message has no suggested edit.
@@ -129,7 +129,7 @@ namespace Melronor.Core {
         /// occurrence is checked for existence.
         /// </summary>
         internal static void checkActiveSystemDeclarations(List<Diagnostic> diags, string pName, bool hasRecoverySyntaxError, FSharpSet<string> allSystemNames, SdfSourceContext ctx, Unit unitVar) {
-            FSharpList<string> declaredNames = ListModule.Map<SystemDecl, string>(anz.efv, ctx.DeclaredProject.Systems);
+            FSharpList<string> declaredNames = ListModule.Map<SystemDecl, string>(SystemDeclName.Instance, ctx.DeclaredProject.Systems);
             FSharpSet<string> localSystemNames = new FSharpSet<string>(declaredNames);
             HashSet<string> seen = new HashSet<string>(StringComparer.Ordinal);
             foreach (Tuple<Tok, FSharpList<Tuple<string, Tok>>> activeDecl in ctx.ActiveSystemsDeclSpans) {

@@ -494,6 +494,16 @@ namespace Melronor.Core
 			internal bxy()
 			{
 			}
+			/// <summary>
+			/// The name of a system whose header carries the 'active' modifier (before or after the
+			/// name): the system a missing 'active' declaration would name.
+			/// </summary>
+			public override FSharpOption<string> Invoke(Tuple<string, SystemKind, FSharpOption<CoreEngine.Tok>, FSharpOption<CoreEngine.Tok>, CoreEngine.Tok> header)
+			{
+				FSharpOption<CoreEngine.Tok> modifier = header.Item3 != null ? header.Item3 : header.Item4;
+				return modifier != null && string.Equals(modifier.Value.dup, "active") ? FSharpOption<string>.Some(header.Item1) : null;
+			}
+			internal static readonly CoreEngine.bxy Instance = new CoreEngine.bxy();
 		}
 	}
 }

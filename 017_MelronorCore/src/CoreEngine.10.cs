@@ -29,19 +29,19 @@ namespace Melronor.Core
         if (!segment.Indices.IsEmpty)
         {
           // A single segment with esz entries is resolved only through dcj.
-          return dcj(boundNames, unique, owner, currentFlow, FSharpList<Segment>.Cons(segment, FSharpList<Segment>.Empty));
+          return workScalarType(boundNames, unique, owner, currentFlow, FSharpList<Segment>.Cons(segment, FSharpList<Segment>.Empty));
         }
         string variableName = segment.Name;
         // A name found in boundNames is typed Int32 before any project lookup, so it shadows
         // variables and works of the same name.
-        if (dck<string>(variableName, variableName, boundNames))
+        if (containsName<string>(variableName, variableName, boundNames))
         {
           return FSharpOption<ScalarType>.Some(ScalarType.Int32);
         }
-        FSharpOption<ScalarType> vref = dci(allowBareLocalVariable, useObservedValueTypes, project, boundNames, reference, unique, owner, currentFlow, seen, ambiguousProblemOpt, segment.Name);
+        FSharpOption<ScalarType> vref = observeNamedScalarType(allowBareLocalVariable, useObservedValueTypes, project, boundNames, reference, unique, owner, currentFlow, seen, ambiguousProblemOpt, segment.Name);
         if (vref == null)
         {
-          vref = dcj(boundNames, unique, owner, currentFlow, segments);
+          vref = workScalarType(boundNames, unique, owner, currentFlow, segments);
         }
         if (vref == null)
         {
@@ -73,12 +73,12 @@ namespace Melronor.Core
       }
       // The local result is computed before system candidates so that a path valid both ways can
       // be reported as ambiguous.
-      FSharpOption<ScalarType> local = dcj(boundNames, unique, owner, currentFlow, segments);
+      FSharpOption<ScalarType> local = workScalarType(boundNames, unique, owner, currentFlow, segments);
       FSharpList<SystemDecl> candidates = alreadyQualified
         ? FSharpList<SystemDecl>.Empty
         : ListModule.Filter<SystemDecl>(new CoreEngine.qm(boundNames, segment), project.Systems);
       // A system counts only when exactly one matches; zero or several leave the local result.
-      FSharpOption<SystemDecl> matchTarget = dcc<SystemDecl>(candidates);
+      FSharpOption<SystemDecl> matchTarget = tryExactlyOne<SystemDecl>(candidates);
       if (matchTarget == null)
       {
         return local;
@@ -90,7 +90,7 @@ namespace Melronor.Core
       // unchanged seen set, so the bare-name path still runs for it. Other paths carry the
       // qualified marker.
       if (rest.Tail.IsEmpty && rest.Head.Indices.IsEmpty
-          && dcc<ObserveDecl>(ListModule.Filter<ObserveDecl>(new CoreEngine.qo(rest.Head), target.Observes)) != null)
+          && tryExactlyOne<ObserveDecl>(ListModule.Filter<ObserveDecl>(new CoreEngine.ObserveHasName(rest.Head.Name), target.Observes)) != null)
       {
         // currentFlow is null for the target system because the caller's flow index belongs to the
         // owner.
@@ -122,7 +122,7 @@ namespace Melronor.Core
     [CompilationArgumentCounts(new int[]{1, 1, 1, 1, 1, 1, 1})]
     internal static FSharpResult<ScalarType, Problem> expressionResolveWithOptions(bool allowBareLocalVariable, bool useObservedValueTypes, ProjectDecl project, int systemIndex, FSharpOption<int> flowIndex, FSharpList<string> boundNames, Reference reference)
     {
-      FSharpTypeFunc unique = CoreEngine.pv.ean;
+      FSharpTypeFunc unique = CoreEngine.ListOptionTypeFunc.Instance;
       FSharpRef<FSharpOption<Problem>> ambiguousProblemOpt = new FSharpRef<FSharpOption<Problem>>(null);
       FSharpOption<SystemDecl> matchValue = ListModule.TryItem<SystemDecl>(systemIndex, project.Systems);
       if (matchValue != null)
@@ -174,7 +174,7 @@ namespace Melronor.Core
       bool matchValue;
       if (!parts.IsEmpty && parts.Tail.IsEmpty && parts.Head.Indices.IsEmpty)
       {
-        FSharpList<ObserveDecl> observations = ListModule.Filter<ObserveDecl>(new CoreEngine.qu(parts.Head), owner.Observes);
+        FSharpList<ObserveDecl> observations = ListModule.Filter<ObserveDecl>(new CoreEngine.ObserveHasName(parts.Head.Name), owner.Observes);
         matchValue = tryExactlyOne<ObserveDecl>(observations) != null;
       }
       else
@@ -204,7 +204,7 @@ namespace Melronor.Core
         {
           works = owner.Works;
         }
-        return ListModule.Exists<WorkDecl>(new CoreEngine.qv(segment), works);
+        return ListModule.Exists<WorkDecl>(new CoreEngine.WorkNamed(segment.Name), works);
       }
       if (!parts.Tail.Tail.IsEmpty)
       {
@@ -235,7 +235,7 @@ namespace Melronor.Core
     /// </summary>
     internal static bool referencesActiveSystemWorkOrFlow(ProjectDecl project, FSharpOption<int> flowIndex, FSharpOption<SystemDecl> current, Reference reference)
     {
-      FSharpTypeFunc unique = CoreEngine.qs.eax;
+      FSharpTypeFunc unique = CoreEngine.ListOptionTypeFunc.Instance;
       FSharpList<Segment> parts = reference.Segments;
       if (current == null || parts.IsEmpty)
       {
@@ -248,7 +248,7 @@ namespace Melronor.Core
         return false;
       }
       FSharpList<Segment> restParts1 = parts.Tail;
-      FSharpOption<SystemDecl> matchValue1 = tryExactlyOne<SystemDecl>(ListModule.Filter<SystemDecl>(new CoreEngine.qy(segment), project.Systems));
+      FSharpOption<SystemDecl> matchValue1 = tryExactlyOne<SystemDecl>(ListModule.Filter<SystemDecl>(new CoreEngine.SystemMatchesOwner(segment), project.Systems));
       if (matchValue1 != null && !restParts1.IsEmpty)
       {
         return referencesLocalWorkOrFlow(unique, matchValue1.Value, restParts1, null);
@@ -271,8 +271,8 @@ namespace Melronor.Core
       }
       else
       {
-        SystemDecl targetSystem = ListModule.Find<SystemDecl>(new CoreEngine.ra(first), project.Systems);
-        FSharpOption<FlowDecl> matchValue1 = ListModule.TryFind<FlowDecl>(new CoreEngine.rc(observationName), targetSystem.Flows);
+        SystemDecl targetSystem = ListModule.Find<SystemDecl>(new CoreEngine.SystemMatchesOwner(first), project.Systems);
+        FSharpOption<FlowDecl> matchValue1 = ListModule.TryFind<FlowDecl>(new CoreEngine.FlowContainsWork(observationName), targetSystem.Flows);
         sourceWorkName = matchValue1 != null ? matchValue1.Value.Name : "<흐름>";
       }
       // "ds2/v1" writes the guard as 'when X == true;'; every other version uses the parenthesised

@@ -27,7 +27,7 @@ namespace Melronor.Core
           GuardExpressions.Segment head_ = tail_.HeadOrDefault;
           // The first segment must differ from the current system's name, so a path into the own
           // system never takes the cross-system branch.
-          if (tail.TailOrNull != null && !string.Equals(head_.Name, systemDecl.Name) && ListModule.Exists<SystemDecl>((FSharpFunc<SystemDecl, bool>) new CoreEngine.qz(head_), project.Systems))
+          if (tail.TailOrNull != null && !string.Equals(head_.Name, systemDecl.Name) && ListModule.Exists<SystemDecl>((FSharpFunc<SystemDecl, bool>) new CoreEngine.SystemMatchesOwner(head_), project.Systems))
           {
             tail = tail_.TailOrNull;
             systemDecl = system.Value;

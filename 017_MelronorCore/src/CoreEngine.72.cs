@@ -70,11 +70,11 @@ namespace Melronor.Core
               FSharpList<FSharpOption<int>> resolved = ListModule.Map(new bbk(index), argumentNames);
               // All arguments must resolve. A single unresolved name leaves coords as None, and
               // the final lookup then returns None.
-              if (ListModule.ForAll(bbl.Instance, resolved))
+              if (ListModule.ForAll(bbl.ehd, resolved))
               {
                 // Choose drops the None entries. After the ForAll check there are none, so the
                 // coordinate list keeps one entry per argument, in the order written.
-                coords = FSharpOption<FSharpList<int>>.Some(ListModule.Choose(bbm.Instance, resolved));
+                coords = FSharpOption<FSharpList<int>>.Some(ListModule.Choose(bbm.ehe, resolved));
                 rest = tail;
               }
               else

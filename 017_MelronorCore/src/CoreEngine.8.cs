@@ -16,7 +16,7 @@ using global::Melronor.Core;
 public static partial class CoreEngine  {
   internal static FSharpResult<Tuple<FSharpList<int>, FSharpMap<string, int>, string, bool>, Tuple<string, string, bool>>
     dbt(string reference, int index, WorkInstanceOrigin origin, FSharpRef<SdfSourceContext> ctx, Microsoft.FSharp.Core.Unit unitVar)  {
-    FSharpList<CallBindingDecl> dr = ListModule.Filter<CallBindingDecl>(new CoreEngine.ox(index), origin.SourceWork.CallBindings);
+    FSharpList<CallBindingDecl> dr = ListModule.Filter<CallBindingDecl>(new AuthoringEngine.BindingAtIndex(index), origin.SourceWork.CallBindings);
     // Proceeds only when exactly one call binding matches the ordinal; zero matches or duplicates
     // both fall through to the provenance error.
     if (dr.TailOrNull is FSharpList<CallBindingDecl> s2 && s2.TailOrNull is null) {
@@ -68,7 +68,7 @@ public static partial class CoreEngine  {
     // such as 'Sys.Api[2]' does not count as an API match.
     if (tail.TailOrNull is not null && tail.HeadOrDefault.Item2 is null && tail.TailOrNull.TailOrNull is null) {
       member = tail.HeadOrDefault.Item1;
-      qualifiesSystem = ListModule.Exists<ApiDecl>(new CoreEngine.pc(member), target.Apis);
+      qualifiesSystem = ListModule.Exists<ApiDecl>(new CoreEngine.ApiNameEquals(member), target.Apis);
     } else {
       qualifiesSystem = false;
     }
@@ -77,7 +77,7 @@ public static partial class CoreEngine  {
     // Flow qualification takes exactly one trailing segment, indexed or not.
     if (tail.TailOrNull is not null && tail.TailOrNull.TailOrNull is null) {
       member = tail.HeadOrDefault.Item1;
-      qualifiesFlow = ListModule.Exists<WorkDecl>(new CoreEngine.pd(member), target.Works);
+      qualifiesFlow = ListModule.Exists<WorkDecl>(new CoreEngine.WorkNamed(member), target.Works);
     } else {
       qualifiesFlow = false;
     }

@@ -227,9 +227,9 @@ public static partial class CoreEngine
 
   internal static FSharpOption<ScalarType> productFieldScalarType(ProjectDecl project, FSharpTypeFunc unique, string name)
   {
-    FSharpList<ProductField> fields = ListModule.Filter<ProductField>(new CoreEngine.px(name),
-      ListModule.Collect<ProductDecl, ProductField>(CoreEngine.py.eap, project.Products));
-    FSharpList<FSharpOption<ScalarType>> fieldTypes = ListModule.Map<ProductField, FSharpOption<ScalarType>>(CoreEngine.pz.eaq, fields);
+    FSharpList<ProductField> fields = ListModule.Filter<ProductField>(new CoreEngine.bav(name),
+      ListModule.Collect<ProductDecl, ProductField>(CoreEngine.baw.egy, project.Products));
+    FSharpList<FSharpOption<ScalarType>> fieldTypes = ListModule.Map<ProductField, FSharpOption<ScalarType>>(CoreEngine.FieldScalarTypeOf.Instance, fields);
     // No matching field means no type.
     if (fieldTypes.TailOrNull is null)
     {
@@ -237,9 +237,9 @@ public static partial class CoreEngine
     }
     // Every matching field must have a type, and all of them must agree on one. Mixed or untyped
     // fields give null.
-    if (ListModule.ForAll<FSharpOption<ScalarType>>(CoreEngine.qa.ear, fieldTypes))
+    if (ListModule.ForAll<FSharpOption<ScalarType>>(CoreEngine.HasScalarType.Instance, fieldTypes))
     {
-      FSharpList<ScalarType> distinctTypes = ListModule.Distinct<ScalarType>(ListModule.Choose<FSharpOption<ScalarType>, ScalarType>(CoreEngine.qb.eas, fieldTypes));
+      FSharpList<ScalarType> distinctTypes = ListModule.Distinct<ScalarType>(ListModule.Choose<FSharpOption<ScalarType>, ScalarType>(CoreEngine.ScalarTypeOf.Instance, fieldTypes));
       return tryExactlyOne<ScalarType>(distinctTypes);
     }
     return null;
@@ -279,7 +279,7 @@ public static partial class CoreEngine
   internal static FSharpOption<ScalarType> variableScalarType(FSharpTypeFunc unique, SystemDecl owner, string name)
   {
     // The name must match exactly one variable. Missing or duplicate declarations give no type.
-    var value = tryExactlyOne<VariableDecl>(ListModule.Filter<VariableDecl>(new CoreEngine.qe(name), owner.Variables));
+    var value = tryExactlyOne<VariableDecl>(ListModule.Filter<VariableDecl>(new CoreEngine.VariableHasName(name), owner.Variables));
     if (value is not null)
     {
       var vd = value.Value;
@@ -351,7 +351,7 @@ public static partial class CoreEngine
 
   internal static FSharpOption<ScalarType> observeNamedScalarType(bool allowBareLocalVariable, bool useObservedValueTypes, ProjectDecl project, FSharpList<string> boundNames, Reference reference, FSharpTypeFunc unique, SystemDecl owner, FSharpOption<int> currentFlow, FSharpSet<string> seen, FSharpRef<FSharpOption<Problem>> ambiguousProblemOpt, string name)
   {
-    var value = tryExactlyOne<ObserveDecl>(ListModule.Filter<ObserveDecl>(new CoreEngine.qf(name), owner.Observes));
+    var value = tryExactlyOne<ObserveDecl>(ListModule.Filter<ObserveDecl>(new CoreEngine.ObserveHasName(name), owner.Observes));
     if (value is not null)
     {
       var od = value.Value;
@@ -398,9 +398,9 @@ public static partial class CoreEngine
     {
       Segment flowSegment = parts.HeadOrDefault;
       Segment workSegment = rest.HeadOrDefault;
-      workDecls = ListModule.Filter<WorkDecl>(new CoreEngine.qj(boundNames, workSegment),
-        ListModule.Collect<FlowDecl, WorkDecl>(CoreEngine.qk.eaw,
-        ListModule.Filter<FlowDecl>(new CoreEngine.ql(flowSegment), owner.Flows)));
+      workDecls = ListModule.Filter<WorkDecl>(new CoreEngine.qh(boundNames, workSegment),
+        ListModule.Collect<FlowDecl, WorkDecl>(CoreEngine.FlowWorksFunc.Instance,
+        ListModule.Filter<FlowDecl>(new CoreEngine.FlowHasName(flowSegment.Name), owner.Flows)));
     }
 
     // A work reference is Bool only when exactly one work item matches.

@@ -84,7 +84,7 @@ public static partial class CoreEngine {
     var ctx = contextOpt.Value;
     // Indexing happens before filtering, so the index returned is the system's position in the
     // full list.
-    var systemOpt = dod<Tuple<int, SystemDecl>>(ListModule.Filter<Tuple<int, SystemDecl>>(new CoreEngine.amz(systemName), ListModule.Indexed<SystemDecl>(ctx.DeclaredProject.Systems)));
+    var systemOpt = dod<Tuple<int, SystemDecl>>(ListModule.Filter<Tuple<int, SystemDecl>>(new CoreEngine.IndexedSystemHasName(systemName), ListModule.Indexed<SystemDecl>(ctx.DeclaredProject.Systems)));
     if (systemOpt != null) {
     } else {
       return null;
@@ -108,7 +108,7 @@ public static partial class CoreEngine {
     var declaration = foundDeclaration.Value;
     var systemIndex = declaration.Item2;
     var system = declaration.Item3;
-    var variableOpt = dod<Tuple<int, VariableDecl>>(ListModule.Filter<Tuple<int, VariableDecl>>(new CoreEngine.ana(variableName), ListModule.Indexed<VariableDecl>(system.Variables)));
+    var variableOpt = dod<Tuple<int, VariableDecl>>(ListModule.Filter<Tuple<int, VariableDecl>>(new CoreEngine.VariableNameMatches(variableName), ListModule.Indexed<VariableDecl>(system.Variables)));
     if (variableOpt != null) {
     } else {
       return null;
@@ -131,7 +131,7 @@ public static partial class CoreEngine {
     var declaration = foundDeclaration.Value;
     var systemIndex = declaration.Item2;
     var system = declaration.Item3;
-    var observeOpt = dod<Tuple<int, ObserveDecl>>(ListModule.Filter<Tuple<int, ObserveDecl>>(new CoreEngine.anb(observeName), ListModule.Indexed<ObserveDecl>(system.Observes)));
+    var observeOpt = dod<Tuple<int, ObserveDecl>>(ListModule.Filter<Tuple<int, ObserveDecl>>(new CoreEngine.ObserveNameMatches(observeName), ListModule.Indexed<ObserveDecl>(system.Observes)));
     if (observeOpt != null) {
     } else {
       return null;
@@ -157,7 +157,7 @@ public static partial class CoreEngine {
     } else {
       var someFlowName = flowName;
       var target = someFlowName.Value;
-      var flowsOpt = dod<Tuple<int, FlowDecl>>(ListModule.Filter<Tuple<int, FlowDecl>>(new CoreEngine.anc(target), ListModule.Indexed<FlowDecl>(system.Flows)));
+      var flowsOpt = dod<Tuple<int, FlowDecl>>(ListModule.Filter<Tuple<int, FlowDecl>>(FuncConvert.FromFunc<Tuple<int, FlowDecl>, bool>(indexed => string.Equals(indexed.Item2.Name, target)), ListModule.Indexed<FlowDecl>(system.Flows)));
       if (flowsOpt != null) {
         var foundFlow = flowsOpt;
         var flowIndexed = foundFlow.Value;
@@ -179,10 +179,10 @@ public static partial class CoreEngine {
     // Recorded work instance origins take precedence: with none, the work is matched directly
     // among the works; with exactly one, its declaration is used; with several, the result is
     // None.
-    var workOrigins = ListModule.Filter<CoreEngine.WorkInstanceOrigin>(new CoreEngine.ane(systemName, flowName, work), ctx.WorkInstances);
+    var workOrigins = ListModule.Filter<CoreEngine.WorkInstanceOrigin>(new CoreEngine.WorkInstanceOriginMatches(systemName, flowName, work), ctx.WorkInstances);
     FSharpOption<WorkDecl> workOriginOpt;
     if (workOrigins.TailOrNull == null) {
-      workOriginOpt = dod<WorkDecl>(ListModule.Filter<WorkDecl>(new CoreEngine.anf(work), works));
+      workOriginOpt = dod<WorkDecl>(ListModule.Filter<WorkDecl>(new CoreEngine.WorkDeclMatches(work), works));
     } else if (workOrigins.TailOrNull.TailOrNull == null) {
       workOriginOpt = FSharpOption<WorkDecl>.Some(workOrigins.HeadOrDefault.SourceWork);
     } else {
@@ -196,7 +196,7 @@ public static partial class CoreEngine {
     var workOrigin = foundWorkOrigin.Value;
     // The chosen declaration is located again in the works list to obtain its index, and it must
     // occur there exactly once.
-    var workOpt = dod<Tuple<int, WorkDecl>>(ListModule.Filter<Tuple<int, WorkDecl>>(new CoreEngine.ang(workOrigin), ListModule.Indexed<WorkDecl>(works)));
+    var workOpt = dod<Tuple<int, WorkDecl>>(ListModule.Filter<Tuple<int, WorkDecl>>(new CoreEngine.IndexedWorkDeclMatches(workOrigin), ListModule.Indexed<WorkDecl>(works)));
     if (workOpt != null) {
     } else {
       return null;
@@ -253,7 +253,7 @@ public static partial class CoreEngine {
     }
     var contextOpt = ctxOpt.contents;
     var ctx = contextOpt.Value;
-    var originOpt = owner == null ? null : dod<IoAddressOrigin>(ListModule.Filter<IoAddressOrigin>(new CoreEngine.anh(direction, ordinal, owner.Value), ctx.IoAddressOrigins));
+    var originOpt = owner == null ? null : dod<IoAddressOrigin>(ListModule.Filter<IoAddressOrigin>(new CoreEngine.IoAddressOriginMatches(direction, ordinal, owner.Value), ctx.IoAddressOrigins));
     if (originOpt != null) {
       var foundOrigin = originOpt;
       var origin = foundOrigin.Value;

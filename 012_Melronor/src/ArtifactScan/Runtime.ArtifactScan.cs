@@ -41,7 +41,7 @@ public static partial class ArtifactScanVendor
 
     [global::System.Serializable]
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
-    internal class XgiXgwxScanRunner : global::Melronor.Codegen.IArtifactScanRunner
+    internal class XgiXgwxScanRunner : global::Melronor.ArtifactScan.IArtifactScanRunner
     {
         /// <summary>
         /// Global variable name to declared type name, with values kept separately in
@@ -79,7 +79,7 @@ public static partial class ArtifactScanVendor
         /// </summary>
         internal object gate;
 
-        string global::Melronor.Codegen.IArtifactScanRunner.ProgramName
+        string global::Melronor.ArtifactScan.IArtifactScanRunner.ProgramName
         {
             get
             {
@@ -87,7 +87,7 @@ public static partial class ArtifactScanVendor
             }
         }
 
-        string global::Melronor.Codegen.IArtifactScanRunner.BackendKind
+        string global::Melronor.ArtifactScan.IArtifactScanRunner.BackendKind
         {
             get
             {
@@ -95,7 +95,7 @@ public static partial class ArtifactScanVendor
             }
         }
 
-        int global::Melronor.Codegen.IArtifactScanRunner.UsesModelStep
+        int global::Melronor.ArtifactScan.IArtifactScanRunner.UsesModelStep
         {
             get
             {

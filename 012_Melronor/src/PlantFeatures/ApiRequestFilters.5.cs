@@ -390,9 +390,9 @@ namespace PlantFeatures
         bool flag;
         // Pending means eti is false and etk is above zero. The ewr indexer is used without a
         // presence check, so pw.Id has to be a key of ewr.
-        if (!this.@this.mils.state.works[pw.Id].eti)
+        if (!this.@this.mils.state.works[pw.Id].initialFinishedFlag)
         {
-          flag = this.@this.mils.state.works[pw.Id].etk > 0;
+          flag = this.@this.mils.state.works[pw.Id].execIdValue > 0;
         }
         else
         {
@@ -456,7 +456,7 @@ namespace PlantFeatures
             }
             if (!flag)
             {
-              Phase b2 = this.@this.mils.state.works[wid].eth;
+              Phase b2 = this.@this.mils.state.works[wid].phaseValue;
               Phase a4 = Phase.Ready;
               // A Ready passive work runs only if some work in the same system and flow has a
               // positive etk with eti false. If that system and flow has no entry in

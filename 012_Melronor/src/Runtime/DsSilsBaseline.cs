@@ -1239,7 +1239,7 @@ namespace Melronor.Runtime
                 var plantChannel = ch.PlantChannel;
                 // Only output-direction channels that have a plant channel are selected. They are
                 // returned keyed by that channel name.
-                if (ch.Direction.IsOutput && plantChannel != null)
+                if (ch.Direction.IsIoDirOutput && plantChannel != null)
                 {
                     return FSharpOption<Tuple<string, IoChannelBindingV2>>.Some(new Tuple<string, IoChannelBindingV2>(plantChannel.Value, ch));
                 }
@@ -1266,7 +1266,7 @@ namespace Melronor.Runtime
                 // The indexer throws if a listed work has no entry in the stepped state.
                 // workSymbols is built from the same IR's works, so each id is expected to be
                 // present.
-                var phase = nextState.works[work.Id].eth;
+                var phase = nextState.works[work.Id].phaseValue;
                 // At most one of GOING and FINISH is expected true. For any other phase, the PLC
                 // is expected to write both flags false.
                 bool expectGoing = phase.Equals(global::Melronor.Core.Phase.Going, LanguagePrimitives.GenericEqualityComparer);

@@ -92,21 +92,21 @@ namespace Melronor.Runtime
     {
       switch (port.ValueType.Tag)
       {
-        case PlantValueType.Tags.Bool:
+        case PlantPortType.Tags.PlantBoolType:
           if (value is PlantValue.PlantBool)
           {
             return;
           }
 
           break;
-        case PlantValueType.Tags.Int32:
+        case PlantPortType.Tags.PlantInt32Type:
           if (value is PlantValue.PlantInt32)
           {
             return;
           }
 
           break;
-        case PlantValueType.Tags.Float32:
+        case PlantPortType.Tags.PlantFloat32Type:
           // Float actuator values must be finite; NaN and infinities are rejected like a type
           // mismatch.
           if (value is PlantValue.PlantFloat32 floatValue && float.IsFinite(floatValue.Item))
@@ -437,7 +437,7 @@ namespace Melronor.Runtime
     {
       while (faults.TailOrNull != null)
       {
-        if (hqa(value, faults.HeadOrDefault))
+        if (value.Equals(faults.HeadOrDefault, LanguagePrimitives.GenericEqualityComparer))
         {
           return true;
         }
@@ -452,7 +452,7 @@ namespace Melronor.Runtime
     {
       while (faults.TailOrNull != null)
       {
-        if (hqc(value, faults.HeadOrDefault))
+        if (value.Equals(faults.HeadOrDefault, LanguagePrimitives.GenericEqualityComparer))
         {
           return true;
         }
@@ -475,12 +475,12 @@ namespace Melronor.Runtime
         var state = axes[axis.Id];
         var found = MapModule.TryFind(axis.Id, disturbances);
         var faults = found != null ? found.Value : FSharpList<PlantDisturbance>.Empty;
-        hpz(ports, target, axis, "ready", PlantValue.NewPlantBool(state.Ready));
-        hpz(ports, target, axis, "stopped", PlantValue.NewPlantBool(Math.Abs(state.Velocity) <= axis.Parameters.StoppedSpeed));
-        hpz(ports, target, axis, "driveFault", PlantValue.NewPlantBool(state.Fault != null));
+        writeAxisRole(ports, target, axis, "ready", PlantValue.NewPlantBool(state.Ready));
+        writeAxisRole(ports, target, axis, "stopped", PlantValue.NewPlantBool(Math.Abs(state.Velocity) <= axis.Parameters.StoppedSpeed));
+        writeAxisRole(ports, target, axis, "driveFault", PlantValue.NewPlantBool(state.Fault != null));
         if (axis.Drive.Equals(PlantDriveKind.ServoPosition1D, LanguagePrimitives.GenericEqualityComparer))
         {
-          hpz(ports, target, axis, "homed", PlantValue.NewPlantBool(state.Homed));
+          writeAxisRole(ports, target, axis, "homed", PlantValue.NewPlantBool(state.Homed));
           bool ack;
           // When both ack faults are present, the first check wins and the output reads false.
           if (ContainsAckMissingFault<PlantDisturbance>(PlantDisturbance.AckMissing, PlantDisturbance.AckMissing, faults))
@@ -496,14 +496,14 @@ namespace Melronor.Runtime
             ack = state.Ack;
           }
 
-          hpz(ports, target, axis, "moveAck", PlantValue.NewPlantBool(ack));
+          writeAxisRole(ports, target, axis, "moveAck", PlantValue.NewPlantBool(ack));
           // inPosition needs all of these: no active move, no fault, within PositionTolerance, and
           // speed no greater than StoppedSpeed.
-          hpz(ports, target, axis, "inPosition", PlantValue.NewPlantBool(!state.Active && state.Fault == null && Math.Abs(state.Position - state.Target) <= axis.Parameters.PositionTolerance && Math.Abs(state.Velocity) <= axis.Parameters.StoppedSpeed));
+          writeAxisRole(ports, target, axis, "inPosition", PlantValue.NewPlantBool(!state.Active && state.Fault == null && Math.Abs(state.Position - state.Target) <= axis.Parameters.PositionTolerance && Math.Abs(state.Velocity) <= axis.Parameters.StoppedSpeed));
           var port = ports[axis.Ports["actualPosition"]];
           // Position is converted into the port's unit before narrowing; float32 throws for a
           // nonfinite value or one beyond float range.
-          hpz(ports, target, axis, "actualPosition", float32(state.Position * unitScale(axis.Unit, port.Unit)));
+          writeAxisRole(ports, target, axis, "actualPosition", float32(state.Position * unitScale(axis.Unit, port.Unit)));
         }
       }
 
@@ -524,7 +524,7 @@ namespace Melronor.Runtime
 
     internal static bool ReadBooleanRole(FSharpMap<string, PlantPort> ports, PlantOutputImage image, PlantAxis axis, string role)
     {
-      var value = hqe(ports, image, axis, role);
+      var value = readAxisRole(ports, image, axis, role);
       if (value is PlantValue.PlantBool boolValue)
       {
         return boolValue.Item;
@@ -535,7 +535,7 @@ namespace Melronor.Runtime
 
     internal static int ReadInt32Role(FSharpMap<string, PlantPort> ports, PlantOutputImage image, PlantAxis axis, string role)
     {
-      var value = hqe(ports, image, axis, role);
+      var value = readAxisRole(ports, image, axis, role);
       if (value is PlantValue.PlantInt32 intValue)
       {
         return intValue.Item;
@@ -548,7 +548,7 @@ namespace Melronor.Runtime
     {
       while (faults.TailOrNull != null)
       {
-        if (hqi(value, faults.HeadOrDefault))
+        if (value.Equals(faults.HeadOrDefault, LanguagePrimitives.GenericEqualityComparer))
         {
           return true;
         }
@@ -563,7 +563,7 @@ namespace Melronor.Runtime
     {
       while (faults.TailOrNull != null)
       {
-        if (hqk(value, faults.HeadOrDefault))
+        if (value.Equals(faults.HeadOrDefault, LanguagePrimitives.GenericEqualityComparer))
         {
           return true;
         }
@@ -578,7 +578,7 @@ namespace Melronor.Runtime
     {
       while (faults.TailOrNull != null)
       {
-        if (hqm(value, faults.HeadOrDefault))
+        if (value.Equals(faults.HeadOrDefault, LanguagePrimitives.GenericEqualityComparer))
         {
           return true;
         }
@@ -630,7 +630,7 @@ namespace Melronor.Runtime
         }
         else if (requested && !old.PreviousRequest && !state.Ack && state.AckCountdown == 0 && Math.Abs(state.Velocity) <= axis.Parameters.StoppedSpeed)
         {
-          var value = hqh(ports, image, axis, null);
+          var value = readAxisTarget(ports, image, axis, null);
           // A NaN target fails IsFinite. Missing bounds leave that side open, and bounds are
           // inclusive.
           if (double.IsFinite(value) && ((axis.Minimum == null) || (value >= axis.Minimum.Value)) && ((axis.Maximum == null) || (value <= axis.Maximum.Value)))
@@ -641,7 +641,7 @@ namespace Melronor.Runtime
           else
           {
             // A rejected target sets a standing fault; nothing in this method clears it.
-            state = new PlantAxisState(state.Position, state.Velocity, state.Target, false, state.Ack, state.AckCountdown, state.AckReleaseCount, state.PreviousRequest, state.Ready, state.Homed, FSharpOption<string>.Some("TARGET_OUT_OF_RANGE"));
+            state = new PlantAxisState(state.Position, state.Velocity, state.Target, false, state.Ack, state.AckCountdown, state.AckReleaseCount, state.PreviousRequest, state.Ready, state.Homed, "TARGET_OUT_OF_RANGE");
             pending.Add(new PendingEvent(0.0, "MOTION_TARGET_REJECTED", axis.Id));
           }
         }
@@ -678,7 +678,7 @@ namespace Melronor.Runtime
         // sets a standing fault.
         if (!((stage >= 0 && stage <= 2) && ((!run) || stage != 0)))
         {
-          state = new PlantAxisState(state.Position, state.Velocity, state.Target, false, state.Ack, state.AckCountdown, state.AckReleaseCount, state.PreviousRequest, state.Ready, state.Homed, FSharpOption<string>.Some("INVALID_SPEED_STAGE"));
+          state = new PlantAxisState(state.Position, state.Velocity, state.Target, false, state.Ack, state.AckCountdown, state.AckReleaseCount, state.PreviousRequest, state.Ready, state.Homed, "INVALID_SPEED_STAGE");
         }
 
         if (!ready || state.Fault != null || !run)
@@ -747,7 +747,7 @@ namespace Melronor.Runtime
         var t = mechanicalLimit.Value;
         // Hitting a mechanical limit ends the move, cancels the ack countdown and sets a standing
         // fault, stamped at the crossing time.
-        state = new PlantAxisState(limitedPosition, velocity, state.Target, false, state.Ack, 0, state.AckReleaseCount, state.PreviousRequest, state.Ready, state.Homed, FSharpOption<string>.Some("MECHANICAL_LIMIT"));
+        state = new PlantAxisState(limitedPosition, velocity, state.Target, false, state.Ack, 0, state.AckReleaseCount, state.PreviousRequest, state.Ready, state.Homed, "MECHANICAL_LIMIT");
         pending.Add(new PendingEvent(t, "AXIS_MECHANICAL_LIMIT", axis.Id));
       }
       else
@@ -788,7 +788,7 @@ namespace Melronor.Runtime
     {
       while (faults.TailOrNull != null)
       {
-        if (hqp(value, faults.HeadOrDefault))
+        if (value.Equals(faults.HeadOrDefault, LanguagePrimitives.GenericEqualityComparer))
         {
           return true;
         }
@@ -803,7 +803,7 @@ namespace Melronor.Runtime
     {
       while (faults.TailOrNull != null)
       {
-        if (hqr(value, faults.HeadOrDefault))
+        if (value.Equals(faults.HeadOrDefault, LanguagePrimitives.GenericEqualityComparer))
         {
           return true;
         }

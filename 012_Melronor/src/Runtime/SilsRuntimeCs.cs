@@ -1167,7 +1167,7 @@ namespace Melronor.Runtime
                 string axisId = tupledArg.Item1;
                 PlantAxisState axis = tupledArg.Item2;
 
-                FSharpOption<string> fault = axis.Fault;
+                string fault = axis.Fault;
 
                 if (fault is null)
                 {
@@ -1175,7 +1175,7 @@ namespace Melronor.Runtime
                 }
                 else
                 {
-                    string message = fault.Value;
+                    string message = fault;
 
                     return FSharpOption<string>.Some(
                         string.Concat(

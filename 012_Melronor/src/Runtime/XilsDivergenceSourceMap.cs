@@ -271,7 +271,7 @@ namespace Melronor.Runtime {
             return -1;
             }
           } else {
-          return XilsDivergenceSourceMap.hof(this, obj, null);
+          return XilsDivergenceSourceMap.CompareData(LanguagePrimitives.GenericComparer, this, obj);
         }
       }
       public int CompareTo(object obj) {
@@ -287,7 +287,7 @@ namespace Melronor.Runtime {
             return -1;
             }
           } else {
-          return XilsDivergenceSourceMap.hoh(comp, this, obj, xilsSourceMapData, null);
+          return XilsDivergenceSourceMap.CompareData(comp, this, xilsSourceMapData);
         }
       }
       public int GetHashCode(IEqualityComparer comp) {
@@ -306,7 +306,7 @@ namespace Melronor.Runtime {
           } else if ((object)obj == null) {
           return false;
           } else if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpMap<string, string>>(comp, WorkUidMap, obj.WorkUidMap)) {
-          return XilsDivergenceSourceMap.hoj(this, obj, comp, null);
+          return XilsDivergenceSourceMap.EqualsData(comp, this, obj);
           } else {
           return false;
         }
@@ -321,7 +321,7 @@ namespace Melronor.Runtime {
         if (this == null) {
           return (object)obj == null;
           } else {
-          return XilsDivergenceSourceMap.hok(this, obj, null);
+          return (object)obj != null && XilsDivergenceSourceMap.EqualsData(LanguagePrimitives.GenericEqualityERComparer, this, obj);
         }
       }
       public sealed override bool Equals(object obj) {
@@ -336,6 +336,41 @@ namespace Melronor.Runtime {
     /// Same fold pattern as the location hash, over all nine fields in reverse order. It includes
     /// the whole source line array and rung list, so it costs time in proportion to their size.
     /// </summary>
+    /// <summary>
+    /// Field-by-field order in record order; the first difference decides.
+    /// </summary>
+    internal static int CompareData(IComparer comp, XilsSourceMapData @this, XilsSourceMapData obj) {
+      int c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpMap<string, string>>(comp, @this.WorkUidMap, obj.WorkUidMap);
+      if (c != 0) return c;
+      c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpMap<string, int>>(comp, @this.WorkLineMap, obj.WorkLineMap);
+      if (c != 0) return c;
+      c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpMap<string, Tuple<int, int>>>(comp, @this.WorkRangeMap, obj.WorkRangeMap);
+      if (c != 0) return c;
+      c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpMap<string, string>>(comp, @this.WorkRungMap, obj.WorkRungMap);
+      if (c != 0) return c;
+      c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpMap<string, int>>(comp, @this.CallLineMap, obj.CallLineMap);
+      if (c != 0) return c;
+      c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpMap<string, string>>(comp, @this.CallRungMap, obj.CallRungMap);
+      if (c != 0) return c;
+      c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpList<Melronor.Ir.IoChannelBindingV2>>(comp, @this.ChannelBindingList, obj.ChannelBindingList);
+      if (c != 0) return c;
+      c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpList<Melronor.Codegen.TypedPlcIr.PlcRungSpec>>(comp, @this.RungList, obj.RungList);
+      if (c != 0) return c;
+      return LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<string[]>(comp, @this.SourceLineArray, obj.SourceLineArray);
+    }
+
+    internal static bool EqualsData(IEqualityComparer comp, XilsSourceMapData @this, XilsSourceMapData obj) {
+      return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpMap<string, string>>(comp, @this.WorkUidMap, obj.WorkUidMap)
+        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpMap<string, int>>(comp, @this.WorkLineMap, obj.WorkLineMap)
+        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpMap<string, Tuple<int, int>>>(comp, @this.WorkRangeMap, obj.WorkRangeMap)
+        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpMap<string, string>>(comp, @this.WorkRungMap, obj.WorkRungMap)
+        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpMap<string, int>>(comp, @this.CallLineMap, obj.CallLineMap)
+        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpMap<string, string>>(comp, @this.CallRungMap, obj.CallRungMap)
+        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpList<Melronor.Ir.IoChannelBindingV2>>(comp, @this.ChannelBindingList, obj.ChannelBindingList)
+        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpList<Melronor.Codegen.TypedPlcIr.PlcRungSpec>>(comp, @this.RungList, obj.RungList)
+        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<string[]>(comp, @this.SourceLineArray, obj.SourceLineArray);
+    }
+
     internal static int HashData(IEqualityComparer comp, XilsSourceMapData @this, Unit unitVar) {
       int a = 0;
       a = (-1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<string[]>(comp, @this.SourceLineArray) + ((a << 6) + (a >> 2))));

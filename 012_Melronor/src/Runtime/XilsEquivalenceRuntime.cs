@@ -135,7 +135,7 @@ namespace Melronor.Runtime
             FSharpOption<string> channel = ch.PlantChannel ?? ch.PlcAddressOpt;
             // Only output channels that have a name produce a release entry. Inputs and unnamed
             // outputs are dropped, not reported as errors.
-            if (!ch.Direction.IsOutput || channel == null)
+            if (!ch.Direction.IsIoDirOutput || channel == null)
             {
                 return null;
             }

@@ -29,6 +29,19 @@ namespace Melronor.PlcReverse.Classifier
             _tag = tag;
         }
 
+        public static class Tags
+        {
+            public const int Command = 0;
+            public const int Observe = 1;
+            public const int WorkState = 2;
+            public const int Memory = 3;
+            public const int Aux = 4;
+            public const int Internal = 5;
+            public const int TimerCounter = 6;
+            public const int Data = 7;
+            public const int Unknown = 8;
+        }
+
         public static BitKind Command { get; } = new BitKind(0);
         public static BitKind Observe { get; } = new BitKind(1);
         public static BitKind WorkState { get; } = new BitKind(2);

@@ -421,9 +421,9 @@ public static partial class XgwxDirectParser
           {
             default:
               break;
-            case BitKind.Tags.Output:
+            case BitKind.Tags.Command:
               return IoKind.Out;
-            case BitKind.Tags.Input:
+            case BitKind.Tags.Observe:
               return IoKind.In;
           }
 

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
@@ -29,6 +30,20 @@ namespace Melronor.PlcReverse.Ir
         /// </summary>
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal readonly int _tag;
+
+        public static class Tags
+        {
+            public const int Var = 0;
+            public const int NegVar = 1;
+            public const int AlwaysTrue = 2;
+            public const int AlwaysFalse = 3;
+            public const int And = 4;
+            public const int Or = 5;
+            public const int Not = 6;
+            public const int Rising = 7;
+            public const int Falling = 8;
+            public const int Raw = 9;
+        }
 
         /// <summary>
         /// AlwaysTrue and AlwaysFalse carry no data, so one shared instance per case is enough.

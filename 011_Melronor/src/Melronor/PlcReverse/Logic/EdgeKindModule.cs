@@ -15,7 +15,7 @@ public static class EdgeKindModule
             EdgeKind.Tags.StartReset     => "-->|startReset|",
             EdgeKind.Tags.Reset          => "-.->|reset|",
             EdgeKind.Tags.ResetReset     => "-.->|resetReset|",
-            EdgeKind.Tags.Par            => "o--o|group|",
+            EdgeKind.Tags.ParGroup          => "o--o|group|",
             _                             => "-->",
         };
 
@@ -42,7 +42,7 @@ public static class EdgeKindModule
             EdgeKind.Tags.StartReset => "StartReset",
             EdgeKind.Tags.Reset      => "Reset",
             EdgeKind.Tags.ResetReset => "ResetReset",
-            EdgeKind.Tags.Par        => "PAR",
+            EdgeKind.Tags.ParGroup      => "PAR",
             _                        => "SEQ",
         };
 }

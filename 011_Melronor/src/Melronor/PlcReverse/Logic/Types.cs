@@ -37,6 +37,15 @@ namespace Melronor.PlcReverse.Logic{
       [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
       internal static readonly EdgeKind _unique_ResetReset = new EdgeKind(3);
 
+      public static class Tags
+      {
+          public const int Seq = 0;
+          public const int StartReset = 1;
+          public const int Reset = 2;
+          public const int ResetReset = 3;
+          public const int ParGroup = 4;
+      }
+
       [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
       internal static readonly EdgeKind _unique_ParGroup = new EdgeKind(4);
 

@@ -42,6 +42,17 @@ public sealed class Gate :
 	{
 		this._tag = _tag;
 	}
+	public static class Tags
+	{
+	    public const int NoCore = 0;
+	    public const int TooNoisy = 1;
+	    public const int AddressOnly = 2;
+	    public const int TooLarge = 3;
+	    public const int NoPassive = 4;
+	    public const int NoActive = 5;
+	    public const int NoEvidence = 6;
+	}
+
 	/// <summary>
 	/// Created once per case. Every NoCore reference is this same object, which is why reference
 	/// comparisons between cases also hold.
