@@ -16,6 +16,11 @@ namespace Melronor.Core
 
       internal sealed partial class NotDroppedItem : FSharpFunc<EndpointItem, bool>
         {
+          public override bool Invoke(EndpointItem it)
+            {
+              return !it.Role.IsDropRole;
+            }
+
           internal static readonly NotDroppedItem Instance = new NotDroppedItem();
         }
 
@@ -196,6 +201,11 @@ namespace Melronor.Core
           public FSharpList<string> jSrcs;
           [global::System.Diagnostics.DebuggerNonUserCode()]
           internal BranchCandidates(FSharpList<string> jSrcs) { this.jSrcs = jSrcs; }
+          /// <summary>The indices of the join sources that the branch's reach set holds.</summary>
+          public override FSharpList<int> Invoke(FSharpSet<string> reachSet)
+            {
+              return ListModule.Choose(FuncConvert.FromFunc<Tuple<int, string>, FSharpOption<int>>(s => SetModule.Contains(s.Item2, reachSet) ? FSharpOption<int>.Some(s.Item1) : null), ListModule.Indexed(jSrcs));
+            }
         }
 
 
@@ -220,7 +230,7 @@ namespace Melronor.Core
               else
                 {
                   seenR[rIdx] = true;
-                  if (matchR[rIdx] < 0 || CoreEngine.TryAugment(adj, matchR, matchR[rIdx], seenR))
+                  if (matchR[rIdx] < 0 || CoreEngine.tryAugment(adj, matchR, matchR[rIdx], seenR))
                     {
                       // The assignment is written only after the displaced owner has been rehomed,
                       // so matchR never lists two branches for one source.
@@ -274,7 +284,7 @@ namespace Melronor.Core
                   // The seen marks are reset for every branch, so each augmenting search may
                   // revisit sources that an earlier search touched.
                   bool[] seenR = ArrayModule.Create<bool>(joinSources.Length, false);
-                  if (CoreEngine.TryAugment(adjacency, matchR, branch, seenR))
+                  if (CoreEngine.tryAugment(adjacency, matchR, branch, seenR))
                     matched = matched + 1;
                 }
               // The join closes the fork only when every branch gets a distinct source. For
@@ -559,24 +569,6 @@ namespace Melronor.Core
         }
 
 
-      [Serializable]
-      internal sealed class ActiveCallBinding : FSharpFunc<CallBindingDecl, bool>
-        {
-          public int callIndex;
-          [global::System.Diagnostics.DebuggerNonUserCode()]
-          internal ActiveCallBinding(int callIndex) { this.callIndex = callIndex; }
-          public override bool Invoke(CallBindingDecl cb)
-            {
-              // Only a binding with the same call index can match, and then only when it is
-              // active; an inactive binding for that index gives false.
-              if (cb.CallIndex == callIndex)
-                return cb.IsActive;
-              else
-                return false;
-            }
-
-        }
-
 
       [Serializable]
       internal sealed class FormatTailD : FSharpFunc<string, string>
@@ -696,7 +688,7 @@ namespace Melronor.Core
           internal LinkSourceNames() { }
           public override FSharpList<string> Invoke(CausalLink l)
             {
-              return CoreEngine.SourceNamesOf(l);
+              return CoreEngine.mapEndpoints(l);
             }
 
           internal static readonly LinkSourceNames Instance = new LinkSourceNames();
@@ -743,7 +735,7 @@ namespace Melronor.Core
           internal LinkTargetNames() { }
           public override FSharpList<string> Invoke(CausalLink l)
             {
-              return CoreEngine.TargetNamesOf(l);
+              return ListModule.Map(ItemNameD.Instance, l.Target.Items);
             }
 
         }

@@ -151,10 +151,10 @@ namespace Melronor.Core {
     internal static string systemInstanceName(SystemDecl s, WorkDecl w) {
       // For indexed systems the instance name is the qualified-name prefix before the first dot.
       // For example, "S[2].F.W" gives "S[2]".
-      if (s.Dimensions.TailOrNull != null && w.QualifiedName.StartsWith(string.Concat(s.Name, "["), StringComparison.Ordinal)) {
-        int dot = w.QualifiedName.IndexOf('.');
+      if (s.Dimensions.TailOrNull != null && w.Name.StartsWith(string.Concat(s.Name, "["), StringComparison.Ordinal)) {
+        int dot = w.Name.IndexOf('.');
         if (dot > 0) {
-          return w.QualifiedName.Substring(0, dot);
+          return w.Name.Substring(0, dot);
         }
       }
       return s.Name;
@@ -241,16 +241,16 @@ namespace Melronor.Core {
       FSharpList<string> candidates;
       // A cached rvelteria wins. A quoted name is taken literally. Otherwise the alias expansions
       // for this system and flow are tried, falling back to the bare name.
-      if (ctx.ResolvedItems.TryGetValue(item, out resolved)) {
+      if (ctx.EndpointOrigins.TryGetValue(item, out resolved)) {
         candidates = FSharpList<string>.Cons(resolved, FSharpList<string>.Empty);
       } else if (name.StartsWith("\"") && name.EndsWith("\"")) {
         candidates = FSharpList<string>.Cons(name, FSharpList<string>.Empty);
       } else {
-        FSharpOption<FSharpList<string>> expansions = MapModule.TryFind<Tuple<Tuple<string, FSharpOption<string>>, string>, FSharpList<string>>(new Tuple<Tuple<string, FSharpOption<string>>, string>(new Tuple<string, FSharpOption<string>>(s.Name, flowName), name), ctx.AliasExpansions);
+        FSharpOption<FSharpList<string>> expansions = MapModule.TryFind<Tuple<Tuple<string, FSharpOption<string>>, string>, FSharpList<string>>(new Tuple<Tuple<string, FSharpOption<string>>, string>(new Tuple<string, FSharpOption<string>>(s.Name, flowName), name), ctx.ReferenceOrigins);
         FSharpList<string> expanded = expansions != null ? expansions.Value : FSharpList<string>.Cons(name, FSharpList<string>.Empty);
-        candidates = ListModule.Filter<string>(CoreEngine.CandidateFilter.Instance, expanded);
+        candidates = ListModule.Filter<string>(CoreEngine.bbj.ehc, expanded);
       }
-      FSharpFunc<string, FSharpOption<string>> resolve = new CoreEngine.ResolveEndpointCandidate(s, flowName, ctx, declarations, labels, currentCoords);
+      FSharpFunc<string, FSharpOption<string>> resolve = new CoreEngine.bbr(s, flowName, ctx, declarations, labels, currentCoords);
       FSharpList<string> matches = ListModule.Distinct<string>(ListModule.Choose<string, string>(resolve, candidates));
       // Exactly one distinct match is required; no match or several different matches leave the
       // item unresolved (None).
@@ -264,14 +264,14 @@ namespace Melronor.Core {
       if (endpoint.IsExitEndpoint) {
         return FSharpOption<Endpoint>.Some(Endpoint.ExitEndpoint);
       }
-      FSharpList<FSharpOption<EndpointItem>> items = ListModule.Map<EndpointItem, FSharpOption<EndpointItem>>(new CoreEngine.ResolveEndpointItem(s, flowName, ctx, declarations, labels, coords), endpoint.Items);
+      FSharpList<FSharpOption<EndpointItem>> items = ListModule.Map<EndpointItem, FSharpOption<EndpointItem>>(new CoreEngine.bbs(s, flowName, ctx, declarations, labels, coords), endpoint.Items);
       // A group endpoint resolves only if every item resolves, so one failure rejects the whole
       // endpoint.
-      if (ListModule.ForAll<FSharpOption<EndpointItem>>(CoreEngine.IsResolvedItem.Instance, items)) {
+      if (ListModule.ForAll<FSharpOption<EndpointItem>>(CoreEngine.bbt.Instance, items)) {
         if (endpoint.IsSingleEndpoint) {
           return FSharpOption<Endpoint>.Some(Endpoint.NewSingleEndpoint(items.Head.Value));
         } else {
-          return FSharpOption<Endpoint>.Some(Endpoint.NewGroupEndpoint(ListModule.Choose<FSharpOption<EndpointItem>, EndpointItem>(CoreEngine.ResolvedItemChooser.Instance, items)));
+          return FSharpOption<Endpoint>.Some(Endpoint.NewGroupEndpoint(ListModule.Choose<FSharpOption<EndpointItem>, EndpointItem>(CoreEngine.bbu.Instance, items)));
         }
       } else {
         return null;
@@ -301,7 +301,7 @@ namespace Melronor.Core {
 
     internal static FSharpList<string> resolveWorkReferences(SystemDecl s, FSharpOption<string> flowName, FSharpList<WorkDecl> works, string r) {
       // Works reached through local API aliases in this flow take priority over direct work names.
-      FSharpList<string> apiWorks = ListModule.Map<Tuple<FSharpOption<string>, string>, string>(CoreEngine.ApiWorkName.Instance, ListModule.Filter<Tuple<FSharpOption<string>, string>>(new CoreEngine.ApiWorkInFlow(flowName), CoreEngine.resolveLocalApiWorks(s, r, SetModule.Empty<string>())));
+      FSharpList<string> apiWorks = ListModule.Map<Tuple<FSharpOption<string>, string>, string>(CoreEngine.bdm.eif, ListModule.Filter<Tuple<FSharpOption<string>, string>>(new CoreEngine.bdn(flowName), CoreEngine.resolveLocalApiWorks(s, r, SetModule.Empty<string>())));
       if (apiWorks.TailOrNull != null) {
         return apiWorks;
       }
@@ -311,7 +311,7 @@ namespace Melronor.Core {
           // For a flow-prefixed reference, index brackets are removed from the remainder. For
           // example, "F.W[1]" in flow F looks up "W".
           string localName = Regex.Replace(r.Substring(flow.Length + 1), "\\[[^\\]]*\\]", "");
-          return ListModule.Map<WorkDecl, string>(CoreEngine.FlowScopedWorkName.Instance, ListModule.Filter<WorkDecl>(new CoreEngine.FlowScopedWorkMatches(localName), works));
+          return ListModule.Map<WorkDecl, string>(CoreEngine.bdo.eig, ListModule.Filter<WorkDecl>(new CoreEngine.bdp(localName), works));
         }
       }
       string[] parts = r.Split('.', StringSplitOptions.None);
@@ -320,10 +320,10 @@ namespace Melronor.Core {
         // Outside a flow only an undotted name is matched. Inside a flow, a two-part name must
         // start with that flow. Anything else resolves to an empty list.
         if (parts.Length == 1) {
-          return ListModule.Map<WorkDecl, string>(CoreEngine.BareWorkName.Instance, ListModule.Filter<WorkDecl>(new CoreEngine.BareWorkMatches(workName), works));
+          return ListModule.Map<WorkDecl, string>(CoreEngine.bdq.eih, ListModule.Filter<WorkDecl>(new CoreEngine.bdr(workName), works));
         }
       } else if (parts.Length == 2 && string.Equals(parts[0], flowName.Value)) {
-        return ListModule.Map<WorkDecl, string>(CoreEngine.QualifiedWorkName.Instance, ListModule.Filter<WorkDecl>(new CoreEngine.QualifiedWorkMatches(workName), works));
+        return ListModule.Map<WorkDecl, string>(CoreEngine.bds.eii, ListModule.Filter<WorkDecl>(new CoreEngine.bdt(workName), works));
       }
       return FSharpList<string>.Empty;
     }
@@ -333,7 +333,7 @@ namespace Melronor.Core {
     /// for each new left vertex.
     /// </summary>
     internal static bool tryAugment(FSharpList<int>[] adj, int[] matchR, int bIdx, bool[] seenR) {
-      return ListModule.Exists<int>(new CoreEngine.AugmentingPathStep(adj, matchR, bIdx, seenR), adj[bIdx]);
+      return ListModule.Exists<int>(new CoreEngine.AugmentFromRight(adj, matchR, bIdx, seenR), adj[bIdx]);
     }
 
     internal static bool isWorkLinked(FSharpList<MutexPair> mutexes, FSharpList<CausalLink> links, bool isOriginFlow, WorkDecl w) {

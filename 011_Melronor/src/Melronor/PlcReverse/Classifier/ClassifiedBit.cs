@@ -236,7 +236,7 @@ namespace Melronor.PlcReverse.Classifier
     [CompilationMapping(SourceConstructFlags.Module)]
     public static class KoreanWorkState
     {
-        internal static readonly string[] WorkStateWords = { "완료", "진행중", "동작중", "운전중", "작업중", "준비완료", "대기" };
+        internal static readonly string[] WorkStateWords = { "진행중", "동작중", "운전중", "작업중", "공정중", "대기중" };
         internal static readonly string[] HmiOrInternalWords = { "HMI", "터치", "화면", "내부", "임시", "TEMP", "TMP" };
 
         private static bool containsAny(string name, string[] words)
