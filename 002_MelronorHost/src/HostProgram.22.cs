@@ -99,11 +99,11 @@ public static partial class HostProgram
 
         public global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Host.HostMcpSpecs.McpBatchElement> elements;
 
-        public FSharp.Core.FSharpOption<string> tokenOpt;
+        public global::Microsoft.FSharp.Core.FSharpOption<string> tokenOpt;
 
         public string peer;
 
-        public AuthScopedBatch(global::Melronor.Host.HostStateModule.HostState state, global::Microsoft.AspNetCore.Http.HttpContext ctx, string effectiveCh, global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Host.HostMcpSpecs.McpBatchElement> elements, FSharp.Core.FSharpOption<string> tokenOpt, string peer)
+        public AuthScopedBatch(global::Melronor.Host.HostStateModule.HostState state, global::Microsoft.AspNetCore.Http.HttpContext ctx, string effectiveCh, global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Host.HostMcpSpecs.McpBatchElement> elements, global::Microsoft.FSharp.Core.FSharpOption<string> tokenOpt, string peer)
         {
             this.state = state;
             this.ctx = ctx;

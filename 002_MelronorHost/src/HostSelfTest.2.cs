@@ -20,9 +20,12 @@ namespace Melronor.Host
     {
         internal static void VerifyDocsAndTraceBehaviour(HostStateModule.HostState stHost, JsonObject docSearchResp, Unit unitVar)
         {
-            PrintfModule.PrintFormatToStringThenFail<FSharpFunc<string, Unit>, Unit>(
-                new PrintfFormat<FSharpFunc<string, Unit>, Unit, string, Unit, string>("DOCS-FIRST-1 docs_search self-test violation: %s"))
-                .Invoke(docSearchResp.ToJsonString());
+            if (!string.Equals(docSearchResp["status"]?.GetValue<string>(), "OK"))
+            {
+                PrintfModule.PrintFormatToStringThenFail<FSharpFunc<string, Unit>, Unit>(
+                    new PrintfFormat<FSharpFunc<string, Unit>, Unit, string, Unit, string>("DOCS-FIRST-1 docs_search self-test violation: %s"))
+                    .Invoke(docSearchResp.ToJsonString());
+            }
 
             var readArgs = new JsonObject
             {

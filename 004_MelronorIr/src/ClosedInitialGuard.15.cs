@@ -119,9 +119,9 @@ namespace Melronor.Ir
             {
                 IrWork candidate = indexed.Item1;
                 int index = indexed.Item2;
-                // Both Target and Field must match; two works writing different fields of one
-                // target do not count as the same target.
-                if (string.Equals(candidate.Target, work.Target) && string.Equals(candidate.Field, work.Field))
+                // Both the system instance and the work name must match; two works of one system
+                // instance with different names do not count as the same target.
+                if (string.Equals(candidate.SystemInstanceId, work.SystemInstanceId) && string.Equals(candidate.SourceName, work.SourceName))
                 {
                     return FSharpOption<int>.Some(index);
                 }

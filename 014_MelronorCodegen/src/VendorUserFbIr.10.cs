@@ -193,7 +193,7 @@ namespace Melronor.Codegen
       string typ4 = "BOOL";
       string init4 = "FALSE";
       fmt = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s->%s Call Done"));
-      string noteDone = DeclareGlobalSymbol(policy5, usedNames5, globals5, externalsUsed5, nextHmiBoolIdx5, nextHmiWordIdx5, name4, typ4, init4, null, FSharpFunc<string, string>.InvokeFast<string>(new CallDoneLabelFormatter(fmt), w.SourceName, targetRb), false, "RO", "CALL", false);
+      string noteDone = DeclareGlobalSymbol(policy5, usedNames5, globals5, externalsUsed5, nextHmiBoolIdx5, nextHmiWordIdx5, name4, typ4, init4, null, FSharpFunc<string, string>.InvokeFast<string>(new CallActiveLabelFormatter(fmt), w.SourceName, targetRb), false, "RO", "CALL", false);
       VendorSymbolPolicy policy6 = policy;
       HashSet<string> usedNames6 = usedNames;
       List<VendorGlobalSym> globals6 = globals;
@@ -206,7 +206,7 @@ namespace Melronor.Codegen
       fmt = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s->%s Call HMI Phase"));
       // Only the phase word passes true for this flag and is grouped as "HMI_STATE"; the other
       // five signals pass false and are grouped as "CALL".
-      string notePhase = DeclareGlobalSymbol(policy6, usedNames6, globals6, externalsUsed6, nextHmiBoolIdx6, nextHmiWordIdx6, name5, typ5, init5, null, FSharpFunc<string, string>.InvokeFast<string>(new HmiPhaseLabelFormatter(fmt), w.SourceName, targetRb), true, "RO", "HMI_STATE", false);
+      string notePhase = DeclareGlobalSymbol(policy6, usedNames6, globals6, externalsUsed6, nextHmiBoolIdx6, nextHmiWordIdx6, name5, typ5, init5, null, FSharpFunc<string, string>.InvokeFast<string>(new CallActiveLabelFormatter(fmt), w.SourceName, targetRb), true, "RO", "HMI_STATE", false);
       VendorSymbolPolicy policy7 = policy;
       HashSet<string> usedNames7 = usedNames;
       List<VendorGlobalSym> globals7 = globals;
@@ -217,7 +217,7 @@ namespace Melronor.Codegen
       string typ6 = "DINT";
       string init6 = "0";
       fmt = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s->%s Target ExecId"));
-      string noteTgtExec = DeclareGlobalSymbol(policy7, usedNames7, globals7, externalsUsed7, nextHmiBoolIdx7, nextHmiWordIdx7, name6, typ6, init6, null, FSharpFunc<string, string>.InvokeFast<string>(new StringCurryOuterThree(fmt), w.SourceName, targetRb), false, "RO", "CALL", false);
+      string noteTgtExec = DeclareGlobalSymbol(policy7, usedNames7, globals7, externalsUsed7, nextHmiBoolIdx7, nextHmiWordIdx7, name6, typ6, init6, null, FSharpFunc<string, string>.InvokeFast<string>(new CallActiveLabelFormatter(fmt), w.SourceName, targetRb), false, "RO", "CALL", false);
       IEnumerable<Tuple<IrWork, IrCallSpec, IrWork, IrWork, string, string, string, Tuple<string, string, string>>> prior;
       // Both branches produce an empty prefix; the only effect is making sure the target has a
       // grant list before the delayed builder runs, so an existing list is never replaced.

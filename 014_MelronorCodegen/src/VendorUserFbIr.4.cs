@@ -143,7 +143,7 @@ namespace Melronor.Codegen
             var emitTmp = new VendorUserFbIr.ContinuationNameFactory(policy, isXgiReadable, usedNames, globals, externalsUsed, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, targetSym);
             // Wide trees are split into temporary coils before the final coil drives targetSym.
             // The numbers 22 and 16 are passed as the width limits of the splitter.
-            EmitSplitCoils(externalsUsed, mainStmts, splitWideBoolTree(22, 16, emitTmp, ret, tree), targetSym);
+            EmitSubTree(externalsUsed, mainStmts, splitWideBoolTree(22, 16, emitTmp, ret, tree), targetSym);
         }
 
         internal static void EmitContactsToTarget(VendorSymbolPolicy policy, bool isXgiReadable, HashSet<string> usedNames, List<VendorGlobalSym> globals, HashSet<string> externalsUsed, List<VendorNetStmt> mainStmts, FSharpRef<int> nextHmiBoolIdx, FSharpRef<int> nextHmiWordIdx, FSharpRef<int> scratchIdx, FSharpList<Tuple<bool, string>> contacts, string targetSym)

@@ -129,7 +129,7 @@ public static partial class StudioArtifactExport
                 var code = headCode.Contains("UNSUPPORTED", StringComparison.OrdinalIgnoreCase)
                     ? "PLC_SILS_VENDOR_UNSUPPORTED_PROFILE"
                     : headCode;
-                var msg = string.Join("; ", ListModule.Map<ExportDiagnostic, string>(DiagnosticMessageSelector2.DiagnosticMessageSelectorInstance, diags));
+                var msg = string.Join("; ", ListModule.Map<ExportDiagnostic, string>(DiagnosticMessageSelector.Instance, diags));
                 return FSharpResult<PreparedStudioArtifactBundle, Tuple<string, string, string>>.NewError(
                     Tuple.Create("UNSUPPORTED", code, msg));
             }

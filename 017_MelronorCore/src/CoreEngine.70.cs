@@ -217,7 +217,7 @@ namespace Melronor.Core {
           FSharpOption<string> route = a.CommandRef;
           if (route == null)
           {
-            FSharpOption<FlowDecl> flow = a.ShortcutRef;
+            FSharpOption<string> flow = a.ShortcutRef;
             return flow == null;
           }
         }
@@ -305,7 +305,7 @@ namespace Melronor.Core {
           FSharpOption<string> route = a.CommandRef;
           if (route == null)
           {
-            FSharpOption<FlowDecl> flow = a.ShortcutRef;
+            FSharpOption<string> flow = a.ShortcutRef;
             return flow == null;
           }
         }
@@ -349,7 +349,7 @@ namespace Melronor.Core {
           FSharpOption<string> route = a.CommandRef;
           if (route == null)
           {
-            FSharpOption<FlowDecl> flow = a.ShortcutRef;
+            FSharpOption<string> flow = a.ShortcutRef;
             return flow == null;
           }
         }
@@ -375,7 +375,7 @@ namespace Melronor.Core {
           FSharpOption<string> route = a.CommandRef;
           if (route == null)
           {
-            FSharpOption<FlowDecl> flow = a.ShortcutRef;
+            FSharpOption<string> flow = a.ShortcutRef;
             return flow == null;
           }
         }

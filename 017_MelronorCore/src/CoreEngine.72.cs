@@ -42,7 +42,7 @@ namespace Melronor.Core
             else
             {
               FSharpList<string> argumentNames = arguments.Value;
-              FSharpOption<FSharpList<string>> declaredIndices = MapModule.TryFind(s.Name, ctx.IndexNames);
+              FSharpOption<FSharpList<string>> declaredIndices = MapModule.TryFind(s.Name, ctx.SystemIndexNames);
               FSharpList<string> indexNames;
               if (declaredIndices == null)
               {
@@ -150,7 +150,7 @@ namespace Melronor.Core
             string label = found.Value;
             // A missing member path adds whatever propertyPath gives for an empty list.
             FSharpList<string> path = memberPath == null ? FSharpList<string>.Empty : memberPath.Value;
-            return FSharpOption<string>.Some(string.Concat(label, propertyPath(path)));
+            return FSharpOption<string>.Some(string.Concat(label, formatIndexSuffix(path)));
           }
         }
 
@@ -274,25 +274,10 @@ namespace Melronor.Core
       {
         // Indices are formatted with the invariant culture, so the path text stays the same
         // whatever the current culture.
-        return labels[Tuple.Create(origin.FlowName, origin.Work.Name, origin.Coords)] + propertyPath(ListModule.Map(bbv.Instance, origin.Indices));
+        return labels[Tuple.Create(origin.FlowName, origin.Work.Name, origin.SystemCoordinates)] + formatIndexSuffix(ListModule.Map(bbv.Instance, origin.WorkCoordinates));
       }
     }
 
-    [Serializable]
-    internal sealed class bbx : FSharpFunc<WorkInstanceOrigin, bool>
-    {
-        [DebuggerNonUserCode]
-        internal bbx()
-        {
-        }
-
-        public override bool Invoke(WorkInstanceOrigin origin)
-        {
-          return origin.Declaration.IsCyclic;
-        }
-
-        internal static readonly bbx Instance = new bbx();
-    }
 
     [Serializable]
     internal sealed class bby : FSharpFunc<Tuple<string, string, bool, bool>, FSharpList<string>>
@@ -339,31 +324,6 @@ namespace Melronor.Core
       }
     }
 
-    [Serializable]
-    internal sealed class bca : FSharpFunc<FlowDecl, bool>
-    {
-      public string fn;
-
-      [DebuggerNonUserCode]
-      internal bca(string fn)
-      {
-        this.fn = fn;
-      }
-
-      /// <summary>
-      /// Only the flow named fn can report cyclic. Every other flow gives false, so an unknown name
-      /// reads as non-cyclic.
-      /// </summary>
-      public override bool Invoke(FlowDecl f)
-      {
-        if (string.Equals(f.Name, fn))
-        {
-          return f.IsCyclic;
-        }
-
-        return false;
-      }
-    }
 
     [Serializable]
     internal sealed class bcb : FSharpFunc<EndpointItem, string>
@@ -574,21 +534,6 @@ namespace Melronor.Core
         internal static readonly bcm Instance = new bcm();
     }
 
-    [Serializable]
-    internal sealed class bcn : FSharpFunc<WorkDecl, bool>
-    {
-        [DebuggerNonUserCode]
-        internal bcn()
-        {
-        }
-
-        public override bool Invoke(WorkDecl work)
-        {
-          return work.IsCyclic;
-        }
-
-        internal static readonly bcn Instance = new bcn();
-    }
 
     [Serializable]
     internal sealed class bco : FSharpFunc<CausalLink, FSharpOption<Tuple<string, string>>>
@@ -630,30 +575,6 @@ namespace Melronor.Core
         internal static readonly bco Instance = new bco();
     }
 
-    [Serializable]
-    internal sealed class bcp : FSharpFunc<FlowDecl, bool>
-    {
-      public string fn;
-
-      [DebuggerNonUserCode]
-      internal bcp(string fn)
-      {
-        this.fn = fn;
-      }
-
-      /// <summary>
-      /// Same check as bca. A flow whose name does not match is reported as non-cyclic.
-      /// </summary>
-      public override bool Invoke(FlowDecl f)
-      {
-        if (string.Equals(f.Name, fn))
-        {
-          return f.IsCyclic;
-        }
-
-        return false;
-      }
-    }
 
     [Serializable]
     internal sealed class bcq : FSharpFunc<Tuple<string, string>, string>

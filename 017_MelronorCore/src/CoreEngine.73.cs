@@ -528,7 +528,7 @@ namespace Melronor.Core
         if (tmp != null)
         {
           var triggerQn = tmp;
-          return CoreEngine.dqc(s, flowName, works, triggerQn.Value);
+          return CoreEngine.resolveWorkReferences(s, flowName, works, triggerQn.Value);
         }
         return FSharpList<string>.Empty;
       }
@@ -578,7 +578,7 @@ namespace Melronor.Core
         if (matchValue != null)
         {
           var resetTarget = matchValue;
-          return CoreEngine.dqc(s, flowName, works, resetTarget.Value);
+          return CoreEngine.resolveWorkReferences(s, flowName, works, resetTarget.Value);
         }
         return FSharpList<string>.Empty;
       }

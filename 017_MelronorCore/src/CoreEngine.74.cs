@@ -17,6 +17,12 @@ public static partial class CoreEngine
 		/// </summary>
 		internal static readonly bfg eix = new bfg();
 
+		/// <summary>The source names of a link.</summary>
+		public override FSharpList<string> Invoke(CausalLink l)
+		{
+			return mapEndpoints(l);
+		}
+
 	}
 
 	/// <summary>
@@ -43,9 +49,9 @@ public static partial class CoreEngine
 			// link yields false without reading its targets.
 			if (l.Op.Equals(op, LanguagePrimitives.GenericEqualityComparer))
 			{
-				FSharpList<string> targets = dqk(l);
+				FSharpList<string> targets = mapFbEndpoints(l);
 				// The name is passed twice, matching how dqm is called here.
-				return dqm(name, name, targets);
+				return nodeReachesSameWorkFbOrExitRole(name, name, targets);
 			}
 			return false;
 		}
@@ -120,10 +126,10 @@ public static partial class CoreEngine
 			// touching the item.
 			if (l.Op.Equals(CausalOp.ExplicitReset, LanguagePrimitives.GenericEqualityComparer))
 			{
-				FSharpList<string> sourceNames = dql(l);
+				FSharpList<string> sourceNames = mapEndpoints(l);
 				// Sources are checked here rather than targets, unlike bfh, which checks a link's
 				// targets.
-				return dqp(name, name, sourceNames);
+				return nodeReachesSameWorkFbOrExitRole(name, name, sourceNames);
 			}
 			return false;
 		}
@@ -202,7 +208,7 @@ public static partial class CoreEngine
 		{
 			// ForAll over an empty source list is true, so a link with no sources always passes
 			// this check.
-			return ListModule.ForAll(new bfl(sources, links, mutexes, visited), dql(l));
+			return ListModule.ForAll(new bfl(sources, links, mutexes, visited), mapEndpoints(l));
 		}
 	}
 
@@ -300,7 +306,7 @@ public static partial class CoreEngine
 			// name and links, not on r.
 			FSharpList<string> reachable = findRootCause(sources, links, name);
 			// r is passed twice, matching how dqt is called here.
-			return dqt(r, r, reachable);
+			return nodeReachesSameWorkFbOrExitRole(r, r, reachable);
 		}
 	}
 
@@ -628,6 +634,11 @@ public static partial class CoreEngine
 		internal bgh(FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> clo1)
 		{
 			this.clo1 = clo1;
+		}
+
+		public override FSharpFunc<string, FSharpFunc<string, string>> Invoke(string arg10)
+		{
+			return new bgg(clo1.Invoke(arg10));
 		}
 	}
 }

@@ -48,12 +48,18 @@ public static partial class CoreEngine
 
   internal sealed partial class TwelveArgStep3 : FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>>>>>>
   {
+    public FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>>>>>> clo3;
+
+    internal TwelveArgStep3(FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>>>>>> clo3)
+    {
+      this.clo3 = clo3;
+    }
+
     /// <summary>
-    /// This step consumes the third of the twelve arguments and passes the rest on to bhy. That
-    /// makes it the point where this chain joins the next stage.
+    /// This step consumes the third of the twelve arguments and hands back the curried rest.
     /// </summary>
     public override FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>>>>> Invoke(string arg30)
-      => new bhy(clo3.Invoke(arg30));
+      => clo3.Invoke(arg30);
   }
 
   /// <summary>
@@ -391,5 +397,8 @@ public static partial class CoreEngine
     {
       this.f = f;
     }
+
+    public override Tuple<FSharpOption<string>, string> Invoke(WorkDecl w)
+      => new Tuple<FSharpOption<string>, string>(FSharpOption<string>.Some(f.Name), w.Name);
   }
 }

@@ -6,8 +6,14 @@ using Microsoft.FSharp.Collections;
 namespace Melronor.Core {
   public static partial class CoreEngine {
     internal sealed partial class biv : FSharpFunc<WorkDecl, Tuple<FSharpOption<string>, string>> {
+      public FlowDecl f;
+
+      internal biv(FlowDecl f) {
+        this.f = f;
+      }
+
       public override Tuple<FSharpOption<string>, string> Invoke(WorkDecl w) {
-        return new Tuple<FSharpOption<string>, string>(FSharpOption<string>.Some(f.cky), w.Name);
+        return new Tuple<FSharpOption<string>, string>(FSharpOption<string>.Some(f.Name), w.Name);
       }
     }
     
@@ -75,7 +81,7 @@ namespace Melronor.Core {
             chosenWorks = secondaryWorks;
           }
           works = chosenWorks;
-          FSharpList<Tuple<FSharpOption<string>, string>> exactMatches = ListModule.Map<WorkDecl, Tuple<FSharpOption<string>, string>>(new CoreEngine.bit(f), ListModule.Filter<WorkDecl>(new CoreEngine.biu(leaf), works));
+          FSharpList<Tuple<FSharpOption<string>, string>> exactMatches = ListModule.Map<WorkDecl, Tuple<FSharpOption<string>, string>>(new CoreEngine.biv(f), ListModule.Filter<WorkDecl>(new CoreEngine.MatchesLeaf(leaf), works));
           // Exact matches take priority. The bracket-insensitive fallback below runs only when the
           // exact filter produced an empty list.
           if (exactMatches.TailOrNull == null) {
@@ -205,7 +211,7 @@ namespace Melronor.Core {
       public override FSharpList<Tuple<FSharpOption<string>, string>> Invoke(EndpointItem it) {
         // The captured system, flow option and work list are forwarded unchanged, together with
         // the endpoint's name.
-        return CoreEngine.dqu(s, fOpt, wList, it.Ref);
+        return CoreEngine.resolveWorkRefs(s, fOpt, wList, it.Ref);
       }
     }
     
@@ -241,7 +247,7 @@ namespace Melronor.Core {
       public override FSharpList<Tuple<FSharpOption<string>, string>> Invoke(EndpointItem it) {
         // Captured values are passed through as is, so every endpoint is resolved against the same
         // system, flow and work list.
-        return CoreEngine.dqu(s, fOpt, wList, it.Ref);
+        return CoreEngine.resolveWorkRefs(s, fOpt, wList, it.Ref);
       }
     }
     

@@ -44,7 +44,7 @@ namespace Melronor.Core
         // The wrapper used here is bmm, not a numbered Last class. bmm is declared in another part
         // of this partial class, and its shape matches the Last wrappers: it holds the remaining
         // one-argument formatter in clo2.
-        return new blf(res);
+        return new bmm(res);
       }
     }
 
@@ -657,7 +657,7 @@ namespace Melronor.Core
         if (string.Equals(sys.Name, renderedSys)) return true;
         // The fallback compares bare names, and it applies only when the segment has no arguments;
         // an F# list whose TailOrNull is null is the empty list.
-        if (sysSeg.Args.TailOrNull == null
+        if (sysSeg.Indices.TailOrNull == null
            && string.Equals(sys.Name, sysSeg.Name))
         {
           // A bare name match also needs the declaration to have no parameters, so a parameterised

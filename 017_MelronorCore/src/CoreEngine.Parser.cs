@@ -88,7 +88,7 @@ public static partial class CoreEngine
                 var rawName = parseName(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, knownNameSources, pos, null);
                 // Fields declared with the exclude modifier, and fields whose name came back as
                 // "_invalid_", skip the reserved-prefix check.
-                if (!hadExclude && !string.Equals(rawName, "_invalid_") && hasForbiddenProductFieldPrefix(rawName))
+                if (!hadExclude && !string.Equals(rawName, "_invalid_") && rawName.StartsWith("exclude ", StringComparison.Ordinal))
                 {
                     // Placeholder position, used only when no token was left to point at.
                     var tt = new Tok("STR", rawName, 1, 1, 1, 1);

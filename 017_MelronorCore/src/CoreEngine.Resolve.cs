@@ -185,6 +185,22 @@ namespace Melronor.Core
             return null;
         }
 
+        /// <summary>
+        /// The works an API of s named r stands for: its command (or shortcut) target, followed
+        /// through further API aliases of s; a name met twice ends the chain with nothing.
+        /// </summary>
+        internal static FSharpList<Tuple<FSharpOption<string>, string>> resolveLocalApiWorks(SystemDecl s, string r, FSharpSet<string> seen)
+        {
+            FSharpList<ApiDecl> apis = ListModule.Filter(new ApiNameEquals(r), s.Apis);
+            if (SetModule.Contains(r, seen) || apis.IsEmpty || !apis.Tail.IsEmpty)
+                return FSharpList<Tuple<FSharpOption<string>, string>>.Empty;
+            FSharpOption<string> target = apis.Head.CommandRef != null ? apis.Head.CommandRef : apis.Head.ShortcutRef;
+            if (target == null)
+                return FSharpList<Tuple<FSharpOption<string>, string>>.Empty;
+            FSharpList<Tuple<FSharpOption<string>, string>> viaAlias = resolveLocalApiWorks(s, target.Value, seen.Add(r));
+            return viaAlias.IsEmpty ? resolveWorkRefs(s, null, s.Works, target.Value) : viaAlias;
+        }
+
         /// <summary>A reference no scope resolves: an Unresolved problem at its token.</summary>
         internal static FSharpResult<ScalarType, Problem> dcb(Reference reference, Unit unitVar)
         {

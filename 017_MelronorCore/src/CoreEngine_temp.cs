@@ -805,5 +805,11 @@ public static partial class CoreEngine
         {
             this.bindings = bindings;
         }
+
+        /// <summary>A bound index name becomes its value; any other text stays as it is.</summary>
+        public override string Invoke(string name)
+        {
+            return new GuardExpressions.SubstituteIndex(bindings).Invoke(name);
+        }
     }
 }

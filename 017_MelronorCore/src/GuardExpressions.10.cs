@@ -247,7 +247,7 @@ namespace Melronor.Core
             {
                 // Only the indices are rewritten; token, name and source stay the same, so
                 // problems still point at the original text.
-                return new Segment(segment.Token, segment.Name, ListModule.Map(substituteIndex, segment.Indices), segment.Source);
+                return new Segment(segment.Name, segment.RawName, ListModule.Map(substituteIndex, segment.Indices), segment.Token);
             }
         }
 

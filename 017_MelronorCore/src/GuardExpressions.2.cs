@@ -265,7 +265,7 @@ public static partial class GuardExpressions {
             // The segment qualifies only when its text equals its name and it has no indices. A
             // segment whose text differs from its name, such as a quoted one, is left as a
             // reference even when its name is bound.
-            if (segment.Indices.IsEmpty && segment.Text == segment.Name && bindings.ContainsKey(segment.Name))
+            if (segment.Indices.IsEmpty && segment.RawName == segment.Name && bindings.ContainsKey(segment.Name))
             {
                 int value = bindings[segment.Name];
                 Token at = reference.Token;
@@ -273,17 +273,17 @@ public static partial class GuardExpressions {
                 // still point at the original source span. Invariant culture keeps negative values
                 // such as -5 rendered as "-5" whatever the locale.
                 return Expr.NewLiteral(
-                    new Token("INT", value.ToString(null, CultureInfo.InvariantCulture), at.Line, at.Column, at.Offset, at.Length),
+                    new Token("INT", value.ToString(null, CultureInfo.InvariantCulture), at.Line, at.Column, at.EndLine, at.EndColumn),
                     Value.NewInteger(value));
             }
         }
-        return Expr.NewRef(new Reference(ListModule.Map(segmentIndexSubstitution(substituteIndex), reference.Segments), reference.Token));
+        return Expr.NewRef(new Reference(ListModule.Map(new SubstituteSegment(substituteIndex), reference.Segments), reference.Token));
     }
 
     public static Expr substituteBindings(FSharpMap<string, int> bindings, Expr expression)
     {
         var substituteChild = FSharpFunc<Expr, Expr>.FromConverter(child => substituteBindings(bindings, child));
-        FSharpFunc<string, string> substituteIndex = indexSubstitution(bindings);
+        FSharpFunc<string, string> substituteIndex = new SubstituteIndex(bindings);
         switch (expression)
         {
             case Expr.Ref:
@@ -472,7 +472,7 @@ public static partial class GuardExpressions {
                 {
                     return ExprResult.NewError(memberProblem.Value);
                 }
-                FSharpList<Expr> comparisons = ListModule.Map(legacySetMember(bindEdge, token, subject.ResultValue), set.Item3);
+                FSharpList<Expr> comparisons = ListModule.Map(new TranslateEquality(bindEdge, token, subject.ResultValue), set.Item3);
                 // Folding needs at least one comparison as its seed, so an empty set fails here
                 // instead of producing a condition.
                 if (comparisons.IsEmpty)
@@ -481,7 +481,7 @@ public static partial class GuardExpressions {
                 }
                 // The fold starts with the first comparison and combines each later one through
                 // legacySetFold, in list order.
-                return ExprResult.NewOk(ListModule.Fold(legacySetFold(token), comparisons.Head, comparisons.Tail));
+                return ExprResult.NewOk(ListModule.Fold(new CombineOr(token), comparisons.Head, comparisons.Tail));
             }
             case Expr.Edge:
                 return bindEdge.Invoke(expr);

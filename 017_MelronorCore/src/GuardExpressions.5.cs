@@ -703,7 +703,7 @@ public static partial class GuardExpressions
 
         [Serializable]
         [SpecialName]
-        [DebuggerTypeProxy(typeof(GuardExpressions.Value.cgh))]
+        [DebuggerTypeProxy(typeof(GuardExpressions.Value.BooleanDebugView))]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
         public partial class Boolean : Value
         {
@@ -1090,6 +1090,43 @@ public static partial class GuardExpressions
             {
                 return false;
             }
+        }
+    }
+
+    /// <summary>Token order after kind and text: position, then end position.</summary>
+    internal static int eqr(Token a, Token b, Unit unitVar)
+    {
+        int c = a.Line.CompareTo(b.Line);
+        if (c == 0) c = a.Column.CompareTo(b.Column);
+        if (c == 0) c = a.EndLine.CompareTo(b.EndLine);
+        return c != 0 ? c : a.EndColumn.CompareTo(b.EndColumn);
+    }
+
+    internal static int eqs(Token a, Token b, Unit unitVar)
+    {
+        return eqr(a, b, unitVar);
+    }
+
+    /// <summary>Values order by case (Boolean, Integer, Real, Text), then by their content.</summary>
+    internal static int eqt(Value a, Value b, Unit unitVar)
+    {
+        return equ(LanguagePrimitives.GenericComparer, a, b, unitVar);
+    }
+
+    internal static int equ(IComparer comp, Value a, Value b, Unit unitVar)
+    {
+        if (a.Tag != b.Tag)
+            return a.Tag - b.Tag;
+        switch (a)
+        {
+            case Value.Boolean x:
+                return comp.Compare(x.item, ((Value.Boolean)b).item);
+            case Value.Integer x:
+                return comp.Compare(x.item, ((Value.Integer)b).item);
+            case Value.Real x:
+                return comp.Compare(x.item, ((Value.Real)b).item);
+            default:
+                return string.CompareOrdinal(((Value.Text)a).item, ((Value.Text)b).item);
         }
     }
 }

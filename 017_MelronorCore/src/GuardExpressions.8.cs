@@ -80,6 +80,60 @@ namespace Melronor.Core
         }
       }
 
+      public int CompareTo(object obj, IComparer comp)
+      {
+        return CompareTo((Expr)obj);
+      }
+
+      public bool Equals(Expr obj)
+      {
+        return Equals(obj, LanguagePrimitives.GenericEqualityComparer);
+      }
+
+      /// <summary>
+      /// Structural equality: same node kind and equal fields, children compared with the same
+      /// comparer.
+      /// </summary>
+      public bool Equals(Expr obj, IEqualityComparer comp)
+      {
+        if (obj == null || _tag != obj._tag) return false;
+        switch (Tag)
+        {
+          case 1:
+            return comp.Equals(((Ref)this).item, ((Ref)obj).item);
+          case 2:
+          {
+            var self = (Unary)this; var other = (Unary)obj;
+            return comp.Equals(self.item1, other.item1) && string.Equals(self.item2, other.item2) && comp.Equals(self.item3, other.item3);
+          }
+          case 3:
+          {
+            var self = (Binary)this; var other = (Binary)obj;
+            return comp.Equals(self.item1, other.item1) && string.Equals(self.item2, other.item2) && comp.Equals(self.item3, other.item3) && comp.Equals(self.item4, other.item4);
+          }
+          case 4:
+          {
+            var self = (Range)this; var other = (Range)obj;
+            return comp.Equals(self.item1, other.item1) && comp.Equals(self.item2, other.item2) && comp.Equals(self.item3, other.item3) && comp.Equals(self.item4, other.item4);
+          }
+          case 5:
+          {
+            var self = (Set)this; var other = (Set)obj;
+            return comp.Equals(self.item1, other.item1) && comp.Equals(self.item2, other.item2) && comp.Equals(self.item3, other.item3);
+          }
+          case 6:
+          {
+            var self = (Edge)this; var other = (Edge)obj;
+            return comp.Equals(self.item1, other.item1) && string.Equals(self.item2, other.item2) && comp.Equals(self.item3, other.item3);
+          }
+          default:
+          {
+            var self = (Literal)this; var other = (Literal)obj;
+            return comp.Equals(self.item1, other.item1) && comp.Equals(self.item2, other.item2);
+          }
+        }
+      }
+
       public int CompareTo(object obj)
       {
         // A non-Expr argument throws InvalidCastException here. A null argument passes through the

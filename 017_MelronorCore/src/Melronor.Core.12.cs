@@ -179,6 +179,11 @@ namespace Melronor.Core
         this.sys = sys;
         this.localNames = localNames;
       }
+
+      public override string Invoke(string reference)
+      {
+        return Operators.DefaultArg(tryResolveReference(sdf, sys, localNames, reference), reference);
+      }
     }
 
     /// <summary>

@@ -484,7 +484,7 @@ namespace Melronor.Core {
             }
             
             [global::System.Serializable]
-            [global::System.Diagnostics.DebuggerTypeProxyAttribute(typeof(global::Melronor.Core.CoreEngine.QuickFixEdit.dq))]
+            [global::System.Diagnostics.DebuggerTypeProxyAttribute(typeof(global::Melronor.Core.CoreEngine.QuickFixEdit.QuickFixInsertAfterView))]
             [global::System.Diagnostics.DebuggerDisplayAttribute("{__DebugDisplay(),nq}")]
             [global::System.Runtime.CompilerServices.SpecialName]
             public class QuickFixInsertAfter : global::Melronor.Core.CoreEngine.QuickFixEdit {

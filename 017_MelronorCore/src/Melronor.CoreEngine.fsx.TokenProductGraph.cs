@@ -26,6 +26,23 @@ namespace Melronor.Core
                 this.droppedMap = droppedMap;
                 this.key = key;
             }
+
+            /// <summary>Appends the dropped inputs of one field under this appender's key.</summary>
+            public override Unit Invoke(string field, IEnumerable<string> inputs)
+            {
+                if (!droppedMap.TryGetValue(key, out Dictionary<string, List<string>> byField))
+                {
+                    byField = new Dictionary<string, List<string>>();
+                    droppedMap[key] = byField;
+                }
+                if (!byField.TryGetValue(field, out List<string> dropped))
+                {
+                    dropped = new List<string>();
+                    byField[field] = dropped;
+                }
+                dropped.AddRange(inputs);
+                return null;
+            }
         }
 
         /// <summary>
@@ -89,7 +106,7 @@ namespace Melronor.Core
                 string systemName = key.Item1;
                 FSharpOption<string> flow = key.Item2;
                 string target = key.Item3;
-                FSharpFunc<string, FSharpFunc<IEnumerable<string>, Unit>> appendForField = dnm(droppedMap, new Tuple<string, FSharpOption<string>, string>(systemName, flow, target));
+                FSharpFunc<string, FSharpFunc<IEnumerable<string>, Unit>> appendForField = new DroppedInputAppender(droppedMap, new Tuple<string, FSharpOption<string>, string>(systemName, flow, target));
                 return new DroppedFieldAdapter(appendForField);
             }
         }

@@ -385,7 +385,7 @@ namespace Melronor.PlcReverse.Graph {
           if (e.KindCode.Equals(EdgeKind.ParGroup, LanguagePrimitives.GenericEqualityComparer)) {
             // A bit address missing from the bit-to-work map adds nothing. The edge is still
             // looked at for its other endpoint.
-            if (dict.TryGetValue(e.SourceBit.bitAddress, out value)) {
+            if (dict.TryGetValue(e.SourceBit.bitText, out value)) {
               IEnumerator<string> enumerator2;
               enumerator2 = ((IEnumerable<string>)value).GetEnumerator();
               try {
@@ -399,7 +399,7 @@ namespace Melronor.PlcReverse.Graph {
                 }
               }
             }
-            if (dict.TryGetValue(e.TargetBit.bitAddress, out value)) {
+            if (dict.TryGetValue(e.TargetBit.bitText, out value)) {
               IEnumerator<string> enumerator3;
               enumerator3 = ((IEnumerable<string>)value).GetEnumerator();
               try {
@@ -483,7 +483,7 @@ namespace Melronor.PlcReverse.Graph {
     /// True only for calls whose bit is classified as an OUT address.
     /// </summary>
     internal static bool IsOutputCall(Call c) {
-      return c.callBit.bitKind.Equals(Melronor.PlcReverse.Classifier.AddressKind.OUT, LanguagePrimitives.GenericEqualityComparer);
+      return c.callBit.addressMode.Equals(Melronor.PlcReverse.Classifier.AddressKind.OUT, LanguagePrimitives.GenericEqualityComparer);
     }
 
     /// <summary>
@@ -513,7 +513,7 @@ namespace Melronor.PlcReverse.Graph {
     }
 
     internal static bool IsOutputAddressCall(Call c) {
-      return c.callBit.bitKind.Equals(Melronor.PlcReverse.Classifier.AddressKind.OUT, LanguagePrimitives.GenericEqualityComparer);
+      return c.callBit.addressMode.Equals(Melronor.PlcReverse.Classifier.AddressKind.OUT, LanguagePrimitives.GenericEqualityComparer);
     }
 
     [Serializable]
@@ -533,9 +533,9 @@ namespace Melronor.PlcReverse.Graph {
         // The arguments are swapped here on purpose to give descending confidence.
         int num = t2.ConfidenceLevel.CompareTo(t1.ConfidenceLevel);
         if (num == 0) {
-          int num2 = string.CompareOrdinal(t1.SourceBit.bitAddress, t2.SourceBit.bitAddress);
+          int num2 = string.CompareOrdinal(t1.SourceBit.bitText, t2.SourceBit.bitText);
           if (num2 == 0) {
-            int num3 = string.CompareOrdinal(t1.TargetBit.bitAddress, t2.TargetBit.bitAddress);
+            int num3 = string.CompareOrdinal(t1.TargetBit.bitText, t2.TargetBit.bitText);
             if (num3 == 0) {
               int num4 = GraphReducer.EdgeKindIndex(t1.KindCode);
               int num5 = GraphReducer.EdgeKindIndex(t2.KindCode);

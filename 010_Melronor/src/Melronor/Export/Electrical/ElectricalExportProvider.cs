@@ -56,7 +56,7 @@ namespace Melronor.Export.Electrical
                 var ioBomFiles = new List<GeneratedFile>
                 {
                     GeneratedFiles.ofBytes("artifact.eplan.devices.xlsx", "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet",
-                        ExportProvenance.structural("OOXML-WORKBOOK-1"), IoBomWorkbookEmitter.buildWorkbook(plan)),
+                        ExportProvenance.notRun, IoBomWorkbookEmitter.buildWorkbook(plan)),
                     GeneratedFiles.ofText("artifact.iobom.html", "text/html;charset=utf-8", ExportProvenance.notRun, IoBomWorkbookEmitter.buildHtml(plan)),
                     GeneratedFiles.ofText("artifact.iobom.md", "text/markdown;charset=utf-8", ExportProvenance.notRun, IoBomWorkbookEmitter.buildMarkdown(plan)),
                     GeneratedFiles.ofText("artifact.iobom.json", "application/json", ExportProvenance.notRun, IoBomWorkbookEmitter.buildReport(plan).ToJsonString()),
@@ -83,7 +83,7 @@ namespace Melronor.Export.Electrical
                     if (dwg)
                         files.Add(DwgR2018Artifact.generatedFile("artifact.electrical.dwg", ElectricalSchematicCadEmitter.buildDxfDocument(model)));
                     if (pdf)
-                        files.Add(GeneratedFiles.ofBytes("artifact.electrical.pdf", "application/pdf", ExportProvenance.structural("ISO7200-PDF-XREF-1"),
+                        files.Add(GeneratedFiles.ofBytes("artifact.electrical.pdf", "application/pdf", ExportProvenance.notRun,
                             ElectricalSchematicCadEmitter.renderPdfDocument(model).ToBytes()));
                     if (dxf)
                         files.Add(ElectricalSchematicCadEmitter.dxfFile("artifact.electrical.dxf", model));

@@ -16,32 +16,32 @@ namespace Melronor.PlcReverse.Classifier
     {
         internal readonly string bitText;
         internal readonly BitKind bitKind;
-        internal readonly AddressKind bitAddressKind;
+        internal readonly AddressKind addressMode;
         internal readonly FSharpOption<string> bitDevice;
         internal readonly FSharpOption<string> bitApi;
-        internal readonly string bitVendor;
-        internal readonly double bitConfidence;
+        internal readonly string vendorName;
+        internal readonly double confidenceValue;
 
         public ClassifiedBit(string bit, BitKind kind, AddressKind addressKind, FSharpOption<string> device, FSharpOption<string> api, string vendor, double confidence)
         {
             bitText = bit;
             bitKind = kind;
-            bitAddressKind = addressKind;
+            addressMode = addressKind;
             bitDevice = device;
             bitApi = api;
-            bitVendor = vendor;
-            bitConfidence = confidence;
+            vendorName = vendor;
+            confidenceValue = confidence;
         }
 
         [CompilationMapping(SourceConstructFlags.Field, 0)] public string Bit => bitText;
         [CompilationMapping(SourceConstructFlags.Field, 1)] public BitKind Kind => bitKind;
-        [CompilationMapping(SourceConstructFlags.Field, 2)] public AddressKind AddressKind => bitAddressKind;
+        [CompilationMapping(SourceConstructFlags.Field, 2)] public AddressKind AddressKind => addressMode;
         [CompilationMapping(SourceConstructFlags.Field, 3)] public FSharpOption<string> Device => bitDevice;
         [CompilationMapping(SourceConstructFlags.Field, 4)] public FSharpOption<string> Api => bitApi;
-        [CompilationMapping(SourceConstructFlags.Field, 5)] public string Vendor => bitVendor;
-        [CompilationMapping(SourceConstructFlags.Field, 6)] public double Confidence => bitConfidence;
+        [CompilationMapping(SourceConstructFlags.Field, 5)] public string Vendor => vendorName;
+        [CompilationMapping(SourceConstructFlags.Field, 6)] public double Confidence => confidenceValue;
 
-        public override string ToString() => $"{{ Bit = \"{bitText}\"; Kind = {bitKind}; AddressKind = {bitAddressKind}; Confidence = {bitConfidence} }}";
+        public override string ToString() => $"{{ Bit = \"{bitText}\"; Kind = {bitKind}; AddressKind = {addressMode}; Confidence = {confidenceValue} }}";
 
         public int CompareTo(ClassifiedBit obj) => CompareTo(obj, LanguagePrimitives.GenericComparer);
 
@@ -55,25 +55,25 @@ namespace Melronor.PlcReverse.Classifier
             if (c != 0) return c;
             c = bitKind.CompareTo(o.bitKind);
             if (c != 0) return c;
-            c = bitAddressKind.CompareTo(o.bitAddressKind);
+            c = addressMode.CompareTo(o.addressMode);
             if (c != 0) return c;
             c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, bitDevice, o.bitDevice);
             if (c != 0) return c;
             c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, bitApi, o.bitApi);
             if (c != 0) return c;
-            c = string.CompareOrdinal(bitVendor, o.bitVendor);
+            c = string.CompareOrdinal(vendorName, o.vendorName);
             if (c != 0) return c;
-            return bitConfidence.CompareTo(o.bitConfidence);
+            return confidenceValue.CompareTo(o.confidenceValue);
         }
 
         public int GetHashCode(IEqualityComparer comp)
         {
             int num = 0;
-            num = -1640531527 + (bitConfidence.GetHashCode() + ((num << 6) + (num >> 2)));
-            num = -1640531527 + ((bitVendor?.GetHashCode() ?? 0) + ((num << 6) + (num >> 2)));
+            num = -1640531527 + (confidenceValue.GetHashCode() + ((num << 6) + (num >> 2)));
+            num = -1640531527 + ((vendorName?.GetHashCode() ?? 0) + ((num << 6) + (num >> 2)));
             num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, bitApi) + ((num << 6) + (num >> 2)));
             num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, bitDevice) + ((num << 6) + (num >> 2)));
-            num = -1640531527 + (bitAddressKind.GetHashCode() + ((num << 6) + (num >> 2)));
+            num = -1640531527 + (addressMode.GetHashCode() + ((num << 6) + (num >> 2)));
             num = -1640531527 + (bitKind.GetHashCode() + ((num << 6) + (num >> 2)));
             return -1640531527 + ((bitText?.GetHashCode() ?? 0) + ((num << 6) + (num >> 2)));
         }
@@ -85,10 +85,10 @@ namespace Melronor.PlcReverse.Classifier
         public bool Equals(ClassifiedBit obj)
         {
             if (obj == null) return false;
-            return string.Equals(bitText, obj.bitText) && bitKind.Equals(obj.bitKind) && bitAddressKind.Equals(obj.bitAddressKind)
+            return string.Equals(bitText, obj.bitText) && bitKind.Equals(obj.bitKind) && addressMode.Equals(obj.addressMode)
                 && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(bitDevice, obj.bitDevice)
                 && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(bitApi, obj.bitApi)
-                && string.Equals(bitVendor, obj.bitVendor) && bitConfidence.Equals(obj.bitConfidence);
+                && string.Equals(vendorName, obj.vendorName) && confidenceValue.Equals(obj.confidenceValue);
         }
 
         public override bool Equals(object obj) => obj is ClassifiedBit o && Equals(o);

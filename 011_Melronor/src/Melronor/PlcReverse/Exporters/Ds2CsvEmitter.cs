@@ -2044,7 +2044,7 @@ namespace Melronor.PlcReverse.Exporters
                 {
                     foreach (Call call in work.workCalls)
                     {
-                        string bit = call.callBit.bitAddress;
+                        string bit = call.callBit.bitText;
                         string direction = "";
                         dirByBit.TryGetValue(bit, out direction);
                         // A bit with an unknown direction is treated as an output.

@@ -64,14 +64,14 @@ public static partial class Ds2V2Emitter
                     for (int cIdx = 0; cIdx < calls.Length; cIdx += 1)
                     {
                         var call = calls[cIdx];
-                        coilToWorkToken.TryAdd(call.callBit.bitName, new System.Tuple<string, string>(flowName, wName));
-                        var resolvedTargetName = resolveName.Invoke(call.callBit.bitName);
+                        coilToWorkToken.TryAdd(call.callBit.bitText, new System.Tuple<string, string>(flowName, wName));
+                        var resolvedTargetName = resolveName.Invoke(call.callBit.bitText);
                         var devPair = new System.Tuple<string, string>("", "");
                         Tuple<string, string> devMapping;
                         // An explicit override keyed by raw bit name wins over one keyed by the
                         // resolved name; only without either is the device and API normalized from
                         // the call itself.
-                        if (pairDevOverride.TryGetValue(call.callBit.bitName, out devPair) || pairDevOverride.TryGetValue(resolvedTargetName, out devPair))
+                        if (pairDevOverride.TryGetValue(call.callBit.bitText, out devPair) || pairDevOverride.TryGetValue(resolvedTargetName, out devPair))
                         {
                             devMapping = devPair;
                         }
@@ -87,7 +87,7 @@ public static partial class Ds2V2Emitter
                         devPair = RegisterDeviceAction(usedSystems, devices, devMap, normalizedDeviceApi, normalizedMnemonic);
                         var devId = devPair.Item1;
                         var devInst = devPair.Item2;
-                        FSharpOption<NormalizedTag> tg0 = resolveTagInfo(tagByKey, call.callBit.bitName);
+                        FSharpOption<NormalizedTag> tg0 = resolveTagInfo(tagByKey, call.callBit.bitText);
                         FSharpOption<NormalizedTag> tg1 = tg0 != null ? tg0 : resolveTagInfo(tagByKey, resolvedTargetName);
                         FSharpOption<NormalizedTag> tgOpt = tg1;
                         FSharpOption<string> primPick = null;
@@ -108,7 +108,7 @@ public static partial class Ds2V2Emitter
                             {
                                 primPick = FSharpOption<string>.Some(tRaw.address);
                             }
-                            else if ((!string.IsNullOrWhiteSpace(tRaw.address)) && call.callBit.bitKind.Equals(AddressKind.OUT, global::Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer))
+                            else if ((!string.IsNullOrWhiteSpace(tRaw.address)) && call.callBit.addressMode.Equals(AddressKind.OUT, global::Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer))
                             {
                                 primPick = FSharpOption<string>.Some(tRaw.address);
                             }
@@ -120,9 +120,9 @@ public static partial class Ds2V2Emitter
 
                         if (useCallAddress)
                         {
-                            if (call.callBit.bitKind.Equals(AddressKind.OUT, global::Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer) && (!string.IsNullOrWhiteSpace(call.callBit.bitName)) && (!call.callBit.bitName.StartsWith("%I", StringComparison.OrdinalIgnoreCase)))
+                            if (call.callBit.addressMode.Equals(AddressKind.OUT, global::Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer) && (!string.IsNullOrWhiteSpace(call.callBit.bitText)) && (!call.callBit.bitText.StartsWith("%I", StringComparison.OrdinalIgnoreCase)))
                             {
-                                primPick = FSharpOption<string>.Some(call.callBit.bitName);
+                                primPick = FSharpOption<string>.Some(call.callBit.bitText);
                             }
                             else
                             {
@@ -142,7 +142,7 @@ public static partial class Ds2V2Emitter
                             {
                                 inferPrimQ = FSharpOption<string>.Some(inRes);
                             }
-                            else if (discoveredInByCoil.TryGetValue(call.callBit.bitName, out inRes) && (!string.IsNullOrWhiteSpace(inRes)))
+                            else if (discoveredInByCoil.TryGetValue(call.callBit.bitText, out inRes) && (!string.IsNullOrWhiteSpace(inRes)))
                             {
                                 inferPrimQ = FSharpOption<string>.Some(inRes);
                             }
@@ -162,11 +162,11 @@ public static partial class Ds2V2Emitter
                             // Without an output address, an input-kind call bit is itself the
                             // input. Otherwise the input comes from the discovered coil map, as
                             // above.
-                            if (call.callBit.bitKind.Equals(AddressKind.IN, global::Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer) && (!string.IsNullOrWhiteSpace(call.callBit.bitName)))
+                            if (call.callBit.addressMode.Equals(AddressKind.IN, global::Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer) && (!string.IsNullOrWhiteSpace(call.callBit.bitText)))
                             {
-                                inferInQ = FSharpOption<string>.Some(call.callBit.bitName);
+                                inferInQ = FSharpOption<string>.Some(call.callBit.bitText);
                             }
-                            else if (discoveredInByCoil.TryGetValue(call.callBit.bitName, out inRes) && (!string.IsNullOrWhiteSpace(inRes)))
+                            else if (discoveredInByCoil.TryGetValue(call.callBit.bitText, out inRes) && (!string.IsNullOrWhiteSpace(inRes)))
                             {
                                 inferInQ = FSharpOption<string>.Some(inRes);
                             }
@@ -189,11 +189,11 @@ public static partial class Ds2V2Emitter
                         {
                             debounceKeyList.Add(inferPrimQ.Value);
                         }
-                        debounceKeyList.Add(call.callBit.bitName);
+                        debounceKeyList.Add(call.callBit.bitText);
                         debounceKeyList.Add(resolvedTargetName);
                         debounceKeyList.Add(call.callLabel);
                         FSharpOption<int> dbMsV2 = FindFirstDebounce(resolveName, tonSensorAlias, sensorDebounceMs, ListModule.OfSeq(debounceKeyList));
-                        var labelKeyList = new List<string> { call.callBit.bitName, resolvedTargetName };
+                        var labelKeyList = new List<string> { call.callBit.bitText, resolvedTargetName };
                         if (primPick != null)
                         {
                             labelKeyList.Add(primPick.Value);
@@ -207,7 +207,7 @@ public static partial class Ds2V2Emitter
                         var lbRaw = ListModule.Distinct(ListModule.OfSeq(labelKeyList));
                         // Duration keys are tried in order: bit, resolved name, label, raw
                         // "device.api", then registered "device.instance".
-                        var durKeys = FSharpList<string>.Cons(call.callBit.bitName, FSharpList<string>.Cons(resolvedTargetName, FSharpList<string>.Cons(call.callLabel, FSharpList<string>.Cons($"{call.callDevice}.{call.callApi}", FSharpList<string>.Cons($"{devId}.{devInst}", FSharpList<string>.Empty)))));
+                        var durKeys = FSharpList<string>.Cons(call.callBit.bitText, FSharpList<string>.Cons(resolvedTargetName, FSharpList<string>.Cons(call.callLabel, FSharpList<string>.Cons($"{call.callDevice}.{call.callApi}", FSharpList<string>.Cons($"{devId}.{devInst}", FSharpList<string>.Empty)))));
                         FSharpOption<int> durV0 = FindFirstDuration(mergedDurations, durKeys);
                         if (durV0 != null)
                         {
@@ -220,7 +220,7 @@ public static partial class Ds2V2Emitter
                             wSignalMax = FSharpOption<int>.Some(newWSignalMax);
                         }
 
-                        var coilAttrHint = FindCoilInfo(coilInfoByKey, FSharpList<string>.Cons(call.callBit.bitName, FSharpList<string>.Cons(resolvedTargetName, FSharpList<string>.Cons(call.callLabel, FSharpList<string>.Empty))));
+                        var coilAttrHint = FindCoilInfo(coilInfoByKey, FSharpList<string>.Cons(call.callBit.bitText, FSharpList<string>.Cons(resolvedTargetName, FSharpList<string>.Cons(call.callLabel, FSharpList<string>.Empty))));
                         if (coilAttrHint != null)
                         {
                             var coilInfo = coilAttrHint.Value;
@@ -248,7 +248,7 @@ public static partial class Ds2V2Emitter
                             FSharpOption<string> planComment;
                             // The comment uses the same tag lookup order as the address, by bit
                             // name first and then by resolved name.
-                            var commentTag0 = resolveTagInfo(tagByKey, call.callBit.bitName);
+                            var commentTag0 = resolveTagInfo(tagByKey, call.callBit.bitText);
                             var commentTag = commentTag0 != null ? commentTag0 : resolveTagInfo(tagByKey, resolvedTargetName);
                             if (commentTag != null)
                             {
@@ -294,7 +294,7 @@ public static partial class Ds2V2Emitter
             var a1 = arrows2[aIdx];
             var srcPair = new System.Tuple<string, string>("", "");
             var tgtPair = new System.Tuple<string, string>("", "");
-            if (coilToWorkToken.TryGetValue(a1.SourceBit.bitName, out srcPair) && coilToWorkToken.TryGetValue(a1.TargetBit.bitName, out tgtPair))
+            if (coilToWorkToken.TryGetValue(a1.SourceBit.bitText, out srcPair) && coilToWorkToken.TryGetValue(a1.TargetBit.bitText, out tgtPair))
             {
                 var srcFlowWork = srcPair;
                 var flowStrOne = srcFlowWork.Item2;

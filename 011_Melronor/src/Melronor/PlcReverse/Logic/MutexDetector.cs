@@ -11,15 +11,15 @@ namespace Melronor.PlcReverse.Logic {
   [RequireQualifiedAccess]
   public static partial class MutexDetector {
     internal static Tuple<string, string>[] pairs {
-      get { return Patterns.PlcTokenTables.MnemonicPairs; }
+      get { return Patterns.TagNormalizer.TagTranslationPairs; }
     }
 
     internal static FSharpFunc<string, FSharpFunc<string, FSharpOption<string>>> stripSuffix {
-      get { return Patterns.PlcTokenTables.ResolveOperand; }
+      get { return StripSuffixClosure.StripSuffixInstance; }
     }
 
     internal static FSharpFunc<string, FSharpFunc<string, FSharpOption<Tuple<string, FSharpOption<string>>>>> stripSuffixWithNum {
-      get { return Patterns.PlcTokenTables.ResolveOperandDetailed; }
+      get { return StripSuffixWithNumClosure.StripSuffixWithNumInstance; }
     }
 
     internal static string[] bSufs {
@@ -116,7 +116,7 @@ namespace Melronor.PlcReverse.Logic {
     }
 
     public static Tuple<string, string>[] pairsTest {
-      get { return Patterns.PlcTokenTables.AliasPairs; }
+      get { return pairs; }
     }
 
     internal sealed class StripSuffixClosure : OptimizedClosures.FSharpFunc<string, string, FSharpOption<string>> {

@@ -24,7 +24,7 @@ public static partial class PassiveExtractor
 	{
 		get
 		{
-			return PlcOperandTables.OperandPairs;
+			return TagNormalizer.TagTranslationPairs;
 		}
 	}
 
@@ -33,7 +33,7 @@ public static partial class PassiveExtractor
 	{
 		get
 		{
-			return PlcOperandTables.ResolveAlias;
+			return SuffixStripper.SuffixStripperInstance;
 		}
 	}
 
@@ -42,7 +42,7 @@ public static partial class PassiveExtractor
 	{
 		get
 		{
-			return PlcOperandTables.ResolveAliasDetailed;
+			return SuffixNumStripper.SuffixNumStripperInstance;
 		}
 	}
 

@@ -1,0 +1,447 @@
+using System;
+using System.Collections.Generic;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+using Melronor.Core;
+using Melronor.Ir;
+using CallRecord = System.Tuple<Melronor.Ir.IrWork, Melronor.Ir.IrCallSpec, Melronor.Ir.IrWork, Melronor.Ir.IrWork, string, string, string, System.Tuple<string, string, string>>;
+
+namespace Melronor.Codegen
+{
+  public static partial class VendorUserFbIr
+  {
+    /// <summary>
+    /// Claims a vendor symbol under the policy: readable (Hangul-capable) names for
+    /// LsXgiHumanReadable, ASCII names with a seed digest otherwise.
+    /// </summary>
+    internal static string claimVendorSymByPolicy(VendorSymbolPolicy policy, HashSet<string> usedNames, string preferred, string seed)
+    {
+      if (policy.Equals(VendorSymbolPolicy.LsXgiHumanReadable, LanguagePrimitives.GenericEqualityComparer))
+      {
+        return ClaimPolicySymbol(policy, usedNames, preferred, null);
+      }
+      return claimVendorSym(usedNames, preferred, seed);
+    }
+
+    /// <summary>
+    /// Slugs raw text the way the policy names symbols.
+    /// </summary>
+    internal static string cleanSlugByPolicy(VendorSymbolPolicy policy, string raw)
+    {
+      if (policy.Equals(VendorSymbolPolicy.LsXgiHumanReadable, LanguagePrimitives.GenericEqualityComparer))
+      {
+        return cleanXgiReadableSlug(raw);
+      }
+      return cleanVendorSlug(raw);
+    }
+
+    /// <summary>
+    /// Emits one coil driving target from tree, recording every symbol it reads or writes.
+    /// </summary>
+    internal static void EmitSubTree(HashSet<string> externalsUsed, List<VendorNetStmt> mainStmts, VendorBoolTree tree, string target)
+    {
+      RecordExternalSymbol(externalsUsed, target);
+      CollectExternalSymbols(externalsUsed, tree);
+      mainStmts.Add(VendorNetStmt.NewVBoolCoil(tree, target));
+    }
+
+    /// <summary>
+    /// Delayed step of BuildCallHandshake: records the grant symbol against the called target and
+    /// yields the call record (caller, spec, target, observed work, request, grant, active, and
+    /// done/phase/target-exec in Rest).
+    /// </summary>
+    [Serializable]
+    internal sealed class CallGrantSequenceBuilder : FSharpFunc<Unit, IEnumerable<CallRecord>>
+    {
+      public Dictionary<string, List<string>> incomingCallGrants;
+      public IrWork Work;
+      public IrCallSpec CallSpec;
+      public IrWork targetCmd;
+      public IrWork obsWork;
+      public string reqSym;
+      public string grantSym;
+      public string actSym;
+      public string doneSym;
+      public string phaseSym;
+      public string tgtExecSym;
+
+      internal CallGrantSequenceBuilder(Dictionary<string, List<string>> incomingCallGrants, IrWork w, IrCallSpec cb, IrWork targetCmd, IrWork obsWork, string reqSym, string grantSym, string actSym, string doneSym, string phaseSym, string tgtExecSym)
+      {
+        this.incomingCallGrants = incomingCallGrants;
+        this.Work = w;
+        this.CallSpec = cb;
+        this.targetCmd = targetCmd;
+        this.obsWork = obsWork;
+        this.reqSym = reqSym;
+        this.grantSym = grantSym;
+        this.actSym = actSym;
+        this.doneSym = doneSym;
+        this.phaseSym = phaseSym;
+        this.tgtExecSym = tgtExecSym;
+      }
+
+      public override IEnumerable<CallRecord> Invoke(Unit unitVar)
+      {
+        incomingCallGrants[targetCmd.Id].Add(grantSym);
+        return SeqModule.Singleton(new CallRecord(Work, CallSpec, targetCmd, obsWork, reqSym, grantSym, actSym, Tuple.Create(doneSym, phaseSym, tgtExecSym)));
+      }
+    }
+
+    /// <summary>Lowers the project to the vendor user-FB program with ASCII symbol names.</summary>
+    public static VendorUserFbProgram lower(FSharpOption<SdfDocument> sdfOpt, ControlProjectIr ir)
+    {
+      return LowerCore(VendorSymbolPolicy.AsciiUniversal, true, sdfOpt, ir);
+    }
+
+    /// <summary>Lowers the project with the given symbol policy.</summary>
+    public static VendorUserFbProgram lowerWithPolicy(VendorSymbolPolicy policy, FSharpOption<SdfDocument> sdfOpt, ControlProjectIr ir)
+    {
+      return LowerCore(policy, true, sdfOpt, ir);
+    }
+
+    /// <summary>
+    /// Lowers only to learn the global symbol table and its addresses: the vendor numeric profile
+    /// is not enforced, so a project the profile refuses still has its addresses checked.
+    /// </summary>
+    public static VendorUserFbProgram lowerForAddressValidation(FSharpOption<SdfDocument> sdfOpt, ControlProjectIr ir)
+    {
+      return LowerCore(VendorSymbolPolicy.AsciiUniversal, false, sdfOpt, ir);
+    }
+
+    /// <summary>
+    /// Shared state first (symbol table, counters, expression-compile caches), then globals (HMI
+    /// and gate, per-work state, I/O channels, API handshakes, call handshakes), then the rungs by
+    /// stage: B0 permits and the 16-work snapshot FB, B2 call requests and grants, B3 call done,
+    /// B4 entry starts, B5 completion, B6 API and output drives, then the scan-end updates.
+    /// </summary>
+    internal static VendorUserFbProgram LowerCore(VendorSymbolPolicy policy, bool enforceVendorNumericProfile, FSharpOption<SdfDocument> sdfOpt, ControlProjectIr ir)
+    {
+      bool isXgiReadable = policy.Equals(VendorSymbolPolicy.LsXgiHumanReadable, LanguagePrimitives.GenericEqualityComparer);
+      SdfDocument sdf = sdfOpt != null ? sdfOpt.Value : synthesizeSdfFromIr(ir);
+      IoBindingPlanV2 ioPlan = IoBindingBuilderV2.build(sdf, ir);
+      var usedNames = new HashSet<string>(StringComparer.Ordinal);
+      var globals = new List<VendorGlobalSym>();
+      var externalsUsed = new HashSet<string>(StringComparer.Ordinal);
+      var fbInstances = new List<VendorFbInstance>();
+      var mainStmts = new List<VendorNetStmt>();
+      var userFbs = new List<VendorUserFbSpec>();
+      var nextHmiBoolIdx = new FSharpRef<int>(0);
+      var nextHmiWordIdx = new FSharpRef<int>(0);
+      var nextAutoInBoolIdx = new FSharpRef<int>(0);
+      var nextAutoInWordIdx = new FSharpRef<int>(0);
+      var nextAutoOutBoolIdx = new FSharpRef<int>(0);
+      var nextAutoOutWordIdx = new FSharpRef<int>(0);
+      var scratchIdx = new FSharpRef<int>(0);
+      var snap16Emitted = new FSharpRef<bool>(false);
+      var currentTokenWorkIdOpt = new FSharpRef<FSharpOption<string>>(null);
+      var useCmdTokenView = new FSharpRef<bool>(false);
+      var totalMathTrapCount = new FSharpRef<int>(0);
+      var activeTrapBucketOpt = new FSharpRef<FSharpOption<List<string>>>(null);
+      var productFieldsByName = new Dictionary<string, Tuple<ScalarKind, string>>();
+      var tokMeasByName = new Dictionary<string, string>();
+      var notApplicableOrUnmeasuredFields = new HashSet<string>();
+      var tokValSymToMeasSym = new Dictionary<string, string>();
+      var obsValidTreeBySnapSym = new Dictionary<string, VendorBoolTree>();
+      FSharpList<SymRefEntry> allEntries = FSharpList<SymRefEntry>.Empty;
+      var obsArrCache = new Dictionary<Tuple<bool, string>, Tuple<string, ScalarKind>>();
+      var cmdEffTokByWorkField = new Dictionary<Tuple<string, string>, string>();
+      var effTokByWorkField = new Dictionary<Tuple<string, string>, string>();
+      var effMeasByWorkField = new Dictionary<Tuple<string, string>, string>();
+      var b1ImmediateFaultTerms = new List<VendorBoolTree>();
+      var edgeMemMap = new Dictionary<string, string>();
+      var inputChannelSyms = new Dictionary<string, string>();
+      var deferredScanEndUpdates = new List<FSharpFunc<Unit, Unit>>();
+      // A token read is measured when its measurement flag is set; tokens without one are always
+      // measured.
+      FSharpFunc<string, VendorBoolTree> resolveTokenMeasAtom = FSharpFunc<string, VendorBoolTree>.FromConverter(
+        tok => tokMeasByName.TryGetValue(tok, out string meas) ? VendorBoolTree.NewVBAtom(true, meas) : VendorBoolTree.VBTrue);
+      string G(string preferred, string dt, string init, string comment, bool isHmi, string access, string cat) =>
+        DeclareGlobalSymbol(policy, usedNames, globals, externalsUsed, nextHmiBoolIdx, nextHmiWordIdx, preferred, dt, init, null, comment, isHmi, access, cat, false);
+      VendorBoolTree A(string sym) => VendorBoolTree.NewVBAtom(true, sym);
+      VendorBoolTree N(string sym) => VendorBoolTree.NewVBAtom(false, sym);
+      FSharpList<VendorBoolTree> L(params VendorBoolTree[] xs) => ListModule.OfArray(xs);
+      void Coil(VendorBoolTree tree, string target) =>
+        EmitBoolTreeToTarget(policy, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, tree, target);
+      void Move(string enable, string value, string target) =>
+        EmitGuardedMove(externalsUsed, mainStmts, FSharpList<Tuple<bool, string>>.Cons(Tuple.Create(true, enable), FSharpList<Tuple<bool, string>>.Empty), "BOOL", value, target);
+
+      // Panel commands, permits and the global gate.
+      string hmiPbStop = G("HMI_PB_STOP", "BOOL", "FALSE", "HMI Stop", true, "RW", "HMI_CMD");
+      string hmiPbEstop = G("HMI_PB_ESTOP", "BOOL", "FALSE", "HMI Emergency Stop", true, "RW", "HMI_CMD");
+      string hmiPbHoming = G("HMI_PB_HOMING", "BOOL", "FALSE", "HMI Homing", true, "RW", "HMI_CMD");
+      string hmiAutoExecPermit = G("HMI_AUTO_EXEC_PERMIT", "BOOL", "FALSE", "Auto Execution Permit", false, "RO", "INTERNAL");
+      string hmiOrgExecPermit = G("HMI_ORG_EXEC_PERMIT", "BOOL", "FALSE", "Origin Execution Permit", false, "RO", "INTERNAL");
+      string globalGateSym = G("GLOBAL_GATE_SNAP", "BOOL", "FALSE", "Global Execution Gate", true, "RO", "HMI_STATE");
+      string hmiAnyFault = G("HMI_ANY_FAULT", "BOOL", "FALSE", "Any Fault", true, "RO", "HMI_STATE");
+
+      // Per-work state.
+      var usedWorkSids = new HashSet<string>(StringComparer.Ordinal);
+      var srcCounts = new Dictionary<string, int>();
+      var sysSrcCounts = new Dictionary<Tuple<string, string>, int>();
+      foreach (IrWork w in ir.Works)
+      {
+        string srcC = cleanXgiReadableSlug(w.SourceName);
+        var sysKey = Tuple.Create(cleanXgiReadableSlug(w.SystemName), srcC);
+        srcCounts[srcC] = srcCounts.TryGetValue(srcC, out int n) ? n + 1 : 1;
+        sysSrcCounts[sysKey] = sysSrcCounts.TryGetValue(sysKey, out int m) ? m + 1 : 1;
+      }
+      FSharpMap<string, IrWork> workById = MapModule.OfList(ListModule.Map(FSharpFunc<IrWork, Tuple<string, IrWork>>.FromConverter(w => Tuple.Create(w.Id, w)), ir.Works));
+      FSharpSet<string> entrySet = new FSharpSet<string>(ir.EntryWorkIds);
+      var workSid = new Dictionary<string, string>();
+      var wGoing = new Dictionary<string, string>();
+      var wFinish = new Dictionary<string, string>();
+      var wGoingSnap = new Dictionary<string, string>();
+      var wFinishSnap = new Dictionary<string, string>();
+      var wCmd = new Dictionary<string, string>();
+      var wStart = new Dictionary<string, string>();
+      var wComplete = new Dictionary<string, string>();
+      foreach (IrWork w in ir.Works)
+      {
+        string sid = isXgiReadable ? makeWorkSidForXgi(srcCounts, sysSrcCounts, usedWorkSids, w) : makeWorkSid(usedWorkSids, w);
+        workSid[w.Id] = sid;
+        string initGoing = w.InitialPhase.IsGoing ? "TRUE" : "FALSE";
+        string initFinish = w.InitialFinished ? "TRUE" : "FALSE";
+        string W(string suffix, string init, string label, bool isHmi, string cat) =>
+          G(ComposeWorkSymbolName(isXgiReadable, sid, suffix), "BOOL", init, w.SourceName + " " + label, isHmi, "RO", cat);
+        wGoing[w.Id] = W("GOING", initGoing, "Going", true, "WORK_STATE");
+        wFinish[w.Id] = W("FINISH", initFinish, "Finish", true, "WORK_STATE");
+        wGoingSnap[w.Id] = W("GOING_SNAP", initGoing, "Going Snapshot", false, "WORK_INTERNAL");
+        wFinishSnap[w.Id] = W("FINISH_SNAP", initFinish, "Finish Snapshot", false, "WORK_INTERNAL");
+        wStart[w.Id] = W("START", "FALSE", "Start", false, "WORK_INTERNAL");
+        wComplete[w.Id] = W("COMPLETE", "FALSE", "Complete", false, "WORK_INTERNAL");
+        if (entrySet.Contains(w.Id))
+        {
+          wCmd[w.Id] = DeclareGlobalSymbol(policy, usedNames, globals, externalsUsed, nextHmiBoolIdx, nextHmiWordIdx, ComposeWorkSymbolName(isXgiReadable, sid, "CMD"), "BOOL", "FALSE", null, w.SourceName + " Start Command", true, "RW", "HMI_CMD", false);
+        }
+      }
+
+      // Physical I/O: an address given in the plan binds the symbol to that hardware address;
+      // otherwise it takes the next template slot.
+      var outputChannelSyms = new List<Tuple<IoChannelBindingV2, string>>();
+      foreach (IoChannelBindingV2 ch in ioPlan.Channels)
+      {
+        bool isOut = ch.Direction.IsIoDirOutput;
+        string dt = TypedPlcIr.plcTypeOfKind(ch.DataType);
+        VendorAddressBinding binding = ch.PlcAddressOpt != null && !string.IsNullOrWhiteSpace(ch.PlcAddressOpt.Value)
+          ? VendorAddressBinding.NewExplicitHardware(ch.PlcAddressOpt.Value, isOut, dt)
+          : AllocateAutoIoBinding(nextAutoInBoolIdx, nextAutoInWordIdx, nextAutoOutBoolIdx, nextAutoOutWordIdx, isOut, dt);
+        string chName = ResolveChannelName(ir, workSid, isOut ? "OUT" : "IN", ch, null);
+        string sym = DeclareGlobalSymbol(policy, usedNames, globals, externalsUsed, nextHmiBoolIdx, nextHmiWordIdx, chName, dt, string.Equals(dt, "BOOL") ? "FALSE" : "0", FSharpOption<VendorAddressBinding>.Some(binding), ch.LogicalPath, false, "RO", isOut ? "PHYS_OUT" : "PHYS_IN", isOut);
+        if (isOut)
+        {
+          outputChannelSyms.Add(Tuple.Create(ch, sym));
+        }
+        else
+        {
+          inputChannelSyms[ch.LogicalPath] = sym;
+          if (ch.PlantChannel != null && !string.IsNullOrWhiteSpace(ch.PlantChannel.Value))
+          {
+            inputChannelSyms[ch.PlantChannel.Value] = sym;
+          }
+          if (ch.PlcAddressOpt != null && !string.IsNullOrWhiteSpace(ch.PlcAddressOpt.Value))
+          {
+            inputChannelSyms[ch.PlcAddressOpt.Value.ToUpperInvariant()] = sym;
+          }
+        }
+      }
+
+      // API handshakes, then the six handshake symbols of every call site.
+      var apiCmdInByRound = new Dictionary<Tuple<string, string>, string>();
+      var apiBusyOutByRound = new Dictionary<Tuple<string, string>, string>();
+      var apiDoneOutByRound = new Dictionary<Tuple<string, string>, string>();
+      CreateApiHandshakeSymbols(policy, ir, usedNames, globals, externalsUsed, apiCmdInByRound, apiBusyOutByRound, apiDoneOutByRound, nextHmiBoolIdx, nextHmiWordIdx, null);
+      var targetOccurrenceCount = new Dictionary<string, int>();
+      foreach (IrWork w in ir.Works)
+      {
+        foreach (IrCallSpec cb in w.CallBindings)
+        {
+          targetOccurrenceCount[cb.TargetWorkId] = targetOccurrenceCount.TryGetValue(cb.TargetWorkId, out int n) ? n + 1 : 1;
+        }
+      }
+      var seenTargetCount = new Dictionary<string, int>();
+      var incomingCallGrants = new Dictionary<string, List<string>>();
+      var callStemBySite = new Dictionary<Tuple<string, int>, string>();
+      var callRecords = new List<CallRecord>();
+      foreach (IrWork w in ir.Works)
+      {
+        foreach (IrCallSpec cb in w.CallBindings)
+        {
+          FSharpOption<IrWork> targetOpt = MapModule.TryFind(cb.TargetWorkId, workById);
+          if (targetOpt == null)
+          {
+            continue;
+          }
+          callRecords.AddRange(BuildCallHandshake(policy, ir, isXgiReadable, usedNames, globals, externalsUsed, workSid, incomingCallGrants, callStemBySite, w, workSid[w.Id], targetOccurrenceCount, seenTargetCount, cb, targetOpt, nextHmiBoolIdx, nextHmiWordIdx, null));
+        }
+      }
+
+      // Start, hold and skip trees of every work.
+      var whenTreeByWork = new Dictionary<string, VendorBoolTree>();
+      var whileTreeByWork = new Dictionary<string, VendorBoolTree>();
+      var ownWhileAndIlkTreeByWork = new Dictionary<string, VendorBoolTree>();
+      var effIlkReasonsByWork = new Dictionary<string, FSharpList<string>>();
+      var skipTreeByWork = new Dictionary<string, VendorBoolTree>();
+      var workWhenTraps = new Dictionary<string, FSharpList<string>>();
+      var workWhileClauseTraps = new Dictionary<string, FSharpList<Tuple<VendorBoolTree, FSharpList<string>>>>();
+      var workSkipTraps = new Dictionary<string, FSharpList<string>>();
+      FSharpSet<string> staticTokenFlowWorkIds = SetModule.Empty<string>();
+      foreach (IrWork w in ir.Works)
+      {
+        new WorkTreeBuilder(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx,
+          productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, staticTokenFlowWorkIds, wFinishSnap, obsValidTreeBySnapSym, allEntries, snap16Emitted,
+          obsArrCache, currentTokenWorkIdOpt, useCmdTokenView, cmdEffTokByWorkField, effTokByWorkField, effMeasByWorkField, totalMathTrapCount, activeTrapBucketOpt, b1ImmediateFaultTerms,
+          edgeMemMap, resolveTokenMeasAtom, whenTreeByWork, whileTreeByWork, ownWhileAndIlkTreeByWork, effIlkReasonsByWork, skipTreeByWork, workWhenTraps, workWhileClauseTraps, workSkipTraps,
+          w, IrInputBindings.workScope(w)).Invoke(null);
+      }
+
+      // B0: permits, the gate, and the scan-start snapshot of every work through the 16-work
+      // snapshot FB.
+      mainStmts.Add(VendorNetStmt.NewVComment("[B0] Permits, Global Gate and Work Snapshots"));
+      Coil(vbAndAll(L(N(hmiPbStop), N(hmiPbEstop))), hmiAutoExecPermit);
+      Coil(vbAndAll(L(A(hmiPbHoming), N(hmiPbEstop))), hmiOrgExecPermit);
+      Coil(N(hmiPbEstop), globalGateSym);
+      IrWork[] works = ListModule.ToArray(ir.Works);
+      if (works.Length > 0)
+      {
+        VendorUserFbSpec snap16 = buildFbSnap16();
+        userFbs.Add(snap16);
+        snap16Emitted.contents = true;
+        for (int chunk = 0; chunk * 16 < works.Length; chunk++)
+        {
+          var inMap = new List<Tuple<string, string>>();
+          var outMap = new List<Tuple<string, FSharpOption<string>>>();
+          for (int k = 1; k <= 16; k++)
+          {
+            int idx = chunk * 16 + k - 1;
+            string pin = k.ToString("00", System.Globalization.CultureInfo.InvariantCulture);
+            IrWork w = idx < works.Length ? works[idx] : null;
+            inMap.Add(Tuple.Create("GIN_" + pin, w != null ? wGoing[w.Id] : "FALSE"));
+            inMap.Add(Tuple.Create("FIN_" + pin, w != null ? wFinish[w.Id] : "FALSE"));
+            outMap.Add(Tuple.Create("GSNAP_" + pin, w != null ? FSharpOption<string>.Some(wGoingSnap[w.Id]) : null));
+            outMap.Add(Tuple.Create("FSNAP_" + pin, w != null ? FSharpOption<string>.Some(wFinishSnap[w.Id]) : null));
+          }
+          EmitUserFbInstance(policy, usedNames, externalsUsed, fbInstances, mainStmts, snap16, "SNAP16_" + (chunk + 1).ToString(System.Globalization.CultureInfo.InvariantCulture), "B0 Work Snapshot", ListModule.OfSeq(inMap), ListModule.OfSeq(outMap));
+        }
+      }
+
+      // B2: a going caller requests each call once its predecessor calls are done; the grant
+      // starts an idle callee.
+      mainStmts.Add(VendorNetStmt.NewVComment("[B2] Call Requests and Grants"));
+      foreach (CallRecord r in callRecords)
+      {
+        IrWork caller = r.Item1;
+        IrCallSpec cb = r.Item2;
+        IrWork callee = r.Item3;
+        var terms = new List<VendorBoolTree> { A(wGoingSnap[caller.Id]), N(r.Rest.Item1), N(r.Item7) };
+        foreach (CallRecord p in callRecords)
+        {
+          if (string.Equals(p.Item1.Id, caller.Id) && ListModule.Contains(p.Item2.CallId, cb.PredecessorCallIds))
+          {
+            terms.Add(A(p.Rest.Item1));
+          }
+        }
+        Coil(vbAndAll(ListModule.OfSeq(terms)), r.Item5);
+        Coil(vbAndAll(L(A(r.Item5), N(wGoingSnap[callee.Id]), A(globalGateSym), A(hmiAutoExecPermit), whenTreeByWork[callee.Id], whileTreeByWork[callee.Id])), r.Item6);
+        Move(r.Item6, "TRUE", wGoing[callee.Id]);
+        Move(r.Item6, "FALSE", wFinish[callee.Id]);
+        Move(r.Item6, "TRUE", r.Item7);
+      }
+
+      // B3: a call is done when its observed work has finished while the call is active.
+      mainStmts.Add(VendorNetStmt.NewVComment("[B3] Call Completion"));
+      foreach (CallRecord r in callRecords)
+      {
+        Coil(vbAndAll(L(A(r.Item7), A(wFinishSnap[r.Item4.Id]))), r.Rest.Item1);
+        Move(r.Rest.Item1, "FALSE", r.Item7);
+      }
+
+      // B4: entry works start on their command.
+      mainStmts.Add(VendorNetStmt.NewVComment("[B4] Entry Starts"));
+      foreach (IrWork w in ir.Works)
+      {
+        if (!wCmd.TryGetValue(w.Id, out string cmd))
+        {
+          continue;
+        }
+        Coil(vbAndAll(L(A(cmd), N(wGoingSnap[w.Id]), A(globalGateSym), A(hmiAutoExecPermit), whenTreeByWork[w.Id], whileTreeByWork[w.Id])), wStart[w.Id]);
+        Move(wStart[w.Id], "TRUE", wGoing[w.Id]);
+        Move(wStart[w.Id], "FALSE", wFinish[w.Id]);
+      }
+
+      // B5: a going work completes when all of its calls are done and its hold holds, or when
+      // its skip condition holds.
+      mainStmts.Add(VendorNetStmt.NewVComment("[B5] Work Completion"));
+      foreach (IrWork w in ir.Works)
+      {
+        var terms = new List<VendorBoolTree> { A(wGoingSnap[w.Id]), whileTreeByWork[w.Id] };
+        foreach (CallRecord r in callRecords)
+        {
+          if (string.Equals(r.Item1.Id, w.Id))
+          {
+            terms.Add(A(r.Rest.Item1));
+          }
+        }
+        Coil(OrTrees(vbAndAll(ListModule.OfSeq(terms)), vbAndAll(L(A(wGoingSnap[w.Id]), skipTreeByWork[w.Id]))), wComplete[w.Id]);
+        Move(wComplete[w.Id], "TRUE", wFinish[w.Id]);
+        Move(wComplete[w.Id], "FALSE", wGoing[w.Id]);
+      }
+
+      // B6: API responses, physical outputs driven while a writer work is going, faults, and the
+      // deferred scan-end updates.
+      mainStmts.Add(VendorNetStmt.NewVComment("[B6] Outputs and Responses"));
+      EmitApiRoundHolds(policy, ir, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, wGoing, wFinish, apiBusyOutByRound, apiDoneOutByRound, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, null);
+      foreach (Tuple<IoChannelBindingV2, string> o in outputChannelSyms)
+      {
+        if (!string.Equals(TypedPlcIr.plcTypeOfKind(o.Item1.DataType), "BOOL"))
+        {
+          continue;
+        }
+        var writers = new List<VendorBoolTree>();
+        foreach (IoChannelWriterSpecV2 wr in o.Item1.Writers)
+        {
+          if (wGoing.TryGetValue(wr.WriterWorkId, out string going))
+          {
+            writers.Add(A(going));
+          }
+        }
+        if (writers.Count > 0)
+        {
+          Coil(vbAndAll(L(vbOrAll(ListModule.OfSeq(writers)), N(hmiPbEstop))), o.Item2);
+        }
+      }
+      Coil(vbOrAll(ListModule.OfSeq(b1ImmediateFaultTerms)), hmiAnyFault);
+      foreach (FSharpFunc<Unit, Unit> update in deferredScanEndUpdates)
+      {
+        update.Invoke(null);
+      }
+
+      // Rung counts: the main body as emitted (FB calls count one rung each) against the same
+      // body with every FB call inlined.
+      FSharpList<VendorNetStmt> main = ListModule.OfSeq(mainStmts);
+      FSharpList<VendorUserFbSpec> fbs = ListModule.OfSeq(userFbs);
+      int minimized = countLogicRungs(main);
+      int bodyRungs = 0;
+      foreach (VendorUserFbSpec spec in userFbs)
+      {
+        bodyRungs += spec.LogicRungCount;
+      }
+      int flat = minimized;
+      foreach (VendorNetStmt s in mainStmts)
+      {
+        if (s.IsVUserFbCall)
+        {
+          string fbName = ((VendorNetStmt.VUserFbCall)s).fbName;
+          foreach (VendorUserFbSpec spec in userFbs)
+          {
+            if (string.Equals(spec.Name, fbName))
+            {
+              flat += spec.LogicRungCount - 1;
+            }
+          }
+        }
+      }
+      double pct = flat > 0 ? 100.0 * (flat - minimized) / flat : 0.0;
+      return new VendorUserFbProgram(ir.ProjectName, ir.ScanPeriodMs, ListModule.OfSeq(globals), new FSharpSet<string>(externalsUsed), fbs, ListModule.OfSeq(fbInstances), main, flat, minimized, bodyRungs, pct);
+    }
+  }
+}
