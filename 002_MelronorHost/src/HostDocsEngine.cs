@@ -186,6 +186,38 @@ namespace Melronor.Host
             }
         }
 
+        // Stamps every object that names a repoPath (the catalog's documents, search matches, a
+        // read document) with the profile of that document; the legacy builders stamp ds2/v1.
+        internal static void setDocumentMetadata(JsonNode node)
+        {
+            if (node is JsonObject obj)
+            {
+                if (obj["repoPath"] is JsonValue rp && rp.TryGetValue<string>(out var path))
+                {
+                    setProfileMetadata(languageForDocument(path), obj);
+                }
+                foreach (var child in System.Linq.Enumerable.ToList(obj)) setDocumentMetadata(child.Value);
+            }
+            else if (node is JsonArray arr)
+            {
+                foreach (var child in arr) setDocumentMetadata(child);
+            }
+        }
+
+        // Public MCP answers name no repository paths: every repoPath key is removed at any depth.
+        internal static void stripRepoPathsForPublic(JsonNode node)
+        {
+            if (node is JsonObject obj)
+            {
+                obj.Remove("repoPath");
+                foreach (var child in obj) stripRepoPathsForPublic(child.Value);
+            }
+            else if (node is JsonArray arr)
+            {
+                foreach (var child in arr) stripRepoPathsForPublic(child);
+            }
+        }
+
         internal static FSharpSet<string> internalOnlyDocIds
         {
             get

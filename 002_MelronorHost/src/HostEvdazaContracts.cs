@@ -34,6 +34,64 @@ public static partial class HostEvdazaContracts {
         return schema;
     }
 
+    // Name of a local "#/$defs/Name" reference; None for any other reference.
+    internal static FSharpOption<string> LocalDefName(JsonNode? refNode) =>
+        refNode is JsonValue v && v.TryGetValue<string>(out var r) && r.StartsWith("#/$defs/", StringComparison.Ordinal)
+            ? FSharpOption<string>.Some(r.Substring("#/$defs/".Length))
+            : null!;
+
+    /// <summary>
+    /// Walks node and copies every definition it references, and those the copies reference in
+    /// turn, from defs into copied, each once.
+    /// </summary>
+    internal static void copyDefinition(JsonObject defs, JsonObject copied, HashSet<string> copiedDefs, JsonNode? node) {
+        if (node is JsonObject obj) {
+            var name = LocalDefName(obj["$ref"]);
+            if (name is not null && copiedDefs.Add(name.Value) && defs[name.Value] is JsonNode def) {
+                var copy = def.DeepClone();
+                copied[name.Value] = copy;
+                copyDefinition(defs, copied, copiedDefs, copy);
+            }
+            foreach (var child in obj)
+                if (!string.Equals(child.Key, "$ref")) copyDefinition(defs, copied, copiedDefs, child.Value);
+        } else if (node is JsonArray arr) {
+            foreach (var child in arr) copyDefinition(defs, copied, copiedDefs, child);
+        }
+    }
+
+    // Inlines the referenced definition into target: its keys are copied where target has none,
+    // and the $ref is dropped.
+    internal static void InlineRef(JsonObject defs, JsonObject target, JsonValue refNode) {
+        var name = LocalDefName(refNode);
+        if (name is null || defs[name.Value] is not JsonObject def) return;
+        target.Remove("$ref");
+        foreach (var kv in def)
+            if (!target.ContainsKey(kv.Key)) target[kv.Key] = kv.Value?.DeepClone();
+    }
+
+    internal static void copyPropertyRef(JsonObject defs, JsonObject prop, JsonValue refNode, Unit unitVar) =>
+        InlineRef(defs, prop, refNode);
+
+    internal static void copyItemsRef(JsonObject defs, JsonObject items, JsonValue itemsRef, Unit unitVar) =>
+        InlineRef(defs, items, itemsRef);
+
+    /// <summary>
+    /// Lists the properties of every oneOf variant (a variant may be a $ref) under the schema's
+    /// own properties, normalized; a property already listed keeps its first schema.
+    /// </summary>
+    internal static void mergeOneOfProperties(JsonObject defs, JsonObject schema, Unit unitVar) {
+        if (schema["properties"] is not JsonObject) schema["properties"] = new JsonObject();
+        var props = schema["properties"]!.AsObject();
+        foreach (var variantNode in schema["oneOf"]!.AsArray()) {
+            var variant = variantNode as JsonObject;
+            var name = variant is null ? null : LocalDefName(variant["$ref"]);
+            if (name is not null) variant = defs[name.Value] as JsonObject;
+            if (variant?["properties"] is not JsonObject vprops) continue;
+            foreach (var kv in vprops)
+                if (!props.ContainsKey(kv.Key)) props[kv.Key] = NormalizePropertySchema(defs, kv.Value);
+        }
+    }
+
     public static JsonObject load(string repoRoot) =>
         JsonNode.Parse(File.ReadAllText(Path.Combine(repoRoot, "contracts", "evdaza-recovery.design.schema.json")))!.AsObject();
 

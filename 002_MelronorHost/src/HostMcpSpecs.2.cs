@@ -961,5 +961,51 @@ namespace Melronor.Host
             static FSharpList<string> Names(params string[] items) =>
                 ListModule.OfArray(items);
         }
+
+        /// <summary>
+        /// Spec of melronor.scene.from_drawing: a read-only query like from_photo, taking the
+        /// drawing payload keys that HostSceneFromMedia.tryLoadDrawingFromPayload and
+        /// BuildShowOrGuide read, and the shared Build Show options.
+        /// </summary>
+        internal static ToolSpec CreateDrawingToolSpec(string tName, FSharpOption<string> aliasOpt, string desc, Unit unitVar)
+        {
+            return new ToolSpec(tName, "query", desc, FSharpList<string>.Empty,
+                ListModule.OfArray(new[]
+                {
+                    Tuple.Create("mode", "string", "Execution mode: 'build' (default when a drawing or stations are provided) | 'guide'"),
+                    Tuple.Create("projectName", "string", "Optional synthesized project name"),
+                    Tuple.Create("name", "string", "Alias for projectName"),
+                    Tuple.Create("format", "string", "Drawing format: 'auto' (default) | 'dxf' | 'svg' | 'json'"),
+                    Tuple.Create("unit", "string", "Drawing unit: 'auto' (default, DXF $INSUNITS) | 'mm' | 'cm' | 'm'"),
+                    Tuple.Create("drawingText", "string", "Inline ASCII DXF or SVG drawing text"),
+                    Tuple.Create("dxfText", "string", "Alias for drawingText (DXF)"),
+                    Tuple.Create("svgText", "string", "Alias for drawingText (SVG)"),
+                    Tuple.Create("drawingBase64", "string", "Base64-encoded DXF or SVG drawing"),
+                    Tuple.Create("drawingPath", "string", "Local stdio-only path to a .dxf or .svg drawing (rejected on remote HTTP)"),
+                    Tuple.Create("filePath", "string", "Alias for drawingPath"),
+                    Tuple.Create("inputPath", "string", "Alias for drawingPath"),
+                    Tuple.Create("layoutSpec", "object", "Layout JSON {stations:[...]} used when no top-level stations are given"),
+                    Tuple.Create("stations", "array", "Station array [{id, tag, equipmentClass, position?, rotationDeg?, durationMs?}]"),
+                    Tuple.Create("edges", "array", "Optional station flow edges"),
+                    Tuple.Create("flows", "array", "Optional product flows"),
+                    Tuple.Create("safetyZones", "array", "Optional shared safety zones [{id, label, minXZ:[x1,z1], maxXZ:[x2,z2]}]"),
+                    Tuple.Create("mcChart", "array", "Optional motion/cycle chart overrides [{work, system, durationMs, waitFor}]"),
+                    Tuple.Create("language", "string", "UI language for 3D Build Show: 'ko' (default) | 'en'"),
+                    Tuple.Create("lang", "string", "Alias for language"),
+                    Tuple.Create("aspectPreset", "string", "Viewport preset: 'landscape-16x9' (default) | 'shorts-9x16' | 'square-1x1'"),
+                    Tuple.Create("preferGlbAssets", "boolean", "Use external GLB library assets when available (default: false)"),
+                    Tuple.Create("customAssets", "array", "Optional custom Lib3D procedural asset overrides"),
+                    Tuple.Create("packedAssets", "object", "Optional packed custom GLB asset bundle"),
+                    Tuple.Create("buildShow", "object", "Optional declarative melronor-build-show/1.0 options"),
+                    Tuple.Create("buildShowOptions", "object", "Alias for buildShow"),
+                    Tuple.Create("includeHtml", "boolean", "Inline UTF-8 HTML text in artifacts (default: false; retrieve via resourceUri)"),
+                    Tuple.Create("inlineContent", "boolean", "Alias for includeHtml"),
+                    Tuple.Create("includeDxfVerification", "boolean", "Include the DXF layout verification drawing in the result"),
+                    Tuple.Create("includeIntakeSheet", "boolean", "Include melronor-intake/1 sheet JSON in result (default: true)"),
+                    Tuple.Create("includeTwinBinding", "boolean", "Include analytical IK twinBinding JSON in result (default: true)"),
+                    Tuple.Create("runVerify", "boolean", "Run SCAN-1/ST verification on synthesized ds2 v2; source (default: true)")
+                }),
+                aliasOpt, true, false, true);
+        }
     }
 }

@@ -105,6 +105,20 @@ public static partial class HostMcpSpecs
             : allExposedMcpToolSpecs;
     }
 
+    // The baseline, plus the zero-retention extra tools for a slimmed caller whose flow opted
+    // into Zero-Retention (tools/list and the channel health count).
+    public static FSharpList<ToolSpec> visibleMcpToolSpecs(bool isRemoteHttp, bool isVerifiedOwner)
+    {
+        var baseline = visibleMcpToolSpecsBaseline(isRemoteHttp, isVerifiedOwner);
+        if (!HostPrivacy.shouldSlimRemoteMcpToolList(isRemoteHttp, isVerifiedOwner) || !HostPrivacy.hasExplicitZeroRetentionOptIn())
+        {
+            return baseline;
+        }
+
+        var specsByOp = MapModule.OfList(ListModule.Map(SpecByNamePair.Instance, allExposedMcpToolSpecs));
+        return ListModule.Append(baseline, ListModule.Choose(new SpecLookup(specsByOp), HostPrivacy.zeroRetentionMcpExtraToolOrder));
+    }
+
     public static FSharpMap<string, ToolSpec> toolSpecMap => Serialization.ToolCatalog.ToolsByName;
 
     internal static FSharpSet<string> fixturePreviewOpNames => Serialization.ToolCatalog.BlockedNames;

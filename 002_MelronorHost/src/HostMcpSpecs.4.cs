@@ -20,12 +20,12 @@ namespace Melronor.Host
             // split visibleSpecs with no overlap and their counts always add up to
             // visibleSpecs.Length.
             var canonicalOpNames = new HashSet<string>(canonical28Operations.Select(o => o.Item1));
-            var visibleHostSpecs = visibleSpecs.Where(s => canonicalOpNames.Contains(s.operation)).ToList();
-            var visibleExtSpecs = visibleSpecs.Where(s => !canonicalOpNames.Contains(s.operation)).ToList();
+            var visibleHostSpecs = visibleSpecs.Where(s => canonicalOpNames.Contains(s.Name)).ToList();
+            var visibleExtSpecs = visibleSpecs.Where(s => !canonicalOpNames.Contains(s.Name)).ToList();
             // Each extension tool name is wrapped in backticks. When no extension tools are
             // visible this is an empty string, and the tail then prints "확장/호환 도구: ." with nothing
             // listed.
-            var extNames = string.Join(", ", visibleExtSpecs.Select(s => "`" + s.mcpName + "`"));
+            var extNames = string.Join(", ", visibleExtSpecs.Select(s => "`" + s.Name + "`"));
 
             string head;
             // The slim head is fixed text and does not read visibleSpecs. Its tool names and

@@ -525,6 +525,11 @@ namespace Melronor.Host
           {
             this.specByName = specByName;
           }
+
+        public override global::Microsoft.FSharp.Core.FSharpOption<global::Melronor.Host.HostMcpSpecs.ToolSpec> Invoke(string toolName)
+        {
+          return global::Microsoft.FSharp.Collections.MapModule.TryFind<string, global::Melronor.Host.HostMcpSpecs.ToolSpec>(toolName, this.specByName);
+        }
       }
 
     [global::System.Serializable]

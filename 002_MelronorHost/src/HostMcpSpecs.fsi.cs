@@ -29,7 +29,7 @@ namespace Melronor.Host
             // invalid file-name set. For example, " a.txt" and "a." are both rejected.
             if (!string.IsNullOrWhiteSpace(name) && string.Equals(name, name.Trim()) && !name.EndsWith(".", StringComparison.Ordinal))
             {
-                return !SeqModule.Exists<char>(InvalidFileNameCharCheck.Instance, name);
+                return !SeqModule.Exists<char>(FuncConvert.FromFunc(new Func<char, bool>(InvalidFileNameCharCheck)), name);
             }
             return false;
         }
@@ -433,6 +433,35 @@ namespace Melronor.Host
                 return result;
             }
             return CompareToolSpecRestWith(comp, @this, objTemp, null);
+        }
+
+        // The fields after RequiredArgs, in declaration order.
+        internal static int CompareToolSpecRest(ToolSpec @this, ToolSpec obj, Unit unitVar) =>
+            CompareToolSpecRestWith(LanguagePrimitives.GenericComparer, @this, obj, unitVar);
+
+        internal static int CompareToolSpecRestWith(IComparer comp, ToolSpec @this, ToolSpec obj, Unit unitVar)
+        {
+            int result = @this.AllowedArgsValue.CompareTo((object)obj.AllowedArgsValue, comp);
+            if (result != 0)
+            {
+                return result;
+            }
+            result = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<FSharpOption<string>>(comp, @this.AliasOfValue, obj.AliasOfValue);
+            if (result != 0)
+            {
+                return result;
+            }
+            result = @this.ReadOnlyHintValue.CompareTo(obj.ReadOnlyHintValue);
+            if (result != 0)
+            {
+                return result;
+            }
+            result = @this.DestructiveHintValue.CompareTo(obj.DestructiveHintValue);
+            if (result != 0)
+            {
+                return result;
+            }
+            return @this.IdempotentHintValue.CompareTo(obj.IdempotentHintValue);
         }
 
         /// <summary>

@@ -121,6 +121,10 @@ namespace Melronor.Host
       }
     }
 
+    // IPv4-mapped IPv6 peers are compared as IPv4; null stays null.
+    internal static IPAddress normalize(IPAddress ip) =>
+      ip == null ? null : (ip.IsIPv4MappedToIPv6 ? ip.MapToIPv4() : ip);
+
     internal static FSharpOption<string> clientIp(HttpContext ctx)
     {
       var direct = normalize(ctx.Connection.RemoteIpAddress);
@@ -141,7 +145,7 @@ namespace Melronor.Host
 
       // Returns null when no address is known or it is not public, and the caller then records
       // nothing.
-      if (eff == null || !isPublic(eff)) return null;
+      if (eff == null || !IsPublicAddress(eff)) return null;
       return FSharpOption<string>.Some(eff.ToString());
     }
 
@@ -217,6 +221,10 @@ namespace Melronor.Host
       }
       return false;
     }
+
+    // A probe is a sentinel tool name that the host rejected as unknown.
+    internal static bool isSyntheticNegativeToolProbe(string toolName, JsonObject resp) =>
+      isSyntheticProbeToolName(toolName) && isExpectedUnknownToolRejection(resp);
 
     internal static void RecordVisit(HttpContext ctx, string channel, JsonObject resp,
                                      string methodName, JsonObject parameters,

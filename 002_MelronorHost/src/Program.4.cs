@@ -32,16 +32,6 @@ namespace Melronor.Host
 {
     public static partial class HostProgram
     {
-        internal sealed partial class ChannelResponseClosure : FSharpFunc<string, FSharpFunc<JsonObject, Task>>
-        {
-            /// <summary>
-            /// Wraps each partially applied result so the remaining JsonObject argument goes
-            /// through JsonObjectForwarder.
-            /// </summary>
-            public override FSharpFunc<JsonObject, Task> Invoke(string arg10) =>
-                new JsonObjectForwarder(Inner.Invoke(arg10));
-        }
-
         [Serializable]
         internal sealed class ContextHandlerClosure : FSharpFunc<HttpContext, FSharpFunc<string, FSharpFunc<JsonObject, Task>>>
         {
@@ -58,7 +48,7 @@ namespace Melronor.Host
             /// then the body.
             /// </summary>
             public override FSharpFunc<string, FSharpFunc<JsonObject, Task>> Invoke(HttpContext arg00) =>
-                new ChannelResponseClosure(CreateChannelJsonHandler(state, arg00));
+                new JsonStringToTaskFunc(CreateChannelJsonHandler(state, arg00));
         }
 
         /// <summary>
@@ -88,7 +78,7 @@ namespace Melronor.Host
                 // This count depends on the caller, because the auth token on this request changes
                 // which tools are visible. publicWebMcpToolsCount instead always uses the baseline
                 // with the second flag false, so it is the same for every caller.
-                int num2 = ((HostMcpSpecs.visibleMcpToolSpecs(true, HasValidAuthToken(ctx))).Length);
+                int num2 = ((HostMcpSpecs.visibleMcpToolSpecs(true, HostWorkbench.hasValidConfiguredAuthToken(ctx).Item2)).Length);
 
                 int num3 = ((HostMcpSpecs.visibleMcpToolSpecsBaseline(true, false)).Length);
 

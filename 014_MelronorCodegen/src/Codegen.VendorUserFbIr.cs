@@ -130,7 +130,7 @@ namespace Melronor.Codegen
           EmitBoolTreeToTarget(policy, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, trapCondition, checkSym);
           // This registers the new flag as an immediate fault term, and with the active trap
           // bucket when one is set.
-          AddTrapFaultTerm(b1ImmediateFaultTerms, activeTrapBucketOpt, checkSym);
+          RegisterMathTrap(b1ImmediateFaultTerms, activeTrapBucketOpt, checkSym);
           // While the trap flag is set, the output is forced to 0. The real operation below is
           // gated off by the negated flag.
           EmitGuardedMove(externalsUsed, mainStmts, FSharpList<global::System.Tuple<bool, string>>.Cons(new(true, checkSym), FSharpList<global::System.Tuple<bool, string>>.Empty), "DINT", "0", outSym);
@@ -216,7 +216,7 @@ namespace Melronor.Codegen
           totalMathTrapCount.contents = totalMathTrapCount.contents + 1;
           trapSym = DeclareGlobalSymbol(policy, usedNames, globals, externalsUsed, nextHmiBoolIdx, nextHmiWordIdx, PrintfModule.PrintFormatToStringThen<FSharpFunc<int, string>>((PrintfFormat<FSharpFunc<int, string>, Microsoft.FSharp.Core.Unit, string, string>)new PrintfFormat<FSharpFunc<int, string>, Microsoft.FSharp.Core.Unit, string, string, int>("MATH_ERR_%d")).Invoke(totalMathTrapCount.contents), "BOOL", "FALSE", null, "Hardware REAL Div0/NaN Guard", false, "RO", "INTERNAL", false);
           EmitBoolTreeToTarget(policy, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, trapCondition, trapSym);
-          AddTrapFaultTerm(b1ImmediateFaultTerms, activeTrapBucketOpt, trapSym);
+          RegisterMathTrap(b1ImmediateFaultTerms, activeTrapBucketOpt, trapSym);
           // While the trap is set, the REAL output is forced to 0.0.
           EmitGuardedMove(externalsUsed, mainStmts, FSharpList<global::System.Tuple<bool, string>>.Cons(new(true, trapSym), FSharpList<global::System.Tuple<bool, string>>.Empty), "REAL", "0.0", outSym);
           if (rightMeas != null)

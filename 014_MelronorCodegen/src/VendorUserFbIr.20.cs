@@ -87,7 +87,7 @@ namespace Melronor.Codegen
 
             /// <summary>
             /// Compiles the guard expression to a boolean tree by trying the parsers in turn. The
-            /// first one that accepts the text is handed to hek together with every captured table
+            /// first one that accepts the text is handed to BuildBoolTreePair together with every captured table
             /// and counter. If none accepts it, VendorUserFbUnsupportedException is thrown. Nothing
             /// is added to the shared collections before a parse succeeds.
             /// </summary>
@@ -101,9 +101,9 @@ namespace Melronor.Codegen
                 {
                     Parsed parsed = _result.ResultValue;
                     // The captured collections and FSharpRef counters are the caller's own
-                    // objects, not copies. Anything hek allocates, such as HMI indices, scratch
+                    // objects, not copies. Anything BuildBoolTreePair allocates, such as HMI indices, scratch
                     // slots or trap counts, is visible to every other closure sharing these refs.
-                    return VendorUserFbIr.hek(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wFinishSnap, obsValidTreeBySnapSym, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, effMeasByWorkField, b1ImmediateFaultTerms, edgeMemMap, resolveTokenMeasAtom, scope, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, totalMathTrapCount, activeTrapBucketOpt, parsed.Expression);
+                    return VendorUserFbIr.BuildBoolTreePair(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wFinishSnap, obsValidTreeBySnapSym, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, effMeasByWorkField, b1ImmediateFaultTerms, edgeMemMap, resolveTokenMeasAtom, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, totalMathTrapCount, activeTrapBucketOpt, scope, parsed.Expression).Item1;
                 }
 
                 // The second attempt depends on the language version. Under ds2/v1 it is parse
@@ -114,7 +114,7 @@ namespace Melronor.Codegen
                 if (!_result_execution.IsError)
                 {
                     Parsed parsed = _result_execution.ResultValue;
-                    return VendorUserFbIr.hek(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wFinishSnap, obsValidTreeBySnapSym, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, effMeasByWorkField, b1ImmediateFaultTerms, edgeMemMap, resolveTokenMeasAtom, scope, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, totalMathTrapCount, activeTrapBucketOpt, parsed.Expression);
+                    return VendorUserFbIr.BuildBoolTreePair(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wFinishSnap, obsValidTreeBySnapSym, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, effMeasByWorkField, b1ImmediateFaultTerms, edgeMemMap, resolveTokenMeasAtom, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, totalMathTrapCount, activeTrapBucketOpt, scope, parsed.Expression).Item1;
                 }
 
                 // The error message only ever comes from the last parser tried. Under ds2/v1 that
@@ -130,7 +130,7 @@ namespace Melronor.Codegen
                     if (!_result_strictDecl.IsError)
                     {
                         Parsed parsed = _result_strictDecl.ResultValue;
-                        return VendorUserFbIr.hek(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wFinishSnap, obsValidTreeBySnapSym, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, effMeasByWorkField, b1ImmediateFaultTerms, edgeMemMap, resolveTokenMeasAtom, scope, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, totalMathTrapCount, activeTrapBucketOpt, parsed.Expression);
+                        return VendorUserFbIr.BuildBoolTreePair(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wFinishSnap, obsValidTreeBySnapSym, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, effMeasByWorkField, b1ImmediateFaultTerms, edgeMemMap, resolveTokenMeasAtom, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, totalMathTrapCount, activeTrapBucketOpt, scope, parsed.Expression).Item1;
                     }
 
                     // The exception carries the raw expression text and the message of the last
@@ -138,11 +138,11 @@ namespace Melronor.Codegen
                     // <message>".
                     Problem strictProblem = _result_strictDecl.ErrorValue;
                     FSharpFunc<string, FSharpFunc<string, string>> fmt_strict = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("VENDOR_USERFB_GUARD_PARSE_ERROR (%s): %s"));
-                    throw new VendorUserFbUnsupportedException(FSharpFunc<string, string>.InvokeFast(new CurriedStringFuncForwarder(fmt_strict), exprText, strictProblem.Message));
+                    throw new VendorUserFbUnsupportedException(FSharpFunc<string, string>.InvokeFast(new CurriedStringFunc1(fmt_strict), exprText, strictProblem.Message));
                 }
 
                 FSharpFunc<string, FSharpFunc<string, string>> fmt_decl = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("VENDOR_USERFB_GUARD_PARSE_ERROR (%s): %s"));
-                throw new VendorUserFbUnsupportedException(FSharpFunc<string, string>.InvokeFast(new CurriedStringFuncAdapter(fmt_decl), exprText, projectProblem.Message));
+                throw new VendorUserFbUnsupportedException(FSharpFunc<string, string>.InvokeFast(new CurriedStringFunc2(fmt_decl), exprText, projectProblem.Message));
             }
         }
 

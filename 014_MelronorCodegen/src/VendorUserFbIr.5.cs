@@ -93,7 +93,7 @@ namespace Melronor.Codegen
                 !string.Equals(scopeOnly, scope, StringComparison.Ordinal)
                     ? ListModule.Append(contexts(scope), contexts(scopeOnly))
                     : contexts(scope);
-            FSharpList<string> contextRefs = ListModule.Collect<string, string>(new ContextRefExpander(rawRef), scoped);
+            FSharpList<string> contextRefs = ListModule.Collect<string, string>(new TypedPlcIr.RefCandidateBuilder(rawRef), scoped);
             string classRoot = TypedPlcIr.NormalizeReference(rawRef);
             FSharpList<string> leadingRefs =
                 !string.Equals(classRoot, rawRef, StringComparison.Ordinal)
@@ -186,7 +186,7 @@ namespace Melronor.Codegen
                 // VBFalse is the fold seed, so the union of hits a, b is FALSE OR a OR b.
                 VendorBoolTree unionTree =
                     ListModule.Fold<VendorBoolTree, VendorBoolTree>(
-                        BoolTreeOrCombiner.Instance,
+                        BoolOrPair.Instance,
                         VendorBoolTree.VBFalse,
                         ListModule.Map<Tuple<string, ScalarKind>, VendorBoolTree>(BoolAtomFactory3.Instance, hits));
                 EmitBoolTreeToTarget(policy, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, unionTree, sym);
@@ -279,7 +279,7 @@ namespace Melronor.Codegen
             string diagSym = CreateTempPlcSymbol(policy, isXgiReadable, usedNames, globals, externalsUsed, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, "CHK_" + opWord, "BOOL");
             // The compare always runs on DINT operands with no guard contacts, so the result is
             // fresh every scan.
-            EmitCompareStatement(externalsUsed, mainStmts, FSharpList<Tuple<bool, string>>.Empty, op, "DINT", lOp, rOp, "BOOL", diagSym);
+            EmitGuardedOp2(externalsUsed, mainStmts, FSharpList<Tuple<bool, string>>.Empty, op, "DINT", lOp, rOp, "BOOL", diagSym);
             return diagSym;
         }
 

@@ -331,22 +331,22 @@ public static partial class VendorUserFbIr
                         global::Melronor.Core.GuardExpressions.Expr.Literal l = (global::Melronor.Core.GuardExpressions.Expr.Literal)e;
                         switch (l.Item2.Tag)
                         {
-                            case global::Melronor.Core.GuardExpressions.Literal.Tags.Boolean:
+                            case global::Melronor.Core.GuardExpressions.Value.Tags.Boolean:
                                 {
                                     res = global::Melronor.Ir.ScalarKind.BooleanKind;
                                     break;
                                 }
-                            case global::Melronor.Core.GuardExpressions.Literal.Tags.Number:
+                            case global::Melronor.Core.GuardExpressions.Value.Tags.Integer:
                                 {
                                     res = global::Melronor.Ir.ScalarKind.IntegerKind;
                                     break;
                                 }
-                            case global::Melronor.Core.GuardExpressions.Literal.Tags.Float:
+                            case global::Melronor.Core.GuardExpressions.Value.Tags.Real:
                                 {
                                     res = global::Melronor.Ir.ScalarKind.RealKind;
                                     break;
                                 }
-                            case global::Melronor.Core.GuardExpressions.Literal.Tags.String:
+                            case global::Melronor.Core.GuardExpressions.Value.Tags.Text:
                                 {
                                     res = global::Melronor.Ir.ScalarKind.StringKind;
                                     break;

@@ -85,22 +85,22 @@ public static partial class VendorUserFbIr
                 // stays false on both sides while the field is invalid.
                 return Tuple.Create(pneg.Item2, pneg.Item1);
             }
-            // A call is lowered as a single boolean tree. Any validity trees collected from its
-            // arguments gate both sides, so an invalid argument leaves both the call and its
+            // An edge is lowered as a single boolean tree. Any validity trees collected from its
+            // operand gate both sides, so an invalid operand leaves both the edge and its
             // negation false.
-            case Expr.Call c0:
+            case Expr.Edge c0:
             {
                 VendorBoolTree me = BuildBoolTree(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wFinishSnap, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, b1ImmediateFaultTerms, edgeMemMap, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, totalMathTrapCount, activeTrapBucketOpt, scope, expr);
                 FSharpList<VendorBoolTree> oals = ListModule.Distinct(CollectBoolTrees(policy, ir, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wFinishSnap, obsValidTreeBySnapSym, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, scope, expr));
                 // TailOrNull is null only for the empty list; with no validity conditions the
-                // false side is the plain negation of the call.
+                // false side is the plain negation of the edge.
                 if (oals.TailOrNull == null)
                     return Tuple.Create(me, vbNot(me));
                 foreach (VendorBoolTree al0 in oals)
                     CollectExternalSymbols(externalsUsed, al0);
                 // Distinct removes duplicate conditions before the fold, so each validity tree
                 // appears once in the conjunction, starting from VBTrue.
-                VendorBoolTree obs = ListModule.Fold<VendorBoolTree, VendorBoolTree>(BoolTreeAnd.Instance, VendorBoolTree.VBTrue, oals);
+                VendorBoolTree obs = ListModule.Fold<VendorBoolTree, VendorBoolTree>(BoolAndPair.Instance, VendorBoolTree.VBTrue, oals);
                 return Tuple.Create(vbAnd(obs, me), vbAnd(obs, vbNot(me)));
             }
             // A range is rewritten as (v >= lo) and (v <= hi) and built through the same
@@ -240,7 +240,7 @@ public static partial class VendorUserFbIr
                         VendorBoolTree ctradBlock = LowerComparison(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wFinishSnap, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, b1ImmediateFaultTerms, edgeMemMap, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, totalMathTrapCount, activeTrapBucketOpt, null, bneq, plcDom, ls0, rs0);
                         if (workList.TailOrNull == null)
                             return Tuple.Create(matchBlock, ctradBlock);
-                        VendorBoolTree allOk = ListModule.Fold<VendorBoolTree, VendorBoolTree>(BoolTreeConjunction.Instance, VendorBoolTree.VBTrue, workList);
+                        VendorBoolTree allOk = ListModule.Fold<VendorBoolTree, VendorBoolTree>(BoolAndPair.Instance, VendorBoolTree.VBTrue, workList);
                         return Tuple.Create(vbAnd(allOk, matchBlock), vbAnd(allOk, ctradBlock));
                     }
                 }
@@ -283,7 +283,7 @@ public static partial class VendorUserFbIr
                         // Both sides are gated by the same conjunction of validity conditions, so
                         // a comparison over an unmeasured or unobserved value is neither true nor
                         // false until the value becomes valid.
-                        VendorBoolTree allOk = ListModule.Fold<VendorBoolTree, VendorBoolTree>(BoolTreeMerge.Instance, VendorBoolTree.VBTrue, workList);
+                        VendorBoolTree allOk = ListModule.Fold<VendorBoolTree, VendorBoolTree>(BoolAndPair.Instance, VendorBoolTree.VBTrue, workList);
                         return Tuple.Create(vbAnd(allOk, matchBlock), vbAnd(allOk, ctradBlock));
                     }
                 }

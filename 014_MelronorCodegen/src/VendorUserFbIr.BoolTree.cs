@@ -126,7 +126,7 @@ namespace Melronor.Codegen
                     }
                     else
                     {
-                        EmitBinaryOperation(externalsUsed, mainStmts, ListModule.Empty<Tuple<bool, string>>(), VendorSysOp2.VSub, t, "0.0", sym, t, neg);
+                        EmitGuardedOp2(externalsUsed, mainStmts, ListModule.Empty<Tuple<bool, string>>(), VendorSysOp2.VSub, t, "0.0", sym, t, neg);
                     }
                     return new Tuple<string, ScalarKind>(neg, k);
                 }
@@ -185,7 +185,7 @@ namespace Melronor.Codegen
                             }
                             else
                             {
-                                EmitBinaryOperation(externalsUsed, mainStmts, ListModule.Empty<Tuple<bool, string>>(), VendorSysOp2.VAdd, j, rhs, lhs, j, neg);
+                                EmitGuardedOp2(externalsUsed, mainStmts, ListModule.Empty<Tuple<bool, string>>(), VendorSysOp2.VAdd, j, rhs, lhs, j, neg);
                             }
                             break;
                         case "-":
@@ -195,7 +195,7 @@ namespace Melronor.Codegen
                             }
                             else
                             {
-                                EmitBinaryOperation(externalsUsed, mainStmts, ListModule.Empty<Tuple<bool, string>>(), VendorSysOp2.VSub, j, rhs, lhs, j, neg);
+                                EmitGuardedOp2(externalsUsed, mainStmts, ListModule.Empty<Tuple<bool, string>>(), VendorSysOp2.VSub, j, rhs, lhs, j, neg);
                             }
                             break;
                         case "*":
@@ -205,7 +205,7 @@ namespace Melronor.Codegen
                             }
                             else
                             {
-                                EmitBinaryOperation(externalsUsed, mainStmts, ListModule.Empty<Tuple<bool, string>>(), VendorSysOp2.VMul, j, rhs, lhs, j, neg);
+                                EmitGuardedOp2(externalsUsed, mainStmts, ListModule.Empty<Tuple<bool, string>>(), VendorSysOp2.VMul, j, rhs, lhs, j, neg);
                             }
                             break;
                         // Division and modulo always go through EmitGuardedArithmetic, whatever
@@ -309,7 +309,7 @@ namespace Melronor.Codegen
             var text3 = text2;
             // The comparison writes its result into the BOOL symbol, with the left operand first,
             // matching the source order.
-            EmitBinaryOperation(externalsUsed, mainStmts, ListModule.Empty<Tuple<bool, string>>(), op2, dt, lOp, rOp, "BOOL", text3);
+            EmitGuardedOp2(externalsUsed, mainStmts, ListModule.Empty<Tuple<bool, string>>(), op2, dt, lOp, rOp, "BOOL", text3);
             return VendorBoolTree.NewVBAtom(true, text3);
         }
     }

@@ -199,9 +199,9 @@ namespace Melronor.Core
                     string name = reference.Item1;
                     string origin = reference.Item2;
                     EndpointItem endpointItem = new EndpointItem(name, role);
-                    // Endpoint items are keys in endpointOrigins, so a duplicate item in one
-                    // statement would throw on Add.
-                    endpointOrigins.Add(endpointItem, origin);
+                    // Endpoint items are keys in endpointOrigins; an item met again (in this
+                    // statement or another scope) keeps the origin text seen last.
+                    endpointOrigins[endpointItem] = origin;
                     items.Add(endpointItem);
                     // A group continues only while items are separated by commas; the closing ")"
                     // is then required.
@@ -249,7 +249,7 @@ namespace Melronor.Core
             string singleName = singleReference.Item1;
             string singleOrigin = singleReference.Item2;
             EndpointItem singleItem = new EndpointItem(singleName, singleRole);
-            endpointOrigins.Add(singleItem, singleOrigin);
+            endpointOrigins[singleItem] = singleOrigin;
             return Endpoint.NewSingleEndpoint(singleItem);
         }
 

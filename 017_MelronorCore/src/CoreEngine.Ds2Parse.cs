@@ -873,8 +873,11 @@ namespace Melronor.Core
                 MapModule.OfSeq(pairs.GroupBy(p => p.Item1).Select(g => Tuple.Create(g.Key, ListModule.OfSeq(g.Select(p => p.Item2)))));
             FSharpMap<TKey, TValue> lastWins<TKey, TValue>(IEnumerable<Tuple<TKey, TValue>> pairs) => MapModule.OfSeq(pairs);
 
+            // Every declared work is its own instance: no coordinates and no index bindings.
+            var workInstances = systems.SelectMany(s => s.Works.Select(w => new WorkInstanceOrigin(s.Name, null, w, FSharpList<int>.Empty, FSharpList<int>.Empty, MapModule.Empty<string, int>(), w))
+                .Concat(s.Flows.SelectMany(f => f.Works.Select(w => new WorkInstanceOrigin(s.Name, FSharpOption<string>.Some(f.Name), w, FSharpList<int>.Empty, FSharpList<int>.Empty, MapModule.Empty<string, int>(), w)))));
             var context = new SdfSourceContext(source, toks, SeqModule.ToList(syntaxDiags), legacySkipWhenCount.contents, project, recoverOnError,
-                group(referenceOrigins), SeqModule.ToList(apiDeclarationOrigins), endpointOrigins, lastWins(systemIndexNames), FSharpList<WorkInstanceOrigin>.Empty,
+                group(referenceOrigins), SeqModule.ToList(apiDeclarationOrigins), endpointOrigins, lastWins(systemIndexNames), ListModule.OfSeq(workInstances),
                 lastWins(declaredLinks), lastWins(declaredMutexes), lastWins(declaredZoneMutexes), SeqModule.ToList(standaloneReferences),
                 SeqModule.ToList(capturedCallNodes), SeqModule.ToList(capturedCallEdges), SeqModule.ToList(callCaptureIssues), captureCalls, lastWins(callProjectionOrigins),
                 SeqModule.ToList(expressionOrigins), projectOpenBraceToken, SeqModule.ToList(activeSystemsDeclSpans), SeqModule.ToList(systemHeaderSpans),

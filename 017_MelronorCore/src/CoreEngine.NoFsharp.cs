@@ -85,13 +85,13 @@ public static partial class CoreEngine
 
         var newStack = stack.Add(w.Uid);
         
-        var cbByIdx = MapModule.OfList(ListModule.Map(FSharpFunc<CallBindingDecl, Tuple<int, CallBindingDecl>>.FromConverter(cb => Tuple.Create(cb.SensingOpt, cb)), w.CallBindings));
-        var cbTargetMemos = MapModule.OfList(ListModule.Map(FSharpFunc<CallBindingDecl, Tuple<int, Tuple<int, int, int>>>.FromConverter(cb => Tuple.Create(cb.SensingOpt, cbTargetMemo(sdf, dt, workMemo, sysName, flowOpt, w, newStack, cb))), w.CallBindings));
+        var cbByIdx = MapModule.OfList(ListModule.Map(BindingIndexPairFunc.Instance, w.CallBindings));
+        var cbTargetMemos = MapModule.OfList(ListModule.Map(new BindingTargetEval(sdf, dt, workMemo, sysName, flowOpt, w, newStack), w.CallBindings));
 
         int maxA = 0, maxAF = 0, maxW = 0;
         if (!w.CallBindings.IsEmpty)
         {
-            var calBindingsT = ListModule.Map(FSharpFunc<CallBindingDecl, Tuple<int, int, int>>.FromConverter(cb => duh_calBindings(cbByIdx, cbTargetMemos, cb)), w.CallBindings);
+            var calBindingsT = ListModule.Map(new BindingRootEval(cbByIdx, cbTargetMemos), w.CallBindings);
             (maxA, maxAF, maxW) = calBindingsT.MaxBy(t => t)!;
         }
 
@@ -117,6 +117,16 @@ public static partial class CoreEngine
         workMemo[w.Uid] = res;
 
         return res;
+    }
+
+    /// <summary>
+    /// A wait in milliseconds rounded up to whole scan periods of dt ms (saturating); a period of
+    /// zero or less leaves the wait as it is.
+    /// </summary>
+    internal static int duf(int dt, int waitMs)
+    {
+        if (dt <= 0) return waitMs;
+        return (int)Math.Min(((long)waitMs + dt - 1) / dt * dt, int.MaxValue);
     }
 
     internal static string stripSystemPrefix(string sysName, string r)

@@ -339,6 +339,18 @@ namespace Melronor.PlcReverse.Classifier
         /// Production default slots.
         public static FSharpList<Slot> defaultSlots => XgkPatterns.Slots;
 
+        /// Kind of the first slot whose P range holds the bit (Input->Observe, Output/Mixed->Command);
+        /// None when no slot holds it.
+        public static FSharpOption<BitKind> lookupKind(FSharpList<Slot> slots, string bit)
+        {
+            foreach (Slot slot in slots)
+            {
+                if (inRange(slot, bit))
+                    return FSharpOption<BitKind>.Some(directionToBitKind(slot.direction));
+            }
+            return null;
+        }
+
         [Serializable]
         public sealed class Direction : IEquatable<Direction>, IStructuralEquatable, IComparable<Direction>, IComparable, IStructuralComparable
         {

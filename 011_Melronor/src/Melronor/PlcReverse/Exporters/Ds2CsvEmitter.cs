@@ -637,7 +637,7 @@ namespace Melronor.PlcReverse.Exporters
                     {
                         string api = tag.apiName == null ? "" : tag.apiName;
                         FSharpOption<SynonymGroup> group = FindSynonymGroup(kwToGroup, api);
-                        if (group != null && group.Value.groupName.Equals(outAntonymGroupName, StringComparison.OrdinalIgnoreCase))
+                        if (group != null && group.Value.canonical.Equals(outAntonymGroupName, StringComparison.OrdinalIgnoreCase))
                         {
                             related = true;
                         }
@@ -994,7 +994,7 @@ namespace Melronor.PlcReverse.Exporters
             string groupName;
             if (inGroup != null)
             {
-                groupName = inGroup.Value.groupName;
+                groupName = inGroup.Value.canonical;
             }
             else
             {
@@ -1013,7 +1013,7 @@ namespace Melronor.PlcReverse.Exporters
         {
             NormalizedTag sensor = synonymSensor.Value;
             string stem = r.rowDevice.StartsWith(flowPre, StringComparison.Ordinal) ? SliceFrom(r.rowDevice, flowPreLen) : "";
-            string groupName = rGroup != null ? rGroup.Value.groupName : sensor.apiName;
+            string groupName = rGroup != null ? rGroup.Value.canonical : sensor.apiName;
             string inName = string.Equals(stem, "") ? sensor.originalSymbol : FormatInName(r.rowFlow, stem, groupName);
             return new CsvRow(r.rowFlow, r.rowWork, r.rowDevice, r.rowSystem, r.rowApi, inName, sensor.address, r.rowOutName, r.rowOutAddress);
         }
@@ -1029,21 +1029,21 @@ namespace Melronor.PlcReverse.Exporters
             {
                 SynonymGroup outG = rGroup.Value;
                 SynonymGroup inG = inGroup.Value;
-                string outExclusive = outG.exclusiveName;
-                string inExclusive = inG.exclusiveName;
-                if (!string.Equals(outExclusive, "") && string.Equals(outExclusive, inG.groupName))
+                string outExclusive = outG.verticalOpposite;
+                string inExclusive = inG.verticalOpposite;
+                if (!string.Equals(outExclusive, "") && string.Equals(outExclusive, inG.canonical))
                 {
                     exclusive = true;
                 }
                 else if (!string.Equals(inExclusive, ""))
                 {
-                    exclusive = string.Equals(inExclusive, outG.groupName);
+                    exclusive = string.Equals(inExclusive, outG.canonical);
                 }
             }
             string groupName;
             if (inGroup != null)
             {
-                groupName = inGroup.Value.groupName;
+                groupName = inGroup.Value.canonical;
             }
             else
             {
@@ -1070,7 +1070,7 @@ namespace Melronor.PlcReverse.Exporters
             else
             {
                 FSharpOption<SynonymGroup> group = FindSynonymGroup(kwToGroup, api);
-                groupName = group != null ? group.Value.groupName : api;
+                groupName = group != null ? group.Value.canonical : api;
             }
             string stem = r.rowDevice.StartsWith(flowPre, StringComparison.Ordinal) ? SliceFrom(r.rowDevice, flowPreLen) : "";
             string inName = (string.Equals(stem, "") || string.Equals(groupName, "")) ? tag.originalSymbol : FormatInName(r.rowFlow, stem, groupName);
@@ -1105,7 +1105,7 @@ namespace Melronor.PlcReverse.Exporters
         internal static CsvRow BuildRowFromSynonymGroup(CsvRow r, string flowPre, int flowPreLen, SynonymGroup g, FSharpOption<NormalizedTag> matchValue, Unit unitVar)
         {
             NormalizedTag tag = matchValue.Value;
-            string groupName = g.groupName;
+            string groupName = g.canonical;
             string stem = r.rowDevice.StartsWith(flowPre, StringComparison.Ordinal) ? SliceFrom(r.rowDevice, flowPreLen) : "";
             string inName = string.Equals(stem, "") ? tag.originalSymbol : FormatInName(r.rowFlow, stem, groupName);
             return new CsvRow(r.rowFlow, r.rowWork, r.rowDevice, r.rowSystem, r.rowApi, inName, tag.address, r.rowOutName, r.rowOutAddress);
@@ -1236,24 +1236,24 @@ namespace Melronor.PlcReverse.Exporters
                 // the out side declares none.
                 if (outGroup != null && inGroup != null)
                 {
-                    string outAntonym = outGroup.Value.antonymName;
-                    string inAntonym = inGroup.Value.antonymName;
-                    if (!string.Equals(outAntonym, "") && string.Equals(outAntonym, inGroup.Value.groupName))
+                    string outAntonym = outGroup.Value.opposite;
+                    string inAntonym = inGroup.Value.opposite;
+                    if (!string.Equals(outAntonym, "") && string.Equals(outAntonym, inGroup.Value.canonical))
                     {
                         isAntonym = true;
                     }
                     else if (!string.Equals(inAntonym, ""))
                     {
-                        isAntonym = string.Equals(inAntonym, outGroup.Value.groupName);
+                        isAntonym = string.Equals(inAntonym, outGroup.Value.canonical);
                     }
                 }
                 bool inAntonymList = false;
                 if (outGroup != null && inGroup != null)
                 {
-                    string inName = inGroup.Value.groupName;
-                    string outName = outGroup.Value.groupName;
-                    inAntonymList = ContainsInListRecursiveSecond<string>(inName, inName, outGroup.Value.antonymNames)
-                        || ContainsInListRecursiveThird<string>(outName, outName, inGroup.Value.antonymNames);
+                    string inName = inGroup.Value.canonical;
+                    string outName = outGroup.Value.canonical;
+                    inAntonymList = ContainsInListRecursiveSecond<string>(inName, inName, outGroup.Value.excludes)
+                        || ContainsInListRecursiveThird<string>(outName, outName, inGroup.Value.excludes);
                 }
                 bool sameApi;
                 if (inTagFound && !string.IsNullOrEmpty(inApi) && inApi.Equals(r.rowApi, StringComparison.OrdinalIgnoreCase))
@@ -1301,7 +1301,7 @@ namespace Melronor.PlcReverse.Exporters
                     if (isAntonym && inTagFound && outGroup != null)
                     {
                         SynonymGroup group = outGroup.Value;
-                        plainAntonym = !string.Equals(group.antonymName, "") && group.antonymNames.IsEmpty && string.Equals(group.exclusiveName, "");
+                        plainAntonym = !string.Equals(group.opposite, "") && group.excludes.IsEmpty && string.Equals(group.verticalOpposite, "");
                     }
                     if (plainAntonym)
                     {
@@ -1327,7 +1327,7 @@ namespace Melronor.PlcReverse.Exporters
             if (outGroup != null)
             {
                 SynonymGroup group = outGroup.Value;
-                sensor = FindInTagBySynonyms(inTagsByApi, outTag.deviceAlias, ListModule.ToArray<string>(group.keywords));
+                sensor = FindInTagBySynonyms(inTagsByApi, outTag.deviceAlias, ListModule.ToArray<string>(group.aliases));
                 if (sensor == null)
                 {
                     return r;
@@ -1473,7 +1473,7 @@ namespace Melronor.PlcReverse.Exporters
             Dictionary<string, SynonymGroup> kwToGroup = new Dictionary<string, SynonymGroup>(64, StringComparer.OrdinalIgnoreCase);
             foreach (SynonymGroup group in MapperConfigModule.getSynonymGroups(effectiveCfg))
             {
-                foreach (string keyword in group.keywords)
+                foreach (string keyword in group.aliases)
                 {
                     // A keyword claimed by several groups belongs to the first group in config
                     // order.

@@ -332,6 +332,23 @@ public static partial class XgwxDirectParser
 
     internal sealed partial class FbPinDesc : global::System.IEquatable<global::Melronor.PlcReverse.Ingestion.XgwxDirectParser.FbPinDesc>, global::System.Collections.IStructuralEquatable, global::System.IComparable<global::Melronor.PlcReverse.Ingestion.XgwxDirectParser.FbPinDesc>, global::System.IComparable, global::System.Collections.IStructuralComparable
     {
+        [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+        internal string PinName;
+
+        [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+        internal string PinType;
+
+        /// <summary>Pin direction code as stored in the cell: 1 = input, 3 = output.</summary>
+        [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+        internal byte PinDirection;
+
+        internal FbPinDesc(string pinName, string pinType, byte pinDirection)
+        {
+            PinName = pinName;
+            PinType = pinType;
+            PinDirection = pinDirection;
+        }
+
         /// <summary>
         /// Prints with field names via %+A; intended for diagnostics, not for parsing back.
         /// </summary>
@@ -370,8 +387,8 @@ public static partial class XgwxDirectParser
 
                             // The last tie-break uses the byte btn, so two pins equal in name and
                             // type still order by it, and equality below needs it to match too.
-                            byte own = this.btn;
-                            byte value = obj.btn;
+                            byte own = this.PinDirection;
+                            byte value = obj.PinDirection;
                             return ((own > value) ? 1 : ((own >= value) ? 0 : (-1)));
                         }
 
@@ -426,8 +443,8 @@ public static partial class XgwxDirectParser
                                 return num2;
                             }
 
-                            byte b = this.btn;
-                            byte b2 = fbPinDesc.btn;
+                            byte b = this.PinDirection;
+                            byte b2 = fbPinDesc.PinDirection;
                             return ((b > b2) ? 1 : ((b >= b2) ? 0 : (-1)));
                         }
 
@@ -455,7 +472,7 @@ public static partial class XgwxDirectParser
                 int num = 0;
                 // Fields are folded from btn up to PinName, the reverse of the comparison order;
                 // the byte is widened to int before adding.
-                num = -1640531527 + (((this.btn + ((num << 6) + (num >> 2)))));
+                num = -1640531527 + (((this.PinDirection + ((num << 6) + (num >> 2)))));
                 // Null type and name strings hash as 0, consistent with String.Equals treating two
                 // nulls as equal.
                 num = -1640531527 + ((((this.PinType != null) ? this.PinType.GetHashCode() : 0) + ((num << 6) + (num >> 2))));
@@ -483,7 +500,7 @@ public static partial class XgwxDirectParser
                     {
                         if (global::System.String.Equals(this.PinType, obj.PinType))
                         {
-                            return this.btn == obj.btn;
+                            return this.PinDirection == obj.PinDirection;
                         }
 
                         return false;
@@ -522,7 +539,7 @@ public static partial class XgwxDirectParser
                     {
                         if (global::System.String.Equals(this.PinType, obj.PinType))
                         {
-                            return this.btn == obj.btn;
+                            return this.PinDirection == obj.PinDirection;
                         }
 
                         return false;

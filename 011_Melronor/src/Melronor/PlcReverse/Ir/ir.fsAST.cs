@@ -641,6 +641,14 @@ namespace Melronor.PlcReverse.Ir {
       }
     }
 
+    public static bool isAlwaysTrue(CoilCondition c) => isAlwaysTrueD(0, c);
+
+    public static bool isAlwaysFalse(CoilCondition c) => isAlwaysFalseD(0, c);
+
+    public static CoilCondition simplify(CoilCondition c) => simplifyD(0, c);
+
+    public static string toSt(CoilCondition c) => toStD(0, c);
+
     /// <summary>
     /// Expected result is "(a OR b OR c)".
     /// </summary>

@@ -23,11 +23,11 @@ namespace Melronor.PlcReverse.Logic {
     }
 
     internal static string[] bSufs {
-      get { return Patterns.PlcTokenTables.Keywords; }
+      get { return ArrayModule.Map(FSharpFunc<Tuple<string, string>, string>.FromConverter(p => p.Item2), pairs); }
     }
 
     internal static HashSet<string> DedupSet {
-      get { return Patterns.PlcTokenTables.SkipTokens; }
+      get { return new HashSet<string>(bSufs, StringComparer.OrdinalIgnoreCase); }
     }
 
     /// <summary>
@@ -53,9 +53,9 @@ namespace Melronor.PlcReverse.Logic {
         var b = tupledArg_1.Item3;
         var a = tupledArg_1.Item2;
 
-        // Only coil or reset bits take part; a pair where either side is another kind adds no
+        // Only command (coil) bits take part; a pair where either side is another kind adds no
         // arrows.
-        if ((a.bitKind.IsCoil || a.bitKind.IsReset) && (b.bitKind.IsCoil || b.bitKind.IsReset)) {
+        if (a.bitKind.IsCommand && b.bitKind.IsCommand) {
           string srcPath = a.bitText;
           string tgtPath = b.bitText;
           // Mutex arrows come from no single rung, so the evidence carries a "(global)" location
@@ -117,6 +117,36 @@ namespace Melronor.PlcReverse.Logic {
 
     public static Tuple<string, string>[] pairsTest {
       get { return pairs; }
+    }
+
+    /// <summary>
+    /// Finds, for each suffix pair (A, B), the bits "X_A[n]" and "X_B[n]" that share the base name
+    /// X and index n; each match yields ("X[n]:A/B", bitA, bitB). Bits are visited in ordinal order.
+    /// </summary>
+    [CompilationArgumentCounts(new int[]{ 1, 1 })]
+    internal static Tuple<string, ClassifiedBit, ClassifiedBit>[] findPairs(FSharpFunc<string, string> resolveName, IEnumerable<ClassifiedBit> bits) {
+      var sorted = new List<ClassifiedBit>(bits);
+      sorted.Sort((x, y) => BitAddressComparer.Invoke(Tuple.Create<FSharpOption<string>, ClassifiedBit>(null, x), Tuple.Create<FSharpOption<string>, ClassifiedBit>(null, y)));
+      var result = new List<Tuple<string, ClassifiedBit, ClassifiedBit>>();
+      foreach (var pair in pairs) {
+        var bSide = new Dictionary<string, ClassifiedBit>(StringComparer.Ordinal);
+        foreach (var bit in sorted) {
+          var m = FSharpFunc<string, string>.InvokeFast(stripSuffixWithNum, resolveName.Invoke(bit.bitText), pair.Item2);
+          if (m != null) {
+            string key = m.Value.Item1 + (m.Value.Item2 == null ? "" : m.Value.Item2.Value);
+            bSide.TryAdd(key, bit);
+          }
+        }
+        foreach (var bit in sorted) {
+          var m = FSharpFunc<string, string>.InvokeFast(stripSuffixWithNum, resolveName.Invoke(bit.bitText), pair.Item1);
+          if (m != null) {
+            string key = m.Value.Item1 + (m.Value.Item2 == null ? "" : m.Value.Item2.Value);
+            if (bSide.TryGetValue(key, out var other) && !ReferenceEquals(other, bit))
+              result.Add(Tuple.Create(key + ":" + pair.Item1 + "/" + pair.Item2, bit, other));
+          }
+        }
+      }
+      return result.ToArray();
     }
 
     internal sealed class StripSuffixClosure : OptimizedClosures.FSharpFunc<string, string, FSharpOption<string>> {

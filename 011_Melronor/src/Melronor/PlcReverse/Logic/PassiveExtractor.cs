@@ -51,7 +51,7 @@ public static partial class PassiveExtractor
 	{
 		get
 		{
-			return PlcOperandTables.DistinctBSuffixes;
+			return ArrayModule.Distinct(ArrayModule.Map(FSharpFunc<Tuple<string, string>, string>.FromConverter(p => p.Item2), pairs));
 		}
 	}
 
@@ -60,7 +60,7 @@ public static partial class PassiveExtractor
 	{
 		get
 		{
-			return PlcOperandTables.IgnoredDirectives;
+			return new HashSet<string>(bDistinctSufs, StringComparer.OrdinalIgnoreCase);
 		}
 	}
 
@@ -133,8 +133,48 @@ public static partial class PassiveExtractor
 	{
 		get
 		{
-			return PlcOperandTables.TypePairs;
+			return pairs;
 		}
+	}
+
+	/// <summary>
+	/// A passive device is a base name X driven by two command bits "X_A[n]" (advance) and
+	/// "X_B[n]" (return) of one suffix pair. The device name is the resolved base plus index, the
+	/// flow is its station (or the device itself when none is found). Each device is listed once.
+	/// </summary>
+	[CompilationArgumentCounts(new int[] { 1, 1 })]
+	internal static PassiveDevice[] extractCore(FSharpFunc<string, string> resolveName, Dictionary<string, ClassifiedBit> classified)
+	{
+		var cmds = new List<Tuple<FSharpOption<string>, ClassifiedBit>>();
+		foreach (ClassifiedBit cb in classified.Values)
+			if (cb.bitKind.IsCommand)
+				cmds.Add(Tuple.Create<FSharpOption<string>, ClassifiedBit>(null, cb));
+		cmds.Sort(BitOrdinalComparer.Invoke);
+		var seen = new HashSet<string>(StringComparer.Ordinal);
+		var result = new List<PassiveDevice>();
+		foreach (var (sa, sb) in pairs)
+		{
+			var retByKey = new Dictionary<string, ClassifiedBit>(StringComparer.Ordinal);
+			foreach (var t in cmds)
+			{
+				var m = FSharpFunc<string, string>.InvokeFast(stripSuffixWithNum, resolveName.Invoke(t.Item2.bitText), sb);
+				if (m != null)
+					retByKey.TryAdd(m.Value.Item1 + (m.Value.Item2 == null ? "" : m.Value.Item2.Value), t.Item2);
+			}
+			foreach (var t in cmds)
+			{
+				var m = FSharpFunc<string, string>.InvokeFast(stripSuffixWithNum, resolveName.Invoke(t.Item2.bitText), sa);
+				if (m == null)
+					continue;
+				string device = m.Value.Item1 + (m.Value.Item2 == null ? "" : m.Value.Item2.Value);
+				if (retByKey.TryGetValue(device, out ClassifiedBit ret) && seen.Add(device))
+				{
+					FSharpOption<string> station = SymbolNormalizer.stationOf(device);
+					result.Add(new PassiveDevice(device, station == null ? device : station.Value, t.Item2, ret));
+				}
+			}
+		}
+		return result.ToArray();
 	}
 
 	[Serializable]
