@@ -800,7 +800,6 @@ public static partial class HostDocsEngine
         internal static readonly InternalDocIdFilter Instance = new InternalDocIdFilter();
     }
 
-    [Serializable]
     internal sealed partial class BundleConverter : FSharpFunc<Tuple<string, string, string>, Tuple<string, string, string, byte[], string, string>>
     {
         public FSharpFunc<string, string> resolveRepoAssetPath;

@@ -92,11 +92,11 @@ public static partial class HostIntake
             // The reverse path is checked only to add a hint to the message and does not change
             // whether A511 is raised.
             var reversed = IsReachable(workById, forward, reachable, siteB.Item1, siteB.Item2, siteA.Item1, siteA.Item2) ? "(원문은 거꾸로다)" : "";
-            AddFinding(r, found, "A511", rowPath(b.RowIndex), line,
-                $"시간축 {e.Invoke(a.Axis.Label)} 에서 {e.Invoke(a.Key)} 가 {e.Invoke(b.Key)} 보다 먼저 끝나는데 원문에 {e.Invoke(a.Key)} → {e.Invoke(b.Key)} 순서가 없다{reversed}{note}",
+            AddFinding(r, found, "A511", rowPath(b.Row), line,
+                $"시간축 {e.Invoke(a.Axis.SourceId)} 에서 {e.Invoke(a.Key)} 가 {e.Invoke(b.Key)} 보다 먼저 끝나는데 원문에 {e.Invoke(a.Key)} → {e.Invoke(b.Key)} 순서가 없다{reversed}{note}",
                 "시간축 순서대로 호출 DAG 의 '>' 나 작업 사슬 '=>' 로 잇는다(TL-2·TL-5)", null);
         }
-        else if (rel.IsOverlaps)
+        else if (rel.IsParallel)
         {
             var aThenB = IsReachable(workById, forward, reachable, siteA.Item1, siteA.Item2, siteB.Item1, siteB.Item2);
             // For Overlaps, a finding is raised only when one site reaches the other; unconnected
@@ -111,8 +111,8 @@ public static partial class HostIntake
             var second = aThenB ? b.Key : a.Key;
             // Both findings point at b's source line and b's sheet row.
             var line = ResolveWorkIndex(authWorks, workById, siteB.Item1, siteB.Item2);
-            AddFinding(r, found, "A512", rowPath(b.RowIndex), line,
-                $"시간축 {e.Invoke(a.Axis.Label)} 에서 겹치는 {e.Invoke(a.Key)} 와 {e.Invoke(b.Key)} 를 원문이 직렬로 묶었다({e.Invoke(first)} → {e.Invoke(second)}){note}",
+            AddFinding(r, found, "A512", rowPath(b.Row), line,
+                $"시간축 {e.Invoke(a.Axis.SourceId)} 에서 겹치는 {e.Invoke(a.Key)} 와 {e.Invoke(b.Key)} 를 원문이 직렬로 묶었다({e.Invoke(first)} → {e.Invoke(second)}){note}",
                 "같은 시작 묶음은 한 단계 '(a, b)' 로 쓰고, 겹치는 작업은 서로 잇지 않는다(TL-5)", null);
         }
     }
@@ -251,17 +251,17 @@ public static partial class HostIntake
 
     internal static CapSet capsFor(IntakeRules r, string profile)
     {
-        var found = MapModule.TryFind<string, CapSet>(profile, r.Caps2);
+        var found = MapModule.TryFind<string, CapSet>(profile, r.caps2);
         // An unknown profile falls back to the "standard" caps; the indexer throws if "standard"
         // is absent too.
-        return (found is not null) ? found.Value : r.Caps2["standard"];
+        return (found is not null) ? found.Value : r.caps2["standard"];
     }
 
     public static FSharpList<string> kindRuleIds(IntakeRules r, FSharpList<string> kinds)
     {
         var ks = new FSharpSet<string>(ListModule.Collect<string, string>(new KindRuleMapper(r), kinds));
-        // The result keeps the order of r.RuleIds2, not the order of kinds.
-        return ListModule.Filter<string>(new RuleIdFilter(ks), r.RuleIds2);
+        // The result keeps the order of r.ruleIds, not the order of kinds.
+        return ListModule.Filter<string>(new RuleIdFilter(ks), r.ruleIds);
     }
 
     /// <summary>
@@ -275,7 +275,7 @@ public static partial class HostIntake
     public static Tuple<string, string, FSharpList<string>> decide(CheckResult result)
     {
         var gt = ListModule.Filter<Finding>(ErrorFindingFilter.Instance, result.findings2);
-        var vs = ListModule.Filter<Row>(PendingRowFilter.Instance, result.model.UnknownAttributes2);
+        var vs = ListModule.Filter<Row>(PendingRowFilter.Instance, result.model.Unknowns2);
         var nv = ListModule.Filter<Finding>(FindingIsSourceConflict.Instance, result.findings2);
         // Precedence matters: an S1 error makes the sheet invalid before any other outcome is
         // considered.

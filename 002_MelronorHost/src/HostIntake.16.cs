@@ -12,16 +12,16 @@ public static partial class HostIntake
     internal static FSharpOption<JsonObject> PlanIntakeRequest(IntakeRules r, Sheet sheet, ControlProjectIr ir, RunView run, FSharpFunc<string, string> e, List<Finding> found, Dictionary<string, IrWork> byId, FSharpSet<Tuple<string, string>> sheetWorks, Dictionary<string, FSharpSet<string>> chains, FSharpList<Lane> group, Unit unitVar) {
         // group.Head and MinBy/MaxBy throw on an empty list, so the group must contain at least
         // one lane.
-        FSharpOption<decimal> msPerUnitOpt = group.Head.timeAxis.msPerUnit;
+        FSharpOption<decimal> msPerUnitOpt = group.Head.Axis.msPerUnit;
         // When the first lane's time axis has no msPerUnit, 1 is used, so times are taken
         // one-to-one.
         decimal msPerUnit = msPerUnitOpt != null ? msPerUnitOpt.Value : 1M;
         var boundaries = ListModule.Map<Lane, Boundary>(LaneBoundarySelector.Instance, group);
-        Boundary earliest = ListModule.MinBy<Boundary, decimal>(FSharpFunc<Boundary, decimal>.FromConverter(boundary => boundary.Time), boundaries);
+        Boundary earliest = ListModule.MinBy<Boundary, decimal>(FSharpFunc<Boundary, decimal>.FromConverter(boundary => boundary.Point), boundaries);
         // The latest boundary is chosen from a different lane mapping than the earliest. As a
         // result, earliest and latest need not come from the same boundary per lane.
         boundaries = ListModule.Map<Lane, Boundary>(LaneBoundaryOrDefault.Instance, group);
-        Boundary latest = ListModule.MaxBy<Boundary, decimal>(FSharpFunc<Boundary, decimal>.FromConverter(boundary => boundary.Time), boundaries);
+        Boundary latest = ListModule.MaxBy<Boundary, decimal>(FSharpFunc<Boundary, decimal>.FromConverter(boundary => boundary.Point), boundaries);
         FSharpList<Row> workFacts = facts(sheet, "works");
         var liveMembers = new FSharpSet<string>(ListModule.Collect<Lane, string>(new LaneCallTargetResolver(workFacts), group));
         FSharpList<string> systems = ListModule.Distinct<string>(ListModule.Map<Tuple<string, int>, string>(TupleFirstSelector2.Instance, run.RoundTimes2));

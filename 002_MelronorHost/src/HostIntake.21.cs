@@ -377,7 +377,7 @@ public static partial class HostIntake
         {
             // Values are read from the row's cells. A key that is absent or not a string gives
             // None.
-            return HostIntake.optString(row.Cells, key);
+            return HostIntake.optString(row.jsonObj, key);
         }
     }
 

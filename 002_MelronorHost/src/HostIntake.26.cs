@@ -184,7 +184,7 @@ public static partial class HostIntake {
     public override bool Invoke(HostIntake.Lane lane) {
       // Exact ordinal key equality. LaneKeyFilter applies the same test, so either one can be used
       // to select lanes by full key.
-      return string.Equals(lane.LaneKey, key);
+      return string.Equals(lane.Key, key);
     }
   }
 
@@ -194,14 +194,14 @@ public static partial class HostIntake {
     }
 
     public override bool Invoke(HostIntake.Lane lane) {
-      HostIntake.Row a = lane.Facts;
+      HostIntake.Row a = lane.Row;
       // A lane is live only when three things hold: its facts are not marked "assumed", its axis
       // is factual, and it has a tick. The facts check comes first and uses ordinal equality, so
       // "Assumed" with a capital letter does not match and that lane stays live.
       if (!string.Equals(a.stValue, "assumed") && HostIntake.factual(lane.Axis)) {
         // The object cast makes this a reference null check. A lane whose other checks pass but
         // whose tick is null is still dropped.
-        return (object)lane.Tick != null;
+        return (object)lane.Axis.msPerUnit != null;
       }
       return false;
     }
@@ -342,7 +342,7 @@ public static partial class HostIntake {
     }
 
     public override bool Invoke(HostIntake.Lane lane) {
-      return string.Equals(lane.LaneKey, key);
+      return string.Equals(lane.Key, key);
     }
   }
 
@@ -469,7 +469,7 @@ public static partial class HostIntake {
     public override bool Invoke(HostIntake.Lane lane) {
       // Only the first part of the split lane key is compared, so every lane whose key shares that
       // leading part matches the same name. The comparison is exact and case-sensitive.
-      return string.Equals(HostIntake.splitKey(lane.LaneKey).Item1, name);
+      return string.Equals(HostIntake.splitKey(lane.Key).Item1, name);
     }
   }
 
@@ -479,7 +479,7 @@ public static partial class HostIntake {
     }
 
     public override string Invoke(HostIntake.Lane lane) {
-      return lane.LaneKey;
+      return lane.Key;
     }
 
     internal static readonly HostIntake.LaneKeySelector Instance = new HostIntake.LaneKeySelector();

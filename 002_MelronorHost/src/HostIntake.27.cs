@@ -262,7 +262,7 @@ namespace Melronor.Host
             public override decimal Invoke(global::Melronor.Host.HostIntake.Lane lane)
             {
                 // This reads only the start quantity, whether or not the lane is closed.
-                return lane.Start.Quantity;
+                return lane.Start.Point;
             }
             internal static readonly global::Melronor.Host.HostIntake.LaneQuantitySelector Shared = new global::Melronor.Host.HostIntake.LaneQuantitySelector();
         }
@@ -278,9 +278,9 @@ namespace Melronor.Host
                 // its start, it therefore has zero length.
                 FSharpOption<global::Melronor.Host.HostIntake.Boundary> end = lane.End;
                 if (end != null) {
-                    return end.Value.Quantity;
+                    return end.Value.Point;
                 }
-                return lane.Start.Quantity;
+                return lane.Start.Point;
             }
             internal static readonly global::Melronor.Host.HostIntake.LaneBoundaryQuantitySelector Shared = new global::Melronor.Host.HostIntake.LaneBoundaryQuantitySelector();
         }

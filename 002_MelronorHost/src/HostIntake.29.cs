@@ -191,7 +191,7 @@ public static partial class HostIntake
         /// optBool from the row cells.
         /// </summary>
         public override bool Invoke(Row w) => 
-            string.Equals(HostIntake.ReadString(w, "sys"), this.controller, StringComparison.Ordinal) && !HostIntake.optBool(w.Cells, "manual");
+            string.Equals(HostIntake.ReadString(w, "sys"), this.controller, StringComparison.Ordinal) && !HostIntake.optBool(w.jsonObj, "manual");
     }
 
     sealed class ControllerSysFilter : FSharpFunc<Row, bool>
@@ -240,7 +240,7 @@ public static partial class HostIntake
         /// The "from" list comes first and the "to" list follows, in that order. A row that names
         /// the same entry on both sides yields it twice.
         /// </summary>
-        public override FSharpList<string> Invoke(Row o) => Operators.op_Append<string>(HostIntake.stringList(o.Cells, "from"), HostIntake.stringList(o.Cells, "to"));
+        public override FSharpList<string> Invoke(Row o) => Operators.op_Append<string>(HostIntake.stringList(o.jsonObj, "from"), HostIntake.stringList(o.jsonObj, "to"));
         internal static readonly FromToListSelector Instance = new FromToListSelector();
     }
 
@@ -371,10 +371,10 @@ public static partial class HostIntake
         internal KeyOptionSelector() { }
 
         /// <summary>
-        /// Returns the row's Rule2 option as is, with no field lookup, so None flows through to the
+        /// Returns the row's rule option as is, with no field lookup, so None flows through to the
         /// caller.
         /// </summary>
-        public override FSharpOption<string> Invoke(Row row) => row.Rule2;
+        public override FSharpOption<string> Invoke(Row row) => row.ruleOption;
         internal static readonly KeyOptionSelector Instance = new KeyOptionSelector();
     }
 
@@ -402,7 +402,7 @@ public static partial class HostIntake
         /// A lane matches when it belongs to this row's entity key and derivedTime gives a non-null
         /// result for it under ctx.Rules2.
         /// </summary>
-        public override bool Invoke(Lane lane) => string.Equals(lane.Entity, HostIntake.entityKey(this.row), StringComparison.Ordinal) ?
+        public override bool Invoke(Lane lane) => string.Equals(lane.Key, HostIntake.entityKey(this.row), StringComparison.Ordinal) ?
                 (object)HostIntake.derivedTime(this.ctx.Rules2, lane) != null : false;
     }
 

@@ -268,7 +268,7 @@ public static partial class HostIntake
         HostIntake.Row row,
         global::Microsoft.FSharp.Collections.FSharpSet<string> allowed)
     {
-        string ofVal = HostIntake.str(row, "of");
+        string ofVal = HostIntake.ReadString(row, "of");
         // Splits at the last dot, so "a.b.c" gives entity key "a.b" and property "c"; only the
         // final segment is the property.
         int idx = ofVal.LastIndexOf('.');

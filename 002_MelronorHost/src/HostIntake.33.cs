@@ -142,7 +142,7 @@ public static partial class HostIntake
         {
             // Ordinal, case-sensitive comparison of the lane's source key. Only a lane with
             // exactly this key gets a derived time.
-            if (string.Equals(lane.SrcKey, key))
+            if (string.Equals(lane.Key, key))
             {
                 // The derived time comes from the captured rules, so the same lane can yield
                 // different times under different rules.

@@ -266,8 +266,8 @@ public static partial class HostIntake
 
     public override bool Invoke(global::Melronor.Host.HostIntake.Lane lane)
     {
-      // The decision rests only on factual applied to kqk, and the other lane fields are ignored.
-      return global::Melronor.Host.HostIntake.factual(lane.kqk);
+      // The decision rests only on factual applied to Axis, and the other lane fields are ignored.
+      return global::Melronor.Host.HostIntake.factual(lane.Axis);
     }
 
     internal static readonly global::Melronor.Host.HostIntake.FactualLanePredicate Instance = new global::Melronor.Host.HostIntake.FactualLanePredicate();
@@ -283,8 +283,8 @@ public static partial class HostIntake
 
     public override string Invoke(global::Melronor.Host.HostIntake.Lane lane)
     {
-      // This selects sourceId2 from kqk.
-      return lane.kqk.sourceId2;
+      // This selects sourceId2 from Axis.
+      return lane.Axis.sourceId2;
     }
 
     internal static readonly global::Melronor.Host.HostIntake.LaneEntityNameSelector Instance = new global::Melronor.Host.HostIntake.LaneEntityNameSelector();
@@ -300,8 +300,8 @@ public static partial class HostIntake
 
     public override global::Melronor.Host.HostIntake.Boundary Invoke(global::Melronor.Host.HostIntake.Lane lane)
     {
-      // Only kql is returned, even when kqm is set.
-      return lane.kql;
+      // Only Start is returned, even when End is set.
+      return lane.Start;
     }
 
     internal static readonly global::Melronor.Host.HostIntake.LaneBoundarySelector Instance = new global::Melronor.Host.HostIntake.LaneBoundarySelector();
@@ -317,11 +317,11 @@ public static partial class HostIntake
 
     public override global::Melronor.Host.HostIntake.Boundary Invoke(global::Melronor.Host.HostIntake.Lane lane)
     {
-      // When kqm is present it takes precedence, and kql is only the fallback.
-      global::Microsoft.FSharp.Core.FSharpOption<global::Melronor.Host.HostIntake.Boundary> a = lane.kqm;
+      // When End is present it takes precedence, and Start is only the fallback.
+      global::Microsoft.FSharp.Core.FSharpOption<global::Melronor.Host.HostIntake.Boundary> a = lane.End;
       if ((object)a != null)
         return a.Value;
-      return lane.kql;
+      return lane.Start;
     }
 
     internal static readonly global::Melronor.Host.HostIntake.LaneBoundaryOrDefault Instance = new global::Melronor.Host.HostIntake.LaneBoundaryOrDefault();
@@ -340,8 +340,8 @@ public static partial class HostIntake
 
     public override bool Invoke(global::Melronor.Host.HostIntake.Row w)
     {
-      // The row's entity key must equal kqj exactly, with ordinal, case-sensitive comparison.
-      return string.Equals(global::Melronor.Host.HostIntake.entityKey(w), this.lane.kqj);
+      // The row's entity key must equal Key exactly, with ordinal, case-sensitive comparison.
+      return string.Equals(global::Melronor.Host.HostIntake.entityKey(w), this.lane.Key);
     }
   }
 
@@ -395,8 +395,8 @@ public static partial class HostIntake
 
     public override bool Invoke(global::Melronor.Host.HostIntake.Row w)
     {
-      string a = this.lane.kqj;
-      // True when any call list produced by callsOf for this row holds kqj.
+      string a = this.lane.Key;
+      // True when any call list produced by callsOf for this row holds Key.
       return global::Microsoft.FSharp.Collections.ListModule.Exists(new global::Melronor.Host.HostIntake.CallListContainsPredicate(a), global::Melronor.Host.HostIntake.callsOf(w));
     }
   }
@@ -415,12 +415,12 @@ public static partial class HostIntake
     public override global::Microsoft.FSharp.Collections.FSharpList<string> Invoke(global::Melronor.Host.HostIntake.Lane lane)
     {
       // A lane whose key matches a row's entity key is treated as naming its own system. It then
-      // yields a single entry: the first part of splitKey applied to kqj. In that case the call
+      // yields a single entry: the first part of splitKey applied to Key. In that case the call
       // lists are never consulted.
       if (global::Microsoft.FSharp.Collections.ListModule.Exists(new global::Melronor.Host.HostIntake.RowLaneKeyMatcher(lane), this.works))
-        return global::Microsoft.FSharp.Collections.FSharpList<string>.Cons(global::Melronor.Host.HostIntake.splitKey(lane.kqj).Item1, FSharpList<string>.Empty);
+        return global::Microsoft.FSharp.Collections.FSharpList<string>.Cons(global::Melronor.Host.HostIntake.splitKey(lane.Key).Item1, FSharpList<string>.Empty);
       // Otherwise the systems are those read from the "sys" field of every row whose call list
-      // contains kqj. Rows are kept in their original order and repeats are not removed. The
+      // contains Key. Rows are kept in their original order and repeats are not removed. The
       // result is empty when no row calls the lane.
       return global::Microsoft.FSharp.Collections.ListModule.Map(global::Melronor.Host.HostIntake.RowSysValueSelector.Instance, global::Microsoft.FSharp.Collections.ListModule.Filter(new global::Melronor.Host.HostIntake.RowCallsLaneMatcher(lane), this.works));
     }

@@ -23,8 +23,8 @@ public static partial class HostIntake
         FSharpList<Row> devices = ListModule.Filter(DeviceRoleTest2.Instance, systems);
         foreach (Row dev in devices)
         {
-            string name = str(dev, "name");
-            string str0 = str(dev, "kind");
+            string name = ReadString(dev, "name");
+            string str0 = ReadString(dev, "kind");
             string kind;
             // Kinds outside double, single and multi fall back to the unknown-kind label rather
             // than failing.
@@ -78,7 +78,7 @@ public static partial class HostIntake
         FSharpList<Row> controllers = ListModule.Filter(ChainRootFilter.Instance, systems);
         foreach (Row act in controllers)
         {
-            string name = str(act, "name");
+            string name = ReadString(act, "name");
             FSharpList<Row> chain = chainOrder(ctx.Sheet2, name);
             FSharpFunc<Row, string> step = new ChainStepFormatter(ctx, rules);
             FSharpList<string> sensors = ListModule.Map(step, ListModule.Filter(ChainPrimaryFilter.Instance, chain));
@@ -124,7 +124,7 @@ public static partial class HostIntake
         // ── 반복 ──
         foreach (Row bf in controllers)
         {
-            string name = str(bf, "name");
+            string name = ReadString(bf, "name");
             FSharpOption<Row> lk = ListModule.TryFind(new CycleForName(name), facts(ctx.Sheet2, "cycle"));
             FSharpList<Row> cyc = ListModule.Filter(new ApiForName(name), facts(ctx.Sheet2, "apis"));
             // Controllers with neither a cycle row nor an external command are left out of the
@@ -136,7 +136,7 @@ public static partial class HostIntake
             string mode;
             if (lk != null)
             {
-                string mval = str(lk.Value, "mode");
+                string mval = ReadString(lk.Value, "mode");
                 string modeName;
                 if (string.Equals(mval, "per_command"))
                 {
@@ -200,7 +200,7 @@ public static partial class HostIntake
             FSharpList<Row> shown = ListModule.Truncate(8, rows);
             int width = ListModule.Max(ListModule.Map(new RowWidthCounter(rules, systems), shown));
             FSharpList<string> ticks = ListModule.Map(new TimelineBarFormatter(rules, systems, maxMark, width), shown);
-            FSharpOption<TimeAxis> axis = MapModule.TryFind(str(a, "id"), ctx.TimeAxes);
+            FSharpOption<TimeAxis> axis = MapModule.TryFind(ReadString(a, "id"), ctx.TimeAxes);
             string originText;
             // When the time axis maps an id to a basis that differs from the claimed one, both are
             // shown as "basis←claimed"; otherwise the sheet's own timeBasis is used, or NONE when
@@ -218,7 +218,7 @@ public static partial class HostIntake
             FSharpOption<string> unitOption = optString(a.jsonObj, "timeUnit");
             // A missing timeUnit is shown as ms.
             string timeUnit = ((unitOption != null) ? unitOption.Value : "ms");
-            string lt = str(a, "id");
+            string lt = ReadString(a, "id");
             string bodyBuffer = maxMark.ToString(CultureInfo.InvariantCulture);
             string line = $"시간축 {lt}({originText}, {timeUnit}, 끝 {bodyBuffer}):";
             // Timeline lines bypass cut120 because they carry one bar per row after the header;

@@ -59,9 +59,7 @@ namespace Melronor.Host
         this.InFlight2 = inFlight;
         this.DefaultRounds2 = defaultRounds;
         this.PlannedCommands2 = plannedCommands;
-        // The planCapped argument is stored in the field named lat, not in a field named after it,
-        // so search for lat when tracing where the plan cap is read.
-        this.lat = planCapped;
+        this.PlanExceedsCap = planCapped;
         this.Normal2 = normal;
         this.GoingWorks2 = goingWorks;
         this.Unmeasured2 = unmeasured;

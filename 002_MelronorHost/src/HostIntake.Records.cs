@@ -454,6 +454,7 @@ public static partial class HostIntake
 
         internal int Tag => _tag;
         internal bool IsBefore => _tag == Tags.Before;
+        internal bool IsParallel => _tag == Tags.Parallel;
         internal bool IsUnresolved => _tag == Tags.Unresolved;
 
         public int GetHashCode(IEqualityComparer comp) => this == null ? 0 : _tag;

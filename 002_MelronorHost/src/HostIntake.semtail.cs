@@ -32,7 +32,7 @@ namespace Melronor.Host
                 for (var mrr = mrows; mrr.TailOrNull != null; mrr = mrr.TailOrNull)
                 {
                     var mrow = mrr.HeadOrDefault;
-                    var mid = str(mrow, "id");
+                    var mid = ReadString(mrow, "id");
                     if (!idShape[mape].IsMatch(mid))
                     {
                         // Only the message text depends on this range. The real check is
@@ -134,7 +134,7 @@ namespace Melronor.Host
                     var m = xs.HeadOrDefault;
                     // Only the name column of these tables is checked for identifier shape. Order,
                     // cycle, mutex and the others have no checked name here.
-                    ReportInvalidIdentifier(r, a, echoRule, rowPath(m) + "/name", str(m, "name"));
+                    ReportInvalidIdentifier(r, a, echoRule, rowPath(m) + "/name", ReadString(m, "name"));
                 }
             }
 
@@ -193,12 +193,12 @@ namespace Melronor.Host
             }
 
             // Transcript lines and visual rows must each name an existing source id in src. A
-            // missing src reads through str and is reported like any unknown id.
+            // missing src reads through ReadString and is reported like any unknown id.
             var smaps = Microsoft.FSharp.Core.Operators.op_Append(sheet.Lines2, sheet.Visuals3);
             for (var xs = smaps; xs.TailOrNull != null; xs = xs.TailOrNull)
             {
                 var m = xs.HeadOrDefault;
-                var s = str(m, "src");
+                var s = ReadString(m, "src");
                 if (!sourceIds.Contains(s))
                 {
                     FSharpFunc<string, string>.InvokeFast(dmg, rowPath(m) + "/src", "출처", s, sourceIds);
@@ -215,7 +215,7 @@ namespace Melronor.Host
                 for (var xs = rows1; xs.TailOrNull != null; xs = xs.TailOrNull)
                 {
                     var m = xs.HeadOrDefault;
-                    var sys = str(m, "sys");
+                    var sys = ReadString(m, "sys");
                     if (sysIds.Contains(sys))
                     {
                         continue;
@@ -247,7 +247,7 @@ namespace Melronor.Host
                     var m = i.HeadOrDefault;
                     // Order endpoints are resolved against the work names of the row's own system.
                     // A name that exists only under another system is reported.
-                    var anyNames = GetSystemWorkNames(sheet, str(m, "sys"));
+                    var anyNames = GetSystemWorkNames(sheet, ReadString(m, "sys"));
                     var step = Microsoft.FSharp.Collections.FSharpList<string>.Cons("from", Microsoft.FSharp.Collections.FSharpList<string>.Cons("to", Microsoft.FSharp.Collections.FSharpList<string>.Empty));
                     for (var j = step; j.TailOrNull != null; j = j.TailOrNull)
                     {
@@ -275,14 +275,14 @@ namespace Melronor.Host
                 for (var i = apis; i.TailOrNull != null; i = i.TailOrNull)
                 {
                     var m = i.HeadOrDefault;
-                    var anyNames = GetSystemWorkNames(sheet, str(m, "sys"));
+                    var anyNames = GetSystemWorkNames(sheet, ReadString(m, "sys"));
                     var step = Microsoft.FSharp.Collections.FSharpList<string>.Cons("command", Microsoft.FSharp.Collections.FSharpList<string>.Cons("observe", Microsoft.FSharp.Collections.FSharpList<string>.Empty));
                     for (var js = step; js.TailOrNull != null; js = js.TailOrNull)
                     {
                         var field = js.HeadOrDefault;
-                        var an = str(m, field);
+                        var an = ReadString(m, field);
                         // command and observe are both required to resolve to a work of the same
-                        // system. A missing field reads through str and is reported like any
+                        // system. A missing field reads through ReadString and is reported like any
                         // unknown name.
                         if (ContainsValue(an, an, anyNames))
                         {
@@ -314,7 +314,7 @@ namespace Melronor.Host
                     var m = i.HeadOrDefault;
                     // Zone members are resolved against action and work doers of the zone's own
                     // system, built from the combined actions+works rows.
-                    var anyNames = GetSystemDoerNames(actionWorkRows, str(m, "sys"));
+                    var anyNames = GetSystemDoerNames(actionWorkRows, ReadString(m, "sys"));
                     var mem = stringList(m.jsonObj, "members");
                     var x = 0;
                     for (var js = mem; js.TailOrNull != null; js = js.TailOrNull)
@@ -339,7 +339,7 @@ namespace Melronor.Host
                     for (var s = step; s.TailOrNull != null; s = s.TailOrNull)
                     {
                         var field = s.HeadOrDefault;
-                        var nm = str(m, field);
+                        var nm = ReadString(m, field);
                         if (actionWorkNames.Contains(nm))
                         {
                             continue;
@@ -353,7 +353,7 @@ namespace Melronor.Host
             for (var i = guardAndIo; i.TailOrNull != null; i = i.TailOrNull)
             {
                 var m = i.HeadOrDefault;
-                var nm = str(m, "on");
+                var nm = ReadString(m, "on");
                 if (actionWorkNames.Contains(nm))
                 {
                     continue;
@@ -366,13 +366,13 @@ namespace Melronor.Host
                 for (var i = timeline; i.TailOrNull != null; i = i.TailOrNull)
                 {
                     var m = i.HeadOrDefault;
-                    var of = str(m, "of");
+                    var of = ReadString(m, "of");
                     if (!actionWorkNames.Contains(of))
                     {
                         FSharpFunc<string, string>.InvokeFast(dmg, rowPath(m) + "/of", "동작·작업", of, actionWorkNames);
                     }
 
-                    var s = str(m, "src");
+                    var s = ReadString(m, "src");
                     if (sourceIds.Contains(s))
                     {
                         continue;
@@ -395,7 +395,7 @@ namespace Melronor.Host
                     // An of value without a dot is qualified with the row's sys before the lookup,
                     // so "Open" in system A is looked up as "A.Open". The finding shows the value
                     // as written, not the qualified form.
-                    var nma = oofv.Contains(".") ? oofv : str(m, "sys") + "." + oofv; var nm = nma;
+                    var nma = oofv.Contains(".") ? oofv : ReadString(m, "sys") + "." + oofv; var nm = nma;
                     if (actionWorkNames.Contains(nm))
                     {
                         continue;
@@ -447,7 +447,7 @@ namespace Melronor.Host
             for (var ts = sheet.Ignored3; ts.TailOrNull != null; ts = ts.TailOrNull)
             {
                 var t = ts.HeadOrDefault;
-                var line = str(t, "line");
+                var line = ReadString(t, "line");
                 if (transLines.Contains(line))
                 {
                     continue;
@@ -460,11 +460,11 @@ namespace Melronor.Host
                 var m = i.HeadOrDefault;
                 // Only systems with role "device" need kind. The message lists the three accepted
                 // meanings for the user.
-                if (!string.Equals(str(m, "role"), "device") || optString(m.jsonObj, "kind") is not null)
+                if (!string.Equals(ReadString(m, "role"), "device") || optString(m.jsonObj, "kind") is not null)
                 {
                     continue;
                 }
-                AddFinding(r, a, "S101", rowPath(m) + "/kind", $"장치 {echo(r, str(m, "name"))} 에 필수 키 'kind' 가 없다", Microsoft.FSharp.Core.FSharpOption<string>.Some("kind 에 double(복동)·single(단동)·multi(다동작) 중 하나를 적는다"));
+                AddFinding(r, a, "S101", rowPath(m) + "/kind", $"장치 {echo(r, ReadString(m, "name"))} 에 필수 키 'kind' 가 없다", Microsoft.FSharp.Core.FSharpOption<string>.Some("kind 에 double(복동)·single(단동)·multi(다동작) 중 하나를 적는다"));
             }
 
             // timeBasis is required only on sources that at least one timeline row points to. A
@@ -475,11 +475,11 @@ namespace Melronor.Host
             for (var i = sheetSrc; i.TailOrNull != null; i = i.TailOrNull)
             {
                 var m = i.HeadOrDefault;
-                if (!sourcesWithTimeline.Contains(str(m, "id")) || optString(m.jsonObj, "timeBasis") is not null)
+                if (!sourcesWithTimeline.Contains(ReadString(m, "id")) || optString(m.jsonObj, "timeBasis") is not null)
                 {
                     continue;
                 }
-                AddFinding(r, a, "S101", rowPath(m) + "/timeBasis", $"timeline 행이 가리키는 출처 {echo(r, str(m, "id"))} 에 필수 키 'timeBasis' 가 없다", Microsoft.FSharp.Core.FSharpOption<string>.Some("timeBasis 를 적는다: 단위 있는 축·막대 글자 PRINTED, 실시간 영상 REAL_TIME, 설명용 애니메이션 ANIMATION_TIME, 단위 없는 눈금 UNSPECIFIED_TICKS, 단계 번호만 STEP_ONLY"));
+                AddFinding(r, a, "S101", rowPath(m) + "/timeBasis", $"timeline 행이 가리키는 출처 {echo(r, ReadString(m, "id"))} 에 필수 키 'timeBasis' 가 없다", Microsoft.FSharp.Core.FSharpOption<string>.Some("timeBasis 를 적는다: 단위 있는 축·막대 글자 PRINTED, 실시간 영상 REAL_TIME, 설명용 애니메이션 ANIMATION_TIME, 단위 없는 눈금 UNSPECIFIED_TICKS, 단계 번호만 STEP_ONLY"));
             }
 
             for (var xs = allFacts(sheet); xs.TailOrNull != null; xs = xs.TailOrNull)
@@ -508,7 +508,7 @@ namespace Melronor.Host
             for (var ts = sheet.Unknowns2; ts.TailOrNull != null; ts = ts.TailOrNull)
             {
                 var t = ts.HeadOrDefault;
-                var of = str(t, "of");
+                var of = ReadString(t, "of");
                 // The owner is everything before the last dot and the field is the part after it,
                 // so "A.B.addr" gives owner "A.B" and field "addr". A value with no dot, or with a
                 // dot only at the start, is skipped.

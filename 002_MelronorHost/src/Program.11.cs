@@ -318,6 +318,31 @@ namespace Melronor.Host
       {
         this.stopping = stopping;
       }
+
+      /// Drains the queue one event at a time and posts each as JSON to the statistics endpoint;
+      /// a failed send drops that event.
+      internal async Task Invoke()
+      {
+        try
+        {
+          await foreach (var ev in queue.Reader.ReadAllAsync(stopping))
+          {
+            try
+            {
+              using var req = new HttpRequestMessage(HttpMethod.Post, endpoint);
+              req.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
+              req.Content = new StringContent(ev.ToJsonString(), System.Text.Encoding.UTF8, "application/json");
+              using var resp = await SharedHttpClient.Value.SendAsync(req, stopping);
+            }
+            catch (Exception) when (!stopping.IsCancellationRequested)
+            {
+            }
+          }
+        }
+        catch (OperationCanceledException)
+        {
+        }
+      }
     }
   }
 }

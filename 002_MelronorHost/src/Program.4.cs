@@ -474,6 +474,29 @@ namespace Melronor.Host
         }
 
         /// <summary>
+        /// GET shells (or their references): the registered shells whose asset information
+        /// matches every requested (name, value) asset id, paged by limit and cursor.
+        /// </summary>
+        internal static Task HandleAssetLookup(string defaultChannel, HostStateModule.HostState state, bool isReferenceOnly, HttpContext ctx, FSharpOption<int> limitOpt, FSharpOption<string> cursorOpt, FSharpResult<FSharpList<Tuple<string, string>>, Tuple<string, string>> assetIds, Unit unitVar)
+        {
+            var items = new List<JsonNode>();
+            foreach (JsonNode shellNode in state.GetPart2ShellsJson()["result"].AsArray())
+            {
+                if (shellNode is not JsonObject shell)
+                {
+                    continue;
+                }
+                var aiOpt = shell["assetInformation"] is JsonObject ai ? FSharpOption<JsonObject>.Some(ai) : null;
+                if (ListModule.ForAll(new AssetIdMatcher(aiOpt), assetIds.ResultValue))
+                {
+                    items.Add(isReferenceOnly ? BuildModelReference("AssetAdministrationShell", GetStringValue(shell, "id")) : shell.DeepClone());
+                }
+            }
+            JsonObject page = BuildPagedResult(limitOpt, cursorOpt, ListModule.OfSeq(items));
+            return WriteJsonResponse(defaultChannel, state, 200, page.ToJsonString(HostSerializers.jsonOptions), ctx);
+        }
+
+        /// <summary>
         /// Asset lookup. Query options are parsed first, then assetIds, and either failure returns
         /// a 400 with a JSON error body.
         /// </summary>

@@ -154,7 +154,7 @@ namespace Melronor.Ir
 
             /// <summary>
             /// Ordering starts with an ordinal comparison of id, which does not depend on culture.
-            /// A negative result is returned at once; otherwise the id result is passed on to cqe
+            /// A negative result is returned at once; otherwise the id result is passed on to compareOperation
             /// together with both records.
             /// </summary>
             public int CompareTo(Operation obj)
@@ -172,7 +172,7 @@ namespace Melronor.Ir
                         {
                             return num;
                         }
-                        return ControlInspection.cqe(this, obj, num, null);
+                        return ControlInspection.compareOperation(this, obj, num, null);
                     }
                     // A non-null record sorts after null, and two nulls compare equal, matching
                     // the usual IComparable convention.
@@ -208,9 +208,9 @@ namespace Melronor.Ir
                         {
                             return num;
                         }
-                        // The structural variant forwards the supplied comparer to cqg, so nested
+                        // The structural variant forwards the supplied comparer to compareOperationWith, so nested
                         // values can be compared with the caller's rules rather than the defaults.
-                        return ControlInspection.cqg(comp, this, operation, num, null);
+                        return ControlInspection.compareOperationWith(comp, this, operation, num, null);
                     }
                     return 1;
                 }
@@ -222,14 +222,14 @@ namespace Melronor.Ir
             }
 
             /// <summary>
-            /// A null record hashes to 0; otherwise the hash comes from cqh using the supplied
+            /// A null record hashes to 0; otherwise the hash comes from hashOperation using the supplied
             /// comparer.
             /// </summary>
             public int GetHashCode(IEqualityComparer comp)
             {
                 if (((object)this) != null)
                 {
-                    return ControlInspection.cqh(comp, this, null);
+                    return ControlInspection.hashOperation(comp, this, null);
                 }
                 return 0;
             }
@@ -248,12 +248,12 @@ namespace Melronor.Ir
                     if ((obj != null))
                     {
                         // id and ownerId are checked first with ordinal equality, so records that
-                        // differ in either field are rejected without calling cqi.
+                        // differ in either field are rejected without calling equalsOperationWith.
                         if (string.Equals(this.id, obj.id))
                         {
                             if (string.Equals(this.ownerId, obj.ownerId))
                             {
-                                return ControlInspection.cqi(this, obj, comp, null);
+                                return ControlInspection.equalsOperationWith(this, obj, comp, null);
                             }
                             return false;
                         }
@@ -284,9 +284,9 @@ namespace Melronor.Ir
                 {
                     if ((obj != null))
                     {
-                        // Plain equality delegates the field-by-field check to cqj once both sides
+                        // Plain equality delegates the field-by-field check to equalsOperation once both sides
                         // are known to be non-null.
-                        return ControlInspection.cqj(this, obj, null);
+                        return ControlInspection.equalsOperation(this, obj, null);
                     }
                     return false;
                 }
@@ -475,7 +475,7 @@ namespace Melronor.Ir
                             }
                             else
                             {
-                                return ControlInspection.cql(this, obj, null);
+                                return ControlInspection.compareTransactionWith(LanguagePrimitives.GenericComparer, this, obj, null);
                             }
                         }
                     }
@@ -495,7 +495,7 @@ namespace Melronor.Ir
 
             /// <summary>
             /// As with Operation, the cast comes before the type test, so a foreign type throws
-            /// InvalidCastException. Ties on id are settled by cqn with the caller's comparer.
+            /// InvalidCastException. Ties on id are settled by compareTransactionWith with the caller's comparer.
             /// </summary>
             public int CompareTo(object obj, IComparer comp)
             {
@@ -516,7 +516,7 @@ namespace Melronor.Ir
                         }
                         else
                         {
-                            return ControlInspection.cqn(comp, this, transaction, null);
+                            return ControlInspection.compareTransactionWith(comp, this, transaction, null);
                         }
                     }
                     return 1;
@@ -532,7 +532,7 @@ namespace Melronor.Ir
             {
                 if (((object)this) != null)
                 {
-                    return ControlInspection.cqo(comp, this, null);
+                    return ControlInspection.hashTransaction(comp, this, null);
                 }
                 return 0;
             }
@@ -551,7 +551,7 @@ namespace Melronor.Ir
                     if ((obj != null))
                     {
                         // Equality short-circuits in order: id, then kind, then the sources list
-                        // compared element by element with comp, and only then cqp for the
+                        // compared element by element with comp, and only then equalsTransactionWith for the
                         // remaining fields.
                         if (string.Equals(this.id, obj.id))
                         {
@@ -564,7 +564,7 @@ namespace Melronor.Ir
                                 // different order make the transactions unequal.
                                 if (ownSources.Equals(otherSources, comp))
                                 {
-                                    return ControlInspection.cqp(this, obj, comp, null);
+                                    return ControlInspection.equalsTransactionWith(this, obj, comp, null);
                                 }
                                 return false;
                             }
@@ -594,9 +594,9 @@ namespace Melronor.Ir
                 {
                     if ((obj != null))
                     {
-                        // Plain equality hands the full comparison to cqq once both records are
+                        // Plain equality hands the full comparison to equalsTransaction once both records are
                         // non-null.
-                        return ControlInspection.cqq(this, obj, null);
+                        return ControlInspection.equalsTransaction(this, obj, null);
                     }
                     return false;
                 }
@@ -633,12 +633,12 @@ namespace Melronor.Ir
                 // text compared with the decision's expression text. The empty check keeps a node
                 // with no execution text from pairing with a decision whose expression text is
                 // also empty.
-                if (string.Equals(ControlInspection.cqr(node, "ownerId"), owner) && ControlInspection.cqr(node, "role").StartsWith("interlock:", StringComparison.Ordinal) && !string.Equals(ControlInspection.cqr(node, "executionText"), ""))
+                if (string.Equals(ControlInspection.readString(node, "ownerId"), owner) && ControlInspection.readString(node, "role").StartsWith("interlock:", StringComparison.Ordinal) && !string.Equals(ControlInspection.readString(node, "executionText"), ""))
                 {
                     // string.Equals on two strings is an ordinal, case-sensitive comparison, so
                     // the guard text and the decision text must match exactly, character for
                     // character.
-                    return string.Equals(ControlInspection.cqr(node, "executionText"), ControlInspection.cqr(decision, "expressionText"));
+                    return string.Equals(ControlInspection.readString(node, "executionText"), ControlInspection.readString(decision, "expressionText"));
                 }
                 return false;
             }
@@ -655,12 +655,12 @@ namespace Melronor.Ir
             }
             public override bool Invoke(JsonNode node)
             {
-                if (string.Equals(ControlInspection.cqr(node, "ownerId"), owner))
+                if (string.Equals(ControlInspection.readString(node, "ownerId"), owner))
                 {
                     // The key prefix is built from the owner itself, so a guard filed under one
                     // owner can never match a key that names a different owner. StartsWith is
                     // ordinal, so culture settings cannot change the result.
-                    return ControlInspection.cqr(node, "operationKey").StartsWith(owner + ":guard:interlock:", StringComparison.Ordinal);
+                    return ControlInspection.readString(node, "operationKey").StartsWith(owner + ":guard:interlock:", StringComparison.Ordinal);
                 }
                 return false;
             }
@@ -680,11 +680,11 @@ namespace Melronor.Ir
             }
             public override bool Invoke(JsonNode node)
             {
-                if (string.Equals(ControlInspection.cqr(node, "ownerId"), owner))
+                if (string.Equals(ControlInspection.readString(node, "ownerId"), owner))
                 {
                     // The whole key must equal owner + ":" + name exactly. If name is empty, this
                     // matches only the key "owner:" with the trailing colon.
-                    return string.Equals(ControlInspection.cqr(node, "operationKey"), owner + ":" + name);
+                    return string.Equals(ControlInspection.readString(node, "operationKey"), owner + ":" + name);
                 }
                 return false;
             }
@@ -707,9 +707,9 @@ namespace Melronor.Ir
                 // This is the same pairing rule as InterlockDecisionMatch but without the role
                 // filter, so any node of this owner with non-empty execution text equal to the
                 // decision's expression text matches.
-                if (string.Equals(ControlInspection.cqr(node, "ownerId"), owner) && !string.Equals(ControlInspection.cqr(node, "executionText"), ""))
+                if (string.Equals(ControlInspection.readString(node, "ownerId"), owner) && !string.Equals(ControlInspection.readString(node, "executionText"), ""))
                 {
-                    return string.Equals(ControlInspection.cqr(node, "executionText"), ControlInspection.cqr(decision, "expressionText"));
+                    return string.Equals(ControlInspection.readString(node, "executionText"), ControlInspection.readString(decision, "expressionText"));
                 }
                 return false;
             }
@@ -729,7 +729,7 @@ namespace Melronor.Ir
                 // Substring(6) drops the first six characters of r before comparing it with the
                 // node's role. It throws ArgumentOutOfRangeException when r is shorter than six
                 // characters, and it yields an empty role when r is exactly six long.
-                return string.Equals(ControlInspection.cqr(node, "role"), r.Substring(6));
+                return string.Equals(ControlInspection.readString(node, "role"), r.Substring(6));
             }
         }
 
@@ -806,10 +806,10 @@ namespace Melronor.Ir
             }
             public override string Invoke(ScalarExpression expression)
             {
-                // Each call hands the same language, id, list and counter to cqv, so the string
+                // Each call hands the same language, id, list and counter to flattenExpression, so the string
                 // returned for an expression depends on how many expressions were collected before
                 // it.
-                return ControlInspection.cqv(language, id, result, ordinal, expression);
+                return ControlInspection.flattenExpression(language, id, result, ordinal, expression);
             }
         }
 

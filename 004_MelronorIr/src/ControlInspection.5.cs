@@ -6,7 +6,7 @@ using System.Text.Json.Nodes;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Melronor.Core;
-using Melronor.Core.CoreEngine;
+using static Melronor.Core.CoreEngine;
 
 namespace Melronor.Ir;
 
@@ -188,7 +188,7 @@ public static partial class ControlInspection  {
             jsonNode["sourceBindingStatus"] = s((validatedSourceRange != null) ? "SOURCE_BOUND" : "SOURCE_NOT_BOUND");
             // Records a source-map entry for every typed node, bound or not. The range passed is
             // the validated one, which is null when unbound.
-            ControlInspection.crb(this.sourceMap, typed.Id, this.uid, "expression-node", validatedSourceRange);
+            ControlInspection.addSourceMapEntry(this.sourceMap, typed.Id, this.uid, "expression-node", validatedSourceRange);
             return jsonNode;
         }
     }
@@ -288,7 +288,7 @@ public static partial class ControlInspection  {
             // The expression key is "interlock:" followed by the interlock's index. The outer
             // range r is passed only when the interlock's scope work is this work, because a range
             // from another work's text would misplace its nodes.
-            FSharpOption<string> fSharpOption = ControlInspection.crf(this.source, this.ir, this.scalarBindings, this.starts, this.sourceTokens, this.expressions, this.sourceMap, this.work.Id, patternInput.Item1.Uid, IrInputBindings.workScope(patternInput.Item1), PrintfModule.PrintFormatToStringThen((Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<int, string>, Unit, string, string>)new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<int, string>, Microsoft.FSharp.Core.Unit, string, string, int>("interlock:%d")).Invoke(idx), FSharpOption<string>.Some(patternInput.Item2.SourceExpr), FSharpOption<string>.Some(patternInput.Item2.Expr), string.Equals(patternInput.Item1.Id, this.work.Id) ? this.r : null);
+            FSharpOption<string> fSharpOption = ControlInspection.addExpression(this.source, this.ir, this.scalarBindings, this.starts, this.sourceTokens, this.expressions, this.sourceMap, this.work.Id, patternInput.Item1.Uid, IrInputBindings.workScope(patternInput.Item1), PrintfModule.PrintFormatToStringThen((Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<int, string>, Unit, string, string>)new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<int, string>, Microsoft.FSharp.Core.Unit, string, string, int>("interlock:%d")).Invoke(idx), FSharpOption<string>.Some(patternInput.Item2.SourceExpr), FSharpOption<string>.Some(patternInput.Item2.Expr), string.Equals(patternInput.Item1.Id, this.work.Id) ? this.r : null);
             // The JSON pair keeps the expression id, which may be None, as its first item so that
             // guard registration can later find the expression again by id.
             return new Tuple<FSharpOption<string>, JsonNode>(fSharpOption, ControlInspection.obj(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("expr", ControlInspection.s(patternInput.Item2.SourceExpr)), FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create<string, JsonNode>("executionText", ControlInspection.s(patternInput.Item2.Expr)), FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create<string, JsonNode>("reason", ControlInspection.optText(patternInput.Item2.ReasonOpt)), FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create<string, JsonNode>("scopeWorkId", ControlInspection.s(patternInput.Item1.Id)), FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create<string, JsonNode>("expressionId", ControlInspection.optText(fSharpOption)), FSharpList<Tuple<string, JsonNode>>.Empty)))))));
@@ -351,11 +351,11 @@ public static partial class ControlInspection  {
             FSharpOption<string> fSharpOption2 = fSharpOption;
             string value = fSharpOption2.Value;
             // Find throws if no expression has this id, so the id must already have been added to
-            // expressions by crf. Nodes without a "reference" field are skipped.
+            // expressions by addExpression. Nodes without a "reference" field are skipped.
             FSharpList<string> references = SeqModule.ToList(SeqModule.Choose(ControlInspection.NodeReference.Instance, (IEnumerable<JsonNode>)SeqModule.Find(new ControlInspection.MatchesExpressionId(value), this.expressions)["nodes"].AsArray()));
             // Registers a guard-evaluation step that reads every slot its references resolve to.
             // The step writes no slots, and the key is prefixed with "guard:".
-            return FSharpOption<string>.Some(ControlInspection.crh(this.operations, this.work.Id, "guard:" + item, "B2", "EVALUATE_BOUND_GUARD", ListModule.Map(this.symbolSlot, references), FSharpList<string>.Empty, FSharpOption<string>.Some(value), FSharpList<string>.Empty));
+            return FSharpOption<string>.Some(ControlInspection.addOperation(this.operations, this.work.Id, "guard:" + item, "B2", "EVALUATE_BOUND_GUARD", ListModule.Map(this.symbolSlot, references), FSharpList<string>.Empty, FSharpOption<string>.Some(value), FSharpList<string>.Empty));
         }
     }
 
@@ -430,7 +430,7 @@ public static partial class ControlInspection  {
             FSharpOption<string> fSharpOption2 = ((fSharpOption != null) ? FSharpOption<string>.Some(fSharpOption.Value.ExprText) : null);
             // The authored text may be None, while the execution text is always the IR's own
             // ExprText. The key is "token:" plus the field name.
-            FSharpOption<string> fSharpOption3 = ControlInspection.crf(this.source, this.ir, this.scalarBindings, this.starts, this.sourceTokens, this.expressions, this.sourceMap, this.work.Id, this.work.Uid, this.scope, "token:" + operation.Field, fSharpOption2, FSharpOption<string>.Some(operation.ExprText), this.r);
+            FSharpOption<string> fSharpOption3 = ControlInspection.addExpression(this.source, this.ir, this.scalarBindings, this.starts, this.sourceTokens, this.expressions, this.sourceMap, this.work.Id, this.work.Uid, this.scope, "token:" + operation.Field, fSharpOption2, FSharpOption<string>.Some(operation.ExprText), this.r);
             return ControlInspection.obj(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("field", ControlInspection.s(operation.Field)), FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create<string, JsonNode>("executionText", ControlInspection.s(operation.ExprText)), FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create<string, JsonNode>("expressionId", ControlInspection.optText(fSharpOption3)), FSharpList<Tuple<string, JsonNode>>.Empty))));
         }
     }

@@ -20,7 +20,7 @@ namespace Melronor.Ir
         }
         /// <summary>
         /// Builds the report entry for one interlock of a call. It returns the expression id, when
-        /// crf produced one, together with the JSON object holding expr, executionText, reason and
+        /// addExpression produced one, together with the JSON object holding expr, executionText, reason and
         /// expressionId.
         /// </summary>
         internal sealed class InterlockEntry : OptimizedClosures.FSharpFunc<int, IrInterlockSpec, Tuple<FSharpOption<string>, JsonNode>>
@@ -32,11 +32,11 @@ namespace Melronor.Ir
             public string source; public ControlProjectIr ir; public FSharpList<ScalarBinding> scalarBindings; public int[] starts; public CoreEngine.SourceToken[] sourceTokens; public List<JsonNode> expressions; public List<JsonNode> sourceMap; public IrWork caller; public IrCallSpec call; public FSharpOption<Melronor.Core.AuthoringRange> r;
             internal InterlockEntry(string source, ControlProjectIr ir, FSharpList<ScalarBinding> scalarBindings, int[] starts, CoreEngine.SourceToken[] sourceTokens, List<JsonNode> expressions, List<JsonNode> sourceMap, IrWork caller, IrCallSpec call, FSharpOption<Melronor.Core.AuthoringRange> r) { this.source = source; this.ir = ir; this.scalarBindings = scalarBindings; this.starts = starts; this.sourceTokens = sourceTokens; this.expressions = expressions; this.sourceMap = sourceMap; this.caller = caller; this.call = call; this.r = r; }
             /// <summary>
-            /// The slot key passed to crf is "interlock:" plus the zero-based position, so the
+            /// The slot key passed to addExpression is "interlock:" plus the zero-based position, so the
             /// third interlock of a call gets "interlock:2". The same id is stored under
-            /// "expressionId", which links the report entry to the expression registered by crf.
+            /// "expressionId", which links the report entry to the expression registered by addExpression.
             /// </summary>
-            public override Tuple<FSharpOption<string>, JsonNode> Invoke(int idx, IrInterlockSpec ilk) { var eid = crf(source, ir, scalarBindings, starts, sourceTokens, expressions, sourceMap, call.CallId, caller.Uid, IrInputBindings.workScope(caller), PrintfModule.PrintFormatToStringThen<FSharpFunc<int, string>>(new PrintfFormat<FSharpFunc<int, string>, Unit, string, string, int>("interlock:%d")).Invoke(idx), FSharpOption<string>.Some(ilk.SourceExpr), FSharpOption<string>.Some(ilk.Expr), r); return new Tuple<FSharpOption<string>, JsonNode>(eid, (JsonNode)obj(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("expr", s(ilk.SourceExpr)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("executionText", s(ilk.Expr)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("reason", optText(ilk.ReasonOpt)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("expressionId", optText(eid)), FSharpList<Tuple<string, JsonNode>>.Empty)))))); }
+            public override Tuple<FSharpOption<string>, JsonNode> Invoke(int idx, IrInterlockSpec ilk) { var eid = addExpression(source, ir, scalarBindings, starts, sourceTokens, expressions, sourceMap, call.CallId, caller.Uid, IrInputBindings.workScope(caller), PrintfModule.PrintFormatToStringThen<FSharpFunc<int, string>>(new PrintfFormat<FSharpFunc<int, string>, Unit, string, string, int>("interlock:%d")).Invoke(idx), FSharpOption<string>.Some(ilk.SourceExpr), FSharpOption<string>.Some(ilk.Expr), r); return new Tuple<FSharpOption<string>, JsonNode>(eid, (JsonNode)obj(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("expr", s(ilk.SourceExpr)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("executionText", s(ilk.Expr)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("reason", optText(ilk.ReasonOpt)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("expressionId", optText(eid)), FSharpList<Tuple<string, JsonNode>>.Empty)))))); }
         }
         /// <summary>
         /// Projects an interlock result down to its JSON entry alone.
@@ -57,16 +57,6 @@ namespace Melronor.Ir
             /// </summary>
             public override bool Invoke(JsonNode x) => string.Equals(x["id"].GetValue<string>(), expression);
         }
-        internal sealed class NodeReference : FSharpFunc<JsonNode, FSharpOption<string>>
-        {
-            internal static readonly NodeReference Instance = new NodeReference();
-            internal NodeReference() { }
-            /// <summary>
-            /// Nodes without a "reference" property yield None, so Choose keeps only the
-            /// referencing nodes, in node order.
-            /// </summary>
-            public override FSharpOption<string> Invoke(JsonNode n) => n["reference"] != null ? FSharpOption<string>.Some((n["reference"].GetValue<string>())) : (FSharpOption<string>)null;
-        }
         internal sealed class BoundGuardOperation : FSharpFunc<Tuple<string, FSharpOption<string>>, FSharpOption<string>>
         {
             /// <summary>
@@ -81,7 +71,7 @@ namespace Melronor.Ir
             /// expressions, because SeqModule.Find throws if none does, and that entry must carry a
             /// "nodes" array.
             /// </summary>
-            public override FSharpOption<string> Invoke(Tuple<string, FSharpOption<string>> tupledArg) { var binding = tupledArg.Item1; var expr = tupledArg.Item2; if (expr != null) { } else { return null; } var predicate = expr; var eid = predicate.Value; var expr0 = SeqModule.Find<JsonNode>(new ExpressionWithId(eid), expressions); var __nodes = expr0["nodes"].AsArray(); var refs = SeqModule.ToList(SeqModule.Choose<JsonNode, string>(NodeReference.Instance, __nodes)); return FSharpOption<string>.Some(crh(operations, call.CallId, ("guard:" + binding), "B2", "EVALUATE_BOUND_GUARD", ListModule.Map(symbolSlot, refs), FSharpList<string>.Empty, FSharpOption<string>.Some(eid), FSharpList<string>.Empty)); }
+            public override FSharpOption<string> Invoke(Tuple<string, FSharpOption<string>> tupledArg) { var binding = tupledArg.Item1; var expr = tupledArg.Item2; if (expr != null) { } else { return null; } var predicate = expr; var eid = predicate.Value; var expr0 = SeqModule.Find<JsonNode>(new ExpressionWithId(eid), expressions); var __nodes = expr0["nodes"].AsArray(); var refs = SeqModule.ToList(SeqModule.Choose<JsonNode, string>(NodeReference.Instance, __nodes)); return FSharpOption<string>.Some(addOperation(operations, call.CallId, ("guard:" + binding), "B2", "EVALUATE_BOUND_GUARD", ListModule.Map(symbolSlot, refs), FSharpList<string>.Empty, FSharpOption<string>.Some(eid), FSharpList<string>.Empty)); }
         }
         internal sealed class InterlockGuardBinding : OptimizedClosures.FSharpFunc<int, Tuple<FSharpOption<string>, JsonNode>, Tuple<string, FSharpOption<string>>>
         {

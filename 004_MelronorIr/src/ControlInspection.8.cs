@@ -30,28 +30,28 @@ namespace Melronor.Ir {
       ListCollector<string> readCollector = default;
       // Every source endpoint is read. A transfer edge also reads a second set derived from the
       // sources, so the token state it moves is in the read set.
-      readCollector.AddMany(ListModule.Map<string, string>(pp.ctl, cri(ir, sources)));
+      readCollector.AddMany(ListModule.Map<string, string>(pp.ctl, selectOwners(ir, sources)));
       if (edge.IsTransfer) {
-        readCollector.AddMany(ListModule.Map<string, string>(pq.ctm, cri(ir, sources)));
+        readCollector.AddMany(ListModule.Map<string, string>(pq.ctm, selectOwners(ir, sources)));
       }
       // Distinct removes duplicates that come from overlapping endpoint lists or repeated
       // derivations, keeping first-seen order.
       FSharpList<string> reads = ListModule.Distinct<string>(readCollector.Close());
       ListCollector<string> writeCollector = default;
-      writeCollector.AddMany(ListModule.Map<string, string>(pr.ctn, cri(ir, targets)));
+      writeCollector.AddMany(ListModule.Map<string, string>(pr.ctn, selectOwners(ir, targets)));
       if (edge.IsReset) {
         // Reset edges write back to their sources, so a reset's sources appear in both the read
         // and the write sets.
-        writeCollector.AddMany(ListModule.Map<string, string>(pt.cto, cri(ir, sources)));
+        writeCollector.AddMany(ListModule.Map<string, string>(pt.cto, selectOwners(ir, sources)));
       }
       if (edge.IsTransfer) {
         // A transfer clears the sources and starts the targets, so it writes state for both lists
         // together.
-        writeCollector.AddMany(ListModule.Map<string, string>(pu.ctp, cri(ir, ListModule.Append<string>(sources, targets))));
+        writeCollector.AddMany(ListModule.Map<string, string>(pu.ctp, selectOwners(ir, ListModule.Append<string>(sources, targets))));
       }
       FSharpList<string> writes = ListModule.Distinct<string>(writeCollector.Close());
       // The operation id returned here is the only operation linked to this transaction.
-      string operationId = crh(operations, transactionId, "transaction", "B4", startMode, reads, writes, null, FSharpList<string>.Empty);
+      string operationId = addOperation(operations, transactionId, "transaction", "B4", startMode, reads, writes, null, FSharpList<string>.Empty);
       // A single source, or none, is reported as ONE_SOURCE. Only two or more sources require all
       // of them.
       string sourceCondition = sources.Length > 1 ? "AND_ALL_SOURCES" : "ONE_SOURCE";
@@ -76,7 +76,7 @@ namespace Melronor.Ir {
         true));
       // The source map links the transaction id back to the edge group uid, so diagnostics can
       // point at the model element.
-      crb(sourceMap, transactionId, edge.Uid, "edge-group", null);
+      addSourceMapEntry(sourceMap, transactionId, edge.Uid, "edge-group", null);
       return obj(ListModule.OfArray(new[] {
         new Tuple<string, JsonNode>("id", s(transactionId)),
         new Tuple<string, JsonNode>("uid", s(edge.Uid)),

@@ -105,6 +105,14 @@ public static partial class ControlInspection
         return result;
     }
 
+    /// <summary>
+    /// A string list as a JSON array, in list order; each item as s writes it.
+    /// </summary>
+    internal static JsonNode strs(FSharpList<string> values)
+    {
+        return new JsonArray(ListModule.ToArray(ListModule.Map(StringToNode.Instance, values)));
+    }
+
     internal static JsonNode optText(FSharpOption<string> value)
     {
         FSharpOption<JsonNode> matchValue = value != null ? FSharpOption<JsonNode>.Some(s(value.Value)) : null;

@@ -482,7 +482,7 @@ namespace Melronor.Codegen
                     }
                     // The ELSE body is guarded by the parent and by every arm flag being false.
                     // With no ELSE, strs is empty and nothing is emitted.
-                    EmitStatements(instructionLimit, vars, names, stages, lineOffsets, instructions, ordinal, SeqModule.Fold<ScalarExpression, FSharpOption<ScalarExpression>>(GuardFolder.Instance, parent, scalarExpressions), strs);
+                    EmitStatements(instructionLimit, vars, names, stages, lineOffsets, instructions, ordinal, SeqModule.Fold<ScalarExpression, FSharpOption<ScalarExpression>>(BranchGuardFolder.Instance, parent, scalarExpressions), strs);
                 }
                 tailOrNull = statements1;
                 statements1 = tailOrNull.TailOrNull;

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
+using static Microsoft.FSharp.Core.LanguagePrimitives;
 
 namespace Melronor.PlcReverse
 {

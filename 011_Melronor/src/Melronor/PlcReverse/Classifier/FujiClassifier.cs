@@ -56,6 +56,10 @@ public static partial class FujiClassifier
     internal static Regex fujiInternalRx => FujiPatterns2.InternalRelayRx;
     internal static Regex iecMemRx => FujiPatterns2.MemoryRx;
 
+    internal static bool isIecOutput(string bit) => iecOutRx.IsMatch(bit);
+    internal static bool isIecInput(string bit) => iecInRx.IsMatch(bit);
+    internal static bool isIecMemory(string bit) => iecMemRx.IsMatch(bit);
+
     public static Options defaultOptions => FujiPatterns2.FujiOptions;
 
     /// <summary>

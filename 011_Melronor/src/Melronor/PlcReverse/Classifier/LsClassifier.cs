@@ -105,6 +105,7 @@ public static partial class LsClassifier
     internal static System.Text.RegularExpressions.Regex iecInRx => LsClassifierDefaults.iecInPattern;
 
     internal static System.Text.RegularExpressions.Regex iecMemRx => LsClassifierDefaults.iecMemPattern;
+    internal static bool isIecMemory(string bit) => iecMemRx.IsMatch(bit);
 
     internal static System.Text.RegularExpressions.Regex xgkPRx => LsClassifierDefaults.xgkPPattern;
 

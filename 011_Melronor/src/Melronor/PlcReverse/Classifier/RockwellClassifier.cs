@@ -3,6 +3,7 @@ using System.Collections;
 using System.Text.RegularExpressions;
 using Microsoft.FSharp.Core;
 using Patterns;
+using static Melronor.PlcReverse.Classifier.SymbolNormalizer;
 
 namespace Melronor.PlcReverse.Classifier;
 
@@ -94,6 +95,16 @@ public static partial class RockwellClassifier
     internal static Regex localIoInRx => ClassifierPatterns.LocalIoInPattern;
 
     public static Options defaultOptions => ClassifierPatterns.DefaultOptions;
+
+    internal static bool isDotCommand(string bit) => abDotOutRx.IsMatch(bit);
+    internal static bool isDotFeedback(string bit) => abDotInRx.IsMatch(bit);
+    internal static bool isIecOutput(string bit) => iecOutRx.IsMatch(bit);
+    internal static bool isIecInput(string bit) => iecInRx.IsMatch(bit);
+    internal static bool isLocalOutput(string bit) => localIoOutRx.IsMatch(bit);
+    internal static bool isLocalInput(string bit) => localIoInRx.IsMatch(bit);
+
+    /// <summary>Configured prefixes are tested on the last member of a dotted tag (the whole tag when it has no dot).</summary>
+    internal static FSharpOption<BitKind> matchCustomPrefixes(Options opts, string bit) => MatchPrefixAt(opts, bit, bit.LastIndexOf('.'));
 
     /// <summary>
     /// Tests the text after idx against command prefixes first, so a string matching both lists is

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Text.RegularExpressions;
 using Microsoft.FSharp.Core;
+using static Melronor.PlcReverse.Classifier.SymbolNormalizer;
 
 namespace Melronor.PlcReverse.Classifier
 {
@@ -241,6 +242,12 @@ namespace Melronor.PlcReverse.Classifier
 
             return res;
         }
+
+        internal static bool isDbOutput(string bit) => global::Patterns.PatternTable3.DbOutRegex.IsMatch(bit);
+        internal static bool isDbInput(string bit) => global::Patterns.PatternTable3.DbInRegex.IsMatch(bit);
+        internal static bool isDirectOutput(string bit) => global::Patterns.PatternTable3.SiemensOutRegex.IsMatch(bit) || global::Patterns.PatternTable3.IecOutRegex.IsMatch(bit);
+        internal static bool isDirectInput(string bit) => global::Patterns.PatternTable3.SiemensInRegex.IsMatch(bit) || global::Patterns.PatternTable3.IecInRegex.IsMatch(bit);
+        internal static bool isMemory(string bit) => global::Patterns.PatternTable3.MemoryRegex.IsMatch(bit);
 
         public static global::System.Tuple<global::Melronor.PlcReverse.Classifier.BitKind, global::Microsoft.FSharp.Core.FSharpOption<string>, global::Microsoft.FSharp.Core.FSharpOption<string>, double> classifyBit(global::Melronor.PlcReverse.Classifier.SiemensClassifier.Options opts, string bit)
         {

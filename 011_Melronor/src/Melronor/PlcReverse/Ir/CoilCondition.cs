@@ -281,12 +281,12 @@ namespace Melronor.PlcReverse.Ir
         {
             // Debugger text uses a width of 0 and a precision of 8 in the structured format, so
             // deep or wide trees are cut short in the debugger. ToString below has no such limit.
-            return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<CoilCondition, string>, Unit, string, string, string>("%+0.8A")).Invoke(this);
+            return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<CoilCondition, string>, Unit, string, string, string>("%+0.8A")).Invoke(this);
         }
 
         public override string ToString()
         {
-            return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<CoilCondition, string>, Unit, string, string, CoilCondition>("%+A")).Invoke(this);
+            return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<CoilCondition, string>, Unit, string, string, CoilCondition>("%+A")).Invoke(this);
         }
 
         /// <summary>

@@ -40,13 +40,13 @@ namespace Melronor.PlcReverse.PlcCore
         {
             // Debugger text uses F# structured formatting, limited to a shallow depth so large
             // values stay readable.
-            return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<PlcAddress, string>, Unit, string, string, string>("%+0.8A")).Invoke(this);
+            return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<PlcAddress, string>, Unit, string, string, string>("%+0.8A")).Invoke(this);
         }
 
         public override string ToString()
         {
             // F# "%+A" formatting prints the case name and its item.
-            return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<PlcAddress, string>, Unit, string, string, PlcAddress>("%+A")).Invoke(this);
+            return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<PlcAddress, string>, Unit, string, string, PlcAddress>("%+A")).Invoke(this);
         }
 
         public int CompareTo(PlcAddress obj)

@@ -260,8 +260,8 @@ public partial class SvgElementRenderer(
         // Parallel bars (the vertical lines inside the contact block)
         string barColor = kind.Tag switch
         {
-            LdContactKind.Tags.NotContact => t.contactNcColor,
-            LdContactKind.Tags.FallingContact => t.contactNcColor,
+            LdContactKind.Tags.NcContact => t.contactNcColor,
+            LdContactKind.Tags.FallingPulse => t.contactNcColor,
             _ => t.contactColor
         };
         Line(blockLeft, top, blockLeft, bot, barColor, m.barThicknessSize);
@@ -270,15 +270,15 @@ public partial class SvgElementRenderer(
         // Special symbols
         switch (kind.Tag)
         {
-            case LdContactKind.Tags.NotContact:
+            case LdContactKind.Tags.NcContact:
                 Line(blockLeft + 2, bot - 2, blockRight - 2, top + 2, barColor, 1.5);
                 break;
-            // FallingRung draws a "P" while FallingContact draws an "N". FallingRung keeps the
-            // normal bar color, but FallingContact uses the NC color.
-            case LdContactKind.Tags.FallingRung:
+            // RisingPulse draws a "P" while FallingPulse draws an "N". RisingPulse keeps the
+            // normal bar color, but FallingPulse uses the NC color.
+            case LdContactKind.Tags.RisingPulse:
                 Text("P", (blockLeft + blockRight) / 2, top - 10, 8, barColor, FSharpOption<bool>.Some(true), FSharpOption<string>.Some("middle"));
                 break;
-            case LdContactKind.Tags.FallingContact:
+            case LdContactKind.Tags.FallingPulse:
                 Text("N", (blockLeft + blockRight) / 2, top - 10, 8, barColor, FSharpOption<bool>.Some(true), FSharpOption<string>.Some("middle"));
                 break;
         }
