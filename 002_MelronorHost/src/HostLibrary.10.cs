@@ -238,6 +238,38 @@ public static partial class HostLibrary
 			return FSharpChoice<byte[], FileStream>.NewChoice2Of2(asset.OpenVerified());
 		}
 
+		/// <summary>
+		/// The pinned content: the cached bytes while the stat check holds, else the file read
+		/// through OpenVerifiedPayload, which throws when the pin no longer holds.
+		/// </summary>
+		internal byte[] Bytes
+		{
+			get
+			{
+				FSharpChoice<byte[], FileStream> payload = OpenVerifiedPayload();
+				if (payload is FSharpChoice<byte[], FileStream>.Choice1Of2 cached)
+				{
+					return cached.Item;
+				}
+				using FileStream stream = ((FSharpChoice<byte[], FileStream>.Choice2Of2)payload).Item;
+				using MemoryStream buffer = new MemoryStream();
+				stream.CopyTo(buffer);
+				return buffer.ToArray();
+			}
+		}
+
+		/// <summary>
+		/// Throws when the file no longer matches its pinned length and hash; a file whose stat
+		/// check holds is not rehashed.
+		/// </summary>
+		internal void VerifyUnchanged()
+		{
+			if (!IsStatUnchanged())
+			{
+				OpenVerified().Dispose();
+			}
+		}
+
 		public bool Equals(Asset obj)
 		{
 			return obj is not null

@@ -189,7 +189,7 @@ namespace Melronor.Host
         [global::System.Diagnostics.DebuggerNonUserCode]
         get
         {
-          return lng;
+          return ignoredPaths;
         }
       }
 
@@ -227,7 +227,7 @@ namespace Melronor.Host
         aliases = lineDocumentPolicies;
         allowedExtensions = linePrefabIds;
         excludedPaths = experimentalCapabilities;
-        lng = crankCapabilities;
+        ignoredPaths = crankCapabilities;
         fallbackManifest = openIndex;
       }
 

@@ -221,6 +221,10 @@ namespace Melronor.Host
             }
         }
 
+        // One lazy load per library root, shared by every caller of that root.
+        internal static Lazy<FSharpResult<Bundle, string>> getOrCreateBundleLazy(string root) =>
+            bundleCache.GetOrAdd(root, LazyBundleFactory.Invoke);
+
         internal static FSharpResult<Bundle, string> resolveCurrentBundle()
         {
             string root = HostLibrary.resolveRoot();

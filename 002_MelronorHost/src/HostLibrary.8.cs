@@ -54,7 +54,7 @@ namespace Melronor.Host
         if (release.excludedPaths.Contains("timingBelt")) {
             capabilityKeys.Add("timingBeltCapability");
         }
-        if (!release.crankCapabilityValues.IsEmpty) {
+        if (!release.ignoredPaths.IsEmpty) {
             capabilityKeys.Add("crankCapability");
         }
         if (release.excludedPaths.Contains("ioLink")) {
@@ -112,7 +112,7 @@ namespace Melronor.Host
         if (query.ContainsKey("crankCapability")) {
             // Crank values come from the release rather than a fixed literal, and they apply to a
             // single model only.
-            crankOk = release.crankCapabilityValues.Contains(query["crankCapability"].ToString()) && string.Equals(model, "t-71bcd70e-72a7-5cfa-8ca0-21f0353aea11");
+            crankOk = release.ignoredPaths.Contains(query["crankCapability"].ToString()) && string.Equals(model, "t-71bcd70e-72a7-5cfa-8ca0-21f0353aea11");
         } else {
             crankOk = true;
         }

@@ -1047,7 +1047,7 @@ public static partial class HostPlcReverse
             }
             return FSharpResult<JsonObject, Tuple<string, string>>.NewOk(HostPlcReverse.resultToJsonObject(fSharpOption5, publicOriginOpt, resultValue, flag3, flag4, flag5));
         }
-        FSharpResult<Tuple<FSharpList<Melronor.PlcReverse.Ingestion.UnifiedPlcIngestor.UploadedPlcFile>, bool>, string> fSharpResult2 = HostPlcReverse.parseUploadedFilesFromJson(payloadOpt);
+        FSharpResult<Tuple<FSharpList<Melronor.PlcReverse.Ingestion.UnifiedPlcIngestor.UploadedPlcFile>, bool>, string> fSharpResult2 = HostPlcReverse.ParseUploadedFilesFromJson(payloadOpt, null);
         if (fSharpResult2.Tag != 0)
         {
             return FSharpResult<JsonObject, Tuple<string, string>>.NewError(new Tuple<string, string>("PLC-E400_INVALID_FILES", fSharpResult2.ErrorValue));
@@ -1056,7 +1056,7 @@ public static partial class HostPlcReverse
         {
             // Uploaded files are cached for HTTP download only when the caller is remote, that is,
             // when local paths are not allowed.
-            return HostPlcReverse.executeUploadedConversion(fSharpResult2.ResultValue.Item1, text, fSharpOption, extractionMode, fSharpOption2, flag2, num, num2, flag3, flag4, flag5, publicOriginOpt, !allowLocalPath);
+            return HostPlcReverse.ConvertUploadedFilesToJson(fSharpResult2.ResultValue.Item1, text, fSharpOption, extractionMode, fSharpOption2, flag2, num, num2, flag3, flag4, flag5, publicOriginOpt, !allowLocalPath, null);
         }
         // When no source is given at all, the result is usage help with the formats list rather
         // than an error. When a source was supplied but produced no files, the result is
@@ -1110,7 +1110,7 @@ public static partial class HostPlcReverse
         bool flag2 = HostPlcReverse.tryGetBool(pOpt, FSharpList<string>.Cons("includeDetails", FSharpList<string>.Empty), true);
         bool flag3 = HostPlcReverse.tryGetBool(pOpt, FSharpList<string>.Cons("includeSvg", FSharpList<string>.Empty), true);
         bool flag4 = HostPlcReverse.tryGetBool(pOpt, FSharpList<string>.Cons("includeAasxBase64", FSharpList<string>.Empty), false);
-        FSharpResult<Tuple<FSharpList<Melronor.PlcReverse.Ingestion.UnifiedPlcIngestor.UploadedPlcFile>, bool>, string> fSharpResult = HostPlcReverse.parseUploadedFilesFromJson(pOpt);
+        FSharpResult<Tuple<FSharpList<Melronor.PlcReverse.Ingestion.UnifiedPlcIngestor.UploadedPlcFile>, bool>, string> fSharpResult = HostPlcReverse.ParseUploadedFilesFromJson(pOpt, null);
         // All options are read before the payload is cleared. Clearing right after parsing drops
         // the request's file content before conversion starts, so any read of pOpt after this
         // point sees an empty object.
@@ -1123,7 +1123,7 @@ public static partial class HostPlcReverse
         {
             return FSharpResult<JsonObject, Tuple<string, string>>.NewError(new Tuple<string, string>("PLC-E400_NO_FILES", "Provide at least one PLC file in 'files' ([{filename, contentText|contentBase64}]), 'archiveBase64', or 'contentText'."));
         }
-        return HostPlcReverse.executeUploadedConversion(fSharpResult.ResultValue.Item1, text, fSharpOption, extractionMode, fSharpOption2, flag, num, num2, flag2, flag3, flag4, publicOriginOpt, true);
+        return HostPlcReverse.ConvertUploadedFilesToJson(fSharpResult.ResultValue.Item1, text, fSharpOption, extractionMode, fSharpOption2, flag, num, num2, flag2, flag3, flag4, publicOriginOpt, true, null);
     }
 
     internal sealed class StringValueReader : FSharpFunc<string, FSharpOption<string>>

@@ -1096,4 +1096,17 @@ public static partial class HostSceneFromMedia
         }
         return jsonObject;
     }
+
+    /// <summary>
+    /// Builds an array from the items in list order; an empty list gives an empty array.
+    /// </summary>
+    internal static JsonArray jArr(FSharpList<JsonNode> items)
+    {
+        JsonArray jsonArray = new JsonArray();
+        foreach (JsonNode item in items)
+        {
+            jsonArray.Add(item);
+        }
+        return jsonArray;
+    }
 }

@@ -55,7 +55,7 @@ namespace Melronor.Ir
       var excludedField = new Tuple<string, JsonNode>(excludedKey, JsonValue.Create(excluded, jsonNodeOptions));
       var rawTypeField = new Tuple<string, JsonNode>("rawType", s(value.RawTypeName));
       var errorsKey = "errors";
-      FSharpList<JsonNode> errors = ListModule.Map(ControlInspection.ny.csw, value.Errors);
+      FSharpList<JsonNode> errors = ListModule.Map(ControlInspection.ErrorToJson.Instance, value.Errors);
       return obj(JsonFields.Cons(nameField, JsonFields.Cons(kindField, JsonFields.Cons(defaultField, JsonFields.Cons(statusField, JsonFields.Cons(excludedField, JsonFields.Cons(rawTypeField, JsonFields.Cons(new Tuple<string, JsonNode>(errorsKey, new JsonArray(ListModule.ToArray(errors))), JsonFields.Empty))))))));
     }
 
@@ -94,7 +94,7 @@ namespace Melronor.Ir
       int rangeEnd = sourceOffset(source, starts, value.endLine, value.endColumn);
       // Only tokens inside the owner's range are scanned, so matches in other elements are never
       // picked up.
-      SourceToken[] array = ArrayModule.Filter(new ControlInspection.oa(rangeStart, rangeEnd), sourceTokens);
+      SourceToken[] array = ArrayModule.Filter(new ControlInspection.TokenInRange(rangeStart, rangeEnd), sourceTokens);
       int depth = 0;
       FSharpOption<Tuple<string, AuthoringRange>> result = null;
       int i = 0;
@@ -210,7 +210,7 @@ namespace Melronor.Ir
     internal static FSharpOption<AuthoringWork> findAuthoringWork(ControlProjectIr ir, AuthoringResult authoring, IrWork work)
     {
       // The match must be unique. No works or several matching works both give None.
-      AuthoringWork[] array = ArrayModule.Filter(new ControlInspection.ob(ir, work), authoring.works);
+      AuthoringWork[] array = ArrayModule.Filter(new ControlInspection.MatchesAuthoringWork(ir, work), authoring.works);
       if (array != null && array.Length == 1)
       {
         return FSharpOption<AuthoringWork>.Some(array[0]);
@@ -266,7 +266,7 @@ namespace Melronor.Ir
       string value = execution.Value;
       string expressionId = ControlInspection.expressionId(owner, role);
       var rangeRef = new FSharpRef<FSharpOption<AuthoringRange>>(null);
-      FSharpOption<Tuple<string, AuthoringRange>> found = cra(source, starts, sourceTokens, ownerRange, role);
+      FSharpOption<Tuple<string, AuthoringRange>> found = findRoleExpression(source, starts, sourceTokens, role, ownerRange, null);
       string sourceText;
       if (found != null)
       {
@@ -323,11 +323,11 @@ namespace Melronor.Ir
       JsonArray jsonArray = ((JsonNode)jsonObject)["nodes"].AsArray();
       FSharpList<JsonNode> expectedIds = SeqModule.ToList(jsonArray);
       bool complete;
-      FSharpFunc<ExpressionNode, bool> action = new ControlInspection.oe(expressionId, expectedIds);
+      FSharpFunc<ExpressionNode, bool> action = new ControlInspection.HasSourceNode(expressionId, expectedIds);
       // The node list is complete only when the compiled nodes and the source-tree nodes have the
       // same count and every node passes the per-node check. The mapping below receives this flag.
       complete = (expectedIds.Length == nodes.Length) && ListModule.ForAll(action, nodes);
-      FSharpList<JsonNode> nodeJsons = ListModule.Map(new ControlInspection.og(sourceMap, uid, expressionId, rangeRef, jsonObject, complete), nodes);
+      FSharpList<JsonNode> nodeJsons = ListModule.Map(new ControlInspection.ExpressionNodeToJson(sourceMap, uid, expressionId, rangeRef, jsonObject, complete), nodes);
       JsonObject expressionJson = obj(JsonFields.Cons(new Tuple<string, JsonNode>("id", s(expressionId)), JsonFields.Cons(new Tuple<string, JsonNode>("ownerId", s(owner)), JsonFields.Cons(new Tuple<string, JsonNode>("role", s(role)), JsonFields.Cons(new Tuple<string, JsonNode>("sourceText", s(sourceText)), JsonFields.Cons(new Tuple<string, JsonNode>("executionText", s(value)), JsonFields.Cons(new Tuple<string, JsonNode>("kind", s(role.StartsWith("token:") ? "assignment" : "bool")), JsonFields.Cons(new Tuple<string, JsonNode>("status", s(status)), JsonFields.Cons(new Tuple<string, JsonNode>("rootId", optText(rootId)), JsonFields.Cons(new Tuple<string, JsonNode>("nodes", new JsonArray(ListModule.ToArray(nodeJsons))), JsonFields.Cons(new Tuple<string, JsonNode>("sourceTree", jsonObject), JsonFields.Cons(new Tuple<string, JsonNode>("sourceRange", (rangeRef.contents != null) ? range(rangeRef.contents.Value) : null), JsonFields.Cons(new Tuple<string, JsonNode>("error", (errorOpt != null) ? ControlInspection.error(errorOpt.Value) : null), JsonFields.Cons(new Tuple<string, JsonNode>("valueStatus", s("NO_RUNTIME_RECORD")), JsonFields.Empty))))))))))))));
       expressions.Add(expressionJson);
       // A source-map entry is always written, and is marked SOURCE_NOT_BOUND when no range was
@@ -347,7 +347,7 @@ namespace Melronor.Ir
 
     internal static FSharpList<string> selectOwners(ControlProjectIr ir, FSharpList<string> owners)
     {
-      return ListModule.Filter(new ControlInspection.po(ir), owners);
+      return ListModule.Filter(new ControlInspection.IsProjectWork(ir), owners);
     }
   }
 }

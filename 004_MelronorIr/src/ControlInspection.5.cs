@@ -112,6 +112,25 @@ public static partial class ControlInspection  {
             this.id = id;
             this.sourceNodes = sourceNodes;
         }
+
+        /// <summary>
+        /// A typed node has its source node when the source tree holds a node with its local id,
+        /// the same operator (in source spelling) and the same children, in order.
+        /// </summary>
+        public override bool Invoke(ExpressionNode typed) {
+            FSharpOption<JsonNode> match = ListModule.TryFind(new ControlInspection.MatchesTypedNodeId(this.id, typed), this.sourceNodes);
+            if (match == null) {
+                return false;
+            }
+            JsonNode op = match.Value["op"];
+            if (op == null || !string.Equals(op.GetValue<string>(), sourceOperator(typed.Op))) {
+                return false;
+            }
+            FSharpList<string> children = ListModule.Map(new ControlInspection.StripIdPrefix(this.id), typed.Children);
+            JsonNode sourceChildren = match.Value["children"];
+            string[] expected = sourceChildren == null ? new string[0] : sourceChildren.AsArray().Select(c => c.GetValue<string>()).ToArray();
+            return children.SequenceEqual(expected);
+        }
     }
 
     internal sealed class MatchesLocalId : FSharpFunc<JsonNode, bool> {
@@ -190,6 +209,19 @@ public static partial class ControlInspection  {
             // the validated one, which is null when unbound.
             ControlInspection.addSourceMapEntry(this.sourceMap, typed.Id, this.uid, "expression-node", validatedSourceRange);
             return jsonNode;
+        }
+    }
+
+    /// <summary>An endpoint names a work of the project.</summary>
+    internal sealed class IsProjectWork : FSharpFunc<string, bool> {
+        public ControlProjectIr ir;
+
+        internal IsProjectWork(ControlProjectIr ir) {
+            this.ir = ir;
+        }
+
+        public override bool Invoke(string owner) {
+            return ListModule.Exists(FSharpFunc<IrWork, bool>.FromConverter(w => string.Equals(w.Id, owner)), this.ir.Works);
         }
     }
 
@@ -288,7 +320,7 @@ public static partial class ControlInspection  {
             // The expression key is "interlock:" followed by the interlock's index. The outer
             // range r is passed only when the interlock's scope work is this work, because a range
             // from another work's text would misplace its nodes.
-            FSharpOption<string> fSharpOption = ControlInspection.addExpression(this.source, this.ir, this.scalarBindings, this.starts, this.sourceTokens, this.expressions, this.sourceMap, this.work.Id, patternInput.Item1.Uid, IrInputBindings.workScope(patternInput.Item1), PrintfModule.PrintFormatToStringThen((Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<int, string>, Unit, string, string>)new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<int, string>, Microsoft.FSharp.Core.Unit, string, string, int>("interlock:%d")).Invoke(idx), FSharpOption<string>.Some(patternInput.Item2.SourceExpr), FSharpOption<string>.Some(patternInput.Item2.Expr), string.Equals(patternInput.Item1.Id, this.work.Id) ? this.r : null);
+            FSharpOption<string> fSharpOption = ControlInspection.addExpression(this.source, this.ir, this.scalarBindings, this.starts, this.sourceTokens, this.expressions, this.sourceMap, this.work.Id, patternInput.Item1.Uid, IrInputBindings.workScope(patternInput.Item1), PrintfModule.PrintFormatToStringThen((Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<int, string>, Unit, string, string>)new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<int, string>, Microsoft.FSharp.Core.Unit, string, string, int>("interlock:%d")).Invoke(idx), FSharpOption<string>.Some(patternInput.Item2.SourceExpr), FSharpOption<string>.Some(patternInput.Item2.Expr), string.Equals(patternInput.Item1.Id, this.work.Id) ? this.r : null, null);
             // The JSON pair keeps the expression id, which may be None, as its first item so that
             // guard registration can later find the expression again by id.
             return new Tuple<FSharpOption<string>, JsonNode>(fSharpOption, ControlInspection.obj(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("expr", ControlInspection.s(patternInput.Item2.SourceExpr)), FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create<string, JsonNode>("executionText", ControlInspection.s(patternInput.Item2.Expr)), FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create<string, JsonNode>("reason", ControlInspection.optText(patternInput.Item2.ReasonOpt)), FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create<string, JsonNode>("scopeWorkId", ControlInspection.s(patternInput.Item1.Id)), FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create<string, JsonNode>("expressionId", ControlInspection.optText(fSharpOption)), FSharpList<Tuple<string, JsonNode>>.Empty)))))));
@@ -430,7 +462,7 @@ public static partial class ControlInspection  {
             FSharpOption<string> fSharpOption2 = ((fSharpOption != null) ? FSharpOption<string>.Some(fSharpOption.Value.ExprText) : null);
             // The authored text may be None, while the execution text is always the IR's own
             // ExprText. The key is "token:" plus the field name.
-            FSharpOption<string> fSharpOption3 = ControlInspection.addExpression(this.source, this.ir, this.scalarBindings, this.starts, this.sourceTokens, this.expressions, this.sourceMap, this.work.Id, this.work.Uid, this.scope, "token:" + operation.Field, fSharpOption2, FSharpOption<string>.Some(operation.ExprText), this.r);
+            FSharpOption<string> fSharpOption3 = ControlInspection.addExpression(this.source, this.ir, this.scalarBindings, this.starts, this.sourceTokens, this.expressions, this.sourceMap, this.work.Id, this.work.Uid, this.scope, "token:" + operation.Field, fSharpOption2, FSharpOption<string>.Some(operation.ExprText), this.r, null);
             return ControlInspection.obj(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("field", ControlInspection.s(operation.Field)), FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create<string, JsonNode>("executionText", ControlInspection.s(operation.ExprText)), FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create<string, JsonNode>("expressionId", ControlInspection.optText(fSharpOption3)), FSharpList<Tuple<string, JsonNode>>.Empty))));
         }
     }

@@ -26,7 +26,7 @@ public static partial class ControlInspection {
       static FSharpList<string> list(params string[] items) => ListModule.OfArray(items);
       static Tuple<string, JsonNode> entry(string key, JsonNode value) => new Tuple<string, JsonNode>(key, value);
 
-      FSharpOption<AuthoringWork> authoringWork = ControlInspection.tryFindAuthoringWork(ir, authoring, work);
+      FSharpOption<AuthoringWork> authoringWork = ControlInspection.findAuthoringWork(ir, authoring, work);
       FSharpOption<AuthoringRange> sourceRange = authoringWork != null ? FSharpOption<AuthoringRange>.Some(authoringWork.Value.sourceRange) : null;
       // The work is entered in the source map even when no authoring work is found, in which case
       // the range is null.
@@ -37,9 +37,9 @@ public static partial class ControlInspection {
       // The declared expression, when a declaration with this uid exists, is passed alongside the
       // compiled one so the registered expression can be tied back to source; a missing
       // declaration passes null.
-      FSharpOption<string> whenId = ControlInspection.registerExpression(source, ir, scalarBindings, starts, sourceTokens, expressions, sourceMap, work.Id, work.Uid, scope, "when", declared != null ? declared.Value.WhenExpr : null, work.WhenExpr, sourceRange);
-      FSharpOption<string> whileId = ControlInspection.registerExpression(source, ir, scalarBindings, starts, sourceTokens, expressions, sourceMap, work.Id, work.Uid, scope, "while", declared != null ? declared.Value.WhileExpr : null, work.WhileExpr, sourceRange);
-      FSharpOption<string> skipId = ControlInspection.registerExpression(source, ir, scalarBindings, starts, sourceTokens, expressions, sourceMap, work.Id, work.Uid, scope, "skip-when", declared != null ? declared.Value.SkipWhenExpr : null, work.SkipWhenExpr, sourceRange);
+      FSharpOption<string> whenId = ControlInspection.addExpression(source, ir, scalarBindings, starts, sourceTokens, expressions, sourceMap, work.Id, work.Uid, scope, "when", declared != null ? declared.Value.WhenExpr : null, work.WhenExpr, sourceRange, null);
+      FSharpOption<string> whileId = ControlInspection.addExpression(source, ir, scalarBindings, starts, sourceTokens, expressions, sourceMap, work.Id, work.Uid, scope, "while", declared != null ? declared.Value.WhileExpr : null, work.WhileExpr, sourceRange, null);
+      FSharpOption<string> skipId = ControlInspection.addExpression(source, ir, scalarBindings, starts, sourceTokens, expressions, sourceMap, work.Id, work.Uid, scope, "skip-when", declared != null ? declared.Value.SkipWhenExpr : null, work.SkipWhenExpr, sourceRange, null);
 
       FSharpList<Tuple<IrWork, IrInterlockSpec>> interlocks = IrSafetyInterlock.effectiveWorkInterlocks(ir, work);
       // Interlocks are mapped with their index so each entry can be told apart when it is turned
@@ -119,7 +119,7 @@ public static partial class ControlInspection {
         entry("initialPhase", ControlInspection.s(initialPhase)),
         entry("initialFinished", JsonValue.Create(work.InitialFinished)),
         entry("durationMs", JsonValue.Create(work.DurationMs)),
-        entry("watchdogMs", JsonValue.Create(work.WatchdogMs)),
+        entry("watchdogMs", JsonValue.Create(work.ResolvedWatchdogMs)),
         entry("sensingMs", JsonValue.Create(work.SensingMs)),
         entry("actionPolicy", ControlInspection.s(work.ActionPolicy.PolicyName)),
         entry("actionDurationMs", JsonValue.Create(work.ActionPolicy.DurationMs)),

@@ -35,11 +35,11 @@ public static partial class ControlInspection
             // option is handled there instead of here.
             return ControlInspection.obj(ListModule.OfArray<Tuple<string, JsonNode>>(new Tuple<string, JsonNode>[]
             {
-                new Tuple<string, JsonNode>("id", ControlInspection.s(x.Id)),
+                new Tuple<string, JsonNode>("id", ControlInspection.s(x.QualifiedName)),
                 new Tuple<string, JsonNode>("system", ControlInspection.s(x.SystemName)),
                 new Tuple<string, JsonNode>("field", ControlInspection.fieldJson(x.Field)),
-                new Tuple<string, JsonNode>("address", ControlInspection.optText(x.Binding.AddressOpt)),
-                new Tuple<string, JsonNode>("initialValueText", ControlInspection.optText(x.Binding.InitialValueOpt))
+                new Tuple<string, JsonNode>("address", ControlInspection.optText(x.Declaration.AddressOpt)),
+                new Tuple<string, JsonNode>("initialValueText", ControlInspection.optText(x.Declaration.InitialValueOpt))
             }));
         }
 
@@ -62,11 +62,11 @@ public static partial class ControlInspection
             // the binding's SourceExprOpt.
             return ControlInspection.obj(ListModule.OfArray<Tuple<string, JsonNode>>(new Tuple<string, JsonNode>[]
             {
-                new Tuple<string, JsonNode>("id", ControlInspection.s(x.Id)),
+                new Tuple<string, JsonNode>("id", ControlInspection.s(x.QualifiedName)),
                 new Tuple<string, JsonNode>("system", ControlInspection.s(x.SystemName)),
                 new Tuple<string, JsonNode>("field", ControlInspection.fieldJson(x.Field)),
-                new Tuple<string, JsonNode>("address", ControlInspection.optText(x.Binding.AddressOpt)),
-                new Tuple<string, JsonNode>("sourceExpression", ControlInspection.optText(x.Binding.SourceExprOpt))
+                new Tuple<string, JsonNode>("address", ControlInspection.optText(x.Declaration.AddressOpt)),
+                new Tuple<string, JsonNode>("sourceExpression", ControlInspection.optText(x.Declaration.SourceExprOpt))
             }));
         }
 
@@ -136,7 +136,7 @@ public static partial class ControlInspection
 
         public override JsonNode Invoke(IrZoneMutex x)
         {
-            var v3 = new Tuple<string, JsonNode>("name", ControlInspection.s(x.MutexName));
+            var v3 = new Tuple<string, JsonNode>("name", ControlInspection.s(x.Name));
             var v4 = new Tuple<string, JsonNode>("scope", ControlInspection.s(x.Scope));
             // Capacity goes out as a JSON number, not text, and members goes out as an array
             // through strs.

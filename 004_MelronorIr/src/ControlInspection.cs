@@ -1130,6 +1130,23 @@ namespace Melronor.Ir
         return str + Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(json))).ToLowerInvariant().Substring(0, 24);
       }
 
+    /// <summary>The ids of state slots, operations and expressions: identity of (kind, owner, name).</summary>
+    internal static string slotId(string owner, string name) => identity("slot", owner, name);
+
+    internal static string operationId(string owner, string role) => identity("operation", owner, role);
+
+    internal static string expressionId(string owner, string role) => identity("expression", owner, role);
+
+    /// <summary>
+    /// Declares a state slot of an owner and returns its id.
+    /// </summary>
+    internal static string addSlot(System.Collections.Generic.List<StateSlot> slots, string owner, string name, string kind, string dataType, FSharpOption<ScalarValue> initial, string writer, string retentionPolicy)
+      {
+        string id = slotId(owner, name);
+        slots.Add(new StateSlot(id, owner, name, kind, dataType, initial, writer, retentionPolicy));
+        return id;
+      }
+
     /// <summary>
     /// Returns the text under key, or the empty string when the node is null or the key is absent.
     /// An empty result cannot be told apart from a stored empty string. GetValue&lt;string&gt;

@@ -113,6 +113,27 @@ public static partial class ControlInspection
         return new JsonArray(ListModule.ToArray(ListModule.Map(StringToNode.Instance, values)));
     }
 
+    /// <summary>A typed-input error as JSON: code, message, reference and expression.</summary>
+    internal static JsonNode error(TypedInputError value)
+    {
+        return obj(ListModule.OfArray(new[] {
+            new Tuple<string, JsonNode>("code", s(value.Code)),
+            new Tuple<string, JsonNode>("message", s(value.Message)),
+            new Tuple<string, JsonNode>("reference", s(value.Reference)),
+            new Tuple<string, JsonNode>("expression", s(value.Expression)) }));
+    }
+
+    /// <summary>
+    /// The typed nodes of an expression, flattened under the expression id: the root node id and
+    /// the nodes in the order flattenExpression visits them.
+    /// </summary>
+    internal static Tuple<string, FSharpList<ExpressionNode>> scalarNodes(string language, string id, ScalarExpression expression)
+    {
+        var result = new List<ExpressionNode>();
+        string root = new ExpressionCollector(language, id, result, new FSharpRef<int>(0)).Invoke(expression);
+        return Tuple.Create(root, ListModule.OfSeq(result));
+    }
+
     internal static JsonNode optText(FSharpOption<string> value)
     {
         FSharpOption<JsonNode> matchValue = value != null ? FSharpOption<JsonNode>.Some(s(value.Value)) : null;
@@ -219,7 +240,7 @@ public static partial class ControlInspection
     {
         // initialValueStatus is written next to initialValue so that a missing declaration can be
         // told apart from a value that serialises as null, as tags 5 and 6 do.
-        return obj(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("id", s(x.Id)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("ownerId", s(x.OwnerId)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("name", s(x.Name)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("kind", s(x.Kind)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("dataType", s(x.DataType)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("initialValue", x.initialValue != null ? scalar(x.initialValue.Value) : null), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("initialValueStatus", s(x.initialValue != null ? "DECLARED" : "NOT_DECLARED")), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("writer", s(x.Writer)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("retentionPolicy", s(x.RetentionPolicy)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("mappingStatus", s("REFERENCE_KERNEL_FIELD")), FSharpList<Tuple<string, JsonNode>>.Empty)))))))))));
+        return obj(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("id", s(x.Id)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("ownerId", s(x.OwnerId)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("name", s(x.Name)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("kind", s(x.Kind)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("dataType", s(x.DataType)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("initialValue", x.Initial != null ? scalar(x.Initial.Value) : null), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("initialValueStatus", s(x.Initial != null ? "DECLARED" : "NOT_DECLARED")), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("writer", s(x.Writer)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("retentionPolicy", s(x.RetentionPolicy)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("mappingStatus", s("REFERENCE_KERNEL_FIELD")), FSharpList<Tuple<string, JsonNode>>.Empty)))))))))));
     }
 
     internal static JsonNode transactionJson(Transaction x)
@@ -234,7 +255,7 @@ public static partial class ControlInspection
     /// </summary>
     internal static FSharpList<JsonNode> stages()
     {
-        return ListModule.Map<Tuple<string, string, string, FSharpList<string>, string>, JsonNode>(StageToJson.Instance, FSharpList<Tuple<string, string, string, FSharpList<string>, string>>.Cons(new Tuple<string, string, string, FSharpList<string>, string>("B0", "입력 스냅샷", "B0_InputSnapshot", FSharpList<string>.Cons("B0_ScanPrologue", FSharpList<string>.Empty), "EXACT_INPUT_BOUNDARY"), FSharpList<Tuple<string, string, string, FSharpList<string>, string>>.Cons(new Tuple<string, string, string, FSharpList<string>, string>("B1", "운전·복구·허가", "B1_Zone1_Zone2", FSharpList<string>.Cons("B1_Zone1And2_ModeRecoveryLamp", FSharpList<string>.Empty), "ROLE_MAPPING"), FSharpList<Tuple<string, string, string, FSharpList<string>, string>>.Cons(new Tuple<string, string, string, FSharpList<string>, string>("B2", "센싱·타이머·고장", "B2_Zone3_StateTimer", FSharpList<string>.Cons("B2_SensingTimersAndFaults", FSharpList<string>.Empty), "ROLE_MAPPING"), FSharpList<Tuple<string, string, string, FSharpList<string>, string>>.Cons(new Tuple<string, string, string, FSharpList<string>, string>("B3", "완료·콜 원장", "B3_Zone4_CausalToken", FSharpList<string>.Cons("B3_Zone3_CompletionAndCallLedger", FSharpList<string>.Empty), "ROLE_MAPPING_NOT_ENUM_EQUIVALENCE"), FSharpList<Tuple<string, string, string, FSharpList<string>, string>>.Cons(new Tuple<string, string, string, FSharpList<string>, string>("B4", "인과 중재·토큰", "B4_Zone5_OutputGate", FSharpList<string>.Cons("B4_Zone4_CausalArbitrationAndClear", FSharpList<string>.Empty), "ROLE_MAPPING_NOT_ENUM_EQUIVALENCE"), FSharpList<Tuple<string, string, string, FSharpList<string>, string>>.Cons(new Tuple<string, string, string, FSharpList<string>, string>("B5", "원자 상태·출력 커밋", "B5_StateCommit", FSharpList<string>.Cons("B5_AtomicStateAndZone5_OutputCommit", FSharpList<string>.Empty), "ROLE_MAPPING_NOT_ENUM_EQUIVALENCE"), FSharpList<Tuple<string, string, string, FSharpList<string>, string>>.Cons(new Tuple<string, string, string, FSharpList<string>, string>("B6", "HMI 램프·진단·트레이스", "B6_PhysicalOutputCommit", FSharpList<string>.Cons("B6_DiagnosticsAndTrace", FSharpList<string>.Empty), "ROLE_MAPPING_NOT_ENUM_EQUIVALENCE"), FSharpList<Tuple<string, string, string, FSharpList<string>, string>>.Empty))))))));
+        return ListModule.Map<Tuple<string, string, string, FSharpList<string>, string>, JsonNode>(BarrierToNode.Instance, FSharpList<Tuple<string, string, string, FSharpList<string>, string>>.Cons(new Tuple<string, string, string, FSharpList<string>, string>("B0", "입력 스냅샷", "B0_InputSnapshot", FSharpList<string>.Cons("B0_ScanPrologue", FSharpList<string>.Empty), "EXACT_INPUT_BOUNDARY"), FSharpList<Tuple<string, string, string, FSharpList<string>, string>>.Cons(new Tuple<string, string, string, FSharpList<string>, string>("B1", "운전·복구·허가", "B1_Zone1_Zone2", FSharpList<string>.Cons("B1_Zone1And2_ModeRecoveryLamp", FSharpList<string>.Empty), "ROLE_MAPPING"), FSharpList<Tuple<string, string, string, FSharpList<string>, string>>.Cons(new Tuple<string, string, string, FSharpList<string>, string>("B2", "센싱·타이머·고장", "B2_Zone3_StateTimer", FSharpList<string>.Cons("B2_SensingTimersAndFaults", FSharpList<string>.Empty), "ROLE_MAPPING"), FSharpList<Tuple<string, string, string, FSharpList<string>, string>>.Cons(new Tuple<string, string, string, FSharpList<string>, string>("B3", "완료·콜 원장", "B3_Zone4_CausalToken", FSharpList<string>.Cons("B3_Zone3_CompletionAndCallLedger", FSharpList<string>.Empty), "ROLE_MAPPING_NOT_ENUM_EQUIVALENCE"), FSharpList<Tuple<string, string, string, FSharpList<string>, string>>.Cons(new Tuple<string, string, string, FSharpList<string>, string>("B4", "인과 중재·토큰", "B4_Zone5_OutputGate", FSharpList<string>.Cons("B4_Zone4_CausalArbitrationAndClear", FSharpList<string>.Empty), "ROLE_MAPPING_NOT_ENUM_EQUIVALENCE"), FSharpList<Tuple<string, string, string, FSharpList<string>, string>>.Cons(new Tuple<string, string, string, FSharpList<string>, string>("B5", "원자 상태·출력 커밋", "B5_StateCommit", FSharpList<string>.Cons("B5_AtomicStateAndZone5_OutputCommit", FSharpList<string>.Empty), "ROLE_MAPPING_NOT_ENUM_EQUIVALENCE"), FSharpList<Tuple<string, string, string, FSharpList<string>, string>>.Cons(new Tuple<string, string, string, FSharpList<string>, string>("B6", "HMI 램프·진단·트레이스", "B6_PhysicalOutputCommit", FSharpList<string>.Cons("B6_DiagnosticsAndTrace", FSharpList<string>.Empty), "ROLE_MAPPING_NOT_ENUM_EQUIVALENCE"), FSharpList<Tuple<string, string, string, FSharpList<string>, string>>.Empty))))))));
     }
 
     /// <summary>
@@ -244,7 +265,7 @@ public static partial class ControlInspection
     /// </summary>
     internal static string flattenExpression(string language, string id, List<ExpressionNode> result, FSharpRef<int> ordinal, ScalarExpression expression)
     {
-        FSharpFunc<ScalarExpression, string> visit = new VisitChild(language, id, result, ordinal);
+        FSharpFunc<ScalarExpression, string> visit = new ExpressionCollector(language, id, result, ordinal);
         // The ordinal is shared across the whole walk and is taken before any child is visited.
         // Ids are therefore numbered in pre-order, for example a binary root gets n0, its left
         // child n1 and its right child n2, while they are stored in post-order.
@@ -337,7 +358,7 @@ public static partial class ControlInspection
 
     internal static JsonNode nodeJson(ExpressionNode value)
     {
-        return obj(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("id", s(value.Id)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("op", s(value.Op)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("kind", s(value.Kind)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("reference", optText(value.Reference)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("literal", value.Literal != null ? scalar(value.Literal.Value) : null), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("children", strs(value.Children)), FSharpList<Tuple<string, JsonNode>>.Empty)))))));
+        return obj(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("id", s(value.Id)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("op", s(value.Op)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("kind", s(value.DataType)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("reference", optText(value.Reference)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("literal", value.Literal != null ? scalar(value.Literal.Value) : null), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("children", strs(value.Children)), FSharpList<Tuple<string, JsonNode>>.Empty)))))));
     }
 
     /// <summary>
@@ -388,7 +409,7 @@ public static partial class ControlInspection
     /// </summary>
     internal static Tuple<int, int> lineColumnAt(int[] starts, int at)
     {
-        int index = ArrayModule.FindIndexBack<int>(new LineStartMatcher(at), starts);
+        int index = ArrayModule.FindIndexBack<int>(new StartsAtOrBefore(at), starts);
         return new Tuple<int, int>(index + 1, at - starts[index] + 1);
     }
 

@@ -178,9 +178,9 @@ namespace Melronor.Aas
       {
         string phaseStr;
         // Any phase other than Going or Finish is written as "Ready".
-        if (iw.InitialPhase.IsWPGoing)
+        if (iw.InitialPhase.IsGoing)
           phaseStr = "Going";
-        else if (iw.InitialPhase.IsWPFinish)
+        else if (iw.InitialPhase.IsFinish)
           phaseStr = "Finish";
         else
           phaseStr = "Ready";

@@ -71,7 +71,7 @@ namespace Melronor.Aas
             }
 
             var instIdOpt = tryGetStrCi(o, Microsoft.FSharp.Collections.ListModule.OfArray(new[] { "instanceId" }));
-            bool isIrInst = instIdOpt != null && Microsoft.FSharp.Collections.ListModule.Exists(Microsoft.FSharp.Core.FuncConvert.FromFunc<IrWork, bool>(w => string.Equals(w.Label, instIdOpt.Value, StringComparison.Ordinal)), ir.Works);
+            bool isIrInst = instIdOpt != null && Microsoft.FSharp.Collections.ListModule.Exists(Microsoft.FSharp.Core.FuncConvert.FromFunc<IrWork, bool>(w => string.Equals(w.Id, instIdOpt.Value, StringComparison.Ordinal)), ir.Works);
 
             // All six tests must hold. A single extra key, a non-unit scale, a rotation, an
             // off-grid position, or an instanceId that names no IR work makes the object count as

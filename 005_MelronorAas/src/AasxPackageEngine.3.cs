@@ -74,19 +74,19 @@ namespace Melronor.Aas
             chObj["plantChannel"] = OptionToJsonValue(ch.PlantChannel);
             // Any direction that is not input is written as output.
             chObj["direction"] = global::System.Text.Json.Nodes.JsonValue.Create(
-              ch.Direction.IsInput
+              ch.Direction.IsIoDirInput
                 ? "input"
                 : "output");
             string sourceKind;
-            if (ch.SourceKind.IsPlantOrHw)
+            if (ch.SourceKind.IsIoSourcePlantOrHw)
             {
               sourceKind = "plant_or_hw";
             }
-            else if (ch.SourceKind.IsLogicalPort)
+            else if (ch.SourceKind.IsIoSourceLogicalPort)
             {
               sourceKind = "logical_port";
             }
-            else if (ch.SourceKind.IsHmiCommand)
+            else if (ch.SourceKind.IsIoSourceHmiCommand)
             {
               sourceKind = "hmi_command";
             }
@@ -97,19 +97,19 @@ namespace Melronor.Aas
             chObj["sourceKind"] = global::System.Text.Json.Nodes.JsonValue.Create(
               sourceKind);
             string dataType;
-            if (ch.DataType.IsBool)
+            if (ch.DataType.IsBooleanKind)
             {
               dataType = "BOOL";
             }
-            else if (ch.DataType.IsDint)
+            else if (ch.DataType.IsIntegerKind)
             {
               dataType = "DINT";
             }
-            else if (ch.DataType.IsReal)
+            else if (ch.DataType.IsRealKind)
             {
               dataType = "REAL";
             }
-            else if (ch.DataType.IsLreal)
+            else if (ch.DataType.IsLRealKind)
             {
               dataType = "LREAL";
             }
@@ -126,15 +126,15 @@ namespace Melronor.Aas
             chObj["physicalIoAddresses"] = global::System.Text.Json.Nodes.JsonValue.Create(
               hasAddr ? "ASSIGNED" : "UNASSIGNED");
             string polarity;
-            if (ch.Polarity.IsNo)
+            if (ch.Polarity.IsPolarityNO)
             {
               polarity = "NO";
             }
-            else if (ch.Polarity.IsNc)
+            else if (ch.Polarity.IsPolarityNC)
             {
               polarity = "NC";
             }
-            else if (ch.Polarity.IsRise)
+            else if (ch.Polarity.IsPolarityRise)
             {
               polarity = "RISE";
             }

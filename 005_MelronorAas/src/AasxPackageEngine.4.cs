@@ -90,11 +90,11 @@ namespace Melronor.Aas
                 {
                     DivergenceRecord divergence = report.FirstDivergence.Value;
                     var valueFormat = new PrintfFormat<FSharpFunc<string, FSharpFunc<bool, string>>, Unit, string, string, Tuple<string, bool>>("%s / %b");
-                    string irValue = PrintfModule.PrintFormatToStringThen(valueFormat).Invoke(divergence.IrPhase).Invoke(divergence.IrOutput);
-                    string stValue = PrintfModule.PrintFormatToStringThen(valueFormat).Invoke(divergence.StPhase).Invoke(divergence.StOutput);
+                    string irValue = PrintfModule.PrintFormatToStringThen(valueFormat).Invoke(divergence.IrValue).Invoke(divergence.IrOutput);
+                    string stValue = PrintfModule.PrintFormatToStringThen(valueFormat).Invoke(divergence.StValue).Invoke(divergence.StOutput);
                     // Divergence time is given in milliseconds and is scaled to nanoseconds to
                     // match the logicalTimeNs field.
-                    firstDivergence = buildFirstDivergence((long)divergence.Scan, divergence.TimeMs * 1000000L, divergence.WorkId, "VERIFY_ST", "VERIFY_ST_PHASE_OR_OUTPUT", 1, irValue, stValue, new JsonObject(jsonNodeOptions), new JsonObject(jsonNodeOptions), FSharpList<string>.Empty);
+                    firstDivergence = buildFirstDivergence((long)divergence.Scan, divergence.TimeMs * 1000000L, divergence.Field, "VERIFY_ST", "VERIFY_ST_PHASE_OR_OUTPUT", 1, irValue, stValue, new JsonObject(jsonNodeOptions), new JsonObject(jsonNodeOptions), FSharpList<string>.Empty);
                 }
                 else
                 {

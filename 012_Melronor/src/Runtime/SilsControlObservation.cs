@@ -36,6 +36,34 @@ namespace Melronor.Runtime
         }
 
         /// <summary>
+        /// Reports one guard outcome as a control decision, with the environment rendered as
+        /// text. Without an observer nothing happens; an observer that throws cannot change the
+        /// guard's result.
+        /// </summary>
+        internal static void observeOption(FSharpOption<FSharpFunc<ControlRuntimeDecision, Unit>> observer, int scan, string owner, FSharpOption<string> expression, FSharpMap<string, ScalarValue> environment, FSharpOption<bool> result, string reason)
+        {
+            if (observer == null)
+                return;
+            ControlRuntimeDecision decision = new ControlRuntimeDecision(
+                "scan:" + scan + "|owner:" + owner + "|guard:" + (expression == null ? "" : expression.Value),
+                scan,
+                owner,
+                "CONDITION_EVALUATION",
+                "SILS_GUARD",
+                result,
+                reason,
+                expression,
+                MapModule.OfList(ListModule.Map(ObservationTextFormatter.Instance, MapModule.ToList(environment))));
+            try
+            {
+                observer.Value.Invoke(decision);
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        /// <summary>
         /// Turns each named input into a name and text pair by wrapping the value as a literal
         /// expression and rendering it.
         /// </summary>

@@ -69,7 +69,7 @@ public static partial class XgwxDirectParser
     Dictionary<string, string> fbInstanceTypes,
     List<string> warnings)
   {
-    FSharpOption<XElement> noneValueIfNone = SeqModule.TryFind<XElement>((FSharpFunc<XElement, bool>) ElementFilter.buy, stEl.Descendants());
+    FSharpOption<XElement> noneValueIfNone = SeqModule.TryFind<XElement>((FSharpFunc<XElement, bool>) ElementFilter.Instance, stEl.Descendants());
     if (noneValueIfNone == null)
       return new Tuple<FSharpList<Rung>, FSharpList<IlInstruction>>(FSharpList<Rung>.Empty, FSharpList<IlInstruction>.Empty);
     FSharpOption<XElement> fsharpOption = noneValueIfNone;
