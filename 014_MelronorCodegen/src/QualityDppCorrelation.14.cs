@@ -92,7 +92,7 @@ namespace Melronor.Codegen {
       }
 
       public override FSharpOption<int> Invoke(QualitySpcOutcome q) {
-        return q.countOpt;
+        return q.cycleOpt;
       }
 
       internal static readonly SpcOutcomeCountSelector Instance = new SpcOutcomeCountSelector();

@@ -50,7 +50,7 @@ public static partial class QualityDppCorrelation
         // Needs at least three pairs before a correlation is computed; otherwise the option is
         // None.
         FSharpOption<double> correlation = ranges.Length >= 3
-            ? pearsonCorrelation(ListModule.ToArray(ListModule.Map(FirstOfPairSelector.FirstOfPairValue, ranges)), ListModule.ToArray(ListModule.Map(SecondOfPairSelector.SecondOfPairValue, ranges)))
+            ? ComputeCorrelation(ListModule.ToArray(ListModule.Map(FirstOfPairSelector.FirstOfPairValue, ranges)), ListModule.ToArray(ListModule.Map(SecondOfPairSelector.SecondOfPairValue, ranges)), null)
             : null;
 
         // When nothing is non-conforming, defect codes are counted across all matched items.

@@ -45,9 +45,9 @@ namespace Melronor.Codegen
             public QualitySpcOutcome(string inspectionId, FSharpOption<int> cycleOpt, FSharpOption<string> tokenIdOpt, FSharpOption<string> carrierIdOpt, FSharpOption<string> lotIdOpt, FSharpOption<string> timeBucketOpt, string regime, string characteristicName, string inspectionStage, string verdict, FSharpOption<double> measuredValueOpt, FSharpOption<double> targetValueOpt, FSharpOption<double> lowerSpecLimitOpt, FSharpOption<double> upperSpecLimitOpt, FSharpOption<double> spcZScoreOpt, FSharpOption<double> spcCpkOpt, string spcRuleViolation, string defectCode, string evidenceUri)
             {
                 this.inspectionId = inspectionId;
-                // The cycle option is stored in gen, which equality compares directly after
+                // The cycle option is stored in cycleOpt, which equality compares directly after
                 // inspectionId.
-                gen = cycleOpt;
+                this.cycleOpt = cycleOpt;
                 this.tokenIdOpt = tokenIdOpt;
                 this.carrierIdOpt = carrierIdOpt;
                 this.lotIdOpt = lotIdOpt;
@@ -78,7 +78,7 @@ namespace Melronor.Codegen
 
             /// <summary>
             /// Comparison starts with the ordinal order of inspectionId. A negative result returns
-            /// at once; every other result, including ties, is passed on with num to gah.
+            /// at once; every other result, including ties, is passed on with num to CompareOutcomeRest.
             /// </summary>
             public int CompareTo(QualityDppCorrelation.QualitySpcOutcome obj)
             {
@@ -99,7 +99,7 @@ namespace Melronor.Codegen
                     {
                         return num;
                     }
-                    return gah(this, obj, num, null);
+                    return CompareOutcomeRest(this, obj, num, null);
                 }
                 return 1;
             }
@@ -110,7 +110,7 @@ namespace Melronor.Codegen
             }
 
             /// <summary>
-            /// The comparer is passed on to gal for the remaining fields. A non-matching object
+            /// The comparer is passed on to CompareOutcomeRestWithComparer for the remaining fields. A non-matching object
             /// type throws InvalidCastException at the first cast.
             /// </summary>
             public int CompareTo(object obj, IComparer comp)
@@ -131,7 +131,7 @@ namespace Melronor.Codegen
                     {
                         return num;
                     }
-                    return gal(comp, this, qualitySpcOutcome, num, null);
+                    return CompareOutcomeRestWithComparer(comp, this, qualitySpcOutcome, num, null);
                 }
                 return 1;
             }
@@ -140,7 +140,7 @@ namespace Melronor.Codegen
             {
                 if (this != null)
                 {
-                    return gam(comp, this, null);
+                    return HashOutcome(comp, this, null);
                 }
                 return 0;
             }
@@ -155,8 +155,8 @@ namespace Melronor.Codegen
             }
 
             /// <summary>
-            /// Two outcomes are equal only if inspectionId matches ordinally and gen matches under
-            /// the supplied comparer; only then does gao get a say. Checks run cheapest first.
+            /// Two outcomes are equal only if inspectionId matches ordinally and cycleOpt matches under
+            /// the supplied comparer; only then does EqualsOutcomeRestWithComparer get a say. Checks run cheapest first.
             /// </summary>
             public bool Equals(QualityDppCorrelation.QualitySpcOutcome obj, IEqualityComparer comp)
             {
@@ -168,9 +168,9 @@ namespace Melronor.Codegen
                         {
                             // Generic equality treats two absent options as equal, and an absent
                             // option as unequal to any present one.
-                            if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, gen, obj.gen))
+                            if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, cycleOpt, obj.cycleOpt))
                             {
-                                return gao(this, obj, comp, null);
+                                return EqualsOutcomeRestWithComparer(this, obj, comp, null);
                             }
                             return false;
                         }
@@ -193,8 +193,8 @@ namespace Melronor.Codegen
             }
 
             /// <summary>
-            /// The single-argument overload defers to gar without a caller-supplied comparer, so it
-            /// can disagree with Equals(obj, comp) only if gar and gao differ.
+            /// The single-argument overload defers to AreSpcOutcomesEqual without a caller-supplied comparer, so it
+            /// can disagree with Equals(obj, comp) only if AreSpcOutcomesEqual and EqualsOutcomeRestWithComparer differ.
             /// </summary>
             public bool Equals(QualityDppCorrelation.QualitySpcOutcome obj)
             {
@@ -202,7 +202,7 @@ namespace Melronor.Codegen
                 {
                     if (obj != null)
                     {
-                        return gar(this, obj, null);
+                        return AreSpcOutcomesEqual(this, obj, null);
                     }
                     return false;
                 }

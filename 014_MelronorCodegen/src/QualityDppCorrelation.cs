@@ -25,7 +25,7 @@ public static partial class QualityDppCorrelation
     if (string.Equals(@this.inspectionId, obj.inspectionId))
     {
       // A missing cycle index (None) matches only another None.
-      if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<int>>(@this.cycleIndexOpt, obj.cycleIndexOpt))
+      if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<int>>(@this.cycleOpt, obj.cycleOpt))
       {
         if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<string>>(@this.tokenIdOpt, obj.tokenIdOpt))
         {
