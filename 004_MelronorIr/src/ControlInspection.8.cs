@@ -316,8 +316,8 @@ namespace Melronor.Ir {
   }
   
   [Serializable]
-  internal sealed partial class qo : FSharpFunc<IrProductSchema, JsonNode> {
-    internal qo() {
+  internal sealed partial class ProductSchemaJson : FSharpFunc<IrProductSchema, JsonNode> {
+    internal ProductSchemaJson() {
     }
 
     public override JsonNode Invoke(IrProductSchema x) {

@@ -19,15 +19,7 @@ public static partial class ControlInspection
         /// Single shared instance; the class holds no state, so every caller can reuse it.
         /// </summary>
         internal static readonly ProductSchemaJson Instance = new ProductSchemaJson();
-
-        /// <summary>A product schema as its name and its fields, in declaration order.</summary>
-        public override JsonNode Invoke(IrProductSchema x)
-        {
-            return ControlInspection.obj(ListModule.OfArray<Tuple<string, JsonNode>>(new Tuple<string, JsonNode>[]
-            {
-                new Tuple<string, JsonNode>("name", ControlInspection.s(x.Name)),
-                new Tuple<string, JsonNode>("fields", new JsonArray(ListModule.ToArray(ListModule.Map(FSharpFunc<IrScalarField, JsonNode>.FromConverter(ControlInspection.fieldJson), x.Fields))))
-            }));
+    }));
         }
     }
 

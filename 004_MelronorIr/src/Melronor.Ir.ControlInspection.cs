@@ -243,6 +243,24 @@ public static partial class ControlInspection
         return obj(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("id", s(x.Id)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("ownerId", s(x.OwnerId)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("name", s(x.Name)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("kind", s(x.Kind)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("dataType", s(x.DataType)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("initialValue", x.Initial != null ? scalar(x.Initial.Value) : null), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("initialValueStatus", s(x.Initial != null ? "DECLARED" : "NOT_DECLARED")), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("writer", s(x.Writer)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("retentionPolicy", s(x.RetentionPolicy)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("mappingStatus", s("REFERENCE_KERNEL_FIELD")), FSharpList<Tuple<string, JsonNode>>.Empty)))))))))));
     }
 
+    /// <summary>
+    /// An operation as JSON; operationKey is "owner:role", the key bindRecordedDecisions matches.
+    /// </summary>
+    internal static JsonNode operationJson(Operation x)
+    {
+        return obj(ListModule.OfArray(new[] {
+            new Tuple<string, JsonNode>("id", s(x.Id)),
+            new Tuple<string, JsonNode>("ownerId", s(x.OwnerId)),
+            new Tuple<string, JsonNode>("operationKey", s(x.Key)),
+            new Tuple<string, JsonNode>("stageId", s(x.StageId)),
+            new Tuple<string, JsonNode>("kind", s(x.Kind)),
+            new Tuple<string, JsonNode>("reads", strs(x.Reads)),
+            new Tuple<string, JsonNode>("writes", strs(x.Writes)),
+            new Tuple<string, JsonNode>("expressionId", optText(x.ExpressionId)),
+            new Tuple<string, JsonNode>("runtimeBinding", s(x.RuntimeBinding)),
+            new Tuple<string, JsonNode>("dependsOn", strs(x.DependsOn)) }));
+    }
+
     internal static JsonNode transactionJson(Transaction x)
     {
         return obj(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("id", s(x.id)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("kind", s(x.kind)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("sources", strs(x.sources)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("targets", strs(x.targets)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("sourceRoles", strs(x.sourceRoles)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("targetRoles", strs(x.targetRoles)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("condition", s(x.condition)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("effects", strs(x.effects)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("operationIds", strs(x.operationIds)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("atomic", JsonValue.Create(x.atomic, null)), FSharpList<Tuple<string, JsonNode>>.Empty)))))))))));

@@ -437,7 +437,7 @@ namespace Melronor.Runtime
             {
                 FSharpOption<PlantProgram> foundPlant = ListModule.TryFind<PlantProgram>(new PlantInstanceMatcher(b), plants);
                 PlantProgram plant = foundPlant != null ? foundPlant.Value : fail<PlantProgram>("Unknown Plant instance");
-                FSharpOption<PlantFeatures> features = plant.Features;
+                FSharpOption<Melronor.Ir.PlantFeatures> features = plant.Features;
                 // A plant without features has no conveyors, so every conveyor lookup for it
                 // fails.
                 FSharpOption<FSharpList<PlantConveyor>> declared = features != null ? FSharpOption<FSharpList<PlantConveyor>>.Some(features.Value.Conveyors) : null;

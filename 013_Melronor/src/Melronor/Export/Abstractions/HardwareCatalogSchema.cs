@@ -812,6 +812,32 @@ namespace Melronor.Export.Abstractions
       return (FSharpOption<HardwareCatalogSchema.VendorCatalog>) null;
     }
 
+    /// <summary>
+    /// Reads the catalog text: a top-level array of vendor objects, each parsed by parseVendor at
+    /// its array index. Text that is not JSON, a top level that is not an array, or any recorded
+    /// error gives Error with every message in order; otherwise the vendors in array order.
+    /// </summary>
+    public static FSharpResult<FSharpList<HardwareCatalogSchema.VendorCatalog>, FSharpList<string>> parseCatalogJson(string json)
+    {
+      List<string> errors = new List<string>();
+      JsonNode? root;
+      try
+      {
+        root = JsonNode.Parse(json, (JsonNodeOptions?) null, default(JsonDocumentOptions));
+      }
+      catch (JsonException ex)
+      {
+        return FSharpResult<FSharpList<HardwareCatalogSchema.VendorCatalog>, FSharpList<string>>.NewError(FSharpList<string>.Cons("Catalog is not valid JSON: " + ex.Message, FSharpList<string>.Empty));
+      }
+      if (root is JsonArray jsonArray)
+      {
+        FSharpList<HardwareCatalogSchema.VendorCatalog> catalogs = SeqModule.ToList<HardwareCatalogSchema.VendorCatalog>((IEnumerable<HardwareCatalogSchema.VendorCatalog>) SeqModule.Choose<FSharpOption<HardwareCatalogSchema.VendorCatalog>, HardwareCatalogSchema.VendorCatalog>((FSharpFunc<FSharpOption<HardwareCatalogSchema.VendorCatalog>, FSharpOption<HardwareCatalogSchema.VendorCatalog>>) HardwareCatalogSchema.VendorOptionIdentity.Instance, (IEnumerable<FSharpOption<HardwareCatalogSchema.VendorCatalog>>) SeqModule.MapIndexed<JsonNode, FSharpOption<HardwareCatalogSchema.VendorCatalog>>((FSharpFunc<int, FSharpFunc<JsonNode, FSharpOption<HardwareCatalogSchema.VendorCatalog>>>) new HardwareCatalogSchema.VendorParser(errors), (IEnumerable<JsonNode>) jsonArray)));
+        return errors.Count != 0 ? FSharpResult<FSharpList<HardwareCatalogSchema.VendorCatalog>, FSharpList<string>>.NewError(SeqModule.ToList<string>((IEnumerable<string>) errors)) : FSharpResult<FSharpList<HardwareCatalogSchema.VendorCatalog>, FSharpList<string>>.NewOk(catalogs);
+      }
+      errors.Add("The catalog must be an array; received " + HardwareCatalogSchema.describe(root));
+      return FSharpResult<FSharpList<HardwareCatalogSchema.VendorCatalog>, FSharpList<string>>.NewError(SeqModule.ToList<string>((IEnumerable<string>) errors));
+    }
+
     public static FSharpResult<Unit, FSharpList<string>> validate(
       FSharpList<HardwareCatalogSchema.VendorCatalog> catalogs)
     {

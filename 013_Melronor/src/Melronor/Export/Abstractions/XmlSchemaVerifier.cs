@@ -72,6 +72,28 @@ namespace Melronor.Export.Abstractions
         }
 
         /// <summary>
+        /// Validates the document against an XSD embedded in the given assembly under its manifest
+        /// resource name. A missing resource is reported as an error; otherwise the schema text and
+        /// document go through validateAgainstXsd.
+        /// </summary>
+        [CompilationArgumentCounts(new[] { 1, 1, 1, 1 })]
+        public static FSharpResult<Unit, FSharpList<string>> validateAgainstEmbeddedXsd(System.Reflection.Assembly assembly, string resourceName, FSharpOption<string> targetNamespace, byte[] xmlBytes)
+        {
+            using (var stream = assembly.GetManifestResourceStream(resourceName))
+            {
+                if (stream == null)
+                {
+                    return FSharpResult<Unit, FSharpList<string>>.NewError(FSharpList<string>.Cons($"Embedded XSD resource '{resourceName}' was not found in {assembly.GetName().Name}.", FSharpList<string>.Empty));
+                }
+
+                using (var reader = new System.IO.StreamReader(stream, System.Text.Encoding.UTF8))
+                {
+                    return validateAgainstXsd(reader.ReadToEnd(), targetNamespace, xmlBytes);
+                }
+            }
+        }
+
+        /// <summary>
         /// None when there are bytes to read; otherwise the message that the document is empty.
         /// </summary>
         internal static FSharpOption<string> emptyCheck(byte[] xmlBytes)
