@@ -44,7 +44,7 @@ public static partial class ControlInspection {
       FSharpList<Tuple<IrWork, IrInterlockSpec>> interlocks = IrSafetyInterlock.effectiveWorkInterlocks(ir, work);
       // Interlocks are mapped with their index so each entry can be told apart when it is turned
       // into a guard and into a JSON node from the same list.
-      FSharpList<Tuple<FSharpOption<string>, JsonNode>> interlockEntries = ListModule.MapIndexed<Tuple<IrWork, IrInterlockSpec>, Tuple<FSharpOption<string>, JsonNode>>(new InterlockEntry(source, ir, scalarBindings, starts, sourceTokens, expressions, sourceMap, work, sourceRange), interlocks);
+      FSharpList<Tuple<FSharpOption<string>, JsonNode>> interlockEntries = ListModule.MapIndexed<Tuple<IrWork, IrInterlockSpec>, Tuple<FSharpOption<string>, JsonNode>>(new InterlockToJson(source, ir, scalarBindings, starts, sourceTokens, expressions, sourceMap, work, sourceRange), interlocks);
 
       // Tag 1 maps to Going and tag 2 to Finish; every other tag falls back to Ready, which is
       // also the seed value of the retained phase slot.
@@ -74,7 +74,7 @@ public static partial class ControlInspection {
         new Tuple<string, FSharpOption<string>>("while", whileId),
         new Tuple<string, FSharpOption<string>>("skip-when", skipId)
       });
-      FSharpList<Tuple<string, FSharpOption<string>>> interlockGuards = ListModule.MapIndexed<Tuple<FSharpOption<string>, JsonNode>, Tuple<string, FSharpOption<string>>>(InterlockGuard.Instance, interlockEntries);
+      FSharpList<Tuple<string, FSharpOption<string>>> interlockGuards = ListModule.MapIndexed<Tuple<FSharpOption<string>, JsonNode>, Tuple<string, FSharpOption<string>>>(InterlockGuardKey.Instance, interlockEntries);
       // Conditions and interlock guards become guard operations in that order, when, while and
       // skip-when first, and entries the chooser drops produce no guard.
       FSharpList<string> guards = ListModule.Choose<Tuple<string, FSharpOption<string>>, string>(new GuardOperation(expressions, operations, symbolSlot, work), ListModule.Append(conditions, interlockGuards));
@@ -103,7 +103,7 @@ public static partial class ControlInspection {
       ControlInspection.addOperation(operations, work.Id, "watchdog", "B2", "EVALUATE_DECLARED_DEADLINE", list(snapshotPhaseSlot, elapsedSlot), FSharpList<string>.Empty, null, list(timerOp));
 
       FSharpList<JsonNode> tokenOps = ListModule.Map<TokenAssignOp, JsonNode>(new TokenOpToJson(source, ir, scalarBindings, starts, sourceTokens, expressions, sourceMap, work, sourceRange, declared, scope), work.TokenOps);
-      FSharpList<JsonNode> interlockNodes = ListModule.Map<Tuple<FSharpOption<string>, JsonNode>, JsonNode>(InterlockNode.Instance, interlockEntries);
+      FSharpList<JsonNode> interlockNodes = ListModule.Map<Tuple<FSharpOption<string>, JsonNode>, JsonNode>(SecondOfPair.Instance, interlockEntries);
 
       // Fields appear in this fixed order; sourceRange is JSON null when no authoring work
       // matched, and systemKind is passive only for tag 1.
@@ -132,12 +132,12 @@ public static partial class ControlInspection {
         entry("whileExpr", ControlInspection.optText(work.WhileExpr)),
         entry("skipWhenExpr", ControlInspection.optText(work.SkipWhenExpr)),
         entry("interlocks", new JsonArray(ListModule.ToArray(interlockNodes))),
-        entry("callIds", ControlInspection.strs(ListModule.Map<IrCallSpec, string>(CallId.Instance, work.Calls))),
+        entry("callIds", ControlInspection.strs(ListModule.Map<IrCallSpec, string>(CallName.Instance, work.CallBindings))),
         entry("ioSpecs", ControlInspection.strs(work.IoSpecs)),
         entry("tokenOps", new JsonArray(ListModule.ToArray(tokenOps))),
         entry("sourceRange", sourceRange != null ? ControlInspection.range(sourceRange.Value) : null),
         entry("declarationOrder", JsonValue.Create(work.DeclarationOrder)),
-        entry("sceneNodeId", ControlInspection.s(work.Scene.SceneNodeId))
+        entry("sceneNodeId", ControlInspection.s(work.MintedIds.SceneNodeId))
       }));
     }
   }

@@ -19,8 +19,6 @@ public static partial class ControlInspection
         /// Single shared instance; the class holds no state, so every caller can reuse it.
         /// </summary>
         internal static readonly ProductSchemaJson Instance = new ProductSchemaJson();
-    }));
-        }
     }
 
     [Serializable]

@@ -142,7 +142,7 @@ namespace Melronor.Codegen
           return 1;
         }
 
-        // Ordering is by token first; only when tokens compare equal does gcr decide using the
+        // Ordering is by token first; only when tokens compare equal does CompareIdentityRest decide using the
         // remaining fields. In F# option ordering None sorts before any Some, so identities
         // without a token come first.
         int tmp = global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic<global::Microsoft.FSharp.Core.FSharpOption<string>>(global::Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer, this.token, obj.token);
@@ -155,9 +155,9 @@ namespace Melronor.Codegen
           return tmp;
         }
 
-        // Reached only when the tokens compare equal; gcr supplies the tie-break on the other
+        // Reached only when the tokens compare equal; CompareIdentityRest supplies the tie-break on the other
         // fields.
-        return global::Melronor.Codegen.QualityDppCorrelation.gcr(this, obj, null);
+        return global::Melronor.Codegen.QualityDppCorrelation.CompareIdentityRest(this, obj, null);
       }
 
       public int CompareTo(object obj)
@@ -199,9 +199,9 @@ namespace Melronor.Codegen
           return tmp;
         }
 
-        // Reached only when the tokens compare equal under comp; gcs finishes the comparison with
+        // Reached only when the tokens compare equal under comp; CompareIdentityRestWithComparer finishes the comparison with
         // the same comparer.
-        return global::Melronor.Codegen.QualityDppCorrelation.gcs(comp, this, other, null);
+        return global::Melronor.Codegen.QualityDppCorrelation.CompareIdentityRestWithComparer(comp, this, other, null);
       }
 
       /// <summary>
@@ -656,7 +656,7 @@ namespace Melronor.Codegen
 
     /// <summary>
     /// Tests whether candidate position j should win over this identity: its key must outrank
-    /// ownKey and gcu must accept the pair of identities.
+    /// ownKey and IdentitiesCompatible must accept the pair of identities.
     /// </summary>
     [global::System.Serializable]
     internal sealed class RankedMatchPredicate : global::Microsoft.FSharp.Core.FSharpFunc<int, bool>
@@ -685,11 +685,11 @@ namespace Melronor.Codegen
       {
         // A candidate index j is dropped unless its key ranks strictly above this identity's own
         // key; equal rank never counts, so two identities with keys of the same rank cannot
-        // displace each other. The rank test runs first, so gcu is only called for higher-ranked
+        // displace each other. The rank test runs first, so IdentitiesCompatible is only called for higher-ranked
         // candidates.
         if (global::Melronor.Codegen.QualityDppCorrelation.productJoinRank(this.keys[j]) > global::Melronor.Codegen.QualityDppCorrelation.productJoinRank(this.ownKey))
         {
-          return global::Melronor.Codegen.QualityDppCorrelation.gcu(this.identity, this.identities[j]);
+          return global::Melronor.Codegen.QualityDppCorrelation.IdentitiesCompatible(this.identity, this.identities[j]);
         }
         else
         {

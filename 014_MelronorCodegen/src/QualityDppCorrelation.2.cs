@@ -109,7 +109,7 @@ public static partial class QualityDppCorrelation
   /// <summary>
   /// Tries three rules in order and returns only when exactly one work matches. The rules are a
   /// single qualified match, a single match ending in "." + input, and among several suffix matches
-  /// a single one that passes ActiveSystemGate. Zero matches or a tie throws.
+  /// a single one that passes ActiveSystemFilter. Zero matches or a tie throws.
   /// </summary>
   internal static IrWork ResolveWorkStrict(ControlProjectIr ir, string input, Unit unitVar)
   {
@@ -125,7 +125,7 @@ public static partial class QualityDppCorrelation
     // narrow.
     if (dotMatches.Length > 1)
     {
-      FSharpList<IrWork> active = ListModule.Filter<IrWork>(new ActiveSystemGate(ir), dotMatches);
+      FSharpList<IrWork> active = ListModule.Filter<IrWork>(new ActiveSystemFilter(ir), dotMatches);
       if (!active.IsEmpty && active.Tail.IsEmpty)
         return active.Head;
     }

@@ -213,7 +213,7 @@ namespace Melronor.Codegen
             double nominalMs;
             if (matchValue != null) {
                 var w = matchValue;
-                nominalMs = QualityDppCorrelation.effectiveNominalDurationMs(w.Value);
+                nominalMs = global::Melronor.Ir.ClosedInitialGuard.effectiveClosedDurationMs(w.Value);
             }
             else {
                 nominalMs = 100;
@@ -346,7 +346,7 @@ namespace Melronor.Codegen
             FSharpOption<string> workAction;
             if (obs.faultCode > 0) {
                 FSharpFunc<int, FSharpFunc<string, string>> faultFormat = PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<string, string>>>(new Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<int, FSharpFunc<string, string>>, Unit, string, string, global::System.Tuple<int, string>>("FAULT_%d_AT_%s"));
-                workAction = FSharpOption<string>.Some(FSharpFunc<int, string>.InvokeFast<string>(new QualityDppCorrelation.CurriedIntStringFunc(faultFormat), obs.faultCode, obs.workId));
+                workAction = FSharpOption<string>.Some(FSharpFunc<int, string>.InvokeFast<string>(new CodegenEngine.IntStringResultCurry(faultFormat), obs.faultCode, obs.workId));
             }
             else if (obs.microStopRetry) {
                 FSharpFunc<string, string> retryFormat = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("MANUAL_RETRY_AT_%s"));

@@ -319,6 +319,6 @@ public static partial class QualityDppCorrelation {
             val,
             FSharpOption<double>.Some(baseOff), FSharpOption<double>.Some(Math.Round(Math.Max(10, val - baseOff), 2)),
             FSharpOption<double>.Some(1), 0, false, 0,
-            FSharpFunc<int, string>.InvokeFast<string>(new IntStringCurryThree(Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<string, string>>>(new Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<int, FSharpFunc<string, string>>, Microsoft.FSharp.Core.Unit, string, string, Tuple<int, string>>("scenario://xg5000-demokit/cycle-%02d/%s"))), cyc, w.Id.Split([ '.' ]).Last())));
+            FSharpFunc<int, string>.InvokeFast<string>(new CodegenEngine.IntStringResultCurry(Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<string, string>>>(new Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<int, FSharpFunc<string, string>>, Microsoft.FSharp.Core.Unit, string, string, Tuple<int, string>>("scenario://xg5000-demokit/cycle-%02d/%s"))), cyc, w.Id.Split([ '.' ]).Last())));
     }
 }

@@ -34,17 +34,22 @@ namespace Melronor.Runtime
         this.duration = (double)program.PeriodNs / 1000000000.0;
         FSharpMap<string, PlantValue> safeOutputs = MapModule.OfList<string, PlantValue>(ListModule.Map<PlantPort, Tuple<string, PlantValue>>(PortSafeValuePairer.Instance, this.actuatorPorts));
         FSharpMap<string, PlantAxisState> axes = MapModule.OfList<string, PlantAxisState>(ListModule.Map<PlantAxis, Tuple<string, PlantAxisState>>(InitialAxisStatePairer.Instance, program.Axes));
+        FSharpOption<PlantFeatureState> features = null;
+        PlantTransportResult transport = null;
+        // Transport features (pneumatics, conveyors) start from the same safe output image and
+        // add their joints, sensors and outputs to the axes' own. Their axis states come first,
+        // since a pneumatic joint is read from the axis state of its JointId.
+        if (program.Features != null)
+        {
+          transport = PlantTransportRuntime.initialize(program, new PlantOutputImage(runId, program.IrSha256, 0L, safeOutputs));
+          features = FSharpOption<PlantFeatureState>.Some(transport.State);
+          axes = mergeMaps(axes, transport.AxisStates);
+        }
         FSharpMap<string, PlantJointState> joints = getJoints(program, axes);
         FSharpMap<string, bool> sensors = getSensors(program, joints);
         FSharpMap<string, PlantValue> sensorOutputs = getSensorOutputs(program, this.ports, axes, sensors, MapModule.Empty<string, FSharpList<PlantDisturbance>>());
-        FSharpOption<PlantFeatureState> features = null;
-        // Transport features (pneumatics, conveyors) start from the same safe output image and
-        // add their joints, sensors and outputs to the axes' own.
-        if (program.Features != null)
+        if (transport != null)
         {
-          PlantTransportResult transport = PlantTransportRuntime.initialize(program, new PlantOutputImage(runId, program.IrSha256, 0L, safeOutputs));
-          features = FSharpOption<PlantFeatureState>.Some(transport.State);
-          axes = mergeMaps(axes, transport.AxisStates);
           joints = mergeMaps(joints, transport.Joints);
           sensors = mergeMaps(sensors, transport.Sensors);
           sensorOutputs = mergeMaps(sensorOutputs, transport.Outputs);
