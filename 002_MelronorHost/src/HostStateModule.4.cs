@@ -455,11 +455,11 @@ namespace Melronor.Host
             string value_4 = "CANCELLED";
             this_4[key_4] = JsonValue.Create<string>(value_4, null);
             resultObj["error"] = publicError.DeepClone();
-            jobEntry.ResultSummary = FSharpOption<JsonObject>.Some(resultObj);
-            jobEntry.State = "CANCELLED";
-            jobEntry.AutoAdoptEligible = false;
+            jobEntry.resultSummary = FSharpOption<JsonObject>.Some(resultObj);
+            jobEntry.state = "CANCELLED";
+            jobEntry.autoAdoptEligible = false;
             HostSerializers.BgJobEntry bgJobEntry = jobEntry;
-            bgJobEntry.UpdatedAt = DateTime.UtcNow.ToString("o");
+            bgJobEntry.updatedAt = DateTime.UtcNow.ToString("o");
             publicErrorDetail.contents = FSharpOption<JsonObject>.Some(publicError);
             return FSharpChoice<T, Tuple<string, string, string>>.NewChoice2Of2(new Tuple<string, string, string>("REJECTED", code, message));
         }

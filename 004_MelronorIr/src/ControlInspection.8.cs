@@ -15,8 +15,8 @@ namespace Melronor.Ir {
       // The id combines the group uid with the edge index, formatted with the invariant culture so
       // it is the same on every locale. Two edges in one group differ only by the index.
       string transactionId = "edge:" + edge.Uid + ":" + edge.EdgeIndex.ToString(null, CultureInfo.InvariantCulture);
-      FSharpList<string> sources = ListModule.Map<EndpointItem, string>(pl.ctj, edge.Sources);
-      FSharpList<string> targets = ListModule.Map<EndpointItem, string>(pm.ctk, edge.Targets);
+      FSharpList<string> sources = ListModule.Map<EndpointItem, string>(EndpointRefOf.Instance, edge.Sources);
+      FSharpList<string> targets = ListModule.Map<EndpointItem, string>(EndpointRefOf.Instance, edge.Targets);
       string startMode;
       // An explicit reset takes priority over the transfer flag. An edge with both bal and baj set
       // is treated as a reset for both the start mode and the effects.
@@ -30,24 +30,24 @@ namespace Melronor.Ir {
       ListCollector<string> readCollector = default;
       // Every source endpoint is read. A transfer edge also reads a second set derived from the
       // sources, so the token state it moves is in the read set.
-      readCollector.AddMany(ListModule.Map<string, string>(pp.ctl, selectOwners(ir, sources)));
+      readCollector.AddMany(ListModule.Map<string, string>(PhaseSlotId.Instance, selectOwners(ir, sources)));
       if (edge.IsTransfer) {
-        readCollector.AddMany(ListModule.Map<string, string>(pq.ctm, selectOwners(ir, sources)));
+        readCollector.AddMany(ListModule.Map<string, string>(new NamedSlotId("tokenRootId"), selectOwners(ir, sources)));
       }
       // Distinct removes duplicates that come from overlapping endpoint lists or repeated
       // derivations, keeping first-seen order.
       FSharpList<string> reads = ListModule.Distinct<string>(readCollector.Close());
       ListCollector<string> writeCollector = default;
-      writeCollector.AddMany(ListModule.Map<string, string>(pr.ctn, selectOwners(ir, targets)));
+      writeCollector.AddMany(ListModule.Map<string, string>(new NamedSlotId("next.phase"), selectOwners(ir, targets)));
       if (edge.IsReset) {
         // Reset edges write back to their sources, so a reset's sources appear in both the read
         // and the write sets.
-        writeCollector.AddMany(ListModule.Map<string, string>(pt.cto, selectOwners(ir, sources)));
+        writeCollector.AddMany(ListModule.Map<string, string>(new NamedSlotId("next.phase"), selectOwners(ir, sources)));
       }
       if (edge.IsTransfer) {
         // A transfer clears the sources and starts the targets, so it writes state for both lists
         // together.
-        writeCollector.AddMany(ListModule.Map<string, string>(pu.ctp, selectOwners(ir, ListModule.Append<string>(sources, targets))));
+        writeCollector.AddMany(ListModule.Map<string, string>(new NamedSlotId("tokenRootId"), selectOwners(ir, ListModule.Append<string>(sources, targets))));
       }
       FSharpList<string> writes = ListModule.Distinct<string>(writeCollector.Close());
       // The operation id returned here is the only operation linked to this transaction.
@@ -68,8 +68,8 @@ namespace Melronor.Ir {
         edge.Op.Symbol,
         sources,
         targets,
-        ListModule.Map<EndpointItem, string>(pv.ctq, edge.Sources),
-        ListModule.Map<EndpointItem, string>(px.ctr, edge.Targets),
+        ListModule.Map<EndpointItem, string>(EndpointRoleOf.Instance, edge.Sources),
+        ListModule.Map<EndpointItem, string>(EndpointRoleOf.Instance, edge.Targets),
         sourceCondition,
         effects,
         FSharpList<string>.Cons(operationId, FSharpList<string>.Empty),
@@ -84,8 +84,8 @@ namespace Melronor.Ir {
         new Tuple<string, JsonNode>("operator", s(edge.Op.Symbol)),
         new Tuple<string, JsonNode>("sources", strs(sources)),
         new Tuple<string, JsonNode>("targets", strs(targets)),
-        new Tuple<string, JsonNode>("sourceRoles", strs(ListModule.Map<EndpointItem, string>(py.cts, edge.Sources))),
-        new Tuple<string, JsonNode>("targetRoles", strs(ListModule.Map<EndpointItem, string>(pz.ctt, edge.Targets))),
+        new Tuple<string, JsonNode>("sourceRoles", strs(ListModule.Map<EndpointItem, string>(EndpointRoleOf.Instance, edge.Sources))),
+        new Tuple<string, JsonNode>("targetRoles", strs(ListModule.Map<EndpointItem, string>(EndpointRoleOf.Instance, edge.Targets))),
         new Tuple<string, JsonNode>("sourceMode", s(sources.Length > 1 ? "AND" : "SINGLE")),
         new Tuple<string, JsonNode>("targetMode", s(targets.Length > 1 ? "ATOMIC_FORK" : "SINGLE")),
         new Tuple<string, JsonNode>("scope", s(edge.Scope)),

@@ -511,7 +511,7 @@ namespace Melronor.Ir
             {
                 id =
                     Melronor.Core.GuardExpressions
-                        .canonicalReferenceText(
+                        .referenceText(
                             qualified.Value);
             }
             else
@@ -535,8 +535,8 @@ namespace Melronor.Ir
                     FuncConvert.FromFunc(
                         (IrWork w) =>
                             string.Equals(w.Id, id) ||
-                            string.Equals(w.NodeId, qualifiedId)),
-                    ir.Work);
+                            string.Equals(w.QualifiedId, qualifiedId)),
+                    ir.Works);
 
             if (first.TailOrNull != null &&
                 first.TailOrNull.TailOrNull == null)
@@ -585,9 +585,9 @@ namespace Melronor.Ir
 
             return require(
                 TypedInput.evaluateExecutionGuard(
-                    program.Ir.ControlEntityPaths,
+                    program.Ir.LanguageVersion,
                     environment,
-                    program.CompiledExecutionGuards[
+                    program.Guards[
                         work.Id + "\n" + source]));
         }
 
@@ -608,7 +608,7 @@ namespace Melronor.Ir
                             environment,
                             item.Item1,
                             false,
-                            item.Item2.Guard)),
+                            FSharpOption<string>.Some(item.Item2.Expr))),
                 IrSafetyInterlock
                     .effectiveWorkInterlocks(
                         program.Ir,
@@ -671,7 +671,7 @@ namespace Melronor.Ir
                     w.Id + "\n" + guard,
                     require(
                         TypedInput.compileExecutionGuard(
-                            ir.ControlEntityPaths,
+                            ir.LanguageVersion,
                             IrInputBindings.workScope(w),
                             bindings,
                             guard))));

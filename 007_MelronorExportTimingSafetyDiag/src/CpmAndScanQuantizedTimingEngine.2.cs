@@ -31,7 +31,7 @@ public static partial class CpmAndScanQuantizedTimingEngine {
             int callHops = matchValue_1.Item1;
             // Predecessors are filtered, turned into chain entries through recursion, and sorted
             // by NegatedCycleScore, so the head of the list is the worst chain.
-            FSharpList<Tuple<int, int, int, double, FSharpList<string>, string>> critPrec = ListModule.SortBy<Tuple<int, int, int, double, FSharpList<string>, string>, Tuple<double, string>>(new NegatedCycleScore(scan), ListModule.Map<string, Tuple<int, int, int, double, FSharpList<string>, string>>(new CycleEntryBuilder(scan, rowById, workById, statsOf, memo, id, skipHops, d1, callHops), ListModule.Filter<string>(new PredecessorRowFilter(rowById, row), row.Predecessors)));
+            FSharpList<Tuple<int, int, int, double, FSharpList<string>, string>> critPrec = ListModule.SortBy<Tuple<int, int, int, double, FSharpList<string>, string>, Tuple<double, string>>(new NegatedCostRanker(scan), ListModule.Map<string, Tuple<int, int, int, double, FSharpList<string>, string>>(new CycleEntryBuilder(scan, rowById, workById, statsOf, memo, id, skipHops, d1, callHops), ListModule.Filter<string>(new TightPredecessorTest(rowById, row), row.Predecessors)));
             int hops;
             int hopsCall_1;
             int hopsSkip;
@@ -77,13 +77,13 @@ public static partial class CpmAndScanQuantizedTimingEngine {
         // The scan period is clamped to at least 1 ms, so a zero or negative ScanPeriodMs still
         // yields a usable divisor and sort key.
         int scan = Math.Max(1, ir.ScanPeriodMs);
-        FSharpMap<string, SharedCpmRow> rowById = MapModule.OfList<string, SharedCpmRow>(ListModule.Map<SharedCpmRow, Tuple<string, SharedCpmRow>>(RowByWorkIdKeyer.RowByWorkIdKeyerInstance, cpm.Rows));
-        FSharpMap<string, IrWork> workById = MapModule.OfList<string, IrWork>(ListModule.Map<IrWork, Tuple<string, IrWork>>(WorkByIdKeyer.WorkByIdKeyerInstance, ir.Works));
+        FSharpMap<string, SharedCpmRow> rowById = MapModule.OfList<string, SharedCpmRow>(ListModule.Map<SharedCpmRow, Tuple<string, SharedCpmRow>>(RowByWorkIdSelector.Instance, cpm.Rows));
+        FSharpMap<string, IrWork> workById = MapModule.OfList<string, IrWork>(ListModule.Map<IrWork, Tuple<string, IrWork>>(WorkByIdSelector.Instance, ir.Works));
         FSharpFunc<IrWork, Tuple<int, double>> statsOf = callChainStats(ir, durationOverrides);
         Dictionary<string, Tuple<int, int, int, double, FSharpList<string>>> memo = new Dictionary<string, Tuple<int, int, int, double, FSharpList<string>>>();
         // Only rows accepted by CriticalRowFilter are walked; they are sorted by a scan-dependent
         // key and the head becomes the reported chain. All of these walks share one memo table.
-        FSharpList<Tuple<int, int, int, double, FSharpList<string>, string>> criticalChains = ListModule.SortBy<Tuple<int, int, int, double, FSharpList<string>, string>, Tuple<double, string>>(new CycleSortKey(scan), ListModule.Map<SharedCpmRow, Tuple<int, int, int, double, FSharpList<string>, string>>(new CycleEntryMapper(scan, rowById, workById, statsOf, memo), ListModule.Filter<SharedCpmRow>(new CriticalRowFilter(cpm), cpm.Rows)));
+        FSharpList<Tuple<int, int, int, double, FSharpList<string>, string>> criticalChains = ListModule.SortBy<Tuple<int, int, int, double, FSharpList<string>, string>, Tuple<double, string>>(new NegatedCostSelector(scan), ListModule.Map<SharedCpmRow, Tuple<int, int, int, double, FSharpList<string>, string>>(new CycleEntryMapper(scan, rowById, workById, statsOf, memo), ListModule.Filter<SharedCpmRow>(new FinishesAtHorizonTest(cpm.CriticalPathMs), cpm.Rows)));
         int hops;
         int hopsCall;
         int hopsSkip;
@@ -133,13 +133,13 @@ public static partial class CpmAndScanQuantizedTimingEngine {
             new Tuple<string, JsonNode>("criticalHops", JsonValue.Create(ct.criticalHops)),
             new Tuple<string, JsonNode>("scanOverheadMs", JsonValue.Create(ct.scanOverheadMs)),
             new Tuple<string, JsonNode>("scanQuantizedCtMs", JsonValue.Create(ct.scanQuantizedCtMs)),
-            new Tuple<string, JsonNode>("criticalHopPath", array(SeqModule.Map<string, JsonNode>(HopPathNodeSelector.JsonStringNodeFactoryInstance, ct.criticalHopPath))),
+            new Tuple<string, JsonNode>("criticalHopPath", array(SeqModule.Map<string, JsonNode>(StringToJsonValueConverter.Instance, ct.criticalHopPath))),
             new Tuple<string, JsonNode>("hopModel", JsonValue.Create(hopModel)),
             new Tuple<string, JsonNode>("evidenceScope", JsonValue.Create("IR_DERIVED_NOMINAL_SCHEDULE")),
             new Tuple<string, JsonNode>("runtimeStatus", JsonValue.Create("NOT_RUN")),
             new Tuple<string, JsonNode>("physicalStatus", JsonValue.Create("NOT_RUN"))
         });
-        return obj(patternInput);
+        return CreateJsonObject(patternInput);
     }
 
     /// <summary>
@@ -282,7 +282,7 @@ public static partial class CpmAndScanQuantizedTimingEngine {
 
         // Successor ids are deduplicated so a work reached by several edge groups is added once
         // per entry.
-        FSharpList<string> succIds = ListModule.Distinct<string>(ListModule.Collect<IrEdgeGroup, FSharpList<string>, string>(new EdgeGroupTargets(resolve, candidateWorkSet, entry), ListModule.Filter<IrEdgeGroup>(EdgeGroupPredicate.Instance, ir.Edges)));
+        FSharpList<string> succIds = ListModule.Distinct<string>(ListModule.Collect<IrEdgeGroup, string>(new EdgeGroupTargets(resolve, candidateWorkSet, entry), ListModule.Filter<IrEdgeGroup>(EdgeGroupPredicate.Instance, ir.Edges)));
         if (succIds.TailOrNull == null) {
             return w;
         }

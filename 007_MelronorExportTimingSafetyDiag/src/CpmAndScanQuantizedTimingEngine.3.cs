@@ -61,7 +61,7 @@ namespace Melronor.Export.TimingSafetyDiag {
                     var baseDone_1 = acyclicToRelax.HeadOrDefault;
                     // Early start is the largest early finish among predecessors, or 0 with none.
                     // For example, predecessors finishing at 120 and 80 give a start of 120.
-                    var fwdBase = ListModule.Fold<double, double>(MaxDoubleCombiner.Instance, 0, ListModule.Map<string, double>(new EarlyFinishLookup(earlyAfter), FindPredecessorIds(sortedBackEdgesList, baseDone_1)));
+                    var fwdBase = ListModule.Fold<double, double>(MaxDoubleCombiner.Instance, 0, ListModule.Map<string, double>(new EarlyFinishLookup(earlyAfter), PredecessorIds(sortedBackEdgesList, baseDone_1)));
                     var w_ = ListModule.Find<IrWork>(new WorkIdMatcher(baseDone_1), nodes);
                     // The empty set passed here means no caller context. The result is cached in
                     // memo, and the backward pass reads durations only from that cache, so every
@@ -92,7 +92,7 @@ namespace Melronor.Export.TimingSafetyDiag {
             var backwardPassXs1 = backwardPassXs.TailOrNull;
             while (backwardPassXs1 != null) {
                 var baseDone_2 = backwardPassXs.HeadOrDefault;
-                var succIdsForBase = FindSuccessorIds(sortedBackEdgesList, baseDone_2);
+                var succIdsForBase = SuccessorIds(sortedBackEdgesList, baseDone_2);
                 var Xs01 = ListModule.Map<string, double>(new LateStartLookup(lateStart), succIdsForBase);
                 double refinedLateDone;
                 // A work without successors must finish by the horizon. Otherwise its late finish
@@ -224,7 +224,7 @@ namespace Melronor.Export.TimingSafetyDiag {
             // The total instance count is the sum of the three counts.
             var requiredInstances_1 = requiredInstances + cpmRequiredInstances + activeCount;
             var bestExceedance1 = 
-                QuantizeScanExceedance(num_1, requiredInstances, cpmRequiredInstances, activeCount, bestExceedance);
+                QuantizedScanOverheadMs(num_1, requiredInstances, cpmRequiredInstances, activeCount, bestExceedance);
             // Cycle time is the horizon plus the quantized scan exceedance.
             var scanCycle = new ScanQuantizedCycleTime(cpm, num_1, requiredInstances, cpmRequiredInstances, activeCount, requiredInstances_1, bestExceedance1, cpm + bestExceedance1, scanPeakCriticalPath)
                 ;

@@ -320,7 +320,7 @@ public static partial class CpmAndScanQuantizedTimingEngine
             }
             else
             {
-                return !CpmAndScanQuantizedTimingEngine.axh(ir, isV2, activeSet, w.SystemName);
+                return !CpmAndScanQuantizedTimingEngine.IsActiveRoleSystem(ir, isV2, activeSet, w.SystemName);
             }
             return false;
         }
@@ -650,7 +650,7 @@ public static partial class CpmAndScanQuantizedTimingEngine
             }
             // Other works continue the chain through axk, carrying the observed work id as the
             // stop point and visitedNext as the set already seen.
-            return CpmAndScanQuantizedTimingEngine.axk(ir, durationOverrides, resolve, candidateWorkSet, visitedNext, irWork, FSharpOption<string>.Some(obsWorkId));
+            return CpmAndScanQuantizedTimingEngine.ChainDurationMs(ir, durationOverrides, resolve, candidateWorkSet, visitedNext, irWork, FSharpOption<string>.Some(obsWorkId));
         }
     }
 

@@ -45,7 +45,7 @@ public static partial class CpmAndScanQuantizedTimingEngine
         internal NegatedCostSelector(int scan) { this.scan = scan; }
 
         public override Tuple<double, string> Invoke(Tuple<int, int, int, double, FSharpList<string>, string> t)
-            => Tuple.Create(-axq(scan, t.Item1, t.Item2, t.Item3, t.Item4), t.Item6);
+            => Tuple.Create(-QuantizedScanOverheadMs(scan, t.Item1, t.Item2, t.Item3, t.Item4), t.Item6);
     }
 
     /// <summary>
@@ -130,7 +130,7 @@ public static partial class CpmAndScanQuantizedTimingEngine
     }
 
     /// <summary>
-    /// Same ranking as NegatedCostSelector, both built from axq with the same scan period.
+    /// Same ranking as NegatedCostSelector, both built from QuantizedScanOverheadMs with the same scan period.
     /// </summary>
     [Serializable]
     internal sealed class NegatedCostRanker : FSharpFunc<Tuple<int, int, int, double, FSharpList<string>, string>, Tuple<double, string>>
@@ -140,7 +140,7 @@ public static partial class CpmAndScanQuantizedTimingEngine
         internal NegatedCostRanker(int scan) { this.scan = scan; }
 
         public override Tuple<double, string> Invoke(Tuple<int, int, int, double, FSharpList<string>, string> t)
-            => Tuple.Create(-axq(scan, t.Item1, t.Item2, t.Item3, t.Item4), t.Item6);
+            => Tuple.Create(-QuantizedScanOverheadMs(scan, t.Item1, t.Item2, t.Item3, t.Item4), t.Item6);
     }
 
     /// <summary>

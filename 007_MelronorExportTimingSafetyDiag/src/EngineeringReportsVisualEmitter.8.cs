@@ -6,6 +6,7 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 using Melronor.Export.Abstractions;
 using Melronor.Ir;
+using Microsoft.FSharp.Collections;
 
 namespace Melronor.Export.TimingSafetyDiag;
 
@@ -33,11 +34,11 @@ public static partial class EngineeringReportsVisualEmitter
         // An empty override map is passed, so the CPM analysis runs on the IR durations alone.
         // When the analysis yields nothing, the critical set and w_crit map stay empty and every
         // work counts as non-critical.
-        var cpmA = CpmAndScanQuantizedTimingEngine.tryAnalyzeProductionCpm(ir, new Dictionary<string, double>(StringComparer.Ordinal), true);
-        HashSet<string> cSet = cpmA is { } cp ? new HashSet<string>(cp.Cpm2.CriticalWorkIds, StringComparer.Ordinal) : new HashSet<string>(StringComparer.Ordinal);
+        var cpmA = CpmAndScanQuantizedTimingEngine.tryAnalyzeProductionCpm(ir, MapModule.Empty<string, double>(), true);
+        HashSet<string> cSet = cpmA.IsOk ? new HashSet<string>(cpmA.ResultValue.Cpm2.CriticalWorkIds, StringComparer.Ordinal) : new HashSet<string>(StringComparer.Ordinal);
         // Negative w_crit values from the CPM rows are clamped to 0, so they never draw a critical
         // bar.
-        var wMap = cpmA is { } cp2 ? cp2.Cpm2.Rows.ToDictionary(row => row.WorkId, row => Math.Max(0.0, row.W), StringComparer.Ordinal) : new Dictionary<string, double>(StringComparer.Ordinal);
+        var wMap = cpmA.IsOk ? cpmA.ResultValue.Cpm2.Rows.ToDictionary(row => row.WorkId, row => Math.Max(0.0, row.W), StringComparer.Ordinal) : new Dictionary<string, double>(StringComparer.Ordinal);
         Dictionary<string, IrWork> wById = ir.Works.ToDictionary(ww => ww.WorkId, StringComparer.Ordinal);
         // The scan period is clamped to at least 1 ms so the scan-quantized p95 never divides by
         // zero.

@@ -272,7 +272,7 @@ namespace Melronor.Export.TimingSafetyDiag {
         Tuple<int, TimingAndHandshakeEmitter.Chart> entry = tailOrNull.HeadOrDefault;
         int position = entry.Item1;
         TimingAndHandshakeEmitter.Chart item = entry.Item2;
-        string svg = TimingAndHandshakeEmitter.timingSvg(ir, normalized, item);
+        string svg = TimingAndHandshakeEmitter.timingSvgCore(ir, normalized, item, false);
         Tuple<string, JsonObject, string> exports = TimingAndHandshakeEmitter.waveExports(item);
         JsonObject waveDrom = exports.Item2;
         string mermaid = exports.Item3;
@@ -340,7 +340,7 @@ namespace Melronor.Export.TimingSafetyDiag {
         List<EngineeringArtifact> svgArtifacts = engineeringArtifacts;
         // The top-level SVG always shows the first selected chart only; with segment_id ALL the
         // other segments appear only in the per-segment files.
-        string svg = TimingAndHandshakeEmitter.timingSvg(ir, normalized, charts.Head);
+        string svg = TimingAndHandshakeEmitter.timingSvgCore(ir, normalized, charts.Head, true);
         svgArtifacts.Add(new EngineeringArtifact("timing_iso7200.svg", "image/svg+xml", EngineeringCommon.utf8.GetBytes(svg.Replace("\r\n", "\n"))));
       }
       return new EngineeringExport(report, SeqModule.ToList<EngineeringArtifact>(engineeringArtifacts));

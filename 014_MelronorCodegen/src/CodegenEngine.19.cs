@@ -46,14 +46,12 @@ namespace Melronor.Codegen
                 // member run.
                 var capacity = Math.Max(1, zm.Capacity);
                 // Members not found among the works are dropped and duplicates kept once. Sorting
-                // by file path, then start position, gives a stable order, and earlier members win
-                // picks.
+                // by declaration order gives a stable order, and earlier members win picks.
                 var members = zm.Members
                     .Where(worksById.ContainsKey)
                     .Select(m => worksById[m])
                     .DistinctBy(w => w.Id)
-                    .OrderBy(w => w.Source.FilePath, StringComparer.Ordinal)
-                    .ThenBy(w => w.Source.StartPos)
+                    .OrderBy(w => w.DeclarationOrder)
                     .ToList();
                 sb.AppendLine($"(* Zone Mutex: {zm.Name} [capacity={capacity}] *)");
                 // The counter restarts every scan and counts only members in phase 1, before any

@@ -111,7 +111,7 @@ namespace Melronor.Codegen
                 string safeWName = safeStId(w.Id);
                 // Phase is encoded as 0=Ready, 1=Going, 2=Finish; a work starting as Going gets 1,
                 // one starting as Finished gets 2, otherwise 0.
-                int phaseInt = w.InitialPhase.IsGoing ? 1 : (w.InitialPhase.IsFinished ? 2 : 0);
+                int phaseInt = w.InitialPhase.IsGoing ? 1 : (w.InitialPhase.IsFinish ? 2 : 0);
                 string initFinished = w.InitialFinished ? "TRUE" : "FALSE";
                 int workWatchdogMs = getWorkWatchdogMs(w);
                 // The binding is looked up by the work's position in ir.Works as well as its Id,

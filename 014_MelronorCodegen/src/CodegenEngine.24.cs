@@ -117,7 +117,7 @@ namespace Melronor.Codegen {
     internal static string ToInputOrConstName(global::Melronor.Ir.ControlProjectIr ir, global::Melronor.Ir.ScalarBinding field) {
       // A binding counts as input if its category is observe or it matches a project variable;
       // every other binding gets the CONST_ prefix.
-      var isInput = field.Category == "observe" || Microsoft.FSharp.Collections.ListModule.Exists<global::Melronor.Ir.IrScopedVariable>(new VariableMatchesBinding(field), ir.Variables);
+      var isInput = field.Category == "observe" || Microsoft.FSharp.Collections.ListModule.Exists<global::Melronor.Ir.IrScopedVariable>(new global::Melronor.Ir.ClosedInitialGuard.VariableNamed(field.QualifiedName), ir.Variables);
       var prefix = isInput ? "INPUT_" : "CONST_";
       return prefix + CodegenEngine.safeStId(field.QualifiedName);
     }
@@ -128,7 +128,7 @@ namespace Melronor.Codegen {
           var boundReference = (global::Melronor.Ir.ScalarExpression.ScalarBoundReference)expression;
           var name = boundReference.Item1;
           // The first binding whose name matches wins; later duplicates are ignored.
-          var source = Microsoft.FSharp.Collections.ListModule.TryFind<global::Melronor.Ir.ScalarBinding>(new BindingNameMatches(name), bindings);
+          var source = Microsoft.FSharp.Collections.ListModule.TryFind<global::Melronor.Ir.ScalarBinding>(new global::Melronor.Ir.ClosedInitialGuard.BindingMatchesName(name), bindings);
           if (null != source) {
             var field = source.Value;
             if (field.Category == "variable" || field.Category == "observe") {
@@ -137,7 +137,7 @@ namespace Melronor.Codegen {
               return "SNAP_" + CodegenEngine.safeStId(name);
             }
             else if (field.Category == "work") {
-              var workItem = Microsoft.FSharp.Collections.ListModule.Find<global::Melronor.Ir.IrWork>(new WorkBindingMatcher(field), ir.Works);
+              var workItem = Microsoft.FSharp.Collections.ListModule.Find<global::Melronor.Ir.IrWork>(new global::Melronor.Ir.ClosedInitialGuard.WorkNamed(field.QualifiedName), ir.Works);
               // A work reference reads as a boolean test on its phase snapshot; phase value 2 is
               // the finished phase, matching the initial value written for works that start
               // finished.

@@ -299,7 +299,7 @@ namespace Melronor.Codegen
 
             public override bool Invoke(IrEdgeGroup ed)
             {
-                return CodegenEngine.iwh(ed);
+                return CodegenEngine.EdgeHasReplica(ed);
             }
 
             /// <summary>
@@ -330,7 +330,7 @@ namespace Melronor.Codegen
                 // The map indexer throws KeyNotFoundException when the Ref is not a key. Only pass
                 // items that have already passed a ContainsKey check, such as the one in
                 // ExitRoleWorkFilter.
-                return CodegenEngine.iwd(ed, worksById[t.Ref]);
+                return CodegenEngine.isWeightGateStrict(ed, worksById[t.Ref]);
             }
         }
 

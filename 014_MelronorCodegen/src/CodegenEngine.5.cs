@@ -13,7 +13,7 @@ namespace Melronor.Codegen {
       // so works reached through a call are always checked.
       if (isTwoHopOrDeeper ? pw.WhenExpr != null || pw.SkipWhenExpr != null || pw.WhileExpr != null : false)
       {
-        ivh(reasons, $"2-Hop 하위 장치 Work '{pw.QualifiedId}'의 when/skip when/while 조건 가드");
+        AddReason(reasons, $"2-Hop 하위 장치 Work '{pw.QualifiedId}'의 when/skip when/while 조건 가드");
       }
       FSharpList<global::System.Tuple<global::Melronor.Ir.IrCallSpec, string, FSharpList<int>>> callList = resolveCallSpecs(ir, pw);
       // An F# list's tail is null only on the empty list, so this loop runs once per element; the
@@ -26,15 +26,15 @@ namespace Melronor.Codegen {
         global::Melronor.Ir.IrCallSpec call = entry.Item1;
         if (call.WhenExpr != null)
         {
-          ivh(reasons, $"하위 Call '{call.CallId}'의 when 가드");
+          AddReason(reasons, $"하위 Call '{call.CallId}'의 when 가드");
         }
         if (call.WhileExpr != null)
         {
-          ivh(reasons, $"하위 Call '{call.CallId}'의 while 가드");
+          AddReason(reasons, $"하위 Call '{call.CallId}'의 while 가드");
         }
         if (call.ReuseCompleted)
         {
-          ivh(reasons, $"하위 Call '{call.CallId}'의 reuse completed");
+          AddReason(reasons, $"하위 Call '{call.CallId}'의 reuse completed");
         }
         // A call whose target id is not in origWorksById still adds its call guards but is not
         // followed further.

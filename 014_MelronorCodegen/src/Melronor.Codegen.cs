@@ -244,7 +244,7 @@ namespace Melronor.Codegen {
         string item11 = item8.Item3;
         // Timing policy comes from the project IR plus the caller work, call spec and third work.
         // The remaining tuple items do not influence it.
-        return VendorUserFbIr.ResolveCallActionPolicy(this.ir, item, item2, item3);
+        return TypedPlcIr.ResolveCallSitePolicy(this.ir, item, item2, item3);
       }
     }
     /// <summary>

@@ -4,19 +4,6 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Melronor.Core;
 using Melronor.Ir;
-using static Melronor.Codegen.VendorIrOrder;
-using static Melronor.Codegen.VendorLogicTreeMapping;
-using static Melronor.Codegen.VendorIdentifierNaming;
-using static Melronor.Codegen.VendorBoolTrees;
-using static Melronor.Codegen.VendorVarLayout;
-using static Melronor.Codegen.VendorNetBuilder;
-using static Melronor.Codegen.VendorLinterAccessors;
-using static Melronor.Codegen.VendorSiteEmit;
-using static Melronor.Codegen.VendorRenderGvl;
-using static Melronor.Codegen.VendorRenderPou;
-using static Melronor.Codegen.VendorRenderNetFiles;
-using static Melronor.Codegen.VendorProjectIrEmit;
-using static Melronor.Codegen.VendorUserIterLayout;
 namespace Melronor.Codegen {
     public static partial class VendorUserFbIr
     {

@@ -247,19 +247,19 @@ public static partial class VendorUserFbIr
         string countSym = DeclareGlobalSymbol(policy, usedNames, globals, externalsUsed, nextHmiBoolIdx, nextHmiWordIdx, stem + "_COUNT", "DINT", "0", null, "Call zone occupancy", false, "RO", "CALL", false);
         // The counter is reset to 0 before the member adds on every scan. It therefore counts only
         // members occupied in the current scan and does not accumulate across scans.
-        EmitAssign(externalsUsed, mainStmts, FSharpList<Tuple<bool, string>>.Empty, "DINT", "0", countSym);
+        EmitGuardedMove(externalsUsed, mainStmts, FSharpList<Tuple<bool, string>>.Empty, "DINT", "0", countSym);
         foreach (string member in members)
         {
             // Every member must have an entry in workSid, or the lookup throws.
             string occupiedSym = ResolveBoolTreeToSymbol(policy, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, stem + "_" + workSid[member], "Call zone member occupied", BuildZoneMemberTree(wGoingSnap, wTailSnap, isV2FractalCallKernel, v2WillCompleteB3, v2HasPosTailByWork, callReserved, reservedThisScan, emittedGrantsByTarget, b2WinSymByTid, excl, roundWinSet, member));
             // The add runs only when the member's occupied symbol is true, so each occupied member
             // adds exactly 1.
-            EmitBinaryOp(externalsUsed, mainStmts, FSharpList<Tuple<bool, string>>.Cons(new Tuple<bool, string>(true, occupiedSym), FSharpList<Tuple<bool, string>>.Empty), VendorSysOp2.VAdd, "DINT", countSym, "1", "DINT", countSym);
+            EmitGuardedOp2(externalsUsed, mainStmts, FSharpList<Tuple<bool, string>>.Cons(new Tuple<bool, string>(true, occupiedSym), FSharpList<Tuple<bool, string>>.Empty), VendorSysOp2.VAdd, "DINT", countSym, "1", "DINT", countSym);
         }
         string fullSym = DeclareGlobalSymbol(policy, usedNames, globals, externalsUsed, nextHmiBoolIdx, nextHmiWordIdx, stem + "_FULL", "BOOL", "FALSE", null, "Call zone capacity exhausted", false, "RO", "CALL", false);
         // FULL is set at count ≥ capacity. With capacity 2, two occupied members already close the
         // gate, and a capacity of 0 is always full.
-        EmitBinaryOp(externalsUsed, mainStmts, FSharpList<Tuple<bool, string>>.Empty, VendorSysOp2.GreaterOrEqual, "DINT", countSym, zone.Capacity.ToString(CultureInfo.InvariantCulture), "BOOL", fullSym);
+        EmitGuardedOp2(externalsUsed, mainStmts, FSharpList<Tuple<bool, string>>.Empty, VendorSysOp2.GreaterOrEqual, "DINT", countSym, zone.Capacity.ToString(CultureInfo.InvariantCulture), "BOOL", fullSym);
         return FSharpOption<VendorBoolTree>.Some(VendorBoolTree.NewVBAtom(true, fullSym));
     }
 

@@ -41,7 +41,7 @@ namespace Melronor.Codegen
                 callers == null
                     ? VendorBoolTree.VBFalse
                     : ListModule.Fold<VendorBoolTree, VendorBoolTree>(
-                        BoolOrCombinerFour.OrFourInstance,
+                        BoolOrPair.Instance,
                         VendorBoolTree.VBFalse,
                         ListModule.Collect<CallerEntry, VendorBoolTree>(
                             CallTupleAtomList.CallTupleInstance,
@@ -91,7 +91,7 @@ namespace Melronor.Codegen
 
             VendorBoolTree rhs = OrTrees(
                 vbAnd(observeNow, commandOrStart),
-                ListModule.Fold<VendorBoolTree, VendorBoolTree>(AndTreeFolder3.AndFourInstance, VendorBoolTree.VBTrue, holdTerms));
+                ListModule.Fold<VendorBoolTree, VendorBoolTree>(BoolAndPair.Instance, VendorBoolTree.VBTrue, holdTerms));
 
             EmitBoolTreeToTarget(policy, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, rhs, sym);
             // Stored only after the rung is emitted, so a later lookup returns a symbol that
@@ -198,7 +198,7 @@ namespace Melronor.Codegen
                     string ltMaxSym = DeclareGlobalSymbol(policy, usedNames, globals, externalsUsed, nextHmiBoolIdx, nextHmiWordIdx, "EXIT_LTM_" + exitNo, "BOOL", "TRUE", null, "Exit Count < DINT Max", false, "RO", "CAUSAL", false);
                     // The less-than-max test runs before the add in scan order; the add is skipped
                     // once the count reaches the DINT maximum, so it cannot wrap.
-                    EmitBinOpAssign(externalsUsed, mainStmts, FSharpList<Condition>.Empty, VendorSysOp2.LessThan, "DINT", exitCountSym, DintMaxLiteral, "BOOL", ltMaxSym);
+                    EmitGuardedOp2(externalsUsed, mainStmts, FSharpList<Condition>.Empty, VendorSysOp2.LessThan, "DINT", exitCountSym, DintMaxLiteral, "BOOL", ltMaxSym);
 
                     // A constant TRUE source adds no contact, so the increment is then gated only
                     // by the max check and the error flag.
@@ -209,7 +209,7 @@ namespace Melronor.Codegen
                     FSharpList<Condition> c3 = errR501SymOpt != null ? ListModule.Singleton(Tuple.Create(false, errR501SymOpt.Value)) : FSharpList<Condition>.Empty;
                     FSharpList<Condition> xferConds = ListModule.Append(c1, ListModule.Append(c2, c3));
 
-                    EmitBinOpAssign(externalsUsed, mainStmts, xferConds, VendorSysOp2.VAdd, "DINT", exitCountSym, "1", "DINT", exitCountSym);
+                    EmitGuardedOp2(externalsUsed, mainStmts, xferConds, VendorSysOp2.VAdd, "DINT", exitCountSym, "1", "DINT", exitCountSym);
                 }
             }
         }
@@ -226,14 +226,14 @@ namespace Melronor.Codegen
             if (allExitTrees.Length == 1)
             {
                 string ltMaxSym = DeclareGlobalSymbol(policy, usedNames, globals, externalsUsed, nextHmiBoolIdx, nextHmiWordIdx, "EXIT_LT_MAX_SNAP", "BOOL", "TRUE", null, "Exit Count < DINT Max", false, "RO", "CAUSAL", false);
-                EmitBinOpAssign(externalsUsed, mainStmts, FSharpList<Condition>.Empty, VendorSysOp2.LessThan, "DINT", exitCountSym, DintMaxLiteral, "BOOL", ltMaxSym);
+                EmitGuardedOp2(externalsUsed, mainStmts, FSharpList<Condition>.Empty, VendorSysOp2.LessThan, "DINT", exitCountSym, DintMaxLiteral, "BOOL", ltMaxSym);
 
                 FSharpList<Condition> c1 = ListModule.Singleton(Tuple.Create(true, exitSnapSym));
                 FSharpList<Condition> c2 = ListModule.Singleton(Tuple.Create(true, ltMaxSym));
                 FSharpList<Condition> c3 = errR501SymOpt != null ? ListModule.Singleton(Tuple.Create(false, errR501SymOpt.Value)) : FSharpList<Condition>.Empty;
                 FSharpList<Condition> xfConds = ListModule.Append(c1, ListModule.Append(c2, c3));
 
-                EmitBinOpAssign(externalsUsed, mainStmts, xfConds, VendorSysOp2.VAdd, "DINT", exitCountSym, "1", "DINT", exitCountSym);
+                EmitGuardedOp2(externalsUsed, mainStmts, xfConds, VendorSysOp2.VAdd, "DINT", exitCountSym, "1", "DINT", exitCountSym);
             }
             else
             {
@@ -250,13 +250,13 @@ namespace Melronor.Codegen
                 FSharpList<Condition> conds = condExpr == "TRUE"
                     ? ListModule.Singleton(Tuple.Create(true, exitSnapSym))
                     : ListModule.OfArray(new[] { Tuple.Create(true, exitSnapSym), Tuple.Create(true, condExpr) });
-                EmitMoveAssign(externalsUsed, mainStmts, conds, "DINT", srcSym, dstSym);
+                EmitGuardedMove(externalsUsed, mainStmts, conds, "DINT", srcSym, dstSym);
             }
 
             EmitContactsToTarget(policy, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, ListModule.Singleton(Tuple.Create(true, exitSnapSym)), hmiCycleDonePulse);
             // The count is copied to the HMI unconditionally and after the increments, so the
             // display shows this scan's total.
-            EmitMoveAssign(externalsUsed, mainStmts, FSharpList<Condition>.Empty, "DINT", exitCountSym, hmiCycleCount);
+            EmitGuardedMove(externalsUsed, mainStmts, FSharpList<Condition>.Empty, "DINT", exitCountSym, hmiCycleCount);
         }
 
         [Serializable]

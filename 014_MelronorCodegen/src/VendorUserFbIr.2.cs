@@ -297,12 +297,12 @@ namespace Melronor.Codegen
           if (enableContacts1.TailOrNull == null)
           {
             FSharpFunc<string, FSharpFunc<string, string>> format3 = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>((PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string>) new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s := %s;"));
-            lines.Add(FSharpFunc<string, string>.InvokeFast<string>((FSharpFunc<string, FSharpFunc<string, string>>) new global::Melronor.Codegen.VendorUserFbIr.SimpleAssignFormatter(format3), fmtSym.Invoke(os2), global::Melronor.Codegen.VendorUserFbIr.FormatOperand(fmtSym, str1)));
+            lines.Add(FSharpFunc<string, string>.InvokeFast<string>((FSharpFunc<string, FSharpFunc<string, string>>) new global::Melronor.Codegen.VendorUserFbIr.SimpleAssignFormatter(format3), fmtSym.Invoke(os2), global::Melronor.Codegen.VendorUserFbIr.formatSymbol(fmtSym, str1)));
           }
           else
           {
             FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> format4 = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>((PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string>) new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("IF %s THEN %s := %s; END_IF;"));
-            lines.Add(FSharpFunc<string, string>.InvokeFast<string, string>((FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>) new global::Melronor.Codegen.VendorUserFbIr.CoilConditionalFormatter(format4), global::Melronor.Codegen.VendorUserFbIr.FormatConditions(fmtSym, enableContacts1), fmtSym.Invoke(os2), global::Melronor.Codegen.VendorUserFbIr.FormatOperand(fmtSym, str1)));
+            lines.Add(FSharpFunc<string, string>.InvokeFast<string, string>((FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>) new global::Melronor.Codegen.VendorUserFbIr.CoilConditionalFormatter(format4), global::Melronor.Codegen.VendorUserFbIr.FormatConditions(fmtSym, enableContacts1), fmtSym.Invoke(os2), global::Melronor.Codegen.VendorUserFbIr.formatSymbol(fmtSym, str1)));
           }
         }
         else if (stmt is VendorNetStmt.VSysFunc2 vsysFunc2)
@@ -319,12 +319,12 @@ namespace Melronor.Codegen
           if (global::Melronor.Codegen.VendorUserFbIr.isCompareOp2(op2Op2))
           {
             FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> format5 = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>((PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string>) new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("(%s %s %s)"));
-            opToken = FSharpFunc<string, string>.InvokeFast<string, string>((FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>) new global::Melronor.Codegen.VendorUserFbIr.CompareOpFormatter(format5), global::Melronor.Codegen.VendorUserFbIr.FormatOperand(fmtSym, in1), op2, global::Melronor.Codegen.VendorUserFbIr.FormatOperand(fmtSym, in2));
+            opToken = FSharpFunc<string, string>.InvokeFast<string, string>((FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>) new global::Melronor.Codegen.VendorUserFbIr.CompareOpFormatter(format5), global::Melronor.Codegen.VendorUserFbIr.formatSymbol(fmtSym, in1), op2, global::Melronor.Codegen.VendorUserFbIr.formatSymbol(fmtSym, in2));
           }
           else
           {
             FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> format6 = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>((PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string>) new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("%s %s %s"));
-            opToken = FSharpFunc<string, string>.InvokeFast<string, string>((FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>) new global::Melronor.Codegen.VendorUserFbIr.ArithOpFormatter(format6), global::Melronor.Codegen.VendorUserFbIr.FormatOperand(fmtSym, in1), op2, global::Melronor.Codegen.VendorUserFbIr.FormatOperand(fmtSym, in2));
+            opToken = FSharpFunc<string, string>.InvokeFast<string, string>((FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>) new global::Melronor.Codegen.VendorUserFbIr.ArithOpFormatter(format6), global::Melronor.Codegen.VendorUserFbIr.formatSymbol(fmtSym, in1), op2, global::Melronor.Codegen.VendorUserFbIr.formatSymbol(fmtSym, in2));
           }
           string op2Expr = opToken;
           if (enableContacts.TailOrNull == null)

@@ -149,8 +149,8 @@ namespace Melronor.Codegen
                 // Any one bound-token reference is enough. The when expression, the while
                 // expression and the interlocks are checked before the IO specs, and the first
                 // true result stops the evaluation.
-                if (exprReferencesBoundToken(ir, cb.WhenExpr)
-                    || exprReferencesBoundToken(ir, cb.WhileExpr)
+                if ((cb.WhenExpr != null && ClosedInitialGuard.exprReferencesBoundToken(ir, cb.WhenExpr.Value))
+                    || (cb.WhileExpr != null && ClosedInitialGuard.exprReferencesBoundToken(ir, cb.WhileExpr.Value))
                     || ListModule.Exists<IrInterlockSpec>(new InterlockSpecBoundTokenTest(ir), cb.Interlocks))
                 {
                     return true;
@@ -532,7 +532,7 @@ namespace Melronor.Codegen
             public override string Invoke(CallSiteRow site)
             {
                 // The string describes the policy resolved for the caller, the call and w.
-                return DescribeActionPolicy(ResolveActionPolicy(ir, site.Item1, site.Item2, w));
+                return DescribeActionPolicy(TypedPlcIr.ResolveCallSitePolicy(ir, site.Item1, site.Item2, w));
             }
         }
 

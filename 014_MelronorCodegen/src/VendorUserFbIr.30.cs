@@ -149,7 +149,7 @@ namespace Melronor.Codegen
           // The resolver gets the shared counters and caches by reference, so resolving the when
           // first and the while second sets the order in which scratch and HMI indices are handed
           // out.
-          whenResult = VendorUserFbIr.tryResolveBoundTokenBoolTreeWithTrapContext(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wFinishSnap, obsValidTreeBySnapSym, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, effMeasByWorkField, b1ImmediateFaultTerms, edgeMemMap, resolveTokenMeasAtom, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, totalMathTrapCount, activeTrapBucketOpt, scope, exprOpt.Value);
+          whenResult = VendorUserFbIr.CompileAliasBoolExpression(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wFinishSnap, obsValidTreeBySnapSym, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, effMeasByWorkField, b1ImmediateFaultTerms, edgeMemMap, resolveTokenMeasAtom, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, totalMathTrapCount, activeTrapBucketOpt, scope, exprOpt.Value);
         }
         else
         {
@@ -173,7 +173,7 @@ namespace Melronor.Codegen
         global::System.Tuple<VendorBoolTree, FSharpList<string>> whileResult;
         if (exprOpt != null)
         {
-          whileResult = VendorUserFbIr.tryResolveBoundTokenBoolTreeWithTrapContext(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wFinishSnap, obsValidTreeBySnapSym, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, effMeasByWorkField, b1ImmediateFaultTerms, edgeMemMap, resolveTokenMeasAtom, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, totalMathTrapCount, activeTrapBucketOpt, scope, exprOpt.Value);
+          whileResult = VendorUserFbIr.CompileAliasBoolExpression(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wFinishSnap, obsValidTreeBySnapSym, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, effMeasByWorkField, b1ImmediateFaultTerms, edgeMemMap, resolveTokenMeasAtom, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, totalMathTrapCount, activeTrapBucketOpt, scope, exprOpt.Value);
         }
         else
         {
@@ -294,7 +294,7 @@ namespace Melronor.Codegen
         }
         if (whileIsUnbound || callerGuarded)
         {
-          if (VendorUserFbIr.resolveSingleLatchExtendingAction(ir, work, callSpec, targetWork) is ActionPolicy.ActionLatch)
+          if (TypedPlcIr.ResolveCallSitePolicy(ir, work, callSpec, targetWork) is ActionPolicy.ActionLatch)
           {
             return true;
           }
@@ -318,7 +318,7 @@ namespace Melronor.Codegen
       public override bool Invoke(global::System.Tuple<IrWork, IrInterlockSpec> tupledArg)
       {
         IrInterlockSpec interlock = tupledArg.Item2;
-        return VendorUserFbIr.hasReadableBoundedClauseText(FSharpOption<string>.Some(interlock.Expr));
+        return VendorUserFbIr.HasWhileCondition(FSharpOption<string>.Some(interlock.Expr));
       }
 
       internal static readonly InterlockExprPresence Instance = new InterlockExprPresence();

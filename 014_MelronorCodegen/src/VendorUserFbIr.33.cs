@@ -198,7 +198,7 @@ public static partial class VendorUserFbIr
             // condition, and yields no traps.
             Tuple<VendorBoolTree, FSharpList<string>> item3 =
                 (Work.WhenExpr != null)
-                    ? VendorUserFbIr.CompileCondExpr(
+                    ? VendorUserFbIr.CompileAliasBoolExpression(
                         policy,
                         enforceVendorNumericProfile,
                         ProjectIr,
@@ -252,7 +252,7 @@ public static partial class VendorUserFbIr
             if (Work.WhileExpr != null)
             {
                 Tuple<VendorBoolTree, FSharpList<string>> tuple;
-                tuple = VendorUserFbIr.CompileCondExpr(
+                tuple = VendorUserFbIr.CompileAliasBoolExpression(
                     policy,
                     enforceVendorNumericProfile,
                     ProjectIr,
@@ -383,7 +383,7 @@ public static partial class VendorUserFbIr
             // A missing skip condition defaults to VBFalse, the opposite of the other two, so a
             // work without SkipWhenExpr is never skipped.
             Tuple<VendorBoolTree, FSharpList<string>> item9 = ((Work.SkipWhenExpr != null)
-                ? VendorUserFbIr.CompileCondExpr(
+                ? VendorUserFbIr.CompileAliasBoolExpression(
                     policy,
                     enforceVendorNumericProfile,
                     ProjectIr,

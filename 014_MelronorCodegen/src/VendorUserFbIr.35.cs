@@ -224,8 +224,8 @@ namespace Melronor.Codegen
                 }
                 else if (contactOpt != null && isEdgeContact && !isLatch)
                 {
-                    string prevSym = VendorUserFbIr.DeclareGlobalSymbol(policy, usedNames, globals, externalsUsed, nextHmiBoolIdx, nextHmiWordIdx, VendorUserFbIr.ComposeBoundedName("CALL_", string.Concat(callStem, "_SNS_PREV")), "BOOL", "FALSE", global::Microsoft.FSharp.Core.FSharpOption<string>.None, string.Concat(callerWork.SourceName, " Call Sensor Edge Mem"), false, "RO", "WORK_INTERNAL", false);
-                    string edgeSym = VendorUserFbIr.DeclareGlobalSymbol(policy, usedNames, globals, externalsUsed, nextHmiBoolIdx, nextHmiWordIdx, VendorUserFbIr.ComposeBoundedName("CALL_", string.Concat(callStem, "_SNS_EDGE")), "BOOL", "FALSE", global::Microsoft.FSharp.Core.FSharpOption<string>.None, string.Concat(callerWork.SourceName, " Call Sensor Edge Latched"), false, "RO", "WORK_INTERNAL", false);
+                    string prevSym = VendorUserFbIr.DeclareGlobalSymbol(policy, usedNames, globals, externalsUsed, nextHmiBoolIdx, nextHmiWordIdx, VendorUserFbIr.ComposeBoundedName("CALL_", string.Concat(callStem, "_SNS_PREV")), "BOOL", "FALSE", global::Microsoft.FSharp.Core.FSharpOption<VendorAddressBinding>.None, string.Concat(callerWork.SourceName, " Call Sensor Edge Mem"), false, "RO", "WORK_INTERNAL", false);
+                    string edgeSym = VendorUserFbIr.DeclareGlobalSymbol(policy, usedNames, globals, externalsUsed, nextHmiBoolIdx, nextHmiWordIdx, VendorUserFbIr.ComposeBoundedName("CALL_", string.Concat(callStem, "_SNS_EDGE")), "BOOL", "FALSE", global::Microsoft.FSharp.Core.FSharpOption<VendorAddressBinding>.None, string.Concat(callerWork.SourceName, " Call Sensor Edge Latched"), false, "RO", "WORK_INTERNAL", false);
                     VendorBoolTree edgeTrigger;
                     // A rising edge is now true while the stored previous value is false. A
                     // falling edge is now false while the previous value is true. Both count only

@@ -188,7 +188,7 @@ namespace Melronor.Codegen
                 string lit = null;
                 if (wLatchHold.TryGetValue(pid, out lit))
                 {
-                    return FSharpOption<VendorBoolTree>.Some(VendorBoolTree.NewVBAtom(isNeg: false, lit));
+                    return FSharpOption<VendorBoolTree>.Some(VendorBoolTree.NewVBAtom(true, lit));
                 }
                 // null is how F# represents None for FSharpOption, so callers see None here, not a
                 // null reference.
@@ -402,7 +402,7 @@ namespace Melronor.Codegen
                 int item11 = tupledArg.Rest.Item4;
                 bool item12 = tupledArg.Rest.Item5;
                 // The operand order passed to vbAnd is reversed, sixth before fifth.
-                return VendorUserFbIr.OrTrees(VendorBoolTree.NewVBAtom(isNeg: false, item4), VendorUserFbIr.vbAnd(item6, item5));
+                return VendorUserFbIr.OrTrees(VendorBoolTree.NewVBAtom(true, item4), VendorUserFbIr.vbAnd(item6, item5));
             }
         }
 

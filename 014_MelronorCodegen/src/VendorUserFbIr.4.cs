@@ -374,7 +374,7 @@ namespace Melronor.Codegen
             // The update of the previous-scan copy is deferred to the scan-end list. It must run
             // after all logic that reads the previous value in this scan, otherwise that logic
             // would see the current value.
-            deferredScanEndUpdates.Add(new VendorUserFbIr.SvBindingAction(policy, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, svSym, prevBool_2));
+            deferredScanEndUpdates.Add(new VendorUserFbIr.DeferredPrevRawUpdate(policy, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, svSym, "BOOL", prevBool_2));
             return prevBool_2;
         }
 

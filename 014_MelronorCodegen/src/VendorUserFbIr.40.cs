@@ -391,10 +391,10 @@ public static partial class VendorUserFbIr
                 string item = this.FirstMember;
                 // Both members must appear in the zone's member list. Which one is first does not
                 // affect the result, because the same test is applied to each.
-                if (VendorUserFbIr.ContainsWorkId<string>(FirstMember, FirstMember, source)) {
+                if (VendorUserFbIr.ListContainsString<string>(FirstMember, FirstMember, source)) {
                     source = z.Members;
                     item = this.SecondMember;
-                    return VendorUserFbIr.ContainsSymbol<string>(SecondMember, SecondMember, source);
+                    return VendorUserFbIr.ListContainsString<string>(SecondMember, SecondMember, source);
                 }
             }
             return false;

@@ -391,7 +391,7 @@ public static partial class VendorUserFbIr
                 // Both arguments are t2 and the list searched is the peer list of FirstId, so the
                 // test is whether t2 is a listed peer of FirstId. The indexer throws
                 // KeyNotFoundException when FirstId has no entry in mutexPeersByWork.
-                return VendorUserFbIr.ContainsPeerId<string>(t2, t2, this.mutexPeersByWork[this.FirstId]);
+                return VendorUserFbIr.ListContainsString<string>(t2, t2, this.mutexPeersByWork[this.FirstId]);
             }
 
             return false;
@@ -436,7 +436,7 @@ public static partial class VendorUserFbIr
 		{
 			FSharpList<string> a = ZoneMutex.Members;
 			// Both arguments are tid, so this tests whether tid appears among the zone members.
-			return VendorUserFbIr.ContainsTokenId<string>(tid, tid, a);
+			return VendorUserFbIr.ListContainsString<string>(tid, tid, a);
 		}
 	}
 

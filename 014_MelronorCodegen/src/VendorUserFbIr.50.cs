@@ -325,7 +325,7 @@ namespace Melronor.Codegen {
                     // w.Id must be a key in mutexPeersByWork, or the indexer throws. That key is
                     // only read after the self check fails.
                     global::Microsoft.FSharp.Collections.FSharpList<string> peers = this.mutexPeersByWork[this.w.Id];
-                    if (!VendorUserFbIr.ListContainsString2<string>(p, p, peers)) {
+                    if (!VendorUserFbIr.ListContainsString<string>(p, p, peers)) {
                         return this.wGoingSnap.ContainsKey(p);
                     }
                 }

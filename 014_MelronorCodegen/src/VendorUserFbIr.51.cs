@@ -260,7 +260,7 @@ public static partial class VendorUserFbIr
             string _7 = tupledArg.Rest.Item1;
             string _8 = tupledArg.Rest.Item2;
             string _9 = tupledArg.Rest.Item3;
-            if (global::Melronor.Codegen.VendorUserFbIr.hez(this.ir, _, currentCb, this.w) is global::Melronor.Core.ActionPolicy.ActionLatch)
+            if (global::Melronor.Codegen.TypedPlcIr.ResolveCallSitePolicy(this.ir, _, currentCb, this.w) is global::Melronor.Core.ActionPolicy.ActionLatch)
             {
                 // The dictionary indexer throws KeyNotFoundException when the CallId has no own
                 // symbol. A latched call therefore must already be registered in ownSymByCallId
@@ -324,7 +324,7 @@ public static partial class VendorUserFbIr
             string _7 = tupledArg.Rest.Item1;
             string _8 = tupledArg.Rest.Item2;
             string _9 = tupledArg.Rest.Item3;
-            if (global::Melronor.Codegen.VendorUserFbIr.hez(this.ir, _, currentCb, this.w) is global::Melronor.Core.ActionPolicy.ActionPulse a)
+            if (global::Melronor.Codegen.TypedPlcIr.ResolveCallSitePolicy(this.ir, _, currentCb, this.w) is global::Melronor.Core.ActionPolicy.ActionPulse a)
             {
                 global::Melronor.Core.ActionPolicy.ActionPulse actionPulse = a;
                 // A duration of zero or less gives None, so such a pulse gets no timed symbol.
@@ -373,7 +373,7 @@ public static partial class VendorUserFbIr
             string _7 = tupledArg.Rest.Item1;
             string _8 = tupledArg.Rest.Item2;
             string _9 = tupledArg.Rest.Item3;
-            if (global::Melronor.Codegen.VendorUserFbIr.hez(this.ir, _, currentCb, this.w) is global::Melronor.Core.ActionPolicy.ActionNormal n)
+            if (global::Melronor.Codegen.TypedPlcIr.ResolveCallSitePolicy(this.ir, _, currentCb, this.w) is global::Melronor.Core.ActionPolicy.ActionNormal n)
             {
                 global::Melronor.Core.ActionPolicy.ActionNormal actionNormal = n;
                 // In F#, None is represented as null, so this null check is the "no duration"

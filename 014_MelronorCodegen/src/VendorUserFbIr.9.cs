@@ -100,7 +100,7 @@ namespace Melronor.Codegen
             }
             else
             {
-                string cPin = SanitizeSymbolBase(policy, inSym);
+                string cPin = InputSymbolStem(policy, inSym);
                 // PREV_RAW_ is declared with the input's own data type and initial value, so the
                 // comparisons below operate on matching types.
                 string pIn = DeclareGlobalSymbol(policy, usedNames, globals, externalsUsed, nextHmiBoolIdx, nextHmiWordIdx, ComposeBoundedName("PREV_RAW_", cPin), iDt, TypedPlcIr.formatInitial(ioPlan.StringTable, iKind, null), FSharpOption<VendorAddressBinding>.Some(VendorAddressBinding.UnboundInternal), "Prev Raw Input " + inSym, false, "RO", "WORK_INTERNAL", false);

@@ -89,7 +89,7 @@ public static partial class VendorUserFbIr
 			// Adds the hand-on token term only for a one-way edge from a different work into a
 			// target that is not an origin, is reachable by tokens and has a has-token symbol; a
 			// two-way edge or a self edge never gets one.
-			if (!string.Equals(srcId, tgtId) && VendorUserFbIr.HasEdgeBetween(ir, srcId, tgtId) && !VendorUserFbIr.HasEdgeBetweenInverse(ir, srcId, tgtId) && !workById[tgtId].IsOriginWork && SetModule.Contains(tgtId, tokenReachableWorkIds) && wHasTok.ContainsKey(tgtId))
+			if (!string.Equals(srcId, tgtId) && VendorUserFbIr.HasEdgeBetween(ir, srcId, tgtId) && !VendorUserFbIr.HasEdgeBetween(ir, tgtId, srcId) && !workById[tgtId].IsOriginWork && SetModule.Contains(tgtId, tokenReachableWorkIds) && wHasTok.ContainsKey(tgtId))
 			{
 				bool needsToken;
 				// A target with a command or call always needs the token; otherwise it needs it
@@ -129,7 +129,7 @@ public static partial class VendorUserFbIr
 					bool isForwardEdge;
 					if (VendorUserFbIr.HasEdgeBetween(ir, srcId, tgtId))
 					{
-						isForwardEdge = !VendorUserFbIr.HasEdgeBetweenInverse(ir, srcId, tgtId);
+						isForwardEdge = !VendorUserFbIr.HasEdgeBetween(ir, tgtId, srcId);
 					}
 					else
 					{
@@ -138,13 +138,13 @@ public static partial class VendorUserFbIr
 
 					if (isForwardEdge)
 					{
-						// hit receives the optional token term, which stays None when the token
+						// AndWithOptional receives the optional token term, which stays None when the token
 						// conditions above fail.
-						return VendorUserFbIr.hit(tokenTerm, VendorUserFbIr.vbAnd(vbAnd2, VendorBoolTree.NewVBAtom(false, cmdPin)));
+						return VendorUserFbIr.AndWithOptional(tokenTerm, VendorUserFbIr.vbAnd(vbAnd2, VendorBoolTree.NewVBAtom(false, cmdPin)));
 					}
 				}
 
-				return VendorUserFbIr.hit(tokenTerm, vbAnd2);
+				return VendorUserFbIr.AndWithOptional(tokenTerm, vbAnd2);
 			}
 
 			// Same pin rule as the arbitration branch, but applied straight to the started term
@@ -154,7 +154,7 @@ public static partial class VendorUserFbIr
 				bool isForward;
 				if (VendorUserFbIr.HasEdgeBetween(ir, srcId, tgtId))
 				{
-					isForward = !VendorUserFbIr.HasEdgeBetweenInverse(ir, srcId, tgtId);
+					isForward = !VendorUserFbIr.HasEdgeBetween(ir, tgtId, srcId);
 				}
 				else
 				{
@@ -163,11 +163,11 @@ public static partial class VendorUserFbIr
 
 				if (isForward)
 				{
-					return VendorUserFbIr.hit(tokenTerm, VendorUserFbIr.vbAnd(vbAnd, VendorBoolTree.NewVBAtom(false, value)));
+					return VendorUserFbIr.AndWithOptional(tokenTerm, VendorUserFbIr.vbAnd(vbAnd, VendorBoolTree.NewVBAtom(false, value)));
 				}
 			}
 
-			return VendorUserFbIr.hit(tokenTerm, vbAnd);
+			return VendorUserFbIr.AndWithOptional(tokenTerm, vbAnd);
 		}
 	}
 

@@ -415,8 +415,8 @@ namespace Melronor.Codegen
         FSharpFunc<string, FSharpFunc<string, string>> fSharpFunc = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s := %s"));
         // The pin name goes in unformatted as the left-hand side, and only the right-hand side
         // goes through fmtSym. For example, pin "EN" mapped to "x" yields "EN := " followed by
-        // FormatSymbolValue(fmtSym, "x").
-        return FSharpFunc<string, string>.InvokeFast<string>(new CurriedStringLeaf(fSharpFunc), p.pinName, FormatSymbolValue(fmtSym, value));
+        // formatSymbol(fmtSym, "x").
+        return FSharpFunc<string, string>.InvokeFast<string>(new CurriedStringLeaf(fSharpFunc), p.pinName, formatSymbol(fmtSym, value));
       }
     }
 

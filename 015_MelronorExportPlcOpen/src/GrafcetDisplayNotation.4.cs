@@ -734,5 +734,7 @@ public static partial class GrafcetDisplayNotation
   {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     public FSharpFunc<string, string> Inner;
+
+    public override string Invoke(string value) => this.Inner.Invoke(value);
   }
 }

@@ -8,7 +8,7 @@ using PrintfModule = Microsoft.FSharp.Core.PrintfModule;
 using ListModule = Microsoft.FSharp.Collections.ListModule;
 using StringModule = Microsoft.FSharp.Core.StringModule;
 using MapModule = Microsoft.FSharp.Collections.MapModule;
-using EqualityComparer = System.Collections.Generic.EqualityComparer<GrafcetStepKind>;
+using EqualityComparer = System.Collections.Generic.EqualityComparer<Melronor.Export.PlcOpen.GrafcetStepKind>;
 
 namespace Melronor.Export.PlcOpen
 {
@@ -118,7 +118,7 @@ namespace Melronor.Export.PlcOpen
                 }
                 else
                 {
-                    var receptivities = ListModule.Map<GrafcetTransition, string>(new ReceptivityFormatter2(Chart), transs);
+                    var receptivities = ListModule.Map<GrafcetTransition, string>(new ReceptivityFormatter(Chart), transs);
                     // Distinct keeps first-seen order, so two transitions with the same
                     // receptivity text appear once, e.g. "A + B + A" becomes "A + B".
                     var distinctCond = ListModule.Distinct(receptivities);
@@ -413,6 +413,7 @@ namespace Melronor.Export.PlcOpen
             [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public FSharpFunc<string, string> Inner;
             internal ForwardingStringFunction(FSharpFunc<string, string> inner) { this.Inner = inner; }
+            public override string Invoke(string value) => this.Inner.Invoke(value);
         }
     }
 }

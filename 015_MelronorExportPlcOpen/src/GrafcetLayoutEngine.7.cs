@@ -9,6 +9,13 @@ namespace Melronor.Export.PlcOpen
   {
     internal sealed partial class StepTransitionFilter : FSharpFunc<GrafcetTransition, bool>
     {
+      public GrafcetStep Step;
+
+      internal StepTransitionFilter(GrafcetStep step)
+      {
+        this.Step = step;
+      }
+
       /// <summary>
       /// Keeps only transitions leaving this step that lead nowhere, meaning the transition's from
       /// list names the step id and its to list is empty.
@@ -16,7 +23,25 @@ namespace Melronor.Export.PlcOpen
       public override bool Invoke(GrafcetTransition t)
       {
         string key = this.Step.stepId;
-        return GrafcetLayoutEngine.ListHasMatch<string>(key, key, t.from) && ListModule.IsEmpty<string>(t.to);
+        return GrafcetLayoutEngine.ListHasMatch<string>(key, key, t.FromSteps) && ListModule.IsEmpty<string>(t.ToSteps);
+      }
+    }
+
+    /// <summary>Keeps the transitions leaving this step: the from list names the step id.</summary>
+    [Serializable]
+    internal sealed class StepTransitionFilter2 : FSharpFunc<GrafcetTransition, bool>
+    {
+      public GrafcetStep Step;
+
+      internal StepTransitionFilter2(GrafcetStep step)
+      {
+        this.Step = step;
+      }
+
+      public override bool Invoke(GrafcetTransition t)
+      {
+        string key = this.Step.stepId;
+        return GrafcetLayoutEngine.ListHasMatch<string>(key, key, t.FromSteps);
       }
     }
 

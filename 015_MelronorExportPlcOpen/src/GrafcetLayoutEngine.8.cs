@@ -424,6 +424,29 @@ namespace Melronor.Export.PlcOpen
         {
             this.Inner = inner;
         }
+
+        public override FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, string>>>>>>>> Invoke(int arg10)
+        {
+            return new PartialSevenIntFunc(this.Inner.Invoke(arg10));
+        }
+    }
+
+    /// <summary>The German coverage summary format, applied one argument at a time.</summary>
+    [Serializable]
+    internal sealed class GermanSummaryFormat : FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, string>>>>>>>>>
+    {
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        public FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, string>>>>>>>>> Inner;
+        [DebuggerNonUserCode]
+        internal GermanSummaryFormat(FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, string>>>>>>>>> inner)
+        {
+            this.Inner = inner;
+        }
+
+        public override FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, string>>>>>>>> Invoke(int arg10)
+        {
+            return new SevenIntToStringWrapper(this.Inner.Invoke(arg10));
+        }
     }
     }
 }

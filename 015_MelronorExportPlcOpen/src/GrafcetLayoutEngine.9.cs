@@ -7,6 +7,13 @@ namespace Melronor.Export.PlcOpen
   {
     internal sealed partial class CurryStage6Alt : FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, string>>>>>>>
     {
+      [DebuggerBrowsable (DebuggerBrowsableState.Never)]
+      public FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, string>>>>>>> Inner;
+      [DebuggerNonUserCode]
+      internal CurryStage6Alt (FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, string>>>>>>> inner)
+      {
+        this.Inner = inner;
+      }
       /// <summary>
       /// Passes the third int straight to Inner. The wrapper adds no formatting of its own and only
       /// re-wraps the remaining five-int function.
@@ -15,7 +22,7 @@ namespace Melronor.Export.PlcOpen
       {
         FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, string>>>>>> o;
         o = Inner.Invoke(arg30);
-        return new CurryStage5Alt(o);
+        return new FiveIntToStringWrapper(o);
       }
     }
 

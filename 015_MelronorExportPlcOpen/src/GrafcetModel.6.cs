@@ -12,6 +12,8 @@ namespace Melronor.Export.PlcOpen
     {
         internal sealed partial class CurriedStringPairClosure : FSharpFunc<string, FSharpFunc<string, string>>
         {
+            public FSharpFunc<string, FSharpFunc<string, string>> Outer;
+
             internal CurriedStringPairClosure(FSharpFunc<string, FSharpFunc<string, string>> outer)
             {
                 Outer = outer;
@@ -19,12 +21,12 @@ namespace Melronor.Export.PlcOpen
 
             /// <summary>
             /// Applies the first string argument and wraps the function that results in
-            /// StringTrimInner.
+            /// StringForwardClosure.
             /// </summary>
             public override FSharpFunc<string, string> Invoke(string text)
             {
                 FSharpFunc<string, string> inner = Outer.Invoke(text);
-                return new StringTrimInner(inner);
+                return new StringForwardClosure(inner);
             }
         }
 

@@ -20,6 +20,9 @@ namespace Melronor.Export.PlcOpen {
     internal sealed partial class GuardParserClosure : global::Microsoft.FSharp.Core.FSharpFunc<string, global::Melronor.Export.PlcOpen.GrafcetTerm> {
       public string languageVersion;
       internal GuardParserClosure(string languageVersion) { this.languageVersion = languageVersion; }
+      public override global::Melronor.Export.PlcOpen.GrafcetTerm Invoke(string guardText) {
+        return global::Melronor.Export.PlcOpen.GrafcetTermOps.parseGuardString(this.languageVersion, guardText);
+      }
     }
     internal sealed class InterlockGuardParser : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Tuple<global::Melronor.Ir.IrWork, global::Melronor.Ir.IrInterlockSpec>, global::Melronor.Export.PlcOpen.GrafcetTerm> {
       public global::Melronor.Ir.ControlProjectIr ir;
@@ -335,6 +338,8 @@ namespace Melronor.Export.PlcOpen {
     }
     internal sealed partial class PrevSourceFilter : global::Microsoft.FSharp.Core.FSharpFunc<global::Melronor.Core.EndpointItem, bool> {
       public global::Microsoft.FSharp.Collections.FSharpSet<string> prevSrcs;
+      internal PrevSourceFilter(global::Microsoft.FSharp.Collections.FSharpSet<string> prevSrcs) { this.prevSrcs = prevSrcs; }
+      public override bool Invoke(global::Melronor.Core.EndpointItem e) { return this.prevSrcs.Contains(e.Ref); }
     }
   }
 }

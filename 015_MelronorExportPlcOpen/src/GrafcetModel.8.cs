@@ -11,6 +11,13 @@ public static partial class GrafcetModel
 {
     internal sealed partial class OutputChannelMapper : OptimizedClosures.FSharpFunc<int, AstOutputSpec, Tuple<string, FSharpOption<string>, FSharpOption<string>>>
     {
+        public IrWork Work;
+
+        internal OutputChannelMapper(IrWork work)
+        {
+            Work = work;
+        }
+
         /// <summary>
         /// Maps one output, with its zero-based index, to a tuple of channel name, the channel
         /// option as given, and the optional limits text.
@@ -23,7 +30,7 @@ public static partial class GrafcetModel
             // When the output has no explicit channel, the name is built from Work.SourceName and
             // the 1-based position, so the third output of source "M1" becomes "M1_out3"; an
             // explicit channel always wins, even if it is blank.
-            string channelName = Operators.DefaultArg<string>(channelOpt, FSharpFunc<string, int>.InvokeFast<string>(new StringToIntNameTail(nameFormat), Work.SourceName, oi + 1));
+            string channelName = Operators.DefaultArg<string>(channelOpt, FSharpFunc<string, int>.InvokeFast<string>(new StringIndexNameCurry(nameFormat), Work.SourceName, oi + 1));
 
             FSharpOption<string> release = o.ReleaseValueOpt;
             FSharpOption<string> safe = o.SafeValueOpt;
@@ -39,7 +46,7 @@ public static partial class GrafcetModel
                 FSharpFunc<string, FSharpFunc<string, string>> limitsFormat = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(
                     new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("release=%s safe=%s"));
                 // For release "1" and no safe value this yields "release=1 safe=false".
-                limits = FSharpOption<string>.Some(FSharpFunc<string, string>.InvokeFast<string>(new StringNameTailCurry(limitsFormat), Operators.DefaultArg<string>(release, "false"), Operators.DefaultArg<string>(safe, "false")));
+                limits = FSharpOption<string>.Some(FSharpFunc<string, string>.InvokeFast<string>(new StringCurryForwarder(limitsFormat), Operators.DefaultArg<string>(release, "false"), Operators.DefaultArg<string>(safe, "false")));
             }
             // The second item is the raw channel option, so callers can tell a generated name
             // (None here) from one the model supplied, while the first item is always a usable

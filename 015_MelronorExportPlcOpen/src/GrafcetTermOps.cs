@@ -426,7 +426,7 @@ public static partial class GrafcetTermOps
                 return System.Text.Json.JsonSerializer.Serialize(text, default(System.Text.Json.JsonSerializerOptions));
             }
 
-            if (value.IsUnmeasured)
+            if (value.IsUnmeasuredValue)
             {
                 return "UNMEASURED";
             }

@@ -486,6 +486,114 @@ namespace Melronor.Export.PlcOpen
       return RenderDocument(plan, program, root, fileHeader, contentHeader, null);
     }
 
+    /// <summary>
+    /// Reads the single program POU: its name, its interface sections and its LD body cut into
+    /// networks by the mapping data. An element without mapping joins the network before it.
+    /// </summary>
+    internal static FSharpResult<ParsedProgram, string> ParsedProgramOf(FSharpResult<XDocument, string> loaded, Unit unitVar)
+    {
+      XDocument document = loaded.ResultValue;
+      List<XElement> programs = new List<XElement>();
+      foreach (XElement pou in document.Descendants(XmlNamespace + "pou"))
+      {
+        FSharpOption<string> pouType = attributeText("pouType", pou);
+        if (pouType != null && string.Equals(pouType.Value, "program")) programs.Add(pou);
+      }
+      if (programs.Count != 1)
+      {
+        return FSharpResult<ParsedProgram, string>.NewError($"Expected exactly one program POU, found {programs.Count.ToString(InvariantCulture)}.");
+      }
+      XElement program = programs[0];
+      FSharpOption<string> programName = attributeText("name", program);
+      if (programName == null)
+      {
+        return FSharpResult<ParsedProgram, string>.NewError("Program POU has no name.");
+      }
+      List<Tuple<string, FSharpList<XElement>>> sections = new List<Tuple<string, FSharpList<XElement>>>();
+      XElement programInterface = program.Element(XmlNamespace + "interface");
+      if (programInterface != null)
+      {
+        foreach (XElement section in programInterface.Elements())
+        {
+          sections.Add(new Tuple<string, FSharpList<XElement>>(section.Name.LocalName, SeqModule.ToList(section.Elements(XmlNamespace + "variable"))));
+        }
+      }
+      XElement body = program.Element(XmlNamespace + "body")?.Element(XmlNamespace + "LD");
+      if (body == null)
+      {
+        return FSharpResult<ParsedProgram, string>.NewError("Program POU has no LD body.");
+      }
+      List<Tuple<string, string, List<XElement>>> networks = new List<Tuple<string, string, List<XElement>>>();
+      foreach (XElement element in body.Elements())
+      {
+        XElement mapping = null;
+        foreach (XElement data in element.Elements(XmlNamespace + "addData").Elements(XmlNamespace + "data"))
+        {
+          mapping = data.Element(mappingName);
+          if (mapping != null) break;
+        }
+        FSharpOption<string> networkId = mapping != null ? attributeText("networkId", mapping) : null;
+        if (networkId == null)
+        {
+          if (networks.Count == 0)
+          {
+            return FSharpResult<ParsedProgram, string>.NewError("LD element before any network mapping.");
+          }
+          networks[networks.Count - 1].Item3.Add(element);
+          continue;
+        }
+        Tuple<string, string, List<XElement>> network = networks.Find(n => string.Equals(n.Item1, networkId.Value));
+        if (network == null)
+        {
+          FSharpOption<string> stageId = attributeText("stageId", mapping);
+          network = new Tuple<string, string, List<XElement>>(networkId.Value, stageId != null ? stageId.Value : "", new List<XElement>());
+          networks.Add(network);
+        }
+        network.Item3.Add(element);
+      }
+      FSharpList<NetworkSlice> slices = SeqModule.ToList(networks.ConvertAll(n => sliceOf(n.Item1, n.Item2, SeqModule.ToList(n.Item3))));
+      return FSharpResult<ParsedProgram, string>.NewOk(new ParsedProgram(document, programName.Value, SeqModule.ToList(sections), slices));
+    }
+
+    /// <summary>
+    /// Builds the segmented document: one program POU per segment with external declarations of
+    /// the names it uses, the program's variables as global groups, and the segment instances
+    /// in plan order on the document's first task.
+    /// </summary>
+    internal static FSharpResult<byte[], string> RenderDocument(SegmentationPlan plan, ParsedProgram program, XElement root, XElement fileHeader, XElement contentHeader, Unit unitVar)
+    {
+      XElement configuration = root.Element(XmlNamespace + "instances")?.Element(XmlNamespace + "configurations")?.Element(XmlNamespace + "configuration");
+      XElement resource = configuration?.Element(XmlNamespace + "resource");
+      XElement task = resource?.Element(XmlNamespace + "task");
+      if (task == null)
+      {
+        return FSharpResult<byte[], string>.NewError("The document has no configuration, resource and task to run the segments.");
+      }
+      FSharpMap<string, XElement> declarations = MapModule.OfList(ListModule.Choose(NamedElementSelector.Instance, ListModule.Collect(ElementListSelector.Instance, program.programInterface)));
+      FSharpList<object> pous = ListModule.Map(new PouElementBuilder(plan, declarations), plan.segments);
+      FSharpList<object> globalVars = ListModule.Map(GlobalVarsBuilder.Instance, program.programInterface);
+      FSharpList<object> instances = ListModule.Map(PouInstanceBuilder.Instance, plan.segments);
+      FSharpList<object> AttributesOf(XElement element) => ListModule.OfSeq<object>(SeqModule.Filter(NonNamespaceAttributeFilter.Instance, element.Attributes()));
+      XElement dataTypes = root.Element(XmlNamespace + "types")?.Element(XmlNamespace + "dataTypes");
+      XElement newTask = elx("task", ListModule.Append(AttributesOf(task), instances));
+      XElement newResource = elx("resource", ListModule.Append(AttributesOf(resource), FSharpList<object>.Cons(newTask, globalVars)));
+      XElement newConfiguration = elx("configuration", ListModule.Append(AttributesOf(configuration), ListModule.Singleton<object>(newResource)));
+      XElement project = elx("project", ListModule.Append(AttributesOf(root), ListModule.OfArray(new object[]
+      {
+        new XElement(fileHeader),
+        new XElement(contentHeader),
+        elx("types", ListModule.OfArray(new object[]
+        {
+          dataTypes != null ? new XElement(dataTypes) : elx("dataTypes", FSharpList<object>.Empty),
+          elx("pous", pous)
+        })),
+        elx("instances", ListModule.OfArray(new object[] { elx("configurations", ListModule.OfArray(new object[] { newConfiguration })) }))
+      })));
+      XDocument document = new XDocument(new XDeclaration("1.0", "utf-8", null), project);
+      string text = document.Declaration.ToString() + "\n" + document.ToString(SaveOptions.None).Replace("\r\n", "\n") + "\n";
+      return FSharpResult<byte[], string>.NewOk(utf8.GetBytes(text));
+    }
+
     /// <summary>The value of an unqualified attribute, or None when the element lacks it.</summary>
     internal static FSharpOption<string> attributeText(string name, XElement element)
     {

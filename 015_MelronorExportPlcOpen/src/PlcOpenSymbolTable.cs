@@ -117,6 +117,82 @@ namespace Melronor.Export.PlcOpen
             return "[]";
         }
 
+        /// <summary>
+        /// Cross-checks the compiled source map against the TC6 bytes: every entry names a network
+        /// that the document maps and localIds that the document holds, and every mapped network
+        /// has an entry. Ok carries the number of source-map entries.
+        /// </summary>
+        public static FSharpResult<int, FSharpList<string>> verifySourceMapCrossReference(string sourceMapJson, byte[] xmlBytes)
+        {
+            FSharpResult<XDocument, string> loaded = XmlSchemaVerifier.loadDocument(xmlBytes);
+            if (loaded.IsError)
+            {
+                return FSharpResult<int, FSharpList<string>>.NewError(ListModule.Singleton(loaded.ErrorValue));
+            }
+            XDocument document = loaded.ResultValue;
+            FSharpSet<string> networkIds = new FSharpSet<string>(SeqModule.Choose(NetworkIdSelectorFunc.Instance, document.Descendants(PlcOpenDefaults2.MappingName)));
+            FSharpSet<string> localIds = new FSharpSet<string>(SeqModule.Map(XAttributeValueFunc.Instance, SeqModule.Collect<XElement, IEnumerable<XAttribute>, XAttribute>(LocalIdAttributesFunc.Instance, document.Descendants())));
+            JsonArray entries;
+            try
+            {
+                entries = JsonNode.Parse(sourceMapJson) as JsonArray;
+            }
+            catch (JsonException ex)
+            {
+                return FSharpResult<int, FSharpList<string>>.NewError(ListModule.Singleton("sourceMap is not valid JSON: " + ex.Message));
+            }
+            if (entries == null)
+            {
+                return FSharpResult<int, FSharpList<string>>.NewError(ListModule.Singleton("sourceMap is not a JSON array."));
+            }
+            FSharpList<JsonObject> items = SeqModule.ToList(SeqModule.Choose(AsJsonObjectFunc.Instance, entries));
+            FSharpFunc<string, FSharpFunc<string, string>> missingLocalId = new CurriedStringFunc(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s: localId %s is not in the TC6 document")));
+            FSharpFunc<JsonObject, FSharpOption<string>> readNetworkId = ReadStringProperty("networkId");
+            List<string> errors = new List<string>();
+            HashSet<string> mapped = new HashSet<string>(StringComparer.Ordinal);
+            foreach (JsonObject item in items)
+            {
+                FSharpOption<string> networkId = readNetworkId.Invoke(item);
+                if (networkId == null)
+                {
+                    errors.Add("sourceMap entry without networkId");
+                    continue;
+                }
+                mapped.Add(networkId.Value);
+                if (!networkIds.Contains(networkId.Value))
+                {
+                    errors.Add(networkId.Value + ": network is not in the TC6 document");
+                }
+                if (((JsonNode)item)["localIds"] is JsonArray ids)
+                {
+                    foreach (JsonNode id in ids)
+                    {
+                        string idText = id == null ? "" : (id.GetValueKind() == JsonValueKind.String ? id.GetValue<string>() : id.ToJsonString());
+                        if (!localIds.Contains(idText))
+                        {
+                            errors.Add(FSharpFunc<string, string>.InvokeFast(missingLocalId, networkId.Value, idText));
+                        }
+                    }
+                }
+            }
+            foreach (string networkId in networkIds)
+            {
+                if (!mapped.Contains(networkId))
+                {
+                    errors.Add(networkId + ": TC6 network has no sourceMap entry");
+                }
+            }
+            return errors.Count == 0
+                ? FSharpResult<int, FSharpList<string>>.NewOk(items.Length)
+                : FSharpResult<int, FSharpList<string>>.NewError(ListModule.OfSeq(errors));
+        }
+
+        /// <summary>The IR's per-work IO binding plan, one object per work.</summary>
+        internal static JsonNode legacyWorkSymbols(ControlProjectIr ir)
+        {
+            return EngineeringCommon.array(ListModule.Map<IoBindingEntry, JsonNode>(IoBindingEntryJsonMapper.Instance, ir.IoBindingPlan));
+        }
+
         public static string scalarText(ScalarValue value)
         {
             switch (value.Tag)
@@ -232,7 +308,7 @@ namespace Melronor.Export.PlcOpen
                 new Tuple<string, JsonNode>("logicalPath", text(channel.LogicalPath)),
                 new Tuple<string, JsonNode>("plcSymbol", text(channel.PlcSymbol)),
                 new Tuple<string, JsonNode>("validBitSymbol", (channel.ValidBitSymbol != null) ? text(channel.ValidBitSymbol.Value) : null),
-                new Tuple<string, JsonNode>("direction", text(channel.Direction.IsOutput ? "output" : "input")),
+                new Tuple<string, JsonNode>("direction", text(channel.Direction.IsIoDirOutput ? "output" : "input")),
                 new Tuple<string, JsonNode>("iecType", text(kindText(channel.DataType))),
                 new Tuple<string, JsonNode>("physicalAddress", text(PlcOpenStEmitter.channelAddress(channel))),
                 new Tuple<string, JsonNode>("addressStatus", text((channel.PlcAddressOpt != null) ? "DECLARED_PLC_ADDRESS" : ((channel.PlantChannel != null) ? "DECLARED_PLANT_CHANNEL" : "LOGICAL_UNBOUND"))),

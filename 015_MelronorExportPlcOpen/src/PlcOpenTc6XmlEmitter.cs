@@ -61,7 +61,30 @@ public static partial class PlcOpenTc6XmlEmitter
         return checkStructure(xmlBytes, null);
     }
 
-    /// <summary>Read-only schema acceptance against the staged TC6 XSD.
+    /// <summary>
+    /// The namespace-strict form of the structure checks: the root is a TC6 project and each
+    /// required section is its child in the TC6 namespace.
+    /// </summary>
+    internal static FSharpResult<Unit, FSharpList<string>> verifySchemaSubset(byte[] xmlBytes)
+    {
+        FSharpResult<System.Xml.Linq.XDocument, string> loaded = XmlSchemaVerifier.loadDocument(xmlBytes);
+        if (loaded.IsError) return FSharpResult<Unit, FSharpList<string>>.NewError(ListModule.Singleton(loaded.ErrorValue));
+        System.Xml.Linq.XNamespace ns = tc6Namespace;
+        System.Xml.Linq.XElement root = loaded.ResultValue.Root;
+        var errors = new List<string>();
+        if (root.Name != ns + "project")
+            errors.Add($"Root element is {root.Name}, expected {{{tc6Namespace}}}project.");
+        foreach (string name in requiredElements)
+        {
+            if (root.Element(ns + name) == null)
+                errors.Add($"Required TC6 element {name} is missing under project.");
+        }
+        return errors.Count == 0
+            ? FSharpResult<Unit, FSharpList<string>>.NewOk(null)
+            : FSharpResult<Unit, FSharpList<string>>.NewError(ListModule.OfSeq(errors));
+    }
+
+    /// <summary>Read-only acceptance of the namespace-strict TC6 subset.
     /// Structure and schema-shape families carry distinct provenance.</summary>
     public static FSharpResult<Tc6Verification, FSharpList<string>> verify(byte[] xmlBytes)
     {

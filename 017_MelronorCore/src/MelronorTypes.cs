@@ -307,6 +307,13 @@ namespace Melronor.Core
 	[CompilationMapping(SourceConstructFlags.SumType)]
 	public sealed class SystemKind : IEquatable<SystemKind>, IStructuralEquatable, IComparable<SystemKind>, IComparable, IStructuralComparable
 	{
+		public static class Tags
+		{
+			public const int ActiveSystem = 0;
+
+			public const int PassiveSystem = 1;
+		}
+
 		[field: DebuggerBrowsable(DebuggerBrowsableState.Never)]
 		internal readonly int _tag;
 

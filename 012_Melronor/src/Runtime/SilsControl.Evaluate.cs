@@ -96,8 +96,6 @@ namespace Melronor.Runtime
             SilsProgram program, string runId, SilsControlState state, SilsInputImage inputs,
             FSharpMap<string, int> latchResumes, bool globalGate)
         {
-            if (!string.Equals(inputs.runId, runId) || !string.Equals(inputs.manifestSha256, program.ManifestSha256))
-                return fail<SilsControlCommit>("SILS_EINPUT_IDENTITY", "Input image belongs to another run or manifest");
             ScanState kernel = state.KernelState;
             long scan = kernel.scanIndex;
             FSharpMap<string, ScalarValue> env = environment(program, kernel, inputs);

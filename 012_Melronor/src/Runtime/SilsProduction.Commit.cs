@@ -34,15 +34,6 @@ namespace Melronor.Runtime
             return state;
         }
 
-        internal static void RecordOwners(FSharpSet<int> roots, FSharpRef<FSharpMap<Tuple<string, int>, int>> owners, ScanState kernel)
-        {
-            foreach (KeyValuePair<string, WorkRuntimeState> w in kernel.works)
-            {
-                if (w.Value.tokenRootIdValue > 0 && w.Value.execIdValue > 0 && roots.Contains(w.Value.tokenRootIdValue))
-                    owners.contents = owners.contents.Add(Tuple.Create(w.Key, w.Value.execIdValue), w.Value.tokenRootIdValue);
-            }
-        }
-
         /// <summary>
         /// Commits one control scan: B0 retirements become Exited (their root gone from the kernel and
         /// every call its owners made closed), planned admissions attach their root to the entry
@@ -60,7 +51,7 @@ namespace Melronor.Runtime
             ScanState kernel = afterKernel;
             FSharpSet<int> roots = SetModule.OfList(ListModule.Map(RootIdOfBindingSelector.Singleton, policy.Bindings));
             var owners = new FSharpRef<FSharpMap<Tuple<string, int>, int>>(state.workExecOwners);
-            RecordOwners(roots, owners, beforeKernel);
+            SilsAssemblyProduction.RecordWorkExecOwners(roots, owners, beforeKernel);
 
             foreach (SilsProductionRetirement r in plan.retirementList)
             {
@@ -93,7 +84,7 @@ namespace Melronor.Runtime
                 else demand(after.tokenRootIdValue == 0, "Rejected start cannot retain root");
             }
 
-            RecordOwners(roots, owners, kernel);
+            SilsAssemblyProduction.RecordWorkExecOwners(roots, owners, kernel);
 
             foreach (SilsProductionBinding binding in policy.Bindings)
             {

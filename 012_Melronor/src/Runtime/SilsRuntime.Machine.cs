@@ -11,6 +11,9 @@ namespace Melronor.Runtime
     {
         public partial class Machine
         {
+            /// <summary>The plant image the last evaluated scan observed.</summary>
+            internal FSharpMap<string, PlantSnapshot> observedDevices;
+
             public Machine(SilsProgram program, string runId, string documentKey)
             {
                 this.runId = runId;
@@ -37,6 +40,7 @@ namespace Melronor.Runtime
                 devices = MapModule.Map<string, PlantIrRuntime.PlantMachine, PlantSnapshot>(
                     PlantStateReader.Instance,
                     plants);
+                observedDevices = devices;
                 // A production or assembly policy needs its state in place before the first scan.
                 productionState = program.Production is null
                     ? null
@@ -291,7 +295,9 @@ namespace Melronor.Runtime
 
                     bool gate = string.Equals(status, "RUNNING");
                     FSharpOption<string> terminalCause = stopping ? FSharpOption<string>.Some("STOP") : null;
-                    FSharpMap<string, PlantSnapshot> previousDevices = devices;
+                    // The production observers compare this scan's plant image with the one the
+                    // previous scan evaluated (one period earlier), not with the current one.
+                    FSharpMap<string, PlantSnapshot> previousDevices = observedDevices;
                     FSharpOption<string> stepFault = null;
 
                     try
@@ -305,6 +311,7 @@ namespace Melronor.Runtime
                             callCommandResults = callCommandResults.Add(r.receiptId, r);
                         }
 
+                        observedDevices = devices;
                         devices = MapModule.OfList<string, PlantSnapshot>(
                             ListModule.Map<PlantProgram, Tuple<string, PlantSnapshot>>(
                                 new PlantStepper(this, given),

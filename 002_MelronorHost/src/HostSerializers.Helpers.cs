@@ -1,0 +1,51 @@
+// HostSerializers helpers that its builders call and no file held (002-state).
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Text.Json.Serialization;
+using Melronor.Core;
+using Melronor.Ir;
+using Microsoft.FSharp.Collections;
+
+namespace Melronor.Host
+{
+    public static partial class HostSerializers
+    {
+        /// <summary>The error a static-validation reply leads with: the first grammar error, else the first error.</summary>
+        internal static Diagnostic primaryError(FSharpList<Diagnostic> errors)
+        {
+            var grammar = ListModule.TryFind(GrammarDiagnosticFilter.Instance, errors);
+            return grammar != null ? grammar.Value : ListModule.Head(errors);
+        }
+
+        /// <summary>
+        /// The revision of an enriched document: "rev-" and the first 8 hex digits of the SHA-256
+        /// of the payload without its model_revision key (the same form as the host revision).
+        /// </summary>
+        internal static string computeCanonicalModelRevision(JsonObject payload)
+        {
+            var copy = (JsonObject)payload.DeepClone();
+            copy.Remove("model_revision");
+            return "rev-" + computeSha256Hex(copy.ToJsonString()).Substring("sha256:".Length, 8);
+        }
+
+        private static readonly JsonSerializerOptions irJsonOptions = new JsonSerializerOptions
+        {
+            PropertyNamingPolicy = JsonNamingPolicy.CamelCase,
+            ReferenceHandler = ReferenceHandler.IgnoreCycles,
+            NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals,
+        };
+
+        /// <summary>The compiled model's lists as JSON (camelCase names): works, edges, mutexes, zoneMutexes, ioBindingPlan.</summary>
+        internal static JsonObject irToJsonNode(ControlProjectIr ir) => new JsonObject
+        {
+            ["projectName"] = JsonValue.Create(ir.ProjectName),
+            ["projectUid"] = JsonValue.Create(ir.ProjectUid),
+            ["scanPeriodMs"] = JsonValue.Create(ir.ScanPeriodMs),
+            ["works"] = JsonSerializer.SerializeToNode(ir.Works, irJsonOptions),
+            ["edges"] = JsonSerializer.SerializeToNode(ir.Edges, irJsonOptions),
+            ["mutexes"] = JsonSerializer.SerializeToNode(ir.Mutexes, irJsonOptions),
+            ["zoneMutexes"] = JsonSerializer.SerializeToNode(ir.ZoneMutexes, irJsonOptions),
+            ["ioBindingPlan"] = JsonSerializer.SerializeToNode(ir.IoBindingPlan, irJsonOptions),
+        };
+    }
+}
