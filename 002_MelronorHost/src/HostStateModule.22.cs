@@ -203,32 +203,32 @@ public static partial class HostStateModule
 
         public FSharpResult<JsonObject, Tuple<string, string>> SearchDocsJsonForScope(bool isPublicMcp, string queryStr, string verStr, string catFilter, int maxLimit)
         {
-            return HostDocsEngine.searchDocsJsonForScope(isPublicMcp, buildCommitOpt, new RepoAssetPathThunk(this), queryStr, verStr, catFilter, maxLimit);
+            return HostDocsEngine.searchDocsJsonForScope(isPublicMcp, buildCommitOpt, new RepoAssetPathResolver(this), queryStr, verStr, catFilter, maxLimit);
         }
 
         public FSharpResult<JsonObject, Tuple<string, string>> SearchDocsJson(string queryStr, string verStr, string catFilter, int maxLimit)
         {
-            return HostDocsEngine.searchDocsJsonForScope(false, buildCommitOpt, new RepoAssetPathWrapper(this), queryStr, verStr, catFilter, maxLimit);
+            return HostDocsEngine.searchDocsJsonForScope(false, buildCommitOpt, new RepoAssetPathResolver(this), queryStr, verStr, catFilter, maxLimit);
         }
 
         public FSharpResult<JsonObject, Tuple<string, string>> ReadDocJsonForScope(bool isPublicMcp, string docIdRaw, string secRaw, string verStr)
         {
-            return HostDocsEngine.readDocJsonForScope(isPublicMcp, buildCommitOpt, new RepoAssetPathAdapter(this), examplesMap, docIdRaw, secRaw, verStr);
+            return HostDocsEngine.readDocJsonForScope(isPublicMcp, buildCommitOpt, new RepoAssetPathResolver(this), examplesMap, docIdRaw, secRaw, verStr);
         }
 
         public FSharpResult<JsonObject, Tuple<string, string>> ReadDocJson(string docIdRaw, string secRaw, string verStr)
         {
-            return HostDocsEngine.readDocJsonForScope(false, buildCommitOpt, new RepoAssetPathHandler(this), examplesMap, docIdRaw, secRaw, verStr);
+            return HostDocsEngine.readDocJsonForScope(false, buildCommitOpt, new RepoAssetPathResolver(this), examplesMap, docIdRaw, secRaw, verStr);
         }
 
         public string BuildLlmsFullMarkdownForScope(bool isRemoteHttp, bool isVerifiedOwner)
         {
-            return HostDocsEngine.buildLlmsFullMarkdownForScope(isRemoteHttp, isVerifiedOwner, buildCommitOpt, new RepoAssetPathInvoker(this));
+            return HostDocsEngine.buildLlmsFullMarkdownForScope(isRemoteHttp, isVerifiedOwner, buildCommitOpt, new RepoAssetPathResolver(this));
         }
 
         public string BuildLlmsFullMarkdown()
         {
-            return HostDocsEngine.buildLlmsFullMarkdownForScope(false, true, buildCommitOpt, new RepoAssetPathProvider(this));
+            return HostDocsEngine.buildLlmsFullMarkdownForScope(false, true, buildCommitOpt, new RepoAssetPathResolver(this));
         }
 
         /// <summary>

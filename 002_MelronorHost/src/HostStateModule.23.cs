@@ -246,7 +246,7 @@ namespace Melronor.Host
                         // key reuse the stored object without rebuilding the list.
                         JsonObject finalResult = toolsListCache.GetOrAdd(
                             cacheKey,
-                            new Func<string, JsonObject>(new SessionOptions(this, channelName, isRemoteHttp, ownerAuth, slim, hasZeroRetentionOptIn).Invoke));
+                            new Func<string, JsonObject>(new SessionOptions { @this = this, channelName = channelName, isRemoteHttp = isRemoteHttp, isVerifiedHttpOwner = ownerAuth, useSlimWebMcp = slim, zrOptIn = hasZeroRetentionOptIn }.Invoke));
                         // A clone is returned so the cached object is never re-parented into a
                         // response and never mutated by callers.
                         response["result"] = finalResult.DeepClone();
@@ -306,7 +306,7 @@ namespace Melronor.Host
                             // Either "sdf" or "sdfPatch" with a value counts as explicit source.
                             bool hasMelronorSource =
                                 argsOpt != null
-                                && ListModule.Exists(new KeyHasValuePredicate(argsOpt), ListModule.OfArray(new[] { "sdf", "sdfPatch" }));
+                                && ListModule.Exists(new JsonKeyPresenceCheck(argsOpt), ListModule.OfArray(new[] { "sdf", "sdfPatch" }));
 
                             FSharpOption<HostMcpSpecs.ToolSpec> specOpt = MapModule.TryFind("melronor.compile", HostMcpSpecs.toolSpecMap);
                             bool hasPlcSource;
@@ -317,7 +317,7 @@ namespace Melronor.Host
                                 // "st" would satisfy the rule. If the spec cannot be found, this
                                 // path never counts as source.
                                 var opaqueSourceKeys = new FSharpSet<string>(specOpt.Value.AllowedArgsValue.Select(entry => entry.Item1));
-                                hasPlcSource = SeqModule.Exists<KeyValuePair<string, JsonNode>>(new NotInAllowedSetFilter(opaqueSourceKeys), argsOpt);
+                                hasPlcSource = SeqModule.Exists<KeyValuePair<string, JsonNode>>(new SkipKeyFilter(opaqueSourceKeys), argsOpt);
                             }
                             else
                             {
@@ -511,7 +511,7 @@ namespace Melronor.Host
                         // cannot read a URI that was not advertised to them.
                         FSharpList<Tuple<string, string, string, string>> resourceFilesList =
                             isRemoteHttp
-                                ? ListModule.Filter(SdfUrnMismatchCheck.Instance, HostMcpSpecs.mcpResourceFiles)
+                                ? ListModule.Filter(SdfUrnMismatchFilter.Instance, HostMcpSpecs.mcpResourceFiles)
                                 : HostMcpSpecs.mcpResourceFiles;
 
                         if (string.IsNullOrWhiteSpace(uri))

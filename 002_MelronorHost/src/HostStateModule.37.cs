@@ -510,7 +510,7 @@ public static partial class HostStateModule
         [global::System.Diagnostics.DebuggerNonUserCode]
         public override FSharpFunc<FSharpOption<JsonObject>, FSharpResult<JsonObject, Tuple<string, string>>> Invoke(string source, SdfDocument sdf, ControlProjectIr ir, JsonObject sdfObj, FSharpList<string> targets)
         {
-            return new HostStateModule.SceneBuildContinuation(this.@this, this, source, sdf, ir, sdfObj, targets);
+            return new HostStateModule.SceneBuildContinuation { @this = this.@this, Builder = this, source = source, sdf = sdf, ir = ir, sdfObj = sdfObj, targets = targets };
         }
     }
 

@@ -276,7 +276,7 @@ public static partial class HostStateModule {
     /// false if left unset.
     /// </summary>
     [Serializable, CompilationMapping(SourceConstructFlags.Closure), StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto), SpecialName]
-    internal sealed class SessionOptions {
+    internal sealed partial class SessionOptions {
         /// <summary>
         /// Owning host state that the session options belong to.
         /// </summary>

@@ -108,7 +108,7 @@ namespace Melronor.Ir {
           }
           // Collects the Works reachable from the admission Entry. The result is used below to
           // check scope and terminal evidence.
-          FSharpSet<string> discovered = SilsIrCompiler.cac(edges, binding, SetModule.Empty<string>(), binding.bwc);
+          FSharpSet<string> discovered = SilsIrCompiler.followRoute(edges, binding, SetModule.Empty<string>(), binding.bwc);
           if (ListModule.Exists<IrEdgeGroup>(new SilsIrCompiler.em(binding), edges))
           {
             str = "SILS_EPRODUCTION" + ": " + "Terminal root must be retired by the production contract";
@@ -165,8 +165,8 @@ namespace Melronor.Ir {
           lanes = answers2;
           // The staging lane must feed directly into the process lane, and the process lane must
           // feed nothing. Its own ID must also equal the release ID in the binding.
-          global::Melronor.Ir.PlantConveyor stagingLane = SilsIrCompiler.cad(lanes, binding.bwe);
-          global::Melronor.Ir.PlantConveyor processLane = SilsIrCompiler.cad(lanes, binding.bwf);
+          global::Melronor.Ir.PlantConveyor stagingLane = SilsIrCompiler.findConveyor(lanes, binding.bwe);
+          global::Melronor.Ir.PlantConveyor processLane = SilsIrCompiler.findConveyor(lanes, binding.bwf);
           FSharpOption<string> option6 = stagingLane.NextConveyor;
           string str2 = processLane.Id;
           FSharpOption<string> option7 = FSharpOption<string>.Some(str2);
@@ -494,7 +494,7 @@ namespace Melronor.Ir {
         str2 = "SILS_EASSEMBLY" + ": " + str;
         throw new InvalidOperationException(str2);
       }
-      FSharpList<IrEdgeGroup> outTransfers = ListModule.Filter<IrEdgeGroup>(new SilsIrCompiler.gm(current), transferEdges);
+      FSharpList<IrEdgeGroup> outTransfers = ListModule.Filter<IrEdgeGroup>(new SilsIrCompiler.fq(current), transferEdges);
       // The terminal must end the route. If it has any outgoing transfer, the assembly is
       // rejected.
       if (string.Equals(current, a.TerminalWorkId))
@@ -543,7 +543,7 @@ namespace Melronor.Ir {
     /// Looks up an assembly conveyor by ID. A missing lane throws.
     /// </summary>
     internal static global::Melronor.Ir.PlantConveyor caj(FSharpList<global::Melronor.Ir.PlantConveyor> lanes, string id) {
-      FSharpOption<global::Melronor.Ir.PlantConveyor> option = ListModule.TryFind<global::Melronor.Ir.PlantConveyor>(new SilsIrCompiler.gs(id), lanes);
+      FSharpOption<global::Melronor.Ir.PlantConveyor> option = ListModule.TryFind<global::Melronor.Ir.PlantConveyor>(new SilsIrCompiler.fs(id), lanes);
       if (option != null)
       {
         FSharpOption<global::Melronor.Ir.PlantConveyor> optionLane = option;

@@ -374,7 +374,7 @@ public static partial class SilsIrCompiler
     /// </summary>
     internal static void expectKeys(string label, FSharpList<string> expected, System.Text.Json.Nodes.JsonObject o)
     {
-        FSharpSet<string> fSharpSet = new FSharpSet<string>(SeqModule.Map<global::System.Collections.Generic.KeyValuePair<string, System.Text.Json.Nodes.JsonNode>, string>(SilsIrCompiler.iu.cfd, (global::System.Collections.Generic.IEnumerable<global::System.Collections.Generic.KeyValuePair<string, System.Text.Json.Nodes.JsonNode>>)o));
+        FSharpSet<string> fSharpSet = new FSharpSet<string>(SeqModule.Map<global::System.Collections.Generic.KeyValuePair<string, System.Text.Json.Nodes.JsonNode>, string>(FuncConvert.FromFunc<global::System.Collections.Generic.KeyValuePair<string, System.Text.Json.Nodes.JsonNode>, string>(entryKey), (global::System.Collections.Generic.IEnumerable<global::System.Collections.Generic.KeyValuePair<string, System.Text.Json.Nodes.JsonNode>>)o));
         FSharpSet<string> fSharpSet2 = new FSharpSet<string>(expected);
         if (!LanguagePrimitives.HashCompare.GenericEqualityIntrinsic(fSharpSet, fSharpSet2))
         {
@@ -685,6 +685,53 @@ public static partial class SilsIrCompiler
         {
             var message = "SILS_ESEAL: Recompiled Control/Plant binding differs from supplied program";
             throw new System.InvalidOperationException(message);
+        }
+    }
+    /// <summary>Keeps the non-empty parts of an Observe block.</summary>
+    [Serializable]
+    internal sealed class hd : FSharpFunc<string, bool>
+    {
+        internal static readonly hd cdv = new hd();
+
+        internal hd()
+        {
+        }
+
+        public override bool Invoke(string part)
+        {
+            return part.Length > 0;
+        }
+    }
+
+    /// <summary>A Work block policy (action, sensing or duration) written inside an Observe.</summary>
+    [Serializable]
+    internal sealed class he : FSharpFunc<string, bool>
+    {
+        internal static readonly he cdw = new he();
+
+        internal he()
+        {
+        }
+
+        public override bool Invoke(string part)
+        {
+            return part.StartsWith("action") || part.StartsWith("sensing") || part.StartsWith("duration");
+        }
+    }
+
+    /// <summary>An IO line of an Observe block.</summary>
+    [Serializable]
+    internal sealed class hf : FSharpFunc<string, bool>
+    {
+        internal static readonly hf cdx = new hf();
+
+        internal hf()
+        {
+        }
+
+        public override bool Invoke(string part)
+        {
+            return part.StartsWith("input") || part.StartsWith("output");
         }
     }
 }

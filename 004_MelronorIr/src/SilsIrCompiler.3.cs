@@ -13,7 +13,7 @@ public static partial class SilsIrCompiler
         // Validation runs first so an invalid program throws before any manifest JSON is parsed or
         // returned.
         validateCompiled(program);
-        var obj = JsonNode.Parse(program.ManifestJson)!.AsObject();
+        var obj = JsonNode.Parse(program.ManifestCanonicalJson)!.AsObject();
         // Overwrites any existing manifestSha256 key in the parsed manifest.
         obj["manifestSha256"] = JsonSerializer.SerializeToNode(program.ManifestSha256);
         return obj;

@@ -10,8 +10,36 @@ namespace Melronor.Ir;
 
 public static partial class SilsIrCompiler
 {
-  internal sealed partial class ct : FSharpFunc<IrWork, Tuple<string, SilsWorkPlan>>
+  /// <summary>
+  /// Compiles one Work into its plan: execution guards first, then its IO lines as input tests and
+  /// output writes, with the duration taken from the Work's authoring counterpart.
+  /// </summary>
+  [Serializable]
+  internal sealed class ct : FSharpFunc<IrWork, Tuple<string, SilsWorkPlan>>
   {
+    public ControlProjectIr ir;
+
+    public FSharpList<ScalarBinding> bindings;
+
+    public List<Tuple<string, ScalarExpression>> guards;
+
+    public FSharpMap<string, PlantPort> inputs;
+
+    public FSharpMap<string, PlantPort> outputs;
+
+    public AuthoringResult analysis;
+
+    [DebuggerNonUserCode]
+    internal ct(ControlProjectIr ir, FSharpList<ScalarBinding> bindings, List<Tuple<string, ScalarExpression>> guards, FSharpMap<string, PlantPort> inputs, FSharpMap<string, PlantPort> outputs, AuthoringResult analysis)
+    {
+      this.ir = ir;
+      this.bindings = bindings;
+      this.guards = guards;
+      this.inputs = inputs;
+      this.outputs = outputs;
+      this.analysis = analysis;
+    }
+
     public override Tuple<string, SilsWorkPlan> Invoke(IrWork w)
     {
       bool untimedAction;
@@ -48,7 +76,7 @@ public static partial class SilsIrCompiler
         SilsIrCompiler.addExecutionGuard(ir, bindings, guards, w, FSharpOption<string>.Some(headOrDefault.Expr));
         fSharpList = fSharpList2;
       }
-      // Only the IO entries kept by cp.ccd are turned into tests or writes.
+      // Only the IO entries (not the contact line) are turned into tests or writes.
       FSharpList<string> source = ListModule.Filter(cp.ccd, w.IoSpecs);
       List<SilsInputTest> list = new List<SilsInputTest>();
       List<SilsOutputWrite> list2 = new List<SilsOutputWrite>();
@@ -113,9 +141,54 @@ public static partial class SilsIrCompiler
       }
       // ArrayModule.Find throws when no authoring work matches, so every IR work must have an
       // authoring counterpart to be planned.
-      AuthoringWork authoringWork = ArrayModule.Find(new cr(byAuth, w), analysis.works);
+      AuthoringWork authoringWork = ArrayModule.Find(new ControlInspection.MatchesAuthoringWork(ir, w), analysis.works);
       return new Tuple<string, SilsWorkPlan>(w.Id, new SilsWorkPlan(w.Id, SeqModule.ToList(list), collection, SilsIrCompiler.contact(w.IoSpecs), authoringWork.durationMs));
     }
+  }
+
+  /// <summary>Keeps the IO lines of a Work; the contact line is read apart by contact.</summary>
+  [Serializable]
+  internal sealed class cp : FSharpFunc<string, bool>
+  {
+    internal static readonly cp ccd = new cp();
+
+    [DebuggerNonUserCode]
+    internal cp()
+    {
+    }
+
+    public override bool Invoke(string x)
+    {
+      return !x.Trim().StartsWith("contact");
+    }
+  }
+
+  [Serializable]
+  internal sealed class cq : FSharpFunc<SilsOutputWrite, string>
+  {
+    internal static readonly cq cce = new cq();
+
+    [DebuggerNonUserCode]
+    internal cq()
+    {
+    }
+
+    public override string Invoke(SilsOutputWrite o)
+    {
+      return o.Channel;
+    }
+  }
+
+  /// <summary>
+  /// Compiles an optional execution guard in the work's scope; no expression gives None.
+  /// </summary>
+  internal static FSharpOption<ScalarExpression> optionalGuard(ControlProjectIr ir, FSharpList<ScalarBinding> bindings, IrWork w, FSharpOption<string> expression)
+  {
+    if (expression == null)
+    {
+      return null;
+    }
+    return FSharpOption<ScalarExpression>.Some(SilsIrCompiler.require(TypedInput.compileExecutionGuard(ir.LanguageVersion, IrInputBindings.workScope(w), bindings, expression.Value)));
   }
 
   /// <summary>
@@ -333,7 +406,7 @@ public static partial class SilsIrCompiler
           // are compiled in the caller's scope.
           SilsIrCompiler.addExecutionGuard(ir, bindings, guards, caller, FSharpOption<string>.Some(cilk.Expr));
         }
-        return new SilsCallPlan(c.CallId, caller.Id, irWork.Id, c.PredecessorCallIds, c.ReuseCompleted, SilsIrCompiler.bzz(ir, bindings, caller, c.WhenExpr), SilsIrCompiler.bzz(ir, bindings, caller, c.WhileExpr), ListModule.Map(new cy(ir, bindings, caller), c.Interlocks), CoreEngine.computeUid("call", c.CallId), SeqModule.ToList(list), SeqModule.ToList(list2));
+        return new SilsCallPlan(c.CallId, caller.Id, irWork.Id, c.PredecessorCallIds, c.ReuseCompleted, SilsIrCompiler.optionalGuard(ir, bindings, caller, c.WhenExpr), SilsIrCompiler.optionalGuard(ir, bindings, caller, c.WhileExpr), ListModule.Map(new cy(ir, bindings, caller), c.Interlocks), CoreEngine.computeUid("call", c.CallId), SeqModule.ToList(list), SeqModule.ToList(list2));
       }
       throw new InvalidOperationException("SILS_ECAPABILITY" + ": " + "Call-local action/sensing/contact overrides require a supported profile");
     }

@@ -53,7 +53,7 @@ public static partial class SilsIrCompiler
 
         public override FSharpList<EndpointItem> Invoke(IrEdgeGroup e)
         {
-            return e.PredecessorEndpoints;
+            return e.Targets;
         }
     }
 
@@ -87,9 +87,9 @@ public static partial class SilsIrCompiler
         {
             // Only non-exit merge stages count; an exit group whose sources name current is
             // ignored here, as are plain transfer groups.
-            if (e.IsMergeStage && !e.Isexit)
+            if (e.IsTransfer && !e.IsReset)
             {
-                return ListModule.Exists<EndpointItem>((FSharpFunc<EndpointItem, bool>) new du(current), e.SourceEndpoints);
+                return ListModule.Exists<EndpointItem>((FSharpFunc<EndpointItem, bool>) new du(current), e.Sources);
             }
 
             return false;
@@ -107,7 +107,7 @@ public static partial class SilsIrCompiler
 
         public override string Invoke(SilsProductionBinding b)
         {
-            return b.PieceClassName;
+            return b.Id;
         }
     }
 
@@ -126,7 +126,7 @@ public static partial class SilsIrCompiler
         /// </summary>
         public override string Invoke(SilsProductionBinding b)
         {
-            int num = b.OperationNumberInt;
+            int num = b.RootId;
             return ((IFormattable)(object)num).ToString((string)null, (IFormatProvider)global::System.Globalization.CultureInfo.InvariantCulture);
         }
     }
@@ -145,7 +145,7 @@ public static partial class SilsIrCompiler
             // Composite key of node and output symbol, for example node "M1" with symbol "P" gives
             // "M1/P". No escaping is done, so an identifier that itself contains "/" can produce
             // the same key as a different pair.
-            return b.NodeId + "/" + b.OutputSymbol;
+            return b.InstanceId + "/" + b.PhysicalProductId;
         }
     }
 
@@ -165,7 +165,7 @@ public static partial class SilsIrCompiler
         /// </summary>
         public override Tuple<string, string, string, string, string, string> Invoke(SilsProductionBinding b)
         {
-            return new Tuple<string, string, string, string, string, string>(b.NodeId, b.MachineId, b.SourceNodeId, b.EntryConveyorId, b.EntryPhotoeyeId, b.ExitConveyorId);
+            return new Tuple<string, string, string, string, string, string>(b.InstanceId, b.EntryWorkId, b.TerminalWorkId, b.StagingConveyorId, b.EntryConveyorId, b.ExitConveyorId);
         }
     }
 
@@ -185,16 +185,16 @@ public static partial class SilsIrCompiler
 
         public override bool Invoke(IrEdgeGroup e)
         {
-            if (e.IsMergeStage && !e.Isexit)
+            if (e.IsTransfer && !e.IsReset)
             {
                 // Length is the F# list length, so this walks the list; both lists are expected to
                 // be short per group.
-                if (e.SourceEndpoints.Length != 1 || e.PredecessorEndpoints.Length != 1)
+                if (e.Sources.Length != 1 || e.Targets.Length != 1)
                 {
                     return true;
                 }
 
-                return e.ReturnsSourceBodiesToEntryPool;
+                return e.IsSelfCycle;
             }
 
             return false;
@@ -232,7 +232,7 @@ public static partial class SilsIrCompiler
 
         public override bool Invoke(IrProductSchema t)
         {
-            return string.Equals(t.PieceClassName, b.ProductClassName);
+            return string.Equals(t.Name, b.ProductType);
         }
     }
 
@@ -248,7 +248,7 @@ public static partial class SilsIrCompiler
 
         public override bool Invoke(EndpointItem t)
         {
-            return string.Equals(t.Ref, entry.NodeId);
+            return string.Equals(t.Ref, entry.Id);
         }
     }
 
@@ -265,12 +265,12 @@ public static partial class SilsIrCompiler
         public override bool Invoke(IrEdgeGroup e)
         {
             // Exit groups never count as a successor of the entry work.
-            if (e.Isexit)
+            if (e.IsReset)
             {
                 return false;
             }
 
-            return ListModule.Exists<EndpointItem>((FSharpFunc<EndpointItem, bool>) new ef(entry), e.PredecessorEndpoints);
+            return ListModule.Exists<EndpointItem>((FSharpFunc<EndpointItem, bool>) new ef(entry), e.Targets);
         }
     }
 
@@ -290,9 +290,9 @@ public static partial class SilsIrCompiler
         /// </summary>
         public override bool Invoke(IrMutex m)
         {
-            if (!string.Equals(m.RequesterWorkId, entry.NodeId))
+            if (!string.Equals(m.Left, entry.Id))
             {
-                return string.Equals(m.HolderWorkId, entry.NodeId);
+                return string.Equals(m.Right, entry.Id);
             }
 
             return true;
@@ -311,7 +311,7 @@ public static partial class SilsIrCompiler
 
         public override bool Invoke(IrZoneMutex z)
         {
-            string workId = entry.NodeId;
+            string workId = entry.Id;
             // Membership test for the entry's work id in the zone's member list, through the
             // shared helper cab.
             return SilsIrCompiler.containsEntry<string>(workId, workId, z.Members);
@@ -346,9 +346,9 @@ public static partial class SilsIrCompiler
 
         public override bool Invoke(IrEdgeGroup e)
         {
-            if (e.IsMergeStage && !e.Isexit)
+            if (e.IsTransfer && !e.IsReset)
             {
-                return ListModule.Exists<EndpointItem>((FSharpFunc<EndpointItem, bool>) new ej(current), e.SourceEndpoints);
+                return ListModule.Exists<EndpointItem>((FSharpFunc<EndpointItem, bool>) new ej(current), e.Sources);
             }
 
             return false;
@@ -367,7 +367,7 @@ public static partial class SilsIrCompiler
 
         public override bool Invoke(EndpointItem source)
         {
-            return string.Equals(source.Ref, b.SourceNodeId);
+            return string.Equals(source.Ref, b.TerminalWorkId);
         }
     }
 
@@ -383,9 +383,9 @@ public static partial class SilsIrCompiler
 
         public override bool Invoke(IrEdgeGroup e)
         {
-            if (e.IsMergeStage && !e.Isexit)
+            if (e.IsTransfer && !e.IsReset)
             {
-                return ListModule.Exists<EndpointItem>((FSharpFunc<EndpointItem, bool>) new el(b), e.SourceEndpoints);
+                return ListModule.Exists<EndpointItem>((FSharpFunc<EndpointItem, bool>) new el(b), e.Sources);
             }
 
             return false;
@@ -415,7 +415,7 @@ public static partial class SilsIrCompiler
             if (active.Contains(id))
             {
                 // MoveTimeMs is an option or nullable; null means no move time was configured.
-                return byId[id].MoveTimeMs != null;
+                return byId[id].SkipWhenExpr != null;
             }
 
             return true;
@@ -434,7 +434,7 @@ public static partial class SilsIrCompiler
 
         public override bool Invoke(PlantProgram p)
         {
-            return string.Equals(p.EngineerPlantId, b.NodeId);
+            return string.Equals(p.InstanceId, b.InstanceId);
         }
     }
 
@@ -450,7 +450,7 @@ public static partial class SilsIrCompiler
 
         public override bool Invoke(PlantConveyor c)
         {
-            return string.Equals(c.ConveyorId, id);
+            return string.Equals(c.Id, id);
         }
     }
 
@@ -468,7 +468,7 @@ public static partial class SilsIrCompiler
         {
             // An initial body matches when its piece class equals the binding's output symbol
             // rather than its product class name.
-            return string.Equals(body.PieceClassName, b.OutputSymbol);
+            return string.Equals(body.Id, b.PhysicalProductId);
         }
     }
 
@@ -500,7 +500,7 @@ public static partial class SilsIrCompiler
 
         public override bool Invoke(PlantPhotoeye eye)
         {
-            return string.Equals(eye.Id, b.SourcePhotoeyeId);
+            return string.Equals(eye.Id, b.ExitSensorId);
         }
     }
 
@@ -515,7 +515,7 @@ public static partial class SilsIrCompiler
 
         public override string Invoke(PlantInitialProduct body)
         {
-            return body.PieceClassName;
+            return body.Id;
         }
     }
 
@@ -530,7 +530,7 @@ public static partial class SilsIrCompiler
 
         public override string Invoke(SilsProductionBinding b)
         {
-            return b.OutputSymbol;
+            return b.PhysicalProductId;
         }
     }
 
@@ -545,7 +545,7 @@ public static partial class SilsIrCompiler
 
         public override string Invoke(SilsAssemblyComponentBinding c)
         {
-            return c.ComponentClassName;
+            return c.Id;
         }
     }
 
@@ -560,7 +560,7 @@ public static partial class SilsIrCompiler
 
         public override string Invoke(SilsAssemblyProductBinding a)
         {
-            return a.AssemblyProductClass;
+            return a.Id;
         }
     }
 
@@ -575,7 +575,7 @@ public static partial class SilsIrCompiler
 
         public override int Invoke(SilsAssemblyComponentBinding c)
         {
-            return c.OperationNumberInt;
+            return c.RootId;
         }
     }
 
@@ -590,7 +590,7 @@ public static partial class SilsIrCompiler
 
         public override int Invoke(SilsAssemblyProductBinding a)
         {
-            return a.AssemblyOperationNumber;
+            return a.RootId;
         }
     }
 
@@ -608,7 +608,7 @@ public static partial class SilsIrCompiler
             // Component key is station and output symbol joined by "/", for example "S2/C" for
             // station "S2" with symbol "C". It has the same form as the assembly key below, so the
             // two kinds of key can be compared directly.
-            return c.ComponentStationId + "/" + c.ComponentOutputSymbol;
+            return c.InstanceId + "/" + c.PhysicalProductId;
         }
     }
 
@@ -623,7 +623,7 @@ public static partial class SilsIrCompiler
 
         public override string Invoke(SilsAssemblyProductBinding a)
         {
-            return a.AssemblyStationId + "/" + a.AssemblyOutputSymbol;
+            return a.InstanceId + "/" + a.PhysicalProductId;
         }
     }
 
@@ -655,7 +655,7 @@ public static partial class SilsIrCompiler
 
         public override Tuple<string, SilsAssemblyComponentBinding> Invoke(SilsAssemblyComponentBinding c)
         {
-            return new Tuple<string, SilsAssemblyComponentBinding>(c.ComponentClassName, c);
+            return new Tuple<string, SilsAssemblyComponentBinding>(c.Id, c);
         }
     }
 
@@ -671,7 +671,7 @@ public static partial class SilsIrCompiler
 
         public override Tuple<string, SilsAssemblyParentRef> Invoke(SilsAssemblyParentRef p)
         {
-            return new Tuple<string, SilsAssemblyParentRef>(a.AssemblyProductClass, p);
+            return new Tuple<string, SilsAssemblyParentRef>(a.Id, p);
         }
     }
 
@@ -690,7 +690,7 @@ public static partial class SilsIrCompiler
         /// </summary>
         public override FSharpList<Tuple<string, SilsAssemblyParentRef>> Invoke(SilsAssemblyProductBinding a)
         {
-            return ListModule.Map<SilsAssemblyParentRef, Tuple<string, SilsAssemblyParentRef>>(new ff(a), a.Parents);
+            return ListModule.Map<SilsAssemblyParentRef, Tuple<string, SilsAssemblyParentRef>>(new ff(a), a.ParentComponents);
         }
     }
 
@@ -709,7 +709,7 @@ public static partial class SilsIrCompiler
             SilsAssemblyParentRef silsAssemblyParentRef = tupledArg.Item2;
             // Only the parent class is returned; the assembly product class in Item1 plays no part
             // in this key.
-            return silsAssemblyParentRef.ParentProductClass;
+            return silsAssemblyParentRef.ComponentBindingId;
         }
     }
 
@@ -724,7 +724,7 @@ public static partial class SilsIrCompiler
 
         public override string Invoke(SilsAssemblyComponentBinding c)
         {
-            return c.ComponentClassName;
+            return c.Id;
         }
     }
 
@@ -740,9 +740,9 @@ public static partial class SilsIrCompiler
         public override bool Invoke(IrEdgeGroup e)
         {
             // Non-exit merge stages only, the same test used inline by the merge predicates above.
-            if (e.IsMergeStage)
+            if (e.IsTransfer)
             {
-                return !e.Isexit;
+                return !e.IsReset;
             }
 
             return false;
@@ -760,7 +760,7 @@ public static partial class SilsIrCompiler
 
         public override bool Invoke(IrEdgeGroup e)
         {
-            return e.ReturnsSourceBodiesToEntryPool;
+            return e.IsSelfCycle;
         }
     }
 
@@ -791,7 +791,7 @@ public static partial class SilsIrCompiler
 
         public override bool Invoke(IrProductSchema t)
         {
-            return string.Equals(t.PieceClassName, c.ComponentProductClassName);
+            return string.Equals(t.Name, c.ProductType);
         }
     }
 
@@ -807,7 +807,7 @@ public static partial class SilsIrCompiler
 
         public override bool Invoke(EndpointItem t)
         {
-            return string.Equals(t.Ref, ew.NodeId);
+            return string.Equals(t.Ref, ew.Id);
         }
     }
 
@@ -825,12 +825,12 @@ public static partial class SilsIrCompiler
         {
             // Exit groups are excluded, as for the entry successor test; a group qualifies when
             // the work's node id appears among its predecessor endpoints.
-            if (e.Isexit)
+            if (e.IsReset)
             {
                 return false;
             }
 
-            return ListModule.Exists<EndpointItem>((FSharpFunc<EndpointItem, bool>) new fn(ew), e.PredecessorEndpoints);
+            return ListModule.Exists<EndpointItem>((FSharpFunc<EndpointItem, bool>) new fn(ew), e.Targets);
         }
     }
 
@@ -864,7 +864,7 @@ public static partial class SilsIrCompiler
         {
             // Unlike the merge-only predicates, this one matches any group, including exits and
             // non-merge groups, whose sources contain current.
-            return ListModule.Exists<EndpointItem>((FSharpFunc<EndpointItem, bool>) new fp(current), e.SourceEndpoints);
+            return ListModule.Exists<EndpointItem>((FSharpFunc<EndpointItem, bool>) new fp(current), e.Sources);
         }
     }
 
@@ -880,7 +880,7 @@ public static partial class SilsIrCompiler
 
         public override bool Invoke(PlantProgram p)
         {
-            return string.Equals(p.EngineerPlantId, c.ComponentStationId);
+            return string.Equals(p.InstanceId, c.InstanceId);
         }
     }
 
@@ -896,7 +896,7 @@ public static partial class SilsIrCompiler
 
         public override bool Invoke(PlantConveyor l)
         {
-            return string.Equals(l.ConveyorId, id);
+            return string.Equals(l.Id, id);
         }
     }
 
@@ -915,7 +915,7 @@ public static partial class SilsIrCompiler
         /// </summary>
         public override bool Invoke(PlantInitialProduct b)
         {
-            return string.Equals(b.PieceClassName, c.ComponentOutputSymbol);
+            return string.Equals(b.Id, c.PhysicalProductId);
         }
     }
 
@@ -931,7 +931,7 @@ public static partial class SilsIrCompiler
 
         public override bool Invoke(PlantPhotoeye e)
         {
-            return string.Equals(e.Id, c.ComponentEntryPhotoeyeId);
+            return string.Equals(e.Id, c.EntrySensorId);
         }
     }
 
@@ -947,7 +947,7 @@ public static partial class SilsIrCompiler
 
         public override bool Invoke(PlantPhotoeye e)
         {
-            return string.Equals(e.Id, c.ComponentSourcePhotoeyeId);
+            return string.Equals(e.Id, c.HandoffSensorId);
         }
     }
 
@@ -980,6 +980,14 @@ public static partial class SilsIrCompiler
             this.edges = edges;
             this.ir = ir;
             this.transferEdges = transferEdges;
+        }
+
+        /// <summary>
+        /// Validates one component binding and pairs its id with the Works of its prep route.
+        /// </summary>
+        public override Tuple<string, FSharpSet<string>> Invoke(SilsAssemblyComponentBinding c)
+        {
+            return new Tuple<string, FSharpSet<string>>(c.Id, SilsIrCompiler.cah(plants, entryReference, entry, active, byId, edges, ir, transferEdges, c));
         }
     }
 }

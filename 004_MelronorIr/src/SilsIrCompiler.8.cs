@@ -8,7 +8,28 @@ using System.Text.Json;
 
 namespace Melronor.Ir {
   public static partial class SilsIrCompiler {
+    [Serializable]
+    internal sealed class @jd : FSharpFunc<int, string> {
+      [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+      public FSharpFunc<int, string> @clo3;
+
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal @jd(FSharpFunc<int, string> @clo3) {
+        this.@clo3 = @clo3;
+      }
+      /// <summary>
+      /// Last stage of the curried chain: applies the int and returns the formatted text.
+      /// </summary>
+      public override string Invoke(int @arg30) {
+        return this.@clo3.Invoke(@arg30);
+      }
+    }
+
+    [Serializable]
     internal sealed partial class @je : FSharpFunc<string, FSharpFunc<int, string>> {
+      [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+      public FSharpFunc<string, FSharpFunc<int, string>> @clo2;
+
       [global::System.Diagnostics.DebuggerNonUserCode]
       internal @je(FSharpFunc<string, FSharpFunc<int, string>> @clo2) {
         this.@clo2 = @clo2;
@@ -151,6 +172,13 @@ namespace Melronor.Ir {
     internal sealed class @jm : FSharpFunc<SilsJointProjection, JsonObject> {
       [global::System.Diagnostics.DebuggerNonUserCode]
       internal @jm() {
+      }
+      /// <summary>
+      /// Keys in the fixed order jointId, assetJointId, unit, gain, offset; the unit is written as
+      /// its text form and the numbers as JSON numbers.
+      /// </summary>
+      public override JsonObject Invoke(SilsJointProjection @p) {
+        return global::Melronor.Ir.SilsIrCompiler.@record(FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("jointId", JsonSerializer.SerializeToNode<string>(@p.JointId, (JsonSerializerOptions)null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("assetJointId", JsonSerializer.SerializeToNode<string>(@p.AssetJointId, (JsonSerializerOptions)null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("unit", JsonSerializer.SerializeToNode<string>(PlantIrCompiler.unitText(@p.Unit), (JsonSerializerOptions)null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("gain", JsonSerializer.SerializeToNode<double>(@p.Gain, (JsonSerializerOptions)null)), FSharpList<Tuple<string, JsonNode>>.Cons(new Tuple<string, JsonNode>("offset", JsonSerializer.SerializeToNode<double>(@p.Offset, (JsonSerializerOptions)null)), FSharpList<Tuple<string, JsonNode>>.Empty))))));
       }
       internal static readonly global::Melronor.Ir.SilsIrCompiler.@jm @cfh = new global::Melronor.Ir.SilsIrCompiler.@jm();
     }

@@ -714,7 +714,7 @@ namespace Melronor.Ir
             FSharpSet<string> seen,
             string current)
         {
-            if (string.Equals(current, b.ConveyorId))
+            if (string.Equals(current, b.TerminalWorkId))
             {
                 return true;
             }
@@ -734,9 +734,9 @@ namespace Melronor.Ir
                     ListModule.Filter(
                         FuncConvert.FromFunc(
                             (IrEdgeGroup g) =>
-                                string.Equals(
-                                    g.Source.Ref,
-                                    current)),
+                                ListModule.Exists(
+                                    new du(current),
+                                    g.Sources)),
                         edges)));
         }
 
@@ -787,7 +787,7 @@ namespace Melronor.Ir
                 // already passed. Only reaching the destination returns normally.
                 if (string.Equals(
                     current,
-                    b.DestinationId))
+                    b.TerminalWorkId))
                 {
                     return seen.Add(current);
                 }
@@ -806,9 +806,9 @@ namespace Melronor.Ir
                 var matches = ListModule.Filter(
                     FuncConvert.FromFunc(
                         (IrEdgeGroup g) =>
-                            string.Equals(
-                                g.Source.Ref,
-                                current)),
+                            ListModule.Exists(
+                                new du(current),
+                                g.Sources)),
                     edges);
 
                 // Zero or several groups from one source both count as a broken path, not as a
@@ -822,7 +822,7 @@ namespace Melronor.Ir
                 var group = matches.HeadOrDefault;
 
                 if (group.Targets.Length != 1 ||
-                    group.ResultVariables.Length != 1)
+                    group.Sources.Length != 1)
                 {
                     break;
                 }

@@ -20,7 +20,7 @@ namespace Melronor.Aas
             {
                 var _this = this;
                 var prefixResult = _this.resolvePrefix(false, "/shells");
-                FSharpResult<string, Tuple<int, string, string>> resultOfBind;
+                string resultOfBind;
                 if (prefixResult.IsOk)
                 {
                     resultOfBind = prefixResult.ResultValue;
@@ -107,7 +107,7 @@ namespace Melronor.Aas
             {
                 var _this = this;
                 var prefixResult = _this.resolvePrefix(false, "/shells");
-                FSharpResult<string, Tuple<int, string, string>> resultOfBind;
+                string resultOfBind;
                 if (prefixResult.IsOk)
                 {
                     resultOfBind = prefixResult.ResultValue;
@@ -177,7 +177,7 @@ namespace Melronor.Aas
             {
                 var _this = this;
                 var prefixResult = _this.resolvePrefix(true, "/submodels");
-                FSharpResult<string, Tuple<int, string, string>> resultOfBind;
+                string resultOfBind;
                 if (prefixResult.IsOk)
                 {
                     resultOfBind = prefixResult.ResultValue;
@@ -235,7 +235,7 @@ namespace Melronor.Aas
             {
                 var _this = this;
                 var prefixResult = _this.resolvePrefix(false, "/shells");
-                FSharpResult<string, Tuple<int, string, string>> resultOfBind;
+                string resultOfBind;
                 if (prefixResult.IsOk)
                 {
                     resultOfBind = prefixResult.ResultValue;
@@ -261,7 +261,7 @@ namespace Melronor.Aas
                     // handling and error mapping. A lookup failure aborts the upsert before any
                     // write is made.
                     var existingResult = ((global::Melronor.Aas.AasRepoEngine.IAasPart2Backend)_this).TryGetShell(aasId);
-                    FSharpResult<FSharpOption<Tuple<JsonObject, FSharpOption<string>>>, Tuple<int, string, string>> resultOfBind_1;
+                    FSharpOption<Tuple<JsonObject, FSharpOption<string>>> resultOfBind_1;
                     if (existingResult.IsOk)
                     {
                         resultOfBind_1 = existingResult.ResultValue;
@@ -292,7 +292,7 @@ namespace Melronor.Aas
             {
                 var _this = this;
                 var prefixResult = _this.resolvePrefix(false, "/shells");
-                FSharpResult<string, Tuple<int, string, string>> resultOfBind;
+                string resultOfBind;
                 if (prefixResult.IsOk)
                 {
                     resultOfBind = prefixResult.ResultValue;
@@ -347,7 +347,7 @@ namespace Melronor.Aas
             {
                 var _this = this;
                 var prefixResult = _this.resolvePrefix(true, "/submodels");
-                FSharpResult<string, Tuple<int, string, string>> resultOfBind;
+                string resultOfBind;
                 if (prefixResult.IsOk)
                 {
                     resultOfBind = prefixResult.ResultValue;
@@ -375,7 +375,7 @@ namespace Melronor.Aas
                     // The existence check GET is sent without the compiler-write header. Only the
                     // following write carries it.
                     var existingResult = ((global::Melronor.Aas.AasRepoEngine.IAasPart2Backend)_this).TryGetSubmodel(smId);
-                    FSharpResult<FSharpOption<Tuple<JsonObject, FSharpOption<string>>>, Tuple<int, string, string>> resultOfBind_1;
+                    FSharpOption<Tuple<JsonObject, FSharpOption<string>>> resultOfBind_1;
                     if (existingResult.IsOk)
                     {
                         resultOfBind_1 = existingResult.ResultValue;
@@ -404,7 +404,7 @@ namespace Melronor.Aas
             {
                 var _this = this;
                 var prefixResult = _this.resolvePrefix(true, "/submodels");
-                FSharpResult<string, Tuple<int, string, string>> resultOfBind;
+                string resultOfBind;
                 if (prefixResult.IsOk)
                 {
                     resultOfBind = prefixResult.ResultValue;

@@ -61,7 +61,7 @@ public static partial class AasType2Model
         // Under the hot-plug latch, a scene instance id that some IR work already matches through
         // SceneNodeIdMatcher2 is dropped, so the twin falls back to the generated per-system id
         // instead of reusing it.
-        if (instanceIdOpt != null && isHotPlugLatch && ListModule.Exists<IrWork>(new SceneNodeIdMatcher2(instanceIdOpt.Value), ir.Works))
+        if (instanceIdOpt != null && isHotPlugLatch && ListModule.Exists<IrWork>(new SceneNodeIdMatcher(instanceIdOpt.Value), ir.Works))
         {
             instanceIdOpt = null;
         }
@@ -112,7 +112,7 @@ public static partial class AasType2Model
         // Translation is taken from the first source that parses, in this order: mount transform,
         // then root, then parent. The same key list applies at every level, and when none parses
         // the result is the origin.
-        FSharpOption<Vec3> translationPick = ListModule.TryPick<FSharpOption<Vec3>, Vec3>(Vec3OptionIdentityOne.Vec3OptionIdentityOneInstance, ListModule.OfArray(new FSharpOption<Vec3>[3]
+        FSharpOption<Vec3> translationPick = ListModule.TryPick<FSharpOption<Vec3>, Vec3>(Vec3CandidateSelector.Instance, ListModule.OfArray(new FSharpOption<Vec3>[3]
         {
             Vec3Of(mountObj, translationKeys),
             Vec3Of(root, translationKeys),
@@ -139,11 +139,11 @@ public static partial class AasType2Model
         }
         // All Euler-style rotations across the three levels win over any quaternion, and a bare
         // yaw on the root comes last. A yaw of 90 gives (0, 90, 0), so rotation is about Y only.
-        FSharpOption<Vec3> rotationPick = ListModule.TryPick<FSharpOption<Vec3>, Vec3>(Vec3OptionIdentityTwo.Vec3OptionIdentityTwoInstance, ListModule.OfArray(new FSharpOption<Vec3>[7] { rotationMount, rotationRoot, rotationParent, quaternionMount, quaternionRoot, quaternionParent, yawOnly }));
+        FSharpOption<Vec3> rotationPick = ListModule.TryPick<FSharpOption<Vec3>, Vec3>(Vec3CandidateSelector.Instance, ListModule.OfArray(new FSharpOption<Vec3>[7] { rotationMount, rotationRoot, rotationParent, quaternionMount, quaternionRoot, quaternionParent, yawOnly }));
         Vec3 rotation = rotationPick != null ? rotationPick.Value : new Vec3(0.0, 0.0, 0.0);
 
         FSharpList<string> scaleKeys = ListModule.OfArray(new string[2] { "scale", "scaleVec" });
-        FSharpOption<Vec3> scalePick = ListModule.TryPick<FSharpOption<Vec3>, Vec3>(Vec3OptionIdentityThree.Vec3OptionIdentityThreeInstance, ListModule.OfArray(new FSharpOption<Vec3>[3]
+        FSharpOption<Vec3> scalePick = ListModule.TryPick<FSharpOption<Vec3>, Vec3>(Vec3CandidateSelector.Instance, ListModule.OfArray(new FSharpOption<Vec3>[3]
         {
             Vec3Of(mountObj, scaleKeys),
             Vec3Of(root, scaleKeys),
@@ -155,13 +155,13 @@ public static partial class AasType2Model
 
         FSharpOption<JsonObject> boundsObj = ChildObject(root, ListModule.OfArray(new string[3] { "bounds", "boundingBox", "aabb" }));
         FSharpList<string> staticKeys = ListModule.OfArray(new string[2] { "staticAabbMm", "staticAabb" });
-        FSharpOption<Aabb> staticPick = ListModule.TryPick<FSharpOption<Aabb>, Aabb>(Vec6OptionIdentityOne.Vec6OptionIdentityOneInstance, ListModule.OfArray(new FSharpOption<Aabb>[2]
+        FSharpOption<Aabb> staticPick = ListModule.TryPick<FSharpOption<Aabb>, Aabb>(AabbCandidateSelector.Instance, ListModule.OfArray(new FSharpOption<Aabb>[2]
         {
             AabbOf(boundsObj, staticKeys),
             AabbOf(root, staticKeys)
         }));
         FSharpList<string> sweptKeys = ListModule.OfArray(new string[2] { "sweptAabbMm", "sweptAabb" });
-        FSharpOption<Aabb> sweptPick = ListModule.TryPick<FSharpOption<Aabb>, Aabb>(Vec6OptionIdentityTwo.Vec6OptionIdentityTwoInstance, ListModule.OfArray(new FSharpOption<Aabb>[2]
+        FSharpOption<Aabb> sweptPick = ListModule.TryPick<FSharpOption<Aabb>, Aabb>(AabbCandidateSelector.Instance, ListModule.OfArray(new FSharpOption<Aabb>[2]
         {
             AabbOf(boundsObj, sweptKeys),
             AabbOf(root, sweptKeys)
@@ -207,7 +207,7 @@ public static partial class AasType2Model
             JsonArray portArray = NonEmptyArrayOf(root.Value, ListModule.OfArray(new string[2] { "portFrames", "ports" }));
             if (portArray != null)
             {
-                portFrames = SeqModule.ToList(SeqModule.MapIndexed<JsonObject, AasElementNode>(PortFrameBuilder.PortFrameBuilderInstance, SeqModule.Choose<JsonNode, JsonObject>(JsonObjectCast.JsonObjectCastInstance, portArray)));
+                portFrames = SeqModule.ToList(SeqModule.MapIndexed<JsonObject, AasElementNode>(PortFrameBuilder.PortFrameBuilderInstance, SeqModule.Choose<JsonNode, JsonObject>(AsJsonObject.Instance, portArray)));
             }
             else
             {

@@ -119,9 +119,9 @@ namespace Melronor.Aas {
       string ds2Regen = CoreEngine.sdfToDs2Text(localSdf1);
       // The regenerated text is hashed separately from the original strict text. The two hashes
       // differ whenever regeneration changes formatting, so both are carried through.
-      string ds2TextSha256Lower = sha256HexBytes(Encoding.UTF8.GetBytes(ds2Regen));
+      string ds2TextSha256Lower = EquipmentLifecycleSubmodels.sha256HexBytes(Encoding.UTF8.GetBytes(ds2Regen));
       byte[] ds2OriginalBytes = Encoding.UTF8.GetBytes(strictDs2);
-      string ds2OriginalSha256Lower = sha256HexBytes(ds2OriginalBytes);
+      string ds2OriginalSha256Lower = EquipmentLifecycleSubmodels.sha256HexBytes(ds2OriginalBytes);
       ControlProjectIr irStrict = IrLowering.lowerSdfToIr(localSdf1, 10);
       ModelNode projectModel = buildProjectModelFromDs2(strictDs2, localSdf1, irStrict);
       // With no file name supplied, "model.ds2" is used, and this also feeds the slug.
@@ -140,7 +140,7 @@ namespace Melronor.Aas {
       // disagree.
       byte[] aasxBytes = buildAasxBytes(envJ, fileName, ds2OriginalBytes);
       byte[] sdfZipBytes = buildSdfZipBytes(localSdf1.Project.Name, localSdf1.Project.Uid, strictDs2, ds2Regen, ds2OriginalSha256Lower, ds2TextSha256Lower, buildCommit, ds2SdfLoss, sdfLossHints, localSdf1, irStrict);
-      string sdfZipSha256Lower = sha256HexBytes(sdfZipBytes);
+      string sdfZipSha256Lower = EquipmentLifecycleSubmodels.sha256HexBytes(sdfZipBytes);
       // The round trip goes environment, then decoded model, then DS2 text, then a fresh parse. If
       // any step loses information, the comparisons below fail and the build throws rather than
       // returning a bundle.

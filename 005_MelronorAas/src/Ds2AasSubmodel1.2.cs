@@ -47,7 +47,7 @@ namespace Melronor.Aas
       // The ID is the first 16 hex characters of the SHA-256 of the path, so the same path always
       // gives the same ID.
       AasSm.ModelNode m = string.Equals(node.nodeKind, "Expression")
-        ? setDefaultField("ElementUid", AasSm.ModelValue.NewMString("expr_" + sha256HexBytes(Encoding.UTF8.GetBytes(path)).Substring(0, 16)), node)
+        ? setDefaultField("ElementUid", AasSm.ModelValue.NewMString("expr_" + EquipmentLifecycleSubmodels.sha256HexBytes(Encoding.UTF8.GetBytes(path)).Substring(0, 16)), node)
         : node;
       // Each field is mapped with the path, so nested expressions get IDs based on their own
       // position.

@@ -6,7 +6,7 @@ using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Core.CompilerServices;
 using Melronor.Codegen.Core;
 using Melronor.Codegen;
-using Melronor.Codegen.QualityDppCorrelation;
+using static Melronor.Codegen.QualityDppCorrelation;
 using Melronor.Ir;
 using Melronor.Runtime;
 using static Melronor.Aas.AasOverlayDocument;

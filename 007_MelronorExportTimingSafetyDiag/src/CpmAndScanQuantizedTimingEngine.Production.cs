@@ -41,6 +41,22 @@ public static partial class CpmAndScanQuantizedTimingEngine
         }
     }
 
+    /// <summary>
+    /// Cycle-time JSON when no schedule exists (a CPM or Call cycle): the reason and the
+    /// unresolved cycle works instead of the figures.
+    /// </summary>
+    internal static System.Text.Json.Nodes.JsonObject inconclusiveCycleTimeJson(ControlProjectIr ir, string code, string message) =>
+        EngineeringCommon.CreateJsonObject(ListModule.OfArray(new[] {
+            Tuple.Create("schema", (System.Text.Json.Nodes.JsonNode)System.Text.Json.Nodes.JsonValue.Create("melronor.engineering.cycle-time/1")),
+            Tuple.Create("status", (System.Text.Json.Nodes.JsonNode)System.Text.Json.Nodes.JsonValue.Create("INCONCLUSIVE")),
+            Tuple.Create("reasonCode", (System.Text.Json.Nodes.JsonNode)System.Text.Json.Nodes.JsonValue.Create(code)),
+            Tuple.Create("reason", (System.Text.Json.Nodes.JsonNode)System.Text.Json.Nodes.JsonValue.Create(message)),
+            Tuple.Create("unresolvedCycleWorkIds", EngineeringCommon.array(SeqModule.Map(FuncConvert.FromFunc((string id) => (System.Text.Json.Nodes.JsonNode)System.Text.Json.Nodes.JsonValue.Create(id)), unresolvedCycleWorkIds(ir)))),
+            Tuple.Create("hopModel", (System.Text.Json.Nodes.JsonNode)System.Text.Json.Nodes.JsonValue.Create(hopModel)),
+            Tuple.Create("evidenceScope", (System.Text.Json.Nodes.JsonNode)System.Text.Json.Nodes.JsonValue.Create("IR_DERIVED_NOMINAL_SCHEDULE")),
+            Tuple.Create("runtimeStatus", (System.Text.Json.Nodes.JsonNode)System.Text.Json.Nodes.JsonValue.Create("NOT_RUN")),
+            Tuple.Create("physicalStatus", (System.Text.Json.Nodes.JsonNode)System.Text.Json.Nodes.JsonValue.Create("NOT_RUN")) }));
+
     /// <summary>ScanOverheadMs of hopModel: hops * scan period plus the summed quantization error.</summary>
     internal static double QuantizedScanOverheadMs(int scan, int precedenceHops, int callHops, int skipWhenHops, double quantizationErrorMs) =>
         (double)(precedenceHops + callHops + skipWhenHops) * scan + quantizationErrorMs;

@@ -42,7 +42,7 @@ internal sealed class StringNotPredicate : FSharpFunc<string, bool>
     {
 internal StringNotPredicate() { }
 public override bool Invoke(string x)
-{    return !TimingAndHandshakeEmitter.IsExcludedLabel(x);
+{    return !TimingAndHandshakeEmitter.IsUnboundAddress(x);
 }
 internal static readonly StringNotPredicate Instance = new StringNotPredicate();
     }

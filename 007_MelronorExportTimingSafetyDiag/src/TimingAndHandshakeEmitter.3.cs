@@ -189,16 +189,16 @@ namespace Melronor.Export.TimingSafetyDiag {
 
     /// <summary>
     /// Blank input and the two sentinel spellings always count as unbound. For any other string the
-    /// decision is left to asi.
+    /// decision is left to IoChannelPlan.isSyntheticInternalAddress.
     /// </summary>
     internal static bool IsUnboundAddress(string s) {
-      if (!string.IsNullOrWhiteSpace(s)) return string.Equals(s, "logical/unbound") || string.Equals(s, "UNBOUND") ? true : asi(s);
+      if (!string.IsNullOrWhiteSpace(s)) return string.Equals(s, "logical/unbound") || string.Equals(s, "UNBOUND") ? true : global::Melronor.Export.Abstractions.IoChannelPlan.isSyntheticInternalAddress(s);
       else return true;
     }
 
     /// <summary>
     /// Maps blank input and both sentinels to the single spelling "UNBOUND". It does not consult
-    /// asi, so other strings pass through unchanged.
+    /// isSyntheticInternalAddress, so other strings pass through unchanged.
     /// </summary>
     internal static string NormalizeAddress(string a) {
       return string.IsNullOrWhiteSpace(a) || string.Equals(a, "logical/unbound") || string.Equals(a, "UNBOUND") ? "UNBOUND" : a;

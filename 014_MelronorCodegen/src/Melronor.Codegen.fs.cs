@@ -585,6 +585,11 @@ namespace Melronor.Codegen
             internal OrTreeCombiner1()
             {
             }
+
+            public override VendorBoolTree Invoke(VendorBoolTree a, VendorBoolTree b)
+            {
+                return OrTrees(a, b);
+            }
         }
     }
 }

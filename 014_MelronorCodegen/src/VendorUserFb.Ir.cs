@@ -148,7 +148,7 @@ public static partial class VendorUserFbIr
         // emits.
         FSharpList<string> workIds = ListModule.Map<IrWork, string>(VendorUserFbIr.WorkIdSelector10.SharedWorkIdSelector, CollectEdgeWorks(workById, ed));
         FSharpSet<string> workIdSet = new FSharpSet<string>(workIds);
-        FSharpSet<string> edgeWorkSet = hgb(ed);
+        FSharpSet<string> edgeWorkSet = EdgeEndpointKeySet(ed);
         VendorBoolTree claimedTerm;
         // A claim requirement exists only for transfer groups, and only when a claimed map is
         // supplied. Otherwise this term is neutral.
@@ -166,12 +166,12 @@ public static partial class VendorUserFbIr
         VendorBoolTree guardTerm = ListModule.Fold<VendorBoolTree, VendorBoolTree>(VendorUserFbIr.AndCombineFuncThree.SharedAndCombinerThree, VendorBoolTree.VBTrue, ListModule.Map<string, VendorBoolTree>(new VendorUserFbIr.WorkGuardContext(ir, originSummary, hasOriginFlow, originTouchedPassiveSet, globalGateSym, hmiHomOrAbort, hmiAutoExecPermit, wGoingSnap, wFinishSnap, wFaultHs03, wHasTok, workById, originReachableHelperIds, rawEdgeWhenByWork, rawEdgeWhileByWork, vfbReservedByWork, hmiOrgExecPermitOpt, hmiAnyExecPermitOpt, ed), workIds));
         // Each member work contributes the negation of its peer blocking. workIdSet and
         // edgeWorkSet are passed so peers inside the same group can be treated differently.
-        VendorBoolTree peerTerm = ListModule.Fold<VendorBoolTree, VendorBoolTree>(VendorUserFbIr.BoolTreeAnd3.huh, VendorBoolTree.VBTrue, ListModule.Map<string, VendorBoolTree>(new VendorUserFbIr.NotWorkGuardTree(ir, wGoingSnap, wFinishSnap, wOutIntent, wTailSnap, wHasTok, workById, wLatchHold, mutexPeersByWork, explicitPeersByWork, vfbReservedByWork, workIdSet, edgeWorkSet), workIds));
+        VendorBoolTree peerTerm = ListModule.Fold<VendorBoolTree, VendorBoolTree>(VendorUserFbIr.BoolTreeAnd3.Instance, VendorBoolTree.VBTrue, ListModule.Map<string, VendorBoolTree>(new VendorUserFbIr.NotWorkGuardTree(ir, wGoingSnap, wFinishSnap, wOutIntent, wTailSnap, wHasTok, workById, wLatchHold, mutexPeersByWork, explicitPeersByWork, vfbReservedByWork, workIdSet, edgeWorkSet), workIds));
         // Built after the guard and peer terms. It is the only step here that receives the
         // emission state, so statements it emits follow any emitted earlier.
-        VendorBoolTree zoneTerm = BuildTrapZoneTerm(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wFinishSnap, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, b1ImmediateFaultTerms, edgeMemMap, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, totalMathTrapCount, activeTrapBucketOpt, hhx(zmCntSymByIdx, workIdSet));
+        VendorBoolTree zoneTerm = BuildTrapZoneTerm(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wFinishSnap, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, b1ImmediateFaultTerms, edgeMemMap, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, totalMathTrapCount, activeTrapBucketOpt, ZoneEntriesForWorks(zmCntSymByIdx, workIdSet));
         // The group may fire only when claim, guard, peer and zone terms all hold.
-        return ListModule.Fold<VendorBoolTree, VendorBoolTree>(VendorUserFbIr.BoolTreeAndPair.hui, VendorBoolTree.VBTrue, FSharpList<VendorBoolTree>.Cons(claimedTerm, FSharpList<VendorBoolTree>.Cons(guardTerm, FSharpList<VendorBoolTree>.Cons(peerTerm, FSharpList<VendorBoolTree>.Cons(zoneTerm, FSharpList<VendorBoolTree>.Empty)))));
+        return ListModule.Fold<VendorBoolTree, VendorBoolTree>(VendorUserFbIr.BoolTreeAndPair.Instance, VendorBoolTree.VBTrue, FSharpList<VendorBoolTree>.Cons(claimedTerm, FSharpList<VendorBoolTree>.Cons(guardTerm, FSharpList<VendorBoolTree>.Cons(peerTerm, FSharpList<VendorBoolTree>.Cons(zoneTerm, FSharpList<VendorBoolTree>.Empty)))));
     }
 
     /// <summary>

@@ -119,7 +119,7 @@ public static partial class VendorUserFbIr
             FSharpList<VendorBoolTree> permitTerms = FSharpList<VendorBoolTree>.Cons(
                 VendorBoolTree.NewVBAtom(true, preReqSymByReqSym[reqSym]),
                 FSharpList<VendorBoolTree>.Cons(
-                    VendorBoolTree.NewVBAtom(true, hfi(hmiAutoExecPermit, originReachableHelperIds, hmiOrgExecPermitOpt, hmiAnyExecPermitOpt, work)),
+                    VendorBoolTree.NewVBAtom(true, ExecPermitSymbol(hmiAutoExecPermit, originReachableHelperIds, hmiOrgExecPermitOpt, hmiAnyExecPermitOpt, work)),
                     FSharpList<VendorBoolTree>.Empty));
             // Folding from VBTrue with AND yields prereq AND exec permit AND NOT each other
             // sibling launched. With three siblings the result has four conjuncts beyond the seed.

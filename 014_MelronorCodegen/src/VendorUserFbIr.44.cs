@@ -156,7 +156,7 @@ namespace Melronor.Codegen
                 {
                     // Folding from VBTrue means an empty list would give TRUE; here the list
                     // always has four terms, in the order going, when, while, permit.
-                    result = ListModule.Fold<VendorBoolTree, VendorBoolTree>(VendorUserFbIr.BoolAndFolder.Instance, VendorBoolTree.VBTrue, FSharpList<VendorBoolTree>.Cons(VendorBoolTree.NewVBAtom(false, this.wGoingSnap[tid]), FSharpList<VendorBoolTree>.Cons(this.rawEdgeWhenByWork[tid], FSharpList<VendorBoolTree>.Cons(this.rawEdgeWhileByWork[tid], FSharpList<VendorBoolTree>.Cons(VendorUserFbIr.ExecPermitTree(this.globalGateSym, this.hmiAutoExecPermit, this.wFaultHs03, this.workById, this.originReachableHelperIds, this.hmiOrgExecPermitOpt, this.hmiAnyExecPermitOpt, tid), FSharpList<VendorBoolTree>.Empty)))));
+                    result = ListModule.Fold<VendorBoolTree, VendorBoolTree>(VendorUserFbIr.BoolAndFolder.Instance, VendorBoolTree.VBTrue, FSharpList<VendorBoolTree>.Cons(VendorBoolTree.NewVBAtom(false, this.wGoingSnap[tid]), FSharpList<VendorBoolTree>.Cons(this.rawEdgeWhenByWork[tid], FSharpList<VendorBoolTree>.Cons(this.rawEdgeWhileByWork[tid], FSharpList<VendorBoolTree>.Cons(VendorUserFbIr.BuildExecPermitTree(this.globalGateSym, this.hmiAutoExecPermit, this.wFaultHs03, this.workById, this.originReachableHelperIds, this.hmiOrgExecPermitOpt, this.hmiAnyExecPermitOpt, tid), FSharpList<VendorBoolTree>.Empty)))));
                 }
                 else
                 {
@@ -179,7 +179,7 @@ namespace Melronor.Codegen
                     // tid is missing from wGoingSnap, wFinishSnap, rawEdgeWhenByWork or
                     // rawEdgeWhileByWork, so every work reachable through an edge must be present
                     // in all four.
-                    result = ListModule.Fold<VendorBoolTree, VendorBoolTree>(VendorUserFbIr.BoolAndAccumulator.Instance, VendorBoolTree.VBTrue, FSharpList<VendorBoolTree>.Cons(VendorBoolTree.NewVBAtom(false, this.wGoingSnap[tid]), FSharpList<VendorBoolTree>.Cons(VendorBoolTree.NewVBAtom(false, this.wFinishSnap[tid]), FSharpList<VendorBoolTree>.Cons(b, FSharpList<VendorBoolTree>.Cons(this.rawEdgeWhenByWork[tid], FSharpList<VendorBoolTree>.Cons(this.rawEdgeWhileByWork[tid], FSharpList<VendorBoolTree>.Cons(VendorUserFbIr.ExecPermitTree(this.globalGateSym, this.hmiAutoExecPermit, this.wFaultHs03, this.workById, this.originReachableHelperIds, this.hmiOrgExecPermitOpt, this.hmiAnyExecPermitOpt, tid), FSharpList<VendorBoolTree>.Empty)))))));
+                    result = ListModule.Fold<VendorBoolTree, VendorBoolTree>(VendorUserFbIr.BoolAndAccumulator.Instance, VendorBoolTree.VBTrue, FSharpList<VendorBoolTree>.Cons(VendorBoolTree.NewVBAtom(false, this.wGoingSnap[tid]), FSharpList<VendorBoolTree>.Cons(VendorBoolTree.NewVBAtom(false, this.wFinishSnap[tid]), FSharpList<VendorBoolTree>.Cons(b, FSharpList<VendorBoolTree>.Cons(this.rawEdgeWhenByWork[tid], FSharpList<VendorBoolTree>.Cons(this.rawEdgeWhileByWork[tid], FSharpList<VendorBoolTree>.Cons(VendorUserFbIr.BuildExecPermitTree(this.globalGateSym, this.hmiAutoExecPermit, this.wFaultHs03, this.workById, this.originReachableHelperIds, this.hmiOrgExecPermitOpt, this.hmiAnyExecPermitOpt, tid), FSharpList<VendorBoolTree>.Empty)))))));
                 }
                 return result;
             }

@@ -89,6 +89,83 @@ namespace Melronor.Codegen
             return channelOpt == null;
         }
 
+        /// <summary>
+        /// The zones a set of works occupies, by zone index: (index, counter symbol, capacity,
+        /// number of the works that are zone members). Zones none of the works belong to are left
+        /// out.
+        /// </summary>
+        internal static FSharpList<Tuple<int, string, int, int>> ZoneEntriesForWorks(System.Collections.Generic.Dictionary<int, Tuple<string, int, FSharpList<string>>> zmCntSymByIdx, FSharpSet<string> workIds)
+        {
+            var entries = new System.Collections.Generic.List<Tuple<int, string, int, int>>();
+            var keys = new System.Collections.Generic.List<int>(zmCntSymByIdx.Keys);
+            keys.Sort();
+            foreach (int idx in keys)
+            {
+                Tuple<string, int, FSharpList<string>> zone = zmCntSymByIdx[idx];
+                int inGroup = ListModule.Filter(new SetMembershipTest(workIds), zone.Item3).Length;
+                if (inGroup > 0)
+                {
+                    entries.Add(Tuple.Create(idx, zone.Item1, zone.Item2, inGroup));
+                }
+            }
+            return ListModule.OfSeq(entries);
+        }
+
+        /// <summary>
+        /// A work may execute while the global gate is open, its watchdog fault is clear and its
+        /// mode permits it: the auto permit, and for works that also serve the origin flow the
+        /// any-mode permit (or auto OR origin permit) once those are declared.
+        /// </summary>
+        internal static VendorBoolTree BuildExecPermitTree(string globalGateSym, string hmiAutoExecPermit, System.Collections.Generic.Dictionary<string, string> wFaultHs03, FSharpMap<string, IrWork> workById, FSharpSet<string> originReachableHelperIds, FSharpRef<FSharpOption<string>> hmiOrgExecPermitOpt, FSharpRef<FSharpOption<string>> hmiAnyExecPermitOpt, string wid)
+        {
+            VendorBoolTree permit = VendorBoolTree.NewVBAtom(true, hmiAutoExecPermit);
+            if (originReachableHelperIds.Contains(wid))
+            {
+                if (hmiAnyExecPermitOpt.contents != null)
+                {
+                    permit = VendorBoolTree.NewVBAtom(true, hmiAnyExecPermitOpt.contents.Value);
+                }
+                else if (hmiOrgExecPermitOpt.contents != null)
+                {
+                    permit = OrTrees(permit, VendorBoolTree.NewVBAtom(true, hmiOrgExecPermitOpt.contents.Value));
+                }
+            }
+            VendorBoolTree faultClear = wFaultHs03.TryGetValue(wid, out string fault) ? VendorBoolTree.NewVBAtom(false, fault) : VendorBoolTree.VBTrue;
+            return vbAnd(VendorBoolTree.NewVBAtom(true, globalGateSym), vbAnd(permit, faultClear));
+        }
+
+        /// <summary>
+        /// The permit symbol a work runs under: the any-mode permit for works that also serve the
+        /// origin flow once it is declared, else the auto permit.
+        /// </summary>
+        internal static string ExecPermitSymbol(string hmiAutoExecPermit, FSharpSet<string> originReachableHelperIds, FSharpRef<FSharpOption<string>> hmiOrgExecPermitOpt, FSharpRef<FSharpOption<string>> hmiAnyExecPermitOpt, IrWork work)
+        {
+            if (originReachableHelperIds.Contains(work.Id) && hmiAnyExecPermitOpt.contents != null)
+            {
+                return hmiAnyExecPermitOpt.contents.Value;
+            }
+            return hmiAutoExecPermit;
+        }
+
+        /// <summary>The pin of a target as a positive atom; the dictionary must hold the target.</summary>
+        internal static VendorBoolTree PinToBoolTree(System.Collections.Generic.Dictionary<string, string> pinByTid, string tid)
+        {
+            return VendorBoolTree.NewVBAtom(true, pinByTid[tid]);
+        }
+
+        /// <summary>
+        /// The jog-grant atom of work pid, like ResolveStartedAtom: its pre-scan copy when pid comes
+        /// before uIdx in the scan order, else its live grant. None when pid has no jog grant.
+        /// </summary>
+        internal static FSharpOption<VendorBoolTree> FindJogGrantAtom(System.Collections.Generic.Dictionary<string, string> wJogGrant, FSharpMap<string, int> orderIndex, System.Collections.Generic.Dictionary<string, string> preJogGrantSym, int uIdx, string pid)
+        {
+            if (!wJogGrant.ContainsKey(pid))
+            {
+                return null;
+            }
+            return FSharpOption<VendorBoolTree>.Some(ResolveStartedAtom(wJogGrant, orderIndex, preJogGrantSym, uIdx, pid));
+        }
+
         /// <summary>The tree, ANDed with the extra term when there is one.</summary>
         internal static VendorBoolTree AndWithOptional(FSharpOption<VendorBoolTree> extraOpt, VendorBoolTree tree)
         {

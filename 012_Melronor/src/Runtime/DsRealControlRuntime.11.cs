@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Melronor.ArtifactScan;
-using ProductionManagement;
+using static Melronor.Runtime.ProductionManagement;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using static Melronor.Runtime.XgtFieldbus;

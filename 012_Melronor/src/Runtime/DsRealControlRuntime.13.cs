@@ -13,7 +13,7 @@ using Melronor.Ir;
 using Melronor.Codegen;
 using Melronor.Rt;
 using static Melronor.Runtime.XgtFieldbus;
-using ProductionManagement;
+using static Melronor.Runtime.ProductionManagement;
 
 namespace Melronor.Runtime
 {
