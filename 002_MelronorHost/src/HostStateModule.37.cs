@@ -295,7 +295,7 @@ public static partial class HostStateModule
         public ControlProjectIr ir;
         public override ExportSnapshot Invoke(Unit unitVar)
         {
-            return ExportRegistry.snapshotForRequest(src, HostSerializers.computeSha256Hex(src), sdf, ir, Operators.DefaultArg(this.@this.buildCommitOpt, ""), FSharpOption<JsonObject>.Some(HostSerializers.sdfToEnrichedJsonNode(src, sdf, ir)));
+            return SnapshotBuilder.buildFromCompiled(new SnapshotBuilder.SnapshotInput(src, null, ir.ScanPeriodMs, HostSerializers.computeSha256Hex(src), Operators.DefaultArg(this.@this.buildCommitOpt, ""), FSharpOption<JsonObject>.Some(HostSerializers.sdfToEnrichedJsonNode(src, sdf, ir))), sdf, ir);
         }
     }
 

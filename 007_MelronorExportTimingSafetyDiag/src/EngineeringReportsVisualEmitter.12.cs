@@ -12,6 +12,13 @@ public static partial class EngineeringReportsVisualEmitter
 {
     internal partial class WorkIoLookup : FSharpFunc<string, FSharpList<string>>
     {
+        public FSharpMap<string, Tuple<FSharpList<string>, FSharpList<string>>> workIo;
+
+        internal WorkIoLookup(FSharpMap<string, Tuple<FSharpList<string>, FSharpList<string>>> workIo)
+        {
+            this.workIo = workIo;
+        }
+
         /// <summary>
         /// A work id with no entry yields an empty list, so Collect over the owners skips it
         /// without failing.
@@ -64,7 +71,7 @@ public static partial class EngineeringReportsVisualEmitter
             }
             // Blank work ids are dropped first, so a list holding only empty strings counts as no
             // explicit owner.
-            var wkAt = ListModule.Filter<string>(NonBlankPredicate.Instance, jStrings(r["workIds"]));
+            var wkAt = ListModule.Filter<string>(SafetyFmeaAndFatEmitter.NonBlankFilter.Instance, jStrings(r["workIds"]));
             FSharpOption<string> ownerChOpt;
             // The prefix lengths must match the literals: "INPUT:" is 6 characters and "OUTPUT:"
             // is 7, so "OUTPUT:Y3" yields channel id "Y3".
@@ -135,7 +142,7 @@ public static partial class EngineeringReportsVisualEmitter
             {
                 // Every other class collects the addresses of channels matched to its owners plus
                 // each owner's work I/O, with duplicates removed, and joins them with "; ".
-                var ioTags = ListModule.Map<Melronor.Export.Abstractions.IoChannelPlan.IoChannelRow, string>(AddressSelector.Instance, ListModule.Filter<Melronor.Export.Abstractions.IoChannelPlan.IoChannelRow>(new BoundRowMatcher(owners), channels));
+                var ioTags = ListModule.Map<Melronor.Export.Abstractions.IoChannelPlan.IoChannelRow, string>(SafetyFmeaAndFatEmitter.AddressSelector.Instance, ListModule.Filter<Melronor.Export.Abstractions.IoChannelPlan.IoChannelRow>(new SafetyFmeaAndFatEmitter.RowBoundToWorkIds(owners), channels));
                 var workAssign = ListModule.Collect<string, string>(new WorkIoLookup(workIo), owners);
                 var allRes = ListModule.Distinct<string>(Operators.op_Append(ioTags, workAssign));
                 // No owners, or owners with no matching I/O, leaves the row marked

@@ -9,7 +9,7 @@ using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Net;
-using Melronor.Core.ActionPolicy;
+using static Melronor.Core.ActionPolicy;
 using Melronor.Export.Abstractions;
 
 public static partial class EngineeringReportsVisualEmitter
@@ -38,12 +38,12 @@ public static partial class EngineeringReportsVisualEmitter
 
     /// <summary>
     /// Builds one enriched row for each JSON object under report["fmeaRows"], passing each row's
-    /// index along with it. Channel rows are keyed through ChannelIndexer, and MapModule.OfList
+    /// index along with it. Channel rows are keyed by id through SafetyFmeaAndFatEmitter.IdRowTupler, and MapModule.OfList
     /// keeps the last row for a duplicate key.
     /// </summary>
     internal static Microsoft.FSharp.Collections.FSharpList<EnrichedSafetyRow> buildEnrichedSafetyRows(Melronor.Ir.ControlProjectIr ir, JsonObject report) {
       Microsoft.FSharp.Collections.FSharpList<Melronor.Export.Abstractions.IoChannelPlan.IoChannelRow> channels = Melronor.Export.Abstractions.IoChannelPlan.channelsWithResolvedOwners(ir);
-      Microsoft.FSharp.Collections.FSharpMap<string, Melronor.Export.Abstractions.IoChannelPlan.IoChannelRow> channelMap = Microsoft.FSharp.Collections.MapModule.OfList(Microsoft.FSharp.Collections.ListModule.Map((Microsoft.FSharp.Core.FSharpFunc<Melronor.Export.Abstractions.IoChannelPlan.IoChannelRow, Tuple<string, Melronor.Export.Abstractions.IoChannelPlan.IoChannelRow>>)ChannelIndexer.Instance, channels));
+      Microsoft.FSharp.Collections.FSharpMap<string, Melronor.Export.Abstractions.IoChannelPlan.IoChannelRow> channelMap = Microsoft.FSharp.Collections.MapModule.OfList(Microsoft.FSharp.Collections.ListModule.Map((Microsoft.FSharp.Core.FSharpFunc<Melronor.Export.Abstractions.IoChannelPlan.IoChannelRow, Tuple<string, Melronor.Export.Abstractions.IoChannelPlan.IoChannelRow>>)SafetyFmeaAndFatEmitter.IdRowTupler.Instance, channels));
       Microsoft.FSharp.Collections.FSharpMap<string, Tuple<Microsoft.FSharp.Collections.FSharpList<string>, Microsoft.FSharp.Collections.FSharpList<string>>> buildWorkBoundIo = Melronor.Export.Abstractions.IoChannelPlan.resolveWorkBoundIo(ir);
       // The row order follows the fmeaRows array in the report, and the later numbered FAT inputs
       // depend on that order.
@@ -132,9 +132,8 @@ public static partial class EngineeringReportsVisualEmitter
     /// </summary>
     public static string safetyEngineeringHtml(Melronor.Ir.ControlProjectIr ir, JsonObject _options, JsonObject report, string sealDigest) {
       Microsoft.FSharp.Collections.FSharpList<EnrichedSafetyRow> enrichedRows = buildEnrichedSafetyRows(ir, report);
-      // This calls modelExtendedSafetyNotes(ir), which takes no language argument, not the
-      // modelExtendedSafetyNotesFor overload above.
-      Microsoft.FSharp.Collections.FSharpList<Tuple<string, string, string>> extendedSafetyNotes = modelExtendedSafetyNotes(ir);
+      // The page is Korean, so the notes are taken in Korean.
+      Microsoft.FSharp.Collections.FSharpList<Tuple<string, string, string>> extendedSafetyNotes = modelExtendedSafetyNotesFor("ko", ir);
       // The fold starts at 0, so the maximum is 0 when there are no rows or when every initial RPN
       // is negative.
       int maxInitialRpn = Microsoft.FSharp.Collections.ListModule.Fold<int, int>((Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<int, int>>)MaxIntFirst.Instance, 0, Microsoft.FSharp.Collections.ListModule.Map<EnrichedSafetyRow, int>((Microsoft.FSharp.Core.FSharpFunc<EnrichedSafetyRow, int>)InitialRpnSelector.Instance, enrichedRows));

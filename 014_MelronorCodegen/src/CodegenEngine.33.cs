@@ -24,7 +24,7 @@ namespace Melronor.Codegen
                 // remains. Any exception from the inner formatter therefore surfaces at the step
                 // that supplies the failing argument, not at the end.
                 FSharpFunc<int, string> inner = InnerFunc.Invoke(arg);
-                return new dtu(inner);
+                return inner;
             }
         }
 

@@ -16,8 +16,8 @@ namespace Melronor.Codegen
             public override FSharpFunc<string, string> Invoke(string value)
             {
                 FSharpFunc<string, string> next = InnerFunction.Invoke(value);
-                // The fifth argument is applied through LastStringForwarder5, not by this class.
-                return new LastStringForwarder5(next);
+                // The fifth argument is applied through StringSluice, not by this class.
+                return next;
             }
         }
 

@@ -27,7 +27,7 @@ namespace Melronor.Codegen
       public override FSharpFunc<int, string> Invoke(string value)
       {
         FSharpFunc<int, string> next = this.Inner.Invoke(value);
-        return new eba(next);
+        return next;
       }
     }
 
@@ -55,7 +55,7 @@ namespace Melronor.Codegen
         FSharpFunc<string, FSharpFunc<string, string>> format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("ANY_TOKEN_FLW_%s_%s_SNAP"));
         // The two ids pass through safeStId before formatting. If they come out as A and B, the
         // base name is ANY_TOKEN_FLW_A_B_SNAP.
-        string baseName = FSharpFunc<string, string>.InvokeFast<string>((FSharpFunc<string, FSharpFunc<string, string>>)new eaz(format), CodegenEngine.safeStId(left), CodegenEngine.safeStId(right));
+        string baseName = FSharpFunc<string, string>.InvokeFast<string>(format, CodegenEngine.safeStId(left), CodegenEngine.safeStId(right));
         string name = baseName;
         // Counting starts at 2, so the first clash reads as the second of its kind. If
         // ANY_TOKEN_FLW_A_B_SNAP is taken, the next try is ANY_TOKEN_FLW_A_B_SNAP_2, then _3, and

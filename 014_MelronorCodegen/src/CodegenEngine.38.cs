@@ -22,7 +22,7 @@ public static partial class CodegenEngine {
         public override Tuple<int, int, FSharpList<string>> Invoke(int zi, IrZoneMutex zone) {
             // Capacity is clamped to at least 1, so a zone with capacity 0 or a negative capacity
             // still admits one work step (0 -> 1, -2 -> 1, 3 -> 3).
-            return new Tuple<int, int, FSharpList<string>>(zi, Math.Max(1, zone.Capacity), ListModule.Filter<string>(new WorkExistsCheck(worksById), ListModule.Distinct<string>(zone.Members)));
+            return new Tuple<int, int, FSharpList<string>>(zi, Math.Max(1, zone.Capacity), ListModule.Filter<string>(FSharpFunc<string, bool>.FromConverter(id => worksById.ContainsKey(id)), ListModule.Distinct<string>(zone.Members)));
         }
     }
 

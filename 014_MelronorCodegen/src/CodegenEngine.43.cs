@@ -23,7 +23,7 @@ public static partial class CodegenEngine
         public override FSharpFunc<string, string> Invoke(string arg10)
         {
             FSharpFunc<string, string> applied = Inner.Invoke(arg10);
-            FSharpFunc<string, string> obj = new StringFuncForward0(applied);
+            FSharpFunc<string, string> obj = applied;
             return obj;
         }
 
@@ -714,5 +714,7 @@ public static partial class CodegenEngine
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpFunc<string, string> Inner;
+
+        public override string Invoke(string arg) => Inner.Invoke(arg);
     }
 }

@@ -10,6 +10,8 @@ public static partial class CodegenEngine
 {
     internal sealed partial class StringToIntToStringTailStage : FSharpFunc<string, FSharpFunc<int, string>>
     {
+        public FSharpFunc<string, FSharpFunc<int, string>> WrappedStringTailStage;
+
         /// <summary>
         /// The wrapped stage takes the string argument and yields a function of int; this class
         /// only changes what that returned function is wrapped in.
@@ -21,9 +23,9 @@ public static partial class CodegenEngine
 
         public override FSharpFunc<int, string> Invoke(string value)
         {
-            // Every partial application is wrapped in IntToStringTailAdapter, so the next caller
+            // Every partial application is wrapped in IntToStringRelayB, so the next caller
             // receives that adapter and not the bare function that WrappedStringTailStage returns.
-            return new IntToStringTailAdapter(WrappedStringTailStage.Invoke(value));
+            return WrappedStringTailStage.Invoke(value);
         }
     }
 

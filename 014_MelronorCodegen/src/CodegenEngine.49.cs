@@ -32,7 +32,7 @@ public static partial class CodegenEngine
             FSharpFunc<string, FSharpFunc<int, FSharpFunc<string, FSharpFunc<int, string>>>> format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<int, FSharpFunc<string, FSharpFunc<int, string>>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<int, FSharpFunc<string, FSharpFunc<int, string>>>>, Unit, string, string, Tuple<string, int, string, int>>("((C_%s_%d_PHASE = 1) AND IO_CALL_IN_%s_%d)"));
             // Arguments must be passed in the format's order; swapping a string and an int would
             // not match the curried types and would not compile.
-            return FSharpOption<string>.Some(FSharpFunc<string, int>.InvokeFast<string, int, string>(new CurriedMixedApply(format), stId, callIndex, stId, callIndex));
+            return FSharpOption<string>.Some(FSharpFunc<string, int>.InvokeFast<string, int, string>(format, stId, callIndex, stId, callIndex));
         }
 
         /// <summary>
@@ -601,5 +601,7 @@ public static partial class CodegenEngine
         /// </summary>
         [DebuggerBrowsableAttribute(DebuggerBrowsableState.Never)]
         public FSharpFunc<string, FSharpFunc<int, string>> PartialFunc;
+
+        public override FSharpFunc<int, string> Invoke(string arg) => PartialFunc.Invoke(arg);
     }
 }

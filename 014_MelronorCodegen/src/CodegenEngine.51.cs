@@ -21,7 +21,7 @@ public static partial class CodegenEngine {
       // Wraps the remaining string->string->int tail in another partial so that every stage of the
       // chain is one of these wrapper types. Each stage only forwards to the function it was built
       // from, so the final text is whatever Target yields.
-      return new BindStringPairToIntFunc(next);
+      return next;
     }
   }
 

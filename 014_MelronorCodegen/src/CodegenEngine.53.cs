@@ -31,7 +31,7 @@ public static partial class CodegenEngine
         /// </summary>
         public override FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>> Invoke(string arg10) {
           var clo2 = this.Inner.Invoke(arg10);
-          return new AdapterQuadFunc(clo2);
+          return clo2;
         }
 
     }
@@ -405,5 +405,7 @@ public static partial class CodegenEngine
     internal sealed partial class ThreeArgFormatPartial : FSharpFunc<string, FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, string>>>> {
         [DebuggerBrowsableAttribute(DebuggerBrowsableState.Never)]
         public FSharpFunc<string, FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, string>>>> Inner;
+
+        public override FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, string>>> Invoke(string arg) => Inner.Invoke(arg);
     }
 }

@@ -367,5 +367,7 @@ public static partial class CodegenEngine
         {
             this.Inner = inner;
         }
+
+            public override FSharpFunc<string, FSharpFunc<int, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>>>>> Invoke(string arg) => this.Inner.Invoke(arg);
     }
 }

@@ -21,7 +21,7 @@ public static partial class CodegenEngine {
     /// </summary>
     public override FSharpFunc<string, string> Invoke(string arg) {
       FSharpFunc<string, string> next = Inner.Invoke(arg);
-      return new CodegenEngine.StringTailD(next);
+      return next;
     }
   }
 

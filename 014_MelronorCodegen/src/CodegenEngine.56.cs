@@ -451,6 +451,8 @@ namespace Melronor.Codegen
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpFunc<string, FSharpFunc<string, string>> Inner;
+
+      public override FSharpFunc<string, string> Invoke(string arg) => Inner.Invoke(arg);
     }
   }
 }

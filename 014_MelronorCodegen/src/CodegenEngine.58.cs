@@ -633,6 +633,8 @@ namespace Melronor.Codegen
             {
                 this.Inner = inner;
             }
+
+            public override global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, string>> Invoke(string arg) => this.Inner.Invoke(arg);
         }
     }
 }

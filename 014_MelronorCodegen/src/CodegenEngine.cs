@@ -290,7 +290,7 @@ namespace Melronor.Codegen
                         validateOwnerCallsExecutionSupported(ir, w);
                         foreach (var (spec, _, _) in resolveCallSpecs(ir, w))
                         {
-                            if (spec.SensingOpt is FSharpOption<SensingPolicy> sensing && sensing.Value.IsVirtual)
+                            if (spec.SensingOpt is FSharpOption<SensingPolicy> sensing && sensing.Value.IsSensingVirtual)
                             {
                                 string detail = $"{spec.CallId}: UpperCaller system '{systemName}' is outside active [{string.Join(", ", ir.ActiveSystems)}]; include '{systemName}' in 'active' to execute its Call 'sensing virtual' policy";
                                 throw new InvalidOperationException($"CALL-E422_UNSUPPORTED: {detail}");

@@ -1,0 +1,80 @@
+// HostState.BuildScene3dBuildShowExports: the 3D Build Show export that the scene tools
+// (melronor.scene.from_photo / from_drawing, build_show_demo) call with an already compiled
+// project and that no file held (002-state).
+using System;
+using System.Text.Json.Nodes;
+using Melronor.Aas;
+using Melronor.Core;
+using Melronor.Export.Abstractions;
+using Melronor.Export.Registry;
+using Melronor.Ir;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+
+namespace Melronor.Host
+{
+    public static partial class HostStateModule
+    {
+        public partial class HostState
+        {
+            /// <summary>
+            /// Exports each target for the compiled project with the payload's "options" as the
+            /// engineering options. Every file is registered as a short-lived melronor://artifacts
+            /// resource; its text is inlined only when the payload asks for includeHtml. The first
+            /// failing target's (code, message) is returned.
+            /// </summary>
+            internal FSharpResult<JsonObject, Tuple<string, string>> BuildScene3dBuildShowExports(string source, SdfDocument sdf, ControlProjectIr ir, JsonObject sdfObj, FSharpList<string> targets, FSharpOption<JsonObject> payloadOpt)
+            {
+                JsonObject p = payloadOpt == null ? null : payloadOpt.Value;
+                JsonObject options = p != null && p["options"] is JsonObject o ? o : new JsonObject();
+                bool includeHtml = p != null && p["includeHtml"] is JsonValue v && v.TryGetValue<bool>(out bool inc) && inc;
+                string commit = Operators.DefaultArg(this.buildCommitOpt, "");
+                var compiled = FSharpResult<Tuple<SdfDocument, ControlProjectIr>, Tuple<string, string>>.NewOk(new Tuple<SdfDocument, ControlProjectIr>(sdf, ir));
+                string normSource = SnapshotBuilder.normalizeSource(source);
+
+                var artifacts = new JsonArray();
+                string firstUri = null;
+                foreach (string target in targets)
+                {
+                    var exported = StudioArtifactExport.ExportStudioArtifact(null, commit, source, target, options.DeepClone().AsObject(), normSource, Math.Max(1, ir.ScanPeriodMs), compiled, null);
+                    if (exported.IsError)
+                    {
+                        return FSharpResult<JsonObject, Tuple<string, string>>.NewError(exported.ErrorValue);
+                    }
+                    StudioArtifactExportResult file = exported.ResultValue;
+                    string uri = this.registerEphemeralArtifactUri(file.FileName, file.MimeType, file.Bytes);
+                    firstUri ??= uri;
+                    var entry = new JsonObject();
+                    entry["format"] = file.Format;
+                    entry["fileName"] = file.FileName;
+                    entry["mimeType"] = file.MimeType;
+                    entry["sha256"] = file.Sha256;
+                    entry["sizeBytes"] = file.Bytes.Length;
+                    entry["resourceUri"] = uri;
+                    if (includeHtml && EngineeringCommon.isTextContentType(file.MimeType))
+                    {
+                        entry["content"] = EngineeringCommon.utf8.GetString(file.Bytes);
+                    }
+                    artifacts.Add(entry);
+                }
+
+                var result = new JsonObject();
+                result["sourceSha256"] = HostSerializers.computeSha256Hex(source);
+                if (sdfObj != null && sdfObj["platformSeal"] is JsonObject seal && seal["sealDigest"] != null)
+                {
+                    result["sealDigest"] = seal["sealDigest"].DeepClone();
+                }
+                if (commit.Length > 0)
+                {
+                    result["buildCommit"] = commit;
+                }
+                if (firstUri != null)
+                {
+                    result["resourceUri"] = firstUri;
+                }
+                result["artifacts"] = artifacts;
+                return FSharpResult<JsonObject, Tuple<string, string>>.NewOk(result);
+            }
+        }
+    }
+}
