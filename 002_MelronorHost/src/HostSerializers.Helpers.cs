@@ -1,10 +1,15 @@
 // HostSerializers helpers that its builders call and no file held (002-state).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Text.Json.Serialization;
 using Melronor.Core;
 using Melronor.Ir;
 using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
 
 namespace Melronor.Host
 {
@@ -47,5 +52,33 @@ namespace Melronor.Host
             ["zoneMutexes"] = JsonSerializer.SerializeToNode(ir.ZoneMutexes, irJsonOptions),
             ["ioBindingPlan"] = JsonSerializer.SerializeToNode(ir.IoBindingPlan, irJsonOptions),
         };
+
+        /// <summary>
+        /// One entry per example of the map, by key: id (the key), name (its file name) and
+        /// language version, with the source text when includeSource is set. An example id keeps
+        /// only the example whose key or file name equals it.
+        /// </summary>
+        public static JsonArray buildExampleDetailsArray(Dictionary<string, string> examplesMap, bool includeSource, FSharpOption<string> exampleIdOpt)
+        {
+            var arr = new JsonArray();
+            foreach (var kv in examplesMap.OrderBy(kv => kv.Key, StringComparer.Ordinal))
+            {
+                string name = Path.GetFileName(kv.Key);
+                if (exampleIdOpt != null && kv.Key != exampleIdOpt.Value && name != exampleIdOpt.Value)
+                {
+                    continue;
+                }
+                var entry = new JsonObject();
+                entry["id"] = kv.Key;
+                entry["name"] = name;
+                entry["languageVersion"] = HostStateModule.languageVersionOfDslSource(kv.Value);
+                if (includeSource)
+                {
+                    entry["source"] = kv.Value;
+                }
+                arr.Add(entry);
+            }
+            return arr;
+        }
     }
 }

@@ -88,7 +88,7 @@ public static partial class HostStateModule
                 {
                     // Called only when at least one key is present, so buildShow is not created
                     // for payloads that carry neither key.
-                    JsonObject cfgObj = GetOrCreateBuildShow2(exOpts, null);
+                    JsonObject cfgObj = GetOrCreateBuildShow(exOpts, null);
                     JsonNode _c = cfgObj[k];
                     // A value already present in buildShow wins over the same key in the payload;
                     // the payload only fills gaps.

@@ -170,7 +170,7 @@ public static partial class HostStateModule
             if (smtErrorOpt != null)
                 return FSharpResult<FSharpOption<Tuple<string, byte[]>>, Tuple<string, string>>.NewError(smtErrorOpt.Value);
 
-            var bytesOpt = TryGetAasPackageBytes(shaOrLatestOpt);
+            var bytesOpt = aasRepo.TryGetPackageBytes(shaOrLatestOpt);
             // Only the latest or active request, with no selector, is also checked against the
             // live SDF. An explicit sha is judged solely by the stored violation lookup.
             if (shaOrLatestOpt == null)

@@ -239,7 +239,7 @@ namespace Melronor.Aas
                     if (!string.IsNullOrWhiteSpace(work.FlowName) && !string.Equals(work.FlowName, "root"))
                     {
                         flowFormat = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s.%s"));
-                        fallbackSourceRef = FSharpFunc<string, string>.InvokeFast<string>(new AasType2Model.CurriedStringTransformer(flowFormat), work.FlowName, work.SourceName);
+                        fallbackSourceRef = FSharpFunc<string, string>.InvokeFast<string>(new AasType2Model.StringToStringCurriedForwarder(flowFormat), work.FlowName, work.SourceName);
                     }
                     else
                     {
@@ -351,7 +351,7 @@ namespace Melronor.Aas
                     interpolation = stringOpt.Value;
                 }
                 // The work object is passed on only when the source reference was derived from it.
-                // An explicit sourceRef in the JSON leaves eui without a work, even though
+                // An explicit sourceRef in the JSON leaves BuildMotionSourceNodes without a work, even though
                 // workAtIdx exists.
                 FSharpOption<IrWork> boundWork;
                 if (sourceRefOpt == null)
@@ -363,7 +363,7 @@ namespace Melronor.Aas
                     boundWork = null;
                 }
                 workOpt = boundWork;
-                Tuple<FSharpOption<AasElementNode>, FSharpOption<AasElementNode>, AasElementNode> nodes = AasType2Model.eui(refIndexBySysName, ownerArtifactsSmId, instIdx, jointNodes, jointIdxByIdShort, hostIdxOpt, workOpt, jointIdxOpt, sourceKind, sourceRef, targetJointName, durationLabel);
+                Tuple<FSharpOption<AasElementNode>, FSharpOption<AasElementNode>, AasElementNode> nodes = AasType2Model.BuildMotionSourceNodes(refIndexBySysName, ownerArtifactsSmId, instIdx, jointNodes, jointIdxByIdShort, hostIdxOpt, workOpt, jointIdxOpt, sourceKind, sourceRef, targetJointName, durationLabel);
                 FSharpOption<AasElementNode> valueToNode = nodes.Item2;
                 FSharpOption<AasElementNode> pathNode = nodes.Item1;
                 AasElementNode durationNode = nodes.Item3;
@@ -374,7 +374,7 @@ namespace Melronor.Aas
                 string semanticId = claimMotionId.Invoke(FSharpFunc<string, int>.InvokeFast<string>(new AasType2Model.StringToIntFuncWrapper(motionFormat), sourceRef.Replace(".", "_"), idx + 1));
                 FSharpOption<string> semanticRef = FSharpOption<string>.Some(sourceRef);
                 // The order of the children is fixed as mode, optional path, optional value,
-                // active, hold, duration, interpolation. Path and value are present only when eui
+                // active, hold, duration, interpolation. Path and value are present only when BuildMotionSourceNodes
                 // produced them.
                 children.Add(AasType2Model.propStr("BindingMode", null, bindingMode));
                 if (pathNode != null)
@@ -555,7 +555,7 @@ namespace Melronor.Aas
                 double resolvedActiveValue = activeValue;
                 // The duration label is always "Duration" and the source kind is always "Work",
                 // because this path has no JSON settings to override them.
-                Tuple<FSharpOption<AasElementNode>, FSharpOption<AasElementNode>, AasElementNode> nodes = AasType2Model.eui(refIndexBySysName, ownerArtifactsSmId, instIdx, jointNodes, jointIdxByIdShort, hostIdxOpt, FSharpOption<IrWork>.Some(w), FSharpOption<int>.Some(jointIdx), "Work", sourceRef, jointId, "Duration");
+                Tuple<FSharpOption<AasElementNode>, FSharpOption<AasElementNode>, AasElementNode> nodes = AasType2Model.BuildMotionSourceNodes(refIndexBySysName, ownerArtifactsSmId, instIdx, jointNodes, jointIdxByIdShort, hostIdxOpt, FSharpOption<IrWork>.Some(w), FSharpOption<int>.Some(jointIdx), "Work", sourceRef, jointId, "Duration");
                 FSharpOption<AasElementNode> valueToNode = nodes.Item2;
                 FSharpOption<AasElementNode> pathNode = nodes.Item1;
                 AasElementNode durationNode = nodes.Item3;

@@ -7,6 +7,7 @@ using System.Text.Json.Nodes;
 using Melronor.Export.Abstractions;
 using Melronor.Ir;
 using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
 
 namespace Melronor.Export.TimingSafetyDiag;
 
@@ -28,7 +29,7 @@ public static partial class EngineeringReportsVisualEmitter
         PdfTitleBlock tb = buildTitleBlock(ir, options, title, "SHADOW", jStr(report, "sourceHash", ""), sealDigest, "ms");
         var ec = jStr(report, "evidenceClass", "NOT_RUN");
         // The pre-fault ratio defaults to 0.85 when the report does not carry one.
-        double preRatio = jFloatOpt(report, "preFaultRatio") is double pf ? pf : 0.85;
+        double preRatio = jFloatOrNull(report, "preFaultRatio") ?? 0.85;
         var works = jObjs(report["works"]);
         var raw = jObjs(report["rawObservations"]);
         // An empty override map is passed, so the CPM analysis runs on the IR durations alone.
@@ -38,8 +39,8 @@ public static partial class EngineeringReportsVisualEmitter
         HashSet<string> cSet = cpmA.IsOk ? new HashSet<string>(cpmA.ResultValue.Cpm2.CriticalWorkIds, StringComparer.Ordinal) : new HashSet<string>(StringComparer.Ordinal);
         // Negative w_crit values from the CPM rows are clamped to 0, so they never draw a critical
         // bar.
-        var wMap = cpmA.IsOk ? cpmA.ResultValue.Cpm2.Rows.ToDictionary(row => row.WorkId, row => Math.Max(0.0, row.W), StringComparer.Ordinal) : new Dictionary<string, double>(StringComparer.Ordinal);
-        Dictionary<string, IrWork> wById = ir.Works.ToDictionary(ww => ww.WorkId, StringComparer.Ordinal);
+        var wMap = cpmA.IsOk ? MapModule.OfSeq(cpmA.ResultValue.Cpm2.Rows.Select(row => Tuple.Create(row.WorkId, Math.Max(0.0, row.DurationMs)))) : MapModule.Empty<string, double>();
+        Dictionary<string, IrWork> wById = ir.Works.ToDictionary(ww => ww.Id, StringComparer.Ordinal);
         // The scan period is clamped to at least 1 ms so the scan-quantized p95 never divides by
         // zero.
         double sp = Math.Max(1, ir.ScanPeriodMs);
@@ -52,17 +53,17 @@ public static partial class EngineeringReportsVisualEmitter
             $"evidenceClass = {ec} · Proposals round measured p50 up to scan ({sp} ms) and never mutate source · physicalAcceptance = NOT_RUN");
         var headers = lng switch
         {
-            "ko" => new List<string> { "완전수식 Work ID", "모드", "w_crit", "상태", "표본/고장", "공칭(ms)", "WD (ms)", "p50 (ms)", "p95 (ms)", "스캔p95", "기울기", "R2", "RUC", "교정안" },
-            "de" => new List<string> { "Qualifizierte Work ID", "Modus", "w_crit", "Status", "N / Fehl.", "Nom (ms)", "WD (ms)", "p50 (ms)", "p95 (ms)", "Scan-p95", "Steigung", "R2", "RUC", "Vorschlag" },
-            "ja" => new List<string> { "完全修飾 Work ID", "モード", "w_crit", "状態", "標本/故障", "公称(ms)", "WD (ms)", "p50 (ms)", "p95 (ms)", "量子p95", "傾き", "R2", "RUC", "較正案" },
-            _    => new List<string> { "Qualified Work ID", "Mode", "w_crit", "Status", "N / Fault", "Nom (ms)", "WD (ms)", "p50 (ms)", "p95 (ms)", "Scan-p95", "Slope", "R2", "RUC", "Proposal" }
+            "ko" => ListModule.OfArray(new[] { "완전수식 Work ID", "모드", "w_crit", "상태", "표본/고장", "공칭(ms)", "WD (ms)", "p50 (ms)", "p95 (ms)", "스캔p95", "기울기", "R2", "RUC", "교정안" }),
+            "de" => ListModule.OfArray(new[] { "Qualifizierte Work ID", "Modus", "w_crit", "Status", "N / Fehl.", "Nom (ms)", "WD (ms)", "p50 (ms)", "p95 (ms)", "Scan-p95", "Steigung", "R2", "RUC", "Vorschlag" }),
+            "ja" => ListModule.OfArray(new[] { "完全修飾 Work ID", "モード", "w_crit", "状態", "標本/故障", "公称(ms)", "WD (ms)", "p50 (ms)", "p95 (ms)", "量子p95", "傾き", "R2", "RUC", "較正案" }),
+            _    => ListModule.OfArray(new[] { "Qualified Work ID", "Mode", "w_crit", "Status", "N / Fault", "Nom (ms)", "WD (ms)", "p50 (ms)", "p95 (ms)", "Scan-p95", "Slope", "R2", "RUC", "Proposal" })
         };
         var sectionTable = new PdfSectionTable(
             sectionTitle,
             fin,
             headers,
-            [22, 7, 6.5, 14, 7, 7.5, 6.5, 6.5, 6.5, 7, 7, 5.5, 6.5, 7],
-            works.Select(wk =>
+            ListModule.OfArray(new[] { 22, 7, 6.5, 14, 7, 7.5, 6.5, 6.5, 6.5, 7, 7, 5.5, 6.5, 7 }),
+            ListModule.OfSeq(works.Select(wk =>
             {
                 string wid = jStr(wk, "qualifiedId", jStr(wk, "workId", ""));
                 // agt pairs this work with its CPM w_crit and status. Both the table and the chart
@@ -71,17 +72,17 @@ public static partial class EngineeringReportsVisualEmitter
                 // The watchdog defaults to 1000 ms and is never below 10 ms. The same rule is
                 // repeated in the ranking and in the chart rows so all three agree.
                 double W = Math.Max(10, GetJsonInt(wk, "watchdogMs", 1000));
-                double? th = jFloatOpt(wk, "thresholdMs");
+                double? th = jFloatOrNull(wk, "thresholdMs");
                 // With no explicit threshold, the pre-fault limit is the watchdog times preRatio.
                 // For example, 1000 ms × 0.85 gives 850 ms.
                 var thv = th ?? W * preRatio;
-                var p5 = jFloatOpt(wk, "p50Ms");
-                var p95 = jFloatOpt(wk, "p95Ms");
+                var p5 = jFloatOrNull(wk, "p50Ms");
+                var p95 = jFloatOrNull(wk, "p95Ms");
                 // The Scan-p95 column rounds p95 up to whole scan periods. For example, p95 = 13.2
                 // with sp = 10 gives 20.0. The RUC column is threshold minus p95 and goes negative
                 // once p95 passes the threshold. When p95 is absent it is taken as 0, so RUC shows
                 // the full threshold.
-                return new List<string>
+                return ListModule.OfArray(new[]
                 {
                     wid,
                     jStr(wk, "executionMode", "fixed"),
@@ -97,8 +98,8 @@ public static partial class EngineeringReportsVisualEmitter
                     $"{jFloat(wk, "trendR2"):0.####}",
                     FormatOneDecimal(thv - (p95 ?? 0.0)),
                     proposalOf(wk, ir)
-                };
-            }).ToList());
+                });
+            })));
 
         // The sheet total is counted before page one is drawn because the title block on page one
         // prints the total sheet count. Page one plus however many sheets the section table needs.
@@ -119,8 +120,8 @@ public static partial class EngineeringReportsVisualEmitter
             var (wc, _) = agt(wMap, wk);
             bool bKey = cSet.Contains(wid);
             bool anom = jBool(wk, "driftFlag") || jStr(wk, "indicationStatus", "") == "PRE_FAULT" || jStr(wk, "indicationStatus", "") == "FAULT_OBSERVED";
-            var p95v = jFloatOpt(wk, "p95Ms");
-            var tv = jFloatOpt(wk, "thresholdMs");
+            var p95v = jFloatOrNull(wk, "p95Ms");
+            var tv = jFloatOrNull(wk, "thresholdMs");
             var W = Math.Max(10, GetJsonInt(wk, "watchdogMs", 1000));
             var thv = tv is { } t0 ? t0 : W * preRatio;
             double overshoot = p95v is { } pv ? pv - thv : 0;
@@ -146,13 +147,13 @@ public static partial class EngineeringReportsVisualEmitter
         var criticalValue = $"{crit} Works";
         string criticalLabel = lang(lng, "임계경로 이상 Work", "KRITISCHER-PFAD-WARNUNG", "臨界経路上の異常 Work", "CRITICAL-PATH ANOMALIES");
 
-        var cards = new List<(string, string, string, PdfColor)>
+        var cards = ListModule.OfArray(new[]
         {
-            (evidenceTitle, evidenceValue, evidenceSub, evidenceAccent),
-            (driftLabel, driftSub, "DRIFT · PRE_FAULT · FAULT_OBSERVED", driftN > 0 ? cCrimson : cGreen),
-            (criticalLabel, criticalValue, "w_crit = 1 " + lang(lng, "병목 Work", "Engpass-Works", "ボトルネック Work", "bottleneck Works"), crit > 0 ? cCrimson : cGreen),
-            (lang(lng, "스캔 양자화 단위", "SCAN-QUANTISIERUNG", "スキャン量子化単位", "SCAN QUANTIZATION UNIT"), $"{Math.Max(1, ir.ScanPeriodMs)} ms", lang(lng, $"사전고장 임계치 = 워치독의 {FormatOneDecimal(preRatio * 100)}%", $"Vorwarnschwelle = {FormatOneDecimal(preRatio * 100)}% vom Watchdog", $"予兆閾値 = ウォッチドッグの {FormatOneDecimal(preRatio * 100)}%", $"Pre-fault threshold = {FormatOneDecimal(preRatio * 100)}% of Watchdog"), cBlue)
-        };
+            Tuple.Create(evidenceTitle, evidenceValue, evidenceSub, evidenceAccent),
+            Tuple.Create(driftLabel, driftSub, "DRIFT · PRE_FAULT · FAULT_OBSERVED", driftN > 0 ? cCrimson : cGreen),
+            Tuple.Create(criticalLabel, criticalValue, "w_crit = 1 " + lang(lng, "병목 Work", "Engpass-Works", "ボトルネック Work", "bottleneck Works"), crit > 0 ? cCrimson : cGreen),
+            Tuple.Create(lang(lng, "스캔 양자화 단위", "SCAN-QUANTISIERUNG", "スキャン量子化単位", "SCAN QUANTIZATION UNIT"), $"{Math.Max(1, ir.ScanPeriodMs)} ms", lang(lng, $"사전고장 임계치 = 워치독의 {FormatOneDecimal(preRatio * 100)}%", $"Vorwarnschwelle = {FormatOneDecimal(preRatio * 100)}% vom Watchdog", $"予兆閾値 = ウォッチドッグの {FormatOneDecimal(preRatio * 100)}%", $"Pre-fault threshold = {FormatOneDecimal(preRatio * 100)}% of Watchdog"), cBlue)
+        });
 
         var shown = ranked;
         var barTitle = lang(lng,
@@ -176,7 +177,7 @@ public static partial class EngineeringReportsVisualEmitter
         doc.DrawTextFittedColored(margin, h - 36, 12.5, 8.5, cw, title0, cNavy);
         doc.DrawTextFittedColored(margin, h - 50, 7, 5, cw, sub, cSlate);
         drawKpiCards(doc, margin, h - 62, cw, cards);
-        doc.DrawRect(margin, 156, cw, chartH, 0.5);
+        doc.DrawRect(margin, 156, cw, chartH, 0.5, null);
         doc.DrawTextFittedColored(margin + 10, chartTop - 15, 8.5, 6, cw - 20, barTitle, cNavy);
         doc.DrawTextFittedColored(margin + 10, chartTop - 26.5, 6.1, 4.8, cw - 20, barLegend, cMuted);
         // Paper with a note gets wider id and label columns. The bar track takes what is left and
@@ -190,20 +191,20 @@ public static partial class EngineeringReportsVisualEmitter
             string gid = jStr(wk, "qualifiedId", jStr(wk, "workId", ""));
             var (wCrit, bStatus) = agt(wMap, wk);
             double W = Math.Max(10, GetJsonInt(wk, "watchdogMs", 1000));
-            var th = jFloatOpt(wk, "thresholdMs");
+            var th = jFloatOrNull(wk, "thresholdMs");
             var thvRun = th ?? W * preRatio;
-            var p50 = jFloatOpt(wk, "p50Ms");
-            var p95 = jFloatOpt(wk, "p95Ms");
+            var p50 = jFloatOrNull(wk, "p50Ms");
+            var p95 = jFloatOrNull(wk, "p95Ms");
             // Every row has its own scale: the largest of watchdog, w_crit and p95, plus 5%
             // headroom. For example, W = 1000 and p95 = 1200 give scale 1260, so the watchdog band
             // fills about 79% of wtRaw and the p95 line sits just inside the right edge.
             double scale = Math.Max(W, Math.Max(wCrit, p95 ?? 0)) * 1.05;
             doc.DrawTextFitted(margin + 10, y, 6.9, 4.9, stW - 8, gid);
             var x0 = margin + 10 + stW;
-            doc.DrawRect(x0, y - 2, W / Math.Max(1, scale) * wtRaw, 9.5, 0.2, cZebraFill);
+            doc.DrawRect(x0, y - 2, W / Math.Max(1, scale) * wtRaw, 9.5, 0.2, FSharpOption<PdfColor>.Some(cZebraFill));
             // Bars are at least 2 pt wide so very short durations stay visible.
-            if (wCrit > 0) doc.DrawRect(x0, y - 0.5, Math.Max(2, wCrit / Math.Max(1, scale) * wtRaw), 6.5, 0, cBlue);
-            if (p50 is { } p50v) doc.DrawRect(x0, y + 1, Math.Max(2, p50v / Math.Max(1, scale) * wtRaw), 3.5, 0, cNavy);
+            if (wCrit > 0) doc.DrawRect(x0, y - 0.5, Math.Max(2, wCrit / Math.Max(1, scale) * wtRaw), 6.5, 0, FSharpOption<PdfColor>.Some(cBlue));
+            if (p50 is { } p50v) doc.DrawRect(x0, y + 1, Math.Max(2, p50v / Math.Max(1, scale) * wtRaw), 3.5, 0, FSharpOption<PdfColor>.Some(cNavy));
             // The p95 marker is drawn only when measured. The amber pre-fault marker that follows
             // is always drawn, because thvRun has the watchdog fallback.
             if (p95 is { } p95v) { var xv = x0 + p95v / Math.Max(1, scale) * wtRaw; doc.DrawLine(xv, y - 3, xv, y + 9, 1.4, cCrimson); }

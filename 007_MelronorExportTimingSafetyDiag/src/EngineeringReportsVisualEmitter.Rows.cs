@@ -42,29 +42,15 @@ public static partial class EngineeringReportsVisualEmitter
 
     internal partial class LanguageTermsSelector
     {
-        /// <summary>
-        /// The twelve section-2 cells of a row; Korean rows take the Korean failure mode and
-        /// mitigation of BuildHazardDescription, other languages the recorded texts.
-        /// </summary>
+        /// <summary>The twelve section-2 cells of a row, with the row described in the report language.</summary>
         public override FSharpList<string> Invoke(EnrichedSafetyRow r)
         {
             var inv = CultureInfo.InvariantCulture;
-            string works = r.workIds.IsEmpty
-                ? lang(lang, "(시스템)", "(System)", "(システム)", "(system)")
-                : string.Join(", ", r.workIds);
-            string failure = r.failureMode;
-            string mitigation = r.mitigation;
-            if (lang != "en" && lang != "de" && lang != "ja")
-            {
-                var ko = BuildHazardDescription(r, works, null);
-                works = ko.Item1;
-                failure = ko.Item2;
-                mitigation = ko.Item3;
-            }
+            var described = DescribeSafetyRow(lang, r);
             return ListModule.OfArray(new[] {
-                r.rowNumber.ToString(inv), r.testId, r.kind, works, r.address, failure,
+                r.rowNumber.ToString(inv), r.testId, r.kind, described.Item1, r.address, described.Item2,
                 r.severity.ToString(inv), r.occurrence.ToString(inv), r.detection.ToString(inv), r.riskPriorityNumber.ToString(inv),
-                mitigation, r.status });
+                described.Item3, r.status });
         }
     }
 
@@ -85,5 +71,33 @@ public static partial class EngineeringReportsVisualEmitter
             string label = durationMs.ToString("0.###", CultureInfo.InvariantCulture) + " ms (ES " + esMs.ToString("0.###", CultureInfo.InvariantCulture) + ")";
             return Tuple.Create(workId, esMs, durationMs, critical ? "#dc2626" : "#0284c7", label);
         }
+    }
+}
+
+public static partial class EngineeringReportsVisualEmitter
+{
+    /// <summary>A JSON number as double?, null when absent or not a number.</summary>
+    internal static double? jFloatOrNull(JsonNode node, string key)
+    {
+        var v = jFloatOpt(node, key);
+        return v != null ? v.Value : (double?)null;
+    }
+
+    /// <summary>A JSON number, 0 when absent or not a number.</summary>
+    internal static double jFloat(JsonNode node, string key) => jFloatOrNull(node, key) ?? 0.0;
+
+    /// <summary>True only for a JSON true.</summary>
+    internal static bool jBool(JsonNode node, string key) =>
+        node is JsonObject o && o[key] is JsonValue v && v.GetValueKind() == System.Text.Json.JsonValueKind.True;
+
+    /// <summary>
+    /// The calibration proposal of a shadow work row: the proposed duration with its status, or
+    /// the status alone (NOT_RUN when the row carries none).
+    /// </summary>
+    internal static string proposalOf(JsonObject wk, ControlProjectIr ir)
+    {
+        var status = jStr(wk, "calibrationStatus", "NOT_RUN");
+        var ms = jFloatOrNull(wk, "calibratedDurationMs");
+        return ms.HasValue ? FormatOneDecimal(ms.Value) + " ms (" + status + ")" : status;
     }
 }

@@ -29,6 +29,9 @@ public static partial class PlcProgram {
     [Serializable]
     internal sealed partial class WireIdMatch(int id) : FSharpFunc<Wire, bool> {
         public int id = id;
+
+        /// <summary>A wire that feeds the node with this id.</summary>
+        public override bool Invoke(Wire wire) => wire.ToNode == id;
     }
 
     [Serializable]
@@ -46,6 +49,9 @@ public static partial class PlcProgram {
     [Serializable]
     internal sealed partial class NodeExpressionMatch(ScalarExpression expression) : FSharpFunc<Node, bool> {
         public ScalarExpression expression = expression;
+
+        /// <summary>A node that records this expression as the value it produces.</summary>
+        public override bool Invoke(Node n) => n.nodeExpression != null && n.nodeExpression.Value.Equals(expression);
     }
 
     [Serializable]
@@ -114,6 +120,12 @@ public static partial class PlcProgram {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public int rail = rail;
         public IEnumerable<Tuple<int, string>> sources = sources;
+
+        public override Unit Invoke(int target, string pin)
+        {
+            ConnectSources(nodes, wires, rail, sources, target, pin);
+            return null;
+        }
     }
 
     [Serializable]

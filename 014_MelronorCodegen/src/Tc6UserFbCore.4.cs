@@ -86,7 +86,7 @@ public static partial class Tc6UserFbCore
             for (FSharpList<VendorLocalDecl> fSharpList2 = fSharpList4.TailOrNull; fSharpList2 != null; fSharpList2 = fSharpList4.TailOrNull)
             {
                 VendorLocalDecl headOrDefault4 = fSharpList4.HeadOrDefault;
-                appendVarDeclXml(stringBuilder, "            ", headOrDefault4.name, headOrDefault4.dataType, null, FSharpOption<string>.Some(headOrDefault4.initValue), FSharpOption<string>.Some(headOrDefault4.comment));
+                appendVarDeclXml(stringBuilder, "            ", headOrDefault4.Name, headOrDefault4.DataType, null, FSharpOption<string>.Some(headOrDefault4.InitValue), FSharpOption<string>.Some(headOrDefault4.Comment));
                 fSharpList4 = fSharpList2;
             }
             stringBuilder2 = stringBuilder.Append("          </localVars>\n");

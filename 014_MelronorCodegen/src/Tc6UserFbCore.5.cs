@@ -127,7 +127,7 @@ public static partial class Tc6UserFbCore {
             // use it without an external reference.
             sb.Append($"    {cfg.alwaysOnSymbol} : BOOL := TRUE;\n");
             foreach (var local in fb.specInternals) {
-                sb.Append($"    {local.name} : {local.dataType} := {local.initValue};\n");
+                sb.Append($"    {local.Name} : {local.DataType} := {local.InitValue};\n");
             }
             sb.Append("END_VAR\n");
 

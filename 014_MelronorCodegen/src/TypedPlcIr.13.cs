@@ -342,14 +342,14 @@ namespace Melronor.Codegen
       // A group is never in conflict with itself, identified by EdgeIndex.
       if (first.EdgeIndex == second.EdgeIndex)
         return false;
-      FSharpSet<string> sa = GetEdgeGroupWorkIds(byWorkId, first);
-      FSharpSet<string> sb = GetEdgeGroupWorkIds(byWorkId, second);
+      FSharpSet<string> sa = VendorUserFbIr.EdgeWorkIdSet(byWorkId, first);
+      FSharpSet<string> sb = VendorUserFbIr.EdgeWorkIdSet(byWorkId, second);
       // Sharing any work is an immediate conflict. Without one, the groups still conflict if they
       // share an endpoint reference or if any work in the first group has an arbitration partner
       // in the second.
       if (SetModule.Intersect<string>(sa, sb).IsEmpty)
       {
-        if (!SetModule.Intersect<string>(GetEdgeGroupEndpointRefs(first), GetEdgeGroupEndpointRefs(second)).IsEmpty)
+        if (!SetModule.Intersect<string>(VendorUserFbIr.EdgeEndpointKeySet(first), VendorUserFbIr.EdgeEndpointKeySet(second)).IsEmpty)
           return true;
         return SetModule.Exists<string>(new AnyArbitrationPartner(byWorkId, mutexPeersById, passivePeersById, zonesIndexedForArb, sb), sa);
       }

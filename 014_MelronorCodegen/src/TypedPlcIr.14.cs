@@ -27,13 +27,13 @@ namespace Melronor.Codegen
             if (a.EdgeIndex == b.EdgeIndex)
                 return false;
 
-            var worksA = GetEdgeGroupWorkIds(byWorkId, a);
-            var worksB = GetEdgeGroupWorkIds(byWorkId, b);
+            var worksA = VendorUserFbIr.EdgeWorkIdSet(byWorkId, a);
+            var worksB = VendorUserFbIr.EdgeWorkIdSet(byWorkId, b);
 
             // The checks run from cheapest to most expensive, and || stops at the first hit, so
             // the zone scan only runs when every set-based test has failed.
             return !SetModule.Intersect(worksA, worksB).IsEmpty
-                   || !SetModule.Intersect(GetEdgeGroupEndpointRefs(a), GetEdgeGroupEndpointRefs(b)).IsEmpty
+                   || !SetModule.Intersect(VendorUserFbIr.EdgeEndpointKeySet(a), VendorUserFbIr.EdgeEndpointKeySet(b)).IsEmpty
                    || SetModule.Exists(
                        new AnyConflictPartner(byWorkId, mutexPeersById, passivePeersById, zonesIndexedForArb, worksB),
                        worksA)
@@ -52,7 +52,7 @@ namespace Melronor.Codegen
                     IrWork w,
                     IrEdgeGroup ed)
         {
-            var edgeWorkIds = GetEdgeGroupWorkIds(byWorkId, ed);
+            var edgeWorkIds = VendorUserFbIr.EdgeWorkIdSet(byWorkId, ed);
 
             // Membership short-circuits the peer check, so a work inside the group counts as
             // conflicting even when it has no mutex, passive or zone peers.

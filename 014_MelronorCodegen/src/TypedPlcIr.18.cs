@@ -157,7 +157,7 @@ public static partial class TypedPlcIr
         string targetSid = workSid[tid];
         // Peers are the target's mutex partners plus the passive-resource peers, with duplicates
         // removed and the target itself filtered out.
-        FSharpList<string> source = ListModule.Filter<string>(new ExcludeSelfFilter(tid), ListModule.Distinct<string>(Operators.op_Append<string>(ListModule.Collect<IrMutex, FSharpList<string>, string>(new MutexPartnerLookup2(tid), ir.Mutexes), ListModule.Map<IrWork, string>(PeerSymbolSelector.Instance, PassiveSystemResources.peers(ir, tid)))));
+        FSharpList<string> source = ListModule.Filter<string>(new ExcludeSelfFilter(tid), ListModule.Distinct<string>(Operators.op_Append<string>(ListModule.Collect<IrMutex, string>(new MutexPartnerLookup2(tid), ir.Mutexes), ListModule.Map<IrWork, string>(PeerSymbolSelector.Instance, PassiveSystemResources.peers(ir, tid)))));
         FSharpList<ScalarExpression> color = ListModule.Map<string, ScalarExpression>(new ReservedPeerGuardBuilder(wGoingSnap, wFinishSnap, wTokenRoot, wTailSnap, byWorkId, callReserved, reservedThisScan, ignorePeersInCc), source);
         // Choose drops any zone that yields no expression. The zone index passed by Indexed keeps
         // the generated occupancy names unique per zone.

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using PS = Melronor.Core.ProgramSemantics;
 using GE = Melronor.Core.GuardExpressions;
-using GU = Melronor.Core.GateUnfold;
 using IR = Melronor.Ir;
-using SE = Melronor.Ir.SourceEvidence;
 
 namespace Melronor.Codegen
 {

@@ -434,7 +434,6 @@ namespace Melronor.Codegen {
         return new global::Melronor.Codegen.TypedPlcIr.StringMapAdapterB(tupledArg);
       }
     }
-    [Serializable]
     internal sealed partial class CurriedStringFunc3Adapter : global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, string>>>
     {
       [DebuggerBrowsableAttribute(DebuggerBrowsableState.Never)]
