@@ -259,10 +259,15 @@ namespace Melronor.Ir
     }
 
     /// <summary>
-    /// The execution text must be Some, because Value is read without a check.
+    /// No execution text (a work or call without this condition) registers nothing and gives None.
     /// </summary>
     internal static FSharpOption<string> addExpression(string source, ControlProjectIr ir, FSharpList<ScalarBinding> scalarBindings, int[] starts, SourceToken[] sourceTokens, List<JsonNode> expressions, List<JsonNode> sourceMap, string owner, string uid, string scope, string role, FSharpOption<string> authored, FSharpOption<string> execution, FSharpOption<AuthoringRange> ownerRange, Unit unitVar)
     {
+      if (execution == null)
+      {
+        return null;
+      }
+
       string value = execution.Value;
       string expressionId = ControlInspection.expressionId(owner, role);
       var rangeRef = new FSharpRef<FSharpOption<AuthoringRange>>(null);

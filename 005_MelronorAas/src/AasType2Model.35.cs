@@ -276,9 +276,9 @@ public static partial class AasType2Model {
       // Bindings without an entry in portCoordByQualifiedId are dropped here, so the interface
       // description and the mapping configuration list the same ports.
       FSharpList<IoBindingEntry> bindings = ListModule.Filter<IoBindingEntry>(predicate, owned);
-      // Only systems that euv reports as having physical I/O get the interface description and
+      // Only systems that HasPhysicalIo reports as having physical I/O get the interface description and
       // mapping configuration; every other system gets the nameplate alone.
-      if (AasType2Model.euv(activeHasPhysIoMap, tgtName)) {
+      if (AasType2Model.HasPhysicalIo(activeHasPhysIoMap, tgtName)) {
         format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>((PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string>)new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("urn:melronor:aas:aid:%s:%s"));
         string aidId = FSharpFunc<string, string>.InvokeFast<string>((FSharpFunc<string, FSharpFunc<string, string>>)new StringPairApplierB(format), sysSegment, tgtBuildingIdSanitized);
         format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>((PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string>)new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("urn:melronor:aas:sm:%s:%s:AssetInterfacesMappingConfiguration"));

@@ -527,6 +527,16 @@ namespace Melronor.Runtime
             {
             }
 
+
+            /// <summary>Every source of the edge group paired with every target, by reference.</summary>
+            public override FSharpList<Tuple<string, string>> Invoke(IrEdgeGroup edge) =>
+                ListModule.Collect<EndpointItem, Tuple<string, string>>(
+                    FSharpFunc<EndpointItem, FSharpList<Tuple<string, string>>>.FromConverter(s =>
+                        ListModule.Map<EndpointItem, Tuple<string, string>>(
+                            FSharpFunc<EndpointItem, Tuple<string, string>>.FromConverter(t => new Tuple<string, string>(s.Ref, t.Ref)),
+                            edge.Targets)),
+                    edge.Sources);
+
             internal static readonly EdgeTupleListSelector Instance = new EdgeTupleListSelector();
         }
 
@@ -609,6 +619,16 @@ namespace Melronor.Runtime
             internal EdgeTuplePairListSelector()
             {
             }
+
+
+            /// <summary>Every source of the edge group paired with every target, by reference.</summary>
+            public override FSharpList<Tuple<string, string>> Invoke(IrEdgeGroup edge) =>
+                ListModule.Collect<EndpointItem, Tuple<string, string>>(
+                    FSharpFunc<EndpointItem, FSharpList<Tuple<string, string>>>.FromConverter(s =>
+                        ListModule.Map<EndpointItem, Tuple<string, string>>(
+                            FSharpFunc<EndpointItem, Tuple<string, string>>.FromConverter(t => new Tuple<string, string>(s.Ref, t.Ref)),
+                            edge.Targets)),
+                    edge.Sources);
 
             internal static readonly EdgeTuplePairListSelector Instance = new EdgeTuplePairListSelector();
         }

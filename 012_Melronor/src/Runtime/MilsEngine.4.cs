@@ -226,6 +226,28 @@ public static partial class MilsEngine
             this.ir = ir;
             this.snapshot = snapshot;
         }
+
+        /// <summary>
+        /// The base environment of a snapshot: each work's finished flag under its qualified id,
+        /// observes and variables at their declared defaults (unmeasured when none), and each
+        /// observe alias with the finished flag of the work it names.
+        /// </summary>
+        public override FSharpMap<string, ScalarValue> Invoke(Unit unitVar)
+        {
+            FSharpMap<string, ScalarValue> env = MapModule.Empty<string, ScalarValue>();
+            foreach (IrWork work in ir.Works)
+                env = env.Add(work.QualifiedId, ScalarValue.NewBooleanValue(snapshot.works[work.Id].phaseValue.Equals(Phase.Finish)));
+            foreach (IrScopedObserve o in ir.Observes)
+                env = env.Add(o.QualifiedName, Operators.DefaultArg(o.Field.DefaultValue, ScalarValue.UnmeasuredValue));
+            foreach (IrScopedVariable v in preparedVariables(ir))
+                env = env.Add(v.QualifiedName, Operators.DefaultArg(v.Field.DefaultValue, ScalarValue.UnmeasuredValue));
+            foreach (Tuple<string, string> alias in MapModule.ToArray(observeTargets))
+            {
+                FSharpOption<WorkRuntimeState> target = MapModule.TryFind(alias.Item2, snapshot.works);
+                env = env.Add(alias.Item1, ScalarValue.NewBooleanValue(target != null && target.Value.phaseValue.Equals(Phase.Finish)));
+            }
+            return env;
+        }
     }
 
     internal sealed class ExecutionGuardEvaluator : FSharpFunc<ScalarExpression, FSharpResult<bool, TypedInputError>>

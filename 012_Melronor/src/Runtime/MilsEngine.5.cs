@@ -187,6 +187,14 @@ namespace Melronor.Runtime
                 this.FirstState = firstState;
                 this.SecondState = secondState;
             }
+
+            /// <summary>True when a token root has the same consumed-edge record in both scans.</summary>
+            public override bool Invoke(int root)
+            {
+                return LanguagePrimitives.HashCompare.GenericEqualityIntrinsic(
+                    MapModule.TryFind(root, FirstState.edgeConsumed),
+                    MapModule.TryFind(root, SecondState.edgeConsumed));
+            }
         }
 
         internal sealed partial class LedgerPairCheck : FSharpFunc<string, bool>
@@ -198,6 +206,14 @@ namespace Melronor.Runtime
             {
                 this.LeftLedger = leftLedger;
                 this.RightLedger = rightLedger;
+            }
+
+            /// <summary>True when a call id has the same ledger entry in both ledgers.</summary>
+            public override bool Invoke(string callId)
+            {
+                return LanguagePrimitives.HashCompare.GenericEqualityIntrinsic(
+                    MapModule.TryFind(callId, LeftLedger),
+                    MapModule.TryFind(callId, RightLedger));
             }
         }
 
@@ -637,6 +653,12 @@ namespace Melronor.Runtime
             internal SourceKnownPredicate(FSharpRef<ScanState> state)
             {
                 this.state = state;
+            }
+
+            /// <summary>True when the source endpoint names a work of the current state.</summary>
+            public override bool Invoke(EndpointItem source)
+            {
+                return state.contents.works.ContainsKey(source.Ref);
             }
         }
     }

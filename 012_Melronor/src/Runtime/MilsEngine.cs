@@ -307,6 +307,16 @@ public static partial class MilsEngine
     internal sealed partial class EdgeGroupPairs : FSharpFunc<IrEdgeGroup, FSharpList<Tuple<string, string>>>
     {
         internal static readonly EdgeGroupPairs Instance = new EdgeGroupPairs();
+
+        /// <summary>Every source of the edge group paired with every target, by reference.</summary>
+        public override FSharpList<Tuple<string, string>> Invoke(IrEdgeGroup edge) =>
+            ListModule.Collect<EndpointItem, Tuple<string, string>>(
+                FSharpFunc<EndpointItem, FSharpList<Tuple<string, string>>>.FromConverter(s =>
+                    ListModule.Map<EndpointItem, Tuple<string, string>>(
+                        FSharpFunc<EndpointItem, Tuple<string, string>>.FromConverter(t => new Tuple<string, string>(s.Ref, t.Ref)),
+                        edge.Targets)),
+                edge.Sources);
+
     }
 
     [Serializable]

@@ -203,6 +203,15 @@ namespace Melronor.Runtime {
             internal EdgeGroupPairs2() { }
 
             internal static readonly EdgeGroupPairs2 SharedEdgeGroupPairs = new EdgeGroupPairs2();
+
+            /// <summary>Every target of the edge group paired with every source (target first), by reference.</summary>
+            public override FSharpList<Tuple<string, string>> Invoke(IrEdgeGroup edge) =>
+                ListModule.Collect<EndpointItem, Tuple<string, string>>(
+                    FSharpFunc<EndpointItem, FSharpList<Tuple<string, string>>>.FromConverter(t =>
+                        ListModule.Map<EndpointItem, Tuple<string, string>>(
+                            FSharpFunc<EndpointItem, Tuple<string, string>>.FromConverter(s => new Tuple<string, string>(t.Ref, s.Ref)),
+                            edge.Sources)),
+                    edge.Targets);
         }
 
         [Serializable]

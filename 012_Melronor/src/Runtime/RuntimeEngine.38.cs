@@ -14,6 +14,41 @@ public static partial class RuntimeEngine
 {
     internal sealed partial class InputFeedbackSequence : FSharpFunc<Unit, IEnumerable<FeedbackRow>>
     {
+        public PlcProgram.CanonicalStVerificationProgram canonProg;
+        public FSharpSet<string> inputVarNames;
+        public ControlProjectIr targetIr;
+        public IrCallSpec origCb;
+        public string origObsWid;
+        public FSharpOption<string> effContact;
+        public bool isPulseFeedback;
+        public AstInputSpec inp;
+        public FSharpOption<string> inSymOpt;
+        public string fbSym;
+
+        internal InputFeedbackSequence(
+            PlcProgram.CanonicalStVerificationProgram canonProg,
+            FSharpSet<string> inputVarNames,
+            ControlProjectIr targetIr,
+            IrCallSpec origCb,
+            string origObsWid,
+            FSharpOption<string> effContact,
+            bool isPulseFeedback,
+            AstInputSpec inp,
+            FSharpOption<string> inSymOpt,
+            string fbSym)
+        {
+            this.canonProg = canonProg;
+            this.inputVarNames = inputVarNames;
+            this.targetIr = targetIr;
+            this.origCb = origCb;
+            this.origObsWid = origObsWid;
+            this.effContact = effContact;
+            this.isPulseFeedback = isPulseFeedback;
+            this.inp = inp;
+            this.inSymOpt = inSymOpt;
+            this.fbSym = fbSym;
+        }
+
         public override IEnumerable<FeedbackRow> Invoke(Unit unitVar)
         {
             // A plant channel found for the input takes precedence over the fallback call symbol.
