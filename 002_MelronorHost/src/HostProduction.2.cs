@@ -11,7 +11,7 @@ using Microsoft.FSharp.Core;
 using Melronor.Aas;
 using Melronor.Core;
 using Melronor.Ir;
-using Melronor.Runtime.ProductionManagement;
+using static Melronor.Runtime.ProductionManagement;
 #nullable disable warnings
 
 namespace Melronor.Host {

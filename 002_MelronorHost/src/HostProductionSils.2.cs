@@ -10,7 +10,7 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 
 using Melronor.Ir;
-using Melronor.Runtime.ProductionManagement;
+using static Melronor.Runtime.ProductionManagement;
 
 namespace Melronor.Host
 {

@@ -6,8 +6,8 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Melronor.Ir;
 using Melronor.Runtime;
-using Melronor.Runtime.MilsEngine;
-using Melronor.Runtime.ProductionManagement;
+using static Melronor.Runtime.MilsEngine;
+using static Melronor.Runtime.ProductionManagement;
 using static Melronor.Host.HostMils;
 
 namespace Melronor.Host

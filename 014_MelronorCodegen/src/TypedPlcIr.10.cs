@@ -13,7 +13,7 @@ namespace Melronor.Codegen
     public static partial class TypedPlcIr
     {
         /// <summary>
-        /// Parses guard text and lowers it through ier. Parsers are tried in a fixed order set by
+        /// Parses guard text and lowers it through BuildConditionPair (its holds side). Parsers are tried in a fixed order set by
         /// the project's language version, and the first successful parse wins.
         /// </summary>
         internal static ScalarExpression CompileGuardExpression(ControlProjectIr ir, IoBindingPlanV2 ioPlan, HashSet<string> usedNames, List<PlcVarSpec> vars, List<PlcRungSpec> rungs, Dictionary<string, string> tokSymToMeasSym, HashSet<string> notApplicableOrUnmeasuredFields, Dictionary<string, Tuple<ScalarKind, string>> productFieldsByName, HashSet<string> productFieldIsTriBool, Dictionary<string, string> tokMeasByName, Dictionary<string, string> wFinishSnap, Dictionary<string, ScalarExpression> obsValidExprBySnapSym, FSharpList<SymEntry> allEntries, FSharpList<IrWork> orderedWorksForRef, List<FSharpFunc<Unit, Unit>> edgePulseB0Rungs, Dictionary<string, string> edgePulseMap, string scope, bool preserveExactAtoms, string exprText)
@@ -52,17 +52,17 @@ namespace Melronor.Codegen
                             return global::Melronor.Codegen.TypedPlcIr.fail<ScalarExpression>(string.Format("Guard parse error ({0}): {1}", exprText, problem.Message));
                         }
                         Parsed parsed2 = fSharpResult2.ResultValue;
-                        return global::Melronor.Codegen.TypedPlcIr.ier(ir, ioPlan, usedNames, vars, rungs, tokSymToMeasSym, notApplicableOrUnmeasuredFields, productFieldsByName, productFieldIsTriBool, tokMeasByName, wFinishSnap, obsValidExprBySnapSym, allEntries, orderedWorksForRef, edgePulseB0Rungs, edgePulseMap, scope, preserveExactAtoms, parsed2.Expression);
+                        return global::Melronor.Codegen.TypedPlcIr.BuildConditionPair(ir, ioPlan, usedNames, vars, rungs, tokSymToMeasSym, notApplicableOrUnmeasuredFields, productFieldsByName, productFieldIsTriBool, tokMeasByName, wFinishSnap, obsValidExprBySnapSym, allEntries, orderedWorksForRef, edgePulseB0Rungs, edgePulseMap, scope, preserveExactAtoms, parsed2.Expression).Item1;
                     }
                     // Under ds2 only two grammars are tried; after the second failure the error is
                     // raised with the first problem.
                     return global::Melronor.Codegen.TypedPlcIr.fail<ScalarExpression>(string.Format("Guard parse error ({0}): {1}", exprText, problem.Message));
                 }
                 Parsed parsed = fSharpResult2.ResultValue;
-                return global::Melronor.Codegen.TypedPlcIr.ier(ir, ioPlan, usedNames, vars, rungs, tokSymToMeasSym, notApplicableOrUnmeasuredFields, productFieldsByName, productFieldIsTriBool, tokMeasByName, wFinishSnap, obsValidExprBySnapSym, allEntries, orderedWorksForRef, edgePulseB0Rungs, edgePulseMap, scope, preserveExactAtoms, parsed.Expression);
+                return global::Melronor.Codegen.TypedPlcIr.BuildConditionPair(ir, ioPlan, usedNames, vars, rungs, tokSymToMeasSym, notApplicableOrUnmeasuredFields, productFieldsByName, productFieldIsTriBool, tokMeasByName, wFinishSnap, obsValidExprBySnapSym, allEntries, orderedWorksForRef, edgePulseB0Rungs, edgePulseMap, scope, preserveExactAtoms, parsed.Expression).Item1;
             }
             Parsed parsed3 = result.ResultValue;
-            return global::Melronor.Codegen.TypedPlcIr.ier(ir, ioPlan, usedNames, vars, rungs, tokSymToMeasSym, notApplicableOrUnmeasuredFields, productFieldsByName, productFieldIsTriBool, tokMeasByName, wFinishSnap, obsValidExprBySnapSym, allEntries, orderedWorksForRef, edgePulseB0Rungs, edgePulseMap, scope, preserveExactAtoms, parsed3.Expression);
+            return global::Melronor.Codegen.TypedPlcIr.BuildConditionPair(ir, ioPlan, usedNames, vars, rungs, tokSymToMeasSym, notApplicableOrUnmeasuredFields, productFieldsByName, productFieldIsTriBool, tokMeasByName, wFinishSnap, obsValidExprBySnapSym, allEntries, orderedWorksForRef, edgePulseB0Rungs, edgePulseMap, scope, preserveExactAtoms, parsed3.Expression).Item1;
         }
 
         internal static ScalarExpression CompileTypedExpression(ControlProjectIr ir, IoBindingPlanV2 ioPlan, HashSet<string> usedNames, List<PlcVarSpec> vars, List<PlcRungSpec> rungs, Dictionary<string, string> tokSymToMeasSym, HashSet<string> notApplicableOrUnmeasuredFields, Dictionary<string, Tuple<ScalarKind, string>> productFieldsByName, HashSet<string> productFieldIsTriBool, Dictionary<string, string> tokMeasByName, Dictionary<string, string> wFinishSnap, Dictionary<string, ScalarExpression> obsValidExprBySnapSym, FSharpList<SymEntry> allEntries, FSharpList<IrWork> orderedWorksForRef, List<FSharpFunc<Unit, Unit>> edgePulseB0Rungs, Dictionary<string, string> edgePulseMap, string scope, ScalarKind targetKind, Expr astExpr)

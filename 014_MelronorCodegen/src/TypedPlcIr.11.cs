@@ -72,8 +72,8 @@ namespace Melronor.Codegen
                     // "X_2" for index 2, so names stay distinct across the inputs of one owner.
                     var rawVarName = inpIdx == 0 && fallbackInPrefix.StartsWith("INPUT_", global::System.StringComparison.Ordinal) ? fallbackInPrefix : (global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<global::Microsoft.FSharp.Core.FSharpFunc<global::System.String, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Int32, global::System.String>>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<global::System.String, global::Microsoft.FSharp.Core.FSharpFunc<global::System.Int32, global::System.String>>, global::Microsoft.FSharp.Core.Unit, global::System.String, global::System.String, global::System.Tuple<global::System.String, global::System.Int32>>("%s_%d"))).Invoke(fallbackInPrefix).Invoke(inpIdx);
                     var rawDeclared = AddPlcVariable(usedNames, vars, rawVarName, rawType, formatInitial((ioPlan.StringTable), measKind, null), "input", qualId, displayPrefix + " · 센서입력", "WORK_INPUT", inp.ChannelOpt, ownerWid);
-                    idv(usedNames, vars, inputValidInfo, inputValidRecords, usedMxAddrs, nextInputValidMxIdx, rawDeclared, null, idq(inp.ChannelOpt), qualId, displayPrefix, measKind);
-                    // Reads back the record that idv has just appended, so idv must always append
+                    DeclareInputValid(usedNames, vars, inputValidInfo, inputValidRecords, usedMxAddrs, rawDeclared, null, VendorUserFbIr.isSyntheticInputChannelToken(inp.ChannelOpt), qualId, displayPrefix, measKind, nextInputValidMxIdx, null);
+                    // Reads back the record that DeclareInputValid has just appended, so it must always append
                     // exactly one record per call; any other order would pick up the wrong input's
                     // valid flags.
                     var inpValid = inputValidRecords[inputValidRecords.Count - 1];
@@ -195,7 +195,7 @@ namespace Melronor.Codegen
                     // EmitGuardedAssign gated by currExecExpr.
                     if (String.Equals(stage, "B0"))
                     {
-                        icz(ioPlan, usedNames, vars, rungs, errMathDiv0Sym, errMathOverflowSym, errMathNonFiniteSym, errMathFaultSym, tokSymToMeasSym, mathResMeasGate, mathStepSeq, globalGateSymbolOpt, stage, branchSym, branchCondRaw, null, "BRANCH_CAPTURE", ownerOpt, displayPrefix + " 원시조건 평가", true);
+                        EmitConditionalAssign(ioPlan, usedNames, vars, rungs, errMathDiv0Sym, errMathOverflowSym, errMathNonFiniteSym, errMathFaultSym, tokSymToMeasSym, mathResMeasGate, mathStepSeq, globalGateSymbolOpt, stage, branchSym, branchCondRaw, null, "BRANCH_CAPTURE", ownerOpt, displayPrefix + " 원시조건 평가", true);
                     }
                     else
                     {

@@ -552,7 +552,7 @@ namespace Melronor.Codegen
                     // globalGateSymbolOpt are shared, mutable state across every interlock in the
                     // stage, so each call can advance the step counter and add entries to
                     // usedNames, vars and rungs.
-                    EmitGuardedAssignment(ioPlan, usedNames, vars, rungs, errMathDiv0Sym, errMathOverflowSym, errMathNonFiniteSym, errMathFaultSym, tokSymToMeasSym, mathResMeasGate, mathStepSeq, globalGateSymbolOpt, stage, targetName, RemapSymbols(tokMap, condition), FSharpOption<ScalarExpression>.Some(ScalarExpression.NewScalarBoundReference(condSym, ScalarKind.BooleanKind, "BOOL")), "ASSIGN", FSharpOption<IrWork>.Some(WorkItem), string.Concat(WorkItem.SourceName, " 안전인터록 갱신"), true);
+                    EmitConditionalAssign(ioPlan, usedNames, vars, rungs, errMathDiv0Sym, errMathOverflowSym, errMathNonFiniteSym, errMathFaultSym, tokSymToMeasSym, mathResMeasGate, mathStepSeq, globalGateSymbolOpt, stage, targetName, RemapSymbols(tokMap, condition), FSharpOption<ScalarExpression>.Some(ScalarExpression.NewScalarBoundReference(condSym, ScalarKind.BooleanKind, "BOOL")), "ASSIGN", FSharpOption<IrWork>.Some(WorkItem), string.Concat(WorkItem.SourceName, " 안전인터록 갱신"), true);
                 }
                 // The reference is built from targetName alone, so it is valid only if a variable
                 // of that name has been declared with type BOOL somewhere in the emitted program.

@@ -300,6 +300,8 @@ namespace Melronor.ArtifactScan {
         this.logicalNs = logicalNs;
         this.totalDropped = totalDropped;
         this.seqNo = seqNo;
+        this.totalDropped = totalDropped;
+        this.seqNo = seqNo;
       }
     }
 

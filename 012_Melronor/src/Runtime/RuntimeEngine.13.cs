@@ -15,8 +15,7 @@ namespace Melronor.Runtime
         /// default command groups. A single static instance is shared because none of them hold any
         /// state.
         /// </summary>
-        [Serializable]
-        internal sealed class RoundIfFlaggedSelector : FSharpFunc<Tuple<IrApiRound, bool, bool>, FSharpOption<IrApiRound>>
+        internal sealed partial class RoundIfFlaggedSelector : FSharpFunc<Tuple<IrApiRound, bool, bool>, FSharpOption<IrApiRound>>
         {
             public override FSharpOption<IrApiRound> Invoke(Tuple<IrApiRound, bool, bool> t)
             {

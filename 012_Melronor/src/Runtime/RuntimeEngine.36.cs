@@ -362,6 +362,16 @@ namespace Melronor.Runtime
                 this.roundLog = roundLog;
                 this.scan = scan;
             }
+
+            /// <summary>
+            /// An in-flight round (keyed by system and api, valued by its roundLog index) counts
+            /// when the scans since it was accepted, in milliseconds, exceed its watchdog budget;
+            /// the same test as RoundOverdueTest.
+            /// </summary>
+            public override bool Invoke(Tuple<string, string> key, int logIndex)
+            {
+                return (scan - roundLog[logIndex].acceptedScanCount) * ir.ScanPeriodMs > ComputeWatchdogBudgetMs(ir, worksByIdForWatch, roundByKey[key]);
+            }
         }
 
         internal sealed class TargetRefMatcher : FSharpFunc<EndpointItem, bool>

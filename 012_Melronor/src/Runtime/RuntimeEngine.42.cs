@@ -188,6 +188,21 @@ public static partial class RuntimeEngine
             this.coords = coords;
             this.snap = snap;
         }
+
+        /// <summary>
+        /// A work holding a token root (a positive root id in the snapshot) carries that token at
+        /// its coordinate, with the sub-roots merged into it; a work without one gives None.
+        /// </summary>
+        public override FSharpOption<Tuple<string, TokenFrameState>> Invoke(IrWork w)
+        {
+            int root = snap.tokenCounts[w.Id];
+            if (root <= 0)
+                return null;
+            FSharpOption<FSharpList<int>> merged = MapModule.TryFind(root, snap.mergedRootMap);
+            return FSharpOption<Tuple<string, TokenFrameState>>.Some(new Tuple<string, TokenFrameState>(
+                root.ToString(System.Globalization.CultureInfo.InvariantCulture),
+                new TokenFrameState(root, w.Id, coords[w.Id], merged == null ? FSharpList<int>.Empty : merged.Value)));
+        }
     }
 
     internal sealed class Mils3DFrameBuilder : FSharpFunc<ScanSnapshot, Mils3DFrame>
