@@ -14,7 +14,7 @@ namespace PlantFeatures
   /// F# generic equality and the default generic comparer. The "With" variants use the comparer
   /// passed in, so a caller's element comparison reaches nested lists, sets and maps.
   /// </summary>
-  internal static class ComparisonHelpers
+  internal static partial class ComparisonHelpers
   {
     // ===== Utility =====
     internal static bool EventListsEqual(R1 @this, R1 obj, Unit unitVar)

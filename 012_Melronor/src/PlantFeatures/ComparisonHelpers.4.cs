@@ -4,7 +4,7 @@ using System.Collections.Generic;
 #nullable enable
 namespace PlantFeatures
 {
-    internal static class ComparisonHelpers
+    internal static partial class ComparisonHelpers
     {
         /// <summary>
         /// Folds every field into one hash by repeated mix steps, starting from zero and going from

@@ -12,7 +12,7 @@ namespace PlantFeatures
     /// field order is the sort order. Changing it reorders any sorted output and any key built from
     /// these results.
     /// </summary>
-    internal static class ComparisonHelpers
+    internal static partial class ComparisonHelpers
     {
         /// <summary>
         /// Second half of the result ordering, used after the category, status, invariant and scope

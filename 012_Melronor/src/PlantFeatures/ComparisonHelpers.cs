@@ -6,19 +6,6 @@ using Microsoft.FSharp.Core;
 namespace PlantFeatures {
   internal static partial class ComparisonHelpers {
     /// <summary>
-    /// Keys are weakly held: an entry lives only as long as its ScanSnapshot. Each entry holds two
-    /// string sets computed per snapshot, and it is dropped without any explicit removal once the
-    /// snapshot is collected.
-    /// </summary>
-    internal static readonly ConditionalWeakTable<Melronor.Runtime.ScanSnapshot, Tuple<FSharpSet<string>,FSharpSet<string>>> ScanSnapshotSets;
-    
-    /// <summary>
-    /// Holds one WorkIndex per project IR instance, keyed by reference. An equal but distinct
-    /// ControlProjectIr gets its own entry.
-    /// </summary>
-    internal static readonly ConditionalWeakTable<Melronor.Ir.ControlProjectIr, Melronor.Runtime.RuntimeEngine.WorkIndex> WorkIndexCache;
-    
-    /// <summary>
     /// This is a plain static int. Updates from more than one thread need Interlocked to avoid lost
     /// increments.
     /// </summary>

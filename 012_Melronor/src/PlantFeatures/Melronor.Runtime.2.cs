@@ -12,7 +12,7 @@ namespace PlantFeatures {
     /// when the snapshot is collected. Lookups and additions on a ConditionalWeakTable are
     /// thread-safe.
     /// </summary>
-    internal static class ComparisonHelpers {
+    internal static partial class ComparisonHelpers {
         [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
         internal static readonly global::System.Runtime.CompilerServices.ConditionalWeakTable<global::Melronor.Runtime.ScanSnapshot, global::System.Tuple<FSharpSet<string>, FSharpSet<string>>> ScanSnapshotSets = new global::System.Runtime.CompilerServices.ConditionalWeakTable<global::Melronor.Runtime.ScanSnapshot, global::System.Tuple<FSharpSet<string>, FSharpSet<string>>>();
         
