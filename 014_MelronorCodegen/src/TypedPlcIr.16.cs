@@ -60,7 +60,7 @@ public static partial class TypedPlcIr
         }
         else
         {
-            FSharpMap<String, String> tokPrefix = BuildTokenPrefixMap(tokMeasByName, declaredProductFieldList, hasStaticTokenFields, wTokField, wTokMeas, tokSourceWid);
+            FSharpMap<String, String> tokPrefix = BuildTokenFieldOverrides(tokMeasByName, declaredProductFieldList, hasStaticTokenFields, wTokField, wTokMeas, tokSourceWid);
             // With no token prefixes there is nothing to remap, so no rungs are written.
             if (tokPrefix.IsEmpty)
             {

@@ -115,7 +115,7 @@ namespace Melronor.Codegen
         {
             if (hasStaticTokenFields && HasGlobalTokenGate(hasStaticTokenFields, compiledWhenMap, compiledWhileMap, compiledEffWorkIlkMap, compiledSkipMap, globalTokRefs, w.Id))
             {
-                FSharpMap<string, string> tokFieldMeasVial = BuildTokenFieldMeasMap(tokMeasByName, declaredProductFieldList, hasStaticTokenFields, wTokField, wTokMeas, tokSourceWid);
+                FSharpMap<string, string> tokFieldMeasVial = BuildTokenFieldOverrides(tokMeasByName, declaredProductFieldList, hasStaticTokenFields, wTokField, wTokMeas, tokSourceWid);
                 // When no token field maps to a measurement, nothing can be remapped, so neither
                 // the WHEN refresh nor the interlocks are emitted.
                 if (tokFieldMeasVial.IsEmpty)

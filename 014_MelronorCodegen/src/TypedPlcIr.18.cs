@@ -40,7 +40,7 @@ public static partial class TypedPlcIr
         if (!tgtHasCheckedMath)
         {
             _ = (MapModule.ContainsKey(tid, productCommandWorks) ? GetWhenOrCommandCondition(wWhenOk, wCmdWhenOk, tid) : GetWhenCondition(wWhenOk, tid));
-            _ = (MapModule.ContainsKey(tid, productCommandWorks) ? GetIlkOrCommandWithWhileCondition(wIlkOk, wCmdIlkOk, GetWhileOrCommandCondition(wWhileOk, wCmdWhileOk, tid), tid) : GetIlkWithWhileCondition(wIlkOk, GetWhileCondition(wWhileOk, tid), tid));
+            _ = (MapModule.ContainsKey(tid, productCommandWorks) ? GetIlkOrCommandWithWhileCondition(wIlkOk, wCmdIlkOk, GetWhileOrCommandCondition(wWhileOk, wCmdWhileOk, tid), tid) : AndInterlockOk(wIlkOk, GetWhileCondition(wWhileOk, tid), tid));
             return new Tuple<string, string>("", "");
         }
         bool flag = productCommandWorks.ContainsKey(tid);
@@ -81,7 +81,7 @@ public static partial class TypedPlcIr
         // Base entry gate, combined by AND: the callee is idle, some request is pending, the
         // global gate is on, the HMI exec permit allows it, and the fault flag is off. Every
         // arithmetic check below runs under this gate.
-        ScalarExpression when2 = sAndAll(FSharpList<ScalarExpression>.Cons(scalarExpression2, FSharpList<ScalarExpression>.Cons(anyReqExpr, FSharpList<ScalarExpression>.Cons(ScalarExpression.NewScalarBoundReference(globalGateSym, ScalarKind.BooleanKind, "BOOL"), FSharpList<ScalarExpression>.Cons(GetExecPermitCondition(hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, targetCmd), FSharpList<ScalarExpression>.Cons(sNot(ScalarExpression.NewScalarBoundReference(wFaultHs03[tid], ScalarKind.BooleanKind, "BOOL")), FSharpList<ScalarExpression>.Empty))))));
+        ScalarExpression when2 = sAndAll(FSharpList<ScalarExpression>.Cons(scalarExpression2, FSharpList<ScalarExpression>.Cons(anyReqExpr, FSharpList<ScalarExpression>.Cons(ScalarExpression.NewScalarBoundReference(globalGateSym, ScalarKind.BooleanKind, "BOOL"), FSharpList<ScalarExpression>.Cons(BuildExecPermitCondition(hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, targetCmd), FSharpList<ScalarExpression>.Cons(sNot(ScalarExpression.NewScalarBoundReference(wFaultHs03[tid], ScalarKind.BooleanKind, "BOOL")), FSharpList<ScalarExpression>.Empty))))));
         ScalarExpression whenExpr;
         // An arithmetic when-condition is captured into its own BOOL through a guarded assignment.
         // Any math fault is then routed to the error symbols instead of silently yielding a value.

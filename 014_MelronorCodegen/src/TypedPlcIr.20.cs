@@ -221,7 +221,7 @@ namespace Melronor.Codegen
                 FSharpList<ScalarExpression>.Cons(
                     TypedPlcIr.GetWhenCondition(wWhenOk, target),
                     FSharpList<ScalarExpression>.Cons(
-                        TypedPlcIr.GetInterlockCondition(wIlkOk, TypedPlcIr.GetWhileCondition(wWhileOk, target), target),
+                        TypedPlcIr.AndInterlockOk(wIlkOk, TypedPlcIr.GetWhileCondition(wWhileOk, target), target),
                         FSharpList<ScalarExpression>.Cons(
                             ScalarExpression.NewScalarBoundReference(globalGateSym, ScalarKind.BooleanKind, "BOOL"),
                             FSharpList<ScalarExpression>.Cons(

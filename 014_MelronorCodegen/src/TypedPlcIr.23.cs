@@ -41,7 +41,7 @@ namespace Melronor.Codegen
       // The base terms require both the target and the observed step to be finished in the
       // snapshot and in the mid-scan finish flag. Neither accumulator may be active. wFinishSnap
       // and wMidFinish must hold both tid and obsWork.Id.
-      FSharpList<ScalarExpression> list = FSharpList<ScalarExpression>.Cons(ScalarExpression.NewScalarBoundReference(wFinishSnap[tid], ScalarKind.BooleanKind, "BOOL"), FSharpList<ScalarExpression>.Cons(ScalarExpression.NewScalarBoundReference(wMidFinish[tid], ScalarKind.BooleanKind, "BOOL"), FSharpList<ScalarExpression>.Cons(ScalarExpression.NewScalarBoundReference(wFinishSnap[obsWork.Id], ScalarKind.BooleanKind, "BOOL"), FSharpList<ScalarExpression>.Cons(ScalarExpression.NewScalarBoundReference(wMidFinish[obsWork.Id], ScalarKind.BooleanKind, "BOOL"), FSharpList<ScalarExpression>.Cons(TypedPlcIr.sNot(TypedPlcIr.GetAccumulatorCondition(wCausalAcc, wCallAcc, tid)), FSharpList<ScalarExpression>.Cons(TypedPlcIr.sNot(TypedPlcIr.GetAccumulatorCondition(wCausalAcc, wCallAcc, obsWork.Id)), FSharpList<ScalarExpression>.Empty))))));
+      FSharpList<ScalarExpression> list = FSharpList<ScalarExpression>.Cons(ScalarExpression.NewScalarBoundReference(wFinishSnap[tid], ScalarKind.BooleanKind, "BOOL"), FSharpList<ScalarExpression>.Cons(ScalarExpression.NewScalarBoundReference(wMidFinish[tid], ScalarKind.BooleanKind, "BOOL"), FSharpList<ScalarExpression>.Cons(ScalarExpression.NewScalarBoundReference(wFinishSnap[obsWork.Id], ScalarKind.BooleanKind, "BOOL"), FSharpList<ScalarExpression>.Cons(ScalarExpression.NewScalarBoundReference(wMidFinish[obsWork.Id], ScalarKind.BooleanKind, "BOOL"), FSharpList<ScalarExpression>.Cons(TypedPlcIr.sNot(TypedPlcIr.AccumulatorActiveExpr(wCausalAcc, wCallAcc, tid)), FSharpList<ScalarExpression>.Cons(TypedPlcIr.sNot(TypedPlcIr.AccumulatorActiveExpr(wCausalAcc, wCallAcc, obsWork.Id)), FSharpList<ScalarExpression>.Empty))))));
       ScalarExpression andAll;
       // With no sensor terms the base terms decide alone, and the HMI verify mode is ignored.
       if (ListModule.IsEmpty<ScalarExpression>(sensorTerms))
@@ -147,7 +147,7 @@ namespace Melronor.Codegen
           TypedPlcIr.AddPlcRung(rungs, "B4", strB, ScalarExpression.NewScalarLiteral(ScalarValue.NewBooleanValue(false)), null, "ASSIGN", FSharpOption<IrWork>.Some(targetCmd), targetCmd.SourceName + " 피호출 입장 토큰조건 초기화");
           // The when capture is gated only by gateExpr, because it is evaluated before the when
           // term exists.
-          TypedPlcIr.AddMathCheckedRung(ioPlan, usedNames, vars, rungs, errMathDiv0Sym, errMathOverflowSym, errMathNonFiniteSym, errMathFaultSym, tokSymToMeasSym, mathResMeasGate, mathStepSeq, globalGateSymbolOpt, "B4", strB, expr, FSharpOption<ScalarExpression>.Some(gateExpr), "ASSIGN", FSharpOption<IrWork>.Some(targetCmd), targetCmd.SourceName + " 피호출 입장 토큰조건", true);
+          TypedPlcIr.EmitConditionalAssign(ioPlan, usedNames, vars, rungs, errMathDiv0Sym, errMathOverflowSym, errMathNonFiniteSym, errMathFaultSym, tokSymToMeasSym, mathResMeasGate, mathStepSeq, globalGateSymbolOpt, "B4", strB, expr, FSharpOption<ScalarExpression>.Some(gateExpr), "ASSIGN", FSharpOption<IrWork>.Some(targetCmd), targetCmd.SourceName + " 피호출 입장 토큰조건", true);
           scalarExpression = ScalarExpression.NewScalarBoundReference(strB, ScalarKind.BooleanKind, "BOOL");
         }
         else
@@ -184,7 +184,7 @@ namespace Melronor.Codegen
           TypedPlcIr.AddPlcRung(rungs, "B4", strB, ScalarExpression.NewScalarLiteral(ScalarValue.NewBooleanValue(false)), null, "ASSIGN", FSharpOption<IrWork>.Some(targetCmd), targetCmd.SourceName + " 피호출 유지 토큰조건 초기화");
           // The hold capture is gated by gate AND when, so it evaluates only once entry is
           // possible.
-          TypedPlcIr.AddMathCheckedRung(ioPlan, usedNames, vars, rungs, errMathDiv0Sym, errMathOverflowSym, errMathNonFiniteSym, errMathFaultSym, tokSymToMeasSym, mathResMeasGate, mathStepSeq, globalGateSymbolOpt, "B4", strB, expr, FSharpOption<ScalarExpression>.Some(left), "ASSIGN", FSharpOption<IrWork>.Some(targetCmd), targetCmd.SourceName + " 피호출 유지 토큰조건", true);
+          TypedPlcIr.EmitConditionalAssign(ioPlan, usedNames, vars, rungs, errMathDiv0Sym, errMathOverflowSym, errMathNonFiniteSym, errMathFaultSym, tokSymToMeasSym, mathResMeasGate, mathStepSeq, globalGateSymbolOpt, "B4", strB, expr, FSharpOption<ScalarExpression>.Some(left), "ASSIGN", FSharpOption<IrWork>.Some(targetCmd), targetCmd.SourceName + " 피호출 유지 토큰조건", true);
           t = ScalarExpression.NewScalarBoundReference(strB, ScalarKind.BooleanKind, "BOOL");
         }
         else
@@ -216,7 +216,7 @@ namespace Melronor.Codegen
         right = TypedPlcIr.sAndAll(FSharpList<ScalarExpression>.Cons(scalarExpression3, source));
       }
       else
-        right = TypedPlcIr.GetInterlockCondition(wIlkOk, scalarExpression3, tid);
+        right = TypedPlcIr.AndInterlockOk(wIlkOk, scalarExpression3, tid);
       return TypedPlcIr.sAnd(left2, right);
     }
   }

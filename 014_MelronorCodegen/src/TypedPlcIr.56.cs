@@ -47,7 +47,7 @@ namespace Melronor.Codegen
             // The math result is only computed while the base gate and every earlier interlock of
             // this call hold. Only previous terms are used here because the current term is added
             // to prevIlks after this point, so a term never guards itself.
-            TypedPlcIr.AddMathAssignRung(this.ioPlan, usedNames, vars, rungs, errMathDiv0Sym, errMathOverflowSym, errMathNonFiniteSym, errMathFaultSym, tokSymToMeasSym, mathResMeasGate, mathStepSeq, globalGateSymbolOpt, "B4", gateSym, schedCond, FSharpOption<ScalarExpression>.Some(TypedPlcIr.sAndAll(FSharpList<ScalarExpression>.Cons(ilkGateBase, SeqModule.ToList<ScalarExpression>(prevIlks)))), "ASSIGN", FSharpOption<IrWork>.Some(targetCmd), targetCmd.SourceName + " 피호출 인터록 토큰조건", true);
+            TypedPlcIr.EmitConditionalAssign(this.ioPlan, usedNames, vars, rungs, errMathDiv0Sym, errMathOverflowSym, errMathNonFiniteSym, errMathFaultSym, tokSymToMeasSym, mathResMeasGate, mathStepSeq, globalGateSymbolOpt, "B4", gateSym, schedCond, FSharpOption<ScalarExpression>.Some(TypedPlcIr.sAndAll(FSharpList<ScalarExpression>.Cons(ilkGateBase, SeqModule.ToList<ScalarExpression>(prevIlks)))), "ASSIGN", FSharpOption<IrWork>.Some(targetCmd), targetCmd.SourceName + " 피호출 인터록 토큰조건", true);
             // From here on the interlock is the BOOL gate, not the arithmetic expression.
             term = ScalarExpression.NewScalarBoundReference(gateSym, Melronor.Ir.ScalarKind.BooleanKind, "BOOL");
           } else {
@@ -233,7 +233,7 @@ namespace Melronor.Codegen
         // A passive peer counts as busy while it is going, is mid-going, or holds accumulated
         // causal or call state. These lookups throw if pid has no entry, so every peer must be
         // registered in these maps.
-        FSharpList<ScalarExpression> baseConjuncts = FSharpList<ScalarExpression>.Cons(ScalarExpression.NewScalarBoundReference(this.wGoingSnap[pid], Melronor.Ir.ScalarKind.BooleanKind, "BOOL"), FSharpList<ScalarExpression>.Cons(ScalarExpression.NewScalarBoundReference(this.wMidGoing[pid], Melronor.Ir.ScalarKind.BooleanKind, "BOOL"), FSharpList<ScalarExpression>.Cons(TypedPlcIr.AccumulatorExpression(this.wCausalAcc, this.wCallAcc, pid), FSharpList<ScalarExpression>.Empty)));
+        FSharpList<ScalarExpression> baseConjuncts = FSharpList<ScalarExpression>.Cons(ScalarExpression.NewScalarBoundReference(this.wGoingSnap[pid], Melronor.Ir.ScalarKind.BooleanKind, "BOOL"), FSharpList<ScalarExpression>.Cons(ScalarExpression.NewScalarBoundReference(this.wMidGoing[pid], Melronor.Ir.ScalarKind.BooleanKind, "BOOL"), FSharpList<ScalarExpression>.Cons(TypedPlcIr.AccumulatorActiveExpr(this.wCausalAcc, this.wCallAcc, pid), FSharpList<ScalarExpression>.Empty)));
         string midTailSnap;
         FSharpList<ScalarExpression> midTailConjuncts;
         // Tail terms are added only when the peer has a mid-tail symbol. In that case wTailSnap
