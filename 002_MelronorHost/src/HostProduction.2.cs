@@ -55,12 +55,12 @@ namespace Melronor.Host {
     internal static FSharpResult<Tuple<ControlProjectIr, string, TrackerConfig, ProductionSummarySnapshot, FSharpList<ProductionScanFrame>, JsonObject>, Tuple<int, string, string>> ParseAndPrepareScan(string source, JsonObject opts, string repoRoot, FSharpOption<string> rawExecModeOpt, bool hasDsSils, Unit unitVar) {
       int scanPeriodMs;
       // Clamped to 1..1000 ms; a missing or unparsable value falls back to 10.
-      scanPeriodMs = Math.Max(1, Math.Min(1000, tryInt(opts, "scanPeriodMs", 10)));
+      scanPeriodMs = Math.Max(1, Math.Min(1000, HostProductionSils.TryGetInt(opts, "scanPeriodMs", 10)));
       int maxScans;
       // "maxScans" takes precedence over "scans", and either is clamped to 1..200000. The option
       // stays None when neither key is given, so later steps can tell an explicit limit from the
       // default of 200.
-      var maxScanOpt = opts != null && (opts.ContainsKey("maxScans") || opts.ContainsKey("scans")) ? FSharpOption<int>.Some(Math.Max(1, Math.Min(200000, tryInt(opts, "maxScans", tryInt(opts, "scans", 200))))) : null;
+      var maxScanOpt = opts != null && (opts.ContainsKey("maxScans") || opts.ContainsKey("scans")) ? FSharpOption<int>.Some(Math.Max(1, Math.Min(200000, HostProductionSils.TryGetInt(opts, "maxScans", HostProductionSils.TryGetInt(opts, "scans", 200))))) : null;
       maxScans = maxScanOpt != null ? maxScanOpt.Value : 200;
       var parsed = CoreEngine.parseAndAnalyzeDs2(source);
       var doc = parsed.Item1;
@@ -124,8 +124,8 @@ namespace Melronor.Host {
       // Compared as UTF-8 bytes so the check is over the exact token text; the length test comes
       // first because FixedTimeEquals returns false on spans of different length, and only
       // equal-length tokens reach the constant-time comparison.
-      var ea = utf8NoBom.GetBytes(expected);
-      var sa = utf8NoBom.GetBytes(supplied);
+      var ea = Serialization.DownloadCache.Utf8NoBom.GetBytes(expected);
+      var sa = Serialization.DownloadCache.Utf8NoBom.GetBytes(supplied);
       if (ea.Length == sa.Length) {
         return CryptographicOperations.FixedTimeEquals((ReadOnlySpan<byte>)ea, (ReadOnlySpan<byte>)sa);
       }
@@ -241,10 +241,10 @@ namespace Melronor.Host {
       // The mode is upper-cased so capability lookup is case-insensitive for callers.
       execModeOpt = em != null ? FSharpOption<string>.Some(em.Value.ToUpperInvariant()) : null;
       var caps = buildModeCapabilitiesJson(execModeOpt);
-      caps["status"] = jStr("OK");
+      caps["status"] = HostPlcReverse.jStr("OK");
       ctx.Response.StatusCode = 200;
       ctx.Response.ContentType = "application/json; charset=utf-8";
-      var body = caps.ToJsonString(compactJsonOpts);
+      var body = caps.ToJsonString(HostSerializers.jsonOptions);
       return ctx.Response.WriteAsync(body, ctx.RequestAborted);
     }
 
@@ -266,18 +266,18 @@ namespace Melronor.Host {
       // and the code and message appear under "error".
       if (result.Tag == 0) {
         toSend = result.ResultValue;
-        toSend["status"] = jStr("OK");
+        toSend["status"] = HostPlcReverse.jStr("OK");
         statusCode = 200;
       } else {
         toSend = new JsonObject {
-          ["status"] = jStr("REJECTED"),
-          ["error"] = new JsonObject { ["code"] = jStr(result.ErrorValue.Item2), ["message"] = jStr(result.ErrorValue.Item3) }
+          ["status"] = HostPlcReverse.jStr("REJECTED"),
+          ["error"] = new JsonObject { ["code"] = HostPlcReverse.jStr(result.ErrorValue.Item2), ["message"] = HostPlcReverse.jStr(result.ErrorValue.Item3) }
         };
         statusCode = result.ErrorValue.Item1;
       }
       ctx.Response.StatusCode = statusCode;
       ctx.Response.ContentType = "application/json; charset=utf-8";
-      var body = toSend.ToJsonString(compactJsonOpts);
+      var body = toSend.ToJsonString(HostSerializers.jsonOptions);
       return ctx.Response.WriteAsync(body, ctx.RequestAborted);
     }
 

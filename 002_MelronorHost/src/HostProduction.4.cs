@@ -133,13 +133,13 @@ namespace Melronor.Host
                 // ExecutionId, ProducerId and ExecutionMode are written through jStr, while the
                 // numeric fields use JsonValue.Create directly. On load they are read back with
                 // GetValue<string>.
-                localJsonObject["executionId"] = HostProduction.jStr(cfg.ExecutionId);
-                localJsonObject["producerId"] = HostProduction.jStr(cfg.ProducerId);
+                localJsonObject["executionId"] = HostPlcReverse.jStr(cfg.ExecutionId);
+                localJsonObject["producerId"] = HostPlcReverse.jStr(cfg.ProducerId);
                 // SourceEpoch is written as a JSON number and read back with GetValue<int>. A
                 // stored value outside the int range, or with a fraction, throws on load instead
                 // of defaulting.
                 localJsonObject["sourceEpoch"] = JsonValue.Create(cfg.SourceEpoch);
-                localJsonObject["executionMode"] = HostProduction.jStr(cfg.ExecutionMode);
+                localJsonObject["executionMode"] = HostPlcReverse.jStr(cfg.ExecutionMode);
                 return localJsonObject;
             }
 

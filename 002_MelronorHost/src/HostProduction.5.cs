@@ -58,9 +58,9 @@ namespace Melronor.Host
                 string snapshotId = FSharpFunc<int, long>.InvokeFast<string>(new SnapshotIdFormatter(snapshotFormat), summary.CalculationRevision, latestCursor);
 
                 JsonObject summaryJson = ProductionManagement.summaryToJsonObject(summary);
-                summaryJson["updatedAtUtc"] = jStr(updatedAtUtc);
-                summaryJson["snapshotId"] = jStr(snapshotId);
-                summaryJson["stateHash"] = jStr(stateHash);
+                summaryJson["updatedAtUtc"] = HostPlcReverse.jStr(updatedAtUtc);
+                summaryJson["snapshotId"] = HostPlcReverse.jStr(snapshotId);
+                summaryJson["stateHash"] = HostPlcReverse.jStr(stateHash);
                 summaryJson["earliestCursor"] = JsonValue.Create(earliestCursor);
                 summaryJson["latestCursor"] = JsonValue.Create(latestCursor);
                 summaryJson["trackerConfig"] = serializeTrackerConfig(activeConfig);
@@ -68,14 +68,14 @@ namespace Melronor.Host
                 // written as null.
                 if (lastProjectNameOpt != null)
                 {
-                    summaryJson["projectName"] = jStr(lastProjectNameOpt.Value);
+                    summaryJson["projectName"] = HostPlcReverse.jStr(lastProjectNameOpt.Value);
                 }
 
                 // The same rule applies as for the project name: the key is absent when no source
                 // hash is known.
                 if (lastSourceShaOpt != null)
                 {
-                    summaryJson["sourceSha256"] = jStr(lastSourceShaOpt.Value);
+                    summaryJson["sourceSha256"] = HostPlcReverse.jStr(lastSourceShaOpt.Value);
                 }
 
                 // CRLF is turned into LF and one trailing newline is added, so the file bytes do
@@ -83,8 +83,8 @@ namespace Melronor.Host
                 writeFileAtomicLf(summaryPath, summaryJson.ToJsonString(indentedJsonOpts).Replace("\r\n", "\n") + "\n");
 
                 JsonObject checkpoint = new JsonObject();
-                checkpoint["snapshotId"] = jStr(snapshotId);
-                checkpoint["stateHash"] = jStr(stateHash);
+                checkpoint["snapshotId"] = HostPlcReverse.jStr(snapshotId);
+                checkpoint["stateHash"] = HostPlcReverse.jStr(stateHash);
                 checkpoint["calculationRevision"] = JsonValue.Create(summary.CalculationRevision);
                 checkpoint["earliestCursor"] = JsonValue.Create(earliestCursor);
                 checkpoint["latestCursor"] = JsonValue.Create(latestCursor);
@@ -94,7 +94,7 @@ namespace Melronor.Host
                 checkpoint["durableWatermarkMs"] = durableWatermark == null ? null : JsonValue.Create(durableWatermark.Value);
                 FSharpOption<long> projectionWatermark = summary.ObservationWatermarkMsOpt;
                 checkpoint["projectionWatermarkMs"] = projectionWatermark == null ? null : JsonValue.Create(projectionWatermark.Value);
-                checkpoint["updatedAtUtc"] = jStr(updatedAtUtc);
+                checkpoint["updatedAtUtc"] = HostPlcReverse.jStr(updatedAtUtc);
                 writeFileAtomicLf(checkpointsPath, checkpoint.ToJsonString(indentedJsonOpts).Replace("\r\n", "\n") + "\n");
 
                 // This is JSON Lines: one compact object per token, each ending in '\n'. With no
@@ -103,7 +103,7 @@ namespace Melronor.Host
                 foreach (ProductTokenTiming token in summary.Tokens)
                 {
                     // The replace keeps a stray CRLF from splitting one record across two lines.
-                    string line = ProductionManagement.tokenToJsonObject(token).ToJsonString(compactJsonOpts).Replace("\r\n", "\n");
+                    string line = ProductionManagement.tokenToJsonObject(token).ToJsonString(HostSerializers.jsonOptions).Replace("\r\n", "\n");
                     tokenLines.Append(line).Append('\n');
                 }
 
@@ -114,7 +114,7 @@ namespace Melronor.Host
                 StringBuilder faultLines = new StringBuilder();
                 foreach (EvdazaFaultEpisode episode in summary.FaultEpisodes)
                 {
-                    string line = ProductionManagement.episodeToJsonObject(episode).ToJsonString(compactJsonOpts).Replace("\r\n", "\n");
+                    string line = ProductionManagement.episodeToJsonObject(episode).ToJsonString(HostSerializers.jsonOptions).Replace("\r\n", "\n");
                     faultLines.Append(line).Append('\n');
                 }
 

@@ -80,23 +80,23 @@ namespace Melronor.Host
             var o = item.AsObject();
             // Scan aliases are tried in the order fromScan, startScan, scan, and the result is
             // clamped to at least 0. For example, {"scan": -3} gives fromScan 0.
-            var fromScan = Math.Max(0, tryInt(o, "fromScan", tryInt(o, "startScan", tryInt(o, "scan", 0))));
+            var fromScan = Math.Max(0, HostProductionSils.TryGetInt(o, "fromScan", HostProductionSils.TryGetInt(o, "startScan", HostProductionSils.TryGetInt(o, "scan", 0))));
             // The end is clamped to at least fromScan, so a reversed range collapses to one scan.
             // For example, fromScan 10 with toScan 4 gives the range 10..10, and a missing end
             // also means a single scan.
-            var toScan = Math.Max(fromScan, tryInt(o, "toScan", tryInt(o, "endScan", fromScan)));
-            var codeRaw = tryStr(o, "kind") ?? tryStr(o, "causeCode") ?? tryStr(o, "cause");
+            var toScan = Math.Max(fromScan, HostProductionSils.TryGetInt(o, "toScan", HostProductionSils.TryGetInt(o, "endScan", fromScan)));
+            var codeRaw = HostProductionSils.tryStr(o, "kind") ?? HostProductionSils.tryStr(o, "causeCode") ?? HostProductionSils.tryStr(o, "cause");
             // The code defaults to WATCHDOG_TIMEOUT_HS03 and is upper-cased, so
             // "mechanical_jam_hs02" and "MECHANICAL_JAM_HS02" parse the same.
             var code = (codeRaw == null ? "WATCHDOG_TIMEOUT_HS03" : codeRaw.Value).ToUpperInvariant();
-            var unitRefOpt = tryStr(o, "targetWorkId") ?? tryStr(o, "workId") ?? tryStr(o, "unitId");
+            var unitRefOpt = HostProductionSils.tryStr(o, "targetWorkId") ?? HostProductionSils.tryStr(o, "workId") ?? HostProductionSils.tryStr(o, "unitId");
             var unitRef = unitRefOpt == null ? "" : unitRefOpt.Value;
             var workId = resolveWorkId(ir, unitRef);
             // The target becomes the resolved work id when the reference matches a work, the raw
             // reference when it does not, and "SYSTEM" when it is blank.
             var unit = string.IsNullOrWhiteSpace(unitRef) ? "SYSTEM" : unitRef;
             unit = workId == null ? unit : workId.Value;
-            var detailOpt = tryStr(o, "detail");
+            var detailOpt = HostProductionSils.tryStr(o, "detail");
             var detail = detailOpt == null ? "" : detailOpt.Value;
             FSharpOption<double> soft = null;
             if (o.ContainsKey("softOmega") && o["softOmega"] != null)
@@ -231,10 +231,10 @@ namespace Melronor.Host
             request["softOmegaFaultThreshold"] = JsonValue.Create(cfg.SoftOmegaFaultThreshold);
             request["silentStopThresholdMs"] = JsonValue.Create(cfg.SilentStopThresholdMs);
             request["recoveryStabilityMs"] = JsonValue.Create(cfg.RecoveryStabilityMs);
-            request["executionId"] = jStr(cfg.ExecutionId);
-            request["producerId"] = jStr(cfg.ProducerId);
+            request["executionId"] = HostPlcReverse.jStr(cfg.ExecutionId);
+            request["producerId"] = HostPlcReverse.jStr(cfg.ProducerId);
             request["sourceEpoch"] = JsonValue.Create(cfg.SourceEpoch);
-            request["executionMode"] = jStr(cfg.ExecutionMode);
+            request["executionMode"] = HostPlcReverse.jStr(cfg.ExecutionMode);
             // Window bounds are sent only when present, so the script sees an absent key, not
             // null.
             if (winStartOpt != null)
@@ -245,7 +245,7 @@ namespace Melronor.Host
             foreach (var frame in frames)
                 framesArray.Add(frameToJsonObject(frame));
             request["frames"] = framesArray;
-            var payload = request.ToJsonString(compactJsonOpts);
+            var payload = request.ToJsonString(HostSerializers.jsonOptions);
 
             // The tracker script is run with "python" first; only if that attempt returns an error
             // is it retried with "python3" on the same script path and payload, so a success from

@@ -35,7 +35,7 @@ namespace Melronor.Host
             public override FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>> Invoke(string arg)
             {
                 var next = CapturedFunc.Invoke(arg);
-                return new IntFormatCurry2(next);
+                return new CurriedIntStringFuncThree(next);
             }
         }
 

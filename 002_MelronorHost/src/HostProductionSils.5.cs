@@ -133,7 +133,7 @@ namespace Melronor.Host
             FSharpList<string> subIn; if (inOpt != null) { subIn = inOpt.Value; } else { subIn = FSharpList<string>.Empty; }
             // Stamped means at least one substrate input is not yet Finished. Stamped forces
             // joinLocked to true further down.
-            stamped = ListModule.Exists<string>(new IsNotFinished(afterState), subIn);
+            stamped = ListModule.Exists<string>(new AfterStateFilter(afterState), subIn);
             hasSub = subOut.TailOrNull != null;
           }
         }

@@ -85,13 +85,13 @@ namespace Melronor.Host
                         return value;
                     }
                     FSharpFunc<string, FSharpFunc<string, string>> format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s.%s must be a non-empty string (<= 4096 chars)"));
-                    string text2 = FSharpFunc<string, string>.InvokeFast<string>(new StringFoldCurry(format), label, key);
+                    string text2 = FSharpFunc<string, string>.InvokeFast<string>(new CurriedStringFunc(format), label, key);
                     string text3 = code + ": " + text2;
                     throw new InvalidOperationException(text3);
                 }
             }
             FSharpFunc<string, FSharpFunc<string, string>> format2 = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s.%s must be a non-empty string"));
-            string text = FSharpFunc<string, string>.InvokeFast<string>(new StringMapCurry(format2), label, key);
+            string text = FSharpFunc<string, string>.InvokeFast<string>(new CurriedStringFuncThree(format2), label, key);
             string text4 = code + ": " + text;
             throw new InvalidOperationException(text4);
         }
@@ -144,7 +144,7 @@ namespace Melronor.Host
                 throw new InvalidOperationException(text5);
             }
             format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s.%s is required"));
-            msg2 = FSharpFunc<string, string>.InvokeFast<string>(new StringFormatCurry(format), label, key);
+            msg2 = FSharpFunc<string, string>.InvokeFast<string>(new CurriedStringFuncFour(format), label, key);
             string text4 = code + ": " + msg2;
             throw new InvalidOperationException(text4);
         }

@@ -418,7 +418,7 @@ namespace Melronor.Host
                 ctx.Response.OnStarting(new Func<Task>(new NoStoreHeaderCallback(ctx).Invoke));
                 // Only a request that passes HasValidAuthToken reaches the wrapped handler. Every
                 // other request gets 403 with the HOST-E403 code.
-                if (HasValidAuthToken(ctx))
+                if (HostWorkbench.hasValidConfiguredAuthToken(ctx).Item2)
                 {
                     return handler.Invoke(ctx);
                 }

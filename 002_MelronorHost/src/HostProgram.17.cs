@@ -190,7 +190,7 @@ namespace Melronor.Host
             {
                 // The same authorized flag scopes both the body and the X-Tools-Hash digest, so
                 // the digest describes the text actually sent.
-                bool authorized = HasValidAuthToken(ctx);
+                bool authorized = HostWorkbench.hasValidConfiguredAuthToken(ctx).Item2;
                 // The built-in origin literal in the generated text is replaced with publicOrigin
                 // so links point at the host serving the request.
                 string body = state.BuildLlmsFullMarkdownForScope(true, authorized).Replace("https://vallezo.ai", publicOrigin);

@@ -69,7 +69,7 @@ namespace Melronor.Host
 
         internal static bool IsDelegatedReadAuthorized(HttpContext ctx)
         {
-            if (HasValidAuthToken(ctx))
+            if (HostWorkbench.hasValidConfiguredAuthToken(ctx).Item2)
             {
                 return true;
             }

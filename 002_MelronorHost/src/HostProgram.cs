@@ -39,7 +39,7 @@ namespace Melronor.Host
         {
             // The hash inputs are the origin, the channel and whether the request carries a valid
             // auth token, so keyed and keyless guides get different hashes.
-            bool keyed = HasValidAuthToken(ctx);
+            bool keyed = HostWorkbench.hasValidConfiguredAuthToken(ctx).Item2;
             ctx.Response.Headers["X-Tools-Hash"] = ComputeMcpGuideDigest(publicOrigin, channelName, keyed);
             return WriteChannelResponse(state, publicOrigin, "text/html; charset=utf-8", channelName, BuildGuidePage(publicOrigin, channelName, keyed), ctx);
         }
@@ -53,14 +53,14 @@ namespace Melronor.Host
                 return WriteHtmlPageWithHash(state, publicOrigin, channelName, ctx);
             }
 
-            bool keyed = HasValidAuthToken(ctx);
+            bool keyed = HostWorkbench.hasValidConfiguredAuthToken(ctx).Item2;
             ctx.Response.Headers["X-Tools-Hash"] = ComputeMcpGuideDigest(publicOrigin, channelName, keyed);
             return WriteChannelResponse(state, publicOrigin, "text/markdown; charset=utf-8", channelName, BuildMcpGuideMarkdown(publicOrigin, channelName, keyed), ctx);
         }
 
         internal static Task ServeGuideTemplate(HostStateModule.HostState state, string publicOrigin, string guideRaw, string channelName, HttpContext ctx)
         {
-            ctx.Response.Headers["X-Tools-Hash"] = ComputeMcpGuideDigest(publicOrigin, channelName, HasValidAuthToken(ctx));
+            ctx.Response.Headers["X-Tools-Hash"] = ComputeMcpGuideDigest(publicOrigin, channelName, HostWorkbench.hasValidConfiguredAuthToken(ctx).Item2);
             // The channel token and the template's fixed origin are replaced in the raw template.
             // The hash header comes from origin, channel and key state, not from the template
             // text.

@@ -67,7 +67,7 @@ public static partial class HostStateModule
                     lockstepSha,
                     scanPeriodMs.ToString(CultureInfo.InvariantCulture)
                 }));
-            return computeSha256Hex(@this);
+            return HostSerializers.computeSha256Hex(@this);
         }
 
         /// <summary>

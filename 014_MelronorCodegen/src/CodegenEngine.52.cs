@@ -10,6 +10,12 @@ namespace Melronor.Codegen
         internal sealed partial class EndpointStartedFormatter : FSharpFunc<EndpointItem, string>
         {
             internal static readonly EndpointStartedFormatter Instance = new EndpointStartedFormatter();
+
+            // Same started/accepted name as StartedAcceptedKeyBuilder below.
+            public override string Invoke(EndpointItem source)
+            {
+                return string.Format("W_{0}_STARTED_ACCEPTED", safeStId(source.Ref));
+            }
         }
 
         [Serializable]

@@ -43,8 +43,8 @@ public static partial class CodegenEngine
             // One advisory per work id and token field pair, so repeated drops of the same field
             // on one work are reported once.
             clear = ListModule.Map(
-                FuncConvert.FromFunc((Tuple<IrWork, TokenAssignOp> entry) => new CommissioningAdvisory("DroppedPassiveWrite", entry.Item1.Id, $"passive token.{entry.Item2.Item1} {entry.Item2.Item2} is preserved only by R_TICK PassiveWorkHold runtime logic; no DEGIR passive recompute assignment supports it")),
-                ListModule.DistinctBy(FuncConvert.FromFunc((Tuple<IrWork, TokenAssignOp> entry) => new Tuple<string, string>(entry.Item1.Id, entry.Item2.Item1)), dropped));
+                AdvisoryMapper.Instance,
+                ListModule.DistinctBy(AdvisoryTargetKeySelector.Instance, dropped));
         }
         catch (Exception)
         {

@@ -301,6 +301,22 @@ namespace Melronor.Codegen
             }
         }
 
+        // A work is stimulated when it starts with a token or is named in any scan of the
+        // external stimulus.
+        internal static void ito(ControlProjectIr ir, FSharpMap<string, int> initialTokens, FSharpMap<int, FSharpSet<string>> externalStimulus, Unit unitVar)
+        {
+            var stimulatedIds = new HashSet<string>(StringComparer.Ordinal);
+            foreach (var kv in initialTokens)
+            {
+                if (kv.Value > 0) stimulatedIds.Add(kv.Key);
+            }
+            foreach (var kv in externalStimulus)
+            {
+                foreach (var id in kv.Value) stimulatedIds.Add(id);
+            }
+            CheckSensingVirtualActivation(ir, stimulatedIds, null);
+        }
+
         // Only ds2/v2 projects check their stimulated Calls here.
         public static void requireStimulatedCallsSupported(
             ControlProjectIr ir,
@@ -309,7 +325,7 @@ namespace Melronor.Codegen
         {
             if (string.Equals(ir.LanguageVersion, "ds2/v2"))
             {
-                // The work is passed on to ito. Non-v2 projects are not checked.
+                // Non-v2 projects are not checked.
                 ito(ir, initialTokens, externalStimulus, null);
                 return;
             }

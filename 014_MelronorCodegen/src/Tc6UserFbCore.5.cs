@@ -78,11 +78,11 @@ public static partial class Tc6UserFbCore {
         // MapModule.OfList keeps the last entry for a key, so if two user blocks share a name,
         // only the later spec is used when rendering the main statements.
         var fbMap = MapModule.OfList(ListModule.Map(FuncConvert.FromFunc<VendorUserFbSpec, Tuple<string, VendorUserFbSpec>>(spec => Tuple.Create(spec.specName, spec)), prog.userFbs));
-        var bodyStLines = VendorUserFbIr.renderStLines(fbMap, PinTypeFormatter.Instance, StateTableFormatter.Instance, prog.mainStmts);
+        var bodyStLines = VendorUserFbIr.renderStLines(fbMap, VendorUserFbIr.IdentityStringFunc.Instance, VendorUserFbIr.IdentityStringFunc.Instance, prog.mainStmts);
 
-        // Only the globals that pass GlobalSymbolFilter are listed as externals of the main
+        // Only the globals that pass GlobalUsageFilter are listed as externals of the main
         // program. All of them are still declared in VAR_GLOBAL above.
-        var globalDecls = ListModule.Filter(new GlobalSymbolFilter(prog), prog.globals);
+        var globalDecls = ListModule.Filter(new GlobalUsageFilter(prog), prog.globals);
 
         var sb = new StringBuilder();
         // Only the project name goes through SanitizeComment in the header. The profile, vendor

@@ -18,7 +18,7 @@ namespace Melronor.Codegen {
       /// Applies the second argument to Inner and wraps that result, so the last argument can still
       /// be supplied separately.
       /// </summary>
-      public override FSharpFunc<string, string> Invoke(string arg20) => new Tc6UserFbCore.StringStageThreeD(Inner.Invoke(arg20));
+      public override FSharpFunc<string, string> Invoke(string arg20) => new Tc6UserFbCore.StringFunctionWrapper(Inner.Invoke(arg20));
     }
     /// <summary>
     /// Two-argument formatter that takes its arguments one at a time.

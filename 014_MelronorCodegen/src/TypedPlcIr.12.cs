@@ -176,7 +176,7 @@ public static partial class TypedPlcIr
     ScalarExpression wIdle = sAnd(sNot(ScalarExpression.NewScalarBoundReference(wGoingSnap[w.Id], ScalarKind.BooleanKind, "BOOL")), sNot(ScalarExpression.NewScalarBoundReference(wFinishSnap[w.Id], ScalarKind.BooleanKind, "BOOL")));
     // Without an origin flow, origin works use the origin exec permit and all other works use the
     // auto permit.
-    ScalarExpression perm = (hasOriginFlow ? ifj(hmiPbEstop, hmiPbManual, hmiPbStop, hmiPbHold, hmiStHoming, hmiStAutoReady, hmiStAutoRun, hmiStHold, hmiAnyFault, hmiHomReqExpr, w, null) : (w.IsOriginWork ? ScalarExpression.NewScalarBoundReference(hmiOrgExecPermit, ScalarKind.BooleanKind, "BOOL") : ScalarExpression.NewScalarBoundReference(hmiAutoExecPermit, ScalarKind.BooleanKind, "BOOL")));
+    ScalarExpression perm = (hasOriginFlow ? OriginFlowExecPermit(hmiPbEstop, hmiPbManual, hmiPbStop, hmiPbHold, hmiStHoming, hmiStAutoReady, hmiStAutoRun, hmiStHold, hmiAnyFault, hmiHomReqExpr, w, null) : (w.IsOriginWork ? ScalarExpression.NewScalarBoundReference(hmiOrgExecPermit, ScalarKind.BooleanKind, "BOOL") : ScalarExpression.NewScalarBoundReference(hmiAutoExecPermit, ScalarKind.BooleanKind, "BOOL")));
     ScalarExpression hmiSlot = (hasOriginFlow ? sAndAll(ListModule.OfArray(new ScalarExpression[] {
   SimplifyOr(ScalarExpression.NewScalarBoundReference(hmiStAutoRun, ScalarKind.BooleanKind, "BOOL"), sAnd(ScalarExpression.NewScalarBoundReference(hmiStAutoReady, ScalarKind.BooleanKind, "BOOL"), ScalarExpression.NewScalarBoundReference(hmiPbStart, ScalarKind.BooleanKind, "BOOL"))), 
   sNot(ScalarExpression.NewScalarBoundReference(hmiPbStop, ScalarKind.BooleanKind, "BOOL")), 
@@ -192,7 +192,7 @@ public static partial class TypedPlcIr
         Tuple<string, string> flowKey = new Tuple<string, string>(w.SystemName, w.FlowName);
         // Product flows seed from any token-bearing work holding a positive token; other flows use
         // the per-work seed.
-        ScalarExpression tokenSeedNow = (SetModule.Contains(flowKey, productFlows) ? sOrAll(ListModule.Map(new TokenPositiveExpressionBuilder(wTokenRoot), ListModule.Filter(new TokenBearingFilter(tokenBearingWorkIds), ir.Works))) : ifk(ir, wGoingSnap, wFinishSnap, wTailSnap, byWorkId, w, null));
+        ScalarExpression tokenSeedNow = (SetModule.Contains(flowKey, productFlows) ? sOrAll(ListModule.Map(new TokenPositiveExpressionBuilder(wTokenRoot), ListModule.Filter(new TokenBearingFilter(tokenBearingWorkIds), ir.Works))) : FlowOccupiedExpr(ir, wGoingSnap, wFinishSnap, wTailSnap, byWorkId, w, null));
         ScalarExpression entryResetCond = hmiSlot;
         // An auto-entry work also starts itself when the HMI slot is open and no token is present
         // yet, so an empty line gets its first token without a start command.

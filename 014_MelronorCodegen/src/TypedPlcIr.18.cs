@@ -40,7 +40,7 @@ public static partial class TypedPlcIr
         if (!tgtHasCheckedMath)
         {
             _ = (MapModule.ContainsKey(tid, productCommandWorks) ? GetWhenOrCommandCondition(wWhenOk, wCmdWhenOk, tid) : GetWhenCondition(wWhenOk, tid));
-            _ = (MapModule.ContainsKey(tid, productCommandWorks) ? GetIlkOrCommandWithWhileCondition(wIlkOk, wCmdIlkOk, GetWhileOrCommandCondition(wWhileOk, wCmdWhileOk, tid), tid) : AndInterlockOk(wIlkOk, GetWhileCondition(wWhileOk, tid), tid));
+            _ = (MapModule.ContainsKey(tid, productCommandWorks) ? AndInterlockOrCommandOk(wIlkOk, wCmdIlkOk, GetWhileOrCommandCondition(wWhileOk, wCmdWhileOk, tid), tid) : AndInterlockOk(wIlkOk, GetWhileCondition(wWhileOk, tid), tid));
             return new Tuple<string, string>("", "");
         }
         bool flag = productCommandWorks.ContainsKey(tid);

@@ -170,7 +170,7 @@ namespace Melronor.Codegen {
           if (isB4 && (usesTokens || TypedPlcIr.HasArithmetic(compiledWhile))) {
             resolved = true;
             FSharpMap<string, string> symbolMap = usesTokens
-              ? TypedPlcIr.ife(tokMeasByName, declaredProductFieldList, hasStaticTokenFields, wTokField, wTokMeas, work.Id)
+              ? TypedPlcIr.BuildTokenFieldOverrides(tokMeasByName, declaredProductFieldList, hasStaticTokenFields, wTokField, wTokMeas, work.Id)
               : MapModule.Empty<string, string>();
 
             // A token guard with no symbol remap cannot be rewritten to measured fields, so it
@@ -193,7 +193,7 @@ namespace Melronor.Codegen {
                 // Capture name is C_{work sid}_{call index}_CW_{target}. For example sid "W3",
                 // index 2 and target "X" give "C_W3_2_CW_X".
                 string captureName = FSharpFunc<string, int>.InvokeFast<string, string>(
-                  new TypedPlcIr.StringToIntCurry(nameFormat), workSid[work.Id], callSpec.CallIndex, TargetSymbol);
+                  new TypedPlcIr.CallCaptureNameFormatter(nameFormat), workSid[work.Id], callSpec.CallIndex, TargetSymbol);
 
                 FSharpFunc<string, FSharpFunc<string, string>> evalFormat =
                   PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(
@@ -202,7 +202,7 @@ namespace Melronor.Codegen {
                 // as satisfied. AddPlcVariable may return a name other than captureName when it is
                 // already taken, so only the returned symbol is used afterwards.
                 string captureSym = TypedPlcIr.AddPlcVariable(usedNames, vars, captureName, "BOOL", "TRUE", "local", callSpec.CallId,
-                  FSharpFunc<string, string>.InvokeFast<string>(new TypedPlcIr.CurriedStringFuncC(evalFormat), work.SourceName, targetCmd.SourceName),
+                  FSharpFunc<string, string>.InvokeFast<string>(new TypedPlcIr.LabelCurryThunk(evalFormat), work.SourceName, targetCmd.SourceName),
                   "BRANCH_CAPTURE", null, work.Id);
 
                 FSharpFunc<string, FSharpFunc<string, string>> conditionFormat =
@@ -214,7 +214,7 @@ namespace Melronor.Codegen {
                 TypedPlcIr.EmitGuardedAssign(ioPlan, usedNames, vars, rungs, errMathDiv0Sym, errMathOverflowSym, errMathNonFiniteSym, errMathFaultSym,
                   tokSymToMeasSym, mathResMeasGate, mathStepSeq, globalGateSymbolOpt, stage, captureSym, rewritten, holdExpr,
                   FSharpOption<IrWork>.Some(work),
-                  FSharpFunc<string, string>.InvokeFast<string>(new TypedPlcIr.CurriedStringFuncD(conditionFormat), work.SourceName, targetCmd.SourceName));
+                  FSharpFunc<string, string>.InvokeFast<string>(new TypedPlcIr.TokenCurryThunk(conditionFormat), work.SourceName, targetCmd.SourceName));
 
                 whileCheck = FSharpOption<ScalarExpression>.Some(ScalarExpression.NewScalarBoundReference(captureSym, ScalarKind.BooleanKind, "BOOL"));
               } else {

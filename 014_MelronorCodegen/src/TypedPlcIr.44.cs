@@ -316,11 +316,11 @@ public static partial class TypedPlcIr
       // use the base guard alone.
       if (this.wTailSnap.ContainsKey(pid))
       {
-        baseGuard = TypedPlcIr.SimplifyOr(TypedPlcIr.ihi(this.wGoingSnap, this.callReserved, this.reservedThisScan, this.ignorePeersInCc, pid), ScalarExpression.NewScalarBoundReference(this.wTailSnap[pid], ScalarKind.BooleanKind, "BOOL"));
+        baseGuard = TypedPlcIr.SimplifyOr(TypedPlcIr.BuildPeerGoingOrReservedExpr(this.wGoingSnap, this.callReserved, this.reservedThisScan, this.ignorePeersInCc, pid), ScalarExpression.NewScalarBoundReference(this.wTailSnap[pid], ScalarKind.BooleanKind, "BOOL"));
       }
       else
       {
-        baseGuard = TypedPlcIr.ihi(this.wGoingSnap, this.callReserved, this.reservedThisScan, this.ignorePeersInCc, pid);
+        baseGuard = TypedPlcIr.BuildPeerGoingOrReservedExpr(this.wGoingSnap, this.callReserved, this.reservedThisScan, this.ignorePeersInCc, pid);
       }
       ScalarExpression guard = baseGuard;
       IrWork irWork = this.byWorkId[pid];
@@ -469,7 +469,7 @@ public static partial class TypedPlcIr
         // Each distinct member gets one increment rung guarded by that member's condition, so the
         // counter ends up equal to the number of members whose guard holds. With three members of
         // which two hold, the counter is 2.
-        TypedPlcIr.AddPlcRung(this.rungs, "B2", tid, ScalarExpression.NewScalarBinary("+", ScalarExpression.NewScalarBoundReference(tid, ScalarKind.IntegerKind, "DINT"), ScalarExpression.NewScalarLiteral(ScalarValue.NewIntegerValue(1))), FSharpOption<ScalarExpression>.Some(TypedPlcIr.ihi(this.wGoingSnap, this.callReserved, this.reservedThisScan, this.ignorePeersInCc, head)), "ASSIGN", null, "Call zone occupancy snapshot/reservation");
+        TypedPlcIr.AddPlcRung(this.rungs, "B2", tid, ScalarExpression.NewScalarBinary("+", ScalarExpression.NewScalarBoundReference(tid, ScalarKind.IntegerKind, "DINT"), ScalarExpression.NewScalarLiteral(ScalarValue.NewIntegerValue(1))), FSharpOption<ScalarExpression>.Some(TypedPlcIr.BuildPeerGoingOrReservedExpr(this.wGoingSnap, this.callReserved, this.reservedThisScan, this.ignorePeersInCc, head)), "ASSIGN", null, "Call zone occupancy snapshot/reservation");
         members = tail;
       }
       string op = "<";

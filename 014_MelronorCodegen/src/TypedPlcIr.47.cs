@@ -47,7 +47,7 @@ namespace Melronor.Codegen
         // takes the shared paths below.
         if (!global::Microsoft.FSharp.Collections.MapModule.ContainsKey<string, string>(tid, productCommandWorks) && hasStaticTokenFields && TypedPlcIr.HasGlobalTokenGate(hasStaticTokenFields, compiledWhenMap, compiledWhileMap, compiledEffWorkIlkMap, compiledSkipMap, globalTokRefs, tid))
         {
-          tokenMap = TypedPlcIr.ife(tokMeasByName, declaredProductFieldList, hasStaticTokenFields, wTokField, wTokMeas, callerW.Id);
+          tokenMap = TypedPlcIr.BuildTokenFieldOverrides(tokMeasByName, declaredProductFieldList, hasStaticTokenFields, wTokField, wTokMeas, callerW.Id);
           // With no token fields resolved for this caller there is nothing to remap, so this path
           // falls back to the shared admission logic exactly as if the token gate did not apply.
           if (tokenMap.IsEmpty)
@@ -66,7 +66,7 @@ namespace Melronor.Codegen
             else
             {
               whenExpr = TypedPlcIr.GetWhenCondition(wWhenOk, tid);
-              holdExpr = TypedPlcIr.ifs(wIlkOk, TypedPlcIr.GetWhileCondition(wWhileOk, tid), tid);
+              holdExpr = TypedPlcIr.AndInterlockOk(wIlkOk, TypedPlcIr.GetWhileCondition(wWhileOk, tid), tid);
             }
           }
           else
@@ -80,7 +80,7 @@ namespace Melronor.Codegen
             // Base gate shared by all captured rungs for this call site: idle, requested, global
             // gate, operator permit and no fault. Captured conditions are evaluated only while the
             // call could actually start.
-            global::Melronor.Ir.ScalarExpression entryGate = TypedPlcIr.sAndAll(global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Cons(idleGate, global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Cons(global::Melronor.Ir.ScalarExpression.NewScalarBoundReference(reqSym, global::Melronor.Ir.ScalarKind.BooleanKind, "BOOL"), global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Cons(global::Melronor.Ir.ScalarExpression.NewScalarBoundReference(globalGateSym, global::Melronor.Ir.ScalarKind.BooleanKind, "BOOL"), global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Cons(TypedPlcIr.ifa(hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, targetCmd), global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Cons(TypedPlcIr.sNot(global::Melronor.Ir.ScalarExpression.NewScalarBoundReference(wFaultHs03[tid], global::Melronor.Ir.ScalarKind.BooleanKind, "BOOL")), global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Empty))))));
+            global::Melronor.Ir.ScalarExpression entryGate = TypedPlcIr.sAndAll(global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Cons(idleGate, global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Cons(global::Melronor.Ir.ScalarExpression.NewScalarBoundReference(reqSym, global::Melronor.Ir.ScalarKind.BooleanKind, "BOOL"), global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Cons(global::Melronor.Ir.ScalarExpression.NewScalarBoundReference(globalGateSym, global::Melronor.Ir.ScalarKind.BooleanKind, "BOOL"), global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Cons(TypedPlcIr.BuildExecPermitCondition(hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, targetCmd), global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Cons(TypedPlcIr.sNot(global::Melronor.Ir.ScalarExpression.NewScalarBoundReference(wFaultHs03[tid], global::Melronor.Ir.ScalarKind.BooleanKind, "BOOL")), global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Empty))))));
             global::Melronor.Ir.ScalarExpression picked;
             global::Melronor.Ir.ScalarExpression remapped;
             if (compiledWhenMap.TryGetValue(tid, out var whenRaw))
@@ -193,7 +193,7 @@ namespace Melronor.Codegen
             }
             else
             {
-              ilkCond = TypedPlcIr.ifs(wIlkOk, whileCond, tid);
+              ilkCond = TypedPlcIr.AndInterlockOk(wIlkOk, whileCond, tid);
             }
             global::Melronor.Ir.ScalarExpression holdCond = ilkCond;
             whenExpr = whenCond;
@@ -225,11 +225,11 @@ namespace Melronor.Codegen
           global::Melronor.Ir.ScalarExpression cmdHold;
           if (global::Microsoft.FSharp.Collections.MapModule.ContainsKey<string, string>(tid, productCommandWorks))
           {
-            cmdHold = TypedPlcIr.ifx(wIlkOk, wCmdIlkOk, TypedPlcIr.GetWhileOrCommandCondition(wWhileOk, wCmdWhileOk, tid), tid);
+            cmdHold = TypedPlcIr.AndInterlockOrCommandOk(wIlkOk, wCmdIlkOk, TypedPlcIr.GetWhileOrCommandCondition(wWhileOk, wCmdWhileOk, tid), tid);
           }
           else
           {
-            cmdHold = TypedPlcIr.ifs(wIlkOk, TypedPlcIr.GetWhileCondition(wWhileOk, tid), tid);
+            cmdHold = TypedPlcIr.AndInterlockOk(wIlkOk, TypedPlcIr.GetWhileCondition(wWhileOk, tid), tid);
           }
           holdExpr = cmdHold;
         }
@@ -239,7 +239,7 @@ namespace Melronor.Codegen
         // or going, or the reserved-call term is true, admission is false. Zone-free terms are
         // appended last and must all hold. With empty peer and zone lists, the result is the eight
         // fixed terms joined by AND.
-        return TypedPlcIr.sAndAll(global::Microsoft.FSharp.Core.Operators.op_Append<global::Melronor.Ir.ScalarExpression>(global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Cons(idleGate, global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Cons(whenExpr, global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Cons(holdExpr, global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Cons(global::Melronor.Ir.ScalarExpression.NewScalarBoundReference(globalGateSym, global::Melronor.Ir.ScalarKind.BooleanKind, "BOOL"), global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Cons(TypedPlcIr.ifa(hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, targetCmd), global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Cons(TypedPlcIr.sNot(global::Melronor.Ir.ScalarExpression.NewScalarBoundReference(wFaultHs03[tid], global::Melronor.Ir.ScalarKind.BooleanKind, "BOOL")), global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Cons(TypedPlcIr.sNot(TypedPlcIr.sOrAll(global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Cons(TypedPlcIr.ihi(wGoingSnap, callReserved, reservedThisScan, ignorePeersInCc, tid), peerHeldOrGoingTerms))), global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Empty))))))), zoneFreeTerms));
+        return TypedPlcIr.sAndAll(global::Microsoft.FSharp.Core.Operators.op_Append<global::Melronor.Ir.ScalarExpression>(global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Cons(idleGate, global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Cons(whenExpr, global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Cons(holdExpr, global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Cons(global::Melronor.Ir.ScalarExpression.NewScalarBoundReference(globalGateSym, global::Melronor.Ir.ScalarKind.BooleanKind, "BOOL"), global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Cons(TypedPlcIr.BuildExecPermitCondition(hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, targetCmd), global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Cons(TypedPlcIr.sNot(global::Melronor.Ir.ScalarExpression.NewScalarBoundReference(wFaultHs03[tid], global::Melronor.Ir.ScalarKind.BooleanKind, "BOOL")), global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Cons(TypedPlcIr.sNot(TypedPlcIr.sOrAll(global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Cons(TypedPlcIr.ihi(wGoingSnap, callReserved, reservedThisScan, ignorePeersInCc, tid), peerHeldOrGoingTerms))), global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Ir.ScalarExpression>.Empty))))))), zoneFreeTerms));
       }
     }
 

@@ -291,8 +291,9 @@ namespace Melronor.Codegen
         }
         internal static bool HasEdgeForWork(ControlProjectIr ir, string wid)
         {
-            // Only edge groups whose member is a single work with exactly this id match.
-            return ListModule.Exists(FuncConvert.FromFunc<IrEdgeGroup, bool>(eg => { var matchValue = eg.Member; if (matchValue.IsMember) { if (string.Equals(matchValue.Item, wid, StringComparison.Ordinal)) { return true; } else { return false; } } else { return false; } }), ir.Edges);
+            // Only transfer edge groups (not explicit resets) with this work as a source or a target
+            // match.
+            return ListModule.Exists(FuncConvert.FromFunc<IrEdgeGroup, bool>(eg => eg.IsTransfer && !eg.IsExplicitReset && (ListModule.Exists(FuncConvert.FromFunc<EndpointItem, bool>(e => string.Equals(e.Ref, wid, StringComparison.Ordinal)), eg.Sources) || ListModule.Exists(FuncConvert.FromFunc<EndpointItem, bool>(e => string.Equals(e.Ref, wid, StringComparison.Ordinal)), eg.Targets))), ir.Edges);
         }
         internal static void DeclareApiRoundVars(ControlProjectIr ir, HashSet<string> usedNames, List<PlcVarSpec> vars, Dictionary<Tuple<string, string>, string> apiCmdInByRound, Dictionary<Tuple<string, string>, string> apiBusyOutByRound, Dictionary<Tuple<string, string>, string> apiDoneOutByRound, Unit unitVar)
         {

@@ -29,7 +29,7 @@ public static partial class TypedPlcIr
 		public override FSharpFunc<int, FSharpFunc<int, string>> Invoke(int arg10)
 		{
 			FSharpFunc<int, FSharpFunc<int, string>> clo2 = FirstStage.Invoke(arg10);
-			return new CurriedIntFormatAdapter(clo2);
+			return new PartialIntCurry2(clo2);
 		}
 	}
 

@@ -68,7 +68,7 @@ public static partial class GrafcetModel
         // Sorting by declaration order fixes which edge counts as the back edge. In a two-work
         // loop A->B->A, starting at A reports the B->A group, while starting at B would report
         // A->B instead.
-        FSharpList<IrWork> sortedWorks = ListModule.SortBy<IrWork, int>(DeclarationOrderSelector2.Instance, worksInChart);
+        FSharpList<IrWork> sortedWorks = ListModule.SortBy<IrWork, int>(DeclarationOrderSelector.Shared3, worksInChart);
         foreach (IrWork w in sortedWorks)
         {
             if (color[w.Id] == 0)
@@ -364,14 +364,14 @@ public static partial class GrafcetModel
     /// </summary>
     internal static void AddWorkTransitions(ControlProjectIr ir, FSharpMap<Tuple<string, string, string>, WorkDecl> authoredWorks, FSharpMap<string, Tuple<string, string>> stepPairByWorkId, FSharpMap<string, IrWork> workById, Dictionary<string, FSharpList<Tuple<IrCallSpec, GrafcetStep, string>>> macroStepsByWorkId, string chartId, List<GrafcetTransition> transitions, FSharpList<string> upstreamStepIds, GrafcetTerm baseReceptivity, FSharpList<Tuple<string, string>> txActions, bool isBackLoop, FSharpOption<int> prioOpt, FSharpOption<string> edgeUidOpt, FSharpOption<int> edgeIdxOpt, FSharpList<string> comments, bool isSourceTransition, string singleWid, FSharpRef<int> globalTransSeq, Unit unitVar)
     {
-        GrafcetTerm skipWhen = bei(ir, authoredWorks, workById[singleWid]).Value;
+        GrafcetTerm skipWhen = GrafcetTermOps.parseGuardString(ir.LanguageVersion, findAuthoredWorkParam(ir, authoredWorks, workById[singleWid]).Value);
         Tuple<string, string> pair = stepPairByWorkId[singleWid];
         string exitStepId = pair.Item2;
         FSharpList<string> upStepIds = GetEntryStepIds(stepPairByWorkId, macroStepsByWorkId, singleWid);
-        // Each call to ber takes the next number from the shared sequence, so the two transitions
+        // Each call to mkTransitionId takes the next number from the shared sequence, so the two transitions
         // get different names. Their UUIDs come from the project uid and the name, so they stay
         // the same across runs.
-        string nm = ber(globalTransSeq, default(Unit));
+        string nm = mkTransitionId(globalTransSeq, default(Unit));
         GrafcetTransitionTopology topoArgVarSkip;
         if (isSourceTransition)
         {
@@ -388,7 +388,7 @@ public static partial class GrafcetModel
         transitions.Add(new GrafcetTransition(nm, chartId, topoArgVarSkip, upstreamStepIds, upStepIds, GrafcetTermOps.mkAnd(FSharpList<GrafcetTerm>.Cons(baseReceptivity, FSharpList<GrafcetTerm>.Cons(GrafcetTermOps.mkNot(skipWhen), FSharpList<GrafcetTerm>.Empty))), txActions, isBackLoop, prioOpt, edgeUidOpt, edgeIdxOpt, FSharpOption<string>.Some(workById[singleWid].Uid), Operators.op_Append<string>(comments, FSharpList<string>.Cons("normal body (skip_when = 0)", FSharpList<string>.Empty)), PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(
             new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("SequenceControlData.Transitions.%s")).Invoke(
                 nm), deterministicUuid(ir.ProjectUid, "tr-" + nm), isSourceTransition ? PlcopenSfcClass.NewLoweredFrom60848("SourceTransition") : PlcopenSfcClass.DirectSfc61131_10));
-        string nmSkip = ber(globalTransSeq, default(Unit));
+        string nmSkip = mkTransitionId(globalTransSeq, default(Unit));
         string skipExitStepId = exitStepId;
         GrafcetTransitionTopology topoArgVarSkip_1;
         if (isSourceTransition)
@@ -413,7 +413,7 @@ public static partial class GrafcetModel
     internal static void AddStartStepTransition(ControlProjectIr ir, string chartId, List<GrafcetTransition> transitions, FSharpFunc<string, FSharpList<string>> startStepIdsOf, FSharpList<string> upstreamStepIds, FSharpList<string> targetWorkIds, GrafcetTerm baseReceptivity, FSharpList<Tuple<string, string>> txActions, bool isBackLoop, FSharpOption<int> prioOpt, FSharpOption<string> edgeUidOpt, FSharpOption<int> edgeIdxOpt, FSharpList<string> comments, bool isSourceTransition, FSharpRef<int> globalTransSeq, Unit unitVar)
     {
         FSharpList<string> downStepIds = ListModule.Collect<string, string>(startStepIdsOf, targetWorkIds);
-        string nm = ber(globalTransSeq, default(Unit));
+        string nm = mkTransitionId(globalTransSeq, default(Unit));
         GrafcetTransitionTopology topoArgVar;
         if (isSourceTransition)
         {

@@ -492,7 +492,7 @@ namespace Melronor.Export.PlcOpen
         }
 
         [Serializable]
-        internal sealed class ZoneTargetTermMapper : FSharpFunc<Tuple<int, IrZoneMutex>, FSharpOption<GrafcetTerm>>
+        internal sealed partial class ZoneTargetTermMapper : FSharpFunc<Tuple<int, IrZoneMutex>, FSharpOption<GrafcetTerm>>
         {
             public FSharpList<string> targets;
 

@@ -829,7 +829,7 @@ public static partial class GrafcetTermOps
         if (!firstResult.IsError)
         {
             Melronor.Core.GuardExpressions.Parsed parsed = firstResult.ResultValue;
-            return GrafcetTermOps.fromSourceExpr(parsed.Expression);
+            return GrafcetTermOps.ToGrafcetTerm(parsed.Expression);
         }
 
         Melronor.Core.GuardExpressions.Problem p1 = firstResult.ErrorValue;
@@ -840,7 +840,7 @@ public static partial class GrafcetTermOps
         if (!secondResult.IsError)
         {
             Melronor.Core.GuardExpressions.Parsed parsed = secondResult.ResultValue;
-            return GrafcetTermOps.fromSourceExpr(parsed.Expression);
+            return GrafcetTermOps.ToGrafcetTerm(parsed.Expression);
         }
 
         string combinedMessage = string.Concat("EXPORT-E422_GRAFCET_GUARD_PARSE: ", p1.Message);

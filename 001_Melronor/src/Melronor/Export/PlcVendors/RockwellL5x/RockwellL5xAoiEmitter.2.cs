@@ -16,7 +16,7 @@ namespace Melronor.Export.PlcVendors.RockwellL5x
                 // Rungs are written in list order with the caller's Number as given; nothing here
                 // renumbers or checks for gaps or duplicates.
                 sb.Append($"{indent}  <Rung Number=\"{r.Number}\" Type=\"N\">\n");
-                FSharpOption<string> comment = r.Comment;
+                FSharpOption<string> comment = r.CommentOpt;
                 // FSharpOption None is represented as null, so the null check covers an absent
                 // comment; blank or whitespace-only comments are also dropped, so the rung gets no
                 // Comment element at all.

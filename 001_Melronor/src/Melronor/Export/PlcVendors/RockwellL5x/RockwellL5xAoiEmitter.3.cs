@@ -4,7 +4,7 @@ using System.Text;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Melronor.Codegen;
-using AddressCollisionValidator = Melronor.Core.Services.AddressCollisionValidator;
+
 
 namespace Melronor.Export.PlcVendors.RockwellL5x
 {
