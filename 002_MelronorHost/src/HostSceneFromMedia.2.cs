@@ -359,7 +359,7 @@ public static partial class HostSceneFromMedia
             {
                 return FSharpResult<FSharpOption<MediaImageInfo>, Tuple<string, string>>.NewError(Tuple.Create("SCENE-E413_MEDIA_TOO_LARGE", $"Image exceeds {MaxMediaBytes} byte limit."));
             }
-            FSharpResult<MediaImageInfo, Tuple<string, string>> parsed = parseImageBytes(File.ReadAllBytes(path));
+            FSharpResult<MediaImageInfo, Tuple<string, string>> parsed = ParsePngImage(File.ReadAllBytes(path), null);
             if (parsed.IsError)
             {
                 return FSharpResult<FSharpOption<MediaImageInfo>, Tuple<string, string>>.NewError(parsed.ErrorValue);
@@ -392,7 +392,7 @@ public static partial class HostSceneFromMedia
         try
         {
             byte[] bytes = Convert.FromBase64String(encoded);
-            FSharpResult<MediaImageInfo, Tuple<string, string>> parsed = parseImageBytes(bytes);
+            FSharpResult<MediaImageInfo, Tuple<string, string>> parsed = ParsePngImage(bytes, null);
             if (parsed.IsError)
             {
                 return FSharpResult<FSharpOption<MediaImageInfo>, Tuple<string, string>>.NewError(parsed.ErrorValue);

@@ -120,7 +120,7 @@ namespace Melronor.Host
                 }));
                 guide["maxDrawingBytes"] = JsonValue.Create(MaxMediaBytes);
                 FSharpList<JsonNode> assets = ListModule.Map<Tuple<string, Lib3dEnvelopeSpec>, JsonNode>(
-                    EnvelopeLabelToJson.Instance,
+                    EnvelopeIdToJson.Instance,
                     MapModule.ToList(lib3dCatalog));
                 guide["supportedLib3dAssets"] = jArr(assets);
                 guide["usageExample"] = JsonValue.Create("Pass drawingText (ASCII DXF or SVG) + optional mcChart, projectName, unit ('auto'|'mm'|'cm'|'m'), includeDxfVerification=true.");

@@ -543,7 +543,7 @@ namespace Melronor.Host
       {
         string a;
         global::Microsoft.FSharp.Core.FSharpOption<string> result;
-        a = global::Melronor.Host.HostLibrary.tryJsonStr(item, "id");
+        a = global::Melronor.Host.HostLibrary.GetStringOrEmpty(item, "id");
         // IsNullOrWhiteSpace is stricter than the empty-string test in JointNameReader, so an id
         // of "  " is dropped here but kept there.
         if (string.IsNullOrWhiteSpace(a) == true)
@@ -637,19 +637,19 @@ namespace Melronor.Host
         string b;
         global::Microsoft.FSharp.Core.FSharpOption<string> opt;
         string value;
-        a = global::Melronor.Host.HostLibrary.tryJsonStr(item, "id");
+        a = global::Melronor.Host.HostLibrary.GetStringOrEmpty(item, "id");
         // A blank id ends processing before any other field is read, so entries without an id
         // never reach the filter.
         if (string.IsNullOrWhiteSpace(a) == true)
           return null;
         else {
-          b = global::Melronor.Host.HostLibrary.tryJsonStr(item, "label");
+          b = global::Melronor.Host.HostLibrary.GetStringOrEmpty(item, "label");
           // A label that is exactly empty falls back to the id. A label of whitespace is kept as
           // it is.
           label = 
             string.Equals(b, "") ? a
               : b;
-          b = global::Melronor.Host.HostLibrary.tryJsonStr(item, "category");
+          b = global::Melronor.Host.HostLibrary.GetStringOrEmpty(item, "category");
           opt = catFilter;
           // With no filter (None is null), every entry that has an id is returned regardless of
           // its category.
@@ -685,7 +685,7 @@ namespace Melronor.Host
       {
         string a;
         global::Microsoft.FSharp.Core.FSharpOption<string> result;
-        a = global::Melronor.Host.HostLibrary.tryJsonStr(j, "id");
+        a = global::Melronor.Host.HostLibrary.GetStringOrEmpty(j, "id");
         if (string.Equals(a, "") == true)
           result = null;
         else
@@ -745,7 +745,7 @@ namespace Melronor.Host
         string a;
         string label;
         string b;
-        a = global::Melronor.Host.HostLibrary.tryJsonStr(item, "id");
+        a = global::Melronor.Host.HostLibrary.GetStringOrEmpty(item, "id");
         // Entries with an empty id or with the current item's id are skipped first, so the item
         // never appears among its own siblings.
         if (string.Equals(a, "") || string.Equals(a, id))
@@ -754,11 +754,11 @@ namespace Melronor.Host
           // An empty category means the item has no siblings. In that case null (None) is returned
           // for every entry, rather than every entry being matched.
           if (string.Equals(category, "") == false) {
-            b = global::Melronor.Host.HostLibrary.tryJsonStr(item, "category");
+            b = global::Melronor.Host.HostLibrary.GetStringOrEmpty(item, "category");
             // The category is compared ignoring case, the same as the catalog filter in
             // ReleaseEntryMapper.
             if (string.Equals(b, category, global::System.StringComparison.OrdinalIgnoreCase) == true) {
-              b = global::Melronor.Host.HostLibrary.tryJsonStr(item, "label");
+              b = global::Melronor.Host.HostLibrary.GetStringOrEmpty(item, "label");
               label = 
                 string.Equals(b, "") ? a
                   : b;

@@ -282,7 +282,7 @@ public static partial class QualityDppCorrelation {
         var xrfSt = ListModule.TryFind<IrWork>(InspectionWorkFilter.Instance, ordered);
         // Without an inspection Work, the last station in order becomes primary.
         var primary = xrfSt != null ? xrfSt.Value : ListModule.Last(ordered);
-        var xrfIndexOpt = ListModule.TryFindIndex<IrWork>(new SameIdWorkFilter(primary), ordered);
+        var xrfIndexOpt = ListModule.TryFindIndex<IrWork>(new WorkIdFilter(primary.Id), ordered);
         var xrfIndex = xrfIndexOpt != null ? xrfIndexOpt.Value : ordered.Length - 1;
         var stationList = ordered;
         var stationStAlt = ListModule.TryFind<IrWork>(new AssemblyWorkFilter(primary), ordered);

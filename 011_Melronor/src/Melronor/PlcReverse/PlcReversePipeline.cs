@@ -13,6 +13,7 @@ using Melronor.PlcReverse.Exporters;
 using Melronor.PlcReverse.Graph;
 using Melronor.PlcReverse.Ingestion;
 using Melronor.PlcReverse.Ir;
+using Melronor.PlcReverse.Logic;
 using Melronor.PlcReverse.Mapper;
 using Melronor.PlcReverse.Quality;
 using Melronor.PlcReverse.Svg;
@@ -148,7 +149,7 @@ namespace Melronor.PlcReverse
             /// <summary>
             /// Orders by vendor hint (ordinal), then project name, then extraction mode. Only a
             /// negative mode result returns here. A zero or positive result goes to
-            /// CompareOptionsAfterMode together with that value.
+            /// CompareOptionsTail, which compares the mode again and then the remaining fields.
             /// </summary>
             public int CompareTo(PlcReverseOptions obj)
             {
@@ -162,7 +163,7 @@ namespace Melronor.PlcReverse
                         if (num1 != 0) return num1;
                         int num2 = this.extractionMode.CompareTo((object)obj.extractionMode, LanguagePrimitives.GenericComparer);
                         if (num2 < 0) return num2;
-                        return PlcReversePipeline.CompareOptionsAfterMode(this, obj, num2, null);
+                        return PlcReversePipeline.CompareOptionsTail(LanguagePrimitives.GenericComparer, this, obj, null);
                     }
                     return 1;
                 }
@@ -1185,6 +1186,15 @@ namespace Melronor.PlcReverse
         }
 
         /// <summary>
+        /// Tags, classified bits, both graphs, I/O pairs, CSV rows and error tags under the given
+        /// comparer, then hands over to EqualsResultQualityAndConfig.
+        /// </summary>
+        internal static bool EqualsResultTagsAndGraphs(PlcReverseResult _this, PlcReverseResult obj, IEqualityComparer comp, Unit unitVar)
+        {
+            return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<NormalizedTag[]>(comp, _this.tags, obj.tags) && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<ClassifiedBit[]>(comp, _this.classifiedBits, obj.classifiedBits) && _this.causalGraph.Equals(obj.causalGraph, comp) && _this.reducedGraph.Equals(obj.reducedGraph, comp) && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<IoTagPair[]>(comp, _this.ioPairs, obj.ioPairs) && _this.csvRows.Equals((object)obj.csvRows, comp) && _this.errorTags.Equals((object)obj.errorTags, comp) && EqualsResultQualityAndConfig(_this, obj, comp, null);
+        }
+
+        /// <summary>
         /// Last link of the default-comparer chain. It includes elapsedMs.
         /// </summary>
         internal static bool EqualsResultIoAndWarnings(PlcReverseResult _this, PlcReverseResult obj, Unit unitVar)
@@ -1429,6 +1439,178 @@ namespace Melronor.PlcReverse
         }
 
         /// <summary>
+        /// The pipeline middle: name maps for the ladder drawings, the classified bits and the
+        /// causal graph, I/O pairs, CSV rows, error tags, quality, gaps, the mapper config in
+        /// force and the lifted DS#2 model. Read positionally by runPipelineCore.
+        /// </summary>
+        internal static Tuple<Dictionary<string, string>, Dictionary<string, string>, Dictionary<string, string>, CausalGraph, IoTagPair[], FSharpList<CsvRow>, string, Tuple<FSharpList<ErrorUserTag>, string, QualityResult, string, GapEntry[], string, string, Tuple<MapperConfig, string, Ds2V2EmitResult>>> BuildPipelineArtifacts(
+          IngestedPlcProject ingested,
+          PlcReverseOptions opts,
+          List<string> warnings,
+          LsplcParseResult parseResult,
+          NormalizedTag[] tags,
+          string projectName,
+          Unit unitVar)
+        {
+            string vendor = parseResult.VendorName;
+            // Name maps: address -> symbol, symbol -> address, address -> comment.
+            Dictionary<string, string> nameByBit = new Dictionary<string, string>((IEqualityComparer<string>)StringComparer.OrdinalIgnoreCase);
+            Dictionary<string, string> addrBySymbol = new Dictionary<string, string>((IEqualityComparer<string>)StringComparer.OrdinalIgnoreCase);
+            Dictionary<string, string> commentByBit = new Dictionary<string, string>((IEqualityComparer<string>)StringComparer.OrdinalIgnoreCase);
+            foreach (NormalizedTag t in tags)
+            {
+                bool hasAddr = TagHasAddress.Instance.Invoke(t);
+                bool hasSym = TagHasSymbol.Instance.Invoke(t);
+                if (hasAddr && hasSym)
+                {
+                    nameByBit.TryAdd(t.address, t.originalSymbol);
+                    addrBySymbol.TryAdd(t.originalSymbol, t.address);
+                }
+                if (TagHasOptionalValue.Instance.Invoke(t))
+                {
+                    commentByBit.TryAdd(hasAddr ? t.address : t.originalSymbol, t.comment.Value);
+                    if (hasAddr && hasSym)
+                        commentByBit.TryAdd(t.originalSymbol, t.comment.Value);
+                }
+            }
+
+            // Bits as the rungs use them: coils, contacts, and the unit each coil sits in.
+            HashSet<string> coilSet = new HashSet<string>((IEqualityComparer<string>)StringComparer.Ordinal);
+            HashSet<string> condSet = new HashSet<string>((IEqualityComparer<string>)StringComparer.Ordinal);
+            HashSet<string> allBits = new HashSet<string>((IEqualityComparer<string>)StringComparer.Ordinal);
+            Dictionary<string, string> pouOfBit = new Dictionary<string, string>((IEqualityComparer<string>)StringComparer.Ordinal);
+            FSharpList<Tuple<string, FSharpList<Rung>>> pous = ListModule.Filter<Tuple<string, FSharpList<Rung>>>(NonEmptyRungListFilter.Instance, ingested.rungsPerPou);
+            foreach (Tuple<string, FSharpList<Rung>> pou in pous)
+            {
+                foreach (Rung rung in pou.Item2)
+                {
+                    if (rung is Rung.CoilRung coil)
+                    {
+                        if (!string.IsNullOrWhiteSpace(coil._bit))
+                        {
+                            coilSet.Add(coil._bit);
+                            allBits.Add(coil._bit);
+                            pouOfBit.TryAdd(coil._bit, pou.Item1);
+                        }
+                        HashSet<string> leaves = new HashSet<string>((IEqualityComparer<string>)StringComparer.Ordinal);
+                        PlcReversePipeline.collectLeafVars(leaves, coil._cond);
+                        foreach (string leaf in leaves)
+                        {
+                            condSet.Add(leaf);
+                            allBits.Add(leaf);
+                            pouOfBit.TryAdd(leaf, pou.Item1);
+                        }
+                    }
+                }
+            }
+            HashSet<string> rungBits = new HashSet<string>((IEnumerable<string>)allBits, (IEqualityComparer<string>)StringComparer.Ordinal);
+            PlcReversePipeline.CollectTagSymbolSets(tags, coilSet, condSet, allBits, pouOfBit, null);
+
+            // Classification of every bit.
+            FSharpSet<string> coilFs = new FSharpSet<string>((IEnumerable<string>)coilSet);
+            FSharpSet<string> condFs = new FSharpSet<string>((IEnumerable<string>)condSet);
+            Dictionary<string, BitKind> lsCards = BitClassifier.buildLsCards(vendor, coilFs, condFs);
+            Dictionary<string, ClassifiedBit> classified = new Dictionary<string, ClassifiedBit>((IEqualityComparer<string>)StringComparer.Ordinal);
+            foreach (string bit in allBits)
+                classified[bit] = BitClassifier.classifyHybrid(vendor, coilFs, condFs, lsCards, ingested.slotMapByKey, ingested.xgkSlotList, nameByBit, bit);
+
+            // Causal graph: arrows per unit, then the mode's caps.
+            List<Arrow> arrowList = new List<Arrow>();
+            foreach (Tuple<string, IEnumerable<Rung>> pou in ListModule.Map<Tuple<string, FSharpList<Rung>>, Tuple<string, IEnumerable<Rung>>>(RungListAsEnumerable.Instance, pous))
+            {
+                arrowList.AddRange(RungCausalExtractor.extractPou(pou.Item1, pou.Item2, classified));
+                arrowList.AddRange(StartResetDetector.extractPou(pou.Item1, pou.Item2, classified));
+                arrowList.AddRange(ResetDetector.extractPou(pou.Item1, pou.Item2, classified));
+            }
+            arrowList.AddRange(MutexDetector.detect(classified));
+            Tuple<int, int> limits = ExtractionModeModule.limits(opts.extractionMode);
+            int truncatedArrows = arrowList.Count > limits.Item1 ? arrowList.Count - limits.Item1 : 0;
+            Arrow[] arrows = truncatedArrows > 0 ? arrowList.GetRange(0, limits.Item1).ToArray() : arrowList.ToArray();
+            ClassifiedBit[] bits = SeqModule.ToArray<ClassifiedBit>((IEnumerable<ClassifiedBit>)classified.Values);
+            int truncatedNodes = bits.Length > limits.Item2 ? bits.Length - limits.Item2 : 0;
+            if (truncatedNodes > 0)
+                bits = ArrayModule.Truncate<ClassifiedBit>(limits.Item2, bits);
+            if (truncatedArrows > 0 || truncatedNodes > 0)
+                warnings.Add(string.Format("[Graph] {0} mode cap: {1} arrows, {2} nodes dropped", ExtractionModeModule.toTag(opts.extractionMode), truncatedArrows, truncatedNodes));
+
+            // The mapper config in force: given JSON first, else the sidecar beside the program.
+            FSharpOption<MapperConfig> givenCfg = opts.mapperConfigJson == null ? null : MapperConfigModule.tryFromJsonWithWarnings(opts.mapperConfigJson.Value, warnings);
+            string firstFile = ingested.detectedFileList.IsEmpty ? "" : ingested.detectedFileList.Head;
+            MapperConfig cfg = givenCfg != null ? givenCfg.Value : MapperConfigModule.tryLoadSidecarWithWarnings(firstFile, vendor, warnings);
+
+            ActiveSystem active = ActiveHierarchy.buildEx(nameByBit, arrows, cfg.maxMergeWorksPerComp, projectName, (IEnumerable<ClassifiedBit>)bits, new PouAssigner(ingested, nameByBit, pouOfBit, new HashSet<string>((IEqualityComparer<string>)StringComparer.Ordinal)));
+            PassiveDevice[] passive = PassiveExtractor.extract(classified);
+            CausalGraph graph = new CausalGraph(active, passive, arrows, opts.extractionMode, truncatedArrows, truncatedNodes);
+
+            // CSV rows from the calls, enriched with the OUT/IN suffix pairs.
+            Dictionary<string, string> dirByBit = new Dictionary<string, string>((IEqualityComparer<string>)StringComparer.Ordinal);
+            foreach (KeyValuePair<string, ClassifiedBit> kv in classified)
+                dirByBit[kv.Key] = coilSet.Contains(kv.Key) ? "OUT" : "IN";
+            FSharpList<CsvRow> csvRows = Ds2CsvEmitter.buildRowsFromActiveCalls(active, dirByBit, projectName);
+            if (csvRows.IsEmpty)
+                csvRows = Ds2ModelBuilder.buildFromTags(tags, (IEnumerable<string>)cfg.apiKeywords, (IEnumerable<Tuple<string, string>>)MapperConfigModule.getOutInPairs(cfg));
+            csvRows = Ds2CsvEmitter.applyOutInPairsEnrichment(csvRows, tags, (IEnumerable<Tuple<string, string>>)MapperConfigModule.getOutInPairs(cfg));
+            System.Text.StringBuilder csv = new System.Text.StringBuilder();
+            csv.Append("Flow,Work,Device,System,Api,InName,InAddress,OutName,OutAddress\n");
+            foreach (CsvRow r in csvRows)
+                csv.Append(string.Join(",", Ds2CsvEmitter.csvEsc(r.rowFlow), Ds2CsvEmitter.csvEsc(r.rowWork), Ds2CsvEmitter.csvEsc(r.rowDevice), Ds2CsvEmitter.csvEsc(r.rowSystem), Ds2CsvEmitter.csvEsc(r.rowApi), Ds2CsvEmitter.csvEsc(r.rowInName), Ds2CsvEmitter.csvEsc(r.rowInAddress), Ds2CsvEmitter.csvEsc(r.rowOutName), Ds2CsvEmitter.csvEsc(r.rowOutAddress))).Append('\n');
+            string csvText = csv.ToString();
+
+            // I/O pairs: one per addressed side of a row whose api is not "-".
+            List<IoTagPair> pairList = new List<IoTagPair>();
+            foreach (CsvRow r in ListModule.Filter<CsvRow>(RowCapNotDash.Instance, csvRows))
+            {
+                string callPath = r.rowFlow + "." + r.rowWork + "." + r.rowDevice + "." + r.rowApi;
+                if (!string.IsNullOrWhiteSpace(r.rowOutAddress))
+                    pairList.Add(new IoTagPair(callPath, r.rowOutAddress, r.rowOutName, commentByBit.TryGetValue(r.rowOutAddress, out string oc) ? oc : "", ingested.isLsVendor ? IoTagSidecarEmitter.xgkAddressDataType(r.rowOutAddress) : IoTagSidecarEmitter.abAddressDataType(r.rowOutAddress), "OUT", r.rowDevice, r.rowApi));
+                if (RowHasCarValue.Instance.Invoke(r))
+                    pairList.Add(new IoTagPair(callPath, r.rowInAddress, r.rowInName, commentByBit.TryGetValue(r.rowInAddress, out string ic) ? ic : "", ingested.isLsVendor ? IoTagSidecarEmitter.xgkAddressDataType(r.rowInAddress) : IoTagSidecarEmitter.abAddressDataType(r.rowInAddress), "IN", r.rowDevice, r.rowApi));
+            }
+            IoTagPair[] ioPairs = IoTagSidecarEmitter.dedupePairs((IEnumerable<IoTagPair>)pairList);
+            string ioTagJson = IoTagSidecarEmitter.toJson(projectName + ".mmd", firstFile, vendor, (IEnumerable<IoTagPair>)ioPairs);
+
+            FSharpList<ErrorUserTag> errorTags = ErrorTagExtractor.runExtract(vendor, parseResult.GlobalTagList);
+            string errorTagsJson = JsonSerializer.Serialize(ListModule.ToArray(ListModule.Map(ErrorTagToRecord.Instance, errorTags)), PlcReversePipeline.JsonOptionsOverride);
+
+            QualityResult quality = GraphQuality.run(graph, (IEnumerable<ClassifiedBit>)bits, ioPairs.Length > 0);
+            string qualityJson = JsonSerializer.Serialize(new
+            {
+                passed = quality.passed,
+                failedGates = ArrayModule.Map<Gate, string>(FSharpFunc<Gate, string>.FromConverter(GateModule.toTag), quality.failedGates),
+                metrics = MapModule.ToArray<string, double>(quality.metrics)
+            }, PlcReversePipeline.JsonOptionsOverride);
+
+            // Gaps: tags missing a name or an address, and tags no rung uses.
+            List<GapEntry> gapList = new List<GapEntry>();
+            foreach (NormalizedTag t in tags)
+            {
+                if (GapReport.IsMissingFirstPart(t))
+                    gapList.Add(new GapEntry(t.address, vendor, "Unnamed", rungBits.Contains(t.address) ? "Used" : "Unused", "Give the address a symbol name"));
+                else if (GapReport.IsMissingSecondPart(t))
+                    gapList.Add(new GapEntry(t.originalSymbol, vendor, "NoAddress", rungBits.Contains(t.originalSymbol) ? "Used" : "Unused", "Assign an address to the symbol"));
+                else if (!rungBits.Contains(t.address) && !rungBits.Contains(t.originalSymbol))
+                    gapList.Add(new GapEntry(string.IsNullOrWhiteSpace(t.address) ? t.originalSymbol : t.address, vendor, "Unused", "Unused", "Remove the tag or wire it into a rung"));
+            }
+            GapEntry[] gapEntries = ArrayModule.SortWith<GapEntry>(GapEntryKindComparer.Instance, gapList.ToArray());
+            string gapJson = JsonSerializer.Serialize(new
+            {
+                total = gapEntries.Length,
+                used = ArrayModule.Filter<GapEntry>(UsedGapPredicate.Instance, gapEntries).Length,
+                unused = ArrayModule.Filter<GapEntry>(UnusedGapPredicate.Instance, gapEntries).Length,
+                entries = ArrayModule.Map<GapEntry, object>(FSharpFunc<GapEntry, object>.FromConverter(e => new { bit = e.bitText, vendor = e.vendorText, kind = e.kindText, usage = e.usageText, suggestion = e.suggestionText }), gapEntries)
+            }, GapReport.jsonOpts);
+
+            string suggestedMapperJson = JsonSerializer.Serialize(cfg, PlcReversePipeline.JsonOptionsOverride);
+            Ds2V2EmitResult ds2V2 = Ds2V2Emitter.emit(projectName, parseResult, graph, csvRows, ioPairs, cfg.durations == null || cfg.durations.Count == 0 ? null : FSharpOption<Dictionary<string, int>>.Some(cfg.durations));
+
+            return new Tuple<Dictionary<string, string>, Dictionary<string, string>, Dictionary<string, string>, CausalGraph, IoTagPair[], FSharpList<CsvRow>, string, Tuple<FSharpList<ErrorUserTag>, string, QualityResult, string, GapEntry[], string, string, Tuple<MapperConfig, string, Ds2V2EmitResult>>>(
+                nameByBit, addrBySymbol, commentByBit, graph, ioPairs, csvRows, csvText,
+                new Tuple<FSharpList<ErrorUserTag>, string, QualityResult, string, GapEntry[], string, string, Tuple<MapperConfig, string, Ds2V2EmitResult>>(
+                    errorTags, errorTagsJson, quality, qualityJson, gapEntries, gapJson, ioTagJson,
+                    new Tuple<MapperConfig, string, Ds2V2EmitResult>(cfg, suggestedMapperJson, ds2V2)));
+        }
+
+        /// <summary>
         /// Runs every stage after ingestion and packs the outputs into one result. Warnings start
         /// from the ingestion warnings, and each stage appends its own. The stopwatch covers
         /// artifact building, the asset-package export and the ladder SVGs, but not the final
@@ -1511,6 +1693,70 @@ namespace Melronor.PlcReverse
             // and the reduced slot. Warnings are de-duplicated, keeping the first occurrence of
             // each in order.
             return new PlcReverseResult(ds2V2.projectName, ingested.formatKey, parseResult.VendorName, ingested.vendorFamily, parseResult.PanelNameText, ingested.detectedFileList, strippedIngested, tags, Array.Empty<ClassifiedBit>(), causalGraph, causalGraph, ioPairs, csvRows, errorTags, qualityResult, qualityJson, gapEntries, gapJson, ioTagJson, csvText, errorTagsJson, suggestedMapperConfig, suggestedMapperJson, ds2V2Result, aasx, svgLadders, totalPouCount, totalRungCount, SeqModule.ToList<string>(SeqModule.Distinct<string>((IEnumerable<string>)warnings)), stopwatch.ElapsedMilliseconds);
+        }
+
+        /// <summary>
+        /// The summary of one conversion as a JSON object: identity, counts, quality, the DS#2 and
+        /// asset-package figures and warnings; row and tag details only when asked for, the
+        /// ladder drawings only with includeSvg.
+        /// </summary>
+        public static System.Text.Json.Nodes.JsonObject toSummaryJsonNode(FSharpOption<string> artifactIdOpt, PlcReverseResult res, bool includeDetails, bool includeSvg)
+        {
+            JsonSerializerOptions o = PlcReversePipeline.JsonOptionsOverride;
+            System.Text.Json.Nodes.JsonObject node = new System.Text.Json.Nodes.JsonObject();
+            if (artifactIdOpt != null && !string.IsNullOrWhiteSpace(artifactIdOpt.Value))
+                node["artifactId"] = artifactIdOpt.Value;
+            node["projectName"] = res.projectName;
+            node["formatKey"] = res.formatKey;
+            node["vendor"] = res.vendor;
+            node["vendorFamily"] = res.vendorFamily;
+            node["panelName"] = res.panelName;
+            node["detectedFiles"] = JsonSerializer.SerializeToNode(ListModule.ToArray<string>(res.detectedFiles), o);
+            node["elapsedMs"] = res.elapsedMs;
+            node["tagCount"] = res.tags.Length;
+            node["inputTagCount"] = ArrayModule.Filter<NormalizedTag>(IsInputTag.Instance, res.tags).Length;
+            node["outputTagCount"] = ArrayModule.Filter<NormalizedTag>(IsOutputTag.Instance, res.tags).Length;
+            node["memoryTagCount"] = ArrayModule.Filter<NormalizedTag>(IsMemoryTag.Instance, res.tags).Length;
+            node["pouCount"] = res.totalPouCount;
+            node["rungCount"] = res.totalRungCount;
+            node["arrowCount"] = res.causalGraph.Edges.Length;
+            node["ioPairCount"] = res.ioPairs.Length;
+            node["csvRowCount"] = res.csvRows.Length;
+            node["mappedRowCount"] = ListModule.Filter<CsvRow>(RowCapNotDashFilter.Instance, res.csvRows).Length;
+            node["digitalOutputRowCount"] = ListModule.Filter<CsvRow>(IsDigitalOutputRow.Instance, res.csvRows).Length;
+            node["flowCount"] = SeqModule.Length<string>(SeqModule.Distinct<string>(ListModule.Map<CsvRow, string>(RowCalSelector.Instance, res.csvRows)));
+            node["errorTagCount"] = res.errorTags.Length;
+            node["gapCount"] = res.gapEntries.Length;
+            node["qualityPassed"] = res.qualityResult.passed;
+            node["quality"] = System.Text.Json.Nodes.JsonNode.Parse(res.qualityJson);
+            System.Text.Json.Nodes.JsonObject ds2 = new System.Text.Json.Nodes.JsonObject();
+            ds2["controllerName"] = res.ds2V2.ControllerName;
+            ds2["deviceCount"] = res.ds2V2.DeviceCount;
+            ds2["flowCount"] = res.ds2V2.FlowCount;
+            ds2["workCount"] = res.ds2V2.WorkCount;
+            ds2["callCount"] = res.ds2V2.CallCount;
+            ds2["diagnostics"] = JsonSerializer.SerializeToNode(ListModule.ToArray(ListModule.Map(DiagnosticToRecord.Instance, res.ds2V2.Diagnostics)), o);
+            ds2["errors"] = JsonSerializer.SerializeToNode(ListModule.ToArray<string>(res.ds2V2.Errors), o);
+            node["ds2"] = ds2;
+            System.Text.Json.Nodes.JsonObject aasx = new System.Text.Json.Nodes.JsonObject();
+            aasx["sha256"] = res.aasx.AasxSha256;
+            aasx["packageProfile"] = res.aasx.PackageProfile;
+            aasx["submodelCount"] = res.aasx.SubmodelCount;
+            aasx["entryCount"] = res.aasx.EntryCount;
+            aasx["deviceBundleCount"] = res.aasx.DeviceBundleCount;
+            node["aasx"] = aasx;
+            node["warnings"] = JsonSerializer.SerializeToNode(ListModule.ToArray<string>(res.warnings), o);
+            if (includeDetails)
+            {
+                node["ds2Text"] = res.ds2V2.Ds2Text;
+                node["csvText"] = res.csvText;
+                node["csvRows"] = JsonSerializer.SerializeToNode(ListModule.ToArray(ListModule.Map(CsvRowToRecord.Instance, res.csvRows)), o);
+                node["errorTags"] = JsonSerializer.SerializeToNode(ListModule.ToArray(ListModule.Map(ErrorTagToRecord.Instance, res.errorTags)), o);
+                node["suggestedMapperJson"] = res.suggestedMapperJson;
+            }
+            if (includeSvg)
+                node["svgLadders"] = JsonSerializer.SerializeToNode(ListModule.ToArray(ListModule.Map(SvgPouToRecord.Instance, res.svgLadders)), o);
+            return node;
         }
 
         [CompilationArgumentCounts(new int[] {1, 1})]
@@ -1734,7 +1980,7 @@ namespace Melronor.PlcReverse
             /// </summary>
             public override bool Invoke(CsvRow r)
             {
-                return !string.Equals(r.rowCategory, "-");
+                return !string.Equals(r.rowApi, "-");
             }
 
             internal static readonly RowCapNotDash Instance = new RowCapNotDash();
@@ -1767,7 +2013,7 @@ namespace Melronor.PlcReverse
             public override bool Invoke(CsvRow r)
             {
                 // Matches the category "DO" exactly, case-sensitive.
-                return string.Equals(r.rowCategory, "DO");
+                return string.Equals(r.rowApi, "DO");
             }
 
             internal static readonly IsDigitalOutputRow Instance = new IsDigitalOutputRow();
@@ -1799,7 +2045,7 @@ namespace Melronor.PlcReverse
 
             public override bool Invoke(CsvRow r)
             {
-                return !string.Equals(r.rowCategory, "-");
+                return !string.Equals(r.rowApi, "-");
             }
 
             internal static readonly RowCapNotDashFilter Instance = new RowCapNotDashFilter();
@@ -1980,6 +2226,11 @@ namespace Melronor.PlcReverse
             {
             }
 
+            public override ErrorTagRecord<string, string, string, string, string> Invoke(ErrorUserTag t)
+            {
+                return new ErrorTagRecord<string, string, string, string, string>(t.tagAddress, t.tagCategory.ToString(), t.tagComment, t.tagName, t.tagSource.ToString());
+            }
+
             internal static readonly ErrorTagToRecord Instance = new ErrorTagToRecord();
         }
 
@@ -1993,7 +2244,7 @@ namespace Melronor.PlcReverse
 
             public override CsvRowRecord<string, string, string, string, string, string, string, string, string> Invoke(CsvRow r)
             {
-                return new CsvRowRecord<string, string, string, string, string, string, string, string, string>(r.rowCategory, r.rowDevice, r.rowFlow, r.rowInAddress, r.rowInName, r.rowOutAddress, r.rowOutName, r.rowSystem, r.rowWork);
+                return new CsvRowRecord<string, string, string, string, string, string, string, string, string>(r.rowApi, r.rowDevice, r.rowFlow, r.rowInAddress, r.rowInName, r.rowOutAddress, r.rowOutName, r.rowSystem, r.rowWork);
             }
 
             internal static readonly CsvRowToRecord Instance = new CsvRowToRecord();

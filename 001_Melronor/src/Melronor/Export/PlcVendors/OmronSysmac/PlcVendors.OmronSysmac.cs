@@ -407,30 +407,30 @@ namespace Melronor.Export.PlcVendors.OmronSysmac
 
         /// <summary>
         /// One EtherCAT channel binding. The unit slot comes from the shared slot allocator for the
-        /// kind and group (perUnit channels per NX unit, overflow slots from 40 on); the PDO entry
-        /// is the unit's index with the 1-based channel as sub-index, e.g. DI bit 37 is unit
-        /// group 2, channel 6, "0x6000:06".
+        /// kind and group (perUnit channels per unit, overflow slots from 40 on); the unit is named
+        /// by slot and kind and the channel is 1-based within it, e.g. DI bit 37 is group 2,
+        /// channel 6. The code names no NX unit models or PDO indices, so none are written.
         /// </summary>
-        internal static SysmacTagBindingInfo bindChannel(Dictionary<int, string> claimedSlots, FSharpMap<string, Tuple<int, int>> pdoMap, string kind, string publish, string model, int pdoIndex, string channelText, int perUnit, int idx)
+        internal static SysmacTagBindingInfo bindChannel(Dictionary<int, string> claimedSlots, FSharpMap<string, Tuple<int, int>> pdoMap, string kind, string publish, string channelText, int perUnit, int idx)
         {
             int slot = FSharpFunc<Dictionary<int, string>, FSharpMap<string, Tuple<int, int>>>.InvokeFast<string, int, int, int>(AddressCollisionValidator.allocateEtherCatModuleSlot, claimedSlots, pdoMap, kind, idx / perUnit, 40);
             int channel = 1 + idx % perUnit;
-            return new SysmacTagBindingInfo(publish, "E001", "Unit" + slot.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + model,
-                "0x" + pdoIndex.ToString("X4", System.Globalization.CultureInfo.InvariantCulture) + ":" + channel.ToString("X2", System.Globalization.CultureInfo.InvariantCulture),
-                channelText + channel.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            string slotText = slot.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            string channelNo = channel.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            return new SysmacTagBindingInfo(publish, "E001", "Unit" + slotText + " " + kind, slotText + ":" + channelNo, channelText + channelNo);
         }
 
         internal static SysmacTagBindingInfo bindDigitalInput(Dictionary<int, string> claimedSlots, FSharpMap<string, Tuple<int, int>> pdoMap, int bitIdx) =>
-            bindChannel(claimedSlots, pdoMap, "DI", "Input", "NX-ID5442", 0x6000, "Input Bit ", 16, bitIdx);
+            bindChannel(claimedSlots, pdoMap, "DI", "Input", "Input Bit ", 16, bitIdx);
 
         internal static SysmacTagBindingInfo bindDigitalOutput(Dictionary<int, string> claimedSlots, FSharpMap<string, Tuple<int, int>> pdoMap, int bitIdx) =>
-            bindChannel(claimedSlots, pdoMap, "DO", "Output", "NX-OD5256", 0x7000, "Output Bit ", 16, bitIdx);
+            bindChannel(claimedSlots, pdoMap, "DO", "Output", "Output Bit ", 16, bitIdx);
 
         internal static SysmacTagBindingInfo bindAnalogInput(Dictionary<int, string> claimedSlots, FSharpMap<string, Tuple<int, int>> pdoMap, int chIdx) =>
-            bindChannel(claimedSlots, pdoMap, "AI", "Input", "NX-AD4608", 0x6001, "Analog Input Value Ch", 4, chIdx);
+            bindChannel(claimedSlots, pdoMap, "AI", "Input", "Analog Input Value Ch", 4, chIdx);
 
         internal static SysmacTagBindingInfo bindAnalogOutput(Dictionary<int, string> claimedSlots, FSharpMap<string, Tuple<int, int>> pdoMap, int chIdx) =>
-            bindChannel(claimedSlots, pdoMap, "AO", "Output", "NX-DA3605", 0x7001, "Analog Output Value Ch", 4, chIdx);
+            bindChannel(claimedSlots, pdoMap, "AO", "Output", "Analog Output Value Ch", 4, chIdx);
 
         /// <summary>
         /// Builds the binding for one global in one of two passes. The explicit pass handles only

@@ -112,7 +112,7 @@ public static partial class TiaUserFbEmitter
     {
         string dirChar = isOutput ? "Q" : "I";
         HashSet<int> usedBits = isOutput ? usedOutBits : usedInBits;
-        int widthBits = DataTypeBitWidth(dt);
+        int widthBits = AddressCollisionValidator.dataTypeBits.Invoke(dt);
 
         // A null FSharpOption is None. Blank text also falls back to automatic allocation.
         if (rawAddrOpt == null || string.IsNullOrWhiteSpace(rawAddrOpt.Value))

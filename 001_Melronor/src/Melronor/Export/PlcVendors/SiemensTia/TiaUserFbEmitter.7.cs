@@ -19,7 +19,7 @@ namespace Melronor.Export.PlcVendors.SiemensTia
                 var partial = this.Inner.Invoke(value);
                 // Wrapping the partial result keeps the call chain on these closure types instead
                 // of the inner function's own, one wrapper per remaining argument.
-                return new TiaUserFbEmitter.IntToStringForwarder(partial);
+                return new TiaUserFbEmitter.IntLookupAdapter(partial);
             }
         }
 

@@ -25,9 +25,9 @@ public static partial class TiaUserFbEmitter
         public override FSharpFunc<string, FSharpFunc<string, string>> Invoke(string text)
         {
             FSharpFunc<string, FSharpFunc<string, string>> applied = Inner.Invoke(text);
-            // Each call allocates a fresh xz, so partial applications never share state between
+            // Each call allocates a fresh OuterStringCurry, so partial applications never share state between
             // calls.
-            return new xz(applied);
+            return new OuterStringCurry(applied);
         }
     }
 

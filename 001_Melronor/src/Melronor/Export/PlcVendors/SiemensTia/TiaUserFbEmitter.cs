@@ -346,7 +346,7 @@ public static partial class TiaUserFbEmitter
         var area = isOutput ? "Q" : "I";
         var usedBits = isOutput ? usedOutBits : usedInBits;
         
-        var size = bgl(dt);
+        var size = AddressCollisionValidator.dataTypeBits.Invoke(dt);
         
         if (string.Equals(dt, "BOOL"))
         {
