@@ -205,6 +205,102 @@ namespace Melronor.PlcReverse.Svg
         /// <summary>
         /// Closure that applies one fixed label mode and name map to each name it is given.
         /// </summary>
+        /// <summary>
+        /// Label map for the views: each key carries the same text in both slots, so the
+        /// address and the comment modes both show it. LS keys are also stored in their
+        /// normalized address form.
+        /// </summary>
+        internal static FSharpOption<Dictionary<string, Tuple<string, string>>> toLabelMap(Dictionary<string, string> m, bool isLsVendor)
+        {
+            var map = new Dictionary<string, Tuple<string, string>>(m.Count);
+            foreach (var kv in m)
+            {
+                if (string.IsNullOrEmpty(kv.Key) || string.IsNullOrEmpty(kv.Value))
+                    continue;
+                var key = kv.Key.Normalize(NormalizationForm.FormC);
+                map.TryAdd(key, new Tuple<string, string>(kv.Value, kv.Value));
+                if (isLsVendor && key[0] == '%')
+                {
+                    var norm = LsClassifier.normalizeLsAddress(key);
+                    if (!string.IsNullOrEmpty(norm))
+                        map.TryAdd(norm, new Tuple<string, string>(kv.Value, kv.Value));
+                }
+            }
+            return FSharpOption<Dictionary<string, Tuple<string, string>>>.Some(map);
+        }
+
+        /// <summary>
+        /// Draws the rungs one under another: an optional comment bar, the rung number, then the
+        /// coil rung or the FB box; the rails span every row used.
+        /// </summary>
+        internal static string build(FSharpList<Rung> rungs, int gridCols, LabelMode mode, FSharpOption<Dictionary<string, Tuple<string, string>>> nameMap)
+        {
+            Rung[] arr = ListModule.ToArray<Rung>(rungs);
+            int cols = computeColsTest(arr, gridCols);
+            SvgMetrics m = SvgMetrics.Default;
+            SvgTheme t = SvgTheme.Light;
+            var body = new StringBuilder();
+            var er = new SvgElementRenderer(new LabelMapFunc(mode, nameMap), t, body, m);
+            int row = 0;
+            for (int i = 0; i < arr.Length; i++)
+            {
+                FSharpOption<string> comment = arr[i] is Rung.CoilRung cr ? cr._comment : ((Rung.FbCallRung)arr[i]).item.comment;
+                if (comment != null && !string.IsNullOrWhiteSpace(comment.Value))
+                {
+                    drawComment(body, m, t, comment.Value, row);
+                    row++;
+                }
+                drawRungLabel(body, m, t, i + 1, row);
+                if (arr[i] is Rung.CoilRung coil)
+                {
+                    LdLayoutResult layout = CoilLayout.layoutAt(0, coil._cond, 0, 0);
+                    er.DrawCoilRung(layout, row, cols, coil._bit);
+                    row += layout.rows < 1 ? 1 : layout.rows;
+                }
+                else
+                {
+                    FbCall call = ((Rung.FbCallRung)arr[i]).item;
+                    SvgFbBox.draw(er, call, row, cols);
+                    row += SvgFbBox.totalRows(call);
+                }
+            }
+            er.DrawRails(cols, row);
+            double width = m.gridStartPosX + cols * m.cellWidth + m.gridStartPosX;
+            double height = m.topMarginSize * 2.0 + row * m.cellHeight;
+            var sb = new StringBuilder(body.Length + 256);
+            sb.Append("<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"").Append(FormatNumber(width))
+              .Append("\" height=\"").Append(FormatNumber(height))
+              .Append("\" viewBox=\"0 0 ").Append(FormatNumber(width)).Append(' ').Append(FormatNumber(height)).Append("\">");
+            sb.Append("<rect width=\"100%\" height=\"100%\" fill=\"").Append(t.backgroundColor).Append("\"/>");
+            sb.Append(body.ToString());
+            sb.Append("</svg>");
+            return sb.ToString();
+        }
+
+        /// <summary>The rungs with their names as read.</summary>
+        public static string buildSimple(FSharpList<Rung> rungs, int gridCols)
+        {
+            return build(rungs, gridCols, LabelMode.NameLabel, null);
+        }
+
+        /// <summary>Names replaced by their symbols (address -> symbol map).</summary>
+        public static string buildWithSymbols(FSharpList<Rung> rungs, int gridCols, Dictionary<string, string> nameMap, bool isLsVendor)
+        {
+            return build(rungs, gridCols, LabelMode.AddressLabel, toLabelMap(nameMap, isLsVendor));
+        }
+
+        /// <summary>Names replaced by their addresses (symbol -> address map).</summary>
+        public static string buildWithAddresses(FSharpList<Rung> rungs, int gridCols, Dictionary<string, string> addrMap)
+        {
+            return build(rungs, gridCols, LabelMode.AddressLabel, toLabelMap(addrMap, false));
+        }
+
+        /// <summary>Names replaced by their comments where one is known.</summary>
+        public static string buildWithComments(FSharpList<Rung> rungs, int gridCols, Dictionary<string, string> commentMap, bool isLsVendor)
+        {
+            return build(rungs, gridCols, LabelMode.CommentLabel, toLabelMap(commentMap, isLsVendor));
+        }
+
         [Serializable]
         internal sealed class LabelMapFunc : FSharpFunc<string, string>
         {
@@ -245,7 +341,7 @@ namespace Melronor.PlcReverse.Svg
                 // Any rung that is not a function-block call is cast to a coil rung; another case
                 // throws here.
                 var coilRung = (Rung.CoilRung)r;
-                int endCol = CoilLayout.run(coilRung._cond).endCol;
+                int endCol = CoilLayout.layoutAt(0, coilRung._cond, 0, 0).endCol;
                 return acc < endCol ? endCol : acc;
             }
 
