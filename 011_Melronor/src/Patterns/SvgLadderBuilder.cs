@@ -221,7 +221,7 @@ namespace Melronor.PlcReverse.Svg
                 map.TryAdd(key, new Tuple<string, string>(kv.Value, kv.Value));
                 if (isLsVendor && key[0] == '%')
                 {
-                    var norm = LsClassifier.normalizeLsAddress(key);
+                    var norm = Melronor.PlcReverse.Classifier.LsClassifier.normalizeLsAddress(key);
                     if (!string.IsNullOrEmpty(norm))
                         map.TryAdd(norm, new Tuple<string, string>(kv.Value, kv.Value));
                 }

@@ -112,6 +112,55 @@ namespace Melronor.PlcReverse.Svg
             return arr;
         }
 
+        /// <summary>
+        /// Port names of one side: the declared ports of the FB type first (when the call
+        /// carries its port spec), then the names the call itself binds, through PortNames.
+        /// </summary>
+        internal static string[] portNames(FbCall call, Microsoft.FSharp.Core.FSharpFunc<FbPortSpec, Microsoft.FSharp.Collections.FSharpList<FbPortMeta>> metaOf, Microsoft.FSharp.Core.FSharpFunc<FbCall, Microsoft.FSharp.Collections.FSharpList<string[]>> namesOf)
+        {
+            Microsoft.FSharp.Collections.FSharpList<string[]> bound = namesOf.Invoke(call);
+            Microsoft.FSharp.Collections.FSharpList<string[]> all = bound;
+            if (call.portSpecs != null)
+            {
+                string[] declared = Microsoft.FSharp.Collections.ListModule.ToArray<string>(Microsoft.FSharp.Collections.ListModule.Map<FbPortMeta, string>(Microsoft.FSharp.Core.FSharpFunc<FbPortMeta, string>.FromConverter(p => p.portName), metaOf.Invoke(call.portSpecs.Value)));
+                all = Microsoft.FSharp.Collections.FSharpList<string[]>.Cons(declared, bound);
+            }
+            return SvgFbBox.PortNames(call, Microsoft.FSharp.Core.FSharpFunc<FbCall, Microsoft.FSharp.Collections.FSharpList<string[]>>.FromConverter(_ => all), null);
+        }
+
+        /// <summary>True when the call marks the port as skipped (not drawn, row kept).</summary>
+        internal static bool isSkipped(FbCall call, string port)
+        {
+            return call.skippedPorts != null && call.skippedPorts.Contains(port);
+        }
+
+        /// <summary>
+        /// Layout of the expression wired to a port (port names match ignoring case), laid out
+        /// from column 0; None when the port has no expression.
+        /// </summary>
+        internal static Microsoft.FSharp.Core.FSharpOption<LdLayoutResult> tryGetLayout(Microsoft.FSharp.Collections.FSharpMap<string, CoilCondition> layouts, string port)
+        {
+            if (layouts == null)
+                return null;
+            foreach (System.Collections.Generic.KeyValuePair<string, CoilCondition> kv in layouts)
+            {
+                if (string.Equals(kv.Key, port, System.StringComparison.OrdinalIgnoreCase))
+                    return Microsoft.FSharp.Core.FSharpOption<LdLayoutResult>.Some(CoilLayout.layoutAt(0, kv.Value, 0, 0));
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Rows of the whole box: the name row, the EN/ENO row, then the taller of the input
+        /// side (expression heights) and the output side (one row each).
+        /// </summary>
+        internal static int totalRows(FbCall call)
+        {
+            int ins = SvgFbBox.totalInputRows(call);
+            int outs = SvgFbBox.outputPortNames(call).Length;
+            return 2 + (ins > outs ? ins : outs);
+        }
+
         public static string[] inputPortNames(FbCall call)
         {
             // Both port lists go through the same dedup, so each port label appears once on the
@@ -355,6 +404,14 @@ namespace Melronor.PlcReverse.Svg
             {
             }
 
+            /// <summary>Input ports named by the call: its bindings, then its wired expressions.</summary>
+            public override Microsoft.FSharp.Collections.FSharpList<string[]> Invoke(FbCall call)
+            {
+                string[] bound = Microsoft.FSharp.Collections.ListModule.ToArray<string>(Microsoft.FSharp.Collections.ListModule.Map<System.Tuple<string, string>, string>(Microsoft.FSharp.Core.FSharpFunc<System.Tuple<string, string>, string>.FromConverter(b => b.Item1), call.inputBindings));
+                string[] wired = Microsoft.FSharp.Collections.SeqModule.ToArray<string>(Microsoft.FSharp.Collections.SeqModule.Map<System.Collections.Generic.KeyValuePair<string, CoilCondition>, string>(Microsoft.FSharp.Core.FSharpFunc<System.Collections.Generic.KeyValuePair<string, CoilCondition>, string>.FromConverter(kv => kv.Key), call.inputExpressions));
+                return Microsoft.FSharp.Collections.ListModule.OfArray<string[]>(new string[][] { bound, wired });
+            }
+
             internal static readonly InputPortNameSource Instance = new InputPortNameSource();
         }
 
@@ -381,6 +438,13 @@ namespace Melronor.PlcReverse.Svg
         {
             internal OutputPortNameSource()
             {
+            }
+
+            /// <summary>Output ports named by the call's bindings.</summary>
+            public override Microsoft.FSharp.Collections.FSharpList<string[]> Invoke(FbCall call)
+            {
+                string[] bound = Microsoft.FSharp.Collections.ListModule.ToArray<string>(Microsoft.FSharp.Collections.ListModule.Map<System.Tuple<string, string>, string>(Microsoft.FSharp.Core.FSharpFunc<System.Tuple<string, string>, string>.FromConverter(b => b.Item1), call.outputBindings));
+                return Microsoft.FSharp.Collections.FSharpList<string[]>.Cons(bound, Microsoft.FSharp.Collections.FSharpList<string[]>.Empty);
             }
 
             internal static readonly OutputPortNameSource Instance = new OutputPortNameSource();
