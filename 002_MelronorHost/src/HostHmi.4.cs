@@ -44,7 +44,7 @@ namespace Melronor.Host
 					throw new Unsupported("HMI-EPREVIEW", "Use the declared API to operate this model.");
 				}
 				string entryWorkId = strictText(step, "entry_work_id", "");
-				FSharpOption<IrWork> work = MapModule.TryFind<string, IrWork>(entryWorkId, hmi.preparation.Works);
+				FSharpOption<IrWork> work = MapModule.TryFind<string, IrWork>(entryWorkId, hmi.preparation.WorksByAuthoringId);
 				if (work != null)
 				{
 					IrWork found = work.Value;
@@ -54,7 +54,7 @@ namespace Melronor.Host
 					if (found.SystemKind.Equals(SystemKind.ActiveSystem, LanguagePrimitives.GenericEqualityComparer))
 					{
 						string workId = found.Id;
-						declaredEntry = ListContainsWord<string>(workId, workId, hmi.preparation.EntryWorkIds);
+						declaredEntry = ListContainsWord<string>(workId, workId, hmi.preparation.EntryWorkIdList);
 					}
 					else
 					{

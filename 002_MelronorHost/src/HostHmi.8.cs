@@ -209,7 +209,7 @@ namespace Melronor.Host
             /// </summary>
             public override JsonNode Invoke(MilsFrame f)
             {
-                return HostMils.frameToJson(session.preparation.lul, session.preparation.lum, f);
+                return HostMils.frameToJson(session.preparation.DisplayedIdMap, session.preparation.EdgesByIndexMap, f);
             }
         }
 
@@ -249,7 +249,7 @@ namespace Melronor.Host
             /// </summary>
             public override JsonNode Invoke(MilsFrame f)
             {
-                return HostMils.frameToJson(session.preparation.lul, session.preparation.lum, f);
+                return HostMils.frameToJson(session.preparation.DisplayedIdMap, session.preparation.EdgesByIndexMap, f);
             }
         }
 

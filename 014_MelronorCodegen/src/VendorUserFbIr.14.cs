@@ -251,7 +251,7 @@ public static partial class VendorUserFbIr
         foreach (string member in members)
         {
             // Every member must have an entry in workSid, or the lookup throws.
-            string occupiedSym = ResolveBoolTreeToSymbol(policy, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, stem + "_" + workSid[member], "Call zone member occupied", BuildZoneMemberTree(wGoingSnap, wTailSnap, isV2FractalCallKernel, v2WillCompleteB3, v2HasPosTailByWork, callReserved, reservedThisScan, emittedGrantsByTarget, b2WinSymByTid, excl, roundWinSet, member));
+            string occupiedSym = ResolveBoolTreeToSymbol(policy, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, stem + "_" + workSid[member], "Call zone member occupied", BuildPeerGoingTree(wGoingSnap, wTailSnap, isV2FractalCallKernel, v2WillCompleteB3, v2HasPosTailByWork, callReserved, reservedThisScan, emittedGrantsByTarget, b2WinSymByTid, excl, roundWinSet, member));
             // The add runs only when the member's occupied symbol is true, so each occupied member
             // adds exactly 1.
             EmitGuardedOp2(externalsUsed, mainStmts, FSharpList<Tuple<bool, string>>.Cons(new Tuple<bool, string>(true, occupiedSym), FSharpList<Tuple<bool, string>>.Empty), VendorSysOp2.VAdd, "DINT", countSym, "1", "DINT", countSym);

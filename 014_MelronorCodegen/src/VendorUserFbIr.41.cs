@@ -314,7 +314,7 @@ public static partial class VendorUserFbIr
                 // This call receives the shared counters and emission lists, so it may allocate
                 // indices or append statements while the guard is built; the order of invocation
                 // across groups affects the emitted numbering.
-                VendorBoolTree eligibility = hhi(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wFinishSnap, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, b1ImmediateFaultTerms, edgeMemMap, workById, b2EligSymByTid, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, totalMathTrapCount, activeTrapBucketOpt, otherTid, tid);
+                VendorBoolTree eligibility = CompareTargetPriority(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wFinishSnap, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, b1ImmediateFaultTerms, edgeMemMap, workById, b2EligSymByTid, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, totalMathTrapCount, activeTrapBucketOpt, otherTid, tid);
                 return FSharpOption<VendorBoolTree>.Some(vbAnd(candidatePin, eligibility));
             }
             return null;

@@ -101,7 +101,7 @@ public static partial class VendorUserFbIr {
       // atom in this file.
       return
         !string.Equals(otherTid, tid)
-          ? FSharpOption<VendorBoolTree>.Some(vbAnd(VendorBoolTree.NewVBAtom(true, pendByTid[otherTid]), hhi(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wFinishSnap, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, b1ImmediateFaultTerms, edgeMemMap, workById, b2EligSymByTid, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, totalMathTrapCount, activeTrapBucketOpt, otherTid, tid)))
+          ? FSharpOption<VendorBoolTree>.Some(vbAnd(VendorBoolTree.NewVBAtom(true, pendByTid[otherTid]), CompareTargetPriority(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wFinishSnap, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, b1ImmediateFaultTerms, edgeMemMap, workById, b2EligSymByTid, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, totalMathTrapCount, activeTrapBucketOpt, otherTid, tid)))
           : null;
     }
   }

@@ -129,20 +129,20 @@ public static partial class VendorUserFbIr
             this.vfbEligSymByWork = vfbEligSymByWork;
             this.vfbCandFeasPinByWork = vfbCandFeasPinByWork;
             this.vfbBeatsCache = vfbBeatsCache;
-            // OwnerId is passed to both BuildGoingTree and hil, so a tree built through this
+            // OwnerId is passed to both BuildGoingTree and BuildHasTokPeerTree, so a tree built through this
             // instance is tied to the owner it was created for.
             this.OwnerId = ownerId;
         }
 
         /// <summary>
-        /// Builds the condition tree for one work id. The going tree is built first because hil
+        /// Builds the condition tree for one work id. The going tree is built first because BuildHasTokPeerTree
         /// takes it as its last argument. wHasTok[pid] throws KeyNotFoundException when pid has no
         /// entry, so every work id passed here must already be registered in wHasTok.
         /// </summary>
         public override VendorBoolTree Invoke(string pid)
         {
             VendorBoolTree goingTree = BuildGoingTree(wGoingSnap, wFinishSnap, wTailSnap, incomingCallGrants, isV2FractalCallKernel, v2WillCompleteB3, v2HasPosTailByWork, incomingRawByWork, hasCmdOrCallByWork, explicitPeersByWork, edgeFireTree, OwnerId, pid, wHasTok[pid]);
-            return hil(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, globalGateSym, hmiAutoExecPermit, workSid, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wGoingSnap, wFinishSnap, wFaultHs03, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, b1ImmediateFaultTerms, edgeMemMap, workById, originReachableHelperIds, whenTreeByWork, whileTreeByWork, startTreeByWork, callRearmTreeByWork, nonArbEligTrackedWorkIds, vfbEligSymByWork, vfbCandFeasPinByWork, vfbBeatsCache, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, totalMathTrapCount, activeTrapBucketOpt, hmiOrgExecPermitOpt, hmiAnyExecPermitOpt, OwnerId, pid, goingTree);
+            return BuildHasTokPeerTree(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, globalGateSym, hmiAutoExecPermit, workSid, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wGoingSnap, wFinishSnap, wFaultHs03, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, b1ImmediateFaultTerms, edgeMemMap, workById, originReachableHelperIds, whenTreeByWork, whileTreeByWork, startTreeByWork, callRearmTreeByWork, nonArbEligTrackedWorkIds, vfbEligSymByWork, vfbCandFeasPinByWork, vfbBeatsCache, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, totalMathTrapCount, activeTrapBucketOpt, hmiOrgExecPermitOpt, hmiAnyExecPermitOpt, OwnerId, pid, goingTree);
         }
     }
 

@@ -34,7 +34,7 @@ namespace Melronor.Runtime
                 var cfgWithResolvedOverrides = new RealSessionStartConfig(
                     cfg.runIdOpt,
                     cfg.scenarioId,
-                    cfg.has,
+                    cfg.mode,
                     cfg.clockMode,
                     cfg.ds2Source,
                     cfg.primaryEndpoint,
@@ -206,7 +206,7 @@ namespace Melronor.Runtime
             public string RunId => this.runId;
 
             /// <summary>Session mode.</summary>
-            public RealControlMode Mode => this.StartConfig.has;
+            public RealControlMode Mode => this.StartConfig.mode;
 
             /// <summary>Clock driving mode.</summary>
             public RealClockMode ClockMode => this.StartConfig.clockMode;

@@ -238,8 +238,8 @@ namespace Melronor.PlcReverse.Svg
         [Microsoft.FSharp.Core.CompilationArgumentCounts(new int[] { 1, 1, 1, 1})]
         public static void draw(SvgElementRenderer er, FbCall call, int rowOffset, int gridCols)
         {
-            var m = er.metrics;
-            var t = er.theme;
+            var m = er.Metrics;
+            var t = er.Theme;
             var labelColor = t.fbTextColor;
             var inPorts = SvgFbBox.inputPortNames(call);
             var outPorts = SvgFbBox.outputPortNames(call);

@@ -156,13 +156,13 @@ namespace Melronor.Export.Abstractions
                 }
                 case OptionKind.KInt i:
                 {
-                    if (value is JsonValue iv && iv.GetValueKind() == JsonValueKind.Number && iv.TryGetValue(out long n) && n >= i.item1 && n <= i.item2)
+                    if (value is JsonValue iv && iv.GetValueKind() == JsonValueKind.Number && long.TryParse(iv.ToJsonString(), System.Globalization.NumberStyles.Integer, culture, out long n) && n >= i.item1 && n <= i.item2)
                         return null;
                     return FSharpOption<string>.Some($"Option '{key}' must be an integer from {i.item1.ToString(culture)} to {i.item2.ToString(culture)}.");
                 }
                 case OptionKind.KReal r:
                 {
-                    if (value is JsonValue rv && rv.GetValueKind() == JsonValueKind.Number && rv.TryGetValue(out double d) && double.IsFinite(d) && d >= r.item1 && d <= r.item2)
+                    if (value is JsonValue rv && rv.GetValueKind() == JsonValueKind.Number && double.TryParse(rv.ToJsonString(), System.Globalization.NumberStyles.Float, culture, out double d) && double.IsFinite(d) && d >= r.item1 && d <= r.item2)
                         return null;
                     return FSharpOption<string>.Some($"Option '{key}' must be a number from {r.item1.ToString(culture)} to {r.item2.ToString(culture)}.");
                 }

@@ -100,8 +100,8 @@ public static partial class OoxmlWorkbookWriter
     [Serializable]
     internal class SharedStrings
     {
-        internal Dictionary<string, int> indexes;
-        internal List<string> items;
+        internal Dictionary<string, int> indexes = new Dictionary<string, int>(StringComparer.Ordinal);
+        internal List<string> items = new List<string>();
         internal int references;
 
         internal int Add(string value)
