@@ -165,7 +165,7 @@ public static partial class GrafcetDisplayNotation {
       string arg1_1 = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string>("ACT_%s_CALLS")).Invoke(stepId);
       string arg1_2 = stepId;
       GrafcetTerm arg1_3 = isFirst ? goingCond : GrafcetTerm.GtConstTrue;
-      GrafcetActionKind arg1_4 = GrafcetActionKind.NewContinuousAction(arg1_3, (string) null);
+      GrafcetActionKind arg1_4 = GrafcetActionKind.NewContinuousAction(arg1_3, (FSharpOption<int>) null);
       FSharpList<string> arg1_5 = ListModule.Map<GrafcetStep, string>(formatMacroTargetWithAddr, ms);
       callActions = FSharpList<GrafcetAction>.Cons(new GrafcetAction(arg1_1, arg1_2, (GrafcetActionKind) arg1_4, StringModule.Concat("\n", (IEnumerable<string>) arg1_5), (FSharpOption<string>) null, (FSharpOption<string>) null), FSharpList<GrafcetAction>.Empty);
     }

@@ -36,7 +36,7 @@ namespace Melronor.Export.PlcOpen
             FSharpRef<string> subBadge,
             bool isCont)
         {
-            double xForColLocal = avz(canvasX0, colWidthMm, curCol, null);
+            double xForColLocal = columnX(canvasX0, colWidthMm, curCol, null);
             string rawSubTitle = $"■ {subBadge.contents} | {baseSubTitle}";
             // The localized continuation suffix is appended before truncation, so a long title can
             // lose its suffix to the ellipsis.
@@ -131,7 +131,7 @@ namespace Melronor.Export.PlcOpen
             FSharpRef<string> subBadge,
             FSharpOption<Tuple<string, string>> contFromStepOpt)
         {
-            bool placedInCol = awa(
+            bool placedInCol = closeSegmentFrame(
                 canvasX0,
                 canvasY1,
                 draftSheets,
@@ -148,7 +148,7 @@ namespace Melronor.Export.PlcOpen
             // The exit sheet and point are captured before the column or sheet changes, so a
             // continuation link starts from the column being left.
             int exitSheetIdx = curSheetIdx.contents;
-            double xForColLocal = avz(canvasX0, colWidthMm, curCol, null);
+            double xForColLocal = columnX(canvasX0, colWidthMm, curCol, null);
             double rightExit = xForColLocal + 19.5;
             // The exit point sits 2 mm below the current Y but never closer than 1.4 mm to the
             // canvas bottom.
@@ -168,7 +168,7 @@ namespace Melronor.Export.PlcOpen
                     ? $"{activeSheetTitle.contents} (cont.)"
                     : $"{chart.titleValue} (cont.)";
 
-                curSheetIdx.contents = avt(
+                curSheetIdx.contents = openBannerSheet(
                     canvasX0,
                     canvasX1,
                     headerY0,
@@ -190,7 +190,7 @@ namespace Melronor.Export.PlcOpen
 
             // The entry position is read after the move, so it refers to the new column or sheet.
             int contSheetIdx = curSheetIdx.contents;
-            double xForColCont = avz(canvasX0, colWidthMm, curCol, null);
+            double xForColCont = columnX(canvasX0, colWidthMm, curCol, null);
             double leftEntry = xForColCont + 19.5;
             double entryY = canvasY0 + 2.4;
 

@@ -8,7 +8,7 @@ namespace Melronor.Export.PlcOpen;
 
 public static partial class GrafcetLayoutEngine {
   internal static void AddTransitionGraphic(string lang, double canvasX0, double canvasX1, double headerY0, double canvasY0, double canvasY1, double canvasW, List<Tuple<List<string>, string, List<GrafcetPlacedGroup>, List<GrafcetConnectorEnd>>> draftSheets, List<Tuple<string, string, string, int, double, double, int, Tuple<double, double>>> pendingContinuations, GrafcetPartialChart chart, FSharpOption<Tuple<string, string, string, int>> packInfoOpt, int colsForThisChart, double colWidthMm, string baseSubTitle, Dictionary<string, string> parallelMacroStepToGoing, double xMacroAxisOffset, double xAxisOffset, FSharpRef<int> pairCounter, FSharpRef<int> segFrameCounter, FSharpRef<int> curSheetIdx, FSharpRef<int> curCol, FSharpRef<double> curY, FSharpRef<string> activeSheetTitle, FSharpRef<string> activeGovNote, FSharpRef<FSharpOption<Tuple<int, int, double, string, int, int>>> segFrameStateOpt, FSharpRef<bool> hasRenderedInChart, FSharpRef<int> colLoopTrackIdx, FSharpRef<bool> inParallelMacroRegion, FSharpRef<string> subHdrFill, FSharpRef<string> subHdrStroke, FSharpRef<string> subBadge, GrafcetTransition tr) {
-    double pathBaseX = ColumnPathX(canvasX0, colWidthMm, curCol, null);
+    double pathBaseX = columnX(canvasX0, colWidthMm, curCol, null);
     double xSensorVerticalMm = pathBaseX + xAxisOffset;
     double sensorStackLeft =  xSensorVerticalMm + 6.8;
     double receptivityTextLeft = sensorStackLeft + 3.8;
@@ -31,7 +31,7 @@ public static partial class GrafcetLayoutEngine {
     pitHint = pitHintText;
     string transLabel;
     FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> labelFormat = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string>("(%s) %s%s"));
-    transLabel = FSharpFunc<string, string>.InvokeFast<string, string>(new CurriedStringFunc7(labelFormat), tr.transitionIdValue, receptivityText, pitHint);
+    transLabel = FSharpFunc<string, string>.InvokeFast<string, string>(new StringCurriedThreeWrapper(labelFormat), tr.transitionIdValue, receptivityText, pitHint);
     FSharpList<string> wrappedTrans = wrapTextNoTruncate(1.85, receptivityTextWidth, transLabel);
     FSharpList<string> transNoteLines = ListModule.Collect<string, string>(new QuotedTextWrapper175(receptivityTextWidth), GrafcetDisplayNotation.transNotesForViewWithLang(lang, tr));
     // At most 6 lines are drawn, wrapped label first, then notes. Anything beyond is dropped
@@ -48,7 +48,7 @@ public static partial class GrafcetLayoutEngine {
     }
     // X is recomputed from curCol because the continuation above may have moved to another column.
     // Using pathBaseX here would draw in the old column.
-    double pitPathMm = ColumnPathX(canvasX0, colWidthMm, curCol, null);
+    double pitPathMm = columnX(canvasX0, colWidthMm, curCol, null);
     double pitX = pitPathMm + xAxisOffset;
     double xManualMacroVerticalMm = pitPathMm + xMacroAxisOffset;
     // ForAll is true on an empty list, so the non-empty check keeps a source-less transition from
@@ -111,7 +111,7 @@ public static partial class GrafcetLayoutEngine {
     FSharpFunc<string, FSharpFunc<string, string>> qxPitRevKey = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string>("%s_%s"));
     // The group id is "chartId_transitionId". Transition ids are expected to be unique within a
     // chart, or groups on a sheet share an id.
-    pitPlacesSink.Add(new GrafcetPlacedGroup(FSharpFunc<string, string>.InvokeFast<string>(new CurriedStringFunc8(qxPitRevKey), chart.chartIdValue, tr.transitionIdValue), "grafcet-transition", pitAttrs, new GrafcetRectMm(pitPathMm + 1.8, curY.contents, colWidthMm - 2.6, trBlockH), SeqModule.ToList<GrafcetPrimitive>(primRevInvariant)));
+    pitPlacesSink.Add(new GrafcetPlacedGroup(FSharpFunc<string, string>.InvokeFast<string>(new StringForwarderFactory(qxPitRevKey), chart.chartIdValue, tr.transitionIdValue), "grafcet-transition", pitAttrs, new GrafcetRectMm(pitPathMm + 1.8, curY.contents, colWidthMm - 2.6, trBlockH), SeqModule.ToList<GrafcetPrimitive>(primRevInvariant)));
     // The next element starts directly below this block, using the full trBlockH including its 6.2
     // mm floor.
     curY.contents = outlineAbsBottom;

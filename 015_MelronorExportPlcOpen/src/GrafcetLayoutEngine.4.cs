@@ -42,7 +42,7 @@ namespace Melronor.Export.PlcOpen
             const string gateText = "Gate: X40 · NOT(X50+X99+ESTOP) · IEC 60848 Macro Expansion";
             // Precondition: macroChartsToRender must be non-empty, because Head is read before the
             // loop to title the first sheet.
-            int sheetIdx = StartDraftSheet(canvasX0, canvasX1, headerY0, canvasW, draftSheets, macroChartsToRender.Head.chartIdValue, expansionTitle, gateText);
+            int sheetIdx = openBannerSheet(canvasX0, canvasX1, headerY0, canvasW, draftSheets, macroChartsToRender.Head.chartIdValue, expansionTitle, gateText);
 
             // Every column starts 1.6 mm below the canvas top. This matches the reset used when a
             // continuation sheet starts.
@@ -77,7 +77,7 @@ namespace Melronor.Export.PlcOpen
                     else
                         title = $"{expansionTitle} (cont.)";
                     
-                    sheetIdx = StartDraftSheet(canvasX0, canvasX1, headerY0, canvasW, draftSheets, m.chartIdValue, title, gateText);
+                    sheetIdx = openBannerSheet(canvasX0, canvasX1, headerY0, canvasW, draftSheets, m.chartIdValue, title, gateText);
                     for (int k = 0; k <= macroCols - 1; k++) {
                         colYs[k] = canvasY0 + 1.6;
                     }
@@ -97,7 +97,7 @@ namespace Melronor.Export.PlcOpen
 
                 // This records that the chart appears on the sheet currently in use, which may be
                 // a newly started continuation sheet.
-                RegisterSheetChart(draftSheets, sheetIdx, m.chartIdValue);
+                ensureChartOnSheet(draftSheets, sheetIdx, m.chartIdValue);
 
                 FSharpOption<GrafcetStep> entryStep = ListModule.TryFind<GrafcetStep>(MacroEntryStepPredicate.Instance, m.stepsValue);
                 FSharpOption<GrafcetStep> exitStep = ListModule.TryFind<GrafcetStep>(MacroExitStepPredicate.Instance, m.stepsValue);

@@ -26,34 +26,34 @@ public static partial class GrafcetLayoutEngine {
       // through to the English text.
       if (string.Equals(lang, "ko")) {
         format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, U, string, string, Tuple<string, string>>("%s · %s 완료감지"));
-        return FSharpFunc<string, string>.InvokeFast<string>(new CurriedStringFactory(format), row.systemNameValue, shortName);
+        return FSharpFunc<string, string>.InvokeFast<string>(new StringForwarderFactory(format), row.systemNameValue, shortName);
       }
       if (string.Equals(lang, "de")) {
         format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, U, string, string, Tuple<string, string>>("%s · %s Rückmeldung"));
-        return FSharpFunc<string, string>.InvokeFast<string>(new CurriedStringBinder(format), row.systemNameValue, shortName);
+        return FSharpFunc<string, string>.InvokeFast<string>(new StringForwarderFactory(format), row.systemNameValue, shortName);
       }
       if (string.Equals(lang, "ja")) {
         format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, U, string, string, Tuple<string, string>>("%s · %s 完了検知"));
-        return FSharpFunc<string, string>.InvokeFast<string>(new CurriedStringChainer(format), row.systemNameValue, shortName);
+        return FSharpFunc<string, string>.InvokeFast<string>(new StringForwarderFactory(format), row.systemNameValue, shortName);
       }
       // English is the fallback for every code other than ko, de and ja, including null.
       format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, U, string, string, Tuple<string, string>>("%s · %s Done"));
-      return FSharpFunc<string, string>.InvokeFast<string>(new CurriedStringCombiner(format), row.systemNameValue, shortName);
+      return FSharpFunc<string, string>.InvokeFast<string>(new StringForwarderFactory(format), row.systemNameValue, shortName);
     }
     if (string.Equals(lang, "ko")) {
       format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, U, string, string, Tuple<string, string>>("%s · %s 구동출력"));
-      return FSharpFunc<string, string>.InvokeFast<string>(new CurriedStringSplitter(format), row.systemNameValue, shortName);
+      return FSharpFunc<string, string>.InvokeFast<string>(new StringForwarderFactory(format), row.systemNameValue, shortName);
     }
     if (string.Equals(lang, "de")) {
       format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, U, string, string, Tuple<string, string>>("%s · %s Antrieb"));
-      return FSharpFunc<string, string>.InvokeFast<string>(new CurriedStringJoiner(format), row.systemNameValue, shortName);
+      return FSharpFunc<string, string>.InvokeFast<string>(new StringForwarderFactory(format), row.systemNameValue, shortName);
     }
     if (string.Equals(lang, "ja")) {
       format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, U, string, string, Tuple<string, string>>("%s · %s 駆動出力"));
-      return FSharpFunc<string, string>.InvokeFast<string>(new CurriedStringMapper(format), row.systemNameValue, shortName);
+      return FSharpFunc<string, string>.InvokeFast<string>(new StringForwarderFactory(format), row.systemNameValue, shortName);
     }
     format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, U, string, string, Tuple<string, string>>("%s · %s Drive"));
-    return FSharpFunc<string, string>.InvokeFast<string>(new CurriedStringPairer(format), row.systemNameValue, shortName);
+    return FSharpFunc<string, string>.InvokeFast<string>(new StringForwarderFactory(format), row.systemNameValue, shortName);
   }
   /// <summary>
   /// Same layout as the passive label, but the suffix only marks direction, e.g. "S1 · Cyl (IN)" or
@@ -68,33 +68,33 @@ public static partial class GrafcetLayoutEngine {
     if (isInput) {
       if (string.Equals(lang, "ko")) {
         format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, U, string, string, Tuple<string, string>>("%s · %s (입력)"));
-        return FSharpFunc<string, string>.InvokeFast<string>(new CurriedStringStarter(format), row.systemNameValue, shortName);
+        return FSharpFunc<string, string>.InvokeFast<string>(new StringForwarderFactory(format), row.systemNameValue, shortName);
       }
       if (string.Equals(lang, "de")) {
         format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, U, string, string, Tuple<string, string>>("%s · %s (EING)"));
-        return FSharpFunc<string, string>.InvokeFast<string>(new CurriedStringOpener(format), row.systemNameValue, shortName);
+        return FSharpFunc<string, string>.InvokeFast<string>(new StringForwarderFactory(format), row.systemNameValue, shortName);
       }
       if (string.Equals(lang, "ja")) {
         format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, U, string, string, Tuple<string, string>>("%s · %s (入力)"));
-        return FSharpFunc<string, string>.InvokeFast<string>(new CurriedStringSeeder(format), row.systemNameValue, shortName);
+        return FSharpFunc<string, string>.InvokeFast<string>(new StringForwarderFactory(format), row.systemNameValue, shortName);
       }
       format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, U, string, string, Tuple<string, string>>("%s · %s (IN)"));
-      return FSharpFunc<string, string>.InvokeFast<string>(new CurriedStringLifter(format), row.systemNameValue, shortName);
+      return FSharpFunc<string, string>.InvokeFast<string>(new StringForwarderFactory(format), row.systemNameValue, shortName);
     }
     if (string.Equals(lang, "ko")) {
       format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, U, string, string, Tuple<string, string>>("%s · %s (출력)"));
-      return FSharpFunc<string, string>.InvokeFast<string>(new CurriedStringGate(format), row.systemNameValue, shortName);
+      return FSharpFunc<string, string>.InvokeFast<string>(new StringForwarderFactory(format), row.systemNameValue, shortName);
     }
     if (string.Equals(lang, "de")) {
       format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, U, string, string, Tuple<string, string>>("%s · %s (AUSG)"));
-      return FSharpFunc<string, string>.InvokeFast<string>(new CurriedStringPort(format), row.systemNameValue, shortName);
+      return FSharpFunc<string, string>.InvokeFast<string>(new StringForwarderFactory(format), row.systemNameValue, shortName);
     }
     if (string.Equals(lang, "ja")) {
       format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, U, string, string, Tuple<string, string>>("%s · %s (出力)"));
-      return FSharpFunc<string, string>.InvokeFast<string>(new CurriedStringRouter(format), row.systemNameValue, shortName);
+      return FSharpFunc<string, string>.InvokeFast<string>(new StringForwarderFactory(format), row.systemNameValue, shortName);
     }
     format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, U, string, string, Tuple<string, string>>("%s · %s (OUT)"));
-    return FSharpFunc<string, string>.InvokeFast<string>(new CurriedStringLoader(format), row.systemNameValue, shortName);
+    return FSharpFunc<string, string>.InvokeFast<string>(new StringForwarderFactory(format), row.systemNameValue, shortName);
   }
   /// <summary>
   /// Returns an empty list when boundRows is empty or holds no row of this direction's kinds.

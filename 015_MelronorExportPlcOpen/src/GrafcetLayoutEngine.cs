@@ -336,7 +336,7 @@ namespace Melronor.Export.PlcOpen
 
     internal static bool isTrivialLoopStep(GrafcetPartialChart c, GrafcetStep st)
     {
-      if (ListModule.ForAll<GrafcetAction>(ActionValidator.ActionWithoutReferenceTestInstance, st.actions) && (ListModule.ForAll<string>(NotNominalCommentTest.NotNominalCommentTestInstance, st.quotedComments) && ListModule.Exists<GrafcetTransition>(new StepLoopTransitionMatcher(st), c.transitionsValue)))
+      if (ListModule.ForAll<GrafcetAction>(ActionValidator.ActionWithoutReferenceTestInstance, st.actions) && (ListModule.ForAll<string>(GrafcetDisplayNotation.IsNotNominalNote.Instance, st.quotedComments) && ListModule.Exists<GrafcetTransition>(new StepLoopTransitionMatcher(st), c.transitionsValue)))
         return ListModule.ForAll<GrafcetTransition>(new StepExitTransitionMatcher(st), c.transitionsValue);
       else
         return false;

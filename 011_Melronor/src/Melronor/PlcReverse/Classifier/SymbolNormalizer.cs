@@ -47,6 +47,27 @@ namespace Melronor.PlcReverse.Classifier
         internal static Regex rxLsMultiUs => DevicePatterns.LsMultiUnderscorePattern;
 
         /// <summary>
+        /// A symbol made from an LS comment: characters other than letters (Hangul included),
+        /// digits and '_' become '_', runs of '_' collapse, edge '_' go, and "_" + address is
+        /// appended so two equal comments stay apart. A comment with nothing usable gives the
+        /// address.
+        /// </summary>
+        internal static string lsCommentToSymbol(string comment, string addr)
+        {
+            char[] chars = (comment ?? "").Trim().ToCharArray();
+            for (int i = 0; i < chars.Length; i++)
+            {
+                if (!char.IsLetterOrDigit(chars[i]) && chars[i] != '_')
+                    chars[i] = '_';
+            }
+            string body = rxLsMultiUs.Replace(new string(chars), "_").Trim('_');
+            string a = (addr ?? "").Trim();
+            if (body.Length == 0)
+                return a;
+            return a.Length == 0 ? body : body + "_" + a;
+        }
+
+        /// <summary>
         /// Extracts the station identifier from a bit name. Three patterns are
         /// tried in order: the vendor station prefix, the CTR_RACK form, then
         /// the Korean <c>#digits</c> form. A leading lower-case letter is

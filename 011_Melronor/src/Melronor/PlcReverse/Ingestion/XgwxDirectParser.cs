@@ -283,7 +283,7 @@ public static partial class XgwxDirectParser
     {
       if (i + 4 <= record.Length && record[i] == byte.MaxValue && record[i + 1] == 254 && record[i + 2] == byte.MaxValue)
       {
-        var fSharpOption = readCArchiveUnicodeString(record, i);
+        var fSharpOption = readCArchiveUnicodeStringBounded(record, i, record.Length);
         if ((object)fSharpOption != null)
         {
           var value = fSharpOption.Value;
@@ -299,7 +299,7 @@ public static partial class XgwxDirectParser
       }
       else
       {
-        var num = findMarker(record, i);
+        var num = findMarkerRange(record, i, record.Length);
         var num2 = num >= 0 ? num : record.Length;
         var from = Math.Max(i, 0);
         var to = Math.Min(num2 - 1, record.Length - 1);

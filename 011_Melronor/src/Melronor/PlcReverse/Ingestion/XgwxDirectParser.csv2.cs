@@ -483,13 +483,13 @@ namespace Melronor.PlcReverse.Ingestion {
                     if (b.Tag == CoilCondition.Tags.AlwaysFalse) {
                         return CoilCondition.AlwaysFalse;
                     }
-                    return capConditionAst(false, b);
+                    return Melronor.PlcReverse.Adapter.LsIlToIrRung.capConditionAst(false, b);
             }
             switch (b.Tag) {
                 case CoilCondition.Tags.AlwaysFalse:
                     return CoilCondition.AlwaysFalse;
                 case CoilCondition.Tags.AlwaysTrue:
-                    return capConditionAst(false, a);
+                    return Melronor.PlcReverse.Adapter.LsIlToIrRung.capConditionAst(false, a);
             }
             List<CoilCondition> list = new List<CoilCondition>();
             HashSet<CoilCondition> seen = new HashSet<CoilCondition>();
@@ -510,10 +510,10 @@ namespace Melronor.PlcReverse.Ingestion {
                 return CoilCondition.AlwaysTrue;
             }
             if (list.Count == 1) {
-                return capConditionAst(false, CoilConditionModule.simplify(list[0]));
+                return Melronor.PlcReverse.Adapter.LsIlToIrRung.capConditionAst(false, CoilConditionModule.simplify(list[0]));
             }
             CoilCondition[] operands = list.ToArray();
-            return capConditionAst(false, CoilConditionModule.simplify(CoilCondition.NewAnd(operands)));
+            return Melronor.PlcReverse.Adapter.LsIlToIrRung.capConditionAst(false, CoilConditionModule.simplify(CoilCondition.NewAnd(operands)));
         }
 
         /// <summary>

@@ -346,10 +346,10 @@ public static partial class XgwxDirectParser
     // num1 is set to -1 when no further marker exists, which ends the scan.
     while (num1 >= 0 && num1 < raw.Length)
     {
-      int num2 = XgwxDirectParser.findMarker(raw, num1);
+      int num2 = XgwxDirectParser.findMarkerRange(raw, num1, raw.Length);
       if (num2 < 0)
         num1 = -1;
-      else if (!(XgwxDirectParser.readCArchiveUnicodeString(raw, num2) is FSharpOption<Tuple<string, int>> noneValueIfNone1))
+      else if (!(XgwxDirectParser.readCArchiveUnicodeStringBounded(raw, num2, raw.Length) is FSharpOption<Tuple<string, int>> noneValueIfNone1))
       {
         // When no string can be read at a marker, scanning resumes three bytes further so the same
         // marker is not found again.
@@ -360,7 +360,7 @@ public static partial class XgwxDirectParser
         FSharpOption<Tuple<string, int>> fsharpOption = noneValueIfNone1;
         string str = fsharpOption.Value.Item1;
         int item2 = fsharpOption.Value.Item2;
-        FSharpOption<Tuple<byte, int, int>> noneValueIfNone2 = XgwxDirectParser.tryExtractGridHeader(raw, num2);
+        FSharpOption<Tuple<byte, int, int>> noneValueIfNone2 = (num2 >= 15 ? XgwxDirectParser.TryReadRecordHeader(raw, num2, null) : null);
         if (noneValueIfNone2 != null)
         {
           FSharpOption<Tuple<byte, int, int>> fsharpOption1 = noneValueIfNone2;
