@@ -41,6 +41,40 @@ public static partial class AasType2Model {
     internal AidElementFactory(string aidId) {
       this.aidId = aidId;
     }
+    /// <summary>
+    /// Relates the binding's interface-description property (first) to its port in the
+    /// IoPortBindings list of the sequence submodel (second).
+    /// </summary>
+    public override AasElementNode Invoke(int i, Tuple<IoBindingEntry, string, int> tupledArg) {
+      IoBindingEntry b = tupledArg.Item1;
+      string seqSmId = tupledArg.Item2;
+      int portIdx = tupledArg.Item3;
+      FSharpList<Tuple<string, string>> firstKeys = ListModule.OfArray(new[] {
+        Tuple.Create("Submodel", aidId),
+        Tuple.Create("SubmodelElementCollection", "Interface_OpcUaPlc"),
+        Tuple.Create("SubmodelElementCollection", "InteractionMetadata"),
+        Tuple.Create("SubmodelElementCollection", "properties"),
+        Tuple.Create("SubmodelElementCollection", AasType2Model.makeScopedIdShort("Port", b.QualifiedId))
+      });
+      FSharpList<Tuple<string, string>> secondKeys = ListModule.OfArray(new[] {
+        Tuple.Create("Submodel", seqSmId),
+        Tuple.Create("SubmodelElementList", "IoPortBindings"),
+        Tuple.Create("SubmodelElementCollection", portIdx.ToString(System.Globalization.CultureInfo.InvariantCulture))
+      });
+      return AasElementNode.NewAasRel("Rel_" + i.ToString(System.Globalization.CultureInfo.InvariantCulture), FSharpOption<string>.Some(b.QualifiedId), FSharpOption<string>.Some("https://admin-shell.io/idta/AssetInterfacesMappingConfiguration/1/0/MappingSourceSinkRelation"), firstKeys, secondKeys);
+    }
+  }
+  /// <summary>
+  /// The WoT data type of a binding's port: the (type, address) pairs of the scoped observes and
+  /// variables the binding stands for, plus the binding's own addresses, resolved by
+  /// ResolveTypeFromPairs; "boolean" when none of them names a kind.
+  /// </summary>
+  internal static string resolveAidWoTDataType(ControlProjectIr ir, IrSystemIndex irIdx, IoBindingEntry b) {
+    FSharpList<Tuple<string, string>> observePairs = ListModule.Map(FuncConvert.FromFunc<IrScopedObserve, Tuple<string, string>>(o => Tuple.Create(o.Declaration.TypeName, Operators.DefaultArg(o.Declaration.AddressOpt, ""))), ListModule.Filter(new ScopedObserveBindingMatch(b), ir.Observes));
+    FSharpList<Tuple<string, string>> variablePairs = ListModule.Map(FuncConvert.FromFunc<IrScopedVariable, Tuple<string, string>>(v => Tuple.Create(v.Declaration.TypeName, Operators.DefaultArg(v.Declaration.AddressOpt, ""))), ListModule.Filter(new ScopedVariableBindingMatch(b), ir.Variables));
+    FSharpList<Tuple<string, string>> addressPairs = ListModule.OfArray(new[] { Tuple.Create("", b.SensorInputAddress), Tuple.Create("", b.ActuatorOutputAddress) });
+    FSharpOption<string> kind = ResolveTypeFromPairs(Operators.op_Append(observePairs, Operators.op_Append(variablePairs, addressPairs)));
+    return (object)kind != null ? kind.Value : "boolean";
   }
   /// <summary>
   /// Pairs a binding with its port coordinate from portCoordByQualifiedId, or gives None when the

@@ -261,7 +261,7 @@ public static partial class GrafcetDisplayNotation {
         FSharpOption<string> textOpt = act.text;
         if ((textOpt != null) && !string.IsNullOrWhiteSpace(textOpt.Value)) {
           FSharpFunc<string, FSharpFunc<string, string>> format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s (%s)"));
-          name = FSharpFunc<string, string>.InvokeFast(new GrafcetDisplayNotation.StringCurryStage(format), stem, textOpt.Value);
+          name = FSharpFunc<string, string>.InvokeFast(new GrafcetDisplayNotation.CurriedStringMapper(format), stem, textOpt.Value);
         } else {
           name = stem;
         }
@@ -274,8 +274,23 @@ public static partial class GrafcetDisplayNotation {
     return FSharpOption<GrafcetAction>.Some(new GrafcetAction(act.actionId, act.stepId, act.action, act.note, act.text, null));
   }
 
+  /// <summary>
+  /// Rewrites every "(Step n)" reference in a note through StepNumberFormatter.
+  /// </summary>
+  internal static string rewriteStepRefsInText(string text) {
+    return System.Text.RegularExpressions.Regex.Replace(text, @"\(Step (\d+)\)", new System.Text.RegularExpressions.MatchEvaluator(StepNumberFormatter.Invoke));
+  }
+
+  /// <summary>
+  /// The stem of a GOING step: its display label without the 4-character " · G" suffix, as
+  /// FormatStepDisplayName shows it.
+  /// </summary>
+  internal static string goingStepStem(GrafcetStep goingStep) {
+    return goingStep.displayLabel.EndsWith(" · G", StringComparison.Ordinal) ? goingStep.displayLabel.Substring(0, goingStep.displayLabel.Length - 4) : goingStep.displayLabel;
+  }
+
   internal static FSharpList<GrafcetAction> GetGoingStepActions(GrafcetStep goingStep) {
-    string stem = azh(goingStep);
+    string stem = goingStepStem(goingStep);
     return ListModule.Choose<GrafcetAction, GrafcetAction>(new GrafcetDisplayNotation.StepActionFilter(stem), goingStep.actions);
   }
 

@@ -19,6 +19,15 @@ namespace Melronor.Export.PlcOpen
     public static partial class GrafcetLayoutEngine
     {
 
+        /// <summary>
+        /// Left edge of the current column: columns are colWidthMm wide with a 7.5 mm gutter, the
+        /// same pitch closeSegmentFrame uses for its frame.
+        /// </summary>
+        internal static double columnX(double canvasX0, double colWidthMm, FSharpRef<int> curCol, Unit unitVar0)
+        {
+            return canvasX0 + curCol.contents * (colWidthMm + 7.5);
+        }
+
         internal static void AddSubChartHeader(
             string lang,
             double canvasX0,

@@ -108,7 +108,7 @@ public static partial class GrafcetLayoutEngine
                                    !topology.Equals(GrafcetTransitionTopology.SimultaneousJoin) &&
                                    !forkNudge &&
                                    !tr.FromSteps.IsEmpty &&
-                                   ListModule.ForAll<string>(new GrafcetLayoutEngine.ParallelMacroStepKeyTest(parallelMacroStepToGoing), tr.FromSteps);
+                                   ListModule.ForAll<string>(new GrafcetLayoutEngine.MacroStepGoingKeyTest(parallelMacroStepToGoing), tr.FromSteps);
 
         double baseNeedMm;
         switch (topology.Tag)

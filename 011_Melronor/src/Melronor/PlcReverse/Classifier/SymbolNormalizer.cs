@@ -294,6 +294,22 @@ namespace Melronor.PlcReverse.Classifier
         }
 
         /// <summary>
+        /// A short identifier for the parts taken together: "c_" and the first four bytes of the
+        /// SHA-256 of the parts joined by '|' (UTF-8), as lower-case hex. The same parts always
+        /// give the same id; it holds only letters, digits and '_'.
+        /// </summary>
+        public static string toSafeId(string[] parts)
+        {
+            byte[] hash = System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(string.Join("|", parts)));
+            return string.Create(10, hash, (span, b) =>
+            {
+                span[0] = 'c';
+                span[1] = '_';
+                HexEncoder.Invoke(span.Slice(2), b);
+            });
+        }
+
+        /// <summary>
         /// Writes the first four bytes as eight lower-case hex characters.
         /// </summary>
         internal static class HexEncoder

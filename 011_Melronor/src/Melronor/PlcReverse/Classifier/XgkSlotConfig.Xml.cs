@@ -10,6 +10,21 @@ namespace Melronor.PlcReverse.Classifier
 {
     public static partial class XgkSlotConfig
     {
+        internal static readonly Regex rxLsDigitalModel = new Regex(@"XG[IQH]-[A-Z]+(\d+)", RegexOptions.Compiled);
+
+        /// Point count of an LS digital I/O model from its code: the last digit of the number
+        /// after the series letters is the point count in eights (1, 2, 4, 8 -> 8, 16, 32, 64),
+        /// e.g. XGQ-TR4A 32, XGQ-RY2A 16, XGH-DT4A 32. None for other names.
+        internal static FSharpOption<int> tryLookupCatalog(string upperName)
+        {
+            Match m = rxLsDigitalModel.Match(upperName);
+            if (!m.Success)
+                return null;
+            string digits = m.Groups[1].Value;
+            int d = digits[digits.Length - 1] - '0';
+            return d == 1 || d == 2 || d == 4 || d == 8 ? FSharpOption<int>.Some(d * 8) : null;
+        }
+
         /// "Output"/"Mixed" (any case) to their direction; anything else is Input.
         internal static Direction parseDirection(string s)
         {

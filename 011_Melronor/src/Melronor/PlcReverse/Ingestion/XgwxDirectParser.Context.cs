@@ -95,7 +95,7 @@ public static partial class XgwxDirectParser {
     internal static Tuple<XDocument, string, bool, FSharpOption<FSharpList<NormalizedTag>>, Dictionary<ValueTuple<int, int>, XgwxModuleParser.ModuleInfo>, FSharpList<XgkSlotConfig.Slot>, int> LoadProjectContext(List<string> warnings, string xml, Unit unitVar) {
         XDocument doc = XDocument.Parse(xml);
         string plcType = "";
-        foreach (XElement cfg in doc.Descendants().Where(e => e.Name.LocalName == "Configuration")) {
+        foreach (XElement cfg in SeqModule.Filter<XElement>(IsConfigurationElement.Instance, doc.Descendants())) {
             XAttribute typeAttr = cfg.Attributes().FirstOrDefault(a => a.Name.LocalName == "Type" || a.Name.LocalName == "PLCType" || a.Name.LocalName == "CPUType");
             if (typeAttr != null && !string.IsNullOrWhiteSpace(typeAttr.Value)) {
                 plcType = typeAttr.Value.Trim();
