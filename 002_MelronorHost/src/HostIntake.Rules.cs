@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json.Nodes;
@@ -106,5 +107,33 @@ public static partial class HostIntake
             if (!kinds.Contains(k)) kinds.Add(k);
         }
         return FSharpResult<FSharpList<string>, JsonObject>.NewOk(SeqModule.ToList(kinds));
+    }
+
+    /// <summary>Row of a table from its (index, object) pair, as rowsOf maps the table.</summary>
+    [Serializable]
+    internal sealed class RowFactory : FSharpFunc<Tuple<int, JsonObject>, Row>
+    {
+        public string table;
+
+        internal RowFactory(string table) { this.table = table; }
+
+        public override Row Invoke(Tuple<int, JsonObject> t) => HostIntake.rowOf(table, t.Item1, t.Item2);
+    }
+
+    /// <summary>Schema issues with code S106 are kept apart from the per-table grouping.</summary>
+    [Serializable]
+    internal sealed class IsS106Predicate : FSharpFunc<SchemaIssue, bool>
+    {
+        public override bool Invoke(SchemaIssue i) => string.Equals(i.IssueCode, "S106");
+
+        internal static readonly IsS106Predicate Instance = new IsS106Predicate();
+    }
+
+    [Serializable]
+    internal sealed class NotS106Predicate : FSharpFunc<SchemaIssue, bool>
+    {
+        public override bool Invoke(SchemaIssue i) => !string.Equals(i.IssueCode, "S106");
+
+        internal static readonly NotS106Predicate Instance = new NotS106Predicate();
     }
 }

@@ -267,7 +267,7 @@ public static partial class AasxPackageEngine
             global::System.Tuple<global::Melronor.Core.SdfDocument, global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Core.Diagnostic>> analysisPack = global::Melronor.Core.CoreEngine.parseAndAnalyzeDs2(ds2SourceCode);
             global::Melronor.Core.SdfDocument doc = analysisPack.Item1;
             global::Microsoft.FSharp.Collections.FSharpList<global::Melronor.Core.Diagnostic> diagnostics = analysisPack.Item2;
-            bool isFatal = global::Microsoft.FSharp.Collections.ListModule.Exists<global::Melronor.Core.Diagnostic>(ErrorDiagnosticPredicate2.Instance, diagnostics);
+            bool isFatal = global::Microsoft.FSharp.Collections.ListModule.Exists<global::Melronor.Core.Diagnostic>(ErrorDiagnosticPredicate.Instance, diagnostics);
             // Checked against the raw input, not the migrated text, so sources that started as v1
             // get the stricter system check below.
             bool isSourceV1 = raw.TrimStart().StartsWith("ds2 v1", StringComparison.OrdinalIgnoreCase);

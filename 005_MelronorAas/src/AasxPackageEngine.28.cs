@@ -160,6 +160,51 @@ namespace Melronor.Aas {
        }
     }
 
+    /// <summary>
+    /// A twin binding (targetJoint, bindingMode, object) that drives joint jid with a mode other
+    /// than a scale mode.
+    /// </summary>
+    [global::System.Serializable]
+    internal sealed class NonScaleEntryPredicate : FSharpFunc<Tuple<string, string, JsonObject>, bool> {
+       public string jid;
+       internal NonScaleEntryPredicate(string jid) {
+          this.jid = jid;
+       }
+       public override bool Invoke(Tuple<string, string, JsonObject> entry) {
+          return JointIdMatcher.Matches(this.jid, entry.Item1) && entry.Item2.IndexOf("Scale", global::System.StringComparison.OrdinalIgnoreCase) < 0;
+       }
+    }
+
+    /// <summary>
+    /// A twin binding whose target joint is jid, with or without the "Joint_" prefix.
+    /// </summary>
+    [global::System.Serializable]
+    internal sealed class JointIdMatcher : FSharpFunc<Tuple<string, string, JsonObject>, bool> {
+       public string jid;
+       internal JointIdMatcher(string jid) {
+          this.jid = jid;
+       }
+       internal static bool Matches(string jid, string target) {
+          return target.Equals(jid, global::System.StringComparison.OrdinalIgnoreCase) || target.Equals("Joint_" + jid, global::System.StringComparison.OrdinalIgnoreCase);
+       }
+       public override bool Invoke(Tuple<string, string, JsonObject> entry) {
+          return Matches(this.jid, entry.Item1);
+       }
+    }
+
+    /// <summary>
+    /// The limit work names of a parsed joint spec, as MinMaxInitialNamesFactory gives them.
+    /// </summary>
+    [global::System.Serializable]
+    internal sealed class LimitNameGenerator : OptimizedClosures.FSharpFunc<int, Tuple<string, string, string, double, double, double, JsonObject, Tuple<FSharpOption<JsonObject>>>, FSharpList<string>> {
+       internal static readonly LimitNameGenerator Instance = new LimitNameGenerator();
+       internal LimitNameGenerator() {
+       }
+       public override FSharpList<string> Invoke(int idx, Tuple<string, string, string, double, double, double, JsonObject, Tuple<FSharpOption<JsonObject>>> spec) {
+          return MinMaxInitialNamesFactory.Instance.Invoke(idx, new Tuple<string, string, string, double, double, double>(spec.Item1, spec.Item2, spec.Item3, spec.Item4, spec.Item5, spec.Item6));
+       }
+    }
+
     [global::System.Serializable]
     internal sealed class MinMaxInitialNamesFactory : OptimizedClosures.FSharpFunc<int, Tuple<string, string, string, double, double, double>, FSharpList<string>> {
        internal static readonly MinMaxInitialNamesFactory Instance = new MinMaxInitialNamesFactory();

@@ -45,6 +45,66 @@ public static partial class AasxPackageEngine
     }
 
     /// <summary>
+    /// Folds a Lib3D preview project (only Reference, Preview and JointN systems) into one
+    /// equipment library system: one joint per JointN system, its limits from the twin binding's
+    /// "joints" entry of the same id, and a motion binding per joint limit in the twin binding.
+    /// </summary>
+    internal static FSharpOption<Tuple<string, FSharpOption<string>>> ecv(FSharpOption<string> twinBindingJsonOpt, string local, SdfDocument anal, Unit unitVar) {
+        string projectName = anal.Project.Name;
+        string cleanId = projectName.Substring("Lib3D_".Length).Trim();
+        if (string.IsNullOrWhiteSpace(cleanId)) cleanId = "equipment";
+        string sysIdent = ToPascalIdentifier(cleanId, 1);
+        System.Text.Json.Nodes.JsonObject twinObj = null;
+        if (twinBindingJsonOpt != null && !string.IsNullOrWhiteSpace(twinBindingJsonOpt.Value)) {
+            try { twinObj = System.Text.Json.Nodes.JsonNode.Parse(twinBindingJsonOpt.Value) as System.Text.Json.Nodes.JsonObject; } catch (Exception) { twinObj = null; }
+        }
+        if (twinObj == null) {
+            twinObj = new System.Text.Json.Nodes.JsonObject();
+            twinObj["schema"] = "melronor-twin-binding/1";
+        }
+        // Twin bindings as (targetJoint, bindingMode, object), the list ParseJointSpec matches joints in.
+        var bindingsById = new System.Collections.Generic.List<Tuple<string, string, System.Text.Json.Nodes.JsonObject>>();
+        if (twinObj["bindings"] is System.Text.Json.Nodes.JsonArray bindingsArr) {
+            foreach (var node in bindingsArr) {
+                if (node is System.Text.Json.Nodes.JsonObject bo) {
+                    bindingsById.Add(new Tuple<string, string, System.Text.Json.Nodes.JsonObject>(GetJsonStringValue(bo, "targetJoint").Trim(), GetJsonStringValue(bo, "bindingMode").Trim(), bo));
+                }
+            }
+        }
+        var jointSpecs = new System.Collections.Generic.List<Tuple<string, string, string, double, double, double, System.Text.Json.Nodes.JsonObject, Tuple<FSharpOption<System.Text.Json.Nodes.JsonObject>>>>();
+        foreach (SystemDecl sys in anal.Project.Systems) {
+            if (!Regex.IsMatch(sys.Name, "^Joint\\d+$", RegexOptions.IgnoreCase)) continue;
+            System.Text.Json.Nodes.JsonObject jointJo = new System.Text.Json.Nodes.JsonObject();
+            if (twinObj["joints"] is System.Text.Json.Nodes.JsonArray jointsArr) {
+                foreach (var node in jointsArr) {
+                    if (node is System.Text.Json.Nodes.JsonObject jo) {
+                        string jid = GetJsonStringValue(jo, "id").Trim();
+                        if (jid.Equals(sys.Name, StringComparison.OrdinalIgnoreCase) || jid.Equals("Joint_" + sys.Name, StringComparison.OrdinalIgnoreCase)) { jointJo = jo; break; }
+                    }
+                }
+            }
+            jointSpecs.Add(ParseJointSpec(ListModule.OfSeq(bindingsById), jointJo, sys.Name, null).Value);
+        }
+        FSharpList<Tuple<string, string, string, double, double, double, System.Text.Json.Nodes.JsonObject, Tuple<FSharpOption<System.Text.Json.Nodes.JsonObject>>>> specs = ListModule.OfSeq(jointSpecs);
+        string source = BuildEquipmentLibrarySource(cleanId, cleanId, sysIdent, specs, null);
+        // Joint ids are claimed once each; a repeat gets a numeric suffix.
+        var claimed = new System.Collections.Generic.HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        FSharpFunc<string, string> claimJointId = FuncConvert.FromFunc<string, string>(id => {
+            string candidate = id;
+            for (int n = 2; !claimed.Add(candidate); n++) candidate = id + "_" + n.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            return candidate;
+        });
+        var motionBindings = new System.Text.Json.Nodes.JsonArray();
+        for (int idx = 0; idx < jointSpecs.Count; idx++) {
+            var spec = jointSpecs[idx];
+            AddMotionBindings(motionBindings, claimJointId, idx, spec.Item1, spec.Item4, spec.Item5, spec.Item6, null);
+        }
+        twinObj["boundSystem"] = sysIdent;
+        twinObj["motionBindings"] = motionBindings;
+        return FSharpOption<Tuple<string, FSharpOption<string>>>.Some(new Tuple<string, FSharpOption<string>>(source, FSharpOption<string>.Some(TwinBinding.toCanonicalJsonString(twinObj))));
+    }
+
+    /// <summary>
     /// The hook lives in shared static data, so it is process-wide. Every caller of this engine
     /// sees the same provider.
     /// </summary>

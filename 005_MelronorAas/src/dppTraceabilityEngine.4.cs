@@ -155,6 +155,14 @@ public static partial class DppTraceabilityEngine
     }
 
     /// <summary>
+    /// Percent-encodes one identity segment (RFC 3986), so '/', ':' and spaces in a regime or
+    /// product key cannot add URL path or URN segments. Null gives "".
+    /// </summary>
+    internal static string encodeIdentitySegment(string raw) {
+      return Uri.EscapeDataString(raw ?? "");
+    }
+
+    /// <summary>
     /// Regime and product key are encoded as path segments; base URL and project segment are
     /// inserted as given.
     /// </summary>

@@ -217,7 +217,7 @@ public static partial class ArtifactScanLd
         switch (upper)
         {
             case "BOOL":
-                if (v.IsBoolValue)
+                if (v.IsBooleanValue)
                     return;
                 break;
             case "INT":

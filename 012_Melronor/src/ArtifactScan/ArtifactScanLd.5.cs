@@ -105,9 +105,9 @@ namespace Melronor.ArtifactScan {
                 string expr = pin._exprText;
                 // A literal is taken as the pin value without a symbol lookup and without a
                 // recorded read. Only a variable lookup is counted as an operand read.
-                FSharpOption<ScalarValue> parsed = tryParseInVarLiteral(expr);
+                FSharpOption<Tuple<string, ScalarValue>> parsed = tryParseInVarLiteralTyped(expr);
                 if (parsed != null) {
-                  ScalarValue literal = parsed.Value;
+                  ScalarValue literal = parsed.Value.Item2;
                   if (isTopLevel != false) {
                     preOperands[localId] = literal;
                   }

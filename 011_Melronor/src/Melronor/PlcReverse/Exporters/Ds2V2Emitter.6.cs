@@ -329,7 +329,7 @@ namespace Melronor.PlcReverse.Exporters
             /// </summary>
             public override bool Invoke(Ds2CsvEmitter.CsvRow r)
             {
-                return !string.Equals(r.cap, "-");
+                return !string.Equals(r.rowApi, "-");
             }
 
             internal static readonly CsvRowCapPresentFilter Instance = new CsvRowCapPresentFilter();

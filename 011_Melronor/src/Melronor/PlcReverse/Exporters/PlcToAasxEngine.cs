@@ -195,7 +195,7 @@ namespace Melronor.PlcReverse.Exporters
         sb.Append("  system " + deviceName + " {\n    flow Flow {\n");
         // Distinct keeps the first-seen order, so the first two rows' caps become the paired
         // steps. A cap that repeats across rows is declared only once.
-        List<string> liveCaps = rows.Select(r => Ds2V2Emitter.safeIdent("Act", r.cap)).Distinct().ToList();
+        List<string> liveCaps = rows.Select(r => Ds2V2Emitter.safeIdent("Act", r.rowApi)).Distinct().ToList();
         if (liveCaps.Count == 0) {
           sb.Append("      work Do;\n      work Rearm;\n      Do =|> Rearm;\n");
         } else if (liveCaps.Count == 1) {
@@ -230,7 +230,7 @@ namespace Melronor.PlcReverse.Exporters
         List<string> sequence = new List<string>();
         foreach (Ds2CsvEmitter.CsvRow r in rows) {
           rowIdx = rowIdx + 1;
-          string capName = Ds2V2Emitter.safeIdent("Act", r.cap);
+          string capName = Ds2V2Emitter.safeIdent("Act", r.rowApi);
           // The 1-based row index keeps step names unique when the same cap appears on several
           // rows. For example, rows with caps A, B, A give Step_1_Act…, Step_2_Act…, Step_3_Act….
           string stepName = $"Step_{rowIdx}_{capName}";
@@ -273,7 +273,7 @@ namespace Melronor.PlcReverse.Exporters
         // A null FSharpOption is None, and the count is 0.
         return new Tuple<FSharpOption<byte[]>, int>(null, 0);
       }
-      return new Tuple<FSharpOption<byte[]>, int>(FSharpOption<byte[]>.Some(createDeterministicZip(ListModule.OfSeq<Tuple<string, byte[]>>(entries))), entries.Count);
+      return new Tuple<FSharpOption<byte[]>, int>(FSharpOption<byte[]>.Some(AasxPackageEngine.createDeterministicZip(ListModule.OfSeq<Tuple<string, byte[]>>(entries))), entries.Count);
     }
 
     /// Group the CSV rows by device and emit a per-device AASX bundle.
@@ -284,11 +284,11 @@ namespace Melronor.PlcReverse.Exporters
       foreach (Ds2CsvEmitter.CsvRow r in csvRows) {
         // Padding rows with cap "-" and rows with a blank device are skipped. Grouping ignores
         // case, so "A1" and "a1" share one group, keyed by the first spelling seen.
-        if (!string.Equals(r.cap, "-") && !string.IsNullOrWhiteSpace(r.can)) {
+        if (!string.Equals(r.rowApi, "-") && !string.IsNullOrWhiteSpace(r.rowDevice)) {
           List<Ds2CsvEmitter.CsvRow> group;
-          if (!byDevice.TryGetValue(r.can, out group)) {
+          if (!byDevice.TryGetValue(r.rowDevice, out group)) {
             group = new List<Ds2CsvEmitter.CsvRow>();
-            byDevice[r.can] = group;
+            byDevice[r.rowDevice] = group;
           }
           group.Add(r);
         }
