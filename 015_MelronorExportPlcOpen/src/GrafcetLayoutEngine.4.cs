@@ -243,6 +243,23 @@ namespace Melronor.Export.PlcOpen
         }
 
         /// <summary>
+        /// Like TruncateTextToWidth, but the loop stops at 3 characters instead of 2.
+        /// </summary>
+        internal static string TruncateOrDash(double fontSz, double maxW, string txt) {
+            if (string.IsNullOrEmpty(txt)) {
+                return "-";
+            }
+            if (Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(fontSz, txt) <= maxW) {
+                return txt;
+            }
+            int n = txt.Length - 1;
+            while (n > 3 && Melronor.Export.Abstractions.Iso5457Sheet.estimateTextWidthMm(fontSz, txt.Substring(0, n) + "…") > maxW) {
+                n--;
+            }
+            return txt.Substring(0, Math.Max(1, n)) + "…";
+        }
+
+        /// <summary>
         /// Null or empty text becomes "-". Text that already fits is returned unchanged.
         /// </summary>
         internal static string TruncateTextToWidth(double fontSz, double maxW, string txt) {

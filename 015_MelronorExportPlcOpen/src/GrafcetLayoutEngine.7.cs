@@ -23,7 +23,7 @@ namespace Melronor.Export.PlcOpen
       public override bool Invoke(GrafcetTransition t)
       {
         string key = this.Step.stepId;
-        return GrafcetLayoutEngine.ListHasMatch<string>(key, key, t.FromSteps) && ListModule.IsEmpty<string>(t.ToSteps);
+        return GrafcetLayoutEngine.listContainsString<string>(key, key, t.FromSteps) && ListModule.IsEmpty<string>(t.ToSteps);
       }
     }
 
@@ -41,7 +41,7 @@ namespace Melronor.Export.PlcOpen
       public override bool Invoke(GrafcetTransition t)
       {
         string key = this.Step.stepId;
-        return GrafcetLayoutEngine.ListHasMatch<string>(key, key, t.FromSteps);
+        return GrafcetLayoutEngine.listContainsString<string>(key, key, t.FromSteps);
       }
     }
 

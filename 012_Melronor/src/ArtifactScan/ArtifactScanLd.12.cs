@@ -8,19 +8,17 @@ public static partial class ArtifactScanLd
 {
     internal sealed partial class StringPairPartial : FSharpFunc<string, FSharpFunc<string, string>>
     {
+        public FSharpFunc<string, FSharpFunc<string, string>> Inner;
+
         internal StringPairPartial(FSharpFunc<string, FSharpFunc<string, string>> inner)
         {
             Inner = inner;
         }
 
-        /// <summary>
-        /// Unlike the B to H pair stages, this one hands the partial result to StringFuncApplied
-        /// rather than to a StringFuncForward class.
-        /// </summary>
         public override FSharpFunc<string, string> Invoke(string arg)
         {
             FSharpFunc<string, string> applied = Inner.Invoke(arg);
-            return new StringFuncApplied(applied);
+            return new StringFuncForward(applied);
         }
     }
 

@@ -435,7 +435,6 @@ public static partial class ArtifactScanLd
         }
 
         [Serializable]
-        [DebuggerTypeProxy(typeof(LeftRailProxy))]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
         internal class LeftRail : LdElement
         {
@@ -477,7 +476,6 @@ public static partial class ArtifactScanLd
         }
 
         [Serializable]
-        [DebuggerTypeProxy(typeof(RightRailProxy))]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
         internal class RightRail : LdElement
         {

@@ -408,3 +408,45 @@ namespace Melronor.ArtifactScan
     }
   }
 }
+
+namespace Melronor.ArtifactScan
+{
+  public static partial class ArtifactScanLd
+  {
+    /// <summary>
+    /// The rest of ComparePouDef once name, kind, inputs and in-outs tie: outputs, locals,
+    /// externals, connector names, then networks.
+    /// </summary>
+    internal static int kpr(ParsedPouDef @this, ParsedPouDef obj, Unit unitVar0)
+    {
+      return kpt(LanguagePrimitives.GenericComparer, @this, obj, null);
+    }
+
+    internal static int kpt(System.Collections.IComparer comp, ParsedPouDef @this, ParsedPouDef obj, Unit unitVar0)
+    {
+      int num = @this.outputDecls.CompareTo(obj.outputDecls, comp);
+      if (num != 0) return num;
+      num = @this.localDecls.CompareTo(obj.localDecls, comp);
+      if (num != 0) return num;
+      num = @this.externalDecls.CompareTo(obj.externalDecls, comp);
+      if (num != 0) return num;
+      num = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, @this.connectorNameSet, obj.connectorNameSet);
+      if (num != 0) return num;
+      return LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, @this.networkEntries, obj.networkEntries);
+    }
+
+    /// <summary>
+    /// Field-by-field equality after name and kind, with the given comparer.
+    /// </summary>
+    internal static bool PouDefEqualsWithComparer(ParsedPouDef @this, ParsedPouDef obj, System.Collections.IEqualityComparer comp, Unit unitVar0)
+    {
+      return @this.inputDecls.Equals(obj.inputDecls, comp)
+        && @this.inOutDecls.Equals(obj.inOutDecls, comp)
+        && @this.outputDecls.Equals(obj.outputDecls, comp)
+        && @this.localDecls.Equals(obj.localDecls, comp)
+        && @this.externalDecls.Equals(obj.externalDecls, comp)
+        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.connectorNameSet, obj.connectorNameSet)
+        && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, @this.networkEntries, obj.networkEntries);
+    }
+  }
+}

@@ -39,6 +39,19 @@ namespace Melronor.PlcReverse.Classifier
             return FSharpOption<string>.None;
         }
 
+        /// <summary>The words (tryWord) of the given bits, case-insensitive, each once.</summary>
+        internal static HashSet<string> CollectWords(FSharpSet<string> bits)
+        {
+            var words = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            foreach (var b in bits)
+            {
+                var w = tryWord(b);
+                if (w != null)
+                    words.Add(w.Value);
+            }
+            return words;
+        }
+
         /// parts（coil と cond）から bit_kind を割り当てる。
         /// coil 側を Command、cond 側を Observe とし、coil 優勢で重複を解決する。
         public static Dictionary<string, BitKind> classifyWords(FSharpSet<string> coilSet, FSharpSet<string> condSet)

@@ -100,6 +100,35 @@ namespace Melronor.PlcReverse.Exporters
 
 
         /// <summary>
+        /// A vendor error flag: a Melsec error special relay (SM set), or an LS symbol or alias
+        /// ending in _ERR/_LER.
+        /// </summary>
+        internal static bool isVendorErrorFlag(string address, string alias, string symbol)
+        {
+            return (!string.IsNullOrEmpty(address) && melsecErrSmSet.Contains(address.Trim()))
+                || isLsErrSymbol(symbol)
+                || isLsErrSymbol(alias);
+        }
+
+        /// <summary>A Melsec annunciator relay (F0, F12 ...); other vendors have none.</summary>
+        internal static bool isMelsecAnnunciator(string vendor, string address)
+        {
+            return Melronor.PlcReverse.Classifier.VendorRules.normalizeVendor(vendor).Equals(Melronor.PlcReverse.Classifier.VendorKind.Mitsu)
+                && !string.IsNullOrEmpty(address)
+                && melsecAnnunciatorRx.IsMatch(address.Trim());
+        }
+
+        /// <summary>
+        /// A reset/clear tag rather than an error: RST/RESET/CLR/CLEAR as a word in the alias or
+        /// comment, or a Korean/Japanese reset word in the comment.
+        /// </summary>
+        internal static bool isResetTagText(string comment, string alias)
+        {
+            return (!string.IsNullOrEmpty(alias) && resetEnSuffixRx.IsMatch(alias))
+                || (!string.IsNullOrEmpty(comment) && (resetEnSuffixRx.IsMatch(comment) || resetKorJpRx.IsMatch(comment)));
+        }
+
+        /// <summary>
         /// Returns the earliest index of any error keyword, or int.MaxValue when none is present,
         /// so callers can compare positions directly.
         /// </summary>

@@ -225,9 +225,9 @@ public partial class SvgElementRenderer(
         double pitch = m.cellWidth;
         double right = left + pitch;
 
-        // A rising contact has no block and no label and returns early, so a name passed with it
+        // An inverter has no block and no label and returns early, so a name passed with it
         // is never drawn.
-        if (kind.IsRisingContact)
+        if (kind.IsInverter)
         {
             // Horizontal wire only
             Line(left, midY, right, midY, wire, m.wireThicknessSize);
