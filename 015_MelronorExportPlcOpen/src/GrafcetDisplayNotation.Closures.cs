@@ -91,4 +91,40 @@ public static partial class GrafcetDisplayNotation
             return FSharpFunc<string, int>.FromConverter(mid => ComputeMacroLevel(preds, levels, vis, mid));
         }
     }
+
+    /// <summary>Transition comment that is just "start" (any case, surrounding blanks ignored).</summary>
+    [Serializable]
+    internal sealed class PureStartCommentPredicate : FSharpFunc<string, bool>
+    {
+        internal static readonly PureStartCommentPredicate Instance = new PureStartCommentPredicate();
+
+        public override bool Invoke(string c) => string.Equals(c.Trim(), "start", StringComparison.OrdinalIgnoreCase);
+    }
+
+    /// <summary>Transition comment that asks for an automatic start ("AUTO_START" or "auto start", any case).</summary>
+    [Serializable]
+    internal sealed class AutoStartCommentTests : FSharpFunc<string, bool>
+    {
+        internal static readonly AutoStartCommentTests Instance = new AutoStartCommentTests();
+
+        public override bool Invoke(string c) => c.Replace('_', ' ').Contains("auto start", StringComparison.OrdinalIgnoreCase);
+    }
+
+    /// <summary>Transition comment that names an API.</summary>
+    [Serializable]
+    internal sealed class ApiCommentPredicate : FSharpFunc<string, bool>
+    {
+        internal static readonly ApiCommentPredicate Instance = new ApiCommentPredicate();
+
+        public override bool Invoke(string c) => c.Contains("API", StringComparison.Ordinal);
+    }
+
+    /// <summary>Transition comment that speaks of homing (any case).</summary>
+    [Serializable]
+    internal sealed class HomingCommentTests : FSharpFunc<string, bool>
+    {
+        internal static readonly HomingCommentTests Instance = new HomingCommentTests();
+
+        public override bool Invoke(string c) => c.Contains("homing", StringComparison.OrdinalIgnoreCase);
+    }
 }

@@ -113,4 +113,125 @@ public static partial class GrafcetLayoutEngine
             return SetModule.Contains(r.directionValue, directions);
         }
     }
+
+    /// <summary>
+    /// True when sid is the lowest-indexed (by stepIndexMap) of the transition's target steps;
+    /// targets missing from the map are skipped.
+    /// </summary>
+    [Serializable]
+    internal sealed class LowestIndexedTargetMatcher : FSharpFunc<GrafcetTransition, bool>
+    {
+        public FSharpMap<string, int> stepIndexMap;
+        public string sid;
+
+        [DebuggerNonUserCode]
+        internal LowestIndexedTargetMatcher(FSharpMap<string, int> stepIndexMap, string sid)
+        {
+            this.stepIndexMap = stepIndexMap;
+            this.sid = sid;
+        }
+
+        public override bool Invoke(GrafcetTransition t)
+        {
+            string best = null;
+            int bestIdx = int.MaxValue;
+            foreach (string s in t.toStepsValue)
+            {
+                if (stepIndexMap.TryGetValue(s, out int i) && i < bestIdx) { best = s; bestIdx = i; }
+            }
+            return string.Equals(best, sid);
+        }
+    }
+
+    /// <summary>
+    /// True when sid is the highest-indexed (by stepIndexMap) of the transition's source steps;
+    /// sources missing from the map are skipped.
+    /// </summary>
+    [Serializable]
+    internal sealed class HighestIndexedSourceMatcher : FSharpFunc<GrafcetTransition, bool>
+    {
+        public FSharpMap<string, int> stepIndexMap;
+        public string sid;
+
+        [DebuggerNonUserCode]
+        internal HighestIndexedSourceMatcher(FSharpMap<string, int> stepIndexMap, string sid)
+        {
+            this.stepIndexMap = stepIndexMap;
+            this.sid = sid;
+        }
+
+        public override bool Invoke(GrafcetTransition t)
+        {
+            string best = null;
+            int bestIdx = int.MinValue;
+            foreach (string s in t.fromStepsValue)
+            {
+                if (stepIndexMap.TryGetValue(s, out int i) && i > bestIdx) { best = s; bestIdx = i; }
+            }
+            return string.Equals(best, sid);
+        }
+    }
+
+    /// <summary>True for a transition that names no step on either side.</summary>
+    [Serializable]
+    internal sealed class TransitionRangeValidator : FSharpFunc<GrafcetTransition, bool>
+    {
+        internal static readonly TransitionRangeValidator UnconnectedTransitionTestInstance = new TransitionRangeValidator();
+
+        public override bool Invoke(GrafcetTransition t)
+        {
+            return t.fromStepsValue.IsEmpty && t.toStepsValue.IsEmpty;
+        }
+    }
+
+    /// <summary>True for an action that references nothing (no text naming its target).</summary>
+    [Serializable]
+    internal sealed class ActionValidator : FSharpFunc<GrafcetAction, bool>
+    {
+        internal static readonly ActionValidator ActionWithoutReferenceTestInstance = new ActionValidator();
+
+        public override bool Invoke(GrafcetAction a)
+        {
+            return a.text == null || string.IsNullOrWhiteSpace(a.text.Value);
+        }
+    }
+
+    /// <summary>True for a transition that leaves the step and leads back to it.</summary>
+    [Serializable]
+    internal sealed class StepLoopTransitionMatcher : FSharpFunc<GrafcetTransition, bool>
+    {
+        public GrafcetStep st;
+
+        [DebuggerNonUserCode]
+        internal StepLoopTransitionMatcher(GrafcetStep st)
+        {
+            this.st = st;
+        }
+
+        public override bool Invoke(GrafcetTransition t)
+        {
+            return listContainsString(st.stepId, st.stepId, t.fromStepsValue) && listContainsString(st.stepId, st.stepId, t.toStepsValue);
+        }
+    }
+
+    /// <summary>
+    /// False only for a transition that leaves the step for somewhere else; a transition that does
+    /// not leave the step, or loops back to it, passes (isTrivialLoopStep takes ForAll of it).
+    /// </summary>
+    [Serializable]
+    internal sealed class StepExitTransitionMatcher : FSharpFunc<GrafcetTransition, bool>
+    {
+        public GrafcetStep st;
+
+        [DebuggerNonUserCode]
+        internal StepExitTransitionMatcher(GrafcetStep st)
+        {
+            this.st = st;
+        }
+
+        public override bool Invoke(GrafcetTransition t)
+        {
+            return !listContainsString(st.stepId, st.stepId, t.fromStepsValue) || listContainsString(st.stepId, st.stepId, t.toStepsValue);
+        }
+    }
 }

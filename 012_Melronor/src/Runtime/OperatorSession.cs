@@ -124,6 +124,80 @@ namespace Melronor.Runtime
 
         internal HashSet<Tuple<string, string>> lastPassiveFlows;
 
+        public OperatorSession(HmiBindingPlan plan, MilsEngine.MilsSession mils, FSharpMap<string, IrWork> byAuthoringId, FSharpMap<string, string> displayedId, int period, string mode)
+        {
+            this.plan = plan;
+            this.period = period;
+            this.mils = mils;
+            this.displayedId = displayedId;
+            this.byAuthoringId = byAuthoringId;
+            this.ir = mils.ir;
+            this.worksById = MapModule.OfList<string, IrWork>(ListModule.Map<IrWork, Tuple<string, IrWork>>(ApiRequestFilters.WorkByIdSelector.Instance, this.ir.Works));
+            this.worksBySysFlow = MapModule.OfList<Tuple<string, string>, FSharpList<IrWork>>(ListModule.GroupBy<IrWork, Tuple<string, string>>(ApiRequestFilters.SystemFlowSelector.Instance, ListModule.Filter<IrWork>(ApiRequestFilters.HasFlowNamePredicate.Instance, this.ir.Works)));
+            this.passiveWorksBySysFlow = MapModule.OfList<Tuple<string, string>, FSharpList<IrWork>>(ListModule.GroupBy<IrWork, Tuple<string, string>>(ApiRequestFilters.SystemFlowKeySelector.Instance, ListModule.Filter<IrWork>(ApiRequestFilters.PassiveFlowPredicate.Instance, this.ir.Works)));
+            this.callsByCaller = MapModule.OfList<string, FSharpList<MilsCall>>(ListModule.GroupBy<MilsCall, string>(ApiRequestFilters.CallNameSelector.Instance, mils.calls));
+            this.watchdogMsDict = new Dictionary<string, int>(StringComparer.Ordinal);
+            foreach (Tuple<string, int> pair in ListModule.Map<IrWork, Tuple<string, int>>(ApiRequestFilters.WorkWatchdogSelector.Instance, this.ir.Works))
+            {
+                this.watchdogMsDict[pair.Item1] = pair.Item2;
+            }
+            this.effectiveInterlocksByWorkId = MapModule.OfList<string, FSharpList<Tuple<IrWork, IrInterlockSpec>>>(ListModule.Map<IrWork, Tuple<string, FSharpList<Tuple<IrWork, IrInterlockSpec>>>>(new ApiRequestFilters.EffectiveInterlocksSelector { @this = this }, this.ir.Works));
+            this.controllerApis = ListModule.Filter<HmiApiBinding>(new ApiRequestFilters.ControllerOwnedApiPredicate { @this = this }, plan.Apis);
+            this.unitOutputWorks = new Tuple<string, string>[0];
+            // A work has hold checks when it has effective interlocks, a loop condition, or a
+            // call that carries or reaches interlocks; only those are re-checked while held.
+            this.worksWithHoldChecks = new HashSet<string>(StringComparer.Ordinal);
+            ApiRequestFilters.PendingInterlockCallPredicate pendingInterlockCall = new ApiRequestFilters.PendingInterlockCallPredicate { @this = this };
+            foreach (IrWork w in this.ir.Works)
+            {
+                FSharpOption<FSharpList<Tuple<IrWork, IrInterlockSpec>>> effective = MapModule.TryFind<string, FSharpList<Tuple<IrWork, IrInterlockSpec>>>(w.Id, this.effectiveInterlocksByWorkId);
+                FSharpOption<FSharpList<MilsCall>> calls = MapModule.TryFind<string, FSharpList<MilsCall>>(w.Id, this.callsByCaller);
+                if ((effective != null && effective.Value.TailOrNull != null) || w.WhileExpr != null || (calls != null && ListModule.Exists<MilsCall>(pendingInterlockCall, calls.Value)))
+                {
+                    this.worksWithHoldChecks.Add(w.Id);
+                }
+            }
+            this.flowWorksCache = new Dictionary<Tuple<string, string>, FSharpList<string>>();
+            this.roundWorksCache = new Dictionary<Tuple<string, string, string, string, string, string>, FSharpList<string>>();
+            this.workMode = MapModule.Empty<string, string>();
+            this.mode = mode;
+            this.estopSwitch = false;
+            this.estopLatched = false;
+            this.holdPermit = false;
+            this.alarmAcked = true;
+            this.doneCount = 0;
+            this.lastCycleScans = 0;
+            this.productSeq = 0;
+            this.ledgerSeq = 0;
+            this.inputs = new Dictionary<string, ScalarValue>(StringComparer.Ordinal);
+            this.inputsMap = MapModule.Empty<string, ScalarValue>();
+            this.variables = new Dictionary<string, ScalarValue>(StringComparer.Ordinal);
+            this.variablesMap = MapModule.Empty<string, ScalarValue>();
+            this.requests = new List<OperatorRequest>();
+            this.ledger = new List<OperatorLedgerEntry>();
+            this.receipts = new List<OperatorReceipt>();
+            this.outputEvents = new List<OperatorOutputEvent>();
+            this.plcDirectives = new Queue<PlcStepDirective>();
+            this.plcDirectivesDropped = 0;
+            this.apiDoneCounts = new Dictionary<string, int>(StringComparer.Ordinal);
+            this.pendingAborts = new List<Tuple<string, string, string>>();
+            this.autoFeed = new List<string>();
+            this.autoWait = new Dictionary<string, Tuple<string, string, FSharpList<OperatorStopTerm>>>(StringComparer.Ordinal);
+            this.autoSerial = 0;
+            this.autoRunActive = false;
+            this.modelPreviewActive = false;
+            this.estopSuspendedWorks = new HashSet<string>(StringComparer.Ordinal);
+            this.estopSuspendedRequests = new HashSet<string>(StringComparer.Ordinal);
+            this.pendingModelStarts = new HashSet<string>(StringComparer.Ordinal);
+            this.pendingWorkAborts = new Dictionary<string, string>(StringComparer.Ordinal);
+            this.pendingLatchResumes = new Dictionary<string, int>(StringComparer.Ordinal);
+            // Signals are the observed inputs: shown by their system-qualified declaration name.
+            this.signalNames = MapModule.OfList<string, string>(ListModule.Map<IrScopedObserve, Tuple<string, string>>(FuncConvert.FromFunc<IrScopedObserve, Tuple<string, string>>(o => new Tuple<string, string>(o.QualifiedName, o.SystemName + "." + o.Declaration.Name)), this.ir.Observes));
+            this.isSignal = new ApiRequestFilters.NameSetMembership(new FSharpSet<string>(ListModule.Map<IrScopedObserve, string>(FuncConvert.FromFunc<IrScopedObserve, string>(o => o.QualifiedName), this.ir.Observes)));
+            this.lastPassiveSeed = null;
+            this.lastPassiveFlows = new HashSet<Tuple<string, string>>();
+        }
+
         public HmiBindingPlan Plan
         {
             get

@@ -407,7 +407,7 @@ public static partial class XgtFieldbus
     {
         /// <summary>
         /// Frame header status fields; FenetSlotNumber has no public accessor among the properties
-        /// here, and equality and ordering members for this type are not part of this file.
+        /// here; equality, hash and ordering come from the XgtFieldbus helpers.
         /// </summary>
         internal byte CpuInfoByte2;
         internal string CpuFamily2;
@@ -433,5 +433,67 @@ public static partial class XgtFieldbus
         public byte FenetPosition => FenetPosition2;
         public string FenetAdapterKind => FenetAdapterKind2;
         public int FenetBase => FenetBase2;
+
+        public XgtHeaderDiag(byte cpuInfoByte, string cpuFamily, byte sourceOfFrame, ushort invokeId, ushort plcInfoWord,
+            bool isRun, bool isStop, bool isError, byte fenetPosition, string fenetAdapterKind, int fenetBase, int fenetSlot)
+        {
+            CpuInfoByte2 = cpuInfoByte;
+            CpuFamily2 = cpuFamily;
+            SourceOfFrame2 = sourceOfFrame;
+            InvokeId2 = invokeId;
+            PlcInfoWord2 = plcInfoWord;
+            IsRun2 = isRun;
+            IsStop2 = isStop;
+            IsError2 = isError;
+            FenetPosition2 = fenetPosition;
+            FenetAdapterKind2 = fenetAdapterKind;
+            FenetBase2 = fenetBase;
+            FenetSlotNumber = fenetSlot;
+        }
+
+        public int CompareTo(XgtHeaderDiag obj)
+        {
+            if (this == null)
+                return obj == null ? 0 : -1;
+            if (obj == null)
+                return 1;
+            return XgtFieldbus.CompareHeaderDiagLeadingFields(this, obj);
+        }
+
+        public int CompareTo(object obj) => CompareTo((XgtHeaderDiag)obj);
+
+        public int CompareTo(object obj, IComparer comp)
+        {
+            XgtHeaderDiag other = (XgtHeaderDiag)obj;
+            if (this == null)
+                return other == null ? 0 : -1;
+            if (other == null)
+                return 1;
+            return XgtFieldbus.CompareHeaderDiagLeadingFieldsWith(this, other);
+        }
+
+        public int GetHashCode(IEqualityComparer comp) => this == null ? 0 : XgtFieldbus.HashHeaderDiag(this);
+
+        public sealed override int GetHashCode() => GetHashCode(LanguagePrimitives.GenericEqualityComparer);
+
+        public bool Equals(XgtHeaderDiag obj, IEqualityComparer comp)
+        {
+            return this == null
+                ? obj == null
+                : obj != null && CpuInfoByte2 == obj.CpuInfoByte2 && string.Equals(CpuFamily2, obj.CpuFamily2) &&
+                  SourceOfFrame2 == obj.SourceOfFrame2 && XgtFieldbus.EqualsHeaderDiag(this, obj);
+        }
+
+        public bool Equals(object obj, IEqualityComparer comp) => obj is XgtHeaderDiag other && Equals(other, comp);
+
+        public bool Equals(XgtHeaderDiag obj)
+        {
+            return this == null
+                ? obj == null
+                : obj != null && CpuInfoByte2 == obj.CpuInfoByte2 && string.Equals(CpuFamily2, obj.CpuFamily2) &&
+                  XgtFieldbus.EqualsHeaderDiagLeadingFields(this, obj);
+        }
+
+        public sealed override bool Equals(object obj) => obj is XgtHeaderDiag other && Equals(other);
     }
 }

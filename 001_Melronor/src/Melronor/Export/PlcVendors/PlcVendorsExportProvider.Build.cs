@@ -88,7 +88,7 @@ namespace Melronor.Export.PlcVendors
                 FSharpList<GeneratedFile>.Cons(textFile("01_plc/ls_xgi_userfb.st", "text/plain", bundle.XgiUserFbSt),
                 FSharpList<GeneratedFile>.Cons(textFile("01_plc/ls_xgi_local_variables.tsv", "text/tab-separated-values", bundle.LocalVariablesTsv),
                 FSharpList<GeneratedFile>.Cons(textFile("02_hmi/ls_xpbuilder_tags.csv", "text/csv", bundle.XpBuilderTagsCsv),
-                FSharpList<GeneratedFile>.Cons(verifiedXmlFile("04_hardware/ls_xgi_io_param.xml", "application/xml", XgiProvenanceVerifier.SharedXgiProvenance, hardware.ParamXml),
+                FSharpList<GeneratedFile>.Cons(verifiedXmlFile("04_hardware/ls_xgi_io_param.xml", "application/xml", XgiProvenanceVerifier.SharedXgiProvenance, hardware.Xml),
                 FSharpList<GeneratedFile>.Empty)))));
             // The full XG5000 project is added only when the closed profile accepted the program.
             if (xgtResult.Tag == 0)
@@ -97,7 +97,7 @@ namespace Melronor.Export.PlcVendors
             var report = fields(field("programName", JsonValue.Create(bundle.ProgramName)), field("userFbCount", JsonValue.Create(bundle.UserFbCount)),
                 field("cpuModel", JsonValue.Create(options.XgiCpuModelName)), field("ethernetIp", JsonValue.Create(options.XgiEthernetIpAddress)),
                 field("xgtServerPort", JsonValue.Create(options.XgiXgtPortNumber)),
-                field("ioModules", EngineeringCommon.array(ListModule.Map(XgiIoSlotMapper.SharedXgiSlot, hardware.IoModuleSlots))),
+                field("ioModules", EngineeringCommon.array(ListModule.Map(XgiIoSlotMapper.SharedXgiSlot, hardware.IoSlots))),
                 field("xg5000Project", JsonValue.Create(xgtResult.Tag == 0 ? "GENERATED" : "SKIPPED_UNSUPPORTED_CLOSED_PROFILE")));
             return output(vendor, report, collisionOk, files, FSharpList<string>.Cons("XG5000 에서 ls_xgi_userfb_project.xgwx 를 연다.", FSharpList<string>.Empty));
         }

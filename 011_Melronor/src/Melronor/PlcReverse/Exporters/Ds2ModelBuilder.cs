@@ -424,10 +424,10 @@ namespace Melronor.PlcReverse.Exporters
           IEnumerable<string> apiKeywords,
           IEnumerable<Tuple<string, string>> outInPairs)
         {
-            return Ds2ModelBuilder.buildRows(tags,
+            return Ds2ModelBuilder.BuildRows(tags,
              apiKeywords,
              outInPairs,
-             Ds2ModelBuilder.FlowExtractorFunc.Instance);
+             Ds2ModelBuilder.FlowExtractorFunc.Instance, tags.Length, null);
         }
 
 
@@ -441,7 +441,7 @@ namespace Melronor.PlcReverse.Exporters
         {
             // Same as buildFromTags but keeps only tags whose flow matches one of flowInclusions,
             // with or without '#'.
-            return Ds2ModelBuilder.buildRows(tags, apiKeywords, outInPairs, new Ds2ModelBuilder.FlowFilterFunc(flowInclusions));
+            return Ds2ModelBuilder.BuildRows(tags, apiKeywords, outInPairs, new Ds2ModelBuilder.FlowFilterFunc(flowInclusions), tags.Length, null);
         }
 
 
@@ -497,6 +497,11 @@ namespace Melronor.PlcReverse.Exporters
             [global::System.Diagnostics.DebuggerNonUserCode]
             internal FlowFilterFunc(string[] flowInclusions)
             { this.flowInclusions = flowInclusions; }
+
+            public override FSharpOption<string> Invoke(string normSym)
+            {
+                return Ds2ModelBuilder.MatchFlowInclusion(this.flowInclusions, normSym, this.flowInclusions.Length, null);
+            }
         }
     }
 }

@@ -456,5 +456,38 @@ namespace Melronor.Export.PlcVendors.LsXgi
                 )
             );
         }
+
+        /// <summary>Full XG5000 bundle: the compact controller ST wrapped in an XGI project XML on a
+        /// cyclic task, the flat symbol CSV and the IR's I/O binding plan.</summary>
+        public static LsXg5000Bundle generateLsXg5000Bundle(ControlProjectIr ir)
+        {
+            LsXg5000CompactFiles files = generateCompactBundleWithSpans(null, ir).Item1;
+            int period = Math.Max(1, ir.ScanPeriodMs);
+            string taskName = string.Format("SCAN_{0}MS", period);
+            var doc = new System.Xml.Linq.XElement("Project",
+                new System.Xml.Linq.XAttribute("Version", "1.0"),
+                new System.Xml.Linq.XAttribute("Name", ir.ProjectName ?? ""),
+                new System.Xml.Linq.XElement("Comment", "LS_XG5000_XGI_COMPACT/1"),
+                new System.Xml.Linq.XElement("Configurations",
+                    new System.Xml.Linq.XElement("Configuration",
+                        new System.Xml.Linq.XAttribute("Type", "XGI"),
+                        new System.Xml.Linq.XAttribute("Name", "NewPLC"),
+                        new System.Xml.Linq.XElement("POUs",
+                            new System.Xml.Linq.XElement("Programs",
+                                new System.Xml.Linq.XElement("Task",
+                                    new System.Xml.Linq.XAttribute("Name", taskName),
+                                    new System.Xml.Linq.XAttribute("Kind", "CYCLIC"),
+                                    new System.Xml.Linq.XAttribute("Interval", period),
+                                    new System.Xml.Linq.XAttribute("Priority", 1)),
+                                new System.Xml.Linq.XElement("Program",
+                                    new System.Xml.Linq.XAttribute("Name", files.ProgramName),
+                                    new System.Xml.Linq.XAttribute("Task", taskName),
+                                    new System.Xml.Linq.XAttribute("Language", "ST"),
+                                    new System.Xml.Linq.XElement("Body", new System.Xml.Linq.XCData(files.ControllerSt))))))));
+            string xml = "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n" + doc.ToString().Replace("\r\n", "\n") + "\n";
+            string hashInput = string.Concat(xml, "\n---\n", files.ControllerSt, "\n---\n", files.DeclarationsCsv);
+            string sha = "sha256:" + Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(Encoding.UTF8.GetBytes(hashInput))).ToLowerInvariant();
+            return new LsXg5000Bundle("LS_XG5000_XGI_COMPACT/1", "LS ELECTRIC", "XGI", "XG5000", files.ControllerSt, files.DeclarationsCsv, xml, ir.IoBindingPlan, sha);
+        }
     }
 }

@@ -252,6 +252,80 @@ namespace Melronor.Export.PlcVendors.SiemensTia {
     }
 
     /// <summary>
+    /// Openness bundle of the typed PLC projection: the SCL source of FB DS2_CONTROL (one IF/assign
+    /// per lowered rung), its PLC tag table and instance DB, and a LAD OB1 (FlgNet) calling it.
+    /// </summary>
+    public static SiemensOpennessBundle generateSiemensOpennessBundle(ControlProjectIr ir) {
+      ControlProjectIr irPlc = Melronor.Codegen.CodegenEngine.projectForPlcCodegen(ir);
+      LoweredPlcBundle lowered = lowerProject(Melronor.Codegen.VendorUserFbIr.synthesizeSdfFromIr(irPlc), irPlc);
+      var scl = new StringBuilder();
+      scl.AppendLine("FUNCTION_BLOCK \"DS2_CONTROL\"");
+      scl.AppendLine("{ S7_Optimized_Access := 'TRUE' }");
+      scl.AppendLine("VERSION : 0.1");
+      WriteVarBlock(scl, "VAR_INPUT", ListModule.Filter(InputDirectionFilter.Instance, lowered.Variables));
+      WriteVarBlock(scl, "VAR_OUTPUT", ListModule.Filter(OutputDirectionFilter.Instance, lowered.Variables));
+      WriteVarBlock(scl, "VAR", ListModule.Filter(NonIoDirectionFilter.Instance, lowered.Variables));
+      scl.AppendLine();
+      scl.AppendLine("BEGIN");
+      foreach (PlcRungSpec rung in lowered.Rungs) {
+        scl.AppendLine(string.Format("   // {0} / network {1} / {2}", rung.Stage, rung.Index, rung.Kind));
+        if (rung.Guard != null) {
+          scl.AppendLine(string.Format("   IF {0} THEN", sclExpr(rung.Guard.Value)));
+          scl.AppendLine(string.Format("      #{0} := {1};", rung.Target, sclExpr(rung.Expression)));
+          scl.AppendLine("   END_IF;");
+        } else {
+          scl.AppendLine(string.Format("   #{0} := {1};", rung.Target, sclExpr(rung.Expression)));
+        }
+      }
+      scl.AppendLine("END_FUNCTION_BLOCK");
+      string sclProgram = scl.ToString().Replace("\r\n", "\n");
+
+      var tags = new StringBuilder();
+      tags.Append("<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<Document>\n  <Engineering version=\"V18\"/>\n  <SW.Tags.PlcTagTable ID=\"0\">\n    <AttributeList><Name>DS2_IO</Name></AttributeList>\n    <ObjectList>\n");
+      int tagId = 1;
+      foreach (PlcVarSpec v in lowered.Variables) {
+        if (v.AddressOpt == null || (!string.Equals(v.Direction, "input") && !string.Equals(v.Direction, "output"))) continue;
+        tags.Append(string.Format("      <SW.Tags.PlcTag ID=\"{0}\" CompositionName=\"Tags\"><AttributeList><DataTypeName>{1}</DataTypeName><LogicalAddress>{2}</LogicalAddress><Name>{3}</Name></AttributeList></SW.Tags.PlcTag>\n",
+          tagId++, s7DataType(v.DataType), Melronor.Codegen.VendorUserFbIr.xmlEscape(v.AddressOpt.Value), Melronor.Codegen.VendorUserFbIr.xmlEscape(v.Name)));
+      }
+      tags.Append("    </ObjectList>\n  </SW.Tags.PlcTagTable>\n</Document>\n");
+      string globalDb = "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<Document>\n  <Engineering version=\"V18\"/>\n  <SW.Blocks.InstanceDB ID=\"0\">\n    <AttributeList>\n      <InstanceOfName>DS2_CONTROL</InstanceOfName>\n      <InstanceOfType>FB</InstanceOfType>\n      <Name>DB_DS2_CONTROL</Name>\n      <Number>1</Number>\n      <ProgrammingLanguage>DB</ProgrammingLanguage>\n    </AttributeList>\n  </SW.Blocks.InstanceDB>\n</Document>\n";
+
+      string callNet = string.Join("\n", new string[] {
+        "            <FlgNet xmlns=\"http://www.siemens.com/automation/Openness/SW/NetworkSource/FlgNet/v4\">",
+        "              <Parts>",
+        "                <Call UId=\"21\">",
+        "                  <CallInfo Name=\"DS2_CONTROL\" BlockType=\"FB\">",
+        "                    <Instance Scope=\"GlobalVariable\" UId=\"22\">",
+        "                      <Component Name=\"DB_DS2_CONTROL\"/>",
+        "                    </Instance>",
+        "                  </CallInfo>",
+        "                </Call>",
+        "              </Parts>",
+        "              <Wires>",
+        "                <Wire UId=\"23\">",
+        "                  <Powerrail/>",
+        "                  <NameCon UId=\"21\" Name=\"en\"/>",
+        "                </Wire>",
+        "                <Wire UId=\"24\">",
+        "                  <NameCon UId=\"21\" Name=\"eno\"/>",
+        "                  <OpenCon UId=\"25\"/>",
+        "                </Wire>",
+        "              </Wires>",
+        "            </FlgNet>" });
+      var lad = new StringBuilder();
+      var objCounter = new FSharpRef<int>(1);
+      lad.Append("<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<Document>\n  <Engineering version=\"V18\"/>\n  <SW.Blocks.OB ID=\"0\">\n    <AttributeList>\n      <Name>Main</Name>\n      <Number>1</Number>\n      <ProgrammingLanguage>LAD</ProgrammingLanguage>\n    </AttributeList>\n    <ObjectList>\n");
+      TiaUserFbEmitter.emitXmlFlgNet(objCounter, lad, new TiaUserFbEmitter.CompileUnitSpec("Call DS2_CONTROL", irPlc.ProjectName ?? "", callNet));
+      lad.Append("    </ObjectList>\n  </SW.Blocks.OB>\n</Document>\n");
+      string flgNet = lad.ToString();
+
+      string tagXml = tags.ToString();
+      string sha = "sha256:" + Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(Encoding.UTF8.GetBytes(string.Concat(tagXml, "\n---\n", globalDb, "\n---\n", sclProgram, "\n---\n", flgNet)))).ToLowerInvariant();
+      return new SiemensOpennessBundle("SIEMENS_S7_1500_OPENNESS/1", "Siemens", "S7-1500", "TIA Portal V18 Openness", tagXml, globalDb, sclProgram, flgNet, sha);
+    }
+
+    /// <summary>
     /// Writes one variable section such as VAR_INPUT ... END_VAR. An empty list writes nothing at
     /// all, not even the header, so callers can pass every section without checking it first.
     /// </summary>
