@@ -314,7 +314,8 @@ namespace Melronor.PlcReverse.Mapper
         {
           // Reading, parsing and override validation share one try block. An I/O error, bad JSON
           // or a validation throw all give the same warning and fall back to empty(vendor).
-          cfg2 = MapperConfigModule.validateSiteOverrides(MapperConfigModule.fromJson(System.IO.File.ReadAllText(path)), warnings);
+          MapperConfig cfg = MapperConfigModule.fromJson(System.IO.File.ReadAllText(path));
+          cfg2 = MapperConfigModule.RemoveInvalidFlowSiteOverrides(warnings, cfg, cfg.flowSiteOverrides, cfg.flowSiteOverrides.Count, null);
         }
         catch (Exception ex)
         {
