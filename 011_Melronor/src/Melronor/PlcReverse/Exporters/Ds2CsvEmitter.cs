@@ -2022,6 +2022,27 @@ namespace Melronor.PlcReverse.Exporters
             return listCollector.Close();
         }
 
+        /// <summary>
+        /// Tries the out/in suffix pairs in order: the first pair whose output suffix ends outName
+        /// (ordinal, ignoring case) and whose swapped name is a known symbol, else a known address,
+        /// gives that tag's (symbol, address). None when no pair finds a tag other than outName.
+        /// </summary>
+        internal static FSharpOption<Tuple<string, string>> findInTag(string outName, Dictionary<string, NormalizedTag> symIdx, Dictionary<string, NormalizedTag> addrIdx, IEnumerable<Tuple<string, string>> outInPairs)
+        {
+            foreach (Tuple<string, string> pair in outInPairs)
+            {
+                if (string.IsNullOrEmpty(pair.Item1) || !outName.EndsWith(pair.Item1, StringComparison.OrdinalIgnoreCase))
+                    continue;
+                string candidate = outName.Substring(0, outName.Length - pair.Item1.Length) + pair.Item2;
+                if (string.Equals(candidate, outName, StringComparison.OrdinalIgnoreCase))
+                    continue;
+                NormalizedTag tag;
+                if (symIdx.TryGetValue(candidate, out tag) || addrIdx.TryGetValue(candidate, out tag))
+                    return FSharpOption<Tuple<string, string>>.Some(new Tuple<string, string>(tag.originalSymbol, tag.address ?? ""));
+            }
+            return null;
+        }
+
         public static FSharpOption<Tuple<string, string>> findInTagTest(string outName, NormalizedTag[] globalVars, Tuple<string, string>[] outInPairs)
         {
             int count = globalVars.Length;

@@ -35,6 +35,24 @@ namespace Melronor.PlcReverse.Exporters
             return hash;
         }
 
+        /// <summary>
+        /// The fields Equals(Ds2V2EmitResult, IEqualityComparer) leaves after the three names,
+        /// deviceCount and flowCount, compared under comp.
+        /// </summary>
+        internal static bool EqualsEmitResultWithComparer(Ds2V2EmitResult @this, Ds2V2EmitResult obj, IEqualityComparer comp, Unit unitVar) =>
+            @this.coilCount == obj.coilCount && @this.callCount == obj.callCount && @this.arrowCount == obj.arrowCount
+            && @this.diagnostics.Equals(obj.diagnostics, comp) && @this.errors.Equals(obj.errors, comp) && @this.unresolvedNames.Equals(obj.unresolvedNames, comp)
+            && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpOption<SdfDocument>>(comp, @this.parsedSdfOpt, obj.parsedSdfOpt)
+            && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<Dictionary<string, string>>(comp, @this.nameMap, obj.nameMap);
+
+        /// <summary>
+        /// The fields Equals(Ds2V2EmitResult) leaves after the three names, under F# generic
+        /// equality.
+        /// </summary>
+        internal static bool EqualsEmitResult(Ds2V2EmitResult @this, Ds2V2EmitResult obj, Unit unitVar) =>
+            @this.deviceCount == obj.deviceCount && @this.flowCount == obj.flowCount
+            && EqualsEmitResultWithComparer(@this, obj, LanguagePrimitives.GenericEqualityERComparer, unitVar);
+
         internal static HashSet<string> reservedWords => TagNormalizer.ReservedWords;
 
         internal static Regex rxMultiUs => TagNormalizer.UnderscoreRun;

@@ -80,6 +80,31 @@ namespace Melronor.PlcReverse.Exporters
       return CompareRemainingFieldsWithComparer(comp, left, right, submodelOrder);
     }
 
+    /// A positive submodelOrder decides; on a tie the rest of the fields follow in declaration
+    /// order: entry total, device ZIP bytes, device bundle total, warnings.
+    internal static int CompareRemainingFields(PlcAasxResult left, PlcAasxResult right, int submodelOrder) {
+      return CompareRemainingFieldsWithComparer(LanguagePrimitives.GenericComparer, left, right, submodelOrder);
+    }
+
+    internal static int CompareRemainingFieldsWithComparer(IComparer comp, PlcAasxResult left, PlcAasxResult right, int submodelOrder) {
+      if (submodelOrder > 0) {
+        return submodelOrder;
+      }
+      int entryOrder = left.entryTotal.CompareTo(right.entryTotal);
+      if (entryOrder != 0) {
+        return entryOrder;
+      }
+      int zipOrder = LanguagePrimitives.GenericComparisonWithComparer<FSharpOption<byte[]>>(comp, left.deviceZipBytes, right.deviceZipBytes);
+      if (zipOrder != 0) {
+        return zipOrder;
+      }
+      int bundleOrder = left.deviceBundleTotal.CompareTo(right.deviceBundleTotal);
+      if (bundleOrder != 0) {
+        return bundleOrder;
+      }
+      return ((IStructuralComparable)left.warningList).CompareTo(right.warningList, comp);
+    }
+
     internal static int HashResult(IEqualityComparer comp, PlcAasxResult result) {
       int hash = 0;
       // Fields are folded in from last-declared to first, each mixed with a shift of the running

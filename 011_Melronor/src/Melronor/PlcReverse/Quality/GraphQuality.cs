@@ -339,6 +339,55 @@ public static partial class GraphQuality
 
     public static QualityResult emptyResult => AddressQuality.EmptyQualityResult;
 
+    internal static double Pct(int part, int total) => total == 0 ? 0.0 : part * 100.0 / total;
+
+    /// <summary>
+    /// Measures the graph and fails a gate for each threshold it misses, in gate-tag order:
+    /// NoCore (no nodes or no arrows), TooNoisy (unknown_pct over the limit), AddressOnly
+    /// (raw_addr_pct over the limit), TooLarge (the mode's caps dropped arrows or nodes),
+    /// NoPassive (I/O devices exist but no passive device was found), NoActive (no calls in the
+    /// active system) and NoEvidence (evidence_pct under the limit). An arrow counts as evidenced
+    /// when its evidence source, up to any '(', keyed through keyOf, is one of the extractor
+    /// names in logicSourcesConst.
+    /// </summary>
+    internal static QualityResult runCore(GraphQualityConfig cfg, FSharpFunc<string, string> keyOf, CausalGraph graph, IEnumerable<ClassifiedBit> classifiedAll, bool hasIoDevices)
+    {
+        int nodes = 0, unknown = 0, raw = 0;
+        foreach (ClassifiedBit b in classifiedAll)
+        {
+            nodes++;
+            if (b.bitKind.IsUnknown) unknown++;
+            if (isRawAddress(b.bitText)) raw++;
+        }
+        Melronor.PlcReverse.Logic.Arrow[] arrows = graph.arrows;
+        int evidenced = 0;
+        foreach (Melronor.PlcReverse.Logic.Arrow a in arrows)
+        {
+            string src = a.EvidenceItem == null || a.EvidenceItem.source == null ? "" : a.EvidenceItem.source;
+            int paren = src.IndexOf('(');
+            if (logicSourcesConst.Contains(keyOf.Invoke(paren < 0 ? src : src.Substring(0, paren)))) evidenced++;
+        }
+        int calls = CausalGraphModule.stats(graph).Item1;
+        int passive = graph.passiveDevices.Length;
+        double unknownPct = Pct(unknown, nodes), rawPct = Pct(raw, nodes), evidencePct = Pct(evidenced, arrows.Length);
+        var metrics = new Microsoft.FSharp.Collections.FSharpMap<string, double>(new[]
+        {
+            Tuple.Create("nodes", (double)nodes), Tuple.Create("arrows", (double)arrows.Length),
+            Tuple.Create("truncated_arrows", (double)graph.truncatedArrowCount), Tuple.Create("truncated_nodes", (double)graph.truncatedNodeCount),
+            Tuple.Create("passive_count", (double)passive), Tuple.Create("active_calls", (double)calls),
+            Tuple.Create("unknown_pct", unknownPct), Tuple.Create("raw_addr_pct", rawPct), Tuple.Create("evidence_pct", evidencePct),
+        });
+        var failed = new List<Gate>();
+        if (nodes == 0 || arrows.Length == 0) failed.Add(Gate.NoCore);
+        if (unknownPct > cfg.tooNoisyPct) failed.Add(Gate.TooNoisy);
+        if (rawPct > cfg.addressOnlyPct) failed.Add(Gate.AddressOnly);
+        if (graph.truncatedArrowCount > 0 || graph.truncatedNodeCount > 0) failed.Add(Gate.TooLarge);
+        if (hasIoDevices && passive == 0) failed.Add(Gate.NoPassive);
+        if (calls == 0) failed.Add(Gate.NoActive);
+        if (evidencePct < cfg.noEvidencePct) failed.Add(Gate.NoEvidence);
+        return new QualityResult(failed.Count == 0, failed.ToArray(), metrics);
+    }
+
     /// <summary>
     /// An identity key function written as an F# function object so it can be passed where runCore
     /// expects an F# function. Each instance is shared and holds no state.

@@ -1,0 +1,168 @@
+using System.Linq;
+using System.Text.Json.Nodes;
+using Melronor.Host;
+using Xunit;
+
+namespace Melronor.Tests
+{
+    // 002-views group: tool catalog pieces behind tools/list, EVDAZA schema merge, docs metadata.
+    public class HostViewsTests
+    {
+        [Fact]
+        public void DrawingToolIsListedAsReadOnlyQueryWithDrawingArguments()
+        {
+            var spec = HostMcpSpecs.toolSpecMap["melronor.scene.from_drawing"];
+            Assert.Equal("query", spec.Effect);
+            Assert.True(spec.ReadOnlyHint);
+            Assert.Contains(spec.AllowedArgs, a => a.Item1 == "drawingText");
+            Assert.Contains(spec.AllowedArgs, a => a.Item1 == "unit");
+        }
+
+        [Fact]
+        public void LocalCallerSeesTheWholeCatalog()
+        {
+            var visible = HostMcpSpecs.visibleMcpToolSpecs(false, false);
+            Assert.Equal(HostMcpSpecs.allExposedMcpToolSpecs.Length, visible.Length);
+            Assert.Contains(visible, s => s.Name == "melronor.ping");
+            Assert.Contains(visible, s => s.Name == "melronor.compile");
+        }
+
+        [Fact]
+        public void InputSchemaCopiesReferencedDefinitionsAndMergesOneOfProperties()
+        {
+            var doc = JsonNode.Parse(
+                "{\"$defs\":{" +
+                "\"RunArguments\":{\"oneOf\":[{\"$ref\":\"#/$defs/A\"},{\"properties\":{\"b\":{\"type\":\"array\"}}}]}," +
+                "\"A\":{\"properties\":{\"a\":{\"$ref\":\"#/$defs/Text\"}}}," +
+                "\"Text\":{\"type\":\"string\",\"maxLength\":5}," +
+                "\"Unused\":{\"type\":\"integer\"}}}").AsObject();
+            var schema = HostEvdazaContracts.inputSchema(doc, "melronor.evdaza.run");
+            var defs = schema["$defs"].AsObject();
+            Assert.True(defs.ContainsKey("A"));
+            Assert.True(defs.ContainsKey("Text"));
+            Assert.False(defs.ContainsKey("Unused"));
+            var props = schema["properties"].AsObject();
+            Assert.Equal("string", props["a"]["type"].GetValue<string>());
+            Assert.Equal("string", props["b"]["items"]["type"].GetValue<string>());
+        }
+
+        [Fact]
+        public void DocumentMetadataFollowsTheDocumentAndPublicAnswersLoseRepoPaths()
+        {
+            var root = JsonNode.Parse(
+                "{\"documents\":[{\"repoPath\":\"examples/st-expression/a.ds2\",\"languageVersion\":\"ds2/v1\"}," +
+                "{\"repoPath\":\"docs/legacy.md\"}]}").AsObject();
+            HostDocsEngine.setDocumentMetadata(root);
+            var docs = root["documents"].AsArray();
+            Assert.Equal("ds2/v2", docs[0]["languageVersion"].GetValue<string>());
+            Assert.Equal("ds2/v1", docs[1]["languageVersion"].GetValue<string>());
+            HostDocsEngine.stripRepoPathsForPublic(root);
+            Assert.DoesNotContain("repoPath", root.ToJsonString());
+        }
+
+        [Fact]
+        public void OnlyRejectedSentinelToolNamesCountAsProbes()
+        {
+            var rejected = JsonNode.Parse("{\"error\":{\"code\":-32602}}").AsObject();
+            var accepted = JsonNode.Parse("{\"result\":{\"isError\":false}}").AsObject();
+            Assert.True(HostVisitBeacon.isSyntheticNegativeToolProbe("__cleanup_probe__", rejected));
+            Assert.False(HostVisitBeacon.isSyntheticNegativeToolProbe("__cleanup_probe__", accepted));
+            Assert.False(HostVisitBeacon.isSyntheticNegativeToolProbe("melronor.ping", rejected));
+        }
+            static JsonObject PhotoPayload(byte[] bytes) =>
+            new JsonObject { ["imageBase64"] = System.Convert.ToBase64String(bytes) };
+
+        [Fact]
+        public void PhotoWithoutDetectionsGivesTheGuideWithThePngSize()
+        {
+            var png = new byte[] { 137, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 2, 128, 0, 0, 1, 224 };
+            var res = HostSceneFromMedia.executeFromPhoto(false, null, PhotoPayload(png));
+            Assert.True(res.IsOk);
+            var guide = res.ResultValue;
+            Assert.Equal("guide", (string)guide["mode"]);
+            Assert.Equal("PNG", (string)guide["photoMeta"]["format"]);
+            Assert.Equal(640, (int)guide["photoMeta"]["widthPx"]);
+            Assert.Equal(480, (int)guide["photoMeta"]["heightPx"]);
+            Assert.Contains(guide["supportedLib3dAssets"].AsArray(), n => (string)n == "b01-01-belt-conveyor");
+        }
+
+        [Fact]
+        public void PhotoBytesThatAreNoImageAreRejected()
+        {
+            var res = HostSceneFromMedia.executeFromPhoto(false, null, PhotoPayload(new byte[] { 1, 2, 3, 4, 5, 6 }));
+            Assert.True(res.IsError);
+            Assert.Equal("SCENE-E400_UNSUPPORTED_IMAGE", res.ErrorValue.Item1);
+        }
+
+        [Fact]
+        public void LibrarySitemapWithoutInstalledLibraryIsAnEmptyUrlSet()
+        {
+            var old = System.Environment.GetEnvironmentVariable("MELRONOR_LIBRARY_ROOT");
+            System.Environment.SetEnvironmentVariable("MELRONOR_LIBRARY_ROOT", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "melronor-no-library-" + System.Guid.NewGuid().ToString("N")));
+            try
+            {
+                var xml = HostSeo.buildLibrarySitemapXml("https://origin.example/");
+                Assert.Contains("<urlset", xml);
+                Assert.DoesNotContain("<url>", xml);
+                Assert.Null(HostLibrary.tryGetSeoModel("b01-01-belt-conveyor"));
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("MELRONOR_LIBRARY_ROOT", old);
+            }
+        }
+
+        [Fact]
+        public void MilsPreparationRefusesSourceOverTwoMebibytes()
+        {
+            var res = HostMils.prepareSession(new string('a', 2097153), "S", 10);
+            Assert.True(res.IsError);
+            Assert.Equal("MILS-ELIMIT", res.ErrorValue.Item1);
+        }
+
+        // Library bundle loader: every listed file must match its byte length and sha256 pin.
+        private static string WriteLibrary(bool breakPin)
+        {
+            string root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "mlib-" + System.Guid.NewGuid().ToString("N"));
+            var docs = new System.Collections.Generic.Dictionary<string, string>
+            {
+                ["catalog.json"] = "{\"items\":[{\"id\":\"b01-01-belt-conveyor\",\"category\":\"conveyor\"},{\"id\":\"p02-01-pump\",\"category\":\" \"}]}",
+                ["open-assets/index.json"] = "{\"assets\":[]}",
+                ["thumbnail-manifest.json"] = "{}",
+                ["dsl/library-ds2-manifest.json"] = "{}",
+                ["dsl/library-ds2-validation.json"] = "{}",
+            };
+            var files = new JsonArray();
+            foreach (var kv in docs)
+            {
+                string full = System.IO.Path.Combine(root, kv.Key);
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(full));
+                byte[] bytes = System.Text.Encoding.UTF8.GetBytes(kv.Value);
+                System.IO.File.WriteAllBytes(full, bytes);
+                string sha = System.Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(bytes)).ToLowerInvariant();
+                files.Add(new JsonObject { ["path"] = kv.Key, ["bytes"] = bytes.Length + (breakPin && kv.Key == "catalog.json" ? 1 : 0), ["sha256"] = "sha256:" + sha });
+            }
+            System.IO.File.WriteAllText(System.IO.Path.Combine(root, "library-manifest.json"), new JsonObject { ["files"] = files }.ToJsonString());
+            return root;
+        }
+
+        [Fact]
+        public void LibraryLoaderVerifiesPinsAndIndexesTheCatalog()
+        {
+            var release = HostLibrary.loadFromRoot(WriteLibrary(false));
+            Assert.Equal(2, release.ModelCount);
+            Assert.True(release.ModelIds.Contains("b01-01-belt-conveyor"));
+            Assert.True(release.CatalogById.ContainsKey("p02-01-pump"));
+            // Named categories first, the blank (trimmed) category last.
+            Assert.Equal("conveyor", release.CategoryCounts.Head.Item1);
+            Assert.Equal("", release.CategoryCounts.Tail.Head.Item1);
+        }
+
+        [Fact]
+        public void LibraryWithAChangedPinIsReportedNotInstalled()
+        {
+            var result = HostLibrary.LazyBundleFactory.Invoke(WriteLibrary(true)).Value;
+            Assert.True(result.IsError);
+        }
+    }
+}

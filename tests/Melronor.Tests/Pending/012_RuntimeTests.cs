@@ -1,0 +1,224 @@
+using System;
+using System.Text.Json.Nodes;
+using Melronor.Ir;
+using Melronor.Runtime;
+using Microsoft.FSharp.Collections;
+using Xunit;
+
+namespace Melronor.Tests
+{
+    /// <summary>
+    /// Part 012 (Melronor.Runtime): the SILS closed-loop simulation that melronor.sim.step,
+    /// melronor.verify.run and the production tools drive — a DS2 source compiled to its IR and
+    /// run for a bounded number of scans through DsRtSilsRuntime.
+    /// NOTE for the lead: written before 012 builds; the DS2 text uses the ds2 v2 project form
+    /// that the 017 tests use.
+    /// </summary>
+    public class RuntimeTests
+    {
+        const string TwoWorks =
+            "ds2 v2;\n" +
+            "project App {\n" +
+            "  active AppControl;\n" +
+            "  system AppControl {\n" +
+            "    flow Main {\n" +
+            "      work W1 { duration 20ms; }\n" +
+            "      work W2 { duration 20ms; }\n" +
+            "    }\n" +
+            "  }\n" +
+            "}\n";
+
+        static DsRtSilsRuntime.DsRtSilsRunSummary Run(string runId, string src, FSharpList<PlantProgram> plants, int maxScans) =>
+            DsRtSilsRuntime.runClosedLoopCustom(runId, "doc-" + runId, src, plants, "W1", "W2", 10, maxScans, DsRtSilsRuntime.emptyInjection, 64);
+
+        [Fact]
+        public void BoundedRunReportsWorkStateChangesInOrder()
+        {
+            var s = Run("t-order", TwoWorks, FSharpList<PlantProgram>.Empty, 200);
+            Assert.True(s.TotalScans <= 200);
+            // The sampled frames carry each work's phase per scan; W1 must go before it finishes.
+            int going = -1, finished = -1, i = 0;
+            foreach (JsonNode frame in s.SampledFramesJson)
+            {
+                string text = frame.ToJsonString();
+                if (going < 0 && text.Contains("W1") && text.Contains("Going")) going = i;
+                if (finished < 0 && text.Contains("W1") && text.Contains("Finish")) finished = i;
+                i++;
+            }
+            if (finished >= 0) Assert.True(going >= 0 && going <= finished);
+        }
+
+        [Fact]
+        public void UnexecutableModelIsReportedNotThrown()
+        {
+            // No plant is bound for a model that needs plant I/O: the runtime must answer with a
+            // verdict instead of throwing, and must not fall back to the model step.
+            var s = Run("t-unbound", TwoWorks, FSharpList<PlantProgram>.Empty, 50);
+            Assert.NotNull(s.Verdict);
+            Assert.Equal(0, s.UsesModelStep);
+        }
+
+        [Fact]
+        public void BrokenSourceIsReportedAsVerdict()
+        {
+            var s = Run("t-broken", "system {", FSharpList<PlantProgram>.Empty, 10);
+            Assert.NotEqual("PASS", s.Verdict);
+            Assert.False(s.Completed);
+        }
+
+        [Fact]
+        public void ZeroScanBudgetRunsNoScan()
+        {
+            var s = Run("t-zero", TwoWorks, FSharpList<PlantProgram>.Empty, 0);
+            Assert.Equal(0L, s.TotalScans);
+            Assert.False(s.Completed);
+        }
+
+        // --- The SILS scan kernel (RuntimeEngine.stepScan1 / runScans), which the host's
+        // melronor.sim.step and verify.run and 008 simulate rest on. (012 kernel helper)
+        static ControlProjectIr Linked() =>
+            IrLowering.lowerSdfToIr(Melronor.Core.CoreEngine.parseDs2ToSdf(
+                TwoWorks.Replace("      work W2 { duration 20ms; }\n", "      work W2 { duration 20ms; }\n      W1 > W2;\n")), 10);
+
+        static string PhaseOf(ScanSnapshot s, string suffix)
+        {
+            foreach (var kv in s.phaseMap) if (kv.Key.EndsWith(suffix)) return kv.Value;
+            return null;
+        }
+
+        [Fact]
+        public void ScanRunGoesThroughTheEdgeInOrder()
+        {
+            ControlProjectIr ir = Linked();
+            string w1 = null;
+            foreach (IrWork w in ir.Works) if (w.Id.EndsWith("W1")) w1 = w.Id;
+            var stim = MapModule.OfList(FSharpList<Tuple<int, FSharpSet<string>>>.Cons(Tuple.Create(0, SetModule.Singleton(w1)), FSharpList<Tuple<int, FSharpSet<string>>>.Empty));
+            var snaps = RuntimeEngine.runScans(ir, 12, stim, MapModule.Empty<string, int>());
+            Assert.Equal(12, snaps.Length);
+            int w1Going = -1, w1Done = -1, w2Going = -1, i = 0;
+            foreach (ScanSnapshot s in snaps)
+            {
+                if (w1Going < 0 && PhaseOf(s, "W1") == "Going") w1Going = i;
+                if (w1Done < 0 && PhaseOf(s, "W1") == "Finish") w1Done = i;
+                if (w2Going < 0 && PhaseOf(s, "W2") == "Going") w2Going = i;
+                i++;
+            }
+            Assert.Equal(0, w1Going);
+            Assert.True(w1Done > w1Going);
+            Assert.True(w2Going > w1Done);
+        }
+
+        [Fact]
+        public void EdgeFiresOncePerSourceExecution()
+        {
+            var consumed = MapModule.Empty<int, FSharpList<int>>().Add(3, ListModule.OfSeq(new[] { 1, 2 }));
+            Assert.False(RuntimeEngine.isEdgeUnconsumed(consumed, 3, ListModule.OfSeq(new[] { 1, 2 })));
+            Assert.True(RuntimeEngine.isEdgeUnconsumed(consumed, 3, ListModule.OfSeq(new[] { 1, 3 })));
+            Assert.True(RuntimeEngine.isEdgeUnconsumed(consumed, 4, ListModule.OfSeq(new[] { 1, 2 })));
+        }
+
+        [Fact]
+        public void WithoutStimulusNothingStarts()
+        {
+            ControlProjectIr ir = Linked();
+            var snaps = RuntimeEngine.runScans(ir, 5, MapModule.Empty<int, FSharpSet<string>>(), MapModule.Empty<string, int>());
+            foreach (ScanSnapshot s in snaps)
+                foreach (var kv in s.outputFlags) Assert.False(kv.Value);
+        }
+
+        // Candidate ordering rests on EligStampKey: an earlier eligibility stamp goes first, also
+        // across the counter wrap, and a work with no stamp (not eligible) goes last.
+        [Fact]
+        public void EligibilityStampsOrderAcrossTheWrapAndNoStampLast()
+        {
+            var early = RuntimeEngine.EligStampKey.NewEligStampKey(10);
+            var later = RuntimeEngine.EligStampKey.NewEligStampKey(20);
+            var beforeWrap = RuntimeEngine.EligStampKey.NewEligStampKey(2147483600);
+            var afterWrap = RuntimeEngine.EligStampKey.NewEligStampKey(5);
+            var none = RuntimeEngine.EligStampKey.NewEligStampKey(-1);
+            Assert.True(early.CompareTo(later) < 0);
+            Assert.True(beforeWrap.CompareTo(afterWrap) < 0);
+            Assert.True(none.CompareTo(early) > 0);
+            Assert.Equal(0, none.CompareTo(RuntimeEngine.EligStampKey.NewEligStampKey(2147483646)));
+        }
+
+        // A guard that cannot be evaluated gives the admission check's fallback; any other fault
+        // still propagates.
+        [Fact]
+        public void UnevaluableGuardFallsBackOtherFaultsPropagate()
+        {
+            var faulting = Microsoft.FSharp.Core.FuncConvert.FromFunc<Microsoft.FSharp.Core.Unit, bool>(_ => throw new TokenWriteMaskConflictException("conflict", "f", "fork", "w1", "1", "w2", "2"));
+            Assert.True(RuntimeEngine.EvaluateOrDefault(true, faulting));
+            Assert.False(RuntimeEngine.EvaluateOrDefault(false, faulting));
+            var broken = Microsoft.FSharp.Core.FuncConvert.FromFunc<Microsoft.FSharp.Core.Unit, bool>(_ => throw new InvalidOperationException());
+            Assert.Throws<InvalidOperationException>(() => RuntimeEngine.EvaluateOrDefault(true, broken));
+        }
+
+        // --- SILS control (SilsControl.evaluateObservedWithLatchResumes through SilsRuntime.Machine) ---
+        // NOTE for the lead: needs SilsIrCompiler.compileWithOptions (004) to exist.
+        const string SilsTwoWorks =
+            "ds2 v2;\nproject SilsSmall {\n  active Ctrl;\n  system Ctrl {\n    flow Main {\n      work A;\n      work B;\n      A => B;\n    }\n  }\n}\n";
+
+        static SilsProgram SilsProgramOf(string src)
+        {
+            var probe = SilsIrCompiler.compileWithOptions(src, FSharpList<PlantProgram>.Empty, "A", new SilsExecutionOptions(null, FSharpList<SilsSensorSequence>.Empty));
+            return probe;
+        }
+
+        [Fact]
+        public void SilsStepBootsEntryOnceAndRunsTheEdgeInOrder()
+        {
+            SilsProgram program = SilsProgramOf(SilsTwoWorks);
+            var machine = SilsRuntime.create(program, "run-1", "doc-1");
+            machine.Command("c1", "g1", "START");
+            var empty = MapModule.Empty<string, FSharpMap<string, FSharpList<PlantDisturbance>>>();
+            int aGoing = -1, aDone = -1, bGoing = -1, aStarts = 0, lastExec = 0;
+            for (int i = 0; i < 20; i++)
+            {
+                SilsFrame f = machine.Step(empty);
+                Assert.Null(f.frameFault);
+                foreach (var kv in f.frameControl.KernelState.works)
+                {
+                    if (kv.Key.EndsWith("A"))
+                    {
+                        if (aGoing < 0 && kv.Value.phaseValue.IsGoing) aGoing = i;
+                        if (aDone < 0 && kv.Value.phaseValue.IsFinish) aDone = i;
+                        if (kv.Value.execIdValue != lastExec) { aStarts++; lastExec = kv.Value.execIdValue; }
+                    }
+                    if (kv.Key.EndsWith("B") && bGoing < 0 && kv.Value.phaseValue.IsGoing) bGoing = i;
+                }
+            }
+            Assert.Equal(0, aGoing);
+            Assert.True(aDone > aGoing);
+            Assert.True(bGoing > aDone);
+            Assert.Equal(1, aStarts);
+        }
+
+        [Fact]
+        public void SilsClosedGateStartsNothing()
+        {
+            SilsProgram program = SilsProgramOf(SilsTwoWorks);
+            SilsControlState state = SilsControl.initialize(program);
+            var image = new SilsInputImage("run-1", program.ManifestSha256, 0L, MapModule.Empty<string, PlantValue>());
+            SilsControlCommit c = SilsControl.evaluateObservedWithLatchResumes(null, program, "run-1", state, image, MapModule.Empty<string, int>(), false);
+            foreach (var kv in c.ControlState.KernelState.works) Assert.False(kv.Value.phaseValue.IsGoing);
+            Assert.Equal(0, c.ControlState.KernelState.originBootStage);
+        }
+
+        [Fact]
+        public void GuardObservationReportsOutcomeAndEvaluationErrors()
+        {
+            var seen = new System.Collections.Generic.List<ControlRuntimeDecision>();
+            var observer = Microsoft.FSharp.Core.FSharpOption<Microsoft.FSharp.Core.FSharpFunc<ControlRuntimeDecision, Microsoft.FSharp.Core.Unit>>.Some(
+                Microsoft.FSharp.Core.FuncConvert.FromFunc<ControlRuntimeDecision, Microsoft.FSharp.Core.Unit>(d => { seen.Add(d); return null; }));
+            var env = MapModule.Empty<string, ScalarValue>();
+            Assert.True(SilsControlObservation.guard(observer, 3, "W1", Microsoft.FSharp.Core.FSharpOption<string>.Some("x"), env,
+                Microsoft.FSharp.Core.FuncConvert.FromFunc<Microsoft.FSharp.Core.Unit, bool>(_ => true)));
+            Assert.Equal("GUARD_TRUE", seen[0].ReasonText);
+            Assert.Throws<InvalidOperationException>(() => SilsControlObservation.guard(observer, 3, "W1", null, env,
+                Microsoft.FSharp.Core.FuncConvert.FromFunc<Microsoft.FSharp.Core.Unit, bool>(_ => throw new InvalidOperationException("boom"))));
+            Assert.Equal("INPUT_EVALUATION_ERROR", seen[1].ReasonText);
+            Assert.Null(seen[1].ResultFlag);
+        }
+    }
+}
