@@ -268,7 +268,7 @@ namespace Melronor.Export.Electrical {
                             var msg = PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<int, string>>,Unit,string,string,Tuple<string,int>>("%s targets chassis slot %d, which is reserved for the Logix controller."));
                             return AddressRvelteria.NewHardConflictUnplaced(code, FSharpFunc<string, int>.InvokeFast(msg,row.Logical,sN), null);
                         }
-                        else return checkPinWidth(kind,width,row,FSharpOption<int>.Some(sN),pN,new SlotRvelteriaFactory(sN,pN));
+                        else return checkPinWidth(kind,width,row,FSharpOption<int>.Some(sN),pN,new ChannelRvelteriaFactory(sN,pN));
                     }
                     else return AddressRvelteria.NewProvisionalUnconfirmed("ADDRESS_FORM_NOT_SLOT_RESOLVABLE", "WARNING", DescribeUnconfirmedAddress(vendorKey,row,null));
                 }

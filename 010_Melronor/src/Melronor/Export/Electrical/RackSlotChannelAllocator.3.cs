@@ -31,7 +31,7 @@ public static partial class RackSlotChannelAllocator
         if (slot <= 0)
             return AddressRvelteria.NewHardConflictUnplaced("CPU_SLOT_0_CONFLICT",
                 string.Create(InvariantCulture, $"{row.Logical} targets chassis slot {slot}, which is reserved for the Logix controller."), null);
-        return checkPinWidth(kind, width, row, FSharpOption<int>.Some(slot), pin, new SlotPinWidthCheck(slot, pin));
+        return checkPinWidth(kind, width, row, FSharpOption<int>.Some(slot), pin, new ChannelRvelteriaFactory(slot, pin));
     }
 
     internal static AddressRvelteria ResolveWordSlotAddress(string vendorKey, string kind, int width, IoChannelRow row, Match mI3w, Unit unitVar)
@@ -51,7 +51,7 @@ public static partial class RackSlotChannelAllocator
         if (slot <= 0)
             return AddressRvelteria.NewHardConflictUnplaced("CPU_SLOT_0_CONFLICT",
                 string.Create(InvariantCulture, $"{row.Logical} targets chassis slot {slot}, which is reserved for the Logix controller."), null);
-        return checkPinWidth(kind, width, row, FSharpOption<int>.Some(slot), pin, new WordSlotPinWidthCheck(slot, pin));
+        return checkPinWidth(kind, width, row, FSharpOption<int>.Some(slot), pin, new ChannelRvelteriaFactory(slot, pin));
     }
 
     /// <summary>
@@ -96,7 +96,7 @@ public static partial class RackSlotChannelAllocator
         // slot 1. Because of this shift, slot 0 is not rejected here as it is in the chassis
         // forms.
         int planSlot = slot + 1;
-        return checkPinWidth(kind, width, row, FSharpOption<int>.Some(planSlot), pin, new BasePinWidthCheck(pin, planSlot));
+        return checkPinWidth(kind, width, row, FSharpOption<int>.Some(planSlot), pin, new ChannelRvelteriaFactory(planSlot, pin));
     }
 
     internal static AddressRvelteria ResolveMelsecDeviceAddress(string vendorKey, string kind, int width, IoChannelRow row, bool isDigital, Match mI3b, Match mI3w, Match mMel, Unit unitVar)
@@ -143,7 +143,7 @@ public static partial class RackSlotChannelAllocator
                 string.Create(InvariantCulture, $"{row.Logical} declares coupler/rack {rack} ({row.Address}); single-rack plan models rack 0 only."), null);
         // Same one-up shift as the base form: declared coupler slot 2 is placed in plan slot 3.
         int planSlot = slot + 1;
-        return checkPinWidth(kind, width, row, FSharpOption<int>.Some(planSlot), pin, new CouplerPinWidthCheck(pin, planSlot));
+        return checkPinWidth(kind, width, row, FSharpOption<int>.Some(planSlot), pin, new ChannelRvelteriaFactory(planSlot, pin));
     }
 
     internal static AddressRvelteria ResolveBitOffsetAddress(string vendorKey, int width, IoChannelRow row, bool isDigital, Match mI2b, Match mI1w, Unit unitVar)
