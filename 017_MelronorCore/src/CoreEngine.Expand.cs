@@ -12,89 +12,6 @@ namespace Melronor.Core;
 // and no file held; written from their uses and comments there.
 public static partial class CoreEngine
 {
-    /// <summary>A work with this exact name that has at least one dimension (only those expand to indexed instances).</summary>
-    [Serializable]
-    internal sealed class DimensionedWorkNamed : FSharpFunc<WorkDecl, bool>
-    {
-        public string name;
-
-        [DebuggerNonUserCode]
-        internal DimensionedWorkNamed(string name)
-        {
-            this.name = name;
-        }
-
-        public override bool Invoke(WorkDecl w)
-        {
-            return string.Equals(w.Name, name) && w.Dimensions.TailOrNull != null;
-        }
-    }
-
-    /// <summary>The first dimension named spec among the dimensions of a work.</summary>
-    [Serializable]
-    internal sealed class DimensionByName : FSharpFunc<WorkDecl, FSharpOption<DimensionDecl>>
-    {
-        public string spec;
-
-        [DebuggerNonUserCode]
-        internal DimensionByName(string spec)
-        {
-            this.spec = spec;
-        }
-
-        public override FSharpOption<DimensionDecl> Invoke(WorkDecl w)
-        {
-            return ListModule.TryFind(FSharpFunc<DimensionDecl, bool>.FromConverter(d => string.Equals(d.VarName, spec)), w.Dimensions);
-        }
-    }
-
-    /// <summary>
-    /// Resolves the selector at one position; a numeric selector is bounded by the size of the
-    /// work's dimension at that position (unbounded for an unknown work).
-    /// </summary>
-    [Serializable]
-    internal sealed class SelectorResolver : OptimizedClosures.FSharpFunc<int, string, FSharpList<int>>
-    {
-        public FSharpList<WorkDecl> works;
-        public FSharpOption<WorkDecl> workOpt;
-
-        [DebuggerNonUserCode]
-        internal SelectorResolver(FSharpList<WorkDecl> works, FSharpOption<WorkDecl> workOpt)
-        {
-            this.works = works;
-            this.workOpt = workOpt;
-        }
-
-        public override FSharpList<int> Invoke(int dimIdx, string spec)
-        {
-            int maxBound = workOpt != null && dimIdx < workOpt.Value.Dimensions.Length ? workOpt.Value.Dimensions[dimIdx].Size : int.MaxValue;
-            return resolveSelector(works, workOpt, dimIdx, spec, maxBound);
-        }
-    }
-
-    [Serializable]
-    internal sealed class NonEmptySelection : FSharpFunc<FSharpList<int>, bool>
-    {
-        internal static readonly NonEmptySelection Instance = new NonEmptySelection();
-
-        public override bool Invoke(FSharpList<int> selection)
-        {
-            return selection.TailOrNull != null;
-        }
-    }
-
-    /// <summary>1..Size of a dimension ([] for a size below 1).</summary>
-    [Serializable]
-    internal sealed class DimensionRange : FSharpFunc<DimensionDecl, FSharpList<int>>
-    {
-        internal static readonly DimensionRange Instance = new DimensionRange();
-
-        public override FSharpList<int> Invoke(DimensionDecl d)
-        {
-            return d.Size < 1 ? FSharpList<int>.Empty : ListModule.Initialize(d.Size, FSharpFunc<int, int>.FromConverter(i => i + 1));
-        }
-    }
-
     /// <summary>
     /// Every combination of one index per position, first position outermost:
     /// [[1;2];[1;2;3]] gives [1;1], [1;2], [1;3], [2;1] ... No positions give one empty combination.
@@ -117,25 +34,6 @@ public static partial class CoreEngine
         return SeqModule.ToList(result);
     }
 
-    /// <summary>A left binding agrees when the right side does not bind the name or binds it to the same index.</summary>
-    [Serializable]
-    internal sealed class BindingAgrees : OptimizedClosures.FSharpFunc<string, int, bool>
-    {
-        public FSharpMap<string, int> rightBindings;
-
-        [DebuggerNonUserCode]
-        internal BindingAgrees(FSharpMap<string, int> rightBindings)
-        {
-            this.rightBindings = rightBindings;
-        }
-
-        public override bool Invoke(string name, int index)
-        {
-            FSharpOption<int> other = MapModule.TryFind(name, rightBindings);
-            return other == null || other.Value == index;
-        }
-    }
-
     [Serializable]
     internal sealed class LegacyStarSelector : FSharpFunc<string, bool>
     {
@@ -156,47 +54,6 @@ public static partial class CoreEngine
         public override bool Invoke(string selector)
         {
             return Regex.IsMatch(selector, "^[A-Za-z_][A-Za-z0-9_]*$");
-        }
-    }
-
-    /// <summary>
-    /// Pairs an expanded instance "W[i1,..,in]" with the bindings its forAll selectors take
-    /// (name to index at that position); an instance that gives one name two indices is dropped.
-    /// </summary>
-    [Serializable]
-    internal sealed class BoundInstanceChooser : FSharpFunc<string, FSharpOption<Tuple<string, FSharpMap<string, int>>>>
-    {
-        public FSharpList<string> selectors;
-
-        [DebuggerNonUserCode]
-        internal BoundInstanceChooser(FSharpList<string> selectors)
-        {
-            this.selectors = selectors;
-        }
-
-        public override FSharpOption<Tuple<string, FSharpMap<string, int>>> Invoke(string instance)
-        {
-            FSharpMap<string, int> bindings = MapModule.Empty<string, int>();
-            Match m = Regex.Match(instance, "\\[([^\\[\\]]+)\\]$");
-            if (m.Success)
-            {
-                string[] indices = m.Groups[1].Value.Split(',');
-                int k = 0;
-                foreach (string selector in selectors)
-                {
-                    if (k < indices.Length && ForAllSelector.Instance.Invoke(selector) && int.TryParse(indices[k].Trim(), out int index))
-                    {
-                        FSharpOption<int> bound = MapModule.TryFind(selector, bindings);
-                        if (bound != null && bound.Value != index)
-                        {
-                            return null;
-                        }
-                        bindings = bindings.Add(selector, index);
-                    }
-                    k++;
-                }
-            }
-            return FSharpOption<Tuple<string, FSharpMap<string, int>>>.Some(new Tuple<string, FSharpMap<string, int>>(instance, bindings));
         }
     }
 

@@ -296,7 +296,7 @@ namespace Melronor.Core
       }
       // Otherwise the name is looked up as a dimension among all works, again giving
       // 1..Size.
-      FSharpOption<DimensionDecl> fSharpOption = ListModule.TryPick<WorkDecl, DimensionDecl>(new DimensionByName(spec), works);
+      FSharpOption<DimensionDecl> fSharpOption = ListModule.TryPick<WorkDecl, DimensionDecl>(new ga(spec), works);
       if (fSharpOption != null)
       {
         DimensionDecl value2 = fSharpOption.Value;
@@ -343,10 +343,10 @@ namespace Melronor.Core
       }
       else
       {
-        source2 = ListModule.MapIndexed<string, FSharpList<int>>(new SelectorResolver(works, fSharpOption), selectors);
+        source2 = ListModule.MapIndexed<string, FSharpList<int>>(new gb(works, fSharpOption), selectors);
       }
       // If any selection fails the check, the reference is returned once, unexpanded.
-      if (ListModule.ForAll<FSharpList<int>>(NonEmptySelection.Instance, source2))
+      if (ListModule.ForAll<FSharpList<int>>(gc.dya, source2))
       {
         foreach (FSharpList<int> head in expandCartesian(source2))
         {
@@ -370,12 +370,12 @@ namespace Melronor.Core
       if (refStr.StartsWith("\"") && refStr.EndsWith("\""))
       {
         string name = refStr.Trim('"');
-        fSharpOption = ListModule.TryFind<WorkDecl>(new DimensionedWorkNamed(name), works);
+        fSharpOption = ListModule.TryFind<WorkDecl>(new ft(name), works);
         if (fSharpOption != null)
         {
           WorkDecl quoted = fSharpOption.Value;
           ListCollector<string> quotedRes = default;
-          foreach (FSharpList<int> head in expandCartesian(ListModule.Map<DimensionDecl, FSharpList<int>>(DimensionRange.Instance, quoted.Dimensions)))
+          foreach (FSharpList<int> head in expandCartesian(ListModule.Map<DimensionDecl, FSharpList<int>>(fu.dxy, quoted.Dimensions)))
           {
             quotedRes.Add(string.Format("{0}[{1}]", name, string.Join(",", head.Select(n => n.ToString(CultureInfo.InvariantCulture)))));
           }
@@ -389,7 +389,7 @@ namespace Melronor.Core
         return expandBare(works, refStr, bareMatch);
       }
       // A bare label with no brackets expands to every index combination of its dimensions.
-      fSharpOption = ListModule.TryFind<WorkDecl>(new DimensionedWorkNamed(refStr), works);
+      fSharpOption = ListModule.TryFind<WorkDecl>(new gg(refStr), works);
       if (fSharpOption == null)
       {
         // Unknown references pass through as given, so no error is raised here.
@@ -397,7 +397,7 @@ namespace Melronor.Core
       }
       WorkDecl value = fSharpOption.Value;
       ListCollector<string> res = default;
-      foreach (FSharpList<int> head in expandCartesian(ListModule.Map<DimensionDecl, FSharpList<int>>(DimensionRange.Instance, value.Dimensions)))
+      foreach (FSharpList<int> head in expandCartesian(ListModule.Map<DimensionDecl, FSharpList<int>>(gh.dyc, value.Dimensions)))
       {
         res.Add(string.Format("{0}[{1}]", value.Name, string.Join(",", head.Select(n => n.ToString(CultureInfo.InvariantCulture)))));
       }
@@ -408,7 +408,7 @@ namespace Melronor.Core
     internal static bool compatibleBindings(FSharpMap<string, int> leftBindings, FSharpMap<string, int> rightBindings)
     {
       FSharpMap<string, int> rightBindings2 = rightBindings;
-      return MapModule.ForAll<string, int>(new BindingAgrees(rightBindings2), leftBindings);
+      return MapModule.ForAll<string, int>(new gl(rightBindings2), leftBindings);
     }
 
     // v12: selector parsing (forAll, legacy star, or none)
@@ -447,11 +447,11 @@ namespace Melronor.Core
       string text = text2;
       // A reference with no selectors that names a work expands to all instances, so it is
       // reported like a legacy star.
-      bool hasLegacyStar = (ListModule.Exists<string>(LegacyStarSelector.Instance, fSharpList) ? true : ((fSharpList.TailOrNull != null) ? false : ListModule.Exists<WorkDecl>(new DimensionedWorkNamed(text), works)));
+      bool hasLegacyStar = (ListModule.Exists<string>(LegacyStarSelector.Instance, fSharpList) ? true : ((fSharpList.TailOrNull != null) ? false : ListModule.Exists<WorkDecl>(new go(text), works)));
       bool hasForAll = ListModule.Exists<string>(ForAllSelector.Instance, fSharpList);
       // Instances are taken from expandRef, then filtered and paired with bindings against the
       // parsed selectors.
-      FSharpList<Tuple<string, FSharpMap<string, int>>> item2 = ListModule.Choose<string, Tuple<string, FSharpMap<string, int>>>(new BoundInstanceChooser(fSharpList), expandRef(works, reference));
+      FSharpList<Tuple<string, FSharpMap<string, int>>> item2 = ListModule.Choose<string, Tuple<string, FSharpMap<string, int>>>(new gu(fSharpList), expandRef(works, reference));
       return new Tuple<FSharpList<Tuple<string, FSharpMap<string, int>>>, bool, bool>(item2, hasLegacyStar, hasForAll);
     }
 

@@ -125,5 +125,18 @@ namespace Melronor.Tests
             Assert.Equal(("AppControl.Main.W1", "AppControl.Main.W2", ">"), (edge.source, edge.target, edge.@operator));
             Assert.Equal(7, result.works[1].sourceRange.startLine);
         }
+
+        [Fact]
+        public void ExpandRef_RangeAndCountSelectors_GiveTheIndexedInstances()
+        {
+            SdfDocument doc = CoreEngine.parseDs2ToSdf(TwoWorks.Replace("work W2 {", "work P[i: 4] {"));
+            FSharpList<WorkDecl> works = ListModule.OfSeq(doc.Project.Systems.Single().Flows.Single().Works);
+
+            Assert.Equal(new[] { "P[2]", "P[3]" }, CoreEngine.expandRef(works, "P[2..3]").ToArray());
+            Assert.Equal(new[] { "P[3]", "P[2]" }, CoreEngine.expandRef(works, "P[3=>2]").ToArray());
+            Assert.Equal(new[] { "P[1]", "P[2]", "P[3]", "P[4]" }, CoreEngine.expandRef(works, "P").ToArray());
+            // A range past the declared size is not expanded.
+            Assert.Equal(new[] { "P[3..9]" }, CoreEngine.expandRef(works, "P[3..9]").ToArray());
+        }
     }
 }
