@@ -3,6 +3,8 @@ using System.Text.Json.Nodes;
 using Melronor.Ir;
 using Melronor.Runtime;
 using Microsoft.FSharp.Collections;
+using static Melronor.Host.HostMils;
+using Melronor.Export.Abstractions;
 
 namespace Melronor.Host;
 
@@ -81,11 +83,11 @@ public static partial class HostHmi
             Tuple.Create("sensors", (JsonNode)ToJsonObject(
                 Microsoft.FSharp.Collections.ListModule.Map<Tuple<string, ScalarValue>, Tuple<string, JsonNode>>(
                     ScalarPairToJson.Instance, l.Sensors))),
-            Tuple.Create("faults", (JsonNode)strings(l.Faults)),
+            Tuple.Create("faults", (JsonNode)ReportHelpers.strings(l.Faults)),
             Tuple.Create("latches", (JsonNode)new JsonArray(ListModule.ToArray(
                 Microsoft.FSharp.Collections.ListModule.Map<Tuple<string, string, int, bool, bool, bool>, JsonNode>(
                     WorkRecordToJson.Instance, hmi.operatorSession.LatchStates)))),
-            Tuple.Create("non_origin_units", (JsonNode)strings(hmi.operatorSession.NonOriginUnits))
+            Tuple.Create("non_origin_units", (JsonNode)ReportHelpers.strings(hmi.operatorSession.NonOriginUnits))
         }));
     }
 

@@ -25,6 +25,7 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Text.Json.Serialization;
 using Melronor.Aas;
+using static Melronor.Host.HostMils;
 
 namespace Melronor.Host
 {
@@ -116,7 +117,7 @@ namespace Melronor.Host
         new Tuple<string, JsonNode>("scanPeriodMs", JsonValue.Create(10)),
         new Tuple<string, JsonNode>("status", JsonValue.Create("OK")),
         new Tuple<string, JsonNode>("sourceHash", JsonValue.Create(hmi.analysisResult.sourceHash)),
-        new Tuple<string, JsonNode>("controller", JsonValue.Create(hmi.img.Controller)),
+        new Tuple<string, JsonNode>("controller", JsonValue.Create(hmi.plan.Controller)),
         new Tuple<string, JsonNode>("requests", new JsonArray(ListModule.ToArray<JsonNode>(requestNodes))),
         new Tuple<string, JsonNode>("ledger", new JsonArray(ListModule.ToArray<JsonNode>(ledgerNodes))),
         new Tuple<string, JsonNode>("receipts", new JsonArray(ListModule.ToArray<JsonNode>(receiptNodes))),

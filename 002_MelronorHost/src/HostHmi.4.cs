@@ -8,6 +8,7 @@ using Melronor.Runtime;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Unit = Microsoft.FSharp.Core.Unit;
+using static Melronor.Host.HostMils;
 
 namespace Melronor.Host
 {
@@ -39,7 +40,7 @@ namespace Melronor.Host
 			{
 				// A model that has a controller API binding must be driven through that API, so a
 				// direct model start is refused.
-				if (ListModule.Exists<HmiApiBinding>(new ControllerBindingMatcher(hmi), hmi.document.Apis))
+				if (ListModule.Exists<HmiApiBinding>(new ControllerBindingMatcher(hmi), hmi.plan.Apis))
 				{
 					throw new Unsupported("HMI-EPREVIEW", "Use the declared API to operate this model.");
 				}
@@ -54,7 +55,7 @@ namespace Melronor.Host
 					if (found.SystemKind.Equals(SystemKind.ActiveSystem, LanguagePrimitives.GenericEqualityComparer))
 					{
 						string workId = found.Id;
-						declaredEntry = ListContainsWord<string>(workId, workId, hmi.preparation.EntryWorkIdList);
+						declaredEntry = ListContainsKey<string>(workId, workId, hmi.preparation.EntryWorkIdList);
 					}
 					else
 					{
@@ -62,7 +63,7 @@ namespace Melronor.Host
 					}
 					if (declaredEntry)
 					{
-						return ReceiptToJson(operatorSession.ModelStart(stepId, found.Id));
+						return receiptJson(operatorSession.ModelStart(stepId, found.Id));
 					}
 				}
 				// This covers both an unknown work ID and a work that is not a declared entry.
@@ -111,7 +112,7 @@ namespace Melronor.Host
 				{
 					operatorSession.Step();
 				}
-				return ReceiptToJson(operatorSession.CommitReceipt(receipt));
+				return receiptJson(operatorSession.CommitReceipt(receipt));
 			}
 			if (string.Equals(kind, "SAFETY_INVALIDATE"))
 			{
@@ -119,7 +120,7 @@ namespace Melronor.Host
 				OperatorReceipt receipt = operatorSession.Command(stepId, kind, "", on);
 				// Safety invalidation always steps the session, whatever the receipt status.
 				operatorSession.Step();
-				return ReceiptToJson(operatorSession.CommitReceipt(receipt));
+				return receiptJson(operatorSession.CommitReceipt(receipt));
 			}
 			if (string.Equals(kind, "CANCEL_ROUND"))
 			{
@@ -129,7 +130,7 @@ namespace Melronor.Host
 				{
 					operatorSession.Step();
 				}
-				return ReceiptToJson(operatorSession.CommitReceipt(receipt));
+				return receiptJson(operatorSession.CommitReceipt(receipt));
 			}
 			if (string.Equals(kind, "HOLD_PERMIT") || string.Equals(kind, "RELEASE") || string.Equals(kind, "ALARM_ACK"))
 			{
@@ -138,7 +139,7 @@ namespace Melronor.Host
 				{
 					operatorSession.Step();
 				}
-				return ReceiptToJson(operatorSession.CommitReceipt(receipt));
+				return receiptJson(operatorSession.CommitReceipt(receipt));
 			}
 			if (string.Equals(kind, "LATCH_RESUME"))
 			{
@@ -163,7 +164,7 @@ namespace Melronor.Host
 				{
 					operatorSession.Step();
 				}
-				return ReceiptToJson(operatorSession.CommitReceipt(receipt));
+				return receiptJson(operatorSession.CommitReceipt(receipt));
 			}
 			if (string.Equals(kind, "AUTO_FEED"))
 			{
@@ -174,7 +175,7 @@ namespace Melronor.Host
 				{
 					operatorSession.Step();
 				}
-				return ReceiptToJson(operatorSession.CommitReceipt(receipt));
+				return receiptJson(operatorSession.CommitReceipt(receipt));
 			}
 			return rejected(kind, stepId, "UNKNOWN_STEP", "Unknown step.");
 		}
@@ -188,7 +189,7 @@ namespace Melronor.Host
 				&& DateTime.Equals(@this.LastUsed2, obj.LastUsed2)
 				&& string.Equals(@this.Error2, obj.Error2)
 				&& LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpOption<PlcInstructionObserver>>(comp, @this.PlcObserver2, obj.PlcObserver2)
-				&& @this.PlcObserverFailed2 == obj.PlcObserverFailed2
+				&& @this.overlayFlag == obj.overlayFlag
 				&& LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpOption<Tuple<int, string, JsonObject>>>(comp, @this.cachedNormalizedOverlay, obj.cachedNormalizedOverlay);
 		}
 
@@ -216,7 +217,7 @@ namespace Melronor.Host
 				&& DateTime.Equals(@this.LastUsed2, obj.LastUsed2)
 				&& string.Equals(@this.Error2, obj.Error2)
 				&& LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<PlcInstructionObserver>>(@this.PlcObserver2, obj.PlcObserver2)
-				&& @this.PlcObserverFailed2 == obj.PlcObserverFailed2
+				&& @this.overlayFlag == obj.overlayFlag
 				&& LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<FSharpOption<Tuple<int, string, JsonObject>>>(@this.cachedNormalizedOverlay, obj.cachedNormalizedOverlay);
 		}
 
@@ -368,7 +369,7 @@ namespace Melronor.Host
 				string filterKey = observeFilterKey(observeNetworkIdsOpt);
 				// The sync always observes the last directive because an overlay is being
 				// requested.
-				syncPlcObserver(true, observeNetworkIdsOpt, panel);
+				SyncPlcObserver(true, observeNetworkIdsOpt, panel, curScan, null);
 				FSharpOption<PlcInstructionObserver> observer = panel.PlcObserver2;
 				if (observer != null)
 				{

@@ -7,6 +7,8 @@ using Melronor.Core;
 using Melronor.Ir;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
+using static Melronor.Host.HostMils;
+using Melronor.Export.Abstractions;
 
 namespace Melronor.Host;
 
@@ -302,7 +304,7 @@ public static partial class HostHmi
                 new Tuple<string, JsonNode>("exposure", JsonValue.Create(passive.Exposure)),
                 new Tuple<string, JsonNode>("unit_side", JsonValue.Create(passive.UnitSide)),
                 new Tuple<string, JsonNode>("manual_row", manualRow),
-                new Tuple<string, JsonNode>("active_callers", (JsonNode)strings(passive.ActiveCallers))
+                new Tuple<string, JsonNode>("active_callers", (JsonNode)ReportHelpers.strings(passive.ActiveCallers))
             }));
         }
     }
@@ -354,7 +356,7 @@ public static partial class HostHmi
                 new Tuple<string, JsonNode>("kind", JsonValue.Create(button.Kind)),
                 new Tuple<string, JsonNode>("target", JsonValue.Create(button.Target)),
                 new Tuple<string, JsonNode>("role", JsonValue.Create(button.Role)),
-                new Tuple<string, JsonNode>("admission", (JsonNode)strings(button.Admission)),
+                new Tuple<string, JsonNode>("admission", (JsonNode)ReportHelpers.strings(button.Admission)),
                 new Tuple<string, JsonNode>("lifetime", JsonValue.Create(button.Lifetime)),
                 new Tuple<string, JsonNode>("input", JsonValue.Create(button.Input)),
                 new Tuple<string, JsonNode>("observe", JsonValue.Create(button.Observe)),

@@ -4,6 +4,8 @@ using System.Text.Json.Nodes;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using static Microsoft.FSharp.Collections.FSharpList<System.Tuple<string, System.Text.Json.Nodes.JsonNode>>;
+using static Melronor.Host.HostMils;
+using Melronor.Runtime;
 namespace Melronor.Host;
 public static partial class HostHmi
 {
@@ -227,7 +229,7 @@ public static partial class HostHmi
             Melronor.Ir.ScalarValue value = tupledArg.Item2;
             // The value goes through scalar so its JSON form follows the scalar type rather than a
             // plain string.
-            return ToJsonObject(Cons(Tuple.Create("name", (JsonNode)JsonValue.Create(name)), Cons(Tuple.Create("value", scalar(value)), Empty)));
+            return ToJsonObject(Cons(Tuple.Create("name", (JsonNode)JsonValue.Create(name)), Cons(Tuple.Create("value", ControlMonitorRuntime.scalar(value)), Empty)));
         }
         internal static readonly SignalToJson Instance = new SignalToJson();
     }

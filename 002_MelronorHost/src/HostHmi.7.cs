@@ -130,7 +130,7 @@ public static partial class HostHmi
                 Tuple<int, int> span = kv.Value;
                 int start = span.Item1;
                 int finish = span.Item2;
-                return FSharpOption<JsonNode>.Some(HostHmi.ToJsonObject(
+                return FSharpOption<JsonNode>.Some(HostMils.ToJsonObject(
                     JsonFieldList.Cons(new JsonField("device", JsonValue.Create(deviceName, nOptions)),
                     JsonFieldList.Cons(new JsonField("api", JsonValue.Create(apiName, nOptions)),
                     JsonFieldList.Cons(new JsonField("work", JsonValue.Create(work, nOptions)),
@@ -179,16 +179,16 @@ public static partial class HostHmi
         public override JsonNode Invoke(OperatorUnitLamp u)
         {
             JsonNodeOptions? nOptions = null;
-            return HostHmi.ToJsonObject(
+            return HostMils.ToJsonObject(
                 JsonFieldList.Cons(new JsonField("device", JsonValue.Create(u.Device, nOptions)),
-                JsonFieldList.Cons(new JsonField("ret", JsonValue.Create(u.Ret, nOptions)),
-                JsonFieldList.Cons(new JsonField("adv", JsonValue.Create(u.Adv, nOptions)),
+                JsonFieldList.Cons(new JsonField("ret", JsonValue.Create(u.Return, nOptions)),
+                JsonFieldList.Cons(new JsonField("adv", JsonValue.Create(u.Advance, nOptions)),
                 JsonFieldList.Cons(new JsonField("mid", JsonValue.Create(u.Mid, nOptions)),
                 JsonFieldList.Cons(new JsonField("going", JsonValue.Create(u.Going, nOptions)),
                 JsonFieldList.Cons(new JsonField("position", JsonValue.Create(u.Position, nOptions)),
                 JsonFieldList.Cons(new JsonField("api", JsonValue.Create(u.Api, nOptions)),
                 JsonFieldList.Cons(new JsonField("fault", JsonValue.Create(u.Fault, nOptions)),
-                JsonFieldList.Cons(new JsonField("outputs", HostHmi.ToJsonObject(ListModule.Map<Tuple<string, bool>, JsonField>(BoolPairToJson.Instance, u.Outputs))),
+                JsonFieldList.Cons(new JsonField("outputs", HostMils.ToJsonObject(ListModule.Map<Tuple<string, bool>, JsonField>(BoolPairToJson.Instance, u.Outputs))),
                 JsonFieldList.Empty))))))))));
         }
     }
@@ -206,7 +206,7 @@ public static partial class HostHmi
         public override JsonNode Invoke(OperatorApiLamp a)
         {
             JsonNodeOptions? nOptions = null;
-            JsonObject jsonObject = HostHmi.ToJsonObject(
+            JsonObject jsonObject = HostMils.ToJsonObject(
                 JsonFieldList.Cons(new JsonField("api_id", JsonValue.Create(a.ApiId, nOptions)),
                 JsonFieldList.Cons(new JsonField("state", JsonValue.Create(a.State, nOptions)),
                 JsonFieldList.Cons(new JsonField("code", JsonValue.Create(a.Code, nOptions)),
@@ -239,7 +239,7 @@ public static partial class HostHmi
         {
             string name = tupledArg.Item1;
             ScalarValue value = tupledArg.Item2;
-            return new JsonField(name, HostHmi.scalar(value));
+            return new JsonField(name, ControlMonitorRuntime.scalar(value));
         }
     }
 
@@ -266,7 +266,7 @@ public static partial class HostHmi
             bool outputIntent = tupledArg.Item5;
             bool latchMem = tupledArg.Item6;
             JsonNodeOptions? nOptions = null;
-            return HostHmi.ToJsonObject(
+            return HostMils.ToJsonObject(
                 JsonFieldList.Cons(new JsonField("work", JsonValue.Create(work, nOptions)),
                 JsonFieldList.Cons(new JsonField("work_id", JsonValue.Create(workId, nOptions)),
                 JsonFieldList.Cons(new JsonField("block_gen", JsonValue.Create(blockGen, nOptions)),
@@ -318,7 +318,7 @@ public static partial class HostHmi
             // added, so clients test for "" rather than for a missing field.
             if (waiting == null)
             {
-                return HostHmi.ToJsonObject(
+                return HostMils.ToJsonObject(
                     JsonFieldList.Cons(new JsonField("api_id", JsonValue.Create(a.ApiId, nOptions)),
                     JsonFieldList.Cons(new JsonField("waiting", JsonValue.Create("", nOptions)),
                     JsonFieldList.Empty)));
@@ -329,7 +329,7 @@ public static partial class HostHmi
             FSharpList<OperatorStopTerm> terms = waiting.Value.Item3;
             string note = waiting.Value.Item2;
             string waitingFor = waiting.Value.Item1;
-            return HostHmi.withTerms(terms, HostHmi.ToJsonObject(
+            return HostHmi.withTerms(terms, HostMils.ToJsonObject(
                 JsonFieldList.Cons(new JsonField("api_id", JsonValue.Create(a.ApiId, nOptions)),
                 JsonFieldList.Cons(new JsonField("waiting", JsonValue.Create(waitingFor, nOptions)),
                 JsonFieldList.Cons(new JsonField("note", JsonValue.Create(note, nOptions)),
@@ -375,7 +375,7 @@ public static partial class HostHmi
         /// </summary>
         public override FSharpList<T> Invoke(int limit, FSharpList<T> items)
         {
-            return HostHmi.ikt<T>(limit, items);
+            return ikt<T>(limit, items);
         }
     }
 

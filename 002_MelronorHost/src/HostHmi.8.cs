@@ -11,6 +11,7 @@ using Melronor.Runtime;
 using Microsoft.AspNetCore.Http;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
+using static Melronor.Host.HostMils;
 
 namespace Melronor.Host
 {
@@ -105,7 +106,7 @@ namespace Melronor.Host
             {
                 string a = tupledArg.Item1;
                 ScalarValue b = tupledArg.Item2;
-                return new Tuple<string, JsonNode>(a, scalar(b));
+                return new Tuple<string, JsonNode>(a, ControlMonitorRuntime.scalar(b));
             }
         }
 
@@ -126,7 +127,7 @@ namespace Melronor.Host
             {
                 string a = tupledArg.Item1;
                 ScalarValue b = tupledArg.Item2;
-                return new Tuple<string, JsonNode>(a, scalar(b));
+                return new Tuple<string, JsonNode>(a, ControlMonitorRuntime.scalar(b));
             }
         }
 
@@ -372,7 +373,7 @@ namespace Melronor.Host
             {
                 // Keeps the bindings whose OwnerSystem is exactly the controller named in the
                 // session image. The session is read on each call.
-                return string.Equals(api.OwnerSystem, session.img.Controller);
+                return string.Equals(api.OwnerSystem, session.plan.Controller);
             }
         }
 

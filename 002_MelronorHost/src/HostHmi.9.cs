@@ -25,12 +25,12 @@ public static partial class HostHmi
             [DebuggerNonUserCode]
             get
             {
-                return inv;
+                return overlayFlag;
             }
             [DebuggerNonUserCode]
             set
             {
-                inv = value;
+                overlayFlag = value;
             }
         }
 
@@ -76,7 +76,7 @@ public static partial class HostHmi
             PlcObserver2 = plcObserver;
             // The observer-failed flag and the cached overlay are mutable after construction; the
             // other fields are only set here.
-            inv = plcObserverFailed;
+            overlayFlag = plcObserverFailed;
             this.cachedNormalizedOverlay = cachedNormalizedOverlay;
         }
 
@@ -92,7 +92,7 @@ public static partial class HostHmi
             // (num << 6) + (num >> 2)); fields are mixed in reverse declaration order, so swapping
             // two lines changes every hash value produced.
             num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<Tuple<int, string, JsonObject>>>(comp, cachedNormalizedOverlay) + ((num << 6) + (num >> 2)));
-            num = -1640531527 + ((inv ? 1 : 0) + ((num << 6) + (num >> 2)));
+            num = -1640531527 + ((overlayFlag ? 1 : 0) + ((num << 6) + (num >> 2)));
             num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<FSharpOption<PlcInstructionObserver>>(comp, PlcObserver2) + ((num << 6) + (num >> 2)));
             num = -1640531527 + (((Error2 != null) ? Error2.GetHashCode() : 0) + ((num << 6) + (num >> 2)));
             num = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<DateTime>(comp, LastUsed2) + ((num << 6) + (num >> 2)));
@@ -271,7 +271,7 @@ public static partial class HostHmi
             // work_id drops the project name plus one separator character from the front of
             // QualifiedId, e.g. project "Line1" and "Line1.Mixer" give "Mixer". This assumes
             // QualifiedId is at least that long; a shorter one makes Substring throw.
-            return HostHmi.ToJsonObject(ListModule.OfArray<Tuple<string, JsonNode>>(new Tuple<string, JsonNode>[3]
+            return HostMils.ToJsonObject(ListModule.OfArray<Tuple<string, JsonNode>>(new Tuple<string, JsonNode>[3]
             {
                 new Tuple<string, JsonNode>("work_id", JsonValue.Create(work.QualifiedId.Substring(ir.ProjectName.Length + 1))),
                 new Tuple<string, JsonNode>("name", JsonValue.Create(work.SourceName)),

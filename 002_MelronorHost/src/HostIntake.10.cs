@@ -432,7 +432,7 @@ public static partial class HostIntake
     /// </summary>
     internal static void CollectPredecessors(IrWork w, HashSet<int> seen, int i)
     {
-        var binding = ListModule.TryFind<IrCallSpec>(new Host.HostIntake.CallIndexMatchPredicate(i), w.CallBindings);
+        var binding = ListModule.TryFind<IrCallSpec>(new Host.HostIntake.CallIndexMatcher(i), w.CallBindings);
         if (binding != null)
         {
             var spec = binding.Value;

@@ -38,7 +38,7 @@ public static partial class HostIntake
         {
             return FindAuthoringLine(authWorks, work);
         }
-        var call = ListModule.TryFind<IrCallSpec>(new CallIndexFilterPredicate(i), work.CallBindings);
+        var call = ListModule.TryFind<IrCallSpec>(new CallIndexMatcher(i), work.CallBindings);
         // A call index with no matching binding falls back to the work's line instead of failing.
         return (call is not null) ? FindCallLine(authWorks, work, call.Value) : FindAuthoringLine(authWorks, work);
     }
@@ -274,7 +274,7 @@ public static partial class HostIntake
 
     public static Tuple<string, string, FSharpList<string>> decide(CheckResult result)
     {
-        var gt = ListModule.Filter<Finding>(ErrorFindingFilter.Instance, result.findings2);
+        var gt = ListModule.Filter<Finding>(ErrorFindingPredicateSecond.Instance, result.findings2);
         var vs = ListModule.Filter<Row>(PendingRowFilter.Instance, result.model.Unknowns2);
         var nv = ListModule.Filter<Finding>(FindingIsSourceConflict.Instance, result.findings2);
         // Precedence matters: an S1 error makes the sheet invalid before any other outcome is

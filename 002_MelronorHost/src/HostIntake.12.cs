@@ -89,7 +89,7 @@ public static partial class HostIntake {
         guide["sha256"] = JsonValue.Create(kitGuideSha256.Value);
         // Sections "0" and "7" always come first, then each card's section, with duplicates
         // removed while keeping first-seen order.
-        guide["sections"] = jarray(ListModule.Map<string, JsonNode>(JsonValueCreator.Instance,
+        guide["sections"] = jarray(ListModule.Map<string, JsonNode>(JsonValueFromStringCopy.Instance,
             ListModule.Distinct(ListModule.Append(ListModule.OfArray(new[] { "0", "7" }),
                 ListModule.Map<Tuple<string, string>, string>(SecondItemSelector2.Instance, cards)))));
         obj["guide"] = guide;

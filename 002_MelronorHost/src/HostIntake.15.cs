@@ -471,7 +471,7 @@ public static partial class HostIntake
     internal static string SystemExecutionMode(Sheet sheet, string system)
     {
         var row = ListModule.TryFind(
-            new RowForSystem(system),
+            new CycleForName(system),
             facts(sheet, "cycle")
         );
 

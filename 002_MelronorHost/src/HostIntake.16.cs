@@ -246,7 +246,7 @@ public static partial class HostIntake
              FSharpList<Tuple<string, JsonNode>>.Empty)));
         }
         else {
-            return kjp(result, behavior, run, cause, irOpt, payload, profile, request, behaviorErrors, continuousOnly, coherence,
+            return DecideNoRound(result, behavior, run, cause, irOpt, payload, profile, request, behaviorErrors, continuousOnly, coherence,
              laneInconclusive, null);
         }
     }

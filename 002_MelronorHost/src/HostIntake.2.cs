@@ -197,7 +197,7 @@ public static partial class HostIntake
     internal static FSharpList<HostIntake.Finding> schemaFindings(HostIntake.IntakeRules r, JsonNode sheet)
     {
         FSharpList<HostIntake.SchemaIssue> fSharpList =
-            HostIntake.validateSchema(HostIntake.schemaNode.Value, sheet, new EchoRulesFunc(r));
+            HostIntake.validateSchema(HostIntake.schemaNode.Value, sheet, new EchoRuleClosure(r));
         FSharpSet<string> fSharpSet = new FSharpSet<string>(HostIntake.sheetTables);
         FSharpList<HostIntake.SchemaIssue> fSharpList2 =
             ListModule.Map<Tuple<string, FSharpList<HostIntake.SchemaIssue>>, HostIntake.SchemaIssue>(
@@ -235,7 +235,7 @@ public static partial class HostIntake
                 FSharpFunc<string, FSharpFunc<int, string>>>(
                 new PrintfFormat<FSharpFunc<string, FSharpFunc<int, string>>, Unit, string, string>("/%s/%d"));
         return FSharpFunc<string, int>.InvokeFast<string>(
-            new CurriedStringIntFunc(fSharpFunc), row.tableName, row.rowIndex);
+            fSharpFunc, row.tableName, row.rowIndex);
     }
 
     internal static string ReadString(HostIntake.Row row, string key)
@@ -294,7 +294,7 @@ public static partial class HostIntake
                         FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string>(
                         "%s: %s → %s"));
             return FSharpFunc<string, string>.InvokeFast<string, string>(
-                new CurriedStringTriple(fSharpFunc), HostIntake.ReadString(row, "sys"),
+                fSharpFunc, HostIntake.ReadString(row, "sys"),
                 string.Join(",", HostIntake.stringList(row.jsonObj, "from")),
                 string.Join(",", HostIntake.stringList(row.jsonObj, "to")));
         }

@@ -17,7 +17,7 @@ public static partial class HostIntake {
     /// </summary>
     public override FSharpFunc<string, string> Invoke(string arg) {
       FSharpFunc<string, string> a = InnerFunc.Invoke(arg);
-      return new HostIntake.StringForwarderG(a);
+      return a;
     }
   }
 

@@ -18,7 +18,7 @@ public static partial class HostIntake
         [DebuggerNonUserCode]
         internal CurriedBinderTwo(FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> InnerFunction) => this.InnerFunction = InnerFunction;
         public override FSharpFunc<string, FSharpFunc<string, string>> Invoke(string arg20) =>
-            new PartialThreeStringFuncC(this.InnerFunction.Invoke(arg20));
+            this.InnerFunction.Invoke(arg20);
     }
 
     /// <summary>

@@ -112,11 +112,11 @@ public static partial class HostIntake
     internal static global::Microsoft.FSharp.Collections.
         FSharpList<string> GetSystemWorkNames(HostIntake.Sheet sheet, string system) =>
         global::Microsoft.FSharp.Collections.ListModule.Map(
-            HostIntake.RowNameSelector2.Instance,
+            HostIntake.NameFieldReader.Instance,
             global::Microsoft.FSharp.Collections.ListModule.Filter(
                 (global::Microsoft.FSharp.Core.FSharpFunc<
                     HostIntake.Row,
-                    bool>) new HostIntake.RowSystemPredicate(system),
+                    bool>) new HostIntake.ControllerSysFilter(system),
                 HostIntake.facts(sheet, "works")));
 
     /// <summary>
@@ -127,11 +127,11 @@ public static partial class HostIntake
         GetSystemDoerNames(global::Microsoft.FSharp.Collections.FSharpList<HostIntake.Row>
                 doers, string system) =>
         global::Microsoft.FSharp.Collections.ListModule.Map(
-            HostIntake.DoerNameSelector.Instance,
+            HostIntake.NameFieldReader.Instance,
             global::Microsoft.FSharp.Collections.ListModule.Filter(
                 (global::Microsoft.FSharp.Core.FSharpFunc<
                     HostIntake.Row,
-                    bool>) new HostIntake.DoerSystemFilter(system),
+                    bool>) new HostIntake.ControllerSysFilter(system),
                 doers));
 
     /// <summary>
@@ -278,7 +278,7 @@ public static partial class HostIntake
         {
             global::Microsoft.FSharp.Core.FSharpFunc<string, string>
                 .InvokeFast(
-                    new HostIntake.DanglingReporter(dangling),
+                    dangling,
                     string.Concat(HostIntake.rowPath(row), "/of"),
                     "'<엔티티 키>.<속성>' 대상", ofVal, entityKeys);
         }
@@ -297,7 +297,7 @@ public static partial class HostIntake
                 {
                     global::Microsoft.FSharp.Core.FSharpFunc<string, string>
                         .InvokeFast(
-                            new HostIntake.EntityReporter(dangling),
+                            dangling,
                             string.Concat(HostIntake.rowPath(row), "/of"), "엔티티",
                             ek, entityKeys);
                 }
@@ -309,7 +309,7 @@ public static partial class HostIntake
                 HostIntake.AddFinding(r, @out, "S104",
                     string.Concat(HostIntake.rowPath(row), "/of"),
                     global::Microsoft.FSharp.Core.FSharpFunc<string, string>
-                        .InvokeFast(new HostIntake.PairStringTransform(
+                        .InvokeFast((
                                 Microsoft.FSharp.Core.PrintfModule
                                     .PrintFormatToStringThen(
                                         new Microsoft.FSharp.Core.PrintfFormat<

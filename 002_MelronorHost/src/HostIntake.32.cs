@@ -251,7 +251,7 @@ public static partial class HostIntake
             // tracked apart.
             if (!matchedWork.Contains(w.Id))
             {
-                return !IsUnmatchedRearmWork(ir, sheetWorkKeys, w);
+                return !IsUnsheetedRearm(ir, sheetWorkKeys, w);
             }
             return false;
         }

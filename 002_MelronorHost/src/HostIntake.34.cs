@@ -479,7 +479,7 @@ public static partial class HostIntake
         /// <summary>
         /// Expands one intake row into its (from, to) pairs.
         /// </summary>
-        public override FSharpList<Tuple<string, string>> Invoke(Row row) => RowPairs(row);
+        public override FSharpList<Tuple<string, string>> Invoke(Row row) => OrderRowExpander.Instance.Invoke(row);
     }
 
     internal sealed class OpNotTagTwo : FSharpFunc<CausalOp, bool>

@@ -351,7 +351,7 @@ public static partial class HostIntake
             if (work == null) {
                 return false;
             }
-            return HostIntake.IsUnmatchedRearmWork(ir, sheetWorkKeys, work.Value);
+            return HostIntake.IsUnsheetedRearm(ir, sheetWorkKeys, work.Value);
         }
     }
 
@@ -536,7 +536,7 @@ public static partial class HostIntake
 
         public override bool Invoke(IrEdgeGroup edge) {
             // True when any pair that kgh yields for the edge enters this work from elsewhere.
-            return ListModule.Exists<Tuple<string, string>>(new WorkIdChangeFilter(work), HostIntake.kgh(edge));
+            return ListModule.Exists<Tuple<string, string>>(new WorkIdChangeFilter(work), HostIntake.EdgePairs(edge));
         }
     }
 

@@ -15,7 +15,7 @@ public static partial class HostIntake {
     /// </summary>
     public override FSharpFunc<string, FSharpFunc<string, string>> Invoke(string arg20) {
       FSharpFunc<string, FSharpFunc<string, string>> cloB = Inner.Invoke(arg20);
-      return new StringFuncCurryApplierEleventh(cloB);
+      return cloB;
     }
   }
 

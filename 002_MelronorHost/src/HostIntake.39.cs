@@ -297,7 +297,7 @@ namespace Melronor.Host
                 {
                     return false;
                 }
-                return IsUnmatchedRearmWork(ir, sheetWorkKeys, found.Value);
+                return IsUnsheetedRearm(ir, sheetWorkKeys, found.Value);
             }
         }
 

@@ -23,7 +23,7 @@ public static partial class HostIntake
       global::Microsoft.FSharp.Core.FSharpFunc<int, global::Microsoft.FSharp.Core.FSharpFunc<int, string>> a = this.Inner.Invoke(arg10);
       // The result of applying the first argument is wrapped, so that the remaining integer
       // arguments are forwarded in order.
-      return new Melronor.Host.HostIntake.SecondIntArgClosure(a);
+      return a;
     }
   }
 

@@ -194,7 +194,7 @@ namespace Melronor.Host
 
     internal static global::Microsoft.FSharp.Collections.FSharpList<string> DeviceActionNames(global::Microsoft.FSharp.Collections.FSharpList<HostIntake.Row> actions, string device)
     {
-      return global::Microsoft.FSharp.Collections.ListModule.Map<HostIntake.Row, string>((global::Microsoft.FSharp.Core.FSharpFunc<HostIntake.Row, string>)HostIntake.ActionNameSelector.Singleton, global::Microsoft.FSharp.Collections.ListModule.Filter<HostIntake.Row>((global::Microsoft.FSharp.Core.FSharpFunc<HostIntake.Row, bool>)new HostIntake.DeviceRowFilter(device), actions));
+      return global::Microsoft.FSharp.Collections.ListModule.Map<HostIntake.Row, string>((global::Microsoft.FSharp.Core.FSharpFunc<HostIntake.Row, string>)HostIntake.ActionRowName.Instance, global::Microsoft.FSharp.Collections.ListModule.Filter<HostIntake.Row>((global::Microsoft.FSharp.Core.FSharpFunc<HostIntake.Row, bool>)new HostIntake.ActionNameFilter(device), actions));
     }
 
     /// <summary>
@@ -288,12 +288,12 @@ namespace Melronor.Host
     /// </summary>
     internal static bool AllWorksSatisfied(HostIntake.Ctx ctx, string controller)
     {
-      global::Microsoft.FSharp.Collections.FSharpList<HostIntake.Row> opened = global::Microsoft.FSharp.Collections.ListModule.Filter<HostIntake.Row>((global::Microsoft.FSharp.Core.FSharpFunc<HostIntake.Row, bool>)new HostIntake.ControllerSysTest(controller), HostIntake.facts(ctx.Sheet2, "works"));
+      global::Microsoft.FSharp.Collections.FSharpList<HostIntake.Row> opened = global::Microsoft.FSharp.Collections.ListModule.Filter<HostIntake.Row>((global::Microsoft.FSharp.Core.FSharpFunc<HostIntake.Row, bool>)new HostIntake.ControllerSysFilter(controller), HostIntake.facts(ctx.Sheet2, "works"));
       if ((object)opened.TailOrNull == null)
       {
         return false;
       }
-      return global::Microsoft.FSharp.Collections.ListModule.ForAll<HostIntake.Row>((global::Microsoft.FSharp.Core.FSharpFunc<HostIntake.Row, bool>)HostIntake.ManualFlagSelector2.Singleton, opened);
+      return global::Microsoft.FSharp.Collections.ListModule.ForAll<HostIntake.Row>((global::Microsoft.FSharp.Core.FSharpFunc<HostIntake.Row, bool>)HostIntake.ChainSecondaryFilter.Instance, opened);
     }
 
     internal static bool HasInit<a>(string init, a e, global::Microsoft.FSharp.Collections.FSharpList<string> xs1)

@@ -14,9 +14,9 @@ namespace Melronor.Host
         internal static void consistencyFindings(HostIntake.Ctx ctx, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<FSharpOption<string>, Unit>>>> add)
         {
             HostIntake.IntakeRules rules = ctx.Rules2;
-            FSharpFunc<string, string> echoName = new HostIntake.EchoRulesFunc2(rules);
+            FSharpFunc<string, string> echoName = new HostIntake.EchoRuleClosure(rules);
             FSharpList<Row> actions = facts(ctx.Sheet2, "actions");
-            FSharpList<FSharpSet<string>> mutexList = ListModule.Map<Row, FSharpSet<string>>(HostIntake.EndpointSetSelector.Singleton, facts(ctx.Sheet2, "mutex"));
+            FSharpList<FSharpSet<string>> mutexList = ListModule.Map<Row, FSharpSet<string>>(HostIntake.MutexSetSelector.Instance, facts(ctx.Sheet2, "mutex"));
             FSharpSet<FSharpSet<string>> mutexes = new FSharpSet<FSharpSet<string>>(mutexList);
 
             foreach (Row work in facts(ctx.Sheet2, "works"))
@@ -79,8 +79,8 @@ namespace Melronor.Host
                 }
             }
 
-            FSharpSet<string> cycleIds = new FSharpSet<string>(ListModule.Map<Row, string>(HostIntake.RowNameSelector3.Singleton, ListModule.Filter<Row>(HostIntake.CycleRowFilter.Singleton, facts(ctx.Sheet2, "cycle"))));
-            FSharpList<string> controllers = ListModule.Map<Row, string>(HostIntake.NameSelector.Singleton, ListModule.Filter<Row>(HostIntake.ControllerRoleTest.Singleton, facts(ctx.Sheet2, "systems")));
+            FSharpSet<string> cycleIds = new FSharpSet<string>(ListModule.Map<Row, string>(HostIntake.SysRowSelector.Shared, ListModule.Filter<Row>(HostIntake.ModeIsPerCommandOrAuto.Instance, facts(ctx.Sheet2, "cycle"))));
+            FSharpList<string> controllers = ListModule.Map<Row, string>(HostIntake.NameFieldReader.Instance, ListModule.Filter<Row>(HostIntake.ControllerRoleFilter2.Instance, facts(ctx.Sheet2, "systems")));
             HostIntake.Sheet sheet = ctx.Sheet2;
             // Works of every controller that has a cycle row are merged into one sequence, so the
             // end state of a device is the last call made to it across all of them.
@@ -133,8 +133,8 @@ namespace Melronor.Host
 
             foreach (string cand in controllers)
             {
-                bool inApis = ListModule.Exists<Row>(new HostIntake.ApiUsageMatcher(cand), facts(ctx.Sheet2, "apis"));
-                bool inCycle = ListModule.Exists<Row>(new HostIntake.ControllerSysTest3(cand), facts(ctx.Sheet2, "cycle"));
+                bool inApis = ListModule.Exists<Row>(new HostIntake.ApiForName(cand), facts(ctx.Sheet2, "apis"));
+                bool inCycle = ListModule.Exists<Row>(new HostIntake.CycleForName(cand), facts(ctx.Sheet2, "cycle"));
                 // A controller with external commands but no cycle row is reported only when not
                 // all of its works are already satisfied.
                 if (inApis && !inCycle && !AllWorksSatisfied(ctx, cand))
@@ -208,7 +208,7 @@ namespace Melronor.Host
             FSharpList<Row> systems2 = facts(ctx.Sheet2, "systems");
             // Fires once for the whole sheet when any device row exists and no controller row
             // does.
-            if (ListModule.Exists<Row>(HostIntake.DeviceRoleFilter.SharedDeviceFilter, systems2) && !ListModule.Exists<Row>(HostIntake.ControllerRoleFilter.SharedControllerFilter, systems2))
+            if (ListModule.Exists<Row>(HostIntake.DeviceRoleFilter2.Instance, systems2) && !ListModule.Exists<Row>(HostIntake.ControllerRoleFilter2.Instance, systems2))
             {
                 add.Invoke("C415").Invoke("/systems").Invoke("장치는 있는데 제어기 행이 없다").Invoke(FSharpOption<string>.Some("{role:\"controller\", st:\"assumed\", rule:\"R-CTRL-DEFAULT\"}"));
             }

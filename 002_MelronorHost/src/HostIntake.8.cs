@@ -78,7 +78,7 @@ namespace Melronor.Host
             {
                 // Each pass keeps only the pairs whose first name equals the current name, so the
                 // walk follows one successor at a time.
-                var nxt = ListModule.Filter<Tuple<string, string>>(new PairKeyEquals(current), pairs);
+                var nxt = ListModule.Filter<Tuple<string, string>>(new NameMatchPredicate(current), pairs);
                 if (nxt.TailOrNull != null)
                 {
                     // Exactly one successor continues the walk; two or more mean the order
@@ -120,7 +120,7 @@ namespace Melronor.Host
             var orderRows = ListModule.Filter<Row>(new SysControllerMatcher(controller), facts(sheet, "order"));
             // Order pairs are kept only when they are made of this controller's works, and
             // duplicates are dropped so a repeated order row does not count twice below.
-            var pairs = ListModule.Distinct<Tuple<string,string>>(ListModule.Filter<Tuple<string, string>>(new NamesMembershipPredicate(works), ListModule.Collect<Row, Tuple<string, string>>(RowToPairs.Instance, orderRows)));
+            var pairs = ListModule.Distinct<Tuple<string,string>>(ListModule.Filter<Tuple<string, string>>(new NamesMembershipPredicate(works), ListModule.Collect<Row, Tuple<string, string>>(OrderRowExpander.Instance, orderRows)));
             // A controller with no works has no chain.
             if (works.TailOrNull == null)
             {
@@ -134,12 +134,12 @@ namespace Melronor.Host
             }
             // These are the works that no pair names in the first position tested by the filter.
             // Exactly one such work may head the chain.
-            var covered = ListModule.Filter<string>(new KeyAbsentTest(pairs), works);
+            var covered = ListModule.Filter<string>(new UnpairedSecondNameFilter(pairs), works);
             if (covered.TailOrNull != null && covered.TailOrNull.TailOrNull == null)
             {
                 // Every order row must pass the kind test; one row of another kind means the
                 // result is none.
-                if (ListModule.ForAll<Row>(SeqKindTest.Instance, orderRows))
+                if (ListModule.ForAll<Row>(SeqKindFilter.Instance, orderRows))
                 {
                     // A straight chain of n works has exactly n - 1 links; for example, 4 works
                     // need 3 pairs. Any other count cannot form one line.
@@ -178,12 +178,12 @@ namespace Melronor.Host
                     return echo(r, only);
                 }
             }
-            return "(" + string.Join(separator, ListModule.Map<string, string>(new EchoWithRules(r), names)) + ")";
+            return "(" + string.Join(separator, ListModule.Map<string, string>(new EchoRuleClosure(r), names)) + ")";
         }
 
         internal static string orderText(IntakeRules r, Sheet sheet, string controller)
         {
-            var rows = ListModule.Map<Row, string>(new FlowLabelFormatter(r), ListModule.Filter<Row>(new ControllerRowTest(controller), facts(sheet, "order")));
+            var rows = ListModule.Map<Row, string>(new FlowLabelFormatter(r), ListModule.Filter<Row>(new ControllerSysFilter(controller), facts(sheet, "order")));
             return string.Join("; ", rows);
         }
 
@@ -200,12 +200,12 @@ namespace Melronor.Host
             var f = PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<string, string>>>(new PF("%d) %s"));
             // Numbering starts at 1 and follows the list's current count, so lines added by other
             // means shift later numbers.
-            lines.Add(FSharpFunc<int, string>.InvokeFast(new IndexedPipeFactory(f), lines.Count + 1, text));
+            lines.Add(FSharpFunc<int, string>.InvokeFast(new CurriedIntStringFunc(f), lines.Count + 1, text));
         }
 
         internal static FSharpList<string> PrefixedNames(Ctx ctx, string prefix)
         {
-            return ListModule.Map<Row, string>(RowRuleSelector.Instance, ListModule.Filter<Row>(new OfPrefixMatcher(prefix), ctx.Sheet2.Assumptions3));
+            return ListModule.Map<Row, string>(RuleFieldReader.Instance, ListModule.Filter<Row>(new OfPrefixMatcher(prefix), ctx.Sheet2.Assumptions3));
         }
 
         internal static string AssumptionLabel(Row row)

@@ -20,7 +20,7 @@ public static partial class HostIntake
         FSharpList<Row> systems = facts(ctx.Sheet2, "systems");
         FSharpList<Row> actions = facts(ctx.Sheet2, "actions");
         // ── 장치 ──
-        FSharpList<Row> devices = ListModule.Filter(DeviceRoleTest2.Instance, systems);
+        FSharpList<Row> devices = ListModule.Filter(DeviceRoleFilter2.Instance, systems);
         foreach (Row dev in devices)
         {
             string name = ReadString(dev, "name");
@@ -47,7 +47,7 @@ public static partial class HostIntake
             FSharpOption<string> fOption = optString(dev.jsonObj, "tag");
             // A tag, when present, is echoed ahead of the kind inside the parentheses.
             string label = (fOption == null) ? kind : $"{echo(rules, fOption.Value)}, {kind}";
-            FSharpList<Row> devActions = ListModule.Filter(new ActionsForSystem(name), actions);
+            FSharpList<Row> devActions = ListModule.Filter(new ActionNameFilter(name), actions);
             FSharpOption<string> init = optString(dev.jsonObj, "init");
             FSharpList<string> acts = ListModule.Map(new InitRowFormatter(ctx, rules, init), devActions);
             FSharpList<Row> mutex = ListModule.Filter(new EndpointNameMatcher(name), facts(ctx.Sheet2, "mutex"));
@@ -63,8 +63,8 @@ public static partial class HostIntake
                 ownRule = FSharpList<string>.Empty;
             }
             FSharpList<string> notes = ListModule.Append(ownRule,
-                ListModule.Append(ListModule.Choose(ChoiceLabelSelector.Instance, ListModule.Filter(ActionSubsetFilter.Instance, devActions)),
-                    ListModule.Append(ListModule.Choose(MutexLabelSelector.Instance, ListModule.Filter(AssumedKindTest.Instance, mutex)),
+                ListModule.Append(ListModule.Choose(KeyOptionSelector.Instance, ListModule.Filter(AssumedRowFilter.Instance, devActions)),
+                    ListModule.Append(ListModule.Choose(KeyOptionSelector.Instance, ListModule.Filter(AssumedRowFilter.Instance, mutex)),
                         PrefixedNames(ctx, name))));
             string item = echo(rules, name);
             string right = label;
@@ -75,7 +75,7 @@ public static partial class HostIntake
             AddNumberedLine(lines, cut120($"장치 {item}({right}): {right2}{right3}{ruleTag(notes)}"));
         }
         // ── 제어기 ──
-        FSharpList<Row> controllers = ListModule.Filter(ChainRootFilter.Instance, systems);
+        FSharpList<Row> controllers = ListModule.Filter(ControllerRoleFilter2.Instance, systems);
         foreach (Row act in controllers)
         {
             string name = ReadString(act, "name");

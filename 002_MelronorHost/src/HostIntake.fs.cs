@@ -24,7 +24,7 @@ namespace Melronor.Host {
       public override FSharpFunc<string, string> Invoke(string arg30)
       {
         FSharpFunc<string, string> next = this.Inner.Invoke(arg30);
-        return new NonaryPipe(next);
+        return next;
       }
     }
 

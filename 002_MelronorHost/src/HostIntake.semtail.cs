@@ -406,7 +406,7 @@ namespace Melronor.Host
 
             // Product entry and exit are matched against work names only. Actions are not accepted
             // here, unlike the dWork-free checks above.
-            var dWork = Microsoft.FSharp.Collections.ListModule.Map(RowNameGetter.Instance, facts(sheet, "works"));
+            var dWork = Microsoft.FSharp.Collections.ListModule.Map(NameFieldReader.Instance, facts(sheet, "works"));
             {
                 var products = facts(sheet, "products");
                 for (var i = products; i.TailOrNull != null; i = i.TailOrNull)
@@ -504,7 +504,7 @@ namespace Melronor.Host
 
             // declByName groups the facts kept by AllFactsFilter by entity key, so one name can
             // map to several rows, for example an action and a work with the same name.
-            var declByName = Microsoft.FSharp.Collections.MapModule.OfList(Microsoft.FSharp.Collections.ListModule.GroupBy(EntityKeySelector.Default, Microsoft.FSharp.Collections.ListModule.Filter(AllFactsFilter.Default, allFacts(sheet))));
+            var declByName = Microsoft.FSharp.Collections.MapModule.OfList(Microsoft.FSharp.Collections.ListModule.GroupBy(EntityKeySelector3.Instance, Microsoft.FSharp.Collections.ListModule.Filter(RowNotAssumed.Instance, allFacts(sheet))));
             for (var ts = sheet.Unknowns2; ts.TailOrNull != null; ts = ts.TailOrNull)
             {
                 var t = ts.HeadOrDefault;
@@ -524,11 +524,11 @@ namespace Melronor.Host
                 // there instead of on the owner's row.
                 if (own2.Equals("order"))
                 {
-                    hasOwnerField = Microsoft.FSharp.Collections.ListModule.Exists(new OrderExistsPredicate(own), facts(sheet, "order"));
+                    hasOwnerField = Microsoft.FSharp.Collections.ListModule.Exists(new ControllerSysFilter(own), facts(sheet, "order"));
                 }
                 else if (own2.Equals("cycle"))
                 {
-                    hasOwnerField = Microsoft.FSharp.Collections.ListModule.Exists(new CellSysMatcher(own), facts(sheet, "cycle"));
+                    hasOwnerField = Microsoft.FSharp.Collections.ListModule.Exists(new CycleForName(own), facts(sheet, "cycle"));
                 }
                 else if (own2.Equals("calls"))
                 {

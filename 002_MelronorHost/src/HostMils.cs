@@ -16,57 +16,9 @@ namespace Melronor.Host;
 
 public static partial class HostMils
 {
-    internal static bool AllSourcesAreWorks(FSharpMap<string, IrWork> runtimeWorks, IrEdgeGroup edge) {
-        // True when every source endpoint passes the passive source filter. An empty source list
-        // yields true.
-        return ListModule.ForAll<EndpointItem>(new PassiveSourceFilter(runtimeWorks), edge.Sources);
-    }
-
-    internal static bool CanCollapseWorkPair(ControlProjectIr ir, FSharpMap<string, IrWork> runtimeWorks, FSharpSet<string> callTargets, FSharpSet<string> exposedApiTargets, FSharpSet<string> unresolvedApiSystems, IrEdgeGroup edge, EndpointItem target, EndpointItem source, Unit unitVar) {
-        // The indexer throws if the source ref is not a runtime work. Only the target is checked
-        // by the caller.
-        var sourceWork = runtimeWorks[source.Ref];
-        var targetWork = runtimeWorks[target.Ref];
-        // Counts every edge group matched against the source work. The pair collapses only when
-        // this is exactly one.
-        var sourceEdgeCount = ListModule.Filter<IrEdgeGroup>(new CommandSourceMatcher(sourceWork), ir.Edges).Length;
-        bool legacyNativeAdmission;
-        // Admission also needs the target to be neither a call target nor an exposed API target,
-        // to pass every edge check against this edge, and to be clear of every mutex. Otherwise it
-        // stays false and the pair is kept.
-        if ((!SetModule.Contains<string>(targetWork.Id, callTargets)) && (!SetModule.Contains<string>(targetWork.Id, exposedApiTargets)) && ListModule.ForAll<IrEdgeGroup>(new EdgeTargetFilter(edge, targetWork), ir.Edges)) {
-            legacyNativeAdmission = ListModule.ForAll<IrMutex>(new MutexTargetFilter(targetWork), ir.Mutexes);
-        } else {
-            legacyNativeAdmission = false;
-        }
-        // Collapses only a passive-to-passive pair in the same system instance and flow, where the
-        // source has exactly one edge, is a call target with no calls or bindings of its own, and
-        // the target has zero duration and sensing, normal policies, no guards, interlocks, IO or
-        // token ops. Any of these on the target would be lost if the edge were folded away.
-        if (object.Equals(sourceWork.SystemKind, SystemKind.PassiveSystem) && object.Equals(targetWork.SystemKind, SystemKind.PassiveSystem) && (string.Equals(sourceWork.SystemInstanceId, targetWork.SystemInstanceId) && (string.Equals(sourceWork.FlowName, targetWork.FlowName) && ((!unresolvedApiSystems.Contains(sourceWork.SystemName)) && ((sourceEdgeCount == 1) && (SetModule.Contains<string>(sourceWork.Id, callTargets) && ((sourceWork.Calls.TailOrNull == null) && ((sourceWork.CallBindings.TailOrNull == null) && ((targetWork.DurationMs == 0) && ((targetWork.SensingMs == 0) && ((!targetWork.InitialFinished) && (object.Equals(targetWork.ActionPolicy, ActionPolicy.NewActionNormal(null)) && (object.Equals(targetWork.SensingPolicy, SensingPolicy.NewSensingNormal(null)) && ((object.Equals(targetWork.WhenExpr, null) && (object.Equals(targetWork.SkipWhenExpr, null) && (object.Equals(targetWork.WhileExpr, null) && (targetWork.Interlocks.TailOrNull == null && ((targetWork.Calls.TailOrNull == null) && ((targetWork.CallBindings.TailOrNull == null) && ((targetWork.IoSpecs.TailOrNull == null) && (targetWork.TokenOps.TailOrNull == null)))))))) && legacyNativeAdmission)))))))))))))) {
-            return true;
-        } else {
-            return false;
-        }
-    }
-
-    internal static bool CanCollapseEdge(ControlProjectIr ir, FSharpMap<string, IrWork> runtimeWorks, FSharpSet<string> callTargets, FSharpSet<string> exposedApiTargets, FSharpSet<string> unresolvedApiSystems, IrEdgeGroup edge) {
-        var tokens = edge.Sources;
-        var targets = edge.Targets;
-        // Collapses only a TokenReset edge with exactly one source and one target, both in the
-        // normal role, not a self cycle and not pointing back at itself. A list with TailOrNull
-        // set but TailOrNull.TailOrNull null has exactly one element. The target must be a runtime
-        // work before the pair check indexes into the map.
-        if ((tokens.TailOrNull != null) && ((!(tokens.TailOrNull.TailOrNull != null)) && ((targets.TailOrNull != null) && ((!(targets.TailOrNull.TailOrNull != null)) && (object.Equals(edge.Op, CausalOp.TokenReset) && (!edge.IsSelfCycle) && ((!string.Equals(tokens.HeadOrDefault.Ref, targets.HeadOrDefault.Ref)) && (object.Equals(targets.HeadOrDefault.Role, EndpointRole.NormalRole) && (object.Equals(tokens.HeadOrDefault.Role, EndpointRole.NormalRole) && (runtimeWorks.ContainsKey(targets.HeadOrDefault.Ref) && CanCollapseWorkPair(ir, runtimeWorks, callTargets, exposedApiTargets, unresolvedApiSystems, edge, targets.HeadOrDefault, tokens.HeadOrDefault, null)))))))))) {
-            return true;
-        } else {
-            return false;
-        }
-    }
-
     [global::Microsoft.FSharp.Core.CompilationArgumentCountsAttribute(new int[] { 1, 1 })]
     internal static FSharpList<MilsCall> buildCalls(AuthoringResult analysis, FSharpMap<string, IrWork> byAuthoringId) {
-        return ArrayModule.ToList<MilsCall>(ArrayModule.Collect<AuthoringWork, MilsCall>(new AuthoringWorkCallMapper(byAuthoringId), analysis.works));
+        return ArrayModule.ToList<MilsCall>(ArrayModule.Collect<AuthoringWork, MilsCall>(new MapAuthoringCalls(byAuthoringId), analysis.works));
     }
 
     [global::Microsoft.FSharp.Core.CompilationArgumentCountsAttribute(new int[] { 1, 1, 1 })]
@@ -102,7 +54,7 @@ public static partial class HostMils
 
     [global::Microsoft.FSharp.Core.CompilationArgumentCountsAttribute(new int[] { 1, 1 })]
     internal static FSharpMap<string, string> observeTargetsOf(AuthoringResult analysis, ControlProjectIr ir) {
-        return MapModule.OfList<string, string>(ListModule.Choose<IrScopedObserve, Tuple<string, string>>(new ObserveTargetMapper(analysis, ir), IrInputBindings.allObserves(ir)));
+        return MapModule.OfList<string, string>(ListModule.Choose<IrScopedObserve, Tuple<string, string>>(new ResolvePassiveObservation(ir, analysis), Operators.op_Append<IrScopedObserve>(ir.Observes, IrInputBindings.instanceObserves(ir))));
     }
 
     [global::Microsoft.FSharp.Core.CompilationArgumentCountsAttribute(new int[] { 1, 1, 1 })]
@@ -259,7 +211,7 @@ public static partial class HostMils
         if (isV2) {
             var role = MapModule.TryFind<string, RelativeSystemRole>(sysName, ir.SystemRoles);
             if (role != null) {
-                return role.Value.IsPeerActiveAsyncAwaitRole || role.Value.IsProductWriterRole;
+                return role.Value.IsUpperCaller || role.Value.IsDisconnectedExternal;
             }
         }
         return false;

@@ -73,7 +73,7 @@ public static partial class HostMils
                 return number;
             }
             FSharpFunc<string, FSharpFunc<int, string>> format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<int, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<int, string>>, Unit, string, string, Tuple<string, int>>("%s must be an integer from 1 to %d."));
-            string message = FSharpFunc<string, int>.InvokeFast<string>(new CurriedStringIntFunc(format), key, maximum);
+            string message = FSharpFunc<string, int>.InvokeFast<string>(new FeedFormatInvoker(format), key, maximum);
             throw new Unsupported("MILS-EOPTION", message);
         }
         throw new Unsupported("MILS-EOPTION", key + " must be an integer.");
@@ -189,7 +189,7 @@ public static partial class HostMils
     public static System.Tuple<Melronor.Core.AuthoringResult, Melronor.Core.SdfDocument, Melronor.Ir.ControlProjectIr> analyzeAndLowerCached(string source, int period)
     {
         Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<string, string>> format = Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen<Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<string, string>>>(new Microsoft.FSharp.Core.PrintfFormat<Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<string, string>>, Microsoft.FSharp.Core.Unit, string, string, System.Tuple<int, string>>("%d|%s"));
-        string key = Microsoft.FSharp.Core.FSharpFunc<int, string>.InvokeFast<string>(new Melronor.Host.HostMils.CurriedIntStringFunc(format), period, System.Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(source))).ToLowerInvariant());
+        string key = Microsoft.FSharp.Core.FSharpFunc<int, string>.InvokeFast<string>(new Melronor.Host.HostMils.ScanStringFormatClosure(format), period, System.Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(source))).ToLowerInvariant());
         System.Tuple<Melronor.Core.AuthoringResult, Melronor.Core.SdfDocument, Melronor.Ir.ControlProjectIr> cached;
         if (Melronor.Host.HostMils.compiledSourceCache.TryGetValue(key, out cached))
         {
@@ -198,7 +198,7 @@ public static partial class HostMils
         else
         {
             Melronor.Core.AuthoringResult analysis = Melronor.Core.AuthoringEngine.analyze(source);
-            Melronor.Core.AuthoringDiagnostic[] syntax = Microsoft.FSharp.Collections.ArrayModule.Filter<Melronor.Core.AuthoringDiagnostic>(Melronor.Host.HostMils.ErrorSeverityPredicate.Instance, analysis.diagnostics);
+            Melronor.Core.AuthoringDiagnostic[] syntax = Microsoft.FSharp.Collections.ArrayModule.Filter<Melronor.Core.AuthoringDiagnostic>(Melronor.Host.HostMils.ErrorDiagnosticFilter.Instance, analysis.diagnostics);
             if (syntax.Length > 0)
             {
                 return new System.Tuple<Melronor.Core.AuthoringResult, Melronor.Core.SdfDocument, Melronor.Ir.ControlProjectIr>(analysis, null, null);
@@ -239,7 +239,7 @@ public static partial class HostMils
             Melronor.Core.AuthoringResult analysis = compiled.Item1;
             Melronor.Core.SdfDocument sdf = compiled.Item2;
             Melronor.Ir.ControlProjectIr ir = compiled.Item3;
-            Melronor.Core.AuthoringDiagnostic[] diagnostics = Microsoft.FSharp.Collections.ArrayModule.Filter<Melronor.Core.AuthoringDiagnostic>(Melronor.Host.HostMils.ErrorSeverityCheck.Instance, analysis.diagnostics);
+            Melronor.Core.AuthoringDiagnostic[] diagnostics = Microsoft.FSharp.Collections.ArrayModule.Filter<Melronor.Core.AuthoringDiagnostic>(Melronor.Host.HostMils.ErrorDiagnosticFilter.Instance, analysis.diagnostics);
             if (diagnostics.Length > 0)
             {
                 System.Exception matchValue_1 = new Melronor.Host.HostMils.Unsupported("MILS-ESOURCE", "Resolve the complete DSL source diagnostics before MODEL execution.");
@@ -310,7 +310,7 @@ public static partial class HostMils
                     System.Exception matchValue_3 = new Melronor.Host.HostMils.Unsupported("MILS-EUNSUPPORTED", "Array systems are not supported by MODEL execution v1.");
                     throw matchValue_3;
                 }
-                Microsoft.FSharp.Collections.FSharpList<Melronor.Core.WorkDecl> works = Microsoft.FSharp.Core.Operators.op_Append<Melronor.Core.WorkDecl>(system.Works, Microsoft.FSharp.Collections.ListModule.Collect<Melronor.Core.FlowDecl, Melronor.Core.WorkDecl>(Melronor.Host.HostMils.FlowWorksSelector.Instance, system.Flows));
+                Microsoft.FSharp.Collections.FSharpList<Melronor.Core.WorkDecl> works = Microsoft.FSharp.Core.Operators.op_Append<Melronor.Core.WorkDecl>(system.Works, Microsoft.FSharp.Collections.ListModule.Collect<Melronor.Core.FlowDecl, Melronor.Core.WorkDecl>(Melronor.Host.HostMils.FlowWorksSelector2.Instance, system.Flows));
                 foreach (Melronor.Core.WorkDecl work in works)
                 {
                     if (work.Dimensions.TailOrNull != null)
@@ -343,7 +343,7 @@ public static partial class HostMils
                         System.Exception matchValue_10 = new Melronor.Host.HostMils.Unsupported("MILS-EUNSUPPORTED", "Custom action/sensing policies are not supported by MODEL execution v1.");
                         throw matchValue_10;
                     }
-                    if (!v2 && Microsoft.FSharp.Collections.ListModule.Exists<string>(Melronor.Host.HostMils.SpecKeywordMatcher.Instance, work.CallSpecs))
+                    if (!v2 && Microsoft.FSharp.Collections.ListModule.Exists<string>(Melronor.Host.HostMils.SpecKeywordMatcher2.Instance, work.CallSpecs))
                     {
                         System.Exception matchValue_11 = new Melronor.Host.HostMils.Unsupported("MILS-EUNSUPPORTED", "Physical Call I/O and action/sensing overrides are not supported by MODEL execution v1.");
                         throw matchValue_11;
@@ -383,7 +383,7 @@ public static partial class HostMils
         while (num < array_1.Length)
         {
             Melronor.Core.AuthoringWork work = array[num];
-            Microsoft.FSharp.Collections.FSharpList<Melronor.Ir.IrWork> candidates = Microsoft.FSharp.Collections.ListModule.Filter<Melronor.Ir.IrWork>(new Melronor.Host.HostMils.QualifiedIdMatcher(analysis, work), ir.Works);
+            Microsoft.FSharp.Collections.FSharpList<Melronor.Ir.IrWork> candidates = Microsoft.FSharp.Collections.ListModule.Filter<Melronor.Ir.IrWork>(new Melronor.Host.HostMils.QualifiedWorkMatcher(analysis, work), ir.Works);
             if (candidates.IsEmpty || !candidates.TailOrNull.IsEmpty)
             {
                 System.Exception unboundError = new Melronor.Host.HostMils.Unsupported("MILS-EIDENTITY", string.Concat("Work cannot be bound uniquely to the compiled IR: ", work.id));
@@ -394,6 +394,6 @@ public static partial class HostMils
             num++;
         }
         declaredOrder = Microsoft.FSharp.Collections.MapModule.OfArray<string, Melronor.Ir.IrWork>(array_1);
-        return new System.Tuple<Microsoft.FSharp.Collections.FSharpMap<string, Melronor.Ir.IrWork>, Microsoft.FSharp.Collections.FSharpMap<string, string>>(declaredOrder, Microsoft.FSharp.Collections.MapModule.OfList<string, string>(Microsoft.FSharp.Collections.ListModule.Map<System.Tuple<string, Melronor.Ir.IrWork>, System.Tuple<string, string>>(Melronor.Host.HostMils.TupleIdSwapper.Instance, Microsoft.FSharp.Collections.MapModule.ToList<string, Melronor.Ir.IrWork>(declaredOrder))));
+        return new System.Tuple<Microsoft.FSharp.Collections.FSharpMap<string, Melronor.Ir.IrWork>, Microsoft.FSharp.Collections.FSharpMap<string, string>>(declaredOrder, Microsoft.FSharp.Collections.MapModule.OfList<string, string>(Microsoft.FSharp.Collections.ListModule.Map<System.Tuple<string, Melronor.Ir.IrWork>, System.Tuple<string, string>>(Melronor.Host.HostMils.WorkIdPairSwapper.Instance, Microsoft.FSharp.Collections.MapModule.ToList<string, Melronor.Ir.IrWork>(declaredOrder))));
     }
 }

@@ -319,8 +319,7 @@ public static partial class HostProgram {
                         fieldPathPattern,
                         operation,
                         targetNode,
-                        emptyValueKey,
-                        null);
+                        emptyValueKey);
                     }
                   }
                 }
@@ -386,9 +385,9 @@ public static partial class HostProgram {
       // otherwise snake_case anyway. Suppose the request carries both spellings and huu accepts
       // neither. This block writes idempotency_key, the next block finds that key taken and writes
       // nothing, so the snake_case value wins.
-      if (huu(specAllowedOpt, "idempotency_key") && !basePayload.ContainsKey("idempotency_key")) {
+      if (IsFieldAllowed(specAllowedOpt, "idempotency_key") && !basePayload.ContainsKey("idempotency_key")) {
         ((JsonNode)basePayload)!["idempotency_key"] = ((JsonNode)((JsonNode)reqNode)!["idempotency_key"]).DeepClone();
-      } else if (huu(specAllowedOpt, "idempotencyKey") && !basePayload.ContainsKey("idempotencyKey")) {
+      } else if (IsFieldAllowed(specAllowedOpt, "idempotencyKey") && !basePayload.ContainsKey("idempotencyKey")) {
         ((JsonNode)basePayload)!["idempotencyKey"] = ((JsonNode)((JsonNode)reqNode)!["idempotency_key"]).DeepClone();
       } else if (!basePayload.ContainsKey("idempotency_key")) {
         ((JsonNode)basePayload)!["idempotency_key"] = ((JsonNode)((JsonNode)reqNode)!["idempotency_key"]).DeepClone();
@@ -396,9 +395,9 @@ public static partial class HostProgram {
     }
 
     if (reqNode.ContainsKey("idempotencyKey") && !(((JsonNode)reqNode)!["idempotencyKey"] is null)) {
-      if (huu(specAllowedOpt, "idempotencyKey") && !basePayload.ContainsKey("idempotencyKey")) {
+      if (IsFieldAllowed(specAllowedOpt, "idempotencyKey") && !basePayload.ContainsKey("idempotencyKey")) {
         ((JsonNode)basePayload)!["idempotencyKey"] = ((JsonNode)((JsonNode)reqNode)!["idempotencyKey"]).DeepClone();
-      } else if (huu(specAllowedOpt, "idempotency_key") && !basePayload.ContainsKey("idempotency_key")) {
+      } else if (IsFieldAllowed(specAllowedOpt, "idempotency_key") && !basePayload.ContainsKey("idempotency_key")) {
         ((JsonNode)basePayload)!["idempotency_key"] = ((JsonNode)((JsonNode)reqNode)!["idempotencyKey"]).DeepClone();
       } else if (!basePayload.ContainsKey("idempotency_key")) {
         ((JsonNode)basePayload)!["idempotency_key"] = ((JsonNode)((JsonNode)reqNode)!["idempotencyKey"]).DeepClone();
@@ -408,9 +407,9 @@ public static partial class HostProgram {
     // The value is renamed to expected_revision, or else expectedRevision. Unlike the idempotency
     // key there is no fallback, so the value is dropped when huu accepts neither spelling.
     if (reqNode.ContainsKey("expected_base_revision") && !(((JsonNode)reqNode)!["expected_base_revision"] is null)) {
-      if (huu(specAllowedOpt, "expected_revision") && !basePayload.ContainsKey("expected_revision")) {
+      if (IsFieldAllowed(specAllowedOpt, "expected_revision") && !basePayload.ContainsKey("expected_revision")) {
         ((JsonNode)basePayload)!["expected_revision"] = ((JsonNode)((JsonNode)reqNode)!["expected_base_revision"]).DeepClone();
-      } else if (huu(specAllowedOpt, "expectedRevision") && !basePayload.ContainsKey("expectedRevision")) {
+      } else if (IsFieldAllowed(specAllowedOpt, "expectedRevision") && !basePayload.ContainsKey("expectedRevision")) {
         ((JsonNode)basePayload)!["expectedRevision"] = ((JsonNode)((JsonNode)reqNode)!["expected_base_revision"]).DeepClone();
       }
     }
@@ -433,7 +432,7 @@ public static partial class HostProgram {
       if (mr != null) {
         FSharpOption<string> mrv = mr;
 
-        if (huu(specAllowedOpt, "modelRevision") && !basePayload.ContainsKey("modelRevision")) {
+        if (IsFieldAllowed(specAllowedOpt, "modelRevision") && !basePayload.ContainsKey("modelRevision")) {
           string rev = mrv.Value;
 
           ((JsonNode)basePayload)!["modelRevision"] = (JsonNode)JsonValue.Create(rev);
@@ -443,14 +442,14 @@ public static partial class HostProgram {
 
     // Only true is ever written; a request without async adds no async key.
     if (asyncRequested &&
-        huu(specAllowedOpt, "async") &&
+        IsFieldAllowed(specAllowedOpt, "async") &&
         !basePayload.ContainsKey("async")) {
       ((JsonNode)basePayload)!["async"] = (JsonNode)JsonValue.Create(true);
     }
 
     // When huu accepts both names, verbosity wins and view is never set. The "standard" default is
     // written only if the payload has neither verbosity nor view.
-    if (huu(specAllowedOpt, "verbosity")) {
+    if (IsFieldAllowed(specAllowedOpt, "verbosity")) {
       if (reqNode.ContainsKey("verbosity") &&
           !(((JsonNode)reqNode)!["verbosity"] is null) &&
           !basePayload.ContainsKey("verbosity")) {
@@ -459,7 +458,7 @@ public static partial class HostProgram {
                  !basePayload.ContainsKey("view")) {
         ((JsonNode)basePayload)!["verbosity"] = (JsonNode)JsonValue.Create("standard");
       }
-    } else if (huu(specAllowedOpt, "view")) {
+    } else if (IsFieldAllowed(specAllowedOpt, "view")) {
       // The view is derived from reqVerbosityOpt, not from the request's verbosity node. The
       // mapping is case-sensitive: "summary" gives "summary"; "standard", "diagnostic" and "full"
       // give "full"; any other value leaves view unset.
@@ -479,7 +478,7 @@ public static partial class HostProgram {
     }
 
     // The fields value is cloned as it stands; this method checks no path against a pattern.
-    if (huu(specAllowedOpt, "fields") &&
+    if (IsFieldAllowed(specAllowedOpt, "fields") &&
         reqNode.ContainsKey("fields") &&
         !(((JsonNode)reqNode)!["fields"] is null) &&
         !basePayload.ContainsKey("fields")) {

@@ -43,7 +43,7 @@ public static partial class HostProgram
             }
             else
             {
-                parsedBody = ParseRequestBody(body, null);
+                parsedBody = ParseRequestBody(body);
             }
 
             if (parsedBody.IsError)

@@ -113,7 +113,7 @@ namespace Melronor.Host
             bool includeAasx64 = FSharpFunc<FSharpList<string>, bool>.InvokeFast<bool>(boolFn, ListModule.OfArray(new[] { "includeAasxBase64" }), false);
 
             FSharpResult<JsonObject, Tuple<string, string>> result =
-                HostPlcReverse.executeUploadedConversion(
+                HostPlcReverse.ConvertUploadedFilesToJson(
                     SeqModule.ToList<UnifiedPlcIngestor.UploadedPlcFile>(files),
                     vhint,
                     abstractProjectName,
@@ -126,7 +126,8 @@ namespace Melronor.Host
                     includeSvg,
                     includeAasx64,
                     null,
-                    true);
+                    true,
+                    null);
 
             // A nonzero tag is the Error case; conversion failures are always answered with 422
             // here.
@@ -139,7 +140,7 @@ namespace Melronor.Host
 
             JsonObject payload = result.ResultValue;
             return FSharpAsync.AwaitTask(
-                FSharpFunc<HttpContext, string>.InvokeFast<JsonObject, Task>(new HttpContextHandlerFactory(state), ctx, defaultChannel, payload));
+                FSharpFunc<HttpContext, string>.InvokeFast<JsonObject, Task>(new JsonHandlerFactory(state), ctx, defaultChannel, payload));
         }
 
         internal static FSharpResult<JsonObject, Tuple<int, string, string>> ParseJsonObject(string s)
@@ -174,7 +175,7 @@ namespace Melronor.Host
             }
 
             JsonObject json = parsed.ResultValue;
-            FSharpResult<JsonObject, Tuple<string, string>> converted = HostPlcReverse.executeHttpJsonConversion(null, json);
+            FSharpResult<JsonObject, Tuple<string, string>> converted = HostPlcReverse.ConvertUploadedPayload(null, json, FSharpOption<JsonObject>.Some(json), null);
             if (converted.Tag != 0)
             {
                 string code = converted.ErrorValue.Item1;

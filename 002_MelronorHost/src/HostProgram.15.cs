@@ -422,11 +422,11 @@ namespace Melronor.Host
                 {
                     return handler.Invoke(ctx);
                 }
-                return WriteErrorResponse(
+                return WriteApiError(
                     ctx,
+                    403,
                     "HOST-E403_UNAUTHORIZED_PRINCIPAL",
-                    "Verified owner credentials are required to read private workspace exports or webhook events.",
-                    403);
+                    "Verified owner credentials are required to read private workspace exports or webhook events.");
             }
         }
 

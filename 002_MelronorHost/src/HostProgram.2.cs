@@ -125,7 +125,7 @@ namespace Melronor.Host
                 if (!string.IsNullOrWhiteSpace(viewQ)) {
                     bodyRae["view"] = JsonValue.Create(viewQ, new System.Nullable<JsonNodeOptions>());
                 }
-                return Microsoft.FSharp.Core.FSharpFunc<HttpContext, string>.InvokeFast<JsonObject, Task>(new HostStateRequestHandler(state), ctx, defaultChannel, bodyRae);
+                return Microsoft.FSharp.Core.FSharpFunc<HttpContext, string>.InvokeFast<JsonObject, Task>(new JsonHandlerFactory(state), ctx, defaultChannel, bodyRae);
             }
         }
 
@@ -286,7 +286,7 @@ namespace Melronor.Host
                 err["preserveSource"] = JsonValue.Create(true, new System.Nullable<JsonNodeOptions>());
                 err["retryable"] = JsonValue.Create(retryableVal, new System.Nullable<JsonNodeOptions>());
             }
-            return Microsoft.FSharp.Core.FSharpFunc<HttpContext, string>.InvokeFast<JsonObject, Task>(new ErrorResponder(state), ctx, defaultChannel, err);
+            return Microsoft.FSharp.Core.FSharpFunc<HttpContext, string>.InvokeFast<JsonObject, Task>(new JsonHandlerFactory(state), ctx, defaultChannel, err);
         }
 
         internal static Task ServeArtifactForCaller(string defaultChannel, HostStateModule.HostState state, bool isDownload, HttpContext ctx, string shaParam, string nameParam, bool isOwner, Microsoft.FSharp.Core.Unit unitVar) {
@@ -445,7 +445,7 @@ namespace Melronor.Host
             // Internal compiler representations are refused before any lookup, whatever the
             // extension.
             if (HostMcpSpecs.isInternalCompilerArtifactName(nameParam)) {
-                return WriteErrorResponse(ctx, "HOST-E403_SDF_READONLY_SEALED", "Internal compiler representations cannot be exposed through public artifact links.", 403);
+                return WriteErrorResponse(defaultChannel, state, 403, "HOST-E403_SDF_READONLY_SEALED", "Internal compiler representations cannot be exposed through public artifact links.", null, ctx);
             }
             else if (HasArtifactExtension(nameParam)) {
                 Microsoft.FSharp.Core.FSharpResult<System.Tuple<string, string, string, byte[]>, System.Tuple<int, string, string>> artStatus = state.TryGetPublicArtifactBinaryByLink(linkIdParam, nameParam);

@@ -19,7 +19,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Control;
 using Microsoft.FSharp.Collections;
-using Melronor.PlcReverse.Ingestion.UnifiedPlcIngestor;
+using static Melronor.PlcReverse.Ingestion.UnifiedPlcIngestor;
 
 
 namespace Melronor.Host

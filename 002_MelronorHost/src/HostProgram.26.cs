@@ -55,8 +55,8 @@ namespace Melronor.Host
           // Every failure to read the body text is answered with 413, using the reader's error
           // text as the message, whatever the cause.
           FSharpAsync<Unit> computation = FSharpAsync.AwaitTask(HostProgram.WriteErrorResponse(defaultChannel, state, 413, "PLC-E413_PAYLOAD_TOO_LARGE", text, ctx));
-          FSharpFunc<Unit, FSharpAsync<Unit>> binder = HostProgram.UnitToAsyncFactoryAlt.Instance;
-          return AsyncPrimitives.MakeAsync<Unit>(new BindUnitAsyncAlt(computation, binder));
+          FSharpFunc<Unit, FSharpAsync<Unit>> binder = HostProgram.UnitSuccessFactory.Instance;
+          return AsyncPrimitives.MakeAsync<Unit>(new AsyncBindUnit(computation, binder));
         }
         string text2 = bodyRes.ResultValue;
         FSharpResult<JsonObject, Tuple<int, string, string>> fSharpResult = HostProgram.ConvertJsonBody(text2);
@@ -69,14 +69,14 @@ namespace Melronor.Host
           string item2 = errorValue.Item3;
           string item3 = errorValue.Item2;
           FSharpAsync<Unit> computation2 = FSharpAsync.AwaitTask(HostProgram.WriteErrorResponse(this.defaultChannel, this.state, item, item3, item2, this.ctx));
-          FSharpFunc<Unit, FSharpAsync<Unit>> binder2 = HostProgram.UnitToAsyncFactoryAlt2.Instance;
-          return AsyncPrimitives.MakeAsync<Unit>(new BindUnitAsyncAlt2(computation2, binder2));
+          FSharpFunc<Unit, FSharpAsync<Unit>> binder2 = HostProgram.UnitSuccessFactory.Instance;
+          return AsyncPrimitives.MakeAsync<Unit>(new AsyncBindUnit(computation2, binder2));
         }
         JsonObject resultValue = fSharpResult.ResultValue;
         // On success, the handler built from state is applied to the context, the default channel
         // and the parsed object, in that order.
-        FSharpAsync<Unit> computation3 = FSharpAsync.AwaitTask(FSharpFunc<HttpContext, string>.InvokeFast<JsonObject, Task>((FSharpFunc<HttpContext, FSharpFunc<string, FSharpFunc<JsonObject, Task>>>)new HttpContextHandlerFactoryAlt(this.state), this.ctx, this.defaultChannel, resultValue));
-        FSharpFunc<Unit, FSharpAsync<Unit>> binder3 = HostProgram.UnitToAsyncFactoryAlt3.Instance;
+        FSharpAsync<Unit> computation3 = FSharpAsync.AwaitTask(FSharpFunc<HttpContext, string>.InvokeFast<JsonObject, Task>(new JsonHandlerFactory(this.state), this.ctx, this.defaultChannel, resultValue));
+        FSharpFunc<Unit, FSharpAsync<Unit>> binder3 = HostProgram.UnitSuccessFactory.Instance;
         return AsyncPrimitives.MakeAsync<Unit>(new AsyncBindUnit(computation3, binder3));
       }
     }

@@ -346,7 +346,7 @@ public static partial class HostProgram
         }
         else
         {
-            return GetShellFromResolvedId(defaultChannel, state, ctx, idResult, null);
+            return WriteShellIdtaResponse(defaultChannel, state, ctx, idResult, null);
         }
     }
 

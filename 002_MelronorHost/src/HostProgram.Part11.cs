@@ -256,7 +256,7 @@ namespace Melronor.Host
 
             FSharpOption<string> unknownField = null;
             // An empty fields list skips the dot-path check entirely.
-            if (flag && !huu(allowedKeys, "fields") && fieldsOption != null && !fieldsOption.Value.IsEmpty)
+            if (flag && !IsFieldAllowed(allowedKeys, "fields") && fieldsOption != null && !fieldsOption.Value.IsEmpty)
             {
                 unknownField = FindAllowedField(operation, fieldsOption.Value, null);
             }
@@ -311,10 +311,10 @@ namespace Melronor.Host
             FSharpOption<Tuple<FSharpOption<string>, FSharpOption<FSharpList<string>>, bool, bool>> viewOptions;
             if (flag)
             {
-                bool hasFieldsKey = huu(allowedKeys, "fields");
+                bool hasFieldsKey = IsFieldAllowed(allowedKeys, "fields");
                 // A "view" key in the operation's allowed arguments also counts as allowing
                 // verbosity.
-                bool hasVerbosityKey = huu(allowedKeys, "verbosity") || huu(allowedKeys, "view");
+                bool hasVerbosityKey = IsFieldAllowed(allowedKeys, "verbosity") || IsFieldAllowed(allowedKeys, "view");
                 viewOptions = FSharpOption<Tuple<FSharpOption<string>, FSharpOption<FSharpList<string>>, bool, bool>>.Some(new Tuple<FSharpOption<string>, FSharpOption<FSharpList<string>>, bool, bool>(verbosityOption, fieldsOption, hasFieldsKey, hasVerbosityKey));
             }
             else

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
+using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 
 namespace Melronor.Host
@@ -79,7 +80,9 @@ namespace Melronor.Host
 
         /// <summary>
         /// The self-test: runs the host checks of HostSelfTest against a fresh host state on the
-        /// repository root. Prints PASS and returns 0, or prints the first failure and returns 1.
+        /// repository root (docs, probe and verify trace through the dispatcher, then the AAS
+        /// ingest and save package layout). Prints PASS and returns 0, or prints the first failure
+        /// and returns 1.
         /// </summary>
         internal static int RunSelfTestCommand(string repoRoot, Unit unitVar)
         {
@@ -89,6 +92,7 @@ namespace Melronor.Host
                 var searchArgs = new JsonObject { ["query"] = JsonValue.Create("DSLText") };
                 JsonObject docSearchResp = stHost.DispatchOperationWithContext("docs_search", FSharpOption<JsonObject>.Some(searchArgs), "st-docs-search", false, false);
                 HostSelfTest.VerifyDocsAndTraceBehaviour(stHost, docSearchResp, null);
+                HostSelfTest.RunAasIngestAndSaveChecks();
                 Console.WriteLine("[Melronor.Host] self-test PASS");
                 return 0;
             }
@@ -97,6 +101,15 @@ namespace Melronor.Host
                 Console.Error.WriteLine($"[Melronor.Host] self-test FAIL: {ex.Message}");
                 return 1;
             }
+        }
+
+        /// <summary>
+        /// Whether the tool's argument list names the key; with no known spec (None) nothing is
+        /// allowed.
+        /// </summary>
+        internal static bool IsFieldAllowed(FSharpOption<FSharpSet<string>> specAllowedOpt, string key)
+        {
+            return specAllowedOpt != null && specAllowedOpt.Value.Contains(key);
         }
     }
 }

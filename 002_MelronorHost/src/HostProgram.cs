@@ -81,7 +81,7 @@ namespace Melronor.Host
             return HttpResponseWritingExtensions.WriteAsync(ctx.Response, issueGuideMd);
         }
 
-        internal static FSharpFunc<HttpContext, Task> CreateHandlerWrapper(FSharpFunc<HttpContext, Task> handler) => new HandlerWrapper(handler);
+        internal static FSharpFunc<HttpContext, Task> CreateHandlerWrapper(FSharpFunc<HttpContext, Task> handler) => new HandlerAdapter(handler);
 
         internal static Task ServeWikiHomePage(string repoRoot, string defaultChannel, HostStateModule.HostState state, string publicOrigin, string wikiHtml, HttpContext ctx)
         {

@@ -318,7 +318,7 @@ namespace Melronor.Host {
         internal _NoAuth() : base() {
           }
         }
-      [global::System.Diagnostics.DebuggerTypeProxy(typeof(Melronor.Host.HostRtspRelay.RtspAuthScheme.BasicAuthCase))]
+      [global::System.Diagnostics.DebuggerTypeProxy(typeof(Melronor.Host.HostRtspRelay.RtspAuthScheme._BasicAuth))]
       [global::System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
       [global::System.Serializable]
       [global::System.Runtime.CompilerServices.SpecialName]
@@ -328,7 +328,7 @@ namespace Melronor.Host {
         internal _BasicAuth() : base() {
           }
         }
-      [global::System.Diagnostics.DebuggerTypeProxy(typeof(Melronor.Host.HostRtspRelay.RtspAuthScheme.DigestAuthCase))]
+      [global::System.Diagnostics.DebuggerTypeProxy(typeof(Melronor.Host.HostRtspRelay.RtspAuthScheme.DigestAuth))]
       [global::System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
       [global::System.Serializable]
       [global::System.Runtime.CompilerServices.SpecialName]

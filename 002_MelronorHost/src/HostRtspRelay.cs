@@ -363,7 +363,7 @@ public static partial class HostRtspRelay
 
     internal static byte[] makeFullBox(string fourcc, byte version, uint flags, FSharpFunc<MemoryStream, Unit> fill)
     {
-        return makeBox(fourcc, new FullBoxHeaderWriter(version, flags, fill));
+        return boxOf(fourcc, new FullBoxHeaderWriter(version, flags, fill));
     }
 
     internal static void writeBytes(MemoryStream ms, byte[] arr)
@@ -404,28 +404,28 @@ public static partial class HostRtspRelay
         // Builds the codec string for the browser, for example profile 0x64, compat 0x00, level
         // 0x28 gives "avc1.640028".
         string codec = $"avc1.{profile:X2}{compat:X2}{level:X2}";
-        byte[] ftyp = makeBox("ftyp", FtypBoxContent.Instance);
-        byte[] avcC = makeBox("avcC", new AvcCBoxWriter(sps, pps, profile, compat, level));
-        byte[] avc1 = makeBox("avc1", new Avc1BoxWriter(width, height, avcC));
+        byte[] ftyp = boxOf("ftyp", FtypBoxContent.Instance);
+        byte[] avcC = boxOf("avcC", new AvcCBoxWriter(sps, pps, profile, compat, level));
+        byte[] avc1 = boxOf("avc1", new Avc1BoxWriter(width, height, avcC));
         byte[] stsd = makeFullBox("stsd", 0, 0u, new NalUnitWriter(avc1));
         byte[] stts = makeFullBox("stts", 0, 0u, SttsBoxWriter.Instance);
         byte[] stsc = makeFullBox("stsc", 0, 0u, StscBoxWriter.Instance);
         byte[] stsz = makeFullBox("stsz", 0, 0u, StszBoxWriter.Instance);
         byte[] stco = makeFullBox("stco", 0, 0u, StcoBoxWriter.Instance);
-        byte[] stbl = makeBox("stbl", new SampleTableWriter(stsd, stts, stsc, stsz, stco));
+        byte[] stbl = boxOf("stbl", new SampleTableWriter(stsd, stts, stsc, stsz, stco));
         byte[] dref = makeFullBox("dref", 0, 0u, DrefBoxWriter.Instance);
-        byte[] dinf = makeBox("dinf", new DataReferenceWriter(dref));
+        byte[] dinf = boxOf("dinf", new DataReferenceWriter(dref));
         byte[] vmhd = makeFullBox("vmhd", 0, 1u, VmhdBoxWriter.Instance);
-        byte[] minf = makeBox("minf", new MinfBoxWriter(stbl, dinf, vmhd));
+        byte[] minf = boxOf("minf", new MinfBoxWriter(stbl, dinf, vmhd));
         byte[] mdhd = makeFullBox("mdhd", 0, 0u, MdhdBoxWriter.MediaHeaderDefault);
         byte[] hdlr = makeFullBox("hdlr", 0, 0u, HandlerWriter.HandlerDefault);
-        byte[] mdia = makeBox("mdia", new MdiaBoxWriter(minf, mdhd, hdlr));
+        byte[] mdia = boxOf("mdia", new MdiaBoxWriter(minf, mdhd, hdlr));
         byte[] tkhd = makeFullBox("tkhd", 0, 3u, new TkhdBoxWriter(width, height));
-        byte[] trak = makeBox("trak", new TrackBoxWriter(mdia, tkhd));
+        byte[] trak = boxOf("trak", new TrackBoxWriter(mdia, tkhd));
         byte[] mvhd = makeFullBox("mvhd", 0, 0u, MovieHeaderWriter.MovieHeaderDefault);
         byte[] trex = makeFullBox("trex", 0, 0u, TimingBoxWriter.TimingBoxDefault);
-        byte[] mvex = makeBox("mvex", new MvexBoxWriter(trex));
-        byte[] moov = makeBox("moov", new MoovBoxWriter(trak, mvhd, mvex));
+        byte[] mvex = boxOf("mvex", new MvexBoxWriter(trex));
+        byte[] moov = boxOf("moov", new MoovBoxWriter(trak, mvhd, mvex));
         byte[] result = new byte[ftyp.Length + moov.Length];
         Buffer.BlockCopy(ftyp, 0, result, 0, ftyp.Length);
         Buffer.BlockCopy(moov, 0, result, ftyp.Length, moov.Length);
@@ -451,8 +451,8 @@ public static partial class HostRtspRelay
         // tfhd + tfdt, then trun's box header and version/flags 12, then sample_count 4. Any
         // change to the box order or to trun's leading fields must move this.
         int dataOffsetPos = 8 + mfhd.Length + 8 + tfhd.Length + tfdt.Length + 12 + 4;
-        byte[] traf = makeBox("traf", new TrafBoxWriter(tfhd, tfdt, trun));
-        byte[] moof = makeBox("moof", new MoofBoxWriter(mfhd, traf));
+        byte[] traf = boxOf("traf", new TrafBoxWriter(tfhd, tfdt, trun));
+        byte[] moof = boxOf("moof", new MoofBoxWriter(mfhd, traf));
         // The data offset points past moof and the 8-byte mdat header, so samples start at
         // moof.Length + 8; it is patched after moof is built because moof's own size is only known
         // then.

@@ -24,7 +24,7 @@ namespace Melronor.Host
             FSharpFunc<int, string> clo = Inner.Invoke(arg10);
             // Each string argument gets its own int closure that wraps the inner one, so partial
             // application keeps the curried string-then-int shape.
-            return new BoundIntFunc(clo);
+            return new DelegatingIntFunc(clo);
         }
     }
 

@@ -87,7 +87,7 @@ public static partial class HostSceneFromMedia
         // catalog lookup misses; Korean terms are checked alongside English.
         if (text.Contains("roller") || text.Contains("롤러") || text.Contains("turn") || text.Contains("outfeed") || text.Contains("exit") || text.Contains("cv_out") || text.Contains("conv_out") || text.Contains("배출"))
         {
-            return jny("b01-02-roller-conveyor");
+            return lib3dCatalog["b01-02-roller-conveyor"];
         }
         return job(text, null);
     }

@@ -323,7 +323,7 @@ public static partial class HostSceneFromMedia
     /// </summary>
     internal static int FindNearestCandidate(double centerX, double centerY, List<Tuple<string, string, string, double, double, double, string>> candidates, double px_m, double py_m)
     {
-        Tuple<double, double> tuple = CadToWorld(centerX, centerY, px_m, py_m);
+        Tuple<double, double> tuple = ToSceneCoords(centerX, centerY, px_m, py_m);
         double item = tuple.Item2;
         // Item1 is paired with candidate Item4 and Item2 with Item5 in the distance below.
         double item2 = tuple.Item1;

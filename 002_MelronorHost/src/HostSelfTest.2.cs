@@ -207,7 +207,7 @@ namespace Melronor.Host
             // gun, and Line calls both robots, so active and passive systems both appear in the
             // package.
             StudioAasxSaveResult saved = AasxPackageEngine.buildStudioSavePackage(
-                "ds2 v2;\nproject MultiActiveCell {\n    active RobotA, RobotB;\n    system Line {\n        flow F {\n            work W { RobotA.Weld > RobotB.Weld; }\n            work R;\n            W =|> R;\n        }\n        api Start = F.W;\n    }\n    system RobotA {\n        flow F {\n            work W { WeldGunA.Clamp; duration 10ms; }\n            work R;\n            W =|> R;\n        }\n        api Weld = F.W;\n    }\n    system RobotB {\n        flow F {\n            work W { WeldGunB.Clamp; duration 10ms; }\n            work R;\n            W =|> R;\n        }\n        api Weld = F.W;\n    }\n    system WeldGunA {\n        flow F {\n            work W { duration 10ms; }\n            work R;\n            W =|> R;\n        }\n        api Clamp = F.W;\n    }\n    system WeldGunB {\n        flow F {\n            work W { duration 10ms; }\n            work R;\n            W =|> R;\n        }\n        api Clamp = F.W;\n    }\n}\n",
+                MultiActiveCellSource,
                 FSharpOption<string>.Some("MultiActiveCell.aasx"),
                 null,
                 null,

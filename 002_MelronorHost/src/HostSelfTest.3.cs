@@ -140,7 +140,7 @@ namespace Melronor.Host
             }
 
             // Servo closed-loop Artifact RT SILS
-            SilsArtifactExternalIec.StudioArtifactSilsSummary artSummary = SilsArtifactExternalIec.runStudioArtifactSils("selftest-servo-art", "servo.ds2", servoSrc, FSharpList<PlantProgram>.Cons(servoPlant, FSharpList<PlantProgram>.Empty), "plant-servo", "model", 10, 400, true, 8);
+            SilsArtifactExternalIec.StudioArtifactSilsSummary artSummary = SilsArtifactExternalIec.runStudioArtifactSilsWithPrepared("selftest-servo-art", "servo.ds2", servoSrc, FSharpList<PlantProgram>.Cons(servoPlant, FSharpList<PlantProgram>.Empty), "plant-servo", "model", 10, 400, true, 8, null);
             // The ST and LD forms have to agree in lockstep, on top of a PASS verdict without the
             // model step.
             if (!string.Equals(artSummary.Verdict, "PASS") || !artSummary.StLdEquivalent || artSummary.UsesModelStep != 0)

@@ -21,7 +21,7 @@ namespace Melronor.Host
       public override FSharpFunc<Phase, FSharpFunc<double, Unit>> Invoke(int index)
       {
         FSharpFunc<Phase, FSharpFunc<double, Unit>> next = Partial.Invoke(index);
-        return new HostSelfTest.PhaseDoubleApplier(next);
+        return new HostSelfTest.PhaseDurationHandler(next);
       }
     }
     [Serializable]

@@ -18,7 +18,7 @@ namespace Melronor.Host
         // Each partial application returns a fresh wrapper around the function the inner closure
         // hands back, so the result is again an FSharpFunc of the expected shape and the next
         // argument is passed through unchanged.
-        return new global::Melronor.Host.HostSelfTest.CapturedStringUnitClosure2(next);
+        return new global::Melronor.Host.HostSelfTest.StringActionWrapper2(next);
       }
     }
     /// <summary>

@@ -94,7 +94,7 @@ public static JsonNode scalarValueToJson(ScalarValue value)
     }
     // Any case not matched above is either Unmeasured or becomes NOT_APPLICABLE, so every
     // ScalarValue yields a JSON node.
-    if (obj.IsUnmeasured) {
+    if (obj.IsUnmeasuredValue) {
         string text2 = "UNMEASURED";
         return JsonValue.Create(text2);
     }

@@ -68,7 +68,7 @@ namespace Melronor.Host {
           IrEdgeGroup e = xs1.HeadOrDefault;
           // Only transfer groups count. Explicit reset groups are skipped even when they are
           // marked as transfer, and the group must list the current node among its sources.
-          if (e.IsTransfer && !e.IsExplicitReset && ListModule.Exists(new EndpointRefMatcher(cur), e.Sources)) {
+          if (e.IsTransfer && !e.IsExplicitReset && ListModule.Exists(new HostStateModule.EndpointRefMatcher2(cur), e.Sources)) {
             FSharpList<Melronor.Core.EndpointItem> xs10 = e.Targets;
             FSharpList<Melronor.Core.EndpointItem> xsl0 = xs10.TailOrNull;
             

@@ -13,7 +13,7 @@ namespace Melronor.Host
         {
             /// <summary>
             /// The shared tool response envelope: protocol, request id, operation, status (OK or
-            /// REJECTED), workspace revision, and the result or error payload.
+            /// REJECTED), workspace revision, spec version, and the result or error payload.
             /// </summary>
             internal JsonObject operationEnvelope(string op, string reqId, JsonObject resultObj, JsonObject errorObj)
             {
@@ -23,6 +23,10 @@ namespace Melronor.Host
                 env["operation"] = JsonValue.Create(op);
                 env["status"] = JsonValue.Create(errorObj == null ? "OK" : "REJECTED");
                 env["revision"] = JsonValue.Create(this.revision);
+                // A result that names its DS2 language profile also names the matching spec
+                // version on the envelope (docs_read of a v2 document answers DS2-SPEC-V2.0).
+                if (resultObj != null && resultObj["languageVersion"] is JsonValue lv && lv.TryGetValue<string>(out string langVer))
+                    env["specVersion"] = JsonValue.Create(specVersionOfLanguage(langVer));
                 if (resultObj != null) env["result"] = resultObj;
                 if (errorObj != null) env["error"] = errorObj;
                 return env;
@@ -97,13 +101,34 @@ namespace Melronor.Host
                 switch (op)
                 {
                     case "melronor.ping":
-                    {
-                        var result = new JsonObject();
-                        result["pong"] = JsonValue.Create(true);
-                        result["version"] = JsonValue.Create(this.hostProductVersion);
-                        result["utc"] = JsonValue.Create(DateTimeOffset.UtcNow.ToString("o"));
-                        return operationEnvelope(op, reqId, result, null);
-                    }
+                    case "melronor.capabilities.get":
+                        return operationEnvelope(op, reqId, this.pingResult(payloadOpt), null);
+                    case "melronor.start":
+                        return resultEnvelope(op, reqId, this.startResult(payloadOpt));
+                    case "melronor.project.get":
+                    case "melronor.project.inspect":
+                    case "melronor.model.get":
+                        return resultEnvelope(op, reqId, this.projectResult(payloadOpt));
+                    case "melronor.lint":
+                    case "melronor.validate":
+                    case "melronor.model.validate":
+                        return resultEnvelope(op, reqId, this.lintResult(payloadOpt));
+                    case "melronor.format":
+                        return resultEnvelope(op, reqId, this.formatResult(payloadOpt));
+                    case "melronor.project.migrate":
+                    case "melronor.migrate":
+                        return resultEnvelope(op, reqId, this.migrateResult(payloadOpt));
+                    case "melronor.verify.run":
+                    case "melronor.verify.status":
+                        return resultEnvelope(op, reqId, this.verifyResult(payloadOpt));
+                    case "melronor.examples.list":
+                        return resultEnvelope(op, reqId, this.examplesListResult(payloadOpt));
+                    case "melronor.examples.get":
+                        return resultEnvelope(op, reqId, this.examplesGetResult(payloadOpt));
+                    case "melronor.scene.build_show_demo":
+                        return resultEnvelope(op, reqId, this.buildShowDemoResult(payloadOpt));
+                    case "melronor.artifact.export":
+                        return resultEnvelope(op, reqId, this.artifactExportResult(payloadOpt));
                     case "melronor.compile":
                     {
                         var analyzed = this.resolveRequestSourceAndAnalyze(payloadOpt, !isRemoteHttp);

@@ -3,6 +3,10 @@ namespace Melronor.Host {
 using System;
 using System.Text.Json.Nodes;
 using Melronor.Export.PlcVendors;
+using OmronSysmac = Melronor.Export.PlcVendors.OmronSysmac;
+using CodesysV3 = Melronor.Export.PlcVendors.CodesysV3;
+using BeckhoffTwincat = Melronor.Export.PlcVendors.BeckhoffTwincat;
+using LsXgi = Melronor.Export.PlcVendors.LsXgi;
 using Microsoft.FSharp.Core;
 
 public static partial class HostStateModule

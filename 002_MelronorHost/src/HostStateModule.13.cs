@@ -221,7 +221,7 @@ namespace Melronor.Host
         {
             // The SDF node is withheld from public MCP callers even when the target filter would
             // allow it.
-            if (!isPublicMcp && iwe(targetFilterOpt, "sdf"))
+            if (!isPublicMcp && HostSerializers.PassesWorkFilter(targetFilterOpt, "sdf"))
             {
                 global::System.Text.Json.Nodes.JsonObject o149 = resultObj;
                 global::System.Text.Json.Nodes.JsonObject o150 = o149;
@@ -286,7 +286,7 @@ namespace Melronor.Host
             else
             {
             }
-            if (iwe(targetFilterOpt, "plc"))
+            if (HostSerializers.PassesWorkFilter(targetFilterOpt, "plc"))
             {
                 global::System.Text.Json.Nodes.JsonObject o156 = resultObj;
                 global::System.Text.Json.Nodes.JsonObject o157 = o156;
@@ -325,7 +325,7 @@ namespace Melronor.Host
                 global::System.Text.Json.Nodes.JsonObject o182 = o181;
                 // The IR round-trip JSON is fetched from the registry on every call; it does not
                 // depend on this request's inputs.
-                global::System.Text.Json.Nodes.JsonNode value38 = global::Melronor.Export.Registry.ExportRegistry.plcIrRoundtripJson();
+                global::System.Text.Json.Nodes.JsonNode value38 = global::Melronor.Export.PlcOpen.PlcOpenExportProvider.buildIrRoundtripJson();
                 o182["irRoundtrip"] = value38;
                 // A None option is a null reference in F#, so these null checks mean "no bundle
                 // produced". The LS bundle is written before the Siemens one, which fixes their

@@ -232,11 +232,11 @@ public static partial class HostStateModule {
     return false;
   }
 
-  internal static CriticalPathResult<int, string, int, string, bool> ComputeCriticalPathSummary(ControlProjectIr projectIr) {
-    CriticalPathResult<int, string, int, string, bool> tuple;
+  internal static Tuple<int, string, int, string, bool> ComputeCriticalPathSummary(ControlProjectIr projectIr) {
+    Tuple<int, string, int, string, bool> tuple;
     try {
       // CPM runs with an empty override map, so only durations from the project itself are used.
-      SharedCpmResult item = CpmAndScanQuantizedTimingEngine.calculateCpm(projectIr, MapModule.Empty<string, double>());
+      SharedCpmResult item = SharedCpmEngine.calculateCpm(projectIr, MapModule.Empty<string, double>());
       // The first row after filtering and sorting is taken; if no row qualifies, the result
       // reports duration 0 and an empty task id.
       FSharpOption<SharedCpmRow> fSharpOption = ListModule.TryHead<SharedCpmRow>(ListModule.SortWith<SharedCpmRow>(HostStateModule.CpmRowComparer.Instance, ListModule.Filter<SharedCpmRow>(new HostStateModule.CpmRowFilter(item), item.Rows)));
@@ -255,7 +255,7 @@ public static partial class HostStateModule {
         SharedCpmRow value2 = fSharpOption3.Value;
         item4 = value2.WorkId;
       }
-      tuple = new CriticalPathResult<int, string, int, string, bool>(item3, item4, item2, "", true);
+      tuple = new Tuple<int, string, int, string, bool>(item3, item4, item2, "", true);
     } catch (global::System.Exception ex) {
       ArgumentException ex3 = ex as ArgumentException;
       if (ex3 != null) {
@@ -270,7 +270,7 @@ public static partial class HostStateModule {
         if (isCycle) {
           ArgumentException ex4 = ex3;
           // A cycle result has zero durations, an empty task id and the success flag false.
-          return new CriticalPathResult<int, string, int, string, bool>(0, "", 0, ex4.Message, false);
+          return new Tuple<int, string, int, string, bool>(0, "", 0, ex4.Message, false);
         }
       }
       throw;

@@ -32,7 +32,7 @@ public static partial class HostStateModule
         JsonObject exOpts = new JsonObject();
         // Any language other than exactly "en" (ordinal, case-sensitive) falls back to "ko".
         exOpts["language"] = string.Equals(lang, "en") ? "en" : "ko";
-        FSharpOption<string> aspectPresetOpt = FirstPayloadOption(payloadOpt, FSharpList<string>.Cons("aspectPreset", FSharpList<string>.Empty));
+        FSharpOption<string> aspectPresetOpt = HostPlcReverse.tryGetString(payloadOpt, FSharpList<string>.Cons("aspectPreset", FSharpList<string>.Empty));
         if (aspectPresetOpt != null)
         {
             string ap = aspectPresetOpt.Value;

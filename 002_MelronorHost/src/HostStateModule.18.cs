@@ -47,7 +47,7 @@ public static partial class HostStateModule
       FSharpList<string> profileCodes = FSharpList<string>.Cons("TOKEN_ASSIGNMENT_EXECUTION_UNSUPPORTED", FSharpList<string>.Cons("TOKEN_HANDOVER_SAME_SCAN_UNSUPPORTED", FSharpList<string>.Cons("TOKEN_ASSIGN_PASSIVE_SYSTEM_UNSUPPORTED", FSharpList<string>.Cons("STUB_CONDITIONAL_PATH_UNSUPPORTED", FSharpList<string>.Cons("TOKEN_FIELD_STORE_SINGLE_PRODUCT", FSharpList<string>.Cons("TOKEN_FORK_BRANCH_READ_UNSUPPORTED", FSharpList<string>.Empty))))));
       // Every code in this list makes the report carry reasonCode EXECUTION_PROFILE_UNSUPPORTED,
       // alongside the specific guardReason.
-      profileUnsupported = ListContains3<string>(reasonCode, reasonCode, profileCodes);
+      profileUnsupported = ListContainsValue<string>(reasonCode, reasonCode, profileCodes);
     }
 
     FSharpOption<JsonObject> snapshotHint;

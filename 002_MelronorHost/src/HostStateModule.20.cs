@@ -3,6 +3,8 @@ using System.Text.Json.Nodes;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Melronor.Ir;
+using Melronor.Core;
+using System.Collections.Generic;
 
 namespace Melronor.Host
 {
@@ -387,6 +389,16 @@ namespace Melronor.Host
             {
             }
 
+            public override FSharpList<Tuple<string, string>> Invoke(IrEdgeGroup edgeGroup)
+            {
+                // One (source ref, target ref) pair for every source and target of the group.
+                var pairs = new List<Tuple<string, string>>();
+                foreach (EndpointItem source in edgeGroup.Sources)
+                    foreach (EndpointItem target in edgeGroup.Targets)
+                        pairs.Add(new Tuple<string, string>(source.Ref, target.Ref));
+                return ListModule.OfSeq(pairs);
+            }
+
             internal static readonly EdgeGroupPairsSelector Instance = new EdgeGroupPairsSelector();
         }
 
@@ -477,6 +489,16 @@ namespace Melronor.Host
             internal ApiRoundIndexFinder(IrApiRound apiRound)
             {
                 ApiRound = apiRound;
+            }
+
+            /// <summary>
+            /// The row of the same round gives its completed round count; other rows give None.
+            /// </summary>
+            public override FSharpOption<int> Invoke(Tuple<IrApiRound, int, int, bool, bool> row)
+            {
+                return row.Item1.Equals(ApiRound)
+                    ? FSharpOption<int>.Some(row.Item2)
+                    : FSharpOption<int>.None;
             }
         }
     }

@@ -14,7 +14,7 @@ public static partial class HostStateModule
     /// Takes the first string and wraps the remaining three-argument function in
     /// CurriedStringFunctionAdapter9, so the arguments stay curried one at a time.
     /// </summary>
-    internal sealed class CurriedStringBinder : FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>
+    internal sealed class CurriedStringBinder : FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>
     {
         public FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> InnerCurried;
 

@@ -438,6 +438,9 @@ namespace Melronor.Host {
         this.pattern = pattern;
         this.replacement = replacement;
       }
+      public override string Invoke(string input) {
+        return global::System.Text.RegularExpressions.Regex.Replace(input, this.pattern, this.replacement);
+      }
       }
 
     [global::System.Serializable]
@@ -587,6 +590,9 @@ namespace Melronor.Host {
     internal sealed partial class PartialIntIntFormat : global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>> {
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
       public global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<int, global::Microsoft.FSharp.Core.FSharpFunc<int, string>>> Inner;
+      public override global::Microsoft.FSharp.Core.FSharpFunc<int, global::Microsoft.FSharp.Core.FSharpFunc<int, string>> Invoke(string arg) {
+        return new global::Melronor.Host.HostStateModule.IntIntFormat(this.Inner.Invoke(arg));
+      }
       }
   }
 }

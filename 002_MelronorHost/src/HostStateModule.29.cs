@@ -70,7 +70,7 @@ public static partial class HostStateModule
       // A round counts as started only if its command Work id is absent from unreachedWorks both
       // as a bare name and as the ending ".id". For id "W3", an unreached "Line.W3" marks the
       // round as never started.
-      var started = !ContainsValueInSecondList<string>(commandWorkId, commandWorkId, unreachedWorks)
+      var started = !ListContainsValue<string>(commandWorkId, commandWorkId, unreachedWorks)
         && !ListModule.Exists(new WorkIdSuffixMatcher(round), unreachedWorks);
       var startedText = started ? "" : ", 한 번도 시작하지 않음";
       // An empty status from ReadReceiptStatus is reported as no command receipt, not as an empty

@@ -159,7 +159,7 @@ public static partial class HostStateModule
       while (list2 != null)
       {
         Melronor.Ir.IrEdgeGroup edgeGroup = list.HeadOrDefault;
-        if (!edgeGroup.IsExplicitReset && !edgeGroup.IsSelfCycle && ListModule.Exists<EndpointItem>(new EndpointRefMatcher(x), edgeGroup.Sources))
+        if (!edgeGroup.IsExplicitReset && !edgeGroup.IsSelfCycle && ListModule.Exists<EndpointItem>(new EndpointRefMatcher2(x), edgeGroup.Sources))
         {
           FSharpList<EndpointItem> list3 = edgeGroup.Targets;
           FSharpList<EndpointItem> list4 = list3.TailOrNull;
@@ -299,7 +299,7 @@ public static partial class HostStateModule
     // A missing or non-array externallyCommandedApis gives an empty set, so no runs are queued.
     if (node is JsonArray jsonArray)
     {
-      set = new FSharpSet<string>(SeqModule.Choose<JsonNode, string>(EndpointRefSelector2.Instance, (IEnumerable<JsonNode>)jsonArray));
+      set = new FSharpSet<string>(SeqModule.Choose<JsonNode, string>(JsonStringTrimmer.Instance, (IEnumerable<JsonNode>)jsonArray));
     }
     else
     {

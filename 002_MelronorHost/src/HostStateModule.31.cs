@@ -543,6 +543,11 @@ namespace Melronor.Host
             /// </summary>
             [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.FSharp.Core.FSharpFunc<int, string> Inner;
+
+            public override string Invoke(int arg)
+            {
+                return this.Inner.Invoke(arg);
+            }
         }
     }
 }

@@ -38,7 +38,7 @@ public static partial class HostStateModule
             // Only the first argument is applied here. The inner function runs its final step when
             // the returned forwarder receives the second string.
             FSharpFunc<string, string> a = InnerPartialFn.Invoke(arg10);
-            return new StringRelayForwarder(a);
+            return new StringFuncRelay2(a);
         }
     }
 
@@ -173,7 +173,7 @@ public static partial class HostStateModule
         /// build surfaces from this Invoke call, not at construction.
         /// </summary>
         public override TiaUserFbBundle Invoke(Unit unitVar) =>
-            TiaUserFbEmitter.renderFromProgram(vendorProg.Value, ir.ProjectName);
+            TiaUserFbEmitter.renderBundle(vendorProg.Value, ir.ProjectName);
     }
 
     [Serializable]
@@ -195,7 +195,7 @@ public static partial class HostStateModule
         /// all.
         /// </summary>
         public override Gxw3UserFbBundle Invoke(Unit unitVar) =>
-            MitsubishiGxw3Emitter.renderFromProgram(vendorProg.Value, ir.ScanPeriodMs, ir.ProjectName);
+            MitsubishiGxw3Emitter.renderBundle(vendorProg.Value, ir.ScanPeriodMs, ir.ProjectName);
     }
 
     [Serializable]
@@ -212,7 +212,7 @@ public static partial class HostStateModule
         }
 
         public override RockwellL5xAoiBundle Invoke(Unit unitVar) =>
-            RockwellL5xAoiEmitter.renderFromProgram(vendorProg.Value, ir.ScanPeriodMs, ir.ProjectName);
+            RockwellL5xAoiEmitter.renderBundle(vendorProg.Value, ir.ScanPeriodMs, ir.ProjectName);
     }
 
     [Serializable]
@@ -229,7 +229,7 @@ public static partial class HostStateModule
         }
 
         public override OmronSysmacBundle Invoke(Unit unitVar) =>
-            OmronSysmacEmitter.renderFromProgram(vendorProg.Value, ir.ScanPeriodMs, ir.ProjectName);
+            OmronSysmacEmitter.renderBundle(vendorProg.Value, ir.ScanPeriodMs, ir.ProjectName);
     }
 
     [Serializable]
@@ -246,7 +246,7 @@ public static partial class HostStateModule
         }
 
         public override CodesysUserFbBundle Invoke(Unit unitVar) =>
-            CodesysUserFbEmitter.renderFromProgram(vendorProg.Value, ir.ScanPeriodMs, ir.ProjectName);
+            CodesysUserFbEmitter.renderBundle(vendorProg.Value, ir.ScanPeriodMs, ir.ProjectName);
     }
 
     [Serializable]
@@ -263,7 +263,7 @@ public static partial class HostStateModule
         }
 
         public override BeckhoffTwincatBundle Invoke(Unit unitVar) =>
-            BeckhoffTwincatEmitter.renderFromProgram(vendorProg.Value, ir.ScanPeriodMs, ir.ProjectName);
+            BeckhoffTwincatEmitter.renderBundle(vendorProg.Value, ir.ScanPeriodMs, ir.ProjectName);
     }
 
     [Serializable]

@@ -13,10 +13,17 @@ namespace Melronor.Host
     {
         internal sealed partial class CurriedStringFuncFifteen : FSharpFunc<string, FSharpFunc<string, string>>
         {
+            public FSharpFunc<string, FSharpFunc<string, string>> Inner;
+
+            internal CurriedStringFuncFifteen(FSharpFunc<string, FSharpFunc<string, string>> inner)
+            {
+                Inner = inner;
+            }
+
             public override FSharpFunc<string, string> Invoke(string arg)
             {
                 FSharpFunc<string, string> next = Inner.Invoke(arg);
-                return new ForwardStringFuncFourteen(next);
+                return new StringForwarder3(next);
             }
         }
 
@@ -615,6 +622,11 @@ namespace Melronor.Host
         internal sealed partial class FormatCurryStage : FSharpFunc<string, FSharpFunc<int, FSharpFunc<double, string>>>
         {
             public FSharpFunc<string, FSharpFunc<int, FSharpFunc<double, string>>> Inner;
+
+            public override FSharpFunc<int, FSharpFunc<double, string>> Invoke(string arg)
+            {
+                return new IntDoubleFormatAdapter(Inner.Invoke(arg));
+            }
         }
     }
 }

@@ -10,6 +10,12 @@ public static partial class HostStateModule
 {
     internal sealed partial class PartialStringFunctionThird : FSharpFunc<string, string>
     {
+        public FSharpFunc<string, string> Inner;
+
+        internal PartialStringFunctionThird(FSharpFunc<string, string> inner) {
+            Inner = inner;
+        }
+
         /// <summary>
         /// Forwards the last argument unchanged to the partially applied formatter.
         /// </summary>

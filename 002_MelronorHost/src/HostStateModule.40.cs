@@ -40,6 +40,14 @@ namespace Melronor.Host
             public string argName;
             public int idx;
 
+            internal CheckStrictIntegerElement(HostState @this, string opName, string argName, int idx)
+            {
+                this.@this = @this;
+                this.opName = opName;
+                this.argName = argName;
+                this.idx = idx;
+            }
+
             /// <summary>
             /// j is the position inside the inner array and idx the outer one, giving messages like
             /// 'arg[2][0]'.

@@ -654,7 +654,10 @@ public static partial class HostStateModule
             string,
             Microsoft.FSharp.Core.FSharpFunc<
                 string,
-                Microsoft.FSharp.Core.FSharpFunc<string, string>
+                Microsoft.FSharp.Core.FSharpFunc<
+                    string,
+                    Microsoft.FSharp.Core.FSharpFunc<string, string>
+                >
             >
         > inner) {
             this.Inner = inner;
@@ -690,13 +693,7 @@ public static partial class HostStateModule
                 >
             >
         > Invoke(string value) {
-            Microsoft.FSharp.Core.FSharpFunc<
-                string,
-                Microsoft.FSharp.Core.FSharpFunc<
-                    string,
-                    Microsoft.FSharp.Core.FSharpFunc<string, string>
-                >
-            > next = Inner.Invoke(value);
+            var next = Inner.Invoke(value);
             return new Melronor.Host.HostStateModule.StringPipeStep16(next);
         }
 
@@ -772,16 +769,7 @@ public static partial class HostStateModule
                 >
             >
         > Invoke(string value) {
-            Microsoft.FSharp.Core.FSharpFunc<
-                string,
-                Microsoft.FSharp.Core.FSharpFunc<
-                    string,
-                    Microsoft.FSharp.Core.FSharpFunc<
-                        string,
-                        Microsoft.FSharp.Core.FSharpFunc<string, string>
-                    >
-                >
-            > next = Inner.Invoke(value);
+            var next = Inner.Invoke(value);
             return new Melronor.Host.HostStateModule.StringPipeStep17(next);
         }
 

@@ -94,7 +94,7 @@ namespace Melronor.Host
             else
             {
                 var preferredUri = global::Melronor.Host.HostStateModule.FindManifestResourceUri(manifest, global::Melronor.Host.HostStateModule.CanonicalHtmlNamePredicate.Instance);
-                var fallbackUri = global::Melronor.Host.HostStateModule.FindManifestResourceUri(manifest, global::Melronor.Host.HostStateModule.AcceptAnyJsonObject.Instance);
+                var fallbackUri = global::Melronor.Host.HostStateModule.FindManifestResourceUri(manifest, global::Melronor.Host.HostStateModule.AcceptEveryJsonObject.Instance);
                 fSharpOption = ((preferredUri != null) ? preferredUri : fallbackUri);
             }
             FSharpOption<string> optUri = fSharpOption;

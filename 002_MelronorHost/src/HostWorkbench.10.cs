@@ -103,7 +103,7 @@ namespace Melronor.Host
 
         // The top-level "schema" and "contractVersion" strings identify the response shape; change
         // them whenever a field is renamed or removed.
-        return writeJson(ctx, 200, BuildJsonObject(Props(
+        return StudioTasks.WriteJson(ctx, 200, BuildJsonObject(Props(
           Prop("schema", JsonValue.Create("melronor-studio-capabilities/1")),
           Prop("contractVersion", JsonValue.Create("melronor-studio/1")),
           Prop("host", JsonValue.Create("web")),

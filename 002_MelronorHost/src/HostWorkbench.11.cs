@@ -26,5 +26,12 @@ public static partial class HostWorkbench
         /// </summary>
         internal FSharpOption<string> reasonCode;
         internal string code;
+
+        internal InputError(int status, string code, string message, FSharpOption<string> reasonCode) : base(message)
+        {
+            this.status = status;
+            this.code = code;
+            this.reasonCode = reasonCode;
+        }
     }
 }

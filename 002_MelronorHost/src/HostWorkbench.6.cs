@@ -72,20 +72,20 @@ FSharpOption<JsonElement> maybe;
 maybe = optional(root, "addressOverrides");
 if ((object)maybe == null)
 {
-return FSharpMap<string,string>.Empty;
+return MapModule.Empty<string,string>();
 }
 var w = (FSharpOption<JsonElement>)maybe;
 var jsonv = w.Value;
 if (jsonv.ValueKind == JsonValueKind.Null)
 {
-return FSharpMap<string,string>.Empty;
+return MapModule.Empty<string,string>();
 }
 if (!(jsonv.ValueKind == JsonValueKind.Object))
 {
 return invalid<FSharpMap<string,string>>("addressOverrides must be a JSON object.");
 }
 jsonv = w.Value;
-var acc = FSharpMap<string,string>.Empty;
+var acc = MapModule.Empty<string,string>();
 var count = 0;
 using (var it = jsonv.EnumerateObject().GetEnumerator())
 {
@@ -212,12 +212,12 @@ var attach = AttachVirtualSession(virtualIdleTtl, virtualGate, virtualSessions, 
 if (attach.Tag == 0)
 {
 var sess = attach.ResultValue;
-return writeJson(ctx, 200, BuildJsonObject(FSharpList<Tuple<string,JsonNode>>.Cons(Tuple.Create("status", (JsonNode)System.Text.Json.Nodes.JsonValue.Create("OK")), FSharpList<Tuple<string,JsonNode>>.Cons(Tuple.Create("virtualKit", (JsonNode)System.Text.Json.Nodes.JsonValue.Create(true)), FSharpList<Tuple<string,JsonNode>>.Cons(Tuple.Create("runId", (JsonNode)System.Text.Json.Nodes.JsonValue.Create(runParam)), FSharpList<Tuple<string,JsonNode>>.Cons(Tuple.Create("snapshot", (JsonNode)sess.GetVirtualSnapshotJson()), FSharpList<Tuple<string,JsonNode>>.Empty))))));
+return StudioTasks.WriteJson(ctx, 200, BuildJsonObject(FSharpList<Tuple<string,JsonNode>>.Cons(Tuple.Create("status", (JsonNode)System.Text.Json.Nodes.JsonValue.Create("OK")), FSharpList<Tuple<string,JsonNode>>.Cons(Tuple.Create("virtualKit", (JsonNode)System.Text.Json.Nodes.JsonValue.Create(true)), FSharpList<Tuple<string,JsonNode>>.Cons(Tuple.Create("runId", (JsonNode)System.Text.Json.Nodes.JsonValue.Create(runParam)), FSharpList<Tuple<string,JsonNode>>.Cons(Tuple.Create("snapshot", (JsonNode)sess.GetVirtualSnapshotJson()), FSharpList<Tuple<string,JsonNode>>.Empty))))));
 }
 else {
 var code = attach.ErrorValue.Item1;
 var msg = attach.ErrorValue.Item3;
-return writeJson(ctx, code, BuildJsonObject(FSharpList<Tuple<string,JsonNode>>.Cons(Tuple.Create("status", (JsonNode)System.Text.Json.Nodes.JsonValue.Create("ERROR")), FSharpList<Tuple<string,JsonNode>>.Cons(Tuple.Create("error", (JsonNode)BuildJsonObject(FSharpList<Tuple<string,JsonNode>>.Cons(Tuple.Create("code", (JsonNode)System.Text.Json.Nodes.JsonValue.Create(attach.ErrorValue.Item2)), FSharpList<Tuple<string,JsonNode>>.Cons(Tuple.Create("message", (JsonNode)System.Text.Json.Nodes.JsonValue.Create(msg)), FSharpList<Tuple<string,JsonNode>>.Empty)))), FSharpList<Tuple<string,JsonNode>>.Empty))));
+return StudioTasks.WriteJson(ctx, code, BuildJsonObject(FSharpList<Tuple<string,JsonNode>>.Cons(Tuple.Create("status", (JsonNode)System.Text.Json.Nodes.JsonValue.Create("ERROR")), FSharpList<Tuple<string,JsonNode>>.Cons(Tuple.Create("error", (JsonNode)BuildJsonObject(FSharpList<Tuple<string,JsonNode>>.Cons(Tuple.Create("code", (JsonNode)System.Text.Json.Nodes.JsonValue.Create(attach.ErrorValue.Item2)), FSharpList<Tuple<string,JsonNode>>.Cons(Tuple.Create("message", (JsonNode)System.Text.Json.Nodes.JsonValue.Create(msg)), FSharpList<Tuple<string,JsonNode>>.Empty)))), FSharpList<Tuple<string,JsonNode>>.Empty))));
 }
 }
 

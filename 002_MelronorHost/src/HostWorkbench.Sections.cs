@@ -14,10 +14,10 @@ public static partial class HostWorkbench {
   public static JsonNode buildArtifactExportNode(string source, JsonObject settings) {
     // A BOM character is rejected anywhere in the source, not only at the start.
     if (source != null && source.Contains('\uFEFF')) throw new InputError(422, "DS2-E001", "UTF-8 BOM is not allowed in DSL source.", null);
-    var format = readOptionalStringSetting(settings, "format", 64)?.Value ?? invalid<string>("format is required for artifactExport.");
-    var name = readOptionalStringSetting(settings, "name", 180);
+    var format = StudioWeb.ReadBoundedOptionalString(settings, "format", 64, "format must be a string of at most 64 characters.")?.Value ?? invalid<string>("format is required for artifactExport.");
+    var name = StudioWeb.ReadBoundedOptionalString(settings, "name", 180, "name must be a string of at most 180 characters.");
     var scanPeriodMs = readOptionalScanPeriodMs(settings);
-    var language = readOptionalStringSetting(settings, "language", 16);
+    var language = StudioWeb.ReadBoundedOptionalString(settings, "language", 16, "language must be a string of at most 16 characters.");
     // A null F# option stands for None, so when no language is given the exporter receives None.
     FSharpOption<string> languageOpt = null!;
     if (language != null) {
@@ -56,7 +56,7 @@ public static partial class HostWorkbench {
       ? hostCommit.Substring(0, 40).ToLowerInvariant()
       : "";
     var exportResult =
-      Melronor.Export.Registry.ExportRegistry.exportSingleStudioArtifactWithLanguage(
+      Melronor.Export.Registry.StudioArtifactExport.exportWithLanguage(
         source, format, name, scanPeriodMs, languageOpt, engineeringOptionsObj, commit40);
     if (!exportResult.IsError) return BuildArtifactExportJson(source, scanPeriodMs, exportResult, null);
     var exportCode = exportResult.ErrorValue.Item1;

@@ -6,7 +6,6 @@ namespace Melronor.Host
 {
     public static partial class HostSelfTest
     {
-        [Serializable]
         internal sealed partial class CurriedIntUnitFactory : Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.Unit>>
         {
             public override Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.Unit> Invoke(string arg)

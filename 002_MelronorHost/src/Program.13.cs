@@ -17,7 +17,7 @@ namespace Melronor.Host
             public override FSharpFunc<int, Unit> Invoke(int first)
             {
                 FSharpFunc<int, Unit> next = Inner.Invoke(first);
-                return new IntAction(next);
+                return new IntForwarder(next);
             }
         }
 

@@ -379,7 +379,9 @@ public static partial class HostWorkbench
 
         if (string.Equals(method, "productionManage", StringComparison.Ordinal))
         {
-            return ifs(null);
+            // The production tool's own argument list (source, the production properties and the
+            // idempotency key).
+            return ListModule.Map(HostStateModule.TupleFirstSelector.Instance, ToolCatalog.ToolsByName["melronor.production.manage"].AllowedArgsValue);
         }
 
         return FSharpList<string>.Cons("includeGuide", FSharpList<string>.Cons("goal", FSharpList<string>.Empty));

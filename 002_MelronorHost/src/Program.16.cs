@@ -372,7 +372,7 @@ namespace Melronor.Host
             {
                 // A busy caller gets the one-per-caller message; any other busy result gets the
                 // global two-slot message.
-                if (result.IsCallerBusy)
+                if (result.IsSlotBusyPeer)
                 {
                     return "This caller already has a public execution running (one per caller); send the request again when it has finished. This is not a source defect.";
                 }

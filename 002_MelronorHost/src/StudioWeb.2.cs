@@ -79,12 +79,12 @@ namespace Melronor.Host
                 }
                 else
                 {
-                    throw new InputError(400, "STUDIO_PROVIDER_INVALID", "연결 확인의 주소와 모델은 문자열로 입력해 주세요.");
+                    throw new HostWorkbench.InputError(400, "STUDIO_PROVIDER_INVALID", "연결 확인의 주소와 모델은 문자열로 입력해 주세요.", null);
                 }
             }
             else
             {
-                throw new InputError(400, "STUDIO_PROVIDER_INVALID", "연결 확인의 주소와 모델을 입력해 주세요.");
+                throw new HostWorkbench.InputError(400, "STUDIO_PROVIDER_INVALID", "연결 확인의 주소와 모델을 입력해 주세요.", null);
             }
         }
 
@@ -103,12 +103,12 @@ namespace Melronor.Host
                     }
                     else
                     {
-                        throw new InputError(400, "STUDIO_PROVIDER_INVALID", "모델 목록 조회의 주소와 작업 공간 ID는 문자열로 입력해 주세요.");
+                        throw new HostWorkbench.InputError(400, "STUDIO_PROVIDER_INVALID", "모델 목록 조회의 주소와 작업 공간 ID는 문자열로 입력해 주세요.", null);
                     }
                 }
                 else
                 {
-                    throw new InputError(400, "STUDIO_PROVIDER_INVALID", "모델 목록 조회의 주소와 작업 공간 ID는 문자열로 입력해 주세요.");
+                    throw new HostWorkbench.InputError(400, "STUDIO_PROVIDER_INVALID", "모델 목록 조회의 주소와 작업 공간 ID는 문자열로 입력해 주세요.", null);
                 }
             }
             else
@@ -169,7 +169,7 @@ namespace Melronor.Host
             }
             else
             {
-                throw new InputError(400, "STUDIO_SCENE_CONTEXT", name + " 형식을 확인해 주세요.");
+                throw new HostWorkbench.InputError(400, "STUDIO_SCENE_CONTEXT", name + " 형식을 확인해 주세요.", null);
             }
         }
 
@@ -247,7 +247,7 @@ namespace Melronor.Host
                 }
                 else if (trimmed.Length > limit)
                 {
-                    return RaiseInputError<FSharpOption<string>>(message);
+                    return HostWorkbench.invalid<FSharpOption<string>>(message);
                 }
                 else
                 {
@@ -255,7 +255,7 @@ namespace Melronor.Host
                 }
             }
 
-            return RaiseInputError<FSharpOption<string>>(message);
+            return HostWorkbench.invalid<FSharpOption<string>>(message);
         }
 
         internal static bool ContainsStringInList<T>(string value, T e, FSharpList<string> xs1)

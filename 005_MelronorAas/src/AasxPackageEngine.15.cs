@@ -220,11 +220,11 @@ namespace Melronor.Aas
             if (ep is Endpoint.SingleEndpoint singleEndpoint) {
                 EndpointItem item = singleEndpoint.Item;
                 var formatted = fmtRefFn.Invoke(item.Ref);
-                if (item.Role.IsDrop) {
+                if (item.Role.IsDropRole) {
                     return "drop " + formatted;
                 }
 
-                if (item.Role.IsClone) {
+                if (item.Role.IsCloneRole) {
                     return "clone " + formatted;
                 }
 

@@ -19,7 +19,7 @@ public static partial class AasxPackageEngine {
   internal static void AppendWorkDecl(Melronor.Core.SdfDocument sdf, FSharpSet<string> reservedWords, StringBuilder sb, FSharpFunc<string, string> fmtRefFn, string indent, Melronor.Core.WorkDecl w) {
     // An F# list is empty exactly when TailOrNull is null, so a step with no dimensions gets no
     // brackets at all. For example, two dimensions print as "[a, b]".
-    string dims = w.Dimensions.TailOrNull == null ? "" : String.Concat("[", String.Join(", ", ListModule.Map<Melronor.Core.DimensionDecl, string>(DimensionFormatting.FormatDimension, w.Dimensions)), "]");
+    string dims = w.Dimensions.TailOrNull == null ? "" : String.Concat("[", String.Join(", ", ListModule.Map<Melronor.Core.DimensionDecl, string>(Melronor.Core.CoreEngine.DimensionFormatter.Instance, w.Dimensions)), "]");
     string finished = w.InitialFinished ? " finished" : "";
     string name = QuoteIdentifier(reservedWords, w.Name);
     List<string> lines = new List<string>();
@@ -27,21 +27,21 @@ public static partial class AasxPackageEngine {
       FSharpOption<string> whenOpt = w.WhenExpr;
       if (whenOpt != null) {
         string expr = whenOpt.Value;
-        lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string>("%s    when %s;")), indent, NormalizeExpression(sdf.LanguageVersion, expr)));
+        lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string>("%s    when %s;")), indent, Melronor.Core.CoreEngine.expressionForExecution(sdf.LanguageVersion, expr)));
       }
     }
     {
       FSharpOption<string> skipWhenOpt = w.SkipWhenExpr;
       if (skipWhenOpt != null) {
         string expr = skipWhenOpt.Value;
-        lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string>("%s    skip when %s;")), indent, NormalizeExpression(sdf.LanguageVersion, expr)));
+        lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string>("%s    skip when %s;")), indent, Melronor.Core.CoreEngine.expressionForExecution(sdf.LanguageVersion, expr)));
       }
     }
     {
       FSharpOption<string> whileOpt = w.WhileExpr;
       if (whileOpt != null) {
         string expr = whileOpt.Value;
-        lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string>("%s    while %s;")), indent, NormalizeExpression(sdf.LanguageVersion, expr)));
+        lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string>("%s    while %s;")), indent, Melronor.Core.CoreEngine.expressionForExecution(sdf.LanguageVersion, expr)));
       }
     }
     {
@@ -64,7 +64,7 @@ public static partial class AasxPackageEngine {
             reason = "";
           }
         }
-        lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string>("%s    interlock %s%s;")), indent, NormalizeExpression(sdf.LanguageVersion, interlock.Expr), reason));
+        lines.Add(FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string>("%s    interlock %s%s;")), indent, Melronor.Core.CoreEngine.expressionForExecution(sdf.LanguageVersion, interlock.Expr), reason));
         list = tail;
         tail = list.TailOrNull;
       }

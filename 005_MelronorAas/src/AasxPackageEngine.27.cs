@@ -31,7 +31,7 @@ namespace Melronor.Aas
             var analyzed = CoreEngine.parseAndAnalyzeDs2(normalizedSource);
             SdfDocument sdf = analyzed.Item1;
             FSharpList<Diagnostic> diagnostics = analyzed.Item2;
-            var errorDiags = ListModule.Filter(DiagnosticFilters.SharedErrorSeverityPredicate, diagnostics);
+            var errorDiags = ListModule.Filter(ErrorDiagnosticPredicate.Instance, diagnostics);
             // A non-empty error list fails the check, and only the first error's code is reported.
             if (errorDiags.TailOrNull != null) {
                 return FSharpResult<VerifiedAasxPackage, Tuple<string, string>>.NewError(new Tuple<string, string>("AAS-E403_PACKAGE_TAMPERED", PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Resolved DSL source failed static validation (%s).")).Invoke(errorDiags.Head.Code)));

@@ -158,6 +158,10 @@ namespace Melronor.Aas {
        [global::System.Diagnostics.DebuggerNonUserCode]
        internal IntStringCombiner() {
        }
+        /// <summary>Each id piece starts upper-case; the rest of the piece is kept as written.</summary>
+        public override string Invoke(int i, string piece) {
+           return piece.Length == 0 ? piece : char.ToUpperInvariant(piece[0]) + piece.Substring(1);
+        }
     }
 
     /// <summary>

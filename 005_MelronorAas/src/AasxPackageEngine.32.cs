@@ -548,7 +548,7 @@ internal sealed class InterlockDeclEmitter : FSharpFunc<InterlockDecl, IEnumerab
         // The expression passes through NormalizeExpression with the language version before it is
         // formatted. The first format slot takes the expression and the second takes the reason,
         // in that order.
-        bodyParts.Add(FSharpFunc<string, string>.InvokeFast((FSharpFunc<string, FSharpFunc<string, string>>)new PartialStringFunc1Of2(format), NormalizeExpression(langVer, ilk.Expr), reason));
+        bodyParts.Add(FSharpFunc<string, string>.InvokeFast((FSharpFunc<string, FSharpFunc<string, string>>)new PartialStringFunc1Of2(format), Melronor.Core.CoreEngine.expressionForExecution(langVer, ilk.Expr), reason));
         // The line is added to the shared bodyParts list as a side effect. The empty sequence only
         // keeps the shape expected by the enclosing sequence expression, so this step adds no
         // tuple of its own.

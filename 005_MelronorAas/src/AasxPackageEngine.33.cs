@@ -352,7 +352,7 @@ public static partial class AasxPackageEngine
           string b = a.Value;
           // The loop condition is rewritten by NormalizeExpression for langVer before it is added.
           // A missing condition adds no "while" clause at all.
-          bodyParts.Add($"while {global::Melronor.Aas.AasxPackageEngine.NormalizeExpression(langVer, b)};");
+          bodyParts.Add($"while {Melronor.Core.CoreEngine.expressionForExecution(langVer, b)};");
           c = SeqModule.Empty<Tuple<string, bool, FSharpList<string>, FSharpList<string>>>();
         }
         else

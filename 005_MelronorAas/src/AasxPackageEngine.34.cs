@@ -10,7 +10,6 @@ using Microsoft.FSharp.Core;
 
 public static partial class AasxPackageEngine
 {
-    [Serializable]
     internal sealed partial class CallTargetRewriter : FSharpFunc<Tuple<string, bool, FSharpList<string>, FSharpList<string>>, Tuple<string, bool, FSharpList<string>, FSharpList<string>>>
     {
         internal CallTargetRewriter(FSharpMap<int, string> callTargetByIdx)

@@ -486,9 +486,14 @@ namespace Melronor.Aas
         }
 
         [Serializable]
-        internal sealed partial class ClosureStringFunc : FSharpFunc<string, string>
+        internal sealed partial class ForwardStringFunc : FSharpFunc<string, string>
         {
-            public FSharpFunc<string, string> innerFunc;
+            public FSharpFunc<string, string> Inner;
+
+            internal ForwardStringFunc(FSharpFunc<string, string> inner)
+            {
+                this.Inner = inner;
+            }
         }
     }
 }

@@ -709,6 +709,10 @@ public static partial class AasxPackageEngine
         /// Holds no state, so one shared instance serves every call.
         /// </summary>
         internal static readonly DimensionFormatter Instance = new DimensionFormatter();
+        public override string Invoke(int size)
+        {
+            return size.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        }
     }
 
     /// <summary>

@@ -13,7 +13,7 @@ using Melronor.Core;
 using Melronor.Ir;
 using Microsoft.FSharp.Core;
 
-public static class AasxPackageEngine
+public static partial class AasxPackageEngine
 {
     internal static DateTimeOffset fixedZipTimestamp => AasRepositoryHelpers.AasSharedData.ZipEpochDate;
 

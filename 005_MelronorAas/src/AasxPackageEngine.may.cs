@@ -268,7 +268,7 @@ public static partial class AasxPackageEngine
         string idShortSafe;
         // The id is split on '-', '_', space and '.', with empty pieces dropped, so "pump-01"
         // gives the pieces "pump" and "01" before formatting.
-        string[] pcs = ArrayModule.MapIndexed<string, string>(IndexedStringFormatter.Instance, cleanId0.Split(new char[] { '-', '_', ' ', '.' }, StringSplitOptions.RemoveEmptyEntries));
+        string[] pcs = ArrayModule.MapIndexed<string, string>(IntStringCombiner.Instance, cleanId0.Split(new char[] { '-', '_', ' ', '.' }, StringSplitOptions.RemoveEmptyEntries));
         string raw = StringModule.Concat("", pcs);
         // Anything outside ASCII letters, digits and underscore is removed after the pieces are
         // joined.

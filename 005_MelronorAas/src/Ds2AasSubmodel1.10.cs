@@ -5,7 +5,7 @@ using System.Text.Json;
 using System.Text.RegularExpressions;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using Melronor.Core.GuardExpressions;
+using static Melronor.Core.GuardExpressions;
 
 namespace Melronor.Aas
 {

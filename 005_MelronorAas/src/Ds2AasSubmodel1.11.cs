@@ -145,7 +145,7 @@ namespace Melronor.Aas
                             text = literal.Item1.Text;
                             dataType = "int32";
                             break;
-                        case GuardExpressions.Value.Tags.Float:
+                        case GuardExpressions.Value.Tags.Real:
                             text = literal.Item1.Text;
                             dataType = "float32";
                             break;
@@ -172,7 +172,7 @@ namespace Melronor.Aas
                     {
                         var operandLiteral = (GuardExpressions.Expr.Literal)unary.Item3;
                         int valueTag = operandLiteral.Item2.Tag;
-                        if (valueTag == GuardExpressions.Value.Tags.Integer || valueTag == GuardExpressions.Value.Tags.Float)
+                        if (valueTag == GuardExpressions.Value.Tags.Integer || valueTag == GuardExpressions.Value.Tags.Real)
                         {
                             string dataType = valueTag == GuardExpressions.Value.Tags.Integer ? "int32" : "float32";
                             return mkNode("Expression", null, ListModule.OfArray(new[]

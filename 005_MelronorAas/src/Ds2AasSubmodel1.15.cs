@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using Microsoft.FSharp.Collections;
@@ -47,6 +48,20 @@ public static partial class Ds2AasSubmodel1
         }
 
         internal static readonly ConceptFilterFunction Instance = new ConceptFilterFunction();
+        /// <summary>
+        /// A concept whose value note is an enumeration ("열거: `a` `b`") gives its name with the set of
+        /// back-quoted values; every other concept gives None.
+        /// </summary>
+        public override FSharpOption<Tuple<string, FSharpSet<string>>> Invoke(Tuple<string, ConceptEntry> entry)
+        {
+            string values = entry.Item2.Values ?? "";
+            if (!values.StartsWith("열거", StringComparison.Ordinal))
+            {
+                return null;
+            }
+            var items = System.Text.RegularExpressions.Regex.Matches(values, "`([^`]*)`").Select(m => m.Groups[1].Value);
+            return FSharpOption<Tuple<string, FSharpSet<string>>>.Some(Tuple.Create(entry.Item1, SetModule.OfSeq(items)));
+        }
     }
 
     [Serializable]

@@ -55,6 +55,10 @@ namespace Melronor.Aas
       {
         this.ds2Type = ds2Type;
       }
+        public override TypedPropVal Invoke(string lexical)
+        {
+            return mkTypedProp(lexical, this.ds2Type);
+        }
     }
 
     /// <summary>
@@ -96,6 +100,11 @@ namespace Melronor.Aas
       {
         this.childPath = childPath;
       }
+        /// <summary>Siblings under one field get the field path with their position appended.</summary>
+        public override ModelNode Invoke(int i, ModelNode n)
+        {
+            return assignExprUids(this.childPath + "/" + i.ToString(System.Globalization.CultureInfo.InvariantCulture), n);
+        }
     }
 
     [Serializable]

@@ -643,5 +643,9 @@ public static partial class Ds2AasSubmodel1
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> Inner;
+        public override FSharpFunc<string, FSharpFunc<string, string>> Invoke(string arg)
+        {
+            return this.Inner.Invoke(arg);
+        }
     }
 }

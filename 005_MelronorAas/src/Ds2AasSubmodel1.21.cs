@@ -613,13 +613,5 @@ namespace Melronor.Aas
             internal static readonly FieldNameSelector2 Instance = new FieldNameSelector2();
         }
 
-        [Serializable]
-        internal sealed partial class SetToStringAdapter : FSharpFunc<FSharpSet<string>, string>
-        {
-            /// <summary>
-            /// The set-to-string function this adapter wraps; it is set outside this file.
-            /// </summary>
-            public FSharpFunc<FSharpSet<string>, string> Inner;
-        }
     }
 }

@@ -720,6 +720,10 @@ namespace Melronor.Aas
             /// Shared instance; the function holds no state, so one object serves every caller.
             /// </summary>
             internal static readonly IntToStringFunc Instance = new IntToStringFunc();
+            public override string Invoke(int i)
+            {
+                return i.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            }
         }
 
         /// <summary>
@@ -805,6 +809,12 @@ namespace Melronor.Aas
             /// Shared stateless instance used for formatting dimensions.
             /// </summary>
             internal static readonly DimFormatter Instance = new DimFormatter();
+            /// <summary>A named dimension prints as name:size, an unnamed one as its size.</summary>
+            public override string Invoke(Ds2AasSubmodel1.AstDim d)
+            {
+                string size = d.Size.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                return d.VarOpt != null ? d.VarOpt.Value + ":" + size : size;
+            }
         }
 
         /// <summary>

@@ -192,6 +192,16 @@ namespace Melronor.Aas {
       internal NodeBuilderCollection(System.Collections.Generic.List<FSharpFunc<Unit, FSharpList<ModelNode>>> builders) {
         this.builders = builders;
       }
+        /// <summary>Runs every builder in order and joins their nodes.</summary>
+        public override FSharpList<ModelNode> Invoke(Unit unitVar)
+        {
+            var all = new System.Collections.Generic.List<ModelNode>();
+            foreach (var b in this.builders)
+            {
+                all.AddRange(b.Invoke(null));
+            }
+            return ListModule.OfSeq(all);
+        }
     }
     [Serializable]
     internal sealed class StringMapper : FSharpFunc<string, string> {
@@ -303,6 +313,15 @@ namespace Melronor.Aas {
         this.sysInstName = sysInstName;
         this.wName = wName;
       }
+        /// <summary>The uid of a work with this name in this system, in any flow.</summary>
+        public override FSharpOption<string> Invoke(System.Collections.Generic.KeyValuePair<Tuple<string, string, string>, string> kv)
+        {
+            if (string.Equals(kv.Key.Item1, this.sysInstName) && string.Equals(kv.Key.Item3, this.wName))
+            {
+                return FSharpOption<string>.Some(kv.Value);
+            }
+            return null;
+        }
     }
     [Serializable]
     internal sealed class StringCurryResult : FSharpFunc<string, string> {

@@ -187,6 +187,18 @@ namespace Melronor.Aas {
                 this.flowName = flowName;
                 this.chainList = chainList;
             }
+            /// <summary>"A &lt;|&gt; B &lt;|&gt; C" links each neighbouring pair of the chain.</summary>
+            public override FSharpList<ModelNode> Invoke(Unit unitVar)
+            {
+                var links = new List<ModelNode>();
+                FSharpList<FSharpList<QuerySegment>> rest = this.chainList;
+                while (rest.TailOrNull != null && rest.TailOrNull.TailOrNull != null)
+                {
+                    links.Add(new CausalPairThunk(workUidBySysFlowName, sysInstName, sysBindings, rest.Head, rest.TailOrNull.Head).Invoke(null));
+                    rest = rest.TailOrNull;
+                }
+                return ListModule.OfSeq(links);
+            }
         }
 
         internal sealed class SymbolMatcher : FSharpFunc<Tuple<string, int>, bool> {
@@ -282,12 +294,36 @@ namespace Melronor.Aas {
                 this.firstEp = firstEp;
                 this.hopList = hopList;
             }
+            /// <summary>
+            /// "A op1 B op2 C" gives one Causal node per hop, each from the previous endpoint items to the
+            /// hop's items.
+            /// </summary>
+            public override FSharpList<ModelNode> Invoke(Unit unitVar)
+            {
+                var links = new List<ModelNode>();
+                FSharpList<AstEndpointItem> prev = this.firstEp;
+                foreach (var hop in this.hopList)
+                {
+                    links.Add(new CausalNodeThunk(workUidBySysFlowName, sysInstName, sysBindings, hop.Item2, hop.Item1, prev).Invoke(null));
+                    prev = hop.Item2;
+                }
+                return ListModule.OfSeq(links);
+            }
         }
 
         internal sealed partial class FlowBuilderList : FSharpFunc<Unit, FSharpList<ModelNode>> {
             public List<FSharpFunc<Unit, FSharpList<ModelNode>>> flowBuilders;
             internal FlowBuilderList(List<FSharpFunc<Unit, FSharpList<ModelNode>>> flowBuilders) {
                 this.flowBuilders = flowBuilders;
+            }
+            public override FSharpList<ModelNode> Invoke(Unit unitVar)
+            {
+                var all = new List<ModelNode>();
+                foreach (var b in this.flowBuilders)
+                {
+                    all.AddRange(b.Invoke(null));
+                }
+                return ListModule.OfSeq(all);
             }
         }
 

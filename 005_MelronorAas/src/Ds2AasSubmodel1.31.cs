@@ -117,6 +117,11 @@ namespace Melronor.Aas
         this.sysInstName = sysInstName;
         this.sysBindings = sysBindings;
       }
+        /// <summary>One WorkEndpoint per work the item names, all with the item's drop flag.</summary>
+        public override FSharpList<ModelNode> Invoke(AstEndpointItem it)
+        {
+            return ListModule.Map<string, ModelNode>(new WorkEndpointFactory(it), ResolveWorkQualifiedName(workUidBySysFlowName, sysInstName, null, it.QNameSegments, sysBindings));
+        }
     }
 
     /// <summary>
@@ -232,6 +237,16 @@ namespace Melronor.Aas
         this.arrFields = arrFields;
         this.memberBuilders = memberBuilders;
       }
+        /// <summary>Builds the System node with its member nodes, in builder order.</summary>
+        public override ModelNode Invoke(Unit unitVar0)
+        {
+            var members = new List<ModelNode>();
+            foreach (var b in memberBuilders)
+            {
+                members.Add(b.Invoke(null));
+            }
+            return ordered(mkNamed("System", sysUid, sysInstName, arrFields), ListModule.OfSeq(members), systemLists);
+        }
     }
 
     /// <summary>

@@ -69,7 +69,7 @@ public static partial class Ds2AasSubmodel1
                     var headerName = formatIdent(arrayBaseName) + "[" + rawDims + "]";
                     // Build CallOverride map: for each member in this parallel work's call
                     // chain, map the member DS element UID to the qualified rendered name.
-                    var overrideMap = FSharpMap<string, string>.Empty;
+                    var overrideMap = MapModule.Empty<string, string>();
                     foreach (var memberCall in getNodeListField("Calls", item))
                     {
                         var memberApi = ResolveNode(registry, getRefField("ApiRef", memberCall));

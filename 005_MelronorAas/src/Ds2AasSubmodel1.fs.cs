@@ -203,6 +203,12 @@ namespace Melronor.Aas {
       internal WorkBindingResolver(FSharpMap<string, int> workBindings) {
         this.workBindings = workBindings;
       }
+        /// <summary>A bound index name prints as its bound value; any other text stays as written.</summary>
+        public override string Invoke(string s)
+        {
+            FSharpOption<int> bound = MapModule.TryFind(s, this.workBindings);
+            return bound != null ? bound.Value.ToString(System.Globalization.CultureInfo.InvariantCulture) : s;
+        }
     }
 
     [Serializable]
@@ -544,6 +550,23 @@ namespace Melronor.Aas {
       internal ResolveIndexArg(FSharpMap<string, int> workBindings) {
         this.workBindings = workBindings;
       }
+        /// <summary>Prints one index in DS2 form: n, a..b, a=>b, or a symbol resolved through the bindings.</summary>
+        public override string Invoke(Ds2AasSubmodel1.AstIndexArg arg)
+        {
+            switch (arg)
+            {
+                case Ds2AasSubmodel1.AstIndexArg.IdxConst c:
+                    return c.item.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                case Ds2AasSubmodel1.AstIndexArg.IdxRange r:
+                    return r.item1.ToString(System.Globalization.CultureInfo.InvariantCulture) + ".." + r.item2.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                case Ds2AasSubmodel1.AstIndexArg.IdxShift sh:
+                    return sh.item1.ToString(System.Globalization.CultureInfo.InvariantCulture) + "=>" + sh.item2.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                default:
+                    string name = ((Ds2AasSubmodel1.AstIndexArg.IdxSym)arg).item;
+                    FSharpOption<int> bound = MapModule.TryFind(name, this.workBindings);
+                    return bound != null ? bound.Value.ToString(System.Globalization.CultureInfo.InvariantCulture) : name;
+            }
+        }
     }
 
     [Serializable]

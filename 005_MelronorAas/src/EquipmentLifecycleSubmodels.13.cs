@@ -12,7 +12,7 @@ namespace Melronor.Aas
 {
     public static partial class EquipmentLifecycleSubmodels
     {
-        internal sealed partial class CurriedAlertFormatterFourArgs : FSharpFunc<string, AlertFormatFourStrings>
+        internal sealed partial class CurriedAlertFormatterFourArgs : AlertFormatFourStrings
         {
             public override AlertFormatThreeStrings Invoke(string arg)
             {
@@ -346,14 +346,6 @@ namespace Melronor.Aas
             {
                 FSharpFunc<string, FSharpFunc<string, string>> next = Inner.Invoke(arg);
                 return new StringStringToStringForwarder(next);
-            }
-        }
-
-        [Serializable]
-        internal sealed partial class ConditionIndicatorSubmodelBuilder2 : FSharpFunc<PreAlertItem, JsonObject>
-        {
-            internal ConditionIndicatorSubmodelBuilder2()
-            {
             }
         }
     }

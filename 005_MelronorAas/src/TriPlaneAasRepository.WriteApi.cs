@@ -25,6 +25,47 @@ namespace Melronor.Aas
             return FSharpOption<Tuple<JsonObject, string>>.Some(new Tuple<JsonObject, string>(desc, this.makeStrongEtag(raw)));
         }
 
+        /// <summary>
+        /// Writes the committed Part 2 state (shells, submodels, concept descriptions and the
+        /// descriptors, each as its IDTA JSON) to part2.json in the cold-store directory, through a
+        /// temp file moved over the target like index.json.
+        /// </summary>
+        internal void writePart2StateUnsafe(string dir)
+        {
+            var root = new JsonObject { ["schema"] = JsonValue.Create("melronor-aas-part2-state/1.0") };
+            var shellsArr = new JsonArray();
+            foreach (var kv in this.shells)
+            {
+                var sh = this.getShellJsonAndEtagUnsafe(kv.Key);
+                if (sh != null) shellsArr.Add(sh.Value.Item1.DeepClone());
+            }
+            var smsArr = new JsonArray();
+            foreach (var kv in this.submodels)
+            {
+                var sm = this.getSubmodelJsonAndEtagUnsafe(kv.Key, null);
+                if (sm != null) smsArr.Add(sm.Value.Item1.DeepClone());
+            }
+            var cdArr = new JsonArray();
+            foreach (var kv in this.rawConceptDescJsonById)
+            {
+                cdArr.Add(JsonNode.Parse(kv.Value));
+            }
+            var shellDescs = new JsonArray();
+            foreach (var kv in this.shellDescriptors.OrderBy(kv => kv.Key, System.StringComparer.Ordinal)) shellDescs.Add(JsonNode.Parse(kv.Value));
+            var smDescs = new JsonArray();
+            foreach (var kv in this.submodelDescriptors.OrderBy(kv => kv.Key, System.StringComparer.Ordinal)) smDescs.Add(JsonNode.Parse(kv.Value));
+            root["assetAdministrationShells"] = shellsArr;
+            root["submodels"] = smsArr;
+            root["conceptDescriptions"] = cdArr;
+            root["shellDescriptors"] = shellDescs;
+            root["submodelDescriptors"] = smDescs;
+            var json = root.ToJsonString(this.jsonOpts).Replace("\r\n", "\n") + "\n";
+            System.IO.Directory.CreateDirectory(dir);
+            var tmp = System.IO.Path.Combine(dir, $"part2.{System.Guid.NewGuid().ToString("N")}.tmp");
+            System.IO.File.WriteAllText(tmp, json, this.utf8NoBom);
+            System.IO.File.Move(tmp, System.IO.Path.Combine(dir, "part2.json"), true);
+        }
+
         private FSharpResult<bool, Tuple<int, string, string>> deleteDescriptor(System.Collections.Generic.Dictionary<string, string> store, string id, FSharpOption<string> ifMatchOpt)
         {
             lock (this.repoGate)

@@ -1,6 +1,6 @@
 using System.Runtime.CompilerServices;
 using System.Text.Json.Nodes;
-using Melronor.Runtime.SilsRuntime;
+using static Melronor.Runtime.SilsRuntime;
 
 namespace Serialization;
 

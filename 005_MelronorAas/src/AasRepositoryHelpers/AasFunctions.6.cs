@@ -550,6 +550,11 @@ internal static partial class AasFunctions
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public TriPlaneAasRepository @this;
 
+        internal ShellLookup2(TriPlaneAasRepository @this)
+        {
+            this.@this = @this;
+        }
+
         /// <summary>
         /// Looks up by exact map key; a missing key yields None rather than throwing.
         /// </summary>
@@ -732,5 +737,10 @@ internal static partial class AasFunctions
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public TriPlaneAasRepository @this;
+
+        internal SubmodelByIdLookup(TriPlaneAasRepository @this)
+        {
+            this.@this = @this;
+        }
     }
 }

@@ -37,7 +37,7 @@ internal static class ConceptSpecCatalog
     /// </summary>
     internal static readonly Tuple<string, string> MillisecondUnitRef;
     /// <summary>
-    /// Some-wrapped form of DppTraceabilityEngine.ReferencePair, kept in the optional shape that
+    /// Some-wrapped form of MillisecondUnitRef, kept in the optional shape that
     /// concept declarations take for their unit argument.
     /// </summary>
     internal static readonly FSharpOption<Tuple<string, string>> DefaultUnitRef;
@@ -60,6 +60,9 @@ internal static class ConceptSpecCatalog
     /// </summary>
     internal static readonly FSharpList<string> ExtraSemanticIds;
 
+    /// <summary>How many DPP concept specs are registered with AasxSemantics; 0 until the first registration.</summary>
+    internal static int ConceptSpecCount;
+
     /// <summary>
     /// Runs once, before the first access to any member. Assignments happen top to bottom, and the
     /// local "arbitrary" must be declared before the list that embeds it. None of the fields above
@@ -76,7 +79,7 @@ internal static class ConceptSpecCatalog
         MillisecondUnitRef = new Tuple<string, string>("ms", "0173-1#05-AAA650#002");
         // Evaluated inside this constructor, so DppTraceabilityEngine's own static state is
         // initialised here first if nothing has touched it yet.
-        DefaultUnitRef = FSharpOption<Tuple<string, string>>.Some(DppTraceabilityEngine.ReferencePair);
+        DefaultUnitRef = FSharpOption<Tuple<string, string>>.Some(MillisecondUnitRef);
 
         // Declared as a local first and inserted as the first element of ConceptSpecs. Both the
         // value type and the unit are None, so this entry carries no data type and no unit.
@@ -102,11 +105,11 @@ internal static class ConceptSpecCatalog
             arbitrary,
             new Tuple<string, AasxSemantics.ConceptSpec>("0173-1#02-AAO663#003", new AasxSemantics.ConceptSpec(
                 "ActuationDurationMs",
-                DppTraceabilityEngine.ReferenceTriple,
-                DppTraceabilityEngine.SecondReferenceTriple,
-                DppTraceabilityEngine.OptionalLabel,
-                DppTraceabilityEngine.OptionalReferencePair,
-                DppTraceabilityEngine.NameList)),
+                ActuationDurationLabels,
+                ActuationDurationDescriptions,
+                RealMeasureValueType,
+                DefaultUnitRef,
+                ExtraSemanticIds)),
             DppTraceabilityEngine.DeclareConceptSpec<string>(
                 "https://admin-shell.io/idta/cds/dppMetadata/1", "DppMetadata",
                 new Tuple<string, string, string>("Digital Product Passport Metadata", "Metadaten des Digitalen Produktpasses", "디지털 제품 여권 메타데이터"),

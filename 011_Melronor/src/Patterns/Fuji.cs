@@ -22,7 +22,7 @@ namespace Patterns {
             // Eight-byte compound-file header signature compared against file starts.
             CompoundFileSignature = new byte[] { 208, 207, 17, 224, 161, 177, 26, 225 };
             LazyInit = Microsoft.FSharp.Control.LazyExtensions.Create<Unit>(
-                global::Melronor.PlcReverse.Ingestion.FujiSt1TagExtractor.CodePageProviderInit.Instance);
+                global::Melronor.PlcReverse.Ingestion.AdapterCommon.CodePageRegistrar.Instance);
             // Captures name, %-address and type from tab-separated "name<TAB>AT %addr : TYPE;"
             // lines; an optional ":= initial value" before the semicolon is skipped.
             TagDeclarationRegex = new Regex("^\\t(.+?)\\tAT\\s+(%\\w[\\w.]+)\\s+:\\s*(\\w+)(?:\\s*:=[^;]*)?;", RegexOptions.Multiline);

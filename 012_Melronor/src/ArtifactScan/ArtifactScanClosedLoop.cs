@@ -10,11 +10,11 @@ public static class ArtifactScanClosedLoop
 	/// </summary>
 	public static PlantValue scalarToPlant(PlantPortType expected, ScalarValue sv, PlantValue fallbackSafe)
 	{
-		if (expected.IsInt32Port)
+		if (expected.IsPlantInt32Type)
 		{
 			return sv is ScalarValue.IntegerValue i ? PlantValue.NewPlantInt32(i.Item) : fallbackSafe;
 		}
-		if (expected.IsFloat32Port)
+		if (expected.IsPlantFloat32Type)
 		{
 			switch (sv)
 			{

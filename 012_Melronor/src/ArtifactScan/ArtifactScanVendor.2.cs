@@ -235,17 +235,17 @@ namespace Melronor.ArtifactScan {
     internal static bool FbDefEquals(VUserFbDef @this, VUserFbDef obj, global::System.Collections.IEqualityComparer comp, Microsoft.FSharp.Core.Unit unitVar) {
       if (obj == null)
         return false;
-      if (!global::System.String.Equals(@this.Name2, obj.Name2))
+      if (!global::System.String.Equals(@this.Name, obj.Name))
         return false;
-      if (!@this.Inputs2.Equals(obj.Inputs2, comp))
+      if (!@this.Inputs.Equals(obj.Inputs, comp))
         return false;
-      if (!@this.InputPins.Equals(obj.InputPins, comp))
+      if (!@this.Outputs.Equals(obj.Outputs, comp))
         return false;
-      if (!@this.Locals2.Equals(obj.Locals2, comp))
+      if (!@this.Locals.Equals(obj.Locals, comp))
         return false;
-      if (!@this.Bindings.Equals(obj.Bindings, comp))
+      if (!@this.SubFbInstances.Equals(obj.SubFbInstances, comp))
         return false;
-      return @this.Body2.Equals(obj.Body2, comp);
+      return @this.Body.Equals(obj.Body, comp);
     }
     /// <summary>
     /// A '#' may start an identifier but cannot appear later in it, because isIdentPart rejects it.

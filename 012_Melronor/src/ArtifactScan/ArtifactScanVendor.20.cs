@@ -618,7 +618,7 @@ namespace Melronor.ArtifactScan
 
             public override TiaWireSrc Invoke(string x)
             {
-                return TiaWireSrc.NewWIdent(kid(x));
+                return TiaWireSrc.NewWIdent(LanguagePrimitives.ParseInt32(x));
             }
         }
 

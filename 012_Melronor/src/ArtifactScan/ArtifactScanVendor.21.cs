@@ -31,10 +31,10 @@ namespace Melronor.ArtifactScan
         string item3 = value.Item1;
         // Dictionary enumeration order does not matter here, because the map sorts its keys on
         // construction.
-        FSharpMap<string, ScalarValue> item4 = MapModule.OfSeq<string, ScalarValue>(SeqModule.Map<KeyValuePair<string, ScalarValue>, Tuple<string, ScalarValue>>(KeyValueToPairMapper.Instance, (IEnumerable<KeyValuePair<string, ScalarValue>>)item));
+        FSharpMap<string, ScalarValue> item4 = MapModule.OfSeq<string, ScalarValue>(SeqModule.Map<KeyValuePair<string, ScalarValue>, Tuple<string, ScalarValue>>(PairToTupleMapper.Instance, (IEnumerable<KeyValuePair<string, ScalarValue>>)item));
         // Nested entries are converted by a separate mapper, so the nested scalar dictionaries are
         // frozen as well.
-        FSharpMap<string, Tuple<string, FSharpMap<string, ScalarValue>>> item5 = MapModule.OfSeq<string, Tuple<string, FSharpMap<string, ScalarValue>>>(SeqModule.Map<KeyValuePair<string, Tuple<string, Dictionary<string, ScalarValue>>>, Tuple<string, Tuple<string, FSharpMap<string, ScalarValue>>>>(DictionaryEntryToNestedPair.Instance, (IEnumerable<KeyValuePair<string, Tuple<string, Dictionary<string, ScalarValue>>>>)item2));
+        FSharpMap<string, Tuple<string, FSharpMap<string, ScalarValue>>> item5 = MapModule.OfSeq<string, Tuple<string, FSharpMap<string, ScalarValue>>>(SeqModule.Map<KeyValuePair<string, Tuple<string, Dictionary<string, ScalarValue>>>, Tuple<string, Tuple<string, FSharpMap<string, ScalarValue>>>>(InstanceMapConverter.Instance, (IEnumerable<KeyValuePair<string, Tuple<string, Dictionary<string, ScalarValue>>>>)item2));
         return new Tuple<string, Tuple<string, FSharpMap<string, ScalarValue>, FSharpMap<string, Tuple<string, FSharpMap<string, ScalarValue>>>>>(kv.Key, new Tuple<string, FSharpMap<string, ScalarValue>, FSharpMap<string, Tuple<string, FSharpMap<string, ScalarValue>>>>(item3, item4, item5));
       }
 

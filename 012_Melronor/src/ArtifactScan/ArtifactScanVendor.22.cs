@@ -662,7 +662,7 @@ public static partial class ArtifactScanVendor
   /// </summary>
   [Serializable]
   [CompilationMapping(SourceConstructFlags.ObjectType)]
-  internal class RockwellL5xScanRunner : IArtifactScanRunner
+  internal partial class RockwellL5xScanRunner : IArtifactScanRunner
   {
     internal FSharpMap<string, RllAoiDef> aoiDefs;
 

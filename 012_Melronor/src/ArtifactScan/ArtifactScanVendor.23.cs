@@ -175,7 +175,7 @@ public static partial class ArtifactScanVendor
                 RungTextParser.RungTextParserInstance,
                 ListModule.SortBy<XElement, int>(
                     RungNumberKey.RungNumberKeyInstance,
-                    ListModule.Collect<XElement, FSharpList<XElement>, XElement>(RungSelector.RungSelectorInstance, xDesc(aEl, "Routine"))));
+                    ListModule.Collect<XElement, XElement>(RungSelector.RungSelectorInstance, xDesc(aEl, "Routine"))));
             // The name is returned both as the map key and inside the definition. Duplicate names
             // are not resolved here.
             return new Tuple<string, RllAoiDef>(name, new RllAoiDef(name, inputs, outputs, locals, rungs));

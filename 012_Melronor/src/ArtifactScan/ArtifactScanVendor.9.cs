@@ -35,7 +35,7 @@ namespace Melronor.ArtifactScan
                 {
                     ScalarValue scalarValue = fSharpResult.ResultValue;
                     FSharpFunc<string, FSharpFunc<ScalarValue, string>> fSharpFunc = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<ScalarValue, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<ScalarValue, string>>, Unit, string, string, Tuple<string, ScalarValue>>("TIA pin %s must be BOOL, got %A"));
-                    return FSharpResult<bool, ArtifactScanFault>.NewError(ArtifactScanFault.NewTypeMismatchFault(FSharpFunc<string, ScalarValue>.InvokeFast<string>(new ArtifactScanVendor.PinTypeErrorFormatter(fSharpFunc), pinName, scalarValue)));
+                    return FSharpResult<bool, ArtifactScanFault>.NewError(ArtifactScanFault.NewTypeMismatchFault(FSharpFunc<string, ScalarValue>.InvokeFast<string>(new ArtifactScanVendor.StringToScalarFormatFactory(fSharpFunc), pinName, scalarValue)));
                 }
                 else
                 {

@@ -14,6 +14,11 @@ namespace Melronor.ArtifactScan
                 Tuple<string, Tuple<string, FSharpMap<string, ScalarValue>>>>
         {
             internal static readonly InstanceSnapshotMapper Instance = new InstanceSnapshotMapper();
+
+            public override Tuple<string, Tuple<string, FSharpMap<string, ScalarValue>>> Invoke(KeyValuePair<string, Tuple<string, Dictionary<string, ScalarValue>>> kv)
+            {
+                return new Tuple<string, Tuple<string, FSharpMap<string, ScalarValue>>>(kv.Key, new Tuple<string, FSharpMap<string, ScalarValue>>(kv.Value.Item1, MapModule.OfSeq(SeqModule.Map(KeyValueToTupleConverter2.Instance, kv.Value.Item2))));
+            }
         }
 
         [Serializable]

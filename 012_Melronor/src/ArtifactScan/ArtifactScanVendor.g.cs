@@ -32,7 +32,7 @@ namespace Melronor.ArtifactScan
 
         [global::System.Serializable]
         [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
-        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.SumType | global::Microsoft.FSharp.Core.SourceConstructFlags.NonNullType)]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
         [global::System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
         internal abstract class TiaWireSink : global::System.IEquatable<global::Melronor.ArtifactScan.ArtifactScanVendor.TiaWireSink>, global::System.Collections.IStructuralEquatable, global::System.IComparable<global::Melronor.ArtifactScan.ArtifactScanVendor.TiaWireSink>, global::System.IComparable, global::System.Collections.IStructuralComparable
         {
@@ -623,7 +623,7 @@ namespace Melronor.ArtifactScan
         }
 
         [global::System.Serializable]
-        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType | global::Microsoft.FSharp.Core.SourceConstructFlags.NonNullType)]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         internal sealed partial class TiaFlgNetUnit : global::System.IEquatable<global::Melronor.ArtifactScan.ArtifactScanVendor.TiaFlgNetUnit>, global::System.Collections.IStructuralEquatable, global::System.IComparable<global::Melronor.ArtifactScan.ArtifactScanVendor.TiaFlgNetUnit>, global::System.IComparable, global::System.Collections.IStructuralComparable
         {
             [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]

@@ -54,6 +54,52 @@ public class ExternalProcessStRunner : IArtifactScanRunner, IDisposable {
         return curState;
     }
 
+    /// <summary>
+    /// Inputs are held until the next scan request; only names the process reported in its state
+    /// can be set, and a later value for the same name replaces an earlier one.
+    /// </summary>
+    void IArtifactScanRunner.SetInputs(FSharpMap<string, ScalarValue> inputs) {
+        foreach (var kv in inputs) {
+            if (!curState.ContainsKey(kv.Key))
+                throw new InvalidOperationException($"ARTIFACT_SCAN_INPUT_UNKNOWN: Symbol {kv.Key} is not declared");
+            pendingInputs = pendingInputs.Add(kv.Key, kv.Value);
+        }
+    }
+
+    /// <summary>
+    /// Sends one {"op":"scan"} request with the pending inputs and reads back the process state;
+    /// the state replaces the local one only when the prepared scan is committed. A "fault" text
+    /// in the reply becomes the scan's fault and leaves the candidate equal to the current state.
+    /// </summary>
+    PreparedArtifactScan IArtifactScanRunner.PrepareScan() {
+        var inputs = new JsonObject();
+        foreach (var kv in pendingInputs) inputs[kv.Key] = ArtifactTraceProjector.scalarToJsonNode(FSharpOption<ScalarValue>.Some(kv.Value));
+        var req = new JsonObject { ["op"] = "scan", ["scan"] = scanIdx, ["inputs"] = inputs };
+        JsonObject resp = sendAndRecv(req);
+        pendingInputs = MapModule.Empty<string, ScalarValue>();
+        FSharpOption<ArtifactScanFault> fault = resp["fault"] is JsonNode f && f.GetValueKind() == JsonValueKind.String
+            ? FSharpOption<ArtifactScanFault>.Some(ArtifactScanFault.NewXmlStructureFault(f.GetValue<string>())) : null;
+        var candidate = curState;
+        var written = new System.Collections.Generic.List<string>();
+        if (fault == null && resp["state"] is JsonObject st) {
+            foreach (var kv in st) {
+                FSharpOption<ScalarValue> prev = MapModule.TryFind(kv.Key, curState);
+                if (prev == null || kv.Value == null) continue;
+                ScalarValue v = prev.Value switch {
+                    ScalarValue.BooleanValue => ScalarValue.NewBooleanValue(kv.Value.GetValue<bool>()),
+                    ScalarValue.IntegerValue => ScalarValue.NewIntegerValue(kv.Value.GetValue<int>()),
+                    ScalarValue.RealValue => ScalarValue.NewRealValue(kv.Value.GetValue<float>()),
+                    ScalarValue.LRealValue => ScalarValue.NewLRealValue(kv.Value.GetValue<double>()),
+                    _ => ScalarValue.NewStringValue(kv.Value.GetValue<string>())
+                };
+                if (!v.Equals(prev.Value)) written.Add(kv.Key);
+                candidate = candidate.Add(kv.Key, v);
+            }
+        }
+        var trace = new ArtifactScanTrace(scanIdx, MapModule.Empty<int, ScalarValue>(), SeqModule.ToList(written), fault);
+        return new PreparedArtifactScan(scanIdx, candidate, trace);
+    }
+
     internal JsonObject sendAndRecv(JsonObject req) {
         proc.StandardInput.WriteLine(req.ToJsonString());
         proc.StandardInput.Flush();

@@ -41,7 +41,7 @@ public static partial class ArtifactScanVendor
 
     [global::System.Serializable]
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
-    internal class XgiXgwxScanRunner : global::Melronor.ArtifactScan.IArtifactScanRunner
+    internal partial class XgiXgwxScanRunner : global::Melronor.ArtifactScan.IArtifactScanRunner
     {
         /// <summary>
         /// Global variable name to declared type name, with values kept separately in
@@ -593,7 +593,7 @@ public static partial class ArtifactScanVendor
     }
 
     [global::System.Serializable]
-    internal sealed class UserFbInstanceMatcher : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Xml.Linq.XElement, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<string, string>>>
+    internal sealed partial class UserFbInstanceMatcher : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Xml.Linq.XElement, global::Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<string, string>>>
     {
         [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
         public global::Melronor.ArtifactScan.ArtifactScanVendor.XgiXgwxScanRunner @this;

@@ -479,7 +479,7 @@ namespace PlantFeatures
             {
                 // The candidate's request id is compared with the reference's fix field, not with
                 // its request id, so this finds the request that the reference names through fix.
-                return string.Equals(request.requestIdField, Reference.fix);
+                return string.Equals(request.requestIdField, Reference.WaitsForField);
             }
         }
 

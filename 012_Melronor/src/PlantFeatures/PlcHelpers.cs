@@ -1058,6 +1058,7 @@ namespace PlantFeatures
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public PlcInstructionObserver @this;
+      internal ResolveSlotPair(PlcInstructionObserver @this) { this.@this = @this; }
 
       public override FSharpOption<Tuple<string, Tuple<int, string, int>>> Invoke(
         Tuple<string, string> tupledArg)
@@ -1076,6 +1077,7 @@ namespace PlantFeatures
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public PlcInstructionObserver @this;
+      internal ResolveSlotFunc(PlcInstructionObserver @this) { this.@this = @this; }
 
       public override FSharpOption<Tuple<int, string, int>> Invoke(string sym)
       {
@@ -1093,6 +1095,7 @@ namespace PlantFeatures
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public PlcInstructionObserver @this;
+      internal ResolveSlotArrayBuilder(PlcInstructionObserver @this) { this.@this = @this; }
 
       public override Tuple<string, Tuple<int, string, int>[]> Invoke(
         Tuple<string, FSharpList<string>> tupledArg)
@@ -1113,6 +1116,7 @@ namespace PlantFeatures
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public PlcInstructionObserver @this;
+      internal GoingSlotLookup(PlcInstructionObserver @this) { this.@this = @this; }
 
       public override FSharpOption<Tuple<string, int>> Invoke(PlcVarSpec v)
       {
@@ -1136,6 +1140,7 @@ namespace PlantFeatures
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public PlcInstructionObserver @this;
+      internal ResolveSlotWithGoing(PlcInstructionObserver @this, FSharpMap<string, int> goingSlotByWorkId) { this.@this = @this; this.goingSlotByWorkId = goingSlotByWorkId; }
       public FSharpMap<string, int> goingSlotByWorkId;
 
       public override FSharpOption<Tuple<string, Tuple<int, string, int>, FSharpOption<int>>> Invoke(
@@ -1156,6 +1161,7 @@ namespace PlantFeatures
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public PlcInstructionObserver @this;
+      internal ResolveSlotFunction(PlcInstructionObserver @this) { this.@this = @this; }
 
       public override FSharpOption<Tuple<int, string, int>> Invoke(string sym)
       {
@@ -1169,6 +1175,7 @@ namespace PlantFeatures
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public PlcInstructionObserver @this;
+      internal ResolveSlotArrayByName(PlcInstructionObserver @this) { this.@this = @this; }
 
       public override Tuple<string, Tuple<int, string, int>[]> Invoke(
         Tuple<string, FSharpList<string>> tupledArg)
@@ -1185,6 +1192,7 @@ namespace PlantFeatures
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public PlcInstructionObserver @this;
+      internal ResolveSlotPairByName(PlcInstructionObserver @this) { this.@this = @this; }
 
       public override FSharpOption<Tuple<string, Tuple<int, string, int>>> Invoke(
         Tuple<string, string> tupledArg)
@@ -1208,6 +1216,7 @@ namespace PlantFeatures
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public PlcInstructionObserver @this;
+      internal ResolveWriteSlots(PlcInstructionObserver @this) { this.@this = @this; }
 
       public override Tuple<string, FSharpOption<Tuple<int, string, int>>, FSharpOption<Tuple<int, string, int>>> Invoke(
         Tuple<string, HmiWritableParamBinding> tupledArg)
@@ -1223,6 +1232,7 @@ namespace PlantFeatures
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public PlcInstructionObserver @this;
+      internal ResolveSymbolSlot(PlcInstructionObserver @this) { this.@this = @this; }
 
       public override FSharpOption<Tuple<int, string, int>> Invoke(string sym)
       {
@@ -1236,6 +1246,7 @@ namespace PlantFeatures
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public PlcInstructionObserver @this;
+      internal ResolveSlotArrayFor(PlcInstructionObserver @this) { this.@this = @this; }
 
       public override Tuple<string, Tuple<int, string, int>[]> Invoke(
         Tuple<string, FSharpList<string>> tupledArg)
@@ -1251,6 +1262,7 @@ namespace PlantFeatures
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public PlcInstructionObserver @this;
+      internal ResolveSlotBySymbol(PlcInstructionObserver @this) { this.@this = @this; }
 
       public override FSharpOption<Tuple<int, string, int>> Invoke(string sym)
       {
@@ -1264,6 +1276,7 @@ namespace PlantFeatures
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public PlcInstructionObserver @this;
+      internal ResolveScalarSlot(PlcInstructionObserver @this) { this.@this = @this; }
 
       public override FSharpOption<Tuple<Tuple<int, string, int>, ScalarValue>> Invoke(
         Tuple<string, ScalarValue> tupledArg)
@@ -1287,6 +1300,7 @@ namespace PlantFeatures
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public PlcInstructionObserver @this;
+      internal ResolveScalarSlotsByWorkId(PlcInstructionObserver @this) { this.@this = @this; }
 
       public override Tuple<string, Tuple<Tuple<int, string, int>, ScalarValue>[]> Invoke(
         Tuple<string, FSharpList<Tuple<string, ScalarValue>>> tupledArg)
@@ -1344,6 +1358,7 @@ namespace PlantFeatures
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public PlcInstructionObserver @this;
+      internal IsValidNetworkNumber(PlcInstructionObserver @this) { this.@this = @this; }
 
       public override bool Invoke(int n)
       {
@@ -1380,6 +1395,7 @@ namespace PlantFeatures
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public PlcInstructionObserver @this;
+      internal IsOriginEntryWork(PlcInstructionObserver @this) { this.@this = @this; }
 
       public override bool Invoke(string wid)
       {
@@ -1397,6 +1413,7 @@ namespace PlantFeatures
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       public PlcInstructionObserver @this;
       public bool isManual;
+      internal IsPendingOriginWork(PlcInstructionObserver @this, bool isManual) { this.@this = @this; this.isManual = isManual; }
 
       public override bool Invoke(string wid)
       {

@@ -67,7 +67,7 @@ namespace Melronor.Runtime
             if (c != 0) return c;
             // This overload hands off to a different helper than the typed CompareTo and does not
             // pass comp on, so the given comparer has no effect on the order.
-            return ComparisonHelpers.CompareReceipts(this, objTyped, null);
+            return ComparisonHelpers.CompareApiAdmissionReceipts(this, objTyped, null);
         }
 
         public int GetHashCode(System.Collections.IEqualityComparer comp)

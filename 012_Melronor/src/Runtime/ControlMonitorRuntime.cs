@@ -107,19 +107,19 @@ namespace Melronor.Runtime
     /// </summary>
     internal static string valueKind(global::Melronor.Ir.ScalarKind kind)
     {
-      if (kind.IsBoolScalar)
+      if (kind.IsBooleanKind)
       {
         return "bool";
       }
-      if (kind.IsIntegralScalar)
+      if (kind.IsIntegerKind)
       {
         return "int32";
       }
-      if (kind.IsFloat32Scalar)
+      if (kind.IsRealKind)
       {
         return "float32";
       }
-      if (kind.IsFloat64Scalar)
+      if (kind.IsLRealKind)
       {
         return "float64";
       }

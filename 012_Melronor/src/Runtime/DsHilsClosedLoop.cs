@@ -195,6 +195,22 @@ public static partial class DsHilsClosedLoop
     }
 
     /// <summary>
+    /// The bare name behind a validity or input alias: "IO_V_PUMP", "IO_I_PUMP" and "INPUT_PUMP"
+    /// all give "PUMP"; a name with none of these prefixes gives none.
+    /// </summary>
+    internal static FSharpOption<string> validityAliasSuffix(string name)
+    {
+        foreach (var prefix in new[] { "IO_V_", "IO_I_", "INPUT_" })
+        {
+            if (name.StartsWith(prefix, StringComparison.Ordinal) && name.Length > prefix.Length)
+            {
+                return FSharpOption<string>.Some(name[prefix.Length..]);
+            }
+        }
+        return null;
+    }
+
+    /// <summary>
     /// resolveInputValidWireTag returns a (tag, slot) pair. Tag 0 with slot 0 means no validity
     /// bool exists. Tag 1 means a bool slot was found for the input's validity. Tag 2 means that
     /// slot is also followed by SAMPLE_VALID_ and PREV_VALID_ bools in the next two slots.
@@ -1798,7 +1814,7 @@ public static partial class DsHilsClosedLoop
             {
                 chopt = maybePlcAddr;
             }
-            if (dir.Tag == IoDirectionV2.Tags.Input && chopt is not null)
+            if (dir.Tag == IoDirectionV2.Tags.IoDirInput && chopt is not null)
             {
                 var some = chopt;
                 var addr = some.Value;
@@ -1872,7 +1888,7 @@ public static partial class DsHilsClosedLoop
             {
                 chopt = maybePlcAddr;
             }
-            if (dir.Tag == IoDirectionV2.Tags.Output && chopt is not null)
+            if (dir.Tag == IoDirectionV2.Tags.IoDirOutput && chopt is not null)
             {
                 var some = chopt;
                 var addr = some.Value;

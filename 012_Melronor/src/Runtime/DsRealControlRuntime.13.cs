@@ -67,7 +67,7 @@ namespace Melronor.Runtime
                         // occupancy. The first match by declaration order is the one named in the
                         // log.
                         var zoneMutexOpt = compiled.ir.ZoneMutexes
-                            .FirstOrDefault(z => z.MemberWorkIds.Contains(wo.WorkIdStore, StringComparer.Ordinal));
+                            .FirstOrDefault(z => z.Members.Contains(wo.WorkIdStore, StringComparer.Ordinal));
                         // Picks the first interlock clause whose PLC bit reads false. Item2 is
                         // logged as the reason code and the optional Item3 as extra detail.
                         var interlockOpt = Microsoft.FSharp.Collections.ArrayModule.TryFind(

@@ -8,13 +8,7 @@ using System.Text.Json.Serialization;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Control;
-using IntegerDefaults = Melronor.Codegen.IntegerDefaults;
 using RtHils = Melronor.Rt.RtHils;
-using RtOpaqueTables = Melronor.Rt.RtOpaqueTables;
-using RtSafeScalars = Melronor.Rt.RtSafeScalars;
-using DsOutDriverKinds = Melronor.Ir.DsOutDriverKinds;
-using DsPlcTargets = Melronor.Ir.DsPlcTargets;
-using DsSymbolicSemanticModel = Melronor.Ir.DsSymbolicSemanticModel;
 using Melronor.Ir;
 
 namespace Melronor.Runtime;

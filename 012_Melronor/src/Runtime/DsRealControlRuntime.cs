@@ -23,7 +23,7 @@ namespace Melronor.Runtime {
       // The byte array goes through the F# generic hash with comp, not reference identity. Two
       // arrays with the same contents hash alike.
       num = (-1640531527 + (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<byte[]>(comp, @this.planBytes) + ((num << 6) + (num >> 2))));
-      num = (-1640531527 + (@this.plan2.GetHashCode(comp) + ((num << 6) + (num >> 2))));
+      num = (-1640531527 + (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, @this.plan2) + ((num << 6) + (num >> 2))));
       num = (-1640531527 + (@this.ir.GetHashCode(comp) + ((num << 6) + (num >> 2))));
       // Null strings count as 0 rather than throwing. A null field and a field whose string hash
       // happens to be 0 mix in identically.
@@ -169,7 +169,7 @@ namespace Melronor.Runtime {
                 {
                   Melronor.Rt.RtHils.RtExecPlanV2 rtExecPlanV = @this.plan2;
                   Melronor.Rt.RtHils.RtExecPlanV2 other2 = obj.plan2;
-                  if (rtExecPlanV.Equals(other2, comp))
+                  if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic(comp, rtExecPlanV, other2))
                   {
                     // Plan bytes compare element by element, so equal contents from distinct
                     // arrays count as equal.

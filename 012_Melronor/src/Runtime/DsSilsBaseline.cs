@@ -120,9 +120,19 @@ namespace Melronor.Runtime
             return 1;
         }
 
+        /// <summary>
+        /// The PLC's value for an output port after the scan, typed as the port declares; none when
+        /// the symbol is absent or its value does not convert.
+        /// </summary>
+        internal static FSharpOption<PlantValue> observedPlcValue(FSharpMap<string, ScalarValue> stAfter, BaselineOutputPort op)
+        {
+            FSharpOption<ScalarValue> found = MapModule.TryFind(op.plcSymbol, stAfter);
+            return found == null ? null : scalarOptToPlant(op.valueType, found.Value);
+        }
+
         [global::Microsoft.FSharp.Core.CompilationArgumentCountsAttribute(new int[] {1, 1})]
         internal static FSharpOption<PlantValue> scalarOptToPlant(PlantPortType dt, ScalarValue sv) {
-            if (dt.IsPlantInt32)
+            if (dt.IsPlantInt32Type)
             {
                 if (sv.IsIntegerValue)
                 {
@@ -133,7 +143,7 @@ namespace Melronor.Runtime
                 return null;
             }
 
-            if (dt.IsPlantFloat32)
+            if (dt.IsPlantFloat32Type)
             {
                 if (sv.IsRealValue)
                 {
@@ -1305,7 +1315,7 @@ namespace Melronor.Runtime
             {
                 PlantValue modelValue;
                 bool hasModelValue = mFrame.frameControl.OutputValues.TryGetValue(op.plantChannel, out modelValue);
-                var observedOpt = DsSilsBaseline.fyp(stAfter, op);
+                var observedOpt = DsSilsBaseline.observedPlcValue(stAfter, op);
                 if (hasModelValue && observedOpt != null)
                 {
                     PlantValue observed = observedOpt.Value;

@@ -182,7 +182,7 @@ namespace Melronor.Runtime
                 // An empty kind still yields Some("") when the work is watched, so callers must
                 // not treat an empty kind as "not selected". Only a work that has no resolved kind
                 // and is not watched maps to None, which is represented as null.
-                if (!string.Equals(kind, "") || RuntimeEngine.IsWatchedCommandWork(ir, worksByIdForWatch, kindOfCommand, forwardAdj, wid))
+                if (!string.Equals(kind, "") || RuntimeEngine.ReachesDynamicWork(ir, worksByIdForWatch, kindOfCommand, forwardAdj, wid, null))
                 {
                     return FSharpOption<string>.Some(kind);
                 }
@@ -225,7 +225,7 @@ namespace Melronor.Runtime
             {
                 // A round is kept when its command work is watched, using the same watch check as
                 // WatchedWorkIdMapper.
-                return RuntimeEngine.IsWatchedCommandWork(ir, worksByIdForWatch, kindOfCommand, forwardAdj, r.CommandWorkId);
+                return RuntimeEngine.ReachesDynamicWork(ir, worksByIdForWatch, kindOfCommand, forwardAdj, r.CommandWorkId, null);
             }
         }
 

@@ -57,7 +57,7 @@ namespace Melronor.Runtime
 
         public static void addContract(PlantProgram p, JsonObject contract)
         {
-            FSharpOption<PlantFeatures> features = p.Features;
+            FSharpOption<Melronor.Ir.PlantFeatures> features = p.Features;
             // A program without features leaves the contract untouched, so "features",
             // "featurePorts" and "eventSubjects" are all absent rather than empty.
             if (features == null)

@@ -45,10 +45,10 @@ namespace Melronor.Runtime
         {
             switch (unit.Tag)
             {
-                case PlantUnit.Tags.Millimeter: return "mm";
+                case PlantUnit.Tags.Millimetre: return "mm";
                 case PlantUnit.Tags.Radian: return "rad";
                 case PlantUnit.Tags.Degree: return "deg";
-                case PlantUnit.Tags.Dimensionless: return "1";
+                case PlantUnit.Tags.Unitless: return "1";
                 // Any tag not listed maps to metres, so a new unit case would be written as "m"
                 // until it is added here.
                 default: return "m";
@@ -196,7 +196,7 @@ namespace Melronor.Runtime
             {
                 // A missing fault is written as JSON null, so the key is always present for
                 // readers that check the field set.
-                JsonNode fault = value.Fault == null ? null : JsonSerializer.SerializeToNode(value.Fault.Value);
+                JsonNode fault = value.Fault == null ? null : JsonSerializer.SerializeToNode(value.Fault);
                 return @record(ListModule.OfArray(new[]
                 {
                     new Field("position", JsonSerializer.SerializeToNode(value.Position)),

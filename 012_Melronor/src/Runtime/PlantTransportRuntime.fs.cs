@@ -133,7 +133,7 @@ public static partial class PlantTransportRuntime
         FSharpMap<string, PlantJointState> joints = MapModule.OfList<string, PlantJointState>(ListModule.Map<PlantPneumatic, global::System.Tuple<string, PlantJointState>>(global::Microsoft.FSharp.Core.FSharpFunc<PlantPneumatic, global::System.Tuple<string, PlantJointState>>.FromConverter((Melronor.Ir.PlantPneumatic p) => { Melronor.Ir.PlantPneumaticState s = state.Pneumatics[p.Id]; return Tuple.Create<string, Melronor.Ir.PlantJointState>(p.JointId, new Melronor.Ir.PlantJointState(s.Position, s.Velocity, Melronor.Ir.PlantUnit.Metre)); }), pneumatics));
         // The axis target follows the valve: Stroke when extending, 0 when retracting, and the
         // current position when the valve is neutral.
-        FSharpMap<string, PlantAxisState> axes = MapModule.OfList<string, PlantAxisState>(ListModule.Map<PlantPneumatic, global::System.Tuple<string, PlantAxisState>>(global::Microsoft.FSharp.Core.FSharpFunc<PlantPneumatic, global::System.Tuple<string, PlantAxisState>>.FromConverter((Melronor.Ir.PlantPneumatic p) => { Melronor.Ir.PlantPneumaticState s = state.Pneumatics[p.Id]; return Tuple.Create<string, Melronor.Ir.PlantAxisState>(p.JointId, new Melronor.Ir.PlantAxisState(s.Position, s.Velocity, s.ValveDirection > 0 ? p.Stroke : s.ValveDirection < 0 ? 0d : s.Position, s.Velocity != 0d, false, 0, 0, false, s.PressureOk, true, s.Fault)); }), pneumatics));
+        FSharpMap<string, PlantAxisState> axes = MapModule.OfList<string, PlantAxisState>(ListModule.Map<PlantPneumatic, global::System.Tuple<string, PlantAxisState>>(global::Microsoft.FSharp.Core.FSharpFunc<PlantPneumatic, global::System.Tuple<string, PlantAxisState>>.FromConverter((Melronor.Ir.PlantPneumatic p) => { Melronor.Ir.PlantPneumaticState s = state.Pneumatics[p.Id]; return Tuple.Create<string, Melronor.Ir.PlantAxisState>(p.JointId, new Melronor.Ir.PlantAxisState(s.Position, s.Velocity, s.ValveDirection > 0 ? p.Stroke : s.ValveDirection < 0 ? 0d : s.Position, s.Velocity != 0d, false, 0, 0, false, s.PressureOk, true, s.Fault?.Value)); }), pneumatics));
         FSharpMap<string, bool> pneumaticSensors = MapModule.OfList<string, bool>(ListModule.Collect<PlantPneumatic, global::System.Tuple<string, bool>>(global::Microsoft.FSharp.Core.FSharpFunc<PlantPneumatic, FSharpList<global::System.Tuple<string, bool>>>.FromConverter((Melronor.Ir.PlantPneumatic p) => pneuSensors(p, state.Pneumatics[p.Id].Position)), pneumatics));
         // Photoeye values are folded on top of the pneumatic sensor map, so a photoeye whose Id
         // matches a cylinder sensor key wins.
@@ -165,7 +165,7 @@ public static partial class PlantTransportRuntime
         {
             if (list.TailOrNull == null) { return false; }
             PlantDisturbance x = list.HeadOrDefault;
-            if (equalsNotReady(value, x)) { return true; }
+            if (value.Equals(x, LanguagePrimitives.GenericEqualityComparer)) { return true; }
             list = list.TailOrNull;
         }
     }
@@ -175,7 +175,7 @@ public static partial class PlantTransportRuntime
         {
             if (list.TailOrNull == null) { return false; }
             PlantDisturbance x = list.HeadOrDefault;
-            if (equalsJammed(value, x)) { return true; }
+            if (value.Equals(x, LanguagePrimitives.GenericEqualityComparer)) { return true; }
             list = list.TailOrNull;
         }
     }

@@ -174,7 +174,7 @@ public static partial class SilsJson
             return record(ListModule.OfArray(new[]
             {
                 new Tuple<string, JsonNode>("channel", JsonSerializer.SerializeToNode(channel)),
-                new Tuple<string, JsonNode>("value", plantValue(value)),
+                new Tuple<string, JsonNode>("value", PlantIrJson.valueToJson(value)),
                 new Tuple<string, JsonNode>("binding", JsonSerializer.SerializeToNode("DECLARED_COMMITTED_CHANNEL_IMAGE")),
                 new Tuple<string, JsonNode>("actualWriterWorkId", JsonSerializer.SerializeToNode(writerWorkId)),
                 new Tuple<string, JsonNode>("actualWriterExecId", JsonSerializer.SerializeToNode(writerExecId)),

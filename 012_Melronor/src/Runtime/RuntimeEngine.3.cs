@@ -176,7 +176,7 @@ namespace Melronor.Runtime
 
     internal static bool EvaluateGuard(FSharpOption<FSharpFunc<ControlRuntimeDecision, Unit>> observer, ScanState state, GuardEnvironment guardEnv, FSharpFunc<string, bool> finishOf, FSharpRef<int> observationOrdinal, FSharpMap<string, ScalarValue> tf, IrWork work, string role, bool fallback, FSharpOption<string> expression) {
       try {
-        var value = ClosedInitialGuard.requireWorkAt(guardEnv, finishOf, tf, work, fallback, expression);
+        var value = ClosedInitialGuard.evaluateRequired(guardEnv, finishOf, tf, work, fallback, expression);
         // An observation is emitted only when an expression is present. A guard with no expression
         // uses the fallback silently.
         if (observer != null && expression != null)

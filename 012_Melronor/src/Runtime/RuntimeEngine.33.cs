@@ -127,9 +127,9 @@ public static partial class RuntimeEngine {
             // Any phase tag other than Going or Finish is reported as "Ready", so a new phase case
             // would show up as Ready until this switch names it.
             switch (nextWorks.contents[wid].phaseValue.Tag) {
-                case Phase.Tags.Going:
+                case 1:
                     return "Going";
-                case Phase.Tags.Finish:
+                case 2:
                     return "Finish";
                 default:
                     return "Ready";

@@ -417,9 +417,9 @@ namespace Melronor.Runtime {
       public override bool Invoke(string wid) {
         if (state.works.ContainsKey(wid)) {
           // The lookup is repeated after ContainsKey, so the indexer cannot throw here.
-          Phase item = state.works[wid].phase;
+          Phase item = state.works[wid].phaseValue;
           Phase b = Phase.Finish;
-          return LanguagePrimitives.GenericEqualityIntrinsic(item, b);
+          return LanguagePrimitives.HashCompare.GenericEqualityIntrinsic(item, b);
         }
 
         return false;
@@ -436,9 +436,9 @@ namespace Melronor.Runtime {
 
       public override bool Invoke(string wid) {
         if (state.works.ContainsKey(wid)) {
-          Phase item = state.works[wid].phase;
+          Phase item = state.works[wid].phaseValue;
           Phase b = Phase.Finish;
-          return LanguagePrimitives.GenericEqualityIntrinsic(item, b);
+          return LanguagePrimitives.HashCompare.GenericEqualityIntrinsic(item, b);
         }
 
         return false;
@@ -458,9 +458,9 @@ namespace Melronor.Runtime {
 
       public override bool Invoke(string wid) {
         if (state.works.ContainsKey(wid)) {
-          Phase item = state.works[wid].phase;
+          Phase item = state.works[wid].phaseValue;
           Phase b = Phase.Going;
-          return LanguagePrimitives.GenericEqualityIntrinsic(item, b);
+          return LanguagePrimitives.HashCompare.GenericEqualityIntrinsic(item, b);
         }
 
         return false;

@@ -168,7 +168,7 @@ namespace Melronor.Runtime
                 case ScalarValue.BooleanValue flag:
                     return flag.Item ? "true" : "false";
             }
-            if (value.IsUnmeasured)
+            if (value.IsUnmeasuredValue)
                 return "UNMEASURED";
             return "NOT_APPLICABLE";
         }
@@ -279,7 +279,7 @@ namespace Melronor.Runtime
                 if (inputs != null)
                     result = FSharpFunc<IrWork, bool>.InvokeFast<FSharpOption<string>, bool>(inputs.Value.evaluateGuard, work, fallback, expression);
                 else
-                    result = ClosedInitialGuard.requireWorkAt(guardEnvLazy.Value, finishOf, tf, work, fallback, expression);
+                    result = ClosedInitialGuard.evaluateRequired(guardEnvLazy.Value, finishOf, tf, work, fallback, expression);
 
                 // A decision is reported only for a guard that has an expression. A guard that
                 // falls back to its default stays silent.

@@ -194,13 +194,19 @@ namespace Melronor.Runtime {
     internal static FSharpMap<string, int> CountItemsByKey(System.Collections.Generic.IEnumerable<string> items) =>
       MapModule.OfSeq(SeqModule.CountBy<string, string>(IdentityStringFunction.Instance, items));
 
+    /// <summary>
+    /// True when a guard text is present and refers to token (product field) syntax.
+    /// </summary>
+    internal static bool ReferencesTokenSyntax(bool isV1, FSharpOption<string> expr) =>
+      expr != null && MelronorIr.ClosedInitialGuard.exprReferencesAnyTokenSyntax(isV1, expr.Value);
+
     internal static bool HasDynamicBehavior(MelronorIr.ControlProjectIr ir, MelronorIr.IrWork w) {
       var v1Lv = string.Equals(ir.LanguageVersion, "ds2/v1");
       // TailOrNull is null only on the empty list, so any token op at all counts as dynamic.
       return w.TokenOps.TailOrNull != null
-        || jkp(v1Lv, w.WhenExpr)
-        || jkp(v1Lv, w.SkipWhenExpr)
-        || jkp(v1Lv, w.WhileExpr)
+        || ReferencesTokenSyntax(v1Lv, w.WhenExpr)
+        || ReferencesTokenSyntax(v1Lv, w.SkipWhenExpr)
+        || ReferencesTokenSyntax(v1Lv, w.WhileExpr)
         || ListModule.Exists<MelronorIr.IrInterlockSpec>(new InterlockSpecFilter(v1Lv), w.Interlocks)
         || ListModule.Exists<MelronorIr.IrCallSpec>(new CallSpecFilter(v1Lv), w.CallBindings);
     }
@@ -416,7 +422,7 @@ namespace Melronor.Runtime {
     /// machine's locale. Text that cannot be parsed, or that overflows int, yields None.
     /// </summary>
     internal static FSharpOption<int> TryParseInt(string txt) =>
-      int.TryParse(jlc(txt), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out var si)
+      int.TryParse(NormalizeNumericText(txt), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out var si)
         ? FSharpOption<int>.Some(si)
         : null;
   }

@@ -27,6 +27,11 @@ namespace Melronor.Runtime
         }
 
         /// <summary>
+        /// Numeric text as the parsers read it: surrounding whitespace removed.
+        /// </summary>
+        internal static String NormalizeNumericText(String txt) => txt.Trim();
+
+        /// <summary>
         /// Strips one pair of matching outer quotes, either double or single, after trimming
         /// whitespace. Mismatched quotes such as "a' come back unchanged. The length check of at
         /// least 2 keeps a lone quote character from being treated as both the opening and the

@@ -24,10 +24,10 @@ public static partial class SilsJson {
     => JsonSerializer.SerializeToNode(n.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
   internal static string unitName(PlantUnit _arg1)
-    => _arg1.IsMillimeter ? "mm" : _arg1.IsRadian ? "rad" : _arg1.IsDegree ? "deg" : _arg1.IsScalar ? "1" : "m";
+    => _arg1.IsMillimetre ? "mm" : _arg1.IsRadian ? "rad" : _arg1.IsDegree ? "deg" : _arg1.IsUnitless ? "1" : "m";
 
   internal static string typeName(PlantPortType _arg1)
-    => _arg1.IsBool ? "bool" : _arg1.IsInt32 ? "int32" : "float32";
+    => _arg1.IsPlantBoolType ? "bool" : _arg1.IsPlantInt32Type ? "int32" : "float32";
 
   internal static JsonObject joint<TMin, TMax>(PlantUnit unit, FSharpOption<TMin> min, FSharpOption<TMax> max) {
     var spec = @record(FSharpList<Tuple<string, JsonNode>>.Cons(Tuple.Create("unit", JsonSerializer.SerializeToNode(unitName(unit))), FSharpList<Tuple<string, JsonNode>>.Empty));
@@ -43,7 +43,7 @@ public static partial class SilsJson {
     foreach (var port in p.Ports)
       if (port.Direction.Equals(direction))
         obj[port.Channel] = @record(FSharpList<Tuple<string, JsonNode>>.Cons(
-          Tuple.Create("type", JsonSerializer.SerializeToNode(port.ValueType.IsBool ? "bool" : port.ValueType.IsInt32 ? "int32" : "float32")),
+          Tuple.Create("type", JsonSerializer.SerializeToNode(port.ValueType.IsPlantBoolType ? "bool" : port.ValueType.IsPlantInt32Type ? "int32" : "float32")),
           FSharpList<Tuple<string, JsonNode>>.Empty));
     return obj;
   }
@@ -57,7 +57,7 @@ public static partial class SilsJson {
     foreach (var coupling in p.Couplings) joints[coupling.Id] = joint(coupling.Unit, coupling.Minimum, coupling.Maximum);
     // Features is an F# option, and None is represented as null. Every feature-derived list
     // therefore falls back to empty when it is absent.
-    FSharpList<PlantFeatureJoint> featureJoints = p.Features == null ? FSharpList<PlantFeatureJoint>.Empty : PlantFeatureCompiler.jointDefinitions(p.Features.Value);
+    FSharpList<PlantFeatureJoint> featureJoints = p.Features == null ? FSharpList<PlantFeatureJoint>.Empty : PlantTransportCompiler.jointDefinitions(p.Features.Value.Pneumatics, p.Features.Value.Conveyors);
     foreach (var feature in featureJoints) joints[feature.Id] = joint(feature.Unit, feature.Minimum, feature.Maximum);
     var pneumaticAxes = p.Features == null ? FSharpList<string>.Empty : ListModule.Map(PneumaticIdMapper.PneumaticIdSelectorInstance, p.Features.Value.Pneumatics);
     var sensors = p.Features == null ? FSharpList<string>.Empty : PlantTransportCompiler.sensorIds(p.Features.Value.Pneumatics, p.Features.Value.Conveyors);

@@ -19,18 +19,18 @@ internal static void demand(bool condition, string text) { if (!condition) { fai
 
 public static string componentPhaseText(SilsAssemblyComponentPhase _arg1)
 {
-    if (_arg1.IsStaged) { return "Staged"; }
-    if (_arg1.IsPendingLogicalAdmission) { return "PendingLogicalAdmission"; }
-    if (_arg1.IsInProcess) { return "InProcess"; }
-    if (_arg1.IsReadyForMarriage) { return "ReadyForMarriage"; }
+    if (_arg1.IsComponentStaged) { return "Staged"; }
+    if (_arg1.IsComponentPendingLogicalAdmission) { return "PendingLogicalAdmission"; }
+    if (_arg1.IsComponentInProcess) { return "InProcess"; }
+    if (_arg1.IsComponentReadyForMarriage) { return "ReadyForMarriage"; }
     return "Consumed";
 }
 
 public static string assemblyPhaseText(SilsAssemblyPhase _arg1)
 {
-    if (_arg1.IsAwaitingMarriage) { return "AwaitingMarriage"; }
-    if (_arg1.IsInProcess) { return "InProcess"; }
-    if (_arg1.IsExitQualified) { return "ExitQualified"; }
+    if (_arg1.IsAssemblyAwaitingMarriage) { return "AwaitingMarriage"; }
+    if (_arg1.IsAssemblyInProcess) { return "InProcess"; }
+    if (_arg1.IsAssemblyExitQualified) { return "ExitQualified"; }
     return "Exited";
 }
 

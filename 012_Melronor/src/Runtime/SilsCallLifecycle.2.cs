@@ -13,6 +13,12 @@ namespace Melronor.Runtime
     public static partial class SilsCallLifecycle
     {
         /// <summary>
+        /// True when the device reports the entry's own binding as its owner.
+        /// </summary>
+        internal static bool owner(SilsCallLifecycle.Entry entry, SilsCallLifecycle.DeviceObservation device) =>
+            entry.binding3 != null && device.owner2 != null && LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic(entry.binding3.Value, device.owner2.Value);
+
+        /// <summary>
         /// Decides whether the candidate may take over the device, given the entries that currently
         /// own it. With no owners, the device must report no owner itself. With exactly one owner,
         /// that owner must have Succeeded, have an acknowledgement requested, pass the owner check

@@ -61,7 +61,7 @@ namespace Melronor.Runtime
 
             public override JsonObject Invoke(SilsProductObservation p)
             {
-                Melronor.Ir.SilsProductionBinding binding = p.binding;
+                Melronor.Ir.SilsProductBinding binding = p.binding;
                 JsonNode bindingIdNode = JsonSerializer.SerializeToNode<string>(binding.Id, (JsonSerializerOptions)null);
                 JsonNode instanceIdNode = JsonSerializer.SerializeToNode<string>(binding.InstanceId, (JsonSerializerOptions)null);
                 JsonNode physicalProductIdNode = JsonSerializer.SerializeToNode<string>(binding.PhysicalProductId, (JsonSerializerOptions)null);

@@ -12,7 +12,6 @@ namespace Melronor.Runtime
     /// <summary>SILS wire-document serializers.</summary>
     public static partial class SilsJson
     {
-        [Serializable]
         internal sealed partial class ProductionItemJsonMapper : FSharpFunc<SilsProductionItem, JsonObject>
         {
             public override JsonObject Invoke(SilsProductionItem item)

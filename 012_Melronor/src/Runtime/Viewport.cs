@@ -3,6 +3,7 @@ using System.Collections;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using PlantFeatures;
+using HashCompare = Microsoft.FSharp.Core.LanguagePrimitives.HashCompare;
 
 namespace Melronor.Runtime
 {

@@ -446,7 +446,6 @@ namespace Melronor.Runtime {
     }
   }
   
-  [Serializable]
   internal sealed partial class BoundStringFormatter : FSharpFunc<string, string> {
     public FSharpFunc<string, string> Inner;
   }

@@ -570,6 +570,17 @@ namespace Melronor.Runtime {
       return new XilsSourceMapData(workUidById, workLineById, workRangeById, workRungById, callLineById, callRungById, channelBindings, rungs, array);
     }
 
+    /// <summary>
+    /// resolveWork for a work known only by its id: uid, rung and line all come from the maps.
+    /// </summary>
+    internal static DivergenceSourceLocation resolveWorkId(XilsSourceMapData sm, string workId) {
+      FSharpOption<string> uid = MapModule.TryFind<string, string>(workId, sm.WorkUidMap);
+      FSharpOption<string> rung = MapModule.TryFind<string, string>(workId, sm.WorkRungMap);
+      FSharpOption<int> line = MapModule.TryFind<string, int>(workId, sm.WorkLineMap);
+      FSharpOption<string> reason = uid != null && rung != null && line != null ? null : FSharpOption<string>.Some("WORK_SOURCE_MAP_INCOMPLETE:" + workId);
+      return new DivergenceSourceLocation(uid, rung, line, reason);
+    }
+
     [CompilationArgumentCounts(new int[] {1, 1})]
     internal static DivergenceSourceLocation resolveWork(XilsSourceMapData sm, Melronor.Ir.IrWork work) {
       FSharpOption<string> item;

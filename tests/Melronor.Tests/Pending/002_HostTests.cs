@@ -150,12 +150,138 @@ namespace Melronor.Tests
                 service.readFirst(Microsoft.FSharp.Collections.ListModule.OfArray(new[] { "missing.txt" })));
         }
 
+        private static JsonObject Call(HostStateModule.HostState state, string op, JsonObject args) =>
+            state.DispatchOperationWithContext(op, args == null ? null : FSharpOption<JsonObject>.Some(args), "t-" + op, false, false);
+
+        // Dispatch: lint answers a broken source with its diagnostics instead of rejecting it.
+        [Fact]
+        public void LintReportsErrorsOfABrokenSourceAsInvalid()
+        {
+            var state = NewState();
+            var bad = Call(state, "melronor.lint", new JsonObject { ["source"] = "ds2 v1;\nproject {" });
+            Assert.Equal("OK", bad["status"]!.GetValue<string>());
+            Assert.False(bad["result"]!["valid"]!.GetValue<bool>());
+            Assert.True(bad["result"]!["errorCount"]!.GetValue<int>() > 0);
+            var good = Call(state, "melronor.validate", new JsonObject { ["source"] = SmallDs2, ["view"] = "summary" });
+            Assert.True(good["result"]!["valid"]!.GetValue<bool>());
+            Assert.Null(good["result"]!["sdf"]);
+        }
+
+        [Fact]
+        public void FormatPrintsASourceThatCompilesAgain()
+        {
+            var state = NewState();
+            var env = Call(state, "melronor.format", new JsonObject { ["source"] = SmallDs2 });
+            Assert.Equal("OK", env["status"]!.GetValue<string>());
+            string formatted = env["result"]!["formattedSource"]!.GetValue<string>();
+            var again = Call(state, "melronor.compile", new JsonObject { ["source"] = formatted });
+            Assert.Equal("OK", again["status"]!.GetValue<string>());
+            Assert.Equal(2, again["result"]!["works"]!.GetValue<int>());
+        }
+
+        [Fact]
+        public void MigrateMovesAV1SourceToV2()
+        {
+            var state = NewState();
+            var env = Call(state, "melronor.migrate", new JsonObject { ["source"] = SmallDs2, ["targetLanguageVersion"] = "ds2/v2" });
+            Assert.Equal("OK", env["status"]!.GetValue<string>());
+            Assert.StartsWith("ds2 v2;", env["result"]!["migratedSource"]!.GetValue<string>());
+            var bad = Call(state, "melronor.migrate", new JsonObject { ["source"] = SmallDs2, ["targetLanguageVersion"] = "ds2/v9" });
+            Assert.Equal("HOST-E422_INVALID_ARGUMENT", bad["error"]!["code"]!.GetValue<string>());
+        }
+
+        // The self-test's own trace check: three stimuli of A give three A starts and three C finishes.
+        [Fact]
+        public void VerifyRunCountsOneCyclePerStimulus()
+        {
+            var state = NewState();
+            var args = new JsonObject
+            {
+                ["source"] = "ds2 v2;\nproject CycleCountSelfTest {\n  active Ctrl;\n  system Ctrl {\n    flow Main {\n      work A { duration 10ms; }\n      work B { duration 10ms; }\n      work C { duration 10ms; }\n      A => B =|> C;\n    }\n    api Run { command Main.A; observe Main.C; }\n  }\n}\n",
+                ["scans"] = 30,
+                ["initialTokens"] = new JsonObject { ["A"] = 0, ["B"] = 0, ["C"] = 0 },
+                ["externalStimulus"] = new JsonObject { ["0"] = new JsonArray("A"), ["10"] = new JsonArray("A"), ["20"] = new JsonArray("A") }
+            };
+            var env = Call(state, "melronor.verify.run", args);
+            Assert.Equal("OK", env["status"]!.GetValue<string>());
+            Assert.Equal(3, env["result"]!["traceSummary"]!["workGoingEntries"]!["A"]!.GetValue<int>());
+            Assert.Equal(3, env["result"]!["traceSummary"]!["workFinishEntries"]!["C"]!.GetValue<int>());
+        }
+
+        [Fact]
+        public void ExamplesAreListedAndFetchedByNameWithoutExtension()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "melronor-examples-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(root, "examples"));
+            File.WriteAllText(Path.Combine(root, "examples", "two-step.ds2"), SmallDs2);
+            var state = new HostStateModule.HostState(root, null);
+            var list = Call(state, "melronor.examples.list", new JsonObject { ["languageVersion"] = "ds2/v1" });
+            Assert.Equal(1, list["result"]!["count"]!.GetValue<int>());
+            var got = Call(state, "melronor.examples.get", new JsonObject { ["id"] = "two-step" });
+            Assert.Equal(SmallDs2, got["result"]!["source"]!.GetValue<string>());
+            var missing = Call(state, "melronor.examples.get", new JsonObject { ["id"] = "nope" });
+            Assert.Equal("HOST-E404_EXAMPLE_NOT_FOUND", missing["error"]!["code"]!.GetValue<string>());
+        }
+
+        [Fact]
+        public void ProjectGetAnswersTheActiveRevisionAndRefusesAnUnknownOne()
+        {
+            var state = NewState();
+            var env = Call(state, "melronor.project.get", null);
+            Assert.Equal(env["revision"]!.GetValue<string>(), env["result"]!["revision"]!.GetValue<string>());
+            var unknown = Call(state, "melronor.model.get", new JsonObject { ["revision"] = "rev-nope" });
+            Assert.Equal("HOST-E404_REVISION_NOT_FOUND", unknown["error"]!["code"]!.GetValue<string>());
+        }
+
+        [Fact]
+        public void ArtifactExportNeedsTargets()
+        {
+            var state = NewState();
+            var env = Call(state, "melronor.artifact.export", new JsonObject { ["source"] = SmallDs2 });
+            Assert.Equal("HOST-E422_MISSING_ARGUMENT", env["error"]!["code"]!.GetValue<string>());
+        }
+
         [Fact]
         public void SelfTestOnARootWithoutDocsFailsWithExitOne()
         {
             var root = Path.Combine(Path.GetTempPath(), "melronor-selftest-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(root);
             Assert.Equal(1, HostProgram.RunSelfTestCommand(root, null));
+        }
+    }
+    // --stdio / --mcp: one JSON-RPC message per line in, one answer per line out; a notification
+    // gets no answer.
+    [Collection("Console")]
+    public class HostStdioTests
+    {
+        [Fact]
+        public void StdioAnswersInitializeAndToolsList()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "melronor-stdio-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(root);
+            string input =
+                "{\"jsonrpc\":\"2.0\",\"id\":1,\"method\":\"initialize\",\"params\":{\"protocolVersion\":\"2025-06-18\"}}\n" +
+                "{\"jsonrpc\":\"2.0\",\"method\":\"notifications/initialized\"}\n" +
+                "{\"jsonrpc\":\"2.0\",\"id\":2,\"method\":\"tools/list\",\"params\":{}}\n";
+            TextReader oldIn = Console.In;
+            TextWriter oldOut = Console.Out;
+            var output = new StringWriter();
+            try
+            {
+                Console.SetIn(new StringReader(input));
+                Console.SetOut(output);
+                Assert.Equal(0, HostProgram.runStdioMcp(root, "stable"));
+            }
+            finally
+            {
+                Console.SetIn(oldIn);
+                Console.SetOut(oldOut);
+            }
+            string[] lines = output.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries);
+            Assert.Equal(2, lines.Length);
+            Assert.NotNull(JsonNode.Parse(lines[0])!["result"]!["serverInfo"]);
+            var names = JsonNode.Parse(lines[1])!["result"]!["tools"]!.AsArray().Select(t => t!["name"]!.GetValue<string>());
+            Assert.Contains("melronor.start", names);
         }
     }
 }

@@ -73,6 +73,22 @@ namespace Melronor.Tests
             Assert.True(res.TotalRungCount >= 2, "rungs: " + res.TotalRungCount);
             Assert.Contains(res.Tags, t => t.originalSymbol == "CYL1_ADV");
             Assert.False(string.IsNullOrWhiteSpace(res.Ds2V2.ds2Text));
+            // The lifted model is DS2 v2 text that the core parser reads back without an error.
+            Assert.StartsWith("ds2 v2;", res.Ds2V2.Ds2Text);
+            Assert.True(res.Ds2V2.Errors.IsEmpty, string.Join("; ", res.Ds2V2.Errors));
+        }
+
+        [Fact]
+        public void CoilCondition_EqualityIsStructural_SoDuplicateBranchesCollapse()
+        {
+            // Rung conditions are deduplicated through HashSet/Distinct; two separately built
+            // trees of the same shape must be one value.
+            CoilCondition a = CoilCondition.NewAnd(new[] { CoilCondition.NewVar("X1"), CoilCondition.NewNot(CoilCondition.NewVar("X2")) });
+            CoilCondition b = CoilCondition.NewAnd(new[] { CoilCondition.NewVar("X1"), CoilCondition.NewNot(CoilCondition.NewVar("X2")) });
+            Assert.True(a.Equals(b));
+            Assert.Equal(a.GetHashCode(), b.GetHashCode());
+            Assert.False(CoilCondition.NewVar("X1").Equals(CoilCondition.NewNegVar("X1")));
+            Assert.Single(new HashSet<CoilCondition> { a, b });
         }
 
         [Fact]

@@ -89,5 +89,126 @@ namespace Melronor.Tests
             Assert.NotNull(prep.Trace.FaultOpt);
             Assert.Equal(r.ReadState(), prep.CandidateState);
         }
+
+        // ---- Vendor ladder runners (016 vendor SILS) ----
+
+        const string TiaLad =
+            "<Document><SW.Blocks.FB ID=\"0\"><AttributeList><Interface><Sections><Section Name=\"Input\"/><Section Name=\"Output\"/><Section Name=\"Static\"/></Sections></Interface>" +
+            "<Name>FB_MELRONOR_MAIN</Name></AttributeList><ObjectList><SW.Blocks.CompileUnit ID=\"1\"><AttributeList><NetworkSource>" +
+            "<FlgNet xmlns=\"http://www.siemens.com/automation/Openness/SW/NetworkSource/FlgNet/v4\"><Parts>" +
+            "<Access Scope=\"GlobalVariable\" UId=\"21\"><Symbol><Component Name=\"IO_I_A\"/></Symbol></Access>" +
+            "<Access Scope=\"GlobalVariable\" UId=\"22\"><Symbol><Component Name=\"DB_DS2_STATE\"/><Component Name=\"OUT\"/></Symbol></Access>" +
+            "<Part Name=\"Contact\" UId=\"23\"NEG/><Part Name=\"Coil\" UId=\"24\"/></Parts><Wires>" +
+            "<Wire UId=\"25\"><Powerrail/><NameCon UId=\"23\" Name=\"in\"/></Wire>" +
+            "<Wire UId=\"26\"><IdentCon UId=\"21\"/><NameCon UId=\"23\" Name=\"operand\"/></Wire>" +
+            "<Wire UId=\"27\"><NameCon UId=\"23\" Name=\"out\"/><NameCon UId=\"24\" Name=\"in\"/></Wire>" +
+            "<Wire UId=\"28\"><IdentCon UId=\"22\"/><NameCon UId=\"24\" Name=\"operand\"/></Wire>" +
+            "</Wires></FlgNet></NetworkSource></AttributeList></SW.Blocks.CompileUnit></ObjectList></SW.Blocks.FB></Document>";
+
+        const string TiaDb =
+            "<Document><SW.Blocks.GlobalDB ID=\"0\"><AttributeList><Interface><Sections><Section Name=\"Static\">" +
+            "<Member Name=\"OUT\" Datatype=\"Bool\"><StartValue>FALSE</StartValue></Member></Section></Sections></Interface>" +
+            "<Name>DB_DS2_STATE</Name></AttributeList></SW.Blocks.GlobalDB></Document>";
+
+        const string TiaTags =
+            "<Document><SW.Tags.PlcTagTable ID=\"0\"><ObjectList><SW.Tags.PlcTag ID=\"1\"><AttributeList><DataTypeName>Bool</DataTypeName>" +
+            "<LogicalAddress>%I0.0</LogicalAddress><Name>IO_I_A</Name></AttributeList></SW.Tags.PlcTag></ObjectList></SW.Tags.PlcTagTable></Document>";
+
+        static FSharpMap<string, ScalarValue> Bools(params (string, bool)[] xs) =>
+            MapModule.OfList(ListModule.OfSeq(Array.ConvertAll(xs, x => Tuple.Create(x.Item1, ScalarValue.NewBooleanValue(x.Item2)))));
+
+        static FSharpMap<string, ScalarValue> Scan(IArtifactScanRunner r, FSharpMap<string, ScalarValue> inputs)
+        {
+            r.SetInputs(inputs);
+            return r.CommitPreparedScan(r.PrepareScan());
+        }
+
+        [Fact]
+        public void TiaContactDrivesCoilIntoTheGlobalDb()
+        {
+            IArtifactScanRunner r = ArtifactScanVendor.createTiaFlgNet(TiaLad.Replace("NEG", ""), TiaDb, TiaTags);
+            Assert.Equal("FB_MELRONOR_MAIN", r.ProgramName);
+            Assert.Equal(ScalarValue.NewBooleanValue(true), Scan(r, Bools(("IO_I_A", true)))["OUT"]);
+            Assert.Equal(ScalarValue.NewBooleanValue(false), Scan(r, Bools(("IO_I_A", false)))["OUT"]);
+        }
+
+        [Fact]
+        public void TiaNegatedContactInvertsItsOperand()
+        {
+            IArtifactScanRunner r = ArtifactScanVendor.createTiaFlgNet(TiaLad.Replace("NEG/>", "><Negated Name=\"operand\"/></Part>"), TiaDb, TiaTags);
+            Assert.Equal(ScalarValue.NewBooleanValue(false), Scan(r, Bools(("IO_I_A", true)))["OUT"]);
+            Assert.Equal(ScalarValue.NewBooleanValue(true), Scan(r, Bools(("IO_I_A", false)))["OUT"]);
+        }
+
+        [Fact]
+        public void TiaDbMemberIsNotAnExternalInput()
+        {
+            IArtifactScanRunner r = ArtifactScanVendor.createTiaFlgNet(TiaLad.Replace("NEG", ""), TiaDb, TiaTags);
+            var ex = Assert.Throws<InvalidOperationException>(() => r.SetInputs(Bools(("OUT", true))));
+            Assert.StartsWith("ARTIFACT_SCAN_INPUT_NOT_WRITABLE", ex.Message);
+        }
+
+        const string L5x =
+            "<RSLogix5000Content><Controller Name=\"C\"><AddOnInstructionDefinitions/><Tags>" +
+            "<Tag Name=\"IO_IN_A\" DataType=\"BOOL\"/><Tag Name=\"IO_IN_B\" DataType=\"BOOL\"/><Tag Name=\"OUT\" DataType=\"BOOL\"/>" +
+            "<Tag Name=\"CNT\" DataType=\"DINT\"/><Tag Name=\"EDGE\" DataType=\"BOOL\"/></Tags>" +
+            "<Programs><Program Name=\"P\" MainRoutineName=\"MainRoutine\"><Tags/><Routines><Routine Name=\"MainRoutine\" Type=\"RLL\"><RLLContent>" +
+            "<Rung Number=\"0\"><Text>[XIC(IO_IN_A) ,XIC(IO_IN_B) ]OTE(OUT);</Text></Rung>" +
+            "<Rung Number=\"1\"><Text>XIC(IO_IN_A)ONS(EDGE)ADD(CNT,1,CNT);</Text></Rung>" +
+            "</RLLContent></Routine></Routines></Program></Programs></Controller></RSLogix5000Content>";
+
+        [Fact]
+        public void RockwellBranchOrsAndOneShotCountsOnlyTheRisingEdge()
+        {
+            IArtifactScanRunner r = ArtifactScanVendor.createRockwellL5x(L5x);
+            FSharpMap<string, ScalarValue> s1 = Scan(r, Bools(("IO_IN_A", false), ("IO_IN_B", true)));
+            Assert.Equal(ScalarValue.NewBooleanValue(true), s1["OUT"]);
+            Scan(r, Bools(("IO_IN_A", true), ("IO_IN_B", false)));
+            FSharpMap<string, ScalarValue> s3 = Scan(r, Bools(("IO_IN_A", true), ("IO_IN_B", false)));
+            Assert.Equal(ScalarValue.NewIntegerValue(1), s3["CNT"]);
+            Assert.Equal(ScalarValue.NewBooleanValue(false), Scan(r, Bools(("IO_IN_A", false), ("IO_IN_B", false)))["OUT"]);
+        }
+
+        [Fact]
+        public void RockwellUnknownInstructionFaultsTheScan()
+        {
+            IArtifactScanRunner r = ArtifactScanVendor.createRockwellL5x(L5x.Replace("OTE(OUT)", "ZZZ(OUT)"));
+            PreparedArtifactScan prep = r.PrepareScan();
+            Assert.NotNull(prep.Trace.FaultOpt);
+            Assert.Equal(r.ReadState(), prep.CandidateState);
+        }
+
+        // XGI 2D ladder: A (row 0) and B (row 1) in parallel, joined by a vertical link at column 0,
+        // wired along row 0 to the coil in column 31.
+        static string Xgwx()
+        {
+            var rung = new System.Text.StringBuilder();
+            rung.Append("<Element ElementType=\"6\" Coordinate=\"1\">IO_I_A</Element>");
+            rung.Append("<Element ElementType=\"6\" Coordinate=\"1025\">IO_I_B</Element>");
+            rung.Append("<Element ElementType=\"0\" Coordinate=\"3\"></Element>");
+            for (int c = 1; c <= 30; c++) rung.Append("<Element ElementType=\"1\" Coordinate=\"" + (c * 3 + 1) + "\"></Element>");
+            rung.Append("<Element ElementType=\"14\" Coordinate=\"94\">OUT</Element>");
+            return "<Project><Configurations><Configuration><GlobalVariables>" +
+                "<Symbol Kind=\"VAR_GLOBAL\" Name=\"IO_I_A\" Type=\"BOOL\" Address=\"%IX0.0.0\" InitValue=\"\"/>" +
+                "<Symbol Kind=\"VAR_GLOBAL\" Name=\"IO_I_B\" Type=\"BOOL\" Address=\"%IX0.0.1\" InitValue=\"\"/>" +
+                "<Symbol Kind=\"VAR_GLOBAL\" Name=\"OUT\" Type=\"BOOL\" Address=\"\" InitValue=\"FALSE\"/>" +
+                "</GlobalVariables><POUs><Programs><Program Name=\"MAIN\"><LocalVariables/><LDRoutine><Rung>" + rung +
+                "</Rung></LDRoutine></Program></Programs></POUs></Configuration></Configurations></Project>";
+        }
+
+        [Fact]
+        public void XgiParallelContactsJoinAtTheVerticalLink()
+        {
+            IArtifactScanRunner r = ArtifactScanVendor.createXgiXgwx(Xgwx());
+            Assert.Equal(ScalarValue.NewBooleanValue(true), Scan(r, Bools(("IO_I_A", false), ("IO_I_B", true)))["OUT"]);
+            Assert.Equal(ScalarValue.NewBooleanValue(false), Scan(r, Bools(("IO_I_A", false), ("IO_I_B", false)))["OUT"]);
+        }
+
+        [Fact]
+        public void XgiMissingWireCutsThePower()
+        {
+            IArtifactScanRunner r = ArtifactScanVendor.createXgiXgwx(Xgwx().Replace("<Element ElementType=\"1\" Coordinate=\"16\"></Element>", ""));
+            Assert.Equal(ScalarValue.NewBooleanValue(false), Scan(r, Bools(("IO_I_A", true), ("IO_I_B", true)))["OUT"]);
+        }
     }
 }

@@ -110,5 +110,61 @@ namespace Melronor.Tests
             Assert.Equal("NOT_EXECUTED", trace.Records.Last().ExecutionStatus.Value);
             Assert.Throws<ArgumentOutOfRangeException>(() => ((IArtifactInstructionObserver)runner).PrepareObservedScan(-1, 0));
         }
+
+        // Vendor ST (the "logic" file of a vendor export): an FB instance keeps its own count
+        // between scans and hands it out through "=>".
+        const string VendorSt =
+            "FUNCTION_BLOCK FB_CNT\n" +
+            "VAR_INPUT\n    EN_IN : BOOL := FALSE;\nEND_VAR\n" +
+            "VAR_OUTPUT\n    Q : DINT := 0;\nEND_VAR\n" +
+            "VAR\n    N : DINT := 0;\nEND_VAR\n" +
+            "IF EN_IN THEN\n    N := N + 1;\nEND_IF;\n" +
+            "Q := N;\n" +
+            "END_FUNCTION_BLOCK\n\n" +
+            "PROGRAM MAIN\n" +
+            "VAR_EXTERNAL\n    IO_I_A : BOOL;\n    TOTAL : DINT;\nEND_VAR\n" +
+            "VAR\n    C1 : FB_CNT;\nEND_VAR\n" +
+            "C1(EN_IN := IO_I_A, Q => TOTAL);\n" +
+            "END_PROGRAM\n";
+
+        [Fact]
+        public void VendorStInstanceKeepsItsStateBetweenScans()
+        {
+            IArtifactScanRunner r = ArtifactScanVendor.createVendorSt(VendorSt);
+            Assert.Equal("MAIN", r.ProgramName);
+            r.SetInputs(Inputs(true));
+            r.CommitPreparedScan(r.PrepareScan());
+            r.CommitPreparedScan(r.PrepareScan());
+            r.SetInputs(Inputs(false));
+            FSharpMap<string, ScalarValue> state = r.CommitPreparedScan(r.PrepareScan());
+            Assert.Equal(ScalarValue.NewIntegerValue(2), state["TOTAL"]);
+        }
+
+        [Fact]
+        public void VendorStPreparedScanIsNotCommittedWhenDropped()
+        {
+            IArtifactScanRunner r = ArtifactScanVendor.createVendorSt(VendorSt);
+            r.SetInputs(Inputs(true));
+            r.PrepareScan();
+            FSharpMap<string, ScalarValue> state = r.CommitPreparedScan(r.PrepareScan());
+            // The first, uncommitted scan left the FB instance untouched.
+            Assert.Equal(ScalarValue.NewIntegerValue(1), state["TOTAL"]);
+        }
+
+        [Fact]
+        public void VendorStTypeMismatchIsRejectedAtLoad()
+        {
+            var ex = Assert.Throws<InvalidOperationException>(() => ArtifactScanVendor.createVendorSt(VendorSt.Replace("Q := N;", "Q := EN_IN;")));
+            Assert.StartsWith("VENDOR_ST_TYPE_MISMATCH", ex.Message);
+        }
+
+        [Fact]
+        public void VendorStProgramVariableCannotBeSetFromOutside()
+        {
+            IArtifactScanRunner r = ArtifactScanVendor.createVendorSt(VendorSt);
+            var bad = MapModule.OfList(ListModule.OfSeq(new[] { Tuple.Create("TOTAL", ScalarValue.NewIntegerValue(5)) }));
+            var ex = Assert.Throws<InvalidOperationException>(() => r.SetInputs(bad));
+            Assert.StartsWith("ARTIFACT_SCAN_INPUT_NOT_WRITABLE", ex.Message);
+        }
     }
 }

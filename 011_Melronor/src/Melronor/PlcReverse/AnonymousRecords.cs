@@ -144,4 +144,51 @@ namespace Melronor.PlcReverse
             this.version = version;
         }
     }
+
+    // toJsonP2 cycle-time block and summary (QualityReport).
+    [Serializable]
+    [CompilationMapping(SourceConstructFlags.RecordType)]
+    internal sealed class vw<TCoveragePct, TCycleAvgMs, TCycleMaxMs, TCycleMinMs, TCycles, TOutlierCount, TParGroupsDetected>
+    {
+        public TCoveragePct coveragePct { get; }
+        public TCycleAvgMs cycleAvgMs { get; }
+        public TCycleMaxMs cycleMaxMs { get; }
+        public TCycleMinMs cycleMinMs { get; }
+        public TCycles cycles { get; }
+        public TOutlierCount outlierCount { get; }
+        public TParGroupsDetected parGroupsDetected { get; }
+
+        public vw(TCoveragePct coveragePct, TCycleAvgMs cycleAvgMs, TCycleMaxMs cycleMaxMs, TCycleMinMs cycleMinMs, TCycles cycles, TOutlierCount outlierCount, TParGroupsDetected parGroupsDetected)
+        {
+            this.coveragePct = coveragePct;
+            this.cycleAvgMs = cycleAvgMs;
+            this.cycleMaxMs = cycleMaxMs;
+            this.cycleMinMs = cycleMinMs;
+            this.cycles = cycles;
+            this.outlierCount = outlierCount;
+            this.parGroupsDetected = parGroupsDetected;
+        }
+    }
+
+    [Serializable]
+    [CompilationMapping(SourceConstructFlags.RecordType)]
+    internal sealed class vy<TContractVersion, TCyclePhase, TMmdSha1, TP2CycleTime, TStage, TVersion>
+    {
+        public TContractVersion contractVersion { get; }
+        public TCyclePhase cyclePhase { get; }
+        public TMmdSha1 mmdSha1 { get; }
+        public TP2CycleTime p2CycleTime { get; }
+        public TStage stage { get; }
+        public TVersion version { get; }
+
+        public vy(TContractVersion contractVersion, TCyclePhase cyclePhase, TMmdSha1 mmdSha1, TP2CycleTime p2CycleTime, TStage stage, TVersion version)
+        {
+            this.contractVersion = contractVersion;
+            this.cyclePhase = cyclePhase;
+            this.mmdSha1 = mmdSha1;
+            this.p2CycleTime = p2CycleTime;
+            this.stage = stage;
+            this.version = version;
+        }
+    }
 }

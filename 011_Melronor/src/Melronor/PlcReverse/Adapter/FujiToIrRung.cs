@@ -22,19 +22,19 @@ public static partial class FujiToIrRung
     {
         // A null return is FSharpOption's None, meaning the cell contributes no condition.
         string operand = cell.OperandText;
-        if (cell.OpValue.IsNoOp)
+        if (cell.OpValue.IsContact)
             return FSharpOption<CoilCondition>.Some(
                 CoilCondition.NewVar(operand));
-        else if (cell.OpValue.IsNoCOp)
+        else if (cell.OpValue.IsNotContact)
             return FSharpOption<CoilCondition>.Some(
                 CoilCondition.NewNegVar(operand));
-        else if (cell.OpValue.IsPlsOp)
+        else if (cell.OpValue.IsRisingContact)
             return FSharpOption<CoilCondition>.Some(
                 CoilCondition.NewRising(operand));
-        else if (cell.OpValue.IsMinOp)
+        else if (cell.OpValue.IsFallingContact)
             return FSharpOption<CoilCondition>.Some(
                 CoilCondition.NewFalling(operand));
-        else if (cell.OpValue.IsContactOp)
+        else if (cell.OpValue.IsContact)
         {
             // A generic contact with a blank operand yields None rather than a Var with an empty
             // name.
@@ -50,10 +50,10 @@ public static partial class FujiToIrRung
     internal static bool isCoilCell(FujiLadderCell c)
     {
         // SET, RST and reverse outputs count as coils alongside plain coil ops.
-        bool isCoilOp = c.OpValue.IsCoilOp
-            || c.OpValue.IsXRevOp
-            || c.OpValue.IsXSetOp
-            || c.OpValue.IsXRstOp;
+        bool isCoilOp = c.OpValue.IsCoil
+            || c.OpValue.IsNegCoil
+            || c.OpValue.IsSetCoil
+            || c.OpValue.IsResetCoil;
         // fallback: opcode variant 미매칭 시 label "OUT" 확인
         if (!isCoilOp)
             return c.DirectionText.Equals(
@@ -66,9 +66,9 @@ public static partial class FujiToIrRung
     /// </summary>
     internal static string coilTag(FujiLadderCell c)
     {
-        if (c.OpValue.IsXRevOp) return " [/]";
-        if (c.OpValue.IsXSetOp) return " [SET]";
-        if (c.OpValue.IsXRstOp) return " [RST]";
+        if (c.OpValue.IsNegCoil) return " [/]";
+        if (c.OpValue.IsSetCoil) return " [SET]";
+        if (c.OpValue.IsResetCoil) return " [RST]";
         return "";
     }
 
@@ -111,7 +111,7 @@ public static partial class FujiToIrRung
         FujiLadderCell[] mainCells, FujiLadderCell[][] branches)
     {
         // Three cases: no branches uses the main row alone, an empty main row uses the branch rows
-        // alone, and a main row with branches goes to bdn.
+        // alone, and a main row with branches goes to BuildBranchedCond.
         int branchN = branches.Length;
         if (branchN == 0)
             return rowToCond(mainCells);
@@ -129,7 +129,7 @@ public static partial class FujiToIrRung
         }
         else
         {
-            return bdn(mainCells, branches, branchN, null);
+            return BuildBranchedCond(mainCells, branches, branchN, null);
         }
     }
 

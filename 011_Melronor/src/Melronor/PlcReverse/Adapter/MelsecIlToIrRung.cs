@@ -242,7 +242,7 @@ public static partial class MelsecIlToIrRung {
     string a = op.Length > 1 && op.EndsWith("P", StringComparison.OrdinalIgnoreCase) ? op.Substring(0, op.Length - 1) : op;
     // Both the raw and stripped mnemonic are checked so pulse forms match too. Comparison
     // operators are only matched unstripped.
-    if (MelsecIlToIrRung.bbs(op) || MelsecIlToIrRung.bbs(a) || MelsecIlToIrRung.IsDotQualifiedJump(op)
+    if (Patterns.SyntaxTables.InstructionNames.Contains(op.ToUpperInvariant()) || Patterns.SyntaxTables.InstructionNames.Contains(a.ToUpperInvariant()) || MelsecIlToIrRung.IsDotQualifiedJump(op)
         || string.Equals(op, "+") || string.Equals(op, "-") || string.Equals(op, "*") || string.Equals(op, "/")
         || string.Equals(op, "=") || string.Equals(op, "<>") || string.Equals(op, "<") || string.Equals(op, ">")
         || string.Equals(op, "<=") || string.Equals(op, ">=")) {

@@ -50,7 +50,7 @@ public static partial class Ds2V2Emitter
         {
             string w = a._name;
             // A positive reference to the coil itself is its own hold contact, so it is removed.
-            if (awu(resolveName, coilRaw, coilSym, w))
+            if (ReferencesCoil(resolveName, coilRaw, coilSym, CoilCondition.NewVar(w)))
                 return null;
             return FSharpOption<CoilCondition>.Some(CoilCondition.NewVar(w));
         }
@@ -60,16 +60,16 @@ public static partial class Ds2V2Emitter
             // A negated contact is dropped when it names the coil itself, a mutex partner, or one
             // of the coil's own function block names; these are interlocks, not trigger
             // conditions.
-            if (awu(resolveName, coilRaw, coilSym, w2) ||
-                awv(resolveName, mutexSet, w2) || isOwnFb.Invoke(w2))
+            if (ReferencesCoil(resolveName, coilRaw, coilSym, CoilCondition.NewVar(w2)) ||
+                IsMutexPartner(resolveName, mutexSet, w2) || isOwnFb.Invoke(w2))
                 return null;
             return FSharpOption<CoilCondition>.Some(CoilCondition.NewNegVar(w2));
         }
         else if (c is CoilCondition.Not { _operand: CoilCondition.Var v })
         {
             string w = v._name;
-            if (awu(resolveName, coilRaw, coilSym, w) ||
-                awv(resolveName, mutexSet, w) || isOwnFb.Invoke(w))
+            if (ReferencesCoil(resolveName, coilRaw, coilSym, CoilCondition.NewVar(w)) ||
+                IsMutexPartner(resolveName, mutexSet, w) || isOwnFb.Invoke(w))
                 return null;
             return FSharpOption<CoilCondition>.Some(CoilCondition.NewNot(CoilCondition.NewVar(w)));
         }
@@ -303,7 +303,7 @@ public static partial class Ds2V2Emitter
             return;
         }
 
-        if (!axa(resolveName, inPairByOut, tagByKey, tonSensorAlias, coilRaw, a2))
+        if (!IsPairedCandidate(resolveName, inPairByOut, tagByKey, tonSensorAlias, coilRaw, a2))
             return;
 
         string d = ResolveTonSensorAlias(resolveName, tonSensorAlias, a2);
@@ -315,7 +315,7 @@ public static partial class Ds2V2Emitter
         {
             FSharpOption<NormalizedTag> g = f;
             NormalizedTag h = g.Value;
-            IoKind i = h.act;
+            IoKind i = h.ioKind;
             IoKind j = IoKind.In;
             if (i.Equals(j, LanguagePrimitives.GenericEqualityComparer) &&
                 !string.IsNullOrWhiteSpace(h.address))

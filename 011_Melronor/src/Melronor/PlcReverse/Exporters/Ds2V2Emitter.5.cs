@@ -315,7 +315,7 @@ public static partial class Ds2V2Emitter
             // The formatted text is wrapped in parentheses only when the subterm is an OR, which
             // keeps its grouping when it is joined with other terms. A subterm that formats to
             // None is passed on as None.
-            if (sub.IsCOr) return FSharpOption<string>.Some("(" + formatted.Value + ")");
+            if (sub.IsOr) return FSharpOption<string>.Some("(" + formatted.Value + ")");
             return FSharpOption<string>.Some(formatted.Value);
         }
     }
@@ -329,7 +329,7 @@ public static partial class Ds2V2Emitter
             var formatted = formatCoilCondition(resolveRef, sub);
             if (formatted is null) return null;
             // Same as ParenWrapFormatterTag5, except that AND subterms are the ones wrapped.
-            if (sub.IsCAnd) return FSharpOption<string>.Some("(" + formatted.Value + ")");
+            if (sub.IsAnd) return FSharpOption<string>.Some("(" + formatted.Value + ")");
             return FSharpOption<string>.Some(formatted.Value);
         }
     }
@@ -354,10 +354,10 @@ public static partial class Ds2V2Emitter
             var tag = resolveTagInfo(tagByKey, rawVar) ?? resolveTagInfo(tagByKey, sym);
             // A tag counts as an input if its kind is In or its address starts with %I, ignoring
             // case.
-            if (tag is not null && (tag.Value.act.Equals(IoKind.In, LanguagePrimitives.GenericEqualityComparer) || tag.Value.address.StartsWith("%I", StringComparison.OrdinalIgnoreCase))) return true;
+            if (tag is not null && (tag.Value.ioKind.Equals(IoKind.In, LanguagePrimitives.GenericEqualityComparer) || tag.Value.address.StartsWith("%I", StringComparison.OrdinalIgnoreCase))) return true;
             if (rawVar.StartsWith("%I", StringComparison.OrdinalIgnoreCase)) return true;
             // Last resort: the trimmed symbol is tested against rxStripFbSuffix.
-            return rxStripFbSuffix.IsMatch(sym.Trim());
+            return Patterns.TagNormalizer.InputSuffixPattern.IsMatch(sym.Trim());
         }
     }
 
@@ -368,7 +368,7 @@ public static partial class Ds2V2Emitter
         /// Only parameters named PT_MS or PT, in any case, are parsed as a preset. Any other
         /// parameter gives None.
         /// </summary>
-        public override FSharpOption<int> Invoke(Tuple<string, string> tupledArg) { string pname = tupledArg.Item1, val = tupledArg.Item2; if (pname.Equals("PT_MS", StringComparison.OrdinalIgnoreCase) || pname.Equals("PT", StringComparison.OrdinalIgnoreCase)) return tryParseTimerPtMs(val); return null; }
+        public override FSharpOption<int> Invoke(Tuple<string, string> tupledArg) { string pname = tupledArg.Item1, val = tupledArg.Item2; if (pname.Equals("PT_MS", StringComparison.OrdinalIgnoreCase) || pname.Equals("PT", StringComparison.OrdinalIgnoreCase)) return Melronor.PlcReverse.Ingestion.XgwxDirectParser.tryParseIecTimeMs(val); return null; }
         internal static readonly TimerPresetParser Instance = new TimerPresetParser();
     }
 

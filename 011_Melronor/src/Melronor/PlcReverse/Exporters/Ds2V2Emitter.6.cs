@@ -7,7 +7,6 @@ using System.Runtime.CompilerServices;
 using Melronor.Core;
 using Melronor.PlcReverse;
 using Melronor.PlcReverse.Ir;
-using Melronor.PlcReverse.Semantic;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 
@@ -347,10 +346,10 @@ namespace Melronor.PlcReverse.Exporters
             /// </summary>
             public override bool Invoke(NormalizedTag t)
             {
-                IoKind act = t.act;
+                IoKind act = t.ioKind;
                 if (!act.Equals(IoKind.Out, LanguagePrimitives.GenericEqualityComparer))
                 {
-                    act = t.act;
+                    act = t.ioKind;
                     return act.Equals(IoKind.In, LanguagePrimitives.GenericEqualityComparer);
                 }
                 return true;
@@ -368,7 +367,7 @@ namespace Melronor.PlcReverse.Exporters
 
             public override bool Invoke(NormalizedTag t)
             {
-                IoKind act = t.act;
+                IoKind act = t.ioKind;
                 return act.Equals(IoKind.Out, LanguagePrimitives.GenericEqualityComparer);
             }
 

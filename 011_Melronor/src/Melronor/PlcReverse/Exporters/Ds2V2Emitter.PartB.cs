@@ -32,7 +32,7 @@ public static partial class Ds2V2Emitter
         // coil, so a coil called from several works is linked only through that first one. The map
         // is case-insensitive, matching the flow and work name sets.
         var coilToWorkToken = new Dictionary<string, System.Tuple<string, string>>(StringComparer.OrdinalIgnoreCase);
-        var stations = graph.activeSystem.stations;
+        var stations = graph.activeSystem.systemStations;
         for (int sIdx = 0; sIdx < stations.Length; sIdx += 1)
         {
             var station = stations[sIdx];
@@ -77,7 +77,7 @@ public static partial class Ds2V2Emitter
                         }
                         else
                         {
-                            devMapping = normalizeDeviceApiWithKia(call.callDevice, call.callApi);
+                            devMapping = normalizeDeviceApiWithZentemex(call.callDevice, call.callApi);
                         }
                         var dev = devMapping;
                         var normalizedDeviceApi = dev.Item1;

@@ -264,7 +264,7 @@ namespace Melronor.PlcReverse.Ingestion
             int startIdx = (uIdx + 1 < 0) ? 0 : (uIdx + 1);
             int afterLen = trimmed.Length - startIdx;
             string afterCand = afterLen <= 0 ? string.Empty : trimmed.Substring(startIdx, afterLen);
-            string after = stripOutputMarker(afterCand);
+            string after = StripOutputMarkers(afterCand);
             FSharpOption<Tuple<string, string>> t;
             if ((string.IsNullOrEmpty(before) || string.IsNullOrEmpty(after))) { t = null; } else { t = FSharpOption<Tuple<string, string>>.Some(new Tuple<string, string>(before, after)); }
             return t;

@@ -137,6 +137,26 @@ namespace Melronor.PlcReverse.Ingestion
             {
                 this.zipPath = zipPath;
             }
+
+            /// <summary>Some(encoding) when every entry name of the zip decodes without a replacement character.</summary>
+            public override FSharpOption<Encoding> Invoke(int codePage)
+            {
+                try
+                {
+                    Encoding enc = Encoding.GetEncoding(codePage, EncoderFallback.ExceptionFallback, DecoderFallback.ExceptionFallback);
+                    using (ZipArchive zip = ZipFile.Open(zipPath, ZipArchiveMode.Read, enc))
+                    {
+                        foreach (ZipArchiveEntry e in zip.Entries)
+                            if (e.FullName.IndexOf('\uFFFD') >= 0)
+                                return null;
+                    }
+                    return FSharpOption<Encoding>.Some(Encoding.GetEncoding(codePage));
+                }
+                catch (Exception)
+                {
+                    return null;
+                }
+            }
         }
 
         internal sealed class TiaExportFolderPredicate : FSharpFunc<string, bool>

@@ -494,7 +494,7 @@ public static partial class UnifiedPlcIngestor
       if (fsharpOption == null)
         return FSharpResult<UnifiedPlcIngestor.IngestedPlcProject, string>.NewError("No LS _LSPLC file found.");
       string str = fsharpOption.Value;
-      FSharpResult<LsplcParseResult, string> fsharpResult = LSXGTAdapter.parse(str);
+      FSharpResult<LsplcParseResult, string> fsharpResult = LSXGTAdapter.parseViaCli(str);
       if (fsharpResult.Tag != 0)
         return FSharpResult<UnifiedPlcIngestor.IngestedPlcProject, string>.NewError(fsharpResult.ErrorValue);
       LsplcParseResult resultValue = fsharpResult.ResultValue;
@@ -651,7 +651,7 @@ public static partial class UnifiedPlcIngestor
       if (fsharpOption1 == null)
         return UnifiedPlcIngestor.IngestFujiProject(formatKey, vendorFamily, rootDir, allFiles, warnings, fileNames, (Unit) null);
       string str2 = fsharpOption1.Value;
-      FSharpResult<string, string> fsharpResult = ZwtExtractor.ensureExtracted(str2, warnings);
+      FSharpResult<string, string> fsharpResult = ZwtExtractor.extract(str2, warnings);
       if (fsharpResult.Tag != 0)
         return FSharpResult<UnifiedPlcIngestor.IngestedPlcProject, string>.NewError(fsharpResult.ErrorValue);
       string resultValue1 = fsharpResult.ResultValue;
@@ -1343,7 +1343,7 @@ public static partial class UnifiedPlcIngestor
         return obj == null;
       // Structural equality under a comparer. Strings and the LS flag are checked here before ate
       // handles the remaining fields.
-      return obj != null && string.Equals(this.formatKey, obj.formatKey) && (string.Equals(this.vendorFamily, obj.vendorFamily) && this.isLsVendor == obj.isLsVendor) && UnifiedPlcIngestor.ate(this, obj, comp, (Unit) null);
+      return obj != null && string.Equals(this.formatKey, obj.formatKey) && (string.Equals(this.vendorFamily, obj.vendorFamily) && this.isLsVendor == obj.isLsVendor) && UnifiedPlcIngestor.IngestedPlcProjectEquals(this, obj, (Unit) null);
     }
 
     public bool Equals(object obj, IEqualityComparer comp)
@@ -1418,6 +1418,10 @@ public static partial class UnifiedPlcIngestor
     {
       this.ext = ext;
     }
+    public override bool Invoke(string f)
+    {
+      return Path.GetExtension(f).Equals(this.ext, StringComparison.OrdinalIgnoreCase);
+    }
   }
 
   [Serializable]
@@ -1482,6 +1486,10 @@ public static partial class UnifiedPlcIngestor
     {
       this.exts = exts;
     }
+    public override bool Invoke(string f)
+    {
+      return ListModule.Exists<string>((FSharpFunc<string, bool>) new UnifiedPlcIngestor.PathExtensionMatcher(f), this.exts);
+    }
   }
 
   [Serializable]
@@ -1510,6 +1518,10 @@ public static partial class UnifiedPlcIngestor
     internal ExtensionsFilter(FSharpList<string> exts)
     {
       this.exts = exts;
+    }
+    public override bool Invoke(string f)
+    {
+      return ListModule.Exists<string>((FSharpFunc<string, bool>) new UnifiedPlcIngestor.PathExtensionEqualityMatcher(f), this.exts);
     }
   }
 

@@ -122,7 +122,7 @@ namespace Melronor.PlcReverse.Ingestion
                 {
                     return Microsoft.FSharp.Collections.ListModule.Collect<Melronor.PlcReverse.Ir.CoilCondition, Melronor.PlcReverse.Ir.CoilCondition>(this, Microsoft.FSharp.Collections.ArrayModule.ToList<Melronor.PlcReverse.Ir.CoilCondition>(((Melronor.PlcReverse.Ir.CoilCondition.And)c)._operands));
                 }
-                if (c.IsTrue)
+                if (c.IsAlwaysTrue)
                 {
                     return Microsoft.FSharp.Collections.FSharpList<Melronor.PlcReverse.Ir.CoilCondition>.Empty;
                 }
@@ -148,7 +148,7 @@ namespace Melronor.PlcReverse.Ingestion
                 {
                     return Microsoft.FSharp.Collections.ListModule.Collect<Melronor.PlcReverse.Ir.CoilCondition, Melronor.PlcReverse.Ir.CoilCondition>(this, Microsoft.FSharp.Collections.ArrayModule.ToList<Melronor.PlcReverse.Ir.CoilCondition>(((Melronor.PlcReverse.Ir.CoilCondition.Or)c)._operands));
                 }
-                if (c.IsFalse)
+                if (c.IsAlwaysFalse)
                 {
                     return Microsoft.FSharp.Collections.FSharpList<Melronor.PlcReverse.Ir.CoilCondition>.Empty;
                 }

@@ -326,6 +326,23 @@ public static partial class CoilLayout
         {
             this.elems = elems;
         }
+
+        /// <summary>The leftmost column any element occupies on the row; None for an empty row.</summary>
+        public override FSharpOption<int> Invoke(int row)
+        {
+            FSharpOption<int> best = null;
+            foreach (LdLayoutElement e in elems)
+            {
+                int col;
+                if (e is LdLayoutElement.Contact c && c._row == row) col = c._col;
+                else if (e is LdLayoutElement.HorzFill h && h._row == row) col = h._fromCol;
+                else if (e is LdLayoutElement.VertLink v && v._row == row) col = v._col;
+                else continue;
+                if (best == null || col < best.Value)
+                    best = FSharpOption<int>.Some(col);
+            }
+            return best;
+        }
     }
 
     [Serializable]

@@ -1064,7 +1064,7 @@ namespace Melronor.PlcReverse.PlcCore {
                   return FSharpOption<IecType>.Some(IecType.LINT);
                 }
                 else {
-                  return IecTypeModule.dcl(s_1, null);
+                  return IecTypeModule.tryParseRest(s_1, null);
                 }
               }
             }

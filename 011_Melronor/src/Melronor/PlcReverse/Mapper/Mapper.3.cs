@@ -164,6 +164,12 @@ namespace Melronor.PlcReverse.Mapper
             {
                 this.bits = bits;
             }
+
+            /// <summary>The names of the first n bits, in the order given.</summary>
+            public override Microsoft.FSharp.Collections.FSharpList<string> Invoke(int n)
+            {
+                return Microsoft.FSharp.Collections.ListModule.OfSeq(System.Linq.Enumerable.Select(System.Linq.Enumerable.Take(bits, n), b => b.bitText));
+            }
         }
 
         /// <summary>
@@ -349,7 +355,7 @@ namespace Melronor.PlcReverse.Mapper
 
 namespace Patterns
 {
-    internal static class RungLogicStatics
+    internal static partial class RungLogicStatics
     {
         /// <summary>
         /// All collections start with capacity 0 and the counter starts at zero, so this index

@@ -386,7 +386,7 @@ namespace Melronor.PlcReverse.PlcCore
                     // Field values are compared only when both sides are the same case. Int32 5
                     // and Int64 5 are therefore ordered by tag and never by the number 5.
                     if (thisTag == objTag)
-                        return global::o.ad.IecDataType.CompareValues(this, obj, null);
+                        return global::Patterns.ComparisonHelpers.FieldwiseCompare(null, this, obj);
                     // Differing cases order by tag alone, so the order follows case declaration:
                     // Undefined (0) < Bool (1) < signed ints (2 to 5) < unsigned ints (6 to 9) <
                     // floats (10, 11) < String (12). Tags stay within 0 to 12, so the subtraction
@@ -430,7 +430,7 @@ namespace Melronor.PlcReverse.PlcCore
                     int thisTag = _tag;
                     int otherTag = other._tag;
                     if (thisTag == otherTag)
-                        return global::o.ad.IecDataType.CompareValuesWithComparer(comp, this, other, null);
+                        return global::Patterns.ComparisonHelpers.FieldwiseCompare(comp, this, other);
                     // Same tag-first ordering as the comparer-less overload, so sorting with or
                     // without a comparer groups cases identically.
                     return thisTag - otherTag;
@@ -448,7 +448,7 @@ namespace Melronor.PlcReverse.PlcCore
         {
             // A null instance hashes to 0, which matches the rule that two nulls are equal.
             if ((object)this == null) { return 0; }
-            return global::o.ad.IecDataType.GetValueHashCode(comp, this, null);
+            return global::Patterns.ComparisonHelpers.FieldwiseHash(comp, this);
         }
 
         /// <summary>
@@ -477,7 +477,7 @@ namespace Melronor.PlcReverse.PlcCore
                     // Values of different cases are never equal, even when they hold the same
                     // number.
                     if (thisTag == objTag)
-                        return global::o.ad.IecDataType.ValueEquals(this, obj, null);
+                        return global::Patterns.ComparisonHelpers.FieldwiseEquals(null, this, obj);
                     return false;
                 }
                 return false;
@@ -513,7 +513,7 @@ namespace Melronor.PlcReverse.PlcCore
                     // Equality also requires matching tags first, so UInt8 1 and Int8 1 are
                     // unequal.
                     if (thisTag == objTag)
-                        return global::o.ad.IecDataType.ValueEqualsNanAware(this, obj, null);
+                        return global::Patterns.ComparisonHelpers.FieldwiseEquals(global::Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityERComparer, this, obj);
                     return false;
                 }
                 return false;

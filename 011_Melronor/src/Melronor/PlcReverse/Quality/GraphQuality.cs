@@ -242,10 +242,10 @@ public static partial class GraphQuality
                 return flag1;
             }
         }
-        // cnx is not shown; only labels whose first character it accepts reach the register, bit
-        // and decimal checks. Labels of two characters or fewer that fail the first check fall
+        // Only labels starting with an upper-case ASCII letter reach the register, bit and
+        // decimal checks. Labels of two characters or fewer that fail the first check fall
         // through to here.
-        if (sLen != 0 && cnx(s[0]))
+        if (sLen != 0 && s[0] >= 'A' && s[0] <= 'Z')
             return IsRegisterAddress(s, sLen, null);
         return false;
     }

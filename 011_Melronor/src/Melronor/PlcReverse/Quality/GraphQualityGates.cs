@@ -110,6 +110,13 @@ namespace Melronor.PlcReverse.Quality
             return (int)value;
         }
 
+        /// <summary>Percentage metrics read as recorded; a missing key reads as 0.</summary>
+        internal static double MetricAsDouble(FSharpMap<string, double> metrics, string key)
+        {
+            FSharpOption<double> found = MapModule.TryFind<string, double>(key, metrics);
+            return !object.ReferenceEquals(found, null) ? found.Value : 0d;
+        }
+
         /// <summary>
         /// The measured value always comes from the metrics map, and the limit in the percent lines
         /// comes from the default config, not from whatever config the gate was evaluated with.

@@ -31,6 +31,14 @@ public static partial class QualityReport
         jsonOpts    = JsonOptionsDraft;
     }
 
+    /// <summary>Share of active nodes that got an I/O tag pair, capped at 1; 0 without active nodes.</summary>
+    internal static double computeMatchRate(int ioTagPairs, int activeNodes) =>
+        activeNodes <= 0 ? 0.0 : Math.Min(1.0, (double)ioTagPairs / activeNodes);
+
+    /// <summary>Tags exist and active nodes exist, but fewer than half of them are matched to tags.</summary>
+    internal static bool computeIoTagMatchWarning(int tagCount, int activeNodes, double matchRate) =>
+        tagCount > 0 && activeNodes > 0 && matchRate < 0.5;
+
     /// <summary>
     /// Returns (matchRate, ioTagMatchWarn, gateActiveWarn, gateTags, gateSuggestions, gateDetails);
     /// the three arrays are index-aligned, one slot per failed gate in q.failedGates order.
