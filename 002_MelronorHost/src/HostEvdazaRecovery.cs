@@ -115,9 +115,9 @@ namespace Melronor.Host {
         var client = this;
         var current = this.child;
         if (current != null) {
-          var worker = current.Value;
-          if (!worker.HasExited) {
-            return worker;
+          var running = current.Value;
+          if (!running.HasExited) {
+            return running;
           }
         }
         client.stop();
@@ -189,6 +189,16 @@ namespace Melronor.Host {
         return worker;
       }
 
+      /// <summary>
+      /// One stderr line of the worker, written to the host's stderr; the gate keeps lines of
+      /// concurrent workers whole.
+      /// </summary>
+      internal void diagnostic(string line) {
+        lock (this.diagnosticGate) {
+          Console.Error.WriteLine("[evdaza-recovery] " + line);
+        }
+      }
+
       internal String textProperty(JsonObject o, string key, string fallback) {
         try {
           // A missing key gives the fallback. A value that is not a string makes GetValue throw,
@@ -230,6 +240,21 @@ namespace Melronor.Host {
 
       public PrewarmRunner(Client owner) {
         this.Owner = owner;
+      }
+
+      /// <summary>
+      /// Starts the worker ahead of first use. A failed start is dropped: the next request starts
+      /// the worker again and reports the failure there.
+      /// </summary>
+      internal void Invoke() {
+        try {
+          lock (this.Owner.gate) {
+            this.Owner.start();
+          }
+        }
+        catch (Exception)
+        {
+        }
       }
     }
 
@@ -284,6 +309,10 @@ namespace Melronor.Host {
 
     internal sealed partial class DiagnosticForwarder : FSharpFunc<DataReceivedEventArgs, Unit> {
       public Client @this;
+
+      internal DiagnosticForwarder(Client client) {
+        this.@this = client;
+      }
 
       public override Unit Invoke(DataReceivedEventArgs @event) {
         // Null Data marks the end of the stderr stream, so it is not forwarded.

@@ -74,7 +74,7 @@ namespace Melronor.Host
                 return true;
             }
             string envTok = Environment.GetEnvironmentVariable("MELRONOR_DELEGATED_READ_TOKEN");
-            FSharpOption<string> token = ExtractAuthToken(ctx);
+            FSharpOption<string> token = HostSils.ReadBearerToken(ctx);
             if (token != null && !string.IsNullOrWhiteSpace(envTok))
             {
                 byte[] expected = Encoding.UTF8.GetBytes(envTok.Trim());
@@ -122,7 +122,7 @@ namespace Melronor.Host
             JsonArray subModels = new JsonArray();
             if (shell.ContainsKey("submodels") && shell["submodels"] is JsonArray)
             {
-                hqw(state, ctx, shell, origin, subModels, null);
+                AddIdentificationSubmodels(state, ctx, shell, origin, subModels, null);
             }
             string identificationEndpoint = ctx.Request.Path.HasValue ? ctx.Request.Path.Value : "/api/id" + suffixSlash;
             JsonObject response = new JsonObject();

@@ -44,7 +44,7 @@ namespace Melronor.Host
         idShortPath = FSharpOption<string>.Some(decodedPath);
       }
 
-      return hsl(defaultChannel, state, ctx, new PostElementJsonMapper(state, ctx, submodelId, idShortPath), 201);
+      return ApplyJsonMutation(defaultChannel, state, ctx, new PostElementJsonMapper(state, ctx, submodelId, idShortPath), 201);
     }
 
 		/// <summary>

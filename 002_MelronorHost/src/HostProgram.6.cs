@@ -55,13 +55,13 @@ public static partial class HostProgram {
 
     if (string.IsNullOrWhiteSpace(idShortPath))
       return
-        hrz(defaultChannel, state, sensitiveAasSourceKeysLower, null, ctx);
+        aasRepoHandleGetSubmodelElements(defaultChannel, state, sensitiveAasSourceKeysLower, null, ctx);
 
     // Bare modifiers match case-insensitively but are forwarded in this exact spelling, so
     // "$METADATA" arrives as "$metadata".
     if (idShortPath.Equals("$metadata", StringComparison.OrdinalIgnoreCase))
       return
-        hrz(
+        aasRepoHandleGetSubmodelElements(
           defaultChannel,
           state,
           sensitiveAasSourceKeysLower,
@@ -71,7 +71,7 @@ public static partial class HostProgram {
 
     if (idShortPath.Equals("$value", StringComparison.OrdinalIgnoreCase))
       return
-        hrz(
+        aasRepoHandleGetSubmodelElements(
           defaultChannel,
           state,
           sensitiveAasSourceKeysLower,
@@ -81,7 +81,7 @@ public static partial class HostProgram {
 
     if (idShortPath.Equals("$reference", StringComparison.OrdinalIgnoreCase))
       return
-        hrz(
+        aasRepoHandleGetSubmodelElements(
           defaultChannel,
           state,
           sensitiveAasSourceKeysLower,
@@ -91,7 +91,7 @@ public static partial class HostProgram {
 
     if (idShortPath.Equals("$path", StringComparison.OrdinalIgnoreCase))
       return
-        hrz(
+        aasRepoHandleGetSubmodelElements(
           defaultChannel,
           state,
           sensitiveAasSourceKeysLower,
@@ -333,7 +333,7 @@ public static partial class HostProgram {
         // Redaction runs before the type check, so the response is built from the redacted
         // element.
         JsonObject redacted =
-          hrb(sensitiveAasSourceKeysLower, ctx, element);
+          RedactSubmodelForHttp(sensitiveAasSourceKeysLower, ctx, element);
 
         string modelType = GetStringValue(redacted, "modelType");
 
@@ -503,7 +503,7 @@ public static partial class HostProgram {
 
       if (match != null && match.Value is JsonObject element) {
         JsonObject redacted =
-          hrb(sensitiveAasSourceKeysLower, ctx, element);
+          RedactSubmodelForHttp(sensitiveAasSourceKeysLower, ctx, element);
 
         string modelType = GetStringValue(redacted, "modelType");
 
@@ -553,12 +553,12 @@ public static partial class HostProgram {
               nodeOptions
             );
 
-        // The element's own path is always first, followed by the descendant paths from hqm for
+        // The element's own path is always first, followed by the descendant paths from CollectElementPaths for
         // the requested level.
         FSharpList<string> paths =
           FSharpList<string>.Cons(
             elementPath,
-            hqm(elementPath, level, children)
+            CollectElementPaths(elementPath, level, children)
           );
 
         JsonArray pathArray =
@@ -604,7 +604,7 @@ public static partial class HostProgram {
 
       message =
         FSharpFunc<string, string>.InvokeFast<string>(
-          new CurriedStringPartialB(
+          new CurriedStringPairClosure1(
             notFoundFormat
           ),
           elementPath,
@@ -635,7 +635,7 @@ public static partial class HostProgram {
 
       if (match != null) {
         JsonNode? redactedValue =
-          hrc(sensitiveAasSourceKeysLower, ctx, match.Value);
+          RedactSensitiveNode(sensitiveAasSourceKeysLower, ctx, match.Value);
 
         // Objects and arrays are returned as they are; only scalar values can be wrapped.
         if (
@@ -697,7 +697,7 @@ public static partial class HostProgram {
 
       message =
         FSharpFunc<string, string>.InvokeFast<string>(
-          new CurriedStringPartialC(
+          new CurriedStringPairClosure1(
             notFoundFormat
           ),
           elementPath,
@@ -717,14 +717,14 @@ public static partial class HostProgram {
     }
 
     // With no modifier, objects are redacted and then shaped by level and extent starting at depth
-    // 1. Non-object matches only go through hrc.
+    // 1. Non-object matches only go through RedactSensitiveNode.
     match =
       state.TryGetSubmodelElementByPathJson(submodelId, elementPath, false);
 
     if (match != null) {
       if (match.Value is JsonObject element) {
         JsonObject shaped =
-          hqh(level, extent, 1, hrb(sensitiveAasSourceKeysLower, ctx, element));
+          ShapeByLevelAndExtent(level, extent, 1, RedactSubmodelForHttp(sensitiveAasSourceKeysLower, ctx, element));
 
         return
           WriteJsonResponse(
@@ -741,7 +741,7 @@ public static partial class HostProgram {
           defaultChannel,
           state,
           200,
-          hrc(sensitiveAasSourceKeysLower, ctx, match.Value)!.ToJsonString(HostSerializers.jsonOptions),
+          RedactSensitiveNode(sensitiveAasSourceKeysLower, ctx, match.Value)!.ToJsonString(HostSerializers.jsonOptions),
           ctx
         );
     }
@@ -753,7 +753,7 @@ public static partial class HostProgram {
 
     message =
       FSharpFunc<string, string>.InvokeFast<string>(
-        new CurriedStringPartialD(
+        new CurriedStringPairClosure1(
           notFoundFormat
         ),
         elementPath,
@@ -854,9 +854,9 @@ public static partial class HostProgram {
     FSharpList<string> identifiers =
       SeqModule.ToList(
         SeqModule.Filter<string>(
-          IdentifierFilter.Instance,
+          NonBlankPredicate.Instance,
           SeqModule.Collect<string, IEnumerable<string>, string>(
-            CommaSplitFunction2.Instance,
+            CommaSplitFunction.Instance,
             (IEnumerable<string>) ctx.Request.Query[key]
           )
         )

@@ -225,7 +225,7 @@ namespace Melronor.Host
                 CopyIdempotencyFields(a, allowedKeys, nestedArgsForMcp, null);
             }
 
-            FSharpOption<string> headerToken = ExtractAuthToken(ctx);
+            FSharpOption<string> headerToken = HostSils.ReadBearerToken(ctx);
             FSharpOption<string> authToken;
             // A token from the request headers takes precedence over one in the body's "auth"
             // object.

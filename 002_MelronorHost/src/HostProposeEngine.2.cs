@@ -14,7 +14,6 @@ using Melronor.Runtime;
 using Melronor.Export.Abstractions;
 using Melronor.Export.Electrical;
 using Melronor.Export.Registry;
-using static Melronor.Core.Propose;
 
 namespace Melronor.Host
 {

@@ -247,7 +247,7 @@ public static partial class HostProposeEngine {
       } else {
         // The summary reads as "target interlock expr" followed by a Korean word for delete or
         // add, depending on remove.
-        return FSharpResult<FSharpOption<Tuple<SdfDocument, string>>, Tuple<string, string>>.NewOk(FSharpOption<Tuple<SdfDocument, string>>.Some(new Tuple<SdfDocument, string>(nextDoc, FSharpFunc<string, string>.InvokeFast<string, string>(new HostProposeEngine.CurriedStringFunctionThree(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("%s interlock %s %s"))), targetName, rawExpr, remove ? "삭제" : "추가"))));
+        return FSharpResult<FSharpOption<Tuple<SdfDocument, string>>, Tuple<string, string>>.NewOk(FSharpOption<Tuple<SdfDocument, string>>.Some(new Tuple<SdfDocument, string>(nextDoc, FSharpFunc<string, string>.InvokeFast<string, string>(new HostProposeEngine.CurriedStringPairAdapter(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("%s interlock %s %s"))), targetName, rawExpr, remove ? "삭제" : "추가"))));
       }
     } catch (Exception ex) {
       // Non-Exception throwables arrive wrapped in RuntimeWrappedException and are unwrapped

@@ -55,7 +55,7 @@ public static partial class HostScada
         double a3 = ListModule.Fold<double, double>(
             MinOfDoubles.Default,
             scene.HeightValue,
-            ListModule.Map<HostScada.StepInst, double>(StepYSelector.max, scene.StepList)
+            ListModule.Map<HostScada.StepInst, double>(StepYSelector.Default, scene.StepList)
         );
         // Counts backward edges drawn so far; each one pushes the next detour line 8 px further
         // away.

@@ -1,6 +1,7 @@
 using System;
 using Melronor.Aas;
 using Melronor.Core;
+using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 
 namespace Melronor.Host
@@ -89,6 +90,27 @@ namespace Melronor.Host
         {
             internal static readonly ControlArtifactExistsCheck Instance = new ControlArtifactExistsCheck();
             public override bool Invoke(AasSubmodelDoc sm) => AasType2Model.hasControlArtifacts(sm);
+        }
+
+        /// <summary>
+        /// The scenario checker CreateScenarioChecker hands out: for the labelled scenario and one
+        /// step, every expected work must enter Going somewhere in the committed trace.
+        /// </summary>
+        internal sealed partial class LabelledTraceClosure
+        {
+            public override Unit Invoke(string step, System.Collections.Generic.IEnumerable<string> expected, FSharpList<Melronor.Runtime.ScanSnapshot> trace)
+            {
+                foreach (string work in expected)
+                {
+                    if (FindStartScans(trace, work).IsEmpty)
+                    {
+                        PrintfModule.PrintFormatToStringThenFail<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, Unit>>>, Unit>(
+                            new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, Unit>>>, Unit, string, Unit, Tuple<string, string, string>>("%s/%s: %s never entered Going in the trace"))
+                            .Invoke(label).Invoke(step).Invoke(work);
+                    }
+                }
+                return null;
+            }
         }
 
         internal sealed partial class IntForwarder

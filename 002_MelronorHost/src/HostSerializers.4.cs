@@ -128,7 +128,7 @@ internal static bool IsPhysicalInput(ControlProjectIr ir, GuardInputRecord input
     if (string.Equals(input.GuardCategory, "work_input") || ListModule.Exists<IrScopedVariable>(new ScopedVariableGuardMatch(input), ir.Variables)) {
         return true;
     }
-    return ListModule.Exists<IrScopedObserve>(new UnaliasedObserveGuardMatch(ir, input), IrInputBindings.allObserves(ir));
+    return ListModule.Exists<IrScopedObserve>(new UnaliasedObserveGuardMatch(ir, input), ListModule.Append<IrScopedObserve>(ir.Observes, IrInputBindings.instanceObserves(ir)));
 }
 
 /// <summary>

@@ -302,6 +302,100 @@ namespace Melronor.Host
                 JsonObject sdfObj = HostSerializers.sdfToEnrichedJsonNode(analyzed.Item1, analyzed.Item2, analyzed.Item5);
                 return this.BuildScene3dBuildShowExports(analyzed.Item1, analyzed.Item2, analyzed.Item5, sdfObj, ListModule.OfSeq(targets), payloadOpt);
             }
+                    /// <summary>
+            /// melronor.artifact.get: a text artifact of the host cache by source sha256 and name
+            /// (or PLC/GRAFCET alias); internal compiler files only for the owner (a local caller).
+            /// </summary>
+            internal FSharpResult<JsonObject, Tuple<string, string>> artifactGetResult(FSharpOption<JsonObject> payloadOpt, bool isRemoteHttp)
+            {
+                string name = firstPayloadString(payloadOpt, "name", "artifactId", "kind");
+                if (name.Length == 0) return Fail("HOST-E422_MISSING_ARGUMENT", "melronor.artifact.get requires name.");
+                string sha = firstPayloadString(payloadOpt, "sourceSha256");
+                if (sha.Length == 0) sha = HostSerializers.computeSha256Hex(this.activeSource);
+                string peer = this.publicCallerPeer.Value ?? "local";
+                var found = this.TryGetArtifactForCaller(sha, name, !isRemoteHttp, peer);
+                if (found.IsError) return Fail(found.ErrorValue.Item2, found.ErrorValue.Item3);
+                var result = new JsonObject();
+                result["name"] = JsonValue.Create(found.ResultValue.Item1);
+                result["kind"] = JsonValue.Create(found.ResultValue.Item2);
+                result["sha256"] = JsonValue.Create(found.ResultValue.Item3);
+                result["content"] = JsonValue.Create(found.ResultValue.Item4);
+                return Ok(result);
+            }
+
+            /// <summary>
+            /// melronor.library.get / lib3d.assets.get: one approved 3D library model (the starter
+            /// b01-01-belt-conveyor when no id is given) with its catalog entry and download links.
+            /// </summary>
+            internal FSharpResult<JsonObject, Tuple<string, string>> libraryGetResult(FSharpOption<JsonObject> payloadOpt)
+            {
+                string id = firstPayloadString(payloadOpt, "id", "assetTypeId", "asset_type_id", "modelId", "model_id", "slug");
+                if (id.Length == 0) id = "b01-01-belt-conveyor";
+                FSharpResult<HostLibrary.Bundle, string> bundle = HostLibrary.resolveCurrentBundle();
+                if (bundle.IsError) return Fail("LIBRARY_PACKAGE_NOT_INSTALLED", bundle.ErrorValue);
+                FSharpOption<Tuple<string, JsonObject, bool>> entry = HostLibrary.tryResolveCanonicalCatalogId(bundle.ResultValue, id);
+                if (entry == null)
+                    return Fail("LIBRARY_ASSET_NOT_FOUND", $"Public 3D library asset '{id}' was not found. Call melronor.library.search to inspect available asset IDs.");
+                string canonical = entry.Value.Item1;
+                JsonObject result = entry.Value.Item2.DeepClone().AsObject();
+                result["id"] = JsonValue.Create(canonical);
+                result["links"] = HostLibrary.buildAssetLinks(HostLibrary.resolvePublicOrigin() + "/ui/library/", bundle.ResultValue, canonical);
+                return Ok(result);
+            }
+                    /// <summary>
+            /// melronor.artifact.publish_link: a time-limited public link (ttlSeconds or expiresAt)
+            /// to an artifact of the host cache, by source sha256 (the active project's when none is
+            /// given) and name.
+            /// </summary>
+            internal FSharpResult<JsonObject, Tuple<string, string>> publishLinkResult(FSharpOption<JsonObject> payloadOpt)
+            {
+                string name = firstPayloadString(payloadOpt, "name", "artifactId", "kind");
+                if (name.Length == 0) return Fail("HOST-E422_MISSING_ARGUMENT", "melronor.artifact.publish_link requires name.");
+                string sha = firstPayloadString(payloadOpt, "sourceSha256");
+                if (sha.Length == 0) sha = HostSerializers.computeSha256Hex(this.activeSource);
+                FSharpOption<string> hexOpt = tryNormalizeArtifactSha(sha);
+                if (hexOpt == null) return Fail("HOST-E422_INVALID_ARGUMENT", $"sourceSha256 '{sha}' is not a SHA-256 digest.");
+                if (HostMcpSpecs.isInternalCompilerArtifactName(resolveArtifactAlias(name)))
+                    return Fail("HOST-E403_SDF_READONLY_SEALED", "Internal compiler representations cannot be exposed through public artifact links.");
+                var found = this.TryGetArtifactForCaller(sha, name, true, "owner");
+                if (found.IsError) return Fail(found.ErrorValue.Item2, found.ErrorValue.Item3);
+                var expiry = this.tryResolveLinkExpiry(payloadOpt);
+                if (expiry.IsError) return Fail(expiry.ErrorValue.Item1, expiry.ErrorValue.Item2);
+                string resolvedName = found.ResultValue.Item1;
+                string linkId = this.generatePublicLinkId();
+                this.publishedArtifactLinks[linkId] = Tuple.Create(hexOpt.Value, resolvedName, expiry.ResultValue.Item2);
+                this.revokedArtifacts.TryRemove(hexOpt.Value + "/" + resolvedName, out _);
+                var result = new JsonObject();
+                result["name"] = JsonValue.Create(resolvedName);
+                result["kind"] = JsonValue.Create(found.ResultValue.Item2);
+                result["linkId"] = JsonValue.Create(linkId);
+                result["publicUrl"] = JsonValue.Create(HostLibrary.resolvePublicOrigin() + "/api/artifact/public/" + linkId + "/" + Uri.EscapeDataString(resolvedName));
+                result["expiresAt"] = JsonValue.Create(expiry.ResultValue.Item2.ToString("o"));
+                result["published"] = JsonValue.Create(true);
+                result["sha256"] = JsonValue.Create(found.ResultValue.Item3);
+                result["sizeBytes"] = JsonValue.Create(System.Text.Encoding.UTF8.GetByteCount(found.ResultValue.Item4));
+                return Ok(result);
+            }
+
+            /// <summary>
+            /// melronor.artifact.revoke_link: revokes the public links of an artifact, by source
+            /// sha256 (the active project's when none is given) and name.
+            /// </summary>
+            internal FSharpResult<JsonObject, Tuple<string, string>> revokeLinkResult(FSharpOption<JsonObject> payloadOpt)
+            {
+                string name = firstPayloadString(payloadOpt, "name", "artifactId");
+                if (name.Length == 0) return Fail("HOST-E422_MISSING_ARGUMENT", "melronor.artifact.revoke_link requires name.");
+                string sha = firstPayloadString(payloadOpt, "sourceSha256");
+                if (sha.Length == 0) sha = HostSerializers.computeSha256Hex(this.activeSource);
+                FSharpOption<string> hexOpt = tryNormalizeArtifactSha(sha);
+                if (hexOpt == null) return Fail("HOST-E422_INVALID_ARGUMENT", $"sourceSha256 '{sha}' is not a SHA-256 digest.");
+                string resolvedName = resolveArtifactAlias(name);
+                this.revokedArtifacts[hexOpt.Value + "/" + resolvedName] = true;
+                var result = new JsonObject();
+                result["name"] = JsonValue.Create(resolvedName);
+                result["revoked"] = JsonValue.Create(true);
+                return Ok(result);
+            }
         }
     }
 }

@@ -129,6 +129,15 @@ namespace Melronor.Host
                         return resultEnvelope(op, reqId, this.buildShowDemoResult(payloadOpt));
                     case "melronor.artifact.export":
                         return resultEnvelope(op, reqId, this.artifactExportResult(payloadOpt));
+                    case "melronor.artifact.get":
+                        return resultEnvelope(op, reqId, this.artifactGetResult(payloadOpt, isRemoteHttp));
+                    case "melronor.artifact.publish_link":
+                        return resultEnvelope(op, reqId, this.publishLinkResult(payloadOpt));
+                    case "melronor.artifact.revoke_link":
+                        return resultEnvelope(op, reqId, this.revokeLinkResult(payloadOpt));
+                    case "melronor.library.get":
+                    case "lib3d.assets.get":
+                        return resultEnvelope(op, reqId, this.libraryGetResult(payloadOpt));
                     case "melronor.compile":
                     {
                         var analyzed = this.resolveRequestSourceAndAnalyze(payloadOpt, !isRemoteHttp);

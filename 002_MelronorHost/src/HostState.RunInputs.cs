@@ -191,6 +191,13 @@ namespace Melronor.Host
             /// </summary>
             internal readonly FSharpSet<string> sourceValidationDependentOperations =
                 new FSharpSet<string>(new[] { "melronor.compile", "melronor.lint", "melronor.verify.run", "melronor.scene.render" });
+
+            /// <summary>
+            /// Candidate proposals of melronor.model.propose by candidate id: (source text, base
+            /// revision); adopting a candidate reads its source.
+            /// </summary>
+            internal readonly System.Collections.Concurrent.ConcurrentDictionary<string, Tuple<string, string>> candidateProposals =
+                new System.Collections.Concurrent.ConcurrentDictionary<string, Tuple<string, string>>(StringComparer.Ordinal);
         }
     }
 }

@@ -160,6 +160,43 @@ namespace Melronor.Host
         internal static Tuple<string, JsonObject, JsonObject, RoundEvidenceSummary, FSharpList<Tuple<string, int, int>>, FSharpList<Tuple<string, int, int, int>>, FSharpList<string>, Tuple<bool, int>> computeEffectiveRefEvidenceStatus(FSharpOption<SdfDocument> sdfOpt, ControlProjectIr ir, VerificationReport verification, ApiAdmissionReport admission) =>
             computeEffectiveRefEvidenceStatusWithStimulus(sdfOpt, ir, admission.EffectiveStimulus, verification, admission);
 
+        /// <summary>
+        /// A background verification job: the scan run under the job's cancellation token, its
+        /// progress written to the job entry, and the result with the round evidence, the
+        /// run-input notes and the job identity.
+        /// </summary>
+        internal static FSharpChoice<JsonObject, Tuple<string, string, string>> RunVerificationJobCore(HostState @this, bool isPublicMcp, bool isVerifyStatusOp, string src, SdfDocument sdf, FSharpList<Diagnostic> diags, ControlProjectIr ir, FSharpList<Tuple<string, string>> stimulusResolved, FSharpList<string> initialTokensUnresolved, FSharpMap<string, int> initToks, FSharpMap<int, FSharpSet<string>> extStim, FSharpOption<IrApiRound> repeatRound, int publicScanBudget, bool scansBudgetClamped, int scans, string verbosity, string viewMode, EnrichedSdfMetadata meta, FSharpOption<int> fromScanOpt, FSharpOption<int> toScanOpt, FSharpOption<FSharpSet<string>> workFilterOpt, int rtScans, FSharpOption<int> targetCtOpt, bool runMut, string executionId, FSharpOption<ProbeAdaptivePlanContext> probePlanCtxOpt, string runSpecHash, FSharpOption<FSharpList<string>> keepPathsOpt, System.Threading.CancellationTokenSource cts, HostSerializers.BgJobEntry jobEntry, FSharpRef<bool> wallClockExpired, FSharpRef<FSharpOption<JsonObject>> publicErrorDetail, Unit unitVar0)
+        {
+            FSharpFunc<Tuple<int, int>, Unit> progress = FuncConvert.FromAction<Tuple<int, int>>(p =>
+            {
+                jobEntry.scansVerified = p.Item1;
+                jobEntry.progressPct = p.Item2 > 0 ? Math.Min(100, 100 * p.Item1 / p.Item2) : 0;
+            });
+            Tuple<VerificationReport, ApiAdmissionReport> run = RuntimeEngine.verifyWithApiAdmissionAndSdf(FSharpOption<SdfDocument>.Some(sdf), ir, scans, repeatRound != null, true, initToks, extStim, runMut, cts.Token, progress);
+            var evidence = computeEffectiveRefEvidenceStatusWithStimulus(FSharpOption<SdfDocument>.Some(sdf), ir, extStim, run.Item1, run.Item2);
+            var result = new JsonObject();
+            result["jobId"] = JsonValue.Create(jobEntry.jobId);
+            result["executionId"] = JsonValue.Create(executionId);
+            result["runSpecHash"] = JsonValue.Create(runSpecHash);
+            result["projectName"] = JsonValue.Create(ir.ProjectName);
+            result["evidenceStatus"] = JsonValue.Create(evidence.Item1);
+            result["scansVerified"] = JsonValue.Create(run.Item1.ScansVerified);
+            result["scansBudgetClamped"] = JsonValue.Create(scansBudgetClamped);
+            result["traceSummary"] = evidence.Item2;
+            result["apiAdmission"] = evidence.Item3;
+            JsonObject rounds = roundSummaryNode(evidence.Item4, evidence.Rest.Item1);
+            attachRoundShortfallMetadata(rounds, evidence.Item5, evidence.Item6, evidence.Item7);
+            result["roundSummary"] = rounds;
+            if (!initialTokensUnresolved.IsEmpty)
+                result["initialTokensUnresolved"] = new JsonArray(initialTokensUnresolved.Select(k => (JsonNode)JsonValue.Create(k)).ToArray());
+            if (!stimulusResolved.IsEmpty)
+                result["externalStimulusResolved"] = new JsonArray(stimulusResolved.Select(t => (JsonNode)new JsonObject { ["ref"] = t.Item1, ["workId"] = t.Item2 }).ToArray());
+            WriteIrTraceSummary(jobEntry.requestPayload, result, run.Item1.IrTrace);
+            jobEntry.scansVerified = run.Item1.ScansVerified;
+            jobEntry.progressPct = 100;
+            return FSharpChoice<JsonObject, Tuple<string, string, string>>.NewChoice1Of2(result);
+        }
+
         internal sealed class RoundFlagIsEvidence : FSharpFunc<Tuple<IrApiRound, int, int, bool, bool>, bool>
         {
             internal static readonly RoundFlagIsEvidence Instance = new RoundFlagIsEvidence();

@@ -17,6 +17,31 @@ namespace Melronor.Host
 {
     public static partial class HostStateModule
     {
+        /// <summary>
+        /// A probe's verification record proves the compiled source: it reports VERIFIED_PASS for
+        /// the same source hash as the compile record and the source itself, and the same seal
+        /// digest when both records carry one.
+        /// </summary>
+        internal static bool validateAiProbeVerificationProof(string source, JsonObject compiled, JsonObject verified)
+        {
+            try
+            {
+                string sourceSha = HostSerializers.computeSha256Hex(source);
+                if (!string.Equals(verified["evidenceStatus"]?.GetValue<string>(), "VERIFIED_PASS", StringComparison.Ordinal))
+                    return false;
+                if (!string.Equals(verified["sourceSha256"]?.GetValue<string>(), sourceSha, StringComparison.Ordinal)
+                    || !string.Equals(compiled["sourceSha256"]?.GetValue<string>(), sourceSha, StringComparison.Ordinal))
+                    return false;
+                string compiledSeal = compiled["sealDigest"]?.GetValue<string>();
+                string verifiedSeal = verified["sealDigest"]?.GetValue<string>();
+                return compiledSeal == null || verifiedSeal == null || string.Equals(compiledSeal, verifiedSeal, StringComparison.Ordinal);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
         /// <summary>One fixGuidance entry: the guidance code and its message.</summary>
         internal static JsonObject CreateErrorObject(string code, string message)
         {

@@ -83,7 +83,7 @@ public static partial class HostWorkbench
             connectionObjOpt = FSharpOption<JsonObject>.Some(argsObj["connection"]!.AsObject());
         else
             connectionObjOpt = null;
-        var result = executeAasRepoNode(localRepo, true, op, source, argsObj, connectionObjOpt, null, null);
+        var result = BuildAndExecuteOperation(localRepo, true, op, source, argsObj, connectionObjOpt, null, null, null);
         if (!result.IsError) return result.ResultValue;
         var sc = result.ErrorValue.Item1;
         var code = result.ErrorValue.Item2;

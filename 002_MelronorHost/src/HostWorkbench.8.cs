@@ -132,7 +132,7 @@ namespace Melronor.Host
         // receives no token, so it cannot be stopped once begun.
         CancellationToken aborted = ctx.RequestAborted;
         aborted.ThrowIfCancellationRequested();
-        return HostWorkbench.executeAasRepoNode(targetBuiltinRepo, allowPrivateNet, op, source, argsObj, connOpt, hdrAuthNameOpt, hdrAuthValOpt);
+        return HostWorkbench.BuildAndExecuteOperation(targetBuiltinRepo, allowPrivateNet, op, source, argsObj, connOpt, hdrAuthNameOpt, hdrAuthValOpt, null);
       }
     }
 

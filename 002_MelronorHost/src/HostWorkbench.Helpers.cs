@@ -108,3 +108,14 @@ public static partial class HostWorkbench
         }
     }
 }
+
+public static partial class HostWorkbench
+{
+    static FSharpList<FSharpList<string>> Dirs(params string[] dirs) => ListModule.OfSeq(System.Linq.Enumerable.Select(dirs, d => FSharpList<string>.Cons(d, FSharpList<string>.Empty)));
+
+    /// <summary>A .ds2 sample under samples/ or examples/ of the repository.</summary>
+    internal static FSharpResult<string, string> tryReadAllowedSampleDs2(string repoRoot, string rel) => tryReadAllowedDs2UnderSubDirs(Dirs("samples", "examples"), repoRoot, rel);
+
+    /// <summary>A .ds2 SCADA document under examples/ or docs/ of the repository.</summary>
+    internal static FSharpResult<string, string> tryReadAllowedScadaDocDs2(string repoRoot, string rel) => tryReadAllowedDs2UnderSubDirs(Dirs("examples", "docs"), repoRoot, rel);
+}

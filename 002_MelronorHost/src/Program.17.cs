@@ -36,7 +36,7 @@ namespace Melronor.Host
             public override FSharpFunc<string, FSharpFunc<string, string>> Invoke(string arg20)
             {
                 FSharpFunc<string, FSharpFunc<string, string>> tupledArg = Inner.Invoke(arg20);
-                return new PartialStringCall17(tupledArg);
+                return new StringCurry2Adapter(tupledArg);
             }
         }
 

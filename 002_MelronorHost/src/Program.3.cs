@@ -72,7 +72,7 @@ public static partial class HostProgram
         JsonObject sm,
         Unit unitVar)
     {
-        var surfaceNode = SubmodelSurfaceNodeForHttp(sensitiveAasSourceKeysLower, ctx, sm);
+        var surfaceNode = RedactSubmodelForHttp(sensitiveAasSourceKeysLower, ctx, sm);
 
         if (modifierOpt != null)
         {
@@ -115,12 +115,12 @@ public static partial class HostProgram
             }
             else
             {
-                return SeqModule.Singleton<JsonNode>(JsonForSubmodelContentNegotiation(levelVal, extentVal, surfaceNode));
+                return SeqModule.Singleton<JsonNode>(ApplyLevelAndExtent(levelVal, extentVal, surfaceNode));
             }
         }
         else
         {
-            return SeqModule.Singleton<JsonNode>(JsonForSubmodelContentNegotiation(levelVal, extentVal, surfaceNode));
+            return SeqModule.Singleton<JsonNode>(ApplyLevelAndExtent(levelVal, extentVal, surfaceNode));
         }
     }
 
@@ -207,7 +207,7 @@ public static partial class HostProgram
         {
             var authEnvTrim = authEnv.Trim();
             var expBytes = System.Text.Encoding.UTF8.GetBytes(authEnvTrim);
-            var tokenOpt = ExtractAuthToken(ctx);
+            var tokenOpt = HostSils.ReadBearerToken(ctx);
             if (tokenOpt != null)
             {
                 var presentedToken = tokenOpt.Value;

@@ -478,7 +478,7 @@ namespace Melronor.Host {
       /// </summary>
       public override string Invoke(string key) {
         JsonNode item = this.node[key];
-        string str = StudioWeb.DefaultOf<string>(null);
+        string str = null;
         if (item is JsonValue) {
           JsonValue jsonValue = (JsonValue)item;
           string str1 = "";

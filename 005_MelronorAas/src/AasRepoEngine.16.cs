@@ -58,7 +58,7 @@ namespace Melronor.Aas
             }
 
             // The last argument is passed as null on this unlocked path.
-            return executeOperationUnlocked(builtinRepo, cfg, op, rawSource, args, null);
+            return executeOperationCore(builtinRepo, cfg, op, rawSource, args);
         }
 
         [Serializable]

@@ -8,19 +8,6 @@ using System.Xml.Serialization;
 using Melronor.Codegen;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using static Melronor.Aas.AasConcreteEntityGenerators;
-using static Melronor.Aas.AasConstruction;
-using static Melronor.Aas.AasDtOps;
-using static Melronor.Aas.AasIdHashes;
-using static Melronor.Aas.AasJsonProc;
-using static Melronor.Aas.AasRefOps;
-using static Melronor.Aas.AasShared;
-using static Melronor.Aas.AasXml;
-using static Melronor.Aas.Commands;
-using static Melronor.Aas.IEC61850RestAdapter;
-using static Melronor.Aas.IEC61850SclExport;
-using static Melronor.Aas.Opc;
-using static Melronor.Aas.PackageReload;
 
 namespace Melronor.Aas;
 

@@ -288,7 +288,7 @@ public static partial class AasRepoEngine
 
         public override FSharpResult<JsonObject, Tuple<int, string, string>> Invoke(Unit unitVar0)
         {
-            return AasRepoEngine.RunRepoOperation(this.builtinRepo, this.cfg, this.op, this.rawSource, this.args, unitVar0);
+            return AasRepoEngine.executeOperationCore(this.builtinRepo, this.cfg, this.op, this.rawSource, this.args);
         }
     }
 }

@@ -180,7 +180,7 @@ namespace Melronor.Aas
         FSharpList<Diagnostic> diags = tuple.Item2;
         // Any error diagnostic, or any exception while parsing, gives None here. The stored text
         // is then kept unchanged.
-        if (ListModule.Exists<Diagnostic>((FSharpFunc<Diagnostic, bool>)AasRepoEngine.IsErrorDiagnostic.Instance, diags))
+        if (ListModule.Exists<Diagnostic>((FSharpFunc<Diagnostic, bool>)AasRepoEngine.ErrorDiagnosticFilter.SharedInstance, diags))
         {
           option = null;
         }
@@ -246,10 +246,10 @@ namespace Melronor.Aas
       }
       else
       {
-        allShells = ListModule.Map<Tuple<JsonObject, FSharpOption<string>>, JsonObject>((FSharpFunc<Tuple<JsonObject, FSharpOption<string>>, JsonObject>)AasRepoEngine.TupleFirstJsonObject.Instance, ((FSharpResult<FSharpList<Tuple<JsonObject, FSharpOption<string>>>, Tuple<int, string, string>>)listResult).ResultValue);
+        allShells = ListModule.Map<Tuple<JsonObject, FSharpOption<string>>, JsonObject>((FSharpFunc<Tuple<JsonObject, FSharpOption<string>>, JsonObject>)AasRepoEngine.FirstItemSelector.Instance, ((FSharpResult<FSharpList<Tuple<JsonObject, FSharpOption<string>>>, Tuple<int, string, string>>)listResult).ResultValue);
       }
       FSharpList<JsonObject> list = allShells;
-      FSharpMap<string, JsonObject> shellById = MapModule.OfList<string, JsonObject>(ListModule.Choose<JsonObject, Tuple<string, JsonObject>>((FSharpFunc<JsonObject, FSharpOption<Tuple<string, JsonObject>>>)AasRepoEngine.JsonObjectWithIdOption.Instance, list));
+      FSharpMap<string, JsonObject> shellById = MapModule.OfList<string, JsonObject>(ListModule.Choose<JsonObject, Tuple<string, JsonObject>>((FSharpFunc<JsonObject, FSharpOption<Tuple<string, JsonObject>>>)AasRepoEngine.KeyedSubmodelSelector.Instance, list));
       HashSet<string> queuedShellIds = new HashSet<string>((IEqualityComparer<string>)StringComparer.Ordinal);
       Queue<JsonObject> shellQueue = new Queue<JsonObject>();
       if (!string.IsNullOrWhiteSpace(value) && ((ISet<string>)queuedShellIds).Add(value))

@@ -305,7 +305,7 @@ public static partial class AasxPackageEngine
     {
         // idx is 0-based, so the fallback name is Joint1 for the first joint, matching the 1-based
         // naming used elsewhere.
-        string cleanWorkJoint = ToJointIdentifier(jid, idx + 1);
+        string cleanWorkJoint = ToPascalIdentifier(jid, idx + 1);
         // The id is prefixed with "Joint_" unless it already has that prefix, compared ignoring
         // case, so "joint_a" is passed through unchanged. claimJointId decides the final id.
         string canonicalJointId = (!jid.StartsWith("Joint_", StringComparison.OrdinalIgnoreCase)) ? claimJointId.Invoke("Joint_" + jid) : claimJointId.Invoke(jid);

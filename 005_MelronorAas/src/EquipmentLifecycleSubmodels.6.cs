@@ -75,7 +75,7 @@ public static partial class EquipmentLifecycleSubmodels
     // notice below relies on the same order.
     var safetyNoticeEn = FSharpFunc<int, int>.InvokeFast<int, System.String>(new EquipmentLifecycleSubmodels.IndexedTripleToStringFunc(englishNoticeFormat), interlockCount, zoneCount, originWorks.Length);
     var koreanNoticeFormat = PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, System.String>>>>(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, System.String>>>, Unit, string, string, Tuple<int, int, int>>("설비 내부 접근 전 LOTO 전원·공압 차단을 적용하십시오. 재가동 전 선언된 안전 인터록 %d건, 상호배타 구역 %d건, 원점복귀 작업 %d건을 확인하십시오."));
-    var safetyNoticeKo = FSharpFunc<int, int>.InvokeFast<int, System.String>(new EquipmentLifecycleSubmodels.IndexedTripleWrapper(koreanNoticeFormat), interlockCount, zoneCount, originWorks.Length);
+    var safetyNoticeKo = FSharpFunc<int, int>.InvokeFast<int, System.String>(new EquipmentLifecycleSubmodels.IndexedTripleToStringFunc(koreanNoticeFormat), interlockCount, zoneCount, originWorks.Length);
     var steps = new global::System.Collections.Generic.List<System.Text.Json.Nodes.JsonObject>();
     // Numbering is shared across all steps. With 2 origin works and 3 detailed works, the origin
     // step is 1 and the work steps are 2 to 4.

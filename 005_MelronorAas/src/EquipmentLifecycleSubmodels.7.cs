@@ -78,7 +78,7 @@ namespace Melronor.Aas
                 MapModule.Empty<string, string>(),
                 FSharpList<AasElementNode>.Cons(wrapRaw(customListSmc), FSharpList<AasElementNode>.Empty));
 
-            string jsonBody = AasType2Model.submodelToIdtaJson(doc);
+            JsonObject jsonBody = AasType2Model.submodelToIdtaJson(doc);
             return new BuiltLifecycleSubmodel(
                 "MaintenanceInstructions",
                 smId,
@@ -333,7 +333,7 @@ namespace Melronor.Aas
                 MapModule.Empty<string, string>(),
                 FSharpList<AasElementNode>.Cons(wrapRaw(rulSmcJson), FSharpList<AasElementNode>.Cons(wrapRaw(condIndicatorsSml), FSharpList<AasElementNode>.Empty)));
 
-            string jsonBody = AasType2Model.submodelToIdtaJson(doc);
+            JsonObject jsonBody = AasType2Model.submodelToIdtaJson(doc);
             return new BuiltLifecycleSubmodel(
                 "PredictiveMaintenance",
                 smId,

@@ -215,7 +215,7 @@ public partial class TriPlaneAasRepository
                         if (originalNode.ContainsKey("submodelElements") &&
                             originalNode["submodelElements"] != null)
                         {
-                            AasFunctions.MergeSubmodelElements(idtaJson, originalNode, null);
+                            AasRepoEngine.MergeSubmodelElements(idtaJson, originalNode, null);
                         }
                     }
                     catch (Exception)

@@ -66,6 +66,92 @@ namespace Melronor.Aas
             System.IO.File.Move(tmp, System.IO.Path.Combine(dir, "part2.json"), true);
         }
 
+        /// <summary>
+        /// Creates or replaces a shell from its IDTA JSON. A stale If-Match is 412; the stored JSON
+        /// and its descriptor follow the new content.
+        /// </summary>
+        internal FSharpResult<Tuple<JsonObject, FSharpOption<string>>, Tuple<int, string, string>> UpsertShellJson(JsonObject shObj, FSharpOption<string> ifMatchOpt)
+        {
+            string id = AasRepoEngine.jStr(shObj, "id");
+            if (string.IsNullOrWhiteSpace(id))
+            {
+                return repoErr<Tuple<JsonObject, FSharpOption<string>>>(400, "AAS-E400_MISSING_SHELL_ID", "AAS Shell JSON needs an id.");
+            }
+            lock (this.repoGate)
+            {
+                var current = this.getShellJsonAndEtagUnsafe(id);
+                if (current != null && !AasRepositoryPreconditions.checkIfMatch(ifMatchOpt, FSharpOption<string>.Some(current.Value.Item2)))
+                {
+                    return repoErr<Tuple<JsonObject, FSharpOption<string>>>(412, "AAS-E412_ETAG_MISMATCH", "The AAS Shell changed since it was read (HTTP 412).");
+                }
+                var valid = this.validateShellJsonConstraints(shObj);
+                if (valid.IsError)
+                {
+                    return FSharpResult<Tuple<JsonObject, FSharpOption<string>>, Tuple<int, string, string>>.NewError(valid.ErrorValue);
+                }
+                AasShellDoc doc = AasxPackageEngine.shellDocOfIdtaJson(shObj);
+                string raw = this.toCanonicalRawJson(shObj);
+                this.shells = MapModule.Add(id, doc, this.shells);
+                this.rawShellJsonById = MapModule.Add(id, raw, this.rawShellJsonById);
+                if (!ListModule.Contains(id, this.latestShellIds))
+                {
+                    this.latestShellIds = ListModule.Append(this.latestShellIds, FSharpList<string>.Cons(id, FSharpList<string>.Empty));
+                }
+                this.upsertDescriptorsForEnvironmentUnsafe(FSharpList<AasShellDoc>.Cons(doc, FSharpList<AasShellDoc>.Empty), FSharpList<AasSubmodelDoc>.Empty);
+                this.persistPart2IfConfiguredUnsafe();
+                return FSharpResult<Tuple<JsonObject, FSharpOption<string>>, Tuple<int, string, string>>.NewOk(new Tuple<JsonObject, FSharpOption<string>>((JsonObject)shObj.DeepClone(), FSharpOption<string>.Some(this.makeStrongEtag(raw))));
+            }
+        }
+
+        /// <summary>Creates or replaces a submodel from its IDTA JSON, with the same rules as a shell.</summary>
+        internal FSharpResult<Tuple<JsonObject, FSharpOption<string>>, Tuple<int, string, string>> UpsertSubmodelJson(JsonObject smObj, FSharpOption<string> ifMatchOpt)
+        {
+            string id = AasRepoEngine.jStr(smObj, "id");
+            if (string.IsNullOrWhiteSpace(id))
+            {
+                return repoErr<Tuple<JsonObject, FSharpOption<string>>>(400, "AAS-E400_MISSING_SUBMODEL_ID", "Submodel JSON needs an id.");
+            }
+            lock (this.repoGate)
+            {
+                var current = this.getSubmodelJsonAndEtagUnsafe(id, null);
+                if (current != null && !AasRepositoryPreconditions.checkIfMatch(ifMatchOpt, FSharpOption<string>.Some(current.Value.Item2)))
+                {
+                    return repoErr<Tuple<JsonObject, FSharpOption<string>>>(412, "AAS-E412_ETAG_MISMATCH", "The Submodel changed since it was read (HTTP 412).");
+                }
+                var valid = this.validateSubmodelJsonConstraints(smObj);
+                if (valid.IsError)
+                {
+                    return FSharpResult<Tuple<JsonObject, FSharpOption<string>>, Tuple<int, string, string>>.NewError(valid.ErrorValue);
+                }
+                AasSubmodelDoc doc = AasxPackageEngine.submodelDocOfIdtaJson(smObj);
+                string raw = this.toCanonicalRawJson(smObj);
+                this.submodels = MapModule.Add(id, doc, this.submodels);
+                this.rawSubmodelJsonById = MapModule.Add(id, raw, this.rawSubmodelJsonById);
+                if (!ListModule.Contains(id, this.latestSubmodelIds))
+                {
+                    this.latestSubmodelIds = ListModule.Append(this.latestSubmodelIds, FSharpList<string>.Cons(id, FSharpList<string>.Empty));
+                }
+                this.upsertDescriptorsForEnvironmentUnsafe(FSharpList<AasShellDoc>.Empty, FSharpList<AasSubmodelDoc>.Cons(doc, FSharpList<AasSubmodelDoc>.Empty));
+                this.persistPart2IfConfiguredUnsafe();
+                return FSharpResult<Tuple<JsonObject, FSharpOption<string>>, Tuple<int, string, string>>.NewOk(new Tuple<JsonObject, FSharpOption<string>>((JsonObject)smObj.DeepClone(), FSharpOption<string>.Some(this.makeStrongEtag(raw))));
+            }
+        }
+
+        /// <summary>Keeps a concept description by id, replacing an older one; one without an id is skipped.</summary>
+        internal FSharpResult<Unit, Tuple<int, string, string>> UpsertConceptDescriptionJson(JsonObject cdObj)
+        {
+            string id = AasRepoEngine.jStr(cdObj, "id");
+            if (!string.IsNullOrWhiteSpace(id))
+            {
+                lock (this.repoGate)
+                {
+                    this.rawConceptDescJsonById = MapModule.Add(id, this.toCanonicalRawJson(cdObj), this.rawConceptDescJsonById);
+                    this.persistPart2IfConfiguredUnsafe();
+                }
+            }
+            return FSharpResult<Unit, Tuple<int, string, string>>.NewOk(null);
+        }
+
         private FSharpResult<bool, Tuple<int, string, string>> deleteDescriptor(System.Collections.Generic.Dictionary<string, string> store, string id, FSharpOption<string> ifMatchOpt)
         {
             lock (this.repoGate)
@@ -322,6 +408,19 @@ namespace Melronor.Aas
                     return null;
                 }
                 return FSharpOption<Tuple<string, byte[]>>.Some(new Tuple<string, byte[]>(e.AasxSha256Opt.Value, e.AasxBytesOpt.Value));
+            }
+        }
+
+        /// <summary>The summary of a staging transaction (any status) as JSON.</summary>
+        public FSharpOption<JsonObject> TryGetStagingTransactionJson(string txId)
+        {
+            lock (this.repoGate)
+            {
+                if (txId == null || !this.txHistory.TryGetValue(txId, out var e))
+                {
+                    return null;
+                }
+                return FSharpOption<JsonObject>.Some(this.StagingEntryToJson(this.SummarizeEntryUnsafe(e)));
             }
         }
 

@@ -21,22 +21,5 @@ internal static partial class AasFunctions {
         }
         return null;
     }
-
-    /// <summary>
-    /// Appends to the overlaid submodel JSON every stored element whose idShort it does not carry,
-    /// so elements the document model cannot express survive the hot overlay.
-    /// </summary>
-    internal static void MergeSubmodelElements(JsonObject overlaid, JsonObject original, Unit unitVar) {
-        if (original["submodelElements"] is not JsonArray origElems) return;
-        if (overlaid["submodelElements"] is not JsonArray target) {
-            target = new JsonArray();
-            overlaid["submodelElements"] = target;
-        }
-        var present = new HashSet<string>(target.OfType<JsonObject>().Select(e => e["idShort"] is JsonValue v && v.TryGetValue(out string s) ? s : ""), StringComparer.Ordinal);
-        foreach (JsonObject e in origElems.OfType<JsonObject>()) {
-            string idShort = e["idShort"] is JsonValue v && v.TryGetValue(out string s) ? s : "";
-            if (!present.Contains(idShort)) target.Add(e.DeepClone());
-        }
-    }
 }
 }

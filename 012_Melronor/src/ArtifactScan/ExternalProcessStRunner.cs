@@ -24,6 +24,19 @@ public class ExternalProcessStRunner : IArtifactScanRunner, IDisposable {
     internal long scanIdx;
     internal bool disposed;
 
+    /// <summary>
+    /// Wraps a started runner process whose program has been loaded; initialState gives every
+    /// variable the process exchanges, with its declared type.
+    /// </summary>
+    internal ExternalProcessStRunner(string programName, Process proc, FSharpMap<string, ScalarValue> initialState) {
+        this.programName = programName;
+        this.proc = proc;
+        curState = initialState;
+        pendingInputs = MapModule.Empty<string, ScalarValue>();
+        scanIdx = 0L;
+        disposed = false;
+    }
+
     void IDisposable.Dispose() {
         if (disposed) return;
         disposed = true;

@@ -13,6 +13,8 @@ namespace Melronor.Runtime
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
       public Session @this;
 
+      internal WorkToJson(Session @this) { this.@this = @this; }
+
       /// <summary>
       /// Serialises one work with its kernel state. The indexer throws if the kernel has no entry
       /// for w.Id.

@@ -14,6 +14,8 @@ namespace Melronor.Runtime
       [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
       public Session @this;
 
+      internal WorkCallsToJson(Session @this) { this.@this = @this; }
+
       /// <summary>
       /// Produces one JSON node for each call binding of the owner.
       /// </summary>

@@ -15,6 +15,8 @@ namespace Melronor.Runtime
 
       public IrWork owner;
 
+      internal CallSpecToJson(Session @this, IrWork owner) { this.@this = @this; this.owner = owner; }
+
       /// <summary>
       /// Serialises one call of owner. An index past the end of the kernel arrays reads as 0, which
       /// shows as Unissued with target exec id 0.

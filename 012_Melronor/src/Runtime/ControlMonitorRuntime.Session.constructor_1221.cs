@@ -16,6 +16,8 @@ namespace Melronor.Runtime
 
       public global::Microsoft.FSharp.Collections.FSharpMap<string, ScalarValue> env;
 
+      internal BindingToJson(Session @this, global::Microsoft.FSharp.Collections.FSharpMap<string, ScalarValue> env) { this.@this = @this; this.env = env; }
+
       /// <summary>
       /// Serialises one input binding. A name missing from env is shown as unmeasured, so available
       /// is false and value is null.

@@ -40,6 +40,12 @@ namespace Melronor.Runtime
     }
 
     /// <summary>
+    /// A JSON array of the nodes in sequence order.
+    /// </summary>
+    internal static global::System.Text.Json.Nodes.JsonArray array(global::System.Collections.Generic.IEnumerable<JsonNode> items) =>
+      new global::System.Text.Json.Nodes.JsonArray(global::System.Linq.Enumerable.ToArray(items));
+
+    /// <summary>
     /// Builds a JSON object from name and value pairs in list order. A repeated name overwrites the
     /// earlier value, so the last pair wins. A null value becomes a JSON null.
     /// </summary>

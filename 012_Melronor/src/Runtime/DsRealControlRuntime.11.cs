@@ -440,7 +440,7 @@ namespace Melronor.Runtime
                 }
                 bool estop = estopOn;
                 var anyOpt = this.hmiAnyFaultSlotOpt;
-                FSharpFunc<int, bool> rdAny = new AnyFaultSlotActiveReader(this.engine);
+                FSharpFunc<int, bool> rdAny = new EstopSlotActiveReader(this.engine);
                 bool anyHmiOn;
                 if (anyOpt != null)
                 {

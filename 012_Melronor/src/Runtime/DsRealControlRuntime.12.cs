@@ -154,7 +154,7 @@ namespace Melronor.Runtime
                             return FSharpResult<FSharpFunc<Unit, Tuple<int, FSharpOption<string>>>, Tuple<string, string>>.NewOk(new FloatWriteClosure(this, hmiWritableParamBinding, slot, new FSharpRef<float>(floatValue)));
                         }
                         func = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("Invalid float value '%s' for parameter '%s'."));
-                        errorValue = Tuple.Create<string, string>("HILS_HMI_COMMAND_UNSUPPORTED", FSharpFunc<string, string>.InvokeFast<string>(new InvalidFloatMessageFormatter(func), text, candidate));
+                        errorValue = Tuple.Create<string, string>("HILS_HMI_COMMAND_UNSUPPORTED", FSharpFunc<string, string>.InvokeFast<string>(new StringPairFunc(func), text, candidate));
                         return FSharpResult<FSharpFunc<Unit, Tuple<int, FSharpOption<string>>>, Tuple<string, string>>.NewError(errorValue);
                     }
                     FSharpOption<int> intMatch = intSlot;
@@ -168,7 +168,7 @@ namespace Melronor.Runtime
                         return FSharpResult<FSharpFunc<Unit, Tuple<int, FSharpOption<string>>>, Tuple<string, string>>.NewOk(new IntWriteAction(this, hmiWritableParamBinding, slot, new FSharpRef<int>(intValue)));
                     }
                     func = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("Invalid integer value '%s' for parameter '%s'."));
-                    errorValue = Tuple.Create<string, string>("HILS_HMI_COMMAND_UNSUPPORTED", FSharpFunc<string, string>.InvokeFast<string>(new InvalidIntMessageFormatter(func), text, candidate));
+                    errorValue = Tuple.Create<string, string>("HILS_HMI_COMMAND_UNSUPPORTED", FSharpFunc<string, string>.InvokeFast<string>(new StringPairFunc(func), text, candidate));
                     return FSharpResult<FSharpFunc<Unit, Tuple<int, FSharpOption<string>>>, Tuple<string, string>>.NewError(errorValue);
                 }
                 FSharpOption<int> boolMatch = boolSlot;
@@ -186,7 +186,7 @@ namespace Melronor.Runtime
                     return FSharpResult<FSharpFunc<Unit, Tuple<int, FSharpOption<string>>>, Tuple<string, string>>.NewOk(new BoolFalseWriteClosure(this, hmiWritableParamBinding, slot));
                 }
                 func = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("Invalid boolean value '%s' for parameter '%s'."));
-                errorValue = Tuple.Create<string, string>("HILS_HMI_COMMAND_UNSUPPORTED", FSharpFunc<string, string>.InvokeFast<string>(new ComposedStringPipe(func), text, candidate));
+                errorValue = Tuple.Create<string, string>("HILS_HMI_COMMAND_UNSUPPORTED", FSharpFunc<string, string>.InvokeFast<string>(new StringPairFunc(func), text, candidate));
                 return FSharpResult<FSharpFunc<Unit, Tuple<int, FSharpOption<string>>>, Tuple<string, string>>.NewError(errorValue);
             }
 

@@ -31,7 +31,7 @@ namespace Melronor.Runtime
       }
       public override global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, string>> Invoke(string arg10) {
         global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, string>> clo2 = this.Inner.Invoke(arg10);
-        return new global::Melronor.Runtime.DsRealControlRuntime.StringCurriedThree(clo2);
+        return new global::Melronor.Runtime.DsRealControlRuntime.StringPairFunc(clo2);
       }
     }
 

@@ -27,3 +27,14 @@ public static partial class MilsEngine
         return PlantFeatures.ComparisonHelpers.FieldCompare(comp, @this.IncomingTransferSourcesByTargetValue, obj.IncomingTransferSourcesByTargetValue);
     }
 }
+
+public static partial class MilsEngine
+{
+    /// <summary>
+    /// The scan state as it stands mid-pass: next0 with the works, token fields, exit count and
+    /// next token id taken from the pass's current cells.
+    /// </summary>
+    internal static ScanState SnapshotScanState(ScanState next0, FSharpRef<Microsoft.FSharp.Collections.FSharpMap<string, WorkRuntimeState>> nextWorks, FSharpRef<Microsoft.FSharp.Collections.FSharpMap<string, Melronor.Ir.ScalarValue>> nextTokenFields, FSharpRef<int> nextExitCount, FSharpRef<int> nextTokenId, Unit unitVar) =>
+        new ScanState(next0.scanIndex, next0.eligClock, next0.timeMs, nextExitCount.contents, nextTokenId.contents, nextWorks.contents, next0.edgeConsumed, next0.mergedSubRoots, next0.batchSubRoots, next0.traceDroppedRoots, next0.traceExitedRoots, next0.traceScrappedRoots,
+            nextTokenFields.contents, next0.workTokenFields, next0.workTokenOwned, next0.workWriteMask, next0.forkWrites, next0.heteroViolations, next0.originBootStage);
+}

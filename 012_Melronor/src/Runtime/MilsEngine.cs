@@ -57,10 +57,21 @@ public static partial class MilsEngine
     }
 
     /// <summary>
+    /// Records the answer to one feed submission: the receipt is appended to the feed state's
+    /// receipts, which stay in submission order.
+    /// </summary>
+    internal static void AddFeedReceipt(FSharpRef<MilsFeedState> feed, int scan, MilsFeedApi api, string origin, string status, string reason, int round)
+    {
+        MilsFeedState current = feed.contents;
+        MilsFeedReceipt receipt = new MilsFeedReceipt(scan, api.apiName, origin, status, reason, round);
+        feed.contents = new MilsFeedState(current.InFlightMap, current.QueuedMap, current.WaitingMap, current.RoundList, ListModule.Append(current.ReceiptList, FSharpList<MilsFeedReceipt>.Cons(receipt, FSharpList<MilsFeedReceipt>.Empty)), current.CausalRoundMap, current.CompletedSelfLoopSet, current.SeenSelfRestartSet);
+    }
+
+    /// <summary>
     /// Builds run options that set only the scan limit and sampling interval; the other options are
     /// left as null or zero.
     /// </summary>
-    internal static MilsRunOptions legacy(int maxScans, FSharpOption<int> sampleEveryScans) => new MilsRunOptions((FSharpOption<FSharpSet<string>>)null, (FSharpOption<FSharpFunc<ScanState, FSharpOption<bool>>>)null, 0, maxScans, sampleEveryScans, 0, SampleModeKind.Instance);
+    internal static MilsRunOptions legacy(int maxScans, FSharpOption<int> sampleEveryScans) => new MilsRunOptions(null, null, 0, maxScans, sampleEveryScans, 0, FSharpFunc<MilsCheckpoint, Unit>.FromConverter(_ => null));
 
     /// <summary>
     /// Depth-first walk over the scoped edges: a node popped from pending is marked seen, and its

@@ -111,12 +111,12 @@ namespace Melronor.Runtime
     }
 
     /// <summary>
-    /// Maps each source endpoint to an int via snap and keeps only what PositiveRootFilter passes.
+    /// Maps each source endpoint to an int via snap and keeps only positive root ids.
     /// Duplicates are removed and the result is ascending, so callers get a stable order.
     /// </summary>
     internal static FSharpList<int> CollectSortedRootIds(FSharpMap<string, WorkRuntimeState> snap, FSharpList<EndpointItem> sources)
     {
-      return ListModule.Sort<int>(ListModule.Distinct<int>(ListModule.Filter<int>(PositiveRootFilter.Instance, ListModule.Map<EndpointItem, int>(new EndpointCountProjector(snap), sources))));
+      return ListModule.Sort<int>(ListModule.Distinct<int>(ListModule.Filter<int>(RootPositivityCheck.Default, ListModule.Map<EndpointItem, int>(new EndpointTokenProjection(snap), sources))));
     }
 
     /// <summary>

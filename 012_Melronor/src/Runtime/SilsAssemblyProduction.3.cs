@@ -63,8 +63,8 @@ public static partial class SilsAssemblyProduction {
     demand(observedBoundary, "Prepare requires the next observed assembly boundary");
     var index = buildTopology(policy, ir, plants);
     var emittedWork = ListModule.Append(
-      ListModule.Map(ComponentRootIdSelector.Instance, policy.Components),
-      ListModule.Map(ProductRootIdSelector.Instance, policy.Assemblies)
+      ListModule.Map(ComponentBindingRootIdSelector.Instance, policy.Components),
+      ListModule.Map(ProductBindingRootIdSelector.Instance, policy.Assemblies)
     );
     var expectedWork = new FSharpSet<int>(emittedWork);
     // Every logical root the kernel reports must belong to a component or assembly in the policy.
@@ -157,7 +157,7 @@ public static partial class SilsAssemblyProduction {
           var member = pairOrder.HeadOrDefault;
           var item = value.contents.assemblies[member.Id];
           if (item.Phase.Equals(SilsAssemblyPhase.AssemblyAwaitingMarriage)) {
-            var location = value.contents.lastPhysical[member.Id].Location;
+            var location = value.contents.lastPhysical[member.Id].ConveyorId;
             var reason =
               Equals(location, FSharpOption<string>.Some(member.EntryConveyorId))
               && item.MarriageEyeSeenAtScan is not null
@@ -191,7 +191,7 @@ public static partial class SilsAssemblyProduction {
           consumedPairs = consumedPairs.Add(conveyor);
           var components = ListModule.Sort(
             ListModule.Map(
-              ComponentIdSelector2.Instance,
+              ComponentIdSelector3.Instance,
               available
             )
           );

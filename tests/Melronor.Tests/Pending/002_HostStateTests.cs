@@ -1,4 +1,5 @@
-// 002-state: wiki page rendering and the static-validation error reply.
+// 002-state: wiki page rendering, the static-validation error reply, verification evidence,
+// run inputs and the production API.
 using System.Linq;
 using Melronor.Core;
 using Melronor.Host;
@@ -106,6 +107,63 @@ namespace Melronor.Tests
             Assert.Single(one);
             Assert.Equal("ds2/v1", one[0]["languageVersion"].GetValue<string>());
             Assert.Equal("project B { }", one[0]["source"].GetValue<string>());
+        }
+
+        private const string CycleSource = "ds2 v2;\nproject CycleCountSelfTest {\n  active Ctrl;\n  system Ctrl {\n    flow Main {\n      work A { duration 10ms; }\n      work B { duration 10ms; }\n      work C { duration 10ms; }\n      A => B =|> C;\n    }\n    api Run { command Main.A; observe Main.C; }\n  }\n}\n";
+
+        [Fact]
+        public void VerifyRunCountsEachStimulatedCycleInTheTraceSummary()
+        {
+            var args = System.Text.Json.Nodes.JsonNode.Parse("{\"scans\":30,\"initialTokens\":{\"A\":0,\"B\":0,\"C\":0},\"externalStimulus\":{\"0\":[\"A\"],\"10\":[\"A\"],\"20\":[\"A\"]}}").AsObject();
+            args["source"] = CycleSource;
+            var resp = NewState().DispatchOperationWithContext("melronor.verify.run", Microsoft.FSharp.Core.FSharpOption<System.Text.Json.Nodes.JsonObject>.Some(args), "t-verify", false, false);
+            Assert.Equal("OK", resp["status"].GetValue<string>());
+            Assert.Equal(3, resp["result"]["traceSummary"]["workGoingEntries"]["A"].GetValue<int>());
+            Assert.Equal(3, resp["result"]["traceSummary"]["workFinishEntries"]["C"].GetValue<int>());
+        }
+
+        [Fact]
+        public void ExternalStimulusNamingNoWorkOrNoScanIsRefused()
+        {
+            var ir = Melronor.Ir.IrLowering.lowerSdfToIr(CoreEngine.parseAndAnalyzeDs2(CycleSource).Item1, 10);
+            var unknown = HostStateModule.resolveExternalStimulus(ir, Microsoft.FSharp.Core.FSharpOption<System.Text.Json.Nodes.JsonObject>.Some(System.Text.Json.Nodes.JsonNode.Parse("{\"externalStimulus\":{\"0\":[\"Nope\"]}}").AsObject()));
+            Assert.True(unknown.IsError);
+            var badScan = HostStateModule.resolveExternalStimulus(ir, Microsoft.FSharp.Core.FSharpOption<System.Text.Json.Nodes.JsonObject>.Some(System.Text.Json.Nodes.JsonNode.Parse("{\"externalStimulus\":{\"x\":[\"A\"]}}").AsObject()));
+            Assert.True(badScan.IsError);
+            var ok = HostStateModule.resolveExternalStimulus(ir, Microsoft.FSharp.Core.FSharpOption<System.Text.Json.Nodes.JsonObject>.Some(System.Text.Json.Nodes.JsonNode.Parse("{\"externalStimulus\":{\"5\":[\"A\"]}}").AsObject()));
+            Assert.True(ok.ResultValue.Item1[5].Contains("A"));
+        }
+
+        private static Microsoft.FSharp.Core.FSharpOption<System.Text.Json.Nodes.JsonObject> ProductionArgs(string extraJson)
+        {
+            var o = System.Text.Json.Nodes.JsonNode.Parse(extraJson).AsObject();
+            o["source"] = CycleSource;
+            return Microsoft.FSharp.Core.FSharpOption<System.Text.Json.Nodes.JsonObject>.Some(o);
+        }
+
+        [Fact]
+        public void ProductionEvaluateRunsTheModelWithoutCommittingToTheLedger()
+        {
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "melronor-ledger-" + System.Guid.NewGuid().ToString("N"));
+            var ledger = new HostProduction.ProductionLedgerStore(dir);
+            var r = HostProduction.executeOperation(ledger, null, dir, false, ProductionArgs("{\"executionMode\":\"MILS_MODEL\",\"maxScans\":40,\"externalStimulus\":{\"0\":[\"A\"]}}"), "evaluate");
+            Assert.True(r.IsOk);
+            Assert.Equal("MILS_MODEL", r.ResultValue["evaluationEngine"].GetValue<string>());
+            Assert.False(r.ResultValue["ledgerCommitted"].GetValue<bool>());
+            Assert.Equal(0, ledger.BuildStatusJson(null, null, null, null).ResultValue["calculationRevision"].GetValue<int>());
+        }
+
+        [Fact]
+        public void ProductionLedgerChangesNeedTheOwnerAndLiveModesAreRefused()
+        {
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "melronor-ledger-" + System.Guid.NewGuid().ToString("N"));
+            var ledger = new HostProduction.ProductionLedgerStore(dir);
+            var notOwner = HostProduction.executeOperation(ledger, null, dir, false, ProductionArgs("{}"), "ingest");
+            Assert.Equal(401, notOwner.ErrorValue.Item1);
+            var live = HostProduction.executeOperation(ledger, null, dir, false, ProductionArgs("{\"executionMode\":\"HILS\"}"), "evaluate");
+            Assert.Equal("EXECUTION_MODE_BACKEND_UNSUPPORTED", live.ErrorValue.Item2);
+            var noAction = HostProduction.executeOperation(ledger, null, dir, true, ProductionArgs("{}"), "manage");
+            Assert.Equal(400, noAction.ErrorValue.Item1);
         }
 
         [Fact]

@@ -164,5 +164,75 @@ namespace Melronor.Tests
             var result = HostLibrary.LazyBundleFactory.Invoke(WriteLibrary(true)).Value;
             Assert.True(result.IsError);
         }
+            // Scene from a drawing: DXF header units, inserts as stations about the layout centre, FLOW lines as links.
+        [Fact]
+        public void DxfInsertsBecomeStationsInMetresAndFlowLinesLinkThem()
+        {
+            string dxf = string.Join("\n", new[] {
+                "0", "SECTION", "2", "HEADER", "9", "$INSUNITS", "70", "4", "0", "ENDSEC",
+                "0", "SECTION", "2", "ENTITIES",
+                "0", "INSERT", "2", "PRESS", "8", "EQUIP", "10", "1000", "20", "0",
+                "0", "INSERT", "2", "ROBOT", "8", "EQUIP", "10", "3000", "20", "0",
+                "0", "LINE", "8", "FLOW", "10", "1000", "20", "0", "11", "3000", "21", "0",
+                "0", "ENDSEC", "0", "EOF" });
+            var parsed = HostSceneFromMedia.parseDxfDocument(dxf, "auto");
+            Assert.Equal("INSUNITS=4(mm)", parsed.Item1);
+            var stations = parsed.Item2;
+            Assert.Equal(2, stations.Length);
+            Assert.Equal("PRESS", stations.Head.Item1);
+            Assert.Equal(-1.0, stations.Head.Item4, 6);
+            Assert.Equal(1.0, stations.Tail.Head.Item4, 6);
+            Assert.Equal(System.Tuple.Create(0, 1), parsed.Item4.Head);
+        }
+
+        [Fact]
+        public void DrawingOfUnknownFormatIsRefused()
+        {
+            var p = new JsonObject { ["drawingText"] = "hello, not a drawing" };
+            var res = HostSceneFromMedia.executeMcpOperation("melronor.scene.from_drawing", false, null, Microsoft.FSharp.Core.FSharpOption<JsonObject>.Some(p));
+            Assert.True(res.IsError);
+            Assert.Equal("SCENE-E415_UNSUPPORTED_DRAWING", res.ErrorValue.Item1);
+        }
+
+        // Camera relay: fragmented MP4 boxes and the target guard.
+        [Fact]
+        public void Fmp4InitCarriesTheCodecAndTheFragmentPointsAtItsSample()
+        {
+            var init = HostRtspRelay.buildFmp4InitSegment(new byte[] { 0x67, 0x42, 0xE0, 0x1F, 0x95 }, new byte[] { 0x68, 0xCE, 0x38, 0x80 }, 640, 480);
+            Assert.Equal("avc1.42E01F", init.Item2);
+            Assert.Equal("ftyp", System.Text.Encoding.ASCII.GetString(init.Item1, 4, 4));
+            Assert.Contains("moov", System.Text.Encoding.ASCII.GetString(init.Item1));
+            var sample = new byte[] { 0, 0, 0, 2, 0x65, 0x88 };
+            var seg = HostRtspRelay.buildFmp4MediaSegment(1, 0, 3000, true, sample);
+            int moofLen = System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(seg.AsSpan(0, 4));
+            int trun = System.Text.Encoding.ASCII.GetString(seg).IndexOf("trun");
+            int dataOffset = System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(seg.AsSpan(trun + 12, 4));
+            Assert.Equal(moofLen + 8, dataOffset);
+            Assert.Equal(sample, seg.AsSpan(dataOffset).ToArray());
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task RelayRefusesALoopbackCamera()
+        {
+            var ctx = new Microsoft.AspNetCore.Http.DefaultHttpContext();
+            ctx.Request.Method = "POST";
+            ctx.Request.Body = new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes("{\"url\":\"rtsp://127.0.0.1:554/stream\"}"));
+            var body = new System.IO.MemoryStream();
+            ctx.Response.Body = body;
+            await HostRtspRelay.handleRtspStream(true, ctx);
+            Assert.Equal(403, ctx.Response.StatusCode);
+            Assert.Contains("RELAY-E403_TARGET", System.Text.Encoding.UTF8.GetString(body.ToArray()));
+        }
+
+        [Fact]
+        public void HmiWriteValuesMustHaveTheDeclaredType()
+        {
+            var boolKind = Microsoft.FSharp.Core.FSharpOption<Melronor.Ir.ScalarKind>.Some(Melronor.Ir.ScalarKind.BooleanKind);
+            var intKind = Microsoft.FSharp.Core.FSharpOption<Melronor.Ir.ScalarKind>.Some(Melronor.Ir.ScalarKind.IntegerKind);
+            Assert.Null(HostHmi.typedScalar(boolKind, JsonValue.Create(1)));
+            Assert.Null(HostHmi.typedScalar(intKind, JsonValue.Create(1.5)));
+            Assert.True(HostHmi.typedScalar(intKind, JsonValue.Create(7)).Value.IsIntegerValue);
+            Assert.Null(HostHmi.typedScalar(null, JsonValue.Create(true)));
+        }
     }
 }

@@ -52,6 +52,27 @@ namespace Melronor.Tests
         }
 
         [Fact]
+        public void ProductionLedger_IngestPersistsAndStatusRefusesCursorsNotReached()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "melronor-ledger-" + Guid.NewGuid().ToString("N"));
+            var ledger = new HostProduction.ProductionLedgerStore(dir);
+            var args = JsonNode.Parse("{\"executionMode\":\"MILS_MODEL\",\"maxScans\":40,\"externalStimulus\":{\"0\":[\"A\"]}}").AsObject();
+            args["source"] = "ds2 v2;\nproject P {\n  active Ctrl;\n  system Ctrl {\n    flow Main {\n      work A { duration 10ms; }\n      work B { duration 10ms; }\n      A => B;\n    }\n  }\n}\n";
+            var ingested = HostProduction.executeOperation(ledger, null, dir, true, Microsoft.FSharp.Core.FSharpOption<JsonObject>.Some(args), "ingest");
+            Assert.True(ingested.IsOk);
+            int frames = ingested.ResultValue["ingestedFrames"].GetValue<int>();
+            Assert.True(frames > 0);
+            Assert.True(File.Exists(Path.Combine(dir, "production_summary.json")));
+            var status = ledger.BuildStatusJson(null, null, null, null).ResultValue;
+            Assert.Equal(frames, status["latestCursor"].GetValue<long>());
+            var ahead = ledger.BuildStatusJson(null, null, null, Microsoft.FSharp.Core.FSharpOption<Microsoft.FSharp.Core.FSharpOption<long>>.Some(Microsoft.FSharp.Core.FSharpOption<long>.Some(frames + 1)));
+            Assert.Equal(416, ahead.ErrorValue.Item1);
+            Assert.StartsWith("record,id,kind,unit", ledger.ExportCsv());
+            var reopened = new HostProduction.ProductionLedgerStore(dir);
+            Assert.Equal("P", reopened.BuildStatusJson(null, null, null, null).ResultValue["projectName"].GetValue<string>());
+        }
+
+        [Fact]
         public void PublicLink_UnknownIsNotFound_RevokedIsGone()
         {
             var state = NewState(out _);

@@ -51,6 +51,25 @@ namespace Melronor.Tests
             Assert.Equal(2, code);
         }
 
+        // --self-test goes to the host's self-test: a root without the documentation fails it (exit 1).
+        [Fact]
+        public void Self_test_switch_runs_the_host_self_test()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "melronor-start-selftest-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(root);
+            string old = Environment.GetEnvironmentVariable("MELRONOR_ROOT");
+            try
+            {
+                Environment.SetEnvironmentVariable("MELRONOR_ROOT", root);
+                var (code, _) = Run(new[] { "--self-test" }, "");
+                Assert.Equal(1, code);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("MELRONOR_ROOT", old);
+            }
+        }
+
         [Fact]
         public void Authoring_loop_answers_a_simulate_request()
         {

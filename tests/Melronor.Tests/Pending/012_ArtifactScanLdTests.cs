@@ -148,6 +148,40 @@ namespace Melronor.Tests
             Assert.StartsWith("ARTIFACT_SCAN_INPUT_NOT_WRITABLE", ex.Message);
         }
 
+        // A multi-instance call: FB_T copies its input IN to its output Q; the program calls
+        // instance I1 with IN from IO_I_A and Q to OUT.
+        const string TiaLadCall =
+            "<Document><SW.Blocks.FB ID=\"0\"><AttributeList><Interface><Sections><Section Name=\"Input\"><Member Name=\"IN\" Datatype=\"Bool\"><StartValue>FALSE</StartValue></Member></Section>" +
+            "<Section Name=\"Output\"><Member Name=\"Q\" Datatype=\"Bool\"><StartValue>FALSE</StartValue></Member></Section><Section Name=\"Static\"/></Sections></Interface>" +
+            "<Name>FB_T</Name></AttributeList><ObjectList><SW.Blocks.CompileUnit ID=\"1\"><AttributeList><NetworkSource><FlgNet><Parts>" +
+            "<Access Scope=\"LocalVariable\" UId=\"21\"><Symbol><Component Name=\"IN\"/></Symbol></Access>" +
+            "<Access Scope=\"LocalVariable\" UId=\"22\"><Symbol><Component Name=\"Q\"/></Symbol></Access>" +
+            "<Part Name=\"Contact\" UId=\"23\"/><Part Name=\"Coil\" UId=\"24\"/></Parts><Wires>" +
+            "<Wire UId=\"25\"><Powerrail/><NameCon UId=\"23\" Name=\"in\"/></Wire>" +
+            "<Wire UId=\"26\"><IdentCon UId=\"21\"/><NameCon UId=\"23\" Name=\"operand\"/></Wire>" +
+            "<Wire UId=\"27\"><NameCon UId=\"23\" Name=\"out\"/><NameCon UId=\"24\" Name=\"in\"/></Wire>" +
+            "<Wire UId=\"28\"><IdentCon UId=\"22\"/><NameCon UId=\"24\" Name=\"operand\"/></Wire>" +
+            "</Wires></FlgNet></NetworkSource></AttributeList></SW.Blocks.CompileUnit></ObjectList></SW.Blocks.FB>" +
+            "<SW.Blocks.FB ID=\"2\"><AttributeList><Interface><Sections><Section Name=\"Static\"><Member Name=\"I1\" Datatype=\"&quot;FB_T&quot;\"/></Section></Sections></Interface>" +
+            "<Name>FB_MELRONOR_MAIN</Name></AttributeList><ObjectList><SW.Blocks.CompileUnit ID=\"3\"><AttributeList><NetworkSource><FlgNet><Parts>" +
+            "<Access Scope=\"GlobalVariable\" UId=\"21\"><Symbol><Component Name=\"IO_I_A\"/></Symbol></Access>" +
+            "<Access Scope=\"GlobalVariable\" UId=\"22\"><Symbol><Component Name=\"DB_DS2_STATE\"/><Component Name=\"OUT\"/></Symbol></Access>" +
+            "<Call UId=\"23\"><CallInfo Name=\"FB_T\" BlockType=\"FB\"><Instance Scope=\"LocalVariable\" UId=\"24\"><Component Name=\"I1\"/></Instance></CallInfo></Call>" +
+            "</Parts><Wires>" +
+            "<Wire UId=\"25\"><Powerrail/><NameCon UId=\"23\" Name=\"en\"/></Wire>" +
+            "<Wire UId=\"26\"><IdentCon UId=\"21\"/><NameCon UId=\"23\" Name=\"IN\"/></Wire>" +
+            "<Wire UId=\"27\"><NameCon UId=\"23\" Name=\"Q\"/><IdentCon UId=\"22\"/></Wire>" +
+            "</Wires></FlgNet></NetworkSource></AttributeList></SW.Blocks.CompileUnit></ObjectList></SW.Blocks.FB></Document>";
+
+        [Fact]
+        public void TiaMultiInstanceCallPassesInputsAndOutputs()
+        {
+            IArtifactScanRunner r = ArtifactScanVendor.createTiaFlgNet(TiaLadCall, TiaDb, TiaTags);
+            Assert.Equal("FB_MELRONOR_MAIN", r.ProgramName);
+            Assert.Equal(ScalarValue.NewBooleanValue(true), Scan(r, Bools(("IO_I_A", true)))["OUT"]);
+            Assert.Equal(ScalarValue.NewBooleanValue(false), Scan(r, Bools(("IO_I_A", false)))["OUT"]);
+        }
+
         const string L5x =
             "<RSLogix5000Content><Controller Name=\"C\"><AddOnInstructionDefinitions/><Tags>" +
             "<Tag Name=\"IO_IN_A\" DataType=\"BOOL\"/><Tag Name=\"IO_IN_B\" DataType=\"BOOL\"/><Tag Name=\"OUT\" DataType=\"BOOL\"/>" +

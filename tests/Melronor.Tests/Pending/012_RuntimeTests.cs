@@ -220,5 +220,79 @@ namespace Melronor.Tests
             Assert.Equal("INPUT_EVALUATION_ERROR", seen[1].ReasonText);
             Assert.Null(seen[1].ResultFlag);
         }
+        // --- The plant transport kernel the SILS device step runs (PlantTransportRuntime.step):
+        // cylinder motion and its sensor edges, conveyor chains, photoeyes and closed gates. (012 runtime helper)
+        static PlantProgram PlantWithPeriod(long periodNs) =>
+            new PlantProgram("s", "c", "m", "i", periodNs, FSharpList<PlantPort>.Empty, FSharpList<PlantAxis>.Empty, FSharpList<PlantCoupling>.Empty,
+                FSharpList<string>.Empty, FSharpList<PlantWindowSensor>.Empty, null, 64, "{}", "{}", "", "", "");
+
+        static PlantPort BoolIn(string id) => new PlantPort(id, PlantPortDirection.ActuatorInput, PlantPortType.PlantBoolType, PlantUnit.Unitless, "ch." + id, "Sys", null);
+
+        static System.Collections.Generic.List<PlantFeatureEvent> Advance(bool extend, bool air, double from, out PlantPneumaticState next)
+        {
+            var ports = ListModule.OfArray(new[] { BoolIn("ext"), BoolIn("ret"), BoolIn("air") });
+            var pmap = MapModule.OfSeq(System.Linq.Enumerable.Select(ports, p => Tuple.Create(p.Id, p)));
+            var roles = MapModule.OfArray(new[] { Tuple.Create("extend", "ext"), Tuple.Create("retract", "ret"), Tuple.Create("airSupply", "air") });
+            var cyl = new PlantPneumatic("C1", "C1.joint", new PlantSolverRef("PNEUMATIC_VALVE_STROKE", "1"), "5_2_BISTABLE", 0.05, 0.0, 1.0, 1.0, 0L, roles, 0.005);
+            var image = new PlantOutputImage("r", "h", 0L, MapModule.OfArray(new[] {
+                Tuple.Create("ch.ext", PlantValue.NewPlantBool(extend)), Tuple.Create("ch.ret", PlantValue.NewPlantBool(!extend)), Tuple.Create("ch.air", PlantValue.NewPlantBool(air)) }));
+            var old = new PlantPneumaticState(from, 0.0, extend ? 1 : -1, extend ? 1 : -1, 0L, true, null);
+            var events = new System.Collections.Generic.List<PlantFeatureEvent>();
+            next = PlantTransportRuntime.advancePneumatic(PlantWithPeriod(100_000_000L), pmap, image, cyl, old, FSharpList<PlantDisturbance>.Empty, events);
+            return events;
+        }
+
+        [Fact]
+        public void CylinderStopsAtTheStrokeAndTimesItsSensorEdgesOnTheRealPath()
+        {
+            var events = Advance(true, true, 0.0, out var next);
+            Assert.Equal(0.05, next.Position, 9);
+            Assert.Equal(0.0, next.Velocity);
+            // 1 m/s: the retracted window (0.005) is left at 5 ms, the extended one (0.045) entered at 45 ms,
+            // although the 100 ms period runs on after the end stop.
+            Assert.Contains(events, e => e.Kind == "SENSOR_WINDOW_EXIT" && e.SubjectId == "C1.retracted" && e.OffsetNs == 5_000_000L);
+            Assert.Contains(events, e => e.Kind == "SENSOR_WINDOW_ENTER" && e.SubjectId == "C1.extended" && e.OffsetNs == 45_000_000L);
+        }
+
+        [Fact]
+        public void CylinderWithoutAirHoldsAndReportsPressureLoss()
+        {
+            var events = Advance(true, false, 0.02, out var next);
+            Assert.Equal(0.02, next.Position);
+            Assert.Contains(events, e => e.Kind == "PNEUMATIC_PRESSURE_LOST");
+        }
+
+        static PlantConveyor Belt(string id, double length, string next, params PlantPhotoeye[] eyes) =>
+            new PlantConveyor(id, id + ".axis", new PlantSolverRef("COULOMB_BELT", "1"), length, next == null ? null : Microsoft.FSharp.Core.FSharpOption<string>.Some(next),
+                id + ".gate", id + ".count", id + ".blocked", 0.5, 1_000_000L, FSharpList<PlantInitialProduct>.Empty, ListModule.OfArray(eyes));
+
+        [Fact]
+        public void ChainedBeltsShareOneChainAndPhotoeyesSeeTheBodyBetweenHeadAndTail()
+        {
+            var belts = ListModule.OfArray(new[] { Belt("A", 2.0, "B"), Belt("B", 3.0, null, new PlantPhotoeye("B.eye1", 0.4, "p1"), new PlantPhotoeye("B.eye2", 0.7, "p2")) });
+            var origins = PlantTransportRuntime.topology(belts).Item2;
+            Assert.Equal(Tuple.Create("A", 2.0), origins["B"]);
+            var body = new PlantProductState("P1", Microsoft.FSharp.Core.FSharpOption<string>.Some("B"), 0.5, 0.0, 0.2, 1.0);
+            var eyes = PlantTransportRuntime.eyes(belts, origins, MapModule.OfArray(new[] { Tuple.Create("P1", body) }));
+            Assert.True(eyes["B.eye1"]);
+            Assert.False(eyes["B.eye2"]);
+        }
+
+        [Fact]
+        public void ClosedGateHoldsTheBodyAndTheOneBehindStopsAtItsTail()
+        {
+            var front = new PlantTransportRuntime.Body(new PlantProductState("F", Microsoft.FSharp.Core.FSharpOption<string>.Some("A"), 1.95, 0.3, 0.2, 1.0), "A", 1.95, 2.05, 0.3);
+            var back = new PlantTransportRuntime.Body(new PlantProductState("K", Microsoft.FSharp.Core.FSharpOption<string>.Some("A"), 1.70, 0.3, 0.2, 1.0), "A", 1.70, 1.85, 0.3);
+            var gate = new PlantTransportRuntime.Barrier("A", 2.0, "A");
+            var contacts = new System.Collections.Generic.List<PlantContactState>();
+            var solved = PlantTransportRuntime.solveContacts(ListModule.OfArray(new[] { back, front }), ListModule.OfArray(new[] { gate }), contacts, new System.Collections.Generic.List<PlantFeatureEvent>(), 1_000_000L);
+            var f = System.Linq.Enumerable.Single(solved, b => b.productState.Id == "F");
+            var k = System.Linq.Enumerable.Single(solved, b => b.productState.Id == "K");
+            Assert.Equal(2.0, f.candidatePosition, 9);
+            Assert.Equal(0.0, f.speedValue);
+            Assert.Equal(1.80, k.candidatePosition, 9);
+            Assert.Contains(contacts, c => c.ProductId == "F" && c.OtherId == "A");
+            Assert.Contains(contacts, c => c.ProductId == "K" && c.OtherId == "F");
+        }
     }
 }

@@ -101,6 +101,15 @@ namespace Melronor.PlcReverse.Adapter
             return SeqModule.ToList(result);
         }
 
+        /// <summary>Rungs of every program unit by unit name; units that give no rung are left out.</summary>
+        public static FSharpMap<string, FSharpList<Rung>> convertAll(FSharpList<ProgramUnitDef> pous)
+        {
+            var pairs = new List<Tuple<string, FSharpList<Rung>>>();
+            foreach (ProgramUnitDef pou in pous)
+                pairs.Add(Tuple.Create(pou.name, foldRungInsts(pou.instructions)));
+            return MapModule.OfSeq(pairs.Where(NonEmptyRungFilter.Instance.Invoke));
+        }
+
         [Serializable]
         internal sealed class NonEmptyRungFilter : FSharpFunc<Tuple<string, FSharpList<Rung>>, bool>
         {

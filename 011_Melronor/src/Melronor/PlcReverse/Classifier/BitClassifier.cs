@@ -403,7 +403,7 @@ public static partial class BitClassifier
     }
     if (VendorRules.isOmronCioK(vk, bit))
     {
-      return ClassifyOmronCioCards(vendor, coilHs, condHs, bit, vk, null);
+      return ClassifyOmronCio(vendor, coilHs, condHs, bit, vk, null);
     }
     if (VendorRules.isRawOutputK(vk, bit))
     {
@@ -797,7 +797,7 @@ public static partial class BitClassifier
     }
     if (VendorRules.isOmronCioK(vk, bit))
     {
-      return ClassifyOmronCioHybrid(vendor, coilHs, condHs, bit, vk, null);
+      return ClassifyOmronCio(vendor, coilHs, condHs, bit, vk, null);
     }
     if (VendorRules.isRawOutputK(vk, bit))
     {

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Text.RegularExpressions;
-using Melronor.Core.Domain;
 
 #pragma warning disable CS8618, CS0168, CS1591
 

@@ -8,7 +8,7 @@ namespace Melronor.PlcReverse.Classifier {
   /// <summary>
   /// Suffix dictionary and classifier for PLC tag names.
   /// </summary>
-  public static class SuffixDictionary {
+  public static partial class SuffixDictionary {
     [Serializable]
     public sealed class ApiKind : IEquatable<ApiKind>, IStructuralEquatable, IComparable<ApiKind>, IComparable, IStructuralComparable {
       internal readonly int _tag;

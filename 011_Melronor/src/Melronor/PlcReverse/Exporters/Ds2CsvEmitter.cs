@@ -1291,7 +1291,7 @@ namespace Melronor.PlcReverse.Exporters
                 // groups with no exclusive partner.
                 if (isAntonym || inAntonymList)
                 {
-                    string[] synonymApis = outGroup == null ? Array.Empty<string>() : ListModule.ToArray<string>(outGroup.Value.keywords);
+                    string[] synonymApis = outGroup == null ? Array.Empty<string>() : ListModule.ToArray<string>(outGroup.Value.aliases);
                     sensor = synonymApis.Length == 0 ? null : FindInTagBySynonyms(inTagsByApi, outTag.deviceAlias, synonymApis);
                     if (sensor != null)
                     {

@@ -57,4 +57,29 @@ public static class Grouping
 		}
 		return fSharpOption;
 	}
+
+	/// <summary>
+	/// Compiles the flow patterns in order; a blank or invalid pattern is skipped with a warning,
+	/// so one bad entry does not disable the others.
+	/// </summary>
+	public static Regex[] buildFlowPatternsWithWarnings(System.Collections.Generic.IEnumerable<string> patterns, System.Collections.Generic.List<string> warnings)
+	{
+		var list = new System.Collections.Generic.List<Regex>();
+		foreach (string p in patterns)
+		{
+			if (string.IsNullOrWhiteSpace(p))
+			{
+				continue;
+			}
+			try
+			{
+				list.Add(new Regex(p, RegexOptions.CultureInvariant));
+			}
+			catch (System.ArgumentException ex)
+			{
+				warnings.Add($"[Grouping] flow pattern '{p}' ignored: {ex.Message}");
+			}
+		}
+		return list.ToArray();
+	}
 }

@@ -306,7 +306,7 @@ namespace Melronor.PlcReverse.Ingestion
             List<IlInstruction> list = new List<IlInstruction>();
             if (!string.IsNullOrWhiteSpace(text))
             {
-                bgx(rungNum, text, list, null);
+                TokenizeRllText(rungNum, text, list, null);
             }
             return SeqModule.ToList(list);
         }
@@ -378,7 +378,7 @@ namespace Melronor.PlcReverse.Ingestion
             {
                 return FSharpResult<LsplcParseResult, string>.NewError(PrintfModule.PrintFormatToStringThen<string>(new PrintfFormat<string, Unit, string, string, long>("L5X 파일이 너무 큽니다 (%P() MB > 200 MB)", new object[1] { fileInfo.Length / 1048576L }, null)));
             }
-            return bhb(filePath, null);
+            return ParseL5xCore(filePath, null);
         }
     }
 }

@@ -877,7 +877,7 @@ GenericEqualityWithComparerIntrinsic(comp, blockLines, obj.blockLines);
             // to whole megabytes.
             if (length <= 104857600L)
             {
-                return bmq(path, null);
+                return ParseSourceFile(path, null);
             }
 
             return FSharpResult<LsplcParseResult, string>.NewError(
@@ -894,7 +894,7 @@ GenericEqualityWithComparerIntrinsic(comp, blockLines, obj.blockLines);
     {
         if (Directory.Exists(folder))
         {
-            return bmr(folder, null);
+            return ParseSourceFolder(folder, null);
         }
 
         return FSharpResult<LsplcParseResult, string>.NewError("폴더가 존재하지 않습니다: " + folder);

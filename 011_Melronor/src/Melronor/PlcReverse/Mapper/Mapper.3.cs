@@ -16,6 +16,9 @@ namespace Melronor.PlcReverse.Mapper
         /// Every caller gets the same shared instance.
         /// </summary>
         public static RungLogicIndex empty => Patterns.RungLogicStatics.EmptyIndex;
+
+        /// <summary>An index with no coil write site (the shared empty index or one built from no rungs).</summary>
+        public static bool isEmpty(RungLogicIndex idx) => object.ReferenceEquals(idx, null) || idx.writeSites.Count == 0;
     }
 
     // ========== 模块 2: Trie 前缀树加速 (PrefixTrie) ==========

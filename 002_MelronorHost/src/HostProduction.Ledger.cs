@@ -1,0 +1,642 @@
+// The production ledger's store, operations and routes (/api/production/*, the workbench
+// "productionManage" call) and the production scan run that no file held (002-state).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading;
+using System.Threading.Tasks;
+using Melronor.Aas;
+using Melronor.Core;
+using Melronor.Ir;
+using Melronor.Runtime;
+using Microsoft.AspNetCore.Http;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+using static Melronor.Runtime.ProductionManagement;
+
+namespace Melronor.Host
+{
+    public static partial class HostProduction
+    {
+        public partial class ProductionLedgerStore
+        {
+            /// <summary>
+            /// A ledger kept in ledgerDir; a summary written there before gives back its tracker
+            /// settings and project. The tracker's counts start anew: they are rebuilt by ingest.
+            /// </summary>
+            public ProductionLedgerStore(string ledgerDir)
+            {
+                this.gate = new object();
+                this.ledgerDir = ledgerDir;
+                this.summaryPath = Path.Combine(ledgerDir, "production_summary.json");
+                this.eventsJsonlPath = Path.Combine(ledgerDir, "production_events.jsonl");
+                this.correctionsJsonlPath = Path.Combine(ledgerDir, "production_corrections.jsonl");
+                this.checkpointsPath = Path.Combine(ledgerDir, "production_checkpoint.json");
+                this.tokensJsonlPath = Path.Combine(ledgerDir, "production_tokens.jsonl");
+                this.faultsJsonlPath = Path.Combine(ledgerDir, "production_faults.jsonl");
+                this.csvPath = Path.Combine(ledgerDir, "production-token-ledger.csv");
+                this.activeConfig = ProductionManagement.defaultConfig;
+                this.idempotencyCache = new Dictionary<string, string>(StringComparer.Ordinal);
+                this.earliestCursor = 0L;
+                this.latestCursor = 0L;
+                try
+                {
+                    if (File.Exists(this.summaryPath) && JsonNode.Parse(File.ReadAllText(this.summaryPath, Encoding.UTF8)) is JsonObject saved)
+                    {
+                        if (saved["trackerConfig"] is JsonObject co)
+                            this.activeConfig = deserializeTrackerConfig(co);
+                        if (saved["projectName"] is JsonValue pn && pn.TryGetValue<string>(out string projectName))
+                            this.lastProjectNameOpt = FSharpOption<string>.Some(projectName);
+                        if (saved["sourceSha256"] is JsonValue ss && ss.TryGetValue<string>(out string sourceSha))
+                            this.lastSourceShaOpt = FSharpOption<string>.Some(sourceSha);
+                    }
+                }
+                catch (Exception)
+                {
+                }
+                this.tracker = new Tracker(this.activeConfig);
+            }
+
+            /// <summary>
+            /// The ledger's summary as of now. Tokens are kept when first seen inside the
+            /// window; an asOfRevision or cursor the ledger has not reached is refused.
+            /// </summary>
+            internal FSharpResult<JsonObject, Tuple<int, string, string>> BuildStatusJson(FSharpOption<FSharpOption<long>> windowStartMs, FSharpOption<FSharpOption<long>> windowEndMs, FSharpOption<FSharpOption<int>> asOfRevision, FSharpOption<FSharpOption<long>> cursor)
+            {
+                static FSharpOption<T> Flat<T>(FSharpOption<FSharpOption<T>> o) => o == null ? null : o.Value;
+                lock (this.gate)
+                {
+                    ProductionSummarySnapshot summary = this.tracker.GetSummary();
+                    FSharpOption<int> rev = Flat(asOfRevision);
+                    if (rev != null && rev.Value > summary.CalculationRevision)
+                        return FSharpResult<JsonObject, Tuple<int, string, string>>.NewError(Tuple.Create(409, "PRODUCTION_REVISION_NOT_REACHED", $"asOfRevision {rev.Value} is ahead of the ledger's calculation revision {summary.CalculationRevision}."));
+                    FSharpOption<long> cur = Flat(cursor);
+                    if (cur != null && (cur.Value < this.earliestCursor || cur.Value > this.latestCursor))
+                        return FSharpResult<JsonObject, Tuple<int, string, string>>.NewError(Tuple.Create(416, "PRODUCTION_CURSOR_OUT_OF_RANGE", $"cursor {cur.Value} is outside {this.earliestCursor}..{this.latestCursor}."));
+                    FSharpOption<long> from = Flat(windowStartMs), to = Flat(windowEndMs);
+                    JsonObject status = ProductionManagement.summaryToJsonObject(summary);
+                    var tokens = new JsonArray();
+                    foreach (ProductTokenTiming t in summary.Tokens)
+                    {
+                        if ((from == null || t.FirstSeenMs >= from.Value) && (to == null || t.FirstSeenMs <= to.Value))
+                            tokens.Add((JsonNode)ProductionManagement.tokenToJsonObject(t));
+                    }
+                    status["tokens"] = tokens;
+                    status["stateHash"] = JsonValue.Create(ProductionManagement.computeSummaryStateHash(summary));
+                    status["earliestCursor"] = JsonValue.Create(this.earliestCursor);
+                    status["latestCursor"] = JsonValue.Create(this.latestCursor);
+                    status["trackerConfig"] = serializeTrackerConfig(this.activeConfig);
+                    if (this.lastUpdatedUtcOpt != null)
+                        status["updatedAtUtc"] = JsonValue.Create(this.lastUpdatedUtcOpt.Value);
+                    if (this.lastProjectNameOpt != null)
+                        status["projectName"] = JsonValue.Create(this.lastProjectNameOpt.Value);
+                    if (this.lastSourceShaOpt != null)
+                        status["sourceSha256"] = JsonValue.Create(this.lastSourceShaOpt.Value);
+                    return FSharpResult<JsonObject, Tuple<int, string, string>>.NewOk(status);
+                }
+            }
+
+            /// <summary>The ledger's token and fault rows as CSV.</summary>
+            internal string ExportCsv()
+            {
+                lock (this.gate)
+                {
+                    return ProductionManagement.summaryToCsv(this.tracker.GetSummary());
+                }
+            }
+
+            /// <summary>
+            /// Observes the frames into the ledger, appends them to the event lines and writes the
+            /// ledger files; the cursor counts the frames ever ingested.
+            /// </summary>
+            internal JsonObject Ingest(FSharpList<ProductionScanFrame> frames, FSharpOption<string> projectNameOpt, FSharpOption<string> sourceShaOpt)
+            {
+                lock (this.gate)
+                {
+                    Directory.CreateDirectory(this.ledgerDir);
+                    var lines = new StringBuilder();
+                    foreach (ProductionScanFrame frame in frames)
+                    {
+                        this.tracker.Observe(frame);
+                        this.latestCursor++;
+                        JsonObject ev = ProductionManagement.frameToJsonObject(frame);
+                        ev["cursor"] = JsonValue.Create(this.latestCursor);
+                        lines.Append(ev.ToJsonString(HostSerializers.jsonOptions).Replace("\r\n", "\n")).Append('\n');
+                    }
+                    File.AppendAllText(this.eventsJsonlPath, lines.ToString(), new UTF8Encoding(false));
+                    if (projectNameOpt != null)
+                        this.lastProjectNameOpt = projectNameOpt;
+                    if (sourceShaOpt != null)
+                        this.lastSourceShaOpt = sourceShaOpt;
+                    return persistUnlocked(this.tracker.GetSummary());
+                }
+            }
+
+            /// <summary>Appends one correction or repair-session record to the corrections lines.</summary>
+            internal JsonObject AppendCorrection(string kind, JsonObject body)
+            {
+                lock (this.gate)
+                {
+                    Directory.CreateDirectory(this.ledgerDir);
+                    var record = new JsonObject();
+                    record["kind"] = JsonValue.Create(kind);
+                    record["cursor"] = JsonValue.Create(this.latestCursor);
+                    record["recordedAtUtc"] = JsonValue.Create(DateTime.UtcNow.ToString("o", System.Globalization.CultureInfo.InvariantCulture));
+                    record["body"] = body.DeepClone();
+                    File.AppendAllText(this.correctionsJsonlPath, record.ToJsonString(HostSerializers.jsonOptions).Replace("\r\n", "\n") + "\n", new UTF8Encoding(false));
+                    return record;
+                }
+            }
+
+            /// <summary>Starts the ledger anew with the given tracker settings and writes it.</summary>
+            internal JsonObject Reset(TrackerConfig cfg)
+            {
+                lock (this.gate)
+                {
+                    this.activeConfig = cfg;
+                    this.tracker = new Tracker(cfg);
+                    this.earliestCursor = 0L;
+                    this.latestCursor = 0L;
+                    this.idempotencyCache.Clear();
+                    Directory.CreateDirectory(this.ledgerDir);
+                    File.WriteAllText(this.eventsJsonlPath, "", new UTF8Encoding(false));
+                    return persistUnlocked(this.tracker.GetSummary());
+                }
+            }
+        }
+
+        /// <summary>The tracker settings of a request: the ledger's, with any trackerConfig fields given.</summary>
+        internal static TrackerConfig RequestTrackerConfig(ProductionLedgerStore ledger, JsonObject opts, string executionMode)
+        {
+            JsonObject merged = ledger.serializeTrackerConfig(ledger.activeConfig);
+            if (opts != null && opts["trackerConfig"] is JsonObject given)
+            {
+                foreach (KeyValuePair<string, JsonNode> kv in given)
+                    merged[kv.Key] = kv.Value?.DeepClone();
+            }
+            merged["executionMode"] = JsonValue.Create(executionMode);
+            return ledger.deserializeTrackerConfig(merged);
+        }
+
+        /// <summary>The works of one IR trace scan as production observations.</summary>
+        internal static ProductionScanFrame FrameOfSnapshot(ControlProjectIr ir, IrProductionTopology topo, ScanSnapshot snap)
+        {
+            var works = new List<WorkScanObservation>();
+            foreach (IrWork w in ir.Works)
+            {
+                FSharpOption<string> ph = MapModule.TryFind(w.Id, snap.Phases);
+                string phase = ph == null ? "Ready" : ph.Value;
+                FSharpOption<int> tok = MapModule.TryFind(w.Id, snap.Tokens);
+                FSharpOption<int> exec = MapModule.TryFind(w.Id, snap.ExecIds);
+                FSharpOption<int> el = MapModule.TryFind(w.Id, snap.ElapsedMs);
+                FSharpOption<bool> outp = MapModule.TryFind(w.Id, snap.Outputs);
+                int elapsed = el == null ? 0 : el.Value;
+                bool watchdog = string.Equals(phase, "Going") && w.ResolvedWatchdogMs > 0 && elapsed >= w.ResolvedWatchdogMs;
+                works.Add(new WorkScanObservation(w.Id, w.QualifiedId, w.SourceName, w.SystemName, w.FlowName, w.SystemName + "." + w.FlowName, phase,
+                    tok == null ? 0 : tok.Value, exec == null ? 0 : exec.Value, elapsed, w.DurationMs, w.ResolvedWatchdogMs, outp != null && outp.Value,
+                    watchdog, false, false, false, false, false, false, false, topo.HasOutgoingTransfer(w.Id),
+                    HostProductionSils.computeSoftOmega(w, phase, elapsed), null));
+            }
+            return new ProductionScanFrame(snap.Scan, snap.TimeMs, ir.ScanPeriodMs, ListModule.OfSeq(works), snap.MergedSubRoots,
+                FSharpList<int>.Empty, FSharpList<int>.Empty, MapModule.Empty<int, string>(), null, false,
+                FSharpList<Tuple<string, string>>.Empty, FSharpList<Tuple<string, string>>.Empty, null, null);
+        }
+
+        /// <summary>
+        /// The model evaluation (MILS_MODEL): the IR scan run on the request's initial tokens and
+        /// external stimulus, each scan a frame with the fault injections applied.
+        /// </summary>
+        internal static FSharpList<ProductionScanFrame> RunModelScan(ControlProjectIr ir, IrProductionTopology topo, JsonObject opts, int maxScans, FSharpFunc<int, FSharpFunc<bool, FSharpFunc<ProductionScanFrame, ProductionScanFrame>>> applyFaults, FSharpFunc<int, bool> isHardFaultAtScan, Tracker tracker)
+        {
+            var stimulus = HostStateModule.resolveExternalStimulus(ir, opts == null ? null : FSharpOption<JsonObject>.Some(opts));
+            if (stimulus.IsError)
+                throw new InvalidOperationException("HOST-E422_INVALID_RUN_INPUT: " + stimulus.ErrorValue["message"]?.GetValue<string>());
+            var run = RuntimeEngine.verifyWithApiAdmissionAndSdf(null, ir, maxScans, false, false, RuntimeEngine.defaultInitialTokens(ir), stimulus.ResultValue.Item1, false, CancellationToken.None, HostStateModule.ProgressCallbacks.Instance);
+            var frames = new List<ProductionScanFrame>();
+            bool faultBefore = false;
+            foreach (ScanSnapshot snap in run.Item1.IrTrace)
+            {
+                bool hard = isHardFaultAtScan.Invoke(snap.Scan);
+                ProductionScanFrame frame = FSharpFunc<int, bool>.InvokeFast(applyFaults, snap.Scan, faultBefore && !hard, FrameOfSnapshot(ir, topo, snap));
+                faultBefore = hard;
+                tracker.Observe(frame);
+                frames.Add(frame);
+            }
+            return ListModule.OfSeq(frames);
+        }
+
+        /// <summary>
+        /// One production evaluation of a compiled source: the SILS run when the mode or the
+        /// project asks for it, else the model evaluation; the tracker observes every frame.
+        /// Returns (IR, source sha256, tracker settings, summary, frames, result JSON).
+        /// </summary>
+        internal static FSharpResult<Tuple<ControlProjectIr, string, TrackerConfig, ProductionSummarySnapshot, FSharpList<ProductionScanFrame>, JsonObject>, Tuple<int, string, string>> RunProductionScan(string source, JsonObject opts, string repoRoot, FSharpOption<string> rawExecModeOpt, bool hasDsSils, int scanPeriodMs, FSharpOption<int> maxScanOpt, int maxScans, SdfDocument doc, Unit unitVar)
+        {
+            FSharpOption<Tuple<int, string, string>> modeError = ValidateExecutionMode(rawExecModeOpt, null);
+            if (modeError != null)
+                return FSharpResult<Tuple<ControlProjectIr, string, TrackerConfig, ProductionSummarySnapshot, FSharpList<ProductionScanFrame>, JsonObject>, Tuple<int, string, string>>.NewError(modeError.Value);
+            opts ??= new JsonObject();
+            string mode = rawExecModeOpt != null ? rawExecModeOpt.Value : hasDsSils ? "DS_SILS" : "MILS_MODEL";
+            try
+            {
+                ControlProjectIr ir = IrLowering.lowerSdfToIr(doc, scanPeriodMs);
+                var topo = new IrProductionTopology(ir);
+                var rules = new List<FaultInjectionRule>();
+                if (opts["faultInjections"] is JsonArray injections)
+                {
+                    foreach (JsonNode item in injections)
+                        rules.AddRange(ParseFaultInjectionRules(ir, item, null));
+                }
+                FSharpList<FaultInjectionRule> faultRules = ListModule.OfSeq(rules);
+                var cfg = new TrackerConfig(defaultConfig.StandardCycleTimeMs, defaultConfig.PlannedMaintTimeMs, defaultConfig.SoftOmegaFaultThreshold, defaultConfig.SilentStopThresholdMs, defaultConfig.RecoveryStabilityMs, defaultConfig.ExecutionId, defaultConfig.ProducerId, defaultConfig.SourceEpoch, mode);
+                var tracker = new Tracker(cfg);
+                var applyFaults = new ApplyFaultFrame(faultRules);
+                var isHard = new AnyFaultRuleMatches(faultRules);
+                int maxFaultScan = faultRules.IsEmpty ? 0 : faultRules.Max(r => FaultRuleEndOffset.Default.Invoke(r));
+                bool hasCalls = ListModule.Exists<IrWork>(HasCallBindings.Default, ir.Works);
+                bool hasExplicitStimulus = opts["externalStimulus"] != null;
+                var sils = HostProductionSils.tryRunSilsEvaluation(source, ir, topo, opts, scanPeriodMs, maxScanOpt, hasCalls, hasExplicitStimulus, applyFaults, isHard, maxFaultScan, tracker, null);
+                FSharpList<ProductionScanFrame> frames;
+                string engine;
+                JsonObject outObj;
+                if (sils != null)
+                {
+                    if (sils.Value.IsError)
+                        return FSharpResult<Tuple<ControlProjectIr, string, TrackerConfig, ProductionSummarySnapshot, FSharpList<ProductionScanFrame>, JsonObject>, Tuple<int, string, string>>.NewError(Tuple.Create(422, "SILS_EVALUATION_FAILED", sils.Value.ErrorValue));
+                    frames = sils.Value.ResultValue.Item1;
+                    engine = "SILS";
+                    outObj = ProductionManagement.summaryToJsonObject(tracker.GetSummary());
+                    FSharpOption<Tuple<int, string>> stop = sils.Value.ResultValue.Item3;
+                    if (stop != null)
+                        outObj["silsBlocked"] = new JsonObject { ["scan"] = stop.Value.Item1, ["message"] = stop.Value.Item2 };
+                }
+                else
+                {
+                    frames = RunModelScan(ir, topo, opts, maxScans, applyFaults, isHard, tracker);
+                    engine = "MILS_MODEL";
+                    outObj = ProductionManagement.summaryToJsonObject(tracker.GetSummary());
+                }
+                ProductionSummarySnapshot summary = tracker.GetSummary();
+                string sourceSha = HostSerializers.computeSha256Hex(source);
+                outObj["executionMode"] = JsonValue.Create(mode);
+                outObj["evaluationEngine"] = JsonValue.Create(engine);
+                outObj["scanPeriodMs"] = JsonValue.Create(scanPeriodMs);
+                outObj["scans"] = JsonValue.Create(frames.Length);
+                outObj["projectName"] = JsonValue.Create(ir.ProjectName);
+                outObj["sourceSha256"] = JsonValue.Create(sourceSha);
+                return FSharpResult<Tuple<ControlProjectIr, string, TrackerConfig, ProductionSummarySnapshot, FSharpList<ProductionScanFrame>, JsonObject>, Tuple<int, string, string>>.NewOk(
+                    Tuple.Create(ir, sourceSha, cfg, summary, frames, outObj));
+            }
+            catch (Exception ex) when (ex is InvalidOperationException || ex is ArgumentException || ex is GuardInputUnavailableException)
+            {
+                string message = ex.Message;
+                int colon = message.IndexOf(": ", StringComparison.Ordinal);
+                string code = colon > 0 && message.Substring(0, colon).IndexOf(' ') < 0 ? message.Substring(0, colon) : "PRODUCTION_EVALUATION_FAILED";
+                return FSharpResult<Tuple<ControlProjectIr, string, TrackerConfig, ProductionSummarySnapshot, FSharpList<ProductionScanFrame>, JsonObject>, Tuple<int, string, string>>.NewError(Tuple.Create(422, code, message));
+            }
+        }
+
+        internal static bool ReadBool(JsonObject o, string k) =>
+            o != null && o[k] is JsonValue v && v.TryGetValue<bool>(out bool b) && b;
+
+        internal static string ReadText(JsonObject o, string k) =>
+            o != null && o[k] is JsonValue v && v.TryGetValue<string>(out string s) ? s : null;
+
+        /// <summary>One committed frame of an ingest body (the fields frameToJsonObject writes).</summary>
+        internal static ProductionScanFrame FrameFromJson(JsonObject f)
+        {
+            static int Int(JsonObject o, string k) => o[k] is JsonValue v && v.TryGetValue<int>(out int i) ? i : 0;
+            static string Str(JsonObject o, string k) => o[k] is JsonValue v && v.TryGetValue<string>(out string s) ? s : "";
+            static bool Bool(JsonObject o, string k) => o[k] is JsonValue v && v.TryGetValue<bool>(out bool b) && b;
+            static FSharpList<Tuple<string, string>> Pairs(JsonNode n) =>
+                n is JsonArray a ? ListModule.OfSeq(a.OfType<JsonObject>().Select(p => Tuple.Create(Str(p, "unitId"), Str(p, "detail")))) : FSharpList<Tuple<string, string>>.Empty;
+            static FSharpList<int> Ints(JsonNode n) =>
+                n is JsonArray a ? ListModule.OfSeq(a.Select(x => x is JsonValue v && v.TryGetValue<int>(out int i) ? i : 0)) : FSharpList<int>.Empty;
+            var works = new List<WorkScanObservation>();
+            if (f["works"] is JsonArray ws)
+            {
+                foreach (JsonObject w in ws.OfType<JsonObject>())
+                {
+                    FSharpOption<double> omega = w["softOmega"] is JsonValue so && so.TryGetValue<double>(out double d) ? FSharpOption<double>.Some(d) : null;
+                    works.Add(new WorkScanObservation(Str(w, "workId"), Str(w, "qualifiedId"), Str(w, "workName"), Str(w, "systemName"), Str(w, "flowName"), Str(w, "stageId"),
+                        Str(w, "phase"), Int(w, "tokenRootId"), Int(w, "execId"), Int(w, "elapsedMs"), Int(w, "durationMs"), Int(w, "watchdogMs"), Bool(w, "outputIntent"),
+                        Bool(w, "faultHs03"), Bool(w, "whileHold"), Bool(w, "interlockBlocked"), Bool(w, "zoneMutexBlocked"), Bool(w, "callWaiting"), Bool(w, "joinWaiting"),
+                        Bool(w, "downstreamGuardBlocked"), Bool(w, "downstreamOccupied"), Bool(w, "hasOutgoingTransfer"), omega, null));
+                }
+            }
+            var kinds = MapModule.Empty<int, string>();
+            if (f["productKindByRoot"] is JsonObject pk)
+            {
+                foreach (KeyValuePair<string, JsonNode> kv in pk)
+                {
+                    if (int.TryParse(kv.Key, out int root) && kv.Value is JsonValue kvv && kvv.TryGetValue<string>(out string kind))
+                        kinds = kinds.Add(root, kind);
+                }
+            }
+            FSharpOption<int> sys = f["sysState"] is JsonValue sv && sv.TryGetValue<int>(out int st) ? FSharpOption<int>.Some(st) : null;
+            FSharpOption<Tuple<string, string>> silent = f["silentActuationStop"] is JsonObject sa ? FSharpOption<Tuple<string, string>>.Some(Tuple.Create(Str(sa, "unitId"), Str(sa, "detail"))) : null;
+            long timeMs = f["timeMs"] is JsonValue tv && tv.TryGetValue<long>(out long t) ? t : 0L;
+            return new ProductionScanFrame(Int(f, "scan"), timeMs, Math.Max(1, Int(f, "scanPeriodMs")), ListModule.OfSeq(works), MapModule.Empty<int, FSharpList<int>>(),
+                Ints(f["exitedRoots"]), Ints(f["droppedRoots"]), kinds, sys, Bool(f, "estopActive"), Pairs(f["reedContradictions"]), Pairs(f["mechanicalJams"]), silent, null);
+        }
+
+        /// <summary>
+        /// One production operation on the settings' "source": evaluate (a run on its own
+        /// tracker), ingest (the settings' committed frames, or a run, into the ledger), replay
+        /// (reset, then ingest), reset, correct/correction, repair-session, or manage (the
+        /// settings' "action"). Only the owner may change the ledger.
+        /// </summary>
+        public static FSharpResult<JsonObject, Tuple<int, string, string>> executeOperation(ProductionLedgerStore ledger, TriPlaneAasRepository aasRepo, string repoRoot, bool isOwner, FSharpOption<JsonObject> settingsOpt, string operation)
+        {
+            JsonObject opts = settingsOpt == null ? new JsonObject() : settingsOpt.Value;
+            string source = ReadText(opts, "source") ?? "";
+            string op = operation;
+            if (string.Equals(op, "manage"))
+            {
+                op = ReadText(opts, "action") ?? "";
+                if (string.Equals(op, "manage") || op.Length == 0)
+                    return FSharpResult<JsonObject, Tuple<int, string, string>>.NewError(Tuple.Create(400, "PRODUCTION_ACTION_REQUIRED", "productionManage needs action: evaluate, ingest, replay, reset, correct or repair-session."));
+            }
+            if (IsLedgerMutation(op) && !isOwner)
+                return FSharpResult<JsonObject, Tuple<int, string, string>>.NewError(Tuple.Create(401, "PRODUCTION_OWNER_REQUIRED", "Changing the production ledger needs the owner token or a direct loopback caller in local agent mode."));
+            string idemKey = ReadText(opts, "idempotencyKey");
+            if (idemKey != null)
+            {
+                lock (ledger.gate)
+                {
+                    if (ledger.idempotencyCache.TryGetValue(op + "|" + idemKey, out string cached))
+                    {
+                        JsonObject replayed = JsonNode.Parse(cached).AsObject();
+                        replayed["idempotentReplay"] = JsonValue.Create(true);
+                        return FSharpResult<JsonObject, Tuple<int, string, string>>.NewOk(replayed);
+                    }
+                }
+            }
+            FSharpResult<JsonObject, Tuple<int, string, string>> result = ExecuteOperationCore(ledger, repoRoot, source, opts, op);
+            if (idemKey != null && result.IsOk)
+            {
+                lock (ledger.gate)
+                {
+                    ledger.idempotencyCache[op + "|" + idemKey] = result.ResultValue.ToJsonString();
+                }
+            }
+            return result;
+        }
+
+        internal static FSharpResult<JsonObject, Tuple<int, string, string>> ExecuteOperationCore(ProductionLedgerStore ledger, string repoRoot, string source, JsonObject opts, string op)
+        {
+            FSharpOption<string> execMode = ReadText(opts, "executionMode") is string m ? FSharpOption<string>.Some(m) : null;
+            switch (op)
+            {
+                case "evaluate":
+                {
+                    var run = ParseAndPrepareScan(source, opts, repoRoot, execMode, false, null);
+                    if (run.IsError)
+                        return FSharpResult<JsonObject, Tuple<int, string, string>>.NewError(run.ErrorValue);
+                    JsonObject outObj = run.ResultValue.Item6;
+                    outObj["operation"] = JsonValue.Create("evaluate");
+                    outObj["ledgerCommitted"] = JsonValue.Create(false);
+                    return FSharpResult<JsonObject, Tuple<int, string, string>>.NewOk(outObj);
+                }
+                case "ingest":
+                case "replay":
+                {
+                    if (string.Equals(op, "replay"))
+                        ledger.Reset(RequestTrackerConfig(ledger, opts, execMode == null ? ledger.activeConfig.ExecutionMode : execMode.Value));
+                    FSharpList<ProductionScanFrame> frames;
+                    FSharpOption<string> projectName = null, sourceSha = null;
+                    if (opts["frames"] is JsonArray committed)
+                    {
+                        frames = ListModule.OfSeq(committed.OfType<JsonObject>().Select(FrameFromJson));
+                    }
+                    else
+                    {
+                        var run = ParseAndPrepareScan(source, opts, repoRoot, execMode, false, null);
+                        if (run.IsError)
+                            return FSharpResult<JsonObject, Tuple<int, string, string>>.NewError(run.ErrorValue);
+                        frames = run.ResultValue.Item5;
+                        projectName = FSharpOption<string>.Some(run.ResultValue.Item1.ProjectName);
+                        sourceSha = FSharpOption<string>.Some(run.ResultValue.Item2);
+                    }
+                    JsonObject summary = ledger.Ingest(frames, projectName, sourceSha);
+                    summary["operation"] = JsonValue.Create(op);
+                    summary["ingestedFrames"] = JsonValue.Create(frames.Length);
+                    summary["ledgerCommitted"] = JsonValue.Create(true);
+                    return FSharpResult<JsonObject, Tuple<int, string, string>>.NewOk(summary);
+                }
+                case "reset":
+                {
+                    JsonObject summary = ledger.Reset(RequestTrackerConfig(ledger, opts, execMode == null ? ledger.activeConfig.ExecutionMode : execMode.Value));
+                    summary["operation"] = JsonValue.Create("reset");
+                    return FSharpResult<JsonObject, Tuple<int, string, string>>.NewOk(summary);
+                }
+                case "correct":
+                case "correction":
+                case "repair-session":
+                {
+                    JsonObject body = opts["correction"] as JsonObject ?? opts["repairSession"] as JsonObject ?? opts;
+                    string kind = string.Equals(op, "repair-session") ? "REPAIR_SESSION" : "CORRECTION";
+                    JsonObject record = ledger.AppendCorrection(kind, body);
+                    var outObj = new JsonObject { ["operation"] = op, ["recorded"] = record };
+                    return FSharpResult<JsonObject, Tuple<int, string, string>>.NewOk(outObj);
+                }
+                default:
+                    return FSharpResult<JsonObject, Tuple<int, string, string>>.NewError(Tuple.Create(404, "PRODUCTION_OPERATION_UNKNOWN", $"Unknown production operation '{op}'."));
+            }
+        }
+
+        internal static bool IsLedgerMutation(string op) => !string.Equals(op, "evaluate");
+
+        /// <summary>
+        /// The POST handler of one production operation: CORS and origin checks, then the JSON
+        /// body (source and settings) through executeOperation, the caller's ownership as the
+        /// workbench grants it.
+        /// </summary>
+        internal sealed class AasRouteHandlerFactory : FSharpFunc<string, FSharpFunc<HttpContext, Task>>
+        {
+            public string repoRoot;
+            public ProductionLedgerStore ledger;
+            public FSharpFunc<Unit, TriPlaneAasRepository> getAasRepo;
+
+            internal AasRouteHandlerFactory(string repoRoot, ProductionLedgerStore ledger, FSharpFunc<Unit, TriPlaneAasRepository> getAasRepo)
+            {
+                this.repoRoot = repoRoot;
+                this.ledger = ledger;
+                this.getAasRepo = getAasRepo;
+            }
+
+            public override FSharpFunc<HttpContext, Task> Invoke(string op) => new OperationRoute(this, op);
+        }
+
+        internal sealed class OperationRoute : FSharpFunc<HttpContext, Task>
+        {
+            public AasRouteHandlerFactory factory;
+            public string op;
+
+            internal OperationRoute(AasRouteHandlerFactory factory, string op)
+            {
+                this.factory = factory;
+                this.op = op;
+            }
+
+            internal static Task Reply(HttpContext ctx, int status, JsonObject body)
+            {
+                ctx.Response.StatusCode = status;
+                ctx.Response.ContentType = "application/json; charset=utf-8";
+                return ctx.Response.WriteAsync(body.ToJsonString(HostSerializers.jsonOptions), ctx.RequestAborted);
+            }
+
+            internal static JsonObject Rejected(string code, string message) => new JsonObject
+            {
+                ["status"] = "REJECTED",
+                ["error"] = new JsonObject { ["code"] = code, ["message"] = message },
+            };
+
+            public override Task Invoke(HttpContext ctx) => Run(ctx);
+
+            internal async Task Run(HttpContext ctx)
+            {
+                applyCors(ctx);
+                if (HttpMethods.IsOptions(ctx.Request.Method))
+                {
+                    ctx.Response.StatusCode = 204;
+                    return;
+                }
+                if (!isAllowedPostOrigin(ctx))
+                {
+                    await Reply(ctx, 403, Rejected("PRODUCTION_ORIGIN_REFUSED", "The request origin may not call the production API."));
+                    return;
+                }
+                JsonObject body;
+                try
+                {
+                    using var reader = new StreamReader(ctx.Request.Body, Encoding.UTF8);
+                    string text = await reader.ReadToEndAsync(ctx.RequestAborted);
+                    body = string.IsNullOrWhiteSpace(text) ? new JsonObject() : JsonNode.Parse(text) as JsonObject;
+                }
+                catch (System.Text.Json.JsonException)
+                {
+                    body = null;
+                }
+                if (body == null)
+                {
+                    await Reply(ctx, 400, Rejected("PRODUCTION_BODY_INVALID", "The request body must be a JSON object."));
+                    return;
+                }
+                bool isOwner = (HostPrivacy.isLocalAgentMode() && isDirectLoopback(ctx)) || hasVerifiedOwnerHeader(ctx);
+                var result = executeOperation(factory.ledger, factory.getAasRepo.Invoke(null), factory.repoRoot, isOwner, FSharpOption<JsonObject>.Some(body), op);
+                if (result.IsOk)
+                {
+                    JsonObject ok = result.ResultValue;
+                    ok["status"] = JsonValue.Create("OK");
+                    await Reply(ctx, 200, ok);
+                }
+                else
+                {
+                    await Reply(ctx, result.ErrorValue.Item1, Rejected(result.ErrorValue.Item2, result.ErrorValue.Item3));
+                }
+            }
+        }
+
+        /// <summary>GET/POST /api/production/capabilities.</summary>
+        internal sealed class CapabilitiesEndpoint
+        {
+            public string repoRoot;
+            public ProductionLedgerStore ledger;
+            public FSharpFunc<Unit, TriPlaneAasRepository> getAasRepo;
+
+            internal CapabilitiesEndpoint(string repoRoot, ProductionLedgerStore ledger, FSharpFunc<Unit, TriPlaneAasRepository> getAasRepo)
+            {
+                this.repoRoot = repoRoot;
+                this.ledger = ledger;
+                this.getAasRepo = getAasRepo;
+            }
+
+            internal Task Invoke(HttpContext ctx) => HandleCapabilitiesRequest(ctx);
+        }
+
+        /// <summary>GET /api/production/status.</summary>
+        internal sealed class LedgerPostHandler
+        {
+            public ProductionLedgerStore ledger;
+
+            internal LedgerPostHandler(ProductionLedgerStore ledger)
+            {
+                this.ledger = ledger;
+            }
+
+            internal Task Invoke(HttpContext ctx) => HandleStatusRequest(ledger, ctx);
+        }
+
+        /// <summary>GET /api/production/export.csv.</summary>
+        internal sealed class ExportCsvEndpoint
+        {
+            public ProductionLedgerStore ledger;
+
+            internal ExportCsvEndpoint(ProductionLedgerStore ledger)
+            {
+                this.ledger = ledger;
+            }
+
+            internal Task Invoke(HttpContext ctx) => HandleExportCsvRequest(ledger, ctx);
+        }
+
+        /// <summary>A POST route bound to one production operation.</summary>
+        internal class OperationEndpoint
+        {
+            public FSharpFunc<string, FSharpFunc<HttpContext, Task>> routeFactory;
+            public string op;
+
+            internal OperationEndpoint(FSharpFunc<string, FSharpFunc<HttpContext, Task>> routeFactory, string op)
+            {
+                this.routeFactory = routeFactory;
+                this.op = op;
+            }
+
+            internal Task Invoke(HttpContext ctx) => routeFactory.Invoke(op).Invoke(ctx);
+        }
+
+        internal sealed class EvaluateActionHandler : OperationEndpoint
+        {
+            internal EvaluateActionHandler(FSharpFunc<string, FSharpFunc<HttpContext, Task>> routeFactory) : base(routeFactory, "manage") { }
+        }
+
+        internal sealed class EvaluateEndpoint : OperationEndpoint
+        {
+            internal EvaluateEndpoint(FSharpFunc<string, FSharpFunc<HttpContext, Task>> routeFactory) : base(routeFactory, "evaluate") { }
+        }
+
+        internal sealed class IngestEndpoint : OperationEndpoint
+        {
+            internal IngestEndpoint(FSharpFunc<string, FSharpFunc<HttpContext, Task>> routeFactory) : base(routeFactory, "ingest") { }
+        }
+
+        internal sealed class CorrectEndpoint : OperationEndpoint
+        {
+            internal CorrectEndpoint(FSharpFunc<string, FSharpFunc<HttpContext, Task>> routeFactory) : base(routeFactory, "correct") { }
+        }
+
+        internal sealed class CorrectAliasHandler : OperationEndpoint
+        {
+            internal CorrectAliasHandler(FSharpFunc<string, FSharpFunc<HttpContext, Task>> routeFactory) : base(routeFactory, "correction") { }
+        }
+
+        internal sealed class AddRepairSessionHandler : OperationEndpoint
+        {
+            internal AddRepairSessionHandler(FSharpFunc<string, FSharpFunc<HttpContext, Task>> routeFactory) : base(routeFactory, "repair-session") { }
+        }
+
+        internal sealed class ReplayEndpoint : OperationEndpoint
+        {
+            internal ReplayEndpoint(FSharpFunc<string, FSharpFunc<HttpContext, Task>> routeFactory) : base(routeFactory, "replay") { }
+        }
+
+        internal sealed class ResetEndpoint : OperationEndpoint
+        {
+            internal ResetEndpoint(FSharpFunc<string, FSharpFunc<HttpContext, Task>> routeFactory) : base(routeFactory, "reset") { }
+        }
+    }
+}
