@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using System.Text.Json.Nodes;
+using System.Xml.Linq;
 using Melronor.Codegen;
 using Melronor.Core;
 using Melronor.Export.Abstractions;
@@ -129,6 +131,35 @@ namespace Melronor.Tests
                 new Melronor.Export.PlcVendors.LsXgi.XgiUserFbEmitter.XmlElem(4, 1, null, "") }));
             Assert.Equal(2, e.Split("<Element").Length - 1);
             Assert.True(e.IndexOf(">A<", StringComparison.Ordinal) < e.IndexOf("Coordinate=\"4\"", StringComparison.Ordinal));
+        }
+
+        [Fact]
+        public void TiaHmiDataBlockDeclaresEveryMemberTheSclReads()
+        {
+            SdfDocument sdf = CoreEngine.parseDs2ToSdf(Source);
+            var b = Melronor.Export.PlcVendors.SiemensTia.TiaUserFbEmitter.generate(sdf, IrLowering.lowerSdfToIr(sdf, 10));
+            var hmiDb = XDocument.Parse(b.TiaGlobalDbXml).Descendants("SW.Blocks.GlobalDB").Single(d => d.Descendants("Name").Any(n => n.Value == "DB_MELRONOR_HMI"));
+            var members = hmiDb.Descendants().Where(e => e.Name.LocalName == "Member").Select(e => (string)e.Attribute("Name")).ToHashSet();
+            var read = System.Text.RegularExpressions.Regex.Matches(b.TiaUserFbScl, "\"DB_MELRONOR_HMI\"\\.(\\w+)").Select(m => m.Groups[1].Value).ToHashSet();
+            Assert.Contains("HMI_PB_STOP", read);
+            Assert.Subset(members, read);
+        }
+
+        [Fact]
+        public void XgiUserFbVariablesAreWrittenAsTheScanReaderReadsThem()
+        {
+            SdfDocument sdf = CoreEngine.parseDs2ToSdf(Source);
+            var b = Melronor.Export.PlcVendors.LsXgi.XgiUserFbEmitter.generate(sdf, IrLowering.lowerSdfToIr(sdf, 10));
+            var doc = XDocument.Parse(b.XgiNativeXml);
+            var fb = doc.Descendants("UserFunctionBlock").First();
+            string fbName = fb.Nodes().OfType<XText>().First().Value.Trim();
+            var vars = fb.Elements("UserFunctionBlockVar").Descendants("Symbol").ToList();
+            Assert.Contains(vars, s => (string)s.Attribute("Kind") == "3");
+            Assert.Contains(vars, s => (string)s.Attribute("Kind") == "4");
+            Assert.All(vars, s => Assert.Contains((string)s.Attribute("Kind"), new[] { "3", "4", "1" }));
+            Assert.Equal(Enumerable.Range(0, vars.Count).Select(i => i.ToString()), vars.Select(s => (string)s.Attribute("OrderIndex")));
+            var program = doc.Descendants("Program").Single();
+            Assert.Contains(program.Element("LocalVariables").Elements("Symbol"), s => (string)s.Attribute("Kind") == "1" && (string)s.Attribute("Type") == fbName);
         }
     }
 }

@@ -74,9 +74,14 @@ public static partial class XgiUserFbEmitter
         return bits;
     }
 
-    internal static void AppendXgiSymbol(StringBuilder sb, string indent, string kind, string name, string dataType, string address, string initValue, string comment)
+    /// <summary>
+    /// One Symbol element. User-FB variables carry the numeric kind the scan reader takes
+    /// (3 input, 4 output, 1 internal or FB instance) and their declaration position as OrderIndex.
+    /// </summary>
+    internal static void AppendXgiSymbol(StringBuilder sb, string indent, string kind, string name, string dataType, string address, string initValue, string comment, int orderIndex = -1)
     {
-        sb.Append($"{indent}<Symbol Kind=\"{kind}\" Name=\"{VendorUserFbIr.xmlEscape(name)}\" Type=\"{VendorUserFbIr.xmlEscape(dataType)}\" Address=\"{VendorUserFbIr.xmlEscape(address)}\" InitValue=\"{VendorUserFbIr.xmlEscape(initValue)}\" Comment=\"{VendorUserFbIr.xmlEscape(comment)}\"/>\n");
+        string order = orderIndex < 0 ? "" : $" OrderIndex=\"{orderIndex}\"";
+        sb.Append($"{indent}<Symbol Kind=\"{kind}\" Name=\"{VendorUserFbIr.xmlEscape(name)}\" Type=\"{VendorUserFbIr.xmlEscape(dataType)}\" Address=\"{VendorUserFbIr.xmlEscape(address)}\" InitValue=\"{VendorUserFbIr.xmlEscape(initValue)}\" Comment=\"{VendorUserFbIr.xmlEscape(comment)}\"{order}/>\n");
     }
 
     internal static string tsvCell(string s) => (s ?? "").Replace("\t", " ").Replace("\r", " ").Replace("\n", " ");
@@ -133,12 +138,14 @@ public static partial class XgiUserFbEmitter
         xml.Append("        <UserFunctionBlocks>\n");
         foreach (var fb in prog.UserFbs)
         {
-            xml.Append($"          <UserFunctionBlock Name=\"{VendorUserFbIr.xmlEscape(fb.Name)}\" Index=\"{fbIndexMap[fb.Name]}\" Size=\"{fbBitSizes[fb.Name]}\" Comment=\"{VendorUserFbIr.xmlEscape(fb.Comment)}\">\n");
-            xml.Append("            <LocalVariables>\n");
-            foreach (var p in fb.Inputs) AppendXgiSymbol(xml, "              ", "VAR_INPUT", p.Name, p.DataType, "", p.InitValue, p.Comment);
-            foreach (var p in fb.Outputs) AppendXgiSymbol(xml, "              ", "VAR_OUTPUT", p.Name, p.DataType, "", p.InitValue, p.Comment);
-            foreach (var l in fb.Internals) AppendXgiSymbol(xml, "              ", "VAR", l.Name, l.DataType, "", l.InitValue, l.Comment);
-            xml.Append("            </LocalVariables>\n");
+            // The block's name is its first text node.
+            xml.Append($"          <UserFunctionBlock Index=\"{fbIndexMap[fb.Name]}\" Size=\"{fbBitSizes[fb.Name]}\" Comment=\"{VendorUserFbIr.xmlEscape(fb.Comment)}\">{VendorUserFbIr.xmlEscape(fb.Name)}\n");
+            xml.Append("            <UserFunctionBlockVar>\n");
+            int order = 0;
+            foreach (var p in fb.Inputs) AppendXgiSymbol(xml, "              ", "3", p.Name, p.DataType, "", p.InitValue, p.Comment, order++);
+            foreach (var p in fb.Outputs) AppendXgiSymbol(xml, "              ", "4", p.Name, p.DataType, "", p.InitValue, p.Comment, order++);
+            foreach (var l in fb.Internals) AppendXgiSymbol(xml, "              ", "1", l.Name, l.DataType, "", l.InitValue, l.Comment, order++);
+            xml.Append("            </UserFunctionBlockVar>\n");
             xml.Append("            <LDRoutine>\n");
             var routine = ListModule.Find(FSharpFunc<Tuple<string, FSharpList<string>>, bool>.FromConverter(t => string.Equals(t.Item1, fb.Name)), fbRoutines);
             foreach (var rung in routine.Item2) xml.Append(rung).Append('\n');
@@ -151,7 +158,7 @@ public static partial class XgiUserFbEmitter
         xml.Append($"          <Program Name=\"DS2_XGI_MAIN\" Task=\"{taskName}\">\n");
         xml.Append("            <LocalVariables>\n");
         foreach (var g in externals) AppendXgiSymbol(xml, "              ", "VAR_EXTERNAL", g.Name, g.DataType, "", "", g.Comment);
-        foreach (var inst in prog.FbInstances) AppendXgiSymbol(xml, "              ", "VAR", inst.InstanceName, inst.FbName, "", "", inst.Comment);
+        foreach (var inst in prog.FbInstances) AppendXgiSymbol(xml, "              ", "1", inst.InstanceName, inst.FbName, "", "", inst.Comment);
         xml.Append("            </LocalVariables>\n");
         xml.Append("            <LDRoutine>\n");
         foreach (var rung in mainLd.rungs) xml.Append(rung).Append('\n');

@@ -11,12 +11,12 @@ namespace Melronor.Export.PlcVendors.SiemensTia
         internal sealed partial class GlobalSymStorageFilter : FSharpFunc<VendorGlobalSym, bool>
         {
             /// <summary>
-            /// True only when the symbol's storage kind is the state data block. Input and output
+            /// True only when the symbol's storage kind is the HMI data block. Input and output
             /// tag symbols both give false, so they stay out of whatever this predicate selects.
             /// </summary>
             public override bool Invoke(VendorGlobalSym g)
             {
-                return GetStorageKind(storageMap, g.Name).IsStoreStateDb;
+                return GetStorageKind(storageMap, g.Name).IsStoreHmiDb;
             }
         }
 
