@@ -446,6 +446,35 @@ namespace Melronor.Host
             }
         }
 
+        /// <summary>
+        /// POST .../staging[/{txId}]: an authorized caller's AASX package (the raw request body)
+        /// staged as a transaction, under the route's transaction id when it names one; 201 with
+        /// the staged transaction, or the repository's (status, code, message).
+        /// </summary>
+        internal static async Task HandleStagingTransaction(string defaultChannel, HostStateModule.HostState state, string publicOrigin, FSharpList<string> explicitOrigins, string localAgentExpectedToken, HttpContext ctx)
+        {
+            FSharpOption<Tuple<int, string, string>> denial = CheckMutationAuthorization(publicOrigin, explicitOrigins, localAgentExpectedToken, ctx);
+            if (denial != null)
+            {
+                await WriteJsonResponse(defaultChannel, state, denial.Value.Item1, BuildErrorResponse(denial.Value.Item2, denial.Value.Item3).ToJsonString(HostSerializers.jsonOptions), ctx);
+                return;
+            }
+            byte[] bytes;
+            using (var ms = new System.IO.MemoryStream())
+            {
+                await ctx.Request.Body.CopyToAsync(ms, ctx.RequestAborted);
+                bytes = ms.ToArray();
+            }
+            string txId = GetTransactionId(ctx);
+            FSharpResult<JsonObject, Tuple<int, string, string>> staged = state.aasRepo.StageAasxTransaction(bytes, string.IsNullOrWhiteSpace(txId) ? null : FSharpOption<string>.Some(txId));
+            if (staged.IsError)
+            {
+                await WriteJsonResponse(defaultChannel, state, staged.ErrorValue.Item1, BuildErrorResponse(staged.ErrorValue.Item2, staged.ErrorValue.Item3).ToJsonString(HostSerializers.jsonOptions), ctx);
+                return;
+            }
+            await WriteJsonResponse(defaultChannel, state, 201, staged.ResultValue.ToJsonString(HostSerializers.jsonOptions), ctx);
+        }
+
         /// <summary>The lenient IDTA decoding of one identifier.</summary>
         internal sealed class DecodeIdtaIdentifierFunction : FSharpFunc<string, string>
         {

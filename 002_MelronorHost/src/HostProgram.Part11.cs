@@ -144,11 +144,11 @@ namespace Melronor.Host
                 envelopeError["message"] = JsonValue.Create(contractTaskEarlyOption.Value);
                 rejected["error"] = envelopeError;
                 JsonObject sync;
-                // Only envelope-mode rejections go through huk. The flag returned alongside tells
+                // Only envelope-mode rejections go through ToHostEnvelope. The flag returned alongside tells
                 // the caller which form it got.
                 if (flag)
                 {
-                    sync = huk(state, canonicalDiagCategories, hasJsonDotPath, canonicalSummaryHeavyKeys, operation, requestId, targetOption, asyncEnvelope, rejected, null);
+                    sync = ToHostEnvelope(state, canonicalDiagCategories, hasJsonDotPath, canonicalSummaryHeavyKeys, operation, requestId, targetOption, asyncEnvelope, rejected, null);
                 }
                 else
                 {
@@ -305,7 +305,7 @@ namespace Melronor.Host
                 errTail["error"] = schemaErrObj;
                 // This branch is reachable only in envelope mode, because schemaTripleEarlyErr
                 // stays None when flag is false. So the returned flag is always true here.
-                return FSharpChoice<Tuple<JsonObject, bool>, Tuple<string, FSharpOption<JsonObject>, string, FSharpOption<string>, FSharpOption<JsonObject>, bool, bool, Tuple<FSharpOption<string>, FSharpOption<Tuple<FSharpOption<string>, FSharpOption<FSharpList<string>>, bool, bool>>>>>.NewChoice1Of2(new Tuple<JsonObject, bool>(huk(state, canonicalDiagCategories, hasJsonDotPath, canonicalSummaryHeavyKeys, operation, requestId, targetOption, asyncEnvelope, errTail, null), true));
+                return FSharpChoice<Tuple<JsonObject, bool>, Tuple<string, FSharpOption<JsonObject>, string, FSharpOption<string>, FSharpOption<JsonObject>, bool, bool, Tuple<FSharpOption<string>, FSharpOption<Tuple<FSharpOption<string>, FSharpOption<FSharpList<string>>, bool, bool>>>>>.NewChoice1Of2(new Tuple<JsonObject, bool>(ToHostEnvelope(state, canonicalDiagCategories, hasJsonDotPath, canonicalSummaryHeavyKeys, operation, requestId, targetOption, asyncEnvelope, errTail, null), true));
             }
 
             FSharpOption<Tuple<FSharpOption<string>, FSharpOption<FSharpList<string>>, bool, bool>> viewOptions;

@@ -13,8 +13,9 @@ namespace Melronor.Host
     public static partial class HostProgram
     {
         /// <summary>
-        /// The HTTP server: MCP JSON-RPC on POST /mcp, the channel health document on /health,
-        /// and the routes of the library, SEO and studio task modules, bound to host:port.
+        /// The HTTP server: the local agent routing step, MCP JSON-RPC on POST /mcp, the channel
+        /// health document on /health, and the routes of the library, SEO and studio task
+        /// modules, bound to host:port.
         /// Returns 0 when the server stops.
         /// </summary>
         internal static int runHttpServer(string repoRoot, string host, int port, string channel)
@@ -25,6 +26,11 @@ namespace Melronor.Host
             string urlHost = host.Contains(':') && !host.StartsWith("[", StringComparison.Ordinal) ? "[" + host + "]" : host;
             builder.WebHost.UseUrls($"http://{urlHost}:{port}");
             var app = builder.Build();
+            // The local agent routes (/local-agent, /api/hils) answer only loopback callers with an
+            // allowed Origin and, when --agent-token set one, the agent token.
+            string localAgentExpectedToken = Environment.GetEnvironmentVariable("MELRONOR_LOCAL_AGENT_TOKEN") ?? "";
+            var localAgentRouting = new LocalAgentRoutingMiddleware(HostLibrary.resolvePublicOrigin(), FSharpList<string>.Empty, localAgentExpectedToken);
+            app.Use(new Func<HttpContext, RequestDelegate, Task>(localAgentRouting.Invoke));
             app.MapGet("/health", new Func<HttpContext, Task>(CreateChannelHandler(state, channel).Invoke));
             app.MapPost("/mcp", new Func<HttpContext, Task>(ctx => ServeMcpPost(state, channel, ctx)));
             HostLibrary.mapRoutes(app);

@@ -125,7 +125,7 @@ public static partial class HostSils {
     SealedPlcBundle bundle = matchValue.ResultValue.Item1;
     FSharpOption<string> topLevelSha = matchValue.ResultValue.Item2;
     int scanPeriodMs = Operators.DefaultArg<int>(explicitPeriodOpt, bundle.scanPeriodMs);
-    idc(plants, scanPeriodMs);
+    ValidateScanPeriod(scanPeriodMs, plants);
     bool periodMismatch;
     // Only an explicitly supplied period can mismatch, since the default comes from the bundle
     // itself. Checked after idc, so plant compatibility errors are raised before this 409.

@@ -209,23 +209,41 @@ namespace Melronor.Host
             && (ex.Message.IndexOf("hardware", StringComparison.OrdinalIgnoreCase) >= 0 || ex.Message.IndexOf("HW", StringComparison.Ordinal) >= 0);
 
         /// <summary>
-        /// The base text with the payload's "replacements" ({find, replace} or [find, replace] pairs)
-        /// applied in order.
+        /// The base text with the payload's textEdits applied: each edit is {start, deleteCount,
+        /// text} (character offset) or LSP-style {range: {start: {line, character}, end: {line,
+        /// character}}, text}, all offsets taken on the base text. Edits are applied from the last
+        /// to the first, so earlier offsets stay valid.
         /// </summary>
         internal static string BaseTextWithReplacements(string baseText, JsonObject payloadObj, Unit unitVar)
         {
-            var pairs = new List<Tuple<string, string>>();
-            if (payloadObj["replacements"] is JsonArray arr)
+            static int Num(JsonNode n) => n is JsonValue v && v.TryGetValue<int>(out int i) ? i : 0;
+            var edits = new List<Tuple<int, int, string>>();
+            if (payloadObj["textEdits"] is JsonArray arr)
             {
-                foreach (JsonNode n in arr)
+                foreach (JsonObject e in arr.OfType<JsonObject>())
                 {
-                    if (n is JsonObject o && o["find"] is JsonValue f && f.TryGetValue<string>(out string find) && find.Length > 0)
-                        pairs.Add(Tuple.Create(find, o["replace"] is JsonValue r && r.TryGetValue<string>(out string rep) ? rep : ""));
-                    else if (n is JsonArray a && a.Count == 2 && a[0] is JsonValue f2 && f2.TryGetValue<string>(out string find2) && find2.Length > 0)
-                        pairs.Add(Tuple.Create(find2, a[1] is JsonValue r2 && r2.TryGetValue<string>(out string rep2) ? rep2 : ""));
+                    string text = e["text"] is JsonValue t && t.TryGetValue<string>(out string tv) ? tv : "";
+                    int from, to;
+                    if (e["range"] is JsonObject range)
+                    {
+                        from = ResolveCharOffset(baseText, Num(range["start"]?["line"]), Num(range["start"]?["character"]));
+                        to = ResolveCharOffset(baseText, Num(range["end"]?["line"]), Num(range["end"]?["character"]));
+                    }
+                    else
+                    {
+                        from = Math.Max(0, Math.Min(baseText.Length, Num(e["start"])));
+                        to = Math.Max(from, Math.Min(baseText.Length, from + Math.Max(0, Num(e["deleteCount"]))));
+                    }
+                    edits.Add(Tuple.Create(Math.Min(from, to), Math.Max(from, to), text));
                 }
             }
-            return ListModule.Fold<Tuple<string, string>, string>(PlaceholderReplacer.Instance, baseText, ListModule.OfSeq(pairs));
+            var sb = new StringBuilder(baseText);
+            foreach (var edit in edits.OrderByDescending(x => x.Item1))
+            {
+                sb.Remove(edit.Item1, edit.Item2 - edit.Item1);
+                sb.Insert(edit.Item1, edit.Item3);
+            }
+            return sb.ToString();
         }
 
         /// <summary>

@@ -113,7 +113,7 @@ namespace Melronor.Host
           Prop("ai", ai),
           Prop("privacy", privacy),
           Prop("examples", examples),
-          Prop("guidance", StudioWeb.guidanceDescriptor(repoRoot)),
+          Prop("guidance", StudioWeb.guidanceDescriptorFor(repoRoot, "ds2/v2")),
           Prop("legacyUrl", JsonValue.Create("/studio-legacy")))));
       }
     }

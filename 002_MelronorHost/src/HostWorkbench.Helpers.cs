@@ -119,3 +119,32 @@ public static partial class HostWorkbench
     /// <summary>A .ds2 SCADA document under examples/ or docs/ of the repository.</summary>
     internal static FSharpResult<string, string> tryReadAllowedScadaDocDs2(string repoRoot, string rel) => tryReadAllowedDs2UnderSubDirs(Dirs("examples", "docs"), repoRoot, rel);
 }
+
+public static partial class HostWorkbench
+{
+    /// <summary>
+    /// Copies the read-only repository folders an isolated probe host reads (examples, grammar,
+    /// docs) into its temporary root; folders that are absent are skipped, and links are not
+    /// followed.
+    /// </summary>
+    internal static void copyProbeAssets(string repoRoot, string tempRoot)
+    {
+        foreach (string folder in new[] { "examples", "grammar", "docs" })
+        {
+            var source = new System.IO.DirectoryInfo(System.IO.Path.Combine(repoRoot, folder));
+            if (!source.Exists || source.Attributes.HasFlag(System.IO.FileAttributes.ReparsePoint)) continue;
+            CopyTree(source, System.IO.Path.Combine(tempRoot, folder));
+        }
+
+        static void CopyTree(System.IO.DirectoryInfo dir, string target)
+        {
+            System.IO.Directory.CreateDirectory(target);
+            foreach (System.IO.FileInfo file in dir.GetFiles())
+                if (!file.Attributes.HasFlag(System.IO.FileAttributes.ReparsePoint))
+                    file.CopyTo(System.IO.Path.Combine(target, file.Name), false);
+            foreach (System.IO.DirectoryInfo sub in dir.GetDirectories())
+                if (!sub.Attributes.HasFlag(System.IO.FileAttributes.ReparsePoint))
+                    CopyTree(sub, System.IO.Path.Combine(target, sub.Name));
+        }
+    }
+}

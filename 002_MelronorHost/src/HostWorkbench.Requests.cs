@@ -126,3 +126,64 @@ public static partial class HostWorkbench
         }
     }
 }
+
+public static partial class HostWorkbench
+{
+    static string RequiredSetting(JsonObject settings, string name, int limit)
+    {
+        FSharpOption<string> value = StudioWeb.ReadBoundedOptionalString(settings, name, limit, name + " must be a string of at most " + limit + " characters.");
+        return value != null ? value.Value : invalid<string>(name + " is required.");
+    }
+
+    /// <summary>aasxPackage: the source compiled into an AASX package (optional twinBinding and targetProfile settings), returned with its digests and base64 bytes.</summary>
+    public static JsonNode buildAasxPackageNode(string source, JsonObject settings)
+    {
+        if (source != null && source.Contains('\uFEFF')) throw new InputError(422, "DS2-E001", "UTF-8 BOM is not allowed in DSL source.", null);
+        int scanPeriodMs = readOptionalScanPeriodMs(settings);
+        FSharpOption<string> targetProfile = StudioWeb.ReadBoundedOptionalString(settings, "targetProfile", 64, "targetProfile must be a string of at most 64 characters.");
+        FSharpOption<string> twinBinding = settings["twinBinding"] switch
+        {
+            null => null,
+            JsonObject o => FSharpOption<string>.Some(o.ToJsonString()),
+            _ => invalid<FSharpOption<string>>("twinBinding must be an object.")
+        };
+        FSharpResult<AasxBuildResult, Tuple<string, string>> build = AasxPackageEngine.buildPackage(source ?? "", twinBinding, targetProfile, scanPeriodMs, null, null);
+        if (build.IsError) throw new InputError(422, build.ErrorValue.Item1, build.ErrorValue.Item2, null);
+        AasxBuildResult built = build.ResultValue;
+        return new JsonObject
+        {
+            ["status"] = "OK",
+            ["projectName"] = built.ProjectName,
+            ["projectUid"] = built.ProjectUid,
+            ["languageVersion"] = built.LanguageVersion,
+            ["targetProfile"] = built.TargetProfile,
+            ["sourceSha256"] = built.SourceSha256,
+            ["aasxSha256"] = built.AasxSha256,
+            ["sealDigest"] = built.SealDigest,
+            ["sizeBytes"] = built.AasxBytes.Length,
+            ["contentBase64"] = Convert.ToBase64String(built.AasxBytes)
+        };
+    }
+
+    /// <summary>
+    /// targetSils: the source run closed-loop on the DS engine against a bundled SILS sample plant
+    /// (sampleName, entryRef, termRef, optional scanPeriodMs, maxScans, maxSampledFrames, runId),
+    /// with the independent equivalence comparison when equivalence=true.
+    /// </summary>
+    public static JsonNode buildTargetSilsNode(string repoRoot, string source, JsonObject settings)
+    {
+        string sampleName = RequiredSetting(settings, "sampleName", 32);
+        string entryRef = RequiredSetting(settings, "entryRef", 256);
+        string termRef = RequiredSetting(settings, "termRef", 256);
+        int scanPeriodMs = readOptionalScanPeriodMs(settings);
+        int maxScans = readOptionalIntRangeSetting(settings, "maxScans", 1, 100000, 2000);
+        int maxSampledFrames = readOptionalIntRangeSetting(settings, "maxSampledFrames", 0, 1000, 60);
+        bool equivalence = readOptionalBoolSetting(settings, "equivalence", false);
+        string sourceSha256 = HostSerializers.computeSha256Hex(source ?? "");
+        FSharpOption<string> runIdOpt = StudioWeb.ReadBoundedOptionalString(settings, "runId", 128, "runId must be a string of at most 128 characters.");
+        string runId = runIdOpt != null ? runIdOpt.Value : "studio-target-sils-" + sourceSha256.Replace("sha256:", "").Substring(0, 12);
+        Microsoft.FSharp.Collections.FSharpList<Melronor.Ir.PlantProgram> plants = loadSamplePlantOpt(repoRoot, sampleName);
+        JsonNode equivalenceNode = equivalence ? BuildEquivalenceReportNode(source ?? "", plants, entryRef, termRef, scanPeriodMs, maxScans, runId, null) : null;
+        return BuildSilsReportJson(source ?? "", FSharpOption<string>.Some(sampleName), plants, entryRef, termRef, scanPeriodMs, maxScans, maxSampledFrames, sourceSha256, runId, equivalenceNode, null);
+    }
+}

@@ -601,7 +601,7 @@ namespace Melronor.Host
         /// serves.
         /// </summary>
         [global::System.Serializable]
-        internal sealed class ChannelRequestHandler3 : global::Microsoft.FSharp.Core.FSharpFunc<HttpContext, Task>
+        internal sealed partial class ChannelRequestHandler3 : global::Microsoft.FSharp.Core.FSharpFunc<HttpContext, Task>
         {
             public HostStateModule.HostState state;
 

@@ -50,10 +50,10 @@ public static partial class HostProgram
                     return WriteApiError(ctx, 401, "LOCAL_AGENT_TOKEN_REQUIRED", "Valid X-Melronor-Agent-Token header is required for local agent execution.");
                 }
 
-                return hof(ctx, next, normPath, zeroOptIn, isHilsAuthorizedRoute, null);
+                return RouteStandardRequest(ctx, next, normPath, zeroOptIn, isHilsAuthorizedRoute, null);
             }
 
-            return hof(ctx, next, normPath, zeroOptIn, isHilsAuthorizedRoute, null);
+            return RouteStandardRequest(ctx, next, normPath, zeroOptIn, isHilsAuthorizedRoute, null);
         }
 
         var originVals = ctx.Request.Headers["Origin"];

@@ -50,10 +50,10 @@ public static partial class StudioWeb
         if (slugOpt is not null)
         {
             var slug = slugOpt.Value;
-            var mdOpt = resolveWikiMarkdownForRepoWithLang(repoRoot, lang, slug);
+            var mdOpt = resolveWikiMarkdownWithActualLangForRepo(repoRoot, lang, slug);
             if (mdOpt is not null)
                 resolvedMdOpt = FSharpOption<System.Tuple<string, string>>.Some(
-                    new System.Tuple<string, string>(slug, mdOpt.Value));
+                    new System.Tuple<string, string>(slug, mdOpt.Value.Item2));
         }
 
         var raw = ctx.Request.Query["raw"].ToString();

@@ -74,13 +74,13 @@ namespace Melronor.Aas
 				FSharpList<Tuple<JsonObject, FSharpOption<string>>> shellsSnap = shellsList.ResultValue;
 				// This indexes submodels by id. If two entries share an id, the later one in the
 				// list wins.
-				FSharpMap<string, JsonObject> shellStoreBySmId = MapModule.OfList<string, JsonObject>(ListModule.Choose<Tuple<JsonObject, FSharpOption<string>>, Tuple<string, JsonObject>>(ShellIdPairMapper.Instance, shellsSnap));
-				FSharpList<JsonObject> shellJsons = ListModule.Map<Tuple<JsonObject, FSharpOption<string>>, JsonObject>(ShellJsonSelector.Instance, shells);
+				FSharpMap<string, JsonObject> shellStoreBySmId = MapModule.OfList<string, JsonObject>(ListModule.Choose<Tuple<JsonObject, FSharpOption<string>>, Tuple<string, JsonObject>>(IdentifiedObjectSelector.Instance, shellsSnap));
+				FSharpList<JsonObject> shellJsons = ListModule.Map<Tuple<JsonObject, FSharpOption<string>>, JsonObject>(FirstItemSelector.Instance, shells);
 				FSharpSet<string> legacyShellIds = collectLegacyChildSystemShellRefs(shellJsons, shellStoreBySmId);
 				// shellCount leaves out the shells the legacy-child filter rejects, while
 				// totalShellCount counts every shell. With 5 shells of which 2 are legacy
 				// children, the report shows 3 and 5.
-				int filteredShellCount = ListModule.Filter<JsonObject>(new LegacyChildShellFilter(shellStoreBySmId, shellJsons, legacyShellIds), shellJsons).Length;
+				int filteredShellCount = ListModule.Filter<JsonObject>(new LegacyShellMatcher(shellStoreBySmId, legacyShellIds, shellJsons), shellJsons).Length;
 				JsonObject result = new JsonObject();
 				result["schema"] = JsonValue.Create<string>("melronor-aas-repo-status/1");
 				result["status"] = JsonValue.Create<string>("OK");
@@ -120,8 +120,8 @@ namespace Melronor.Aas
 		{
 
 			FSharpList<Tuple<JsonObject, FSharpOption<string>>> shellsSnap = matchValue.ResultValue;
-			FSharpMap<string, JsonObject> shellStoreBySmId = MapModule.OfList<string, JsonObject>(ListModule.Choose<Tuple<JsonObject, FSharpOption<string>>, Tuple<string, JsonObject>>(ShellIdPairPicker.Instance, shellsSnap));
-			FSharpList<JsonObject> shellJsons = ListModule.Map<Tuple<JsonObject, FSharpOption<string>>, JsonObject>(ShellJsonMapper.Instance, shs);
+			FSharpMap<string, JsonObject> shellStoreBySmId = MapModule.OfList<string, JsonObject>(ListModule.Choose<Tuple<JsonObject, FSharpOption<string>>, Tuple<string, JsonObject>>(IdentifiedObjectSelector.Instance, shellsSnap));
+			FSharpList<JsonObject> shellJsons = ListModule.Map<Tuple<JsonObject, FSharpOption<string>>, JsonObject>(FirstItemSelector.Instance, shs);
 			FSharpSet<string> legacyShellIds = collectLegacyChildSystemShellRefs(shellJsons, shellStoreBySmId);
 			JsonArray items = new JsonArray();
 			FSharpList<Tuple<JsonObject, FSharpOption<string>>> tupleList = shs;
@@ -266,7 +266,7 @@ namespace Melronor.Aas
 		internal static FSharpOption<JsonObject> FindExistingModel(FSharpMap<string, JsonObject> currentModels, FSharpList<string> prevMelronorRefs, string smPrefix, string suffix)
 		{
 			FSharpFunc<string, FSharpFunc<string, string>> formatter = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("urn:melronor:aas:sm:%s:%s"));
-			string sid = FSharpFunc<string, string>.InvokeFast<string>(new StringCurryHolder(formatter), smPrefix, suffix);
+			string sid = FSharpFunc<string, string>.InvokeFast<string>(new CurriedFunctionA(formatter), smPrefix, suffix);
 			string str = sid;
 			if (ContainsShellId<string>(str, str, prevMelronorRefs))
 			{
@@ -276,7 +276,7 @@ namespace Melronor.Aas
 			}
 			else
 			{
-				FSharpOption<string> fallbackId = ListModule.TryFind<string>(new SuffixMatcher(suffix), prevMelronorRefs);
+				FSharpOption<string> fallbackId = ListModule.TryFind<string>(new SuffixMatcher2(suffix), prevMelronorRefs);
 				if (fallbackId is null)
 				{
 					return null;

@@ -54,7 +54,7 @@ namespace Melronor.Aas
       }
       // Splits the existing refs into those passing the owned-id filter and all others. Only the
       // others are carried over to the final shell refs.
-      Tuple<FSharpList<string>, FSharpList<string>> partitionedRefs = ListModule.Partition<string>(MelronorOwnedSubmodelIdFilter.Instance, initialRefs);
+      Tuple<FSharpList<string>, FSharpList<string>> partitionedRefs = ListModule.Partition<string>(OwnedSubmodelIdPredicate.Instance, initialRefs);
       FSharpList<string> ownedRefs = partitionedRefs.Item1;
       FSharpList<string> nonDs2Refs = partitionedRefs.Item2;
       // The prefix is derived from the shell id and its existing refs. Generated submodel ids are
@@ -164,7 +164,7 @@ namespace Melronor.Aas
 
       FSharpMap<string, Tuple<string, string>> preservedTwinMap = extractExistingSystemIdentityMap(existingSequenceOpt);
       // Keeps only preserved twin entries whose ids the selector finds among the current models.
-      FSharpList<string> preservedTwinShellIds = ListModule.Choose<Tuple<string, Tuple<string, string>>, string>(new CurrentModelIdSelector(currentModels), MapModule.ToList<string, Tuple<string, string>>(preservedTwinMap));
+      FSharpList<string> preservedTwinShellIds = ListModule.Choose<Tuple<string, Tuple<string, string>>, string>(new SubmodelIdFilter(currentModels), MapModule.ToList<string, Tuple<string, string>>(preservedTwinMap));
       FSharpList<string> repositorySubmodelIds;
       if (isNewShell)
       {
@@ -174,7 +174,7 @@ namespace Melronor.Aas
       {
         // For an existing shell, the repository's own submodels are those matching the generated
         // prefix or the AID target id, plus the preserved twin ids. Duplicates are removed.
-        repositorySubmodelIds = ListModule.Distinct<string>(ListModule.Append<string>(ListModule.Choose<Tuple<string, JsonObject>, string>(new OwnedSubmodelIdPicker(smPrefix, aimcSmIdTarget), MapModule.ToList<string, JsonObject>(currentModels)), preservedTwinShellIds));
+        repositorySubmodelIds = ListModule.Distinct<string>(ListModule.Append<string>(ListModule.Choose<Tuple<string, JsonObject>, string>(new ShellIdFilter(smPrefix, aimcSmIdTarget), MapModule.ToList<string, JsonObject>(currentModels)), preservedTwinShellIds));
       }
       // Every id in this set is treated as already existing. That set decides create versus
       // update, and ids in it that are not regenerated are deleted as stale.

@@ -366,7 +366,7 @@ namespace Melronor.Aas
         {
           return true;
         }
-        return AasRepoEngine.isNameplateSubmodelJson(value);
+        return AasxPackageEngine.NameplateSubmodelPredicate.Instance.Invoke(value);
       }
     }
     internal sealed class AutoProvenanceQualifierMatcher : FSharpFunc<JsonNode, bool>

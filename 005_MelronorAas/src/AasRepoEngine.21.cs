@@ -73,7 +73,7 @@ namespace Melronor.Aas
                         // matches resolve by set order.
                         existingOpt = SeqModule.TryFind<JsonObject>(
                             new SystemNameMatchFilter(systemName),
-                            SeqModule.Choose<string, JsonObject>(new OldIdModelFinder(currentModels), prevAllOwnedSet));
+                            SeqModule.Choose<string, JsonObject>(new ExistingModelLookup(currentModels), prevAllOwnedSet));
                     }
                     else
                     {
@@ -172,7 +172,7 @@ namespace Melronor.Aas
                 FSharpOption<JsonObject> modelOpt = MapModule.TryFind(rid, currentModels);
                 if (modelOpt != null)
                 {
-                    return isNameplateSubmodelJson(modelOpt.Value);
+                    return AasxPackageEngine.NameplateSubmodelPredicate.Instance.Invoke(modelOpt.Value);
                 }
                 return false;
             }

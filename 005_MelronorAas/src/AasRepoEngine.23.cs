@@ -71,7 +71,7 @@ public static partial class AasRepoEngine
                 FSharpList<string> shellRefs = AasRepoEngine.extractShellSubmodelRefs(j);
                 string smId = this.smId;
                 // Both arguments are smId; the field and the local hold the same value.
-                return AasRepoEngine.ContainsSubmodelId<string>(this.smId, smId, shellRefs);
+                return AasRepoEngine.ListContainsString<string>(this.smId, smId, shellRefs);
             }
             return false;
         }

@@ -171,7 +171,7 @@ public static partial class AasRepoEngine
         {
             var (doc, diags) = Melronor.Core.CoreEngine.parseAndAnalyzeDs2(text);
             // error-level 진단이 있으면 정규화 없이 소스 바이트 그대로 SHA
-            if (Microsoft.FSharp.Collections.ListModule.Exists<Melronor.Core.Diagnostic>(BlockingDiagnosticCheck.Instance, diags))
+            if (Microsoft.FSharp.Collections.ListModule.Exists<Melronor.Core.Diagnostic>(ErrorDiagnosticFilter.SharedInstance, diags))
             {
                 var rawBytes = utf8NoBom.GetBytes(text.TrimEnd('\n'));
                 return "sha256:" + Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(rawBytes)).ToLowerInvariant();
@@ -202,7 +202,7 @@ public static partial class AasRepoEngine
             var (doc, diags) = Melronor.Core.CoreEngine.parseAndAnalyzeDs2(text);
             // Any blocking diagnostic suppresses mutex checks entirely; lowering is only attempted
             // on source that analyzed cleanly.
-            if (Microsoft.FSharp.Collections.ListModule.Exists<Melronor.Core.Diagnostic>(BlockingDiagnosticFilter.Instance, diags))
+            if (Microsoft.FSharp.Collections.ListModule.Exists<Melronor.Core.Diagnostic>(ErrorDiagnosticFilter.SharedInstance, diags))
                 return Microsoft.FSharp.Collections.FSharpList<Melronor.Ir.CommissioningAdvisory>.Empty;
             // The scan period is clamped to at least 1 ms, so zero or negative values passed in
             // never reach the lowering step.

@@ -48,10 +48,10 @@ namespace Melronor.Aas
             // The etag is computed from the shell entry and submodel map before any source text is
             // read.
             var summaryBase = summarizeShellEntry(shellEntry, FSharpOption<string>.Some(studioProjectEtag(builtinRepoOpt, builtinRepoOpt == null, shellEntry, submodelMap)), submodelMap);
-            var ds2Sub = ListModule.TryFind<JsonObject>(ModelDs2Selectors.Instance, ListModule.Choose<string, JsonObject>(new ModelDs2SubmodelResolver(submodelMap), submodelRefs));
-            var uiSub = ListModule.TryFind<JsonObject>(NameplateFilter.Instance, ListModule.Choose<string, JsonObject>(new SubmodelByIdFinder(submodelMap), submodelRefs));
-            var twinSub = ListModule.TryFind<JsonObject>(IsHandoverDocumentationSubmodel.Instance, ListModule.Choose<string, JsonObject>(new SubmodelByIdResolver(submodelMap), submodelRefs));
-            var altTwinSub = ListModule.TryFind<JsonObject>(AlternateTwinSelectors.Instance, ListModule.Choose<string, JsonObject>(new AlternateTwinSubmodelResolver(submodelMap), submodelRefs));
+            var ds2Sub = ListModule.TryFind<JsonObject>(ModelDs2Selectors.Instance, ListModule.Choose<string, JsonObject>(new ExistingModelLookup(submodelMap), submodelRefs));
+            var uiSub = ListModule.TryFind<JsonObject>(AasxPackageEngine.NameplateSubmodelPredicate.Instance, ListModule.Choose<string, JsonObject>(new ExistingModelLookup(submodelMap), submodelRefs));
+            var twinSub = ListModule.TryFind<JsonObject>(IsHandoverDocumentationSubmodel.Instance, ListModule.Choose<string, JsonObject>(new ExistingModelLookup(submodelMap), submodelRefs));
+            var altTwinSub = ListModule.TryFind<JsonObject>(AlternateTwinSelectors.Instance, ListModule.Choose<string, JsonObject>(new ExistingModelLookup(submodelMap), submodelRefs));
 
             var inlineDs2 = ds2Sub != null ? (tryReadTopLevelProperty(ds2Sub.Value, "CanonicalDslSource") ?? tryReadNestedProperty(ds2Sub.Value, "CanonicalDslSource")) : null;
             // Artifact lookup is skipped once inline text is found. The DS2 submodel's own files
@@ -95,7 +95,7 @@ namespace Melronor.Aas
                     : null);
             var twB = twinOpt != null ? twinOpt.Value : "";
 
-            var aimcSubs = ListModule.Choose<string, JsonObject>(new AimcSubmodelResolver(submodelMap), submodelRefs);
+            var aimcSubs = ListModule.Choose<string, JsonObject>(new ExistingModelLookup(submodelMap), submodelRefs);
             var normalizedSha = computeNormalizedSourceSha(source);
             // Empty or whitespace-only source gives an empty hash instead of the hash of an empty
             // string, so a missing model never looks like a real content hash.

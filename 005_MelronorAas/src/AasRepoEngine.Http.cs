@@ -20,8 +20,6 @@ namespace Melronor.Aas
         /// </summary>
         internal partial class HttpPart2Backend
         {
-            private static readonly HttpClient sharedClient = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
-
             internal readonly string aasBase;
             internal readonly string smBase;
             internal readonly FSharpOption<Tuple<string, string>> authHeaderOpt;
@@ -72,7 +70,7 @@ namespace Melronor.Aas
                     {
                         req.Content = new StringContent(jsonBodyOpt.Value, new UTF8Encoding(false), "application/json");
                     }
-                    using HttpResponseMessage resp = sharedClient.Send(req);
+                    using HttpResponseMessage resp = sharedHttpClient.Send(req);
                     string body = resp.Content.ReadAsStringAsync().GetAwaiter().GetResult();
                     FSharpOption<string> etag = resp.Headers.ETag != null ? FSharpOption<string>.Some(resp.Headers.ETag.ToString()) : null;
                     return FSharpResult<Tuple<int, FSharpOption<string>, string>, Tuple<int, string, string>>.NewOk(new Tuple<int, FSharpOption<string>, string>((int)resp.StatusCode, etag, body));
@@ -131,7 +129,7 @@ namespace Melronor.Aas
                 try
                 {
                     using HttpRequestMessage req = buildRequest(HttpMethod.Get, url, null, FSharpList<Tuple<string, string>>.Empty);
-                    using HttpResponseMessage resp = sharedClient.Send(req);
+                    using HttpResponseMessage resp = sharedHttpClient.Send(req);
                     if ((int)resp.StatusCode < 200 || (int)resp.StatusCode >= 300)
                     {
                         return null;
@@ -155,7 +153,7 @@ namespace Melronor.Aas
                     file.Headers.ContentType = MediaTypeHeaderValue.Parse(string.IsNullOrWhiteSpace(contentType) ? "application/octet-stream" : contentType);
                     form.Add(file, "file", fileName);
                     req.Content = form;
-                    using HttpResponseMessage resp = sharedClient.Send(req);
+                    using HttpResponseMessage resp = sharedHttpClient.Send(req);
                     return FSharpResult<int, Tuple<int, string, string>>.NewOk((int)resp.StatusCode);
                 }
                 catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException || ex is InvalidOperationException)

@@ -7,8 +7,6 @@ namespace Melronor.Aas {
   using System.Text.Json.Nodes;
   using Microsoft.FSharp.Core;
   using Microsoft.FSharp.Collections;
-  using static Melronor.Codegen.DsCMxLine1SpecCommon;
-  using static Melronor.DsApiRuntime;
 
   public static partial class AasType2Model {
     internal static void ApplySubmodelAdministration(JsonObject smObj, string sem, Unit unitVar) {

@@ -129,7 +129,7 @@ public static partial class AasType2Model
                         ["first"] = buildFullRefJson("ModelReference", null, rel.firstKeys),
                         ["second"] = buildFullRefJson("ModelReference", null, rel.secondKeys)
                     });
-            case { IsAasOperation: true }:
+            case { IsAasOper: true }:
                 return null;
             case AasElementNode.AasFile file:
                 return FSharpOption<JsonNode>.Some(

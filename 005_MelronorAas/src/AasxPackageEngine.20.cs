@@ -343,9 +343,7 @@ public static partial class AasxPackageEngine
         }
 
         string idShortMod() =>
-            smNodeJson.ContainsKey("idShort")
-                && smNodeJson["idShort"] is not null
-                && smNodeJson["idShort"] is JsonNode id0
+            smNodeJson["idShort"] is JsonNode id0
                     ? id0.GetValue<string>()
                     : "";
 

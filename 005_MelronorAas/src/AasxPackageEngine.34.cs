@@ -92,7 +92,7 @@ public static partial class AasxPackageEngine
                 {
                     // The bracket stays with the first segment, so "a[3].b" is formatted as "a[3]"
                     // and "b", not as "a" and "[3].b".
-                    return FSharpOption<string>.Some(FormatPathSegment(langVer, Target.Substring(0, closeIdx + 1)) + "." + FormatPathSegment(langVer, Target.Substring(closeIdx + 2)));
+                    return FSharpOption<string>.Some(QuotePath(Melronor.Core.CoreEngine.ReservedKeywordsFor(langVer), Target.Substring(0, closeIdx + 1)) + "." + QuotePath(Melronor.Core.CoreEngine.ReservedKeywordsFor(langVer), Target.Substring(closeIdx + 2)));
                 }
                 return null;
             }
@@ -100,7 +100,7 @@ public static partial class AasxPackageEngine
             {
                 // Only the first dot after sn splits. With sn "a", "a.b.c" becomes "a" and "b.c",
                 // and the remainder is formatted as one segment.
-                return FSharpOption<string>.Some(FormatPathSegment(langVer, sn) + "." + FormatPathSegment(langVer, Target.Substring(sn.Length + 1)));
+                return FSharpOption<string>.Some(QuotePath(Melronor.Core.CoreEngine.ReservedKeywordsFor(langVer), sn) + "." + QuotePath(Melronor.Core.CoreEngine.ReservedKeywordsFor(langVer), Target.Substring(sn.Length + 1)));
             }
             return null;
         }

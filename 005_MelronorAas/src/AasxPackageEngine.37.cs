@@ -528,5 +528,12 @@ public static partial class AasxPackageEngine {
     /// </summary>
     [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
     public global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, string>> InnerFunction;
+      [global::System.Diagnostics.DebuggerNonUserCode]
+      internal ChainedStringFactory17(global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, string>> innerFunction) {
+        this.InnerFunction = innerFunction;
+      }
+      public override global::Microsoft.FSharp.Core.FSharpFunc<string, string> Invoke(string arg) {
+        return new ForwardStringFunc(this.InnerFunction.Invoke(arg));
+      }
   }
 }

@@ -39,7 +39,7 @@ namespace Melronor.Aas
       public override global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, string>> Invoke(string arg20)
       {
         global::Microsoft.FSharp.Core.FSharpFunc<string, global::Microsoft.FSharp.Core.FSharpFunc<string, string>> clo = this.Inner.Invoke(arg20);
-        return new global::Melronor.Aas.AasxPackageEngine.apw(clo);
+        return new global::Melronor.Aas.AasxPackageEngine.ChainedStringFactory17(clo);
       }
     }
 

@@ -734,6 +734,11 @@ namespace Melronor.Aas
         internal sealed partial class SubmodelIdHolder : FSharpFunc<JsonNode, bool>
         {
             public string SubmodelId;
+            /// <summary>True for the submodel JSON object whose id is SubmodelId.</summary>
+            public override bool Invoke(JsonNode n)
+            {
+                return n is JsonObject o && string.Equals(GetJsonStringValue(o, "id"), this.SubmodelId, StringComparison.Ordinal);
+            }
         }
     }
 }

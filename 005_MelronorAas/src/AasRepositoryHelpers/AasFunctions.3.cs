@@ -34,7 +34,7 @@ namespace AasRepositoryHelpers
       public override FSharpFunc<string, string> Invoke(string first)
       {
         FSharpFunc<string, string> next = this.Inner.Invoke(first);
-        return (new AasFunctions.StringPipeInner3(next));
+        return (new AasFunctions.StringFuncForwarderA(next));
       }
     }
 
@@ -164,17 +164,6 @@ namespace AasRepositoryHelpers
         // exceptions propagate to the caller of Invoke.
         return SeqModule.Singleton<JsonObject>(JsonNode.Parse(text, nodeOptions, documentOptions).AsObject());
       }
-    }
-
-    [Serializable]
-    internal sealed partial class ExceptionHandlerStub : FSharpFunc<Exception, IEnumerable<JsonObject>>
-    {
-      [DebuggerNonUserCode]
-      internal ExceptionHandlerStub()
-      {
-      }
-
-      internal static readonly AasFunctions.ExceptionHandlerStub Instance = new AasFunctions.ExceptionHandlerStub();
     }
 
     [Serializable]

@@ -692,6 +692,21 @@ namespace AasRepositoryHelpers
             internal EtagRepositoryHolder(Melronor.Aas.TriPlaneAasRepository repository) {
                 this.Repository = repository;
             }
+            /// <summary>A stored (id, raw JSON) entry as the parsed object with its strong ETag; unparsable JSON gives None.</summary>
+            public override Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<global::System.Text.Json.Nodes.JsonObject, string>> Invoke(global::System.Collections.Generic.KeyValuePair<string, string> kv)
+            {
+                try
+                {
+                    if (global::System.Text.Json.Nodes.JsonNode.Parse(kv.Value) is global::System.Text.Json.Nodes.JsonObject o)
+                    {
+                        return Microsoft.FSharp.Core.FSharpOption<global::System.Tuple<global::System.Text.Json.Nodes.JsonObject, string>>.Some(global::System.Tuple.Create(o, this.Repository.makeStrongEtag(kv.Value)));
+                    }
+                }
+                catch (global::System.Text.Json.JsonException)
+                {
+                }
+                return null;
+            }
         }
     }
 }

@@ -21,5 +21,45 @@ internal static partial class AasFunctions {
         }
         return null;
     }
+    /// <summary>The idShort of an element.</summary>
+    [Serializable]
+    internal sealed class ElementNodeMapper : FSharpFunc<AasElementNode, string> {
+        internal static readonly ElementNodeMapper Instance = new ElementNodeMapper();
+
+        public override string Invoke(AasElementNode n) => n.IdShort;
+    }
+
+    /// <summary>A writable string property for an updated key the document does not have yet.</summary>
+    [Serializable]
+    internal sealed class MissingPropertyBuilder : FSharpFunc<Tuple<string, string>, FSharpOption<AasElementNode>> {
+        public FSharpSet<string> existing;
+
+        internal MissingPropertyBuilder(FSharpSet<string> existing) {
+            this.existing = existing;
+        }
+
+        public override FSharpOption<AasElementNode> Invoke(Tuple<string, string> kv) =>
+            SetModule.Contains(kv.Item1, existing) ? null : FSharpOption<AasElementNode>.Some(AasElementNode.NewAasProp(kv.Item1, null, AasValueType.XsString, kv.Item2, true));
+    }
+
+    /// <summary>How many File elements in the item point at the normalized package path.</summary>
+    internal static int ResolveItemIndexInNode(string targetNorm, JsonNode item) {
+        int hits = 0;
+        if (item is JsonObject o) {
+            if (o["modelType"] is JsonValue mt && mt.ToString() == "File" && o["value"] is JsonValue v) {
+                string p = v.ToString();
+                if (p.StartsWith("file:///", StringComparison.OrdinalIgnoreCase)) p = p.Substring(8);
+                if (string.Equals(p.Replace('\\', '/').TrimStart('/'), targetNorm, StringComparison.Ordinal)) hits++;
+            }
+            foreach (KeyValuePair<string, JsonNode> kv in o) {
+                if (kv.Value != null) hits += ResolveItemIndexInNode(targetNorm, kv.Value);
+            }
+        } else if (item is JsonArray a) {
+            foreach (JsonNode c in a) {
+                if (c != null) hits += ResolveItemIndexInNode(targetNorm, c);
+            }
+        }
+        return hits;
+    }
 }
 }

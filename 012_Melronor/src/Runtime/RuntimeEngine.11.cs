@@ -26,7 +26,7 @@ namespace Melronor.Runtime
       List<ScanSnapshot> snapsCs = new List<ScanSnapshot>(snaps);
       int baseScans = snapsCs.Count;
       FSharpMap<int, FSharpSet<string>> effectiveStim = apiAdmission.effectiveStimulusMap;
-      FSharpMap<string, IrWork> worksByIdMap = MapModule.OfList(ListModule.Map<IrWork, Tuple<string, IrWork>>(WorkIdPairer3.Instance, ir.Works));
+      FSharpMap<string, IrWork> worksByIdMap = MapModule.OfList(ListModule.Map<IrWork, Tuple<string, IrWork>>(WorkIdPairer.Instance, ir.Works));
       FSharpOption<string> stallReason = apiAdmission.stallReasonText;
       // A stall counts as origin-not-ready when the reason code is one of these three or when any
       // stall finding passes the verdict filter, which is why the filter needs the works map built

@@ -254,6 +254,15 @@ namespace Melronor.Runtime
         }
 
         /// <summary>
+        /// The string-table id of a condition literal, quotes removed; a literal missing from the
+        /// table maps to 0, as the ST emitter writes it.
+        /// </summary>
+        internal static int GetStringId(FSharpMap<String, int> stringIds, String literal) {
+            FSharpOption<int> id = MapModule.TryFind(UnquoteString(literal), stringIds);
+            return id != null ? id.Value : 0;
+        }
+
+        /// <summary>
         /// Builds the (satisfying, violating) feedback pair for one input, chosen by the declared
         /// data type. The type name is trimmed and upper-cased before matching.
         /// </summary>
@@ -490,7 +499,7 @@ namespace Melronor.Runtime
             {
                 return;
             }
-            FSharpOption<ScalarValue> fSharpOption = ConvertInputValue(canonProg, declByName, sym, rawVal);
+            FSharpOption<ScalarValue> fSharpOption = CoerceScalarToDataType(canonProg, rawVal, MapModule.TryFind(sym, declByName), null);
             if (fSharpOption == null)
             {
                 return;

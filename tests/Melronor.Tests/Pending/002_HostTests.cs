@@ -241,6 +241,29 @@ namespace Melronor.Tests
             Assert.Equal("HOST-E422_MISSING_ARGUMENT", env["error"]!["code"]!.GetValue<string>());
         }
 
+        // artifact.get / publish_link / revoke_link over one cached text artifact of the active project.
+        [Fact]
+        public void ArtifactIsReadPublishedAndRevoked()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "melronor-artifacts-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(root);
+            var state = new HostStateModule.HostState(root, null);
+            var project = Call(state, "melronor.project.get", new JsonObject { ["view"] = "summary" });
+            string hex = project["result"]!["sourceSha256"]!.GetValue<string>().Replace("sha256:", "");
+            Directory.CreateDirectory(Path.Combine(root, "obj", "artifacts", hex));
+            File.WriteAllText(Path.Combine(root, "obj", "artifacts", hex, "notes.txt"), "hello");
+
+            var got = Call(state, "melronor.artifact.get", new JsonObject { ["name"] = "notes.txt" });
+            Assert.Equal("hello", got["result"]!["content"]!.GetValue<string>());
+            var link = Call(state, "melronor.artifact.publish_link", new JsonObject { ["name"] = "notes.txt", ["ttlSeconds"] = 60 });
+            Assert.True(link["result"]!["published"]!.GetValue<bool>());
+            string linkId = link["result"]!["linkId"]!.GetValue<string>();
+            Assert.True(state.TryGetPublicArtifactByLinkForCaller(linkId, "notes.txt", "peer").IsOk);
+
+            Call(state, "melronor.artifact.revoke_link", new JsonObject { ["name"] = "notes.txt" });
+            Assert.Equal(410, state.TryGetPublicArtifactByLinkForCaller(linkId, "notes.txt", "peer").ErrorValue.Item1);
+        }
+
         [Fact]
         public void SelfTestOnARootWithoutDocsFailsWithExitOne()
         {

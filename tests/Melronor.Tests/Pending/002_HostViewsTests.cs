@@ -234,5 +234,41 @@ namespace Melronor.Tests
             Assert.True(HostHmi.typedScalar(intKind, JsonValue.Create(7)).Value.IsIntegerValue);
             Assert.Null(HostHmi.typedScalar(null, JsonValue.Create(true)));
         }
+            [Fact]
+        public void RtspDigestAnswerFollowsRfc2617WithoutQop()
+        {
+            var scheme = HostRtspRelay.parseAuthChallenge(new[] { "Digest realm=\"cam\", nonce=\"abc123\"" });
+            string header = HostRtspRelay.authorizationHeader(scheme, "admin", "pw", "DESCRIBE", "rtsp://cam.local/stream", 1);
+            static string Md5(string t) => System.Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(t))).ToLowerInvariant();
+            string expected = Md5(Md5("admin:cam:pw") + ":abc123:" + Md5("DESCRIBE:rtsp://cam.local/stream"));
+            Assert.StartsWith("Digest username=\"admin\"", header);
+            Assert.Contains("response=\"" + expected + "\"", header);
+            Assert.DoesNotContain("qop=", header);
+        }
+
+        [Fact]
+        public void ScadaLabelsWrapAtSeparatorsAndStepsKeepTheirMinimumHeight()
+        {
+            var lines = HostScada.textLines(8, "Clamp.Advance_Slow");
+            Assert.Equal(new[] { "Clamp.", "Advance_", "Slow" }, lines);
+            var layout = HostScada.stepLayout("S1", Microsoft.FSharp.Collections.FSharpList<string>.Empty);
+            Assert.Equal(HostScada.stepH, layout.Item2);
+            Assert.True(layout.Item5.IsEmpty);
+        }
+
+        [Fact]
+        public void ArtifactExportRefusesASourceWithAByteOrderMark()
+        {
+            var e = Assert.Throws<HostWorkbench.InputError>(() => HostWorkbench.buildArtifactExportNode("\uFEFFds2 v2;", new JsonObject { ["format"] = "st" }));
+            Assert.Equal(422, e.status);
+            Assert.Equal("DS2-E001", e.code);
+        }
+
+        [Fact]
+        public void Ipv4MappedLoopbackCountsAsLoopback()
+        {
+            Assert.True(HostWorkbench.addressIsLoopback(System.Net.IPAddress.Parse("::ffff:127.0.0.1")));
+            Assert.False(HostWorkbench.addressIsLoopback(System.Net.IPAddress.Parse("192.168.1.10")));
+        }
     }
 }

@@ -73,6 +73,16 @@ namespace Melronor.Tests
         }
 
         [Fact]
+        public void AasPart2_ListsTheRegisteredShellAndDecodesBase64UrlIds()
+        {
+            var state = NewState(out _);
+            Assert.NotEmpty(state.GetPart2ShellsJson()["result"].AsArray());
+            string encoded = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("urn:melronor:test:shell")).TrimEnd('=').Replace('+', '-').Replace('/', '_');
+            Assert.Equal("urn:melronor:test:shell", state.DecodeIdtaIdentifier(encoded));
+            Assert.Null(state.TryGetPart2ShellWithEtag(encoded));
+        }
+
+        [Fact]
         public void PublicLink_UnknownIsNotFound_RevokedIsGone()
         {
             var state = NewState(out _);

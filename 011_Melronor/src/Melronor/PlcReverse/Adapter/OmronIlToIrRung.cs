@@ -439,14 +439,6 @@ public static partial class OmronIlToIrRung
         }
     }
 
-    internal static HashSet<int> omronKnownNoDest
-    {
-        get
-        {
-            return Patterns.ReservedCharCodes.Codes;
-        }
-    }
-
     // 리터럴 패턴: '#' / '&' 로 시작하거나, 숫자로 시작하고 '.' 이 없는 값.
     internal static bool isOmronConstant(string s)
     {

@@ -18,7 +18,7 @@ namespace Melronor.PlcReverse.Adapter
         /// use.
         /// </summary>
         [CompilationMapping(SourceConstructFlags.Value)]
-        internal static char[] s_trimChars => ValueTrimmer.TrimCharacters;
+        internal static char[] s_trimChars => new char[] { ' ', '\t', ';' };
 
         /// <summary>
         /// RlOp is a tagged union of logic steps. Tags are LoadVar 0, LoadNeg 1, And 2, Or 3,
@@ -630,7 +630,7 @@ namespace Melronor.PlcReverse.Adapter
             int index = 0;
             int segmentBase = -1;
             while (index < instrCount) {
-                IlInstruction[] instructions = pou.instructions;
+                IlInstruction[] instructions = Microsoft.FSharp.Collections.ListModule.ToArray(pou.instructions);
                 IlInstruction ilInstr = instructions[index];
                 string opcode = ilInstr.op;
                 // A change in the instruction's rung number starts a new segment. Pending

@@ -83,13 +83,13 @@ public static partial class SymbolParser {
     }
 
     /// <summary>
-    /// 토큰 양끝의 '_' 를 떼고 대소문자 무시(OrdinalIgnoreCase) 세트로 applyDisplayRemove 를 호출한다.
+    /// 토큰 양끝의 '_' 를 떼고 대소문자 무시(OrdinalIgnoreCase) 세트로 JoinNonDisplayParts 를 호출한다.
     /// </summary>
     [Microsoft.FSharp.Core.CompilationArgumentCounts(new int[] { 1, 1 })]
     public static string applyDisplayRemoveTest(string[] tokens, string s) {
         // The set built here ignores case and the tokens are stripped of outer underscores, so
         // "_ON_" and "on" both remove an "ON" token.
-        return applyDisplayRemove(new HashSet<string>(tokens.Select(t => t.Trim('_')), StringComparer.OrdinalIgnoreCase), s);
+        return JoinNonDisplayParts(new HashSet<string>(tokens.Select(t => t.Trim('_')), StringComparer.OrdinalIgnoreCase), s, null);
     }
 
     /// <summary>
@@ -151,6 +151,32 @@ public static partial class SymbolParser {
             return empty;
         }
         return ParseCore(cc, symbol, null);
+    }
+
+    /// <summary>
+    /// Splits a symbol: the flow (extractFlowEx; an instance or station flow token is dropped from
+    /// the rest), the I/O tokens removed, a trailing suffix token as the API, the device split at
+    /// the configured depth with the overflow joined to the API (SplitDevicePath); work is the
+    /// flow, call is "device.api", display is the symbol without display tokens.
+    /// </summary>
+    internal static Parsed ParseCore(CompiledCfg cc, string symbol, Microsoft.FSharp.Core.Unit unitVar) {
+        Tuple<string, bool> flowEx = extractFlowEx(symbol);
+        string flow = flowEx.Item1;
+        string[] tokens = symbol.Split('_', StringSplitOptions.RemoveEmptyEntries);
+        if (tokens.Length > 1 && (flowEx.Item2 || string.Equals(tokens[0], flow.TrimStart('#'), StringComparison.Ordinal)))
+            tokens = tokens.Skip(1).ToArray();
+        tokens = RemoveIoTokens(cc.ioTokenSet, tokens, null);
+        string[] api = tokens.Length > 1 && cc.suffixTokenSet.Contains(tokens[^1]) ? new[] { tokens[^1] } : Array.Empty<string>();
+        string[] device = tokens.Take(tokens.Length - api.Length).ToArray();
+        if (cc.splitDepthValue > 0 && device.Length > cc.splitDepthValue) {
+            Tuple<string[], string[]> split = SplitDevicePath(cc.splitDepthValue, device, api, device.Length, null);
+            device = split.Item1;
+            api = split.Item2;
+        }
+        string deviceText = string.Join("_", device);
+        string apiText = string.Join("_", api);
+        string call = apiText.Length == 0 ? deviceText : deviceText + "." + apiText;
+        return new Parsed(flow, flow, deviceText, apiText, call, JoinNonDisplayParts(cc.displayTokenSet, symbol, null));
     }
 
     /// <summary>Work 이후 필드(Work/Device/Api/Call/Display)를 순서대로 서수 비교한다.</summary>
