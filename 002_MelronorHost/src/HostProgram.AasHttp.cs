@@ -475,6 +475,63 @@ namespace Melronor.Host
             await WriteJsonResponse(defaultChannel, state, 201, staged.ResultValue.ToJsonString(HostSerializers.jsonOptions), ctx);
         }
 
+        /// <summary>Runs an AAS repository mutation for an authorized caller only (403/409 otherwise).</summary>
+        private static Task AuthorizedMutation(string defaultChannel, HostStateModule.HostState state, string publicOrigin, FSharpList<string> explicitOrigins, string localAgentExpectedToken, HttpContext ctx, Func<Task> mutation)
+        {
+            FSharpOption<Tuple<int, string, string>> denial = CheckMutationAuthorization(publicOrigin, explicitOrigins, localAgentExpectedToken, ctx);
+            if (denial != null)
+            {
+                return WriteJsonResponse(defaultChannel, state, denial.Value.Item1, BuildErrorResponse(denial.Value.Item2, denial.Value.Item3).ToJsonString(HostSerializers.jsonOptions), ctx);
+            }
+            return mutation();
+        }
+
+        /// <summary>DELETE .../shells/{shellId}/submodel-refs/{submodelId}, for an authorized caller.</summary>
+        internal static Task HandleFlaggedSubmodelRequest(string defaultChannel, HostStateModule.HostState state, string publicOrigin, FSharpList<string> explicitOrigins, string localAgentExpectedToken, HttpContext ctx) =>
+            AuthorizedMutation(defaultChannel, state, publicOrigin, explicitOrigins, localAgentExpectedToken, ctx, () => DeleteShellSubmodelReference(defaultChannel, state, ctx, null));
+
+        /// <summary>DELETE .../submodels/{submodelId}, for an authorized caller.</summary>
+        internal static Task HandleHashedSubmodelRequest(string defaultChannel, HostStateModule.HostState state, string publicOrigin, FSharpList<string> explicitOrigins, string localAgentExpectedToken, HttpContext ctx) =>
+            AuthorizedMutation(defaultChannel, state, publicOrigin, explicitOrigins, localAgentExpectedToken, ctx, () => DeleteSubmodelById(defaultChannel, state, ctx, null));
+
+        /// <summary>DELETE .../submodel-elements/{idShortPath}, for an authorized caller.</summary>
+        internal static Task HandleTokenRequest(string defaultChannel, HostStateModule.HostState state, string publicOrigin, FSharpList<string> explicitOrigins, string localAgentExpectedToken, HttpContext ctx) =>
+            AuthorizedMutation(defaultChannel, state, publicOrigin, explicitOrigins, localAgentExpectedToken, ctx, () => HandleDeleteSubmodelElement(defaultChannel, state, ctx, null));
+
+        /// <summary>
+        /// POST of an AASX package (the raw request body) for an authorized caller: ingested into
+        /// the repository; 201 with the ingest summary, 422 with the ingest error.
+        /// </summary>
+        internal static async Task HandleOriginScopedRequest(string defaultChannel, HostStateModule.HostState state, string publicOrigin, FSharpList<string> explicitOrigins, string localAgentExpectedToken, HttpContext ctx)
+        {
+            FSharpOption<Tuple<int, string, string>> denial = CheckMutationAuthorization(publicOrigin, explicitOrigins, localAgentExpectedToken, ctx);
+            if (denial != null)
+            {
+                await WriteJsonResponse(defaultChannel, state, denial.Value.Item1, BuildErrorResponse(denial.Value.Item2, denial.Value.Item3).ToJsonString(HostSerializers.jsonOptions), ctx);
+                return;
+            }
+            byte[] bytes;
+            using (var ms = new System.IO.MemoryStream())
+            {
+                await ctx.Request.Body.CopyToAsync(ms, ctx.RequestAborted);
+                bytes = ms.ToArray();
+            }
+            var ingest = state.aasRepo.IngestAasx(bytes);
+            if (ingest.IsError)
+            {
+                await WriteJsonResponse(defaultChannel, state, 422, BuildErrorResponse(ingest.ErrorValue.Item1, ingest.ErrorValue.Item2).ToJsonString(HostSerializers.jsonOptions), ctx);
+                return;
+            }
+            var answer = new JsonObject
+            {
+                ["status"] = JsonValue.Create(ingest.ResultValue.Status),
+                ["txId"] = JsonValue.Create(ingest.ResultValue.TxId),
+                ["aasxSha256"] = JsonValue.Create(ingest.ResultValue.AasxSha256),
+                ["shellId"] = JsonValue.Create(ingest.ResultValue.ShellId)
+            };
+            await WriteJsonResponse(defaultChannel, state, 201, answer.ToJsonString(HostSerializers.jsonOptions), ctx);
+        }
+
         /// <summary>The lenient IDTA decoding of one identifier.</summary>
         internal sealed class DecodeIdtaIdentifierFunction : FSharpFunc<string, string>
         {

@@ -231,7 +231,7 @@ namespace Melronor.Aas
             // The thumbnail, its relationship and the DS-specific root rels are added only when at
             // least one shell passes the shared ownership test; otherwise the plain root rels are
             // used.
-            bool hasShell = FSharpListModule.Exists<AasShellDoc>(ShellOwnershipTest.SharedShellOwnershipTest, shells);
+            bool hasShell = FSharpListModule.Exists<AasShellDoc>(ShellExistsPredicate.Instance, shells);
 
             FSharpList<string> onDemandSources = hasShell
                 ? FSharpList<string>.Cons("aasx/ds_aasx_thumbnail_icon.png", FSharpList<string>.Empty)

@@ -508,8 +508,8 @@ namespace Melronor.Aas
     }
 
     /// <summary>
-    /// Holds the captured environment. It overrides no Invoke, so the whole mapping comes from the
-    /// base FSharpFunc.
+    /// Holds the captured environment and maps a system name to the system uid the package kept
+    /// for it ("" when it kept none).
     /// </summary>
     [global::System.Serializable]
     internal sealed class EnvironmentCapture : global::Microsoft.FSharp.Core.FSharpFunc<string, string>
@@ -521,6 +521,11 @@ namespace Melronor.Aas
       {
         this.env = env;
       }
+        public override string Invoke(string systemName)
+        {
+          FSharpOption<string> uid = MapModule.TryFind(systemName, env.BaseSystemUids);
+          return uid != null ? uid.Value : "";
+        }
     }
 
     [global::System.Serializable]

@@ -188,6 +188,23 @@ namespace Melronor.Aas
             return Tuple.Create(shells[0], ListModule.OfSeq(shells.Skip(1)), ListModule.OfSeq(sms));
         }
 
+        /// <summary>
+        /// The shells and submodels of an environment as documents, with the environment's compact
+        /// JSON; an environment without a shell is no product package.
+        /// </summary>
+        internal static FSharpResult<Tuple<FSharpList<AasShellDoc>, FSharpList<AasSubmodelDoc>, string>, Tuple<string, string>> extractNativeEnvironmentElements(JsonObject env, Unit unitVar)
+        {
+            JsonArray shells = env["assetAdministrationShells"] as JsonArray ?? new JsonArray();
+            JsonArray sms = env["submodels"] as JsonArray ?? new JsonArray();
+            if (!shells.OfType<JsonObject>().Any())
+            {
+                return FSharpResult<Tuple<FSharpList<AasShellDoc>, FSharpList<AasSubmodelDoc>, string>, Tuple<string, string>>.NewError(new Tuple<string, string>("AAS-E403_PACKAGE_TAMPERED", "IDTA Environment must contain >= 1 shell."));
+            }
+            var docs = docsOfEnvironmentArrays(shells, sms);
+            return FSharpResult<Tuple<FSharpList<AasShellDoc>, FSharpList<AasSubmodelDoc>, string>, Tuple<string, string>>.NewOk(
+                Tuple.Create(FSharpList<AasShellDoc>.Cons(docs.Item1, docs.Item2), docs.Item3, env.ToJsonString(jsonCompactOpts)));
+        }
+
         /// <summary>Lean path: digests every stored entry, then checks the DS2 source.</summary>
         internal static FSharpResult<VerifiedAasxPackage, Tuple<string, string>> elc(byte[] aasxBytes, FSharpMap<string, byte[]> files, JsonObject envDoc, JsonArray shellsJsonArr, JsonArray smsJsonArr, Unit unitVar)
         {

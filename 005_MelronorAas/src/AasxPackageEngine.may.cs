@@ -397,7 +397,7 @@ public static partial class AasxPackageEngine
             FSharpFunc<string, FSharpFunc<string, string>> labelFormat = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, global::System.Tuple<string, string>>("%s (%s)"));
             // A non-blank label produces "label (id)", for example "Pump (pump-01)". The label is
             // not trimmed here, unlike labelOrId.
-            modelLabel = FSharpFunc<string, string>.InvokeFast<string>(new LabelFormatter(labelFormat), label, cleanId0);
+            modelLabel = FSharpFunc<string, string>.InvokeFast<string>(new ChainedStringFactory17(labelFormat), label, cleanId0);
         }
         FSharpOption<byte[]> glbOpt;
         // Null or zero-length model bytes are treated as no model, so no 3D submodel, GLB file or
@@ -420,7 +420,7 @@ public static partial class AasxPackageEngine
             byte[] glbBytes = glbOpt.Value;
             // The default thumbnail is attached together with the GLB, under the fixed path
             // "aasx/files/thumbnail.png".
-            result = addSubmodelToSystemInAasx(saved.AasxBytes, resolvedSysName, buildPureModels3dSubmodelJson(resolvedSysName, null, "/" + glbPackagePath, FSharpOption<string>.Some(glbModelType), FSharpOption<string>.Some(glbFormat), FSharpOption<string>.Some(modelLabel)), ListModule.Cons<global::System.Tuple<string, byte[]>>(new global::System.Tuple<string, byte[]>("aasx/files/thumbnail.png", DsAasxThumbnail.bytes()), ListModule.Cons<global::System.Tuple<string, byte[]>>(new global::System.Tuple<string, byte[]>(glbPackagePath, glbBytes), ListModule.Empty<global::System.Tuple<string, byte[]>>())));
+            result = addSubmodelToSystemInAasx(saved.AasxBytes, resolvedSysName, buildPureModels3dSubmodelJson(resolvedSysName, null, "/" + glbPackagePath, FSharpOption<string>.Some(glbModelType), FSharpOption<string>.Some(glbFormat), FSharpOption<string>.Some(modelLabel)), FSharpList<global::System.Tuple<string, byte[]>>.Cons(new global::System.Tuple<string, byte[]>("aasx/files/thumbnail.png", DsAasxThumbnail.bytes()), FSharpList<global::System.Tuple<string, byte[]>>.Cons(new global::System.Tuple<string, byte[]>(glbPackagePath, glbBytes), ListModule.Empty<global::System.Tuple<string, byte[]>>())));
         }
         global::System.Tuple<FSharpOption<string>, FSharpOption<string>> mfrInfo;
         if (metadataJsonOpt != null && !string.IsNullOrWhiteSpace(metadataJsonOpt.Value))

@@ -114,7 +114,7 @@ namespace Melronor.Aas
             // Only the passport's child components accepted by the filter for this step are
             // listed, and they are numbered from their position after filtering, so the numbering
             // restarts at zero for each step.
-            Microsoft.FSharp.Collections.FSharpList<JsonObject> processBomElements = Microsoft.FSharp.Collections.ListModule.MapIndexed<Melronor.Codegen.QualityDppCorrelation.ComponentJoinLink,JsonObject>((Microsoft.FSharp.Core.FSharpFunc<int,Microsoft.FSharp.Core.FSharpFunc<Melronor.Codegen.QualityDppCorrelation.ComponentJoinLink,JsonObject>>)(DppTraceabilityEngine.yp.ebp), Microsoft.FSharp.Collections.ListModule.Filter<Melronor.Codegen.QualityDppCorrelation.ComponentJoinLink>((Microsoft.FSharp.Core.FSharpFunc<Melronor.Codegen.QualityDppCorrelation.ComponentJoinLink,bool>)(new yq(st)), Passport.ChildComponents));
+            Microsoft.FSharp.Collections.FSharpList<JsonObject> processBomElements = Microsoft.FSharp.Collections.ListModule.MapIndexed<Melronor.Codegen.QualityDppCorrelation.ComponentJoinLink,JsonObject>((Microsoft.FSharp.Core.FSharpFunc<int,Microsoft.FSharp.Core.FSharpFunc<Melronor.Codegen.QualityDppCorrelation.ComponentJoinLink,JsonObject>>)(DppTraceabilityEngine.JoinedPartJsonBuilder.Instance), Microsoft.FSharp.Collections.ListModule.Filter<Melronor.Codegen.QualityDppCorrelation.ComponentJoinLink>((Microsoft.FSharp.Core.FSharpFunc<Melronor.Codegen.QualityDppCorrelation.ComponentJoinLink,bool>)(new WorkIdMatchPredicate(st)), Passport.ChildComponents));
             // The collector is reset to its default before being filled again; Close has already
             // handed the resource list over, and reusing the collector without a reset would carry
             // elements across lists.
@@ -173,7 +173,7 @@ namespace Melronor.Aas
                                     FSharpList<Tuple<string, string>>.Cons(new Tuple<string, string>("en",
                                         Microsoft.FSharp.Core.FSharpFunc<string,string>.InvokeFast<string, string>(
                                             (Microsoft.FSharp.Core.FSharpFunc<string,Microsoft.FSharp.Core.FSharpFunc<string,Microsoft.FSharp.Core.FSharpFunc<string,string>>>)(
-                                                new yt(_stepFmt)),
+                                                new ThreeArgStringCurryOuter(_stepFmt)),
                                             st.WorkId, causeCode,
                                             DppTraceabilityEngine.fmtDouble(st.SoftOmegaIntegrity))),
                                     FSharpList<Tuple<string, string>>.Empty)),
@@ -205,7 +205,7 @@ namespace Melronor.Aas
                 FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawProp("ProcessName", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process Name"), "https://admin-shell.io/idta/ProcessParameters/ProcessName/1/0", "xs:string", st.QualifiedWorkId),
                 FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawMlp("ProcessDescription", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process Description"), "https://admin-shell.io/idta/ProcessParameters/ProcessDescription/1/0",
                     FSharpList<Tuple<string, string>>.Cons(new Tuple<string, string>("en",
-                        Microsoft.FSharp.Core.FSharpFunc<int, string>.InvokeFast<string, string>((Microsoft.FSharp.Core.FSharpFunc<int,Microsoft.FSharp.Core.FSharpFunc<string,Microsoft.FSharp.Core.FSharpFunc<string,string>>>)(new yw(_v3)), (sIdx + 1), st.WorkId, Melronor.Codegen.QualityDppCorrelation.rvelteriaModeText(st.RvelteriaMode))),
+                        Microsoft.FSharp.Core.FSharpFunc<int, string>.InvokeFast<string, string>((Microsoft.FSharp.Core.FSharpFunc<int,Microsoft.FSharp.Core.FSharpFunc<string,Microsoft.FSharp.Core.FSharpFunc<string,string>>>)(new IndexedCurryStep(_v3)), (sIdx + 1), st.WorkId, Melronor.Codegen.QualityDppCorrelation.rvelteriaModeText(st.RvelteriaMode))),
                     FSharpList<Tuple<string, string>>.Empty)),
                 FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawProp("PlannedProcessTime", Microsoft.FSharp.Core.FSharpOption<string>.Some("Planned Process Time"), "https://admin-shell.io/idta/ProcessParameters/PlannedProcessTime/1/0", "xs:duration",
                     DppTraceabilityEngine.fmtIsoSeconds(st.NominalDurationMs)),
@@ -216,9 +216,9 @@ namespace Melronor.Aas
                 FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawProp("ProcessStatus", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process Status"), "https://admin-shell.io/idta/ExecutedProcesses/ProcessStatus/1/0", "xs:string", causeCode2),
                 FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawProp("ProcessResult", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process Result"), "https://admin-shell.io/idta/ExecutedProcesses/ProcessResult/1/0", "xs:string", statusCode),
                 FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawProp("ProcessStartTime", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process Start"), "https://admin-shell.io/idta/ExecutedProcesses/ProcessStartTime/1/0", "xs:string",
-                    Microsoft.FSharp.Core.FSharpFunc<int,int>.InvokeFast<string>((Microsoft.FSharp.Core.FSharpFunc<int,Microsoft.FSharp.Core.FSharpFunc<int,string>>)(new yy(_v4)), st.CycleIndex, (sIdx + 1))),
+                    Microsoft.FSharp.Core.FSharpFunc<int,int>.InvokeFast<string>((Microsoft.FSharp.Core.FSharpFunc<int,Microsoft.FSharp.Core.FSharpFunc<int,string>>)(new IndexedIntCurry(_v4)), st.CycleIndex, (sIdx + 1))),
                 FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawProp("ProcessEndTime", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process End"), "https://admin-shell.io/idta/ExecutedProcesses/ProcessEndTime/1/0", "xs:string",
-                    Microsoft.FSharp.Core.FSharpFunc<int,int>.InvokeFast<string, string>((Microsoft.FSharp.Core.FSharpFunc<int,Microsoft.FSharp.Core.FSharpFunc<int,Microsoft.FSharp.Core.FSharpFunc<string,string>>>)(new zb(_v5)), st.CycleIndex, (sIdx + 1), DppTraceabilityEngine.fmtDouble(st.ObservedDurationMs))),
+                    Microsoft.FSharp.Core.FSharpFunc<int,int>.InvokeFast<string, string>((Microsoft.FSharp.Core.FSharpFunc<int,Microsoft.FSharp.Core.FSharpFunc<int,Microsoft.FSharp.Core.FSharpFunc<string,string>>>)(new IndexedNestedCurry(_v5)), st.CycleIndex, (sIdx + 1), DppTraceabilityEngine.fmtDouble(st.ObservedDurationMs))),
                 FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawSmc("ProcessStages", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process Stages"), "https://admin-shell.io/idta/ExecutedProcesses/ProcessStages/1/0", processStagesElements),
                 FSharpList<JsonObject>.Cons(EquipmentLifecycleSubmodels.rawSmc("ProcessErrors", Microsoft.FSharp.Core.FSharpOption<string>.Some("Process Errors"), "https://admin-shell.io/idta/ExecutedProcesses/ProcessErrors/1/0", processErrorsElements),
                 FSharpList<JsonObject>.Empty)))))))))))))));

@@ -132,33 +132,33 @@ namespace Melronor.Aas {
 
         internal FSharpFunc<FSharpOption<string>, FSharpFunc<FSharpOption<string>, bool>> checkIfMatch;
 
-        internal FSharpSet<string> sealedControlArtifactChildren;
+        internal FSharpSet<string> sealedControlArtifactChildren = AasRepoEngine.sealedControlArtifactChildNames;
 
-        internal FSharpSet<string> validAasSubmodelElements;
+        internal FSharpSet<string> validAasSubmodelElements = SetModule.OfArray(new[] { "AnnotatedRelationshipElement", "BasicEventElement", "Blob", "Capability", "DataElement", "Entity", "EventElement", "File", "MultiLanguageProperty", "Operation", "Property", "Range", "ReferenceElement", "RelationshipElement", "SubmodelElement", "SubmodelElementCollection", "SubmodelElementList" });
 
-        internal FSharpSet<string> concreteSubmodelElementTypes;
+        internal FSharpSet<string> concreteSubmodelElementTypes = SetModule.OfArray(new[] { "AnnotatedRelationshipElement", "BasicEventElement", "Blob", "Capability", "Entity", "File", "MultiLanguageProperty", "Operation", "Property", "Range", "ReferenceElement", "RelationshipElement", "SubmodelElementCollection", "SubmodelElementList" });
 
-        internal FSharpSet<string> dataElementSubtypes;
+        internal FSharpSet<string> dataElementSubtypes = SetModule.OfArray(new[] { "Blob", "File", "MultiLanguageProperty", "Property", "Range", "ReferenceElement" });
 
-        internal FSharpSet<string> validDataTypeDefXsd;
+        internal FSharpSet<string> validDataTypeDefXsd = SetModule.OfArray(new[] { "xs:anyURI", "xs:base64Binary", "xs:boolean", "xs:byte", "xs:date", "xs:dateTime", "xs:decimal", "xs:double", "xs:duration", "xs:float", "xs:gDay", "xs:gMonth", "xs:gMonthDay", "xs:gYear", "xs:gYearMonth", "xs:hexBinary", "xs:int", "xs:integer", "xs:long", "xs:negativeInteger", "xs:nonNegativeInteger", "xs:nonPositiveInteger", "xs:positiveInteger", "xs:short", "xs:string", "xs:time", "xs:unsignedByte", "xs:unsignedInt", "xs:unsignedLong", "xs:unsignedShort" });
 
-        internal FSharpSet<string> validKeyTypes;
+        internal FSharpSet<string> validKeyTypes = SetModule.OfArray(new[] { "AnnotatedRelationshipElement", "AssetAdministrationShell", "BasicEventElement", "Blob", "Capability", "ConceptDescription", "DataElement", "Entity", "EventElement", "File", "FragmentReference", "GlobalReference", "Identifiable", "MultiLanguageProperty", "Operation", "Property", "Range", "Referable", "ReferenceElement", "RelationshipElement", "Submodel", "SubmodelElement", "SubmodelElementCollection", "SubmodelElementList" });
 
-        internal FSharpSet<string> validAssetKinds;
+        internal FSharpSet<string> validAssetKinds = SetModule.OfArray(new[] { "Type", "Instance", "NotApplicable" });
 
-        internal FSharpSet<string> validModellingKinds;
+        internal FSharpSet<string> validModellingKinds = SetModule.OfArray(new[] { "Instance", "Template" });
 
-        internal FSharpSet<string> validEntityTypes;
+        internal FSharpSet<string> validEntityTypes = SetModule.OfArray(new[] { "CoManagedEntity", "SelfManagedEntity" });
 
-        internal FSharpSet<string> aasIdentifiables;
+        internal FSharpSet<string> aasIdentifiables = SetModule.OfArray(new[] { "AssetAdministrationShell", "ConceptDescription", "Identifiable", "Submodel" });
 
-        internal FSharpSet<string> genericGloballyIdentifiables;
+        internal FSharpSet<string> genericGloballyIdentifiables = SetModule.OfArray(new[] { "GlobalReference" });
 
-        internal FSharpSet<string> globallyIdentifiables;
+        internal FSharpSet<string> globallyIdentifiables = SetModule.OfArray(new[] { "GlobalReference", "AssetAdministrationShell", "ConceptDescription", "Identifiable", "Submodel" });
 
-        internal FSharpSet<string> genericFragmentKeys;
+        internal FSharpSet<string> genericFragmentKeys = SetModule.OfArray(new[] { "FragmentReference" });
 
-        internal FSharpSet<string> fragmentKeys;
+        internal FSharpSet<string> fragmentKeys = SetModule.OfArray(new[] { "AnnotatedRelationshipElement", "BasicEventElement", "Blob", "Capability", "DataElement", "Entity", "EventElement", "File", "FragmentReference", "MultiLanguageProperty", "Operation", "Property", "Range", "ReferenceElement", "RelationshipElement", "SubmodelElement", "SubmodelElementCollection", "SubmodelElementList" });
 
         /// <summary>Lock-free read of latest committed double-buffer slot.</summary>
         public FSharpOption<ScanSnapshot> ReadHotTelemetry() {
