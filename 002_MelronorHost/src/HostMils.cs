@@ -39,7 +39,7 @@ public static partial class HostMils
             }
             // An unparsed reference is trimmed of trailing semicolons and spaces, so "Motor;" and
             // "Motor" match the same work. A parsed one uses its canonical text.
-            var item5 = refOption == null ? item.Trim().TrimEnd(new[] { ';' }).Trim() : Melronor.Core.GuardExpressions.canonicalReferenceText(refOption.Value);
+            var item5 = refOption == null ? item.Trim().TrimEnd(new[] { ';' }).Trim() : Melronor.Core.GuardExpressions.referenceText(refOption.Value);
             var qualified = projectName + "." + observation.SystemName + "." + item5;
             var matches = ListModule.Filter<IrWork>(new PassiveObserveWorkMatcher(projectName, observation, item5, qualified), ir.Works);
             // Accepts only a unique match. Zero or several candidates leave the observation

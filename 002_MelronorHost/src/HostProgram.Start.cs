@@ -14,8 +14,8 @@ namespace Melronor.Host
     {
         /// <summary>
         /// The HTTP server: the local agent routing step, MCP JSON-RPC on POST /mcp, the channel
-        /// health document on /health, and the routes of the library, SEO and studio task
-        /// modules, bound to host:port.
+        /// health document on /health, and the routes of the library, SEO, studio task and
+        /// production modules, bound to host:port.
         /// Returns 0 when the server stops.
         /// </summary>
         internal static int runHttpServer(string repoRoot, string host, int port, string channel)
@@ -36,6 +36,7 @@ namespace Melronor.Host
             HostLibrary.mapRoutes(app);
             HostSeo.mapRoutes(app, repoRoot, HostLibrary.resolvePublicOrigin(), null);
             StudioTasks.mapRoutes(app, repoRoot, channel);
+            HostProduction.mapRoutes(app, repoRoot, state.productionLedger, new AasRepositoryProvider(state));
             Console.Error.WriteLine($"[Melronor.Host] listening on http://{urlHost}:{port} (channel {channel})");
             app.Run();
             return 0;

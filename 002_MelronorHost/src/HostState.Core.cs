@@ -44,6 +44,7 @@ namespace Melronor.Host
             internal readonly TriPlaneAasRepository aasRepo;
             internal readonly HostEvdazaRecovery.Client recovery;
             internal readonly Dictionary<string, string> examplesMap;
+            internal readonly HostProduction.ProductionLedgerStore productionLedger;
 
             internal string activeSource;
             internal SdfDocument activeSdf;
@@ -98,6 +99,7 @@ namespace Melronor.Host
                 this.artifactStoreDir = Path.Combine(repoRoot, "obj", "artifacts");
                 this.aasRepo = new TriPlaneAasRepository(FSharpOption<string>.Some(Path.Combine(repoRoot, "obj", "aas-repository")));
                 this.recovery = new HostEvdazaRecovery.Client(repoRoot);
+                this.productionLedger = new HostProduction.ProductionLedgerStore(Path.Combine(repoRoot, "obj", "production-ledger"));
                 this.examplesMap = new Dictionary<string, string>(StringComparer.Ordinal);
                 var examplesDir = Path.Combine(repoRoot, "examples");
                 if (Directory.Exists(examplesDir))

@@ -183,6 +183,11 @@ namespace Melronor.Host
                     case "melronor.scene.from_photo":
                     case "melronor.scene.from_drawing":
                         return resultEnvelope(op, reqId, HostSceneFromMedia.executeMcpOperation(op, !isRemoteHttp, new PayloadSceneBuilder { @this = this }, payloadOpt));
+                    case "melronor.ai.probe":
+                        return this.aiProbeEnvelope(op, reqId, payloadOpt);
+                    case "melronor.production.manage":
+                    case "melronor.production.status":
+                        return resultEnvelope(op, reqId, this.productionResult(op, payloadOpt, isRemoteHttp));
                     case "melronor.capability_fixture.catalog":
                     case "melronor.capability_fixture.check":
                     case "melronor.private_preview.catalog":

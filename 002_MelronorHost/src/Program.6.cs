@@ -108,6 +108,11 @@ public static partial class HostProgram
             this.localAgentExpectedToken = localAgentExpectedToken;
             this.isPostCollection = isPostCollection;
         }
+
+        public override Task Invoke(HttpContext ctx)
+        {
+            return HostProgram.HandleAasCollectionWrite(this.defaultChannel, this.state, this.publicOrigin, this.explicitOrigins, this.localAgentExpectedToken, ctx, "submodel", this.isPostCollection);
+        }
     }
 
     [Serializable]
@@ -142,6 +147,11 @@ public static partial class HostProgram
             this.explicitOrigins = explicitOrigins;
             this.localAgentExpectedToken = localAgentExpectedToken;
             this.isPostCollection = isPostCollection;
+        }
+
+        public override Task Invoke(HttpContext ctx)
+        {
+            return HostProgram.HandleAasCollectionWrite(this.defaultChannel, this.state, this.publicOrigin, this.explicitOrigins, this.localAgentExpectedToken, ctx, "shell", this.isPostCollection);
         }
     }
 
@@ -331,6 +341,11 @@ public static partial class HostProgram
             this.explicitOrigins = explicitOrigins;
             this.localAgentExpectedToken = localAgentExpectedToken;
             this.isPostCollection = isPostCollection;
+        }
+
+        public override Task Invoke(HttpContext ctx)
+        {
+            return HostProgram.HandleAasCollectionWrite(this.defaultChannel, this.state, this.publicOrigin, this.explicitOrigins, this.localAgentExpectedToken, ctx, "conceptDescription", this.isPostCollection);
         }
     }
 

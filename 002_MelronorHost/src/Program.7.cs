@@ -239,7 +239,7 @@ namespace Melronor.Host
             }
         }
         /// <summary>
-        /// This forwards the five host settings to HandlePublicOriginRequest.
+        /// This forwards the five host settings to aasRepoHandlePatchSubmodelElementMetadata (PUT of one element).
         /// PublicOriginRouteAlias is a copy of it with the same behaviour.
         /// </summary>
         [Serializable]
@@ -260,7 +260,7 @@ namespace Melronor.Host
             }
             internal global::System.Threading.Tasks.Task Invoke(global::Microsoft.AspNetCore.Http.HttpContext delegateArg0)
             {
-                return HandlePublicOriginRequest(defaultChannel, state, publicOrigin, explicitOrigins, localAgentExpectedToken, delegateArg0);
+                return aasRepoHandlePatchSubmodelElementMetadata(defaultChannel, state, publicOrigin, explicitOrigins, localAgentExpectedToken, delegateArg0);
             }
         }
         [Serializable]
@@ -281,7 +281,7 @@ namespace Melronor.Host
             }
             internal global::System.Threading.Tasks.Task Invoke(global::Microsoft.AspNetCore.Http.HttpContext delegateArg0)
             {
-                return HandlePublicOriginRequest(defaultChannel, state, publicOrigin, explicitOrigins, localAgentExpectedToken, delegateArg0);
+                return aasRepoHandlePatchSubmodelElementMetadata(defaultChannel, state, publicOrigin, explicitOrigins, localAgentExpectedToken, delegateArg0);
             }
         }
         /// <summary>

@@ -173,11 +173,16 @@ namespace Melronor.Host
             }
         }
 
-        internal static Task<JsonObject> RunPlanRequestAsync(FSharpOption<Uri> engineEndpoint, HttpClient client, JsonObject intent, JsonObject baseline, JsonObject tupledArg2, JsonNode plan, string requestId, CancellationToken token)
+        internal static async Task<JsonObject> RunPlanRequestAsync(FSharpOption<Uri> engineEndpoint, HttpClient client, JsonObject intent, JsonObject baseline, JsonObject tupledArg2, JsonNode plan, string requestId, CancellationToken token)
         {
-            FSharpFunc<Unit, ResumableCode<TaskStateMachineData<JsonObject>, JsonObject>> continuation = new PlanContinuationStep(engineEndpoint, client, intent, baseline, plan, requestId, token);
-            var code = new ResumableCode<TaskStateMachineData<JsonObject>, JsonObject>(new ResumableResultRunner(continuation).Invoke);
-            return TaskBuilder.RunDynamic<JsonObject>(code);
+            var operations = new JsonArray();
+            var pins = new JsonArray();
+            var unresolved = new JsonArray();
+            var warnings = new JsonArray();
+            CollectPlanOperations(plan, operations, pins, unresolved, warnings);
+            FSharpFunc<Unit, ResumableCode<TaskStateMachineData<JsonObject>, JsonObject>> continuation = new SceneLayoutFetch(engineEndpoint, client, intent, baseline, requestId, token, operations, pins, unresolved, warnings);
+            var code = new ResumableCode<TaskStateMachineData<JsonObject>, JsonObject>(new GeneratorRunner(continuation).Invoke);
+            return await TaskBuilder.RunDynamic<JsonObject>(code);
         }
 
         internal static string BuildPortableSceneHintsPrompt(JsonSerializerOptions relaxedJson, FSharpOption<JsonArray> inventory)
@@ -272,11 +277,10 @@ namespace Melronor.Host
             return false;
         }
 
-        internal static Task<Unit> ServeWikiPageAsync(string repoRoot, string wikiHtmlTemplate, bool allowEmptyDefaultHome, string rawSlug, HttpContext ctx)
+        internal static async Task<Unit> ServeWikiPageAsync(string repoRoot, string wikiHtmlTemplate, bool allowEmptyDefaultHome, string rawSlug, HttpContext ctx)
         {
-            FSharpFunc<Unit, ResumableCode<TaskStateMachineData<Unit>, Unit>> step = new WikiPageRequestStep(repoRoot, wikiHtmlTemplate, allowEmptyDefaultHome, rawSlug, ctx);
-            var code = new ResumableCode<TaskStateMachineData<Unit>, Unit>(new ResumableCodeGenerator(step).Invoke);
-            return TaskBuilder.RunDynamic<Unit>(code);
+            await httpServeWikiSlug(repoRoot, ctx, wikiHtmlTemplate, allowEmptyDefaultHome, rawSlug);
+            return null;
         }
 
         internal static string ReplaceNonEmpty(string text, string oldValue, string newValue)

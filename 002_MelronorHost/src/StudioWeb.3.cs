@@ -55,7 +55,7 @@ namespace Melronor.Host {
             // The JsonObject is passed on as a JsonNode, which always succeeds because JsonObject
             // derives from JsonNode; the rest of the curried chain is then rewrapped.
             FSharpFunc<bool, FSharpFunc<double, FSharpFunc<double, Unit>>> next = Inner.Invoke(arg10);
-            return new CurriedBoolStage2B(next);
+            return new BoolCurryClosure(next);
         }
     }
 

@@ -67,12 +67,12 @@ namespace Melronor.Host
                 // One enumerator is shared by the loop body and the cleanup step. The cleanup
                 // wrapper must hold this same instance so that it releases what the loop advanced.
                 IEnumerator<JsonNode> e = instances.GetEnumerator();
-                FSharpFunc<IEnumerator<JsonNode>, CompilerServices.ResumableCode<TaskStateMachineData<JsonObject>, Unit>> loopFactory = new ForEachNodeFactory(body);
-                CompilerServices.ResumableCode<TaskStateMachineData<JsonObject>, Unit> code = new CompilerServices.ResumableCode<TaskStateMachineData<JsonObject>, Unit>(new UsingNodeStep(e, loopFactory).Invoke);
-                CompilerServices.ResumableCode<TaskStateMachineData<JsonObject>, Unit> resumableCode = new CompilerServices.ResumableCode<TaskStateMachineData<JsonObject>, Unit>(new ResourceHolder4(e).Invoke);
+                FSharpFunc<IEnumerator<JsonNode>, CompilerServices.ResumableCode<TaskStateMachineData<JsonObject>, Unit>> loopFactory = new ForEachStep3(body);
+                CompilerServices.ResumableCode<TaskStateMachineData<JsonObject>, Unit> code = new CompilerServices.ResumableCode<TaskStateMachineData<JsonObject>, Unit>(new InstanceLoopStep(e, loopFactory).Invoke);
+                CompilerServices.ResumableCode<TaskStateMachineData<JsonObject>, Unit> resumableCode = new CompilerServices.ResumableCode<TaskStateMachineData<JsonObject>, Unit>(new InstanceEnumeratorCheck(e).Invoke);
                 // The walk over the instances runs inside a guarded block, so the cleanup code
                 // runs whether the walk completes or fails.
-                CompilerServices.ResumableCode<TaskStateMachineData<JsonObject>, Unit> task = new CompilerServices.ResumableCode<TaskStateMachineData<JsonObject>, Unit>(new GuardedBodyStep(code, resumableCode).Invoke);
+                CompilerServices.ResumableCode<TaskStateMachineData<JsonObject>, Unit> task = new CompilerServices.ResumableCode<TaskStateMachineData<JsonObject>, Unit>(new InstanceCombineStep(code, resumableCode).Invoke);
                 FSharpFunc<Unit, CompilerServices.ResumableCode<TaskStateMachineData<JsonObject>, Unit>> body2 = new CloneBinder(clone, result);
                 // code is reused here for the follow-up step, and the guarded walk has already
                 // captured its earlier value.

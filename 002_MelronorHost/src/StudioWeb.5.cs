@@ -37,7 +37,7 @@ public static partial class StudioWeb
             // The continuation gets the original operations, pins, unresolved and warnings, so the
             // requested changes are applied only after the clone step has finished.
             FSharpFunc<JsonObject, JsonResultCode> continuation = new ApplyResultContinuation(engineEndpoint, client, baseline, token, operations, pins, unresolved, warnings, project, workspace, digest, previewId);
-            return new JsonResultCode(new ApplyTaskAwaiter(applied, continuation).Invoke);
+            return new JsonResultCode(new TaskBindStep(applied, continuation).Invoke);
         }
     }
 
@@ -229,7 +229,7 @@ public static partial class StudioWeb
             // This binds the engine task to the continuation. The continuation receives the task's
             // JsonObject once it completes, and the state machine suspends meanwhile if the task
             // is still pending.
-            return TaskBuilderExtensions.HighPriority.__n42f5c17c0795311728964aa3<JsonObject, JsonObject, JsonObject>(ref sm, task, continuation);
+            return StudioWeb.BindTaskDynamic(ref sm, task, continuation);
         }
     }
 
@@ -272,7 +272,7 @@ public static partial class StudioWeb
             {
                 JsonObject result = StudioWeb.BuildUnavailableResponse("STUDIO_SCENE_ASSET_UNAVAILABLE", "표시할 카탈로그 장비를 찾지 못했습니다. 미해결 항목을 확인해 주세요. 기존 장면은 유지됩니다.");
                 result["unresolved"] = unresolved;
-                return new JsonResultCode(new ResultStep2(result).Invoke);
+                return new JsonResultCode(new ResultStep(result).Invoke);
             }
             string project = StudioWeb.text(intent, "projectId");
             string requestedWorkspace = StudioWeb.text(intent, "workspaceId");

@@ -213,7 +213,7 @@ public static partial class StudioWeb {
     internal bool Invoke(ref ResumableStateMachine<TaskStateMachineData<Unit>> sm) {
       // The stream task is bound on the high-priority overload for awaited tasks. Its result, the
       // upstream Stream, goes to the continuation only after the task completes.
-      return TaskBuilderExtensions.HighPriority.BindAwaitedTask(ref sm, this.task, this.continuation);
+      return StudioWeb.BindTaskDynamic(ref sm, this.task, this.continuation);
     }
   }
 
@@ -308,7 +308,7 @@ public static partial class StudioWeb {
           Task<Stream> task = response.Content.ReadAsStreamAsync(this.ctx.RequestAborted);
           FSharpFunc<Stream, ResumableCode<TaskStateMachineData<Unit>, Unit>> k = new StreamForwardFunc(upstreamPath, ctx, response);
 
-          return new ResumableCode<TaskStateMachineData<Unit>, Unit>(new ResponseStreamStep(task, k).Invoke);
+          return new ResumableCode<TaskStateMachineData<Unit>, Unit>(new AwaitStreamStep(task, k).Invoke);
         }
       }
 

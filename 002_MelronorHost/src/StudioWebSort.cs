@@ -72,10 +72,18 @@ namespace Melronor.Host {
     /// Wraps the proxy step in a resumable task state machine and starts it through the dynamic
     /// runner, so the forward completes as a Task of unit.
     /// </summary>
-    internal static Task<Unit> ForwardToEngine(FSharpOption<Uri> engineEndpoint, HttpClient client, string upstreamPath, HttpContext ctx) {
-      FSharpFunc<Unit, ResumableCode<TaskStateMachineData<Unit>, Unit>> body = new StudioWeb.ProxyDelayedStep(engineEndpoint, client, upstreamPath, ctx);
-      ResumableCode<TaskStateMachineData<Unit>, Unit> code = new ResumableCode<TaskStateMachineData<Unit>, Unit>(new StudioWeb.GeneratorStateMachine(body).Invoke);
-      return TaskBuilder.RunDynamic<Unit>(code);
+    internal static async Task<Unit> ForwardToEngine(FSharpOption<Uri> engineEndpoint, HttpClient client, string upstreamPath, HttpContext ctx) {
+      if (engineEndpoint == null) {
+        await StudioTasks.WriteJson(ctx, 503, StudioWeb.BuildUnavailableResponse("ENGINE3D_UNAVAILABLE", "The 3D engine is not available here (MELRONOR_3D_ENGINE_URL)."));
+        return null;
+      }
+      FSharpOption<string> postBodyOpt = null;
+      if (HttpMethods.IsPost(ctx.Request.Method)) {
+        using var reader = new System.IO.StreamReader(ctx.Request.Body, System.Text.Encoding.UTF8);
+        postBodyOpt = FSharpOption<string>.Some(await reader.ReadToEndAsync(ctx.RequestAborted));
+      }
+      await StudioWeb.ProxyRequestAsync(client, upstreamPath, ctx, engineEndpoint.Value, postBodyOpt);
+      return null;
     }
 
     /// <summary>

@@ -8,7 +8,6 @@ namespace Melronor.Aas
     using Microsoft.FSharp.Core;
     using Melronor.Codegen;
     using Melronor.Ir;
-    using static Melronor.Aas.AAS;
     using static Melronor.Codegen.QualityDppCorrelation;
     using static Melronor.Aas.AasType2Model;
 

@@ -30,8 +30,8 @@ namespace Melronor.Aas {
           SdfDocument sdf = analyzed.Item1;
           // Any matching diagnostic from the analyzer disqualifies the source, even when the parse
           // itself succeeded.
-          bool hasErrors = ListModule.Exists<Diagnostic>(cdu.fqe, analyzed.Item2);
-          bool anySystemFlagged = ListModule.Exists<SystemDecl>(cdv.fqf, sdf.Project.Systems);
+          bool hasErrors = ListModule.Exists<Diagnostic>(ErrorDiagnosticFilter.Instance, analyzed.Item2);
+          bool anySystemFlagged = ListModule.Exists<SystemDecl>(WorksNonEmptyFilter.Instance, sdf.Project.Systems);
           alreadyStrict = !hasErrors && !anySystemFlagged;
         } catch (Exception) {
           alreadyStrict = false;
@@ -108,11 +108,11 @@ namespace Melronor.Aas {
       Tuple<SdfDocument, FSharpList<Diagnostic>> loaded = CoreEngine.parseAndAnalyzeDs2(strictDs2);
       SdfDocument localSdf1 = loaded.Item1;
       FSharpList<Diagnostic> analyzed1 = loaded.Item2;
-      FSharpList<Diagnostic> errors1 = ListModule.Filter<Diagnostic>(ceg.fqi, analyzed1);
+      FSharpList<Diagnostic> errors1 = ListModule.Filter<Diagnostic>(ErrorSeverityPredicate.Instance, analyzed1);
       // A non-null TailOrNull means at least one filtered diagnostic exists. All their messages
       // are joined with "; " into a single exception.
       if (errors1.TailOrNull != null) {
-        FSharpList<string> messages = ListModule.Map<Diagnostic, string>(cej.fqj, errors1);
+        FSharpList<string> messages = ListModule.Map<Diagnostic, string>(DiagnosticLineFormatter.Instance, errors1);
         throw new InvalidOperationException(string.Concat("MELRONOR-C023 Cannot project invalid DS2 source to AAS: ", StringModule.Concat("; ", messages)));
       }
 
@@ -148,7 +148,7 @@ namespace Melronor.Aas {
       Tuple<SdfDocument, FSharpList<Diagnostic>> roundLoad = CoreEngine.parseAndAnalyzeDs2(ds2Roundtrip);
       SdfDocument sdfRound = roundLoad.Item1;
       FSharpList<Diagnostic> rAnalyzed = roundLoad.Item2;
-      if (ListModule.Filter<Diagnostic>(cek.fqk, rAnalyzed).TailOrNull != null) {
+      if (ListModule.Filter<Diagnostic>(ErrorSeverityPredicateAlt.Instance, rAnalyzed).TailOrNull != null) {
         throw new InvalidOperationException("MELRONOR-C023 Reconstructed .ds2 failed static analysis");
       }
 

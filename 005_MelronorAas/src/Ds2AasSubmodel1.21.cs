@@ -14,6 +14,8 @@ namespace Melronor.Aas
 
         internal sealed partial class CurriedFirstStage : FSharpFunc<string, FSharpFunc<string, string>>
         {
+            public FSharpFunc<string, FSharpFunc<string, string>> Inner;
+
             internal CurriedFirstStage(FSharpFunc<string, FSharpFunc<string, string>> inner)
             {
                 this.Inner = inner;
@@ -29,7 +31,7 @@ namespace Melronor.Aas
                 // The stage adds no formatting of its own: it applies one string and wraps the
                 // partial result in btv, so the caller still gets a function taking the next
                 // string.
-                return new Ds2AasSubmodel1.btv(next);
+                return new Ds2AasSubmodel1.StringFunctionForwarder(next);
             }
         }
 

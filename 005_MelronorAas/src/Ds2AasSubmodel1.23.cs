@@ -14,6 +14,13 @@ public static partial class Ds2AasSubmodel1
 {
     internal sealed partial class CurriedStringMapper : FSharpFunc<string, FSharpFunc<string, string>>
     {
+        public FSharpFunc<string, FSharpFunc<string, string>> Inner;
+
+        internal CurriedStringMapper(FSharpFunc<string, FSharpFunc<string, string>> inner)
+        {
+            this.Inner = inner;
+        }
+
         /// <summary>
         /// Applies the first argument now and wraps the resulting one-argument function, so the two
         /// arguments can be supplied in separate calls.
@@ -21,7 +28,7 @@ public static partial class Ds2AasSubmodel1
         public override FSharpFunc<string, string> Invoke(string arg10)
         {
             FSharpFunc<string, string> clo2 = Inner.Invoke(arg10);
-            return new StringFuncWrapper2(clo2);
+            return new StringFuncWrapper(clo2);
         }
     }
 

@@ -44,7 +44,7 @@ namespace Melronor.Aas
                     && jsonContainerDepthValue == obj.jsonContainerDepthValue
                     && systemCountValue == obj.systemCountValue
                     && workCountValue == obj.workCountValue
-                    && fps == obj.fps
+                    && causalCountValue == obj.causalCountValue
                     && callCountValue == obj.callCountValue
                     && conceptDescriptionCountValue == obj.conceptDescriptionCountValue
                     && l0CoreAstEqualValue == obj.l0CoreAstEqualValue

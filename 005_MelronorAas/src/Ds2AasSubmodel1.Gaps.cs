@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 
@@ -275,4 +276,228 @@ public static partial class Ds2AasSubmodel1
                 return System.Text.Json.Nodes.JsonValue.Create(((JVal.JBool)v).item);
         }
     }
+    public sealed partial class AasSubmodel1Bundle
+    {
+        /// <summary>Every field in declaration order, for the structural comparison and hash.</summary>
+        private object[] fieldValues() => new object[] { profileValue, specIdValue, aasVersionValue, languageVersionValue, specVersionValue, projectNameValue, projectUidValue, sourceFileNameValue, sourceSha256HexValue, canonicalDs2TextValue, canonicalDs2Sha256HexValue, reconstructedDs2TextValue, buildCommitValue, sequenceSubmodelIdValue, documentsSubmodelIdValue, shellIdValue, assetIdValue, jsonContainerDepthValue, systemCountValue, workCountValue, causalCountValue, callCountValue, conceptDescriptionCountValue, l0CoreAstEqualValue, fullIrEqualValue, adapterAppliedValue, adapterRulesValue, sdfZipSha256HexValue, sdfZipBytesValue, environmentJValValue, environmentJsonValue, aasxBytesValue };
+
+        public bool Equals(object obj, System.Collections.IEqualityComparer comp) => obj is AasSubmodel1Bundle b && this.Equals(b);
+
+        public int GetHashCode(System.Collections.IEqualityComparer comp)
+        {
+            int hash = 0;
+            foreach (object v in fieldValues())
+            {
+                hash = -1640531527 + LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, v) + ((hash << 6) + (hash >> 2));
+            }
+            return hash;
+        }
+
+        public override int GetHashCode() => this.GetHashCode(LanguagePrimitives.GenericEqualityComparer);
+
+        public int CompareTo(object obj, System.Collections.IComparer comp)
+        {
+            if (obj is not AasSubmodel1Bundle other) return obj == null ? 1 : throw new ArgumentException("Object must be an AasSubmodel1Bundle.", nameof(obj));
+            object[] mine = fieldValues();
+            object[] theirs = other.fieldValues();
+            for (int i = 0; i < mine.Length; i++)
+            {
+                int c = LanguagePrimitives.HashCompare.GenericComparisonWithComparerIntrinsic(comp, mine[i], theirs[i]);
+                if (c != 0) return c;
+            }
+            return 0;
+        }
+
+        public int CompareTo(AasSubmodel1Bundle obj) => this.CompareTo((object)obj, LanguagePrimitives.GenericComparer);
+
+        public int CompareTo(object obj) => this.CompareTo(obj, LanguagePrimitives.GenericComparer);
+    }
+    /// <summary>A duration literal as its Duration node (magnitude text and unit).</summary>
+    internal static ModelNode mkDuration(string magnitude, string unit)
+    {
+        return mkNode("Duration", null, ListModule.OfArray(new[]
+        {
+            Tuple.Create("Magnitude", ModelValue.NewMString(magnitude)),
+            Tuple.Create("Unit", ModelValue.NewMString(unit))
+        }));
+    }
+
+    /// <summary>
+    /// Every coordinate of the dimensions, 1..Size each, the first dimension outermost; named
+    /// dimensions also give their (name, index) pairs.
+    /// </summary>
+    internal static FSharpList<Tuple<FSharpList<int>, FSharpList<Tuple<string, int>>>> EnumerateCoordinates(FSharpList<AstDim> dims)
+    {
+        var result = new List<Tuple<FSharpList<int>, FSharpList<Tuple<string, int>>>> { Tuple.Create(FSharpList<int>.Empty, FSharpList<Tuple<string, int>>.Empty) };
+        foreach (AstDim d in dims)
+        {
+            var next = new List<Tuple<FSharpList<int>, FSharpList<Tuple<string, int>>>>();
+            foreach (var prefix in result)
+            {
+                for (int i = 1; i <= d.Size; i++)
+                {
+                    var coords = ListModule.Append(prefix.Item1, FSharpList<int>.Cons(i, FSharpList<int>.Empty));
+                    var names = d.VarOpt != null ? ListModule.Append(prefix.Item2, FSharpList<Tuple<string, int>>.Cons(Tuple.Create(d.VarOpt.Value, i), FSharpList<Tuple<string, int>>.Empty)) : prefix.Item2;
+                    next.Add(Tuple.Create(coords, names));
+                }
+            }
+            result = next;
+        }
+        return ListModule.OfSeq(result);
+    }
+
+    /// <summary>
+    /// The index combinations of a segment: a constant is itself, a range a..b every value in it,
+    /// a shift a=>b its target b, and a symbol its bound value (or its name when unbound).
+    /// </summary>
+    internal static FSharpList<FSharpList<string>> ExpandSegmentIndices(FSharpMap<string, int> symBindings, FSharpList<AstIndexArg> indices)
+    {
+        var result = new List<FSharpList<string>> { FSharpList<string>.Empty };
+        foreach (AstIndexArg arg in indices)
+        {
+            var values = new List<string>();
+            switch (arg)
+            {
+                case AstIndexArg.IdxConst c:
+                    values.Add(c.item.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                    break;
+                case AstIndexArg.IdxRange r:
+                    for (int i = r.item1; i <= r.item2; i++) values.Add(i.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                    break;
+                case AstIndexArg.IdxShift sh:
+                    values.Add(sh.item2.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                    break;
+                default:
+                    string name = ((AstIndexArg.IdxSym)arg).item;
+                    FSharpOption<int> bound = MapModule.TryFind(name, symBindings);
+                    values.Add(bound != null ? bound.Value.ToString(System.Globalization.CultureInfo.InvariantCulture) : name);
+                    break;
+            }
+            var next = new List<FSharpList<string>>();
+            foreach (FSharpList<string> prefix in result)
+            {
+                foreach (string v in values) next.Add(ListModule.Append(prefix, FSharpList<string>.Cons(v, FSharpList<string>.Empty)));
+            }
+            result = next;
+        }
+        return ListModule.OfSeq(result);
+    }
+
+    /// <summary>A dotted name; each segment may carry "[index, ...]".</summary>
+    internal static FSharpList<QuerySegment> ParseQualifiedName(AasToken[] tokens, AasToken eof, FSharpRef<int> pos, Unit unitVar0)
+    {
+        var segments = new List<QuerySegment>();
+        while (true)
+        {
+            string name = ExpectName(tokens, eof, pos, null);
+            var idxs = new List<AstIndexArg>();
+            if (IsTokenText(tokens, pos, "["))
+            {
+                ExpectToken(tokens, eof, pos, "[");
+                ParseIndexArg(tokens, eof, idxs, pos, null);
+                while (IsTokenText(tokens, pos, ","))
+                {
+                    ExpectToken(tokens, eof, pos, ",");
+                    ParseIndexArg(tokens, eof, idxs, pos, null);
+                }
+                ExpectToken(tokens, eof, pos, "]");
+            }
+            segments.Add(new QuerySegment(name, ListModule.OfSeq(idxs)));
+            if (!IsTokenText(tokens, pos, ".")) break;
+            ExpectToken(tokens, eof, pos, ".");
+        }
+        return ListModule.OfSeq(segments);
+    }
+
+    /// <summary>Comma-separated qualified names ("a, b" is one stage of a chain).</summary>
+    internal static FSharpList<FSharpList<QuerySegment>> ParseQualifiedNameList(AasToken[] tokens, AasToken eof, FSharpRef<int> pos, Unit unitVar0)
+    {
+        var names = new List<FSharpList<QuerySegment>> { ParseQualifiedName(tokens, eof, pos, null) };
+        while (IsTokenText(tokens, pos, ","))
+        {
+            ExpectToken(tokens, eof, pos, ",");
+            names.Add(ParseQualifiedName(tokens, eof, pos, null));
+        }
+        return ListModule.OfSeq(names);
+    }
+
+    /// <summary>Comma-separated endpoint items, each a qualified name with an optional "drop" before it.</summary>
+    internal static FSharpList<AstEndpointItem> ParseEndpointItems(AasToken[] tokens, AasToken eof, FSharpRef<int> pos, Unit unitVar0)
+    {
+        var items = new List<AstEndpointItem>();
+        while (true)
+        {
+            bool drop = IsTokenText(tokens, pos, "drop");
+            if (drop) ExpectToken(tokens, eof, pos, "drop");
+            items.Add(new AstEndpointItem(drop, ParseQualifiedName(tokens, eof, pos, null)));
+            if (!IsTokenText(tokens, pos, ",")) break;
+            ExpectToken(tokens, eof, pos, ",");
+        }
+        return ListModule.OfSeq(items);
+    }
+
+    /// <summary>The "[dim, ...]" of an array declaration; none without brackets.</summary>
+    internal static FSharpList<AstDim> ParseArrayDims(AasToken[] tokens, AasToken eof, FSharpRef<int> pos, Unit unitVar0)
+    {
+        var dims = new List<AstDim>();
+        if (!IsTokenText(tokens, pos, "[")) return FSharpList<AstDim>.Empty;
+        ExpectToken(tokens, eof, pos, "[");
+        ParseDimension(tokens, eof, dims, pos, null);
+        while (IsTokenText(tokens, pos, ","))
+        {
+            ExpectToken(tokens, eof, pos, ",");
+            ParseDimension(tokens, eof, dims, pos, null);
+        }
+        ExpectToken(tokens, eof, pos, "]");
+        return ListModule.OfSeq(dims);
+    }
+    /// <summary>
+    /// Converts a source that is not yet strict DS2 v2 with the core migration: the migrated
+    /// text, whether the migration lost something (its round trip differs), and one hint per
+    /// applied migration rule.
+    /// </summary>
+    internal static Tuple<string, bool, FSharpList<string>> flt(string normalized, Unit unitVar)
+    {
+        Tuple<Melronor.Core.MigrationReport, Melronor.Core.SdfDocument> migration = Melronor.Core.CoreEngine.migrateDs2SourceTo("ds2/v2", FSharpList<Melronor.Core.GuardEdgeBinding>.Empty, normalized);
+        Melronor.Core.MigrationReport report = migration.Item1;
+        var hints = new List<string>();
+        foreach (Melronor.Core.MigrationRuleHit hit in report.AppliedRules)
+        {
+            hints.Add(hit.RuleId + ": " + hit.Description);
+        }
+        string migrated = string.IsNullOrWhiteSpace(report.MigratedSource) ? normalized : report.MigratedSource.Replace("\r\n", "\n");
+        return Tuple.Create(migrated, !report.RoundtripIdentical, ListModule.OfSeq(hints));
+    }
+
+    /// <summary>The systems with their flows and each flow's works, by name, in declaration order.</summary>
+    internal static FSharpList<Tuple<string, FSharpList<Tuple<string, FSharpList<string>>>>> flv(Melronor.Core.SdfDocument sdf)
+    {
+        var systems = new List<Tuple<string, FSharpList<Tuple<string, FSharpList<string>>>>>();
+        foreach (Melronor.Core.SystemDecl sys in sdf.Project.Systems)
+        {
+            var flows = new List<Tuple<string, FSharpList<string>>>();
+            foreach (Melronor.Core.FlowDecl flow in sys.Flows)
+            {
+                flows.Add(Tuple.Create(flow.Name, ListModule.OfSeq(flow.Works.Select(w => w.Name))));
+            }
+            systems.Add(Tuple.Create(sys.Name, ListModule.OfSeq(flows)));
+        }
+        return ListModule.OfSeq(systems);
+    }
+
+    /// <summary>
+    /// The slug of the package identifiers: the given slug, else the file name without its
+    /// extension, lower-cased with every run of other characters than a-z, 0-9 and '-' made one
+    /// '-'; when nothing is left, the first 12 hex digits of the source hash.
+    /// </summary>
+    internal static string sanitizeUrnSlug(FSharpOption<string> idSlugOpt, string fileName, string sourceSha256Lower)
+    {
+        string raw = idSlugOpt != null && !string.IsNullOrWhiteSpace(idSlugOpt.Value) ? idSlugOpt.Value : System.IO.Path.GetFileNameWithoutExtension(fileName ?? "");
+        string slug = System.Text.RegularExpressions.Regex.Replace(raw.Trim().ToLowerInvariant(), "[^a-z0-9-]+", "-").Trim('-');
+        return slug.Length > 0 ? slug : sourceSha256Lower.Substring(0, Math.Min(12, sourceSha256Lower.Length));
+    }
+
+    /// <summary>The build commit as given (trimmed), or "unknown" when none is given.</summary>
+    internal static string normalizeBuildCommit(FSharpOption<string> buildCommitOpt) =>
+        buildCommitOpt != null && !string.IsNullOrWhiteSpace(buildCommitOpt.Value) ? buildCommitOpt.Value.Trim() : "unknown";
 }

@@ -43,6 +43,8 @@ namespace Melronor.Aas
                     return validationFail("AAS-E400_AASd_077_DUPLICATE_EXTENSION_NAME", $"Constraint AASd-077: extension name '{name}' occurs more than once in {ctx}.");
                 if (ext.ContainsKey("valueType") && ext["valueType"] != null && !SetModule.Contains(trimmedOrEmpty(ext, "valueType"), this.validDataTypeDefXsd))
                     return validationFail("AAS-E400_INVALID_VALUE_TYPE", $"{ctx}.extensions[{i}] has invalid DataTypeDefXsd valueType '{trimmedOrEmpty(ext, "valueType")}'.");
+                if (ext.ContainsKey("value") && ext["value"] != null && !this.isValidXsdLexicalValue(ext.ContainsKey("valueType") && ext["valueType"] != null ? trimmedOrEmpty(ext, "valueType") : "xs:string", trimmedOrEmpty(ext, "value")))
+                    return validationFail("AAS-E400_INVALID_VALUE_TYPE", $"{ctx}.extensions[{i}] value is not a valid {trimmedOrEmpty(ext, "valueType")}.");
                 var semantic = this.checkOptionalReference(ext, "semanticId");
                 if (semantic.IsError) return semantic;
                 if (ext.ContainsKey("refersTo") && ext["refersTo"] != null)
@@ -61,7 +63,7 @@ namespace Melronor.Aas
 
         /// <summary>
         /// Qualifiers of a Qualifiable (ctx names it in messages): an array of objects with a type,
-        /// unique within the array (AASd-021), a valid DataTypeDefXsd valueType, an optional kind
+        /// unique within the array (AASd-021), a valid DataTypeDefXsd valueType that its value fits (AASd-020), an optional kind
         /// (ConceptQualifier, ValueQualifier, TemplateQualifier) and well-formed semanticId / valueId.
         /// When the owner's kind is given, a TemplateQualifier needs kind Template (AASd-119).
         /// </summary>
@@ -82,6 +84,8 @@ namespace Melronor.Aas
                 string valueType = trimmedOrEmpty(q, "valueType");
                 if (!SetModule.Contains(valueType, this.validDataTypeDefXsd))
                     return validationFail("AAS-E400_INVALID_VALUE_TYPE", $"{ctx}.qualifiers[{i}] has invalid or missing DataTypeDefXsd valueType '{valueType}'.");
+                if (q.ContainsKey("value") && q["value"] != null && !this.isValidXsdLexicalValue(valueType, trimmedOrEmpty(q, "value")))
+                    return validationFail("AAS-E400_AASd_020_QUALIFIER_VALUE_TYPE", $"Constraint AASd-020: {ctx}.qualifiers[{i}] value is not a valid {valueType}.");
                 if (q.ContainsKey("kind") && q["kind"] != null)
                 {
                     string kind = trimmedOrEmpty(q, "kind");

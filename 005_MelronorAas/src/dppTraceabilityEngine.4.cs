@@ -4,7 +4,6 @@ using System.Text.Json.Nodes;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Core.CompilerServices;
-using Melronor.Codegen.Core;
 using Melronor.Codegen;
 using static Melronor.Codegen.QualityDppCorrelation;
 using Melronor.Ir;

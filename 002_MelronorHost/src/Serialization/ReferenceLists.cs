@@ -21,6 +21,9 @@ internal static class ReferenceLists
         "clamp", "gate", "cylinder", "robot", "inspector", "spindle", "buffer", "conveyor", "welder"
     });
 
+    /// <summary>Studio routes that stream progress lines (application/x-ndjson): the AI generation route.</summary>
+    internal static readonly FSharpSet<string> ApiPaths = SetModule.OfArray(new[] { "/api/studio/propose" });
+
     /// <summary>Attachment extensions served as text/plain when no usable type is declared.</summary>
     internal static readonly FSharpSet<string> TextExtensions = SetModule.OfArray(new[]
     {

@@ -61,5 +61,21 @@ internal static partial class AasFunctions {
         }
         return hits;
     }
+    /// <summary>
+    /// The BasicEventElement enumerations: direction is "input" or "output" and state is "on"
+    /// or "off" (IDTA-01001 Direction and StateOfEvent).
+    /// </summary>
+    internal static FSharpResult<Unit, Tuple<int, string, string>> ValidateEventElement(string ctxPath, JsonObject element, Unit unitVar) {
+        string Read(string key) => element[key] is JsonValue v && v.TryGetValue(out string s) ? s.Trim() : "";
+        string direction = Read("direction");
+        if (direction != "input" && direction != "output") {
+            return FSharpResult<Unit, Tuple<int, string, string>>.NewError(new Tuple<int, string, string>(400, "AAS-E400_INVALID_EVENT_DIRECTION", $"BasicEventElement at '{ctxPath}' has invalid direction '{direction}' ('input' | 'output')."));
+        }
+        string state = Read("state");
+        if (state != "on" && state != "off") {
+            return FSharpResult<Unit, Tuple<int, string, string>>.NewError(new Tuple<int, string, string>(400, "AAS-E400_INVALID_EVENT_STATE", $"BasicEventElement at '{ctxPath}' has invalid state '{state}' ('on' | 'off')."));
+        }
+        return FSharpResult<Unit, Tuple<int, string, string>>.NewOk(null);
+    }
 }
 }

@@ -593,6 +593,14 @@ namespace Melronor.Runtime {
             internal CanonicalTwoArgClosure(global::Melronor.Codegen.PlcProgram.CanonicalStVerificationProgram canonProg) {
                 this.canonProg = canonProg;
             }
+            /// <summary>
+            /// A work id at its list index paired with its ST id in the canonical program (the
+            /// sanitized id when the program names none).
+            /// </summary>
+            public override global::System.Tuple<string, string> Invoke(int index, string wid) {
+                global::Microsoft.FSharp.Core.FSharpOption<string> sid = global::Microsoft.FSharp.Collections.MapModule.TryFind(wid, this.canonProg.WorkSids);
+                return global::System.Tuple.Create(wid, sid != null ? sid.Value : global::Melronor.Codegen.CodegenEngine.safeStId(wid));
+            }
         }
     }
 }

@@ -50,7 +50,7 @@ namespace Melronor.Runtime
           FSharpList<ScanSnapshot>.Empty);
         return Tuple.Create(cancelledReport, apiAdmission);
       }
-      VerificationReport baseReport = runIrVerificationWithApiStub(
+      Tuple<VerificationReport, ApiAdmissionReport> baseReport = runIrVerificationWithApiStub(
         sdfOpt, ir, runMutationHarness, ct, onProgress, baselineTokens,
         apiAdmission, snapsCs, baseScans, effectiveStim,
         originNotReadyForGeneratedSt, FSharpOption<bool>.None);

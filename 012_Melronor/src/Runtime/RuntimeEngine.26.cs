@@ -140,6 +140,26 @@ namespace Melronor.Runtime {
         this.eligScanNow = eligScanNow;
         this.anyHs03Now = anyHs03Now;
       }
+
+      /// <summary>
+      /// The work's state after this scan's steps: the mid-scan phase, elapsed time and exec id,
+      /// the next token and call records where the scan wrote them, else the scan-start state.
+      /// </summary>
+      public override Tuple<string, WorkRuntimeState> Invoke(string wid) {
+        WorkRuntimeState s = snap[wid];
+        FSharpOption<Phase> phaseOpt = MapModule.TryFind(wid, midPhase.contents);
+        Phase phase = phaseOpt != null ? phaseOpt.Value : s.phaseValue;
+        FSharpOption<int> elapsed = MapModule.TryFind(wid, midElapsed.contents);
+        FSharpOption<int> exec = MapModule.TryFind(wid, midExec.contents);
+        FSharpOption<int> token = MapModule.TryFind(wid, tokenNext.contents);
+        FSharpOption<int> spec = MapModule.TryFind(wid, tokenSpecNext.contents);
+        FSharpOption<int> elig = MapModule.TryFind(wid, eligScanNow);
+        FSharpOption<int[]> cp = MapModule.TryFind(wid, nextCallPhases.contents);
+        FSharpOption<int[]> te = MapModule.TryFind(wid, nextCallTgtExec.contents);
+        FSharpOption<int[]> ce = MapModule.TryFind(wid, nextCallCmdExec.contents);
+        int execId = exec != null ? exec.Value : s.execIdValue;
+        return Tuple.Create(wid, WithScanFields(s, phase, elapsed != null ? elapsed.Value : s.elapsedMsValue, execId, execId != s.execIdValue ? s.execIdValue : s.prevExecIdValue, token != null ? token.Value : s.tokenRootIdValue, spec != null ? spec.Value : s.tokenSpecIdValue, s.latchMemFlag, phase.IsGoing, elig != null ? elig.Value : s.eligibleSinceScanValue, cp != null ? cp.Value : s.callPhasesValues, te != null ? te.Value : s.callTargetExecIdValues, ce != null ? ce.Value : s.callCommandExecIdValues));
+      }
     }
 
     /// <summary>

@@ -502,6 +502,21 @@ namespace Melronor.Runtime
         this.skippedThisScanV1 = skippedThisScanV1;
         this.tokenNextBeforeSinkClear = tokenNextBeforeSinkClear;
       }
+
+      /// <summary>
+      /// The work's state as the scan leaves it for the snapshot: the next token, eligibility and
+      /// call records where the scan wrote them, else the scan-start state.
+      /// </summary>
+      public override global::System.Tuple<string, global::Melronor.Runtime.WorkRuntimeState> Invoke(string wid)
+      {
+        WorkRuntimeState s = snap[wid];
+        FSharpOption<int> token = global::Microsoft.FSharp.Collections.MapModule.TryFind(wid, tokenNext.contents);
+        FSharpOption<int> spec = global::Microsoft.FSharp.Collections.MapModule.TryFind(wid, tokenSpecNext.contents);
+        FSharpOption<int> elig = global::Microsoft.FSharp.Collections.MapModule.TryFind(wid, eligScanNow);
+        FSharpOption<int[]> cp = global::Microsoft.FSharp.Collections.MapModule.TryFind(wid, nextCallPhases.contents);
+        FSharpOption<int[]> te = global::Microsoft.FSharp.Collections.MapModule.TryFind(wid, nextCallTgtExec.contents);
+        return global::System.Tuple.Create(wid, WithScanFields(s, s.phaseValue, s.elapsedMsValue, s.execIdValue, s.prevExecIdValue, token != null ? token.Value : s.tokenRootIdValue, spec != null ? spec.Value : s.tokenSpecIdValue, s.latchMemFlag, s.outputIntentFlag, elig != null ? elig.Value : s.eligibleSinceScanValue, cp != null ? cp.Value : s.callPhasesValues, te != null ? te.Value : s.callTargetExecIdValues, s.callCommandExecIdValues));
+      }
     }
 
     /// <summary>

@@ -82,7 +82,7 @@ namespace Melronor.Runtime {
       }
 
       public override bool Invoke(DefaultCmdGroup g) {
-        return RuntimeEngine.isWelfordJam(worksByIdForWatch, g.commandWorkId);
+        return RuntimeEngine.isWatchWork(worksByIdForWatch, g.commandWorkId);
       }
     }
 
@@ -100,7 +100,7 @@ namespace Melronor.Runtime {
 
       public override bool Invoke(DefaultCmdGroup g) {
         // The watch test wins over the repeat flag, so a watched repeating group never lands here.
-        if (RuntimeEngine.isWelfordJam(worksByIdForWatch, g.commandWorkId)) {
+        if (RuntimeEngine.isWatchWork(worksByIdForWatch, g.commandWorkId)) {
           return false;
         }
 
@@ -121,7 +121,7 @@ namespace Melronor.Runtime {
       /// both.
       /// </summary>
       public override bool Invoke(DefaultCmdGroup g) {
-        if (RuntimeEngine.isWelfordJam(worksByIdForWatch, g.commandWorkId)) {
+        if (RuntimeEngine.isWatchWork(worksByIdForWatch, g.commandWorkId)) {
           return false;
         }
 

@@ -5,6 +5,7 @@ using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Melronor.Core;
 using Melronor.Ir;
+using Melronor.Codegen;
 
 namespace Melronor.Runtime
 {
@@ -55,6 +56,7 @@ namespace Melronor.Runtime
             FSharpRef<FSharpSet<int>> traceScrappedRoots,
             FSharpRef<FSharpMap<string, int[]>> nextCallPhases,
             FSharpRef<FSharpMap<string, int[]>> nextCallCmdExec,
+            FSharpRef<FSharpMap<string, int[]>> nextCallTgtExec,
             FSharpRef<FSharpMap<string, bool>> callsDone,
             FSharpRef<FSharpMap<string, Phase>> midPhase,
             FSharpRef<FSharpMap<string, int>> midElapsed,
@@ -93,7 +95,9 @@ namespace Melronor.Runtime
                 // The action policy is resolved after the step is marked Finish. A normal action
                 // with a positive duration still has time to run, so a tail is flagged for the
                 // step even though its phase already reads Finish.
-                ActionPolicy decOneShot = ResolveActionPolicy(ir, snap, resolvedCallsByWork, workOrder, worksById, nextCallPhases, nextCallCmdExec, midPhase, midExec, acceptedStarts, workId);
+                FSharpOption<Tuple<FSharpList<Tuple<string, int, IrCallSpec>>, bool>> incomingV2 = MapModule.TryFind(workId, index.IncomingV2CallMap);
+                FSharpOption<ActionPolicy> basePolicy = MapModule.TryFind(workId, index.PolicyMap);
+                ActionPolicy decOneShot = ResolveActionPolicy(cwIr, incomingV2 != null ? incomingV2.Value.Item1 : FSharpList<Tuple<string, int, IrCallSpec>>.Empty, incomingV2 != null && incomingV2.Value.Item2, basePolicy != null ? basePolicy.Value : CodegenEngine.effectiveWorkActionPolicy(ir, cwIr), nextCallPhases, nextCallTgtExec, midExec.contents[workId]);
                 if (decOneShot is ActionPolicy.ActionNormal normal
                     && normal.durationMsOpt != null
                     && normal.durationMsOpt.Value > 0)

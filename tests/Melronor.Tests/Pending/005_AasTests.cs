@@ -140,4 +140,260 @@ namespace Melronor.Tests
             Assert.Equal("xs:string", AasxSemantics.expectedValueTypeForConceptKey("NoSuchConceptKey").AsString);
         }
     }
+    public class AasRepositoryTests
+    {
+        private const string Ds2 =
+            "ds2 v2;\nproject RepoCell {\n    active Line;\n" +
+            "    system Line {\n        flow F {\n            work W { duration 10ms; }\n            work R;\n            W =|> R;\n        }\n        api Start = F.W;\n    }\n}\n";
+
+        private static AasRepoConnectionConfig Builtin() =>
+            new AasRepoConnectionConfig("builtin", null, null, null, null, false);
+
+        private static JsonObject Args(string key, string value) => new JsonObject { [key] = value };
+
+        private static byte[] Package()
+        {
+            var r = AasxPackageEngine.buildPackage(Ds2, null, null, 10, null, null);
+            Assert.True(r.IsOk, r.IsOk ? "" : r.ErrorValue.Item1 + ": " + r.ErrorValue.Item2);
+            return r.ResultValue.AasxBytes;
+        }
+
+        [Fact]
+        public void Save_Open_List_Delete_ThroughTheBuiltinRepository()
+        {
+            var repo = new TriPlaneAasRepository(null);
+            var saved = AasRepoEngine.executeOperation(repo, Builtin(), "save", Ds2, Args("name", "RepoCell"));
+            Assert.True(saved.IsOk, saved.IsOk ? "" : saved.ErrorValue.Item2 + ": " + saved.ErrorValue.Item3);
+            string shellId = (string)saved.ResultValue["shellId"];
+            Assert.False(string.IsNullOrWhiteSpace(shellId));
+
+            var opened = AasRepoEngine.executeOperation(repo, Builtin(), "open", "", Args("shellId", shellId));
+            Assert.True(opened.IsOk);
+            Assert.Contains("system Line", (string)opened.ResultValue["source"]);
+
+            var listed = AasRepoEngine.executeOperation(repo, Builtin(), "list", "", new JsonObject());
+            Assert.True(listed.IsOk);
+            Assert.Contains(shellId, listed.ResultValue.ToJsonString());
+
+            Assert.True(AasRepoEngine.executeOperation(repo, Builtin(), "delete", "", Args("shellId", shellId)).IsOk);
+            var gone = AasRepoEngine.executeOperation(repo, Builtin(), "open", "", Args("shellId", shellId));
+            Assert.True(gone.IsError);
+            Assert.Equal(404, gone.ErrorValue.Item1);
+        }
+
+        [Fact]
+        public void Part2_DeleteShell_HonoursIfMatch()
+        {
+            var repo = new TriPlaneAasRepository(null);
+            Assert.True(repo.IngestAasx(Package()).IsOk);
+            var first = repo.ListShellsIdtaWithEtag().Head;
+            string id = (string)first.Item1["id"];
+            var stale = repo.DeleteShellById(id, FSharpOption<string>.Some("\"sha256:00\""));
+            Assert.True(stale.IsError);
+            Assert.Equal(412, stale.ErrorValue.Item1);
+            Assert.NotNull(repo.TryGetShellIdtaWithEtag(id));
+            var ok = repo.DeleteShellById(id, FSharpOption<string>.Some(first.Item2));
+            Assert.True(ok.IsOk && ok.ResultValue);
+            Assert.Null(repo.TryGetShellIdtaWithEtag(id));
+        }
+
+        [Fact]
+        public void Staging_CommitsOnce_AndKeepsTheTransaction()
+        {
+            var repo = new TriPlaneAasRepository(null);
+            Assert.True(repo.StageAasxTransaction(Package(), FSharpOption<string>.Some("tx-1")).IsOk);
+            Assert.Equal("STAGED", (string)repo.TryGetStagingTransactionJson("tx-1").Value["status"]);
+            Assert.NotNull(repo.TryGetStagingAasxBytes("tx-1"));
+
+            var commit = repo.CommitStagingTransaction("tx-1");
+            Assert.True(commit.IsOk, commit.IsOk ? "" : commit.ErrorValue.Item3);
+            Assert.Equal("COMMITTED", (string)repo.TryGetStagingTransactionJson("tx-1").Value["status"]);
+            Assert.NotEmpty(repo.GetShells());
+            // A committed transaction can be neither committed again nor discarded.
+            Assert.Equal(409, repo.CommitStagingTransaction("tx-1").ErrorValue.Item1);
+            Assert.Equal(409, repo.DeleteStagingTransaction("tx-1").ErrorValue.Item1);
+            Assert.Equal(404, repo.CommitStagingTransaction("no-such-tx").ErrorValue.Item1);
+            Assert.Null(repo.TryGetStagingTransactionJson("no-such-tx"));
+        }
+
+        [Fact]
+        public void ExternalRepository_IsReachedAtTheConfiguredUrl_UnderTheApiPrefix()
+        {
+            int port;
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            string baseUrl = $"http://localhost:{port}";
+            using var listener = new System.Net.HttpListener();
+            listener.Prefixes.Add(baseUrl + "/");
+            listener.Start();
+            var server = System.Threading.Tasks.Task.Run(() =>
+            {
+                while (listener.IsListening)
+                {
+                    System.Net.HttpListenerContext ctx;
+                    try { ctx = listener.GetContext(); } catch (Exception) { return; }
+                    string path = ctx.Request.Url.AbsolutePath;
+                    string body = path == "/api/v3.0/shells"
+                        ? "{\"result\":[{\"modelType\":\"AssetAdministrationShell\",\"id\":\"urn:test:shell:1\",\"idShort\":\"S1\",\"assetInformation\":{\"assetKind\":\"Instance\",\"globalAssetId\":\"urn:test:asset:1\"}}],\"paging_metadata\":{}}"
+                        : path == "/api/v3.0/submodels" ? "{\"result\":[],\"paging_metadata\":{}}" : null;
+                    ctx.Response.StatusCode = body == null ? 404 : 200;
+                    byte[] bytes = Encoding.UTF8.GetBytes(body ?? "");
+                    ctx.Response.ContentType = "application/json";
+                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    ctx.Response.Close();
+                }
+            });
+            try
+            {
+                var cfg = new AasRepoConnectionConfig("external", FSharpOption<string>.Some(baseUrl), null, null, null, true);
+                var status = AasRepoEngine.executeOperation(new TriPlaneAasRepository(null), cfg, "status", "", new JsonObject());
+                Assert.True(status.IsOk, status.IsOk ? "" : status.ErrorValue.Item2 + ": " + status.ErrorValue.Item3);
+                Assert.Equal(1, (int)status.ResultValue["totalShellCount"]);
+                Assert.Equal(0, (int)status.ResultValue["submodelCount"]);
+                Assert.EndsWith("/api/v3.0", (string)status.ResultValue["description"]["resolvedAasEndpoint"]);
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        [Fact]
+        public void ExternalRepository_NeedsAUrl_AndModeMustBeKnown()
+        {
+            var repo = new TriPlaneAasRepository(null);
+            var noUrl = AasRepoEngine.executeOperation(repo, new AasRepoConnectionConfig("external", null, null, null, null, true), "status", "", new JsonObject());
+            Assert.Equal("AAS-REPO-E400_EMPTY_URL", noUrl.ErrorValue.Item2);
+            var badMode = AasRepoEngine.executeOperation(repo, new AasRepoConnectionConfig("ftp", null, null, null, null, true), "status", "", new JsonObject());
+            Assert.Equal("AAS-REPO-E400_INVALID_MODE", badMode.ErrorValue.Item2);
+        }
+
+        [Fact]
+        public void SubmodelJson_RepeatedQualifierOrExtension_IsRefused()
+        {
+            var repo = new TriPlaneAasRepository(null);
+            JsonObject Sm(string extra) => JsonNode.Parse("{\"modelType\":\"Submodel\",\"id\":\"urn:test:sm:1\",\"idShort\":\"T\"" + extra + "}").AsObject();
+            const string q = "{\"type\":\"q\",\"valueType\":\"xs:string\",\"value\":\"1\"}";
+            const string e = "{\"name\":\"x\"}";
+            var dupQualifier = repo.UpsertSubmodelJson(Sm(",\"qualifiers\":[" + q + "," + q + "]"), null);
+            Assert.Equal("AAS-E400_AASd_021_DUPLICATE_QUALIFIER_TYPE", dupQualifier.ErrorValue.Item2);
+            var dupExtension = repo.UpsertSubmodelJson(Sm(",\"extensions\":[" + e + "," + e + "]"), null);
+            Assert.Equal("AAS-E400_AASd_077_DUPLICATE_EXTENSION_NAME", dupExtension.ErrorValue.Item2);
+            Assert.True(repo.UpsertSubmodelJson(Sm(",\"qualifiers\":[" + q + "],\"extensions\":[" + e + "]"), null).IsOk);
+        }
+
+        [Fact]
+        public void LifecycleOptions_DefaultWhenEmpty_AndRefuseBadEntries()
+        {
+            var mi = EquipmentLifecycleSubmodels.parseMaintenanceInstructionsOptions(FSharpOption<JsonNode>.Some(new JsonObject())).Value;
+            Assert.True(mi.IncludeModelDerivedSteps);
+            Assert.True(mi.CustomIntervals.IsEmpty);
+            Assert.Null(EquipmentLifecycleSubmodels.parseMaintenanceInstructionsOptions(FSharpOption<JsonNode>.None));
+            Assert.Throws<ArgumentException>(() => EquipmentLifecycleSubmodels.parseMaintenanceInstructionsOptions(
+                FSharpOption<JsonNode>.Some(JsonNode.Parse("{\"customIntervals\":[{\"maintenanceId\":\"M1\",\"titleEn\":\"Oil\"}]}"))));
+
+            var pm = EquipmentLifecycleSubmodels.parsePredictiveMaintenanceOptions(FSharpOption<JsonNode>.Some(new JsonObject()), FSharpOption<JsonObject>.None).Value;
+            Assert.Equal(0.15, pm.DriftThreshold);
+            Assert.False(pm.HasAnalyticsInputs);
+            Assert.Throws<ArgumentException>(() => EquipmentLifecycleSubmodels.parsePredictiveMaintenanceOptions(
+                FSharpOption<JsonNode>.Some(JsonNode.Parse("{\"preFaultRatio\":2}")), FSharpOption<JsonObject>.None));
+        }
+
+        private static byte[] WithEntry(byte[] zip, string name, byte[] content)
+        {
+            using var ms = new MemoryStream();
+            ms.Write(zip, 0, zip.Length);
+            using (var archive = new ZipArchive(ms, ZipArchiveMode.Update, true))
+            {
+                archive.GetEntry(name)?.Delete();
+                using var s = archive.CreateEntry(name).Open();
+                s.Write(content, 0, content.Length);
+            }
+            return ms.ToArray();
+        }
+
+        [Fact]
+        public void Repository_RejectsASealedPackageWhoseEntryWasChanged()
+        {
+            // model.ds2 is listed in the package manifest with its sha256, so changing it is tampering.
+            byte[] tampered = WithEntry(Build(SmallDs2).AasxBytes, "aasx/files/00_source/model.ds2", Encoding.UTF8.GetBytes(SmallDs2 + "\n// edited\n"));
+            var r = new TriPlaneAasRepository(null).IngestAasx(tampered);
+            Assert.True(r.IsError);
+            Assert.Equal("AAS-E403_PACKAGE_TAMPERED", r.ErrorValue.Item1);
+        }
+
+        [Fact]
+        public void CallTargetShellRefs_MustNameAShellOfTheEnvironment()
+        {
+            JsonObject Env(string target) => JsonNode.Parse(
+                "{\"assetAdministrationShells\":[{\"id\":\"urn:s:a\"}],\"submodels\":[{\"id\":\"urn:sm:1\",\"submodelElements\":[" +
+                "{\"modelType\":\"SubmodelElementCollection\",\"idShort\":\"Call_0\",\"value\":[{\"modelType\":\"ReferenceElement\",\"idShort\":\"TargetShellRef\"," +
+                "\"value\":{\"type\":\"ModelReference\",\"keys\":[{\"type\":\"AssetAdministrationShell\",\"value\":\"" + target + "\"}]}}]}]}]}").AsObject();
+            Assert.True(AasxPackageEngine.verifyCallTargetShellRefsInJson(MapModule.Empty<string, FSharpSet<string>>(), Env("urn:s:a")).IsOk);
+            Assert.True(AasxPackageEngine.verifyCallTargetShellRefsInJson(MapModule.Empty<string, FSharpSet<string>>(), Env("urn:s:missing")).IsError);
+            // A shell known outside the environment (another system of the repository) is accepted.
+            var known = MapModule.OfList(ListModule.OfArray(new[] { Tuple.Create("Gun", SetModule.Singleton("urn:s:missing")) }));
+            Assert.True(AasxPackageEngine.verifyCallTargetShellRefsInJson(known, Env("urn:s:missing")).IsOk);
+        }
+
+        [Fact]
+        public void SequenceControlDataNaming_ReportsAFlowNameUsedTwice()
+        {
+            var env = JsonNode.Parse(Encoding.UTF8.GetString(ReadEntry(Build(SmallDs2).AasxBytes, "aasx/data.json"))).AsObject();
+            Assert.True(AasxPackageEngine.validateSequenceControlDataNaming(env).IsOk);
+            JsonArray flows = env["submodels"].AsArray().OfType<JsonObject>()
+                .SelectMany(sm => sm["submodelElements"] is JsonArray a ? a.OfType<JsonObject>() : Enumerable.Empty<JsonObject>())
+                .First(e => (string)e["idShort"] == "Flows")["value"].AsArray();
+            flows.Add(flows[0].DeepClone());
+            var r = AasxPackageEngine.validateSequenceControlDataNaming(env);
+            Assert.True(r.IsError);
+            Assert.Contains(r.ErrorValue, e => e.Item1 == "SMT-E003");
+        }
+
+        [Fact]
+        public void StudioSave_CarriesForeignFilesOfTheBasePackage_AndReturnsTheBuildWhenThereAreNone()
+        {
+            var fresh = AasxPackageEngine.buildStudioSavePackageWithBase(SmallDs2, null, null, null, null, 10, null);
+            byte[] plainBase = fresh.AasxBytes;
+            var plain = AasxPackageEngine.buildStudioSavePackageWithBase(SmallDs2, null, null, null, null, 10, FSharpOption<byte[]>.Some(plainBase));
+            Assert.Equal(fresh.AasxSha256, plain.AasxSha256);
+
+            byte[] note = Encoding.UTF8.GetBytes("user note");
+            byte[] withForeign = WithEntry(plainBase, "aasx/files/user/notes.txt", note);
+            var merged = AasxPackageEngine.buildStudioSavePackageWithBase(SmallDs2, null, null, null, null, 10, FSharpOption<byte[]>.Some(withForeign));
+            Assert.Equal(note, ReadEntry(merged.AasxBytes, "aasx/files/user/notes.txt"));
+        }
+
+        [Fact]
+        public void BuiltinPart2Backend_WritesAndReadsASubmodel_AndRefusesAStaleIfMatch()
+        {
+            var repo = new TriPlaneAasRepository(null);
+            var cfg = new AasRepoConnectionConfig("builtin", null, null, null, null, false);
+            var backend = AasRepoEngine.createBackend(repo, cfg).ResultValue.Item1;
+            var sm = JsonNode.Parse("{\"modelType\":\"Submodel\",\"id\":\"urn:test:sm:1\",\"idShort\":\"Notes\",\"submodelElements\":[{\"modelType\":\"Property\",\"idShort\":\"Text\",\"valueType\":\"xs:string\",\"value\":\"a\"}]}").AsObject();
+            var put = backend.UpsertSubmodel(sm, true, null);
+            Assert.True(put.IsOk, put.IsOk ? "" : put.ErrorValue.Item3);
+            var read = backend.TryGetSubmodel("urn:test:sm:1");
+            Assert.True(read.IsOk);
+            Assert.Equal("a", (string)read.ResultValue.Value.Item1["submodelElements"][0]["value"]);
+            Assert.Equal(put.ResultValue.Item2.Value, read.ResultValue.Value.Item2.Value);
+            var stale = backend.UpsertSubmodel(sm, false, FSharpOption<string>.Some("\"sha256:00\""));
+            Assert.Equal(412, stale.ErrorValue.Item1);
+        }
+
+        [Fact]
+        public void HttpPart2Backend_ReadsIdtaAndLegacyCollectionPages()
+        {
+            // No request is sent: only the page parser of a configured (unreachable) server is used.
+            var http = new AasRepoEngine.HttpPart2Backend("http://repo.invalid", "http://repo.invalid", null);
+            var page = http.parseCollectionPage("{\"result\":[{\"id\":\"a\"},{\"id\":\"b\"}],\"paging_metadata\":{\"cursor\":\"c2\"}}", "shells");
+            Assert.Equal(2, page.ResultValue.Item1.Length);
+            Assert.Equal("c2", page.ResultValue.Item2.Value);
+            var legacy = http.parseCollectionPage("{\"shells\":[{\"id\":\"a\"}]}", "shells");
+            Assert.Null(legacy.ResultValue.Item2);
+            Assert.Equal(502, http.parseCollectionPage("not json", "shells").ErrorValue.Item1);
+        }
+    }
 }

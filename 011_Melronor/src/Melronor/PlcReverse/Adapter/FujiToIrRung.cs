@@ -320,7 +320,7 @@ public static partial class FujiToIrRung
             LadderOp op = c.Item2;
             string operand = c.Item1;
             fcells[i] = new FujiLadderCell(
-                operand, op, col, "", "");
+                col, op, operand, "", "");
         }
         return colRange(fcells);
     }
@@ -338,7 +338,7 @@ public static partial class FujiToIrRung
             LadderOp op = c.Item2;
             string operand = c.Item1;
             fcells[i] = new FujiLadderCell(
-                operand, op, col, "", "");
+                col, op, operand, "", "");
         }
         return rowToCond(fcells);
     }

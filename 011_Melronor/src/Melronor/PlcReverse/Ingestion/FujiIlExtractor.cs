@@ -206,24 +206,24 @@ namespace Melronor.PlcReverse.Ingestion {
                 // With no contact groups, the rung is the FB calls in columns 0..k-1 followed by
                 // the output op in column k. For example, two FB calls put the output in column C.
                 case 0:
-                    boq(result, currentPou, emitLine,
+                    AddRung(result, currentPou, emitLine,
                         Microsoft.FSharp.Core.Operators.op_Append(
                             MapFbOpsToCells(pendingOps, 0),
                             Microsoft.FSharp.Collections.FSharpList<FujiLadderCell>.Cons(
-                                bos(op, operand, pendingOps.Length),
+                                OutputCell(op, operand, pendingOps.Length),
                                 Microsoft.FSharp.Collections.FSharpList<FujiLadderCell>.Empty)));
                     break;
                 // With one group, the contacts come first, then the FB calls, then the output. For
                 // 3 contacts and 1 FB call, the output lands at index 4, column "E".
                 case 1:
                     var theOne = dnf.Value[0];
-                    boq(result, currentPou, emitLine,
+                    AddRung(result, currentPou, emitLine,
                         Microsoft.FSharp.Core.Operators.op_Append(
                             MapGroupToCells(theOne),
                             Microsoft.FSharp.Core.Operators.op_Append(
                                 MapFbOpsToCells(pendingOps, theOne.Length),
                                 Microsoft.FSharp.Collections.FSharpList<FujiLadderCell>.Cons(
-                                    bos(op, operand, theOne.Length + pendingOps.Length),
+                                    OutputCell(op, operand, theOne.Length + pendingOps.Length),
                                     Microsoft.FSharp.Collections.FSharpList<FujiLadderCell>.Empty))));
                     break;
                 // Several groups become one contact-only rung each, followed by one more rung
@@ -233,13 +233,13 @@ namespace Melronor.PlcReverse.Ingestion {
                     var rungs = dnf.Value;
                     foreach (var group in rungs)
                     {
-                        boq(result, currentPou, emitLine, MapGroupToCells(group));
+                        AddRung(result, currentPou, emitLine, MapGroupToCells(group));
                     }
-                    boq(result, currentPou, emitLine,
+                    AddRung(result, currentPou, emitLine,
                         Microsoft.FSharp.Core.Operators.op_Append(
                             MapFbOpsToCells(pendingOps, 0),
                             Microsoft.FSharp.Collections.FSharpList<FujiLadderCell>.Cons(
-                                bos(op, operand, pendingOps.Length),
+                                OutputCell(op, operand, pendingOps.Length),
                                 Microsoft.FSharp.Collections.FSharpList<FujiLadderCell>.Empty)));
                     break;
             }
@@ -309,7 +309,7 @@ namespace Melronor.PlcReverse.Ingestion {
                 }
             }
 
-            return bow(stationDir, csvPath, null);
+            return ExtractFromCrossref(stationDir, csvPath, null);
         }
 
         internal sealed class IndexedCellFactory : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<int, Tuple<LadderOp, string>, FujiLadderCell> {

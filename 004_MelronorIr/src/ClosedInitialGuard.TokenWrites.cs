@@ -1,0 +1,35 @@
+using System;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+using Melronor.Core;
+
+namespace Melronor.Ir;
+
+public static partial class ClosedInitialGuard
+{
+    /// <summary>
+    /// The token-field writes of works starting in one scan (used by the 012 SILS kernel): each
+    /// work's TokenOps are applied in work order over the token fields so far (the project's
+    /// statics as the environment), giving the new token fields and the (field, value) writes
+    /// each work made. An assignment that cannot be compiled or evaluated is raised.
+    /// </summary>
+    public static Tuple<FSharpMap<string, ScalarValue>, FSharpList<Tuple<IrWork, FSharpList<Tuple<string, ScalarValue>>>>> applyTokenAssignmentsRecorded(GuardEnvironment env, FSharpFunc<string, bool> finishOf, FSharpMap<string, ScalarValue> tokens, FSharpList<IrWork> works)
+    {
+        FSharpMap<string, ScalarValue> current = tokens;
+        var recorded = new System.Collections.Generic.List<Tuple<IrWork, FSharpList<Tuple<string, ScalarValue>>>>();
+        foreach (IrWork work in works)
+        {
+            if (work.TokenOps.IsEmpty)
+            {
+                recorded.Add(Tuple.Create(work, FSharpList<Tuple<string, ScalarValue>>.Empty));
+                continue;
+            }
+            FSharpResult<TokenAssignmentPatch, TypedInputError> patch = TypedInput.assignmentsExecution(env.GuardIr.LanguageVersion, IrInputBindings.workScope(work), env.GuardBindings, env.GuardProductFields, work.TokenOps, env.GuardStatics, current);
+            if (patch.IsError) throw new InvalidOperationException(formatError(patch.ErrorValue));
+            current = patch.ResultValue.Values;
+            FSharpMap<string, ScalarValue> values = current;
+            recorded.Add(Tuple.Create(work, ListModule.Map(FuncConvert.FromFunc<string, Tuple<string, ScalarValue>>(field => Tuple.Create(field, values[field])), SetModule.ToList(patch.ResultValue.WriteMask))));
+        }
+        return Tuple.Create(current, SeqModule.ToList(recorded));
+    }
+}

@@ -1,0 +1,373 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Melronor.Codegen;
+using Melronor.Core;
+using Melronor.Ir;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Core;
+using FeedbackRow = System.Tuple<string, string, bool, Melronor.Ir.ScalarValue, Melronor.Ir.ScalarValue>;
+
+namespace Melronor.Runtime;
+
+/// <summary>
+/// The verification job (melronor.verify.run): the IR run under API admission, the generated ST
+/// run on the zero-AST register interpreter, their scan-by-scan comparison, and the default
+/// command groups the runs start from.
+/// </summary>
+public static partial class RuntimeEngine
+{
+    /// <summary>The PLC profile the verification ST is generated for.</summary>
+    internal const string VerificationStProfile = "LS_XG5000_XGI_COMPACT/1";
+
+    /// <summary>A work is watched when it is known and carries a watchdog budget.</summary>
+    internal static bool isWatchWork(FSharpMap<string, IrWork> worksByIdForWatch, string wid)
+    {
+        FSharpOption<IrWork> w = MapModule.TryFind(wid, worksByIdForWatch);
+        return w != null && CodegenEngine.getWorkWatchdogMs(w.Value) > 0;
+    }
+
+    /// <summary>The API rounds the project runs by default, each with its self-looping flag.</summary>
+    internal static FSharpList<Tuple<IrApiRound, bool>> defaultCommandedApiRounds(ControlProjectIr ir)
+    {
+        var plan = planRoundsOf(ir.ApiRounds, ir);
+        return defaultCommandedFrom(plan.Item1, plan.Item2, ir);
+    }
+
+    /// <summary>The product API rounds the project runs by default, each with its self-looping flag.</summary>
+    internal static FSharpList<Tuple<IrApiRound, bool>> defaultCommandedProductRounds(ControlProjectIr ir)
+    {
+        var plan = planRoundsOf(ir.ProductApiRounds, ir);
+        return defaultCommandedFrom(plan.Item1, plan.Item2, ir);
+    }
+
+    /// <summary>
+    /// One group per command work of the default-commanded API and product rounds, in the order
+    /// DefaultCmdGroupComparer gives (self-looping groups last).
+    /// </summary>
+    internal static FSharpList<DefaultCmdGroup> defaultCommandGroups(ControlProjectIr ir)
+    {
+        var api = planRoundsOf(ir.ApiRounds, ir);
+        var prod = planRoundsOf(ir.ProductApiRounds, ir);
+        FSharpList<IrApiRound> apiRounds = ListModule.Map(FuncConvert.FromFunc<Tuple<IrApiRound, bool>, IrApiRound>(t => t.Item1), defaultCommandedFrom(api.Item1, api.Item2, ir));
+        FSharpList<IrApiRound> prodRounds = ListModule.Map(FuncConvert.FromFunc<Tuple<IrApiRound, bool>, IrApiRound>(t => t.Item1), defaultCommandedFrom(prod.Item1, prod.Item2, ir));
+        var groups = new List<DefaultCmdGroup>();
+        var seen = new HashSet<string>(StringComparer.Ordinal);
+        foreach (IrApiRound r in ListModule.Append(apiRounds, prodRounds))
+        {
+            if (!seen.Add(r.CommandWorkId)) continue;
+            FSharpOption<DefaultCmdGroup> g = ResolveCmdGroup(api.Item2, apiRounds, prod.Item2, prodRounds, MapModule.Empty<string, DefaultCmdGroup>(), r.CommandWorkId);
+            if (g != null) groups.Add(g.Value);
+        }
+        FSharpSet<string> originCmdIds = new FSharpSet<string>(ListModule.Choose(FuncConvert.FromFunc<IrWork, FSharpOption<string>>(w => w.IsOriginWork && seen.Contains(w.Id) ? FSharpOption<string>.Some(w.Id) : null), ir.Works));
+        return ListModule.SortWith(new DefaultCmdGroupComparer(ir, originCmdIds), SeqModule.ToList(groups));
+    }
+
+    /// <summary>
+    /// Origin command groups first, then by the command work's declaration order, then by its id.
+    /// </summary>
+    internal static int CompareDefaultCmdGroups(ControlProjectIr ir, FSharpSet<string> originCmdIds, DefaultCmdGroup a, DefaultCmdGroup b, Unit unitVar)
+    {
+        int byOrigin = (originCmdIds.Contains(b.commandWorkId) ? 1 : 0) - (originCmdIds.Contains(a.commandWorkId) ? 1 : 0);
+        if (byOrigin != 0) return byOrigin;
+        FSharpOption<int> ia = ListModule.TryFindIndex(FuncConvert.FromFunc<IrWork, bool>(w => string.Equals(w.Id, a.commandWorkId)), ir.Works);
+        FSharpOption<int> ib = ListModule.TryFindIndex(FuncConvert.FromFunc<IrWork, bool>(w => string.Equals(w.Id, b.commandWorkId)), ir.Works);
+        int byDecl = (ia != null ? ia.Value : int.MaxValue).CompareTo(ib != null ? ib.Value : int.MaxValue);
+        return byDecl != 0 ? byDecl : string.CompareOrdinal(a.commandWorkId, b.commandWorkId);
+    }
+
+    /// <summary>
+    /// The verdict of a run whose IR and ST traces agree: a confirmed stall leaves it
+    /// inconclusive, otherwise it passes.
+    /// </summary>
+    internal static string ResolveConvergedVerdict(ControlProjectIr ir, ApiAdmissionReport admission, bool hasConfirmedStall, Unit unitVar)
+    {
+        return hasConfirmedStall ? "VERIFIED_INCONCLUSIVE" : "VERIFIED_PASS";
+    }
+
+    /// <summary>
+    /// The hetero join check of one join edge: two sources holding different tokens must agree on
+    /// every join-match field both own (measured on both sides and equal). The first pair that
+    /// disagrees is returned as (source, other source); none when the parts match.
+    /// </summary>
+    internal static FSharpOption<Tuple<string, string>> checkHeteroJoinViolation(ControlProjectIr ir, FSharpList<IrScalarField> joinMatchFields, FSharpMap<string, IrWork> worksById, IrEdgeGroup shape, FSharpFunc<string, int> tokenOf, FSharpFunc<string, FSharpSet<string>> ownOf, FSharpFunc<string, FSharpMap<string, ScalarValue>> tfOf)
+    {
+        EndpointItem[] sources = ListModule.ToArray(shape.Sources);
+        for (int i = 0; i < sources.Length - 1; i++)
+        {
+            string a = sources[i].Ref;
+            int ta = tokenOf.Invoke(a);
+            if (ta <= 0) continue;
+            for (int j = i + 1; j < sources.Length; j++)
+            {
+                string b = sources[j].Ref;
+                int tb = tokenOf.Invoke(b);
+                if (tb <= 0 || ta == tb) continue;
+                foreach (IrScalarField f in joinMatchFields)
+                {
+                    if (f.ExcludedFromMatch || !ownOf.Invoke(a).Contains(f.Name) || !ownOf.Invoke(b).Contains(f.Name)) continue;
+                    FSharpOption<ScalarValue> va = MapModule.TryFind(f.Name, tfOf.Invoke(a));
+                    FSharpOption<ScalarValue> vb = MapModule.TryFind(f.Name, tfOf.Invoke(b));
+                    if (va == null || vb == null || !va.Value.Equals(vb.Value)) return FSharpOption<Tuple<string, string>>.Some(Tuple.Create(a, b));
+                }
+            }
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// The IR run of the verification job: the project's stimulus (or the caller's) run scan by
+    /// scan under the cancellation token, with the admission report of the run.
+    /// </summary>
+    public static Tuple<FSharpList<ScanSnapshot>, ApiAdmissionReport> runIrWithApiAdmission(ControlProjectIr ir, int numScans, bool adaptive, bool repeatDefault, FSharpOption<FSharpList<string>> plannedCmdWorkIdsOpt, FSharpMap<string, int> initialTokens, FSharpMap<int, FSharpSet<string>> externalStimulus, CancellationToken ct, FSharpFunc<Tuple<int, int>, Unit> onProgress)
+    {
+        FSharpMap<int, FSharpSet<string>> stimulus = resolveStimulus(ir, externalStimulus);
+        ScanState state = initScanStateWithOriginBoot(ir, initialTokens, false);
+        var snaps = new List<ScanSnapshot>();
+        for (int scan = 0; scan < numScans && !ct.IsCancellationRequested; scan++)
+        {
+            FSharpOption<FSharpSet<string>> starts = MapModule.TryFind(scan, stimulus);
+            Tuple<ScanState, ScanSnapshot> stepped = stepScan1(ir, state, starts != null ? starts.Value : SetModule.Empty<string>(), true);
+            state = stepped.Item1;
+            snaps.Add(stepped.Item2);
+            onProgress.Invoke(Tuple.Create(numScans, (scan + 1) * 50 / Math.Max(1, numScans)));
+        }
+        var admission = new ApiAdmissionReport(adaptive ? "ADAPTIVE" : "FIXED", 0, MapModule.Empty<string, int>(), MapModule.Empty<string, int>(), FSharpList<ApiAdmissionReceipt>.Empty, FSharpList<ApiRoundRecord>.Empty, stimulus, null, null, null, FSharpList<StallFinding>.Empty, null, FSharpList<string>.Empty, null);
+        return Tuple.Create(SeqModule.ToList(snaps), admission);
+    }
+
+    /// <summary>
+    /// The ST side of the verification job: the project's ST is generated and run for the same
+    /// scans, stimulus and tokens as the IR run, and the two traces are compared. A project the
+    /// ST generator or runner cannot execute is reported as the ST fault, not thrown. The mutation
+    /// harness needs the canonical verification program; without one it is not run.
+    /// </summary>
+    internal static Tuple<VerificationReport, ApiAdmissionReport> runIrVerificationWithApiStub(FSharpOption<SdfDocument> sdfOpt, ControlProjectIr ir, bool runMutationHarness, CancellationToken ct, FSharpFunc<Tuple<int, int>, Unit> onProgress, FSharpMap<string, int> baselineTokens, ApiAdmissionReport apiAdmission, List<ScanSnapshot> irSnaps, int numScans, FSharpMap<int, FSharpSet<string>> stimulus, bool originNotReadyForGeneratedSt, FSharpOption<bool> confirmedStallOpt)
+    {
+        FSharpList<ScanSnapshot> irTrace = SeqModule.ToList(irSnaps);
+        FSharpList<ScanSnapshot> stTrace;
+        FSharpOption<string> stFault = null;
+        try
+        {
+            string st = CodegenEngine.generateSt5Zone(ir, VerificationStProfile);
+            stTrace = runZeroAstStVerifierWithCancellation(st, ir, numScans, stimulus, baselineTokens, ct);
+        }
+        catch (Exception ex) when (ex is InvalidOperationException || ex is GuardInputUnavailableException || ex is ArgumentException || ex is KeyNotFoundException)
+        {
+            stTrace = FSharpList<ScanSnapshot>.Empty;
+            stFault = FSharpOption<string>.Some(ex.Message);
+        }
+        onProgress.Invoke(Tuple.Create(numScans, 70));
+        bool hasConfirmedStall = confirmedStallOpt != null ? confirmedStallOpt.Value : apiAdmission.stallReasonText != null;
+        FSharpList<string> compareWorkIds = ListModule.Map(FuncConvert.FromFunc<IrWork, string>(w => w.Id), ir.Works);
+        return BuildVerificationReport(ir, false, ct, onProgress, baselineTokens, apiAdmission, irSnaps, numScans, stimulus, hasConfirmedStall, irTrace, irSnaps.ToArray(), ir, ir.Works, compareWorkIds, null, apiAdmission.originVerificationValue, null, stTrace, stFault, apiAdmission, null);
+    }
+
+    /// <summary>The verification job without an SDF: the IR run against the project's ST.</summary>
+    public static VerificationReport verifyIrAndStEquivalenceWithCancellation(ControlProjectIr ir, int numScans, FSharpMap<string, int> initialTokens, FSharpMap<int, FSharpSet<string>> externalStimulus, bool runMutationHarness, CancellationToken ct, FSharpFunc<Tuple<int, int>, Unit> onProgress)
+    {
+        return verifyWithApiAdmissionAndSdfWithPlan(null, ir, numScans, false, false, null, initialTokens, externalStimulus, runMutationHarness, ct, onProgress).Item1;
+    }
+
+    /// <summary>
+    /// Runs ST text on the zero-AST register interpreter until numScans scans have run, the token
+    /// is cancelled or stopWhen accepts a snapshot (that snapshot is kept).
+    /// </summary>
+    public static FSharpList<ScanSnapshot> runZeroAstStUntil(string stCode, ControlProjectIr ir, int numScans, FSharpMap<int, FSharpSet<string>> stimulus, FSharpMap<string, int> initialTokens, CancellationToken ct, FSharpFunc<ScanSnapshot, bool> stopWhen)
+    {
+        return RunZeroAstSt(stCode, ir, numScans, stimulus, initialTokens, null, ct, stopWhen);
+    }
+
+    /// <summary>
+    /// Runs the canonical verification program (or a mutant of it) with the plant feedback of
+    /// each scan written into its inputs before the scan; a run the interpreter cannot finish
+    /// stops with its fault, returned beside the snapshots made so far.
+    /// </summary>
+    internal static Tuple<FSharpList<ScanSnapshot>, FSharpOption<string>> runCanonicalStUntilWithFeedback(PlcProgram.CanonicalStVerificationProgram canonProg, FSharpOption<string> stTextOpt, ControlProjectIr cutIr, int numScans, FSharpMap<int, FSharpSet<string>> stimulus, FSharpMap<string, int> initialTokens, FSharpOption<FSharpFunc<int, FSharpList<Tuple<string, ScalarValue>>>> plantFeedbackAtScanOpt, CancellationToken ct, FSharpFunc<ScanSnapshot, bool> stopWhen)
+    {
+        string text = stTextOpt != null ? stTextOpt.Value : canonProg.StText;
+        var partial = new List<ScanSnapshot>();
+        try
+        {
+            return Tuple.Create(RunZeroAstSt(text, cutIr, numScans, stimulus, initialTokens, plantFeedbackAtScanOpt, ct, stopWhen, partial), (FSharpOption<string>)null);
+        }
+        catch (Exception ex) when (ex is IndexOutOfRangeException || ex is InvalidOperationException || ex is FormatException || ex is KeyNotFoundException)
+        {
+            return Tuple.Create(SeqModule.ToList(partial), FSharpOption<string>.Some(ex.Message));
+        }
+    }
+
+    static readonly Regex StCommentRe = new Regex(@"\(\*.*?\*\)", RegexOptions.Singleline);
+    static readonly Regex StDeclRe = new Regex(@"^([A-Za-z_][A-Za-z0-9_]*)\s*:\s*[A-Za-z_][A-Za-z0-9_]*\s*(?::=\s*([^;]+))?;$");
+    static readonly Regex StSingleIfRe = new Regex(@"^IF (.+) THEN (.+;) END_IF;$");
+
+    /// <summary>
+    /// The interpreter: declarations seed the registers (booleans as 0/1), the body is compiled
+    /// once by BuildProgram and run once per scan. A work's direct start of the scan is handed to
+    /// the program where it resets the work's start signal at scan start; its initial token is
+    /// its TOKEN_ROOT register. After each scan the work registers give the snapshot.
+    /// </summary>
+    internal static FSharpList<ScanSnapshot> RunZeroAstSt(string stCode, ControlProjectIr ir, int numScans, FSharpMap<int, FSharpSet<string>> stimulus, FSharpMap<string, int> initialTokens, FSharpOption<FSharpFunc<int, FSharpList<Tuple<string, ScalarValue>>>> feedbackOpt, CancellationToken ct, FSharpFunc<ScanSnapshot, bool> stopWhen, List<ScanSnapshot> snaps = null)
+    {
+        var slotByName = new Dictionary<string, int>(StringComparer.Ordinal);
+        var regs = new FSharpRef<int[]>(new int[256]);
+        var declared = new HashSet<string>(StringComparer.Ordinal);
+        var body = new List<string>();
+        bool inVar = false;
+        foreach (string raw in StCommentRe.Replace(stCode, "").Split('\n'))
+        {
+            string line = raw.Trim();
+            if (line.Length == 0) continue;
+            if (string.Equals(line, "VAR") || line.StartsWith("VAR_")) { inVar = true; continue; }
+            if (string.Equals(line, "END_VAR")) { inVar = false; continue; }
+            if (inVar)
+            {
+                Match m = StDeclRe.Match(line);
+                if (!m.Success) continue;
+                declared.Add(m.Groups[1].Value);
+                int slot = GetOrAddSlot(slotByName, regs, m.Groups[1].Value);
+                regs.contents[slot] = m.Groups[2].Success ? StLiteralValue(m.Groups[2].Value.Trim()) : 0;
+                continue;
+            }
+            if (line.StartsWith("PROGRAM ") || line.StartsWith("END_PROGRAM")) continue;
+            body.Add(line);
+        }
+        var works = ListModule.Map(new WorkRecordBuilder(declared, slotByName, regs), ir.Works).ToArray();
+        var stimSlots = new Dictionary<string, int>(StringComparer.Ordinal);
+        foreach (var rec in works)
+        {
+            if (rec.Item2 == null) continue;
+            string sid = CodegenEngine.safeStId(rec.Item1);
+            string reset = $"W_{sid}_START_SIG := FALSE;";
+            int at = body.IndexOf(reset);
+            if (at < 0) continue;
+            string stim = $"W_{sid}_START_STIMULUS";
+            stimSlots[rec.Item1] = GetOrAddSlot(slotByName, regs, stim);
+            body[at] = $"W_{sid}_START_SIG := {stim};";
+        }
+        foreach (var rec in works)
+        {
+            FSharpOption<int> tok = MapModule.TryFind(rec.Item1, initialTokens);
+            if (tok != null) regs.contents[rec.Item5] = tok.Value;
+        }
+        FSharpFunc<Unit, Unit> program = BuildProgram(slotByName, StSingleIfRe, regs, body.ToArray());
+        int exitSlot = declared.Contains("EXIT_COUNT") ? GetOrAddSlot(slotByName, regs, "EXIT_COUNT") : -1;
+        snaps ??= new List<ScanSnapshot>();
+        var prevPhase = works.ToDictionary(r => r.Item1, r => regs.contents[r.Item3]);
+        var prevExec = works.ToDictionary(r => r.Item1, r => regs.contents[r.Item7]);
+        for (int scan = 0; scan < numScans && !ct.IsCancellationRequested; scan++)
+        {
+            FSharpOption<FSharpSet<string>> starts = MapModule.TryFind(scan, stimulus);
+            foreach (var kv in stimSlots) regs.contents[kv.Value] = starts != null && starts.Value.Contains(kv.Key) ? 1 : 0;
+            if (feedbackOpt != null)
+                foreach (Tuple<string, ScalarValue> fb in feedbackOpt.Value.Invoke(scan))
+                    regs.contents[GetOrAddSlot(slotByName, regs, fb.Item1)] = StScalarValue(fb.Item2);
+            program.Invoke(null);
+            int[] r = regs.contents;
+            var phases = MapModule.Empty<string, string>();
+            var outputs = MapModule.Empty<string, bool>();
+            var tokens = MapModule.Empty<string, int>();
+            var elapsed = MapModule.Empty<string, int>();
+            var execIds = MapModule.Empty<string, int>();
+            var pulse = MapModule.Empty<string, bool>();
+            var tail = MapModule.Empty<string, bool>();
+            var completed = new HashSet<string>(StringComparer.Ordinal);
+            foreach (var rec in works)
+            {
+                string wid = rec.Item1;
+                int phase = r[rec.Item3];
+                if (phase == 2 && (prevPhase[wid] != 2 || prevExec[wid] != r[rec.Item7])) completed.Add(wid);
+                prevPhase[wid] = phase;
+                prevExec[wid] = r[rec.Item7];
+                phases = phases.Add(wid, StateName(phase));
+                outputs = outputs.Add(wid, r[rec.Item4] != 0);
+                tokens = tokens.Add(wid, r[rec.Item5]);
+                elapsed = elapsed.Add(wid, r[rec.Item6]);
+                execIds = execIds.Add(wid, r[rec.Item7]);
+                pulse = pulse.Add(wid, r[rec.Rest.Item1] != 0);
+                tail = tail.Add(wid, r[rec.Rest.Item2] != 0);
+            }
+            var emptyLineage = MapModule.Empty<int, FSharpList<int>>();
+            var snap = new ScanSnapshot(scan, (scan + 1) * ir.ScanPeriodMs, phases, outputs, tokens, elapsed, execIds, new FSharpSet<string>(completed), MapModule.Empty<string, ScalarValue>(), MapModule.Map(FuncConvert.FromFunc<string, string, double>((_, p) => p == "Finish" ? 1.0 : 0.0), phases), pulse, tail, exitSlot >= 0 ? r[exitSlot] : 0, emptyLineage, SetModule.Empty<int>(), partTraceFrame(ir.ProjectName, tokens, emptyLineage, FSharpList<PartTraceEvent>.Empty, SetModule.Empty<int>(), SetModule.Empty<int>(), SetModule.Empty<int>()));
+            snaps.Add(snap);
+            if (stopWhen.Invoke(snap)) break;
+        }
+        return SeqModule.ToList(snaps);
+    }
+
+    /// <summary>An ST literal as a register value: TRUE/FALSE as 1/0, numbers truncated to int.</summary>
+    internal static int StLiteralValue(string text)
+    {
+        if (string.Equals(text, "TRUE")) return 1;
+        if (string.Equals(text, "FALSE")) return 0;
+        int hash = text.IndexOf('#');
+        if (hash >= 0) text = text.Substring(hash + 1);
+        if (int.TryParse(text, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out int i)) return i;
+        if (double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double d)) return (int)d;
+        return 0;
+    }
+
+    /// <summary>A scalar as a register value (booleans 1/0, reals truncated).</summary>
+    internal static int StScalarValue(ScalarValue v)
+    {
+        switch (v)
+        {
+            case ScalarValue.BooleanValue b: return b.Item ? 1 : 0;
+            case ScalarValue.IntegerValue n: return (int)n.Item;
+            case ScalarValue.RealValue x: return (int)x.Item;
+            case ScalarValue.LRealValue y: return (int)y.Item;
+            default: return 0;
+        }
+    }
+
+    /// <summary>
+    /// Whether a feedback row's plant counts as finished at snapIndex: its observed work is in
+    /// the finished set, or (for a pulse) finishes at that scan, or (otherwise) is end-stopped or
+    /// Finished in the snapshot.
+    /// </summary>
+    internal static bool jly(IReadOnlyList<ScanSnapshot> snaps, int snapIndex, FSharpSet<string> obsSnapFinSet, FSharpSet<string> obsEndStopSet, string obsWid, bool isPulse)
+    {
+        if (obsSnapFinSet.Contains(obsWid)) return true;
+        if (isPulse) return IsFinishTransition(snaps, snapIndex, obsEndStopSet, obsWid);
+        if (obsEndStopSet.Contains(obsWid)) return true;
+        return snapIndex >= 0 && snapIndex < snaps.Count && Operators.Equals(MapModule.TryFind(obsWid, snaps[snapIndex].phaseMap), FSharpOption<string>.Some("Finish"));
+    }
+
+    /// <summary>Whether the snapshot at snapIndex shows the row's observed work at all.</summary>
+    internal static bool jlz(IReadOnlyList<ScanSnapshot> snaps, int snapIndex, string obsWid)
+    {
+        return snapIndex >= 0 && snapIndex < snaps.Count && snaps[snapIndex].phaseMap.ContainsKey(obsWid);
+    }
+
+    internal sealed partial class SnapshotFeedbackFactory
+    {
+        /// <summary>
+        /// The plant feedback of a snapshot trace: the input rows of every call binding of the
+        /// cut IR (CollectCallInputs), grouped by plant symbol; none when no call feeds an input.
+        /// </summary>
+        public override FSharpOption<FSharpFunc<int, FSharpList<Tuple<string, ScalarValue>>>> Invoke(IReadOnlyList<ScanSnapshot> snaps)
+        {
+            var rows = new List<FeedbackRow>();
+            foreach (IrWork w in cutIr.Works)
+            {
+                FSharpOption<IrWork> tw = ListModule.TryFind(FuncConvert.FromFunc<IrWork, bool>(x => string.Equals(x.Id, w.Id)), targetIr.Works);
+                if (tw == null) continue;
+                var origCalls = CodegenEngine.resolveCallSpecs(targetIr, tw.Value);
+                FSharpOption<string> sidOpt = MapModule.TryFind(w.Id, canonProg.WorkSids);
+                string csid = sidOpt != null ? sidOpt.Value : CodegenEngine.safeStId(w.Id);
+                int idx = 0;
+                foreach (IrCallSpec cb in w.CallBindings)
+                {
+                    if (idx < origCalls.Length)
+                        rows.AddRange(CollectCallInputs(canonProg, inputVarNames, ioInputChannelByPlant, targetIr, csid, origCalls, idx, cb, StructuredIoSpec.parseSpecs(cb.IoSpecs), null));
+                    idx++;
+                }
+            }
+            if (rows.Count == 0) return null;
+            var groups = ListModule.GroupBy(FuncConvert.FromFunc<FeedbackRow, string>(r => r.Item1), SeqModule.ToList(rows));
+            return FSharpOption<FSharpFunc<int, FSharpList<Tuple<string, ScalarValue>>>>.Some(new SnapshotFeedbackProjector(snaps, groups));
+        }
+    }
+}
