@@ -304,7 +304,7 @@ public static partial class HostProgram
         {
             scans = null;
         }
-        FSharpList<Tuple<string, string>> extraSignals = hvj(o);
+        FSharpList<Tuple<string, string>> extraSignals = ReadAssetKinds(o);
         FSharpOption<string> source = GetNonEmptyString(o, "source");
         FSharpOption<string> doc = GetNonEmptyString(o, "doc");
         // Inline "source" takes precedence. "doc" is resolved only when source is absent or blank.
@@ -340,6 +340,23 @@ public static partial class HostProgram
             // The HTTP status is 400 even though the envelope code names 422.
             return FSharpResult<Tuple<string, FSharpOption<int>, FSharpList<Tuple<string, string>>>, Tuple<int, string, string>>.NewError(Tuple.Create(400, "HOST-E422_MISSING_REQUIRED_ARGUMENT", "'source' must not be empty (or pass 'doc')."));
         }
+    }
+
+    /// <summary>
+    /// The explicit asset kinds of a stage request: "assetKinds" {deviceName: kindId} as (device,
+    /// kind) pairs in body order; non-string values are skipped, no object gives an empty list.
+    /// </summary>
+    internal static FSharpList<Tuple<string, string>> ReadAssetKinds(JsonObject o)
+    {
+        var pairs = new System.Collections.Generic.List<Tuple<string, string>>();
+        if (o["assetKinds"] is JsonObject kinds)
+        {
+            foreach (var kv in kinds)
+            {
+                if (kv.Value is JsonValue v && v.TryGetValue<string>(out string kind)) pairs.Add(Tuple.Create(kv.Key, kind));
+            }
+        }
+        return ListModule.OfSeq(pairs);
     }
 
     internal static FSharpResult<Tuple<string, FSharpOption<int>, FSharpList<Tuple<string, string>>>, Tuple<int, string, string>> ParseScanRequestBody(string repoRoot, HostStateModule.HostState state, bool isOwner, string body)

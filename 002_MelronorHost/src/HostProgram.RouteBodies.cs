@@ -149,7 +149,7 @@ namespace Melronor.Host
 
         /// <summary>
         /// POST {"source"}: the studio compile of a source, as melronor.compile answers it
-        /// (sourceSha256, works, scanPeriodMs, diagnostics, sdf); a static error is 422 with the
+        /// (sourceSha256, works, scanPeriodMs, sdf); a static error is 422 with the
         /// static error object, any other failure 500 HOST-E500_OPERATION_FAILED.
         /// </summary>
         internal static async Task HandleStudioCompile(HttpContext ctx)

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Routing;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 
@@ -13,9 +14,10 @@ namespace Melronor.Host
     public static partial class HostProgram
     {
         /// <summary>
-        /// The HTTP server: the local agent routing step, MCP JSON-RPC on POST /mcp, the channel
-        /// health document on /health, and the routes of the library, SEO, studio task and
-        /// production modules, bound to host:port.
+        /// The HTTP server: the local agent routing step, MCP JSON-RPC on POST /mcp (and /mcp-exp
+        /// and the zero-retention MCP paths), the channel health document on /health, the routes
+        /// of the library, SEO, studio task and production modules, and the host API routes
+        /// (MapHostApiRoutes), bound to host:port.
         /// Returns 0 when the server stops.
         /// </summary>
         internal static int runHttpServer(string repoRoot, string host, int port, string channel)
@@ -33,13 +35,80 @@ namespace Melronor.Host
             app.Use(new Func<HttpContext, RequestDelegate, Task>(localAgentRouting.Invoke));
             app.MapGet("/health", new Func<HttpContext, Task>(CreateChannelHandler(state, channel).Invoke));
             app.MapPost("/mcp", new Func<HttpContext, Task>(ctx => ServeMcpPost(state, channel, ctx)));
+            app.MapPost("/mcp-exp", new Func<HttpContext, Task>(ctx => ServeMcpPost(state, "experimental", ctx)));
+            app.MapPost("/mcp/zero-retention", new Func<HttpContext, Task>(ctx => ServeMcpPost(state, channel, ctx)));
+            app.MapPost("/mcp-zr", new Func<HttpContext, Task>(ctx => ServeMcpPost(state, channel, ctx)));
+            app.MapPost("/mcp-exp/zero-retention", new Func<HttpContext, Task>(ctx => ServeMcpPost(state, "experimental", ctx)));
             HostLibrary.mapRoutes(app);
             HostSeo.mapRoutes(app, repoRoot, HostLibrary.resolvePublicOrigin(), null);
             StudioTasks.mapRoutes(app, repoRoot, channel);
             HostProduction.mapRoutes(app, repoRoot, state.productionLedger, new AasRepositoryProvider(state));
+            MapHostApiRoutes(app, repoRoot, state, channel, HostLibrary.resolvePublicOrigin(), localAgentExpectedToken);
             Console.Error.WriteLine($"[Melronor.Host] listening on http://{urlHost}:{port} (channel {channel})");
             app.Run();
             return 0;
+        }
+
+        /// <summary>
+        /// The host request API (/api/host, /api/host-exp), the studio AAS repository endpoint, the
+        /// PLC conversion artifact downloads, the SCADA render and stage views, the camera relay, the IEC 61406 identification link,
+        /// the AASX packages, and the AAS Part 2 (IDTA-01002-3-0) write, descriptor, element and
+        /// staging routes under /api/v3.0.
+        /// </summary>
+        internal static void MapHostApiRoutes(WebApplication app, string repoRoot, HostStateModule.HostState state, string channel, string publicOrigin, string token)
+        {
+            FSharpList<string> origins = FSharpList<string>.Empty;
+            FSharpSet<string> noKeys = SetModule.Empty<string>();
+            app.MapPost("/api/host", new Func<HttpContext, Task>(new DefaultChannelHandler2(channel, state, noKeys, JsonPathMatcher.Instance, noKeys).Invoke));
+            app.MapPost("/api/host-exp", new Func<HttpContext, Task>(new ExperimentalChannelHandler2(state, noKeys, JsonPathMatcher.Instance, noKeys).Invoke));
+            app.MapPost("/api/studio/aas-repo", new Func<HttpContext, Task>(new RepoRequestHandler(repoRoot, state).Invoke));
+            app.MapMethods("/api/plc/artifact/{id}/{kind}", new[] { "GET", "HEAD" }, new Func<HttpContext, Task>(new ArtifactDownloadHandler(channel, state).Invoke));
+            app.MapMethods("/api/rtsp/stream", new[] { "POST", "OPTIONS" }, new Func<HttpContext, Task>(ctx => HostRtspRelay.handleRtspStream(HostWorkbench.isLoopbackOwner(ctx), ctx)));
+            app.MapPost("/api/scada/render", new Func<HttpContext, Task>(async ctx =>
+            {
+                FSharpOption<string> source = ExtractSourceField(await new StreamReader(ctx.Request.Body).ReadToEndAsync());
+                if (source == null) { await WriteErrorResponse(channel, state, 400, "HOST-E422_MISSING_REQUIRED_ARGUMENT", "JSON body with a 'source' string is required.", ctx); return; }
+                await WriteJsonResponse(channel, state, 200, RenderSourceSafely(source.Value).ToJsonString(HostSerializers.jsonOptions), ctx);
+            }));
+            app.MapPost("/api/scada/stage", new Func<HttpContext, Task>(async ctx =>
+            {
+                var request = ParseScanRequestBody(repoRoot, state, HostWorkbench.isLoopbackOwner(ctx), await new StreamReader(ctx.Request.Body).ReadToEndAsync());
+                if (request.IsError) { await WriteErrorResponse(channel, state, request.ErrorValue.Item1, request.ErrorValue.Item2, request.ErrorValue.Item3, ctx); return; }
+                await WriteJsonResponse(channel, state, 200, BuildStageResponse(request.ResultValue.Item1, request.ResultValue.Item2, request.ResultValue.Item3).ToJsonString(HostSerializers.jsonOptions), ctx);
+            }));
+            app.MapGet("/api/id/{project}/{regime}/{productKey}", new Func<HttpContext, Task>(ctx => HandleIdentificationLink(channel, state, publicOrigin, ctx)));
+            app.MapGet("/api/aas/packages", new Func<HttpContext, Task>(new AasPackagesHandler(channel, state).Invoke));
+            app.MapGet("/api/aas/packages/{sha}/project.aasx", new Func<HttpContext, Task>(new FlaggedHandlerOn(channel, state).Invoke));
+            const string v3 = "/api/v3.0";
+            app.MapGet(v3 + "/shell-descriptors", new Func<HttpContext, Task>(ctx => ListShellDescriptors(channel, state, ctx)));
+            app.MapPost(v3 + "/shell-descriptors", new Func<HttpContext, Task>(CreateShellDescriptorsRouteHandler(channel, state, publicOrigin, origins, token, true).Invoke));
+            app.MapGet(v3 + "/shell-descriptors/{aasId}", new Func<HttpContext, Task>(ctx => GetShellDescriptor(channel, state, ctx)));
+            app.MapPut(v3 + "/shell-descriptors/{aasId}", new Func<HttpContext, Task>(CreateShellDescriptorsRouteHandler(channel, state, publicOrigin, origins, token, false).Invoke));
+            app.MapDelete(v3 + "/shell-descriptors/{aasId}", new Func<HttpContext, Task>(ctx => DeleteShellDescriptor(channel, state, publicOrigin, origins, token, ctx)));
+            app.MapGet(v3 + "/submodel-descriptors", new Func<HttpContext, Task>(ctx => ListSubmodelDescriptors(channel, state, ctx)));
+            app.MapPost(v3 + "/submodel-descriptors", new Func<HttpContext, Task>(CreateSubmodelDescriptorsRouteHandler(channel, state, publicOrigin, origins, token, true).Invoke));
+            app.MapGet(v3 + "/submodel-descriptors/{smId}", new Func<HttpContext, Task>(ctx => GetSubmodelDescriptor(channel, state, ctx)));
+            app.MapPut(v3 + "/submodel-descriptors/{smId}", new Func<HttpContext, Task>(CreateSubmodelDescriptorsRouteHandler(channel, state, publicOrigin, origins, token, false).Invoke));
+            app.MapDelete(v3 + "/submodel-descriptors/{smId}", new Func<HttpContext, Task>(ctx => DeleteSubmodelDescriptor(channel, state, publicOrigin, origins, token, ctx)));
+            app.MapPost(v3 + "/shells", new Func<HttpContext, Task>(CreateShellCollectionHandler(channel, state, publicOrigin, origins, token, true).Invoke));
+            app.MapGet(v3 + "/shells/{shellId}", new Func<HttpContext, Task>(ctx => GetShellById(channel, state, ctx)));
+            app.MapPut(v3 + "/shells/{shellId}", new Func<HttpContext, Task>(CreateShellCollectionHandler(channel, state, publicOrigin, origins, token, false).Invoke));
+            app.MapDelete(v3 + "/shells/{shellId}", new Func<HttpContext, Task>(ctx => DeleteShellById(channel, state, publicOrigin, origins, token, ctx)));
+            app.MapDelete(v3 + "/shells/{shellId}/submodel-refs/{submodelId}", new Func<HttpContext, Task>(ctx => HandleFlaggedSubmodelRequest(channel, state, publicOrigin, origins, token, ctx)));
+            app.MapPost(v3 + "/submodels", new Func<HttpContext, Task>(CreateSubmodelCollectionHandler(channel, state, publicOrigin, origins, token, true).Invoke));
+            app.MapPut(v3 + "/submodels/{submodelId}", new Func<HttpContext, Task>(CreateSubmodelCollectionHandler(channel, state, publicOrigin, origins, token, false).Invoke));
+            app.MapDelete(v3 + "/submodels/{submodelId}", new Func<HttpContext, Task>(ctx => HandleHashedSubmodelRequest(channel, state, publicOrigin, origins, token, ctx)));
+            app.MapPost(v3 + "/submodels/{submodelId}/submodel-elements", new Func<HttpContext, Task>(ctx => HandleSubmodelElementRequest(channel, state, publicOrigin, origins, token, ctx)));
+            app.MapPost(v3 + "/submodels/{submodelId}/submodel-elements/{idShortPath}", new Func<HttpContext, Task>(ctx => HandleSubmodelElementRequest(channel, state, publicOrigin, origins, token, ctx)));
+            app.MapPatch(v3 + "/submodels/{submodelId}/submodel-elements/{idShortPath}", new Func<HttpContext, Task>(ctx => aasRepoHandlePatchSubmodelElementMetadata(channel, state, publicOrigin, origins, token, ctx)));
+            app.MapPatch(v3 + "/submodels/{submodelId}/submodel-elements/{idShortPath}/$value", new Func<HttpContext, Task>(ctx => aasRepoHandlePatchSubmodelElementValueOnly(channel, state, publicOrigin, origins, token, ctx)));
+            app.MapDelete(v3 + "/submodels/{submodelId}/submodel-elements/{idShortPath}", new Func<HttpContext, Task>(ctx => HandleTokenRequest(channel, state, publicOrigin, origins, token, ctx)));
+            app.MapPost(v3 + "/concept-descriptions", new Func<HttpContext, Task>(CreateRequestHandler(channel, state, publicOrigin, origins, token, true).Invoke));
+            app.MapGet(v3 + "/concept-descriptions/{cdId}", new Func<HttpContext, Task>(ctx => HandleGetConceptDescription(channel, state, ctx)));
+            app.MapPut(v3 + "/concept-descriptions/{cdId}", new Func<HttpContext, Task>(CreateRequestHandler(channel, state, publicOrigin, origins, token, false).Invoke));
+            app.MapDelete(v3 + "/concept-descriptions/{cdId}", new Func<HttpContext, Task>(ctx => HandleDeleteConceptDescription(channel, state, publicOrigin, origins, token, ctx)));
+            app.MapPost(v3 + "/staging", new Func<HttpContext, Task>(ctx => HandleStagingTransaction(channel, state, publicOrigin, origins, token, ctx)));
+            app.MapPost(v3 + "/staging/{txId}", new Func<HttpContext, Task>(ctx => HandleStagingTransaction(channel, state, publicOrigin, origins, token, ctx)));
         }
 
         /// <summary>

@@ -58,13 +58,13 @@ namespace Melronor.Host
             }
         }
 
-        internal sealed class SessionExpiredPredicate : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Generic.KeyValuePair<string, Session>, bool>
+        internal sealed class SessionExpiredPredicate : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Collections.Generic.KeyValuePair<string, global::Melronor.Host.StudioDemoSession>, bool>
         {
             internal SessionExpiredPredicate()
             {
             }
 
-            public override bool Invoke(global::System.Collections.Generic.KeyValuePair<string, Session> kv)
+            public override bool Invoke(global::System.Collections.Generic.KeyValuePair<string, global::Melronor.Host.StudioDemoSession> kv)
             {
                 // Expiry is inclusive: a session exactly thirty minutes old already counts as
                 // expired. createdAt is compared against UtcNow, so it must be stored as UTC or

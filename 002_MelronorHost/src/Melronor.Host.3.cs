@@ -131,6 +131,21 @@ namespace Melronor.Host {
       {
         totalBytes += buffer.Length;
       }
+
+      public override void Write(byte[] buffer, int offset, int count)
+      {
+        totalBytes += count;
+      }
+
+      public override bool CanRead => false;
+      public override bool CanSeek => false;
+      public override bool CanWrite => true;
+      public override long Length => totalBytes;
+      public override long Position { get => totalBytes; set => throw new NotSupportedException(); }
+      public override void Flush() { }
+      public override int Read(byte[] buffer, int offset, int count) => throw new NotSupportedException();
+      public override long Seek(long offset, SeekOrigin origin) => throw new NotSupportedException();
+      public override void SetLength(long value) => throw new NotSupportedException();
     }
     [Serializable]
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]

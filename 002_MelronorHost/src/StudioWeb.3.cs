@@ -263,6 +263,17 @@ namespace Melronor.Host {
             this.item = item;
             this.resolve = resolve;
         }
+        /// <summary>
+        /// Copies the item's text field (second string) into the resolve object under the first
+        /// string; an absent or blank field is left out.
+        /// </summary>
+        public override ResumableCode<TaskStateMachineData<JsonObject>, Unit> Invoke(string key, string field) {
+            string value = StudioWeb.text(item, field);
+            if (!string.IsNullOrWhiteSpace(value)) {
+                resolve[key] = JsonValue.Create(value);
+            }
+            return new ResumableCode<TaskStateMachineData<JsonObject>, Unit>(AlwaysCompleteStepFour.Invoke);
+        }
     }
 
     [Serializable]

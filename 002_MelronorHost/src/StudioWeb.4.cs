@@ -201,6 +201,13 @@ namespace Melronor.Host
             {
                 this.resource = resource;
             }
+
+            internal bool Invoke(ref CompilerServices.ResumableStateMachine<TaskStateMachineData<JsonObject>> sm)
+            {
+                // The cleanup step of the instance walk: the enumerator is released once.
+                resource?.Dispose();
+                return true;
+            }
         }
 
         [Serializable]

@@ -307,4 +307,66 @@ namespace Melronor.Tests
             Assert.Contains("melronor.start", names);
         }
     }
+
+    // Wiring of the host (002-core): melronor.ai.probe and the production tools through the
+    // dispatcher, and the HTTP routes runHttpServer maps.
+    public class HostWiringTests
+    {
+        private static HostStateModule.HostState NewState()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "melronor-wiring-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(root);
+            return new HostStateModule.HostState(root, null);
+        }
+
+        [Fact]
+        public void AiProbeAnswersTheCompactGuideThroughDispatch()
+        {
+            var state = NewState();
+            var env = state.DispatchOperationWithContext("melronor.ai.probe", FSharpOption<JsonObject>.Some(new JsonObject { ["guidanceProfile"] = "compact" }), "t-probe", false, false);
+            Assert.Equal("OK", env["status"]!.GetValue<string>());
+            Assert.Equal("compact", env["result"]!["guidanceProfile"]!.GetValue<string>());
+            Assert.NotNull(env["result"]!["quickCard"]!["syntaxTemplates"]);
+            Assert.False(env["result"]!["guide"]!.AsObject().ContainsKey("content"));
+        }
+
+        [Fact]
+        public void AiProbeAnswersAnUnreadableIntakeWithItsRejection()
+        {
+            var state = NewState();
+            var env = state.DispatchOperationWithContext("melronor.ai.probe", FSharpOption<JsonObject>.Some(new JsonObject { ["intake"] = new JsonArray() }), "t-probe-bad", false, false);
+            Assert.Equal("REJECTED", env["status"]!.GetValue<string>());
+            Assert.NotNull(env["error"]);
+        }
+
+        [Fact]
+        public void ProductionManageNeedsAnActionAndStatusAnswers()
+        {
+            var state = NewState();
+            var manage = state.DispatchOperationWithContext("melronor.production.manage", FSharpOption<JsonObject>.Some(new JsonObject()), "t-prod", false, false);
+            Assert.Equal("REJECTED", manage["status"]!.GetValue<string>());
+            Assert.Equal("PRODUCTION_ACTION_REQUIRED", manage["error"]!["code"]!.GetValue<string>());
+            var status = state.DispatchOperationWithContext("melronor.production.status", null, "t-prod-status", false, false);
+            Assert.Equal("OK", status["status"]!.GetValue<string>());
+        }
+
+        [Fact]
+        public void ScadaRenderRouteIsMappedAndAnswersJson()
+        {
+            var state = NewState();
+            var app = Microsoft.AspNetCore.Builder.WebApplication.CreateBuilder().Build();
+            HostProgram.MapHostApiRoutes(app, state.repoRoot, state, "stable", "http://127.0.0.1:1", "");
+            var endpoint = ((Microsoft.AspNetCore.Routing.IEndpointRouteBuilder)app).DataSources
+                .SelectMany(d => d.Endpoints).OfType<Microsoft.AspNetCore.Routing.RouteEndpoint>()
+                .Single(e => e.RoutePattern.RawText == "/api/scada/render");
+            var ctx = new Microsoft.AspNetCore.Http.DefaultHttpContext { RequestServices = app.Services };
+            ctx.Request.Method = "POST";
+            ctx.Request.Body = new MemoryStream(System.Text.Encoding.UTF8.GetBytes("{\"source\":\"ds2 v2; project Broken {\"}"));
+            var body = new MemoryStream();
+            ctx.Response.Body = body;
+            endpoint.RequestDelegate!(ctx).GetAwaiter().GetResult();
+            Assert.Equal(200, ctx.Response.StatusCode);
+            Assert.NotNull(JsonNode.Parse(System.Text.Encoding.UTF8.GetString(body.ToArray()))!["status"]);
+        }
+    }
 }

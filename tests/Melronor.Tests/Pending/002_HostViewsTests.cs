@@ -271,4 +271,108 @@ namespace Melronor.Tests
             Assert.False(HostWorkbench.addressIsLoopback(System.Net.IPAddress.Parse("192.168.1.10")));
         }
     }
+    // 002-web group: the studio 3D plan adoption against the loopback engine, and the wiki page route.
+    public class StudioWebTests
+    {
+        private sealed class FakeEngine : System.Net.Http.HttpMessageHandler
+        {
+            internal readonly System.Collections.Generic.List<System.Tuple<string, JsonObject>> Calls = new();
+            private readonly System.Func<string, JsonObject, JsonObject> answer;
+            internal FakeEngine(System.Func<string, JsonObject, JsonObject> answer) { this.answer = answer; }
+
+            protected override async System.Threading.Tasks.Task<System.Net.Http.HttpResponseMessage> SendAsync(System.Net.Http.HttpRequestMessage request, System.Threading.CancellationToken token)
+            {
+                await System.Threading.Tasks.Task.Delay(5, token); // answer later, so every engine step suspends
+                var body = JsonNode.Parse(await request.Content.ReadAsStringAsync(token)).AsObject();
+                Calls.Add(System.Tuple.Create(request.RequestUri.AbsolutePath, body));
+                return new System.Net.Http.HttpResponseMessage(System.Net.HttpStatusCode.OK)
+                {
+                    Content = new System.Net.Http.StringContent(answer(request.RequestUri.AbsolutePath, body).ToJsonString(), System.Text.Encoding.UTF8, "application/json")
+                };
+            }
+        }
+
+        private static readonly Microsoft.FSharp.Core.FSharpOption<System.Uri> Engine =
+            Microsoft.FSharp.Core.FSharpOption<System.Uri>.Some(new System.Uri("http://127.0.0.1:5199/"));
+
+        private static JsonObject Baseline() => JsonNode.Parse(
+            "{\"scene\":{\"parent\":{\"id\":\"cell\"},\"instances\":[{\"instance_id\":\"R1\",\"source_work\":\"stale\",\"display_mapping\":\"stale\"}]}," +
+            "\"projection\":{\"instances\":[{\"instance_id\":\"R1\",\"source_work\":\"Line.Robot\",\"display_mapping\":\"m1\"},{\"instance_id\":\"X\",\"source_work\":\"Other\"}]}}").AsObject();
+
+        [Fact]
+        public async System.Threading.Tasks.Task PlanIsAdoptedIntoAPreviewCloneOfTheWorkspace()
+        {
+            var engine = new FakeEngine((path, body) =>
+                body["action"].GetValue<string>() == "get" ? JsonNode.Parse("{\"revision\":7}").AsObject()
+                : body["requestId"].GetValue<string>().StartsWith("studio-clone-") ? JsonNode.Parse("{\"revision\":1}").AsObject()
+                : JsonNode.Parse("{\"revision\":2,\"instances\":[]}").AsObject());
+            var intent = JsonNode.Parse("{\"projectId\":\"P1\",\"workspaceId\":\"\"}").AsObject();
+            var plan = JsonNode.Parse("{\"operations\":[{\"op\":\"add\",\"instance\":{\"instance_id\":\"C1\"}}],\"warnings\":[\"w\"]}");
+
+            JsonObject result = await StudioWeb.RunPlanRequestAsync(Engine, new System.Net.Http.HttpClient(engine), intent, Baseline(), new JsonObject(), plan, "req-1", default);
+
+            Assert.Equal(3, engine.Calls.Count);
+            Assert.All(engine.Calls, c => Assert.Equal("/api/layout", c.Item1));
+            Assert.Equal("default", engine.Calls[0].Item2["workspaceId"].GetValue<string>());
+            var clone = engine.Calls[1].Item2;
+            string previewId = clone["workspaceId"].GetValue<string>();
+            Assert.StartsWith("studio-preview-", previewId);
+            Assert.Equal(0, clone["expectedRevision"].GetValue<int>());
+            var cloneOps = clone["operations"].AsArray();
+            Assert.Equal("parent", cloneOps[0]["op"].GetValue<string>());
+            Assert.Equal("Line.Robot", cloneOps[1]["instance"]["source_work"].GetValue<string>());
+            var apply = engine.Calls[2].Item2;
+            Assert.Equal(previewId, apply["workspaceId"].GetValue<string>());
+            Assert.Equal(1, apply["expectedRevision"].GetValue<int>());
+            Assert.Equal("C1", apply["operations"][0]["instance"]["instance_id"].GetValue<string>());
+            Assert.Equal("DISPLAY_PREVIEW", result["scope"].GetValue<string>());
+            Assert.False(result["physical_execution_eligible"].GetValue<bool>());
+            Assert.Equal(previewId, result["previewWorkspaceId"].GetValue<string>());
+            Assert.Equal("w", result["warnings"][0].GetValue<string>());
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task PlanWithoutCatalogOperationsKeepsTheSceneAndCallsNoEngine()
+        {
+            var engine = new FakeEngine((path, body) => new JsonObject());
+            var plan = JsonNode.Parse("{\"operations\":[\"robot?\"]}");
+
+            JsonObject result = await StudioWeb.RunPlanRequestAsync(Engine, new System.Net.Http.HttpClient(engine), new JsonObject(), Baseline(), new JsonObject(), plan, "req-2", default);
+
+            Assert.Empty(engine.Calls);
+            Assert.Equal("STUDIO_SCENE_ASSET_UNAVAILABLE", result["code"].GetValue<string>());
+            Assert.Equal("robot?", result["unresolved"][0].GetValue<string>());
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task WikiPageIsServedAsMarkdownInTheAskedLanguageOr404()
+        {
+            string root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "melronor-wiki-" + System.Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(root, "wiki", "en"));
+            System.IO.File.WriteAllText(System.IO.Path.Combine(root, "wiki", "home.md"), "# 홈");
+            System.IO.File.WriteAllText(System.IO.Path.Combine(root, "wiki", "en", "home.md"), "# Home");
+            try
+            {
+                async System.Threading.Tasks.Task<(int, string)> Get(string slug, string query)
+                {
+                    var ctx = new Microsoft.AspNetCore.Http.DefaultHttpContext();
+                    ctx.Request.QueryString = new Microsoft.AspNetCore.Http.QueryString(query);
+                    ctx.Response.Body = new System.IO.MemoryStream();
+                    await StudioWeb.ServeWikiPageAsync(root, "", true, slug, ctx);
+                    ctx.Response.Body.Position = 0;
+                    return (ctx.Response.StatusCode, new System.IO.StreamReader(ctx.Response.Body).ReadToEnd());
+                }
+
+                Assert.Equal((200, "# Home"), await Get("", "?raw=1&lang=en-US"));
+                Assert.Equal((200, "# 홈"), await Get("home", "?raw=1&lang=de"));
+                Assert.Equal(404, (await Get("missing", "?raw=1")).Item1);
+                Assert.Equal(404, (await Get("../home", "?raw=1")).Item1);
+                Assert.Equal("# Home", StudioWeb.resolveWikiMarkdownForRepoWithLang(root, "en", "home").Value);
+            }
+            finally
+            {
+                System.IO.Directory.Delete(root, true);
+            }
+        }
+    }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Text.Json.Nodes;
 using Melronor.Ir;
 using Melronor.Runtime;
@@ -293,6 +294,114 @@ namespace Melronor.Tests
             Assert.Equal(1.80, k.candidatePosition, 9);
             Assert.Contains(contacts, c => c.ProductId == "F" && c.OtherId == "A");
             Assert.Contains(contacts, c => c.ProductId == "K" && c.OtherId == "F");
+        }
+    }
+
+    /// <summary>
+    /// Part 012, the verification job (melronor.verify.run -> RuntimeEngine.verifyIrAndStEquivalence):
+    /// the IR of a small DS2 source run scan by scan against the project's generated ST run on the
+    /// zero-AST register interpreter. (012-B helper)
+    /// </summary>
+    public class RuntimeVerificationTests
+    {
+        const string Linked =
+            "ds2 v2;\n" +
+            "project App {\n" +
+            "  active AppControl;\n" +
+            "  system AppControl {\n" +
+            "    flow Main {\n" +
+            "      work W1 { duration 20ms; }\n" +
+            "      work W2 { duration 20ms; }\n" +
+            "      W1 > W2;\n" +
+            "    }\n" +
+            "  }\n" +
+            "}\n";
+
+        static ControlProjectIr Ir() => IrLowering.lowerSdfToIr(Melronor.Core.CoreEngine.parseDs2ToSdf(Linked), 10);
+
+        static string WorkId(ControlProjectIr ir, string suffix)
+        {
+            foreach (IrWork w in ir.Works) if (w.Id.EndsWith(suffix)) return w.Id;
+            return null;
+        }
+
+        static FSharpMap<int, FSharpSet<string>> StartAt0(string wid) =>
+            MapModule.OfList(FSharpList<Tuple<int, FSharpSet<string>>>.Cons(Tuple.Create(0, SetModule.Singleton(wid)), FSharpList<Tuple<int, FSharpSet<string>>>.Empty));
+
+        static string St(ControlProjectIr ir) => Melronor.Codegen.CodegenEngine.generateSt5Zone(ir, "LS_XG5000_XGI_COMPACT/1");
+
+        [Fact]
+        public void IrRunAndStRunAgree()
+        {
+            ControlProjectIr ir = Ir();
+            VerificationReport report = RuntimeEngine.verifyIrAndStEquivalence(ir, 8, MapModule.Empty<string, int>(), true);
+            Assert.Equal("VERIFIED_PASS", report.EvidenceStatus);
+            Assert.Null(report.FirstDivergence);
+            Assert.Equal(8, report.StTrace.Length);
+            string w2 = WorkId(ir, "W2");
+            int i = 0;
+            foreach (ScanSnapshot st in report.StTrace)
+            {
+                Assert.Equal(report.IrTrace[i].phaseMap[w2], st.phaseMap[w2]);
+                i++;
+            }
+            Assert.Equal("Finish", report.StTrace[7].phaseMap[w2]);
+        }
+
+        // The ST run takes its timing from the program text, not from the IR: a longer duration in
+        // the ST finishes later than the IR run, which is what the comparison must catch.
+        [Fact]
+        public void StRunFollowsTheProgramNotTheIr()
+        {
+            ControlProjectIr ir = Ir();
+            string w1 = WorkId(ir, "W1");
+            string slow = St(ir).Replace("W_W1_DURATION_MS : DINT := 20;", "W_W1_DURATION_MS : DINT := 40;");
+            var st = RuntimeEngine.runZeroAstStVerifierWithCancellation(slow, ir, 6, StartAt0(w1), MapModule.Empty<string, int>(), CancellationToken.None);
+            var irRun = RuntimeEngine.runScans(ir, 6, StartAt0(w1), MapModule.Empty<string, int>());
+            Assert.Equal("Finish", irRun[2].phaseMap[w1]);
+            Assert.Equal("Going", st[2].phaseMap[w1]);
+            Assert.Equal("Finish", st[4].phaseMap[w1]);
+        }
+
+        // The program resets every start signal at scan start; only the scan's stimulus may start a work.
+        [Fact]
+        public void StRunWithoutStimulusStartsNothing()
+        {
+            ControlProjectIr ir = Ir();
+            var st = RuntimeEngine.runZeroAstStVerifierWithCancellation(St(ir), ir, 5, MapModule.Empty<int, FSharpSet<string>>(), MapModule.Empty<string, int>(), CancellationToken.None);
+            Assert.Equal(5, st.Length);
+            foreach (ScanSnapshot s in st)
+                foreach (var kv in s.phaseMap) Assert.Equal("Ready", kv.Value);
+        }
+
+        [Fact]
+        public void StRunStopsAtTheFirstAcceptedSnapshotAndKeepsIt()
+        {
+            ControlProjectIr ir = Ir();
+            string w2 = WorkId(ir, "W2");
+            var st = RuntimeEngine.runZeroAstStUntil(St(ir), ir, 20, StartAt0(WorkId(ir, "W1")), MapModule.Empty<string, int>(), CancellationToken.None,
+                Microsoft.FSharp.Core.FuncConvert.FromFunc<ScanSnapshot, bool>(s => s.phaseMap[w2] == "Going"));
+            Assert.Equal(4, st.Length);
+            Assert.Equal("Going", st[3].phaseMap[w2]);
+        }
+
+        [Fact]
+        public void InitialTokensSeedTheTokenRegisters()
+        {
+            ControlProjectIr ir = Ir();
+            string w1 = WorkId(ir, "W1");
+            var st = RuntimeEngine.runZeroAstStVerifierWithCancellation(St(ir), ir, 1, MapModule.Empty<int, FSharpSet<string>>(), MapModule.Empty<string, int>().Add(w1, 7), CancellationToken.None);
+            Assert.Equal(7, st[0].tokenCounts[w1]);
+        }
+
+        [Fact]
+        public void CancelledVerificationIsReportedNotThrown()
+        {
+            var cts = new CancellationTokenSource();
+            cts.Cancel();
+            VerificationReport report = RuntimeEngine.verifyIrAndStEquivalenceWithCancellation(Ir(), 8, MapModule.Empty<string, int>(), MapModule.Empty<int, FSharpSet<string>>(), true, cts.Token,
+                Microsoft.FSharp.Core.FuncConvert.FromAction<Tuple<int, int>>(_ => { }));
+            Assert.Equal("CANCELLED", report.EvidenceStatus);
         }
     }
 }

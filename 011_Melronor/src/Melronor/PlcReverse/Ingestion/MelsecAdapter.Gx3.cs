@@ -45,7 +45,7 @@ namespace Melronor.PlcReverse.Ingestion
         }
 
         /// <summary>The cell form of a ladder block; reported as unsupported like DecodeLadderBlockText.</summary>
-        internal static FSharpList<IlInstruction> DecodeLadderCells(int rungIdx, string data, List<string> warnings, Dictionary<string, string> labelMap, Dictionary<(string, int), string> labelIdMap)
+        internal static FSharpList<IlInstruction> DecodeLadderCells(int rungIdx, string data, List<string> warnings, Dictionary<string, string> labelMap, Dictionary<(string, int), string> labelIdMap, MatchCollection cells)
         {
             return UnsupportedBlock(rungIdx, warnings, "ladder cells");
         }
@@ -134,8 +134,8 @@ namespace Melronor.PlcReverse.Ingestion
             string dir = NewTempDir();
             try
             {
-                using SevenZipArchive archive = SevenZipArchive.Open(path);
-                foreach (SevenZipArchiveEntry entry in archive.Entries.Where(e => !e.IsDirectory && shouldExtractEntry(e.Key)))
+                using var archive = SevenZipArchive.OpenArchive(path);
+                foreach (var entry in archive.Entries.Where(e => !e.IsDirectory && shouldExtractEntry(e.Key)))
                 {
                     string outPath = Path.Combine(dir, entry.Key.Replace('\\', '/'));
                     if (!isPathWithinBase(dir, outPath))
