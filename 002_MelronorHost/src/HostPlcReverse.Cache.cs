@@ -151,3 +151,21 @@ public static partial class HostPlcReverse
         Tuple.Create(a.MapperBytes, b.MapperBytes)
     };
 }
+
+public static partial class HostPlcReverse
+{
+    /// <summary>
+    /// The download behind /api/plc/artifact/{id}/{kind}: expired entries are pruned first (the
+    /// 30-minute TTL), then the cached conversion of that id, if any, gives the payload of the kind.
+    /// </summary>
+    internal static FSharpOption<Tuple<string, string, byte[]>> resolveArtifactDownload(string id, string kind)
+    {
+        FSharpOption<CachedDownloadPayloads> entry;
+        lock (cacheGate)
+        {
+            pruneCacheLocked(DateTimeOffset.UtcNow);
+            entry = id != null && artifactCache.TryGetValue(id, out CachedDownloadPayloads found) ? FSharpOption<CachedDownloadPayloads>.Some(found) : null;
+        }
+        return entry == null ? null : SelectDownloadArtifact(kind, entry, null);
+    }
+}
