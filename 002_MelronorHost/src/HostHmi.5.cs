@@ -113,6 +113,7 @@ public static partial class HostHmi
     }
 
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Exception)]
     internal class Unsupported : Exception, IStructuralEquatable
     {
         internal string code;

@@ -136,6 +136,7 @@ public static partial class HostHmi
     /// parts compare equal.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class HmiSession : IEquatable<HmiSession>, IStructuralEquatable
     {
         internal Melronor.Ir.HmiBindingPlan plan;

@@ -17,6 +17,7 @@ namespace Melronor.Host;
 
 public static partial class HostIntake
 {
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed partial class IntakeRules : IEquatable<IntakeRules>, IStructuralEquatable
     {
         /// <summary>

@@ -9,6 +9,7 @@ namespace Melronor.Host;
 
 public static partial class HostIntake
 {
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed partial class Sheet : IEquatable<Sheet>, IStructuralEquatable
     {
         /// <summary>

@@ -20,6 +20,7 @@ namespace Melronor.Host {
 
   public static partial class HostIntake {
 
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     internal sealed partial class LineFact : IEquatable<LineFact>, IStructuralEquatable, IComparable<LineFact>, IComparable, IStructuralComparable {
       /// <summary>
       /// Returns the value the constructor stored from factPath.

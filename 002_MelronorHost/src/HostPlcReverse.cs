@@ -89,6 +89,7 @@ public static partial class HostPlcReverse
     }
 
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class CachedDownloadPayloads : System.IEquatable<CachedDownloadPayloads>, System.Collections.IStructuralEquatable, System.IComparable<CachedDownloadPayloads>, System.IComparable, System.Collections.IStructuralComparable
     {
         internal string id;

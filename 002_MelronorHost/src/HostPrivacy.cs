@@ -18,6 +18,7 @@ namespace Melronor.Host;
 public static partial class HostPrivacy
 {
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
     public sealed class RemotePrivacyMode :
         IEquatable<RemotePrivacyMode>, IStructuralEquatable, IComparable<RemotePrivacyMode>, IComparable, IStructuralComparable
     {

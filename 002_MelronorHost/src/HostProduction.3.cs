@@ -12,6 +12,7 @@ namespace Melronor.Host
         /// to a shared comparison helper. ToScan is not checked against FromScan here.
         /// </summary>
         [Serializable]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         public sealed class FaultInjectionRule : IEquatable<FaultInjectionRule>, IStructuralEquatable, IComparable<FaultInjectionRule>, IComparable, IStructuralComparable
         {
             /// <summary>

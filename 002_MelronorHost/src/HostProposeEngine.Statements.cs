@@ -40,7 +40,7 @@ public static partial class HostProposeEngine
             found = true;
             FSharpList<InterlockDecl> kept = ListModule.Filter(FuncConvert.FromFunc<InterlockDecl, bool>(i => !string.Equals(i.Expr, rawExpr)), w.Interlocks);
             FSharpList<InterlockDecl> next = remove ? kept : Operators.op_Append(kept, FSharpList<InterlockDecl>.Cons(new InterlockDecl(rawExpr, reason), FSharpList<InterlockDecl>.Empty));
-            return new WorkDecl(w.Uid, w.Name, w.DeclarationOrder, w.Dimensions, w.InitialFinished, w.DurationMs, w.DurationText, w.Action, w.Sensing, w.WhenExpr, w.SkipWhenExpr, w.WhileExpr, next, w.TokenOps, w.Calls, w.IoSpecs, w.CallSpecs, w.CallBindings, w.RequiredCapability, w.CandidatePool, w.MintedIds);
+            return new WorkDecl(w.Uid, w.Name, w.DeclarationOrder, w.Dimensions, w.InitialFinished, w.DurationMs, w.DurationRaw, w.Action, w.Sensing, w.WhenExpr, w.SkipWhenExpr, w.WhileExpr, next, w.TokenOps, w.Calls, w.IoSpecs, w.CallSpecs, w.CallBindings, w.RequiredCapability, w.CandidatePool, w.MintedIds);
         });
         FSharpList<SystemDecl> systems = ListModule.Map(FuncConvert.FromFunc<SystemDecl, SystemDecl>(s =>
             name.Item1 != null && !string.Equals(s.Name, name.Item1.Value) ? s : new SystemDurationScaler(edit).Invoke(s)), sdf.Project.Systems);

@@ -129,6 +129,7 @@ public static partial class HostRtspRelay
     }
 
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     internal sealed class RtspResponse : IEquatable<RtspResponse>, IStructuralEquatable
     {
         internal int StatusCodeValue;

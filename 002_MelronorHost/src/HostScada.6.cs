@@ -302,6 +302,7 @@ namespace Melronor.Host {
         /// Per-Step SCADA instance record.
         /// </summary>
         [Serializable]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         public sealed class StepInst : IEquatable<StepInst>, IComparable<StepInst>, IComparable, IStructuralEquatable, IStructuralComparable {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             internal IrWork work;
@@ -516,6 +517,7 @@ namespace Melronor.Host {
         /// Per-DeviceUse instance record.
         /// </summary>
         [Serializable]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         public sealed class DeviceUse : IEquatable<DeviceUse>, IComparable<DeviceUse>, IComparable, IStructuralEquatable, IStructuralComparable {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
             internal string instanceId;

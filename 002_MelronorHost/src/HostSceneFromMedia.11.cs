@@ -133,6 +133,7 @@ namespace Melronor.Host
         }
 
         [Serializable]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         public sealed class FlowEdgeSpec : IEquatable<FlowEdgeSpec>, IStructuralEquatable, IComparable<FlowEdgeSpec>, IComparable, IStructuralComparable
         {
             internal string FromIdValue;
@@ -381,6 +382,7 @@ namespace Melronor.Host
 
         /// @summary DXF INSERT (block reference) entity.
         [Serializable]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         internal sealed partial class DxfBlockInsert : IEquatable<DxfBlockInsert>, IStructuralEquatable, IComparable<DxfBlockInsert>, IComparable, IStructuralComparable
         {
             internal string BlockNameValue;

@@ -168,6 +168,7 @@ namespace Melronor.Host
         /// SHA-256; equality and ordering cover all six fields.
         /// </summary>
         [Serializable]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         public sealed class MediaImageInfo :
             IEquatable<MediaImageInfo>,
             IStructuralEquatable,

@@ -468,7 +468,7 @@ public static partial class HostProgram
 
     /// <summary>
     /// Carries the same origin and token settings as the shell collection routes but calls
-    /// HandleStrictOriginTokenRequest directly. No strictness flag is passed, and
+    /// HandleHashedSubmodelRequest directly. No strictness flag is passed, and
     /// CreateShellCollectionHandler is not involved. StrictOriginTokenFallbackRoute behaves
     /// identically.
     /// </summary>
@@ -501,7 +501,7 @@ public static partial class HostProgram
         {
             // The request context is the last argument here, whereas CreateShellCollectionHandler
             // takes it through the returned function.
-            return HostProgram.HandleStrictOriginTokenRequest(defaultChannel, state, publicOrigin, explicitOrigins, localAgentExpectedToken, delegateArg0);
+            return HostProgram.HandleHashedSubmodelRequest(defaultChannel, state, publicOrigin, explicitOrigins, localAgentExpectedToken, delegateArg0);
         }
     }
 
@@ -535,7 +535,7 @@ public static partial class HostProgram
 
         internal global::System.Threading.Tasks.Task Invoke(global::Microsoft.AspNetCore.Http.HttpContext delegateArg0)
         {
-            return HostProgram.HandleStrictOriginTokenRequest(defaultChannel, state, publicOrigin, explicitOrigins, localAgentExpectedToken, delegateArg0);
+            return HostProgram.HandleHashedSubmodelRequest(defaultChannel, state, publicOrigin, explicitOrigins, localAgentExpectedToken, delegateArg0);
         }
     }
 

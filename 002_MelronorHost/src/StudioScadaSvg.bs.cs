@@ -220,6 +220,7 @@ namespace Melronor.Host
         /// Immutable accepted artifact.
         /// </summary>
         [Serializable]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         public sealed class Accepted : IEquatable<Accepted>, IStructuralEquatable, IComparable<Accepted>, IComparable, IStructuralComparable
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -877,6 +878,7 @@ namespace Melronor.Host
         /// Structured validation finding. Errors reject the artifact.
         /// </summary>
         [Serializable]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         public sealed class Check : IEquatable<Check>, IStructuralEquatable, IComparable<Check>, IComparable, IStructuralComparable
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -1716,6 +1718,7 @@ namespace Melronor.Host
         /// result.
         /// </summary>
         [Serializable]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         internal sealed class Entry : IEquatable<Entry>, IStructuralEquatable
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]

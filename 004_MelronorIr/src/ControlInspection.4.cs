@@ -13,6 +13,7 @@ namespace Melronor.Ir
     public static partial class ControlInspection
     {
         [Serializable]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         internal sealed class Operation : IEquatable<Operation>, IComparable<Operation>, IComparable, IStructuralEquatable, IStructuralComparable
         {
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
@@ -305,6 +306,7 @@ namespace Melronor.Ir
         }
 
         [Serializable]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         internal sealed class Transaction : IEquatable<Transaction>, IComparable<Transaction>, IComparable, IStructuralEquatable, IStructuralComparable
         {
             [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]

@@ -10,6 +10,7 @@ namespace Melronor.Ir;
 /// <summary>Represents a guard: either a static boolean or a dynamic expression with references.</summary>
 [Serializable]
 [DebuggerDisplay("{__DebugDisplay(),nq}")]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
 public abstract class GuardProgram : IEquatable<GuardProgram>, IStructuralEquatable, IComparable<GuardProgram>, IComparable, IStructuralComparable
 {
     /// <summary>Represents a static guard with a compile-time constant boolean value.</summary>

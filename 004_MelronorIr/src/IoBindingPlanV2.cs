@@ -10,6 +10,7 @@ namespace Melronor.Ir
     /// hashing and ordering cover both maps.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class StringInternTable : IEquatable<StringInternTable>, IStructuralEquatable, IComparable<StringInternTable>, IComparable, IStructuralComparable
     {
         private readonly FSharpMap<string, int> literalToId;
@@ -119,6 +120,7 @@ namespace Melronor.Ir
     /// fields, so two plans with identical content are interchangeable as map keys or set members.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class IoBindingPlanV2 : IEquatable<IoBindingPlanV2>, IStructuralEquatable, IComparable<IoBindingPlanV2>, IComparable, IStructuralComparable
     {
         private readonly string schema;

@@ -14,6 +14,7 @@ namespace Melronor.Ir
     /// field, so two bindings differing in any field are distinct.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class IoChannelBindingV2 :
         IEquatable<IoChannelBindingV2>,
         IStructuralEquatable,

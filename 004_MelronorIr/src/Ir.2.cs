@@ -9,6 +9,7 @@ namespace Melronor.Ir
     /// <summary>
     /// Kinematic solver configuration for a named serial chain.
     /// </summary>
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class PlantIkConfiguration : IEquatable<PlantIkConfiguration>, IStructuralEquatable, IComparable<PlantIkConfiguration>, IComparable, IStructuralComparable
     {
         public PlantIkConfiguration(PlantSolverRef solver, string requestPort, FSharpList<string> targetPorts, string readyPort, string faultPort, FSharpList<string> solutionPorts, double positionTolerance, double rotationTolerance, double damping, int maxIterations, string task)
@@ -224,6 +225,7 @@ namespace Melronor.Ir
     /// A named serial chain: a base transform, an ordered list of DH links,
     /// and an optional kinematic solver configuration.
     /// </summary>
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class PlantSerialChain : IEquatable<PlantSerialChain>, IStructuralEquatable, IComparable<PlantSerialChain>, IComparable, IStructuralComparable
     {
         public PlantSerialChain(string id, PlantSolverRef solver, FSharpList<double> baseTransform, FSharpList<PlantDhLink> links, FSharpOption<PlantIkConfiguration> ik)

@@ -9,6 +9,7 @@ namespace Melronor.Ir
     /// Sync state. Immutable: fields are fixed when the record is built.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class PlantSyncState : IEquatable<PlantSyncState>, IStructuralEquatable, IComparable<PlantSyncState>, IComparable, IStructuralComparable
     {
         internal readonly bool active;
@@ -229,6 +230,7 @@ namespace Melronor.Ir
     /// Frame state; the transform is compared structurally.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class PlantFrameState : IEquatable<PlantFrameState>, IStructuralEquatable, IComparable<PlantFrameState>, IComparable, IStructuralComparable
     {
         internal readonly FSharpList<double> transform;
@@ -338,6 +340,7 @@ namespace Melronor.Ir
     /// Four-bar linkage state: coupler angle, rocker angle and residual.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class PlantFourBarState : IEquatable<PlantFourBarState>, IStructuralEquatable, IComparable<PlantFourBarState>, IComparable, IStructuralComparable
     {
         internal readonly double couplerAngle;

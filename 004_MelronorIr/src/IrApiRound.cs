@@ -9,6 +9,7 @@ namespace Melronor.Ir;
 /// One API round of a system: the command work that starts the API and the observe work whose
 /// finish ends the round, plus whether the API was declared repeatable.
 /// </summary>
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class IrApiRound : IEquatable<IrApiRound>, IStructuralEquatable, IComparable<IrApiRound>, IComparable, IStructuralComparable
 {
     public string ApiName { get; }

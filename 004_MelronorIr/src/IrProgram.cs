@@ -10,6 +10,7 @@ namespace Melronor.Ir;
 /// <summary>
 /// Edge group carrying scheduler metadata.
 /// </summary>
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class IrEdgeGroup : IEquatable<IrEdgeGroup>, IStructuralEquatable, IComparable<IrEdgeGroup>, IComparable, IStructuralComparable
 {
     public string Uid { get; }
@@ -201,6 +202,7 @@ public sealed class IrEdgeGroup : IEquatable<IrEdgeGroup>, IStructuralEquatable,
 /// <summary>
 /// Mutex pair: two endpoints within a scope.
 /// </summary>
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class IrMutex : IEquatable<IrMutex>, IStructuralEquatable, IComparable<IrMutex>, IComparable, IStructuralComparable
 {
     public string Scope { get; }
@@ -296,6 +298,7 @@ public sealed class IrMutex : IEquatable<IrMutex>, IStructuralEquatable, ICompar
 /// <summary>
 /// Zone mutex group: named members within a scope sharing a capacity.
 /// </summary>
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class IrZoneMutex : IEquatable<IrZoneMutex>, IStructuralEquatable, IComparable<IrZoneMutex>, IComparable, IStructuralComparable
 {
     public string Scope { get; }

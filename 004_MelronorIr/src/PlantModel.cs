@@ -8,6 +8,7 @@ namespace Melronor.Ir
     /// A single plant port with its direction, value type, unit, channel, owner and optional safe value
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class PlantPort : IEquatable<PlantPort>, IStructuralEquatable, IComparable<PlantPort>, IComparable, IStructuralComparable
     {
         /// <summary>
@@ -209,6 +210,7 @@ namespace Melronor.Ir
     /// Motion parameters of a plant axis
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class PlantMotionParameters : IEquatable<PlantMotionParameters>, IStructuralEquatable, IComparable<PlantMotionParameters>, IComparable, IStructuralComparable
     {
         /// <summary>

@@ -12,6 +12,7 @@ namespace Melronor.Ir
     /// tests equality by value over JointId, AssetJointId, Unit, Gain and Offset.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class SilsJointProjection : IEquatable<SilsJointProjection>, IComparable<SilsJointProjection>, IComparable, IStructuralEquatable, IStructuralComparable
     {
         /// <summary>
@@ -144,6 +145,7 @@ namespace Melronor.Ir
     /// hashes and joint projection. Value semantics cover all nine properties.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class ValidatedPlantModelPackage : IEquatable<ValidatedPlantModelPackage>, IComparable<ValidatedPlantModelPackage>, IComparable, IStructuralEquatable, IStructuralComparable
     {
         [DynamicDependency(DynamicallyAccessedMemberTypes.PublicFields | DynamicallyAccessedMemberTypes.NonPublicFields | DynamicallyAccessedMemberTypes.PublicProperties | DynamicallyAccessedMemberTypes.NonPublicProperties, typeof(ValidatedPlantModelPackage))]
@@ -289,6 +291,7 @@ namespace Melronor.Ir
     /// replay. Value semantics apply.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class SilsExecutionOptions : IEquatable<SilsExecutionOptions>, IComparable<SilsExecutionOptions>, IComparable, IStructuralEquatable, IStructuralComparable
     {
         [DynamicDependency(DynamicallyAccessedMemberTypes.PublicFields | DynamicallyAccessedMemberTypes.NonPublicFields | DynamicallyAccessedMemberTypes.PublicProperties | DynamicallyAccessedMemberTypes.NonPublicProperties, typeof(SilsExecutionOptions))]

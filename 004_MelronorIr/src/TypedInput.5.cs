@@ -165,6 +165,7 @@ namespace Melronor.Ir
         }
 
         [Serializable]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Exception)]
         internal class InputFailure : Exception, IStructuralEquatable
         {
             internal InputFailure(TypedInputError data0) { Data0 = data0; }

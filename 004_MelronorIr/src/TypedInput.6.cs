@@ -7,6 +7,7 @@ namespace Melronor.Ir
     public static partial class TypedInput
     {
         /// <summary>Lexical tokens of typed input.</summary>
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
         internal partial class Lexeme : IEquatable<Lexeme>, IStructuralEquatable, IComparable<Lexeme>, IComparable, IStructuralComparable
         {
             internal static Lexeme LeftBracket => _unique_LeftBracket;

@@ -6,6 +6,7 @@ using Microsoft.FSharp.Core;
 namespace Melronor.Aas
 {
     /// ------- AASX build output -------
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class AasxBuildResult : IEquatable<AasxBuildResult>, IStructuralEquatable
     {
         internal byte[] AasxFileBytes;

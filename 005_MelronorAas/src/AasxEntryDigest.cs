@@ -7,6 +7,7 @@ namespace Melronor.Aas;
 
 /// An entry in the AASX zip.
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class AasxEntryDigest : IEquatable<AasxEntryDigest>, IStructuralEquatable, IComparable<AasxEntryDigest>, IComparable, IStructuralComparable
 {
     internal string path;

@@ -163,6 +163,7 @@ public static partial class Ds2AasSubmodel1
     /// is ValueType, then Value, then Ds2Type.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class TypedPropVal : IEquatable<TypedPropVal>, IStructuralEquatable, IComparable<TypedPropVal>, IComparable, IStructuralComparable
     {
 #pragma warning disable 649
@@ -369,6 +370,7 @@ public static partial class Ds2AasSubmodel1
     /// compare as strings, not numbers, so "10" sorts before "9".
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class RangeVal : IEquatable<RangeVal>, IStructuralEquatable, IComparable<RangeVal>, IComparable, IStructuralComparable
     {
 #pragma warning disable 649
@@ -581,6 +583,7 @@ public static partial class Ds2AasSubmodel1
     }
 
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed partial class PropListVal : IEquatable<PropListVal>, IStructuralEquatable, IComparable<PropListVal>, IComparable, IStructuralComparable
     {
 #pragma warning disable 649

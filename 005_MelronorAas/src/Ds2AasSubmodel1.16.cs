@@ -13,6 +13,7 @@ namespace Melronor.Aas
         [Serializable]
         [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
         public abstract partial class ModelValue : IEquatable<ModelValue>, IStructuralEquatable, IComparable<ModelValue>, IComparable, IStructuralComparable
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -309,6 +310,7 @@ namespace Melronor.Aas
 
         /// A parsed DS.X node.
         [Serializable]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         public sealed class ModelNode : IEquatable<ModelNode>, IStructuralEquatable, IComparable<ModelNode>, IComparable, IStructuralComparable
         {
             /// <summary>

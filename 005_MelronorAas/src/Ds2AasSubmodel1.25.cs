@@ -38,6 +38,7 @@ namespace Melronor.Aas
         /// One step of a qualified name: a name plus its list of index arguments. Value semantics:
         /// two segments are equal, hash alike and sort by name first, then indices.
         /// </summary>
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         internal sealed class QuerySegment : IEquatable<QuerySegment>, IStructuralEquatable, IComparable<QuerySegment>, IComparable, IStructuralComparable
         {
             internal string SegmentName;
@@ -275,6 +276,7 @@ namespace Melronor.Aas
         /// A parsed endpoint entry: a drop flag and the qualified name as a list of segments.
         /// Equality, hashing and ordering cover both fields.
         /// </summary>
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         internal sealed class AstEndpointItem : IEquatable<AstEndpointItem>, IStructuralEquatable, IComparable<AstEndpointItem>, IComparable, IStructuralComparable
         {
             internal bool DropFlag;
@@ -499,6 +501,7 @@ namespace Melronor.Aas
         /// One array dimension: an optional variable name and a size. Equality and ordering use
         /// both fields, name before size.
         /// </summary>
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         internal sealed class AstDim : IEquatable<AstDim>, IStructuralEquatable, IComparable<AstDim>, IComparable, IStructuralComparable
         {
             internal FSharpOption<string> VarOptValue;

@@ -97,6 +97,7 @@ namespace Melronor.Aas
     }
 
     [Serializable]
+    [CompilationMapping(SourceConstructFlags.RecordType)]
     public sealed partial class AasSubmodel1Bundle {
       internal string profileValue;
       internal string specIdValue;

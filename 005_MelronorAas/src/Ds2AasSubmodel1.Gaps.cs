@@ -497,7 +497,8 @@ public static partial class Ds2AasSubmodel1
         return slug.Length > 0 ? slug : sourceSha256Lower.Substring(0, Math.Min(12, sourceSha256Lower.Length));
     }
 
-    /// <summary>The build commit as given (trimmed), or "unknown" when none is given.</summary>
+    /// <summary>The build commit as given (trimmed, lower case), or 40 zeros when none is given
+    /// (CompilerBuildCommit is a 40-digit hex commit in the dictionary check).</summary>
     internal static string normalizeBuildCommit(FSharpOption<string> buildCommitOpt) =>
-        buildCommitOpt != null && !string.IsNullOrWhiteSpace(buildCommitOpt.Value) ? buildCommitOpt.Value.Trim() : "unknown";
+        buildCommitOpt != null && !string.IsNullOrWhiteSpace(buildCommitOpt.Value) ? buildCommitOpt.Value.Trim().ToLowerInvariant() : new string('0', 40);
 }

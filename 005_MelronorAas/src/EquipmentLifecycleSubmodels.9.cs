@@ -13,6 +13,7 @@ namespace Melronor.Aas
   public static partial class EquipmentLifecycleSubmodels
   {
 
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed partial class PredictiveMaintenanceOptions : IEquatable<PredictiveMaintenanceOptions>, IStructuralEquatable
     {
       public override string ToString()

@@ -5,6 +5,7 @@ using Microsoft.FSharp.Core;
 namespace Melronor.Aas {
   public static partial class EquipmentLifecycleSubmodels {
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class CustomMaintenanceIntervalInput : IEquatable<CustomMaintenanceIntervalInput>, IStructuralEquatable, IComparable<CustomMaintenanceIntervalInput>, IComparable, IStructuralComparable {
       internal string maintenanceId;
       internal string titleEn;
@@ -189,6 +190,7 @@ namespace Melronor.Aas {
       }
     }
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class MaintenanceInstructionsOptions : IEquatable<MaintenanceInstructionsOptions>, IStructuralEquatable, IComparable<MaintenanceInstructionsOptions>, IComparable, IStructuralComparable {
       internal string organizationName;
       internal int defaultIntervalCycles;

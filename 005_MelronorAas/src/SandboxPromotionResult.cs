@@ -7,6 +7,7 @@ namespace Melronor.Aas;
 
 /// Promotion-gate result.
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class SandboxPromotionResult : IEquatable<SandboxPromotionResult>, IStructuralEquatable, IComparable<SandboxPromotionResult>, IComparable, IStructuralComparable
 {
     internal bool promoted;

@@ -11,6 +11,7 @@ namespace Melronor.Aas
     /// field, nested document and file byte matches.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class VerifiedAasxPackage : IEquatable<VerifiedAasxPackage>, IStructuralEquatable
     {
         internal string aasxSha256Hash;

@@ -13,6 +13,7 @@ namespace Melronor.Export.TimingSafetyDiag;
 
 public static partial class CpmAndScanQuantizedTimingEngine
 {
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed partial class ProductionCpmAnalysis : IEquatable<ProductionCpmAnalysis>, IStructuralEquatable, IComparable<ProductionCpmAnalysis>, IComparable, IStructuralComparable
     {
         internal readonly SharedCpmResult Cpm2;

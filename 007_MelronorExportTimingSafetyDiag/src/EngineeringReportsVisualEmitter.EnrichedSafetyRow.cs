@@ -12,6 +12,7 @@ public static partial class EngineeringReportsVisualEmitter
     /// (built by FmeaRowBuilder from report["fmeaRows"]).
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     internal sealed class EnrichedSafetyRow : IEquatable<EnrichedSafetyRow>, IStructuralEquatable, IComparable<EnrichedSafetyRow>, IComparable, IStructuralComparable
     {
         internal readonly int rowNumber;

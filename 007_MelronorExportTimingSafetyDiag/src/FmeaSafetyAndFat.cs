@@ -12,6 +12,7 @@ namespace Melronor.Export.TimingSafetyDiag
     /// consistent.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class FmeaRow : IEquatable<FmeaRow>, IStructuralEquatable, IComparable<FmeaRow>, IComparable, IStructuralComparable
     {
         internal string failureModeId;
@@ -183,6 +184,7 @@ namespace Melronor.Export.TimingSafetyDiag
     /// distinct.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class FatSatStage : IEquatable<FatSatStage>, IStructuralEquatable, IComparable<FatSatStage>, IComparable, IStructuralComparable
     {
         internal string stageId;
@@ -261,6 +263,7 @@ namespace Melronor.Export.TimingSafetyDiag
     /// hashing and comparison will throw.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class SafetyFmeaAndFatPackage : IEquatable<SafetyFmeaAndFatPackage>, IStructuralEquatable, IComparable<SafetyFmeaAndFatPackage>, IComparable, IStructuralComparable
     {
         internal string serviceId;

@@ -15,6 +15,7 @@ namespace Melronor.Export.TimingSafetyDiag;
 public static partial class SafetyFmeaAndFatEmitter
 {
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     internal sealed class Hazard : IEquatable<Hazard>, IStructuralEquatable, IComparable<Hazard>, IComparable, IStructuralComparable
     {
         internal string hazardId;

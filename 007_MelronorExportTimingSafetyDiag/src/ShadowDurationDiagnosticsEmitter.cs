@@ -21,6 +21,7 @@ namespace Melronor.Export.TimingSafetyDiag {
         /// One measured duration sample of a work in one cycle. A non-zero fault code marks the
         /// sample as faulted, and faulted samples are left out of the statistics.
         /// </summary>
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         internal sealed class Observation : IEquatable<Observation>, IStructuralEquatable, IComparable<Observation>, IComparable, IStructuralComparable {
             internal string WorkIdValue;
             internal int CycleValue;

@@ -122,6 +122,7 @@ namespace Melronor.Export.TimingSafetyDiag
         /// This is a record with structural equality and ordering. Ordering compares id ordinally,
         /// then kind, then the remaining fields via CompareSegments.
         /// </summary>
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         internal sealed class Segment : IEquatable<Segment>, IStructuralEquatable, IComparable<Segment>, IComparable, IStructuralComparable
         {
             internal string id2;

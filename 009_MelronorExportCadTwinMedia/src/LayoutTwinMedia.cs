@@ -10,6 +10,7 @@ namespace Melronor.Export.CadTwinMedia;
 /// identity.
 /// </summary>
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class LayoutTitleBlock : IEquatable<LayoutTitleBlock>, IStructuralEquatable, IComparable<LayoutTitleBlock>, IComparable, IStructuralComparable
 {
     internal string drawingNo;
@@ -122,6 +123,7 @@ public sealed class LayoutTitleBlock : IEquatable<LayoutTitleBlock>, IStructural
 /// known.
 /// </summary>
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class LayoutScheduleRow : IEquatable<LayoutScheduleRow>, IStructuralEquatable, IComparable<LayoutScheduleRow>, IComparable, IStructuralComparable
 {
     internal int rowNo;

@@ -8,6 +8,7 @@ namespace Melronor.Export.CadTwinMedia;
 
 /// <summary>A single primitive geometry element for 2D CAD rendering.</summary>
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
 public abstract class SheetPrimitive : IEquatable<SheetPrimitive>, IStructuralEquatable, IComparable<SheetPrimitive>, IComparable, IStructuralComparable
 {
     /// <summary>

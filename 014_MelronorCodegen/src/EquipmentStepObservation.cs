@@ -12,6 +12,7 @@ public static partial class QualityDppCorrelation
     /// instances can be shared and used as keys in sets and maps.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class EquipmentStepObservation : System.IEquatable<EquipmentStepObservation>, System.Collections.IStructuralEquatable, System.IComparable<EquipmentStepObservation>, System.IComparable, System.Collections.IStructuralComparable
     {
         /// <summary>

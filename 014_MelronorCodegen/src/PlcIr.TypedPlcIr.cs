@@ -102,6 +102,7 @@ namespace Melronor.Codegen
         }
 
         /// <summary>Whole-project posture derived from ILD terminal evidence.</summary>
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         public sealed partial class OriginPostureSummary : IEquatable<OriginPostureSummary>
         {
             public OriginPostureSummary(

@@ -34,6 +34,7 @@ namespace Melronor.Codegen
         /// A named pin at a fixed offset. Equality, ordering and hashing all use name, X and Y
         /// together, so two pins are equal only when all three match.
         /// </summary>
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         internal sealed class Port : IEquatable<Port>, IStructuralEquatable, IComparable<Port>, IComparable, IStructuralComparable
         {
             internal string portName;
@@ -135,6 +136,7 @@ namespace Melronor.Codegen
         /// <summary>
         /// A single route point. Both coordinates decide equality and ordering.
         /// </summary>
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         internal sealed class Point : IEquatable<Point>, IStructuralEquatable, IComparable<Point>, IComparable, IStructuralComparable
         {
             internal int pointX;
@@ -212,6 +214,7 @@ namespace Melronor.Codegen
         /// A placed diagram element. Its ordering and equality checks run the cheap id and kind
         /// tests first and leave the other fields to shared helpers.
         /// </summary>
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         internal sealed class Node : IEquatable<Node>, IStructuralEquatable, IComparable<Node>, IComparable, IStructuralComparable
         {
             internal int nodeId;

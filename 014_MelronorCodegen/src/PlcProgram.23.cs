@@ -12,6 +12,7 @@ public static partial class PlcProgram
     /// interchangeable as map values or sort keys.
     /// </summary>
     [System.Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class CanonicalWorkSymbolSet : IEquatable<CanonicalWorkSymbolSet>, System.Collections.IStructuralEquatable, IComparable<CanonicalWorkSymbolSet>, IComparable, System.Collections.IStructuralComparable
     {
         internal readonly string GoingValue;
@@ -407,6 +408,7 @@ public static partial class PlcProgram
     /// compares and hashes by value.
     /// </summary>
     [System.Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class CanonicalStVerificationProgram : IEquatable<CanonicalStVerificationProgram>, System.Collections.IStructuralEquatable, IComparable<CanonicalStVerificationProgram>, IComparable, System.Collections.IStructuralComparable
     {
         internal readonly string StTextValue;

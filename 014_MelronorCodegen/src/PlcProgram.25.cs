@@ -14,6 +14,7 @@ namespace Melronor.Codegen
 
     public static partial class PlcProgram
     {
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         public sealed partial class PreparedProgram
         {
             public override string ToString()
@@ -30,6 +31,7 @@ namespace Melronor.Codegen
         /// SHA-256 digests. Value equality over all fields lets it serve as a cache entry or be
         /// compared for identical outputs.
         /// </summary>
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         internal sealed class SharedPlcCompilation : IEquatable<SharedPlcCompilation>, IStructuralEquatable
         {
             internal string sourceHash2;

@@ -7,6 +7,7 @@ namespace Melronor.Codegen
 {
     public static partial class QualityDppCorrelation
     {
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         public sealed partial class QualitySpcOutcome : IEquatable<QualityDppCorrelation.QualitySpcOutcome>, IStructuralEquatable, IComparable<QualityDppCorrelation.QualitySpcOutcome>, IComparable, IStructuralComparable
         {
             /// <summary>

@@ -6,6 +6,7 @@ using Microsoft.FSharp.Core;
 namespace Melronor.Codegen;
 
 public static partial class Tc6UserFbCore {
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class Tc6RenderConfig {
         internal string profileId;
         internal string vendorName;

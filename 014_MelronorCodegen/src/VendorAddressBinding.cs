@@ -6,6 +6,7 @@ namespace Melronor.Codegen;
 
 /// <summary>Vendor address binding: unbound, explicit hardware, auto template I/O or HMI mailbox slot.</summary>
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
 public class VendorAddressBinding
     : IEquatable<VendorAddressBinding>, IStructuralEquatable,
       IComparable<VendorAddressBinding>, IComparable, IStructuralComparable

@@ -19,6 +19,7 @@ namespace Melronor.Codegen
         //     distinct key spaces (Lot(string) ≠ Carrier(string))
         //
         // ============================================================================
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
         internal abstract partial class ProductJoinKey :
             IEquatable<ProductJoinKey>,
             IStructuralEquatable,

@@ -7,6 +7,7 @@ using Microsoft.FSharp.Core;
 namespace Melronor.Export.PlcOpen
 {
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class GrafcetPlacedGroup : IEquatable<GrafcetPlacedGroup>, IStructuralEquatable, IComparable<GrafcetPlacedGroup>, IComparable, IStructuralComparable
     {
         internal string groupId;
@@ -260,6 +261,7 @@ namespace Melronor.Export.PlcOpen
     }
 
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class GrafcetSheet : IEquatable<GrafcetSheet>, IStructuralEquatable, IComparable<GrafcetSheet>, IComparable, IStructuralComparable
     {
         internal int sheetNumber;

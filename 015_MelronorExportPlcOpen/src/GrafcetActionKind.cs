@@ -8,6 +8,7 @@ namespace Melronor.Export.PlcOpen;
 /// what type of action
 [Serializable]
 [DebuggerDisplay("{__DebugDisplay(),nq}")]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
 public abstract class GrafcetActionKind : IEquatable<GrafcetActionKind>, IStructuralEquatable, IComparable<GrafcetActionKind>, IComparable, IStructuralComparable
 {
     /// <summary>

@@ -627,6 +627,7 @@ public static partial class GrafcetExportProvider
     /// This is an immutable options record built by settingsOf. Equality, hashing and ordering all
     /// cover every field, ordinally and case-sensitively.
     /// </summary>
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class Settings : IEquatable<Settings>, IStructuralEquatable, IComparable<Settings>, IComparable, IStructuralComparable
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]

@@ -11,6 +11,7 @@ using ExportConstants;
 /// <summary>
 /// Verification result for deterministic Grafcet template layout checks.
 /// </summary>
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class GrafcetLayoutVerification :
     IEquatable<GrafcetLayoutVerification>,
     IStructuralEquatable,
@@ -181,6 +182,7 @@ public sealed class GrafcetLayoutVerification :
 /// <summary>
 /// Finalized drawing document returned by Grafcet-FB pipeline entrypoints.
 /// </summary>
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class GrafcetDrawingDocument :
     IEquatable<GrafcetDrawingDocument>,
     IStructuralEquatable,

@@ -9,6 +9,7 @@ namespace Melronor.Export.PlcOpen
 {
     /// <summary>Imported GRAFCET step.</summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class GrafcetStep :
         IEquatable<GrafcetStep>,
         IStructuralEquatable,

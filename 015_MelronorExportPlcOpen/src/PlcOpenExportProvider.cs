@@ -188,6 +188,7 @@ public static partial class PlcOpenExportProvider
           rows))).Length;
 
   [Serializable]
+  [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Exception)]
   internal class ExportFailure : Exception
   {
     internal ExportDiagnosticContract failureDiagnostic;

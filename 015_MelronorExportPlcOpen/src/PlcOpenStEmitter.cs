@@ -178,6 +178,7 @@ namespace Melronor.Export.PlcOpen
         }
 
         [Serializable]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         public sealed class Ds2MapRow : IEquatable<Ds2MapRow>, IStructuralEquatable, IComparable<Ds2MapRow>, IComparable, IStructuralComparable
         {
             internal string networkId;

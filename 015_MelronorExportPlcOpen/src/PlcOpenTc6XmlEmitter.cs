@@ -107,6 +107,7 @@ public static partial class PlcOpenTc6XmlEmitter
     }
 
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class Tc6Verification :
         IEquatable<Tc6Verification>, IStructuralEquatable,
         IComparable<Tc6Verification>, IComparable, IStructuralComparable

@@ -10,6 +10,7 @@ namespace Melronor.Core
     /// and the hash of this instance.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class AuthoringResult : IEquatable<AuthoringResult>, IStructuralEquatable, IComparable<AuthoringResult>, IComparable, IStructuralComparable
     {
         internal string _projectName;

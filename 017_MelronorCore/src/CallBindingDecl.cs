@@ -12,6 +12,7 @@ using Microsoft.FSharp.Core;
 /// Binding of a call to its target, including predecessors, conditions, interlocks and I/O specifications.
 /// </summary>
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class CallBindingDecl : IEquatable<CallBindingDecl>, IStructuralEquatable, IComparable<CallBindingDecl>, IComparable, IStructuralComparable
 {
     internal int _callIndex;

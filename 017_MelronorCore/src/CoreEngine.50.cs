@@ -11,6 +11,7 @@ namespace Melronor.Core;
 
 public static partial class CoreEngine {
   [Serializable]
+  [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
   internal sealed partial class SdfSourceContext :
     IEquatable<SdfSourceContext>, IStructuralEquatable {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]

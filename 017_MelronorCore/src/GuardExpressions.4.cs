@@ -304,6 +304,7 @@ namespace Melronor.Core
     }
 
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed partial class Token : IEquatable<GuardExpressions.Token>, IStructuralEquatable, IComparable<GuardExpressions.Token>, IComparable, IStructuralComparable
     {
       internal string kind;

@@ -45,6 +45,7 @@ public static partial class GuardExpressions
    /// A top-level context that contains the parsed expression and the first token of the expression.
    /// </summary>
    [Serializable]
+   [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
    public sealed class Parsed : IEquatable<Parsed>, IStructuralEquatable, IComparable<Parsed>, IComparable, IStructuralComparable
    {
       internal Expr expression;
@@ -118,6 +119,7 @@ public static partial class GuardExpressions
    }
 
    [Serializable]
+   [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Exception)]
    internal partial class ParseFailure : Exception, IStructuralEquatable
    {
       internal Problem data0;

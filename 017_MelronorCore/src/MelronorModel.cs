@@ -7,6 +7,7 @@ using Microsoft.FSharp.Core;
 namespace Melronor.Core;
 
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class AstOutputSpec : IEquatable<AstOutputSpec>, IComparable<AstOutputSpec>, IComparable, IStructuralEquatable, IStructuralComparable
 {
     public string DataType { get; }
@@ -146,6 +147,7 @@ public sealed class AstOutputSpec : IEquatable<AstOutputSpec>, IComparable<AstOu
 }
 
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class AstInputSpec : IEquatable<AstInputSpec>, IComparable<AstInputSpec>, IComparable, IStructuralEquatable, IStructuralComparable
 {
     public string DataType { get; }

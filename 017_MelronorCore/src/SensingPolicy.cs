@@ -8,6 +8,7 @@ namespace Melronor.Core {
   /// </summary>
   [System.Serializable()]
   [System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
+  [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
   public abstract class SensingPolicy : IEquatable<SensingPolicy>, 
                                         System.Collections.IStructuralEquatable, 
                                         IComparable<SensingPolicy>, 
@@ -34,6 +35,7 @@ namespace Melronor.Core {
     }
 
     [System.Diagnostics.DebuggerNonUserCode()]
+    [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 0)]
     public static SensingPolicy NewSensingNormal(FSharpOption<int> _durationMsOpt) {
       return new SensingPolicy.SensingNormal(_durationMsOpt);
     }
@@ -46,6 +48,7 @@ namespace Melronor.Core {
     }
 
     [System.Diagnostics.DebuggerNonUserCode()]
+    [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 1)]
     public static SensingPolicy NewSensingPulse(int _durationMs) {
       return new SensingPolicy.SensingPulse(_durationMs);
     }
@@ -58,6 +61,7 @@ namespace Melronor.Core {
     }
 
     [System.Diagnostics.DebuggerNonUserCode()]
+    [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 2)]
     public static SensingPolicy NewSensingLatch(int _durationMs) {
       return new SensingPolicy.SensingLatch(_durationMs);
     }
@@ -70,6 +74,7 @@ namespace Melronor.Core {
     }
 
     [System.Diagnostics.DebuggerNonUserCode()]
+    [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.UnionCase, 3)]
     public static SensingPolicy NewSensingVirtual(FSharpOption<int> _durationMsOpt) {
       return new SensingPolicy.SensingVirtual(_durationMsOpt);
     }
@@ -244,6 +249,7 @@ namespace Melronor.Core {
       }
 
       [System.Diagnostics.DebuggerNonUserCode()]
+      [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 0, 0)]
       public FSharpOption<int> durationMsOpt {
         [System.Diagnostics.DebuggerNonUserCode()]
         get { return this._durationMsOpt; }
@@ -267,6 +273,7 @@ namespace Melronor.Core {
       }
 
       [System.Diagnostics.DebuggerNonUserCode()]
+      [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 1, 0)]
       public int durationMs {
         [System.Diagnostics.DebuggerNonUserCode()]
         get { return this._durationMs; }
@@ -290,6 +297,7 @@ namespace Melronor.Core {
       }
 
       [System.Diagnostics.DebuggerNonUserCode()]
+      [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 2, 0)]
       public int durationMs {
         [System.Diagnostics.DebuggerNonUserCode()]
         get { return this._durationMs; }
@@ -313,6 +321,7 @@ namespace Melronor.Core {
       }
 
       [System.Diagnostics.DebuggerNonUserCode()]
+      [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Field, 3, 0)]
       public FSharpOption<int> durationMsOpt {
         [System.Diagnostics.DebuggerNonUserCode()]
         get { return this._durationMsOpt; }

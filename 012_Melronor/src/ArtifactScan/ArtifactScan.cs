@@ -37,6 +37,7 @@ namespace Melronor.ArtifactScan
     /// reference.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class ArtifactScanTrace :
         IEquatable<ArtifactScanTrace>, IStructuralEquatable, IComparable<ArtifactScanTrace>, IComparable, IStructuralComparable
     {
@@ -165,6 +166,7 @@ namespace Melronor.ArtifactScan
     /// nested trace.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class PreparedArtifactScan :
         IEquatable<PreparedArtifactScan>, IStructuralEquatable, IComparable<PreparedArtifactScan>, IComparable, IStructuralComparable
     {
@@ -262,6 +264,7 @@ namespace Melronor.ArtifactScan
     /// expression.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class ArtifactOperandRead :
         IEquatable<ArtifactOperandRead>, IStructuralEquatable, IComparable<ArtifactOperandRead>, IComparable, IStructuralComparable
     {

@@ -15,6 +15,7 @@ public static partial class ArtifactScanLd {
 /// initial value. Equality and hashing cover all five fields.
 /// </summary>
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 internal sealed class VarDeclInfo : IEquatable<VarDeclInfo>, IStructuralEquatable, IComparable<VarDeclInfo>, IComparable, IStructuralComparable {
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 	internal string variableName;
@@ -174,6 +175,7 @@ internal sealed class VarDeclInfo : IEquatable<VarDeclInfo>, IStructuralEquatabl
 /// element array.
 /// </summary>
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 internal sealed class ParsedPouDef : IEquatable<ParsedPouDef>, IStructuralEquatable, IComparable<ParsedPouDef>, IComparable, IStructuralComparable {
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 	internal string pouName;

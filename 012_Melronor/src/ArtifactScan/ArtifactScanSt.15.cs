@@ -16,6 +16,7 @@ public static partial class ArtifactScanSt
     /// Structural equality and ordering let instructions be compared and used as keys.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     internal sealed class FastInstr : System.IEquatable<FastInstr>, System.Collections.IStructuralEquatable, System.IComparable<FastInstr>, System.IComparable, System.Collections.IStructuralComparable
     {
         internal int SlotIndex;

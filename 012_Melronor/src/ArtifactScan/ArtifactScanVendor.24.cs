@@ -73,6 +73,7 @@ namespace Melronor.ArtifactScan {
   }
 
   public static partial class ArtifactScanVendor {
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed partial class LockstepDivergence : IEquatable<LockstepDivergence>, IStructuralEquatable, IComparable<LockstepDivergence>, IComparable, IStructuralComparable {
       [CompilationMapping(SourceConstructFlags.Field, 1)]
       public string RunnerLabel {

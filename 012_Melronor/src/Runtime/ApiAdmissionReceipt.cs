@@ -12,6 +12,7 @@ namespace Melronor.Runtime
     /// so sorted receipts come out in scan order.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class ApiAdmissionReceipt : IEquatable<ApiAdmissionReceipt>, IComparable<ApiAdmissionReceipt>, System.Collections.IStructuralEquatable, System.Collections.IStructuralComparable, IComparable
     {
         internal int scan;

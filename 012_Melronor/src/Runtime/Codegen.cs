@@ -7,6 +7,7 @@ namespace Melronor.Runtime;
 
 /// <summary>Top-level shadow diagnostics report.</summary>
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class ShadowDiagnosticsReport : IEquatable<ShadowDiagnosticsReport>,
     System.Collections.IStructuralEquatable, IComparable<ShadowDiagnosticsReport>,
     IComparable, System.Collections.IStructuralComparable
@@ -244,6 +245,7 @@ public sealed class ShadowDiagnosticsReport : IEquatable<ShadowDiagnosticsReport
 
 /// <summary>Named pulse binding: input name → pulse name.</summary>
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class NamedPulseBinding : IEquatable<NamedPulseBinding>,
     System.Collections.IStructuralEquatable, IComparable<NamedPulseBinding>,
     IComparable, System.Collections.IStructuralComparable

@@ -324,6 +324,7 @@ namespace Melronor.Runtime
         }
 
         [Serializable]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         public sealed partial class SilsScenarioInjection :
             IEquatable<SilsScenarioInjection>,
             IStructuralEquatable,

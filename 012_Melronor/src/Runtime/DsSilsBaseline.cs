@@ -347,6 +347,7 @@ namespace Melronor.Runtime
             return StepPureLogicAndCompare(handle, scan, plcPeriodNs, srcMap, stAfter, prevInputsJson, prevOutputsJson, null);
         }
 
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         internal sealed class BaselineOutputPort : IEquatable<BaselineOutputPort>, global::System.Collections.IStructuralEquatable, global::System.IComparable<BaselineOutputPort>, global::System.IComparable, global::System.Collections.IStructuralComparable
         {
             internal readonly string plantChannel;
@@ -581,6 +582,7 @@ namespace Melronor.Runtime
             }
         }
 
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         internal sealed class PlantBaselineHandle : IEquatable<PlantBaselineHandle>, global::System.Collections.IStructuralEquatable
         {
             internal readonly SilsRuntime.Machine machine;
@@ -711,6 +713,7 @@ namespace Melronor.Runtime
             }
         }
 
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         internal sealed class PureLogicBaselineHandle : IEquatable<PureLogicBaselineHandle>, global::System.Collections.IStructuralEquatable, global::System.IComparable<PureLogicBaselineHandle>, global::System.IComparable, global::System.Collections.IStructuralComparable
         {
             internal readonly ControlProjectIr ir;
@@ -950,6 +953,7 @@ namespace Melronor.Runtime
             }
         }
 
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
         internal abstract class BaselineHandle : IEquatable<BaselineHandle>, global::System.Collections.IStructuralEquatable
         {
             internal BaselineHandle()

@@ -11,6 +11,7 @@ namespace Melronor.Runtime
     /// change produces a new instance.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class SilsProductionState : IEquatable<SilsProductionState>, IStructuralEquatable, IComparable<SilsProductionState>, IComparable, IStructuralComparable
     {
         internal FSharpMap<string, SilsProductionItem> items;
@@ -192,6 +193,7 @@ namespace Melronor.Runtime
     /// Per-stage tallies for production. Equality and hashing use all six counts.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class SilsProductionCounts : IEquatable<SilsProductionCounts>, IStructuralEquatable, IComparable<SilsProductionCounts>, IComparable, IStructuralComparable
     {
         internal int planned;
@@ -348,6 +350,7 @@ namespace Melronor.Runtime
     /// Pairs a resulting state with the events produced on the way to it.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class SilsProductionObservation : IEquatable<SilsProductionObservation>, IStructuralEquatable, IComparable<SilsProductionObservation>, IComparable, IStructuralComparable
     {
         internal SilsProductionState state;

@@ -22,6 +22,7 @@ namespace Melronor.Runtime
 
     /// A scripted, raw command.
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class MilsFeedCommand : IEquatable<MilsFeedCommand>, IStructuralEquatable, IComparable<MilsFeedCommand>, IComparable, IStructuralComparable
     {
         internal int ScanCode;
@@ -121,6 +122,7 @@ namespace Melronor.Runtime
 
     /// An automatic entry for an interface name over a range of scans.
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class MilsFeedAuto : IEquatable<MilsFeedAuto>, IStructuralEquatable, IComparable<MilsFeedAuto>, IComparable, IStructuralComparable
     {
         internal string ApiNameText;
@@ -242,6 +244,7 @@ namespace Melronor.Runtime
 
     /// The full feed plan.
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class MilsFeedPlan : IEquatable<MilsFeedPlan>, IStructuralEquatable, IComparable<MilsFeedPlan>, IComparable, IStructuralComparable
     {
         /// <summary>

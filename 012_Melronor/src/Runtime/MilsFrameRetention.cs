@@ -12,6 +12,7 @@ using Microsoft.FSharp.Core;
 /// </summary>
 [Serializable]
 [DebuggerDisplay("{__DebugDisplay(),nq}")]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
 public abstract class MilsFrameRetention : IEquatable<MilsFrameRetention>, IComparable<MilsFrameRetention>, IComparable, System.Collections.IStructuralEquatable, System.Collections.IStructuralComparable
 {
     /// <summary>

@@ -11,6 +11,7 @@ namespace Melronor.Runtime;
 /// them as values.
 /// </summary>
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class MilsFrame : IEquatable<MilsFrame>, IStructuralEquatable, IComparable<MilsFrame>, IComparable, IStructuralComparable
 {
     internal int scan;
@@ -163,6 +164,7 @@ public sealed class MilsFrame : IEquatable<MilsFrame>, IStructuralEquatable, ICo
 /// Outcome of one run. Ordering is status, then reason, then frames, then scan count.
 /// </summary>
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class MilsRun : IEquatable<MilsRun>, IStructuralEquatable, IComparable<MilsRun>, IComparable, IStructuralComparable
 {
     internal string status;
@@ -292,6 +294,7 @@ public sealed class MilsRun : IEquatable<MilsRun>, IStructuralEquatable, ICompar
 /// entirely to FeedComparers.
 /// </summary>
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class MilsFeedApi : IEquatable<MilsFeedApi>, IStructuralEquatable, IComparable<MilsFeedApi>, IComparable, IStructuralComparable
 {
     internal string apiName;

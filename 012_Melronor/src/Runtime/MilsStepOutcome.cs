@@ -10,6 +10,7 @@ using Microsoft.FSharp.Collections;
 /// MILS dispatcher step result. Equality and comparison are structural.
 /// </summary>
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class MilsStepOutcome : IEquatable<MilsStepOutcome>, IComparable<MilsStepOutcome>, IComparable, System.Collections.IStructuralEquatable, System.Collections.IStructuralComparable
 {
     /// <summary>

@@ -12,6 +12,7 @@ namespace Melronor.Runtime
     /// lamps that are equal must hash alike.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class OperatorApiLamp : IEquatable<OperatorApiLamp>, System.Collections.IStructuralEquatable, IComparable<OperatorApiLamp>, IComparable, System.Collections.IStructuralComparable
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -349,6 +350,7 @@ namespace Melronor.Runtime
     /// all use apiId and then waiting.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class OperatorAutoFeed : IEquatable<OperatorAutoFeed>, System.Collections.IStructuralEquatable, IComparable<OperatorAutoFeed>, IComparable, System.Collections.IStructuralComparable
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]

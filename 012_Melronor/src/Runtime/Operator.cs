@@ -14,6 +14,7 @@ namespace Melronor.Runtime;
 /// after the write; the diagnostics (Kind/Code/Note) belong to
 /// a knocked rule and are null when there is none.
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class OperatorReceipt : IEquatable<OperatorReceipt>, IStructuralEquatable, IComparable<OperatorReceipt>, IComparable, IStructuralComparable
 {
     internal string id;
@@ -111,6 +112,7 @@ public sealed class OperatorReceipt : IEquatable<OperatorReceipt>, IStructuralEq
 /// joins the unit's name with the changed output's name; On is
 /// the output's new value.
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class OperatorOutputEvent : IEquatable<OperatorOutputEvent>, IStructuralEquatable, IComparable<OperatorOutputEvent>, IComparable, IStructuralComparable
 {
     internal int scan;
@@ -190,6 +192,7 @@ public sealed class OperatorOutputEvent : IEquatable<OperatorOutputEvent>, IStru
 /// diagnosing a refused start can tell the halt from an in-flight
 /// transition; Outputs carries the enumerable output facts.
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class OperatorUnitLamp : IEquatable<OperatorUnitLamp>, IStructuralEquatable, IComparable<OperatorUnitLamp>, IComparable, IStructuralComparable
 {
     internal string device;

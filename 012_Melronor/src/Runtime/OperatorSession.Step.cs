@@ -177,7 +177,10 @@ namespace Melronor.Runtime
             }
             this.pendingModelStarts.Clear();
             FSharpList<OperatorRequest> active = self.liveRequests();
-            MilsScanInput input = self.scanInputWith(starts, aborts, resets, false, active);
+            // A live production or cycle round (or, in auto mode, an "other" round) runs its
+            // flow unattended for the scan.
+            bool autoRun = ListModule.Exists<OperatorRequest>(new ApiRequestFilters.ProductionOrCycleRequest(this), active);
+            MilsScanInput input = self.scanInputWith(starts, aborts, resets, autoRun, active);
             ScanState before = this.mils.state;
             FSharpSet<string> faultedBefore = new FSharpSet<string>(self.faults());
             FSharpOption<FSharpMap<string, int>> latchResumes = null;

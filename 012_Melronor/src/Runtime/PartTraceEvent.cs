@@ -10,6 +10,7 @@ namespace Melronor.Runtime;
 /// not change after creation and can serve as a key or be sorted.
 /// </summary>
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class PartTraceEvent : IEquatable<PartTraceEvent>, IStructuralEquatable, IComparable<PartTraceEvent>, IComparable, IStructuralComparable
 {
     internal string eventIdValue;

@@ -82,7 +82,7 @@ namespace Melronor.Runtime
                     }));
             }
             contract["featurePorts"] = ports;
-            contract["eventSubjects"] = JsonSerializer.SerializeToNode(PlantFeatureCompiler.eventSubjects(features.Value));
+            contract["eventSubjects"] = JsonSerializer.SerializeToNode(PlantTransportCompiler.sensorIds(features.Value.Pneumatics, features.Value.Conveyors));
         }
 
         /// <summary>

@@ -15,6 +15,7 @@ namespace Melronor.Runtime;
 public static partial class RuntimeEngine
 {
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     internal sealed class DefaultCmdGroup : IEquatable<DefaultCmdGroup>, IStructuralEquatable, IComparable<DefaultCmdGroup>, IComparable, IStructuralComparable
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]

@@ -12,6 +12,7 @@ namespace Melronor.Runtime
 {
     public static partial class RuntimeEngine
     {
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
         internal partial struct EligStampKey : IComparable<RuntimeEngine.EligStampKey>, IEquatable<RuntimeEngine.EligStampKey>, IComparable
         {
             internal int item;

@@ -9,6 +9,7 @@ namespace Melronor.Runtime
     using PlantFeatures;
 
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class SilsProductObservation : IEquatable<SilsProductObservation>, IStructuralEquatable, IComparable<SilsProductObservation>, IComparable, IStructuralComparable
     {
         internal SilsProductBinding binding;
@@ -270,6 +271,7 @@ namespace Melronor.Runtime
 
     [Serializable]
     [DebuggerDisplay("{DebugDisplay(),nq}")]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
     public sealed class SilsProductionPhase : IEquatable<SilsProductionPhase>, IStructuralEquatable, IComparable<SilsProductionPhase>, IComparable, IStructuralComparable
     {
         internal readonly int tag;

@@ -151,6 +151,7 @@ namespace Melronor.Runtime
             internal static readonly FlagSelector FlagDefault = new FlagSelector();
         }
 
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         internal sealed class TopologyCache(
             FSharpMap<string, Tuple<SilsAssemblyComponentBinding, PlantProgram, PlantConveyor, PlantConveyor, PlantInitialProduct, PlantPhotoeye, PlantPhotoeye, Tuple<FSharpSet<string>>>> compDefs,
             FSharpMap<string, Tuple<SilsAssemblyProductBinding, PlantProgram, FSharpList<string>, PlantInitialProduct, PlantPhotoeye, PlantPhotoeye, FSharpSet<string>>> assemDefs,

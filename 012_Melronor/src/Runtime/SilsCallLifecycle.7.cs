@@ -7,6 +7,7 @@ namespace Melronor.Runtime;
 
 public static partial class SilsCallLifecycle
 {
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed partial class Event : IEquatable<Event>, IStructuralEquatable, IComparable<Event>, IComparable, IStructuralComparable
     {
         /// <summary>
@@ -146,6 +147,7 @@ public static partial class SilsCallLifecycle
     }
 
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class Boundary : IEquatable<Boundary>, IStructuralEquatable, IComparable<Boundary>, IComparable, IStructuralComparable
     {
         internal string RunTag;
@@ -316,6 +318,7 @@ public static partial class SilsCallLifecycle
     }
 
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed partial class Plan : IEquatable<Plan>, IStructuralEquatable, IComparable<Plan>, IComparable, IStructuralComparable
     {
         internal State CurrentState;

@@ -290,6 +290,7 @@ namespace Melronor.Runtime
 
         /// Serializable status lifecycle state.
         [Serializable]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         public sealed class State : IEquatable<State>, IStructuralEquatable, IComparable<State>, IComparable, IStructuralComparable
         {
             internal string runId6;

@@ -10,6 +10,7 @@ namespace Melronor.Runtime
     /// all structural over both fields.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class SilsAssemblyObservation : IEquatable<SilsAssemblyObservation>, IComparable<SilsAssemblyObservation>, System.Collections.IStructuralEquatable, System.Collections.IStructuralComparable, IComparable
     {
         /// <summary>
@@ -223,6 +224,7 @@ namespace Melronor.Runtime
     /// ordinally and the two ints numerically.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class SilsAssemblyComponentAdmission : IEquatable<SilsAssemblyComponentAdmission>, IComparable<SilsAssemblyComponentAdmission>, System.Collections.IStructuralEquatable, System.Collections.IStructuralComparable, IComparable
     {
         internal string ComponentKey;
@@ -497,6 +499,7 @@ namespace Melronor.Runtime
     /// fields, including the order of parent ids.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class SilsAssemblyMarriageCandidate : IEquatable<SilsAssemblyMarriageCandidate>, IComparable<SilsAssemblyMarriageCandidate>, System.Collections.IStructuralEquatable, System.Collections.IStructuralComparable, IComparable
     {
         internal string AssemblyKey;

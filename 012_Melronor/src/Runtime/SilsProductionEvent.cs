@@ -11,6 +11,7 @@ namespace Melronor.Runtime {
 /// in the constructor and exposed read-only.
 /// </summary>
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class SilsProductionEvent :
     System.IEquatable<SilsProductionEvent>, System.Collections.IStructuralEquatable,
     System.IComparable<SilsProductionEvent>, System.IComparable, System.Collections.IStructuralComparable

@@ -11,6 +11,7 @@ namespace Melronor.Runtime {
 /// and ordering support as SilsProductionEvent.
 /// </summary>
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class SilsProductionPhysical :
     System.IEquatable<SilsProductionPhysical>, System.Collections.IStructuralEquatable,
     System.IComparable<SilsProductionPhysical>, System.IComparable, System.Collections.IStructuralComparable

@@ -10,6 +10,7 @@ namespace Melronor.Runtime
     /// detail are distinct.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class SilsAssemblyEvent : IEquatable<SilsAssemblyEvent>, IStructuralEquatable, IComparable<SilsAssemblyEvent>, IComparable, IStructuralComparable
     {
         internal string kind;
@@ -177,6 +178,7 @@ namespace Melronor.Runtime
     /// conveyor. The physical measurements are handled by shared helpers.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class SilsAssemblyPhysical : IEquatable<SilsAssemblyPhysical>, IStructuralEquatable, IComparable<SilsAssemblyPhysical>, IComparable, IStructuralComparable
     {
         internal string runId;

@@ -12,6 +12,7 @@ namespace Melronor.Runtime
     /// receipts that differ only in AppliedScan are distinct.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class SilsCommandReceipt : IEquatable<SilsCommandReceipt>, IStructuralEquatable, IComparable<SilsCommandReceipt>, IComparable, IStructuralComparable
     {
         internal string receiptId;
@@ -169,6 +170,7 @@ namespace Melronor.Runtime
     /// exposed read-only, so instances can serve as keys in sets and maps.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class SilsFrame : IEquatable<SilsFrame>, IStructuralEquatable, IComparable<SilsFrame>, IComparable, IStructuralComparable
     {
         internal string frameRunId;

@@ -14,6 +14,7 @@ namespace Melronor.Runtime
     /// properties, so equality, ordering and hashing stay stable for the object's lifetime.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class VerificationReport : IEquatable<VerificationReport>, IComparable<VerificationReport>, System.Collections.IStructuralEquatable, System.Collections.IStructuralComparable, IComparable
     {
         internal string evidenceStatus;

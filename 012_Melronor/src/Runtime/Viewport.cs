@@ -11,6 +11,7 @@ namespace Melronor.Runtime
     /// DevicePoseFrameState is frame-level device pose state.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class DevicePoseFrameState : IEquatable<DevicePoseFrameState>, IStructuralEquatable, IComparable<DevicePoseFrameState>, IComparable, IStructuralComparable
     {
         internal string DeviceIdValue;
@@ -214,6 +215,7 @@ namespace Melronor.Runtime
     /// TokenFrameState is frame-level token state.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class TokenFrameState : IEquatable<TokenFrameState>, IStructuralEquatable, IComparable<TokenFrameState>, IComparable, IStructuralComparable
     {
         internal int TokenRootIdValue;

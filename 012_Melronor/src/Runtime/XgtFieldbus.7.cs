@@ -193,6 +193,7 @@ public static partial class XgtFieldbus
     /// Endpoint settings are immutable after construction; equality, hashing and ordering cover all
     /// seven fields, so two configs that differ only in timeout are distinct keys.
     /// </summary>
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class XgtEndpointConfig : IEquatable<XgtEndpointConfig>, IStructuralEquatable,
         IComparable<XgtEndpointConfig>, IComparable, IStructuralComparable
     {

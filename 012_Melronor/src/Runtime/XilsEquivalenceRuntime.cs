@@ -454,6 +454,7 @@ namespace Melronor.Runtime
         /// This is an immutable result of one comparison run. Equality and hashing cover all
         /// fifteen fields, including the receipt JSON, and both use the same comparer.
         /// </summary>
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         public sealed class EquivalenceSummary : IEquatable<EquivalenceSummary>, IStructuralEquatable
         {
             internal string runIdValue;

@@ -7,6 +7,7 @@ namespace Melronor.PlcReverse;
 /// One cell of a ladder rung: its column, the ladder operation, the
 /// operand it acts on, the signal direction and the usage text.
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class FujiLadderCell : IEquatable<FujiLadderCell>, IStructuralEquatable, IComparable<FujiLadderCell>, IComparable, IStructuralComparable
 {
     /// <summary>

@@ -8,6 +8,7 @@ namespace Melronor.PlcReverse;
 /// One ladder rung: the program unit it belongs to, its line number and
 /// its cells in order.
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class FujiRung : IEquatable<FujiRung>, IStructuralEquatable, IComparable<FujiRung>, IComparable, IStructuralComparable
 {
     /// <summary>

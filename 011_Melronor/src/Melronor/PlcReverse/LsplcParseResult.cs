@@ -10,6 +10,7 @@ namespace Melronor.PlcReverse;
 /// program units, global variables, ladder rungs, block instance types,
 /// parse errors, the number of undetermined tags and per-unit annotations.
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class LsplcParseResult : IEquatable<LsplcParseResult>, IStructuralEquatable
 {
     /// <summary>

@@ -31,6 +31,7 @@ namespace Melronor.PlcReverse
 
     /// Generic descriptor for a single field across any device.
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class NormalizedTag : IEquatable<NormalizedTag>, IStructuralEquatable, IComparable<NormalizedTag>, IComparable, IStructuralComparable
     {
         internal string deviceAlias;
@@ -210,6 +211,7 @@ namespace Melronor.PlcReverse
 
     /// One IL instruction collected from a rung.
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class IlInstruction : IEquatable<IlInstruction>, IStructuralEquatable, IComparable<IlInstruction>, IComparable, IStructuralComparable
     {
         internal int rung;
@@ -335,6 +337,7 @@ namespace Melronor.PlcReverse
     }
 
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class ProgramUnitDef : IEquatable<ProgramUnitDef>, IStructuralEquatable, IComparable<ProgramUnitDef>, IComparable, IStructuralComparable
     {
         internal string name;

@@ -29,6 +29,7 @@ namespace Melronor.Export.AasxBundle
     public static partial class PcControlAppPackager
     {
         [Serializable]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         public sealed class PcControlAppRequest : System.IEquatable<PcControlAppRequest>, IStructuralEquatable, IComparable<PcControlAppRequest>, IComparable, IStructuralComparable
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]

@@ -10,6 +10,7 @@ namespace Melronor.Export.Electrical;
 /// A single channel's placement, with its wiring detail.
 /// </summary>
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class ChannelPosition : IEquatable<ChannelPosition>, IStructuralEquatable, IComparable<ChannelPosition>, IComparable, IStructuralComparable
 {
     internal string kindValue;

@@ -10,6 +10,7 @@ namespace Melronor.Export.Electrical;
 /// One module's allocation — selected module spec plus its assigned channels.
 /// </summary>
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class ModuleAllocation : IEquatable<ModuleAllocation>, IStructuralEquatable, IComparable<ModuleAllocation>, IComparable, IStructuralComparable
 {
     internal string kindValue;

@@ -8,6 +8,7 @@ namespace Melronor.Export.Electrical
 {
     public static partial class RackSlotChannelAllocator
     {
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         internal sealed partial class PendingKindPlan : IEquatable<PendingKindPlan>
         {
             internal readonly SelectedIoModule Selected2;

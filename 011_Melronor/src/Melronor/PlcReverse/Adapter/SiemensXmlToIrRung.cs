@@ -39,6 +39,7 @@ public static partial class SiemensXmlToIrRung
     // ── 3. W2-A WireEndpoint DU ──────────────────────────────────────────
     [Serializable]
     [DebuggerDisplay("{__DebugDisplay(),nq}")]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
     internal class WireEndpoint : IEquatable<WireEndpoint>, IComparable<WireEndpoint>, IComparable, IStructuralEquatable, IStructuralComparable
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -771,6 +772,7 @@ public static partial class SiemensXmlToIrRung
 
     // ── 7. NetGraph 레코드 ──────────────────────────────────────────────
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     internal sealed class NetGraph : IEquatable<NetGraph>, IStructuralEquatable
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]

@@ -2155,6 +2155,7 @@ namespace Melronor.PlcReverse.Exporters
         }
 
         [Serializable]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         public sealed class CsvRow : IEquatable<CsvRow>, IStructuralEquatable, IComparable<CsvRow>, IComparable, IStructuralComparable
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]

@@ -288,6 +288,7 @@ namespace Melronor.PlcReverse.Exporters
         /// invalidates its hash.
         /// </summary>
         [Serializable]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         internal sealed class WorkPlan : IEquatable<WorkPlan>, IStructuralEquatable
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -533,6 +534,7 @@ namespace Melronor.PlcReverse.Exporters
         /// equality and hash all use those three strings only.
         /// </summary>
         [Serializable]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         internal sealed class LinkPlan : IEquatable<LinkPlan>, IStructuralEquatable, IComparable<LinkPlan>, IComparable, IStructuralComparable
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]

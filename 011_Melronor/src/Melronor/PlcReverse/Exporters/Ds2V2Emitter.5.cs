@@ -10,6 +10,7 @@ namespace Melronor.PlcReverse.Exporters;
 
 public static partial class Ds2V2Emitter
 {
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     internal sealed partial class FlowPlan : IEquatable<FlowPlan>, IStructuralEquatable
     {
         /// <summary>

@@ -375,6 +375,7 @@ namespace Melronor.PlcReverse.Exporters
 
     /// Result of building a PLC-reverse AASX package.
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class PlcAasxResult : IEquatable<PlcAasxResult>, IStructuralEquatable, IComparable<PlcAasxResult>, IComparable, IStructuralComparable {
       internal byte[] packageBytes;
       internal string packageSha256;

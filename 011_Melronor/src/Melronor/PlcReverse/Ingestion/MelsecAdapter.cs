@@ -1051,6 +1051,7 @@ namespace Melronor.PlcReverse.Ingestion
         }
 
         [Serializable]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         internal sealed class LadderDslCell : IEquatable<LadderDslCell>, IStructuralEquatable, IComparable<LadderDslCell>, IComparable, IStructuralComparable
         {
             internal int ColumnIndex;

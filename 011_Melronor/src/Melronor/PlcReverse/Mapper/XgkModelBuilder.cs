@@ -1039,6 +1039,7 @@ namespace Melronor.PlcReverse.Mapper
         /// and ordering over all nine fields.
         /// </summary>
         [Serializable]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         public sealed class Row : IEquatable<Row>, IStructuralEquatable, IComparable<Row>, IComparable, IStructuralComparable
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -1233,6 +1234,7 @@ namespace Melronor.PlcReverse.Mapper
         /// direction. Ordering is by tag first, then by the names.
         /// </summary>
         [Serializable]
+        [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
         internal sealed class Enriched : IEquatable<Enriched>, IStructuralEquatable, IComparable<Enriched>, IComparable, IStructuralComparable
         {
             [DebuggerBrowsable(DebuggerBrowsableState.Never)]

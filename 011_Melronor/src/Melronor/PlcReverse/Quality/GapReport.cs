@@ -141,6 +141,7 @@ public static class GapReport
     /// keys and in sorted sets.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class GapEntry : IEquatable<GapReport.GapEntry>, IStructuralEquatable, IComparable<GapReport.GapEntry>, IComparable, IStructuralComparable {
         internal string bitText;
 

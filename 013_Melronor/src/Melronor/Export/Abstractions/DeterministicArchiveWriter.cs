@@ -356,6 +356,7 @@ public static partial class DeterministicArchiveWriter {
     }
 
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class ArchiveEntry :
         IEquatable<ArchiveEntry>,
         IStructuralEquatable,

@@ -8,6 +8,7 @@ namespace Melronor.Export.Abstractions
 {
   internal static partial class DxfInternal
   {
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
     internal abstract partial class Entity : IEquatable<Entity>, IComparable<Entity>, System.Collections.IStructuralEquatable, System.Collections.IStructuralComparable, IComparable
     {
       internal static class Tags

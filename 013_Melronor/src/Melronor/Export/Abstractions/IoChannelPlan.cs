@@ -976,6 +976,7 @@ public static partial class IoChannelPlan
     /// fields.
     /// </summary>
     [System.Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class IoChannelRow
         : System.IEquatable<IoChannelRow>, System.Collections.IStructuralEquatable,
         System.IComparable<IoChannelRow>, System.IComparable,
@@ -1120,6 +1121,7 @@ public static partial class IoChannelPlan
     /// starts from the kind name.
     /// </summary>
     [System.Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class IoModuleSizing
         : System.IEquatable<IoModuleSizing>, System.Collections.IStructuralEquatable,
         System.IComparable<IoModuleSizing>, System.IComparable,

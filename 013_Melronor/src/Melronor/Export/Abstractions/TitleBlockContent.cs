@@ -9,6 +9,7 @@ namespace Melronor.Export.Abstractions
     /// Title-block fields as plain text.
     /// </summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class PdfTitleBlock : IEquatable<PdfTitleBlock>, IStructuralEquatable, IComparable<PdfTitleBlock>, IComparable, IStructuralComparable
     {
         internal string project;
@@ -209,6 +210,7 @@ namespace Melronor.Export.Abstractions
 
     /// <summary>Simple RGB colour.</summary>
     [Serializable]
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     public sealed class PdfColor : IEquatable<PdfColor>, IStructuralEquatable, IComparable<PdfColor>, IComparable, IStructuralComparable
     {
         /// <summary>

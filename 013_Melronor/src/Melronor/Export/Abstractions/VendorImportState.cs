@@ -4,6 +4,7 @@ using Microsoft.FSharp.Core;
 
 namespace Melronor.Export.Abstractions;
 
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
 public abstract class VendorImportState : IEquatable<VendorImportState>, IStructuralEquatable, IComparable<VendorImportState>, IComparable, IStructuralComparable
 {
     /// <summary>

@@ -9,6 +9,7 @@ namespace Melronor.Export.Abstractions;
 /// Verifiable provenance assembled from the four orthogonal facts (no single forgeable
 /// “truth” value).
 /// </summary>
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class VerificationProvenance : IEquatable<VerificationProvenance>, IStructuralEquatable, IComparable<VerificationProvenance>, IComparable, IStructuralComparable
 {
     internal OfflineValidationState offlineValidation;

@@ -10,6 +10,7 @@ using Microsoft.FSharp.Core;
 /// assembly.
 /// </summary>
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class OpcUaHierarchyNames :
     IEquatable<OpcUaHierarchyNames>, IStructuralEquatable,
     IComparable<OpcUaHierarchyNames>, IComparable, IStructuralComparable
@@ -108,6 +109,7 @@ public sealed class OpcUaHierarchyNames :
 /// maps.
 /// </summary>
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class OpcUaWorkSymbols :
     IEquatable<OpcUaWorkSymbols>, IStructuralEquatable,
     IComparable<OpcUaWorkSymbols>, IComparable, IStructuralComparable

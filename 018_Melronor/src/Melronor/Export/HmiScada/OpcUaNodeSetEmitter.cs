@@ -594,6 +594,7 @@ public static partial class OpcUaNodeSetEmitter
     private static int HashStep(int hash, int value) => -1640531527 + (value + ((hash << 6) + (hash >> 2)));
 
     /// Typed node classification: object (folder) or variable with data type, access level and value.
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.SumType)]
     internal abstract class NodeKind : IEquatable<NodeKind>, IStructuralEquatable, IComparable<NodeKind>, IComparable, IStructuralComparable
     {
         internal static readonly NodeKind _unique_ObjectNode = new _ObjectNode();
@@ -740,6 +741,7 @@ public static partial class OpcUaNodeSetEmitter
     }
 
     /// One node before emission; the tree is flattened in a fixed order.
+    [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
     internal sealed class NodeSpec : IEquatable<NodeSpec>, IStructuralEquatable, IComparable<NodeSpec>, IComparable, IStructuralComparable
     {
         internal string nodeId2;

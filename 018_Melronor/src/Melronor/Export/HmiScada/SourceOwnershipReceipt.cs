@@ -13,6 +13,7 @@ namespace Melronor.Export.HmiScada;
 /// hashing.
 /// </summary>
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class ArcI3Violation : IEquatable<ArcI3Violation>, IStructuralEquatable, IComparable<ArcI3Violation>, IComparable, IStructuralComparable
 {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -299,6 +300,7 @@ public sealed class ArcI3Violation : IEquatable<ArcI3Violation>, IStructuralEqua
 /// Writable plus ReadOnly equals Tags, or that any count is non-negative.
 /// </summary>
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class ArcI3FileAudit : IEquatable<ArcI3FileAudit>, IStructuralEquatable, IComparable<ArcI3FileAudit>, IComparable, IStructuralComparable
 {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -543,6 +545,7 @@ public sealed class ArcI3FileAudit : IEquatable<ArcI3FileAudit>, IStructuralEqua
 /// not equal and may hash differently, so callers should build the lists in a stable order.
 /// </summary>
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class ArcI3Receipt : IEquatable<ArcI3Receipt>, IStructuralEquatable, IComparable<ArcI3Receipt>, IComparable, IStructuralComparable
 {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]

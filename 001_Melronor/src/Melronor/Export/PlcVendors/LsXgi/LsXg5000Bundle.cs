@@ -14,6 +14,7 @@ namespace Melronor.Export.PlcVendors.LsXgi;
 /// AddressValidation.BundleComparers.
 /// </summary>
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class LsXg5000Bundle : IEquatable<LsXg5000Bundle>, IStructuralEquatable, IComparable<LsXg5000Bundle>, IComparable, IStructuralComparable
 {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]

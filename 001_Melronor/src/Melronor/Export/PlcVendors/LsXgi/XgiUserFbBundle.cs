@@ -13,6 +13,7 @@ namespace Melronor.Export.PlcVendors.LsXgi;
 /// through helpers in AddressValidation.XgiUserFbOps.
 /// </summary>
 [Serializable]
+[global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.RecordType)]
 public sealed class XgiUserFbBundle : IEquatable<XgiUserFbBundle>, IStructuralEquatable, IComparable<XgiUserFbBundle>, IComparable, IStructuralComparable
 {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
