@@ -286,7 +286,7 @@ namespace Melronor.Ir
                 FSharpOption<FlowDecl> flow = declList[n].Item2;
                 WorkDecl w = declList[n].Item3;
                 string flowName = flow == null ? "root" : flow.Value.Name;
-                string qualifiedId = flow == null ? $"{s.Name}.{w.Name}" : $"{s.Name}.{flowName}.{w.Name}";
+                string qualifiedId = flow == null ? $"{proj.Name}.{s.Name}.{w.Name}" : $"{proj.Name}.{s.Name}.{flowName}.{w.Name}";
                 FSharpOption<int> pulse = MapModule.TryFind(w.Uid, pulseMap);
                 int durationMs = Math.Max(dlg(w), pulse == null ? 0 : pulse.Value);
                 FSharpOption<int> sensed = MapModule.TryFind(w.Uid, senseMap);

@@ -233,7 +233,7 @@ public static partial class AasRepoEngine {
             // The draft submodel id never adds the "system:" segment that the compiled path may
             // add.
             var sm0Id = $"urn:melronor:aas:sm:{smPrefix}:SequenceControlData";
-            var sm0 = new AasSubmodelDoc(sm0Id, "SequenceControlData", FSharpOption<string>.Some("SequenceControlData"), "https://vendor.example/smt/SequenceControlData/1/0", "Studio authoring draft SequenceControlData", MapModule.Empty<string, string>(), diagAllEls);
+            var sm0 = new AasSubmodelDoc(sm0Id, "SequenceControlData", FSharpOption<string>.Some("SequenceControlData"), AasxSemantics.SequenceControlDataSubmodelUri, "Studio authoring draft SequenceControlData", MapModule.Empty<string, string>(), diagAllEls);
             var submodelsDiag = FSharpList<JsonObject>.Cons(AasType2Model.submodelToIdtaJson(sm0), FSharpList<JsonObject>.Empty);
             var envSm2Refs = ListModule.Map<JsonObject, string>(JsonIdSelector.SharedInstance, submodelsDiag);
             var assetIdDiag =

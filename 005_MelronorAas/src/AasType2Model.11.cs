@@ -284,7 +284,7 @@ namespace Melronor.Aas
                 "SequenceControlData",
                 FSharpOption<string>.Some(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(
                     new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("%s SequenceControlData")).Invoke(projectName)),
-                "https://semantics.example/smt/SequenceControlData/1/0",
+                AasxSemantics.SequenceControlDataSubmodelUri,
                 PrintfModule.PrintFormatToStringThen<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, string>>>>(
                     new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, string>>>, Unit, string, string, Tuple<int, int, string>>(
                         "Works=%d, Edges=%d, Schema=melronor-ir/1.0 (B0..B6), ExecPlan=%s"))

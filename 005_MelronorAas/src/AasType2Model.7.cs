@@ -227,7 +227,7 @@ namespace Melronor.Aas
                 sysSubmodelId,
                 "SequenceControlData",
                 FSharpOption<string>.Some($"{sysName} SequenceControlData"),
-                "https://vendor.example/smt/SequenceControlData/1/0",
+                AasxSemantics.SequenceControlDataSubmodelUri,
                 summary,
                 sysPropPairs,
                 topLevelItems);

@@ -248,6 +248,7 @@ namespace Melronor.Aas
                     target.Add(clone);
                 }
             }
+            RemoveNameplateSubmodelRefs(fenv, new EnvironmentSmIdPredicate(fenv), shellsArr, smsArr, null);
             AddMissing(shellsArr, fenv.ForeignShellOrder, fenv.ForeignShellJson, false);
             AddMissing(smsArr, fenv.ForeignSubmodelOrder, fenv.ForeignSubmodelJson, true);
             AddMissing(cdsArr, fenv.ForeignConceptDescriptionOrder, fenv.ForeignConceptDescriptionJson, false);
@@ -261,7 +262,6 @@ namespace Melronor.Aas
                 LinkShellSubmodelRefs(sh, ListModule.Filter(FSharpFunc<string, bool>.FromConverter(smIds.Contains), refs));
                 index++;
             }
-            RemoveNameplateSubmodelRefs(fenv, new EnvironmentSmIdPredicate(fenv), shellsArr, smsArr, null);
             foreach (JsonObject sm in smsArr.OfType<JsonObject>())
             {
                 if (sm["submodelElements"] is not JsonArray elems) continue;

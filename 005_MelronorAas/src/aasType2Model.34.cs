@@ -78,7 +78,7 @@ namespace Melronor.Aas
                 // The products node, original elements and extra children are combined first and
                 // then passed through ensureUniqueSiblings, so any idShort clash between added and
                 // existing elements is resolved in the final list.
-                var smAugPair = new AasSubmodelDoc(smDoc.idValue, smDoc.idShortValue, smDoc.displayNameValue, "https://vendor.example/smt/SequenceControlData/1/0", smDoc.summaryValue, smDoc.elementsValue, AasType2Model.ensureUniqueSiblings(ListModule.Append(smAugRaw, extraChildren)));
+                var smAugPair = new AasSubmodelDoc(smDoc.idValue, smDoc.idShortValue, smDoc.displayNameValue, AasxSemantics.SequenceControlDataSubmodelUri, smDoc.summaryValue, smDoc.elementsValue, AasType2Model.ensureUniqueSiblings(ListModule.Append(smAugRaw, extraChildren)));
 
                 string shellNameplateSm = $"urn:melronor:aas:nameplate:{urnSegmentForRepo}:{systemUidSeg}";
                 string aidSm = $"urn:melronor:aas:aid:{urnSegmentForRepo}:{systemUidSeg}";

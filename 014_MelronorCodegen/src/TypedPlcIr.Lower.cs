@@ -106,6 +106,7 @@ namespace Melronor.Codegen
       var wStartedAcc = new Dictionary<string, string>();
       var wStartSig = new Dictionary<string, string>();
       var wCmd = new Dictionary<string, string>();
+      var wOutputIntent = new Dictionary<string, string>();
       foreach (IrWork w in ir.Works)
       {
         string sid = CodegenEngine.safeStId(w.Id);
@@ -127,6 +128,7 @@ namespace Melronor.Codegen
         wPhase[w.Id] = V("PHASE", "DINT", initPhase, "상태(0=Ready,1=Going,2=Finish)", "PHASE");
         wTokenRoot[w.Id] = V("TOKEN_ROOT", "DINT", "0", "토큰", "TOKEN_ROOT");
         wFaultHs03[w.Id] = V("FAULT_HS03", "BOOL", "FALSE", "감시시간 초과", "FAULT_HS03");
+        wOutputIntent[w.Id] = V("OUTPUT_INTENT", "BOOL", "FALSE", "출력 의도", "OUTPUT_INTENT");
         wWhileOk[w.Id] = V("WHILE_OK", "BOOL", "TRUE", "유지조건", "WHILE_OK");
         wIlkOk[w.Id] = V("ILK_OK", "BOOL", "TRUE", "인터록", "INTERLOCK_OK");
         wStartedAcc[w.Id] = V("STARTED_ACCEPTED", "BOOL", "FALSE", "착수 수락", "STARTED_ACCEPTED");
@@ -308,6 +310,7 @@ namespace Melronor.Codegen
         AddPlcRung(rungs, "B5", wElapsed[w.Id], DL(0), FSharpOption<ScalarExpression>.Some(B(wStartedAcc[w.Id])), "ASSIGN", owner, w.SourceName + " 경과 시간 초기화");
         AddPlcRung(rungs, "B5", wPhase[w.Id], DL(2), FSharpOption<ScalarExpression>.Some(B(wFinish[w.Id])), "ASSIGN", owner, w.SourceName + " 상태 완료");
         AddPlcRung(rungs, "B5", wPhase[w.Id], DL(1), FSharpOption<ScalarExpression>.Some(B(wGoing[w.Id])), "ASSIGN", owner, w.SourceName + " 상태 진행");
+        AddPlcRung(rungs, "B5", wOutputIntent[w.Id], sAndAll(L(B(wGoing[w.Id]), B(wWhileOk[w.Id]), B(globalGateSym), sNot(B(wFaultHs03[w.Id])))), null, "ASSIGN", owner, w.SourceName + " 출력 의도");
       }
 
       // B6: API responses and the cycle counter on the last work of the flow.

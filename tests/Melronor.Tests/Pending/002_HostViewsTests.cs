@@ -375,4 +375,128 @@ namespace Melronor.Tests
             }
         }
     }
+
+    // 002-views2 group: the workbench jobs (MILS run, SCADA stage, virtual kit), the relation
+    // edit of the propose engine, the SVG safety check, the Twin Binding plan and PLC downloads.
+    public class HostViewsJobsTests
+    {
+        private const string Line =
+            "ds2 v2;\n" +
+            "project App {\n" +
+            "  active AppControl;\n" +
+            "  system AppControl {\n" +
+            "    flow Main {\n" +
+            "      work W1 { duration 100ms; }\n" +
+            "      work W2 { duration 250ms; }\n" +
+            "      W1 > W2;\n" +
+            "    }\n" +
+            "  }\n" +
+            "}\n";
+
+        private static async System.Threading.Tasks.Task<(int, JsonObject)> Workbench(string method, string body)
+        {
+            var ctx = new Microsoft.AspNetCore.Http.DefaultHttpContext();
+            ctx.Request.Method = method;
+            ctx.Request.Body = new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(body));
+            ctx.Response.Body = new System.IO.MemoryStream();
+            System.Threading.SemaphoreSlim Slots() => new System.Threading.SemaphoreSlim(2, 2);
+            await HostWorkbench.handleWorkbenchRequest("", null, null, null, null, Slots(), Slots(), Slots(), Slots(), Slots(), ctx);
+            ctx.Response.Body.Position = 0;
+            string text = new System.IO.StreamReader(ctx.Response.Body).ReadToEnd();
+            return (ctx.Response.StatusCode, JsonNode.Parse(text).AsObject());
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task WorkbenchMilsMethodRunsTheActiveSystem()
+        {
+            var body = new JsonObject { ["method"] = "mils", ["source"] = Line, ["settings"] = new JsonObject { ["maxScans"] = 200 } };
+            var (status, result) = await Workbench("POST", body.ToJsonString());
+            Assert.Equal(200, status);
+            Assert.Equal("melronor-mils/1", (string)result["schema"]);
+            Assert.Equal("OK", (string)result["status"]);
+            Assert.Equal("AppControl", (string)result["systemId"]);
+            Assert.NotEmpty(result["frames"].AsArray());
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task WorkbenchRefusesAnythingButPost()
+        {
+            var (status, result) = await Workbench("GET", "");
+            Assert.Equal(405, status);
+            Assert.Equal("STUDIO_METHOD_NOT_ALLOWED", (string)result["error"]["code"]);
+        }
+
+        [Fact]
+        public void MilsAnswersUnknownSystemAndBadOptionsAsUnsupported()
+        {
+            JsonObject noSystem = HostMils.runFromSource(Line, new JsonObject { ["systemId"] = "Nope" });
+            Assert.Equal("unsupported", (string)noSystem["status"]);
+            Assert.Equal("MILS-EENTRY", (string)noSystem["code"]);
+            JsonObject badScans = HostMils.runFromSource(Line, new JsonObject { ["maxScans"] = 0 });
+            Assert.Equal("MILS-EOPTION", (string)badScans["code"]);
+        }
+
+        [Fact]
+        public void ScadaStageKeepsHeuristicKindsAndWarnsAboutUnknownDevices()
+        {
+            var kinds = Microsoft.FSharp.Collections.ListModule.OfArray(new[] { System.Tuple.Create("NoSuchDevice", "robot") });
+            JsonObject stage = HostScada.stageFromSource(Line, null, kinds);
+            Assert.Equal("OK", (string)stage["status"]);
+            Assert.Contains(stage["warnings"].AsArray(), w => (string)w["device"] == "NoSuchDevice");
+            Assert.Equal("REJECTED", (string)HostScada.stageFromSource("ds2 v2; project {", null, Microsoft.FSharp.Collections.FSharpList<System.Tuple<string, string>>.Empty)["status"]);
+        }
+
+        [Fact]
+        public void VirtualKitAttachNeedsAVirtualRunIdAndAKnownSession()
+        {
+            var ctx = new Microsoft.AspNetCore.Http.DefaultHttpContext();
+            var sessions = new System.Collections.Generic.Dictionary<string, HostWorkbench.VirtualSessionEntry>();
+            var receipts = new System.Collections.Generic.Dictionary<string, System.Tuple<Microsoft.FSharp.Core.FSharpOption<string>, JsonObject>>();
+            var notVirtual = HostWorkbench.AttachVirtualSession(System.TimeSpan.FromMinutes(5), new object(), sessions, new System.Collections.Generic.List<string>(), receipts, new System.Collections.Generic.List<string>(), ctx, "plc-1");
+            Assert.Equal(400, notVirtual.ErrorValue.Item1);
+            var unknown = HostWorkbench.AttachVirtualSession(System.TimeSpan.FromMinutes(5), new object(), sessions, new System.Collections.Generic.List<string>(), receipts, new System.Collections.Generic.List<string>(), ctx, "vk-unknown");
+            Assert.Equal("VIRTUAL_SESSION_NOT_FOUND", unknown.ErrorValue.Item2);
+        }
+
+        [Fact]
+        public void RelationStatementAddsTheLinkAndRefusesUnknownWorks()
+        {
+            var sdf = Melronor.Core.CoreEngine.parseDs2ToSdf(Line);
+            var added = HostProposeEngine.tryApplyRelationGoal(sdf, Microsoft.FSharp.Core.FSharpOption<string>.Some("W2 |> W1 추가"));
+            Assert.True(added.IsOk);
+            Assert.Contains("W2 |> W1", added.ResultValue.Value.Item2);
+            var unknown = HostProposeEngine.tryApplyRelationGoal(sdf, Microsoft.FSharp.Core.FSharpOption<string>.Some("Ghost > W1 추가"));
+            Assert.Equal("HOST-E422_INVALID_RELATION_EDIT", unknown.ErrorValue.Item1);
+        }
+
+        [Fact]
+        public void SvgCheckRejectsScriptsAndUnknownWorkGroups()
+        {
+            var devices = Microsoft.FSharp.Collections.FSharpList<string>.Empty;
+            var works = Microsoft.FSharp.Collections.ListModule.OfArray(new[] { "W1" });
+            Microsoft.FSharp.Core.FSharpResult<StudioScadaSvg.Accepted, Microsoft.FSharp.Collections.FSharpList<StudioScadaSvg.Check>> Check(string svg) =>
+                StudioScadaSvg.ValidateSvgDocument(devices, works, new System.Collections.Generic.List<StudioScadaSvg.Check>(), new System.Collections.Generic.List<StudioScadaSvg.Check>(),
+                    Microsoft.FSharp.Core.FSharpOption<System.Xml.Linq.XDocument>.Some(System.Xml.Linq.XDocument.Parse(svg)), null);
+            Assert.Contains(Check("<svg xmlns=\"http://www.w3.org/2000/svg\"><script/></svg>").ErrorValue, c => c.Code == "SCADA_SVG_ELEMENT");
+            Assert.Contains(Check("<svg xmlns=\"http://www.w3.org/2000/svg\"><g data-work-id=\"W9\"><rect/></g></svg>").ErrorValue, c => c.Code == "SCADA_SVG_UNKNOWN_WORK");
+            Assert.True(Check("<svg xmlns=\"http://www.w3.org/2000/svg\"><g data-work-id=\"W1\"><rect/></g></svg>").IsOk);
+        }
+
+        [Fact]
+        public void TwinBindingPlanChecksTheSystemOfEachInstance()
+        {
+            var ir = Melronor.Ir.IrLowering.lowerSdfToIr(Melronor.Core.CoreEngine.parseDs2ToSdf(Line), 10);
+            var noAssets = Microsoft.FSharp.Core.FuncConvert.FromFunc<string, Microsoft.FSharp.Core.FSharpOption<JsonObject>>(_ => null);
+            var ok = HostTwinBindingPreview.prepare(ir, Microsoft.FSharp.Core.FSharpOption<string>.Some("{\"instances\":[{\"instanceId\":\"ctl\",\"system\":\"AppControl\",\"logical\":true}]}"), noAssets);
+            Assert.Single(ok.ResultValue.Value.Instances);
+            var bad = HostTwinBindingPreview.prepare(ir, Microsoft.FSharp.Core.FSharpOption<string>.Some("{\"instances\":[{\"instanceId\":\"x\",\"system\":\"Nope\",\"logical\":true}]}"), noAssets);
+            Assert.Equal("TWIN_BINDING_INVALID", (string)bad.ErrorValue["code"]);
+        }
+
+        [Fact]
+        public void PlcArtifactDownloadOfAnUnknownIdIsNone()
+        {
+            Assert.Null(HostPlcReverse.resolveArtifactDownload("no-such-artifact", "aasx"));
+        }
+    }
 }

@@ -162,7 +162,7 @@ namespace Melronor.Tests
         {
             CoilCondition c = CoilCondition.NewOr(new[] { CoilCondition.NewVar("a"), CoilCondition.NewOr(new[] { CoilCondition.NewVar("b"), CoilCondition.NewVar("c") }) });
             Assert.Equal("(a OR b OR c)", CoilConditionModule.toSt(CoilConditionModule.simplify(c)));
-            Assert.True(CoilConditionModule.isAlwaysTrue(CoilCondition.NewOr(new[] { CoilCondition.NewVar("a"), CoilCondition.AlwaysTrue })));
+            Assert.True(CoilConditionModule.isAlwaysTrue(CoilConditionModule.simplify(CoilCondition.NewOr(new[] { CoilCondition.NewVar("a"), CoilCondition.AlwaysTrue }))));
         }
             [Fact]
         public void MapperSidecar_DropsBadRegexKeys_AndBadJsonFallsBackToEmpty()

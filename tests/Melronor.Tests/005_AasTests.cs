@@ -11,15 +11,17 @@ using Xunit;
 
 namespace Melronor.Tests
 {
+    // A package build differs while another test of this part runs (shared process state), so these classes run one after another.
+    [Collection("Aas")]
     public class AasTests
     {
         // Two systems: Line calls Gun.Clamp, so the package holds a shell per system.
-        private const string SmallDs2 =
+        internal const string SmallDs2 =
             "ds2 v2;\nproject SmallCell {\n    active Line;\n" +
             "    system Line {\n        flow F {\n            work W { Gun.Clamp; }\n            work R;\n            W =|> R;\n        }\n        api Start = F.W;\n    }\n" +
             "    system Gun {\n        flow F {\n            work W { duration 10ms; }\n            work R;\n            W =|> R;\n        }\n        api Clamp = F.W;\n    }\n}\n";
 
-        private static AasxBuildResult Build(string source)
+        internal static AasxBuildResult Build(string source)
         {
             // Same call shape as the host: no twin binding, no target profile, no report, no sealed SDF.
             FSharpResult<AasxBuildResult, Tuple<string, string>> r =
@@ -28,7 +30,7 @@ namespace Melronor.Tests
             return r.ResultValue;
         }
 
-        private static byte[] ReadEntry(byte[] zip, string name)
+        internal static byte[] ReadEntry(byte[] zip, string name)
         {
             using var archive = new ZipArchive(new MemoryStream(zip), ZipArchiveMode.Read);
             var entry = archive.GetEntry(name);
@@ -140,6 +142,8 @@ namespace Melronor.Tests
             Assert.Equal("xs:string", AasxSemantics.expectedValueTypeForConceptKey("NoSuchConceptKey").AsString);
         }
     }
+    // A package build differs while another test of this part runs (shared process state), so these classes run one after another.
+    [Collection("Aas")]
     public class AasRepositoryTests
     {
         private const string Ds2 =
@@ -318,7 +322,7 @@ namespace Melronor.Tests
         public void Repository_RejectsASealedPackageWhoseEntryWasChanged()
         {
             // model.ds2 is listed in the package manifest with its sha256, so changing it is tampering.
-            byte[] tampered = WithEntry(Build(SmallDs2).AasxBytes, "aasx/files/00_source/model.ds2", Encoding.UTF8.GetBytes(SmallDs2 + "\n// edited\n"));
+            byte[] tampered = WithEntry(AasTests.Build(AasTests.SmallDs2).AasxBytes, "aasx/files/00_source/model.ds2", Encoding.UTF8.GetBytes(AasTests.SmallDs2 + "\n// edited\n"));
             var r = new TriPlaneAasRepository(null).IngestAasx(tampered);
             Assert.True(r.IsError);
             Assert.Equal("AAS-E403_PACKAGE_TAMPERED", r.ErrorValue.Item1);
@@ -341,7 +345,7 @@ namespace Melronor.Tests
         [Fact]
         public void SequenceControlDataNaming_ReportsAFlowNameUsedTwice()
         {
-            var env = JsonNode.Parse(Encoding.UTF8.GetString(ReadEntry(Build(SmallDs2).AasxBytes, "aasx/data.json"))).AsObject();
+            var env = JsonNode.Parse(Encoding.UTF8.GetString(AasTests.ReadEntry(AasTests.Build(AasTests.SmallDs2).AasxBytes, "aasx/data.json"))).AsObject();
             Assert.True(AasxPackageEngine.validateSequenceControlDataNaming(env).IsOk);
             JsonArray flows = env["submodels"].AsArray().OfType<JsonObject>()
                 .SelectMany(sm => sm["submodelElements"] is JsonArray a ? a.OfType<JsonObject>() : Enumerable.Empty<JsonObject>())
@@ -355,15 +359,20 @@ namespace Melronor.Tests
         [Fact]
         public void StudioSave_CarriesForeignFilesOfTheBasePackage_AndReturnsTheBuildWhenThereAreNone()
         {
-            var fresh = AasxPackageEngine.buildStudioSavePackageWithBase(SmallDs2, null, null, null, null, 10, null);
+            var fresh = AasxPackageEngine.buildStudioSavePackageWithBase(AasTests.SmallDs2, null, null, null, null, 10, null);
             byte[] plainBase = fresh.AasxBytes;
-            var plain = AasxPackageEngine.buildStudioSavePackageWithBase(SmallDs2, null, null, null, null, 10, FSharpOption<byte[]>.Some(plainBase));
-            Assert.Equal(fresh.AasxSha256, plain.AasxSha256);
+            var plain = AasxPackageEngine.buildStudioSavePackageWithBase(AasTests.SmallDs2, null, null, null, null, 10, FSharpOption<byte[]>.Some(plainBase));
+            // The base's own nameplate is taken over (re-linked after the system's other submodels), so the
+            // bytes may differ from the fresh build, but the package holds the same files and submodels.
+            Func<byte[], string[]> entries = z => { using var a = new ZipArchive(new MemoryStream(z), ZipArchiveMode.Read); return a.Entries.Select(e => e.FullName).OrderBy(n => n, StringComparer.Ordinal).ToArray(); };
+            Func<byte[], string[]> smIds = z => JsonNode.Parse(Encoding.UTF8.GetString(AasTests.ReadEntry(z, "aasx/data.json")))["submodels"].AsArray().Select(sm => (string)sm["id"]).OrderBy(n => n, StringComparer.Ordinal).ToArray();
+            Assert.Equal(entries(fresh.AasxBytes), entries(plain.AasxBytes));
+            Assert.Equal(smIds(fresh.AasxBytes), smIds(plain.AasxBytes));
 
             byte[] note = Encoding.UTF8.GetBytes("user note");
             byte[] withForeign = WithEntry(plainBase, "aasx/files/user/notes.txt", note);
-            var merged = AasxPackageEngine.buildStudioSavePackageWithBase(SmallDs2, null, null, null, null, 10, FSharpOption<byte[]>.Some(withForeign));
-            Assert.Equal(note, ReadEntry(merged.AasxBytes, "aasx/files/user/notes.txt"));
+            var merged = AasxPackageEngine.buildStudioSavePackageWithBase(AasTests.SmallDs2, null, null, null, null, 10, FSharpOption<byte[]>.Some(withForeign));
+            Assert.Equal(note, AasTests.ReadEntry(merged.AasxBytes, "aasx/files/user/notes.txt"));
         }
 
         [Fact]
@@ -394,6 +403,113 @@ namespace Melronor.Tests
             var legacy = http.parseCollectionPage("{\"shells\":[{\"id\":\"a\"}]}", "shells");
             Assert.Null(legacy.ResultValue.Item2);
             Assert.Equal(502, http.parseCollectionPage("not json", "shells").ErrorValue.Item1);
+        }
+    }
+
+    // A package build differs while another test of this part runs (shared process state), so these classes run one after another.
+    [Collection("Aas")]
+    public class AasSubmodel1Tests
+    {
+        // Line calls Gun.Clamp, so the projection carries a call and an api reference.
+        private const string Ds2 =
+            "ds2 v2;\nproject SmallCell {\n    active Line;\n" +
+            "    system Line {\n        flow F {\n            work W { Gun.Clamp; }\n            work R;\n            W =|> R;\n        }\n        api Start = F.W;\n    }\n" +
+            "    system Gun {\n        flow F {\n            work W { duration 10ms; }\n            work R;\n            W =|> R;\n        }\n        api Clamp = F.W;\n    }\n}\n";
+
+        private static string Shape(Ds2AasSubmodel1.ModelNode model) =>
+            string.Join(";", Ds2AasSubmodel1.getNodeListField("Systems", model).Select(s =>
+                Ds2AasSubmodel1.getStringField("OriginalName", s) + ":" + string.Join(",", Ds2AasSubmodel1.getNodeListField("Flows", s).Select(f =>
+                    Ds2AasSubmodel1.getStringField("OriginalName", f) + "[" + string.Join(",", Ds2AasSubmodel1.getNodeListField("Works", f).Select(w => Ds2AasSubmodel1.getStringField("OriginalName", w))) + "]"))));
+
+        [Fact]
+        public void BuildFromDs2Source_PackageReadsBackToTheSameWorksAndFlows()
+        {
+            var bundle = Ds2AasSubmodel1.buildFromDs2Source(Ds2, FSharpOption<string>.Some("cell.ds2"), null, null);
+            Assert.True(bundle.L0CoreAstEqual && bundle.FullIrEqual);
+            Assert.Equal(1, bundle.CallCount);
+
+            // The AASX carries the same environment JSON, and the part's decoder reads it back.
+            using var zip = new ZipArchive(new MemoryStream(bundle.AasxBytes));
+            string dataJson = new StreamReader(zip.GetEntry("aasx/data.json").Open()).ReadToEnd();
+            Assert.Equal(bundle.EnvironmentJson, dataJson);
+            Assert.NotNull(zip.GetEntry("aasx/files/cell.ds2"));
+            var decoded = Ds2AasSubmodel1.decodeEnvironment(Ds2AasSubmodel1.parseJVal(dataJson));
+            Assert.Equal("Line:F[W,R];Gun:F[W,R]", Shape(decoded));
+        }
+
+        [Fact]
+        public void PackageChecks_RefuseAForeignSourceAndAMissingConceptDescription()
+        {
+            var bundle = Ds2AasSubmodel1.buildFromDs2Source(Ds2, FSharpOption<string>.Some("cell.ds2"), null, null);
+            var env = bundle.EnvironmentJVal;
+            Ds2AasSubmodel1.checkDictionary(env);
+            var wrongSource = Assert.Throws<InvalidOperationException>(() => Ds2AasSubmodel1.checkEngineeringDocuments(env, Encoding.UTF8.GetBytes(Ds2 + " ")));
+            Assert.StartsWith("MELRONOR-C005", wrongSource.Message);
+            var trimmed = Ds2AasSubmodel1.setJProp("conceptDescriptions",
+                Ds2AasSubmodel1.JVal.NewJArr(ListModule.Tail(Ds2AasSubmodel1.jArr("conceptDescriptions", env))), env);
+            Assert.Equal("MELRONOR-C005 ConceptDescriptions mismatch",
+                Assert.Throws<InvalidOperationException>(() => Ds2AasSubmodel1.checkDictionary(trimmed)).Message);
+        }
+    }
+
+    // A package build differs while another test of this part runs (shared process state), so these classes run one after another.
+    [Collection("Aas")]
+    public class AasDppAndReconstructTests
+    {
+        // Two systems, no product and no observations: the correlation gives one model-template passport.
+        private const string Ds2 =
+            "ds2 v2;\nproject SmallCell {\n    active Line;\n" +
+            "    system Line {\n        flow F {\n            work W { Gun.Clamp; }\n            work R;\n            W =|> R;\n        }\n        api Start = F.W;\n    }\n" +
+            "    system Gun {\n        flow F {\n            work W { duration 10ms; }\n            work R;\n            W =|> R;\n        }\n        api Clamp = F.W;\n    }\n}\n";
+
+        private static JsonObject DataJson(byte[] zip)
+        {
+            using var archive = new ZipArchive(new MemoryStream(zip), ZipArchiveMode.Read);
+            return JsonNode.Parse(new StreamReader(archive.GetEntry("aasx/data.json").Open()).ReadToEnd()).AsObject();
+        }
+
+        [Fact]
+        public void BuildDppPackage_GivesOneProductShellWithItsSubmodels()
+        {
+            // As the AASX bundle export calls it: document stem, scan period, options, source hash, commits.
+            var r = DppTraceabilityEngine.buildDppAasxPackageWithProvenance(Ds2, FSharpOption<string>.Some("cell"), 10, new JsonObject(), null, "", "");
+            Assert.True(r.IsOk, r.IsOk ? "" : r.ErrorValue.Item1 + ": " + r.ErrorValue.Item2);
+            var built = r.ResultValue;
+            Assert.Equal(0, built.EquipmentShellCount);
+            Assert.Equal(1, built.ProductPassportShellCount);
+            Assert.Equal(5, built.SubmodelCount);
+
+            var env = DataJson(built.AasxBytes);
+            var shell = env["assetAdministrationShells"].AsArray().Single().AsObject();
+            Assert.StartsWith("urn:melronor:aas:shell:dpp:SmallCell:", shell["id"].GetValue<string>());
+            Assert.Equal(5, env["submodels"].AsArray().Count);
+            Assert.StartsWith("sha256:", built.AasxSha256);
+        }
+
+        [Fact]
+        public void BuildDppPackage_RefusesAProductTokenThatMatchesNoPassport()
+        {
+            var opts = new JsonObject { ["productTokenId"] = "NoSuchToken" };
+            var ex = Assert.Throws<ArgumentException>(() =>
+                DppTraceabilityEngine.buildDppAasxPackageWithProvenance(Ds2, null, 10, opts, null, "", ""));
+            Assert.Equal("productTokenId", ex.ParamName);
+        }
+
+        [Fact]
+        public void ReconstructDs2_FromThePackageEnvironment_GivesTheSameSystems()
+        {
+            var bundle = Ds2AasSubmodel1.buildFromDs2Source(Ds2, FSharpOption<string>.Some("cell.ds2"), null, null);
+            var env = DataJson(bundle.AasxBytes);
+
+            var r = AasxPackageEngine.reconstructDs2FromSequenceControlDataJson(env);
+            Assert.True(r.IsOk, r.IsOk ? "" : r.ErrorValue.Item1 + ": " + r.ErrorValue.Item2);
+            var doc = Melronor.Core.CoreEngine.parseAndAnalyzeDs2(r.ResultValue).Item1;
+            Assert.Equal("SmallCell", doc.Project.Name);
+            Assert.Equal(new[] { "Line", "Gun" }, doc.Project.Systems.Select(s => s.Name).ToArray());
+
+            var renamed = AasxPackageEngine.reconstructDs2FromSequenceControlDataJsonWithProjectName(FSharpOption<string>.Some("Renamed"), env);
+            Assert.Equal("Renamed", Melronor.Core.CoreEngine.parseAndAnalyzeDs2(renamed.ResultValue).Item1.Project.Name);
+            Assert.True(AasxPackageEngine.reconstructDs2FromSequenceControlDataJson(new JsonObject()).IsError);
         }
     }
 }

@@ -94,4 +94,21 @@ namespace Melronor.Tests
             Assert.Equal(d.ChargeConservationPass && d.DiagonalIdentityMatrixPass && d.DynamicWeightDominancePass, d.BGate4Pass);
         }
     }
+
+    /// <summary>
+    /// Part 012, the real-control plan inspection (002 HostWorkbench RealControlPlanInspector,
+    /// HostHils LAN plan): DsRealControlRuntime.inspectRealControlPlan. (012-A helper)
+    /// </summary>
+    public class RealControlPlanTests
+    {
+        const string Source = "ds2 v2;\nproject App {\n  active AppControl;\n  system AppControl {\n    flow Main {\n      work W1 { duration 20ms; }\n      work W2 { duration 20ms; }\n      W1 > W2;\n    }\n  }\n}\n";
+
+        [Fact]
+        public void PeriodOutOfRangeIsAnError()
+        {
+            var r = DsRealControlRuntime.inspectRealControlPlan(Source, 0, DsRealControlRuntime.RealControlMode.RealControl, MapModule.Empty<string, string>());
+            Assert.True(r.IsError);
+            Assert.Equal("HILS_INVALID_PERIOD", r.ErrorValue.Item1);
+        }
+    }
 }

@@ -162,8 +162,12 @@ namespace Melronor.Tests
 
         static SilsProgram SilsProgramOf(string src)
         {
-            var probe = SilsIrCompiler.compileWithOptions(src, FSharpList<PlantProgram>.Empty, "A", new SilsExecutionOptions(null, FSharpList<SilsSensorSequence>.Empty));
-            return probe;
+            // The program's callers (HostSils, XilsEquivalenceRuntime) hand on at least one compiled Plant program.
+            var profile = JsonNode.Parse("{\"modelId\":\"idle\",\"ports\":[],\"axes\":[],\"couplings\":[],\"sensors\":[]}").AsObject();
+            var instance = JsonNode.Parse("{\"instanceId\":\"idle1\",\"modelSha256\":\"" + PlantIrCompiler.modelSha256(profile) + "\",\"periodNs\":10000000,\"maxEventsPerStep\":16,\"channels\":{},\"initialState\":{},\"parameterOverrides\":{}}").AsObject();
+            var plants = FSharpList<PlantProgram>.Cons(PlantIrCompiler.compile(profile, instance), FSharpList<PlantProgram>.Empty);
+            // Works without Calls carry no watchdog budget (0); like HostSelfTest/HostWorkbench, give the run one.
+            return SilsIrCompiler.compileWithOptions(src, plants, "A", new SilsExecutionOptions(Microsoft.FSharp.Core.FSharpOption<int>.Some(10000), FSharpList<SilsSensorSequence>.Empty));
         }
 
         [Fact]
@@ -402,6 +406,152 @@ namespace Melronor.Tests
             VerificationReport report = RuntimeEngine.verifyIrAndStEquivalenceWithCancellation(Ir(), 8, MapModule.Empty<string, int>(), MapModule.Empty<int, FSharpSet<string>>(), true, cts.Token,
                 Microsoft.FSharp.Core.FuncConvert.FromAction<Tuple<int, int>>(_ => { }));
             Assert.Equal("CANCELLED", report.EvidenceStatus);
+        }
+    }
+}
+
+namespace Melronor.Tests
+{
+    using System.Linq;
+    using Melronor.Core;
+    using Microsoft.FSharp.Core;
+
+    /// <summary>
+    /// Part 012, the HMI operator job (002 HostHmi applyOperatorStep): OperatorSession.Step runs one
+    /// operator scan (admission, start, settle) and Command applies the panel commands. (012-A helper)
+    /// </summary>
+    public class OperatorSessionTests
+    {
+        const string Src =
+            "ds2 v2;\nproject OpSmall {\n  active Ctrl;\n  system Ctrl {\n    flow Main {\n      work A { duration 10ms; }\n      work B { duration 10ms; }\n      A => B;\n    }\n    api Run { command Main.A; observe Main.B; }\n  }\n}\n";
+
+        static OperatorSession Session(string mode)
+        {
+            AuthoringResult analysis = AuthoringEngine.analyze(Src);
+            SdfDocument doc = CoreEngine.parseDs2ToSdf(Src);
+            ControlProjectIr ir = IrLowering.lowerSdfToIr(doc, 10);
+            HmiBindingPlan plan = HmiBinding.lower(analysis, doc, ir);
+            FSharpMap<string, IrWork> byAuthoring = MapModule.Empty<string, IrWork>();
+            foreach (AuthoringWork aw in analysis.works)
+                byAuthoring = byAuthoring.Add(aw.id, ir.Works.First(w => w.SourceName == aw.name && w.FlowName == aw.flowName));
+            FSharpMap<string, int> durations = MapModule.OfSeq(ir.Works.Select(w => Tuple.Create(w.Id, ClosedInitialGuard.effectiveClosedDurationMs(w))));
+            FSharpSet<string> scope = new FSharpSet<string>(ir.Works.Select(w => w.Id));
+            var mils = new MilsEngine.MilsSession(ir, durations, FSharpList<MilsCall>.Empty, MapModule.Empty<string, string>(), ir.EntryWorkIds, scope, null, MilsFrameRetention.RetainAll);
+            return new OperatorSession(plan, mils, byAuthoring, MapModule.Empty<string, string>(), 10, mode);
+        }
+
+        [Fact]
+        public void RequestedRoundRunsToDoneThroughTheScans()
+        {
+            OperatorSession s = Session("auto");
+            var (request, existing) = s.Invoke("Run", "r1", "", "panel");
+            Assert.False(existing);
+            Assert.Equal("REQUESTED", request.Status);
+            s.Step();
+            Assert.Equal("RUNNING", request.Status);
+            for (int i = 0; i < 10 && request.Status != "DONE"; i++) s.Step();
+            Assert.Equal("DONE", request.Status);
+            Assert.Contains(s.Ledger, e => e.RequestId == "r1" && e.State == "ACCEPTED");
+            Assert.Equal(1, s.Lamps().Apis.Single().DoneCount);
+        }
+
+        [Fact]
+        public void EmergencyStopLatchesUntilTheSwitchIsOffAndReleased()
+        {
+            OperatorSession s = Session("auto");
+            Assert.Equal("ACCEPTED", s.Command("e1", "SAFETY_INVALIDATE", "", true).Status);
+            Assert.True(s.EstopLatched);
+            OperatorReceipt blocked = s.Command("e2", "RELEASE", "", false);
+            Assert.Equal("REJECTED", blocked.Status);
+            Assert.Equal("ESTOP", blocked.Code);
+            s.Command("e3", "SAFETY_INVALIDATE", "", false);
+            Assert.True(s.EstopLatched);
+            Assert.Equal("ACCEPTED", s.Command("e4", "RELEASE", "", false).Status);
+            Assert.False(s.EstopLatched);
+        }
+
+        [Fact]
+        public void RequestUnderEmergencyStopIsRefusedAtAdmission()
+        {
+            OperatorSession s = Session("auto");
+            s.Command("e1", "SAFETY_INVALIDATE", "", true);
+            var (request, _) = s.Invoke("Run", "r1", "", "panel");
+            s.Step();
+            Assert.Equal("REJECTED", request.Status);
+            Assert.Equal(0, s.Lamps().Apis.Single().DoneCount);
+        }
+
+        [Fact]
+        public void BadModeAndUnknownLatchTargetAreRejected()
+        {
+            OperatorSession s = Session("auto");
+            Assert.Equal("INVALID", s.Command("m1", "SET_MODE", "turbo", false).Code);
+            Assert.Equal("auto", s.Mode);
+            OperatorReceipt latch = s.Command("l1", "LATCH_RESUME", "", false, "NoSuchWork", null);
+            Assert.Equal("REJECTED", latch.Status);
+            Assert.Equal("UNDECLARED", latch.Code);
+        }
+    }
+
+    /// <summary>
+    /// Part 012, the SILS call lifecycle (SilsRuntime machine with a CallLifecycle policy): the
+    /// planner turns a scan boundary into a plan, and SilsLifecycleControl runs the scan on it. (012-A helper)
+    /// </summary>
+    public class SilsLifecycleTests
+    {
+        const string SilsTwoWorks =
+            "ds2 v2;\nproject SilsSmall {\n  active Ctrl;\n  system Ctrl {\n    flow Main {\n      work A;\n      work B;\n      A => B;\n    }\n  }\n}\n";
+
+        static SilsCallLifecycle.State Empty(int maxPending) =>
+            new SilsCallLifecycle.State("run-1", maxPending, MapModule.Empty<string, SilsCallLifecycle.Entry>(), MapModule.Empty<string, string>(),
+                MapModule.Empty<string, Tuple<SilsCallLifecycle.Command, SilsCallLifecycle.CommandReceipt>>(), 0L, 0L, null);
+
+        static SilsCallLifecycle.Request Req(string callId, string device) =>
+            new SilsCallLifecycle.Request(callId, "Caller", 1, "T." + callId, device, 0L, true, SetModule.Empty<string>());
+
+        static SilsCallLifecycle.Boundary At(long scan, FSharpList<SilsCallLifecycle.Request> requests, FSharpSet<string> eligible, bool deviceReady) =>
+            new SilsCallLifecycle.Boundary("run-1", scan,
+                MapModule.Empty<string, SilsCallLifecycle.DeviceObservation>().Add("dev", new SilsCallLifecycle.DeviceObservation("dev", 0L, null, deviceReady, true, true, true, true)),
+                requests, eligible, FSharpList<SilsCallLifecycle.Command>.Empty, FSharpList<SilsCallLifecycle.ResultReceipt>.Empty);
+
+        [Fact]
+        public void PlannerAdmitsOnePendingPerDeviceAndIssuesTheEligibleOne()
+        {
+            var first = Req("c1", "dev");
+            var second = Req("c2", "dev");
+            string id1 = SilsCallLifecycle.callExecId("run-1", first);
+            SilsCallLifecycle.Plan plan = SilsCallLifecycle.plan(Empty(1), At(0L, ListModule.OfArray(new[] { first, second }), SetModule.Singleton(id1), true));
+            Assert.True(plan.CurrentState.entries.ContainsKey(id1));
+            Assert.Single(plan.CurrentState.admissionRejections);
+            Assert.Equal(id1, plan.Entries2.Single().callExecId4);
+        }
+
+        [Fact]
+        public void PlannerHoldsAPendingCallWhileTheDeviceIsNotReady()
+        {
+            var first = Req("c1", "dev");
+            string id1 = SilsCallLifecycle.callExecId("run-1", first);
+            SilsCallLifecycle.Plan plan = SilsCallLifecycle.plan(Empty(1), At(0L, ListModule.OfArray(new[] { first }), SetModule.Singleton(id1), false));
+            Assert.Empty(plan.Entries2);
+            Assert.Contains(id1, plan.RunIds);
+        }
+
+        [Fact]
+        public void CancelOfAnUnknownCallIsRejectedAndAPendingOneClosesAtOnce()
+        {
+            var first = Req("c1", "dev");
+            string id1 = SilsCallLifecycle.callExecId("run-1", first);
+            SilsCallLifecycle.Plan admitted = SilsCallLifecycle.plan(Empty(1), At(0L, ListModule.OfArray(new[] { first }), SetModule.Empty<string>(), true));
+            var cancels = ListModule.OfArray(new[]
+            {
+                new SilsCallLifecycle.Command("x1", "run-1", "call/none", 0L, null, null, SilsCallLifecycle.CommandKind.CancelCall),
+                new SilsCallLifecycle.Command("x2", "run-1", id1, 0L, null, null, SilsCallLifecycle.CommandKind.CancelCall)
+            });
+            var boundary = new SilsCallLifecycle.Boundary("run-1", 1L, MapModule.Empty<string, SilsCallLifecycle.DeviceObservation>(), FSharpList<SilsCallLifecycle.Request>.Empty, SetModule.Empty<string>(), cancels, FSharpList<SilsCallLifecycle.ResultReceipt>.Empty);
+            SilsCallLifecycle.Plan plan = SilsCallLifecycle.plan(admitted.CurrentState, boundary);
+            Assert.Equal("REJECTED", plan.ReceiptList.Single(r => r.receiptId == "x1").receiptStatus);
+            Assert.Equal("ACCEPTED", plan.ReceiptList.Single(r => r.receiptId == "x2").receiptStatus);
+            Assert.Equal(SilsCallLifecycle.Phase.Cancelled, plan.CurrentState.entries[id1].phase);
         }
     }
 }

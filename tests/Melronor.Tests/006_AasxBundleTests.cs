@@ -56,8 +56,8 @@ namespace Melronor.Tests
         public void Siemens_files_only_for_a_siemens_profile()
         {
             var snap = Snapshot();
-            var siemens = AasxEngineeringArtifacts.entries(new AasxEngineeringArtifactRequest(snap.NormalizedSource, snap.Sdf, snap.Ir, "TIA_Portal", 10, null));
-            var plain = AasxEngineeringArtifacts.entries(new AasxEngineeringArtifactRequest(snap.NormalizedSource, snap.Sdf, snap.Ir, "ls-xgi", 10, null));
+            var siemens = AasxEngineeringArtifacts.entries(new AasxPackageEngine.AasxEngineeringArtifactRequest(snap.NormalizedSource, snap.Sdf, snap.Ir, "TIA_Portal", 10, null));
+            var plain = AasxEngineeringArtifacts.entries(new AasxPackageEngine.AasxEngineeringArtifactRequest(snap.NormalizedSource, snap.Sdf, snap.Ir, "ls-xgi", 10, null));
             Assert.Contains(siemens.Entries, e => e.Item1.Contains("target_siemens_tia/"));
             Assert.DoesNotContain(plain.Entries, e => e.Item1.Contains("target_siemens_tia/"));
             // Every text entry is LF-only.
