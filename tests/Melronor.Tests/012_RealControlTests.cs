@@ -72,6 +72,18 @@ namespace Melronor.Tests
         }
 
         [Fact]
+        public void LanSessionRejectsAnUnparsableEndpointBeforeConnecting()
+        {
+            // An unsupported scheme fails on the config: nothing is compiled or dialled.
+            var cfg = new DsRealControlRuntime.RealSessionStartConfig(
+                null, "t", DsRealControlRuntime.RealControlMode.RealControl, DsRealControlRuntime.RealClockMode.ClockManualStep, TwoWorks, "serial://plc", null, 10, null, 1000,
+                MapModule.Empty<string, string>(), true, false, false, false, false, false, false, null, null);
+            var r = DsRealControlRuntime.RealControlSession.StartLan(cfg);
+            Assert.True(r.IsError);
+            Assert.Equal("HILS_INVALID_PRIMARY_ENDPOINT", r.ErrorValue.Item1);
+        }
+
+        [Fact]
         public void HeadlessBypassNeedsManualStepClock()
         {
             var r = DsRealControlRuntime.RealControlSession.StartVirtual(Cfg(DsRealControlRuntime.RealClockMode.ClockPeriodicBackground, false, true));
