@@ -92,8 +92,11 @@ public static partial class HostEvdazaContracts {
         }
     }
 
-    public static JsonObject load(string repoRoot) =>
-        JsonNode.Parse(File.ReadAllText(Path.Combine(repoRoot, "contracts", "evdaza-recovery.design.schema.json")))!.AsObject();
+    // A root without the contract falls back to the one found near the working folder or the binaries.
+    public static JsonObject load(string repoRoot) {
+        var path = Path.Combine(repoRoot, "contracts", "evdaza-recovery.design.schema.json");
+        return File.Exists(path) || defaultDocOpt.Value is null ? JsonNode.Parse(File.ReadAllText(path))!.AsObject() : defaultDocOpt.Value.Value;
+    }
 
     internal static JsonObject NormalizePropertySchema(JsonObject defs, JsonNode? propNode) {
         // Works on a clone so the shared defs document is never mutated; a missing or non-object

@@ -38,7 +38,30 @@ namespace Melronor.Host
             PropertyNamingPolicy = JsonNamingPolicy.CamelCase,
             ReferenceHandler = ReferenceHandler.IgnoreCycles,
             NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals,
+            Converters = { new UnionCaseConverter() },
         };
+
+        /// <summary>Writes an F# union value (System.Text.Json has none): a field-less case as its name, else { case, fields }.</summary>
+        private sealed class UnionCaseConverter : JsonConverterFactory
+        {
+            public override bool CanConvert(Type t) => Microsoft.FSharp.Reflection.FSharpType.IsUnion(t, null)
+                && !(t.IsGenericType && (t.GetGenericTypeDefinition() == typeof(FSharpOption<>) || t.GetGenericTypeDefinition() == typeof(FSharpList<>) || t.GetGenericTypeDefinition() == typeof(FSharpValueOption<>)));
+            public override JsonConverter CreateConverter(Type t, JsonSerializerOptions o) => (JsonConverter)Activator.CreateInstance(typeof(Conv<>).MakeGenericType(t));
+            private sealed class Conv<T> : JsonConverter<T>
+            {
+                public override T Read(ref Utf8JsonReader r, Type t, JsonSerializerOptions o) => throw new NotSupportedException();
+                public override void Write(Utf8JsonWriter w, T value, JsonSerializerOptions o)
+                {
+                    var fields = Microsoft.FSharp.Reflection.FSharpValue.GetUnionFields(value, typeof(T), null);
+                    if (fields.Item2.Length == 0) { w.WriteStringValue(fields.Item1.Name); return; }
+                    w.WriteStartObject();
+                    w.WriteString("case", fields.Item1.Name);
+                    w.WritePropertyName("fields");
+                    JsonSerializer.Serialize(w, fields.Item2, o);
+                    w.WriteEndObject();
+                }
+            }
+        }
 
         /// <summary>The compiled model's lists as JSON (camelCase names): works, edges, mutexes, zoneMutexes, ioBindingPlan.</summary>
         internal static JsonObject irToJsonNode(ControlProjectIr ir) => new JsonObject

@@ -315,7 +315,7 @@ public static partial class RuntimeEngine
         FSharpList<IrEdgeGroup> edges = ListModule.SortWith(FuncConvert.FromFunc<IrEdgeGroup, IrEdgeGroup, int>((a, b) => a.PriorityRank != b.PriorityRank ? a.PriorityRank.CompareTo(b.PriorityRank) : a.EdgeIndex.CompareTo(b.EdgeIndex)), ir.Edges);
         foreach (IrEdgeGroup ed in edges)
         {
-            if (ed.IsExplicitReset || ed.IsReset || ed.Sources.IsEmpty) continue;
+            if (ed.IsExplicitReset || ed.Sources.IsEmpty) continue;
             bool sourcesDone = true;
             foreach (EndpointItem src in ed.Sources) if (!SnapPhase(src.Ref, Core.Phase.Finish)) sourcesDone = false;
             if (!sourcesDone) continue;
