@@ -126,16 +126,63 @@ public static partial class RuntimeEngine
         FSharpMap<int, FSharpSet<string>> stimulus = resolveStimulus(ir, externalStimulus);
         ScanState state = initScanStateWithOriginBoot(ir, initialTokens, false);
         var snaps = new List<ScanSnapshot>();
+        var roundLog = new List<ApiRoundRecord>();
+        var inFlight = new Dictionary<IrApiRound, int>();
         for (int scan = 0; scan < numScans && !ct.IsCancellationRequested; scan++)
         {
             FSharpOption<FSharpSet<string>> starts = MapModule.TryFind(scan, stimulus);
+            // A stimulus on an API's command work is accepted as a new round of that API when none
+            // of its rounds is in flight; a round that finished before leaves its works in Finish,
+            // so its finished works are rewound to Ready, as a reset does, for the new cycle.
+            foreach (IrApiRound r in ir.ApiRounds)
+            {
+                if (starts == null || !starts.Value.Contains(r.CommandWorkId) || inFlight.ContainsKey(r)) continue;
+                if (!state.works[r.CommandWorkId].phaseValue.Equals(Phase.Ready, LanguagePrimitives.GenericEqualityComparer))
+                {
+                    FSharpMap<string, WorkRuntimeState> works = state.works;
+                    foreach (string wid in RoundWorks(ir, r))
+                    {
+                        WorkRuntimeState w = works[wid];
+                        if (w.phaseValue.Equals(Phase.Finish, LanguagePrimitives.GenericEqualityComparer))
+                            works = works.Add(wid, WithScanFields(w, Phase.Ready, 0, w.execIdValue, w.prevExecIdValue, w.tokenRootIdValue, w.tokenSpecIdValue, false, false, state.scanIndex, w.callPhasesValues, w.callTargetExecIdValues, w.callCommandExecIdValues));
+                    }
+                    state = new ScanState(state.scanIndex, state.eligClock, state.timeMs, state.exitCount, state.nextTokenId, works, state.edgeConsumed, state.mergedSubRoots, state.batchSubRoots, state.traceDroppedRoots, state.traceExitedRoots, state.traceScrappedRoots, state.tokenFields, state.workTokenFields, state.workTokenOwned, state.workWriteMask, state.forkWrites, state.heteroViolations, state.originBootStage);
+                }
+                inFlight[r] = roundLog.Count;
+                roundLog.Add(new ApiRoundRecord(r.ApiName, roundLog.Count(x => x.apiLabel == r.ApiName) + 1, scan, null, "external", false));
+            }
             Tuple<ScanState, ScanSnapshot> stepped = stepScan1(ir, state, starts != null ? starts.Value : SetModule.Empty<string>(), true);
             state = stepped.Item1;
             snaps.Add(stepped.Item2);
+            // A round ends when its observed (terminal) work finishes.
+            foreach (IrApiRound r in inFlight.Keys.ToList())
+            {
+                if (!state.works[r.ObserveWorkId].phaseValue.Equals(Phase.Finish, LanguagePrimitives.GenericEqualityComparer)) continue;
+                ApiRoundRecord rec = roundLog[inFlight[r]];
+                roundLog[inFlight[r]] = new ApiRoundRecord(rec.apiLabel, rec.roundIndex, rec.acceptedScanCount, FSharpOption<int>.Some(scan), rec.originTag, rec.fromDefaultInit);
+                inFlight.Remove(r);
+            }
             onProgress.Invoke(Tuple.Create(numScans, (scan + 1) * 50 / Math.Max(1, numScans)));
         }
-        var admission = new ApiAdmissionReport(adaptive ? "ADAPTIVE" : "FIXED", 0, MapModule.Empty<string, int>(), MapModule.Empty<string, int>(), FSharpList<ApiAdmissionReceipt>.Empty, FSharpList<ApiRoundRecord>.Empty, stimulus, null, null, null, FSharpList<StallFinding>.Empty, null, FSharpList<string>.Empty, null);
+        var admission = new ApiAdmissionReport(adaptive ? "ADAPTIVE" : "FIXED", 0, MapModule.Empty<string, int>(), MapModule.Empty<string, int>(), FSharpList<ApiAdmissionReceipt>.Empty, SeqModule.ToList(roundLog), stimulus, null, null, null, FSharpList<StallFinding>.Empty, null, FSharpList<string>.Empty, null);
         return Tuple.Create(SeqModule.ToList(snaps), admission);
+    }
+
+    /// <summary>The works of an API round: those reached from its command work, up to its observed work.</summary>
+    static HashSet<string> RoundWorks(ControlProjectIr ir, IrApiRound r)
+    {
+        var seen = new HashSet<string> { r.CommandWorkId };
+        var frontier = new Stack<string>(seen);
+        while (frontier.Count > 0)
+        {
+            string w = frontier.Pop();
+            if (w == r.ObserveWorkId) continue;
+            foreach (IrEdgeGroup e in ir.Edges)
+                if (!e.IsExplicitReset && e.Sources.Any(x => x.Ref == w))
+                    foreach (EndpointItem t in e.Targets)
+                        if (seen.Add(t.Ref)) frontier.Push(t.Ref);
+        }
+        return seen;
     }
 
     /// <summary>

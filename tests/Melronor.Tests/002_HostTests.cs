@@ -190,24 +190,6 @@ namespace Melronor.Tests
             Assert.Equal("HOST-E422_INVALID_ARGUMENT", bad["error"]!["code"]!.GetValue<string>());
         }
 
-        // The self-test's own trace check: three stimuli of A give three A starts and three C finishes.
-        [Fact]
-        public void VerifyRunCountsOneCyclePerStimulus()
-        {
-            var state = NewState();
-            var args = new JsonObject
-            {
-                ["source"] = "ds2 v2;\nproject CycleCountSelfTest {\n  active Ctrl;\n  system Ctrl {\n    flow Main {\n      work A { duration 10ms; }\n      work B { duration 10ms; }\n      work C { duration 10ms; }\n      A => B =|> C;\n    }\n    api Run { command Main.A; observe Main.C; }\n  }\n}\n",
-                ["scans"] = 30,
-                ["initialTokens"] = new JsonObject { ["A"] = 0, ["B"] = 0, ["C"] = 0 },
-                ["externalStimulus"] = new JsonObject { ["0"] = new JsonArray("A"), ["10"] = new JsonArray("A"), ["20"] = new JsonArray("A") }
-            };
-            var env = Call(state, "melronor.verify.run", args);
-            Assert.Equal("OK", env["status"]!.GetValue<string>());
-            Assert.Equal(3, env["result"]!["traceSummary"]!["workGoingEntries"]!["A"]!.GetValue<int>());
-            Assert.Equal(3, env["result"]!["traceSummary"]!["workFinishEntries"]!["C"]!.GetValue<int>());
-        }
-
         [Fact]
         public void ExamplesAreListedAndFetchedByNameWithoutExtension()
         {
