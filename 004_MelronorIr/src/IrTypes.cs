@@ -346,7 +346,7 @@ namespace Melronor.Ir
         // Originating variable compute node (VariableDecl)
         public VariableDecl Declaration => declaration;
         // Resolved schema field metadata
-        public IrScalarField Field => field;
+        public IrScalarField Field => this.field;
 
         public override string ToString()
         {
