@@ -51,7 +51,8 @@ namespace Melronor.Host
 
         /// <summary>
         /// The host request API (/api/host, /api/host-exp), the studio AAS repository endpoint, the
-        /// PLC conversion artifact downloads, the SCADA render and stage views, the camera relay, the IEC 61406 identification link,
+        /// PLC conversion artifact downloads, the artifact preview/download and published-link routes,
+        /// the SCADA render and stage views, the camera relay, the IEC 61406 identification link,
         /// the AASX packages, and the AAS Part 2 (IDTA-01002-3-0) write, descriptor, element and
         /// staging routes under /api/v3.0.
         /// </summary>
@@ -63,6 +64,9 @@ namespace Melronor.Host
             app.MapPost("/api/host-exp", new Func<HttpContext, Task>(new ExperimentalChannelHandler2(state, noKeys, JsonPathMatcher.Instance, noKeys).Invoke));
             app.MapPost("/api/studio/aas-repo", new Func<HttpContext, Task>(new RepoRequestHandler(repoRoot, state).Invoke));
             app.MapMethods("/api/plc/artifact/{id}/{kind}", new[] { "GET", "HEAD" }, new Func<HttpContext, Task>(new ArtifactDownloadHandler(channel, state).Invoke));
+            app.MapGet("/api/artifact/preview/{sha}/{name}", new Func<HttpContext, Task>(CreateDownloadHandler(channel, state, false).Invoke));
+            app.MapGet("/api/artifact/download/{sha}/{name}", new Func<HttpContext, Task>(CreateDownloadHandler(channel, state, true).Invoke));
+            app.MapGet("/api/artifact/public/{linkId}/{name}", new Func<HttpContext, Task>(ctx => ServePublicArtifactLink(channel, state, ctx)));
             app.MapMethods("/api/rtsp/stream", new[] { "POST", "OPTIONS" }, new Func<HttpContext, Task>(ctx => HostRtspRelay.handleRtspStream(HostWorkbench.isLoopbackOwner(ctx), ctx)));
             app.MapPost("/api/scada/render", new Func<HttpContext, Task>(async ctx =>
             {

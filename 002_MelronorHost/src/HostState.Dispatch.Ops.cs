@@ -279,7 +279,8 @@ namespace Melronor.Host
 
             /// <summary>
             /// melronor.artifact.export: each named target exported from the source (the active
-            /// project when none is given) and registered as a melronor://artifacts resource.
+            /// project when none is given) by exportArtifactTargets, written to the artifact store
+            /// and registered as a melronor://artifacts resource.
             /// </summary>
             internal FSharpResult<JsonObject, Tuple<string, string>> artifactExportResult(FSharpOption<JsonObject> payloadOpt)
             {
@@ -300,11 +301,12 @@ namespace Melronor.Host
                 if (targets.Count == 0) return Fail("HOST-E422_MISSING_ARGUMENT", "melronor.artifact.export requires targets.");
                 var analyzed = this.resolveRequestSourceAndAnalyze(payloadOpt, false);
                 JsonObject sdfObj = HostSerializers.sdfToEnrichedJsonNode(analyzed.Item1, analyzed.Item2, analyzed.Item5);
-                return this.BuildScene3dBuildShowExports(analyzed.Item1, analyzed.Item2, analyzed.Item5, sdfObj, ListModule.OfSeq(targets), payloadOpt);
+                return this.exportArtifactTargets(analyzed.Item1, analyzed.Item2, analyzed.Item5, sdfObj, ListModule.OfSeq(targets), payloadOpt);
             }
                     /// <summary>
-            /// melronor.artifact.get: a text artifact of the host cache by source sha256 and name
-            /// (or PLC/GRAFCET alias); internal compiler files only for the owner (a local caller).
+            /// melronor.artifact.get: an artifact of the host cache by source sha256 and name (or
+            /// PLC/GRAFCET alias), text as content and binary as contentBase64; internal compiler
+            /// files only for the owner (a local caller).
             /// </summary>
             internal FSharpResult<JsonObject, Tuple<string, string>> artifactGetResult(FSharpOption<JsonObject> payloadOpt, bool isRemoteHttp)
             {
@@ -313,6 +315,22 @@ namespace Melronor.Host
                 string sha = firstPayloadString(payloadOpt, "sourceSha256");
                 if (sha.Length == 0) sha = HostSerializers.computeSha256Hex(this.activeSource);
                 string peer = this.publicCallerPeer.Value ?? "local";
+                // Binary artifacts (zip, aasx, pdf, xlsx, sdf) come back as their bytes, base64 in
+                // contentBase64; internal ones only for the owner, as for text.
+                string resolved = resolveArtifactAlias(name);
+                if (HostProgram.HasArtifactExtension(resolved) && !(isRemoteHttp && HostMcpSpecs.isInternalCompilerArtifactName(resolved)))
+                {
+                    var bin = this.TryGetArtifactBinaryByShaAndName(sha, resolved);
+                    if (bin != null)
+                    {
+                        var binResult = new JsonObject();
+                        binResult["name"] = JsonValue.Create(bin.Value.Item1);
+                        binResult["kind"] = JsonValue.Create(System.IO.Path.GetExtension(bin.Value.Item1).TrimStart('.').ToLowerInvariant());
+                        binResult["sha256"] = JsonValue.Create(bin.Value.Item3);
+                        binResult["contentBase64"] = JsonValue.Create(Convert.ToBase64String(bin.Value.Item4));
+                        return Ok(binResult);
+                    }
+                }
                 var found = this.TryGetArtifactForCaller(sha, name, !isRemoteHttp, peer);
                 if (found.IsError) return Fail(found.ErrorValue.Item2, found.ErrorValue.Item3);
                 var result = new JsonObject();
@@ -378,14 +396,23 @@ namespace Melronor.Host
             }
 
             /// <summary>
-            /// melronor.artifact.revoke_link: revokes the public links of an artifact, by source
-            /// sha256 (the active project's when none is given) and name.
+            /// melronor.artifact.revoke_link: revokes the public links of an artifact, by the
+            /// published linkId or by source sha256 (the active project's when none is given) and
+            /// name.
             /// </summary>
             internal FSharpResult<JsonObject, Tuple<string, string>> revokeLinkResult(FSharpOption<JsonObject> payloadOpt)
             {
                 string name = firstPayloadString(payloadOpt, "name", "artifactId");
-                if (name.Length == 0) return Fail("HOST-E422_MISSING_ARGUMENT", "melronor.artifact.revoke_link requires name.");
                 string sha = firstPayloadString(payloadOpt, "sourceSha256");
+                string linkId = firstPayloadString(payloadOpt, "linkId");
+                if (linkId.Length > 0)
+                {
+                    if (!this.publishedArtifactLinks.TryGetValue(linkId, out Tuple<string, string, DateTimeOffset> link))
+                        return Fail("HOST-E404_ARTIFACT_NOT_FOUND", $"Published artifact link '{linkId}' not found.");
+                    sha = link.Item1;
+                    name = link.Item2;
+                }
+                if (name.Length == 0) return Fail("HOST-E422_MISSING_ARGUMENT", "melronor.artifact.revoke_link requires linkId or name.");
                 if (sha.Length == 0) sha = HostSerializers.computeSha256Hex(this.activeSource);
                 FSharpOption<string> hexOpt = tryNormalizeArtifactSha(sha);
                 if (hexOpt == null) return Fail("HOST-E422_INVALID_ARGUMENT", $"sourceSha256 '{sha}' is not a SHA-256 digest.");

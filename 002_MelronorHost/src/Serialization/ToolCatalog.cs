@@ -90,7 +90,7 @@ namespace Serialization
             KeywordList = ListModule.OfArray(new[]
             {
                 "plc", "xgi", "tia", "gxw3", "l5x", "sysmac", "codesys", "twincat", "hmi", "scene3d", "docs",
-                "showcase-html", "digital_twin_showcase.html", "scene3d-build-html", "scene3d-build-zip"
+                "scene3d-build-html", "scene3d-build-zip"
             });
             KeywordSet = new FSharpSet<string>(KeywordList);
 

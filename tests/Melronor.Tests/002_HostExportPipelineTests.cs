@@ -1,0 +1,123 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Melronor.Host;
+using Microsoft.FSharp.Core;
+using Xunit;
+
+namespace Melronor.Tests
+{
+    // melronor.artifact.export through the host's export pipeline, artifact.get of binary
+    // artifacts, revoke_link by linkId and the published-link HTTP route.
+    public class HostExportPipelineTests
+    {
+        private const string Ds2 =
+            "ds2 v2;\nproject ExportPipe {\n  active Ctrl;\n  system Ctrl {\n    flow Main {\n      work Pick { duration 20ms; }\n" +
+            "      work Place { duration 30ms; }\n      Pick => Place;\n    }\n  }\n}\n";
+
+        private static HostStateModule.HostState NewState(out string root)
+        {
+            root = Path.Combine(Path.GetTempPath(), "melronor-export-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(root);
+            return new HostStateModule.HostState(root, null);
+        }
+
+        private static JsonObject Call(HostStateModule.HostState state, string op, JsonObject args) =>
+            state.DispatchOperationWithContext(op, FSharpOption<JsonObject>.Some(args), "t-" + op, false, false);
+
+        // A vendor target is computed by the host pipeline, lands in the artifact store and is read
+        // back by its short name; an unknown target still answers EXPORT-E400_UNKNOWN_FORMAT.
+        [Fact]
+        public void VendorTargetExportsThroughDispatchAndIsReadByItsShortName()
+        {
+            var state = NewState(out _);
+            var env = Call(state, "melronor.artifact.export", new JsonObject { ["source"] = Ds2, ["targets"] = new JsonArray("tia") });
+            Assert.True("OK" == env["status"]!.GetValue<string>(), env.ToJsonString());
+            var artifact = env["result"]!["artifacts"]!.AsArray().Single()!;
+            Assert.Equal("siemens_tia_blocks_lad.xml", artifact["fileName"]!.GetValue<string>());
+            Assert.NotNull(env["result"]!["tiaUserFbSummary"]);
+            string sha = env["result"]!["sourceSha256"]!.GetValue<string>();
+
+            var got = Call(state, "melronor.artifact.get", new JsonObject { ["name"] = "tia", ["sourceSha256"] = sha });
+            Assert.Equal("OK", got["status"]!.GetValue<string>());
+            Assert.Contains("<", got["result"]!["content"]!.GetValue<string>());
+
+            var unknown = Call(state, "melronor.artifact.export", new JsonObject { ["source"] = Ds2, ["targets"] = new JsonArray("no-such-target") });
+            Assert.Equal("EXPORT-E400_UNKNOWN_FORMAT", unknown["error"]!["code"]!.GetValue<string>());
+        }
+
+        // artifact.get returns a zip as its bytes, not as decoded text.
+        [Fact]
+        public void ZipArtifactIsReadAsBytes()
+        {
+            var state = NewState(out string root);
+            var project = Call(state, "melronor.project.get", new JsonObject { ["view"] = "summary" });
+            string hex = project["result"]!["sourceSha256"]!.GetValue<string>().Replace("sha256:", "");
+            Directory.CreateDirectory(Path.Combine(root, "obj", "artifacts", hex));
+            byte[] zip = { 0x50, 0x4B, 0x03, 0x04, 0xFF, 0x00, 0x80, 0xC3 };
+            File.WriteAllBytes(Path.Combine(root, "obj", "artifacts", hex, "bundle.zip"), zip);
+
+            var got = Call(state, "melronor.artifact.get", new JsonObject { ["name"] = "bundle.zip" });
+            Assert.Equal("OK", got["status"]!.GetValue<string>());
+            Assert.Equal(zip, Convert.FromBase64String(got["result"]!["contentBase64"]!.GetValue<string>()));
+        }
+
+        // revoke_link takes the linkId its schema requires; an unknown linkId is not found.
+        [Fact]
+        public void RevokeLinkByLinkIdOnly()
+        {
+            var state = NewState(out string root);
+            string linkId = PublishNotes(state, root);
+
+            var revoked = Call(state, "melronor.artifact.revoke_link", new JsonObject { ["linkId"] = linkId });
+            Assert.Equal("OK", revoked["status"]!.GetValue<string>());
+            Assert.Equal(410, state.TryGetPublicArtifactByLinkForCaller(linkId, "notes.txt", "peer").ErrorValue.Item1);
+
+            var unknown = Call(state, "melronor.artifact.revoke_link", new JsonObject { ["linkId"] = "no-such-link" });
+            Assert.Equal("HOST-E404_ARTIFACT_NOT_FOUND", unknown["error"]!["code"]!.GetValue<string>());
+        }
+
+        // The published link the code builds (/api/artifact/public/{linkId}/{name}) is served, and
+        // answers 410 once revoked.
+        [Fact]
+        public void PublishedLinkRouteServesThenAnswersGoneWhenRevoked()
+        {
+            var state = NewState(out string root);
+            string linkId = PublishNotes(state, root);
+            var app = Microsoft.AspNetCore.Builder.WebApplication.CreateBuilder().Build();
+            HostProgram.MapHostApiRoutes(app, state.repoRoot, state, "stable", "http://127.0.0.1:1", "");
+            var endpoint = ((Microsoft.AspNetCore.Routing.IEndpointRouteBuilder)app).DataSources
+                .SelectMany(d => d.Endpoints).OfType<Microsoft.AspNetCore.Routing.RouteEndpoint>()
+                .Single(e => e.RoutePattern.RawText == "/api/artifact/public/{linkId}/{name}");
+
+            int Get(out string text)
+            {
+                var ctx = new Microsoft.AspNetCore.Http.DefaultHttpContext { RequestServices = app.Services };
+                ctx.Request.Method = "GET";
+                ctx.Request.RouteValues["linkId"] = linkId;
+                ctx.Request.RouteValues["name"] = "notes.txt";
+                var body = new MemoryStream();
+                ctx.Response.Body = body;
+                endpoint.RequestDelegate!(ctx).GetAwaiter().GetResult();
+                text = System.Text.Encoding.UTF8.GetString(body.ToArray());
+                return ctx.Response.StatusCode;
+            }
+
+            Assert.Equal(200, Get(out string served));
+            Assert.Contains("hello", served);
+            Call(state, "melronor.artifact.revoke_link", new JsonObject { ["linkId"] = linkId });
+            Assert.Equal(410, Get(out _));
+        }
+
+        private static string PublishNotes(HostStateModule.HostState state, string root)
+        {
+            var project = Call(state, "melronor.project.get", new JsonObject { ["view"] = "summary" });
+            string hex = project["result"]!["sourceSha256"]!.GetValue<string>().Replace("sha256:", "");
+            Directory.CreateDirectory(Path.Combine(root, "obj", "artifacts", hex));
+            File.WriteAllText(Path.Combine(root, "obj", "artifacts", hex, "notes.txt"), "hello");
+            var link = Call(state, "melronor.artifact.publish_link", new JsonObject { ["name"] = "notes.txt", ["ttlSeconds"] = 60 });
+            return link["result"]!["linkId"]!.GetValue<string>();
+        }
+    }
+}
