@@ -201,17 +201,38 @@ namespace Melronor.Host
                 return Ok(result);
             }
 
-            /// <summary>melronor.examples.list: the official examples, filtered by profile and keyword.</summary>
+            /// <summary>
+            /// melronor.examples.list: the official examples, filtered by profile, category and
+            /// keyword, each with its category and the language ExampleLoader shows it in for lang.
+            /// </summary>
             internal FSharpResult<JsonObject, Tuple<string, string>> examplesListResult(FSharpOption<JsonObject> payloadOpt)
             {
                 string langVer = firstPayloadString(payloadOpt, "languageVersion");
                 string query = firstPayloadString(payloadOpt, "query", "q");
+                string category = firstPayloadString(payloadOpt, "category");
+                string lang = firstPayloadString(payloadOpt, "lang");
+                if (lang.Length == 0) lang = "ko";
+                var stExpression = new System.Collections.Generic.HashSet<string>(StringComparer.Ordinal);
+                string stDir = System.IO.Path.Combine(this.repoRoot, "examples", "st-expression");
+                if (System.IO.Directory.Exists(stDir))
+                    foreach (string file in System.IO.Directory.GetFiles(stDir, "*.ds2")) stExpression.Add(System.IO.Path.GetFileName(file));
                 var items = new JsonArray();
                 foreach (JsonNode node in HostSerializers.buildExampleDetailsArray(this.examplesMap, false, null))
                 {
                     if (langVer.Length > 0 && !string.Equals(node["languageVersion"]?.GetValue<string>(), langVer, StringComparison.Ordinal)) continue;
                     if (query.Length > 0 && node["id"].GetValue<string>().IndexOf(query, StringComparison.OrdinalIgnoreCase) < 0) continue;
-                    items.Add(node.DeepClone());
+                    string name = node["name"].GetValue<string>();
+                    // Examples of the st-expression category sit in their own subfolder (as
+                    // ExampleLoader reads them); the others are legacy (ds2/v1) or fixtures.
+                    string cat = stExpression.Contains(name) ? "st-expression"
+                        : string.Equals(node["languageVersion"]?.GetValue<string>(), "ds2/v1", StringComparison.Ordinal) ? "legacy" : "fixture";
+                    if (category.Length > 0 && !string.Equals(category, cat, StringComparison.Ordinal)) continue;
+                    JsonObject item = node.DeepClone().AsObject();
+                    item["category"] = cat;
+                    string stem = System.IO.Path.GetFileNameWithoutExtension(name);
+                    var loaded = new ExampleLoader { @this = this, lang = lang }.Invoke(Tuple.Create(stem, FSharpList<string>.Empty, stem, cat));
+                    item["lang"] = loaded != null ? loaded.Value.Item7 : "ko";
+                    items.Add(item);
                 }
                 var result = new JsonObject();
                 result["count"] = JsonValue.Create(items.Count);

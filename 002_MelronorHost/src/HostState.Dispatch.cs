@@ -140,7 +140,8 @@ namespace Melronor.Host
                         return resultEnvelope(op, reqId, this.libraryGetResult(payloadOpt));
                     case "melronor.compile":
                     {
-                        var analyzed = this.resolveRequestSourceAndAnalyze(payloadOpt, !isRemoteHttp);
+                        string priorRevision = this.revision;
+                        var analyzed = this.resolveRequestSourceAndAnalyze(payloadOpt, !isRemoteHttp && payloadBool(payloadOpt, "activate", true));
                         string source = analyzed.Item1;
                         SdfDocument sdf = analyzed.Item2;
                         ControlProjectIr ir = analyzed.Item5;
@@ -149,7 +150,11 @@ namespace Melronor.Host
                         result["works"] = JsonValue.Create(ir.Works.Length);
                         result["scanPeriodMs"] = JsonValue.Create(ir.ScanPeriodMs);
                         result["diagnostics"] = HostSerializers.serializeDiagnosticsArray(analyzed.Item3);
-                        result["sdf"] = HostSerializers.sdfToEnrichedJsonNode(source, sdf, ir);
+                        string view = this.getViewMode(payloadOpt, "full");
+                        if (string.Equals(view, "delta", StringComparison.Ordinal))
+                            AddDeltaSection(result, source, revisionIdOf(source, sdf, ir), FSharpOption<Tuple<string, FSharpOption<Tuple<string, string, bool, bool>>>>.Some(Tuple.Create(priorRevision, this.tryResolveRevisionSource(priorRevision))), ir, null);
+                        else if (!string.Equals(view, "summary", StringComparison.Ordinal))
+                            result["sdf"] = HostSerializers.sdfToEnrichedJsonNode(source, sdf, ir);
                         return operationEnvelope(op, reqId, result, null);
                     }
                     case "docs_search":
@@ -193,6 +198,27 @@ namespace Melronor.Host
                     case "melronor.private_preview.catalog":
                     case "melronor.private_preview.chunk":
                         return resultEnvelope(op, reqId, HostCapabilityFixture.dispatch(this.repoRoot, op, payloadOpt));
+                    // issue 27
+                    case "melronor.project.patch":
+                    case "melronor.model.adopt":
+                        return resultEnvelope(op, reqId, this.projectPatchResult(op, payloadOpt));
+                    case "melronor.project.commit":
+                    case "melronor.model.accept":
+                        return resultEnvelope(op, reqId, this.projectCommitResult(op, payloadOpt));
+                    case "melronor.project.reset":
+                        return resultEnvelope(op, reqId, this.projectResetResult(payloadOpt));
+                    case "melronor.propose":
+                    case "melronor.agent.plan":
+                        return resultEnvelope(op, reqId, this.proposeResult(op, payloadOpt));
+                    case "melronor.model.propose":
+                        return resultEnvelope(op, reqId, this.modelProposeResult(op, payloadOpt));
+                    case "melronor.agent.apply":
+                        return resultEnvelope(op, reqId, this.agentApplyResult(op, payloadOpt));
+                    case "melronor.work.inspect":
+                    case "melronor.model.inspect":
+                        return resultEnvelope(op, reqId, this.workInspectResult(payloadOpt));
+                    case "melronor.flow.layout":
+                        return resultEnvelope(op, reqId, this.flowLayoutResult(payloadOpt));
                     default:
                     {
                         var err = new JsonObject();

@@ -77,6 +77,7 @@ namespace Melronor.Host
                         activeSource = sourceCode;
                         activeSdf = cachedSdf;
                         activeIr = cachedIr;
+                        revision = cachedRevision;
                     }
                     return new global::System.Tuple<string, SdfDocument, FSharpList<Diagnostic>, FSharpList<Diagnostic>, ControlProjectIr>(sourceCode, cachedSdf, cachedDiags, cachedBlocking, cachedIr);
                 }
@@ -146,6 +147,7 @@ namespace Melronor.Host
                     activeSource = sourceCode;
                     activeSdf = reboundSdf;
                     activeIr = ir;
+                    revision = revisionId;
                 }
 
                 return new global::System.Tuple<string, SdfDocument, FSharpList<Diagnostic>, FSharpList<Diagnostic>, ControlProjectIr>(sourceCode, reboundSdf, allDiags, blocking, ir);
