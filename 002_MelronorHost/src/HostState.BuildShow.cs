@@ -18,15 +18,17 @@ namespace Melronor.Host
         public partial class HostState
         {
             /// <summary>
-            /// Exports each target for the compiled project with the payload's "options" as the
-            /// engineering options. Every file is registered as a short-lived melronor://artifacts
+            /// Exports each target for the compiled project with the payload's "engineeringOptions"
+            /// as the engineering options and its "options" (the 3D Build Show options) as their
+            /// scene3d-build-html section. Every file is registered as a short-lived melronor://artifacts
             /// resource; its text is inlined only when the payload asks for includeHtml. The first
             /// failing target's (code, message) is returned.
             /// </summary>
             internal FSharpResult<JsonObject, Tuple<string, string>> BuildScene3dBuildShowExports(string source, SdfDocument sdf, ControlProjectIr ir, JsonObject sdfObj, FSharpList<string> targets, FSharpOption<JsonObject> payloadOpt)
             {
                 JsonObject p = payloadOpt == null ? null : payloadOpt.Value;
-                JsonObject options = p != null && p["options"] is JsonObject o ? o : new JsonObject();
+                JsonObject options = p != null && p["engineeringOptions"] is JsonObject eo ? eo.DeepClone().AsObject() : new JsonObject();
+                if (p != null && p["options"] is JsonObject o) options["scene3d-build-html"] = o.DeepClone();
                 bool includeHtml = p != null && p["includeHtml"] is JsonValue v && v.TryGetValue<bool>(out bool inc) && inc;
                 string commit = Operators.DefaultArg(this.buildCommitOpt, "");
                 var compiled = FSharpResult<Tuple<SdfDocument, ControlProjectIr>, Tuple<string, string>>.NewOk(new Tuple<SdfDocument, ControlProjectIr>(sdf, ir));

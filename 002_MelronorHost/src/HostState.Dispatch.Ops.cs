@@ -324,23 +324,14 @@ namespace Melronor.Host
             }
 
             /// <summary>
-            /// melronor.library.get / lib3d.assets.get: one approved 3D library model (the starter
-            /// b01-01-belt-conveyor when no id is given) with its catalog entry and download links.
+            /// melronor.library.get / lib3d.assets.get: one approved 3D library model in the
+            /// requested view (the starter b01-01-belt-conveyor when no id is given, the closest
+            /// match for an unknown id, both with fallback=true) with its download links
+            /// (HostLibrary.mcpGet).
             /// </summary>
             internal FSharpResult<JsonObject, Tuple<string, string>> libraryGetResult(FSharpOption<JsonObject> payloadOpt)
             {
-                string id = firstPayloadString(payloadOpt, "id", "assetTypeId", "asset_type_id", "modelId", "model_id", "slug");
-                if (id.Length == 0) id = "b01-01-belt-conveyor";
-                FSharpResult<HostLibrary.Bundle, string> bundle = HostLibrary.resolveCurrentBundle();
-                if (bundle.IsError) return Fail("LIBRARY_PACKAGE_NOT_INSTALLED", bundle.ErrorValue);
-                FSharpOption<Tuple<string, JsonObject, bool>> entry = HostLibrary.tryResolveCanonicalCatalogId(bundle.ResultValue, id);
-                if (entry == null)
-                    return Fail("LIBRARY_ASSET_NOT_FOUND", $"Public 3D library asset '{id}' was not found. Call melronor.library.search to inspect available asset IDs.");
-                string canonical = entry.Value.Item1;
-                JsonObject result = entry.Value.Item2.DeepClone().AsObject();
-                result["id"] = JsonValue.Create(canonical);
-                result["links"] = HostLibrary.buildAssetLinks(HostLibrary.resolvePublicOrigin() + "/ui/library/", bundle.ResultValue, canonical);
-                return Ok(result);
+                return HostLibrary.mcpGet(payloadOpt);
             }
                     /// <summary>
             /// melronor.artifact.publish_link: a time-limited public link (ttlSeconds or expiresAt)

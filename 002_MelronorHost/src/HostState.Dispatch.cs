@@ -193,6 +193,17 @@ namespace Melronor.Host
                     case "melronor.private_preview.catalog":
                     case "melronor.private_preview.chunk":
                         return resultEnvelope(op, reqId, HostCapabilityFixture.dispatch(this.repoRoot, op, payloadOpt));
+                    // issue 25
+                    case "melronor.catalog.lookup":
+                    case "melronor.catalog.list":
+                        return resultEnvelope(op, reqId, this.catalogLookupResult(payloadOpt));
+                    case "melronor.scene.catalog":
+                        return resultEnvelope(op, reqId, this.sceneCatalogResult(payloadOpt));
+                    case "melronor.scene.layout":
+                        return resultEnvelope(op, reqId, this.sceneLayoutResult(payloadOpt));
+                    case "melronor.scene.render":
+                    case "melronor.scene.inspect":
+                        return resultEnvelope(op, reqId, this.sceneRenderResult(payloadOpt));
                     default:
                     {
                         var err = new JsonObject();

@@ -236,7 +236,7 @@ public static partial class OfflineBuildShowEmitter
         string html = offlineBuildShowDocument(ir.ProjectName + " 3D Build Show", data.ToJsonString(), script);
         byte[] bytes = utf8.GetBytes(html);
         string sha = "sha256:" + Convert.ToHexString(SHA256.HashData(bytes)).ToLowerInvariant();
-        var layout = OfflineThreeMediaEmitter.buildLayoutVerification(ir, new JsonObject { ["objects"] = stationNodes.DeepClone() }, buildShow["aspectPreset"]!.GetValue<string>(), false, "scene3d-build.html", FSharpOption<string>.Some(sha));
+        var layout = OfflineThreeMediaEmitter.buildLayoutVerification(ir, new JsonObject { ["objects"] = stationNodes.DeepClone() }, buildShow["aspectPreset"]!.GetValue<string>(), false, "artifact.3d.build-show.html", FSharpOption<string>.Some(sha));
         var report = CreateJsonObject(ListModule.OfArray(new[] {
             Tuple.Create("schema", (JsonNode)JsonValue.Create("melronor-build-show/1.0")),
             Tuple.Create("stations", (JsonNode)JsonValue.Create(stations.Length)),
@@ -245,6 +245,6 @@ public static partial class OfflineBuildShowEmitter
             Tuple.Create("glbAssets", (JsonNode)JsonValue.Create(glbAssets.Count)),
             Tuple.Create("layout_verification", (JsonNode)layout),
         }));
-        return new EngineeringExport(report, FSharpList<EngineeringArtifact>.Cons(new EngineeringArtifact("scene3d-build.html", "text/html;charset=utf-8", bytes), FSharpList<EngineeringArtifact>.Empty));
+        return new EngineeringExport(report, FSharpList<EngineeringArtifact>.Cons(new EngineeringArtifact("artifact.3d.build-show.html", "text/html;charset=utf-8", bytes), FSharpList<EngineeringArtifact>.Empty));
     }
 }

@@ -103,12 +103,14 @@ namespace Melronor.Tests
         }
 
         [Fact]
-        public void Twin_page_without_packaged_3d_runtime_is_reported_as_missing_resource()
+        public void Twin_page_runs_the_packaged_player_over_its_bundle()
         {
             var result = Generate(new JsonObject(), "scene3d-html");
 
-            Assert.True(result.IsError);
-            Assert.StartsWith("MEDIA_RESOURCE_MISSING:", result.ErrorValue.Head.Message);
+            Assert.True(result.IsOk);
+            string html = Encoding.UTF8.GetString(result.ResultValue.Files.First(f => f.RelativePath.EndsWith(".html")).Bytes);
+            Assert.Contains("const bundle={\"mode\":\"scene3d\"", html);
+            Assert.Contains("document.getElementById('status')", html);
         }
 
         [Fact]

@@ -32,16 +32,19 @@ namespace Melronor.Tests
             Assert.StartsWith("sha256:", result.ResultValue.Sha256);
         }
 
-        // No 3D runtime is packaged with this build: the media families answer "unavailable"
-        // (MEDIA_RESOURCE_MISSING, turned into ENGINEERING_EXPORT_UNAVAILABLE) instead of a file.
+        // The media families give a page that holds the bundle and the packaged offline player.
         [Theory]
         [InlineData("scene3d-html")]
         [InlineData("film")]
-        public void Media_families_without_a_packaged_runtime_are_unavailable(string family)
+        [InlineData("scene3d-build-html")]
+        public void Media_families_give_a_page_with_the_bundle_and_the_player(string family)
         {
             var result = Export(family);
-            Assert.True(result.IsError);
-            Assert.Contains("MEDIA_RESOURCE_MISSING", result.ErrorValue.Item2);
+            Assert.True(result.IsOk, result.IsError ? result.ErrorValue.Item1 + ": " + result.ErrorValue.Item2 : "");
+            string html = System.Text.Encoding.UTF8.GetString(result.ResultValue.Bytes);
+            Assert.Contains("const bundle={", html);
+            Assert.Contains("RegistryTest", html);
+            Assert.Contains("document.getElementById('engineering-media')", html);
         }
 
         [Fact]
