@@ -153,8 +153,23 @@ namespace Melronor.Aas
         }
 
         /// <summary>
-        /// Top-level Property values become the flat element map; every element is kept as its raw
-        /// IDTA JSON.
+        /// A SubmodelElementCollection as its collection node (with its qualifiers) over its members;
+        /// any other element as its raw IDTA JSON.
+        /// </summary>
+        internal static AasElementNode elementNodeOfIdtaJson(JsonObject eo)
+        {
+            if (!string.Equals(AasRepoEngine.jStr(eo, "modelType"), "SubmodelElementCollection", StringComparison.Ordinal))
+                return DppTraceabilityEngine.wrapRaw((JsonObject)eo.DeepClone());
+            FSharpList<AasElementNode> children = ListModule.OfSeq((eo["value"] as JsonArray ?? new JsonArray()).OfType<JsonObject>().Select(elementNodeOfIdtaJson));
+            FSharpList<Tuple<string, string, string>> quals = ListModule.OfSeq((eo["qualifiers"] as JsonArray ?? new JsonArray()).Where(q => q != null).SelectMany(q => AasType2Model.ParseQualifier(q, null)));
+            FSharpOption<string> label = AasType2Model.tryExtractDisplayName(eo);
+            string idShort = AasRepoEngine.jStr(eo, "idShort");
+            return quals.IsEmpty ? AasElementNode.NewAasSmc(idShort, label, children) : AasElementNode.NewAasSmcQual(idShort, label, quals, children);
+        }
+
+        /// <summary>
+        /// Top-level Property values become the flat element map; a collection becomes its
+        /// collection node, every other element is kept as its raw IDTA JSON.
         /// </summary>
         internal static AasSubmodelDoc submodelDocOfIdtaJson(JsonObject o)
         {
@@ -169,7 +184,7 @@ namespace Melronor.Aas
                     {
                         flat = MapModule.Add(AasRepoEngine.jStr(eo, "idShort"), eo["value"].ToString(), flat);
                     }
-                    nodes.Add(DppTraceabilityEngine.wrapRaw((JsonObject)eo.DeepClone()));
+                    nodes.Add(elementNodeOfIdtaJson(eo));
                 }
             }
             string summary = "";

@@ -118,7 +118,8 @@ namespace Melronor.Aas
 
         /// <summary>
         /// Verifies the package, commits its shells and submodels, keeps the bytes and, when asked,
-        /// writes them to the cold store. The package's HMI tags become the hot HMI slot.
+        /// writes them to the cold store. The package's HMI tags (for a lean package, those of a
+        /// build of its source) become the hot HMI slot.
         /// </summary>
         internal FSharpResult<AasxIngestResult, Tuple<string, string>> IngestAasxWithPersistence(byte[] aasxBytes, bool persist)
         {
@@ -162,12 +163,20 @@ namespace Melronor.Aas
                 }
                 result = new AasxIngestResult(txId, "sha256:" + sha, v.PrimaryShell.idValue, stagingPath, "COMMITTED", persisted, v.PrimaryShell, v.ChildShells, v.Submodels, v.Entries.Length, aasxBytes.Length);
             }
-            if (!string.IsNullOrWhiteSpace(v.HmiTagsJson))
+            // A lean package (a studio save) carries no hmi-tags.json: its tags are those of a build
+            // of its verified source.
+            string hmiTags = v.HmiTagsJson;
+            if (string.IsNullOrWhiteSpace(hmiTags))
+            {
+                var rebuilt = AasxPackageEngine.buildPackage(v.SourceDs2, null, null, 10, null, null);
+                hmiTags = rebuilt.IsOk ? rebuilt.ResultValue.HmiTagsJson : "";
+            }
+            if (!string.IsNullOrWhiteSpace(hmiTags))
             {
                 lock (this.hotWriteGate)
                 {
                     int next = 1 - System.Threading.Volatile.Read(ref this.activeHotHmiIdx);
-                    this.hotHmiBuffers[next] = FSharpOption<string>.Some(v.HmiTagsJson);
+                    this.hotHmiBuffers[next] = FSharpOption<string>.Some(hmiTags);
                     System.Threading.Volatile.Write(ref this.activeHotHmiIdx, next);
                 }
             }
