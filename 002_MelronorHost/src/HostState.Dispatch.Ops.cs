@@ -193,12 +193,27 @@ namespace Melronor.Host
                 return Ok(result);
             }
 
-            /// <summary>melronor.verify.run / verify.status: the SCAN-1 verification of a source.</summary>
-            internal FSharpResult<JsonObject, Tuple<string, string>> verifyResult(FSharpOption<JsonObject> payloadOpt)
+            /// <summary>
+            /// melronor.verify.run / verify.status: the SCAN-1 verification of a source, shaped by
+            /// its options (applyVerifyOptions); async=true runs it as a background job, and
+            /// verify.status of a jobId reports that job.
+            /// </summary>
+            internal FSharpResult<JsonObject, Tuple<string, string>> verifyResult(string op, FSharpOption<JsonObject> payloadOpt)
             {
+                if (string.Equals(op, "melronor.verify.status") && firstPayloadString(payloadOpt, "jobId").Length > 0)
+                    return this.jobStatusResult(op, payloadOpt);
+                if (string.Equals(op, "melronor.verify.run") && payloadBool(payloadOpt, "async", false))
+                    return this.verifyJobResult(payloadOpt);
+                FSharpOption<JsonObject> runPayload = payloadOpt;
+                if (firstPayloadString(payloadOpt, "verbosity") is "diagnostic" or "full")
+                {
+                    JsonObject withTrace = payloadOpt.Value.DeepClone().AsObject();
+                    withTrace["includeTrace"] = JsonValue.Create(true);
+                    runPayload = FSharpOption<JsonObject>.Some(withTrace);
+                }
                 var result = new JsonObject();
-                PopulateVerificationResult(this, payloadOpt, result, null);
-                return Ok(result);
+                PopulateVerificationResult(this, runPayload, result, null);
+                return this.applyVerifyOptions(payloadOpt, this.applyInputSnapshot(payloadOpt, this.resolveRequestIr(payloadOpt, false).Item3), result);
             }
 
             /// <summary>melronor.examples.list: the official examples, filtered by profile and keyword.</summary>

@@ -75,13 +75,17 @@ namespace Melronor.Host
                 var run = new DispatchClosure { @this = this, op = trimmedOp, reqId = reqId, isRemoteHttp = isRemoteHttp, fromHostApi = fromHostApi };
                 try
                 {
-                    return run.Invoke(payloadOpt);
+                    return this.recordAudit(trimmedOp, reqId, run.Invoke(payloadOpt));
                 }
                 catch (HostMcpSpecs.HostStaticValidationException ex)
                 {
                     var diags = ex.Diagnostics ?? FSharpList<Diagnostic>.Empty;
                     var errors = ListModule.Filter<Diagnostic>(ErrorDiagnosticPredicate2.Instance, diags);
                     return operationEnvelope(trimmedOp, reqId, null, HostSerializers.buildStaticErrorObject(errors, diags));
+                }
+                catch (RunInputRejected ex)
+                {
+                    return this.recordAudit(trimmedOp, reqId, operationEnvelope(trimmedOp, reqId, null, ex.Detail.DeepClone().AsObject()));
                 }
                 catch (Exception ex)
                 {
@@ -120,7 +124,7 @@ namespace Melronor.Host
                         return resultEnvelope(op, reqId, this.migrateResult(payloadOpt));
                     case "melronor.verify.run":
                     case "melronor.verify.status":
-                        return resultEnvelope(op, reqId, this.verifyResult(payloadOpt));
+                        return resultEnvelope(op, reqId, this.verifyResult(op, payloadOpt));
                     case "melronor.examples.list":
                         return resultEnvelope(op, reqId, this.examplesListResult(payloadOpt));
                     case "melronor.examples.get":
@@ -193,6 +197,36 @@ namespace Melronor.Host
                     case "melronor.private_preview.catalog":
                     case "melronor.private_preview.chunk":
                         return resultEnvelope(op, reqId, HostCapabilityFixture.dispatch(this.repoRoot, op, payloadOpt));
+                    // issue 28
+                    case "melronor.sim.step":
+                        return resultEnvelope(op, reqId, this.simStepResult(op, payloadOpt));
+                    case "melronor.run.create":
+                    case "melronor.run.command":
+                        return resultEnvelope(op, reqId, this.withIdempotencyKey(op, payloadOpt, () => this.simStepResult(op, payloadOpt)));
+                    case "melronor.sim.reset":
+                        return resultEnvelope(op, reqId, this.simResetResult(payloadOpt));
+                    case "melronor.run.get":
+                        return resultEnvelope(op, reqId, this.runGetResult(payloadOpt));
+                    case "melronor.trace.read":
+                        return resultEnvelope(op, reqId, this.traceReadResult(payloadOpt));
+                    case "melronor.job.get":
+                    case "melronor.job.status":
+                        return resultEnvelope(op, reqId, this.jobStatusResult(op, payloadOpt));
+                    case "melronor.job.cancel":
+                        return resultEnvelope(op, reqId, this.withIdempotencyKey(op, payloadOpt, () => this.jobCancelResult(payloadOpt)));
+                    case "melronor.job.resume":
+                        return resultEnvelope(op, reqId, this.withIdempotencyKey(op, payloadOpt, () => this.jobResumeResult(payloadOpt)));
+                    case "melronor.plan.invoke":
+                        return resultEnvelope(op, reqId, this.withIdempotencyKey(op, payloadOpt, () => this.maybeAsync(op, payloadOpt, () => this.planInvokeResult(payloadOpt))));
+                    case "melronor.service.run":
+                    case "melronor.report.generate":
+                        return resultEnvelope(op, reqId, this.maybeAsync(op, payloadOpt, () => this.reportGenerateResult(payloadOpt)));
+                    case "melronor.optimize.propose":
+                        return resultEnvelope(op, reqId, this.maybeAsync(op, payloadOpt, () => this.optimizeProposeResult(payloadOpt)));
+                    case "melronor.audit.query":
+                        return resultEnvelope(op, reqId, this.auditQueryResult(payloadOpt));
+                    case "melronor.telemetry.subscribe":
+                        return resultEnvelope(op, reqId, this.telemetrySubscribeResult(payloadOpt));
                     default:
                     {
                         var err = new JsonObject();

@@ -138,7 +138,26 @@ namespace Melronor.Host
             FSharpMap<string, ScalarValue> values = ir.InputSnapshot;
             foreach (KeyValuePair<string, JsonNode> kv in snapshot)
             {
-                values = values.Add(kv.Key, SnapshotScalar(kv.Key, kv.Value));
+                // Each name must be one declared input of the model, and its value of the declared
+                // type and inside the declared range (ClosedInitialGuard); a null value is unmeasured.
+                ScalarValue value = SnapshotScalar(kv.Key, kv.Value);
+                FSharpResult<ScalarBinding, TypedInputError> binding = ClosedInitialGuard.resolveSnapshotName(ir, kv.Key);
+                // The declared names are "System.Name"; "System.variable.Name" and
+                // "System.observe.Name" name the same input.
+                if (binding.IsError && (kv.Key.Contains(".variable.") || kv.Key.Contains(".observe.")))
+                    binding = ClosedInitialGuard.resolveSnapshotName(ir, kv.Key.Replace(".variable.", ".").Replace(".observe.", "."));
+                FSharpResult<ScalarValue, TypedInputError> checkedValue = binding.IsError ? FSharpResult<ScalarValue, TypedInputError>.NewError(binding.ErrorValue)
+                    : kv.Value == null ? FSharpResult<ScalarValue, TypedInputError>.NewOk(value)
+                    : ResultModule.Bind(FuncConvert.FromFunc<ScalarValue, FSharpResult<ScalarValue, TypedInputError>>(v => ClosedInitialGuard.checkSnapshotRange(ir, binding.ResultValue, v)), ClosedInitialGuard.checkSnapshotValue(binding.ResultValue, value));
+                if (checkedValue.IsError)
+                {
+                    var detail = new JsonObject();
+                    detail["code"] = JsonValue.Create(checkedValue.ErrorValue.Code);
+                    detail["message"] = JsonValue.Create(checkedValue.ErrorValue.Message);
+                    detail["reference"] = JsonValue.Create(kv.Key);
+                    throw new RunInputRejected(detail);
+                }
+                values = values.Add(binding.ResultValue.QualifiedName, checkedValue.ResultValue);
             }
             return new ControlProjectIr(ir.Schema, ir.SchemaVersion, ir.LanguageVersion, ir.ProjectName, ir.ProjectUid, ir.ActiveSystems, ir.SystemRoles, ir.ScanPeriodMs, ir.Works, ir.Edges, ir.Mutexes, ir.ZoneMutexes, ir.Apis, ir.ScopedApis, ir.Products, ir.Variables, ir.Observes, ir.TypedInputErrors, ir.EntryWorkIds, ir.OriginEntryWorkIds, ir.OriginSinkWorkIds, ir.ApiCommandWorkIds, ir.ApiRounds, ir.ProductApiRounds, ir.IoBindingPlan, ir.Barriers, ir.Minted4IdRegistry, values, ir.ProjectedEffectiveInterlocks);
         }

@@ -129,15 +129,6 @@ namespace Melronor.Tests
         }
 
         [Fact]
-        public void CatalogToolWithoutHandlerAnswersUnknownOperation()
-        {
-            var state = NewState();
-            var env = state.DispatchOperationWithContext("melronor.audit.query", null, "t-audit", false, false);
-            Assert.Equal("REJECTED", env["status"]!.GetValue<string>());
-            Assert.Equal("HOST-E404_UNKNOWN_OPERATION", env["error"]!["code"]!.GetValue<string>());
-        }
-
-        [Fact]
         public void StudioDemoServiceReadsTheFirstExistingCandidate()
         {
             var dir = Path.Combine(Path.GetTempPath(), "melronor-demo-test-" + Guid.NewGuid().ToString("N"));
