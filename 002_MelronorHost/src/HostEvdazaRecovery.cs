@@ -190,6 +190,38 @@ namespace Melronor.Host {
       }
 
       /// <summary>
+      /// One request to the worker: the tool and its arguments as one JSON line on its stdin, the
+      /// answer as one JSON line read back from its stdout. A worker that cannot start, ends or
+      /// answers no JSON object is stopped (the next request starts it again) and the caller
+      /// gets the contract's error.
+      /// </summary>
+      public JsonObject Invoke(string tool, JsonObject arguments) {
+        var requestId = this.textProperty(arguments, "requestId", "");
+        lock (this.gate) {
+          try {
+            var worker = this.start();
+            var request = new JsonObject {
+              ["tool"] = JsonValue.Create(tool),
+              ["arguments"] = arguments.DeepClone()
+            };
+            worker.StandardInput.WriteLine(request.ToJsonString());
+            worker.StandardInput.Flush();
+            var line = worker.StandardOutput.ReadLine();
+            if (line is not null && JsonNode.Parse(line) is JsonObject answer) {
+              return answer;
+            }
+            this.stop();
+            return this.failure(requestId, "EVDAZA_SERVICE_NO_ANSWER", "The recovery service ended without answering " + tool + ".");
+          }
+          catch (Exception ex)
+          {
+            this.stop();
+            return this.failure(requestId, "EVDAZA_SERVICE_UNAVAILABLE", ex.Message);
+          }
+        }
+      }
+
+      /// <summary>
       /// One stderr line of the worker, written to the host's stderr; the gate keeps lines of
       /// concurrent workers whole.
       /// </summary>

@@ -25,7 +25,8 @@ namespace Melronor.Host
         {
             /// <summary>
             /// A ledger kept in ledgerDir; a summary written there before gives back its tracker
-            /// settings and project. The tracker's counts start anew: they are rebuilt by ingest.
+            /// settings and project, and the event lines written there are observed again, so the
+            /// counts and cursors stand as they were before a restart.
             /// </summary>
             public ProductionLedgerStore(string ledgerDir)
             {
@@ -52,12 +53,32 @@ namespace Melronor.Host
                             this.lastProjectNameOpt = FSharpOption<string>.Some(projectName);
                         if (saved["sourceSha256"] is JsonValue ss && ss.TryGetValue<string>(out string sourceSha))
                             this.lastSourceShaOpt = FSharpOption<string>.Some(sourceSha);
+                        if (saved["updatedAtUtc"] is JsonValue ua && ua.TryGetValue<string>(out string updatedAt))
+                            this.lastUpdatedUtcOpt = FSharpOption<string>.Some(updatedAt);
+                        if (saved["earliestCursor"] is JsonValue ec && ec.TryGetValue<long>(out long earliest))
+                            this.earliestCursor = earliest;
                     }
                 }
                 catch (Exception)
                 {
                 }
                 this.tracker = new Tracker(this.activeConfig);
+                try
+                {
+                    if (File.Exists(this.eventsJsonlPath))
+                    {
+                        foreach (string line in File.ReadLines(this.eventsJsonlPath, Encoding.UTF8))
+                        {
+                            if (string.IsNullOrWhiteSpace(line) || !(JsonNode.Parse(line) is JsonObject ev))
+                                continue;
+                            this.tracker.Observe(FrameFromJson(ev));
+                            this.latestCursor = ev["cursor"] is JsonValue cv && cv.TryGetValue<long>(out long cursor) ? cursor : this.latestCursor + 1;
+                        }
+                    }
+                }
+                catch (Exception)
+                {
+                }
             }
 
             /// <summary>
@@ -168,17 +189,35 @@ namespace Melronor.Host
             }
         }
 
-        /// <summary>The tracker settings of a request: the ledger's, with any trackerConfig fields given.</summary>
-        internal static TrackerConfig RequestTrackerConfig(ProductionLedgerStore ledger, JsonObject opts, string executionMode)
+        /// <summary>
+        /// The tracker settings of a request: the given ones (the ledger's), with any of the
+        /// documented tracker fields the request sets at its top level or in trackerConfig.
+        /// </summary>
+        internal static TrackerConfig RequestTrackerConfig(ProductionLedgerStore ledger, JsonObject opts, string executionMode) =>
+            RequestTrackerConfig(ledger.activeConfig, opts, executionMode);
+
+        internal static TrackerConfig RequestTrackerConfig(TrackerConfig baseCfg, JsonObject opts, string executionMode)
         {
-            JsonObject merged = ledger.serializeTrackerConfig(ledger.activeConfig);
-            if (opts != null && opts["trackerConfig"] is JsonObject given)
+            JsonObject given = opts?["trackerConfig"] as JsonObject;
+            JsonNode Field(string key) => given?[key] ?? opts?[key];
+            double Num(string key, double fallback)
             {
-                foreach (KeyValuePair<string, JsonNode> kv in given)
-                    merged[kv.Key] = kv.Value?.DeepClone();
+                if (Field(key) is not JsonValue v) return fallback;
+                if (v.TryGetValue<double>(out double d)) return d;
+                if (v.TryGetValue<long>(out long l)) return l;
+                return v.TryGetValue<int>(out int i) ? i : fallback;
             }
-            merged["executionMode"] = JsonValue.Create(executionMode);
-            return ledger.deserializeTrackerConfig(merged);
+            string Text(string key, string fallback) => Field(key) is JsonValue v && v.TryGetValue<string>(out string t) ? t : fallback;
+            return new TrackerConfig(
+                Num("standardCycleTimeMs", baseCfg.StandardCycleTimeMs),
+                (long)Num("plannedMaintTimeMs", baseCfg.PlannedMaintTimeMs),
+                Num("softOmegaFaultThreshold", baseCfg.SoftOmegaFaultThreshold),
+                (int)Num("silentStopThresholdMs", baseCfg.SilentStopThresholdMs),
+                (long)Num("recoveryStabilityMs", baseCfg.RecoveryStabilityMs),
+                Text("executionId", baseCfg.ExecutionId),
+                Text("producerId", baseCfg.ProducerId),
+                (int)Num("sourceEpoch", baseCfg.SourceEpoch),
+                executionMode);
         }
 
         /// <summary>The works of one IR trace scan as production observations.</summary>
@@ -251,7 +290,7 @@ namespace Melronor.Host
                         rules.AddRange(ParseFaultInjectionRules(ir, item, null));
                 }
                 FSharpList<FaultInjectionRule> faultRules = ListModule.OfSeq(rules);
-                var cfg = new TrackerConfig(defaultConfig.StandardCycleTimeMs, defaultConfig.PlannedMaintTimeMs, defaultConfig.SoftOmegaFaultThreshold, defaultConfig.SilentStopThresholdMs, defaultConfig.RecoveryStabilityMs, defaultConfig.ExecutionId, defaultConfig.ProducerId, defaultConfig.SourceEpoch, mode);
+                var cfg = RequestTrackerConfig(defaultConfig, opts, mode);
                 var tracker = new Tracker(cfg);
                 var applyFaults = new ApplyFaultFrame(faultRules);
                 var isHard = new AnyFaultRuleMatches(faultRules);
@@ -346,8 +385,9 @@ namespace Melronor.Host
         /// <summary>
         /// One production operation on the settings' "source": evaluate (a run on its own
         /// tracker), ingest (the settings' committed frames, or a run, into the ledger), replay
-        /// (reset, then ingest), reset, correct/correction, repair-session, or manage (the
-        /// settings' "action"). Only the owner may change the ledger.
+        /// (reset, then ingest), reset, status and export_csv (the ledger's summary and CSV),
+        /// correct/correction, repair-session/record_repair, or manage (the settings' "action").
+        /// Only the owner may change the ledger.
         /// </summary>
         public static FSharpResult<JsonObject, Tuple<int, string, string>> executeOperation(ProductionLedgerStore ledger, TriPlaneAasRepository aasRepo, string repoRoot, bool isOwner, FSharpOption<JsonObject> settingsOpt, string operation)
         {
@@ -358,7 +398,7 @@ namespace Melronor.Host
             {
                 op = ReadText(opts, "action") ?? "";
                 if (string.Equals(op, "manage") || op.Length == 0)
-                    return FSharpResult<JsonObject, Tuple<int, string, string>>.NewError(Tuple.Create(400, "PRODUCTION_ACTION_REQUIRED", "productionManage needs action: evaluate, ingest, replay, reset, correct or repair-session."));
+                    return FSharpResult<JsonObject, Tuple<int, string, string>>.NewError(Tuple.Create(400, "PRODUCTION_ACTION_REQUIRED", "productionManage needs action: status, evaluate, ingest, export_csv, replay, reset, correct, record_repair or repair-session."));
             }
             if (IsLedgerMutation(op) && !isOwner)
                 return FSharpResult<JsonObject, Tuple<int, string, string>>.NewError(Tuple.Create(401, "PRODUCTION_OWNER_REQUIRED", "Changing the production ledger needs the owner token or a direct loopback caller in local agent mode."));
@@ -399,8 +439,24 @@ namespace Melronor.Host
                     JsonObject outObj = run.ResultValue.Item6;
                     outObj["operation"] = JsonValue.Create("evaluate");
                     outObj["ledgerCommitted"] = JsonValue.Create(false);
+                    outObj["trackerConfig"] = ledger.serializeTrackerConfig(run.ResultValue.Item3);
+                    if (ReadBool(opts, "includeCsv"))
+                        outObj["csv"] = JsonValue.Create(ProductionManagement.summaryToCsv(run.ResultValue.Item4));
+                    if (ReadBool(opts, "includeFrames"))
+                        outObj["frames"] = new JsonArray(run.ResultValue.Item5.Select(f => (JsonNode)ProductionManagement.frameToJsonObject(f)).ToArray());
                     return FSharpResult<JsonObject, Tuple<int, string, string>>.NewOk(outObj);
                 }
+                case "status":
+                {
+                    static FSharpOption<FSharpOption<T>> Filter<T>(JsonObject o, string k) =>
+                        FSharpOption<FSharpOption<T>>.Some(o[k] is JsonValue v && v.TryGetValue<T>(out T x) ? FSharpOption<T>.Some(x) : null);
+                    var status = ledger.BuildStatusJson(Filter<long>(opts, "windowStartMs"), Filter<long>(opts, "windowEndMs"), Filter<int>(opts, "asOfRevision"), Filter<long>(opts, "cursor"));
+                    if (status.IsOk)
+                        status.ResultValue["operation"] = JsonValue.Create("status");
+                    return status;
+                }
+                case "export_csv":
+                    return FSharpResult<JsonObject, Tuple<int, string, string>>.NewOk(new JsonObject { ["operation"] = "export_csv", ["csv"] = ledger.ExportCsv() });
                 case "ingest":
                 case "replay":
                 {
@@ -436,9 +492,10 @@ namespace Melronor.Host
                 case "correct":
                 case "correction":
                 case "repair-session":
+                case "record_repair":
                 {
                     JsonObject body = opts["correction"] as JsonObject ?? opts["repairSession"] as JsonObject ?? opts;
-                    string kind = string.Equals(op, "repair-session") ? "REPAIR_SESSION" : "CORRECTION";
+                    string kind = string.Equals(op, "repair-session") || string.Equals(op, "record_repair") ? "REPAIR_SESSION" : "CORRECTION";
                     JsonObject record = ledger.AppendCorrection(kind, body);
                     var outObj = new JsonObject { ["operation"] = op, ["recorded"] = record };
                     return FSharpResult<JsonObject, Tuple<int, string, string>>.NewOk(outObj);
@@ -448,7 +505,7 @@ namespace Melronor.Host
             }
         }
 
-        internal static bool IsLedgerMutation(string op) => !string.Equals(op, "evaluate");
+        internal static bool IsLedgerMutation(string op) => !string.Equals(op, "evaluate") && !string.Equals(op, "status") && !string.Equals(op, "export_csv");
 
         /// <summary>
         /// The POST handler of one production operation: CORS and origin checks, then the JSON

@@ -356,6 +356,7 @@ namespace Melronor.Host
         internal static int runStdioMcp(string repoRoot, string channel)
         {
             var state = new HostStateModule.HostState(repoRoot, null);
+            state.recovery.PrewarmAsync();
             string line;
             while ((line = Console.In.ReadLine()) != null)
             {
@@ -381,6 +382,7 @@ namespace Melronor.Host
                 Console.Out.WriteLine(response.ToJsonString(HostSerializers.jsonOptions));
                 Console.Out.Flush();
             }
+            new RecoveryDisposer(state).Invoke();
             return 0;
         }
 

@@ -92,8 +92,9 @@ namespace Melronor.Host
 
         /// <summary>
         /// Runs the EVDAZA preselect sidecar (src/Melronor.Evdaza/melronor_evdaza_service.py,
-        /// "preselect") with the request components on stdin and returns its execution JSON. A
-        /// missing or failing sidecar gives the FALLBACK_EXAMPLE status with the reason.
+        /// "preselect") with the request components on stdin and returns its execution JSON, under
+        /// MELRONOR_EVDAZA_PYTHON when it is set, else python then python3. A missing or failing
+        /// sidecar gives the FALLBACK_EXAMPLE status with the reason.
         /// </summary>
         public static string invokePythonEvdazaSidecarWithAllInputs(
             string repoRoot,
@@ -115,7 +116,14 @@ namespace Melronor.Host
             string scriptPath = Path.Combine(repoRoot, "src", "Melronor.Evdaza", "melronor_evdaza_service.py");
             string stdin = request.ToJsonString(jsonOptions);
             FSharpResult<JsonObject, string> run;
-            if (!File.Exists(scriptPath))
+            // The interpreter the recovery worker is started with (MELRONOR_EVDAZA_PYTHON) runs
+            // the one-shot mode too, when it is set.
+            string python = Environment.GetEnvironmentVariable("MELRONOR_EVDAZA_PYTHON");
+            if (!string.IsNullOrWhiteSpace(python))
+            {
+                run = HostProduction.CreateScriptRunner(scriptPath, stdin, python).Invoke(new[] { mode });
+            }
+            else if (!File.Exists(scriptPath))
             {
                 run = FSharpResult<JsonObject, string>.NewError("SIDECAR_SCRIPT_NOT_FOUND");
             }

@@ -193,6 +193,30 @@ namespace Melronor.Host
                     case "melronor.private_preview.catalog":
                     case "melronor.private_preview.chunk":
                         return resultEnvelope(op, reqId, HostCapabilityFixture.dispatch(this.repoRoot, op, payloadOpt));
+                    // issue 30
+                    case "melronor.evdaza.production":
+                        return resultEnvelope(op, reqId, this.productionResult(op, payloadOpt, isRemoteHttp));
+                    case "melronor.evdaza.capabilities":
+                    case "melronor.evdaza.dataset":
+                    case "melronor.evdaza.source":
+                    case "melronor.evdaza.logic":
+                    case "melronor.evdaza.state":
+                    case "melronor.evdaza.hypothesis":
+                    case "melronor.evdaza.evidence":
+                    case "melronor.evdaza.session":
+                    case "melronor.evdaza.binding":
+                    case "melronor.evdaza.trace":
+                    case "melronor.evdaza.omega":
+                    case "melronor.evdaza.compare":
+                    case "melronor.evdaza.flow":
+                    case "melronor.evdaza.artifact":
+                    case "melronor.evdaza.run":
+                    case "melronor.evdaza.acceptance":
+                        return this.evdazaRecoveryEnvelope(op, reqId, payloadOpt);
+                    case "melronor.evdaza.preselect":
+                    case "melronor.import.lift":
+                    case "melronor.model.import":
+                        return resultEnvelope(op, reqId, this.evdazaPreselectResult(payloadOpt));
                     default:
                     {
                         var err = new JsonObject();
