@@ -450,8 +450,8 @@ namespace Melronor.Host
         [CompilationArgumentCounts(new int[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 })]
         internal static FSharpResult<Tuple<FSharpList<ProductionScanFrame>, FSharpOption<Tuple<int, string>>>, string> runSilsClosedLoop(string source, IrProductionTopology topo, JsonObject opts, int scanPeriodMs, FSharpOption<int> explicitMaxScansOpt, FSharpFunc<int, FSharpFunc<bool, FSharpFunc<ProductionScanFrame, ProductionScanFrame>>> applyFaults, FSharpFunc<int, bool> isHardFaultAtScan, int maxFaultScan, Tracker tracker, FSharpOption<TimelineSnapRecorder> snapRecorderOpt)
         {
-            // A missing, non-string or blank systemId becomes the empty string before session
-            // preparation.
+            // A missing, non-string or blank systemId selects the source's first active system,
+            // as a MILS run from source does.
             FSharpOption<string> fSharpOption = tryStr(opts, "systemId");
             string text;
             if (fSharpOption != null)
@@ -461,7 +461,8 @@ namespace Melronor.Host
             }
             else
             {
-                text = "";
+                Melronor.Core.AuthoringSystem active = Array.Find(Melronor.Core.AuthoringEngine.analyze(source ?? "").systems, s => string.Equals(s.kind, "active"));
+                text = active == null ? "" : active.id;
             }
             string systemId = text;
             FSharpResult<MilsSessionPreparation, Tuple<string, string>> fSharpResult = prepareSession(source, systemId, scanPeriodMs);

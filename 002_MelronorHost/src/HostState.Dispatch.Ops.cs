@@ -68,6 +68,15 @@ namespace Melronor.Host
                         starter = new JsonObject { ["id"] = v1.Key, ["source"] = v1.Value };
                     }
                 }
+                else if (this.examplesMap.TryGetValue("st-conditions-v2.ds2", out string v2Source))
+                {
+                    starter = new JsonObject { ["id"] = "st-conditions-v2.ds2", ["source"] = v2Source };
+                }
+                else
+                {
+                    // No v2 example on disk: the built-in starter, migrated to ds2/v2.
+                    starter["source"] = CoreEngine.migrateDs2SourceTo("ds2/v2", FSharpList<GuardEdgeBinding>.Empty, starter["source"].GetValue<string>()).Item1.MigratedSource;
+                }
                 result["example"] = starter;
                 result["examples"] = HostSerializers.buildExampleDetailsArray(this.examplesMap, false, null);
                 result["guide"] = JsonValue.Create(Serialization.ToolCatalog.Template);

@@ -83,6 +83,17 @@ namespace Melronor.Host
                     var errors = ListModule.Filter<Diagnostic>(ErrorDiagnosticPredicate2.Instance, diags);
                     return operationEnvelope(trimmedOp, reqId, null, HostSerializers.buildStaticErrorObject(errors, diags));
                 }
+                catch (RunInputRejected ex)
+                {
+                    return operationEnvelope(trimmedOp, reqId, null, ex.Detail);
+                }
+                catch (Ds2SyntaxException ex) when (ex.code != null)
+                {
+                    var err = new JsonObject();
+                    err["code"] = JsonValue.Create(ex.code);
+                    err["message"] = JsonValue.Create(ex.message);
+                    return operationEnvelope(trimmedOp, reqId, null, err);
+                }
                 catch (Exception ex)
                 {
                     var err = new JsonObject();

@@ -306,6 +306,12 @@ namespace Melronor.Ir
                     Tuple<int, long> chain = flowCallChainTiming(sdf, s.Name, flowName, w, dtStep, callEdges, incomingCallVirtualPolicyByTargetUid, SetModule.Empty<string>()).Invoke(w.Calls.Head);
                     watchdogMs = (int)Math.Min(chain.Item2, int.MaxValue);
                 }
+                else
+                {
+                    // A work without calls is watched by the enriched SDF's rule:
+                    // watchdogMs = max(3 * scanPeriodMs, 2 * durationMs).
+                    watchdogMs = (int)Math.Min(Math.Max(3L * dtStep, 2L * durationMs), int.MaxValue);
+                }
                 baseList.Add(new IrWork(w.Name, w.Uid, id, qualifiedId, n, s.Name, s.Name, resolveSystemKind(sdf, activeSet, s), flowName,
                     flow != null && flow.Value.IsOrigin, w.InitialFinished ? Phase.Finish : Phase.Ready, w.InitialFinished, durationMs, sensingMs, watchdogMs,
                     w.Action, w.Sensing, executionExpr(sdf, w.WhenExpr), executionExpr(sdf, w.SkipWhenExpr), executionExpr(sdf, w.WhileExpr),

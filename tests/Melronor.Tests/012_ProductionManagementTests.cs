@@ -70,8 +70,8 @@ namespace Melronor.Tests
         public void EpisodeStaysOpenUntilRecoveryWindowPassesAndSoftOmegaUsesThreshold()
         {
             var t = new Tracker(Cfg(1500, 20L));
-            t.Observe(Frame(0, ListModule.OfArray(new[] { Work("W1", "Going", 0, omega: 0.10) })));
-            t.Observe(Frame(1, ListModule.OfArray(new[] { Work("W1", "Going", 0, omega: 0.30) })));
+            t.Observe(Frame(0, ListModule.OfArray(new[] { Work("W1", "Going", 0, omega: 0.30) })));
+            t.Observe(Frame(1, ListModule.OfArray(new[] { Work("W1", "Going", 0, omega: 0.10) })));
             t.Observe(Frame(2, ListModule.OfArray(new[] { Work("W1", "Going", 0) })));
             Assert.Null(t.GetSummary().FaultEpisodes.Head.RestoredMsOpt);
             t.Observe(Frame(3, ListModule.OfArray(new[] { Work("W1", "Going", 0) })));

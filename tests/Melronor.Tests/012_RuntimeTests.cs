@@ -166,7 +166,7 @@ namespace Melronor.Tests
             var profile = JsonNode.Parse("{\"modelId\":\"idle\",\"ports\":[],\"axes\":[],\"couplings\":[],\"sensors\":[]}").AsObject();
             var instance = JsonNode.Parse("{\"instanceId\":\"idle1\",\"modelSha256\":\"" + PlantIrCompiler.modelSha256(profile) + "\",\"periodNs\":10000000,\"maxEventsPerStep\":16,\"channels\":{},\"initialState\":{},\"parameterOverrides\":{}}").AsObject();
             var plants = FSharpList<PlantProgram>.Cons(PlantIrCompiler.compile(profile, instance), FSharpList<PlantProgram>.Empty);
-            // Works without Calls carry no watchdog budget (0); like HostSelfTest/HostWorkbench, give the run one.
+            // Like HostSelfTest/HostWorkbench, give the run a watchdog budget of its own.
             return SilsIrCompiler.compileWithOptions(src, plants, "A", new SilsExecutionOptions(Microsoft.FSharp.Core.FSharpOption<int>.Some(10000), FSharpList<SilsSensorSequence>.Empty));
         }
 

@@ -446,7 +446,7 @@ namespace Melronor.Runtime
                 {
                     if (w.FaultHs03)
                         yield return Tuple.Create(Tuple.Create(EvdazaFaultCause.WatchdogTimeoutHs03.Code, w.WorkId), "");
-                    if (w.SoftOmegaOpt != null && w.SoftOmegaOpt.Value >= cfg.SoftOmegaFaultThreshold)
+                    if (w.SoftOmegaOpt != null && w.SoftOmegaOpt.Value < cfg.SoftOmegaFaultThreshold)
                         yield return Tuple.Create(Tuple.Create(EvdazaFaultCause.SoftOmegaFaultSo01.Code, w.WorkId), w.SoftOmegaOpt.Value.ToString("R", CultureInfo.InvariantCulture));
                 }
                 if (f.V2Opt != null)

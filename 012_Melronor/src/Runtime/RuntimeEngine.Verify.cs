@@ -304,10 +304,27 @@ public static partial class RuntimeEngine
         snaps ??= new List<ScanSnapshot>();
         var prevPhase = works.ToDictionary(r => r.Item1, r => regs.contents[r.Item3]);
         var prevExec = works.ToDictionary(r => r.Item1, r => regs.contents[r.Item7]);
+        var recOf = works.ToDictionary(r => r.Item1);
+        var inFlight = new HashSet<IrApiRound>();
         for (int scan = 0; scan < numScans && !ct.IsCancellationRequested; scan++)
         {
             FSharpOption<FSharpSet<string>> starts = MapModule.TryFind(scan, stimulus);
             foreach (var kv in stimSlots) regs.contents[kv.Value] = starts != null && starts.Value.Contains(kv.Key) ? 1 : 0;
+            // As in the IR run: a stimulus on an API's command work opens a new round when none
+            // is in flight, and a command work left in Finish rewinds the round's finished works
+            // to Ready, as a reset does.
+            foreach (IrApiRound ar in ir.ApiRounds)
+            {
+                if (starts == null || !starts.Value.Contains(ar.CommandWorkId) || !recOf.ContainsKey(ar.CommandWorkId) || !inFlight.Add(ar)) continue;
+                if (regs.contents[recOf[ar.CommandWorkId].Item3] == 0) continue;
+                foreach (string wid in RoundWorks(ir, ar))
+                    if (recOf.TryGetValue(wid, out var rw) && regs.contents[rw.Item3] == 2)
+                    {
+                        regs.contents[rw.Item3] = 0;
+                        regs.contents[rw.Item4] = 0;
+                        regs.contents[rw.Item6] = 0;
+                    }
+            }
             if (feedbackOpt != null)
                 foreach (Tuple<string, ScalarValue> fb in feedbackOpt.Value.Invoke(scan))
                     regs.contents[GetOrAddSlot(slotByName, regs, fb.Item1)] = StScalarValue(fb.Item2);
@@ -339,6 +356,7 @@ public static partial class RuntimeEngine
             var emptyLineage = MapModule.Empty<int, FSharpList<int>>();
             var snap = new ScanSnapshot(scan, (scan + 1) * ir.ScanPeriodMs, phases, outputs, tokens, elapsed, execIds, new FSharpSet<string>(completed), MapModule.Empty<string, ScalarValue>(), MapModule.Map(FuncConvert.FromFunc<string, string, double>((_, p) => p == "Finish" ? 1.0 : 0.0), phases), pulse, tail, exitSlot >= 0 ? r[exitSlot] : 0, emptyLineage, SetModule.Empty<int>(), partTraceFrame(ir.ProjectName, tokens, emptyLineage, FSharpList<PartTraceEvent>.Empty, SetModule.Empty<int>(), SetModule.Empty<int>(), SetModule.Empty<int>()));
             snaps.Add(snap);
+            inFlight.RemoveWhere(ar => recOf.TryGetValue(ar.ObserveWorkId, out var ow) && r[ow.Item3] == 2);
             if (stopWhen.Invoke(snap)) break;
         }
         return SeqModule.ToList(snaps);
