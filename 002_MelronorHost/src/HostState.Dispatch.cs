@@ -87,6 +87,13 @@ namespace Melronor.Host
                 {
                     return this.recordAudit(trimmedOp, reqId, operationEnvelope(trimmedOp, reqId, null, ex.Detail.DeepClone().AsObject()));
                 }
+                catch (Ds2SyntaxException ex) when (ex.code != null)
+                {
+                    var err = new JsonObject();
+                    err["code"] = JsonValue.Create(ex.code);
+                    err["message"] = JsonValue.Create(ex.message);
+                    return this.recordAudit(trimmedOp, reqId, operationEnvelope(trimmedOp, reqId, null, err));
+                }
                 catch (Exception ex)
                 {
                     var err = new JsonObject();
