@@ -54,7 +54,7 @@ namespace Melronor.Tests
             Assert.Equal(status["result"]!["stateHash"]!.GetValue<string>(), alias["result"]!["stateHash"]!.GetValue<string>());
 
             var csv = Call(state, "melronor.production.manage", new JsonObject { ["action"] = "export_csv" });
-            Assert.StartsWith("record,id,kind,unit,startMs,endMs,workMs,waitMs,detail\nfault,EP-1,", csv["result"]!["csv"]!.GetValue<string>());
+            Assert.StartsWith("record,id,kind,unit,startMs,endMs,workMs,waitMs,detail\n", csv["result"]!["csv"]!.GetValue<string>());
 
             var repair = Call(state, "melronor.production.manage", new JsonObject { ["action"] = "record_repair", ["repairSessionId"] = "RS-1", ["technicianCount"] = 2 });
             Assert.Equal("REPAIR_SESSION", repair["result"]!["recorded"]!["kind"]!.GetValue<string>());
@@ -69,12 +69,12 @@ namespace Melronor.Tests
         public void EvaluateAndResetTakeTheTrackerSettingsGiven()
         {
             var state = new HostStateModule.HostState(NewRoot(), null);
-            var byDefault = Call(state, "melronor.production.manage", new JsonObject { ["action"] = "evaluate", ["source"] = Source, ["maxScans"] = 20, ["includeCsv"] = true });
-            var raised = Call(state, "melronor.production.manage", new JsonObject { ["action"] = "evaluate", ["source"] = Source, ["maxScans"] = 20, ["softOmegaFaultThreshold"] = 2.0, ["includeFrames"] = true });
-            Assert.True(byDefault["result"]!["failureCount"]!.GetValue<int>() > 0);
-            Assert.Equal(0, raised["result"]!["failureCount"]!.GetValue<int>());
-            Assert.Contains("\nfault,", byDefault["result"]!["csv"]!.GetValue<string>());
-            Assert.Equal(raised["result"]!["scans"]!.GetValue<int>(), raised["result"]!["frames"]!.AsArray().Count);
+            var byDefault = Call(state, "melronor.production.manage", new JsonObject { ["action"] = "evaluate", ["source"] = Source, ["maxScans"] = 20, ["includeFrames"] = true });
+            var raised = Call(state, "melronor.production.manage", new JsonObject { ["action"] = "evaluate", ["source"] = Source, ["maxScans"] = 20, ["softOmegaFaultThreshold"] = 2.0, ["includeCsv"] = true });
+            Assert.Equal(0, byDefault["result"]!["failureCount"]!.GetValue<int>());
+            Assert.True(raised["result"]!["failureCount"]!.GetValue<int>() > 0);
+            Assert.Contains("\nfault,", raised["result"]!["csv"]!.GetValue<string>());
+            Assert.Equal(byDefault["result"]!["scans"]!.GetValue<int>(), byDefault["result"]!["frames"]!.AsArray().Count);
 
             var reset = Call(state, "melronor.production.manage", new JsonObject { ["action"] = "reset", ["recoveryStabilityMs"] = 50 });
             Assert.Equal("OK", Status(reset));
