@@ -193,6 +193,18 @@ namespace Melronor.Host
                     case "melronor.private_preview.catalog":
                     case "melronor.private_preview.chunk":
                         return resultEnvelope(op, reqId, HostCapabilityFixture.dispatch(this.repoRoot, op, payloadOpt));
+                    // issue 29
+                    case "melronor.aas.sync":
+                    case "melronor.aas.promote":
+                        return resultEnvelope(op, reqId, this.aasSyncResult(op, payloadOpt, isRemoteHttp));
+                    case "melronor.plc.connect":
+                        return resultEnvelope(op, reqId, this.plcConnectResult(payloadOpt));
+                    case "melronor.plc.read":
+                        return resultEnvelope(op, reqId, this.plcReadResult(payloadOpt));
+                    case "melronor.plc.write":
+                        return resultEnvelope(op, reqId, this.plcWriteResult(payloadOpt));
+                    case "melronor.plc.deploy":
+                        return resultEnvelope(op, reqId, this.plcDeployResult(payloadOpt, isRemoteHttp));
                     default:
                     {
                         var err = new JsonObject();

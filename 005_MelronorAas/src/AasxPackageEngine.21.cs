@@ -386,8 +386,10 @@ namespace Melronor.Aas
                     // failure overwrites earlier ones.
                     error.contents = FSharpOption<Tuple<string, string>>.Some(new Tuple<string, string>("AAS-E403_PACKAGE_TAMPERED", "Unsafe referenced OPC attachment path."));
                 }
-                else if (!isMelronorManagedSupplPath(pathPart))
+                else if (!isMelronorManagedSupplPath(pathPart) && !string.Equals(pathPart, DsAasxThumbnail.EntryPath, StringComparison.Ordinal))
                 {
+                    // The package's own thumbnail is rebuilt into every export (as
+                    // isForeignFilePath keeps it out of the foreign files), so it is no attachment.
                     paths.Add(pathPart);
                 }
             }

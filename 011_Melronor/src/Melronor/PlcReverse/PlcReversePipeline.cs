@@ -1542,11 +1542,17 @@ namespace Melronor.PlcReverse
             PassiveDevice[] passive = PassiveExtractor.extract(classified);
             CausalGraph graph = new CausalGraph(active, passive, arrows, opts.extractionMode, truncatedArrows, truncatedNodes);
 
-            // CSV rows from the calls, enriched with the OUT/IN suffix pairs.
+            // CSV rows from the calls (a coil is an "Output", any other bit an "Input", as
+            // buildRowsFromActiveCalls reads them), enriched with the OUT/IN suffix pairs.
             Dictionary<string, string> dirByBit = new Dictionary<string, string>((IEqualityComparer<string>)StringComparer.Ordinal);
             foreach (KeyValuePair<string, ClassifiedBit> kv in classified)
-                dirByBit[kv.Key] = coilSet.Contains(kv.Key) ? "OUT" : "IN";
+                dirByBit[kv.Key] = coilSet.Contains(kv.Key) ? "Output" : "Input";
             FSharpList<CsvRow> csvRows = Ds2CsvEmitter.buildRowsFromActiveCalls(active, dirByBit, projectName);
+            // A call bit that is a tag symbol (as in ST programs) stands in the row at its address.
+            csvRows = ListModule.Map<CsvRow, CsvRow>(FuncConvert.FromFunc<CsvRow, CsvRow>(r =>
+                addrBySymbol.TryGetValue(r.rowOutAddress ?? "", out string outAddr)
+                    ? new CsvRow(r.rowFlow, r.rowWork, r.rowDevice, r.rowSystem, r.rowApi, r.rowInName, r.rowInAddress, r.rowOutName, outAddr)
+                    : r), csvRows);
             if (csvRows.IsEmpty)
                 csvRows = Ds2ModelBuilder.buildFromTags(tags, (IEnumerable<string>)cfg.apiKeywords, (IEnumerable<Tuple<string, string>>)MapperConfigModule.getOutInPairs(cfg));
             csvRows = Ds2CsvEmitter.applyOutInPairsEnrichment(csvRows, tags, (IEnumerable<Tuple<string, string>>)MapperConfigModule.getOutInPairs(cfg));

@@ -164,7 +164,8 @@ public static partial class Ds2V2Emitter
                             // above.
                             if (call.callBit.addressMode.Equals(AddressKind.IN, global::Microsoft.FSharp.Core.LanguagePrimitives.GenericEqualityComparer) && (!string.IsNullOrWhiteSpace(call.callBit.bitText)))
                             {
-                                inferInQ = FSharpOption<string>.Some(call.callBit.bitText);
+                                // A symbol bit is bound at its tag's address, as outputs are above.
+                                inferInQ = FSharpOption<string>.Some(tgOpt != null && !string.IsNullOrWhiteSpace(tgOpt.Value.address) ? tgOpt.Value.address : call.callBit.bitText);
                             }
                             else if (discoveredInByCoil.TryGetValue(call.callBit.bitText, out inRes) && (!string.IsNullOrWhiteSpace(inRes)))
                             {
