@@ -79,6 +79,7 @@ namespace Melronor.Host
                 }
                 result["example"] = starter;
                 result["examples"] = HostSerializers.buildExampleDetailsArray(this.examplesMap, false, null);
+                result["syntaxTemplates"] = BuildHostStateJson(this, false, "compact", lang)["syntaxTemplates"].DeepClone();
                 result["guide"] = JsonValue.Create(Serialization.ToolCatalog.Template);
                 result["instructions"] = JsonValue.Create(Serialization.ToolCatalog.Banner);
                 return Ok(result);

@@ -94,13 +94,14 @@ namespace Melronor.Tests
             Assert.Equal("DOCS-E404_FILE_MISSING", missing["error"]!["code"]!.GetValue<string>());
         }
 
-        // melronor.start lists the examples; ai.probe gives the ds2 v2 examples as syntax templates
+        // melronor.start and ai.probe list the examples and give the ds2 v2 examples as syntax templates
         // (keyed by file name) and no ds2 v1 one.
         [Fact]
         public void StartAndProbeCarryExamplesAndSyntaxTemplates()
         {
             var start = Call("melronor.start", new JsonObject());
             Assert.Contains(start["result"]!["examples"]!.AsArray(), e => e!["id"]!.GetValue<string>() == "01_chain.ds2");
+            Assert.True(start["result"]!["syntaxTemplates"]!.AsObject().ContainsKey("commandDrivenCycle"));
             var probe = Call("melronor.ai.probe", new JsonObject { ["guidanceProfile"] = "compact" });
             var templates = probe["result"]!["quickCard"]!["syntaxTemplates"]!.AsObject();
             Assert.StartsWith("ds2 v2;", templates["commandDrivenCycle"]!.GetValue<string>());
