@@ -29,10 +29,6 @@ namespace Melronor.Host
             internal readonly ConcurrentDictionary<string, FSharpFunc<HostSerializers.BgJobEntry, JsonObject>> bgJobWork =
                 new ConcurrentDictionary<string, FSharpFunc<HostSerializers.BgJobEntry, JsonObject>>(StringComparer.Ordinal);
 
-            /// <summary>The first answer of each idempotent call, by operation and idempotency key.</summary>
-            internal readonly ConcurrentDictionary<string, JsonObject> idempotentResults =
-                new ConcurrentDictionary<string, JsonObject>(StringComparer.Ordinal);
-
             internal int bgJobSeq;
 
             /// <summary>Finished jobs beyond this many are dropped from the table, oldest first.</summary>
@@ -140,23 +136,13 @@ namespace Melronor.Host
 
             /// <summary>
             /// The idempotency key of a call that the spec requires one for; a call without it is
-            /// refused, and a call repeating an earlier key of the same operation gets the first answer.
+            /// refused; a repeated key gives the first answer again, or a conflict for another payload.
             /// </summary>
             internal FSharpResult<JsonObject, Tuple<string, string>> withIdempotencyKey(string op, FSharpOption<JsonObject> payloadOpt, Func<FSharpResult<JsonObject, Tuple<string, string>>> call)
             {
-                FSharpOption<string> key = HostProposeEngine.getIdempotencyKey(payloadOpt);
-                if (key == null)
+                if (HostProposeEngine.getIdempotencyKey(payloadOpt) == null)
                     return Fail("HOST-E422_MISSING_ARGUMENT", $"{op} requires idempotency_key.");
-                string slot = op + "\n" + key.Value;
-                if (this.idempotentResults.TryGetValue(slot, out JsonObject first))
-                {
-                    JsonObject replay = first.DeepClone().AsObject();
-                    replay["idempotentReplay"] = JsonValue.Create(true);
-                    return Ok(replay);
-                }
-                var result = call();
-                if (result.IsOk) this.idempotentResults[slot] = result.ResultValue.DeepClone().AsObject();
-                return result;
+                return this.onceByIdempotencyKey(op, payloadOpt, call);
             }
 
             /// <summary>melronor.job.status / job.get / verify.status of a job: the job's public view.</summary>

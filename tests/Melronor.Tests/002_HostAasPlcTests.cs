@@ -141,8 +141,8 @@ namespace Melronor.Tests
             HostProgram.MapHostApiRoutes(app, root, state, "stable", "http://127.0.0.1", "");
             await app.StartAsync();
             // The package upload is a repository mutation: a direct loopback caller of the local
-            // agent may make it.
-            bool priorAgentMode = HostPrivacy.isLocalAgentMode();
+            // agent may make it. The mode is process-wide and stays on, as --stdio leaves it (other
+            // test classes running meanwhile rely on it).
             HostPrivacy.setLocalAgentMode(true);
             try
             {
@@ -181,7 +181,6 @@ namespace Melronor.Tests
             }
             finally
             {
-                HostPrivacy.setLocalAgentMode(priorAgentMode);
                 await app.StopAsync();
             }
         }

@@ -12,6 +12,7 @@ namespace Melronor.Tests
 {
     // The data the program reads from the project root (grammar/, examples/, docs/), read through
     // the host on the project root as the start joins it.
+    [Collection("Console")]
     public class HostDataTests
     {
         // The project root: the first folder above the test binaries that holds grammar/ds2-v1.ebnf.

@@ -181,9 +181,9 @@ namespace Melronor.Tests
             JsonObject plan = Ok(Call(state, "melronor.plan.invoke", new JsonObject { ["source"] = WithApi, ["scan"] = 3, ["idempotency_key"] = "p1" }));
             Assert.Equal("PLANNED", plan["planStatus"]!.GetValue<string>());
             Assert.Equal("Finish", plan["scanState"]!["phases"]!["B"]!.GetValue<string>());
-            JsonObject replay = Ok(Call(state, "melronor.plan.invoke", new JsonObject { ["source"] = TwoStep, ["idempotency_key"] = "p1" }));
+            JsonObject replay = Ok(Call(state, "melronor.plan.invoke", new JsonObject { ["source"] = WithApi, ["scan"] = 3, ["idempotency_key"] = "p1" }));
             Assert.True(replay["idempotentReplay"]!.GetValue<bool>());
-            Assert.Equal("OpSmall", replay["projectName"]!.GetValue<string>());
+            Assert.Equal("HOST-E409_IDEMPOTENCY_CONFLICT", ErrorCode(Call(state, "melronor.plan.invoke", new JsonObject { ["source"] = TwoStep, ["idempotency_key"] = "p1" })));
         }
 
         [Fact]

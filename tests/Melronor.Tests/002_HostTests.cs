@@ -8,6 +8,7 @@ using Xunit;
 
 namespace Melronor.Tests
 {
+    [Collection("Console")]
     public class HostTests
     {
         private const string SmallDs2 =
