@@ -38,6 +38,9 @@ namespace Melronor.Host
             internal CancellationTokenSource loopCts;
             internal int requestSeq;
 
+            /// <summary>The works the request's externalStimulus starts, by the run's scan index.</summary>
+            internal FSharpMap<int, FSharpSet<string>> stimulus = MapModule.Empty<int, FSharpSet<string>>();
+
             internal HostSimRun(string runId, string source, HostHmi.HmiSession session)
             {
                 this.runId = runId;
@@ -111,6 +114,24 @@ namespace Melronor.Host
                 firstPayloadString(payloadOpt, "source").Length > 0
                 && !string.Equals(payloadOpt.Value["source"].GetValue<string>(), run.source, StringComparison.Ordinal);
 
+            /// <summary>
+            /// Adds the payload's externalStimulus (read as verify.run reads it, resolveRunInputs,
+            /// against the run's IR) to the run's stimulus; a bad one refuses the request.
+            /// </summary>
+            internal void takeStimulus(HostSimRun run, FSharpOption<JsonObject> payloadOpt)
+            {
+                foreach (var kv in this.resolveRunInputs(payloadOpt, run.session.operatorSession.ir).Item1)
+                    run.stimulus = run.stimulus.Add(kv.Key, kv.Value);
+            }
+
+            /// <summary>One scan of the run, the works its stimulus names for this scan started in it.</summary>
+            internal static void stepRun(HostSimRun run)
+            {
+                FSharpOption<FSharpSet<string>> starts = MapModule.TryFind(run.Scan, run.stimulus);
+                if (starts != null) run.session.operatorSession.pendingModelStarts.UnionWith(starts.Value);
+                run.session.operatorSession.Step();
+            }
+
             /// <summary>Stops the run's stepping loop, if one is running.</summary>
             internal static void stopRunLoop(HostSimRun run)
             {
@@ -133,7 +154,7 @@ namespace Melronor.Host
                         lock (run.gate)
                         {
                             if (cts.IsCancellationRequested) break;
-                            run.session.operatorSession.Step();
+                            stepRun(run);
                         }
                         try { await Task.Delay(period, cts.Token); } catch (OperationCanceledException) { break; }
                     }
@@ -198,7 +219,9 @@ namespace Melronor.Host
                 {
                     case "reset":
                         stopRunLoop(run);
+                        FSharpMap<int, FSharpSet<string>> stimulus = run.stimulus;
                         run = newSimRunOf(run.source);
+                        run.stimulus = stimulus;
                         this.simRun = run;
                         break;
                     case "step":
@@ -206,7 +229,7 @@ namespace Melronor.Host
                         int scans = Math.Max(1, Math.Min(100000, ReadIntOrDefault(p, "scans", 1)));
                         lock (run.gate)
                         {
-                            for (int i = 0; i < scans; i++) run.session.operatorSession.Step();
+                            for (int i = 0; i < scans; i++) stepRun(run);
                         }
                         break;
                     }
@@ -251,10 +274,13 @@ namespace Melronor.Host
                 HostSimRun run = this.simRun;
                 if (create || run == null || namesOtherSource(payloadOpt, run))
                 {
+                    HostSimRun fresh = newSimRun(payloadOpt);
+                    takeStimulus(fresh, payloadOpt);
                     if (run != null) stopRunLoop(run);
-                    run = newSimRun(payloadOpt);
+                    run = fresh;
                     this.simRun = run;
                 }
+                else takeStimulus(run, payloadOpt);
                 if (command.Length == 0) return Ok(simRunJson(run));
                 return applySimCommand(run, command, payloadOpt);
             }
@@ -280,12 +306,14 @@ namespace Melronor.Host
                 if (run != null && !namesOtherSource(payloadOpt, run)) return run;
                 run = newSimRun(payloadOpt);
                 run.status = "STATELESS";
+                takeStimulus(run, payloadOpt);
                 JsonObject p = payloadOpt == null ? new JsonObject() : payloadOpt.Value;
                 int scans = Math.Max(1, Math.Min(100000, ReadIntOrDefault(p, "scans", 20)));
                 lock (run.gate)
                 {
-                    startRound(run);
-                    for (int i = 0; i < scans; i++) run.session.operatorSession.Step();
+                    // A stimulus keyed "0" replaces the scan-0 start of the round.
+                    if (!run.stimulus.ContainsKey(0)) startRound(run);
+                    for (int i = 0; i < scans; i++) stepRun(run);
                 }
                 return run;
             }
@@ -593,13 +621,16 @@ namespace Melronor.Host
                 result["rtZeroAllocGate"] = HostSerializers.serializeRtGateWithShadow(measured.Item1, measured.Item2);
                 string status = HostSerializers.resolveVerificationEvidenceStatus(semanticStatus, ctVerdict, measured.Item1);
                 result["evidenceStatus"] = JsonValue.Create(status);
-                if (result["verdict"] != null)
-                    result["verdict"] = JsonValue.Create(string.Equals(status, "VERIFIED_PASS") ? "PASS"
-                        : status.StartsWith("VERIFIED_FAIL", StringComparison.Ordinal) ? "FAIL"
-                        : status.Contains("UNSUPPORTED") ? "UNSUPPORTED"
-                        : status.StartsWith("VERIFIED_INCONCLUSIVE", StringComparison.Ordinal) || status.StartsWith("INCONCLUSIVE", StringComparison.Ordinal) || string.Equals(status, "VERIFIED_UNMEASURED_WORK_INPUT") ? "INCONCLUSIVE"
-                        : "NOT_RUN");
+                if (result["verdict"] != null) result["verdict"] = JsonValue.Create(verdictOf(status));
             }
+
+            /// <summary>The coarse verdict of an evidence status, as PopulateVerificationResult gives it.</summary>
+            internal static string verdictOf(string status) =>
+                string.Equals(status, "VERIFIED_PASS") ? "PASS"
+                : status.StartsWith("VERIFIED_FAIL", StringComparison.Ordinal) ? "FAIL"
+                : status.Contains("UNSUPPORTED") ? "UNSUPPORTED"
+                : status.StartsWith("VERIFIED_INCONCLUSIVE", StringComparison.Ordinal) || status.StartsWith("INCONCLUSIVE", StringComparison.Ordinal) || string.Equals(status, "VERIFIED_UNMEASURED_WORK_INPUT") ? "INCONCLUSIVE"
+                : "NOT_RUN";
 
             /// <summary>
             /// The verify.run options that shape a result: targetCtMs / taktMs (the cycle-time

@@ -201,7 +201,9 @@ namespace Melronor.Host
 
             /// <summary>
             /// melronor.verify.run with async=true: the verification as a background job
-            /// (RunVerificationJob) of up to 360000 scans; the answer is the queued job.
+            /// (RunVerificationJob) of up to 360000 scans; the answer is the queued job. Its result
+            /// carries the verdict and guard inputs of a synchronous run, shaped by the same
+            /// options (applyVerifyOptions).
             /// </summary>
             internal FSharpResult<JsonObject, Tuple<string, string>> verifyJobResult(FSharpOption<JsonObject> payloadOpt)
             {
@@ -229,8 +231,13 @@ namespace Melronor.Host
                         entry.cts, entry, new FSharpRef<bool>(false), publicErrorDetail, null);
                     if (run.IsChoice2Of2) return entry.resultSummary != null ? entry.resultSummary.Value : new JsonObject();
                     JsonObject result = ((FSharpChoice<JsonObject, Tuple<string, string, string>>.Choice1Of2)run).Item;
-                    applyCycleTimeTarget(ir, targetCt, result);
-                    return result;
+                    var guarded = HostSerializers.serializeGuardInputsAndApplyOverride(ir, result["evidenceStatus"]?.GetValue<string>() ?? "");
+                    result["guardInputs"] = guarded.Item1;
+                    result["evidenceStatus"] = JsonValue.Create(guarded.Item3);
+                    result["verdict"] = JsonValue.Create(verdictOf(guarded.Item3));
+                    var shaped = this.applyVerifyOptions(payloadOpt, ir, result);
+                    if (shaped.IsError) throw new RunInputRejected(new JsonObject { ["code"] = shaped.ErrorValue.Item1, ["message"] = shaped.ErrorValue.Item2 });
+                    return shaped.ResultValue;
                 });
                 var started = StartBackgroundJob("melronor.verify.run", payloadOpt, sourceSha, firstPayloadString(payloadOpt, "jobId"), work);
                 if (started.IsError) return Fail(started.ErrorValue.Item1, started.ErrorValue.Item2);

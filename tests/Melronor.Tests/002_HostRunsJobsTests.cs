@@ -92,6 +92,17 @@ namespace Melronor.Tests
         }
 
         [Fact]
+        public void RunCommandStartsTheWorksOfItsExternalStimulusAtTheirScan()
+        {
+            var state = NewState();
+            string Step1Phase(JsonObject run) => run["frame"]!["works"]!.AsArray().First(w => w!["workId"]!.GetValue<string>().EndsWith("Step1"))!["phase"]!.GetValue<string>();
+            Ok(Call(state, "melronor.run.create", new JsonObject { ["source"] = TwoStep, ["idempotency_key"] = "c1" }));
+            Assert.Equal("Ready", Step1Phase(Ok(Call(state, "melronor.run.command", new JsonObject { ["command"] = "step", ["scans"] = 2, ["externalStimulus"] = new JsonObject { ["3"] = new JsonArray("Step1") }, ["idempotency_key"] = "s1" }))));
+            Assert.NotEqual("Ready", Step1Phase(Ok(Call(state, "melronor.run.command", new JsonObject { ["command"] = "step", ["scans"] = 2, ["idempotency_key"] = "s2" }))));
+            Assert.Equal("HOST-E422_INVALID_RUN_INPUT", ErrorCode(Call(state, "melronor.run.command", new JsonObject { ["externalStimulus"] = new JsonObject { ["0"] = new JsonArray("Nowhere") }, ["idempotency_key"] = "s3" })));
+        }
+
+        [Fact]
         public void TraceReadAndTelemetryReadTheRun()
         {
             var state = NewState();
@@ -119,6 +130,12 @@ namespace Melronor.Tests
             JsonObject status = Ok(Call(state, "melronor.verify.status", new JsonObject { ["jobId"] = jobId }));
             Assert.Equal(jobId, status["jobId"]!.GetValue<string>());
             Assert.Equal("COMPLETED", status["state"]!.GetValue<string>());
+            Assert.Equal("PASS", status["resultSummary"]!["verdict"]!.GetValue<string>());
+            string missedId = Ok(Call(state, "melronor.verify.run", new JsonObject { ["source"] = TwoStep, ["async"] = true, ["targetCtMs"] = 5, ["fields"] = new JsonArray("verdict", "evidenceStatus") }))["jobId"]!.GetValue<string>();
+            JsonObject missed = WaitJob(state, missedId)["resultSummary"]!.AsObject();
+            Assert.Equal(new[] { "verdict", "evidenceStatus" }, missed.Select(kv => kv.Key).ToArray());
+            Assert.Equal("VERIFIED_FAIL_CT", missed["evidenceStatus"]!.GetValue<string>());
+            Assert.Equal("FAIL", missed["verdict"]!.GetValue<string>());
         }
 
         [Fact]
