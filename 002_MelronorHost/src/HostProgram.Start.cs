@@ -127,7 +127,8 @@ namespace Melronor.Host
 
         /// <summary>
         /// One MCP HTTP request: a single JSON-RPC message or a batch, run under the caller's
-        /// bearer token and peer. A lone notification is answered 202 with no body.
+        /// bearer token and peer. A lone notification, or a batch of notifications only, is answered
+        /// 202 with no body.
         /// </summary>
         internal static async Task ServeMcpPost(HostStateModule.HostState state, string channel, HttpContext ctx)
         {
@@ -152,8 +153,16 @@ namespace Melronor.Host
                     break;
                 }
                 case HostMcpSpecs.McpBatchParseResult.BatchRpc batch:
-                    reply = new AuthScopedBatch(state, ctx, channel, batch.Item, tokenOpt, GetMcpPeer(ctx)).Invoke();
+                {
+                    JsonArray answers = new AuthScopedBatch(state, ctx, channel, batch.Item, tokenOpt, GetMcpPeer(ctx)).Invoke();
+                    if (answers.Count == 0)
+                    {
+                        ctx.Response.StatusCode = 202;
+                        return;
+                    }
+                    reply = answers;
                     break;
+                }
                 case HostMcpSpecs.McpBatchParseResult.BatchTooLarge tooLarge:
                     reply = HostMcpSpecs.mcpProtocolError(-32600, $"Batch of {tooLarge.Item} requests is too large.", null);
                     break;
