@@ -56,7 +56,8 @@ namespace Melronor.Host
         /// PLC conversion artifact downloads, the artifact preview/download and published-link routes,
         /// the SCADA render and stage views, the camera relay, the IEC 61406 identification link,
         /// the AASX packages, and the AAS Part 2 (IDTA-01002-3-0) write, descriptor, element and
-        /// staging routes under /api/v3.0.
+        /// staging routes under /api/v3.0, and the pages the sitemap links (/wiki, /mcp-guide,
+        /// /docs).
         /// </summary>
         internal static void MapHostApiRoutes(WebApplication app, string repoRoot, HostStateModule.HostState state, string channel, string publicOrigin, string token)
         {
@@ -123,6 +124,14 @@ namespace Melronor.Host
             app.MapGet(v3 + "/submodels/{submodelId}/submodel-elements/{**idShortPath}", new Func<HttpContext, Task>(ctx => HandleSubmodelRequest(channel, state, noKeys, ctx)));
             app.MapGet(v3 + "/concept-descriptions", new Func<HttpContext, Task>(ctx => ListConceptDescriptions(channel, state, ctx)));
             app.MapPost("/api/aas/packages", new Func<HttpContext, Task>(new OriginHandler(channel, state, publicOrigin, origins, token).Invoke));
+            // pages the sitemap links; the HTML templates of /, /plc-aasx and /tutorial are not in
+            // the project, so those stay unmapped, and the wiki pages go through the safe Markdown
+            // renderer.
+            const string noTemplate = "";
+            app.MapGet("/wiki", new Func<HttpContext, Task>(ctx => StudioWeb.ServeWikiPageAsync(repoRoot, noTemplate, true, "", ctx)));
+            app.MapGet("/wiki/{slug}", new Func<HttpContext, Task>(ctx => StudioWeb.ServeWikiPageAsync(repoRoot, noTemplate, false, ctx.Request.RouteValues["slug"]?.ToString() ?? "", ctx)));
+            app.MapGet("/mcp-guide", new Func<HttpContext, Task>(new ChannelRouteHandler2(channel, state, publicOrigin).Invoke));
+            app.MapGet("/docs", new Func<HttpContext, Task>(new DocumentHandler(repoRoot, channel, state, publicOrigin, noTemplate).Invoke));
         }
 
         /// <summary>
