@@ -44,24 +44,38 @@ namespace Melronor.Host
                         return FSharpResult<JsonObject, Tuple<string, string>>.NewError(exported.ErrorValue);
                     }
                     StudioArtifactExportResult file = exported.ResultValue;
-                    string uri = this.registerEphemeralArtifactUri(file.FileName, file.MimeType, file.Bytes);
-                    firstUri ??= uri;
-                    var entry = new JsonObject();
-                    entry["format"] = file.Format;
-                    entry["fileName"] = file.FileName;
-                    entry["mimeType"] = file.MimeType;
-                    entry["sha256"] = file.Sha256;
-                    entry["sizeBytes"] = file.Bytes.Length;
-                    entry["resourceUri"] = uri;
-                    if (includeHtml && EngineeringCommon.isTextContentType(file.MimeType))
-                    {
-                        entry["content"] = EngineeringCommon.utf8.GetString(file.Bytes);
-                    }
-                    artifacts.Add(entry);
+                    artifacts.Add(this.artifactEntry(file.Format, file.FileName, file.MimeType, file.Sha256, file.Bytes, includeHtml, ref firstUri));
                 }
 
-                var result = new JsonObject();
-                result["sourceSha256"] = HostSerializers.computeSha256Hex(source);
+                return FSharpResult<JsonObject, Tuple<string, string>>.NewOk(artifactResult(new JsonObject(), HostSerializers.computeSha256Hex(source), sdfObj, commit, firstUri, artifacts));
+            }
+
+            /// <summary>
+            /// One exported file of an answer, registered as a short-lived melronor://artifacts
+            /// resource (the first one's URI kept in firstUri); its text inlined when includeHtml asks.
+            /// </summary>
+            internal JsonObject artifactEntry(string format, string fileName, string mimeType, string sha256, byte[] bytes, bool includeHtml, ref string firstUri)
+            {
+                string uri = this.registerEphemeralArtifactUri(fileName, mimeType, bytes);
+                firstUri ??= uri;
+                var entry = new JsonObject();
+                entry["format"] = format;
+                entry["fileName"] = fileName;
+                entry["mimeType"] = mimeType;
+                entry["sha256"] = sha256;
+                entry["sizeBytes"] = bytes.Length;
+                entry["resourceUri"] = uri;
+                if (includeHtml && EngineeringCommon.isTextContentType(mimeType))
+                {
+                    entry["content"] = EngineeringCommon.utf8.GetString(bytes);
+                }
+                return entry;
+            }
+
+            /// <summary>The export answer: source sha256, seal digest, build commit, first resource URI and the files.</summary>
+            internal static JsonObject artifactResult(JsonObject result, string sourceSha, JsonObject sdfObj, string commit, string firstUri, JsonArray artifacts)
+            {
+                result["sourceSha256"] = sourceSha;
                 if (sdfObj != null && sdfObj["platformSeal"] is JsonObject seal && seal["sealDigest"] != null)
                 {
                     result["sealDigest"] = seal["sealDigest"].DeepClone();
@@ -75,7 +89,7 @@ namespace Melronor.Host
                     result["resourceUri"] = firstUri;
                 }
                 result["artifacts"] = artifacts;
-                return FSharpResult<JsonObject, Tuple<string, string>>.NewOk(result);
+                return result;
             }
         }
     }

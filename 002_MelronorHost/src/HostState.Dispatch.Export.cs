@@ -103,37 +103,10 @@ namespace Melronor.Host
                         File.WriteAllBytes(Path.Combine(dir, f.Item2), f.Item5);
                     }
                     if (!string.Equals(f.Item2, f.Item3, StringComparison.Ordinal)) continue;
-                    string uri = this.registerEphemeralArtifactUri(f.Item3, f.Item4, f.Item5);
-                    firstUri ??= uri;
-                    var entry = new JsonObject();
-                    entry["format"] = f.Item1;
-                    entry["fileName"] = f.Item3;
-                    entry["mimeType"] = f.Item4;
-                    entry["sha256"] = sha256BytesHexPrefixed(f.Item5);
-                    entry["sizeBytes"] = f.Item5.Length;
-                    entry["resourceUri"] = uri;
-                    if (includeHtml && EngineeringCommon.isTextContentType(f.Item4))
-                    {
-                        entry["content"] = EngineeringCommon.utf8.GetString(f.Item5);
-                    }
-                    artifacts.Add(entry);
+                    artifacts.Add(this.artifactEntry(f.Item1, f.Item3, f.Item4, sha256BytesHexPrefixed(f.Item5), f.Item5, includeHtml, ref firstUri));
                 }
 
-                result["sourceSha256"] = sourceSha;
-                if (sdfObj != null && sdfObj["platformSeal"] is JsonObject seal && seal["sealDigest"] != null)
-                {
-                    result["sealDigest"] = seal["sealDigest"].DeepClone();
-                }
-                if (commit.Length > 0)
-                {
-                    result["buildCommit"] = commit;
-                }
-                if (firstUri != null)
-                {
-                    result["resourceUri"] = firstUri;
-                }
-                result["artifacts"] = artifacts;
-                return FSharpResult<JsonObject, Tuple<string, string>>.NewOk(result);
+                return FSharpResult<JsonObject, Tuple<string, string>>.NewOk(artifactResult(result, sourceSha, sdfObj, commit, firstUri, artifacts));
             }
 
             /// <summary>
