@@ -451,20 +451,12 @@ namespace Melronor.Host
         /// staged as a transaction, under the route's transaction id when it names one; 201 with
         /// the staged transaction, or the repository's (status, code, message).
         /// </summary>
-        internal static async Task HandleStagingTransaction(string defaultChannel, HostStateModule.HostState state, string publicOrigin, FSharpList<string> explicitOrigins, string localAgentExpectedToken, HttpContext ctx)
+        internal static Task HandleStagingTransaction(string defaultChannel, HostStateModule.HostState state, string publicOrigin, FSharpList<string> explicitOrigins, string localAgentExpectedToken, HttpContext ctx) =>
+            AuthorizedMutation(defaultChannel, state, publicOrigin, explicitOrigins, localAgentExpectedToken, ctx, () => StageTransaction(defaultChannel, state, ctx));
+
+        private static async Task StageTransaction(string defaultChannel, HostStateModule.HostState state, HttpContext ctx)
         {
-            FSharpOption<Tuple<int, string, string>> denial = CheckMutationAuthorization(publicOrigin, explicitOrigins, localAgentExpectedToken, ctx);
-            if (denial != null)
-            {
-                await WriteJsonResponse(defaultChannel, state, denial.Value.Item1, BuildErrorResponse(denial.Value.Item2, denial.Value.Item3).ToJsonString(HostSerializers.jsonOptions), ctx);
-                return;
-            }
-            byte[] bytes;
-            using (var ms = new System.IO.MemoryStream())
-            {
-                await ctx.Request.Body.CopyToAsync(ms, ctx.RequestAborted);
-                bytes = ms.ToArray();
-            }
+            byte[] bytes = await ReadRequestBytesAsync(ctx);
             string txId = GetTransactionId(ctx);
             FSharpResult<JsonObject, Tuple<int, string, string>> staged = state.aasRepo.StageAasxTransaction(bytes, string.IsNullOrWhiteSpace(txId) ? null : FSharpOption<string>.Some(txId));
             if (staged.IsError)
@@ -502,20 +494,12 @@ namespace Melronor.Host
         /// POST of an AASX package (the raw request body) for an authorized caller: ingested into
         /// the repository; 201 with the ingest summary, 422 with the ingest error.
         /// </summary>
-        internal static async Task HandleOriginScopedRequest(string defaultChannel, HostStateModule.HostState state, string publicOrigin, FSharpList<string> explicitOrigins, string localAgentExpectedToken, HttpContext ctx)
+        internal static Task HandleOriginScopedRequest(string defaultChannel, HostStateModule.HostState state, string publicOrigin, FSharpList<string> explicitOrigins, string localAgentExpectedToken, HttpContext ctx) =>
+            AuthorizedMutation(defaultChannel, state, publicOrigin, explicitOrigins, localAgentExpectedToken, ctx, () => IngestPackage(defaultChannel, state, ctx));
+
+        private static async Task IngestPackage(string defaultChannel, HostStateModule.HostState state, HttpContext ctx)
         {
-            FSharpOption<Tuple<int, string, string>> denial = CheckMutationAuthorization(publicOrigin, explicitOrigins, localAgentExpectedToken, ctx);
-            if (denial != null)
-            {
-                await WriteJsonResponse(defaultChannel, state, denial.Value.Item1, BuildErrorResponse(denial.Value.Item2, denial.Value.Item3).ToJsonString(HostSerializers.jsonOptions), ctx);
-                return;
-            }
-            byte[] bytes;
-            using (var ms = new System.IO.MemoryStream())
-            {
-                await ctx.Request.Body.CopyToAsync(ms, ctx.RequestAborted);
-                bytes = ms.ToArray();
-            }
+            byte[] bytes = await ReadRequestBytesAsync(ctx);
             var ingest = state.aasRepo.IngestAasx(bytes);
             if (ingest.IsError)
             {

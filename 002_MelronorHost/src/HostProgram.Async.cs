@@ -111,6 +111,14 @@ namespace Melronor.Host
         internal static Task<FSharpResult<string, string>> ReadRequestTextAsync(HttpContext ctx, int maxChars, CancellationToken ct) =>
             ReadLimitedTextAsync(ctx.Request.Body, maxChars, ct);
 
+        /// <summary>The raw request body as bytes.</summary>
+        internal static async Task<byte[]> ReadRequestBytesAsync(HttpContext ctx)
+        {
+            using var ms = new MemoryStream();
+            await ctx.Request.Body.CopyToAsync(ms, ctx.RequestAborted);
+            return ms.ToArray();
+        }
+
         /// <summary>The bytes of one uploaded form file.</summary>
         internal static async Task<byte[]> ReadUploadBytesAsync(IFormFile file, CancellationToken ct)
         {
