@@ -125,13 +125,17 @@ namespace Melronor.Host
             app.MapGet(v3 + "/concept-descriptions", new Func<HttpContext, Task>(ctx => ListConceptDescriptions(channel, state, ctx)));
             app.MapPost("/api/aas/packages", new Func<HttpContext, Task>(new OriginHandler(channel, state, publicOrigin, origins, token).Invoke));
             // pages the sitemap links; the HTML templates of /, /plc-aasx and /tutorial are not in
-            // the project, so those stay unmapped, and the wiki pages go through the safe Markdown
-            // renderer.
-            const string noTemplate = "";
-            app.MapGet("/wiki", new Func<HttpContext, Task>(ctx => StudioWeb.ServeWikiPageAsync(repoRoot, noTemplate, true, "", ctx)));
-            app.MapGet("/wiki/{slug}", new Func<HttpContext, Task>(ctx => StudioWeb.ServeWikiPageAsync(repoRoot, noTemplate, false, ctx.Request.RouteValues["slug"]?.ToString() ?? "", ctx)));
+            // the project, so those stay unmapped; the wiki and docs pages are rendered into the
+            // embedded page template.
+            string wikiTemplate = System.Text.Encoding.UTF8.GetString(HostIntake.embedded("Melronor.Host.wiki.html"));
+            StudioWeb.wikiHtmlRenderer = FSharpOption<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<FSharpOption<string>, FSharpFunc<FSharpOption<string>, FSharpFunc<bool, string>>>>>>>.Some(
+                FuncConvert.FromFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<FSharpOption<string>, FSharpFunc<FSharpOption<string>, FSharpFunc<bool, string>>>>>>(template =>
+                    FuncConvert.FromFunc<string, string, FSharpOption<string>, FSharpOption<string>, bool, string>((path, lang, slugOpt, mdOpt, notFound) =>
+                        HostSeo.renderWikiHtml(publicOrigin, repoRoot, template, path, lang, slugOpt, mdOpt, notFound))));
+            app.MapGet("/wiki", new Func<HttpContext, Task>(ctx => StudioWeb.ServeWikiPageAsync(repoRoot, wikiTemplate, true, "", ctx)));
+            app.MapGet("/wiki/{slug}", new Func<HttpContext, Task>(ctx => StudioWeb.ServeWikiPageAsync(repoRoot, wikiTemplate, false, ctx.Request.RouteValues["slug"]?.ToString() ?? "", ctx)));
             app.MapGet("/mcp-guide", new Func<HttpContext, Task>(new ChannelRouteHandler2(channel, state, publicOrigin).Invoke));
-            app.MapGet("/docs", new Func<HttpContext, Task>(new DocumentHandler(repoRoot, channel, state, publicOrigin, noTemplate).Invoke));
+            app.MapGet("/docs", new Func<HttpContext, Task>(new DocumentHandler(repoRoot, channel, state, publicOrigin, wikiTemplate).Invoke));
         }
 
         /// <summary>

@@ -113,6 +113,8 @@ namespace Melronor.Host
                         if (refused != null) return refused.Value;
                     }
                     string candidateId = firstPayloadString(payloadOpt, "candidateId");
+                    if (candidateId.Length > 0 && !this.candidateProposals.ContainsKey(candidateId) && !hasExplicitSourceArg(payloadOpt))
+                        return Fail("HOST-E422_MISSING_ARGUMENT", $"Candidate '{candidateId}' is unknown; propose it with melronor.model.propose.");
                     bool hasTextEdits = payloadOpt != null && payloadOpt.Value["textEdits"] is JsonArray edits && edits.Count > 0;
                     string newText = ResolveSourceText(this, payloadOpt, candidateId.Length > 0 ? FSharpOption<string>.Some(candidateId) : null,
                         hasExplicitSourceArg(payloadOpt), hasTextEdits, baseText);
@@ -302,7 +304,7 @@ namespace Melronor.Host
                         var based = analyzeText(baseText, false);
                         var proposal = proposeForDocument(based.Item2, based.Item5, payloadOpt);
                         if (proposal.IsError) return Fail(proposal.ErrorValue.Item1, proposal.ErrorValue.Item2);
-                        result = candidateResult(baseText, baseRevision, CoreEngine.sdfToDs2Text(proposal.ResultValue.Item1), proposal.ResultValue.Item2, proposal.ResultValue.Item3);
+                        result = candidateResult(CoreEngine.sdfToDs2Text(based.Item2), baseRevision, CoreEngine.sdfToDs2Text(proposal.ResultValue.Item1), proposal.ResultValue.Item2, proposal.ResultValue.Item3);
                     }
                     else
                     {

@@ -112,7 +112,10 @@ namespace Melronor.Host
                 result["sourceSha256"] = JsonValue.Create(HostSerializers.computeSha256Hex(source));
                 result["workCount"] = JsonValue.Create(ir.Works.Length);
                 result["scanPeriodMs"] = JsonValue.Create(ir.ScanPeriodMs);
-                if (!wantsSummary(payloadOpt))
+                string view = this.getViewMode(payloadOpt, "full"), baseRevision = firstPayloadString(payloadOpt, "baseRevision");
+                if (string.Equals(view, "delta", StringComparison.Ordinal))
+                    AddDeltaSection(result, source, revision, baseRevision.Length > 0 ? FSharpOption<Tuple<string, FSharpOption<Tuple<string, string, bool, bool>>>>.Some(Tuple.Create(baseRevision, this.tryResolveRevisionSource(baseRevision))) : null, ir, null);
+                else if (!string.Equals(view, "summary", StringComparison.Ordinal))
                 {
                     result["source"] = JsonValue.Create(source);
                     result["sdf"] = HostSerializers.sdfToEnrichedJsonNode(source, sdf, ir);

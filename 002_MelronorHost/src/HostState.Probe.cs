@@ -53,9 +53,10 @@ namespace Melronor.Host
                 if (string.Equals(profile, "fast_lite", StringComparison.Ordinal)) profile = "compact";
                 else if (string.Equals(profile, "flagship", StringComparison.Ordinal)) profile = "reasoning";
                 else if (profile.Length == 0) profile = "standard";
-                string lang = firstPayloadString(payloadOpt, "languageVersion", "guideLanguage");
+                string sourceText = firstPayloadString(payloadOpt, "source");
+                bool hasSource = sourceText.Length > 0;
+                string lang = hasSource ? languageVersionOfDslSource(sourceText) : firstPayloadString(payloadOpt, "languageVersion", "guideLanguage");
                 if (lang.Length == 0) lang = "ds2/v2";
-                bool hasSource = firstPayloadString(payloadOpt, "source").Length > 0;
                 JsonObject payload = payloadOpt == null ? new JsonObject() : payloadOpt.Value;
                 bool includeGuide = payload["includeGuide"] is JsonValue ig && ig.TryGetValue<bool>(out bool igv)
                     ? igv : !hasSource && !string.Equals(profile, "compact", StringComparison.Ordinal);
