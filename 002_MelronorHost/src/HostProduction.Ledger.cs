@@ -224,11 +224,16 @@ namespace Melronor.Host
         internal static ProductionScanFrame FrameOfSnapshot(ControlProjectIr ir, IrProductionTopology topo, ScanSnapshot snap)
         {
             var works = new List<WorkScanObservation>();
+            FSharpMap<string, string> productOf = ClosedInitialGuard.productKindOfCommandWork(ir);
+            var kinds = MapModule.Empty<int, string>();
             foreach (IrWork w in ir.Works)
             {
                 FSharpOption<string> ph = MapModule.TryFind(w.Id, snap.Phases);
                 string phase = ph == null ? "Ready" : ph.Value;
                 FSharpOption<int> tok = MapModule.TryFind(w.Id, snap.Tokens);
+                FSharpOption<string> kind = MapModule.TryFind(w.Id, productOf);
+                if (tok != null && tok.Value > 0 && kind != null)
+                    kinds = kinds.Add(tok.Value, kind.Value);
                 FSharpOption<int> exec = MapModule.TryFind(w.Id, snap.ExecIds);
                 FSharpOption<int> el = MapModule.TryFind(w.Id, snap.ElapsedMs);
                 FSharpOption<bool> outp = MapModule.TryFind(w.Id, snap.Outputs);
@@ -240,7 +245,7 @@ namespace Melronor.Host
                     HostProductionSils.computeSoftOmega(w, phase, elapsed), null));
             }
             return new ProductionScanFrame(snap.Scan, snap.TimeMs, ir.ScanPeriodMs, ListModule.OfSeq(works), snap.MergedSubRoots,
-                FSharpList<int>.Empty, FSharpList<int>.Empty, MapModule.Empty<int, string>(), null, false,
+                snap.PartTrace.ExitedRoots, snap.PartTrace.DroppedRoots, kinds, null, false,
                 FSharpList<Tuple<string, string>>.Empty, FSharpList<Tuple<string, string>>.Empty, null, null);
         }
 
@@ -253,7 +258,10 @@ namespace Melronor.Host
             var stimulus = HostStateModule.resolveExternalStimulus(ir, opts == null ? null : FSharpOption<JsonObject>.Some(opts));
             if (stimulus.IsError)
                 throw new InvalidOperationException("HOST-E422_INVALID_RUN_INPUT: " + stimulus.ErrorValue["message"]?.GetValue<string>());
-            var run = RuntimeEngine.verifyWithApiAdmissionAndSdf(null, ir, maxScans, false, false, RuntimeEngine.defaultInitialTokens(ir), stimulus.ResultValue.Item1, false, CancellationToken.None, HostStateModule.ProgressCallbacks.Instance);
+            FSharpMap<string, int> initialTokens = opts?["initialTokens"] is JsonObject given
+                ? HostStateModule.resolveInitialTokenKeys(ir, MapModule.OfSeq(SeqModule.Choose(HostStateModule.JsonIntValueMapper.Instance, given))).Item1
+                : RuntimeEngine.defaultInitialTokens(ir);
+            var run = RuntimeEngine.verifyWithApiAdmissionAndSdf(null, ir, maxScans, false, false, initialTokens, stimulus.ResultValue.Item1, false, CancellationToken.None, HostStateModule.ProgressCallbacks.Instance);
             var frames = new List<ProductionScanFrame>();
             bool faultBefore = false;
             foreach (ScanSnapshot snap in run.Item1.IrTrace)

@@ -87,7 +87,7 @@ namespace Melronor.Host
         /// The SILS closed loop on a prepared MILS session: the entry works start at scan 0 (and
         /// the options' externalStimulus works at their scans), each scan's works become a
         /// production frame with the fault injections applied, and the tracker observes every
-        /// frame. The run ends at the scan budget, or once nothing runs, no start is pending and
+        /// frame. The run ends at the scan budget, or once nothing runs, no start or edge is pending and
         /// every injected fault has passed. Returns the frames and the first guard block.
         /// </summary>
         internal static FSharpResult<Tuple<FSharpList<ProductionScanFrame>, FSharpOption<Tuple<int, string>>>, string> jya(IrProductionTopology topo, JsonObject opts, int scanPeriodMs, FSharpOption<int> explicitMaxScansOpt, FSharpFunc<int, FSharpFunc<bool, FSharpFunc<ProductionScanFrame, ProductionScanFrame>>> applyFaults, FSharpFunc<int, bool> isHardFaultAtScan, int maxFaultScan, Tracker tracker, FSharpOption<TimelineSnapRecorder> snapRecorderOpt, FSharpResult<MilsSessionPreparation, Tuple<string, string>> prepared, Unit unitVar)
@@ -131,7 +131,7 @@ namespace Melronor.Host
                 faultBefore = hard;
                 tracker.Observe(frame);
                 frames.Add(frame);
-                if (!outcome.Running && s >= lastStart && s >= maxFaultScan)
+                if (!outcome.Running && !outcome.PendingEdges && s >= lastStart && s >= maxFaultScan)
                     break;
             }
             if (snapRecorderOpt != null)

@@ -102,11 +102,8 @@ namespace Melronor.Host
             /// </summary>
             internal FSharpResult<JsonObject, Tuple<string, string>> productionResult(string op, FSharpOption<JsonObject> payloadOpt, bool isRemoteHttp)
             {
-                FSharpResult<JsonObject, Tuple<int, string, string>> result;
-                if (string.Equals(op, "melronor.production.status", StringComparison.Ordinal))
-                    result = this.productionLedger.BuildStatusJson(FSharpOption<FSharpOption<long>>.Some(null), FSharpOption<FSharpOption<long>>.Some(null), FSharpOption<FSharpOption<int>>.Some(null), FSharpOption<FSharpOption<long>>.Some(null));
-                else
-                    result = HostProduction.executeOperation(this.productionLedger, this.aasRepo, this.repoRoot, !isRemoteHttp || this.verifiedOwnerOf(payloadOpt), payloadOpt, "manage");
+                FSharpResult<JsonObject, Tuple<int, string, string>> result = HostProduction.executeOperation(this.productionLedger, this.aasRepo, this.repoRoot, !isRemoteHttp || this.verifiedOwnerOf(payloadOpt), payloadOpt,
+                    string.Equals(op, "melronor.production.status", StringComparison.Ordinal) ? "status" : "manage");
                 if (result.IsOk) return Ok(result.ResultValue);
                 return Fail(result.ErrorValue.Item2, result.ErrorValue.Item3);
             }
