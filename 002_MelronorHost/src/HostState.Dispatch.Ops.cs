@@ -318,7 +318,8 @@ namespace Melronor.Host
                 if (id.Length == 0) id = "status-indicator-cell-v2";
                 string key = findExampleKey(id);
                 if (key == null) return Fail("HOST-E404_EXAMPLE_NOT_FOUND", $"Official example '{id}' was not found; call melronor.examples.list.");
-                var shown = buildShowForSource(this.examplesMap[key], payloadOpt);
+                JsonNode buildShow = payloadOpt == null ? null : payloadOpt.Value["buildShow"] ?? payloadOpt.Value["buildShowOptions"];
+                var shown = HostStateModule.BuildScene3dExportResult(this, payloadOpt, firstPayloadString(payloadOpt, "language", "lang"), key, this.examplesMap[key], buildShow == null ? null : FSharpOption<JsonNode>.Some(buildShow));
                 if (shown.IsOk) shown.ResultValue["exampleId"] = JsonValue.Create(key);
                 return shown;
             }

@@ -491,7 +491,7 @@ namespace Melronor.Host
                 string expectedSeal = firstPayloadString(payloadOpt, "expectedSealDigest");
                 if (expectedSeal.Length > 0 && !string.Equals(expectedSeal, seal, StringComparison.Ordinal))
                     return Fail("SCENE-E409_PACKAGE_REVISION_MISMATCH", $"expectedSealDigest '{expectedSeal}' does not match the model's platformSeal.sealDigest '{seal}'.");
-                JsonObject packet = OfflineThreeMediaEmitter.scenePacket(ir, new JsonObject());
+                JsonObject packet = OfflineThreeMediaEmitter.scenePacket(ir, payloadOpt == null ? new JsonObject() : payloadOpt.Value);
                 string sceneRevision = sceneSha256(packet.ToJsonString());
                 string targetRevision = firstPayloadString(payloadOpt, "sceneRevision");
                 if (targetRevision.Length > 0 && !string.Equals(targetRevision, sceneRevision, StringComparison.Ordinal))

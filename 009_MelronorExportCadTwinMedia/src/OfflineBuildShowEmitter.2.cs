@@ -233,7 +233,7 @@ public static partial class OfflineBuildShowEmitter
             Tuple.Create("packedAssets", (JsonNode)CreateJsonObject(ListModule.Map(FSharpFunc<Tuple<string, string>, Tuple<string, JsonNode>>.FromConverter(kv => Tuple.Create(kv.Item1, (JsonNode)JsonValue.Create(kv.Item2))), MapModule.ToList(packedAssets)))),
             Tuple.Create("glbAssets", (JsonNode)glbAssets),
         }));
-        string html = offlineBuildShowDocument(ir.ProjectName + " 3D Build Show", data.ToJsonString(), script);
+        string html = offlineBuildShowDocument(ir.ProjectName + " 3D Build Show", data.ToJsonString(), script, readStr("options.language", options?["language"], "ko"));
         byte[] bytes = utf8.GetBytes(html);
         string sha = "sha256:" + Convert.ToHexString(SHA256.HashData(bytes)).ToLowerInvariant();
         var layout = OfflineThreeMediaEmitter.buildLayoutVerification(ir, new JsonObject { ["objects"] = stationNodes.DeepClone() }, buildShow["aspectPreset"]!.GetValue<string>(), false, "artifact.3d.build-show.html", FSharpOption<string>.Some(sha));

@@ -667,11 +667,11 @@ public static partial class OfflineBuildShowEmitter
         return false;
     }
 
-    internal static string offlineBuildShowDocument(string title, string dataJson, string script)
+    internal static string offlineBuildShowDocument(string title, string dataJson, string script, string lang)
     {
         return string.Concat(new string[]
         {
-            "<!doctype html>\n<html lang=\"ko\"><head><meta charset=\"utf-8\"><meta name=\"viewport\" content=\"width=device-width,initial-scale=1\">",
+            "<!doctype html>\n<html lang=\"" + WebUtility.HtmlEncode(lang) + "\"><head><meta charset=\"utf-8\"><meta name=\"viewport\" content=\"width=device-width,initial-scale=1\">",
             "<meta http-equiv=\"Content-Security-Policy\" content=\"default-src 'none'; script-src 'unsafe-inline' blob:; style-src 'unsafe-inline'; img-src data: blob:; media-src blob:; worker-src blob:; connect-src 'none'; base-uri 'none'; form-action 'none'\">",
             "<title>",
             WebUtility.HtmlEncode(title),

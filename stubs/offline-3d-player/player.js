@@ -27,8 +27,19 @@
   var works = Array.isArray(b.works) ? b.works : [];
   var stations = Array.isArray(b.stations) ? b.stations
     : (b.scene && Array.isArray(b.scene.objects) ? b.scene.objects : []);
-  var chapters = Array.isArray(b.chapters) ? b.chapters
-    : (b.buildShow && Array.isArray(b.buildShow.chapters) ? b.buildShow.chapters : []);
+  // A Build Show's chapters are its timed cues (the ...AtSec keys of bundle.buildShow, fx and
+  // compareModes), each running to the next cue or to the end of the show.
+  function cues(o, out) {
+    Object.keys(o || {}).forEach(function (k) {
+      if (/AtSec$/.test(k) && typeof o[k] === 'number') out.push({ title: k, startSeconds: o[k] });
+      else if (o[k] && typeof o[k] === 'object' && !Array.isArray(o[k])) cues(o[k], out);
+    });
+    return out.sort(function (x, y) { return x.startSeconds - y.startSeconds; });
+  }
+  var chapters = Array.isArray(b.chapters) ? b.chapters : cues(b.buildShow, []).map(function (c, i, all) {
+    c.endSeconds = i + 1 < all.length ? all[i + 1].startSeconds : b.buildShow.durationSeconds;
+    return c;
+  });
   root.appendChild(el('h1', b.project || 'Melronor'));
   root.appendChild(el('p', 'mode: ' + (b.mode || b.schema || 'scene')
     + (b.sceneId ? ', scene ' + b.sceneId : '')
