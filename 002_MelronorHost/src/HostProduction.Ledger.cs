@@ -25,8 +25,8 @@ namespace Melronor.Host
         {
             /// <summary>
             /// A ledger kept in ledgerDir; a summary written there before gives back its tracker
-            /// settings and project, and the event lines written there are observed again, so the
-            /// counts and cursors stand as they were before a restart.
+            /// settings and project, and the correction and event lines written there are read
+            /// again, so the counts and cursors stand as they were before a restart.
             /// </summary>
             public ProductionLedgerStore(string ledgerDir)
             {
@@ -63,8 +63,12 @@ namespace Melronor.Host
                 {
                 }
                 this.tracker = new Tracker(this.activeConfig);
+                this.latestCursor = this.earliestCursor;
                 try
                 {
+                    foreach (string line in File.Exists(this.correctionsJsonlPath) ? File.ReadLines(this.correctionsJsonlPath, Encoding.UTF8) : Enumerable.Empty<string>())
+                        if (!string.IsNullOrWhiteSpace(line) && JsonNode.Parse(line) is JsonObject rec)
+                            KeepCorrection(ReadText(rec, "kind"), rec["body"] as JsonObject ?? new JsonObject());
                     if (File.Exists(this.eventsJsonlPath))
                     {
                         foreach (string line in File.ReadLines(this.eventsJsonlPath, Encoding.UTF8))
@@ -90,7 +94,7 @@ namespace Melronor.Host
                 static FSharpOption<T> Flat<T>(FSharpOption<FSharpOption<T>> o) => o == null ? null : o.Value;
                 lock (this.gate)
                 {
-                    ProductionSummarySnapshot summary = this.tracker.GetSummary();
+                    ProductionSummarySnapshot summary = this.Summary();
                     FSharpOption<int> rev = Flat(asOfRevision);
                     if (rev != null && rev.Value > summary.CalculationRevision)
                         return FSharpResult<JsonObject, Tuple<int, string, string>>.NewError(Tuple.Create(409, "PRODUCTION_REVISION_NOT_REACHED", $"asOfRevision {rev.Value} is ahead of the ledger's calculation revision {summary.CalculationRevision}."));
@@ -125,7 +129,7 @@ namespace Melronor.Host
             {
                 lock (this.gate)
                 {
-                    return ProductionManagement.summaryToCsv(this.tracker.GetSummary());
+                    return ProductionManagement.summaryToCsv(this.Summary());
                 }
             }
 
@@ -152,11 +156,14 @@ namespace Melronor.Host
                         this.lastProjectNameOpt = projectNameOpt;
                     if (sourceShaOpt != null)
                         this.lastSourceShaOpt = sourceShaOpt;
-                    return persistUnlocked(this.tracker.GetSummary());
+                    return persistUnlocked(this.Summary());
                 }
             }
 
-            /// <summary>Appends one correction or repair-session record to the corrections lines.</summary>
+            /// <summary>
+            /// Appends one correction or repair-session record to the corrections lines and keeps
+            /// it in the ledger's summary; answers the summary written, with the record.
+            /// </summary>
             internal JsonObject AppendCorrection(string kind, JsonObject body)
             {
                 lock (this.gate)
@@ -168,23 +175,79 @@ namespace Melronor.Host
                     record["recordedAtUtc"] = JsonValue.Create(DateTime.UtcNow.ToString("o", System.Globalization.CultureInfo.InvariantCulture));
                     record["body"] = body.DeepClone();
                     File.AppendAllText(this.correctionsJsonlPath, record.ToJsonString(HostSerializers.jsonOptions).Replace("\r\n", "\n") + "\n", new UTF8Encoding(false));
-                    return record;
+                    KeepCorrection(kind, body.DeepClone().AsObject());
+                    JsonObject summary = persistUnlocked(this.Summary());
+                    summary["recorded"] = record;
+                    return summary;
                 }
             }
 
-            /// <summary>Starts the ledger anew with the given tracker settings and writes it.</summary>
-            internal JsonObject Reset(TrackerConfig cfg)
+            /// <summary>The corrections since the last reset (a RESET line clears them).</summary>
+            internal readonly List<Tuple<string, JsonObject>> corrections = new List<Tuple<string, JsonObject>>();
+
+            internal void KeepCorrection(string kind, JsonObject body)
+            {
+                if (string.Equals(kind, "RESET"))
+                    this.corrections.Clear();
+                else
+                    this.corrections.Add(Tuple.Create(kind, body));
+            }
+
+            /// <summary>The tracker's summary with the corrections applied.</summary>
+            internal ProductionSummarySnapshot Summary()
             {
                 lock (this.gate)
                 {
+                    return ApplyCorrections(this.tracker.GetSummary(), this.corrections);
+                }
+            }
+
+            /// <summary>The retention watermark moves forward to the cursor (at most the latest); answers the summary written.</summary>
+            internal JsonObject AdvanceEarliestCursor(long cursor)
+            {
+                lock (this.gate)
+                {
+                    this.earliestCursor = Math.Max(this.earliestCursor, Math.Min(cursor, this.latestCursor));
+                    return persistUnlocked(this.Summary());
+                }
+            }
+
+            /// <summary>The frames of the event lines, in order.</summary>
+            internal FSharpList<ProductionScanFrame> EventFrames()
+            {
+                lock (this.gate)
+                {
+                    return ListModule.OfSeq(File.Exists(this.eventsJsonlPath) ? File.ReadLines(this.eventsJsonlPath, Encoding.UTF8).Where(l => !string.IsNullOrWhiteSpace(l)).Select(l => FrameFromJson(JsonNode.Parse(l).AsObject())).ToList() : new List<ProductionScanFrame>());
+                }
+            }
+
+            /// <summary>
+            /// Starts the ledger anew with the given tracker settings and writes it; from a cursor,
+            /// the event lines after it are kept and observed again under their cursors. The
+            /// corrections lines get a RESET line, so the corrections before it no longer apply.
+            /// </summary>
+            internal JsonObject Reset(TrackerConfig cfg, long fromCursor = 0L)
+            {
+                lock (this.gate)
+                {
+                    List<string> kept = fromCursor <= 0L || !File.Exists(this.eventsJsonlPath) ? new List<string>()
+                        : File.ReadLines(this.eventsJsonlPath, Encoding.UTF8).Where(l => !string.IsNullOrWhiteSpace(l) && JsonNode.Parse(l)["cursor"]?.GetValue<long>() > fromCursor).ToList();
                     this.activeConfig = cfg;
                     this.tracker = new Tracker(cfg);
-                    this.earliestCursor = 0L;
-                    this.latestCursor = 0L;
+                    this.earliestCursor = fromCursor;
+                    this.latestCursor = fromCursor;
                     this.idempotencyCache.Clear();
+                    this.corrections.Clear();
                     Directory.CreateDirectory(this.ledgerDir);
-                    File.WriteAllText(this.eventsJsonlPath, "", new UTF8Encoding(false));
-                    return persistUnlocked(this.tracker.GetSummary());
+                    File.WriteAllText(this.eventsJsonlPath, string.Concat(kept.Select(l => l + "\n")), new UTF8Encoding(false));
+                    File.AppendAllText(this.correctionsJsonlPath, new JsonObject { ["kind"] = "RESET", ["cursor"] = fromCursor }.ToJsonString() + "\n", new UTF8Encoding(false));
+                    foreach (string line in kept)
+                    {
+                        JsonObject ev = JsonNode.Parse(line).AsObject();
+                        this.tracker.Observe(FrameFromJson(ev));
+                        this.latestCursor = ev["cursor"].GetValue<long>();
+                    }
+                    return persistUnlocked(this.Summary());
                 }
             }
         }
@@ -344,6 +407,102 @@ namespace Melronor.Host
         internal static string ReadText(JsonObject o, string k) =>
             o != null && o[k] is JsonValue v && v.TryGetValue<string>(out string s) ? s : null;
 
+        internal static long? ReadLong(JsonNode n)
+        {
+            if (n is JsonValue v && v.TryGetValue<long>(out long l))
+                return l;
+            return n is JsonValue w && w.TryGetValue<int>(out int i) ? i : null;
+        }
+
+        /// <summary>
+        /// The summary with the records applied in order: a CORRECTION sets the restoration time of
+        /// its episode (episodeId, else targetId) to restoredAtMs; the hands-on intervals of a
+        /// REPAIR_SESSION stand as the repair time of the episodes it links, in place of their
+        /// time to restoration.
+        /// </summary>
+        internal static ProductionSummarySnapshot ApplyCorrections(ProductionSummarySnapshot s, IEnumerable<Tuple<string, JsonObject>> records)
+        {
+            var episodes = s.FaultEpisodes.ToList();
+            var linked = new HashSet<string>(StringComparer.Ordinal);
+            long sessionMs = 0L;
+            bool any = false;
+            foreach (Tuple<string, JsonObject> r in records)
+            {
+                any = true;
+                if (string.Equals(r.Item1, "CORRECTION"))
+                {
+                    string id = ReadText(r.Item2, "episodeId") ?? ReadText(r.Item2, "targetId");
+                    int i = episodes.FindIndex(e => string.Equals(e.EpisodeId, id));
+                    long? at = ReadLong(r.Item2["restoredAtMs"]);
+                    if (i >= 0 && at != null)
+                        episodes[i] = new EvdazaFaultEpisode(episodes[i].EpisodeId, episodes[i].CauseCode, episodes[i].UnitId, episodes[i].Detail, episodes[i].StartMs, FSharpOption<long>.Some(at.Value), episodes[i].LineLevel);
+                    continue;
+                }
+                foreach (JsonNode id in r.Item2["episodeIds"] as JsonArray ?? new JsonArray())
+                    if (id is JsonValue iv && iv.TryGetValue<string>(out string eid)) linked.Add(eid);
+                foreach (JsonArray span in (r.Item2["intervals"] as JsonArray ?? new JsonArray()).OfType<JsonArray>())
+                    if (span.Count == 2 && ReadLong(span[0]) is long from && ReadLong(span[1]) is long to && to > from) sessionMs += to - from;
+            }
+            if (!any)
+                return s;
+            long repairMs = sessionMs + episodes.Where(e => e.RestoredMsOpt != null && !linked.Contains(e.EpisodeId)).Sum(e => e.RestoredMsOpt.Value - e.StartMs);
+            return new ProductionSummarySnapshot(s.CalculationRevision, s.ObservationWatermarkMsOpt, s.CandidateCount, s.FailureCount, s.LineFailureCount, s.TotalTokenWorkMs, s.TotalTokenWaitMs, repairMs, s.EquipmentPrepMs, s.Tokens, ListModule.OfSeq(episodes));
+        }
+
+        /// <summary>The request's corrections and repairSessions arrays as correction records.</summary>
+        internal static List<Tuple<string, JsonObject>> RequestCorrections(JsonObject opts) =>
+            (opts["corrections"] as JsonArray ?? new JsonArray()).OfType<JsonObject>().Select(c => Tuple.Create("CORRECTION", c))
+                .Concat((opts["repairSessions"] as JsonArray ?? new JsonArray()).OfType<JsonObject>().Select(r => Tuple.Create("REPAIR_SESSION", r))).ToList();
+
+        /// <summary>
+        /// The milestone snapshots of a run: the summary after each sixth of its frames
+        /// (SNAP_01..SNAP_06) and after the scans snapScans names, each with the works then
+        /// holding a token or not Ready.
+        /// </summary>
+        internal static JsonArray TimelineSnaps(TrackerConfig cfg, FSharpList<ProductionScanFrame> frames, JsonObject opts)
+        {
+            var at = new HashSet<int>(Enumerable.Range(1, 6).Select(k => k * frames.Length / 6 - 1));
+            var scans = new HashSet<long>((opts["snapScans"] as JsonArray ?? new JsonArray()).Select(ReadLong).Where(x => x != null).Select(x => x.Value));
+            var tracker = new Tracker(cfg);
+            var recorder = new TimelineSnapRecorder();
+            var snaps = new JsonArray();
+            int index = 0;
+            foreach (ProductionScanFrame f in frames)
+            {
+                tracker.Observe(f);
+                if (at.Contains(index++) || scans.Contains(f.Scan))
+                {
+                    recorder.CaptureManualSnap(tracker, FSharpOption<string>.Some("scan " + f.Scan));
+                    JsonObject snap = ProductionManagement.summaryToJsonObject(recorder.snaps[recorder.snaps.Count - 1].Item3);
+                    snap["snapId"] = recorder.snaps[recorder.snaps.Count - 1].Item1;
+                    snap["scan"] = f.Scan;
+                    snap["timeMs"] = f.TimeMs;
+                    snap["stations"] = new JsonArray(f.Works.Where(w => w.TokenRootId > 0 || !string.Equals(w.Phase, "Ready"))
+                        .Select(w => (JsonNode)new JsonObject { ["workId"] = w.WorkId, ["phase"] = w.Phase, ["tokenRootId"] = w.TokenRootId }).ToArray());
+                    snaps.Add(snap);
+                }
+            }
+            return snaps;
+        }
+
+        /// <summary>
+        /// The tracker script's answer on the frames (the EVDAZA service, repoRoot's
+        /// src/Melronor.Evdaza/melronor_evdaza_service.py); on failure, the parity fails with the reason.
+        /// </summary>
+        internal static void AddSidecarParity(JsonObject outObj, ProductionSummarySnapshot summary, FSharpList<ProductionScanFrame> frames, TrackerConfig cfg, string repoRoot, bool statusOnly)
+        {
+            var sidecar = RunTrackerScript(frames, cfg, null, null, FSharpOption<string>.Some(Path.Combine(repoRoot, "src", "Melronor.Evdaza", "melronor_evdaza_service.py")), null);
+            if (sidecar.IsError)
+            {
+                outObj["pythonSidecarParityPass"] = false;
+                outObj["pythonSidecarError"] = sidecar.ErrorValue;
+            }
+            else if (statusOnly)
+                AddStatusParityResult(summary, outObj, sidecar, null);
+            else
+                AddSidecarParityResult(summary, outObj, sidecar, null);
+        }
+
         /// <summary>One committed frame of an ingest body (the fields frameToJsonObject writes).</summary>
         internal static ProductionScanFrame FrameFromJson(JsonObject f)
         {
@@ -400,9 +559,14 @@ namespace Melronor.Host
                 if (string.Equals(op, "manage") || op.Length == 0)
                     return FSharpResult<JsonObject, Tuple<int, string, string>>.NewError(Tuple.Create(400, "PRODUCTION_ACTION_REQUIRED", "productionManage needs action: status, evaluate, ingest, export_csv, replay, reset, correct, record_repair or repair-session."));
             }
-            if (IsLedgerMutation(op) && !isOwner)
+            bool mutation = IsLedgerMutation(op) || ReadBool(opts, "persist");
+            if (mutation && !isOwner)
                 return FSharpResult<JsonObject, Tuple<int, string, string>>.NewError(Tuple.Create(401, "PRODUCTION_OWNER_REQUIRED", "Changing the production ledger needs the owner token or a direct loopback caller in local agent mode."));
-            string idemKey = ReadText(opts, "idempotencyKey");
+            long? expected = ReadLong(opts["expectedRevision"]);
+            int revision = ledger.Summary().CalculationRevision;
+            if (mutation && expected != null && expected.Value != revision)
+                return FSharpResult<JsonObject, Tuple<int, string, string>>.NewError(Tuple.Create(409, "PRODUCTION_REVISION_CONFLICT", $"expectedRevision {expected.Value} is not the ledger's calculation revision {revision}."));
+            string idemKey = ReadText(opts, "idempotency_key") ?? ReadText(opts, "idempotencyKey");
             if (idemKey != null)
             {
                 lock (ledger.gate)
@@ -437,11 +601,21 @@ namespace Melronor.Host
                     if (run.IsError)
                         return FSharpResult<JsonObject, Tuple<int, string, string>>.NewError(run.ErrorValue);
                     JsonObject outObj = run.ResultValue.Item6;
+                    ProductionSummarySnapshot summary = ApplyCorrections(run.ResultValue.Item4, RequestCorrections(opts));
+                    foreach (KeyValuePair<string, JsonNode> kv in ProductionManagement.summaryToJsonObject(summary))
+                        outObj[kv.Key] = kv.Value?.DeepClone();
                     outObj["operation"] = JsonValue.Create("evaluate");
-                    outObj["ledgerCommitted"] = JsonValue.Create(false);
+                    bool persist = ReadBool(opts, "persist");
+                    if (persist)
+                        Commit(ledger, opts, execMode, run.ResultValue.Item5, FSharpOption<string>.Some(run.ResultValue.Item1.ProjectName), FSharpOption<string>.Some(run.ResultValue.Item2));
+                    outObj["ledgerCommitted"] = JsonValue.Create(persist);
                     outObj["trackerConfig"] = ledger.serializeTrackerConfig(run.ResultValue.Item3);
+                    if (ReadBool(opts, "includeTimelineSnaps"))
+                        outObj["timelineSnaps"] = TimelineSnaps(run.ResultValue.Item3, run.ResultValue.Item5, opts);
+                    if (ReadBool(opts, "verifyPythonSidecar"))
+                        AddSidecarParity(outObj, run.ResultValue.Item4, run.ResultValue.Item5, run.ResultValue.Item3, repoRoot, false);
                     if (ReadBool(opts, "includeCsv"))
-                        outObj["csv"] = JsonValue.Create(ProductionManagement.summaryToCsv(run.ResultValue.Item4));
+                        outObj["csv"] = JsonValue.Create(ProductionManagement.summaryToCsv(summary));
                     if (ReadBool(opts, "includeFrames"))
                         outObj["frames"] = new JsonArray(run.ResultValue.Item5.Select(f => (JsonNode)ProductionManagement.frameToJsonObject(f)).ToArray());
                     return FSharpResult<JsonObject, Tuple<int, string, string>>.NewOk(outObj);
@@ -453,6 +627,8 @@ namespace Melronor.Host
                     var status = ledger.BuildStatusJson(Filter<long>(opts, "windowStartMs"), Filter<long>(opts, "windowEndMs"), Filter<int>(opts, "asOfRevision"), Filter<long>(opts, "cursor"));
                     if (status.IsOk)
                         status.ResultValue["operation"] = JsonValue.Create("status");
+                    if (status.IsOk && ReadBool(opts, "verifyPythonSidecar"))
+                        AddSidecarParity(status.ResultValue, ledger.Summary(), ledger.EventFrames(), ledger.activeConfig, repoRoot, true);
                     return status;
                 }
                 case "export_csv":
@@ -460,13 +636,20 @@ namespace Melronor.Host
                 case "ingest":
                 case "replay":
                 {
+                    long? fromCursor = string.Equals(op, "replay") ? ReadLong(opts["fromCursor"]) : null;
+                    if (fromCursor != null && (fromCursor.Value < ledger.earliestCursor || fromCursor.Value > ledger.latestCursor))
+                        return FSharpResult<JsonObject, Tuple<int, string, string>>.NewError(Tuple.Create(416, "PRODUCTION_CURSOR_OUT_OF_RANGE", $"fromCursor {fromCursor.Value} is outside {ledger.earliestCursor}..{ledger.latestCursor}."));
                     if (string.Equals(op, "replay"))
-                        ledger.Reset(RequestTrackerConfig(ledger, opts, execMode == null ? ledger.activeConfig.ExecutionMode : execMode.Value));
+                        ledger.Reset(RequestTrackerConfig(ledger, opts, execMode == null ? ledger.activeConfig.ExecutionMode : execMode.Value), fromCursor ?? 0L);
                     FSharpList<ProductionScanFrame> frames;
                     FSharpOption<string> projectName = null, sourceSha = null;
                     if (opts["frames"] is JsonArray committed)
                     {
                         frames = ListModule.OfSeq(committed.OfType<JsonObject>().Select(FrameFromJson));
+                    }
+                    else if (fromCursor != null && source.Length == 0)
+                    {
+                        frames = FSharpList<ProductionScanFrame>.Empty;
                     }
                     else
                     {
@@ -477,7 +660,7 @@ namespace Melronor.Host
                         projectName = FSharpOption<string>.Some(run.ResultValue.Item1.ProjectName);
                         sourceSha = FSharpOption<string>.Some(run.ResultValue.Item2);
                     }
-                    JsonObject summary = ledger.Ingest(frames, projectName, sourceSha);
+                    JsonObject summary = Commit(ledger, opts, execMode, frames, projectName, sourceSha);
                     summary["operation"] = JsonValue.Create(op);
                     summary["ingestedFrames"] = JsonValue.Create(frames.Length);
                     summary["ledgerCommitted"] = JsonValue.Create(true);
@@ -496,13 +679,31 @@ namespace Melronor.Host
                 {
                     JsonObject body = opts["correction"] as JsonObject ?? opts["repairSession"] as JsonObject ?? opts;
                     string kind = string.Equals(op, "repair-session") || string.Equals(op, "record_repair") ? "REPAIR_SESSION" : "CORRECTION";
-                    JsonObject record = ledger.AppendCorrection(kind, body);
-                    var outObj = new JsonObject { ["operation"] = op, ["recorded"] = record };
+                    if (string.Equals(kind, "CORRECTION") && string.IsNullOrWhiteSpace(ReadText(body, "reason")))
+                        return FSharpResult<JsonObject, Tuple<int, string, string>>.NewError(Tuple.Create(400, "PRODUCTION_CORRECTION_REASON_REQUIRED", "A correction needs its audit reason (reason)."));
+                    JsonObject outObj = ledger.AppendCorrection(kind, body);
+                    outObj["operation"] = JsonValue.Create(op);
                     return FSharpResult<JsonObject, Tuple<int, string, string>>.NewOk(outObj);
                 }
                 default:
                     return FSharpResult<JsonObject, Tuple<int, string, string>>.NewError(Tuple.Create(404, "PRODUCTION_OPERATION_UNKNOWN", $"Unknown production operation '{op}'."));
             }
+        }
+
+        /// <summary>
+        /// Frames into the ledger (started anew first when resetBeforePersist), with the
+        /// request's corrections and repair sessions; the retention watermark then moves to
+        /// advanceEarliestCursorTo. Answers the ledger's summary.
+        /// </summary>
+        internal static JsonObject Commit(ProductionLedgerStore ledger, JsonObject opts, FSharpOption<string> execMode, FSharpList<ProductionScanFrame> frames, FSharpOption<string> projectName, FSharpOption<string> sourceSha)
+        {
+            if (ReadBool(opts, "resetBeforePersist"))
+                ledger.Reset(RequestTrackerConfig(ledger, opts, execMode == null ? ledger.activeConfig.ExecutionMode : execMode.Value));
+            foreach (Tuple<string, JsonObject> r in RequestCorrections(opts))
+                ledger.AppendCorrection(r.Item1, r.Item2);
+            JsonObject summary = ledger.Ingest(frames, projectName, sourceSha);
+            long? retainFrom = ReadLong(opts["advanceEarliestCursorTo"]);
+            return retainFrom == null ? summary : ledger.AdvanceEarliestCursor(retainFrom.Value);
         }
 
         internal static bool IsLedgerMutation(string op) => !string.Equals(op, "evaluate") && !string.Equals(op, "status") && !string.Equals(op, "export_csv");

@@ -247,10 +247,14 @@ namespace Melronor.Host
             request["frames"] = framesArray;
             var payload = request.ToJsonString(HostSerializers.jsonOptions);
 
-            // The tracker script is run with "python" first; only if that attempt returns an error
-            // is it retried with "python3" on the same script path and payload, so a success from
-            // the first interpreter is returned as is and only the second attempt's error ever
-            // reaches the caller.
+            // The interpreter the EVDAZA service is run with (MELRONOR_EVDAZA_PYTHON) runs it when
+            // it is set. Else the tracker script is run with "python" first; only if that attempt
+            // returns an error is it retried with "python3" on the same script path and payload,
+            // so a success from the first interpreter is returned as is and only the second
+            // attempt's error ever reaches the caller.
+            var python = Environment.GetEnvironmentVariable("MELRONOR_EVDAZA_PYTHON");
+            if (!string.IsNullOrWhiteSpace(python))
+                return CreateScriptRunner(scriptPath, payload, python).Invoke(FSharpList<string>.Empty);
             var first = FSharpFunc<string, FSharpList<string>>.InvokeFast<FSharpResult<JsonObject, string>>(
                 new ScriptArgsBinder(scriptPath, payload), "python", FSharpList<string>.Empty);
             if (!first.IsError)

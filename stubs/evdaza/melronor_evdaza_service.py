@@ -4,7 +4,7 @@
 Written for Melronor from the host's calls and the contract
 002_MelronorHost/contracts/evdaza-recovery.design.schema.json; Python 3, standard library only.
 
-Two ways the host runs it:
+Three ways the host runs it:
 - the recovery worker (HostEvdazaRecovery.Client): `... --store-dir DIR --repo-root ROOT`, then one
   JSON request a line on stdin, {"tool": "melronor.evdaza.<family>", "arguments": {...}}, and one
   JSON answer a line on stdout: the contract's success shape ({schemaVersion, family, requestId,
@@ -13,6 +13,9 @@ Two ways the host runs it:
 - the one-shot preselect (HostSerializers.invokePythonEvdazaSidecarWithAllInputs): `... preselect`,
   stdin {"mode": "preselect", "traceJson"?, "tagsJson"?, "coilRungsJson"?}, one JSON object with
   "status" on stdout, computed from the given trace and tags.
+- the production tracker parity (HostProduction.RunTrackerScript): as the worker, one line
+  {tracker settings, "frames", "windowStartMs"?, "windowEndMs"?} with no "tool"; the answer is the
+  EVDAZA counters of those frames, counted as the host's production tracker counts them.
 
 The host starts it through MELRONOR_EVDAZA_PYTHON (the program it runs the service with): pointed
 at this file, which is executable, the stand-in runs in place of the interpreter and skips the
@@ -353,6 +356,69 @@ def preselect(request):
 
 # ---------------------------------------------------------------- families
 
+def tracker_counters(request):
+    """The EVDAZA counters of the frames: a cause seen is a candidate and an episode at once (a silent
+    actuation stop once it lasts silentStopThresholdMs), restored once away for recoveryStabilityMs;
+    a token works in a scan where a work holding it is Going and waits otherwise, until it exits."""
+    silent_ms = request.get("silentStopThresholdMs", 1500)
+    recovery_ms = request.get("recoveryStabilityMs", 0)
+    omega_min = request.get("softOmegaFaultThreshold", 0.25)
+    lo, hi = request.get("windowStartMs"), request.get("windowEndMs")
+    out = {"candidateCount": 0, "failureCount": 0, "lineFailureCount": 0, "repairTimeMs": 0, "equipmentPrepMs": 0}
+    tokens, since, open_eps, clear = {}, {}, {}, {}
+    for f in request.get("frames") or []:
+        now, period = f.get("timeMs", 0), f.get("scanPeriodMs", 1)
+        if (lo is not None and now < lo) or (hi is not None and now > hi):
+            continue
+        v2 = f.get("v2") or {}
+        if v2.get("plannedStop"):
+            out["equipmentPrepMs"] += period
+        going = {}
+        for w in f.get("works") or []:
+            if w.get("tokenRootId", 0) > 0:
+                going[w["tokenRootId"]] = going.get(w["tokenRootId"], False) or w.get("phase") == "Going"
+        for root, g in going.items():
+            t = tokens.setdefault(root, {"exited": False, "work": 0, "wait": 0})
+            if not t["exited"]:
+                t["work" if g else "wait"] += period
+        for root in (f.get("exitedRoots") or []) + (f.get("droppedRoots") or []):
+            if root in tokens:
+                tokens[root]["exited"] = True
+        active = []
+        if f.get("estopActive") or f.get("sysState") == 99:
+            active.append(("MELRONOR_STOP", "SYSTEM"))
+        active += [("SENSOR_REED_DISAGREE", r.get("unitId")) for r in f.get("reedContradictions") or []]
+        active += [("MECHANICAL_JAM_HS02", j.get("unitId")) for j in f.get("mechanicalJams") or []]
+        if f.get("silentActuationStop"):
+            active.append(("SILENT_ACTUATION_STOP_HS04", f["silentActuationStop"].get("unitId")))
+        for w in f.get("works") or []:
+            if w.get("faultHs03"):
+                active.append(("WATCHDOG_TIMEOUT_HS03", w.get("workId")))
+            if w.get("softOmega") is not None and w["softOmega"] < omega_min:
+                active.append(("SOFT_OMEGA_FAULT_SO01", w.get("workId")))
+        active += [(x.get("code"), x.get("unitId")) for x in v2.get("explicitFaults") or []]
+        for key in dict.fromkeys(active):
+            clear.pop(key, None)
+            if key not in since:
+                since[key] = now
+                out["candidateCount"] += 1
+            if key not in open_eps and (key[0] != "SILENT_ACTUATION_STOP_HS04" or now - since[key] >= silent_ms):
+                open_eps[key] = since[key]
+                out["failureCount"] += 1
+                out["lineFailureCount"] += 1 if key[1] == "SYSTEM" else 0
+        for key in [k for k in since if k not in active]:
+            del since[key]
+            if key in open_eps and key not in clear:
+                clear[key] = now
+        for key in [k for k, at in clear.items() if now - at >= recovery_ms]:
+            del clear[key]
+            out["repairTimeMs"] += now - open_eps.pop(key)
+    out["totalTokenWorkMs"] = sum(t["work"] for t in tokens.values())
+    out["totalTokenWaitMs"] = sum(t["wait"] for t in tokens.values())
+    out["status"] = "TRACKER_COUNTED"
+    return out
+
+
 class Service:
     def __init__(self, store_dir, repo_root):
         self.store = Store(store_dir)
@@ -368,6 +434,8 @@ class Service:
             request = json.loads(line)
         except ValueError as ex:
             return error_answer("", "EVDAZA_REQUEST_INVALID", "The request line is not JSON: %s" % ex)
+        if isinstance(request, dict) and "frames" in request and "tool" not in request:
+            return tracker_counters(request)
         tool = request.get("tool") if isinstance(request, dict) else None
         args = request.get("arguments") if isinstance(request, dict) else None
         family = tool[len("melronor.evdaza."):] if isinstance(tool, str) and tool.startswith("melronor.evdaza.") else None
