@@ -169,6 +169,49 @@ namespace Melronor.Host
                 return FSharpResult<JsonObject, Tuple<string, string>>.NewOk(result);
             }
 
+            /// <summary>
+            /// One scan of the deployed IR in the scan kernel: each bool input a work declares tests
+            /// the sandbox bit at its address, and the work may complete only while all of them
+            /// hold; after the scan each bool output a work declares is set while a work writing it
+            /// holds its output intent. The caller holds the sandbox gate.
+            /// </summary>
+            static ScanState plcStepScan(PlcSilsSandbox sb, ControlProjectIr ir, ScanState state, FSharpSet<string> starts)
+            {
+                var bits = new List<Tuple<IrWork, string, Tuple<string, PlantPortType, string, string>, XgtFieldbus.XgtResolvedAddress>>();
+                foreach (IrWork w in ir.Works)
+                    foreach (string spec in w.IoSpecs)
+                    {
+                        if (!SilsIrCompiler.ioRegex.IsMatch(spec)) continue;
+                        var io = SilsIrCompiler.parseIo(spec);
+                        var a = XgtFieldbus.tryParseAddress(io.Item3);
+                        if (a.IsOk && io.Item2.IsPlantBoolType && XgtFieldbus.bitWidthOf(a.ResultValue.DataSize) == 1) bits.Add(Tuple.Create(w, io.Item1, io, a.ResultValue));
+                    }
+                var sensed = new HashSet<string>(ListModule.Map(FuncConvert.FromFunc<IrWork, string>(w => w.Id), ir.Works));
+                foreach (var b in bits)
+                {
+                    if (!string.Equals(b.Item2, "input")) continue;
+                    bool on = (sb.area(b.Item4.DeviceArea, b.Item4.ByteOffset + 1)[b.Item4.ByteOffset] & (1 << b.Item4.BitInByte)) != 0;
+                    var image = MapModule.OfList(ListModule.OfSeq(new[] { Tuple.Create(b.Item3.Item3, PlantValue.NewPlantBool(on)) }));
+                    if (!SilsIrCompiler.test(image, SilsIrCompiler.inputTest(b.Item3.Item2, b.Item3.Item3, b.Item3.Item4))) sensed.Remove(b.Item1.Id);
+                }
+                GuardEnvironment env = ClosedInitialGuard.environment(ir);
+                FSharpFunc<string, bool> finishOf = FuncConvert.FromFunc<string, bool>(id => state.works.ContainsKey(id) && state.works[id].phaseValue.IsFinish);
+                var guard = FuncConvert.FromFunc((IrWork w, bool fallback, FSharpOption<string> expr) =>
+                    ClosedInitialGuard.evaluateRequired(env, finishOf, Operators.DefaultArg(MapModule.TryFind(w.Id, state.workTokenFields), MapModule.Empty<string, ScalarValue>()), w, fallback, expr));
+                var all = new FSharpSet<string>(ListModule.Map(FuncConvert.FromFunc<IrWork, string>(w => w.Id), ir.Works));
+                ScanState next = RuntimeEngine.stepMilsScan1(new MilsScanSettings(guard, MapModule.Empty<string, int>(), new FSharpSet<string>(sensed), all, all, SetModule.Empty<string>()), ir, state, starts).Item1;
+                var driven = new Dictionary<string, Tuple<XgtFieldbus.XgtResolvedAddress, bool>>(StringComparer.Ordinal);
+                foreach (var b in bits)
+                    if (string.Equals(b.Item2, "output"))
+                        driven[b.Item4.DeviceArea + b.Item4.BitOffset] = Tuple.Create(b.Item4, (driven.TryGetValue(b.Item4.DeviceArea + b.Item4.BitOffset, out var d) && d.Item2) || next.works[b.Item1.Id].outputIntentFlag);
+                foreach (var d in driven.Values)
+                {
+                    byte[] bytes = sb.area(d.Item1.DeviceArea, d.Item1.ByteOffset + 1);
+                    bytes[d.Item1.ByteOffset] = d.Item2 ? (byte)(bytes[d.Item1.ByteOffset] | (1 << d.Item1.BitInByte)) : (byte)(bytes[d.Item1.ByteOffset] & ~(1 << d.Item1.BitInByte));
+                }
+                return next;
+            }
+
             FSharpResult<XgtFieldbus.XgtResolvedAddress, Tuple<string, string>> plcAddress(string raw)
             {
                 var r = XgtFieldbus.tryParseAddress(raw);
@@ -176,7 +219,10 @@ namespace Melronor.Host
                 return FSharpResult<XgtFieldbus.XgtResolvedAddress, Tuple<string, string>>.NewOk(r.ResultValue);
             }
 
-            /// <summary>melronor.plc.write: one virtual boolean bit (%IX/%QX/%MX) of the sandbox.</summary>
+            /// <summary>
+            /// melronor.plc.write: one virtual boolean bit (%IX/%QX/%MX) of the sandbox; with a
+            /// program deployed, the kernel then runs one scan that reads it.
+            /// </summary>
             internal FSharpResult<JsonObject, Tuple<string, string>> plcWriteResult(FSharpOption<JsonObject> payloadOpt)
             {
                 PlcSilsSandbox sb = this.plcSandbox;
@@ -198,6 +244,7 @@ namespace Melronor.Host
                     byte[] bytes = sb.area(area, a.ByteOffset + 1);
                     byte mask = (byte)(1 << a.BitInByte);
                     bytes[a.ByteOffset] = value ? (byte)(bytes[a.ByteOffset] | mask) : (byte)(bytes[a.ByteOffset] & ~mask);
+                    if (sb.ir != null) sb.scanState = plcStepScan(sb, sb.ir, sb.scanState, SetModule.Empty<string>());
                 }
                 var result = new JsonObject();
                 result["endpoint"] = JsonValue.Create(sb.endpoint);
@@ -303,10 +350,11 @@ namespace Melronor.Host
                     return plcError("PLC-E422_NO_ENTRY_WORK", "The source has no entry work to start in the SILS sandbox.");
                 string sha = HostSerializers.computeSha256Hex(source);
                 ScanState initial = RuntimeEngine.initScanStateWithOriginBoot(ir, MapModule.Empty<string, int>(), false);
-                ScanState first = RuntimeEngine.stepScan1(ir, initial, SetModule.OfList(ir.EntryWorkIds), true).Item1;
                 string profile = firstPayloadString(payloadOpt, "targetProfile");
+                ScanState first;
                 lock (sb.gate)
                 {
+                    first = plcStepScan(sb, ir, initial, SetModule.OfList(ir.EntryWorkIds));
                     sb.ir = ir;
                     sb.scanState = first;
                     sb.deployedTargetProfile = profile.Length > 0 ? profile : sb.cpu;

@@ -67,6 +67,17 @@ namespace Melronor.Codegen
       string Sys(string name, string dt, string init, string dir, string label, string role) =>
         AddPlcVariable(usedNames, vars, name, dt, init, dir, "system." + name, label, role, null, "");
 
+      // The I/O plan's channels, declared first so they keep the symbols the plan gave them; an
+      // input is found by its plant channel or its upper-case address, as the sensing reads it.
+      var inputChannelSyms = new Dictionary<string, string>(StringComparer.Ordinal);
+      foreach (IoChannelBindingV2 ch in ioPlan.Channels)
+      {
+        bool isOut = ch.Direction.IsIoDirOutput;
+        string sym = AddPlcVariable(usedNames, vars, ch.PlcSymbol, plcTypeOfKind(ch.DataType), formatInitial(ioPlan.StringTable, ch.DataType, null), isOut ? "output" : "input", ch.LogicalPath, ch.LogicalPath, isOut ? "PHYSICAL_OUTPUT" : "PHYSICAL_INPUT", ch.PlcAddressOpt, "");
+        if (!isOut && ch.PlantChannel != null) inputChannelSyms[ch.PlantChannel.Value] = sym;
+        if (!isOut && ch.PlcAddressOpt != null) inputChannelSyms[ch.PlcAddressOpt.Value.ToUpperInvariant()] = sym;
+      }
+
       // Global symbols.
       string scanDtSym = Sys("SCAN_DT_MS", "DINT", "0", "local", "스캔 주기(ms)", "TIMER_MS");
       string errMathDiv0Sym = Sys("ERR_MATH_DIV0", "BOOL", "FALSE", "local", "산술 0 나눗셈", "FAULT_LATCH");
@@ -262,6 +273,21 @@ namespace Melronor.Codegen
       var wTokAppliedInB3 = new HashSet<string>();
       var heightMemo = new Dictionary<string, int>();
       var heightVisiting = new HashSet<string>();
+      // A work's own sensor inputs, read from their channels, qualify its completion.
+      foreach (IrWork w in ir.Works)
+      {
+        ParsedIoSummary io = StructuredIoSpec.parseSpecs(w.IoSpecs);
+        if (io.Inputs.IsEmpty) continue;
+        string sid = workSid[w.Id];
+        wSenseQual[w.Id] = AddPlcVariable(usedNames, vars, "W_" + sid + "_SENSE_QUAL", "BOOL", "FALSE", "local", w.QualifiedId, w.SourceName + " · 센서 확인", "SENSE_QUAL", null, w.Id);
+        EmitInputSensing(ir, ioPlan, usedNames, vars, rungs, errMathDiv0Sym, errMathOverflowSym, errMathNonFiniteSym, errMathFaultSym, new Dictionary<string, string>(), new Dictionary<string, ScalarExpression>(),
+          FSharpFunc<FSharpMap<string, string>, FSharpFunc<ScalarExpression, ScalarExpression>>.FromConverter(_ => FSharpFunc<ScalarExpression, ScalarExpression>.FromConverter(e => e)),
+          scanDtSym, new HashSet<string>(), new Dictionary<string, Tuple<ScalarKind, string>>(), new HashSet<string>(), new Dictionary<string, string>(), wFinishSnap, inputChannelSyms,
+          new Dictionary<string, Tuple<string, string, string, string, ScalarKind>>(), new List<Tuple<string, string, string, string, string, string, ScalarKind>>(), new Dictionary<string, ScalarExpression>(), new HashSet<string>(),
+          FSharpList<SymEntry>.Empty, ir.Works, new List<FSharpFunc<Unit, Unit>>(), new Dictionary<string, string>(), new FSharpRef<int>(0), new FSharpRef<FSharpOption<string>>(null), new FSharpRef<int>(0),
+          "B3", "W_" + sid + "_SNS", "W_" + sid + "_SNS_TON_MS", wSenseQual[w.Id], "INPUT_" + sid, w.QualifiedId, w.SourceName, FSharpOption<IrWork>.Some(w), w.Id, io.Inputs, w.QualifiedId, io.ContactOpt, w.SensingPolicy,
+          B(wGoingSnap[w.Id]), D(wExecSnap[w.Id]), B(wGoingSnap[w.Id]), B(wFaultHs03[w.Id]), false, null);
+      }
       FSharpMap<string, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>> rCalls = MapModule.OfList(ListModule.Map(new WorkCallSpecsMapper(ir), ir.Works));
       foreach (IrWork w in ir.Works)
       {
@@ -315,6 +341,14 @@ namespace Melronor.Codegen
 
       // B6: API responses and the cycle counter on the last work of the flow.
       EmitApiRoundResponses(ir, rungs, wGoing, wFinish, apiBusyOutByRound, apiDoneOutByRound, null);
+      // A BOOL output is driven while any work that writes it holds its output intent.
+      foreach (IoChannelBindingV2 ch in ioPlan.Channels)
+      {
+        if (ch.Direction.IsIoDirOutput && string.Equals(plcTypeOfKind(ch.DataType), "BOOL") && !ch.Writers.IsEmpty)
+        {
+          AddPlcRung(rungs, "B6", ch.PlcSymbol, sOrAll(ListModule.Map(FSharpFunc<IoChannelWriterSpecV2, ScalarExpression>.FromConverter(wr => B(wOutputIntent[wr.WriterWorkId])), ch.Writers)), null, "ASSIGN", null, ch.LogicalPath + " 출력");
+        }
+      }
       FSharpList<IrWork> leafCandidates = ListModule.Filter(FSharpFunc<IrWork, bool>.FromConverter(w => !calledTargets.Contains(w.Id) && !ListModule.Exists(FSharpFunc<IrEdgeGroup, bool>.FromConverter(e => ListModule.Exists(FSharpFunc<EndpointItem, bool>.FromConverter(s => string.Equals(s.Ref, w.Id)), e.Sources)), ir.Edges)), ir.Works);
       if (!leafCandidates.IsEmpty)
       {
