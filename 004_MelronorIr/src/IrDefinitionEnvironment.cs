@@ -13,6 +13,7 @@ namespace Melronor.Ir
     /// instances differing in any of them are distinct keys in maps and sets.
     /// </summary>
     [Serializable]
+    [CompilationMapping(SourceConstructFlags.RecordType)]
     public sealed class IrScopedObserve : IEquatable<IrScopedObserve>, IStructuralEquatable, IComparable<IrScopedObserve>, IComparable, IStructuralComparable
     {
         internal string systemName;

@@ -218,6 +218,7 @@ namespace Melronor.Ir
 
     /// Describes the fields associated with a product-like input (computation start or event).
     [Serializable]
+    [CompilationMapping(SourceConstructFlags.RecordType)]
     public sealed class IrProductSchema : IEquatable<IrProductSchema>, IStructuralEquatable, IComparable<IrProductSchema>, IComparable, IStructuralComparable
     {
         private readonly string name;
@@ -321,6 +322,7 @@ namespace Melronor.Ir
 
     /// Naming for input access assignment in data model expression.
     [Serializable]
+    [CompilationMapping(SourceConstructFlags.RecordType)]
     public sealed class IrScopedVariable : IEquatable<IrScopedVariable>, IStructuralEquatable, IComparable<IrScopedVariable>, IComparable, IStructuralComparable
     {
         private readonly string systemName;

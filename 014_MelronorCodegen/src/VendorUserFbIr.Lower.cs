@@ -275,6 +275,40 @@ namespace Melronor.Codegen
         }
       }
 
+      // The symbol table the expression readers resolve names in: a work reads as its finish
+      // snapshot, and so does an observe that aliases a work; any other variable or observe of a
+      // known kind is the input channel or hardware input at its address, else a panel symbol.
+      var entries = new List<SymRefEntry>();
+      foreach (IrWork w in ir.Works)
+      {
+        entries.Add(new SymRefEntry(w.QualifiedId, IrInputBindings.workScope(w), w.SourceName, "work", ScalarKind.BooleanKind, wFinishSnap[w.Id]));
+      }
+      foreach (IrScopedVariable v in ir.Variables)
+      {
+        if (v.Field.Kind != null)
+        {
+          entries.Add(new SymRefEntry(v.QualifiedName, v.SystemName, v.Declaration.Name, "variable", v.Field.Kind.Value, G("VAR_" + cleanSlugByPolicy(policy, v.QualifiedName), TypedPlcIr.plcTypeOfKind(v.Field.Kind.Value), TypedPlcIr.formatInitial(ioPlan.StringTable, v.Field.Kind.Value, v.Field.DefaultValue), "Variable " + v.QualifiedName, true, "RW", "HMI_CMD")));
+        }
+      }
+      foreach (IrScopedObserve o in ir.Observes)
+      {
+        FSharpOption<IrWork> alias = ClosedInitialGuard.aliasTarget(ir, o);
+        if (alias != null)
+        {
+          entries.Add(new SymRefEntry(o.QualifiedName, o.SystemName, o.Declaration.Name, "observe", ScalarKind.BooleanKind, wFinishSnap[alias.Value.Id]));
+        }
+        else if (o.Field.Kind != null)
+        {
+          string addr = HmiBinding.observeAddress(o.Declaration);
+          string dt = TypedPlcIr.plcTypeOfKind(o.Field.Kind.Value);
+          string init = TypedPlcIr.formatInitial(ioPlan.StringTable, o.Field.Kind.Value, null);
+          entries.Add(new SymRefEntry(o.QualifiedName, o.SystemName, o.Declaration.Name, "observe", o.Field.Kind.Value, inputChannelSyms.TryGetValue(addr.ToUpperInvariant(), out string inSym) ? inSym
+            : addr.Length > 0 ? DeclareGlobalSymbol(policy, usedNames, globals, externalsUsed, nextHmiBoolIdx, nextHmiWordIdx, "OBS_" + cleanSlugByPolicy(policy, o.QualifiedName), dt, init, FSharpOption<VendorAddressBinding>.Some(VendorAddressBinding.NewExplicitHardware(addr, false, dt)), "Observe " + o.QualifiedName, false, "RO", "PHYS_IN", false)
+            : G("OBS_" + cleanSlugByPolicy(policy, o.QualifiedName), dt, init, "Observe " + o.QualifiedName, true, "RW", "HMI_CMD")));
+        }
+      }
+      allEntries = ListModule.OfSeq(entries);
+
       // Start, hold and skip trees of every work.
       var whenTreeByWork = new Dictionary<string, VendorBoolTree>();
       var whileTreeByWork = new Dictionary<string, VendorBoolTree>();

@@ -145,7 +145,8 @@ namespace Melronor.Codegen
 
     /// <summary>
     /// Every entry whose index-free name is the index-free reference, so one reference to an
-    /// indexed element collects all its instances. Variables are left out for ds2/v2.
+    /// indexed element collects all its instances. Under ds2/v2 a variable answers only to its
+    /// qualified name, as in the first pass, not to "scope.name".
     /// </summary>
     [Serializable]
     internal sealed class EntryCollector : FSharpFunc<string, FSharpList<SymRefEntry>>
@@ -165,13 +166,9 @@ namespace Melronor.Codegen
         var hits = new List<SymRefEntry>();
         foreach (SymRefEntry e in allEntries)
         {
-          if (noVariables && string.Equals(e.Category, "variable"))
-          {
-            continue;
-          }
           string scopeBase = RefBaseNameSelector.Instance.Invoke(e.Scope);
           if (string.Equals(RefBaseNameSelector.Instance.Invoke(e.QualifiedName), baseRef)
-              || (!string.Equals(e.Scope, "") && string.Equals(scopeBase + "." + e.Name, baseRef)))
+              || (!string.Equals(e.Scope, "") && !(noVariables && string.Equals(e.Category, "variable")) && string.Equals(scopeBase + "." + e.Name, baseRef)))
           {
             hits.Add(e);
           }
