@@ -11,6 +11,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Melronor.Core;
 using Melronor.Export.Abstractions;
+using Melronor.Export.HmiScada;
 using Melronor.Export.Registry;
 using Melronor.Export.TimingSafetyDiag;
 using Melronor.Ir;
@@ -124,12 +125,13 @@ namespace Melronor.Host
                     run.stimulus = run.stimulus.Add(kv.Key, kv.Value);
             }
 
-            /// <summary>One scan of the run, the works its stimulus names for this scan started in it.</summary>
+            /// <summary>One scan of the run, the works its stimulus names for this scan started in it as a round starts (a model start takes its scan at once).</summary>
             internal static void stepRun(HostSimRun run)
             {
-                FSharpOption<FSharpSet<string>> starts = MapModule.TryFind(run.Scan, run.stimulus);
-                if (starts != null) run.session.operatorSession.pendingModelStarts.UnionWith(starts.Value);
-                run.session.operatorSession.Step();
+                int scan = run.Scan;
+                FSharpOption<FSharpSet<string>> starts = MapModule.TryFind(scan, run.stimulus);
+                if (starts != null) startRound(run, starts.Value);
+                if (run.Scan == scan) run.session.operatorSession.Step();
             }
 
             /// <summary>Stops the run's stepping loop, if one is running.</summary>
@@ -163,22 +165,35 @@ namespace Melronor.Host
 
             /// <summary>
             /// Starts a round: the controller's first API is requested when the model declares
-            /// one, else each declared entry work is started.
+            /// one, else each declared entry work is started. Given the works of a stimulus, the
+            /// API of each named command work is requested (its finished round rewound first, as
+            /// verify.run does) and each other named work is started.
             /// </summary>
-            internal static JsonArray startRound(HostSimRun run)
+            internal static JsonArray startRound(HostSimRun run, FSharpSet<string> stimulus = null)
             {
                 var receipts = new JsonArray();
                 HostHmi.HmiSession hmi = run.session;
+                OperatorSession op = hmi.operatorSession;
                 string id = $"{run.runId}-start-{++run.requestSeq}";
-                FSharpOption<HmiApiBinding> api = ListModule.TryFind(new HostHmi.ControllerBindingMatcher(hmi), hmi.plan.Apis);
-                if (api != null)
+                void request(string api, string requestId)
                 {
-                    var invoked = hmi.operatorSession.Invoke(api.Value.Name, id, "", "panel");
-                    receipts.Add((JsonNode)new JsonObject { ["kind"] = "API_REQUEST", ["api"] = api.Value.Name, ["requestId"] = id, ["status"] = invoked.Item1.Status });
+                    var invoked = op.Invoke(api, requestId, "", "panel");
+                    receipts.Add((JsonNode)new JsonObject { ["kind"] = "API_REQUEST", ["api"] = api, ["requestId"] = requestId, ["status"] = invoked.Item1.Status });
+                }
+                FSharpOption<HmiApiBinding> api = ListModule.TryFind(new HostHmi.ControllerBindingMatcher(hmi), hmi.plan.Apis);
+                if (stimulus == null && api != null)
+                {
+                    request(api.Value.Name, id);
                     return receipts;
                 }
-                foreach (string entry in hmi.preparation.EntryWorkIdList)
-                    receipts.Add((JsonNode)HostHmi.receiptJson(hmi.operatorSession.ModelStart(id, entry)));
+                foreach (IrApiRound r in op.ir.ApiRounds.Where(r => stimulus != null && stimulus.Contains(r.CommandWorkId)).ToList())
+                {
+                    if (op.running() == null) op.mils.state = RuntimeEngine.rewoundRound(op.ir, op.mils.state, r);
+                    request(r.ApiName, $"{id}-{r.ApiName}");
+                    stimulus = stimulus.Remove(r.CommandWorkId);
+                }
+                foreach (string entry in stimulus ?? (IEnumerable<string>)hmi.preparation.EntryWorkIdList)
+                    receipts.Add((JsonNode)HostHmi.receiptJson(op.ModelStart(id, entry)));
                 return receipts;
             }
 
@@ -457,7 +472,7 @@ namespace Melronor.Host
 
             /// <summary>
             /// melronor.report.generate / service.run: the engineering report of each asked
-            /// service (SVC-13..SVC-19, SVC-21 by id or alias; the complete report when none is
+            /// service (SVC-11..SVC-19, SVC-21 by id or alias; the complete report when none is
             /// asked) generated from the source; SVC-10 and SVC-20 are refused.
             /// </summary>
             internal FSharpResult<JsonObject, Tuple<string, string>> reportGenerateResult(FSharpOption<JsonObject> payloadOpt)
@@ -474,8 +489,9 @@ namespace Melronor.Host
                             return Fail("CAPABILITY_UNSUPPORTED", $"Service '{token}' ({code}) is a report category, not a report; ask for SVC-11 through SVC-19 or SVC-21.");
                         FSharpOption<string> family = EngineeringExports.tryFamily(code);
                         if (family == null) family = EngineeringExports.tryFamily(token);
+                        if (family == null && (string.Equals(code, "SVC-11") || string.Equals(code, "SVC-12"))) family = FSharpOption<string>.Some(HmiScadaExportProvider.familyId);
                         if (family == null)
-                            return Fail("HOST-E422_INVALID_ARGUMENT", $"Service '{token}' is no engineering report of this host; supported: SVC-13 through SVC-19, SVC-21.");
+                            return Fail("HOST-E422_INVALID_ARGUMENT", $"Service '{token}' is no engineering report of this host; supported: SVC-11 through SVC-19, SVC-21.");
                         asked.Add(Tuple.Create(token.Trim(), code, family.Value));
                     }
                 }
@@ -504,7 +520,8 @@ namespace Melronor.Host
                         JsonObject options = EngineeringExports.optionsFor(allOptions, a.Item3, sha, sha, commit);
                         if (targetCt != null && string.Equals(a.Item3, "optimizer") && options["targetCtMs"] == null && options["taktMs"] == null)
                             options["targetCtMs"] = JsonValue.Create(targetCt.Value);
-                        EngineeringExport generated = EngineeringExports.generateFor(snapshot, a.Item3, options, SetModule.Singleton(a.Item3));
+                        EngineeringExport generated = string.Equals(a.Item3, HmiScadaExportProvider.familyId) ? hmiScadaReport(snapshot, allOptions)
+                            : EngineeringExports.generateFor(snapshot, a.Item3, options, SetModule.Singleton(a.Item3));
                         row["status"] = JsonValue.Create("READY");
                         if (!string.Equals(verbosity, "summary")) row["report"] = generated.Report.DeepClone();
                         row["artifacts"] = new JsonArray(generated.Artifacts.Select(art => (JsonNode)EngineeringExports.manifest(a.Item3, art)).ToArray());
@@ -526,12 +543,32 @@ namespace Melronor.Host
             }
 
             /// <summary>
+            /// The SVC-11 / SVC-12 HMI and SCADA engineering report (HTML and PDF) of the snapshot,
+            /// generated as the studio export generates it; a refusal throws as generateFor does.
+            /// </summary>
+            internal static EngineeringExport hmiScadaReport(ExportSnapshot snapshot, JsonObject engineeringOptions)
+            {
+                var files = new List<GeneratedFile>();
+                JsonObject report = null;
+                foreach (string target in new[] { "scada-html", "scada-pdf" })
+                {
+                    var output = StudioArtifactExport.generateHmiScada(snapshot, target, engineeringOptions);
+                    if (output.IsError) EngineeringExports.reject(output.ErrorValue);
+                    report = report ?? output.ResultValue.ReportJson.Value;
+                    files.AddRange(output.ResultValue.Files.Where(f => !files.Any(g => string.Equals(g.RelativePath, f.RelativePath))));
+                }
+                return new EngineeringExport(report, ListModule.Map(EngineeringExports.GeneratedFileArtifactConverter.Instance, ListModule.OfSeq(files)));
+            }
+
+            /// <summary>
             /// melronor.optimize.propose: the cycle-time optimizer report of the source (the 007
             /// optimizer against targetCtMs / taktMs) and a proposed source whose bottleneck-path
             /// durations are scaled toward the target, with its unified diff; nothing is adopted.
             /// </summary>
             internal FSharpResult<JsonObject, Tuple<string, string>> optimizeProposeResult(FSharpOption<JsonObject> payloadOpt)
             {
+                var refused = casRefusal(payloadOpt);
+                if (refused != null) return refused.Value;
                 var analyzed = this.resolveRequestSourceAndAnalyze(payloadOpt, false);
                 string src = analyzed.Item1;
                 SdfDocument sdf = analyzed.Item2;
@@ -565,13 +602,13 @@ namespace Melronor.Host
                 result["optimizer"] = report;
                 string bottleneckName = ir.Works.Where(w => string.Equals(w.Id, cpm.Item2)).Select(w => w.SourceName).FirstOrDefault() ?? cpm.Item2;
                 SdfDocument proposedSdf = HostProposeEngine.synthesizeOptimizedSdf(sdf, targetCt, bottleneckName, cpm.Item3, ir.ScanPeriodMs);
-                string proposed = CoreEngine.sdfToDs2Text(proposedSdf);
-                bool changed = !string.Equals(proposed, CoreEngine.sdfToDs2Text(sdf), StringComparison.Ordinal);
+                string proposed = CoreEngine.sdfToDs2Text(proposedSdf), baseText = CoreEngine.sdfToDs2Text(sdf);
+                bool changed = !string.Equals(proposed, baseText, StringComparison.Ordinal);
                 result["proposalStatus"] = JsonValue.Create(changed ? "PROPOSED" : "NO_CHANGE");
                 if (changed)
                 {
                     result["proposedSource"] = JsonValue.Create(proposed);
-                    result["diff"] = JsonValue.Create(HostProposeEngine.computeUnifiedDiff(src, proposed));
+                    result["diff"] = JsonValue.Create(HostProposeEngine.computeUnifiedDiff(baseText, proposed));
                 }
                 result["adopted"] = JsonValue.Create(false);
                 return Ok(result);

@@ -11,13 +11,15 @@ namespace Melronor.Host
         {
             /// <summary>
             /// The top-level fields of a verification result (PopulateVerificationResult,
-            /// WriteIrTraceSummary, the interlock evidence) plus the two dynamic-key objects.
+            /// WriteIrTraceSummary, the interlock evidence, the verify.run options) plus the two
+            /// dynamic-key objects.
             /// </summary>
             internal static readonly FSharpSet<string> allowedVerifyTopFields = SetModule.OfArray(new[]
             {
                 "planStatus", "executionScope", "physicalExecution", "projectName", "projectUid", "verdict",
                 "evidenceStatus", "guardInputs", "scansVerified", "traceSummary", "apiAdmission", "roundSummary",
-                "interlocks", "effectiveInterlocks", "irTrace", "irTraceScans", "io", "externalBinaryHashes"
+                "interlocks", "effectiveInterlocks", "irTrace", "irTraceScans", "io", "externalBinaryHashes",
+                "cycleTime", "runtimeMeasurement", "rtZeroAllocGate", "verbosity"
             });
 
             /// <summary>The objects whose keys are data (io channel ids, SHA digests): any key below them is valid.</summary>
@@ -26,7 +28,7 @@ namespace Melronor.Host
             /// <summary>The listed nested children of the fixed result objects, by dotted parent path.</summary>
             internal static readonly FSharpMap<string, FSharpList<string>> allowedVerifyNestedChildren = MapModule.OfArray(new[]
             {
-                new System.Tuple<string, FSharpList<string>>("traceSummary", ListModule.OfArray(new[] { "workGoingEntries", "workFinishEntries" }))
+                new System.Tuple<string, FSharpList<string>>("traceSummary", ListModule.OfArray(new[] { "scans", "workGoingEntries", "workFinishEntries", "workNormalCompletions", "workFinishScans" }))
             });
 
             /// <summary>

@@ -169,8 +169,9 @@ namespace Melronor.Host
         {
             FSharpFunc<Tuple<int, int>, Unit> progress = FuncConvert.FromAction<Tuple<int, int>>(p =>
             {
+                // The runtime reports (scans verified, percent done).
                 jobEntry.scansVerified = p.Item1;
-                jobEntry.progressPct = p.Item2 > 0 ? Math.Min(100, 100 * p.Item1 / p.Item2) : 0;
+                jobEntry.progressPct = Math.Min(100, p.Item2);
             });
             Tuple<VerificationReport, ApiAdmissionReport> run = RuntimeEngine.verifyWithApiAdmissionAndSdf(FSharpOption<SdfDocument>.Some(sdf), ir, scans, repeatRound != null, true, initToks, extStim, runMut, cts.Token, progress);
             var evidence = computeEffectiveRefEvidenceStatusWithStimulus(FSharpOption<SdfDocument>.Some(sdf), ir, extStim, run.Item1, run.Item2);

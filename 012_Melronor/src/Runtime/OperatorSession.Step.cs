@@ -271,7 +271,9 @@ namespace Melronor.Runtime
                 this.plcDirectives.Dequeue();
                 this.plcDirectivesDropped += 1;
             }
-            if (this.modelPreviewActive && !MapModule.Exists<string, WorkRuntimeState>(ApiRequestFilters.IsWorkGoingByName.Instance, this.mils.state.works))
+            // A model preview ends with a scan that neither began nor ended with a work Going (a
+            // work that finishes leaves one scan before its successor starts).
+            if (this.modelPreviewActive && !MapModule.Exists<string, WorkRuntimeState>(ApiRequestFilters.IsWorkGoingByName.Instance, before.works) && !MapModule.Exists<string, WorkRuntimeState>(ApiRequestFilters.IsWorkGoingByName.Instance, this.mils.state.works))
             {
                 this.modelPreviewActive = false;
             }

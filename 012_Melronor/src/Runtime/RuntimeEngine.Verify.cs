@@ -132,22 +132,11 @@ public static partial class RuntimeEngine
         {
             FSharpOption<FSharpSet<string>> starts = MapModule.TryFind(scan, stimulus);
             // A stimulus on an API's command work is accepted as a new round of that API when none
-            // of its rounds is in flight; a round that finished before leaves its works in Finish,
-            // so its finished works are rewound to Ready, as a reset does, for the new cycle.
+            // of its rounds is in flight (rewoundRound).
             foreach (IrApiRound r in ir.ApiRounds)
             {
                 if (starts == null || !starts.Value.Contains(r.CommandWorkId) || inFlight.ContainsKey(r)) continue;
-                if (!state.works[r.CommandWorkId].phaseValue.Equals(Phase.Ready, LanguagePrimitives.GenericEqualityComparer))
-                {
-                    FSharpMap<string, WorkRuntimeState> works = state.works;
-                    foreach (string wid in RoundWorks(ir, r))
-                    {
-                        WorkRuntimeState w = works[wid];
-                        if (w.phaseValue.Equals(Phase.Finish, LanguagePrimitives.GenericEqualityComparer))
-                            works = works.Add(wid, WithScanFields(w, Phase.Ready, 0, w.execIdValue, w.prevExecIdValue, w.tokenRootIdValue, w.tokenSpecIdValue, false, false, state.scanIndex, w.callPhasesValues, w.callTargetExecIdValues, w.callCommandExecIdValues));
-                    }
-                    state = new ScanState(state.scanIndex, state.eligClock, state.timeMs, state.exitCount, state.nextTokenId, works, state.edgeConsumed, state.mergedSubRoots, state.batchSubRoots, state.traceDroppedRoots, state.traceExitedRoots, state.traceScrappedRoots, state.tokenFields, state.workTokenFields, state.workTokenOwned, state.workWriteMask, state.forkWrites, state.heteroViolations, state.originBootStage);
-                }
+                state = rewoundRound(ir, state, r);
                 inFlight[r] = roundLog.Count;
                 roundLog.Add(new ApiRoundRecord(r.ApiName, roundLog.Count(x => x.apiLabel == r.ApiName) + 1, scan, null, "external", false));
             }
@@ -162,10 +151,28 @@ public static partial class RuntimeEngine
                 roundLog[inFlight[r]] = new ApiRoundRecord(rec.apiLabel, rec.roundIndex, rec.acceptedScanCount, FSharpOption<int>.Some(scan), rec.originTag, rec.fromDefaultInit);
                 inFlight.Remove(r);
             }
-            onProgress.Invoke(Tuple.Create(numScans, (scan + 1) * 50 / Math.Max(1, numScans)));
+            onProgress.Invoke(Tuple.Create(scan + 1, (scan + 1) * 50 / Math.Max(1, numScans)));
         }
         var admission = new ApiAdmissionReport(adaptive ? "ADAPTIVE" : "FIXED", 0, MapModule.Empty<string, int>(), MapModule.Empty<string, int>(), FSharpList<ApiAdmissionReceipt>.Empty, SeqModule.ToList(roundLog), stimulus, null, null, null, FSharpList<StallFinding>.Empty, null, FSharpList<string>.Empty, null);
         return Tuple.Create(SeqModule.ToList(snaps), admission);
+    }
+
+    /// <summary>
+    /// The state a new round of the API starts from: a round that finished before leaves its
+    /// works in Finish, so while its command work is not Ready its finished works are rewound to
+    /// Ready, as a reset does, for the new cycle.
+    /// </summary>
+    internal static ScanState rewoundRound(ControlProjectIr ir, ScanState state, IrApiRound r)
+    {
+        if (state.works[r.CommandWorkId].phaseValue.Equals(Phase.Ready, LanguagePrimitives.GenericEqualityComparer)) return state;
+        FSharpMap<string, WorkRuntimeState> works = state.works;
+        foreach (string wid in RoundWorks(ir, r))
+        {
+            WorkRuntimeState w = works[wid];
+            if (w.phaseValue.Equals(Phase.Finish, LanguagePrimitives.GenericEqualityComparer))
+                works = works.Add(wid, WithScanFields(w, Phase.Ready, 0, w.execIdValue, w.prevExecIdValue, w.tokenRootIdValue, w.tokenSpecIdValue, false, false, state.scanIndex, w.callPhasesValues, w.callTargetExecIdValues, w.callCommandExecIdValues));
+        }
+        return new ScanState(state.scanIndex, state.eligClock, state.timeMs, state.exitCount, state.nextTokenId, works, state.edgeConsumed, state.mergedSubRoots, state.batchSubRoots, state.traceDroppedRoots, state.traceExitedRoots, state.traceScrappedRoots, state.tokenFields, state.workTokenFields, state.workTokenOwned, state.workWriteMask, state.forkWrites, state.heteroViolations, state.originBootStage);
     }
 
     /// <summary>The works of an API round: those reached from its command work, up to its observed work.</summary>
