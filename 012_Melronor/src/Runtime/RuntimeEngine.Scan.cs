@@ -135,13 +135,16 @@ public static partial class RuntimeEngine
     }
 
     /// <summary>
-    /// The stimulus a run uses: the caller's when it names any scan, else the start the project
-    /// itself names (default command group, API entry or entry work) at scan 0.
+    /// The stimulus a run uses: the caller's, with the start the project itself names (default
+    /// command group, API entry or entry work) merged at scan 0 unless the caller names scan 0.
     /// </summary>
     public static FSharpMap<int, FSharpSet<string>> resolveStimulus(ControlProjectIr ir, FSharpMap<int, FSharpSet<string>> externalStimulus)
     {
-        if (!externalStimulus.IsEmpty) return externalStimulus;
-        return ResolveStartStates(ir, null);
+        if (externalStimulus.ContainsKey(0)) return externalStimulus;
+        FSharpMap<int, FSharpSet<string>> merged = ResolveStartStates(ir, null);
+        foreach (KeyValuePair<int, FSharpSet<string>> kv in externalStimulus)
+            merged = merged.Add(kv.Key, merged.ContainsKey(kv.Key) ? SetModule.Union(merged[kv.Key], kv.Value) : kv.Value);
+        return merged;
     }
 
     public static VerificationReport verifyIrAndStEquivalence(ControlProjectIr ir, int numScans, FSharpMap<string, int> initialTokens, bool runMutationHarness)
