@@ -20,7 +20,8 @@ namespace Melronor.Host
             /// <summary>
             /// Exports each target for the compiled project with the payload's "engineeringOptions"
             /// as the engineering options and its "options" (the 3D Build Show options) as their
-            /// scene3d-build-html section. Every file is registered as a short-lived melronor://artifacts
+            /// scene3d-build-html section, and their twinBinding in the scene3d-html and film sections
+            /// (EnsureTwinBindingDefaults). Every file is registered as a short-lived melronor://artifacts
             /// resource; its text is inlined only when the payload asks for includeHtml. The first
             /// failing target's (code, message) is returned.
             /// </summary>
@@ -29,6 +30,7 @@ namespace Melronor.Host
                 JsonObject p = payloadOpt == null ? null : payloadOpt.Value;
                 JsonObject options = p != null && p["engineeringOptions"] is JsonObject eo ? eo.DeepClone().AsObject() : new JsonObject();
                 if (p != null && p["options"] is JsonObject o) options["scene3d-build-html"] = o.DeepClone();
+                JsonObject twin = p == null ? null : (p["twinBinding"] ?? (p["options"] as JsonObject)?["twinBinding"]) as JsonObject;
                 bool includeHtml = p != null && p["includeHtml"] is JsonValue v && v.TryGetValue<bool>(out bool inc) && inc;
                 string commit = Operators.DefaultArg(this.buildCommitOpt, "");
                 var compiled = FSharpResult<Tuple<SdfDocument, ControlProjectIr>, Tuple<string, string>>.NewOk(new Tuple<SdfDocument, ControlProjectIr>(sdf, ir));
@@ -38,7 +40,9 @@ namespace Melronor.Host
                 string firstUri = null;
                 foreach (string target in targets)
                 {
-                    var exported = StudioArtifactExport.ExportStudioArtifact(null, commit, source, target, options.DeepClone().AsObject(), normSource, Math.Max(1, ir.ScanPeriodMs), compiled, null);
+                    JsonObject targetOptions = options.DeepClone().AsObject();
+                    if (twin != null) EnsureTwinBindingDefaults(FSharpList<string>.Cons(target, FSharpList<string>.Empty), targetOptions, FSharpOption<JsonObject>.Some(twin), null);
+                    var exported = StudioArtifactExport.ExportStudioArtifact(null, commit, source, target, targetOptions, normSource, Math.Max(1, ir.ScanPeriodMs), compiled, null);
                     if (exported.IsError)
                     {
                         return FSharpResult<JsonObject, Tuple<string, string>>.NewError(exported.ErrorValue);

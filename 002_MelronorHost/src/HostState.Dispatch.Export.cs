@@ -111,7 +111,9 @@ namespace Melronor.Host
 
             /// <summary>
             /// The engineering options one target takes: the payload's engineeringOptions, with
-            /// grafcetOptions as the grafcet section of the GRAFCET targets, the Build Show options
+            /// grafcetOptions as the grafcet section of the GRAFCET targets, dppOptions as the dpp
+            /// section of dpp-aasx, twinBinding in the scene3d-html and film sections
+            /// (EnsureTwinBindingDefaults), the Build Show options
             /// (options, twinBinding, buildShowOptions) as the scene3d-build-html section of the
             /// Build Show targets, and language/lang as the target's default language.
             /// </summary>
@@ -122,6 +124,14 @@ namespace Melronor.Host
                 if (target.StartsWith("grafcet", StringComparison.Ordinal) && p["grafcetOptions"] is JsonObject g && !eo.ContainsKey("grafcet"))
                 {
                     eo["grafcet"] = g.DeepClone();
+                }
+                if ((string.Equals(target, "dpp-aasx") || string.Equals(target, "product.dpp.aasx")) && p["dppOptions"] is JsonObject dpp && !eo.ContainsKey("dpp"))
+                {
+                    eo["dpp"] = dpp.DeepClone();
+                }
+                if ((p["twinBinding"] ?? p["twin_binding"]) is JsonObject topTwin && EngineeringExports.isTarget(target))
+                {
+                    EnsureTwinBindingDefaults(EngineeringExports.select(FSharpList<string>.Cons(target, FSharpList<string>.Empty)), eo, FSharpOption<JsonObject>.Some(topTwin), null);
                 }
                 if (string.Equals(target, "scene3d-build-html") || string.Equals(target, "scene3d-build-zip"))
                 {

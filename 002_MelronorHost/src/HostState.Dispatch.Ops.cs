@@ -325,7 +325,8 @@ namespace Melronor.Host
 
             /// <summary>
             /// melronor.artifact.export: each named target exported from the source (the active
-            /// project when none is given) by exportArtifactTargets, written to the artifact store
+            /// project when none is given; an unknown revision or a sealDigest that is not the
+            /// source's is refused) by exportArtifactTargets, written to the artifact store
             /// and registered as a melronor://artifacts resource.
             /// </summary>
             internal FSharpResult<JsonObject, Tuple<string, string>> artifactExportResult(FSharpOption<JsonObject> payloadOpt)
@@ -345,7 +346,22 @@ namespace Melronor.Host
                     targets.Add(single.Trim());
                 }
                 if (targets.Count == 0) return Fail("HOST-E422_MISSING_ARGUMENT", "melronor.artifact.export requires targets.");
-                var analyzed = this.resolveRequestSourceAndAnalyze(payloadOpt, false);
+                // A committed revision (revision, with no source) is exported from its own source;
+                // the head names stand for the active one, as resolveExportRevisionLabel reads them.
+                string revisionArg = firstPayloadString(payloadOpt, "revision");
+                bool headRevision = revisionArg is "latest" or "latest_head" or "stage_head";
+                FSharpOption<string> unknownRevision = headRevision ? null : this.hasUnknownModelRevision("melronor.artifact.export", payloadOpt);
+                if (unknownRevision != null)
+                    return Fail("HOST-E404_REVISION_NOT_FOUND", $"Model revision '{unknownRevision.Value}' is unavailable; the active project was not substituted.");
+                FSharpOption<JsonObject> exportPayload = payloadOpt;
+                if (revisionArg.Length > 0 && !headRevision && firstPayloadString(payloadOpt, "modelRevision").Length == 0)
+                {
+                    exportPayload = FSharpOption<JsonObject>.Some(payloadOpt.Value.DeepClone().AsObject());
+                    exportPayload.Value["modelRevision"] = JsonValue.Create(revisionArg);
+                }
+                var analyzed = this.resolveRequestSourceAndAnalyze(exportPayload, false);
+                var refused = sealRefusal(payloadOpt, analyzed.Item1, analyzed.Item2, analyzed.Item5);
+                if (refused != null) return refused.Value;
                 JsonObject sdfObj = HostSerializers.sdfToEnrichedJsonNode(analyzed.Item1, analyzed.Item2, analyzed.Item5);
                 return this.exportArtifactTargets(analyzed.Item1, analyzed.Item2, analyzed.Item5, sdfObj, ListModule.OfSeq(targets), payloadOpt);
             }
@@ -427,8 +443,10 @@ namespace Melronor.Host
                 result["publicUrl"] = JsonValue.Create(HostLibrary.resolvePublicOrigin() + "/api/artifact/public/" + linkId + "/" + Uri.EscapeDataString(resolvedName));
                 result["expiresAt"] = JsonValue.Create(expiry.ResultValue.Item2.ToString("o"));
                 result["published"] = JsonValue.Create(true);
-                result["sha256"] = JsonValue.Create(found.ResultValue.Item3);
-                result["sizeBytes"] = JsonValue.Create(System.Text.Encoding.UTF8.GetByteCount(found.ResultValue.Item4));
+                // Binary artifacts are read as their bytes, as artifact.get and the link read them.
+                var bin = HostProgram.HasArtifactExtension(resolvedName) ? this.TryGetArtifactBinaryByShaAndName(sha, resolvedName) : null;
+                result["sha256"] = JsonValue.Create(bin != null ? bin.Value.Item3 : found.ResultValue.Item3);
+                result["sizeBytes"] = JsonValue.Create(bin != null ? bin.Value.Item4.Length : System.Text.Encoding.UTF8.GetByteCount(found.ResultValue.Item4));
                 return Ok(result);
             }
 

@@ -415,7 +415,8 @@ namespace Melronor.Host
                 var started = StartBackgroundJob(op, payloadOpt, sha, null, FuncConvert.FromFunc<HostSerializers.BgJobEntry, JsonObject>(entry =>
                 {
                     var r = work();
-                    if (r.IsError) return new JsonObject { ["jobId"] = entry.jobId, ["error"] = new JsonObject { ["code"] = r.ErrorValue.Item1, ["message"] = r.ErrorValue.Item2 } };
+                    // A refusal fails the job with its code (runJobWorker records the detail).
+                    if (r.IsError) throw new RunInputRejected(new JsonObject { ["code"] = r.ErrorValue.Item1, ["message"] = r.ErrorValue.Item2 });
                     return r.ResultValue;
                 }));
                 if (started.IsError) return Fail(started.ErrorValue.Item1, started.ErrorValue.Item2);

@@ -24,34 +24,65 @@ public static partial class CoreEngine
         ProjectDecl project = sdf.Project;
 
         int flows = 0, works = 0, links = 0, mutexes = 0, zoneMutexes = 0;
-        long nominalMs = 0, quantizedMs = 0;
-        void countWorks(FSharpList<WorkDecl> declared, FSharpList<WorkDecl> unrolled)
+        // The cycle time is the critical path over the causal links (all but ExplicitReset), as
+        // the timing report's CPM takes it; each Work on the path is one scan hop (the entry
+        // commit, then one per link) and completes on a scan boundary.
+        var durations = new Dictionary<string, long>();
+        var scopedLinks = new List<Tuple<string, string, CausalLink>>();
+        void countWorks(string scope, string systemScope, FSharpList<WorkDecl> declared, FSharpList<WorkDecl> unrolled, FSharpList<CausalLink> scopeLinks)
         {
             foreach (WorkDecl w in unrolled.TailOrNull == null ? declared : unrolled)
             {
                 works++;
-                nominalMs += Math.Max(0, w.DurationMs);
-                // Each Work completes on a scan boundary, so its time rounds up to whole scans.
-                quantizedMs += (Math.Max(0, (long)w.DurationMs) + scan - 1) / scan * scan;
+                durations[scope + w.Name] = Math.Max(0, (long)w.DurationMs);
             }
+            foreach (CausalLink l in scopeLinks) if (!l.Op.IsExplicitReset) scopedLinks.Add(Tuple.Create(scope, systemScope, l));
         }
         foreach (SystemDecl s in project.Systems)
         {
-            countWorks(s.Works, s.UnrolledWorks);
+            countWorks(s.Name + ".", s.Name + ".", s.Works, s.UnrolledWorks, s.Links);
             links += s.Links.Length;
             mutexes += s.Mutexes.Length;
             zoneMutexes += s.ZoneMutexes.Length;
             foreach (FlowDecl f in s.Flows)
             {
                 flows++;
-                countWorks(f.Works, f.UnrolledWorks);
+                countWorks(s.Name + "." + f.Name + ".", s.Name + ".", f.Works, f.UnrolledWorks, f.Links);
                 links += f.Links.Length;
                 mutexes += f.Mutexes.Length;
                 zoneMutexes += f.ZoneMutexes.Length;
             }
         }
-        int nominal = (int)Math.Min(int.MaxValue, nominalMs);
-        int quantized = (int)Math.Min(int.MaxValue, quantizedMs);
+        var preds = new Dictionary<string, List<string>>();
+        string resolve(Tuple<string, string, CausalLink> sl, EndpointItem e) =>
+            durations.ContainsKey(sl.Item1 + e.Ref) ? sl.Item1 + e.Ref : durations.ContainsKey(sl.Item2 + e.Ref) ? sl.Item2 + e.Ref : null;
+        foreach (var sl in scopedLinks)
+            foreach (EndpointItem a in sl.Item3.Source.Items)
+                foreach (EndpointItem b in sl.Item3.Target.Items)
+                    if (resolve(sl, a) is string from && resolve(sl, b) is string to)
+                    {
+                        if (!preds.ContainsKey(to)) preds[to] = new List<string>();
+                        preds[to].Add(from);
+                    }
+        // (nominal, scan-quantized) finish of each Work along its latest-finishing predecessor; a
+        // link back into the path being walked is left out, as the CPM's acyclic fallback does.
+        var finish = new Dictionary<string, Tuple<long, long>>();
+        var onPath = new HashSet<string>();
+        Tuple<long, long> finishOf(string id)
+        {
+            if (finish.TryGetValue(id, out var known)) return known;
+            onPath.Add(id);
+            var best = Tuple.Create(0L, 0L);
+            if (preds.TryGetValue(id, out var ps))
+                foreach (string p in ps)
+                    if (!onPath.Contains(p) && finishOf(p) is var f && (f.Item1 > best.Item1 || (f.Item1 == best.Item1 && f.Item2 > best.Item2))) best = f;
+            onPath.Remove(id);
+            long d = durations[id];
+            return finish[id] = Tuple.Create(best.Item1 + d, best.Item2 + (d + scan - 1) / scan * scan + scan);
+        }
+        var critical = durations.Keys.Select(finishOf).DefaultIfEmpty(Tuple.Create(0L, 0L)).OrderByDescending(t => t.Item1).ThenByDescending(t => t.Item2).First();
+        int nominal = (int)Math.Min(int.MaxValue, critical.Item1);
+        int quantized = (int)Math.Min(int.MaxValue, critical.Item2);
 
         // Lock-free runtime budgets: one pinned slot per Work and per causal edge, command ring
         // sized for every Work twice, event ring for every Work and edge twice (powers of two).

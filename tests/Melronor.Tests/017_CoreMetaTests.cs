@@ -32,9 +32,9 @@ namespace Melronor.Tests
             Assert.Equal(1, meta.TotalFlows);
             Assert.True(meta.Seal.ReadOnly);
             Assert.StartsWith("sha256:", meta.Seal.CanonicalDs2Sha256);
-            // 100 ms and 250 ms on a 10 ms scan are already whole scans: no overhead.
-            Assert.Equal(350, meta.NominalPhysicalCtMs);
-            Assert.Equal(0, meta.ScanOverheadMs);
+            // Two unlinked Works run side by side: the cycle is the longer one, plus its scan hop.
+            Assert.Equal(250, meta.NominalPhysicalCtMs);
+            Assert.Equal(10, meta.ScanOverheadMs);
         }
 
         [Fact]

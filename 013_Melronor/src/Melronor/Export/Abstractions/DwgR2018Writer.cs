@@ -1370,8 +1370,8 @@ public static partial class DwgR2018Writer
     /// <summary>
     /// Writes one data page of a section: padding to the page start, the 32-byte page header
     /// (type 0x4163043B, section id, stored size, page size, offset in the section, header and data
-    /// checksums) masked with the page's own address, then the stored data and, for compressed
-    /// pages, padding to a multiple of 32. A compressed page always holds decompPageSize bytes,
+    /// checksums) masked with the page's own address, then the stored data and padding to a
+    /// multiple of 32, counted in the page's size. A compressed page always holds decompPageSize bytes,
     /// zero-filled past the end of the section.
     /// </summary>
     internal static void alo(MemoryStream fileStream, List<DwgAc1032Internal.LocalSectionPage> localPages, bool isCompressed, int decompPageSize, int sectionIndex, DwgAc1032Internal.SectionDescriptor descriptor, byte[] data, int offset, int length)
@@ -1388,7 +1388,7 @@ public static partial class DwgR2018Writer
             stored.Write(data, offset, length);
         }
         byte[] storedBytes = stored.ToArray();
-        int padding = isCompressed ? DwgAc1032Internal.padAlignment32(storedBytes.Length) : 0;
+        int padding = DwgAc1032Internal.padAlignment32(storedBytes.Length);
         PadToPageBoundary(fileStream, null);
         long seeker = fileStream.Position;
         uint dataChecksum = DwgAc1032Internal.computeAdler32(0U, storedBytes, 0, storedBytes.Length);

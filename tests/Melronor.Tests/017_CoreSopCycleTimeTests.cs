@@ -1,0 +1,29 @@
+using Melronor.Export.Abstractions;
+using Melronor.Export.CadTwinMedia;
+using Microsoft.FSharp.Core;
+using System.Text.Json.Nodes;
+using Xunit;
+
+namespace Melronor.Tests
+{
+    /// <summary>Part 017 (Core): the cycle time of the sealed metadata, as the SOP (009) reads it (issue 34).</summary>
+    public class CoreSopCycleTimeTests
+    {
+        private const string TwoFlows =
+            "ds2 v1;\nproject TwoFlows {\n  system Line active {\n    flow Feed {\n" +
+            "      work Load { duration 100ms; }\n      work Press { duration 200ms; }\n      work Eject { duration 100ms; }\n      work Stack { duration 50ms; }\n" +
+            "      Load => Press => Eject => Stack;\n    }\n    flow Wash {\n" +
+            "      work Rinse { duration 150ms; }\n      work Dry { duration 150ms; }\n      Rinse => Dry;\n    }\n  }\n}\n";
+
+        // The flows run side by side: the critical path is Feed (450 ms), one 10 ms scan hop a Work.
+        [Fact]
+        public void Sop_cycle_time_is_the_scan_quantized_critical_path()
+        {
+            var built = SnapshotBuilder.build(new SnapshotBuilder.SnapshotInput(TwoFlows, FSharpOption<string>.Some("sop"), 10, "", "", FSharpOption<JsonObject>.None));
+            var ct = AssemblySopEmitter.cycleTimes(built.ResultValue);
+            Assert.Equal(450, ct.Item1);
+            Assert.Equal(490, ct.Item2);
+            Assert.Equal(40, ct.Item3);
+        }
+    }
+}
