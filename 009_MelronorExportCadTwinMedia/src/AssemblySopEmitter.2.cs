@@ -12,8 +12,8 @@ using Melronor.Ir;
 using Melronor.Export.Abstractions;
 
 /// Assembly station SOP emitter.
-/// Cycle-time figures come from the sealed snapshot (EnrichedSdfJson preferred,
-/// CoreEngine.buildEnrichedSealedSdf fallback for raw inputs).
+/// Cycle-time figures come from the sealed snapshot (EnrichedSdfJson preferred, then the timing
+/// report's scan-quantized CPM over the IR, CoreEngine.buildEnrichedSealedSdf where that has a cycle).
 public static partial class AssemblySopEmitter {
 
     /// Single-language (Korean) sensor verification line.
@@ -143,6 +143,12 @@ public static partial class AssemblySopEmitter {
             FSharpOption<int> nOpt = nominal, qOpt = quantized, oOpt = overhead;
             return new Tuple<int, int, int, string>(nOpt.Value, qOpt.Value, oOpt.Value, "EnrichedSdfJson");
         }
+        // Otherwise the timing report's figures: the CPM over the IR with each Work lasting as its
+        // Call chain, and scan hops per Call; a schedule with a cycle keeps the sealed metadata's.
+        try {
+            var ct = Melronor.Export.TimingSafetyDiag.CpmAndScanQuantizedTimingEngine.scanQuantizedCycleTime(snapshot.Ir, MapModule.Empty<string, double>(), SharedCpmEngine.calculateCpm(snapshot.Ir, MapModule.Empty<string, double>()));
+            return new Tuple<int, int, int, string>((int)Math.Round(ct.NominalPhysicalCtMs), (int)Math.Round(ct.ScanQuantizedCtMs), (int)Math.Round(ct.ScanOverheadMs), "CpmAndScanQuantizedTimingEngine.scanQuantizedCycleTime");
+        } catch (ArgumentException) { }
         EnrichedSdfMetadata fresh = FSharpFunc<string, SdfDocument>.InvokeFast<int, EnrichedSdfMetadata>(CoreEngine.buildEnrichedSealedSdf, snapshot.RawSource, snapshot.Sdf, snapshot.ScanPeriodMs);
         // The fourth tuple item records which source supplied the figures.
         return new Tuple<int, int, int, string>(fresh.NominalPhysicalCtMs, fresh.ScanQuantizedCtMs, fresh.ScanOverheadMs, "CoreEngine.buildEnrichedSealedSdf");

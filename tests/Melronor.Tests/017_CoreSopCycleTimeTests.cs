@@ -25,5 +25,17 @@ namespace Melronor.Tests
             Assert.Equal(490, ct.Item2);
             Assert.Equal(40, ct.Item3);
         }
+
+        // As the timing report: Pick lasts as its Call (150 ms); one scan hop for Pick, two for the Call.
+        [Fact]
+        public void Sop_cycle_time_counts_a_Works_Call_chain()
+        {
+            const string calls = "ds2 v2;\nproject Calls {\n  active Line;\n  system Line {\n    flow Main {\n      work Pick { Robot.Grip; duration 100ms; }\n    }\n  }\n" +
+                "  system Robot {\n    flow Main {\n      work GripW { duration 150ms; }\n    }\n    api Grip = Main.GripW;\n  }\n}\n";
+            var built = SnapshotBuilder.build(new SnapshotBuilder.SnapshotInput(calls, FSharpOption<string>.Some("sop"), 10, "", "", FSharpOption<JsonObject>.None));
+            var ct = AssemblySopEmitter.cycleTimes(built.ResultValue);
+            Assert.Equal(150, ct.Item1);
+            Assert.Equal(180, ct.Item2);
+        }
     }
 }
