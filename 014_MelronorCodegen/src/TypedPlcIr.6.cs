@@ -46,7 +46,9 @@ namespace Melronor.Codegen {
         } else if (!string.Equals(ir.LanguageVersion, "ds2/v2")) {
           found = FindSymEntry(allEntries, rawRef, unscoped, "variable", headTiers);
         } else {
-          found = null;
+          // Under ds2/v2 a bare name finds a variable only by its qualified name among the scope
+          // candidates ("Press.Auto" for "Auto"), as the first pass of the dotted branch below.
+          found = ListModule.TryPick<string, SymEntry>(new EntryLookup(allEntries), candidates);
         }
       } else {
         var entry = ListModule.TryPick<string, SymEntry>(new EntryLookup(allEntries), candidates);

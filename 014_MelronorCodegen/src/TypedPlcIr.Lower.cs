@@ -49,9 +49,9 @@ namespace Melronor.Codegen
 
     /// <summary>
     /// Lowers a control project to the typed PLC program: global and per-work symbols, then the
-    /// rungs by stage (B0 snapshots and gates, B2 call requests, B3 completion, B4 starts, B5
-    /// finish and timers, B6 responses). Rungs run in list order, so the stages are emitted in
-    /// that order.
+    /// rungs by stage (B0 snapshots and gates, B1 when/while/interlock guards, B2 call requests,
+    /// B3 completion, B4 starts, B5 finish and timers, B6 responses). Rungs run in list order, so
+    /// the stages are emitted in that order.
     /// </summary>
     public static LoweredPlcBundle lowerProject(SdfDocument doc, ControlProjectIr ir)
     {
@@ -150,6 +150,37 @@ namespace Melronor.Codegen
         }
       }
 
+      // The symbol table guards resolve names in, as the vendor lowering builds it: a work reads as
+      // its finish snapshot, and so does an observe that aliases a work; a variable is an input of
+      // its own, an observe the input channel at its address or an input of its own.
+      var entries = new List<SymEntry>();
+      foreach (IrWork w in ir.Works)
+      {
+        entries.Add(new SymEntry(w.QualifiedId, IrInputBindings.workScope(w), w.SourceName, "work", ScalarKind.BooleanKind, wFinishSnap[w.Id]));
+      }
+      foreach (IrScopedVariable v in ir.Variables)
+      {
+        if (v.Field.Kind == null) continue;
+        ScalarKind k = v.Field.Kind.Value;
+        entries.Add(new SymEntry(v.QualifiedName, v.SystemName, v.Declaration.Name, "variable", k, AddPlcVariable(usedNames, vars, "VAR_" + v.QualifiedName, plcTypeOfKind(k), formatInitial(ioPlan.StringTable, k, v.Field.DefaultValue), "input", v.QualifiedName, v.QualifiedName + " · 변수", "변수 입력", null, "")));
+      }
+      foreach (IrScopedObserve o in ir.Observes)
+      {
+        FSharpOption<IrWork> alias = ClosedInitialGuard.aliasTarget(ir, o);
+        string addr = HmiBinding.observeAddress(o.Declaration);
+        if (alias != null)
+        {
+          entries.Add(new SymEntry(o.QualifiedName, o.SystemName, o.Declaration.Name, "observe", ScalarKind.BooleanKind, wFinishSnap[alias.Value.Id]));
+        }
+        else if (o.Field.Kind != null)
+        {
+          ScalarKind k = o.Field.Kind.Value;
+          entries.Add(new SymEntry(o.QualifiedName, o.SystemName, o.Declaration.Name, "observe", k, inputChannelSyms.TryGetValue(addr.ToUpperInvariant(), out string inSym) ? inSym
+            : AddPlcVariable(usedNames, vars, "OBS_" + o.QualifiedName, plcTypeOfKind(k), formatInitial(ioPlan.StringTable, k, null), "input", o.QualifiedName, o.QualifiedName + " · 관측", "관측 입력", addr.Length > 0 ? FSharpOption<string>.Some(addr) : null, "")));
+        }
+      }
+      FSharpList<SymEntry> allEntries = ListModule.OfSeq(entries);
+
       // Call sites, in work order and call order.
       var incomingCallGrants = new Dictionary<string, List<Tuple<string, bool>>>();
       var callRecords = new List<CallSiteRecord>();
@@ -246,6 +277,31 @@ namespace Melronor.Codegen
         }
       }
 
+      // B1: each work's when, while and interlocks, compiled against this scan's snapshots.
+      var wWhenOk = new Dictionary<string, string>();
+      var edgePulses = new List<FSharpFunc<Unit, Unit>>();
+      var edgePulseMap = new Dictionary<string, string>();
+      foreach (IrWork w in ir.Works)
+      {
+        var owner = FSharpOption<IrWork>.Some(w);
+        ScalarExpression Guard(string text) => CompileGuardExpression(ir, ioPlan, usedNames, vars, rungs, new Dictionary<string, string>(), new HashSet<string>(), new Dictionary<string, Tuple<ScalarKind, string>>(), new HashSet<string>(), new Dictionary<string, string>(),
+          wFinishSnap, new Dictionary<string, ScalarExpression>(), allEntries, ir.Works, edgePulses, edgePulseMap, IrInputBindings.workScope(w), false, text);
+        if (w.WhenExpr != null)
+        {
+          wWhenOk[w.Id] = AddPlcVariable(usedNames, vars, "W_" + workSid[w.Id] + "_WHEN_OK", "BOOL", "FALSE", "local", w.QualifiedId, w.SourceName + " · 착수조건", "WHEN_OK", null, w.Id);
+          AddPlcRung(rungs, "B1", wWhenOk[w.Id], Guard(w.WhenExpr.Value), null, "ASSIGN", owner, w.SourceName + " 착수조건");
+        }
+        if (w.WhileExpr != null) AddPlcRung(rungs, "B1", wWhileOk[w.Id], Guard(w.WhileExpr.Value), null, "ASSIGN", owner, w.SourceName + " 유지조건");
+        FSharpList<Tuple<IrWork, IrInterlockSpec>> ilks = IrSafetyInterlock.effectiveWorkInterlocks(ir, w);
+        if (!ilks.IsEmpty)
+        {
+          var ilkMapper = new InterlockPairMapper(ir, ioPlan, usedNames, vars, rungs, new Dictionary<string, string>(), new HashSet<string>(), new Dictionary<string, Tuple<ScalarKind, string>>(), new HashSet<string>(), new Dictionary<string, string>(), wFinishSnap, new Dictionary<string, ScalarExpression>(), allEntries, ir.Works, edgePulses, edgePulseMap);
+          AddPlcRung(rungs, "B1", wIlkOk[w.Id], sAndAll(ListModule.Map(FSharpFunc<Tuple<IrWork, IrInterlockSpec>, ScalarExpression>.FromConverter(p => ilkMapper.Invoke(p).Item2), ilks)), null, "ASSIGN", owner, w.SourceName + " 인터록");
+        }
+      }
+      // An edge in a guard keeps its memory after the guards have read it.
+      foreach (FSharpFunc<Unit, Unit> f in edgePulses) f.Invoke(null);
+
       // B2: a going caller requests each call once its predecessor calls are done; the grant
       // starts the callee when it is idle, and the call stays active until B3 releases it.
       foreach (CallSiteRecord r in callRecords)
@@ -257,7 +313,7 @@ namespace Melronor.Codegen
         FSharpList<ScalarExpression> predDone = ListModule.Map(FSharpFunc<CallSiteRecord, ScalarExpression>.FromConverter(p => B(p.Rest.Item1)),
           ListModule.Filter(FSharpFunc<CallSiteRecord, bool>.FromConverter(p => string.Equals(p.Item1.Id, caller.Id) && ListModule.Contains(p.Item2.CallId, cb.PredecessorCallIds)), callSiteRecords));
         AddPlcRung(rungs, "B2", r.Item5, sAndAll(L(B(wGoingSnap[caller.Id]), sNot(B(r.Rest.Item1)), sNot(B(r.Item7)), sAndAll(predDone))), null, "ASSIGN", owner, caller.SourceName + " → " + callee.SourceName + " 호출 요청");
-        AddPlcRung(rungs, "B2", r.Item6, sAndAll(L(B(r.Item5), sNot(B(wGoing[callee.Id])), B(globalGateSym), BuildExecPermitCondition(hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, callee))), null, "ASSIGN", owner, caller.SourceName + " → " + callee.SourceName + " 호출 허가");
+        AddPlcRung(rungs, "B2", r.Item6, sAndAll(L(B(r.Item5), sNot(B(wGoing[callee.Id])), B(globalGateSym), BuildExecPermitCondition(hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, callee), GetWhenCondition(wWhenOk, callee.Id), AndInterlockOk(wIlkOk, GetWhileCondition(wWhileOk, callee.Id), callee.Id))), null, "ASSIGN", owner, caller.SourceName + " → " + callee.SourceName + " 호출 허가");
         AddPlcRung(rungs, "B2", wExecId[callee.Id], ScalarExpression.NewScalarBinary("+", D(wExecId[callee.Id]), DL(1)), FSharpOption<ScalarExpression>.Some(B(r.Item6)), "ASSIGN", owner, callee.SourceName + " 실행 회차 증가");
         AddPlcRung(rungs, "B2", callTgtExecSym[cb.CallId], D(wExecId[callee.Id]), FSharpOption<ScalarExpression>.Some(B(r.Item6)), "ASSIGN", owner, caller.SourceName + " → " + callee.SourceName + " 피호출 회차 기록");
         AddPlcRung(rungs, "B2", wGoing[callee.Id], BL(true), FSharpOption<ScalarExpression>.Some(B(r.Item6)), "ASSIGN", owner, callee.SourceName + " 호출 착수");
@@ -284,7 +340,7 @@ namespace Melronor.Codegen
           FSharpFunc<FSharpMap<string, string>, FSharpFunc<ScalarExpression, ScalarExpression>>.FromConverter(_ => FSharpFunc<ScalarExpression, ScalarExpression>.FromConverter(e => e)),
           scanDtSym, new HashSet<string>(), new Dictionary<string, Tuple<ScalarKind, string>>(), new HashSet<string>(), new Dictionary<string, string>(), wFinishSnap, inputChannelSyms,
           new Dictionary<string, Tuple<string, string, string, string, ScalarKind>>(), new List<Tuple<string, string, string, string, string, string, ScalarKind>>(), new Dictionary<string, ScalarExpression>(), new HashSet<string>(),
-          FSharpList<SymEntry>.Empty, ir.Works, new List<FSharpFunc<Unit, Unit>>(), new Dictionary<string, string>(), new FSharpRef<int>(0), new FSharpRef<FSharpOption<string>>(null), new FSharpRef<int>(0),
+          allEntries, ir.Works, new List<FSharpFunc<Unit, Unit>>(), new Dictionary<string, string>(), new FSharpRef<int>(0), new FSharpRef<FSharpOption<string>>(null), new FSharpRef<int>(0),
           "B3", "W_" + sid + "_SNS", "W_" + sid + "_SNS_TON_MS", wSenseQual[w.Id], "INPUT_" + sid, w.QualifiedId, w.SourceName, FSharpOption<IrWork>.Some(w), w.Id, io.Inputs, w.QualifiedId, io.ContactOpt, w.SensingPolicy,
           B(wGoingSnap[w.Id]), D(wExecSnap[w.Id]), B(wGoingSnap[w.Id]), B(wFaultHs03[w.Id]), false, null);
       }
@@ -301,7 +357,7 @@ namespace Melronor.Codegen
         wPulseLockSnap, wPulseExpSnap, isPosPulse, incomingCallPolsByTarget, entrySet, MapModule.Empty<string, string>(),
         FSharpList<Tuple<string, ScalarKind, string>>.Empty, false,
         new Dictionary<Tuple<string, string>, string>(), new Dictionary<Tuple<string, string>, string>(), new Dictionary<Tuple<string, string>, string>(), new Dictionary<Tuple<string, string>, string>(),
-        new Dictionary<string, ScalarExpression>(), FSharpList<SymEntry>.Empty, ir.Works, new List<FSharpFunc<Unit, Unit>>(), new Dictionary<string, string>(),
+        new Dictionary<string, ScalarExpression>(), allEntries, ir.Works, new List<FSharpFunc<Unit, Unit>>(), new Dictionary<string, string>(),
         hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, callSiteRecords, callTgtExecSym, callExecLaunchedSym, callsByTarget, bottomUpWorks,
         callPolOwnSym, callWhileOkByTarget, wTokAppliedInB3, new FSharpRef<int>(0), new FSharpRef<FSharpOption<string>>(null), null);
 
@@ -311,7 +367,7 @@ namespace Melronor.Codegen
         var owner = FSharpOption<IrWork>.Some(w);
         if (wCmd.TryGetValue(w.Id, out string cmd))
         {
-          ScalarExpression start = sAndAll(L(B(cmd), sNot(B(wGoingSnap[w.Id])), B(globalGateSym), BuildExecPermitCondition(hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, w), B(wWhileOk[w.Id]), B(wIlkOk[w.Id])));
+          ScalarExpression start = sAndAll(L(B(cmd), sNot(B(wGoingSnap[w.Id])), B(globalGateSym), BuildExecPermitCondition(hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, w), GetWhenCondition(wWhenOk, w.Id), B(wWhileOk[w.Id]), B(wIlkOk[w.Id])));
           AddPlcRung(rungs, "B4", wStartSig[w.Id], start, null, "ASSIGN", owner, w.SourceName + " 착수 신호");
           AddPlcRung(rungs, "B4", wExecId[w.Id], ScalarExpression.NewScalarBinary("+", D(wExecId[w.Id]), DL(1)), FSharpOption<ScalarExpression>.Some(B(wStartSig[w.Id])), "ASSIGN", owner, w.SourceName + " 실행 회차 증가");
           AddPlcRung(rungs, "B4", wGoing[w.Id], BL(true), FSharpOption<ScalarExpression>.Some(B(wStartSig[w.Id])), "ASSIGN", owner, w.SourceName + " 착수");
