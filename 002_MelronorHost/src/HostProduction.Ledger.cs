@@ -588,6 +588,8 @@ namespace Melronor.Host
                 }
             }
             FSharpResult<JsonObject, Tuple<int, string, string>> result = ExecuteOperationCore(ledger, repoRoot, source, opts, op);
+            if (mutation && result.IsOk)
+                SyncKpiSubmodel(aasRepo, ledger);
             if (idemKey != null && result.IsOk)
             {
                 lock (ledger.gate)
@@ -712,6 +714,20 @@ namespace Melronor.Host
             JsonObject summary = ledger.Ingest(frames, projectName, sourceSha);
             long? retainFrom = ReadLong(opts["advanceEarliestCursorTo"]);
             return retainFrom == null ? summary : ledger.AdvanceEarliestCursor(retainFrom.Value);
+        }
+
+        /// <summary>
+        /// AAS SM-05: the ledger summary's counters into the same-named properties of its
+        /// project's OperationalAndMaintenanceKPI submodel, where the repository holds one.
+        /// </summary>
+        internal static void SyncKpiSubmodel(TriPlaneAasRepository aasRepo, ProductionLedgerStore ledger)
+        {
+            if (ledger.lastProjectNameOpt == null)
+                return;
+            string smId = "urn:melronor:aas:sm:" + AasType2Model.makeUrnSegment("Project", ledger.lastProjectNameOpt.Value) + ":OperationalAndMaintenanceKPI";
+            foreach (KeyValuePair<string, JsonNode> kv in ProductionManagement.summaryToJsonObject(ledger.Summary()))
+                if (kv.Value is JsonValue v)
+                    aasRepo.PatchSubmodelElementJson(smId, char.ToUpperInvariant(kv.Key[0]) + kv.Key.Substring(1), JsonValue.Create(v.ToString()), true, null);
         }
 
         internal static bool IsLedgerMutation(string op) => !string.Equals(op, "evaluate") && !string.Equals(op, "status") && !string.Equals(op, "export_csv");
