@@ -722,7 +722,7 @@ namespace Melronor.Host
         /// </summary>
         internal static void SyncKpiSubmodel(TriPlaneAasRepository aasRepo, ProductionLedgerStore ledger)
         {
-            if (ledger.lastProjectNameOpt == null)
+            if (aasRepo == null || ledger.lastProjectNameOpt == null)
                 return;
             string smId = "urn:melronor:aas:sm:" + AasType2Model.makeUrnSegment("Project", ledger.lastProjectNameOpt.Value) + ":OperationalAndMaintenanceKPI";
             foreach (KeyValuePair<string, JsonNode> kv in ProductionManagement.summaryToJsonObject(ledger.Summary()))
