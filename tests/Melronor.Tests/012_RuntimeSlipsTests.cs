@@ -28,6 +28,17 @@ namespace Melronor.Tests
             Assert.Equal("VERIFIED_PASS", resp["result"]!["evidenceStatus"]!.GetValue<string>());
         }
 
+        // A stimulus that names no scan 0 keeps the project's own scan-0 start beside it.
+        [Fact]
+        public void StimulusWithoutScanZeroMergesTheDefaultStart()
+        {
+            var ir = Melronor.Ir.IrLowering.lowerSdfToIr(Melronor.Core.CoreEngine.parseAndAnalyzeDs2(File.ReadAllText(Path.Combine(HostDataTests.ProjectRoot, "examples", "01_chain.ds2"))).Item1, 10);
+            var given = MapModule.OfArray(new[] { Tuple.Create(9, SetModule.Singleton("Line.Main.Load")) });
+            var resolved = Melronor.Runtime.RuntimeEngine.resolveStimulus(ir, given);
+            Assert.Equal(Melronor.Runtime.RuntimeEngine.resolveStimulus(ir, MapModule.Empty<int, FSharpSet<string>>())[0], resolved[0]);
+            Assert.True(resolved[9].Contains("Line.Main.Load"));
+        }
+
         // Soft-omega is 1.0 at nominal timing and falls with deviation: a value below the
         // threshold is the fault, one above it is not.
         [Fact]
