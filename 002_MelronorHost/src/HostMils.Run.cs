@@ -17,8 +17,8 @@ public static partial class HostMils
     /// system (settings systemId, else the first Active system) for at most maxScans scans of
     /// scanPeriodMs. The system's entry works (or settings entryWorkId, optionally limited to the
     /// works of flowId) start at scan 0; feed.commands [{scan, api}] start the entry's API command
-    /// work again at their scans. The run stops early once nothing runs and no command is pending,
-    /// or at the first guard block. Frames are the engine's change frames plus a full final frame,
+    /// work again at their scans. The run stops early once nothing runs and no command or edge is
+    /// pending, or at the first guard block. Frames are the engine's change frames plus a full final frame,
     /// from fromScan on. A rejected source or option answers status "unsupported" with its code.
     /// </summary>
     public static JsonObject runFromSource(string source, JsonObject settings)
@@ -104,7 +104,7 @@ public static partial class HostMils
                 }
                 lastFired = outcome.Fired;
                 terminalFinished = outcome.TerminalFinished;
-                if (!outcome.Running && s >= lastStart)
+                if (!outcome.Running && !outcome.PendingEdges && s >= lastStart)
                     break;
             }
             FSharpList<MilsFrame> frames = ListModule.Filter(FuncConvert.FromFunc<MilsFrame, bool>(f => f.Scan >= fromScan), mils.Trace(lastFired));

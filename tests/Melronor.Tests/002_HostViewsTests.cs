@@ -427,6 +427,15 @@ namespace Melronor.Tests
             Assert.Equal("STUDIO_METHOD_NOT_ALLOWED", (string)result["error"]["code"]);
         }
 
+        // The run goes on past a finished work while its successor's edge is pending.
+        [Fact]
+        public void MilsRunPlaysEveryWorkOfTheChain()
+        {
+            JsonObject run = HostMils.runFromSource(System.IO.File.ReadAllText(System.IO.Path.Combine(HostDataTests.ProjectRoot, "examples", "01_chain.ds2")), new JsonObject());
+            var last = run["frames"].AsArray()[^1]["works"].AsArray();
+            Assert.All(last, w => Assert.Equal("Finish", (string)w["phase"]));
+        }
+
         [Fact]
         public void MilsAnswersUnknownSystemAndBadOptionsAsUnsupported()
         {
