@@ -361,13 +361,49 @@ namespace Melronor.Codegen
         hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, callSiteRecords, callTgtExecSym, callExecLaunchedSym, callsByTarget, bottomUpWorks,
         callPolOwnSym, callWhileOkByTarget, wTokAppliedInB3, new FSharpRef<int>(0), new FSharpRef<FSharpOption<string>>(null), null);
 
-      // B4: entry works start on their command; a started work leaves Ready.
+      // B4: entry works start on their command; an edge fires once all its sources have finished an
+      // execution it has not consumed and every target may start (idle, a self cycle not going, its
+      // guards open), starting its targets and consuming the sources' executions; a started work
+      // leaves Ready.
+      ScalarExpression StartGuards(IrWork w) => sAndAll(L(B(globalGateSym), BuildExecPermitCondition(hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, w), GetWhenCondition(wWhenOk, w.Id), B(wWhileOk[w.Id]), B(wIlkOk[w.Id])));
+      var edgeConsumedSym = new Dictionary<Tuple<int, int>, string>();
+      var wEdgeFires = new Dictionary<string, List<ScalarExpression>>();
+      foreach (IrEdgeGroup ed in ir.Edges)
+      {
+        var targets = new List<IrWork>();
+        var terms = new List<ScalarExpression>();
+        foreach (EndpointItem t in ed.Targets)
+        {
+          FSharpOption<IrWork> tw = MapModule.TryFind(t.Ref, byWorkId);
+          FSharpOption<ScalarExpression> term = tw == null || ed.IsExplicitReset || ed.Sources.IsEmpty ? null : new IncomingEdgeGuardSelector(ir, usedNames, vars, wGoingSnap, wFinishSnap, wExecId, wTokenRoot, SetModule.Empty<Tuple<string, string>>(), SetModule.Empty<string>(), byWorkId, edgeConsumedSym, tw.Value, sAnd(sNot(B(wGoingSnap[tw.Value.Id])), sNot(B(wFinishSnap[tw.Value.Id])))).Invoke(ed);
+          if (term != null) { targets.Add(tw.Value); terms.Add(sAnd(term.Value, StartGuards(tw.Value))); }
+        }
+        if (targets.Count == 0) continue;
+        string label = "전이#" + ed.EdgeIndex.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        string fire = AddPlcVariable(usedNames, vars, "E_" + ed.EdgeIndex.ToString(System.Globalization.CultureInfo.InvariantCulture) + "_FIRE", "BOOL", "FALSE", "local", ed.Uid, label + " 착수", "EDGE_FIRE", null, "");
+        AddPlcRung(rungs, "B4", fire, sAndAll(ListModule.OfSeq(terms)), null, "ASSIGN", null, label + " 착수");
+        int i = 0;
+        foreach (EndpointItem src in ed.Sources)
+        {
+          AddPlcRung(rungs, "B4", edgeConsumedSym[Tuple.Create(ed.EdgeIndex, i++)], D(wExecId[src.Ref]), FSharpOption<ScalarExpression>.Some(B(fire)), "ASSIGN", null, label + " 선행 회차 소비");
+        }
+        foreach (IrWork t in targets)
+        {
+          if (!wEdgeFires.ContainsKey(t.Id)) wEdgeFires[t.Id] = new List<ScalarExpression>();
+          wEdgeFires[t.Id].Add(B(fire));
+        }
+      }
       foreach (IrWork w in ir.Works)
       {
         var owner = FSharpOption<IrWork>.Some(w);
+        var starts = wEdgeFires.TryGetValue(w.Id, out List<ScalarExpression> fires) ? fires : new List<ScalarExpression>();
         if (wCmd.TryGetValue(w.Id, out string cmd))
         {
-          ScalarExpression start = sAndAll(L(B(cmd), sNot(B(wGoingSnap[w.Id])), B(globalGateSym), BuildExecPermitCondition(hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, w), GetWhenCondition(wWhenOk, w.Id), B(wWhileOk[w.Id]), B(wIlkOk[w.Id])));
+          starts.Insert(0, sAndAll(L(B(cmd), sNot(B(wGoingSnap[w.Id])), B(globalGateSym), BuildExecPermitCondition(hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, w), GetWhenCondition(wWhenOk, w.Id), B(wWhileOk[w.Id]), B(wIlkOk[w.Id]))));
+        }
+        if (starts.Count > 0)
+        {
+          ScalarExpression start = sOrAll(ListModule.OfSeq(starts));
           AddPlcRung(rungs, "B4", wStartSig[w.Id], start, null, "ASSIGN", owner, w.SourceName + " 착수 신호");
           AddPlcRung(rungs, "B4", wExecId[w.Id], ScalarExpression.NewScalarBinary("+", D(wExecId[w.Id]), DL(1)), FSharpOption<ScalarExpression>.Some(B(wStartSig[w.Id])), "ASSIGN", owner, w.SourceName + " 실행 회차 증가");
           AddPlcRung(rungs, "B4", wGoing[w.Id], BL(true), FSharpOption<ScalarExpression>.Some(B(wStartSig[w.Id])), "ASSIGN", owner, w.SourceName + " 착수");
