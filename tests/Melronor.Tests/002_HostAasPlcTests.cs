@@ -19,6 +19,7 @@ namespace Melronor.Tests
     // Issue 29: AAS sync/promote, the PLC device tools over the SILS sandbox, the plc.convert
     // addresses, the AAS HTTP reads and package upload, the export thumbnail and the HILS probe
     // against the project's mock XGT PLC.
+    [Collection("Console")]
     public class HostAasPlcTests
     {
         private const string SmallDs2 =

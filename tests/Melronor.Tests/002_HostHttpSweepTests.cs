@@ -14,6 +14,7 @@ using Xunit;
 namespace Melronor.Tests
 {
     // The HTTP sweep of the host routes (POST /mcp as runHttpServer maps it).
+    [Collection("Console")]
     public class HostHttpSweepTests
     {
         [Fact]

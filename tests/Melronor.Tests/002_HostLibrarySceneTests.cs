@@ -10,6 +10,7 @@ namespace Melronor.Tests
 {
     // The 3D library package shipped beside the binaries (library-public) and the tools over it:
     // library.search/get/download, the catalog and scene tools, through the host's dispatch.
+    [Collection("Console")]
     public class HostLibrarySceneTests
     {
         private const string Cell =

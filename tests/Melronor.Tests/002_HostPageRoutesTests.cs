@@ -11,6 +11,7 @@ using Xunit;
 namespace Melronor.Tests
 {
     // The pages the sitemap links, as MapHostApiRoutes maps them for --serve.
+    [Collection("Console")]
     public class HostPageRoutesTests
     {
         [Fact]

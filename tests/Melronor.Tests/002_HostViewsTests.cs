@@ -7,6 +7,7 @@ using Xunit;
 namespace Melronor.Tests
 {
     // 002-views group: tool catalog pieces behind tools/list, EVDAZA schema merge, docs metadata.
+    [Collection("Console")]
     public class HostViewsTests
     {
         [Fact]

@@ -7,8 +7,9 @@ using Xunit;
 
 namespace Melronor.Tests
 {
-    // Issue 33 case 3: a DS-HILS session on a source with declared I/O (TypedPlcIr.lowerProject
-    // declares the I/O plan's channels) reads the mock XGT PLC's inputs and writes its outputs.
+    // Issue 33: a DS-HILS session on a source with declared I/O (TypedPlcIr.lowerProject declares
+    // the I/O plan's channels) reads the mock XGT PLC's inputs and writes its outputs, and the
+    // edge's target starts once its source has finished.
     public class HilsIoTests
     {
         private const string PressCell =
@@ -17,7 +18,7 @@ namespace Melronor.Tests
             "            work Press { duration 50ms; }\n            Clamp => Press;\n        }\n    }\n}\n";
 
         [Fact]
-        public void LanSession_ASetInputFinishesTheWorkAndItsOutputDrops()
+        public void LanSession_ASetInputFinishesTheWorkItsOutputDropsAndTheSuccessorRuns()
         {
             var server = new XgtFieldbus.MockXgtPlcServer(0);
             try
@@ -32,7 +33,8 @@ namespace Melronor.Tests
                 var input = XgtFieldbus.tryParseAddress("%IX0.1.0").ResultValue;
                 var output = XgtFieldbus.tryParseAddress("%QX0.2.0").ResultValue;
                 bool Output() => plc.ReadScalars(new[] { Tuple.Create(output, false) }).ResultValue[0] is XgtFieldbus.XgtScalarValue.XgtBoolVal b && b.Item;
-                string Clamp(JsonObject snap) => snap["works"]!.AsArray().First(w => (string)w!["id"] == "Clamp")!["phase"]!.GetValue<string>();
+                string Phase(JsonObject snap, string id) => snap["works"]!.AsArray().First(w => (string)w!["id"] == id)!["phase"]!.GetValue<string>();
+                string Clamp(JsonObject snap) => Phase(snap, "Clamp");
 
                 Assert.True(s.TryEnqueueHmiCommand("PULSE_ENTRY:Clamp").IsOk);
                 Assert.Equal("Going", Clamp(s.StepManualScans(3)));
@@ -42,6 +44,8 @@ namespace Melronor.Tests
                 Assert.Equal("Finish", Clamp(snap));
                 Assert.False(Output());
                 Assert.True((long)snap["framesAccepted"]! >= 6);
+                Assert.Equal("Going", Phase(snap, "Press"));
+                Assert.Equal("Finish", Phase(s.StepManualScans(10), "Press"));
                 ((IDisposable)s).Dispose();
             }
             finally
