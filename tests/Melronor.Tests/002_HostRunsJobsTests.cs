@@ -28,17 +28,17 @@ namespace Melronor.Tests
             "ds2 v2;\nproject OpSmall {\n  active Ctrl;\n  system Ctrl {\n    flow Main {\n      work A { duration 10ms; }\n" +
             "      work B { duration 10ms; }\n      A => B;\n    }\n    api Run { command Main.A; observe Main.B; }\n  }\n}\n";
 
-        private static HostStateModule.HostState NewState()
+        internal static HostStateModule.HostState NewState()
         {
             var root = Path.Combine(Path.GetTempPath(), "melronor-runs-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(root);
             return new HostStateModule.HostState(root, null);
         }
 
-        private static JsonObject Call(HostStateModule.HostState state, string op, JsonObject args) =>
+        internal static JsonObject Call(HostStateModule.HostState state, string op, JsonObject args) =>
             state.DispatchOperationWithContext(op, FSharpOption<JsonObject>.Some(args), "t-" + op, false, false);
 
-        private static JsonObject Ok(JsonObject env)
+        internal static JsonObject Ok(JsonObject env)
         {
             Assert.True(env["status"]!.GetValue<string>() == "OK", env.ToJsonString());
             return env["result"]!.AsObject();

@@ -26,22 +26,6 @@ namespace Melronor.Tests
             "ds2 v2;\nproject OpSmall {\n  active Ctrl;\n  system Ctrl {\n    flow Main {\n      work A { duration 20ms; }\n" +
             "      work B { duration 30ms; }\n      A => B;\n    }\n    api Run { command Main.A; observe Main.B; }\n  }\n}\n";
 
-        private static HostStateModule.HostState NewState()
-        {
-            var root = Path.Combine(Path.GetTempPath(), "melronor-stimulus-test-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(root);
-            return new HostStateModule.HostState(root, null);
-        }
-
-        private static JsonObject Call(HostStateModule.HostState state, string op, JsonObject args) =>
-            state.DispatchOperationWithContext(op, FSharpOption<JsonObject>.Some(args), "t-" + op, false, false);
-
-        private static JsonObject Ok(JsonObject env)
-        {
-            Assert.True(env["status"]!.GetValue<string>() == "OK", env.ToJsonString());
-            return env["result"]!.AsObject();
-        }
-
         /// <summary>The trace frames at which each work entered Finish, by its last id segment.</summary>
         private static string[] FinishScans(JsonObject trace) =>
             trace["frames"]!.AsArray().SelectMany(f => f!["works"]!.AsArray()
@@ -51,18 +35,18 @@ namespace Melronor.Tests
         [Fact]
         public void AStimulusRunsItsRoundsAsVerifyRunDoes()
         {
-            var state = NewState();
-            JsonObject chain = Ok(Call(state, "melronor.trace.read", new JsonObject { ["source"] = Chain, ["externalStimulus"] = new JsonObject { ["0"] = new JsonArray("A") }, ["scans"] = 30 }));
+            var state = HostRunsJobsTests.NewState();
+            JsonObject chain = HostRunsJobsTests.Ok(HostRunsJobsTests.Call(state, "melronor.trace.read", new JsonObject { ["source"] = Chain, ["externalStimulus"] = new JsonObject { ["0"] = new JsonArray("A") }, ["scans"] = 30 }));
             Assert.Equal(new[] { "A@3", "B@7", "C@13" }, FinishScans(chain));
-            JsonObject twice = Ok(Call(state, "melronor.trace.read", new JsonObject { ["source"] = WithApi, ["externalStimulus"] = new JsonObject { ["0"] = new JsonArray("A"), ["12"] = new JsonArray("A") }, ["scans"] = 30 }));
+            JsonObject twice = HostRunsJobsTests.Ok(HostRunsJobsTests.Call(state, "melronor.trace.read", new JsonObject { ["source"] = WithApi, ["externalStimulus"] = new JsonObject { ["0"] = new JsonArray("A"), ["12"] = new JsonArray("A") }, ["scans"] = 30 }));
             Assert.Equal(new[] { "A@3", "B@7", "A@15", "B@19" }, FinishScans(twice));
         }
 
         [Fact]
         public void VerifyRunProjectsTheFieldsItsOptionsWrite()
         {
-            var state = NewState();
-            JsonObject projected = Ok(Call(state, "melronor.verify.run", new JsonObject { ["source"] = Chain, ["targetCtMs"] = 40, ["rtScans"] = 100, ["fields"] = new JsonArray("verdict", "cycleTime", "rtZeroAllocGate", "traceSummary.workFinishScans") }));
+            var state = HostRunsJobsTests.NewState();
+            JsonObject projected = HostRunsJobsTests.Ok(HostRunsJobsTests.Call(state, "melronor.verify.run", new JsonObject { ["source"] = Chain, ["targetCtMs"] = 40, ["rtScans"] = 100, ["fields"] = new JsonArray("verdict", "cycleTime", "rtZeroAllocGate", "traceSummary.workFinishScans") }));
             Assert.Equal(new[] { "verdict", "cycleTime", "rtZeroAllocGate", "traceSummary" }, projected.Select(kv => kv.Key).ToArray());
             Assert.Equal("MISSED", projected["cycleTime"]!["verdict"]!.GetValue<string>());
             Assert.NotNull(projected["traceSummary"]!["workFinishScans"]);
@@ -71,17 +55,17 @@ namespace Melronor.Tests
         [Fact]
         public void JobStatusShowsTheScansVerifiedSoFar()
         {
-            var state = NewState();
-            string jobId = Ok(Call(state, "melronor.verify.run", new JsonObject { ["source"] = Chain, ["async"] = true, ["scans"] = 100000 }))["jobId"]!.GetValue<string>();
+            var state = HostRunsJobsTests.NewState();
+            string jobId = HostRunsJobsTests.Ok(HostRunsJobsTests.Call(state, "melronor.verify.run", new JsonObject { ["source"] = Chain, ["async"] = true, ["scans"] = 100000 }))["jobId"]!.GetValue<string>();
             var clock = Stopwatch.StartNew();
             JsonObject job;
             do
             {
                 Thread.Sleep(5);
-                job = Ok(Call(state, "melronor.job.status", new JsonObject { ["jobId"] = jobId }));
+                job = HostRunsJobsTests.Ok(HostRunsJobsTests.Call(state, "melronor.job.status", new JsonObject { ["jobId"] = jobId }));
             }
             while (job["progressPct"]!.GetValue<int>() == 0 && job["state"]!.GetValue<string>() != "COMPLETED" && clock.ElapsedMilliseconds < 20000);
-            Ok(Call(state, "melronor.job.cancel", new JsonObject { ["jobId"] = jobId, ["idempotency_key"] = "k1" }));
+            HostRunsJobsTests.Ok(HostRunsJobsTests.Call(state, "melronor.job.cancel", new JsonObject { ["jobId"] = jobId, ["idempotency_key"] = "k1" }));
             Assert.InRange(job["progressPct"]!.GetValue<int>(), 1, 49);
             Assert.InRange(job["scansVerified"]!.GetValue<int>(), 1, 99999);
         }
@@ -89,8 +73,8 @@ namespace Melronor.Tests
         [Fact]
         public void ServiceRunBuildsTheHmiScadaReport()
         {
-            var state = NewState();
-            JsonObject report = Ok(Call(state, "melronor.service.run", new JsonObject { ["source"] = Chain, ["services"] = new JsonArray("SVC-11", "SVC-12"), ["verbosity"] = "summary" }));
+            var state = HostRunsJobsTests.NewState();
+            JsonObject report = HostRunsJobsTests.Ok(HostRunsJobsTests.Call(state, "melronor.service.run", new JsonObject { ["source"] = Chain, ["services"] = new JsonArray("SVC-11", "SVC-12"), ["verbosity"] = "summary" }));
             JsonNode row = Assert.Single(report["reports"]!.AsArray())!;
             Assert.Equal("READY", row["status"]!.GetValue<string>());
             Assert.Contains(row["artifacts"]!.AsArray(), a => a!["name"]!.GetValue<string>() == "scada_engineering_report.pdf");
@@ -99,10 +83,10 @@ namespace Melronor.Tests
         [Fact]
         public void OptimizeProposeDiffsTheChangedLinesAndChecksTheRevision()
         {
-            var state = NewState();
-            string diff = Ok(Call(state, "melronor.optimize.propose", new JsonObject { ["source"] = Chain, ["targetCtMs"] = 30 }))["diff"]!.GetValue<string>();
+            var state = HostRunsJobsTests.NewState();
+            string diff = HostRunsJobsTests.Ok(HostRunsJobsTests.Call(state, "melronor.optimize.propose", new JsonObject { ["source"] = Chain, ["targetCtMs"] = 30 }))["diff"]!.GetValue<string>();
             Assert.Equal(3, diff.Split('\n').Count(l => l.StartsWith("-") && !l.StartsWith("---")));
-            JsonObject stale = Call(state, "melronor.optimize.propose", new JsonObject { ["source"] = Chain, ["targetCtMs"] = 30, ["expected_revision"] = "rev-stale" });
+            JsonObject stale = HostRunsJobsTests.Call(state, "melronor.optimize.propose", new JsonObject { ["source"] = Chain, ["targetCtMs"] = 30, ["expected_revision"] = "rev-stale" });
             Assert.Equal("HOST-E409_REVISION_CONFLICT", stale["error"]!["code"]!.GetValue<string>());
         }
     }
