@@ -102,7 +102,17 @@ namespace Melronor.Host
             internal HostSimRun newSimRun(FSharpOption<JsonObject> payloadOpt)
             {
                 string source = this.resolveRequestSourceAndAnalyze(payloadOpt, false).Item1;
-                return newSimRunOf(source);
+                HostSimRun run = newSimRunOf(source);
+                // The payload's inputSnapshot (read as verify.run reads it, applyInputSnapshot)
+                // holds its variables and inputs at their values in the run.
+                OperatorSession op = run.session.operatorSession;
+                foreach (var kv in this.applyInputSnapshot(payloadOpt, op.ir).InputSnapshot)
+                {
+                    FSharpOption<IrScopedVariable> variable = op.ResolveVariable(kv.Key);
+                    if (variable != null) op.WriteVariable(variable.Value, kv.Value);
+                    else op.SetInput(kv.Key, kv.Value);
+                }
+                return run;
             }
 
             internal HostSimRun newSimRunOf(string source)
@@ -117,11 +127,15 @@ namespace Melronor.Host
 
             /// <summary>
             /// Adds the payload's externalStimulus (read as verify.run reads it, resolveRunInputs,
-            /// against the run's IR) to the run's stimulus; a bad one refuses the request.
+            /// against the run's IR) to the run's stimulus; a bad one refuses the request. One that
+            /// omits scan 0 keeps the project's own scan-0 start (RuntimeEngine.resolveStimulus).
             /// </summary>
             internal void takeStimulus(HostSimRun run, FSharpOption<JsonObject> payloadOpt)
             {
-                foreach (var kv in this.resolveRunInputs(payloadOpt, run.session.operatorSession.ir).Item1)
+                ControlProjectIr ir = run.session.operatorSession.ir;
+                FSharpMap<int, FSharpSet<string>> given = this.resolveRunInputs(payloadOpt, ir).Item1;
+                if (!given.IsEmpty && !run.stimulus.ContainsKey(0)) given = RuntimeEngine.resolveStimulus(ir, given);
+                foreach (var kv in given)
                     run.stimulus = run.stimulus.Add(kv.Key, kv.Value);
             }
 

@@ -94,6 +94,11 @@ namespace Melronor.Host
                     err["message"] = JsonValue.Create(ex.message);
                     return this.recordAudit(trimmedOp, reqId, operationEnvelope(trimmedOp, reqId, null, err));
                 }
+                catch (HostHmi.Unsupported ex)
+                {
+                    var err = new JsonObject { ["code"] = ex.code, ["message"] = ex.detail };
+                    return this.recordAudit(trimmedOp, reqId, operationEnvelope(trimmedOp, reqId, null, err));
+                }
                 catch (Exception ex)
                 {
                     var err = new JsonObject();

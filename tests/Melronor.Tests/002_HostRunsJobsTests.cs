@@ -97,7 +97,7 @@ namespace Melronor.Tests
             var state = NewState();
             string Step1Phase(JsonObject run) => run["frame"]!["works"]!.AsArray().First(w => w!["workId"]!.GetValue<string>().EndsWith("Step1"))!["phase"]!.GetValue<string>();
             Ok(Call(state, "melronor.run.create", new JsonObject { ["source"] = TwoStep, ["idempotency_key"] = "c1" }));
-            Assert.Equal("Ready", Step1Phase(Ok(Call(state, "melronor.run.command", new JsonObject { ["command"] = "step", ["scans"] = 2, ["externalStimulus"] = new JsonObject { ["3"] = new JsonArray("Step1") }, ["idempotency_key"] = "s1" }))));
+            Assert.Equal("Ready", Step1Phase(Ok(Call(state, "melronor.run.command", new JsonObject { ["command"] = "step", ["scans"] = 2, ["externalStimulus"] = new JsonObject { ["0"] = new JsonArray(), ["3"] = new JsonArray("Step1") }, ["idempotency_key"] = "s1" }))));
             Assert.NotEqual("Ready", Step1Phase(Ok(Call(state, "melronor.run.command", new JsonObject { ["command"] = "step", ["scans"] = 2, ["idempotency_key"] = "s2" }))));
             Assert.Equal("HOST-E422_INVALID_RUN_INPUT", ErrorCode(Call(state, "melronor.run.command", new JsonObject { ["externalStimulus"] = new JsonObject { ["0"] = new JsonArray("Nowhere") }, ["idempotency_key"] = "s3" })));
         }
