@@ -86,8 +86,10 @@ namespace Melronor.Host
             }
 
             /// <summary>
-            /// The ledger's summary as of now. Tokens are kept when first seen inside the
-            /// window; an asOfRevision or cursor the ledger has not reached is refused.
+            /// The ledger's summary as of now, or as of an earlier asOfRevision (its first event
+            /// lines observed anew, with the corrections recorded by then). Tokens are kept when
+            /// first seen inside the window; an asOfRevision or cursor the ledger has not reached
+            /// is refused.
             /// </summary>
             internal FSharpResult<JsonObject, Tuple<int, string, string>> BuildStatusJson(FSharpOption<FSharpOption<long>> windowStartMs, FSharpOption<FSharpOption<long>> windowEndMs, FSharpOption<FSharpOption<int>> asOfRevision, FSharpOption<FSharpOption<long>> cursor)
             {
@@ -98,6 +100,25 @@ namespace Melronor.Host
                     FSharpOption<int> rev = Flat(asOfRevision);
                     if (rev != null && rev.Value > summary.CalculationRevision)
                         return FSharpResult<JsonObject, Tuple<int, string, string>>.NewError(Tuple.Create(409, "PRODUCTION_REVISION_NOT_REACHED", $"asOfRevision {rev.Value} is ahead of the ledger's calculation revision {summary.CalculationRevision}."));
+                    if (rev != null && rev.Value < summary.CalculationRevision)
+                    {
+                        var asOf = new Tracker(this.activeConfig);
+                        long cut = long.MinValue;
+                        foreach (string line in File.ReadLines(this.eventsJsonlPath, Encoding.UTF8).Where(l => !string.IsNullOrWhiteSpace(l)).Take(rev.Value))
+                        {
+                            JsonObject ev = JsonNode.Parse(line).AsObject();
+                            asOf.Observe(FrameFromJson(ev));
+                            cut = ReadLong(ev["cursor"]) ?? cut;
+                        }
+                        var kept = new List<Tuple<string, JsonObject>>();
+                        foreach (string line in File.Exists(this.correctionsJsonlPath) ? File.ReadLines(this.correctionsJsonlPath, Encoding.UTF8) : Enumerable.Empty<string>())
+                        {
+                            if (string.IsNullOrWhiteSpace(line) || !(JsonNode.Parse(line) is JsonObject rec)) continue;
+                            if (string.Equals(ReadText(rec, "kind"), "RESET")) kept.Clear();
+                            else if ((ReadLong(rec["cursor"]) ?? long.MaxValue) <= cut) kept.Add(Tuple.Create(ReadText(rec, "kind"), rec["body"] as JsonObject ?? new JsonObject()));
+                        }
+                        summary = ApplyCorrections(asOf.GetSummary(), kept);
+                    }
                     FSharpOption<long> cur = Flat(cursor);
                     if (cur != null && (cur.Value < this.earliestCursor || cur.Value > this.latestCursor))
                         return FSharpResult<JsonObject, Tuple<int, string, string>>.NewError(Tuple.Create(416, "PRODUCTION_CURSOR_OUT_OF_RANGE", $"cursor {cur.Value} is outside {this.earliestCursor}..{this.latestCursor}."));
@@ -312,6 +333,12 @@ namespace Melronor.Host
                 FSharpList<Tuple<string, string>>.Empty, FSharpList<Tuple<string, string>>.Empty, null, null);
         }
 
+        /// <summary>The request's initialTokens re-keyed by work id, else the project's default tokens.</summary>
+        internal static FSharpMap<string, int> RequestInitialTokens(ControlProjectIr ir, JsonObject opts) =>
+            opts?["initialTokens"] is JsonObject given
+                ? HostStateModule.resolveInitialTokenKeys(ir, MapModule.OfSeq(SeqModule.Choose(HostStateModule.JsonIntValueMapper.Instance, given))).Item1
+                : RuntimeEngine.defaultInitialTokens(ir);
+
         /// <summary>
         /// The model evaluation (MILS_MODEL): the IR scan run on the request's initial tokens and
         /// external stimulus, each scan a frame with the fault injections applied.
@@ -321,10 +348,7 @@ namespace Melronor.Host
             var stimulus = HostStateModule.resolveExternalStimulus(ir, opts == null ? null : FSharpOption<JsonObject>.Some(opts));
             if (stimulus.IsError)
                 throw new InvalidOperationException("HOST-E422_INVALID_RUN_INPUT: " + stimulus.ErrorValue["message"]?.GetValue<string>());
-            FSharpMap<string, int> initialTokens = opts?["initialTokens"] is JsonObject given
-                ? HostStateModule.resolveInitialTokenKeys(ir, MapModule.OfSeq(SeqModule.Choose(HostStateModule.JsonIntValueMapper.Instance, given))).Item1
-                : RuntimeEngine.defaultInitialTokens(ir);
-            var run = RuntimeEngine.verifyWithApiAdmissionAndSdf(null, ir, maxScans, false, false, initialTokens, stimulus.ResultValue.Item1, false, CancellationToken.None, HostStateModule.ProgressCallbacks.Instance);
+            var run = RuntimeEngine.verifyWithApiAdmissionAndSdf(null, ir, maxScans, false, false, RequestInitialTokens(ir, opts), stimulus.ResultValue.Item1, false, CancellationToken.None, HostStateModule.ProgressCallbacks.Instance);
             var frames = new List<ProductionScanFrame>();
             bool faultBefore = false;
             foreach (ScanSnapshot snap in run.Item1.IrTrace)
@@ -554,11 +578,18 @@ namespace Melronor.Host
         /// tracker), ingest (the settings' committed frames, or a run, into the ledger), replay
         /// (reset, then ingest), reset, status and export_csv (the ledger's summary and CSV),
         /// correct/correction, repair-session/record_repair, or manage (the settings' "action").
+        /// The settings' nested "options" stand for the top-level ones they do not set.
         /// Only the owner may change the ledger.
         /// </summary>
         public static FSharpResult<JsonObject, Tuple<int, string, string>> executeOperation(ProductionLedgerStore ledger, TriPlaneAasRepository aasRepo, string repoRoot, bool isOwner, FSharpOption<JsonObject> settingsOpt, string operation)
         {
             JsonObject opts = settingsOpt == null ? new JsonObject() : settingsOpt.Value;
+            if (opts["options"] is JsonObject nested)
+            {
+                opts = opts.DeepClone().AsObject();
+                foreach (KeyValuePair<string, JsonNode> kv in nested)
+                    if (!opts.ContainsKey(kv.Key)) opts[kv.Key] = kv.Value?.DeepClone();
+            }
             string source = ReadText(opts, "source") ?? "";
             string op = operation;
             if (string.Equals(op, "manage"))

@@ -84,10 +84,11 @@ namespace Melronor.Host
         }
 
         /// <summary>
-        /// The SILS closed loop on a prepared MILS session: the entry works start at scan 0 (and
-        /// the options' externalStimulus works at their scans), each scan's works become a
-        /// production frame with the fault injections applied, and the tracker observes every
-        /// frame. The run ends at the scan budget, or once nothing runs, no start or edge is pending and
+        /// The SILS closed loop on a prepared MILS session from the request's initial tokens (as
+        /// the model evaluation): the entry works start at scan 0 (and the options'
+        /// externalStimulus works at their scans), each scan's works, exited and dropped roots
+        /// and product kinds become a production frame with the fault injections applied, and
+        /// the tracker observes every frame. The run ends at the scan budget, or once nothing runs, no start or edge is pending and
         /// every injected fault has passed. Returns the frames and the first guard block.
         /// </summary>
         internal static FSharpResult<Tuple<FSharpList<ProductionScanFrame>, FSharpOption<Tuple<int, string>>>, string> jya(IrProductionTopology topo, JsonObject opts, int scanPeriodMs, FSharpOption<int> explicitMaxScansOpt, FSharpFunc<int, FSharpFunc<bool, FSharpFunc<ProductionScanFrame, ProductionScanFrame>>> applyFaults, FSharpFunc<int, bool> isHardFaultAtScan, int maxFaultScan, Tracker tracker, FSharpOption<TimelineSnapRecorder> snapRecorderOpt, FSharpResult<MilsSessionPreparation, Tuple<string, string>> prepared, Unit unitVar)
@@ -95,6 +96,8 @@ namespace Melronor.Host
             MilsSessionPreparation prep = prepared.ResultValue;
             ControlProjectIr ir = prep.ProjectIr;
             var mils = new MilsSession(ir, prep.OwnDurationMap, prep.CallList, prep.ObserveTargetMap, prep.EntryWorkIdList, prep.ActiveScopeSet, null, MilsFrameRetention.NewRetainRecent(1));
+            mils.state = RuntimeEngine.initScanStateWithOriginBoot(ir, HostProduction.RequestInitialTokens(ir, opts), false);
+            FSharpMap<string, string> productOf = ClosedInitialGuard.productKindOfCommandWork(ir);
             FSharpMap<int, FSharpSet<string>> stimulus = StimulusOf(ir, opts);
             if (!stimulus.ContainsKey(0))
                 stimulus = stimulus.Add(0, new FSharpSet<string>(prep.EntryWorkIdList));
@@ -115,17 +118,20 @@ namespace Melronor.Host
                 ScanState after = mils.State;
                 bool hard = isHardFaultAtScan.Invoke(s);
                 var tokens = new Dictionary<string, int>(StringComparer.Ordinal);
+                var kinds = MapModule.Empty<int, string>();
                 foreach (KeyValuePair<string, WorkRuntimeState> kv in after.Works)
                 {
                     if (kv.Value.TokenRootId > 0)
                         tokens[kv.Key] = kv.Value.TokenRootId;
+                    if (kv.Value.TokenRootId > 0 && productOf.ContainsKey(kv.Key))
+                        kinds = kinds.Add(kv.Value.TokenRootId, productOf[kv.Key]);
                 }
                 var builder = new WorkObservationBuilder(mils, false,
                     new Dictionary<string, Tuple<string, FSharpSet<string>, string, string, FSharpMap<string, FSharpList<string>>, FSharpMap<string, FSharpList<string>>>>(),
                     new Dictionary<string, FSharpList<string>>(), empty, topo, hard, after, mils.ledger, tokens, new Dictionary<string, int>());
                 FSharpList<WorkScanObservation> works = ListModule.Map<IrWork, WorkScanObservation>(builder, ListModule.Filter<IrWork>(FuncConvert.FromFunc<IrWork, bool>(w => after.Works.ContainsKey(w.Id)), ir.Works));
                 var frame = new ProductionScanFrame(s, (long)s * scanPeriodMs, scanPeriodMs, works, MapModule.Empty<int, FSharpList<int>>(),
-                    FSharpList<int>.Empty, FSharpList<int>.Empty, MapModule.Empty<int, string>(), null, false,
+                    SetModule.ToList(after.TraceExitedRoots), SetModule.ToList(after.TraceDroppedRoots), kinds, null, false,
                     FSharpList<Tuple<string, string>>.Empty, FSharpList<Tuple<string, string>>.Empty, null, null);
                 frame = FSharpFunc<int, bool>.InvokeFast(applyFaults, s, faultBefore && !hard, frame);
                 faultBefore = hard;

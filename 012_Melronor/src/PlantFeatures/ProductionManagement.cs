@@ -387,9 +387,9 @@ namespace Melronor.Runtime
             internal IEnumerable<IrEdgeGroup> FlowEdgesFrom(string wid) =>
                 ir.Edges.Where(e => !e.IsReset && e.Sources.Any(s => string.Equals(s.Ref, wid)));
 
-            /// <summary>Targets of the forward edges leaving the work, each once, itself excluded.</summary>
+            /// <summary>Work targets of the forward edges leaving the work (no exit), each once, itself excluded.</summary>
             public FSharpList<string> OutgoingTargets(string wid) =>
-                ListModule.OfSeq(FlowEdgesFrom(wid).SelectMany(e => e.Targets).Select(t => t.Ref).Where(r => !string.Equals(r, wid)).Distinct());
+                ListModule.OfSeq(FlowEdgesFrom(wid).SelectMany(e => e.Targets).Where(MilsEngine.NonExitTargetFilter.Instance.Invoke).Select(t => t.Ref).Where(r => !string.Equals(r, wid)).Distinct());
 
             public bool HasOutgoingTransfer(string wid) => FlowEdgesFrom(wid).Any(e => e.IsTransfer);
 
