@@ -347,7 +347,7 @@ namespace Melronor.Host
         /// <summary>
         /// The order of checks matters. A revoked link returns 410 even if the artifact or an SMT
         /// violation still exists. A violation returns 422 before any lookup. Only after both does
-        /// the extension choose the binary path or the per-caller text path.
+        /// the extension (of the name an alias resolves to) choose the binary path or the per-caller text path.
         /// </summary>
         internal static Task ServeArtifact(string defaultChannel, HostStateModule.HostState state, bool isDownload, HttpContext ctx, string shaParam, string nameParam, bool isOwner, Microsoft.FSharp.Core.Unit unitVar) {
             if (state.IsArtifactRevoked(shaParam, nameParam)) {
@@ -359,7 +359,7 @@ namespace Melronor.Host
                     var smtVio = smtViolation.Value;
                     return WriteErrorResponse(defaultChannel, state, 422, smtVio.Item1, smtVio.Item2, null, ctx);
                 }
-                else if (HasArtifactExtension(nameParam)) {
+                else if (HasArtifactExtension(state.resolveArtifactAlias(nameParam))) {
                     Microsoft.FSharp.Core.FSharpOption<System.Tuple<string, string, string, byte[]>> artBin = state.TryGetArtifactBinaryByShaAndName(shaParam, nameParam);
                     if (artBin != null) {
                         var art = artBin.Value;

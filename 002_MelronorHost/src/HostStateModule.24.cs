@@ -425,7 +425,7 @@ namespace Melronor.Host
                 {
                     return "product.dpp.aasx";
                 }
-                if (string.Equals(text, "grafcet") || string.Equals(text, "grafcet-html"))
+                if (string.Equals(text, "grafcet-html"))
                     return "grafcet.html";
                 if (string.Equals(text, "grafcet-json"))
                     return "grafcet.json";
@@ -435,7 +435,8 @@ namespace Melronor.Host
                     return "grafcet.pdf";
                 if (string.Equals(text, "grafcet-dxf"))
                     return "grafcet.dxf";
-                if (string.Equals(text, "grafcet-zip"))
+                // The target "grafcet" exports the GRAFCET zip (StudioArtifactExport), so its alias names that file.
+                if (string.Equals(text, "grafcet") || string.Equals(text, "grafcet-zip"))
                     return "grafcet.zip";
                 if (string.Equals(text, "grafcet-agrafe"))
                     return "grafcet.agrafe.xmi";
