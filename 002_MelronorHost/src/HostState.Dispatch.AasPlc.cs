@@ -170,16 +170,26 @@ namespace Melronor.Host
             }
 
             /// <summary>
-            /// One scan of the deployed IR in the scan kernel: each bool input a work declares tests
-            /// the sandbox bit at its address, and the work may complete only while all of them
-            /// hold; after the scan each bool output a work declares is set while a work writing it
-            /// holds its output intent. The caller holds the sandbox gate.
+            /// One scan of the deployed IR in the scan kernel: each bool input a work declares (or a
+            /// call to it declares) tests the sandbox bit at its address, and the work may complete
+            /// only while all of them hold; after the scan each bool output a work declares is set
+            /// while a work writing it holds its output intent. The caller holds the sandbox gate.
             /// </summary>
             static ScanState plcStepScan(PlcSilsSandbox sb, ControlProjectIr ir, ScanState state, FSharpSet<string> starts)
             {
                 var bits = new List<Tuple<IrWork, string, Tuple<string, PlantPortType, string, string>, XgtFieldbus.XgtResolvedAddress>>();
-                foreach (IrWork w in ir.Works)
-                    foreach (string spec in w.IoSpecs)
+                // A call's own I/O belongs to the work it drives, as the SILS call plan reads it:
+                // that work finishes only on the call's sensors and drives its outputs while it goes.
+                var owned = new List<Tuple<IrWork, FSharpList<string>>>();
+                foreach (IrWork c in ir.Works)
+                {
+                    owned.Add(Tuple.Create(c, c.IoSpecs));
+                    foreach (IrCallSpec cb in c.CallBindings)
+                        foreach (IrWork t in ir.Works)
+                            if (string.Equals(t.Id, cb.TargetWorkId)) owned.Add(Tuple.Create(t, cb.IoSpecs));
+                }
+                foreach (var (w, specs) in owned)
+                    foreach (string spec in specs)
                     {
                         if (!SilsIrCompiler.ioRegex.IsMatch(spec)) continue;
                         var io = SilsIrCompiler.parseIo(spec);

@@ -344,6 +344,32 @@ namespace Melronor.Codegen
           "B3", "W_" + sid + "_SNS", "W_" + sid + "_SNS_TON_MS", wSenseQual[w.Id], "INPUT_" + sid, w.QualifiedId, w.SourceName, FSharpOption<IrWork>.Some(w), w.Id, io.Inputs, w.QualifiedId, io.ContactOpt, w.SensingPolicy,
           B(wGoingSnap[w.Id]), D(wExecSnap[w.Id]), B(wGoingSnap[w.Id]), B(wFaultHs03[w.Id]), false, null);
       }
+      // A call's own sensor inputs, read the same way under the call's progress, qualify the
+      // completion of the work it drives (EmitCallSenseAndWhileChecks joins them per target).
+      var callSenseQual = new Dictionary<string, string>();
+      foreach (CallSiteRecord r in callRecords)
+      {
+        ParsedIoSummary io = StructuredIoSpec.parseSpecs(r.Item2.IoSpecs);
+        if (io.Inputs.IsEmpty) continue;
+        string cid = "C_" + workSid[r.Item1.Id] + "_" + r.Item2.CallIndex.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        string label = r.Item1.SourceName + " → " + r.Item3.SourceName;
+        callSenseQual[r.Item2.CallId] = AddPlcVariable(usedNames, vars, cid + "_SENSE_QUAL", "BOOL", "FALSE", "local", r.Item2.CallId, label + " · 센서 확인", "SENSE_QUAL", null, r.Item1.Id);
+        EmitInputSensing(ir, ioPlan, usedNames, vars, rungs, errMathDiv0Sym, errMathOverflowSym, errMathNonFiniteSym, errMathFaultSym, new Dictionary<string, string>(), new Dictionary<string, ScalarExpression>(),
+          FSharpFunc<FSharpMap<string, string>, FSharpFunc<ScalarExpression, ScalarExpression>>.FromConverter(_ => FSharpFunc<ScalarExpression, ScalarExpression>.FromConverter(e => e)),
+          scanDtSym, new HashSet<string>(), new Dictionary<string, Tuple<ScalarKind, string>>(), new HashSet<string>(), new Dictionary<string, string>(), wFinishSnap, inputChannelSyms,
+          new Dictionary<string, Tuple<string, string, string, string, ScalarKind>>(), new List<Tuple<string, string, string, string, string, string, ScalarKind>>(), new Dictionary<string, ScalarExpression>(), new HashSet<string>(),
+          allEntries, ir.Works, new List<FSharpFunc<Unit, Unit>>(), new Dictionary<string, string>(), new FSharpRef<int>(0), new FSharpRef<FSharpOption<string>>(null), new FSharpRef<int>(0),
+          "B3", cid + "_SNS", cid + "_SNS_TON_MS", callSenseQual[r.Item2.CallId], "INPUT_" + cid, r.Item2.CallId, label, FSharpOption<IrWork>.Some(r.Item1), r.Item1.Id, io.Inputs, IrInputBindings.workScope(r.Item1),
+          r.Item2.ContactOpt ?? io.ContactOpt, (r.Item2.SensingOpt ?? io.SensingOpt)?.Value ?? r.Item3.SensingPolicy,
+          B(r.Item7), D(callTgtExecSym[r.Item2.CallId]), B(r.Item7), B(wFaultHs03[r.Item3.Id]), false, null);
+      }
+      foreach (var kv in callsByTarget)
+      {
+        EmitCallSenseAndWhileChecks(ir, ioPlan, usedNames, vars, rungs, errMathDiv0Sym, errMathOverflowSym, errMathNonFiniteSym, errMathFaultSym, new Dictionary<string, string>(), new Dictionary<string, ScalarExpression>(),
+          workSid, new Dictionary<string, string>(), wGoingSnap, wGoingSnap, wWhileOk, wIlkOk, wSenseQual, FSharpList<Tuple<string, ScalarKind, string>>.Empty, false,
+          new Dictionary<Tuple<string, string>, string>(), new Dictionary<Tuple<string, string>, string>(), byWorkId, new Dictionary<string, ScalarExpression>(), new Dictionary<string, string>(), SetModule.Empty<string>(),
+          callSenseQual, false, callPolOwnSym, new Dictionary<string, string>(), new Dictionary<string, ScalarExpression>(), callWhileOkByTarget, new FSharpRef<int>(0), new FSharpRef<FSharpOption<string>>(null), "B3", kv.Key, kv.Value);
+      }
       FSharpMap<string, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>> rCalls = MapModule.OfList(ListModule.Map(new WorkCallSpecsMapper(ir), ir.Works));
       foreach (IrWork w in ir.Works)
       {
