@@ -112,7 +112,8 @@ namespace Melronor.Codegen
     /// Shared state first (symbol table, counters, expression-compile caches), then globals (HMI
     /// and gate, per-work state, I/O channels, API handshakes, call handshakes), then the rungs by
     /// stage: B0 permits and the 16-work snapshot FB, B2 call requests and grants, B3 call done,
-    /// B4 entry starts, B5 completion, B6 API and output drives, then the scan-end updates.
+    /// B4 entry and edge starts and resets, B5 timed completion, B6 API and output drives, then the
+    /// scan-end updates.
     /// </summary>
     internal static VendorUserFbProgram LowerCore(VendorSymbolPolicy policy, bool enforceVendorNumericProfile, FSharpOption<SdfDocument> sdfOpt, ControlProjectIr ir)
     {
@@ -162,8 +163,8 @@ namespace Melronor.Codegen
       FSharpList<VendorBoolTree> L(params VendorBoolTree[] xs) => ListModule.OfArray(xs);
       void Coil(VendorBoolTree tree, string target) =>
         EmitBoolTreeToTarget(policy, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, tree, target);
-      void Move(string enable, string value, string target) =>
-        EmitGuardedMove(externalsUsed, mainStmts, FSharpList<Tuple<bool, string>>.Cons(Tuple.Create(true, enable), FSharpList<Tuple<bool, string>>.Empty), "BOOL", value, target);
+      FSharpList<Tuple<bool, string>> L1(string enable) => FSharpList<Tuple<bool, string>>.Cons(Tuple.Create(true, enable), FSharpList<Tuple<bool, string>>.Empty);
+      void Move(string enable, string value, string target) => EmitGuardedMove(externalsUsed, mainStmts, L1(enable), "BOOL", value, target);
 
       // Panel commands, permits and the global gate.
       string hmiPbStop = G("HMI_PB_STOP", "BOOL", "FALSE", "HMI Stop", true, "RW", "HMI_CMD");
@@ -375,7 +376,7 @@ namespace Melronor.Codegen
           }
         }
         Coil(vbAndAll(ListModule.OfSeq(terms)), r.Item5);
-        Coil(vbAndAll(L(A(r.Item5), N(wGoingSnap[callee.Id]), A(globalGateSym), A(hmiAutoExecPermit), whenTreeByWork[callee.Id], whileTreeByWork[callee.Id])), r.Item6);
+        Coil(vbAndAll(L(A(r.Item5), N(wGoingSnap[callee.Id]), A(globalGateSym), A(hmiAutoExecPermit), whenTreeByWork[callee.Id], BuildWhileDispatchTree(new Dictionary<string, string>(), false, whileTreeByWork, new Dictionary<string, VendorBoolTree>(), null, callee))), r.Item6);
         Move(r.Item6, "TRUE", wGoing[callee.Id]);
         Move(r.Item6, "FALSE", wFinish[callee.Id]);
         Move(r.Item6, "TRUE", r.Item7);
@@ -389,25 +390,108 @@ namespace Melronor.Codegen
         Move(r.Rest.Item1, "FALSE", r.Item7);
       }
 
-      // B4: entry works start on their command.
-      mainStmts.Add(VendorNetStmt.NewVComment("[B4] Entry Starts"));
+      // B4: entry works start on their command. An edge fires once all its sources have finished an
+      // execution it has not consumed and the edge group may start its targets (their guards, not
+      // started this scan, mutex peers clear), starting them and consuming the sources' executions;
+      // a new execution of a source re-arms the edge.
+      mainStmts.Add(VendorNetStmt.NewVComment("[B4] Entry and Edge Starts"));
+      TypedPlcIr.OriginPostureSummary originSummary = TypedPlcIr.computeOriginPosture(ir);
+      var mutexPeersByWork = new Dictionary<string, FSharpList<string>>();
+      var explicitPeersByWork = new Dictionary<string, FSharpSet<string>>();
       foreach (IrWork w in ir.Works)
       {
-        if (!wCmd.TryGetValue(w.Id, out string cmd))
+        Tuple<FSharpSet<string>, FSharpList<string>> peers = GetMutexAndPeerNames(ir, w.Id);
+        explicitPeersByWork[w.Id] = peers.Item1;
+        mutexPeersByWork[w.Id] = peers.Item2;
+      }
+      var hmiOrgExecPermitOpt = new FSharpRef<FSharpOption<string>>(FSharpOption<string>.Some(hmiOrgExecPermit));
+      FSharpSet<string> originReachableHelperIds = TypedPlcIr.computeOriginReachableWorkIds(ir);
+      var noSyms = new Dictionary<string, string>();
+      var wEdgeFires = new Dictionary<string, List<VendorBoolTree>>();
+      foreach (IrEdgeGroup ed in ir.Edges)
+      {
+        FSharpList<IrWork> targets = ListModule.Choose(new NonExitRoleWork(workById), ed.Targets);
+        if (ed.IsExplicitReset || ed.Sources.IsEmpty || targets.IsEmpty || !ListModule.ForAll(FSharpFunc<EndpointItem, bool>.FromConverter(s => wFinishSnap.ContainsKey(s.Ref)), ed.Sources))
         {
           continue;
         }
-        Coil(vbAndAll(L(A(cmd), N(wGoingSnap[w.Id]), A(globalGateSym), A(hmiAutoExecPermit), whenTreeByWork[w.Id], whileTreeByWork[w.Id])), wStart[w.Id]);
+        string idx = ed.EdgeIndex.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        string fire = G("E_" + idx + "_FIRE", "BOOL", "FALSE", "Edge #" + idx + " Fire", false, "RO", "INTERNAL");
+        var terms = new List<VendorBoolTree>();
+        var consumed = new List<string>();
+        foreach (EndpointItem src in ed.Sources)
+        {
+          string c = G("E_" + idx + "_CONSUMED_" + consumed.Count.ToString(System.Globalization.CultureInfo.InvariantCulture), "BOOL", "FALSE", "Edge #" + idx + " Source Execution Consumed", false, "RO", "INTERNAL");
+          Move(wGoingSnap[src.Ref], "FALSE", c);
+          consumed.Add(c);
+          terms.Add(A(wFinishSnap[src.Ref]));
+          terms.Add(N(c));
+        }
+        terms.Add(BuildEdgeGroupTerm(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, originSummary, originSummary.HasOriginFlow2, SetModule.Empty<string>(),
+          globalGateSym, hmiPbHoming, hmiAutoExecPermit, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wGoingSnap, wFinishSnap, wGoingSnap, noSyms, noSyms, noSyms,
+          allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, b1ImmediateFaultTerms, edgeMemMap, workById, noSyms, originReachableHelperIds, mutexPeersByWork, explicitPeersByWork,
+          new Dictionary<int, Tuple<string, int, FSharpList<string>>>(), whenTreeByWork, whileTreeByWork, wGoing, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView,
+          totalMathTrapCount, activeTrapBucketOpt, hmiOrgExecPermitOpt, new FSharpRef<FSharpOption<string>>(null), null, ed));
+        Coil(vbAndAll(ListModule.OfSeq(terms)), fire);
+        foreach (string c in consumed)
+        {
+          Move(fire, "TRUE", c);
+        }
+        foreach (IrWork t in targets)
+        {
+          if (!wEdgeFires.ContainsKey(t.Id)) wEdgeFires[t.Id] = new List<VendorBoolTree>();
+          wEdgeFires[t.Id].Add(A(fire));
+        }
+      }
+      foreach (IrWork w in ir.Works)
+      {
+        var starts = wEdgeFires.TryGetValue(w.Id, out List<VendorBoolTree> fires) ? fires : new List<VendorBoolTree>();
+        if (wCmd.TryGetValue(w.Id, out string cmd))
+        {
+          starts.Insert(0, vbAndAll(L(A(cmd), N(wGoingSnap[w.Id]), A(globalGateSym), A(hmiAutoExecPermit), whenTreeByWork[w.Id], whileTreeByWork[w.Id])));
+        }
+        if (starts.Count == 0)
+        {
+          continue;
+        }
+        Coil(vbOrAll(ListModule.OfSeq(starts)), wStart[w.Id]);
         Move(wStart[w.Id], "TRUE", wGoing[w.Id]);
         Move(wStart[w.Id], "FALSE", wFinish[w.Id]);
       }
+      // A reset edge puts its finished targets back to Ready while its sources go (any one source
+      // for a ds2/v2 token reset, else all of them).
+      foreach (IrEdgeGroup ed in ir.Edges)
+      {
+        FSharpOption<VendorBoolTree> reset = ed.IsReset || ed.IsExplicitReset ? new EdgeGroupGuardBuilder(ir, wGoing).Invoke(ed) : null;
+        if (reset == null)
+        {
+          continue;
+        }
+        string idx = ed.EdgeIndex.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        string resetSym = G("E_" + idx + "_RESET", "BOOL", "FALSE", "Edge #" + idx + " Reset", false, "RO", "INTERNAL");
+        Coil(reset.Value, resetSym);
+        foreach (IrWork t in ListModule.Choose(new NonExitRoleWork(workById), ed.Targets))
+        {
+          Move(resetSym, "FALSE", wFinish[t.Id]);
+        }
+      }
 
-      // B5: a going work completes when all of its calls are done and its hold holds, or when
-      // its skip condition holds.
+      // B5: a going work completes when its duration has run out (the elapsed time adds the scan
+      // period every scan it goes), all of its calls are done and its hold holds, or when its skip
+      // condition holds.
       mainStmts.Add(VendorNetStmt.NewVComment("[B5] Work Completion"));
       foreach (IrWork w in ir.Works)
       {
         var terms = new List<VendorBoolTree> { A(wGoingSnap[w.Id]), whileTreeByWork[w.Id] };
+        int durationMs = ClosedInitialGuard.effectiveClosedDurationMs(w);
+        string elapsed = durationMs > 0 ? G(ComposeWorkSymbolName(isXgiReadable, workSid[w.Id], "ELAPSED_MS"), "DINT", "0", w.SourceName + " Elapsed (ms)", false, "RO", "WORK_INTERNAL") : null;
+        if (elapsed != null)
+        {
+          string timeUp = G(ComposeWorkSymbolName(isXgiReadable, workSid[w.Id], "TIME_UP"), "BOOL", "FALSE", w.SourceName + " Duration Elapsed", false, "RO", "WORK_INTERNAL");
+          EmitGuardedOp2(externalsUsed, mainStmts, L1(wGoingSnap[w.Id]), VendorSysOp2.VAdd, "DINT", elapsed, ir.ScanPeriodMs.ToString(System.Globalization.CultureInfo.InvariantCulture), "DINT", elapsed);
+          EmitGuardedOp2(externalsUsed, mainStmts, FSharpList<Tuple<bool, string>>.Empty, VendorSysOp2.GreaterOrEqual, "DINT", elapsed, durationMs.ToString(System.Globalization.CultureInfo.InvariantCulture), "BOOL", timeUp);
+          terms.Add(A(timeUp));
+        }
         foreach (CallRecord r in callRecords)
         {
           if (string.Equals(r.Item1.Id, w.Id))
@@ -418,6 +502,10 @@ namespace Melronor.Codegen
         Coil(OrTrees(vbAndAll(ListModule.OfSeq(terms)), vbAndAll(L(A(wGoingSnap[w.Id]), skipTreeByWork[w.Id]))), wComplete[w.Id]);
         Move(wComplete[w.Id], "TRUE", wFinish[w.Id]);
         Move(wComplete[w.Id], "FALSE", wGoing[w.Id]);
+        if (elapsed != null)
+        {
+          EmitGuardedMove(externalsUsed, mainStmts, L1(wComplete[w.Id]), "DINT", "0", elapsed);
+        }
       }
 
       // B6: API responses, physical outputs driven while a writer work is going, faults, and the

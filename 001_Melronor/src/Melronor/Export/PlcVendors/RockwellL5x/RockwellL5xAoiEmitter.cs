@@ -84,14 +84,12 @@ public static partial class RockwellL5xAoiEmitter
                             }
                             else
                             {
-                                var andParts = ListModule.Map(FSharpFunc<Tuple<bool, string>, VendorBoolTree>.FromConverter(ch => ch.Item1 ? VendorBoolTree.NewVBAtom(true, ch.Item2) : VendorBoolTree.NewVBOr(FSharpList<VendorBoolTree>.Cons(VendorBoolTree.NewVBAtom(false, ch.Item2), FSharpList<VendorBoolTree>.Cons(VendorBoolTree.VBTrue, FSharpList<VendorBoolTree>.Empty)))), enChs);
-                                var orParts = ListModule.Map(FSharpFunc<Tuple<bool, string>, VendorBoolTree>.FromConverter(ch => ch.Item1 ? VendorBoolTree.NewVBAtom(true, ch.Item2) : VendorBoolTree.NewVBOr(FSharpList<VendorBoolTree>.Cons(VendorBoolTree.NewVBAtom(false, ch.Item2), FSharpList<VendorBoolTree>.Cons(VendorBoolTree.VBTrue, FSharpList<VendorBoolTree>.Empty)))), enChs);
+                                var andParts = ListModule.Map(FSharpFunc<Tuple<bool, string>, VendorBoolTree>.FromConverter(ch => VendorBoolTree.NewVBAtom(ch.Item1, ch.Item2)), enChs);
+                                var orParts = ListModule.Map(FSharpFunc<Tuple<bool, string>, VendorBoolTree>.FromConverter(ch => VendorBoolTree.NewVBAtom(!ch.Item1, ch.Item2)), enChs);
 
                                 // Boolean result with enables becomes a latch: (enables AND value)
                                 // OR (any enable missing AND current output), so the output keeps
-                                // its last value while the enables are off. Each negated enable
-                                // contact is wrapped as (NOT x OR TRUE), which always holds; as
-                                // written, only non-negated contacts gate the rung.
+                                // its last value while the enables are off.
                                 tree = VendorBoolTree.NewVBOr(FSharpList<VendorBoolTree>.Cons(
                                     VendorBoolTree.NewVBAnd(FSharpList<VendorBoolTree>.Cons(VendorBoolTree.NewVBAnd(andParts), FSharpList<VendorBoolTree>.Cons(core, FSharpList<VendorBoolTree>.Empty))),
                                     FSharpList<VendorBoolTree>.Cons(

@@ -1,0 +1,52 @@
+using System.IO;
+using System.Text.Json.Nodes;
+using Melronor.Host;
+using Microsoft.FSharp.Core;
+using Xunit;
+
+namespace Melronor.Tests
+{
+    /// <summary>
+    /// Part 001 with the vendor user-FB lowering of part 014, as melronor.artifact.export runs it:
+    /// a work an edge starts gets its start after its predecessor, and a work with a duration
+    /// completes after a timer over that duration.
+    /// </summary>
+    public class PlcVendorsLoweringTests
+    {
+        const string Source =
+            "ds2 v2;\nproject Seq3 {\n  active Cell;\n  system Cell {\n    flow Main {\n      work Alpha { duration 20ms; }\n" +
+            "      work Bravo { duration 30ms; }\n      work Charlie { duration 40ms; }\n      Alpha => Bravo => Charlie;\n    }\n  }\n}\n";
+
+        /// <summary>The exported vendor file's content, through artifact.export and artifact.get.</summary>
+        static string Exported(string target)
+        {
+            string root = Path.Combine(Path.GetTempPath(), "melronor-vendorlower-" + System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(root);
+            var state = new HostStateModule.HostState(root, null);
+            JsonObject Call(string op, JsonObject args) => state.DispatchOperationWithContext(op, FSharpOption<JsonObject>.Some(args), "t-" + op, false, false);
+
+            var env = Call("melronor.artifact.export", new JsonObject { ["source"] = Source, ["targets"] = new JsonArray(target) });
+            Assert.True("OK" == env["status"]!.GetValue<string>(), env.ToJsonString());
+            var got = Call("melronor.artifact.get", new JsonObject { ["name"] = target, ["sourceSha256"] = env["result"]!["sourceSha256"]!.GetValue<string>() });
+            return got["result"]!["content"]!.GetValue<string>();
+        }
+
+        [Fact]
+        public void EdgeStartsItsTargetOnceThePredecessorHasFinished()
+        {
+            string l5x = Exported("l5x");
+            Assert.Contains("XIC(W_Alpha_FINISH_SNAP)XIO(E_0_CONSUMED_0)XIO(W_Bravo_GOING_SNAP)XIO(W_Bravo_FINISH_SNAP)", l5x);
+            Assert.Contains("XIC(E_1_FIRE)OTE(W_Charlie_START);", l5x);
+            Assert.Contains("[XIC(W_Bravo_START)XIC(SYS_ALWAYS_ON) ,XIO(W_Bravo_START)XIC(W_Bravo_GOING) ]OTE(W_Bravo_GOING);", l5x);
+        }
+
+        [Fact]
+        public void WorkWithDurationCompletesWhenItsTimerRunsOut()
+        {
+            string l5x = Exported("l5x");
+            Assert.Contains("XIC(W_Bravo_GOING_SNAP)ADD(W_Bravo_ELAPSED_MS,10,W_Bravo_ELAPSED_MS);", l5x);
+            Assert.Contains("GEQ(W_Bravo_ELAPSED_MS,30)OTE(W_Bravo_TIME_UP);", l5x);
+            Assert.Contains("XIC(W_Bravo_GOING_SNAP)XIC(W_Bravo_TIME_UP)OTE(W_Bravo_COMPLETE);", l5x);
+        }
+    }
+}
