@@ -272,13 +272,14 @@ namespace Melronor.Codegen
 
         /// <summary>
         /// An explicit reset needs every source started this scan; a token reset (a reset group
-        /// that is no self-cycle) needs any one of them. Finished targets go back to Ready.
+        /// that is no self-cycle) needs any one of them. Finished targets go back to Ready, and so
+        /// does the Finished peer of a mutex side started this scan (the mutex peer reset).
         /// </summary>
         internal static void EmitExplicitResets(ControlProjectIr ir, StringBuilder sb)
         {
             foreach (IrEdgeGroup g in ir.Edges)
             {
-                if (!g.IsExplicitReset || g.Sources.IsEmpty)
+                if (!(g.IsExplicitReset || g.IsReset) || g.Sources.IsEmpty)
                 {
                     continue;
                 }
@@ -288,6 +289,13 @@ namespace Melronor.Codegen
                 {
                     string tsid = safeStId(t.Ref);
                     sb.AppendLine($"IF ({cond}) AND (W_{tsid}_PHASE_NEXT = 2) THEN W_{tsid}_PHASE_NEXT := 0; W_{tsid}_ELAPSED_NEXT := 0; W_{tsid}_RESET_SIG := TRUE; END_IF;");
+                }
+            }
+            foreach (IrMutex m in ir.Mutexes)
+            {
+                foreach (Tuple<string, string> pair in new[] { Tuple.Create(safeStId(m.Left), safeStId(m.Right)), Tuple.Create(safeStId(m.Right), safeStId(m.Left)) })
+                {
+                    sb.AppendLine($"IF (W_{pair.Item1}_STARTED_ACCEPTED OR W_{pair.Item1}_DIRECT_START) AND (W_{pair.Item2}_PHASE_NEXT = 2) THEN W_{pair.Item2}_PHASE_NEXT := 0; W_{pair.Item2}_ELAPSED_NEXT := 0; W_{pair.Item2}_RESET_SIG := TRUE; END_IF;");
                 }
             }
         }

@@ -92,12 +92,15 @@ namespace Melronor.Codegen
       string globalGateSym = Sys("GLOBAL_GATE_SNAP", "BOOL", "FALSE", "local", "전역 실행 게이트", "HMI_INTERNAL");
       string hmiCycleDonePulse = Sys("HMI_CYCLE_DONE_PULSE", "BOOL", "FALSE", "output", "사이클 완료 펄스", "HMI_STATE");
       string hmiCycleCount = Sys("HMI_CYCLE_COUNT", "DINT", "0", "output", "사이클 횟수", "HMI_STATE");
+      string hmiAbortStop = Sys("HMI_ABORT_STOP", "BOOL", "FALSE", "input", "HMI 중단", "HMI_STATE");
+      string hmiHomResetPulse = Sys("HMI_HOM_RESET_PULSE", "BOOL", "FALSE", "input", "HMI 원점 리셋", "HMI_STATE");
 
       FSharpMap<string, IrWork> byWorkId = MapModule.OfList(ListModule.Map(FSharpFunc<IrWork, Tuple<string, IrWork>>.FromConverter(w => Tuple.Create(w.Id, w)), ir.Works));
       FSharpSet<string> originReachableHelperIds = computeOriginReachableWorkIds(ir);
       FSharpSet<string> calledTargets = new FSharpSet<string>(ListModule.Collect(FSharpFunc<IrWork, FSharpList<string>>.FromConverter(w => ListModule.Map(FSharpFunc<IrCallSpec, string>.FromConverter(c => c.TargetWorkId), w.CallBindings)), ir.Works));
       FSharpSet<string> entrySet = new FSharpSet<string>(ir.EntryWorkIds);
       FSharpSet<string> autoEntrySet = computeAutoEntrySet(ir, entrySet, calledTargets);
+      OriginPostureSummary originPosture = computeOriginPosture(ir);
 
       // Per-work symbols.
       var workSid = new Dictionary<string, string>();
@@ -397,7 +400,14 @@ namespace Melronor.Codegen
       {
         var owner = FSharpOption<IrWork>.Some(w);
         var starts = wEdgeFires.TryGetValue(w.Id, out List<ScalarExpression> fires) ? fires : new List<ScalarExpression>();
-        if (wCmd.TryGetValue(w.Id, out string cmd))
+        // An entry work starts on its command, an api's command work on the api's command input.
+        var cmds = new List<string>();
+        if (wCmd.TryGetValue(w.Id, out string entryCmd)) cmds.Add(entryCmd);
+        foreach (IrApiRound ar in ir.ApiRounds)
+        {
+          if (string.Equals(ar.CommandWorkId, w.Id) && apiCmdInByRound.TryGetValue(Tuple.Create(ar.SystemName, ar.ApiName), out string apiCmd)) cmds.Add(apiCmd);
+        }
+        foreach (string cmd in cmds)
         {
           starts.Insert(0, sAndAll(L(B(cmd), sNot(B(wGoingSnap[w.Id])), B(globalGateSym), BuildExecPermitCondition(hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, w), GetWhenCondition(wWhenOk, w.Id), B(wWhileOk[w.Id]), B(wIlkOk[w.Id]))));
         }
@@ -426,6 +436,11 @@ namespace Melronor.Codegen
         AddPlcRung(rungs, "B5", wFinish[w.Id], BL(true), FSharpOption<ScalarExpression>.Some(B(wCompletePulse[w.Id])), "ASSIGN", owner, w.SourceName + " 완료");
         AddPlcRung(rungs, "B5", wGoing[w.Id], BL(false), FSharpOption<ScalarExpression>.Some(B(wCompletePulse[w.Id])), "ASSIGN", owner, w.SourceName + " 진행 종료");
         AddPlcRung(rungs, "B5", wElapsed[w.Id], DL(0), FSharpOption<ScalarExpression>.Some(B(wStartedAcc[w.Id])), "ASSIGN", owner, w.SourceName + " 경과 시간 초기화");
+        // A finished work goes back to Ready when a reset edge's sources or a mutex peer start
+        // (their STARTED_ACCEPTED), or on the HMI abort or home reset.
+        FSharpOption<ScalarExpression> reset = FSharpOption<ScalarExpression>.Some(sAnd(B(wFinish[w.Id]), BuildWorkEnableExpression(ir, originPosture, globalGateSym, null, BL(false), wGoingSnap, wFinishSnap, wTokenRoot, new Dictionary<string, string>(), SetModule.Empty<string>(), SetModule.Empty<string>(), hmiAbortStop, hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, SetModule.Empty<string>(), hmiHomResetPulse, new Dictionary<string, string>(), new Dictionary<int, string>(), wStartedAcc, false, w)));
+        AddPlcRung(rungs, "B5", wPhase[w.Id], DL(0), reset, "ASSIGN", owner, w.SourceName + " 상태 리셋");
+        AddPlcRung(rungs, "B5", wFinish[w.Id], BL(false), reset, "ASSIGN", owner, w.SourceName + " 완료 리셋");
         AddPlcRung(rungs, "B5", wPhase[w.Id], DL(2), FSharpOption<ScalarExpression>.Some(B(wFinish[w.Id])), "ASSIGN", owner, w.SourceName + " 상태 완료");
         AddPlcRung(rungs, "B5", wPhase[w.Id], DL(1), FSharpOption<ScalarExpression>.Some(B(wGoing[w.Id])), "ASSIGN", owner, w.SourceName + " 상태 진행");
         AddPlcRung(rungs, "B5", wOutputIntent[w.Id], sAndAll(L(B(wGoing[w.Id]), B(wWhileOk[w.Id]), B(globalGateSym), sNot(B(wFaultHs03[w.Id])))), null, "ASSIGN", owner, w.SourceName + " 출력 의도");

@@ -406,6 +406,16 @@ public static partial class RuntimeEngine
             if (changed) next[w.Id] = WithScanFields(next[w.Id], s.phaseValue, s.elapsedMsValue, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, s.latchMemFlag, s.outputIntentFlag, s.eligibleSinceScanValue, cp, te, ce);
         }
 
+        // Mutex peer reset (the RT plan's stage after the starts): a side started this scan, by a
+        // start or a call, puts its Finished peer back to Ready, so A <|> B re-arms each other.
+        foreach (IrMutex m in ir.Mutexes)
+            foreach (var pair in new[] { Tuple.Create(m.Left, m.Right), Tuple.Create(m.Right, m.Left) })
+            {
+                if (!started.Contains(pair.Item1) || !NextIs(pair.Item2, Core.Phase.Finish)) continue;
+                WorkRuntimeState s = next[pair.Item2];
+                next[pair.Item2] = WithScanFields(s, Core.Phase.Ready, 0, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, false, false, state.scanIndex, s.callPhasesValues, s.callTargetExecIdValues, s.callCommandExecIdValues);
+            }
+
         // Output: a Going work drives its output; a latch keeps it while Finished, until a latch
         // resume hands the work back.
         foreach (IrWork w in worksById.Values)

@@ -254,7 +254,7 @@ public static partial class RuntimeEngine
     }
 
     static readonly Regex StCommentRe = new Regex(@"\(\*.*?\*\)", RegexOptions.Singleline);
-    static readonly Regex StDeclRe = new Regex(@"^([A-Za-z_][A-Za-z0-9_]*)\s*:\s*[A-Za-z_][A-Za-z0-9_]*\s*(?::=\s*([^;]+))?;$");
+    static readonly Regex StDeclRe = new Regex(@"^([\p{L}_][\p{L}\p{Nd}_]*)\s*:\s*[A-Za-z_][A-Za-z0-9_]*\s*(?::=\s*([^;]+))?;$");
     static readonly Regex StSingleIfRe = new Regex(@"^IF (.+) THEN (.+;) END_IF;$");
 
     /// <summary>
