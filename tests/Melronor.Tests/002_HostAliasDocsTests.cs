@@ -2,19 +2,14 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Net.Http;
 using System.Text.Json.Nodes;
-using System.Threading.Tasks;
 using Melronor.Host;
-using Microsoft.AspNetCore.Builder;
-using Microsoft.AspNetCore.Hosting;
 using Microsoft.FSharp.Core;
 using Xunit;
 
 namespace Melronor.Tests
 {
-    /// <summary>Part 002 (host), issue 42: artifact.get by the alias of a grafcet export, and the /docs page with no doc.</summary>
-    [Collection("Console")]
+    /// <summary>Part 002 (host), issue 42: artifact.get by the alias of a grafcet export.</summary>
     public class HostAliasDocsTests
     {
         private const string Ds2 =
@@ -38,31 +33,6 @@ namespace Melronor.Tests
                 Assert.Equal(exported["artifacts"]![0]!["sha256"]!.GetValue<string>(), got["sha256"]!.GetValue<string>());
                 if (got["contentBase64"] is JsonNode b64)
                     Assert.NotEmpty(new ZipArchive(new MemoryStream(Convert.FromBase64String(b64.GetValue<string>()))).Entries);
-            }
-        }
-
-        // The page /docs renders with no doc fetches what /docs answers.
-        [Fact]
-        public async Task TheDocsPageWithNoDocFetchesWhatDocsAnswers()
-        {
-            var builder = WebApplication.CreateBuilder();
-            builder.WebHost.UseUrls("http://127.0.0.1:0");
-            var app = builder.Build();
-            string root = HostDataTests.ProjectRoot;
-            HostProgram.MapHostApiRoutes(app, root, new HostStateModule.HostState(root, null), "stable", "http://127.0.0.1", "");
-            await app.StartAsync();
-            try
-            {
-                using var http = new HttpClient { BaseAddress = new Uri(app.Urls.First()) };
-                string page = await (await http.SendAsync(new HttpRequestMessage(HttpMethod.Get, "/docs") { Headers = { { "Accept", "text/html" } } })).Content.ReadAsStringAsync();
-                Assert.Contains(": \"/docs?raw=1\";", page);
-                var fetched = await http.GetAsync("/docs?raw=1");
-                Assert.Equal(200, (int)fetched.StatusCode);
-                Assert.Equal(await http.GetStringAsync("/docs"), await fetched.Content.ReadAsStringAsync());
-            }
-            finally
-            {
-                await app.StopAsync();
             }
         }
     }

@@ -46,6 +46,12 @@ namespace Melronor.Tests
                 string wiki = await (await http.GetAsync("/wiki")).Content.ReadAsStringAsync();
                 Assert.Contains("<html lang=\"ko\"", wiki);
                 Assert.Contains("404 — 문서를 찾을 수 없습니다", wiki);
+                // The /docs page with no doc fetches what /docs answers.
+                Assert.Contains(": \"/docs?raw=1\";", await http.GetStringAsync("/docs"));
+                var fetched = await http.GetAsync("/docs?raw=1");
+                Assert.Equal(200, (int)fetched.StatusCode);
+                http.DefaultRequestHeaders.Accept.Clear();
+                Assert.Equal(await http.GetStringAsync("/docs"), await fetched.Content.ReadAsStringAsync());
             }
             finally
             {

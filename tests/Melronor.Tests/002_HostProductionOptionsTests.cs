@@ -1,9 +1,6 @@
-using System;
-using System.IO;
 using System.Text.Json.Nodes;
-using Melronor.Host;
-using Microsoft.FSharp.Core;
 using Xunit;
+using static Melronor.Tests.HostProductionRunsStatusTests;
 
 namespace Melronor.Tests
 {
@@ -14,20 +11,6 @@ namespace Melronor.Tests
     /// </summary>
     public class HostProductionOptionsTests
     {
-        private const string BoxLine = "ds2 v2;\nproject BoxLine {\n  active Line;\n  product Box { int32 weight = 5; }\n  system Line {\n" +
-            "    flow Main {\n      work Load { duration 20ms; }\n      work Pack { duration 20ms; }\n      work Ship { duration 20ms; }\n" +
-            "      Load => Pack => Ship => exit;\n    }\n    api Feed { command Main.Load; observe Main.Ship; product Box; }\n  }\n}\n";
-
-        private static JsonObject Call(HostStateModule.HostState state, string op, JsonObject args) =>
-            state.DispatchOperationWithContext(op, FSharpOption<JsonObject>.Some(args), "t-" + op, false, false);
-
-        private static HostStateModule.HostState NewState()
-        {
-            var root = Path.Combine(Path.GetTempPath(), "melronor-production-options-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(root);
-            return new HostStateModule.HostState(root, null);
-        }
-
         [Fact]
         public void SilsModelPlantRunCarriesTheGivenTokenToItsExit()
         {
