@@ -359,8 +359,25 @@ namespace Melronor.Codegen
         }
       }
 
+      // A work may start only while none of its mutex or passive-resource peers goes or was
+      // started earlier in this scan, and no zone it shares is full; a start is recorded against
+      // its work for the rungs after it.
+      var noSyms = new Dictionary<string, string>();
+      var noTrees = new Dictionary<string, VendorBoolTree>();
+      var noIds = new HashSet<string>();
+      var startedThisScan = new Dictionary<string, List<string>>();
+      VendorBoolTree PeersFree(string tid) => vbNot(vbOrAll(ListModule.Append(
+        BuildPeerBoolTrees(ir, wGoingSnap, wFinishSnap, wGoingSnap, noSyms, noSyms, false, workById, noSyms, noTrees, noIds, noSyms, noIds, startedThisScan, noSyms, SetModule.Empty<string>(), SetModule.Empty<string>(), tid, FSharpFunc<string, bool>.FromConverter(p => true)),
+        BuildZoneTrees(policy, ir, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, workSid, wGoingSnap, noSyms, false, noTrees, noIds, noSyms, noIds, startedThisScan, noSyms, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx,
+          SetModule.Empty<string>(), SetModule.Empty<string>(), "Z_" + workSid[tid], tid, FSharpFunc<string, bool>.FromConverter(m => !string.Equals(m, tid))))));
+      void Started(string tid, string sym)
+      {
+        if (!startedThisScan.ContainsKey(tid)) startedThisScan[tid] = new List<string>();
+        startedThisScan[tid].Add(sym);
+      }
+
       // B2: a going caller requests each call once its predecessor calls are done; the grant
-      // starts an idle callee.
+      // starts an idle callee whose peers are free.
       mainStmts.Add(VendorNetStmt.NewVComment("[B2] Call Requests and Grants"));
       foreach (CallRecord r in callRecords)
       {
@@ -376,17 +393,21 @@ namespace Melronor.Codegen
           }
         }
         Coil(vbAndAll(ListModule.OfSeq(terms)), r.Item5);
-        Coil(vbAndAll(L(A(r.Item5), N(wGoingSnap[callee.Id]), A(globalGateSym), A(hmiAutoExecPermit), whenTreeByWork[callee.Id], BuildWhileDispatchTree(new Dictionary<string, string>(), false, whileTreeByWork, new Dictionary<string, VendorBoolTree>(), null, callee))), r.Item6);
+        Coil(vbAndAll(L(A(r.Item5), N(wGoingSnap[callee.Id]), A(globalGateSym), A(hmiAutoExecPermit), whenTreeByWork[callee.Id], BuildWhileDispatchTree(new Dictionary<string, string>(), false, whileTreeByWork, new Dictionary<string, VendorBoolTree>(), null, callee), PeersFree(callee.Id))), r.Item6);
+        Started(callee.Id, r.Item6);
         Move(r.Item6, "TRUE", wGoing[callee.Id]);
         Move(r.Item6, "FALSE", wFinish[callee.Id]);
         Move(r.Item6, "TRUE", r.Item7);
       }
 
-      // B3: a call is done when its observed work has finished while the call is active.
+      // B3: a call is done when its observed work has finished after a grant of an earlier scan;
+      // it stays done while its caller goes.
       mainStmts.Add(VendorNetStmt.NewVComment("[B3] Call Completion"));
       foreach (CallRecord r in callRecords)
       {
-        Coil(vbAndAll(L(A(r.Item7), A(wFinishSnap[r.Item4.Id]))), r.Rest.Item1);
+        var terms = new List<VendorBoolTree> { A(r.Item7), N(r.Item6) };
+        terms.AddRange(BuildFinishTerms(wFinishSnap, false, null, r.Item4));
+        Coil(OrTrees(vbAnd(A(r.Rest.Item1), A(wGoingSnap[r.Item1.Id])), vbAndAll(ListModule.OfSeq(terms))), r.Rest.Item1);
         Move(r.Rest.Item1, "FALSE", r.Item7);
       }
 
@@ -406,7 +427,6 @@ namespace Melronor.Codegen
       }
       var hmiOrgExecPermitOpt = new FSharpRef<FSharpOption<string>>(FSharpOption<string>.Some(hmiOrgExecPermit));
       FSharpSet<string> originReachableHelperIds = TypedPlcIr.computeOriginReachableWorkIds(ir);
-      var noSyms = new Dictionary<string, string>();
       var wEdgeFires = new Dictionary<string, List<VendorBoolTree>>();
       foreach (IrEdgeGroup ed in ir.Edges)
       {
@@ -432,6 +452,10 @@ namespace Melronor.Codegen
           allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, b1ImmediateFaultTerms, edgeMemMap, workById, noSyms, originReachableHelperIds, mutexPeersByWork, explicitPeersByWork,
           new Dictionary<int, Tuple<string, int, FSharpList<string>>>(), whenTreeByWork, whileTreeByWork, wGoing, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView,
           totalMathTrapCount, activeTrapBucketOpt, hmiOrgExecPermitOpt, new FSharpRef<FSharpOption<string>>(null), null, ed));
+        foreach (IrWork t in targets)
+        {
+          terms.Add(PeersFree(t.Id));
+        }
         Coil(vbAndAll(ListModule.OfSeq(terms)), fire);
         foreach (string c in consumed)
         {
@@ -441,6 +465,7 @@ namespace Melronor.Codegen
         {
           if (!wEdgeFires.ContainsKey(t.Id)) wEdgeFires[t.Id] = new List<VendorBoolTree>();
           wEdgeFires[t.Id].Add(A(fire));
+          Started(t.Id, fire);
         }
       }
       foreach (IrWork w in ir.Works)
@@ -448,13 +473,14 @@ namespace Melronor.Codegen
         var starts = wEdgeFires.TryGetValue(w.Id, out List<VendorBoolTree> fires) ? fires : new List<VendorBoolTree>();
         if (wCmd.TryGetValue(w.Id, out string cmd))
         {
-          starts.Insert(0, vbAndAll(L(A(cmd), N(wGoingSnap[w.Id]), A(globalGateSym), A(hmiAutoExecPermit), whenTreeByWork[w.Id], whileTreeByWork[w.Id])));
+          starts.Insert(0, vbAndAll(L(A(cmd), N(wGoingSnap[w.Id]), A(globalGateSym), A(hmiAutoExecPermit), whenTreeByWork[w.Id], whileTreeByWork[w.Id], PeersFree(w.Id))));
         }
         if (starts.Count == 0)
         {
           continue;
         }
         Coil(vbOrAll(ListModule.OfSeq(starts)), wStart[w.Id]);
+        Started(w.Id, wStart[w.Id]);
         Move(wStart[w.Id], "TRUE", wGoing[w.Id]);
         Move(wStart[w.Id], "FALSE", wFinish[w.Id]);
       }

@@ -8,8 +8,9 @@ namespace Melronor.Tests
 {
     /// <summary>
     /// Part 001 with the vendor user-FB lowering of part 014, as melronor.artifact.export runs it:
-    /// a work an edge starts gets its start after its predecessor, and a work with a duration
-    /// completes after a timer over that duration.
+    /// a work an edge starts gets its start after its predecessor, a work with a duration
+    /// completes after a timer over that duration, a call is done only after its callee has run
+    /// for it, and a call grant waits for the callee's mutex peer.
     /// </summary>
     public class PlcVendorsLoweringTests
     {
@@ -17,15 +18,20 @@ namespace Melronor.Tests
             "ds2 v2;\nproject Seq3 {\n  active Cell;\n  system Cell {\n    flow Main {\n      work Alpha { duration 20ms; }\n" +
             "      work Bravo { duration 30ms; }\n      work Charlie { duration 40ms; }\n      Alpha => Bravo => Charlie;\n    }\n  }\n}\n";
 
+        const string ValveSource =
+            "ds2 v2;\nproject ValveCell {\n  active Cell;\n  system Cell {\n    flow Main {\n      work Fill { Valve.Open; }\n      work Stir { duration 45ms; }\n" +
+            "      work Drain { Valve.Close; }\n      Fill => Stir => Drain;\n    }\n  }\n  system Valve {\n    flow Flow {\n      work Open;\n      work Close finished;\n" +
+            "      Open <|> Close;\n    }\n    api Open = Flow.Open;\n    api Close = Flow.Close;\n  }\n}\n";
+
         /// <summary>The exported vendor file's content, through artifact.export and artifact.get.</summary>
-        static string Exported(string target)
+        static string Exported(string target, string source = Source)
         {
             string root = Path.Combine(Path.GetTempPath(), "melronor-vendorlower-" + System.Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(root);
             var state = new HostStateModule.HostState(root, null);
             JsonObject Call(string op, JsonObject args) => state.DispatchOperationWithContext(op, FSharpOption<JsonObject>.Some(args), "t-" + op, false, false);
 
-            var env = Call("melronor.artifact.export", new JsonObject { ["source"] = Source, ["targets"] = new JsonArray(target) });
+            var env = Call("melronor.artifact.export", new JsonObject { ["source"] = source, ["targets"] = new JsonArray(target) });
             Assert.True("OK" == env["status"]!.GetValue<string>(), env.ToJsonString());
             var got = Call("melronor.artifact.get", new JsonObject { ["name"] = target, ["sourceSha256"] = env["result"]!["sourceSha256"]!.GetValue<string>() });
             return got["result"]!["content"]!.GetValue<string>();
@@ -47,6 +53,20 @@ namespace Melronor.Tests
             Assert.Contains("XIC(W_Bravo_GOING_SNAP)ADD(W_Bravo_ELAPSED_MS,10,W_Bravo_ELAPSED_MS);", l5x);
             Assert.Contains("GEQ(W_Bravo_ELAPSED_MS,30)OTE(W_Bravo_TIME_UP);", l5x);
             Assert.Contains("XIC(W_Bravo_GOING_SNAP)XIC(W_Bravo_TIME_UP)OTE(W_Bravo_COMPLETE);", l5x);
+        }
+
+        [Fact]
+        public void CallToAWorkThatStartsFinishedIsDoneOnlyOnceItHasRunAgain()
+        {
+            string l5x = Exported("l5x", ValveSource);
+            Assert.Contains("[XIC(C_Cell_Main_Drain_0_DONE)XIC(W_Cell_Main_Drain_GOING_SNAP) ,XIC(C_Cell_Main_Drain_0_ACTIVE)XIO(C_Cell_Main_Drain_0_GRANT)XIC(W_Valve_Flow_Close_FINISH_SNAP) ]OTE(C_Cell_Main_Drain_0_DONE);", l5x);
+        }
+
+        [Fact]
+        public void CallGrantWaitsForItsMutexPeer()
+        {
+            string l5x = Exported("l5x", ValveSource);
+            Assert.Contains("XIO(W_Valve_Flow_Open_GOING_SNAP)XIO(C_Cell_Main_Fill_0_GRANT)OTE(C_Cell_Main_Drain_0_GRANT);", l5x);
         }
     }
 }
