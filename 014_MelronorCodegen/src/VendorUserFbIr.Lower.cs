@@ -411,10 +411,11 @@ namespace Melronor.Codegen
         Move(r.Rest.Item1, "FALSE", r.Item7);
       }
 
-      // B4: entry works start on their command. An edge fires once all its sources have finished an
-      // execution it has not consumed and the edge group may start its targets (their guards, not
-      // started this scan, mutex peers clear), starting them and consuming the sources' executions;
-      // a new execution of a source re-arms the edge.
+      // B4: entry works start on their command, an api's command work on its inbound command. An
+      // edge fires once all its sources have finished an execution it has not consumed and the edge
+      // group may start its targets (their guards, not started this scan, mutex peers clear),
+      // starting them and consuming the sources' executions; a new execution of a source re-arms
+      // the edge.
       mainStmts.Add(VendorNetStmt.NewVComment("[B4] Entry and Edge Starts"));
       TypedPlcIr.OriginPostureSummary originSummary = TypedPlcIr.computeOriginPosture(ir);
       var mutexPeersByWork = new Dictionary<string, FSharpList<string>>();
@@ -471,7 +472,14 @@ namespace Melronor.Codegen
       foreach (IrWork w in ir.Works)
       {
         var starts = wEdgeFires.TryGetValue(w.Id, out List<VendorBoolTree> fires) ? fires : new List<VendorBoolTree>();
-        if (wCmd.TryGetValue(w.Id, out string cmd))
+        // An entry work starts on its command, an api's command work on the api's inbound command.
+        var cmds = new List<string>();
+        if (wCmd.TryGetValue(w.Id, out string entryCmd)) cmds.Add(entryCmd);
+        foreach (IrApiRound ar in ir.ApiRounds)
+        {
+          if (string.Equals(ar.CommandWorkId, w.Id) && apiCmdInByRound.TryGetValue(Tuple.Create(ar.SystemName, ar.ApiName), out string apiCmd)) cmds.Add(apiCmd);
+        }
+        foreach (string cmd in cmds)
         {
           starts.Insert(0, vbAndAll(L(A(cmd), N(wGoingSnap[w.Id]), A(globalGateSym), A(hmiAutoExecPermit), whenTreeByWork[w.Id], whileTreeByWork[w.Id], PeersFree(w.Id))));
         }

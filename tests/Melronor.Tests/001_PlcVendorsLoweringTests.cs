@@ -47,6 +47,13 @@ namespace Melronor.Tests
         }
 
         [Fact]
+        public void ApiCommandWorkStartsOnItsInboundCommand()
+        {
+            string l5x = Exported("l5x", Source.Replace("    }\n  }\n}\n", "    }\n    api Run { command Main.Alpha; observe Main.Charlie; }\n  }\n}\n"));
+            Assert.Matches(@"XIC\(API_Cell_Run_CMD_IN\)XIO\(W_Alpha_GOING_SNAP\)[^;]*OTE\(W_Alpha_START\);", l5x);
+        }
+
+        [Fact]
         public void WorkWithDurationCompletesWhenItsTimerRunsOut()
         {
             string l5x = Exported("l5x");
