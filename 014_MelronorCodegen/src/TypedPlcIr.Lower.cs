@@ -306,7 +306,10 @@ namespace Melronor.Codegen
       foreach (FSharpFunc<Unit, Unit> f in edgePulses) f.Invoke(null);
 
       // B2: a going caller requests each call once its predecessor calls are done; the grant
-      // starts the callee when it is idle, and the call stays active until B3 releases it.
+      // starts the callee when it is idle (not going nor finished, its guards open, no mutex peer
+      // going: the first commit's CompileCallAdmission, once per target over its callers), and the
+      // call stays active until B3 releases it.
+      var admissionByTarget = new Dictionary<string, FSharpFunc<IrWork, FSharpFunc<IrCallSpec, FSharpFunc<string, FSharpFunc<bool, ScalarExpression>>>>>();
       foreach (CallSiteRecord r in callRecords)
       {
         IrWork caller = r.Item1;
@@ -316,12 +319,28 @@ namespace Melronor.Codegen
         FSharpList<ScalarExpression> predDone = ListModule.Map(FSharpFunc<CallSiteRecord, ScalarExpression>.FromConverter(p => B(p.Rest.Item1)),
           ListModule.Filter(FSharpFunc<CallSiteRecord, bool>.FromConverter(p => string.Equals(p.Item1.Id, caller.Id) && ListModule.Contains(p.Item2.CallId, cb.PredecessorCallIds)), callSiteRecords));
         AddPlcRung(rungs, "B2", r.Item5, sAndAll(L(B(wGoingSnap[caller.Id]), sNot(B(r.Rest.Item1)), sNot(B(r.Item7)), sAndAll(predDone))), null, "ASSIGN", owner, caller.SourceName + " → " + callee.SourceName + " 호출 요청");
-        AddPlcRung(rungs, "B2", r.Item6, sAndAll(L(B(r.Item5), sNot(B(wGoing[callee.Id])), B(globalGateSym), BuildExecPermitCondition(hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, callee), GetWhenCondition(wWhenOk, callee.Id), AndInterlockOk(wIlkOk, GetWhileCondition(wWhileOk, callee.Id), callee.Id))), null, "ASSIGN", owner, caller.SourceName + " → " + callee.SourceName + " 호출 허가");
+        if (!admissionByTarget.TryGetValue(callee.Id, out var admission))
+        {
+          admission = admissionByTarget[callee.Id] = CompileCallAdmission(ir, ioPlan, usedNames, vars, rungs, errMathDiv0Sym, errMathOverflowSym, errMathNonFiniteSym, errMathFaultSym, new Dictionary<string, string>(), new Dictionary<string, ScalarExpression>(), globalGateSym, workSid, new Dictionary<string, string>(),
+            wGoingSnap, wFinishSnap, wTokenRoot, wWhenOk, wWhileOk, wIlkOk, new Dictionary<string, string>(), new Dictionary<string, string>(), new Dictionary<string, string>(), wFaultHs03, new Dictionary<string, string>(), MapModule.Empty<string, string>(), FSharpList<Tuple<string, ScalarKind, string>>.Empty, false,
+            new Dictionary<Tuple<string, string>, string>(), new Dictionary<Tuple<string, string>, string>(), byWorkId, new Dictionary<string, ScalarExpression>(), new Dictionary<string, ScalarExpression>(), new Dictionary<string, FSharpList<Tuple<IrInterlockSpec, ScalarExpression>>>(), new Dictionary<string, ScalarExpression>(),
+            hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, SetModule.Empty<string>(), new Dictionary<string, FSharpMap<string, string>>(), new Dictionary<string, FSharpList<string>>(), new Dictionary<string, FSharpMap<string, string>>(),
+            new Dictionary<string, string>(), new HashSet<string>(), new FSharpRef<int>(0), new FSharpRef<FSharpOption<string>>(null), callee.Id, ListModule.OfSeq(byTarget[callee.Id]), "ADM", SetModule.Empty<string>());
+        }
+        // A callee granted earlier in this scan is already going, so a second caller waits. The
+        // grant, and the call held active while its callee runs that execution, are the first
+        // commit's EmitCallWithWinGate; the callee's execution is counted at the grant, so the
+        // call records it again once counted.
+        EmitCallWithWinGate(ioPlan, usedNames, vars, rungs, errMathDiv0Sym, errMathOverflowSym, errMathNonFiniteSym, errMathFaultSym, new Dictionary<string, string>(), new Dictionary<string, ScalarExpression>(), new HashSet<string>(), new Dictionary<string, string>(),
+          wGoingSnap, wExecId, wWhenOk, wWhileOk, wIlkOk, new Dictionary<string, string>(), MapModule.Empty<string, string>(), FSharpList<Tuple<string, ScalarKind, string>>.Empty, false,
+          new Dictionary<Tuple<string, string>, string>(), new Dictionary<Tuple<string, string>, string>(), new Dictionary<Tuple<string, string>, string>(), new Dictionary<Tuple<string, string>, string>(),
+          new Dictionary<string, ScalarExpression>(), new Dictionary<string, ScalarExpression>(), new Dictionary<string, FSharpList<Tuple<IrInterlockSpec, ScalarExpression>>>(), new Dictionary<string, ScalarExpression>(), SetModule.Empty<string>(), new Dictionary<string, FSharpList<string>>(),
+          callTgtExecSym, callExecLaunchedSym, null, workSid[callee.Id], new FSharpRef<int>(0), new FSharpRef<FSharpOption<string>>(null), 0, caller, cb, callee, r.Item4, r.Item6, r.Item7, r.Rest.Item1,
+          sAndAll(L(B(r.Item5), sNot(B(wGoing[callee.Id])), FSharpFunc<IrWork, IrCallSpec>.InvokeFast(admission, caller, cb, r.Item5, cb.ReuseCompleted))));
         AddPlcRung(rungs, "B2", wExecId[callee.Id], ScalarExpression.NewScalarBinary("+", D(wExecId[callee.Id]), DL(1)), FSharpOption<ScalarExpression>.Some(B(r.Item6)), "ASSIGN", owner, callee.SourceName + " 실행 회차 증가");
         AddPlcRung(rungs, "B2", callTgtExecSym[cb.CallId], D(wExecId[callee.Id]), FSharpOption<ScalarExpression>.Some(B(r.Item6)), "ASSIGN", owner, caller.SourceName + " → " + callee.SourceName + " 피호출 회차 기록");
         AddPlcRung(rungs, "B2", wGoing[callee.Id], BL(true), FSharpOption<ScalarExpression>.Some(B(r.Item6)), "ASSIGN", owner, callee.SourceName + " 호출 착수");
         AddPlcRung(rungs, "B2", wFinish[callee.Id], BL(false), FSharpOption<ScalarExpression>.Some(B(r.Item6)), "ASSIGN", owner, callee.SourceName + " 완료 해제");
-        AddPlcRung(rungs, "B2", r.Item7, BL(true), FSharpOption<ScalarExpression>.Some(B(r.Item6)), "ASSIGN", owner, caller.SourceName + " → " + callee.SourceName + " 호출 진행");
       }
 
       // B3: call completion capture and each work's completion pulse.
@@ -444,6 +463,7 @@ namespace Melronor.Codegen
           AddPlcRung(rungs, "B4", wExecId[w.Id], ScalarExpression.NewScalarBinary("+", D(wExecId[w.Id]), DL(1)), FSharpOption<ScalarExpression>.Some(B(wStartSig[w.Id])), "ASSIGN", owner, w.SourceName + " 실행 회차 증가");
           AddPlcRung(rungs, "B4", wGoing[w.Id], BL(true), FSharpOption<ScalarExpression>.Some(B(wStartSig[w.Id])), "ASSIGN", owner, w.SourceName + " 착수");
           AddPlcRung(rungs, "B4", wFinish[w.Id], BL(false), FSharpOption<ScalarExpression>.Some(B(wStartSig[w.Id])), "ASSIGN", owner, w.SourceName + " 완료 해제");
+          ResetSubCallProgress(rungs, wCallsDone, callSiteRecords, callTgtExecSym, w, wStartSig[w.Id], w.Id, null);
         }
         AddPlcRung(rungs, "B4", wStartedAcc[w.Id], sAnd(B(wGoing[w.Id]), sNot(B(wGoingSnap[w.Id]))), null, "ASSIGN", owner, w.SourceName + " 착수 수락");
       }

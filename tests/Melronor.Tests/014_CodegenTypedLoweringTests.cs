@@ -1,0 +1,35 @@
+using System.Linq;
+using System.Text.Json.Nodes;
+using Melronor.Runtime;
+using Microsoft.FSharp.Collections;
+using Xunit;
+using static Melronor.Tests.HostRunsJobsTests;
+
+namespace Melronor.Tests
+{
+    /// <summary>
+    /// Part 014: the typed PLC program grants a call through the first commit's call admission,
+    /// so, as in the IR, a second caller waits on a device work that is still finished instead of
+    /// starting it again.
+    /// </summary>
+    public class CodegenTypedLoweringTests
+    {
+        const string CalledTwice =
+            "ds2 v2;\nproject P {\n  active Ctrl;\n  system Dev {\n    flow F {\n      work X { duration 10ms; }\n    }\n    api X = F.X;\n  }\n" +
+            "  system Ctrl {\n    flow Main {\n      work A { Dev.X; }\n      work B { Dev.X; }\n      A => B;\n    }\n  }\n}\n";
+
+        [Fact]
+        public void SecondCallerWaitsOnAFinishedCalleeAsTheIrDoes()
+        {
+            JsonObject ir = Ok(Call(NewState(), "melronor.verify.run", new JsonObject { ["source"] = CalledTwice, ["fields"] = new JsonArray("traceSummary") }));
+            Assert.Equal(1, ir["traceSummary"]!["workGoingEntries"]!["Ctrl.Main.B"]!.GetValue<int>());
+            Assert.Null(ir["traceSummary"]!["workFinishEntries"]!["Ctrl.Main.B"]);
+
+            var run = DsRtSilsRuntime.runClosedLoopCustom("t-called-twice", "doc-t-called-twice", CalledTwice, FSharpList<Melronor.Ir.PlantProgram>.Empty, "Ctrl.Main.A", "Ctrl.Main.B", 10, 60, DsRtSilsRuntime.emptyInjection, 64);
+            string Phase(JsonNode frame, string id) => frame["works"]!.AsArray().First(w => (string)w!["id"]! == id)!["phase"]!.GetValue<string>();
+            Assert.False(run.Completed);
+            Assert.Contains(run.SampledFramesJson, f => Phase(f!, "Ctrl.Main.B") == "Going");
+            Assert.DoesNotContain(run.SampledFramesJson, f => Phase(f!, "Ctrl.Main.B") == "Finish");
+        }
+    }
+}
