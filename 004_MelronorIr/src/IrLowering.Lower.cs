@@ -297,14 +297,16 @@ namespace Melronor.Ir
                     FSharpMap<int, CallBindingDecl> byIdx = MapModule.OfList(ListModule.Map(CallIndexKeyed.Instance, w.CallBindings));
                     FSharpMap<int, FSharpList<int>> succMap = MapModule.OfList(ListModule.Map(GroupTargets.Instance, ListModule.GroupBy(EdgeSource.Instance, ListModule.Collect(PredecessorEdges.Instance, w.CallBindings))));
                     long chain = ListModule.Max(ListModule.Map(CallPathLength.Instance, ListModule.Map(new LongestPathFromCall(sdf, incomingCallVirtualPolicyByTargetUid, s.Name, flowName, w, dtStep, byIdx, succMap), w.CallBindings)));
-                    watchdogMs = (int)Math.Min(chain, int.MaxValue);
+                    // Never below the rule of a work without calls, so a work that outlasts its
+                    // calls is not timed out.
+                    watchdogMs = (int)Math.Min(Math.Max(chain, Math.Max(3L * dtStep, 2L * durationMs)), int.MaxValue);
                 }
                 else if (!w.Calls.IsEmpty)
                 {
                     // Plain call lists run in their listed order.
                     FSharpList<Tuple<string, string>> callEdges = ListModule.Pairwise(w.Calls);
                     Tuple<int, long> chain = flowCallChainTiming(sdf, s.Name, flowName, w, dtStep, callEdges, incomingCallVirtualPolicyByTargetUid, SetModule.Empty<string>()).Invoke(w.Calls.Head);
-                    watchdogMs = (int)Math.Min(chain.Item2, int.MaxValue);
+                    watchdogMs = (int)Math.Min(Math.Max(chain.Item2, Math.Max(3L * dtStep, 2L * durationMs)), int.MaxValue);
                 }
                 else
                 {

@@ -416,13 +416,17 @@ public static partial class RuntimeEngine
                 next[pair.Item2] = WithScanFields(s, Core.Phase.Ready, 0, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, false, false, state.scanIndex, s.callPhasesValues, s.callTargetExecIdValues, s.callCommandExecIdValues);
             }
 
-        // Output: a Going work drives its output; a latch keeps it while Finished, until a latch
-        // resume hands the work back.
+        // Output: a Going work drives its output, a pulse work only until its pulse has run out
+        // (as the ST pulse block); a latch keeps it while Finished, until a latch resume hands
+        // the work back.
         foreach (IrWork w in worksById.Values)
         {
             WorkRuntimeState s = next[w.Id];
             bool latch = IsLatch(w) && s.phaseValue.IsFinish && !latchResumes.ContainsKey(w.Id);
-            next[w.Id] = WithScanFields(s, s.phaseValue, s.elapsedMsValue, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, latch, s.phaseValue.IsGoing || latch, s.eligibleSinceScanValue, s.callPhasesValues, s.callTargetExecIdValues, s.callCommandExecIdValues);
+            int pulseMs = CodegenEngine.PulseDurationMs(ir, w);
+            bool pulseExpired = pulseMs > 0 && !s.phaseValue.IsReady && s.elapsedMsValue >= pulseMs;
+            next[w.Id] = WithScanFields(s, s.phaseValue, s.elapsedMsValue, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, latch, (s.phaseValue.IsGoing && !pulseExpired) || latch, s.eligibleSinceScanValue, s.callPhasesValues, s.callTargetExecIdValues, s.callCommandExecIdValues);
+            next[w.Id].pulseExpiredFlag = pulseExpired;
         }
 
         // Epilogue.

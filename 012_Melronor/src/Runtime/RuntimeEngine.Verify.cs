@@ -203,8 +203,10 @@ public static partial class RuntimeEngine
         FSharpList<ScanSnapshot> irTrace = SeqModule.ToList(irSnaps);
         FSharpList<ScanSnapshot> stTrace;
         FSharpOption<string> stFault = null;
+        ControlProjectIr cutIr = ir;
         try
         {
+            cutIr = CodegenEngine.projectForPlcCodegen(ir);
             string st = CodegenEngine.generateSt5Zone(ir, VerificationStProfile);
             stTrace = runZeroAstStVerifierWithCancellation(st, ir, numScans, stimulus, baselineTokens, ct);
         }
@@ -215,8 +217,11 @@ public static partial class RuntimeEngine
         }
         onProgress.Invoke(Tuple.Create(numScans, 70));
         bool hasConfirmedStall = confirmedStallOpt != null ? confirmedStallOpt.Value : apiAdmission.stallReasonText != null;
-        FSharpList<string> compareWorkIds = ListModule.Map(FuncConvert.FromFunc<IrWork, string>(w => w.Id), ir.Works);
-        return BuildVerificationReport(ir, false, ct, onProgress, baselineTokens, apiAdmission, irSnaps, numScans, stimulus, hasConfirmedStall, irTrace, irSnaps.ToArray(), ir, ir.Works, compareWorkIds, null, apiAdmission.originVerificationValue, null, stTrace, stFault, apiAdmission, null);
+        // The ST is the PLC cut (projectForPlcCodegen): only the IR works it keeps are compared.
+        var cutIds = new HashSet<string>(cutIr.Works.Select(w => w.Id), StringComparer.Ordinal);
+        FSharpList<IrWork> compareWorks = ListModule.Filter(FuncConvert.FromFunc<IrWork, bool>(w => cutIds.Contains(w.Id)), ir.Works);
+        FSharpList<string> compareWorkIds = ListModule.Map(FuncConvert.FromFunc<IrWork, string>(w => w.Id), compareWorks);
+        return BuildVerificationReport(ir, false, ct, onProgress, baselineTokens, apiAdmission, irSnaps, numScans, stimulus, hasConfirmedStall, irTrace, irSnaps.ToArray(), cutIr, compareWorks, compareWorkIds, null, apiAdmission.originVerificationValue, null, stTrace, stFault, apiAdmission, null);
     }
 
     /// <summary>The verification job without an SDF: the IR run against the project's ST.</summary>
