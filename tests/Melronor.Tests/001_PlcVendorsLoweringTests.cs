@@ -1,7 +1,4 @@
-using System.IO;
 using System.Text.Json.Nodes;
-using Melronor.Host;
-using Microsoft.FSharp.Core;
 using Xunit;
 
 namespace Melronor.Tests
@@ -24,18 +21,7 @@ namespace Melronor.Tests
             "      Open <|> Close;\n    }\n    api Open = Flow.Open;\n    api Close = Flow.Close;\n  }\n}\n";
 
         /// <summary>The exported vendor file's content, through artifact.export and artifact.get.</summary>
-        static string Exported(string target, string source = Source)
-        {
-            string root = Path.Combine(Path.GetTempPath(), "melronor-vendorlower-" + System.Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(root);
-            var state = new HostStateModule.HostState(root, null);
-            JsonObject Call(string op, JsonObject args) => state.DispatchOperationWithContext(op, FSharpOption<JsonObject>.Some(args), "t-" + op, false, false);
-
-            var env = Call("melronor.artifact.export", new JsonObject { ["source"] = source, ["targets"] = new JsonArray(target) });
-            Assert.True("OK" == env["status"]!.GetValue<string>(), env.ToJsonString());
-            var got = Call("melronor.artifact.get", new JsonObject { ["name"] = target, ["sourceSha256"] = env["result"]!["sourceSha256"]!.GetValue<string>() });
-            return got["result"]!["content"]!.GetValue<string>();
-        }
+        static string Exported(string target, string source = Source) => CodegenVariableGuardTests.Exported(target, target, source);
 
         [Fact]
         public void EdgeStartsItsTargetOnceThePredecessorHasFinished()

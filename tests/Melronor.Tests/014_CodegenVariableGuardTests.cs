@@ -20,14 +20,14 @@ namespace Melronor.Tests
             "    flow Main {\n      work Clamp { duration 100ms; when Auto AND NOT (Count >= 100); }\n      work Release { duration 100ms; }\n      Clamp => Release;\n    }\n  }\n}\n";
 
         /// <summary>The exported file's content, through artifact.export and artifact.get.</summary>
-        static string Exported(string target, string name)
+        internal static string Exported(string target, string name, string source = Source)
         {
             string root = Path.Combine(Path.GetTempPath(), "melronor-varguard-" + System.Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(root);
             var state = new HostStateModule.HostState(root, null);
             JsonObject Call(string op, JsonObject args) => state.DispatchOperationWithContext(op, FSharpOption<JsonObject>.Some(args), "t-" + op, false, false);
 
-            var env = Call("melronor.artifact.export", new JsonObject { ["source"] = Source, ["targets"] = new JsonArray(target) });
+            var env = Call("melronor.artifact.export", new JsonObject { ["source"] = source, ["targets"] = new JsonArray(target) });
             Assert.True("OK" == env["status"]!.GetValue<string>(), env.ToJsonString());
             var got = Call("melronor.artifact.get", new JsonObject { ["name"] = name, ["sourceSha256"] = env["result"]!["sourceSha256"]!.GetValue<string>() });
             return got["result"]!["content"]!.GetValue<string>();
