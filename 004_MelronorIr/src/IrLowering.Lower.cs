@@ -291,29 +291,25 @@ namespace Melronor.Ir
                 int durationMs = Math.Max(dlg(w), pulse == null ? 0 : pulse.Value);
                 FSharpOption<int> sensed = MapModule.TryFind(w.Uid, senseMap);
                 int sensingMs = sensed != null ? sensed.Value : (w.Sensing.DurationMs > 0 ? w.Sensing.DurationMs : 0);
-                int watchdogMs = 0;
+                // A work is watched by the enriched SDF's rule, max(3 * scanPeriodMs, 2 * durationMs);
+                // a work with calls by its longest call chain, never below that rule, so a work that
+                // outlasts its calls is not timed out.
+                long watchLimitMs = Math.Max(3L * dtStep, 2L * durationMs);
                 if (!w.CallBindings.IsEmpty)
                 {
                     FSharpMap<int, CallBindingDecl> byIdx = MapModule.OfList(ListModule.Map(CallIndexKeyed.Instance, w.CallBindings));
                     FSharpMap<int, FSharpList<int>> succMap = MapModule.OfList(ListModule.Map(GroupTargets.Instance, ListModule.GroupBy(EdgeSource.Instance, ListModule.Collect(PredecessorEdges.Instance, w.CallBindings))));
                     long chain = ListModule.Max(ListModule.Map(CallPathLength.Instance, ListModule.Map(new LongestPathFromCall(sdf, incomingCallVirtualPolicyByTargetUid, s.Name, flowName, w, dtStep, byIdx, succMap), w.CallBindings)));
-                    // Never below the rule of a work without calls, so a work that outlasts its
-                    // calls is not timed out.
-                    watchdogMs = (int)Math.Min(Math.Max(chain, Math.Max(3L * dtStep, 2L * durationMs)), int.MaxValue);
+                    watchLimitMs = Math.Max(watchLimitMs, chain);
                 }
                 else if (!w.Calls.IsEmpty)
                 {
                     // Plain call lists run in their listed order.
                     FSharpList<Tuple<string, string>> callEdges = ListModule.Pairwise(w.Calls);
                     Tuple<int, long> chain = flowCallChainTiming(sdf, s.Name, flowName, w, dtStep, callEdges, incomingCallVirtualPolicyByTargetUid, SetModule.Empty<string>()).Invoke(w.Calls.Head);
-                    watchdogMs = (int)Math.Min(Math.Max(chain.Item2, Math.Max(3L * dtStep, 2L * durationMs)), int.MaxValue);
+                    watchLimitMs = Math.Max(watchLimitMs, chain.Item2);
                 }
-                else
-                {
-                    // A work without calls is watched by the enriched SDF's rule:
-                    // watchdogMs = max(3 * scanPeriodMs, 2 * durationMs).
-                    watchdogMs = (int)Math.Min(Math.Max(3L * dtStep, 2L * durationMs), int.MaxValue);
-                }
+                int watchdogMs = (int)Math.Min(watchLimitMs, int.MaxValue);
                 baseList.Add(new IrWork(w.Name, w.Uid, id, qualifiedId, n, s.Name, s.Name, resolveSystemKind(sdf, activeSet, s), flowName,
                     flow != null && flow.Value.IsOrigin, w.InitialFinished ? Phase.Finish : Phase.Ready, w.InitialFinished, durationMs, sensingMs, watchdogMs,
                     w.Action, w.Sensing, executionExpr(sdf, w.WhenExpr), executionExpr(sdf, w.SkipWhenExpr), executionExpr(sdf, w.WhileExpr),

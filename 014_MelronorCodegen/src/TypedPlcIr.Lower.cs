@@ -11,6 +11,19 @@ namespace Melronor.Codegen
   public static partial class TypedPlcIr
   {
     /// <summary>
+    /// The commands that start work w: its entry command, and the command input of each api whose
+    /// command work it is.
+    /// </summary>
+    internal static IEnumerable<string> StartCommands(ControlProjectIr ir, Dictionary<string, string> wCmd, Dictionary<Tuple<string, string>, string> apiCmdInByRound, IrWork w)
+    {
+      if (wCmd.TryGetValue(w.Id, out string entryCmd)) yield return entryCmd;
+      foreach (IrApiRound ar in ir.ApiRounds)
+      {
+        if (string.Equals(ar.CommandWorkId, w.Id) && apiCmdInByRound.TryGetValue(Tuple.Create(ar.SystemName, ar.ApiName), out string apiCmd)) yield return apiCmd;
+      }
+    }
+
+    /// <summary>
     /// A work has a positive-pulse caller when any incoming call policy passes isPosPulse.
     /// </summary>
     internal static bool HasPositivePulseCaller(FSharpFunc<ActionPolicy, bool> isPosPulse, FSharpMap<string, FSharpList<ActionPolicy>> incomingCallPolsByTarget, IrWork w)
@@ -445,14 +458,7 @@ namespace Melronor.Codegen
       {
         var owner = FSharpOption<IrWork>.Some(w);
         var starts = wEdgeFires.TryGetValue(w.Id, out List<ScalarExpression> fires) ? fires : new List<ScalarExpression>();
-        // An entry work starts on its command, an api's command work on the api's command input.
-        var cmds = new List<string>();
-        if (wCmd.TryGetValue(w.Id, out string entryCmd)) cmds.Add(entryCmd);
-        foreach (IrApiRound ar in ir.ApiRounds)
-        {
-          if (string.Equals(ar.CommandWorkId, w.Id) && apiCmdInByRound.TryGetValue(Tuple.Create(ar.SystemName, ar.ApiName), out string apiCmd)) cmds.Add(apiCmd);
-        }
-        foreach (string cmd in cmds)
+        foreach (string cmd in StartCommands(ir, wCmd, apiCmdInByRound, w))
         {
           starts.Insert(0, sAndAll(L(B(cmd), sNot(B(wGoingSnap[w.Id])), B(globalGateSym), BuildExecPermitCondition(hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, w), GetWhenCondition(wWhenOk, w.Id), B(wWhileOk[w.Id]), B(wIlkOk[w.Id]))));
         }

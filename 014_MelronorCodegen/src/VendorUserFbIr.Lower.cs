@@ -472,14 +472,7 @@ namespace Melronor.Codegen
       foreach (IrWork w in ir.Works)
       {
         var starts = wEdgeFires.TryGetValue(w.Id, out List<VendorBoolTree> fires) ? fires : new List<VendorBoolTree>();
-        // An entry work starts on its command, an api's command work on the api's inbound command.
-        var cmds = new List<string>();
-        if (wCmd.TryGetValue(w.Id, out string entryCmd)) cmds.Add(entryCmd);
-        foreach (IrApiRound ar in ir.ApiRounds)
-        {
-          if (string.Equals(ar.CommandWorkId, w.Id) && apiCmdInByRound.TryGetValue(Tuple.Create(ar.SystemName, ar.ApiName), out string apiCmd)) cmds.Add(apiCmd);
-        }
-        foreach (string cmd in cmds)
+        foreach (string cmd in TypedPlcIr.StartCommands(ir, wCmd, apiCmdInByRound, w))
         {
           starts.Insert(0, vbAndAll(L(A(cmd), N(wGoingSnap[w.Id]), A(globalGateSym), A(hmiAutoExecPermit), whenTreeByWork[w.Id], whileTreeByWork[w.Id], PeersFree(w.Id))));
         }

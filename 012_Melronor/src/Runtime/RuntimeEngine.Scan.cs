@@ -423,8 +423,7 @@ public static partial class RuntimeEngine
         {
             WorkRuntimeState s = next[w.Id];
             bool latch = IsLatch(w) && s.phaseValue.IsFinish && !latchResumes.ContainsKey(w.Id);
-            int pulseMs = CodegenEngine.PulseDurationMs(ir, w);
-            bool pulseExpired = pulseMs > 0 && !s.phaseValue.IsReady && s.elapsedMsValue >= pulseMs;
+            bool pulseExpired = !s.phaseValue.IsReady && CodegenEngine.PulseDurationMs(ir, w) is int pulseMs && pulseMs > 0 && s.elapsedMsValue >= pulseMs;
             next[w.Id] = WithScanFields(s, s.phaseValue, s.elapsedMsValue, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, latch, (s.phaseValue.IsGoing && !pulseExpired) || latch, s.eligibleSinceScanValue, s.callPhasesValues, s.callTargetExecIdValues, s.callCommandExecIdValues);
             next[w.Id].pulseExpiredFlag = pulseExpired;
         }
