@@ -87,9 +87,9 @@ namespace Melronor.Host
 
             /// <summary>
             /// The ledger's summary as of now, or as of an earlier asOfRevision (its first event
-            /// lines observed anew, with the corrections recorded by then). Tokens are kept when
-            /// first seen inside the window; an asOfRevision or cursor the ledger has not reached
-            /// is refused.
+            /// lines observed anew, with the corrections recorded by then and the cursor reached by
+            /// then). Tokens are kept when first seen inside the window; a negative asOfRevision, or
+            /// an asOfRevision or cursor the ledger has not reached, is refused.
             /// </summary>
             internal FSharpResult<JsonObject, Tuple<int, string, string>> BuildStatusJson(FSharpOption<FSharpOption<long>> windowStartMs, FSharpOption<FSharpOption<long>> windowEndMs, FSharpOption<FSharpOption<int>> asOfRevision, FSharpOption<FSharpOption<long>> cursor)
             {
@@ -98,8 +98,9 @@ namespace Melronor.Host
                 {
                     ProductionSummarySnapshot summary = this.Summary();
                     FSharpOption<int> rev = Flat(asOfRevision);
-                    if (rev != null && rev.Value > summary.CalculationRevision)
-                        return FSharpResult<JsonObject, Tuple<int, string, string>>.NewError(Tuple.Create(409, "PRODUCTION_REVISION_NOT_REACHED", $"asOfRevision {rev.Value} is ahead of the ledger's calculation revision {summary.CalculationRevision}."));
+                    if (rev != null && (rev.Value < 0 || rev.Value > summary.CalculationRevision))
+                        return FSharpResult<JsonObject, Tuple<int, string, string>>.NewError(Tuple.Create(409, "PRODUCTION_REVISION_NOT_REACHED", $"asOfRevision {rev.Value} is outside 0..{summary.CalculationRevision}, the ledger's calculation revision."));
+                    long latest = this.latestCursor;
                     if (rev != null && rev.Value < summary.CalculationRevision)
                     {
                         var asOf = new Tracker(this.activeConfig);
@@ -118,6 +119,7 @@ namespace Melronor.Host
                             else if ((ReadLong(rec["cursor"]) ?? long.MaxValue) <= cut) kept.Add(Tuple.Create(ReadText(rec, "kind"), rec["body"] as JsonObject ?? new JsonObject()));
                         }
                         summary = ApplyCorrections(asOf.GetSummary(), kept);
+                        latest = cut == long.MinValue ? this.earliestCursor : cut;
                     }
                     FSharpOption<long> cur = Flat(cursor);
                     if (cur != null && (cur.Value < this.earliestCursor || cur.Value > this.latestCursor))
@@ -132,8 +134,8 @@ namespace Melronor.Host
                     }
                     status["tokens"] = tokens;
                     status["stateHash"] = JsonValue.Create(ProductionManagement.computeSummaryStateHash(summary));
-                    status["earliestCursor"] = JsonValue.Create(this.earliestCursor);
-                    status["latestCursor"] = JsonValue.Create(this.latestCursor);
+                    status["earliestCursor"] = JsonValue.Create(Math.Min(this.earliestCursor, latest));
+                    status["latestCursor"] = JsonValue.Create(latest);
                     status["trackerConfig"] = serializeTrackerConfig(this.activeConfig);
                     if (this.lastUpdatedUtcOpt != null)
                         status["updatedAtUtc"] = JsonValue.Create(this.lastUpdatedUtcOpt.Value);

@@ -347,7 +347,8 @@ namespace Melronor.Host
         /// <summary>
         /// The order of checks matters. A revoked link returns 410 even if the artifact or an SMT
         /// violation still exists. A violation returns 422 before any lookup. Only after both does
-        /// the extension (of the name an alias resolves to) choose the binary path or the per-caller text path.
+        /// the extension (of the name an alias resolves to) choose the binary path or the per-caller text path;
+        /// both give internal compiler representations to the owner only.
         /// </summary>
         internal static Task ServeArtifact(string defaultChannel, HostStateModule.HostState state, bool isDownload, HttpContext ctx, string shaParam, string nameParam, bool isOwner, Microsoft.FSharp.Core.Unit unitVar) {
             if (state.IsArtifactRevoked(shaParam, nameParam)) {
@@ -360,6 +361,8 @@ namespace Melronor.Host
                     return WriteErrorResponse(defaultChannel, state, 422, smtVio.Item1, smtVio.Item2, null, ctx);
                 }
                 else if (HasArtifactExtension(state.resolveArtifactAlias(nameParam))) {
+                    if (!isOwner && HostMcpSpecs.isInternalCompilerArtifactName(state.resolveArtifactAlias(nameParam)))
+                        return WriteErrorResponse(defaultChannel, state, 403, "HOST-E403_SDF_READONLY_SEALED", "Internal compiler representations are available to the owner only.", null, ctx);
                     Microsoft.FSharp.Core.FSharpOption<System.Tuple<string, string, string, byte[]>> artBin = state.TryGetArtifactBinaryByShaAndName(shaParam, nameParam);
                     if (artBin != null) {
                         var art = artBin.Value;

@@ -105,7 +105,7 @@ namespace Melronor.Host
             internal bool IsArtifactRevoked(string shaRaw, string nameRaw)
             {
                 FSharpOption<string> hexOpt = tryNormalizeArtifactSha(shaRaw);
-                return hexOpt != null && revokedArtifacts.ContainsKey(hexOpt.Value + "/" + (nameRaw ?? "").Trim());
+                return hexOpt != null && revokedArtifacts.ContainsKey(hexOpt.Value + "/" + resolveArtifactAlias((nameRaw ?? "").Trim()));
             }
 
             /// <summary>

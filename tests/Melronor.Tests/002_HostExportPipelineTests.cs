@@ -9,7 +9,8 @@ using Xunit;
 namespace Melronor.Tests
 {
     // melronor.artifact.export through the host's export pipeline, artifact.get of binary
-    // artifacts, revoke_link by linkId and the published-link HTTP route.
+    // artifacts, revoke_link by linkId and the published-link HTTP route, and the caller and
+    // revocation checks of the preview/download routes.
     public class HostExportPipelineTests
     {
         private const string Ds2 =
@@ -108,6 +109,40 @@ namespace Melronor.Tests
             Assert.Contains("hello", served);
             Call(state, "melronor.artifact.revoke_link", new JsonObject { ["linkId"] = linkId });
             Assert.Equal(410, Get(out _));
+        }
+
+        // Issue 51 case 1: revoked by its alias, the artifact is revoked under the alias too.
+        [Fact]
+        public void RevokedByItsAliasTheArtifactIsGoneUnderTheAlias()
+        {
+            var state = NewState(out _);
+            string sha = Call(state, "melronor.artifact.export", new JsonObject { ["source"] = Ds2, ["targets"] = new JsonArray("grafcet") })["result"]!["sourceSha256"]!.GetValue<string>();
+            Call(state, "melronor.artifact.revoke_link", new JsonObject { ["name"] = "grafcet", ["sourceSha256"] = sha });
+            Assert.Equal(410, RouteStatus(state, "/api/artifact/preview/{sha}/{name}", sha, "grafcet"));
+        }
+
+        // Issue 51 case 2: an anonymous caller gets no internal binary artifact.
+        [Fact]
+        public void AnInternalBinaryArtifactIsRefusedToAnAnonymousCaller()
+        {
+            var state = NewState(out _);
+            string sha = Call(state, "melronor.artifact.export", new JsonObject { ["source"] = Ds2, ["targets"] = new JsonArray("aasx") })["result"]!["sourceSha256"]!.GetValue<string>();
+            Assert.Equal(403, RouteStatus(state, "/api/artifact/download/{sha}/{name}", sha, "project.aasx"));
+        }
+
+        private static int RouteStatus(HostStateModule.HostState state, string route, string sha, string name)
+        {
+            var app = Microsoft.AspNetCore.Builder.WebApplication.CreateBuilder().Build();
+            HostProgram.MapHostApiRoutes(app, state.repoRoot, state, "stable", "http://127.0.0.1:1", "");
+            var endpoint = ((Microsoft.AspNetCore.Routing.IEndpointRouteBuilder)app).DataSources
+                .SelectMany(d => d.Endpoints).OfType<Microsoft.AspNetCore.Routing.RouteEndpoint>().Single(e => e.RoutePattern.RawText == route);
+            var ctx = new Microsoft.AspNetCore.Http.DefaultHttpContext { RequestServices = app.Services };
+            ctx.Request.Method = "GET";
+            ctx.Request.RouteValues["sha"] = sha;
+            ctx.Request.RouteValues["name"] = name;
+            ctx.Response.Body = new MemoryStream();
+            endpoint.RequestDelegate!(ctx).GetAwaiter().GetResult();
+            return ctx.Response.StatusCode;
         }
 
         private static string PublishNotes(HostStateModule.HostState state, string root)

@@ -7,7 +7,7 @@ namespace Melronor.Tests
     /// <summary>
     /// Part 002 (host), issue 42 case 6: a SILS_MODEL_PLANT run carries the request's tokens to
     /// their exit, the nested options act as the top-level ones, and asOfRevision answers the
-    /// ledger as it stood then.
+    /// ledger as it stood then; issue 51 case 3: with the cursor it stood at.
     /// </summary>
     public class HostProductionOptionsTests
     {
@@ -39,6 +39,17 @@ namespace Melronor.Tests
             var asOf = Call(state, "melronor.production.status", new JsonObject { ["asOfRevision"] = 30 })["result"]!;
             Assert.Equal(30, asOf["calculationRevision"]!.GetValue<int>());
             Assert.Equal(first["stateHash"]!.GetValue<string>(), asOf["stateHash"]!.GetValue<string>());
+        }
+
+        // Issue 51 case 3: an as-of status answers that revision's cursor; a negative revision is refused.
+        [Fact]
+        public void StatusAsOfARevisionAnswersItsCursorAndRefusesANegativeOne()
+        {
+            var state = NewState();
+            Call(state, "melronor.production.manage", new JsonObject { ["action"] = "ingest", ["source"] = BoxLine, ["maxScans"] = 3 });
+            Call(state, "melronor.production.manage", new JsonObject { ["action"] = "ingest", ["source"] = BoxLine, ["maxScans"] = 2 });
+            Assert.Equal(3L, Call(state, "melronor.production.status", new JsonObject { ["asOfRevision"] = 3 })["result"]!["latestCursor"]!.GetValue<long>());
+            Assert.Equal("PRODUCTION_REVISION_NOT_REACHED", Call(state, "melronor.production.status", new JsonObject { ["asOfRevision"] = -1 })["error"]!["code"]!.GetValue<string>());
         }
     }
 }
