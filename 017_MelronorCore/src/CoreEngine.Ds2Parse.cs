@@ -378,6 +378,14 @@ namespace Melronor.Core
                     string unit = source.Substring(j, k - j);
                     string kind = unit.Length == 0 ? (isDecimal ? "OP" : "INT") : (unit == "ms" || unit == "s" || unit == "m" || unit == "h" ? "DUR" : null);
                     advance(k - i);
+                    if (kind == null && !isDecimal && char.IsLetter(unit[0]))
+                    {
+                        // A name that starts with a digit: one diagnostic with the rename it
+                        // suggests, and the word read on as a name.
+                        reportUnrecognizedText(source, recoverOnError, diags, computeLineStarts(source), source, start, j);
+                        result.Add(new Tok("IDENT", source.Substring(start, k - start), sl, sc, line, col));
+                        continue;
+                    }
                     if (kind == null)
                     {
                         fail(sl, sc, line, col, $"Invalid token '{source.Substring(start, k - start)}': identifiers must not start with a digit and a DurationLit ends in ms, s, m or h");
@@ -519,7 +527,7 @@ namespace Melronor.Core
                         FSharpList<string> predTargets = FSharpList<string>.Empty;
                         FSharpList<int> predIndices = FSharpList<int>.Empty;
                         bool lastHasBody;
-                        int before = pos.contents;
+                        int before = pos.contents, firstBinding = callBindings.Count;
                         while (true)
                         {
                             var node = dgm(source, recoverOnError, captureCalls, syntaxDiags, toks, sourceLines, expressionOrigins, ioAddressOrigins, ioAddressOrdinals, outputExprOrigins, ioScalarTypes, invalidStExpressions, originalStarts, guardArithmeticOrigins, deferredGuardOperators, referenceOrigins, systemIndexNames, scopeKey, declOrder, wPath, dims, calls, callBindings, callKeys, callRanges, explicitCallDeclarations, references, sourceLanguageVersion, knownNameSources, pos, hasGuardDurationSyntaxError, hasGuardParenRhsSyntaxError, referenceOwner, new FSharpRef<bool>(false), new FSharpRef<bool>(false), new FSharpRef<bool>(false), new FSharpRef<FSharpList<CallMemberSource>>(FSharpList<CallMemberSource>.Empty), predTargets, predIndices);
@@ -530,6 +538,8 @@ namespace Melronor.Core
                             predTargets = node.Item2;
                             predIndices = node.Item1;
                         }
+                        if (texts.Count == 1)
+                            explicitCallDeclarations.UnionWith(Enumerable.Range(firstBinding, callBindings.Count - firstBinding));
                         if (lastHasBody && texts.Count == 1)
                             tryExpectQuiet(toks, pos, ";");
                         else
@@ -598,6 +608,18 @@ namespace Melronor.Core
                         {
                             // action, sensing, contact, input and output carry a signal line.
                             Tok[] body = readStatementTokens(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos).Item2;
+                            if (key == "action" || key == "sensing")
+                            {
+                                // Read as the Call guard block reads them (dgj).
+                                var workAction = new FSharpRef<FSharpOption<ActionPolicy>>(null);
+                                var workSensing = new FSharpRef<FSharpOption<SensingPolicy>>(null);
+                                dgj(recoverOnError, syntaxDiags, sourceLines, ioAddressOrigins, ioAddressOrdinals, outputExprOrigins, ioScalarTypes, scopeKey, declOrder, wPath, callBindings, new List<string>(), new HashSet<string>(), sourceLanguageVersion, workAction, workSensing, new FSharpRef<FSharpOption<string>>(null), kw, body);
+                                if (workAction.contents != null)
+                                    action = workAction.contents.Value;
+                                if (workSensing.contents != null)
+                                    sensing = workSensing.contents.Value;
+                                break;
+                            }
                             string text = $"{key} {normalizeExprTokens(sourceLanguageVersion, body)};";
                             if (key == "input" || key == "output")
                                 recordIoSpec(recoverOnError, syntaxDiags, sourceLines, ioAddressOrigins, ioAddressOrdinals, outputExprOrigins, ioScalarTypes, sourceLanguageVersion, IoAddressOwner.NewWorkIoAddress(systemIndex, flowIndex, declOrder), key, text, ArrayModule.Append(new[] { kw }, body));
@@ -610,24 +632,99 @@ namespace Melronor.Core
                                     addError(recoverOnError, syntaxDiags, wPath, "DS2-E001", kw, $"Invalid '{key}' statement in work '{name}'");
                                 break;
                             }
-                            FSharpOption<int> durOpt = body.Length >= 2 && (key == "action" || key == "sensing") ? FSharpOption<int>.Some(parseNonNegativeDurationLit(recoverOnError, syntaxDiags, sourceLanguageVersion, body[1], wPath)) : null;
-                            string policy = body.Length > 0 ? body[0].dup : "";
-                            if (key == "action")
-                                action = policy == "pulse" ? ActionPolicy.NewActionPulse(durOpt == null ? -1 : durOpt.Value) : policy == "latch" ? ActionPolicy.NewActionLatch(null) : ActionPolicy.NewActionNormal(durOpt);
-                            else if (key == "sensing")
-                                sensing = policy == "latch" && durOpt != null ? SensingPolicy.NewSensingLatch(durOpt.Value) : policy == "virtual" ? SensingPolicy.NewSensingVirtual(durOpt) : SensingPolicy.NewSensingNormal(durOpt);
-                            else
-                                ioSpecs.Add(text);
+                            ioSpecs.Add(text);
                             break;
                         }
                     }
                 }
             }
 
+            // Call order inside the work: one execution declaration per API (DS2-E017) and no
+            // cycle in the '>' precedence of its calls (DS2-E018).
+            if (callBindings.Count > 0)
+            {
+                CallBindingDecl[] occurrences = callBindings.ToArray();
+                FSharpList<int>[] groups = Enumerable.Range(0, occurrences.Length).GroupBy(i => callKeys[i])
+                    .Select(g => GroupIndices.Instance.Invoke(Tuple.Create(g.Key, ListModule.OfSeq(g)))).ToArray();
+                int[] occurrenceNode = new int[occurrences.Length];
+                for (int g = 0; g < groups.Length; g++)
+                    new AssignOccurrenceNode(occurrenceNode).Invoke(g, groups[g]);
+                foreach (FSharpList<int> group in groups)
+                {
+                    int[] declared = group.Where(new IsExplicitCallDeclaration(explicitCallDeclarations).Invoke).ToArray();
+                    if (declared.Length > 1)
+                        dgn(syntaxDiags, toks, wPath, callRanges, sourceLanguageVersion, "DS2-E017", defaultSpecCodeFor("DS2-E017"), declared[1],
+                            $"Duplicate Call execution declaration of '{occurrences[declared[1]].TargetRef}' in work '{name}'");
+                }
+                Tuple<int, int>[] edges = occurrences.SelectMany((b, i) => new BindingEdges(occurrenceNode).Invoke(i, b)).ToArray();
+                List<int>[] incoming = groups.Select(_ => new List<int>()).ToArray();
+                int[] indegree = new int[groups.Length];
+                foreach (Tuple<int, int> e in edges)
+                {
+                    incoming[e.Item2].Add(e.Item1);
+                    indegree[e.Item2]++;
+                }
+                var ready = new Queue<int>(Enumerable.Range(0, groups.Length).Where(n => indegree[n] == 0));
+                while (ready.Count > 0)
+                {
+                    int n = ready.Dequeue();
+                    foreach (Tuple<int, int> e in edges.Where(e => e.Item1 == n))
+                        if (--indegree[e.Item2] == 0)
+                            ready.Enqueue(e.Item2);
+                }
+                if (Enumerable.Range(0, groups.Length).Any(new HasIncomingEdges(indegree).Invoke))
+                    dgo(syntaxDiags, toks, name, wPath, callRanges, occurrences, groups, occurrenceNode, incoming, indegree, sourceLanguageVersion, null);
+            }
+
             string qualified = flowOpt == null ? $"{sysName}.{name}" : $"{sysName}.{flowOpt.Value}.{name}";
             return new WorkDecl(computeUid("work", wPath), name, declOrder, ListModule.OfSeq(dims), finished, durationMs, durationRaw, action, sensing, whenExpr, skipWhenExpr, whileExpr,
                 ListModule.OfSeq(interlocks), ListModule.OfSeq(tokenOps), ListModule.OfSeq(calls), ListModule.OfSeq(ioSpecs), ListModule.OfSeq(callSpecs), ListModule.OfSeq(callBindings),
                 requiredCapability, ListModule.OfSeq(candidatePool), new Minted4IdBundle(qualified, "", "", "", "", "", ""));
+        }
+
+        /// Unrolls the array works of one scope: every coordinate of 'Name[i: N, ...]' is a work
+        /// 'Name[1]'.. with its bindings put in (applyStBindings in ds2/v2, applyBindingsToWork in
+        /// ds2/v1), and the links, mutexes and zone mutexes are expanded onto the instances
+        /// (expandEndpoints, combineUnitLists, expandRef, expandZoneMutexes). A scope with no
+        /// array work keeps its lists and no unrolled works. The instances come with their source
+        /// work, coordinates and bindings.
+        internal static Tuple<FSharpList<WorkDecl>, FSharpList<CausalLink>, FSharpList<MutexPair>, FSharpList<ZoneMutexDecl>, List<Tuple<WorkDecl, FSharpList<int>, FSharpMap<string, int>, WorkDecl>>> unrollScope(bool isV2, string scopePath, string qualifiedScope, FSharpList<WorkDecl> works, FSharpList<CausalLink> links, FSharpList<MutexPair> mutexes, FSharpList<ZoneMutexDecl> zones)
+        {
+            var instances = new List<Tuple<WorkDecl, FSharpList<int>, FSharpMap<string, int>, WorkDecl>>();
+            foreach (WorkDecl w in works)
+            {
+                FSharpList<FSharpList<int>> ranges = ListModule.OfSeq(w.Dimensions.Select(d => ListModule.OfSeq(Enumerable.Range(1, Math.Max(0, d.Size)))));
+                foreach (FSharpList<int> coords in w.Dimensions.IsEmpty ? FSharpList<FSharpList<int>>.Empty : expandCartesian(ranges))
+                {
+                    FSharpMap<string, int> bindings = MapModule.OfSeq(w.Dimensions.Zip(coords, (d, c) => Tuple.Create(d.VarName, c)));
+                    WorkDecl b = isV2 ? applyStBindings(bindings, w) : applyBindingsToWork(bindings, w);
+                    string name = $"{w.Name}[{string.Join(",", coords)}]";
+                    instances.Add(Tuple.Create(w, coords, bindings, new WorkDecl(computeUid("work", $"{scopePath}.{name}"), name, b.DeclarationOrder, FSharpList<DimensionDecl>.Empty, b.InitialFinished, b.DurationMs, b.DurationRaw, b.Action, b.Sensing,
+                        b.WhenExpr, b.SkipWhenExpr, b.WhileExpr, b.Interlocks, b.TokenOps, b.Calls, b.IoSpecs, b.CallSpecs, b.CallBindings, b.RequiredCapability, b.CandidatePool, new Minted4IdBundle($"{qualifiedScope}.{name}", "", "", "", "", "", ""))));
+                }
+                if (w.Dimensions.IsEmpty)
+                    instances.Add(Tuple.Create(w, FSharpList<int>.Empty, MapModule.Empty<string, int>(), w));
+            }
+            if (works.All(w => w.Dimensions.IsEmpty))
+                return Tuple.Create(FSharpList<WorkDecl>.Empty, links, mutexes, zones, instances);
+            Endpoint endpointOf(Endpoint declared, FSharpList<EndpointItem> items) =>
+                declared is Endpoint.SingleEndpoint && items.Length == 1 ? Endpoint.NewSingleEndpoint(items.Head) : Endpoint.NewGroupEndpoint(items);
+            var expandedLinks = new List<CausalLink>();
+            foreach (CausalLink link in links)
+            {
+                foreach (Tuple<FSharpList<EndpointItem>, FSharpMap<string, int>> src in combineUnitLists(MapModule.Empty<string, int>(), expandEndpoints(works, link.Source.Items).Item1))
+                {
+                    if (link.Target.Items.IsEmpty)
+                    {
+                        expandedLinks.Add(new CausalLink(link.Op, endpointOf(link.Source, src.Item1), link.Target));
+                        continue;
+                    }
+                    foreach (Tuple<FSharpList<EndpointItem>, FSharpMap<string, int>> tgt in combineUnitLists(src.Item2, expandEndpoints(works, link.Target.Items).Item1))
+                        expandedLinks.Add(new CausalLink(link.Op, endpointOf(link.Source, src.Item1), endpointOf(link.Target, tgt.Item1)));
+                }
+            }
+            IEnumerable<MutexPair> expandedMutexes = mutexes.SelectMany(m => expandRef(works, m.Left).SelectMany(l => expandRef(works, m.Right).Where(r => l != r).Select(r => new MutexPair(l, r))));
+            return Tuple.Create(ListModule.OfSeq(instances.Select(i => i.Item4)), ListModule.OfSeq(expandedLinks), ListModule.OfSeq(expandedMutexes), expandZoneMutexes(works, zones), instances);
         }
 
         /// Parses DS2 source ('ds2 v2; project P { active S; product ...; system S { ... } }')
@@ -661,6 +758,9 @@ namespace Melronor.Core
             var callProjectionOrigins = new List<Tuple<Tuple<string, FSharpOption<string>, string>, FSharpList<int>>>();
             var capturedOwnerIdentities = new Dictionary<string, Tuple<string, string, FSharpOption<string>, string>>();
             var workBudgetOrigins = new Dictionary<Tuple<int, FSharpOption<int>, int>, Tok>();
+            var systemBudgetOrigins = new Dictionary<int, Tok>();
+            var flowBudgetOrigins = new Dictionary<Tuple<int, int>, Tok>();
+            var apiBudgetOrigins = new Dictionary<Tuple<int, int>, Tok>();
             var pendingUnaryScopes = new Dictionary<Tuple<int, FSharpOption<int>>, Tuple<string, FSharpList<Tuple<int, int, Endpoint, int>>>>();
             var standaloneReferences = new List<StandaloneReference>();
             var rawNameProofSources = new List<Tuple<bool, Tok[]>>();
@@ -773,6 +873,7 @@ namespace Melronor.Core
                     if (modBefore == null && (peekText() == "passive" || peekText() == "active") && pos.contents + 1 < toks.Length && toks[pos.contents + 1].duo != "OP")
                         modBefore = FSharpOption<Tok>.Some(next());
                     int sysIdx = systemParts.Count;
+                    systemBudgetOrigins[sysIdx] = toks[Math.Min(pos.contents, toks.Length - 1)];
                     string sysName = parseNameHere();
                     string sysPath = $"{pName}.{sysName}";
                     var sysDims = new List<int>();
@@ -810,6 +911,7 @@ namespace Melronor.Core
                         else if (kw == "api")
                         {
                             next();
+                            apiBudgetOrigins[Tuple.Create(sysIdx, apis.Count)] = toks[Math.Min(pos.contents, toks.Length - 1)];
                             apis.Add(ParseApiDecl(recoverOnError, syntaxDiags, toks, sourceLines, rawNameProofSources, referenceOrigins, apiDeclarationOrigins, slv, knownNameSources, pos, referenceOwner, sysPath));
                         }
                         else if (kw == "flow" || (kw == "origin" && pos.contents + 1 < toks.Length && toks[pos.contents + 1].dup == "flow"))
@@ -818,6 +920,7 @@ namespace Melronor.Core
                             if (isOrigin) next();
                             next();
                             int flowIdx = flows.Count;
+                            flowBudgetOrigins[Tuple.Create(sysIdx, flowIdx)] = toks[Math.Min(pos.contents, toks.Length - 1)];
                             string flowName = parseNameHere();
                             expect("{");
                             var flowOpt = FSharpOption<string>.Some(flowName);
@@ -868,14 +971,34 @@ namespace Melronor.Core
             }
             var project = new ProjectDecl(computeUid("project", pName), pName, ListModule.OfSeq(activeSystems), ListModule.OfSeq(products), ListModule.OfSeq(systems));
             var doc = new SdfDocument(slv.contents, "1.1", slv.contents, project, FSharpList<Minted4IdBundle>.Empty);
+            // SPEC-00 §8.1: at most 1000 expanded works (DS2-E013 at the first one past it).
+            FSharpOption<WorkBudgetFailure> budgetFailure = tryFindExpandedWorkBudgetFailure(doc);
+            if (budgetFailure != null)
+                raiseWorkBudgetFailure(syntaxDiags, workBudgetOrigins, systemBudgetOrigins, flowBudgetOrigins, apiBudgetOrigins, budgetFailure, null);
+
+            // The array works of every scope unrolled into its UnrolledWorks, links, mutexes and zones.
+            var workInstances = new List<WorkInstanceOrigin>();
+            for (int k = 0; k < systems.Count; k++)
+            {
+                SystemDecl s = systems[k];
+                var root = unrollScope(isV2, $"{pName}.{s.Name}", s.Name, s.Works, s.Links, s.Mutexes, s.ZoneMutexes);
+                workInstances.AddRange(root.Item5.Select(i => new WorkInstanceOrigin(s.Name, null, i.Item1, FSharpList<int>.Empty, i.Item2, i.Item3, i.Item4)));
+                var flowDecls = new List<FlowDecl>();
+                foreach (FlowDecl f in s.Flows)
+                {
+                    var u = unrollScope(isV2, $"{pName}.{s.Name}.{f.Name}", $"{s.Name}.{f.Name}", f.Works, f.Links, f.Mutexes, f.ZoneMutexes);
+                    workInstances.AddRange(u.Item5.Select(i => new WorkInstanceOrigin(s.Name, FSharpOption<string>.Some(f.Name), i.Item1, FSharpList<int>.Empty, i.Item2, i.Item3, i.Item4)));
+                    flowDecls.Add(new FlowDecl(f.Uid, f.Name, f.IsOrigin, f.Works, u.Item1, u.Item2, u.Item3, u.Item4));
+                }
+                systems[k] = new SystemDecl(s.Uid, s.Name, s.Kind, s.Dimensions, s.Variables, s.Observes, s.Apis, s.Works, root.Item1, ListModule.OfSeq(flowDecls), root.Item2, root.Item3, root.Item4);
+            }
+            project = new ProjectDecl(project.Uid, pName, project.ActiveSystems, project.Products, ListModule.OfSeq(systems));
+            doc = new SdfDocument(slv.contents, "1.1", slv.contents, project, FSharpList<Minted4IdBundle>.Empty);
 
             FSharpMap<TKey, FSharpList<TValue>> group<TKey, TValue>(IEnumerable<Tuple<TKey, TValue>> pairs) =>
                 MapModule.OfSeq(pairs.GroupBy(p => p.Item1).Select(g => Tuple.Create(g.Key, ListModule.OfSeq(g.Select(p => p.Item2)))));
             FSharpMap<TKey, TValue> lastWins<TKey, TValue>(IEnumerable<Tuple<TKey, TValue>> pairs) => MapModule.OfSeq(pairs);
 
-            // Every declared work is its own instance: no coordinates and no index bindings.
-            var workInstances = systems.SelectMany(s => s.Works.Select(w => new WorkInstanceOrigin(s.Name, null, w, FSharpList<int>.Empty, FSharpList<int>.Empty, MapModule.Empty<string, int>(), w))
-                .Concat(s.Flows.SelectMany(f => f.Works.Select(w => new WorkInstanceOrigin(s.Name, FSharpOption<string>.Some(f.Name), w, FSharpList<int>.Empty, FSharpList<int>.Empty, MapModule.Empty<string, int>(), w)))));
             var context = new SdfSourceContext(source, toks, SeqModule.ToList(syntaxDiags), legacySkipWhenCount.contents, project, recoverOnError,
                 group(referenceOrigins), SeqModule.ToList(apiDeclarationOrigins), endpointOrigins, lastWins(systemIndexNames), ListModule.OfSeq(workInstances),
                 lastWins(declaredLinks), lastWins(declaredMutexes), lastWins(declaredZoneMutexes), SeqModule.ToList(standaloneReferences),
