@@ -238,7 +238,7 @@ namespace Melronor.Core
               fSharpRef1.contents = CoreEngine.duplicateNameSet<string>(ListModule.Map<ObserveDecl, string>(aki.edn, value4.Observes));
               fSharpRef2.contents = CoreEngine.duplicateNameSet<string>(fSharpList2);
             }
-            bool value7 = true;
+            bool value7 = false;
             GuardExpressions.Token[] tokenArray = new GuardExpressions.Token[tokens.Length];
             bool flag4 = value7;
             int num2 = 0;
@@ -247,7 +247,7 @@ namespace Melronor.Core
               tokenArray[num2] = expressionToken(tokens[num2]);
               num2 = num2 + 1;
             }
-            // The first argument is always true here.
+            // The guard grammar of the DS2 parse (dgf), not the legacy one.
             FSharpResult<GuardExpressions.Parsed, GuardExpressions.Problem> fSharpResult = GuardExpressions.parseTokens(flag4, tokenArray);
             if (fSharpResult.IsError)
             {

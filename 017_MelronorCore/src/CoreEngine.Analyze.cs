@@ -35,6 +35,8 @@ namespace Melronor.Core
             bool hasRecoverySyntaxError = ctx != null && ListModule.Exists(IsErrorDiagnostic.Instance, ctx.SyntaxDiagnostics);
             string[] rawLines = (ctx?.RawSource ?? "").Replace("\r\n", "\n").Split('\n');
             FSharpSet<string> allSystemNames = SetModule.OfSeq(project.Systems.Select(s => s.Name));
+            var channelBindings = new Dictionary<string, Tuple<string, string, string>>();
+            var reportedUnparamArrayAddrs = new HashSet<string>();
 
             if (isV2)
             {
@@ -47,6 +49,20 @@ namespace Melronor.Core
             foreach (var (system, systemIndex) in project.Systems.Select((s, i) => (s, i)))
             {
                 string sysPath = pName + "." + system.Name;
+                foreach (var (variable, variableIndex) in system.Variables.Select((v, i) => (v, i)))
+                {
+                    // The initial value within its declared bounds, an int32 within the int32 range.
+                    var init = variable.InitialValueOpt == null ? null : decodeVariableInitializer(variable.InitialValueOpt.Value);
+                    if (init == null)
+                        continue;
+                    var int32Range = string.Equals(variable.TypeName, "int32") ? new[] { Tuple.Create("min", "-2147483648"), Tuple.Create("max", "2147483647") } : new Tuple<string, string>[0];
+                    Tuple<string, string> bound = init.Value.Item3.Concat(int32Range).FirstOrDefault(violatesBound(init.Value.Item2));
+                    if (bound != null)
+                        addVariableDiagnostic(diags, systemIndex, system, variableIndex, sysPath + "." + variable.Name, ctxOpt,
+                            int32Range.Contains(bound) ? $"Variable '{variable.Name}' initial value '{init.Value.Item2}' is outside the int32 range -2147483648..2147483647" : $"Variable '{variable.Name}' initial value '{init.Value.Item2}' violates '{bound.Item1} {bound.Item2}'",
+                            defaultFixHintFor("DS2-E009"));
+                    addUnparameterizedFixedAddressArrayDiagIfNeeded(diags, msgIsDuplicate, declarationKeywords, reportedUnparamArrayAddrs, ctxOpt, system, sysPath + "." + variable.Name, variable.AddressOpt);
+                }
                 analyzeApis(diags, hasRecoverySyntaxError, msgIsDuplicate, declarationKeywords, rawLines, ctxOpt, project, system, sysPath);
 
                 // The system level first, then each flow in declaration order.
@@ -66,9 +82,12 @@ namespace Melronor.Core
                     if (flow != null)
                         drx(diags, msgIsDuplicate, declarationKeywords, system, ctxOpt, scopePath, flow.Value.Name, FSharpOption<string>.Some(flow.Value.Name), scope.Item3, scope.Item4);
                     foreach (WorkDecl work in scope.Item3)
-                        analyzeWorkIo(sdf, diags, msgIsDuplicate, declarationKeywords, ctxOpt, systemIndex, scope.Item2, scopePath + "." + work.Name, work);
+                        analyzeWorkIo(sdf, diags, msgIsDuplicate, declarationKeywords, ctxOpt, channelBindings, reportedUnparamArrayAddrs, system, systemIndex, scope.Item2, scopePath + "." + work.Name, work);
                 }
             }
+            if (ctx != null)
+                foreach (StandaloneReference reference in ctx.StandaloneReferences)
+                    diags.AddRange(dbo(project, reference, null));
             return SeqModule.ToList(diags);
         }
 
@@ -103,17 +122,26 @@ namespace Melronor.Core
 
         /// The I/O specs of one work: outputs (type and literals of active/release/safe values),
         /// inputs (ordering, literal types, duplicate set members, literal collections).
-        internal static void analyzeWorkIo(SdfDocument sdf, List<Diagnostic> diags, FSharpRef<bool> msgIsDuplicate, FSharpSet<string> declarationKeywords, FSharpRef<FSharpOption<SdfSourceContext>> ctxOpt, int systemIndex, FSharpOption<int> flowIndex, string workPath, WorkDecl work)
+        internal static void analyzeWorkIo(SdfDocument sdf, List<Diagnostic> diags, FSharpRef<bool> msgIsDuplicate, FSharpSet<string> declarationKeywords, FSharpRef<FSharpOption<SdfSourceContext>> ctxOpt, Dictionary<string, Tuple<string, string, string>> channelBindings, HashSet<string> reportedUnparamArrayAddrs, SystemDecl system, int systemIndex, FSharpOption<int> flowIndex, string workPath, WorkDecl work)
         {
             var owner = FSharpOption<IoAddressOwner>.Some(IoAddressOwner.NewWorkIoAddress(systemIndex, flowIndex, work.DeclarationOrder));
             FSharpList<string> boundNames = ListModule.Map(FSharpFunc<DimensionDecl, string>.FromConverter(d => d.VarName), work.Dimensions);
             int outputOrdinal = 0;
             var inputs = new List<AstInputSpec>();
+            // ds2/v2 binds a passive device system's I/O in the active system's call block (DS2-E026).
+            bool passiveV2 = string.Equals(sdf.LanguageVersion, "ds2/v2") && system.Kind.Equals(SystemKind.PassiveSystem);
+            void refuseAddress(string dir, int ordinal, FSharpOption<string> channelOpt)
+            {
+                if (passiveV2 && channelOpt != null)
+                    dol(diags, msgIsDuplicate, declarationKeywords, null, ctxOpt, owner, dir, ordinal, workPath, channelOpt.Value, $"Passive system '{system.Name}' declares the hardware address '{channelOpt.Value}' in work '{work.Name}'");
+            }
             foreach (string spec in work.IoSpecs)
             {
                 FSharpOption<AstOutputSpec> outp = StructuredIoSpec.tryParseOutput(spec);
                 if (outp != null)
                 {
+                    registerWorkChannel(diags, msgIsDuplicate, declarationKeywords, ctxOpt, channelBindings, reportedUnparamArrayAddrs, system, workPath, "output", outp.Value.DataType, outp.Value.ChannelOpt);
+                    refuseAddress("output", outputOrdinal, outp.Value.ChannelOpt);
                     drr(sdf, diags, msgIsDuplicate, declarationKeywords, ctxOpt, workPath, work.Name, systemIndex, flowIndex, boundNames, owner, outputOrdinal, outp.Value);
                     outputOrdinal++;
                     continue;
@@ -121,12 +149,24 @@ namespace Melronor.Core
                 FSharpOption<AstInputSpec> inp = StructuredIoSpec.tryParseInput(spec);
                 if (inp != null)
                 {
+                    registerWorkChannel(diags, msgIsDuplicate, declarationKeywords, ctxOpt, channelBindings, reportedUnparamArrayAddrs, system, workPath, "input", inp.Value.DataType, inp.Value.ChannelOpt);
+                    refuseAddress("input", inputs.Count, inp.Value.ChannelOpt);
                     requireInputAllowsOrdering(sdf, diags, msgIsDuplicate, declarationKeywords, ctxOpt, workPath, inp.Value);
                     inputs.Add(inp.Value);
                 }
             }
             addDuplicateLiteralDiagIfNeeded(diags, msgIsDuplicate, declarationKeywords, ctxOpt, workPath, SeqModule.ToList(inputs));
             checkInputCollectionLiterals(diags, null, ctxOpt, owner, workPath, work.IoSpecs);
+        }
+
+        /// An I/O line's channel: its direction and scalar type against the project's other
+        /// declarations of it (DS2-E020), no fixed address in an arrayed system (DS2-E013).
+        internal static void registerWorkChannel(List<Diagnostic> diags, FSharpRef<bool> msgIsDuplicate, FSharpSet<string> declarationKeywords, FSharpRef<FSharpOption<SdfSourceContext>> ctxOpt, Dictionary<string, Tuple<string, string, string>> channelBindings, HashSet<string> reportedUnparamArrayAddrs, SystemDecl system, string workPath, string dir, string dataType, FSharpOption<string> channelOpt)
+        {
+            if (channelOpt == null)
+                return;
+            channelKeyAndRegister(diags, msgIsDuplicate, declarationKeywords, channelBindings, ctxOpt, "", workPath, dir, dataType, channelOpt.Value);
+            addUnparameterizedFixedAddressArrayDiagIfNeeded(diags, msgIsDuplicate, declarationKeywords, reportedUnparamArrayAddrs, ctxOpt, system, workPath, channelOpt);
         }
 
         /// The works a clause's names resolve to (dpe), each with the selectors written on it.

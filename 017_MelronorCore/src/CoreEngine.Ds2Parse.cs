@@ -421,6 +421,25 @@ namespace Melronor.Core
             FSharpList<string> boundNames = ListModule.OfSeq(dims.Select(d => d.VarName));
             string scopePath = wPath.Contains('.') ? wPath.Substring(0, wPath.LastIndexOf('.')) : wPath;
             expressionOrigins.Add(new ExpressionOrigin(scopeKey.Item1, scopeKey.Item2, declOrder, callOrdinal, kind, wPath, scopePath, boundNames, null, null, keyword, exprToks));
+            // A ds2/v2 guard that does not parse and holds C-style operators ('&&', '||', '!',
+            // '%') is reported at each of them with its ST repair, in place of the bare DS2-E001.
+            if (string.Equals(sourceLanguageVersion.contents, "ds2/v2") && exprToks.Length > 0 && GuardExpressions.parseTokens(false, Array.ConvertAll(exprToks, expressionToken)).IsError)
+            {
+                var accToks = new List<Tok>(exprToks);
+                foreach (Tok t in exprToks.Where(t => string.Equals(t.duo, "OP") && tryOperatorReplacement(t.dup) != null && char.IsLetter(tryOperatorReplacement(t.dup).Value[0])))
+                {
+                    string st = tryOperatorReplacement(t.dup).Value;
+                    Tuple<string, string> repair = repairForToken(sourceLines[t.duq - 1], t.dur, t.dup, st);
+                    string message = $"'{t.dup}' is no ds2 v2 operator; write '{st.Trim()}'. {repairSentence(t.duq, repair.Item1, repair.Item2)}";
+                    recordGuardOperatorDiagnostic(deferredGuardOperators, accToks, new Diagnostic("DS2-E001", defaultSpecCodeFor("DS2-E001"), "error", wPath, t.duq, t.dur, t.dus, t.dut, message, recoveryHintFor(sourceLanguageVersion, "DS2-E001")), message);
+                }
+                if (deferredGuardOperators.TryGetValue(Tuple.Create(exprToks[0].duq, exprToks[0].dur), out List<Tuple<Diagnostic, string>> pending))
+                {
+                    invalidStExpressions.Add(Tuple.Create(exprToks[0].duq, exprToks[0].dur));
+                    FlushPendingDiagnostics(recoverOnError, syntaxDiags, pending);
+                    return read.Item1;
+                }
+            }
             return dgf(recoverOnError, syntaxDiags, invalidStExpressions, wPath, keyword, read.Item1, exprToks, sourceLanguageVersion, null);
         }
 
@@ -867,7 +886,11 @@ namespace Melronor.Core
                 systems.Add(part.Item5(kind));
             }
             var project = new ProjectDecl(computeUid("project", pName), pName, ListModule.OfSeq(activeSystems), ListModule.OfSeq(products), ListModule.OfSeq(systems));
+            // Each observe resolves its target and takes its type (DS2-E005, DS2-E020).
+            var observeOrigins = MapModule.OfSeq(observeTypeOrigins.Select(o => Tuple.Create(Tuple.Create(o.Item1, o.Item2), Tuple.Create(o.Item3, o.Item4))));
+            project = new ProjectDecl(project.Uid, pName, project.ActiveSystems, project.Products, ListModule.MapIndexed(new ResolveSystemObservesClosure(recoverOnError, syntaxDiags, systemIndexNames, pName, new FSharpRef<FSharpList<SystemDecl>>(project.Systems), new SdfDocument(slv.contents, "1.1", slv.contents, project, FSharpList<Minted4IdBundle>.Empty), observeOrigins), project.Systems));
             var doc = new SdfDocument(slv.contents, "1.1", slv.contents, project, FSharpList<Minted4IdBundle>.Empty);
+            validateExpressionOrigins(recoverOnError, syntaxDiags, sourceLines, expressionOrigins, systemHeaderSpans, doc, slv, null);
 
             FSharpMap<TKey, FSharpList<TValue>> group<TKey, TValue>(IEnumerable<Tuple<TKey, TValue>> pairs) =>
                 MapModule.OfSeq(pairs.GroupBy(p => p.Item1).Select(g => Tuple.Create(g.Key, ListModule.OfSeq(g.Select(p => p.Item2)))));

@@ -39,7 +39,7 @@ namespace Melronor.Tests
         {
             const string gated =
                 "ds2 v2;\nproject Gate {\n  active Line;\n  system Line {\n    variable bool Ready = false;\n    flow Main {\n" +
-                "      work A { duration 20ms; }\n      work B { duration 30ms; when Ready; }\n      A => B;\n    }\n  }\n}\n";
+                "      work A { duration 20ms; }\n      work B { duration 30ms; when variable.Ready; }\n      A => B;\n    }\n  }\n}\n";
             var state = HostRunsJobsTests.NewState();
             var snapshot = new JsonObject { ["Line.Ready"] = true };
             Assert.Single(BFinishScans(HostRunsJobsTests.Ok(HostRunsJobsTests.Call(state, "melronor.trace.read", new JsonObject { ["source"] = gated, ["inputSnapshot"] = snapshot.DeepClone(), ["scans"] = 20 }))));

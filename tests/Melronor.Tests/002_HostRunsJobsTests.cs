@@ -182,7 +182,7 @@ namespace Melronor.Tests
         {
             const string withVariable =
                 "ds2 v2;\nproject VarSmall {\n  active Ctrl;\n  system Ctrl {\n    variable bool PartPresent = true;\n    flow Main {\n" +
-                "      work A { duration 10ms; when PartPresent; }\n      work B { duration 10ms; }\n      A => B;\n    }\n  }\n}\n";
+                "      work A { duration 10ms; when variable.PartPresent; }\n      work B { duration 10ms; }\n      A => B;\n    }\n  }\n}\n";
             var state = NewState();
             JsonObject Verify(JsonObject snapshot) => Call(state, "melronor.verify.run", new JsonObject { ["source"] = withVariable, ["inputSnapshot"] = snapshot, ["fields"] = new JsonArray("guardInputs") });
             Assert.Equal("TYPED_INPUT_UNKNOWN_REFERENCE", ErrorCode(Verify(new JsonObject { ["Ctrl.nothing"] = true })));

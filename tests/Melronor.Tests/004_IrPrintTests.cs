@@ -13,7 +13,7 @@ namespace Melronor.Tests
     {
         const string Source =
             "ds2 v2;\nproject Typed {\n  active Cell;\n  product Part { weight: int32; }\n  system Cell {\n    variable Auto: bool = true;\n" +
-            "    observe Done = Main.W2;\n    flow Main {\n      work W1 { duration 20ms; when Auto; }\n      work W2 { duration 20ms; }\n      W1 > W2;\n    }\n  }\n}\n";
+            "    observe Done = Main.W2;\n    flow Main {\n      work W1 { duration 20ms; when variable.Auto; }\n      work W2 { duration 20ms; }\n      W1 > W2;\n    }\n  }\n}\n";
 
         [Fact]
         public void SourceWithVariableObserveAndProductCompilesForASession()

@@ -26,7 +26,7 @@ namespace Melronor.Tests
         public void SourceWithVariableCompiles()
         {
             const string src = "ds2 v2;\nproject Vars {\n  active Ctrl;\n  system Ctrl {\n    variable bool PartPresent = true;\n" +
-                "    flow Main {\n      work A { duration 20ms; when PartPresent; }\n      work B { duration 30ms; }\n      A => B;\n    }\n  }\n}\n";
+                "    flow Main {\n      work A { duration 20ms; when variable.PartPresent; }\n      work B { duration 30ms; }\n      A => B;\n    }\n  }\n}\n";
             var resp = Call("melronor.compile", new JsonObject { ["source"] = src, ["view"] = "summary" });
             Assert.Equal("OK", resp["status"]!.GetValue<string>());
         }

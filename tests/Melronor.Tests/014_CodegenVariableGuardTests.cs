@@ -17,7 +17,7 @@ namespace Melronor.Tests
         // The guard of the v2 starter (examples/st-expression/st-conditions-v2.ds2).
         const string Source =
             "ds2 v2;\nproject StConditions {\n  active Press;\n  system Press {\n    variable Auto: bool = true;\n    variable Count: int32 = 0;\n" +
-            "    flow Main {\n      work Clamp { duration 100ms; when Auto AND NOT (Count >= 100); }\n      work Release { duration 100ms; }\n      Clamp => Release;\n    }\n  }\n}\n";
+            "    flow Main {\n      work Clamp { duration 100ms; when variable.Auto AND NOT (variable.Count >= 100); }\n      work Release { duration 100ms; }\n      Clamp => Release;\n    }\n  }\n}\n";
 
         /// <summary>The exported file's content, through artifact.export and artifact.get.</summary>
         internal static string Exported(string target, string name, string source = Source)
