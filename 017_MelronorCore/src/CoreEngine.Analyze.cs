@@ -67,6 +67,17 @@ namespace Melronor.Core
                         drx(diags, msgIsDuplicate, declarationKeywords, system, ctxOpt, scopePath, flow.Value.Name, FSharpOption<string>.Some(flow.Value.Name), scope.Item3, scope.Item4);
                     foreach (WorkDecl work in scope.Item3)
                         analyzeWorkIo(sdf, diags, msgIsDuplicate, declarationKeywords, ctxOpt, systemIndex, scope.Item2, scopePath + "." + work.Name, work);
+                    // The calls of the works as lowered (array works by their instances) resolve
+                    // as the IR lowering resolves them; a refused call is a diagnostic here, e.g.
+                    // 'Cyl.Push' on a 'system Cyl[2]' (CALL-E422_UNSUPPORTED from dbs).
+                    FSharpList<WorkDecl> unrolled = flow != null ? flow.Value.UnrolledWorks : system.UnrolledWorks;
+                    foreach (WorkDecl work in ctx == null || hasRecoverySyntaxError ? FSharpList<WorkDecl>.Empty : unrolled.IsEmpty ? scope.Item3 : unrolled)
+                        foreach (CallBindingDecl cb in work.CallBindings)
+                        {
+                            var resolved = resolveWorkCallReference(sdf, system.Name, flow == null ? null : FSharpOption<string>.Some(flow.Value.Name), work.Uid, cb.CallIndex, cb.TargetRef);
+                            if (resolved.IsError)
+                                addDiag(diags, msgIsDuplicate, declarationKeywords, ctxOpt, resolved.ErrorValue.Item1, null, "error", scopePath + "." + work.Name, cb.TargetRef, resolved.ErrorValue.Item2, defaultFixHintFor(resolved.ErrorValue.Item1));
+                        }
                 }
             }
             return SeqModule.ToList(diags);

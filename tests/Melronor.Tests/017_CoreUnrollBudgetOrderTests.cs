@@ -38,6 +38,15 @@ namespace Melronor.Tests
         }
 
         [Fact]
+        public void ArrayedSystemCallNeedsAnInstanceSelector()
+        {
+            string cyl = "ds2 v2;\nproject P {\n  active S;\n  system Cyl[2] {\n    flow F {\n      work Push { duration 20ms; }\n    }\n    api Push = F.Push;\n  }\n" +
+                "  system S {\n    flow Main {\n      work W { Cyl.Push; }\n    }\n  }\n}\n";
+            Assert.Equal(new[] { "CALL-E422_UNSUPPORTED" }, Codes(cyl));
+            Assert.Empty(Codes(cyl.Replace("Cyl.Push;", "Cyl[2].Push;")));
+        }
+
+        [Fact]
         public void WorkBudgetStopsAtTheThousandAndFirstWork()
         {
             Assert.Empty(Codes(Flow("      work W[i: 1000] { duration 10ms; }")));
