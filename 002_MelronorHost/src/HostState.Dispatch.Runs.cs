@@ -42,6 +42,9 @@ namespace Melronor.Host
             /// <summary>The works the request's externalStimulus starts, by the run's scan index.</summary>
             internal FSharpMap<int, FSharpSet<string>> stimulus = MapModule.Empty<int, FSharpSet<string>>();
 
+            /// <summary>The request's inputSnapshot the run was made with (a reset keeps it).</summary>
+            internal FSharpOption<JsonObject> snapshotPayload;
+
             internal HostSimRun(string runId, string source, HostHmi.HmiSession session)
             {
                 this.runId = runId;
@@ -102,7 +105,12 @@ namespace Melronor.Host
             internal HostSimRun newSimRun(FSharpOption<JsonObject> payloadOpt)
             {
                 string source = this.resolveRequestSourceAndAnalyze(payloadOpt, false).Item1;
-                HostSimRun run = newSimRunOf(source);
+                return withSnapshot(newSimRunOf(source), payloadOpt);
+            }
+
+            internal HostSimRun withSnapshot(HostSimRun run, FSharpOption<JsonObject> payloadOpt)
+            {
+                run.snapshotPayload = payloadOpt;
                 // The payload's inputSnapshot (read as verify.run reads it, applyInputSnapshot)
                 // holds its variables and inputs at their values in the run.
                 OperatorSession op = run.session.operatorSession;
@@ -139,12 +147,23 @@ namespace Melronor.Host
                     run.stimulus = run.stimulus.Add(kv.Key, kv.Value);
             }
 
-            /// <summary>One scan of the run, the works its stimulus names for this scan started in it as a round starts (a model start takes its scan at once).</summary>
+            /// <summary>
+            /// One scan of the run, the works its stimulus names for this scan started in it as a
+            /// round starts (a model start takes its scan at once). A request the session queued
+            /// while its API's round ran finds that round rewound once it is over, as verify.run
+            /// starts a queued round.
+            /// </summary>
             internal static void stepRun(HostSimRun run)
             {
                 int scan = run.Scan;
                 FSharpOption<FSharpSet<string>> starts = MapModule.TryFind(scan, run.stimulus);
                 if (starts != null) startRound(run, starts.Value);
+                OperatorSession op = run.session.operatorSession;
+                foreach (IrApiRound r in op.ir.ApiRounds)
+                {
+                    FSharpOption<HmiApiBinding> api = ListModule.TryFind(new PlantFeatures.ApiRequestFilters.ApiBindingMatcher(r.ApiName), op.controllerApis);
+                    if (api != null && op.waitingOf(api.Value) != null && op.liveOf(api.Value) == null) op.mils.state = RuntimeEngine.rewoundRound(op.ir, op.mils.state, r);
+                }
                 if (run.Scan == scan) run.session.operatorSession.Step();
             }
 
@@ -249,7 +268,7 @@ namespace Melronor.Host
                     case "reset":
                         stopRunLoop(run);
                         FSharpMap<int, FSharpSet<string>> stimulus = run.stimulus;
-                        run = newSimRunOf(run.source);
+                        run = withSnapshot(newSimRunOf(run.source), run.snapshotPayload);
                         run.stimulus = stimulus;
                         this.simRun = run;
                         break;
@@ -326,13 +345,13 @@ namespace Melronor.Host
 
             /// <summary>
             /// The run run.get and trace.read read: the host's run, or, when there is none or the
-            /// request names another source, a stateless run of that source stepped scans scans
-            /// (default 20).
+            /// request names another source (or its own with an inputSnapshot or scans), a
+            /// stateless run of that source stepped scans scans (default 20).
             /// </summary>
             internal HostSimRun readableRun(FSharpOption<JsonObject> payloadOpt)
             {
                 HostSimRun run = this.simRun;
-                if (run != null && !namesOtherSource(payloadOpt, run)) return run;
+                if (run != null && !namesOtherSource(payloadOpt, run) && (firstPayloadString(payloadOpt, "source").Length == 0 || payloadOpt.Value["inputSnapshot"] == null && payloadOpt.Value["scans"] == null)) return run;
                 run = newSimRun(payloadOpt);
                 run.status = "STATELESS";
                 takeStimulus(run, payloadOpt);
@@ -342,7 +361,7 @@ namespace Melronor.Host
                 {
                     // A stimulus keyed "0" replaces the scan-0 start of the round.
                     if (!run.stimulus.ContainsKey(0)) startRound(run);
-                    for (int i = 0; i < scans; i++) stepRun(run);
+                    for (int i = run.Scan; i < scans; i++) stepRun(run);
                 }
                 return run;
             }

@@ -197,11 +197,12 @@ public static partial class RuntimeEngine
 
     /// <summary>
     /// One MILS scan with aborts, latch resumes and the global start gate; only the state is
-    /// wanted, so no snapshot is built.
+    /// wanted, so no snapshot is built. The session's call ledger issues the calls (a target
+    /// among the starts) and permits the callers' completion.
     /// </summary>
     public static ScanState stepMilsScan1GatedWithLatchResumesStateOnly(MilsScanSettings settings, ControlProjectIr ir, ScanState state, FSharpSet<string> starts, FSharpSet<string> aborts, FSharpMap<string, int> latchResumes, bool globalGate)
     {
-        return stepScanCore(false, FSharpOption<MilsScanSettings>.Some(settings), null, ir, state, starts, aborts, latchResumes, false, globalGate).Item1;
+        return stepScanCore(false, FSharpOption<MilsScanSettings>.Some(settings), null, ir, state, starts, aborts, latchResumes, false, globalGate, true).Item1;
     }
 
     /// <summary>A copy of s with the scan-varying fields replaced.</summary>
@@ -214,7 +215,7 @@ public static partial class RuntimeEngine
     /// One scan. Every stage reads the scan-start snapshot (snap) and writes the next states, as
     /// the RT kernel reads its current buffers and writes the next ones.
     /// </summary>
-    internal static Tuple<ScanState, ScanSnapshot> stepScanCore(bool emitSnapshot, FSharpOption<MilsScanSettings> inputs, FSharpOption<FSharpFunc<ControlRuntimeDecision, Unit>> observer, ControlProjectIr ir, ScanState state, FSharpSet<string> starts, FSharpSet<string> aborts, FSharpMap<string, int> latchResumes, bool sensorInputs, bool globalGate)
+    internal static Tuple<ScanState, ScanSnapshot> stepScanCore(bool emitSnapshot, FSharpOption<MilsScanSettings> inputs, FSharpOption<FSharpFunc<ControlRuntimeDecision, Unit>> observer, ControlProjectIr ir, ScanState state, FSharpSet<string> starts, FSharpSet<string> aborts, FSharpMap<string, int> latchResumes, bool sensorInputs, bool globalGate, bool ledgerCalls = false)
     {
         int dt = ir.ScanPeriodMs;
         FSharpMap<string, WorkRuntimeState> snap = state.works;
@@ -266,7 +267,7 @@ public static partial class RuntimeEngine
             int elapsed = timePermitted ? s.elapsedMsValue + dt : s.elapsedMsValue;
             FSharpOption<int> ownDuration = inputs != null ? MapModule.TryFind(w.Id, inputs.Value.ownDurations) : null;
             int duration = ownDuration != null ? ownDuration.Value : w.DurationMs;
-            bool callsDone = ArrayModule.ForAll(PhaseCompletionCheck.SharedInstance, cp);
+            bool callsDone = ledgerCalls || ArrayModule.ForAll(PhaseCompletionCheck.SharedInstance, cp);
             bool completionPermitted = inputs == null || inputs.Value.completionPermitted.Contains(w.Id);
             if (elapsed >= duration && callsDone && completionPermitted)
             {
@@ -379,10 +380,11 @@ public static partial class RuntimeEngine
         }
 
         // Call dispatch: a Going caller issues a call once its predecessor calls have succeeded
-        // and the target is Ready; the target starts and the call runs with both exec ids.
+        // and the target is Ready; the target starts and the call runs with both exec ids. Under
+        // a call ledger the ledger has issued them.
         foreach (IrWork w in worksById.Values)
         {
-            if (!NextIs(w.Id, Core.Phase.Going)) continue;
+            if (ledgerCalls || !NextIs(w.Id, Core.Phase.Going)) continue;
             WorkRuntimeState s = next[w.Id];
             int[] cp = (int[])s.callPhasesValues.Clone(), te = (int[])s.callTargetExecIdValues.Clone(), ce = (int[])s.callCommandExecIdValues.Clone();
             bool changed = false;

@@ -127,33 +127,96 @@ public static partial class RuntimeEngine
         ScanState state = initScanStateWithOriginBoot(ir, initialTokens, false);
         var snaps = new List<ScanSnapshot>();
         var roundLog = new List<ApiRoundRecord>();
-        var inFlight = new Dictionary<IrApiRound, int>();
+        var receipts = new List<ApiAdmissionReceipt>();
+        var inFlight = new FSharpRef<FSharpMap<Tuple<string, string>, int>>(MapModule.Empty<Tuple<string, string>, int>());
+        var waiting = new FSharpRef<FSharpSet<Tuple<string, string>>>(SetModule.Empty<Tuple<string, string>>());
+        FSharpList<Tuple<IrApiRound, string, bool>> queue = FSharpList<Tuple<IrApiRound, string, bool>>.Empty;
+        var busy = new ApiRoundQueuedPredicate(inFlight, waiting);
+        var running = new RoundInFlightPredicate(inFlight);
+        FSharpMap<int, FSharpSet<string>> effective = stimulus;
+        FSharpMap<string, IrWork> worksById = MapModule.OfList(ListModule.Map(FuncConvert.FromFunc<IrWork, Tuple<string, IrWork>>(w => Tuple.Create(w.Id, w)), ir.Works));
+        FSharpMap<Tuple<string, string>, IrApiRound> roundByKey = MapModule.OfList(ListModule.Map(FuncConvert.FromFunc<IrApiRound, Tuple<Tuple<string, string>, IrApiRound>>(r => Tuple.Create(Tuple.Create(r.SystemName, r.ApiName), r)), ir.ApiRounds));
+        var stateRef = new FSharpRef<ScanState>(state);
+        FSharpOption<string> stallApi = null, stallReason = null;
+        FSharpOption<int> stallScan = null;
+        var stall = new List<StallFinding>();
+        // The origin flow runs from scan 0; no round is accepted before it is done
+        // (ORIGIN_FLOW_NOT_READY_FOR_AUTO), and a round given before waits for it.
+        bool hasOriginFlow = ir.Works.Any(w => w.IsOriginWork);
+        FSharpSet<string> originEntries = new FSharpSet<string>(ir.OriginEntryWorkIds);
+        FSharpSet<string> originScope = new FSharpSet<string>(ir.Works.Where(w => w.IsOriginWork).Select(w => w.Id));
+        bool originDone = !hasOriginFlow;
+        void accept(IrApiRound r, int scan, string origin)
+        {
+            state = rewoundRound(ir, state, r);
+            inFlight.contents = inFlight.contents.Add(Tuple.Create(r.SystemName, r.ApiName), roundLog.Count);
+            roundLog.Add(new ApiRoundRecord(r.ApiName, roundLog.Count(x => x.apiLabel == r.ApiName) + 1, scan, null, origin, false));
+        }
         for (int scan = 0; scan < numScans && !ct.IsCancellationRequested; scan++)
         {
-            FSharpOption<FSharpSet<string>> starts = MapModule.TryFind(scan, stimulus);
-            // A stimulus on an API's command work is accepted as a new round of that API when none
-            // of its rounds is in flight (rewoundRound).
+            FSharpOption<FSharpSet<string>> given = MapModule.TryFind(scan, stimulus);
+            FSharpSet<string> starts = given != null ? given.Value : SetModule.Empty<string>();
+            if (scan == 0 && hasOriginFlow) effective = effective.Add(0, starts = SetModule.Union(starts, originEntries));
+            originDone = originDone || IsOriginFlowSatisfied(ir, hasOriginFlow, originEntries, originScope, state);
+            // A round queued while its API's round ran starts once that round is over.
             foreach (IrApiRound r in ir.ApiRounds)
             {
-                if (starts == null || !starts.Value.Contains(r.CommandWorkId) || inFlight.ContainsKey(r)) continue;
-                state = rewoundRound(ir, state, r);
-                inFlight[r] = roundLog.Count;
-                roundLog.Add(new ApiRoundRecord(r.ApiName, roundLog.Count(x => x.apiLabel == r.ApiName) + 1, scan, null, "external", false));
+                FSharpOption<Tuple<IrApiRound, string, bool>> queued = ListModule.TryFind(new ApiRoundKeyMatcher(r.SystemName, r.ApiName), queue);
+                if (queued == null || running.Invoke(r) || !originDone) continue;
+                queue = ListModule.Filter(FuncConvert.FromFunc<Tuple<IrApiRound, string, bool>, bool>(q => q != queued.Value), queue);
+                waiting.contents = waiting.contents.Remove(Tuple.Create(r.SystemName, r.ApiName));
+                accept(r, scan, queued.Value.Item2);
+                starts = starts.Add(r.CommandWorkId);
+                effective = effective.Add(scan, starts);
             }
-            Tuple<ScanState, ScanSnapshot> stepped = stepScan1(ir, state, starts != null ? starts.Value : SetModule.Empty<string>(), true);
+            // A stimulus on an API's command work is accepted as a new round of that API
+            // (rewoundRound); while one of its rounds is in flight it is queued for the next.
+            foreach (IrApiRound r in ir.ApiRounds)
+            {
+                if (given == null || !given.Value.Contains(r.CommandWorkId)) continue;
+                if (!busy.Invoke(r) && originDone) { accept(r, scan, "external"); continue; }
+                if (waiting.contents.Contains(Tuple.Create(r.SystemName, r.ApiName))) continue;
+                waiting.contents = waiting.contents.Add(Tuple.Create(r.SystemName, r.ApiName));
+                queue = ListModule.Append(queue, FSharpList<Tuple<IrApiRound, string, bool>>.Cons(Tuple.Create(r, "external", false), FSharpList<Tuple<IrApiRound, string, bool>>.Empty));
+                receipts.Add(new ApiAdmissionReceipt(scan, r.ApiName, r.CommandWorkId, "QUEUED", originDone ? "진행 중인 회차가 끝나고 명령 동작이 다시 준비되면 시작합니다." : "ORIGIN_FLOW_NOT_READY_FOR_AUTO", false));
+                starts = starts.Remove(r.CommandWorkId);
+                effective = effective.Add(scan, starts);
+            }
+            Tuple<ScanState, ScanSnapshot> stepped = stepScan1(ir, state, starts, true);
             state = stepped.Item1;
             snaps.Add(stepped.Item2);
             // A round ends when its observed (terminal) work finishes.
-            foreach (IrApiRound r in inFlight.Keys.ToList())
+            foreach (IrApiRound r in ir.ApiRounds)
             {
-                if (!state.works[r.ObserveWorkId].phaseValue.Equals(Phase.Finish, LanguagePrimitives.GenericEqualityComparer)) continue;
-                ApiRoundRecord rec = roundLog[inFlight[r]];
-                roundLog[inFlight[r]] = new ApiRoundRecord(rec.apiLabel, rec.roundIndex, rec.acceptedScanCount, FSharpOption<int>.Some(scan), rec.originTag, rec.fromDefaultInit);
-                inFlight.Remove(r);
+                if (!running.Invoke(r) || !state.works[r.ObserveWorkId].phaseValue.Equals(Phase.Finish, LanguagePrimitives.GenericEqualityComparer)) continue;
+                Tuple<string, string> key = Tuple.Create(r.SystemName, r.ApiName);
+                ApiRoundRecord rec = roundLog[inFlight.contents[key]];
+                roundLog[inFlight.contents[key]] = new ApiRoundRecord(rec.apiLabel, rec.roundIndex, rec.acceptedScanCount, FSharpOption<int>.Some(scan), rec.originTag, rec.fromDefaultInit);
+                inFlight.contents = inFlight.contents.Remove(key);
+            }
+            // A round still in flight once past its watchdog (its command work finished) is the
+            // stall, recorded once with the round's works that never finished.
+            stateRef.contents = state;
+            foreach (IrApiRound r in ir.ApiRounds)
+            {
+                if (stallApi != null || !running.Invoke(r)) continue;
+                int accepted = roundLog[inFlight.contents[Tuple.Create(r.SystemName, r.ApiName)]].acceptedScanCount;
+                if (!new StalledRoundPredicate(ir, roundByKey, worksById, roundLog, inFlight, stateRef, new FSharpRef<FSharpOption<int>>(null), scan).Invoke(Tuple.Create(accepted, r, "external", true))) continue;
+                List<string> pending = RoundWorks(ir, r).Where(w => state.works.ContainsKey(w) && !state.works[w].phaseValue.IsFinish).OrderBy(w => w, StringComparer.Ordinal).ToList();
+                foreach (string w in pending) stall.Add(new StallFinding(w, "WATCHDOG_EXCEEDED", $"{w} is {state.works[w].phaseValue} past the watchdog of api {r.ApiName}"));
+                stallApi = FSharpOption<string>.Some(r.ApiName);
+                stallScan = FSharpOption<int>.Some(scan);
+                stallReason = FSharpOption<string>.Some($"WATCHDOG_EXCEEDED: {string.Join(", ", pending)}");
             }
             onProgress.Invoke(Tuple.Create(scan + 1, (scan + 1) * 50 / Math.Max(1, numScans)));
         }
-        var admission = new ApiAdmissionReport(adaptive ? "ADAPTIVE" : "FIXED", 0, MapModule.Empty<string, int>(), MapModule.Empty<string, int>(), FSharpList<ApiAdmissionReceipt>.Empty, SeqModule.ToList(roundLog), stimulus, null, null, null, FSharpList<StallFinding>.Empty, null, FSharpList<string>.Empty, null);
+        if (!originDone && !queue.IsEmpty)
+        {
+            stallApi = FSharpOption<string>.Some(queue.Head.Item1.ApiName);
+            stallScan = FSharpOption<int>.Some(Math.Max(0, snaps.Count - 1));
+            stallReason = FSharpOption<string>.Some("ORIGIN_FLOW_NOT_READY_FOR_AUTO");
+        }
+        var admission = new ApiAdmissionReport(adaptive ? "ADAPTIVE" : "FIXED", 0, MapModule.Empty<string, int>(), MapModule.Empty<string, int>(), SeqModule.ToList(receipts), SeqModule.ToList(roundLog), effective, stallApi, stallScan, stallReason, SeqModule.ToList(stall), null, FSharpList<string>.Empty, null);
         return Tuple.Create(SeqModule.ToList(snaps), admission);
     }
 

@@ -1,0 +1,97 @@
+using System.Linq;
+using System.Text.Json.Nodes;
+using Melronor.Host;
+using Xunit;
+
+namespace Melronor.Tests
+{
+    /// <summary>
+    /// Part 002, issue 47: a run finishes a work that calls a device, a command given while its
+    /// round runs is queued for the next round (verify.run and runs), a round past its watchdog is
+    /// the stall, the origin flow is done before a round is accepted, and the run slips (scans, reset, the active run's own source); each through the
+    /// host's dispatch.
+    /// </summary>
+    public class HostRunsRoundsTests
+    {
+        private const string WithApi =
+            "ds2 v2;\nproject OpSmall {\n  active Ctrl;\n  system Ctrl {\n    flow Main {\n      work A { duration 20ms; }\n" +
+            "      work B { duration 30ms; }\n      A => B;\n    }\n    api Run { command Main.A; observe Main.B; }\n  }\n}\n";
+
+        private static string Steps(string step2) =>
+            "ds2 v2;\nproject Q {\n  active Ctrl;\n  system Ctrl {\n    variable Go: bool = false;\n    flow Main {\n      work Step1 { duration 20ms; }\n" +
+            $"      work Step2 {{ {step2}duration 30ms; }}\n      work Step3 {{ duration 20ms; }}\n      Step1 => Step2 =|> Step3;\n    }}\n" +
+            "    api Start { command Main.Step1; observe Main.Step3; }\n  }\n}\n";
+
+        /// <summary>The works that entered Finish in a trace, by their last id segment, with repeats.</summary>
+        private static string[] Finished(JsonObject trace) =>
+            trace["frames"]!.AsArray().Where(f => !f!["full"]!.GetValue<bool>()).SelectMany(f => f!["works"]!.AsArray()
+                .Where(w => w!["phase"]!.GetValue<string>() == "Finish").Select(w => w!["workId"]!.GetValue<string>().Split('.').Last())).ToArray();
+
+        private static JsonObject Call(HostStateModule.HostState state, string op, JsonObject args) => HostRunsJobsTests.Ok(HostRunsJobsTests.Call(state, op, args));
+
+        [Fact]
+        public void ARunFinishesAWorkThatCallsADevice()
+        {
+            const string valve =
+                "ds2 v1;\nproject Tank {\n    system Cell active {\n        flow Main {\n            work Fill { Valve.Open; }\n" +
+                "            work Stir { duration 45ms; }\n            work Drain { Valve.Close; }\n            Fill => Stir => Drain;\n        }\n    }\n" +
+                "    system Valve passive {\n        flow Flow {\n            work Open { duration 10ms; }\n            work Close finished;\n" +
+                "            Open <|> Close;\n        }\n        api Open = Flow.Open;\n        api Close = Flow.Close;\n    }\n}\n";
+            string[] finished = Finished(Call(HostRunsJobsTests.NewState(), "melronor.trace.read", new JsonObject { ["source"] = valve, ["scans"] = 40 }));
+            Assert.Equal(new[] { "Open", "Fill", "Stir", "Close", "Drain" }, finished);
+        }
+
+        [Fact]
+        public void ACommandGivenWhileItsRoundRunsIsQueued()
+        {
+            var state = HostRunsJobsTests.NewState();
+            JsonObject admission = Call(state, "melronor.verify.run", new JsonObject { ["source"] = Steps(""), ["externalStimulus"] = new JsonObject { ["0"] = new JsonArray("Step1"), ["2"] = new JsonArray("Step1") }, ["scans"] = 60 })["apiAdmission"]!.AsObject();
+            Assert.Equal("QUEUED", Assert.Single(admission["receipts"]!.AsArray())!["status"]!.GetValue<string>());
+            Assert.Equal(new[] { 0, 10 }, admission["rounds"]!.AsArray().Select(r => r!["acceptedScan"]!.GetValue<int>()).ToArray());
+            Call(state, "melronor.run.create", new JsonObject { ["source"] = WithApi, ["externalStimulus"] = new JsonObject { ["3"] = new JsonArray("A"), ["25"] = new JsonArray("A") }, ["idempotency_key"] = "c1" });
+            JsonObject run = Call(state, "melronor.sim.step", new JsonObject { ["scans"] = 60 });
+            JsonNode lamp = run["lamps"]!["apis"]!.AsArray().Single()!;
+            Assert.Equal(("DONE", 3), (lamp["state"]!.GetValue<string>(), lamp["done_count"]!.GetValue<int>()));
+        }
+
+        [Fact]
+        public void ARoundPastItsWatchdogIsTheStall()
+        {
+            JsonObject admission = Call(HostRunsJobsTests.NewState(), "melronor.verify.run", new JsonObject { ["source"] = Steps("when variable.Go; "), ["scans"] = 80 })["apiAdmission"]!.AsObject();
+            Assert.Equal("Start", admission["stallApi"]!.GetValue<string>());
+            Assert.StartsWith("WATCHDOG_EXCEEDED: Step2", admission["stallReason"]!.GetValue<string>());
+        }
+
+        [Fact]
+        public void TheOriginFlowIsDoneBeforeTheFirstRound()
+        {
+            string Origin(string ret) =>
+                "ds2 v2;\nproject O {\n  active Ctrl;\n  system Ctrl {\n    variable Home: bool = false;\n    origin flow Home {\n" +
+                $"      work Return {{ {ret}duration 50ms; }}\n    }}\n    flow Main {{\n      work Step1 {{ duration 20ms; }}\n      work Step2 {{ duration 30ms; }}\n" +
+                "      Step1 =|> Step2;\n    }\n    api Start { command Main.Step1; observe Main.Step2; }\n  }\n}\n";
+            var state = HostRunsJobsTests.NewState();
+            JsonObject homed = Call(state, "melronor.verify.run", new JsonObject { ["source"] = Origin(""), ["scans"] = 60 });
+            Assert.Equal(6, homed["apiAdmission"]!["rounds"]!.AsArray().Single()!["acceptedScan"]!.GetValue<int>());
+            JsonObject stuck = Call(state, "melronor.verify.run", new JsonObject { ["source"] = Origin("when variable.Home; "), ["scans"] = 60 });
+            Assert.Equal(("VERIFIED_FAIL_ORIGIN", "ORIGIN_FLOW_NOT_READY_FOR_AUTO"), (stuck["evidenceStatus"]!.GetValue<string>(), stuck["apiAdmission"]!["stallReason"]!.GetValue<string>()));
+        }
+
+        [Fact]
+        public void RunsKeepTheirScansSnapshotAndSource()
+        {
+            const string gated =
+                "ds2 v2;\nproject Gate {\n  active Line;\n  system Line {\n    variable bool Ready = false;\n    flow Main {\n" +
+                "      work A { duration 20ms; }\n      work B { duration 30ms; when Ready; }\n      A => B;\n    }\n  }\n}\n";
+            var state = HostRunsJobsTests.NewState();
+            Assert.Equal(15, Call(state, "melronor.trace.read", new JsonObject { ["source"] = gated, ["scans"] = 15 })["scan"]!.GetValue<int>());
+            Call(state, "melronor.run.create", new JsonObject { ["source"] = gated, ["inputSnapshot"] = new JsonObject { ["Line.Ready"] = true }, ["externalStimulus"] = new JsonObject { ["0"] = new JsonArray("A") }, ["idempotency_key"] = "c1" });
+            Call(state, "melronor.sim.step", new JsonObject { ["scans"] = 3 });
+            Call(state, "melronor.sim.reset", new JsonObject());
+            Call(state, "melronor.sim.step", new JsonObject { ["scans"] = 20 });
+            Assert.Contains("B", Finished(Call(state, "melronor.trace.read", new JsonObject())));
+            JsonObject own = Call(state, "melronor.trace.read", new JsonObject { ["source"] = gated, ["scans"] = 20 });
+            Assert.Equal(("STATELESS", 20), (own["status"]!.GetValue<string>(), own["scan"]!.GetValue<int>()));
+            Assert.DoesNotContain("B", Finished(own));
+        }
+    }
+}
