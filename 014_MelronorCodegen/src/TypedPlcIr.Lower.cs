@@ -500,12 +500,21 @@ namespace Melronor.Codegen
 
       // B6: API responses and the cycle counter on the last work of the flow.
       EmitApiRoundResponses(ir, rungs, wGoing, wFinish, apiBusyOutByRound, apiDoneOutByRound, null);
-      // A BOOL output is driven while any work that writes it holds its output intent.
+      // A BOOL output is driven while any work that writes it holds its output intent, a call's
+      // output only while the call holds its callee (the first commit's ChannelOutputExprBuilder,
+      // a hold per call: its request or activity, then the callee's output intent).
+      var callRecordById = MapModule.Empty<string, Tuple<IrWork, IrCallSpec, IrWork, IrWork, string, string, CallSiteRecord>>();
+      foreach (CallSiteRecord r in callRecords) callRecordById = callRecordById.Add(r.Item2.CallId, Tuple.Create(r.Item1, r.Item2, r.Item3, r.Item4, r.Item5, r.Item7, r));
+      var callOwnerHoldSyms = new Dictionary<string, string>();
       foreach (IoChannelBindingV2 ch in ioPlan.Channels)
       {
         if (ch.Direction.IsIoDirOutput && string.Equals(plcTypeOfKind(ch.DataType), "BOOL") && !ch.Writers.IsEmpty)
         {
-          AddPlcRung(rungs, "B6", ch.PlcSymbol, sOrAll(ListModule.Map(FSharpFunc<IoChannelWriterSpecV2, ScalarExpression>.FromConverter(wr => B(wOutputIntent[wr.WriterWorkId])), ch.Writers)), null, "ASSIGN", null, ch.LogicalPath + " 출력");
+          var writerExpr = new ChannelOutputExprBuilder(ir, ioPlan, usedNames, vars, rungs, errMathDiv0Sym, errMathOverflowSym, errMathNonFiniteSym, errMathFaultSym, new FSharpRef<int>(0), new FSharpRef<FSharpOption<string>>(null),
+            new Dictionary<string, string>(), new Dictionary<string, ScalarExpression>(), hmiPbEstop, workSid, new HashSet<string>(), new Dictionary<string, Tuple<ScalarKind, string>>(), new HashSet<string>(), new Dictionary<string, string>(),
+            wGoing, wFinishSnap, wStartedAcc, wOutputIntent, new Dictionary<string, ScalarExpression>(), allEntries, ir.Works, new List<FSharpFunc<Unit, Unit>>(), new Dictionary<string, string>(), new Dictionary<string, string>(),
+            callsByTarget, callRecordById, callOwnerHoldSyms, ch);
+          AddPlcRung(rungs, "B6", ch.PlcSymbol, sOrAll(ListModule.Choose(AndSimplifier.Instance, ListModule.Map(FSharpFunc<IoChannelWriterSpecV2, Tuple<ScalarExpression, ScalarExpression>>.FromConverter(wr => writerExpr.Invoke(Tuple.Create(wr, false))), ch.Writers))), null, "ASSIGN", null, ch.LogicalPath + " 출력");
         }
       }
       FSharpList<IrWork> leafCandidates = ListModule.Filter(FSharpFunc<IrWork, bool>.FromConverter(w => !calledTargets.Contains(w.Id) && !ListModule.Exists(FSharpFunc<IrEdgeGroup, bool>.FromConverter(e => ListModule.Exists(FSharpFunc<EndpointItem, bool>.FromConverter(s => string.Equals(s.Ref, w.Id)), e.Sources)), ir.Edges)), ir.Works);

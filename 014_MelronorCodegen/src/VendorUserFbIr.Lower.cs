@@ -152,6 +152,10 @@ namespace Melronor.Codegen
       var edgeMemMap = new Dictionary<string, string>();
       var inputChannelSyms = new Dictionary<string, string>();
       var deferredScanEndUpdates = new List<FSharpFunc<Unit, Unit>>();
+      var sampleValidByInSym = new Dictionary<string, string>();
+      var sampleValidDeferredInit = new List<Tuple<string, string>>();
+      var precompiledWorkInChecks = new Dictionary<string, Tuple<VendorBoolTree, VendorBoolTree, FSharpFunc<Unit, VendorBoolTree>, FSharpFunc<Unit, VendorBoolTree>, FSharpList<string>>>();
+      var precompiledCallInChecks = new Dictionary<string, Tuple<VendorBoolTree, VendorBoolTree, FSharpFunc<Unit, VendorBoolTree>, FSharpFunc<Unit, VendorBoolTree>, FSharpList<string>>>();
       // A token read is measured when its measurement flag is set; tokens without one are always
       // measured.
       FSharpFunc<string, VendorBoolTree> resolveTokenMeasAtom = FSharpFunc<string, VendorBoolTree>.FromConverter(
@@ -276,6 +280,17 @@ namespace Melronor.Codegen
         }
       }
 
+      // The call sites by callee, and by call id as the first commit's call-output hold reads them
+      // (caller, call, callee, request, activity, site).
+      FSharpMap<string, FSharpList<CallRecord>> callsByTargetAll = MapModule.Empty<string, FSharpList<CallRecord>>();
+      var callRecordById = MapModule.Empty<string, Tuple<IrWork, IrCallSpec, IrWork, string, string, CallRecord>>();
+      foreach (CallRecord r in callRecords)
+      {
+        FSharpOption<FSharpList<CallRecord>> prior = MapModule.TryFind(r.Item3.Id, callsByTargetAll);
+        callsByTargetAll = callsByTargetAll.Add(r.Item3.Id, ListModule.Append(prior != null ? prior.Value : FSharpList<CallRecord>.Empty, FSharpList<CallRecord>.Cons(r, FSharpList<CallRecord>.Empty)));
+        callRecordById = callRecordById.Add(r.Item2.CallId, Tuple.Create(r.Item1, r.Item2, r.Item3, r.Item5, r.Item7, r));
+      }
+
       // The symbol table the expression readers resolve names in: a work reads as its finish
       // snapshot, and so does an observe that aliases a work; any other variable or observe of a
       // known kind is the input channel or hardware input at its address, else a panel symbol.
@@ -332,6 +347,7 @@ namespace Melronor.Codegen
       // B0: permits, the gate, and the scan-start snapshot of every work through the 16-work
       // snapshot FB.
       mainStmts.Add(VendorNetStmt.NewVComment("[B0] Permits, Global Gate and Work Snapshots"));
+      int b0SampleValidAt = mainStmts.Count;
       Coil(vbAndAll(L(N(hmiPbStop), N(hmiPbEstop))), hmiAutoExecPermit);
       Coil(vbAndAll(L(A(hmiPbHoming), N(hmiPbEstop))), hmiOrgExecPermit);
       Coil(N(hmiPbEstop), globalGateSym);
@@ -377,7 +393,7 @@ namespace Melronor.Codegen
       }
 
       // B2: a going caller requests each call once its predecessor calls are done; the grant
-      // starts an idle callee whose peers are free.
+      // starts a Ready callee (not going nor finished) whose peers are free, one caller a scan.
       mainStmts.Add(VendorNetStmt.NewVComment("[B2] Call Requests and Grants"));
       foreach (CallRecord r in callRecords)
       {
@@ -393,7 +409,8 @@ namespace Melronor.Codegen
           }
         }
         Coil(vbAndAll(ListModule.OfSeq(terms)), r.Item5);
-        Coil(vbAndAll(L(A(r.Item5), N(wGoingSnap[callee.Id]), A(globalGateSym), A(hmiAutoExecPermit), whenTreeByWork[callee.Id], BuildWhileDispatchTree(new Dictionary<string, string>(), false, whileTreeByWork, new Dictionary<string, VendorBoolTree>(), null, callee), PeersFree(callee.Id))), r.Item6);
+        var earlier = startedThisScan.TryGetValue(callee.Id, out List<string> grants) ? ListModule.OfSeq(grants.ConvertAll(g => N(g))) : FSharpList<VendorBoolTree>.Empty;
+        Coil(vbAndAll(ListModule.Append(earlier, L(A(r.Item5), N(wGoingSnap[callee.Id]), N(wFinishSnap[callee.Id]), A(globalGateSym), A(hmiAutoExecPermit), whenTreeByWork[callee.Id], BuildWhileDispatchTree(new Dictionary<string, string>(), false, whileTreeByWork, new Dictionary<string, VendorBoolTree>(), null, callee), PeersFree(callee.Id)))), r.Item6);
         Started(callee.Id, r.Item6);
         Move(r.Item6, "TRUE", wGoing[callee.Id]);
         Move(r.Item6, "FALSE", wFinish[callee.Id]);
@@ -502,6 +519,22 @@ namespace Melronor.Codegen
           Move(resetSym, "FALSE", wFinish[t.Id]);
         }
       }
+      // A work started this scan, by a start or a call grant, puts its finished mutex peers back to
+      // Ready, so A <|> B re-arm each other.
+      foreach (IrWork w in ir.Works)
+      {
+        if (!startedThisScan.TryGetValue(w.Id, out List<string> startSyms))
+        {
+          continue;
+        }
+        foreach (string peer in explicitPeersByWork[w.Id])
+        {
+          foreach (string startSym in startSyms)
+          {
+            Move(startSym, "FALSE", wFinish[peer]);
+          }
+        }
+      }
 
       // B5: a going work completes when its duration has run out (the elapsed time adds the scan
       // period every scan it goes), all of its calls are done and its hold holds, or when its skip
@@ -526,6 +559,27 @@ namespace Melronor.Codegen
             terms.Add(A(r.Rest.Item1));
           }
         }
+        // A called work completes once the call that runs it reads its sensor: the call's own
+        // inputs, else the work's (the first commit's BuildCallFaultTree).
+        var sensed = new List<VendorBoolTree>();
+        bool anySensor = false;
+        foreach (CallRecord r in callRecords)
+        {
+          if (!string.Equals(r.Item3.Id, w.Id))
+          {
+            continue;
+          }
+          FSharpOption<VendorBoolTree> sensor = BuildCallFaultTree(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, workSid, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym,
+            wFinishSnap, inputChannelSyms, sampleValidByInSym, new Dictionary<string, string>(), sampleValidDeferredInit, new Dictionary<string, string>(), new Dictionary<string, string>(), deferredScanEndUpdates, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField,
+            b1ImmediateFaultTerms, edgeMemMap, callStemBySite, callsByTargetAll, precompiledWorkInChecks, precompiledCallInChecks, nextHmiBoolIdx, nextHmiWordIdx, nextAutoInBoolIdx, nextAutoInWordIdx, nextAutoOutBoolIdx, nextAutoOutWordIdx, scratchIdx, snap16Emitted,
+            currentTokenWorkIdOpt, useCmdTokenView, totalMathTrapCount, activeTrapBucketOpt, r.Item1, r.Item2, r.Item3, r.Item4);
+          anySensor |= sensor != null;
+          sensed.Add(sensor != null ? vbAnd(A(r.Item7), sensor.Value) : A(r.Item7));
+        }
+        if (anySensor)
+        {
+          terms.Add(vbOrAll(ListModule.OfSeq(sensed)));
+        }
         Coil(OrTrees(vbAndAll(ListModule.OfSeq(terms)), vbAndAll(L(A(wGoingSnap[w.Id]), skipTreeByWork[w.Id]))), wComplete[w.Id]);
         Move(wComplete[w.Id], "TRUE", wFinish[w.Id]);
         Move(wComplete[w.Id], "FALSE", wGoing[w.Id]);
@@ -535,10 +589,19 @@ namespace Melronor.Codegen
         }
       }
 
+      // The sensors read above take their sample-valid snapshots at the start of B0.
+      var b0SampleValidStmts = new List<VendorNetStmt>();
+      EmitSampleValidInits(externalsUsed, sampleValidDeferredInit, b0SampleValidStmts, null);
+      mainStmts.InsertRange(b0SampleValidAt, b0SampleValidStmts);
+
       // B6: API responses, physical outputs driven while a writer work is going, faults, and the
       // deferred scan-end updates.
       mainStmts.Add(VendorNetStmt.NewVComment("[B6] Outputs and Responses"));
       EmitApiRoundHolds(policy, ir, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, wGoing, wFinish, apiBusyOutByRound, apiDoneOutByRound, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, null);
+      // A call's output is driven while its caller goes and the call holds its callee (the first
+      // commit's CallWriterGuardBuilder).
+      var callWriterTree = new CallWriterGuardBuilder(policy, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, hmiPbEstop, wGoing, wStart, wGoing,
+        callStemBySite, callsByTargetAll, callRecordById, new Dictionary<string, string>(), new Dictionary<string, string>());
       foreach (Tuple<IoChannelBindingV2, string> o in outputChannelSyms)
       {
         if (!string.Equals(TypedPlcIr.plcTypeOfKind(o.Item1.DataType), "BOOL"))
@@ -548,9 +611,9 @@ namespace Melronor.Codegen
         var writers = new List<VendorBoolTree>();
         foreach (IoChannelWriterSpecV2 wr in o.Item1.Writers)
         {
-          if (wGoing.TryGetValue(wr.WriterWorkId, out string going))
+          if (wGoing.ContainsKey(wr.WriterWorkId))
           {
-            writers.Add(A(going));
+            writers.Add(callWriterTree.Invoke(Tuple.Create(wr, false)));
           }
         }
         if (writers.Count > 0)

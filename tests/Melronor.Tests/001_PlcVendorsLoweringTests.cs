@@ -8,6 +8,8 @@ namespace Melronor.Tests
     /// a work an edge starts gets its start after its predecessor, a work with a duration
     /// completes after a timer over that duration, a call is done only after its callee has run
     /// for it, and a call grant waits for the callee's mutex peer.
+    /// Issue 50: a call's output follows the call's hold of its callee, its sensor completes the
+    /// callee, a started work resets its mutex peers, and two bits of one byte bind apart.
     /// </summary>
     public class PlcVendorsLoweringTests
     {
@@ -19,6 +21,13 @@ namespace Melronor.Tests
             "ds2 v2;\nproject ValveCell {\n  active Cell;\n  system Cell {\n    flow Main {\n      work Fill { Valve.Open; }\n      work Stir { duration 45ms; }\n" +
             "      work Drain { Valve.Close; }\n      Fill => Stir => Drain;\n    }\n  }\n  system Valve {\n    flow Flow {\n      work Open;\n      work Close finished;\n" +
             "      Open <|> Close;\n    }\n    api Open = Flow.Open;\n    api Close = Flow.Close;\n  }\n}\n";
+
+        // Issue 50: two calls of one device's mutex peers, each with its own output and sensor.
+        const string GateSource =
+            "ds2 v2;\nproject GateCell {\n  active Cell;\n  system Cell {\n    flow Main {\n      work Begin;\n" +
+            "      work LiftA { Gate.Raise { output bool at \"%QX0.2.0\" = true; input bool at \"%IX0.1.0\" == true; } }\n" +
+            "      work Drop { Gate.Lower { output bool at \"%QX0.2.1\" = true; input bool at \"%IX0.1.1\" == true; } }\n      Begin => (LiftA, Drop);\n    }\n  }\n" +
+            "  system Gate {\n    flow Motion {\n      work Raise;\n      work Lower;\n      Raise <|> Lower;\n    }\n    api Raise = Motion.Raise;\n    api Lower = Motion.Lower;\n  }\n}\n";
 
         /// <summary>The exported vendor file's content, through artifact.export and artifact.get.</summary>
         static string Exported(string target, string source = Source) => CodegenVariableGuardTests.Exported(target, target, source);
@@ -53,6 +62,38 @@ namespace Melronor.Tests
         {
             string l5x = Exported("l5x", ValveSource);
             Assert.Contains("[XIC(C_Cell_Main_Drain_0_DONE)XIC(W_Cell_Main_Drain_GOING_SNAP) ,XIC(C_Cell_Main_Drain_0_ACTIVE)XIO(C_Cell_Main_Drain_0_GRANT)XIC(W_Valve_Flow_Close_FINISH_SNAP) ]OTE(C_Cell_Main_Drain_0_DONE);", l5x);
+        }
+
+        [Fact]
+        public void CallOutputIsDrivenWhileTheCallHoldsItsCallee()
+        {
+            string l5x = Exported("l5x", GateSource);
+            Assert.Contains("XIC(W_Cell_Main_Drop_GOING)XIC(CALL_C_Cell_Main_Drop_0_OUT_HOLD)XIO(HMI_PB_ESTOP)OTE(OUT_QX0_2_1);", l5x);
+            Assert.Contains("[XIC(W_Gate_Motion_Lower_GOING) ,XIC(W_Gate_Motion_Lower_START) ] ,XIC(CALL_C_Cell_Main_Drop_0_OUT_HOLD)XIC(W_Gate_Motion_Lower_GOING)", l5x);
+        }
+
+        [Fact]
+        public void CalledWorkCompletesOnTheSensorOfItsCall()
+        {
+            string l5x = Exported("l5x", GateSource);
+            Assert.Contains("XIC(W_Gate_Motion_Raise_GOING_SNAP)XIC(C_Cell_Main_LiftA_0_ACTIVE)XIC(SAMPLE_VALID_IN_IX0_1_0)XIC(IN_IX0_1_0)OTE(W_Gate_Motion_Raise_COMPLETE);", l5x);
+            Assert.Contains("XIC(IO_V_IN_IX0_1_0)OTE(SAMPLE_VALID_IN_IX0_1_0);", l5x);
+        }
+
+        [Fact]
+        public void CodesysBindsTwoBitsOfOneByteToTwoAddresses()
+        {
+            string xml = CodegenVariableGuardTests.Exported("codesys", "codesys", GateSource);
+            Assert.Contains("<variable name=\"IN_IX0_1_0\" address=\"%IX72.0\">", xml);
+            Assert.Contains("<variable name=\"IN_IX0_1_1\" address=\"%IX72.1\">", xml);
+        }
+
+        [Fact]
+        public void StartedWorkResetsItsMutexPeerAndOneCallerIsGrantedAScan()
+        {
+            string l5x = Exported("l5x", GateSource.Replace("      Begin => (LiftA, Drop);", "      work LiftB { Gate.Raise; }\n      Begin => (LiftA, LiftB, Drop);"));
+            Assert.Contains("[XIC(C_Cell_Main_Drop_0_GRANT)XIO(SYS_ALWAYS_ON) ,XIO(C_Cell_Main_Drop_0_GRANT)XIC(W_Gate_Motion_Raise_FINISH) ]OTE(W_Gate_Motion_Raise_FINISH);", l5x);
+            Assert.Contains("XIO(C_Cell_Main_LiftA_0_GRANT)XIC(C_Cell_Main_LiftB_0_REQ)XIO(W_Gate_Motion_Raise_GOING_SNAP)XIO(W_Gate_Motion_Raise_FINISH_SNAP)", l5x);
         }
 
         [Fact]

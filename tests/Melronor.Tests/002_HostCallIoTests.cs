@@ -19,6 +19,13 @@ namespace Melronor.Tests
             "      work Clamp { Cyl.Adv { output bool at \"%QX0.2.0\" = true; input bool at \"%IX0.1.0\" == true; contact no; sensing normal; } }\n" +
             "    }\n  }\n  system Cyl {\n    flow Motion { work Adv; }\n    api Adv = Motion.Adv;\n  }\n}\n";
 
+        // Issue 50 case 2: two calls of one work, each with its own output and sensor.
+        private const string TwoCallCell =
+            "ds2 v2;\nproject TwoCallCell {\n  active Ctrl;\n  system Ctrl {\n    flow Main {\n      work Clamp {\n" +
+            "        Cyl.Adv { output bool at \"%QX0.2.0\" = true; input bool at \"%IX0.1.0\" == true; }\n" +
+            "        Cyl.Push { output bool at \"%QX0.2.2\" = true; input bool at \"%IX0.1.2\" == true; }\n      }\n    }\n  }\n" +
+            "  system Cyl {\n    flow Motion { work Adv; work Push; }\n    api Adv = Motion.Adv;\n    api Push = Motion.Push;\n  }\n}\n";
+
         private static string Phase(JsonNode works, string idKey, string id) =>
             works.AsArray().First(w => (string)w![idKey] == id)!["phase"]!.GetValue<string>();
 
@@ -45,6 +52,37 @@ namespace Melronor.Tests
                 Assert.True(plc.WriteScalars(new[] { Tuple.Create(XgtFieldbus.tryParseAddress("%IX0.1.0").ResultValue, XgtFieldbus.XgtScalarValue.NewXgtBoolVal(true)) }).IsOk);
                 Assert.Equal("Finish", Phase(s.StepManualScans(5)["works"]!, "id", "Ctrl.Main.Clamp"));
                 Assert.False(Output());
+                ((IDisposable)s).Dispose();
+            }
+            finally
+            {
+                ((IDisposable)server).Dispose();
+            }
+        }
+
+        [Fact]
+        public void HilsCallOutputDropsOnceItsCallFinishesWhileTheCallerStillGoes()
+        {
+            var server = new XgtFieldbus.MockXgtPlcServer(0);
+            try
+            {
+                var cfg = new DsRealControlRuntime.RealSessionStartConfig(
+                    null, "t", DsRealControlRuntime.RealControlMode.RealControl, DsRealControlRuntime.RealClockMode.ClockManualStep, TwoCallCell, server.TcpEndpoint, null, 10, null, 1000,
+                    MapModule.Empty<string, string>(), false, false, false, false, false, false, false, null, null);
+                var r = DsRealControlRuntime.RealControlSession.StartLan(cfg);
+                Assert.True(r.IsOk, r.IsError ? r.ErrorValue.Item1 + ": " + r.ErrorValue.Item2 : "");
+                var s = r.ResultValue;
+                using var plc = new XgtFieldbus.XgtDualClient(XgtFieldbus.parseEndpoint(server.TcpEndpoint, 1000).ResultValue, null);
+                bool Output(string a) => plc.ReadScalars(new[] { Tuple.Create(XgtFieldbus.tryParseAddress(a).ResultValue, false) }).ResultValue[0] is XgtFieldbus.XgtScalarValue.XgtBoolVal b && b.Item;
+
+                Assert.True(s.TryEnqueueHmiCommand("PULSE_ENTRY:Ctrl.Main.Clamp").IsOk);
+                s.StepManualScans(10);
+                Assert.True(Output("%QX0.2.0"));
+                Assert.True(plc.WriteScalars(new[] { Tuple.Create(XgtFieldbus.tryParseAddress("%IX0.1.0").ResultValue, XgtFieldbus.XgtScalarValue.NewXgtBoolVal(true)) }).IsOk);
+                var works = s.StepManualScans(5)["works"]!;
+                Assert.Equal("Finish", Phase(works, "id", "Cyl.Motion.Adv"));
+                Assert.Equal("Going", Phase(works, "id", "Ctrl.Main.Clamp"));
+                Assert.False(Output("%QX0.2.0"));
                 ((IDisposable)s).Dispose();
             }
             finally
