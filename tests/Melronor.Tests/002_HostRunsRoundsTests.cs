@@ -81,7 +81,7 @@ namespace Melronor.Tests
         {
             const string gated =
                 "ds2 v2;\nproject Gate {\n  active Line;\n  system Line {\n    variable bool Ready = false;\n    flow Main {\n" +
-                "      work A { duration 20ms; }\n      work B { duration 30ms; when Ready; }\n      A => B;\n    }\n  }\n}\n";
+                "      work A { duration 20ms; }\n      work B { duration 30ms; when variable.Ready; }\n      A => B;\n    }\n  }\n}\n";
             var state = HostRunsJobsTests.NewState();
             Assert.Equal(15, Call(state, "melronor.trace.read", new JsonObject { ["source"] = gated, ["scans"] = 15 })["scan"]!.GetValue<int>());
             Call(state, "melronor.run.create", new JsonObject { ["source"] = gated, ["inputSnapshot"] = new JsonObject { ["Line.Ready"] = true }, ["externalStimulus"] = new JsonObject { ["0"] = new JsonArray("A") }, ["idempotency_key"] = "c1" });
