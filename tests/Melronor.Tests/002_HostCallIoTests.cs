@@ -12,6 +12,7 @@ namespace Melronor.Tests
 {
     // Issue 41 case 3: I/O declared on a call drives its output while the call goes, and its
     // sensor finishes the call, in a HILS session and in the PLC sandbox.
+    [Collection("Console")]
     public class HostCallIoTests
     {
         private const string ClampCell =
