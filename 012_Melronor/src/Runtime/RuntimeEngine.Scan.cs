@@ -305,15 +305,31 @@ public static partial class RuntimeEngine
             started.Add(wid);
             next[wid] = WithScanFields(s, Core.Phase.Going, 0, execId, snap[wid].execIdValue, tokenRoot, tokenSpec, false, true, -1, new int[n], new int[n], new int[n]);
         }
+        // Start signals of this scan for the passive-peer checks (CanStartEdgeSafely, ReservedTargetCheck).
+        FSharpRef<FSharpMap<string, bool>> Signals(Func<string, bool> f) { var m = MapModule.Empty<string, bool>(); foreach (string wid in next.Keys) m = m.Add(wid, f(wid)); return new FSharpRef<FSharpMap<string, bool>>(m); }
+        bool PeersClear(IrEdgeGroup ed) => CanStartEdgeSafely(ir, snap, Signals(started.Contains), Signals(_ => false), Signals(_ => false), new FSharpRef<FSharpSet<string>>(new FSharpSet<string>(started)), ed);
+        bool CallTargetPeersClear(string target) => new ReservedTargetCheck(ir, snap, Signals(started.Contains), Signals(_ => false), Signals(_ => false), new FSharpRef<FSharpSet<string>>(new FSharpSet<string>(started)), SetModule.Singleton(target)).Invoke(target);
+        // A call's own when guard (requireCallGuardAt); with settings it comes from their evaluator.
+        bool CallGuardHolds(IrWork w, IrCallSpec call) => inputs != null
+            ? EvaluateGuardCondition(inputs, observer, state, guardEnvLazy, finishOf, observationOrdinal, ResolveGuardTf(state, workTf, pendingEdgeTf, pendingCallTf, w.Id), w, "when", true, call.WhenExpr)
+            : ClosedInitialGuard.requireCallGuardAt(guardEnvLazy.Value, finishOf, ResolveGuardTf(state, workTf, pendingEdgeTf, pendingCallTf, w.Id), w, call);
         bool StartAllowed(IrWork w, bool rearm) => globalGate && !started.Contains(w.Id) && (rearm ? SnapPhase(w.Id, Core.Phase.Finish) : SnapPhase(w.Id, Core.Phase.Ready)) && MutexClear(w.Id) && Admissible(w);
 
-        // Direct starts (the stimulus of this scan), in declaration order.
-        foreach (IrWork w in ir.Works)
-            if (starts.Contains(w.Id) && worksById.ContainsKey(w.Id) && StartAllowed(w, false)) Start(w.Id, next[w.Id].tokenRootIdValue, next[w.Id].tokenSpecIdValue);
+        // Direct starts (the stimulus of this scan), by eligibility stamp then uid rank, as the ST
+        // arbitrates them (buildCandidateOrderHelper over the index's order and uid ranks).
+        index.OrderIds = ListModule.OfSeq(worksById.Keys);
+        index.UidRanks = MapModule.OfSeq(ListModule.MapIndexed(FuncConvert.FromFunc<int, IrWork, Tuple<string, int>>((i, w) => Tuple.Create(w.Id, i)), ListModule.SortWith(FuncConvert.FromFunc<IrWork, IrWork, int>((a, b) => string.CompareOrdinal(a.Uid, b.Uid) != 0 ? string.CompareOrdinal(a.Uid, b.Uid) : string.CompareOrdinal(a.Id, b.Id)), ListModule.OfSeq(worksById.Values))));
+        index.AllFalseFlags = MapModule.OfSeq(SeqModule.Map(FuncConvert.FromFunc<string, Tuple<string, bool>>(wid => Tuple.Create(wid, false)), worksById.Keys));
+        var candidateOrder = buildCandidateOrderHelper(ir, index, snap, state.eligClock, starts, MapModule.Empty<int, bool>(), FuncConvert.FromFunc<string, bool>(_ => true));
+        var directStarts = new List<IrWork>();
+        foreach (IrWork w in worksById.Values) if (candidateOrder.Item1[w.Id]) directStarts.Add(w);
+        directStarts.Sort((a, b) => Comparer<Tuple<EligStampKey, int, int, int>>.Default.Compare(candidateOrder.Item4.Invoke(a.Id), candidateOrder.Item4.Invoke(b.Id)));
+        foreach (IrWork w in directStarts)
+            if (StartAllowed(w, false)) Start(w.Id, next[w.Id].tokenRootIdValue, next[w.Id].tokenSpecIdValue);
 
         // Edges, by priority rank then index. An edge fires once per source execution: all its
         // sources Finished in the snapshot and not yet consumed, every non-exit target startable
-        // (a self cycle re-arms its Finished target). Firing consumes the sources' executions and
+        // (a self cycle re-arms its Finished target) and its passive peers idle. Firing consumes the sources' executions and
         // moves the token of the first token-holding source to the targets of a transfer edge.
         FSharpList<IrEdgeGroup> edges = ListModule.SortWith(FuncConvert.FromFunc<IrEdgeGroup, IrEdgeGroup, int>((a, b) => a.PriorityRank != b.PriorityRank ? a.PriorityRank.CompareTo(b.PriorityRank) : a.EdgeIndex.CompareTo(b.EdgeIndex)), ir.Edges);
         foreach (IrEdgeGroup ed in edges)
@@ -330,12 +346,18 @@ public static partial class RuntimeEngine
                 if (IsExitFilter.Shared.Invoke(tgt)) continue;
                 if (!worksById.TryGetValue(tgt.Ref, out IrWork tw) || !StartAllowed(tw, ed.IsSelfCycle)) { targetsOk = false; break; }
             }
-            if (!targetsOk) continue;
+            if (!targetsOk || !PeersClear(ed)) continue;
             int token = 0, spec = 0;
             foreach (EndpointItem src in ed.Sources)
                 if (token == 0 && snap[src.Ref].tokenRootIdValue > 0) { token = snap[src.Ref].tokenRootIdValue; spec = snap[src.Ref].tokenSpecIdValue; }
             edgeConsumed = edgeConsumed.Add(ed.EdgeIndex, execIds);
             firedEdges.Add(ed.EdgeIndex);
+            // The part's trace: the edge's transfer or exit with its source roots (merge lineage).
+            if (ed.IsTransfer && token > 0)
+            {
+                bool exits = ListModule.Exists(IsExitFilter.Shared, ed.Targets);
+                AddEdgeTraceEvent(state, traceEvents, ed, GetSourceRoots(snap, ed.Sources), FSharpList<int>.Empty, FSharpList<int>.Empty, GetSourceRoots(snap, ed.Sources), ListModule.Map(FuncConvert.FromFunc<EndpointItem, string>(t => t.Ref), ListModule.Filter(FuncConvert.FromFunc<EndpointItem, bool>(t => !IsExitFilter.Shared.Invoke(t)), ed.Targets)), exits ? FSharpList<int>.Cons(token, FSharpList<int>.Empty) : FSharpList<int>.Empty, execIds, new FSharpRef<FSharpMap<int, FSharpList<int>>>(state.mergedSubRoots), new FSharpRef<FSharpMap<int, FSharpList<int>>>(state.batchSubRoots), new FSharpRef<int>(token), exits ? "EXIT" : "TRANSFER");
+            }
             foreach (EndpointItem tgt in ed.Targets)
             {
                 if (IsExitFilter.Shared.Invoke(tgt))
@@ -393,7 +415,7 @@ public static partial class RuntimeEngine
                 string target = call.Item2;
                 bool predsDone = true;
                 foreach (int p in call.Item3) if (p >= 0 && p < cp.Length && !PhaseCompletionCheck.SharedInstance.Invoke(cp[p])) predsDone = false;
-                if (cp[k] == 0 && predsDone && next.ContainsKey(target) && NextIs(target, Core.Phase.Ready) && worksById.ContainsKey(target) && MutexClear(target))
+                if (cp[k] == 0 && predsDone && next.ContainsKey(target) && NextIs(target, Core.Phase.Ready) && worksById.ContainsKey(target) && MutexClear(target) && CallTargetPeersClear(target) && CallGuardHolds(w, call.Item1))
                 {
                     Start(target, next[target].tokenRootIdValue, next[target].tokenSpecIdValue);
                     te[k] = next[target].execIdValue;
