@@ -358,6 +358,8 @@ namespace Melronor.Host
                     return plcError("PLC-E409_SEAL_MISMATCH", $"sealDigest '{expectedSeal}' does not match the source's seal '{enriched.Seal.SealDigest}'.");
                 if (ir.EntryWorkIds.IsEmpty)
                     return plcError("PLC-E422_NO_ENTRY_WORK", "The source has no entry work to start in the SILS sandbox.");
+                // The sandbox's scan kernel applies no token field writes.
+                ClosedInitialGuard.requireTokenAssignmentsAbsent(ir);
                 string sha = HostSerializers.computeSha256Hex(source);
                 ScanState initial = RuntimeEngine.initScanStateWithOriginBoot(ir, MapModule.Empty<string, int>(), false);
                 string profile = firstPayloadString(payloadOpt, "targetProfile");

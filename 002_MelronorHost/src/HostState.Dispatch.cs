@@ -87,6 +87,10 @@ namespace Melronor.Host
                 {
                     return this.recordAudit(trimmedOp, reqId, operationEnvelope(trimmedOp, reqId, null, ex.Detail.DeepClone().AsObject()));
                 }
+                catch (GuardInputUnavailableException ex)
+                {
+                    return this.recordAudit(trimmedOp, reqId, operationEnvelope(trimmedOp, reqId, null, this.buildGuardUnavailableError(ex)));
+                }
                 catch (Ds2SyntaxException ex) when (ex.code != null)
                 {
                     var err = new JsonObject();

@@ -46,9 +46,13 @@ public static partial class ClosedInitialGuard
             {
                 return acc;
             }
+            // A product's own declared value wins over the value the environment keeps for the
+            // field name (another product may declare the same field with another value).
+            FSharpOption<IrScalarField> own = prod == null ? null : ListModule.TryFind(FuncConvert.FromFunc<IrScalarField, bool>(f => string.Equals(f.Name, field.Name)), prod.Fields);
             foreach (Tuple<string, ScalarKind, ScalarValue> slot in tokenFieldSlot(env, field, null))
             {
-                acc = MapModule.Add(slot.Item1, slot.Item3, acc);
+                bool ownValue = own != null && own.Value.DefaultValue != null && own.Value.Errors.IsEmpty && own.Value.Kind != null && own.Value.Kind.Value.Equals(slot.Item2) && (slot.Item2.IsBooleanKind || slot.Item2.IsIntegerKind);
+                acc = MapModule.Add(slot.Item1, ownValue ? own.Value.DefaultValue.Value : slot.Item3, acc);
             }
             return acc;
         }

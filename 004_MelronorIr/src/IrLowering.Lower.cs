@@ -414,7 +414,7 @@ namespace Melronor.Ir
 
             // Typed data: product schemas, scoped variables and observes, and their typing errors.
             FSharpList<IrProductSchema> products = ListModule.Map(FSharpFunc<ProductDecl, IrProductSchema>.FromConverter(p =>
-                new IrProductSchema(p.Name, ListModule.Map(FSharpFunc<ProductField, IrScalarField>.FromConverter(f => TypedInput.fieldMetadataWithDefault(f.Name, f.TypeName, null)), p.Fields))), proj.Products);
+                new IrProductSchema(p.Name, ListModule.Map(FSharpFunc<ProductField, IrScalarField>.FromConverter(f => TypedInput.fieldMetadata(f.Name, f.TypeName)), p.Fields))), proj.Products);
             FSharpList<IrScopedVariable> variables = ListModule.Collect(FSharpFunc<SystemDecl, FSharpList<IrScopedVariable>>.FromConverter(s => ListModule.Map(FSharpFunc<VariableDecl, IrScopedVariable>.FromConverter(v =>
                 new IrScopedVariable(s.Name, $"{s.Name}.{v.Name}", v, TypedInput.fieldMetadataWithDefault(v.Name, v.TypeName, v.InitialValueOpt))), s.Variables)), sortedSystems);
             FSharpList<IrScopedObserve> observes = ListModule.Collect(FSharpFunc<SystemDecl, FSharpList<IrScopedObserve>>.FromConverter(s => ListModule.Map(FSharpFunc<ObserveDecl, IrScopedObserve>.FromConverter(o =>

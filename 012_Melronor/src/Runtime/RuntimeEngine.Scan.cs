@@ -72,7 +72,17 @@ public static partial class RuntimeEngine
     internal static FSharpMap<string, ScalarValue> ResolveGuardTf(ScanState state, FSharpRef<FSharpMap<string, FSharpMap<string, ScalarValue>>> workTf, FSharpRef<FSharpMap<string, FSharpMap<string, ScalarValue>>> pendingEdgeTf, FSharpRef<FSharpMap<string, FSharpMap<string, ScalarValue>>> pendingCallTf, string wid)
     {
         FSharpOption<FSharpMap<string, ScalarValue>> found = MapModule.TryFind(wid, pendingCallTf.contents);
-        return found != null ? found.Value : WorkTransferFields(state, workTf, pendingEdgeTf, wid);
+        return GuardTokenFields(found != null ? found.Value : WorkTransferFields(state, workTf, pendingEdgeTf, wid));
+    }
+
+    /// <summary>
+    /// Token fields as a guard reads them: keyed "token.&lt;field&gt;" (the held fields are keyed
+    /// by the bare field name).
+    /// </summary>
+    internal static FSharpMap<string, ScalarValue> GuardTokenFields(FSharpMap<string, ScalarValue> tf)
+    {
+        foreach (var kv in tf) if (!kv.Key.StartsWith("token.", StringComparison.Ordinal)) tf = tf.Add("token." + kv.Key, kv.Value);
+        return tf;
     }
 
     /// <summary>True when the edge group is a transfer that delivers into work w.</summary>
@@ -90,8 +100,8 @@ public static partial class RuntimeEngine
     /// </summary>
     internal static bool CanAdmitWorkWithTransfer(FSharpOption<MilsScanSettings> inputs, FSharpOption<FSharpFunc<ControlRuntimeDecision, Unit>> observer, ControlProjectIr ir, ScanState state, WorkIndex index, Lazy<GuardEnvironment> guardEnvLazy, FSharpFunc<string, bool> finishOf, FSharpRef<FSharpMap<string, FSharpMap<string, ScalarValue>>> workTf, FSharpRef<FSharpMap<string, FSharpMap<string, ScalarValue>>> pendingEdgeTf, FSharpRef<FSharpMap<string, FSharpMap<string, ScalarValue>>> pendingCallTf, FSharpRef<int> observationOrdinal, FSharpMap<string, ScalarValue> edgeTf, IrWork work)
     {
-        if (EvaluateGuardCondition(inputs, observer, state, guardEnvLazy, finishOf, observationOrdinal, edgeTf, work, "when", true, work.WhenExpr)
-            && EvaluateGuardCondition(inputs, observer, state, guardEnvLazy, finishOf, observationOrdinal, edgeTf, work, "while", true, work.WhileExpr)
+        if (EvaluateGuardCondition(inputs, observer, state, guardEnvLazy, finishOf, observationOrdinal, GuardTokenFields(edgeTf), work, "when", true, work.WhenExpr)
+            && EvaluateGuardCondition(inputs, observer, state, guardEnvLazy, finishOf, observationOrdinal, GuardTokenFields(edgeTf), work, "while", true, work.WhileExpr)
             && CheckWorkInterlocks(inputs, observer, ir, state, index, guardEnvLazy, finishOf, workTf, pendingEdgeTf, pendingCallTf, observationOrdinal, FSharpOption<Tuple<string, FSharpMap<string, ScalarValue>>>.Some(Tuple.Create(work.Id, edgeTf)), work))
             return inputs == null || inputs.Value.executionPermitted.Contains(work.Id);
         return false;
@@ -228,10 +238,13 @@ public static partial class RuntimeEngine
         FSharpFunc<string, bool> finishOf = FuncConvert.FromFunc<string, bool>(wid => snap.ContainsKey(wid) && snap[wid].phaseValue.IsFinish);
         var workTf = new FSharpRef<FSharpMap<string, FSharpMap<string, ScalarValue>>>(state.workTokenFields);
         var workOwn = new FSharpRef<FSharpMap<string, FSharpSet<string>>>(state.workTokenOwned);
+        var workWm = new FSharpRef<FSharpMap<string, FSharpSet<string>>>(state.workWriteMask);
+        var recordedWrites = new List<Tuple<IrWork, int, FSharpList<Tuple<string, ScalarValue>>>>();
+        var firedJoins = new List<Tuple<int, int>>();
         var pendingEdgeTf = new FSharpRef<FSharpMap<string, FSharpMap<string, ScalarValue>>>(MapModule.Empty<string, FSharpMap<string, ScalarValue>>());
         var pendingCallTf = new FSharpRef<FSharpMap<string, FSharpMap<string, ScalarValue>>>(MapModule.Empty<string, FSharpMap<string, ScalarValue>>());
         var observationOrdinal = new FSharpRef<int>(0);
-        WorkIndex index = new WorkIndex(FSharpList<string>.Empty, MapModule.OfSeq(ListModule.Map(WorkIdPairer.Instance, ir.Works)), FSharpList<IrWork>.Empty, MapModule.Empty<string, int>(), MapModule.Empty<string, bool>(), MapModule.Empty<string, bool>(), MapModule.OfSeq(ListModule.Map(FuncConvert.FromFunc<IrWork, Tuple<string, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>>>(w => Tuple.Create(w.Id, resolvedCalls.TryGetValue(w.Id, out var c) ? c : FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>.Empty)), ir.Works)), MapModule.Empty<string, Tuple<FSharpList<Tuple<string, int, IrCallSpec>>, bool>>(), MapModule.Empty<string, ActionPolicy>(), FSharpList<IrWork>.Empty, FSharpList<IrWork>.Empty, FSharpList<Tuple<int, FSharpList<IrWork>>>.Empty, FSharpList<Tuple<string, string>>.Empty, MapModule.Empty<string, bool>(), MapModule.Empty<string, FSharpOption<Tuple<byte, byte, int, bool, bool>>>(), MapModule.Empty<string, FSharpList<Tuple<string, int, byte, byte, int, bool, FSharpOption<bool>>>>(), new Dictionary<string, int>(), new Dictionary<string, int>(), new Dictionary<string, bool>(), MapModule.Empty<string, string>(), MapModule.Empty<string, int>(), SetModule.Empty<string>(), SetModule.Empty<string>(), SetModule.Empty<Tuple<string, string>>(), MapModule.Empty<string, FSharpList<string>>(), MapModule.Empty<string, int>(), FSharpList<IrScalarField>.Empty, new Lazy<bool>(() => false), new Lazy<FSharpList<ForkWriteTrack>>(() => FSharpList<ForkWriteTrack>.Empty), new Dictionary<string, FSharpList<Tuple<IrWork, IrInterlockSpec>>>(), FSharpList<Tuple<Tuple<string, string>, FSharpList<IrWork>>>.Empty, new Dictionary<string, bool>(), false, SetModule.Empty<string>(), FSharpList<string>.Empty);
+        WorkIndex index = new WorkIndex(FSharpList<string>.Empty, MapModule.OfSeq(ListModule.Map(WorkIdPairer.Instance, ir.Works)), FSharpList<IrWork>.Empty, MapModule.Empty<string, int>(), MapModule.Empty<string, bool>(), MapModule.Empty<string, bool>(), MapModule.OfSeq(ListModule.Map(FuncConvert.FromFunc<IrWork, Tuple<string, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>>>(w => Tuple.Create(w.Id, resolvedCalls.TryGetValue(w.Id, out var c) ? c : FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>.Empty)), ir.Works)), MapModule.Empty<string, Tuple<FSharpList<Tuple<string, int, IrCallSpec>>, bool>>(), MapModule.Empty<string, ActionPolicy>(), FSharpList<IrWork>.Empty, FSharpList<IrWork>.Empty, FSharpList<Tuple<int, FSharpList<IrWork>>>.Empty, FSharpList<Tuple<string, string>>.Empty, MapModule.Empty<string, bool>(), MapModule.Empty<string, FSharpOption<Tuple<byte, byte, int, bool, bool>>>(), MapModule.Empty<string, FSharpList<Tuple<string, int, byte, byte, int, bool, FSharpOption<bool>>>>(), new Dictionary<string, int>(), new Dictionary<string, int>(), new Dictionary<string, bool>(), MapModule.Empty<string, string>(), MapModule.Empty<string, int>(), SetModule.Empty<string>(), SetModule.Empty<string>(), SetModule.Empty<Tuple<string, string>>(), MapModule.Empty<string, FSharpList<string>>(), MapModule.Empty<string, int>(), FSharpList<IrScalarField>.Empty, new Lazy<bool>(() => false), new Lazy<FSharpList<ForkWriteTrack>>(() => ClosedInitialGuard.forkWriteProfile(guardEnvLazy.Value).Item2), new Dictionary<string, FSharpList<Tuple<IrWork, IrInterlockSpec>>>(), FSharpList<Tuple<Tuple<string, string>, FSharpList<IrWork>>>.Empty, new Dictionary<string, bool>(), false, SetModule.Empty<string>(), FSharpList<string>.Empty);
 
         var completed = new HashSet<string>();
         var started = new HashSet<string>();
@@ -272,6 +285,13 @@ public static partial class RuntimeEngine
             {
                 completed.Add(w.Id);
                 next[w.Id] = WithScanFields(s, Core.Phase.Finish, elapsed, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, IsLatch(w), s.outputIntentFlag, -1, cp, s.callTargetExecIdValues, s.callCommandExecIdValues);
+                // A finishing work applies its token assignments to the token it holds (no sink or
+                // scrap station here: exits are counted at the exit edge).
+                if (!w.TokenOps.IsEmpty)
+                {
+                    FSharpMap<string, int> held = MapModule.Empty<string, int>().Add(w.Id, s.tokenRootIdValue), none = MapModule.Empty<string, int>().Add(w.Id, 0);
+                    ProcessSinkWork(state, guardEnvLazy.Value, finishOf, SetModule.Empty<string>(), SetModule.Empty<string>(), MapModule.Empty<string, FSharpList<string>>(), recordedWrites, traceEvents, new FSharpRef<FSharpMap<string, ScalarValue>>(state.tokenFields), workTf, workOwn, workWm, new FSharpRef<FSharpMap<string, int>>(held), new FSharpRef<FSharpMap<string, int>>(none), new FSharpRef<int>(exitCount), new FSharpRef<FSharpMap<int, FSharpList<int>>>(state.mergedSubRoots), new FSharpRef<FSharpMap<int, FSharpList<int>>>(state.batchSubRoots), new FSharpRef<FSharpSet<int>>(exitedRoots), new FSharpRef<FSharpSet<int>>(state.traceScrappedRoots), new FSharpRef<FSharpMap<string, int>>(MapModule.Empty<string, int>().Add(w.Id, s.execIdValue)), new FSharpRef<FSharpMap<string, int>>(none), new FSharpRef<FSharpMap<string, int>>(none), w);
+                }
             }
             else
                 next[w.Id] = WithScanFields(s, s.phaseValue, elapsed, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, s.latchMemFlag, s.outputIntentFlag, s.eligibleSinceScanValue, cp, s.callTargetExecIdValues, s.callCommandExecIdValues);
@@ -305,7 +325,9 @@ public static partial class RuntimeEngine
             started.Add(wid);
             next[wid] = WithScanFields(s, Core.Phase.Going, 0, execId, snap[wid].execIdValue, tokenRoot, tokenSpec, false, true, -1, new int[n], new int[n], new int[n]);
         }
-        bool StartAllowed(IrWork w, bool rearm) => globalGate && !started.Contains(w.Id) && (rearm ? SnapPhase(w.Id, Core.Phase.Finish) : SnapPhase(w.Id, Core.Phase.Ready)) && MutexClear(w.Id) && Admissible(w);
+        bool StartAllowed(IrWork w, bool rearm, FSharpMap<string, ScalarValue> edgeTf = null) => globalGate && !started.Contains(w.Id) && (rearm ? SnapPhase(w.Id, Core.Phase.Finish) : SnapPhase(w.Id, Core.Phase.Ready)) && MutexClear(w.Id)
+            && (edgeTf == null ? Admissible(w) : CanAdmitWorkWithTransfer(inputs, observer, ir, state, index, guardEnvLazy, finishOf, workTf, pendingEdgeTf, pendingCallTf, observationOrdinal, edgeTf, w));
+        FSharpMap<string, IrWork> worksByIdMap = MapModule.OfSeq(SeqModule.Map(FuncConvert.FromFunc<KeyValuePair<string, IrWork>, Tuple<string, IrWork>>(kv => Tuple.Create(kv.Key, kv.Value)), worksById));
 
         // Direct starts (the stimulus of this scan), in declaration order.
         foreach (IrWork w in ir.Works)
@@ -315,25 +337,47 @@ public static partial class RuntimeEngine
         // sources Finished in the snapshot and not yet consumed, every non-exit target startable
         // (a self cycle re-arms its Finished target). Firing consumes the sources' executions and
         // moves the token of the first token-holding source to the targets of a transfer edge.
+        // A join whose parts differ in a join-match field is blocked and recorded.
+        var heteroBlocked = new HashSet<int>();
+        FSharpFunc<string, FSharpMap<string, ScalarValue>> tfOf = FuncConvert.FromFunc<string, FSharpMap<string, ScalarValue>>(wid => ResolveWorkTf(state, workTf, wid));
+        FSharpFunc<string, FSharpSet<string>> ownOf = FuncConvert.FromFunc<string, FSharpSet<string>>(wid => ResolveWorkOwn(workOwn, wid));
+        BlockHeteroJoinEdges(ir, state, snap, ClosedInitialGuard.productFlows(ir), guardEnvLazy.Value.GuardProductFields, tfOf, ownOf, MapModule.Empty<Tuple<string, string>, bool>(), heteroBlocked, worksByIdMap, null);
+        FSharpMap<int, Tuple<string, string>> heteroViolations = state.heteroViolations;
+        foreach (IrEdgeGroup ed in ir.Edges)
+            if (heteroBlocked.Contains(ed.EdgeIndex))
+                heteroViolations = heteroViolations.Add(ed.EdgeIndex, checkHeteroJoinViolation(ir, guardEnvLazy.Value.GuardProductFields, worksByIdMap, ed, FuncConvert.FromFunc<string, int>(wid => snap[wid].tokenRootIdValue), ownOf, tfOf).Value);
         FSharpList<IrEdgeGroup> edges = ListModule.SortWith(FuncConvert.FromFunc<IrEdgeGroup, IrEdgeGroup, int>((a, b) => a.PriorityRank != b.PriorityRank ? a.PriorityRank.CompareTo(b.PriorityRank) : a.EdgeIndex.CompareTo(b.EdgeIndex)), ir.Edges);
         foreach (IrEdgeGroup ed in edges)
         {
-            if (ed.IsExplicitReset || ed.Sources.IsEmpty) continue;
+            if (ed.IsExplicitReset || ed.Sources.IsEmpty || heteroBlocked.Contains(ed.EdgeIndex)) continue;
             bool sourcesDone = true;
             foreach (EndpointItem src in ed.Sources) if (!SnapPhase(src.Ref, Core.Phase.Finish)) sourcesDone = false;
             if (!sourcesDone) continue;
             FSharpList<int> execIds = ListModule.Map(FuncConvert.FromFunc<EndpointItem, int>(src => snap[src.Ref].execIdValue), ed.Sources);
             if (!isEdgeUnconsumed(edgeConsumed, ed.EdgeIndex, execIds)) continue;
+            int token = 0, spec = 0;
+            foreach (EndpointItem src in ed.Sources)
+                if (token == 0 && snap[src.Ref].tokenRootIdValue > 0) { token = snap[src.Ref].tokenRootIdValue; spec = snap[src.Ref].tokenSpecIdValue; }
+            // A join's sources merge the fields their branches wrote; the targets of a transfer
+            // are admitted on the fields it hands over (the first source holding fields).
+            string tfSrc = null;
+            if (ed.IsTransfer && token > 0)
+            {
+                ScheduleForkWrites(state, index, worksByIdMap, workTf, workWm, ed);
+                foreach (EndpointItem src in ed.Sources) if (tfSrc == null && workTf.contents.ContainsKey(src.Ref)) tfSrc = src.Ref;
+            }
             bool targetsOk = true;
             foreach (EndpointItem tgt in ed.Targets)
             {
                 if (IsExitFilter.Shared.Invoke(tgt)) continue;
-                if (!worksById.TryGetValue(tgt.Ref, out IrWork tw) || !StartAllowed(tw, ed.IsSelfCycle)) { targetsOk = false; break; }
+                if (!worksById.TryGetValue(tgt.Ref, out IrWork tw) || !StartAllowed(tw, ed.IsSelfCycle, tfSrc == null ? null : workTf.contents[tfSrc])) { targetsOk = false; break; }
             }
             if (!targetsOk) continue;
-            int token = 0, spec = 0;
-            foreach (EndpointItem src in ed.Sources)
-                if (token == 0 && snap[src.Ref].tokenRootIdValue > 0) { token = snap[src.Ref].tokenRootIdValue; spec = snap[src.Ref].tokenSpecIdValue; }
+            if (ed.IsTransfer && token > 0)
+            {
+                ProcessJoinEdge(state, index, worksByIdMap, workTf, workWm, ed);
+                if (ed.Sources.Length >= 2) firedJoins.Add(Tuple.Create(ed.EdgeIndex, token));
+            }
             edgeConsumed = edgeConsumed.Add(ed.EdgeIndex, execIds);
             firedEdges.Add(ed.EdgeIndex);
             foreach (EndpointItem tgt in ed.Targets)
@@ -344,11 +388,11 @@ public static partial class RuntimeEngine
                     continue;
                 }
                 Start(tgt.Ref, ed.IsTransfer ? token : next[tgt.Ref].tokenRootIdValue, ed.IsTransfer ? spec : next[tgt.Ref].tokenSpecIdValue);
-                if (ed.IsTransfer && token > 0)
+                if (tfSrc != null)
                 {
-                    FSharpOption<FSharpMap<string, ScalarValue>> tf = null;
-                    foreach (EndpointItem src in ed.Sources) if (tf == null) tf = MapModule.TryFind(src.Ref, workTf.contents);
-                    if (tf != null) workTf.contents = workTf.contents.Add(tgt.Ref, tf.Value);
+                    workTf.contents = workTf.contents.Add(tgt.Ref, workTf.contents[tfSrc]);
+                    workOwn.contents = workOwn.contents.Add(tgt.Ref, ResolveWorkOwn(workOwn, tfSrc));
+                    workWm.contents = workWm.contents.Add(tgt.Ref, ResolveWorkWm(workWm, tfSrc));
                 }
             }
             if (ed.IsTransfer && token > 0)
@@ -358,8 +402,13 @@ public static partial class RuntimeEngine
                     if (started.Contains(src.Ref)) continue;
                     next[src.Ref] = WithScanFields(s, s.phaseValue, s.elapsedMsValue, s.execIdValue, s.prevExecIdValue, 0, 0, s.latchMemFlag, s.outputIntentFlag, s.eligibleSinceScanValue, s.callPhasesValues, s.callTargetExecIdValues, s.callCommandExecIdValues);
                     workTf.contents = workTf.contents.Remove(src.Ref);
+                    workOwn.contents = workOwn.contents.Remove(src.Ref);
+                    workWm.contents = workWm.contents.Remove(src.Ref);
                 }
         }
+
+        // Two branches of a fork writing one field differently block their join (DS2-R501).
+        FSharpMap<Tuple<int, string, int, int>, ForkBranchWrite> forkWrites = ClosedInitialGuard.trackForkWrites(ir, state.forkWrites, ListModule.OfSeq(firedJoins), ListModule.OfSeq(recordedWrites));
 
         // Resets: an explicit reset needs every source started this scan, a ds2/v2 token reset any
         // one of them; its Finished targets go back to Ready.
@@ -432,7 +481,7 @@ public static partial class RuntimeEngine
         FSharpMap<string, WorkRuntimeState> nextWorks = MapModule.OfSeq(SeqModule.Map(FuncConvert.FromFunc<KeyValuePair<string, WorkRuntimeState>, Tuple<string, WorkRuntimeState>>(kv => Tuple.Create(kv.Key, kv.Value)), next));
         foreach (var kv in next) if (kv.Value.tokenRootIdValue >= nextTokenId) nextTokenId = kv.Value.tokenRootIdValue + 1;
         int timeMs = state.timeMs + dt;
-        var nextState = new ScanState(state.scanIndex + 1, state.eligClock + 1, timeMs, exitCount, nextTokenId, nextWorks, edgeConsumed, state.mergedSubRoots, state.batchSubRoots, state.traceDroppedRoots, exitedRoots, state.traceScrappedRoots, state.tokenFields, workTf.contents, workOwn.contents, state.workWriteMask, state.forkWrites, state.heteroViolations, state.originBootStage);
+        var nextState = new ScanState(state.scanIndex + 1, state.eligClock + 1, timeMs, exitCount, nextTokenId, nextWorks, edgeConsumed, state.mergedSubRoots, state.batchSubRoots, state.traceDroppedRoots, exitedRoots, state.traceScrappedRoots, state.tokenFields, workTf.contents, workOwn.contents, workWm.contents, forkWrites, heteroViolations, state.originBootStage);
         if (!emitSnapshot) return Tuple.Create(nextState, (ScanSnapshot)null);
         var nextRef = new FSharpRef<FSharpMap<string, WorkRuntimeState>>(nextWorks);
         FSharpMap<string, bool> ids = MapModule.Map(FuncConvert.FromFunc<string, WorkRuntimeState, bool>((_, __) => false), nextWorks);

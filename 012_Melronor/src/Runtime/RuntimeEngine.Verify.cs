@@ -132,8 +132,8 @@ public static partial class RuntimeEngine
         {
             FSharpOption<FSharpSet<string>> starts = MapModule.TryFind(scan, stimulus);
             // A stimulus on an API's command work is accepted as a new round of that API when none
-            // of its rounds is in flight (rewoundRound).
-            foreach (IrApiRound r in ir.ApiRounds)
+            // of its rounds is in flight (rewoundRound); a product-bound API's round is one too.
+            foreach (IrApiRound r in ListModule.Append(ir.ApiRounds, ir.ProductApiRounds))
             {
                 if (starts == null || !starts.Value.Contains(r.CommandWorkId) || inFlight.ContainsKey(r)) continue;
                 state = rewoundRound(ir, state, r);
@@ -153,7 +153,16 @@ public static partial class RuntimeEngine
             }
             onProgress.Invoke(Tuple.Create(scan + 1, (scan + 1) * 50 / Math.Max(1, numScans)));
         }
-        var admission = new ApiAdmissionReport(adaptive ? "ADAPTIVE" : "FIXED", 0, MapModule.Empty<string, int>(), MapModule.Empty<string, int>(), FSharpList<ApiAdmissionReceipt>.Empty, SeqModule.ToList(roundLog), stimulus, null, null, null, FSharpList<StallFinding>.Empty, null, FSharpList<string>.Empty, null);
+        // Rounds of apis bound to no product share one token field store: token writes across
+        // such rounds are refused (TOKEN_FIELD_STORE_SINGLE_PRODUCT).
+        FSharpMap<string, string> productOf = ClosedInitialGuard.productKindOfCommandWork(ir);
+        var productOfApi = new Dictionary<string, string>();
+        foreach (IrApiRound r in ListModule.Append(ir.ApiRounds, ir.ProductApiRounds))
+            productOfApi[r.ApiName] = MapModule.TryFind(r.CommandWorkId, productOf) is FSharpOption<string> p && ir.ProductApiRounds.Contains(r) ? p.Value : "";
+        ClosedInitialGuard.requireSingleProductTokenStore(ir, ListModule.OfSeq(roundLog.GroupBy(x => productOfApi[x.apiLabel]).Select(g => Tuple.Create(g.Key, g.Count()))), ListModule.OfSeq(ir.ApiRounds.Select(r => r.CommandWorkId).Take(1)), numScans);
+        // A join blocked on parts that do not match (heteroViolations) stalls its rounds.
+        bool hetero = !state.heteroViolations.IsEmpty && inFlight.Count > 0;
+        var admission = new ApiAdmissionReport(adaptive ? "ADAPTIVE" : "FIXED", 0, MapModule.Empty<string, int>(), MapModule.Empty<string, int>(), FSharpList<ApiAdmissionReceipt>.Empty, SeqModule.ToList(roundLog), stimulus, hetero ? FSharpOption<string>.Some(inFlight.Keys.First().ApiName) : null, null, hetero ? FSharpOption<string>.Some("HETERO_ASSEMBLY_MISMATCH") : null, FSharpList<StallFinding>.Empty, null, FSharpList<string>.Empty, null);
         return Tuple.Create(SeqModule.ToList(snaps), admission);
     }
 

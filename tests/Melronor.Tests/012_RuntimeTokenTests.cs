@@ -1,0 +1,71 @@
+using System.Text.Json.Nodes;
+using Xunit;
+using static Melronor.Tests.HostRunsJobsTests;
+
+namespace Melronor.Tests
+{
+    /// <summary>
+    /// Issue 49: products and tokens in the IR and the runs: a product api's round, declared field
+    /// values, token writes merged at a join (and a conflicting write refused), a join of different
+    /// products stalled, token writes across tokenless rounds and at melronor.plc.deploy refused.
+    /// </summary>
+    public class RuntimeTokenTests
+    {
+        private static string Line(string product, string works, string edges, string api) =>
+            "ds2 v2;\nproject P {\n  active Line;\n  " + product + "\n  system Line {\n    flow Main {\n" + works + edges + "    }\n" + (api == null ? "" : "    api Feed { " + api + " }\n") + "  }\n}\n";
+
+        private static JsonObject Verify(string source) =>
+            Call(NewState(), "melronor.verify.run", new JsonObject { ["source"] = source, ["fields"] = new JsonArray("guardInputs", "traceSummary", "roundSummary") });
+
+        private static int Completions(JsonObject result, string work) => result["traceSummary"]!["workNormalCompletions"]![work]!.GetValue<int>();
+
+        [Fact]
+        public void ProductRoundCountsAndDeclaredFieldValueHolds()
+        {
+            JsonObject round = Ok(Verify(Line("product Box { int32 weight = 5; }",
+                "      work Load { duration 20ms; }\n      work Pack { duration 20ms; }\n      work Ship { duration 20ms; }\n",
+                "      Load => Pack => Ship => exit;\n", "command Main.Load; observe Main.Ship; product Box;")));
+            Assert.Equal(1, round["roundSummary"]!["roundsCompleted"]!.GetValue<int>());
+            JsonObject mark = Ok(Verify(Line("product Part { int32 Mark = 7; }",
+                "      work Load { duration 20ms; }\n      work Check { duration 20ms; when token.Mark = 7; }\n",
+                "      Load => Check => exit;\n", "command Main.Load; observe Main.Check; product Part;")));
+            Assert.Equal(7, mark["guardInputs"]!["tokenFieldInitial"]!["Mark"]!.GetValue<int>());
+            Assert.Equal(1, Completions(mark, "Check"));
+        }
+
+        [Fact]
+        public void JoinMergesTokenWritesAndRefusesAConflict()
+        {
+            string Fork(string cWrite, string dGuard) => Line("product Part { int32 x = 0; int32 y = 0; }",
+                "      work A { duration 20ms; }\n      work B { duration 20ms; token.x = 1; }\n      work C { duration 20ms; " + cWrite + " }\n      work D { duration 20ms; when " + dGuard + "; }\n",
+                "      A => (B, C);\n      (B, C) => D => exit;\n", "command Main.A; observe Main.D; product Part;");
+            Assert.Equal(1, Completions(Ok(Verify(Fork("token.y = 2;", "token.x = 1 AND token.y = 2"))), "D"));
+            JsonObject conflict = Verify(Fork("token.x = 2;", "token.x = 1"));
+            Assert.Equal("DS2-R501_WRITE_MASK_CONFLICT", conflict["error"]!["code"]!.GetValue<string>());
+        }
+
+        [Fact]
+        public void JoinOfDifferentProductsStalls()
+        {
+            string source = "ds2 v2;\nproject P {\n  active Line;\n  product Body { int32 model = 1; }\n  product Door { int32 model = 2; }\n  system Line {\n    flow Main {\n" +
+                "      work LoadBody { duration 20ms; }\n      work LoadDoor { duration 20ms; }\n      work Mount { duration 20ms; }\n      (LoadBody, LoadDoor) => Mount => exit;\n    }\n" +
+                "    api FeedBody { command Main.LoadBody; observe Main.Mount; product Body; }\n    api FeedDoor { command Main.LoadDoor; observe Main.Mount; product Door; }\n  }\n}\n";
+            JsonObject run = Ok(Call(NewState(), "melronor.verify.run", new JsonObject { ["source"] = source, ["externalStimulus"] = new JsonObject { ["0"] = new JsonArray("LoadBody", "LoadDoor") }, ["fields"] = new JsonArray("traceSummary", "apiAdmission") }));
+            Assert.Equal("HETERO_ASSEMBLY_MISMATCH", run["apiAdmission"]!["stallReason"]!.GetValue<string>());
+            Assert.Null(run["traceSummary"]!["workGoingEntries"]!["Mount"]);
+        }
+
+        [Fact]
+        public void TokenProfileChecksRefuseTokenWrites()
+        {
+            string tokenless = Line("product Part { int32 x = 0; }", "      work A { duration 20ms; when token.x = 0; }\n      work B { duration 20ms; token.x = 1; }\n", "      A => B;\n", "command Main.A; observe Main.B;");
+            JsonObject twoRounds = Call(NewState(), "melronor.verify.run", new JsonObject { ["source"] = tokenless, ["externalStimulus"] = new JsonObject { ["0"] = new JsonArray("A"), ["20"] = new JsonArray("A") } });
+            Assert.Contains("TOKEN_FIELD_STORE_SINGLE_PRODUCT", twoRounds["error"]!["message"]!.GetValue<string>());
+            var state = NewState();
+            Ok(Call(state, "melronor.plc.connect", new JsonObject { ["endpoint"] = "sils://127.0.0.1:5020/XGI-CPUU" }));
+            JsonObject refused = Call(state, "melronor.plc.deploy", new JsonObject { ["source"] = Line("product Part { int32 Mark = 0; }",
+                "      work A { duration 20ms; token.Mark = 1; }\n      work B { duration 20ms; }\n", "      A => B;\n", null) });
+            Assert.Equal("TOKEN_ASSIGNMENT_EXECUTION_UNSUPPORTED", refused["error"]!["guardReason"]!.GetValue<string>());
+        }
+    }
+}
