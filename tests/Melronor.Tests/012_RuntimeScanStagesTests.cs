@@ -57,7 +57,7 @@ namespace Melronor.Tests
         [Fact]
         public void CallGuardHoldsTheCall()
         {
-            const string src = "ds2 v2;\nproject P {\n active Ctl;\n system Ctl {\n  variable Auto: bool = false;\n  flow Main {\n   work Go { Cyl.Adv { when Auto; }; duration 10ms; }\n  }\n }\n" +
+            const string src = "ds2 v2;\nproject P {\n active Ctl;\n system Ctl {\n  variable Auto: bool = false;\n  flow Main {\n   work Go { Cyl.Adv { when variable.Auto; }; duration 10ms; }\n  }\n }\n" +
                 " system Cyl {\n  flow Main {\n   work AdvW { duration 50ms; }\n  }\n  api Adv = Main.AdvW;\n }\n}\n";
             JsonObject result = Verify(src, "{\"0\":[\"Go\"]}", 6);
             Assert.Null(result["traceSummary"]!["workGoingEntries"]!["Cyl.Main.AdvW"]);

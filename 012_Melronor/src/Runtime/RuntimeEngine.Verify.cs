@@ -127,6 +127,7 @@ public static partial class RuntimeEngine
         ScanState state = initScanStateWithOriginBoot(ir, initialTokens, false);
         var snaps = new List<ScanSnapshot>();
         var roundLog = new List<ApiRoundRecord>();
+        FSharpList<IrApiRound> rounds = ListModule.Append(ir.ApiRounds, ir.ProductApiRounds);
         var receipts = new List<ApiAdmissionReceipt>();
         var inFlight = new FSharpRef<FSharpMap<Tuple<string, string>, int>>(MapModule.Empty<Tuple<string, string>, int>());
         var waiting = new FSharpRef<FSharpSet<Tuple<string, string>>>(SetModule.Empty<Tuple<string, string>>());
@@ -135,7 +136,7 @@ public static partial class RuntimeEngine
         var running = new RoundInFlightPredicate(inFlight);
         FSharpMap<int, FSharpSet<string>> effective = stimulus;
         FSharpMap<string, IrWork> worksById = MapModule.OfList(ListModule.Map(FuncConvert.FromFunc<IrWork, Tuple<string, IrWork>>(w => Tuple.Create(w.Id, w)), ir.Works));
-        FSharpMap<Tuple<string, string>, IrApiRound> roundByKey = MapModule.OfList(ListModule.Map(FuncConvert.FromFunc<IrApiRound, Tuple<Tuple<string, string>, IrApiRound>>(r => Tuple.Create(Tuple.Create(r.SystemName, r.ApiName), r)), ir.ApiRounds));
+        FSharpMap<Tuple<string, string>, IrApiRound> roundByKey = MapModule.OfList(ListModule.Map(FuncConvert.FromFunc<IrApiRound, Tuple<Tuple<string, string>, IrApiRound>>(r => Tuple.Create(Tuple.Create(r.SystemName, r.ApiName), r)), rounds));
         var stateRef = new FSharpRef<ScanState>(state);
         FSharpOption<string> stallApi = null, stallReason = null;
         FSharpOption<int> stallScan = null;
@@ -159,7 +160,7 @@ public static partial class RuntimeEngine
             if (scan == 0 && hasOriginFlow) effective = effective.Add(0, starts = SetModule.Union(starts, originEntries));
             originDone = originDone || IsOriginFlowSatisfied(ir, hasOriginFlow, originEntries, originScope, state);
             // A round queued while its API's round ran starts once that round is over.
-            foreach (IrApiRound r in ir.ApiRounds)
+            foreach (IrApiRound r in rounds)
             {
                 FSharpOption<Tuple<IrApiRound, string, bool>> queued = ListModule.TryFind(new ApiRoundKeyMatcher(r.SystemName, r.ApiName), queue);
                 if (queued == null || running.Invoke(r) || !originDone) continue;
@@ -171,7 +172,7 @@ public static partial class RuntimeEngine
             }
             // A stimulus on an API's command work is accepted as a new round of that API
             // (rewoundRound); while one of its rounds is in flight it is queued for the next.
-            foreach (IrApiRound r in ir.ApiRounds)
+            foreach (IrApiRound r in rounds)
             {
                 if (given == null || !given.Value.Contains(r.CommandWorkId)) continue;
                 if (!busy.Invoke(r) && originDone) { accept(r, scan, "external"); continue; }
@@ -186,7 +187,7 @@ public static partial class RuntimeEngine
             state = stepped.Item1;
             snaps.Add(stepped.Item2);
             // A round ends when its observed (terminal) work finishes.
-            foreach (IrApiRound r in ir.ApiRounds)
+            foreach (IrApiRound r in rounds)
             {
                 if (!running.Invoke(r) || !state.works[r.ObserveWorkId].phaseValue.Equals(Phase.Finish, LanguagePrimitives.GenericEqualityComparer)) continue;
                 Tuple<string, string> key = Tuple.Create(r.SystemName, r.ApiName);
@@ -197,7 +198,7 @@ public static partial class RuntimeEngine
             // A round still in flight once past its watchdog (its command work finished) is the
             // stall, recorded once with the round's works that never finished.
             stateRef.contents = state;
-            foreach (IrApiRound r in ir.ApiRounds)
+            foreach (IrApiRound r in rounds)
             {
                 if (stallApi != null || !running.Invoke(r)) continue;
                 int accepted = roundLog[inFlight.contents[Tuple.Create(r.SystemName, r.ApiName)]].acceptedScanCount;
@@ -215,6 +216,19 @@ public static partial class RuntimeEngine
             stallApi = FSharpOption<string>.Some(queue.Head.Item1.ApiName);
             stallScan = FSharpOption<int>.Some(Math.Max(0, snaps.Count - 1));
             stallReason = FSharpOption<string>.Some("ORIGIN_FLOW_NOT_READY_FOR_AUTO");
+        }
+        // Rounds of apis bound to no product share one token field store: token writes across
+        // such rounds are refused (TOKEN_FIELD_STORE_SINGLE_PRODUCT).
+        FSharpMap<string, string> productOf = ClosedInitialGuard.productKindOfCommandWork(ir);
+        var productOfApi = new Dictionary<string, string>();
+        foreach (IrApiRound r in rounds)
+            productOfApi[r.ApiName] = MapModule.TryFind(r.CommandWorkId, productOf) is FSharpOption<string> p && ir.ProductApiRounds.Contains(r) ? p.Value : "";
+        ClosedInitialGuard.requireSingleProductTokenStore(ir, ListModule.OfSeq(roundLog.GroupBy(x => productOfApi[x.apiLabel]).Select(g => Tuple.Create(g.Key, g.Count()))), ListModule.OfSeq(ir.ApiRounds.Select(r => r.CommandWorkId).Take(1)), numScans);
+        // A join blocked on parts that do not match (heteroViolations) stalls its rounds.
+        if (!state.heteroViolations.IsEmpty && !inFlight.contents.IsEmpty)
+        {
+            stallApi = FSharpOption<string>.Some(inFlight.contents.First().Key.Item2);
+            stallReason = FSharpOption<string>.Some("HETERO_ASSEMBLY_MISMATCH");
         }
         var admission = new ApiAdmissionReport(adaptive ? "ADAPTIVE" : "FIXED", 0, MapModule.Empty<string, int>(), MapModule.Empty<string, int>(), SeqModule.ToList(receipts), SeqModule.ToList(roundLog), effective, stallApi, stallScan, stallReason, SeqModule.ToList(stall), null, FSharpList<string>.Empty, null);
         return Tuple.Create(SeqModule.ToList(snaps), admission);
