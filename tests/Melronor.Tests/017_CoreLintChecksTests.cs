@@ -74,8 +74,8 @@ namespace Melronor.Tests
         [Fact]
         public void CStyleGuardOperatorsGetTheirStRepair()
         {
-            var errors = Errors("when variable.Flag && !(variable.Count = 1);");
-            Assert.Equal(new[] { "AND", "NOT " }, errors.Select(d => d["quickFix"]!["to"]!.GetValue<string>()).ToArray());
+            var errors = Errors("Robot.Pick { when variable.Flag == true && !(variable.Count % 2 == 1); }");
+            Assert.Equal(new[] { "AND", "NOT ", "MOD" }, errors.Select(d => d["quickFix"]!["to"]!.GetValue<string>()).ToArray());
             Assert.All(errors, d => Assert.Equal("DS2-E001", d["code"]!.GetValue<string>()));
         }
 
