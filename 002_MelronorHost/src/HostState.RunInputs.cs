@@ -142,10 +142,17 @@ namespace Melronor.Host
                 // type and inside the declared range (ClosedInitialGuard); a null value is unmeasured.
                 ScalarValue value = SnapshotScalar(kv.Key, kv.Value);
                 FSharpResult<ScalarBinding, TypedInputError> binding = ClosedInitialGuard.resolveSnapshotName(ir, kv.Key);
-                // The declared names are "System.Name"; "System.variable.Name" and
-                // "System.observe.Name" name the same input.
-                if (binding.IsError && (kv.Key.Contains(".variable.") || kv.Key.Contains(".observe.")))
-                    binding = ClosedInitialGuard.resolveSnapshotName(ir, kv.Key.Replace(".variable.", ".").Replace(".observe.", "."));
+                // The declared names are "System.variable.Name" and "System.observe.Name";
+                // "System.Name" names the one of them the system declares.
+                int dot = kv.Key.LastIndexOf('.');
+                if (binding.IsError && dot > 0 && !kv.Key.Contains(".variable.") && !kv.Key.Contains(".observe."))
+                {
+                    FSharpResult<ScalarBinding, TypedInputError> asVariable = ClosedInitialGuard.resolveSnapshotName(ir, kv.Key.Substring(0, dot) + ".variable." + kv.Key.Substring(dot + 1));
+                    FSharpResult<ScalarBinding, TypedInputError> asObserve = ClosedInitialGuard.resolveSnapshotName(ir, kv.Key.Substring(0, dot) + ".observe." + kv.Key.Substring(dot + 1));
+                    binding = asVariable.IsOk && asObserve.IsOk
+                        ? FSharpResult<ScalarBinding, TypedInputError>.NewError(new TypedInputError("TYPED_INPUT_AMBIGUOUS_REFERENCE", "inputSnapshot name matches more than one declaration; use System.variable.Name or System.observe.Name", kv.Key, ""))
+                        : asVariable.IsOk ? asVariable : asObserve.IsOk ? asObserve : binding;
+                }
                 FSharpResult<ScalarValue, TypedInputError> checkedValue = binding.IsError ? FSharpResult<ScalarValue, TypedInputError>.NewError(binding.ErrorValue)
                     : kv.Value == null ? FSharpResult<ScalarValue, TypedInputError>.NewOk(value)
                     : ResultModule.Bind(FuncConvert.FromFunc<ScalarValue, FSharpResult<ScalarValue, TypedInputError>>(v => ClosedInitialGuard.checkSnapshotRange(ir, binding.ResultValue, v)), ClosedInitialGuard.checkSnapshotValue(binding.ResultValue, value));

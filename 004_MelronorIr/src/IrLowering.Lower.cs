@@ -416,9 +416,9 @@ namespace Melronor.Ir
             FSharpList<IrProductSchema> products = ListModule.Map(FSharpFunc<ProductDecl, IrProductSchema>.FromConverter(p =>
                 new IrProductSchema(p.Name, ListModule.Map(FSharpFunc<ProductField, IrScalarField>.FromConverter(f => TypedInput.fieldMetadata(f.Name, f.TypeName)), p.Fields))), proj.Products);
             FSharpList<IrScopedVariable> variables = ListModule.Collect(FSharpFunc<SystemDecl, FSharpList<IrScopedVariable>>.FromConverter(s => ListModule.Map(FSharpFunc<VariableDecl, IrScopedVariable>.FromConverter(v =>
-                new IrScopedVariable(s.Name, $"{s.Name}.{v.Name}", v, TypedInput.fieldMetadataWithDefault(v.Name, v.TypeName, v.InitialValueOpt))), s.Variables)), sortedSystems);
+                new IrScopedVariable(s.Name, $"{s.Name}.variable.{v.Name}", v, TypedInput.fieldMetadataWithDefault(v.Name, v.TypeName, v.InitialValueOpt))), s.Variables)), sortedSystems);
             FSharpList<IrScopedObserve> observes = ListModule.Collect(FSharpFunc<SystemDecl, FSharpList<IrScopedObserve>>.FromConverter(s => ListModule.Map(FSharpFunc<ObserveDecl, IrScopedObserve>.FromConverter(o =>
-                new IrScopedObserve(s.Name, $"{s.Name}.{o.Name}", o, TypedInput.fieldMetadataWithDefault(o.Name, o.TypeName, null))), s.Observes)), sortedSystems);
+                new IrScopedObserve(s.Name, $"{s.Name}.observe.{o.Name}", o, TypedInput.fieldMetadataWithDefault(o.Name, o.TypeName, null))), s.Observes)), sortedSystems);
             FSharpList<TypedInputError> typedInputErrors = ListModule.Concat(new[]
             {
                 ListModule.Collect(FSharpFunc<IrProductSchema, FSharpList<TypedInputError>>.FromConverter(p => ListModule.Collect(FSharpFunc<IrScalarField, FSharpList<TypedInputError>>.FromConverter(f => f.Errors), p.Fields)), products),

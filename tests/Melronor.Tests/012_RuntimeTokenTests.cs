@@ -7,7 +7,8 @@ namespace Melronor.Tests
     /// <summary>
     /// Issue 49: products and tokens in the IR and the runs: a product api's round, declared field
     /// values, token writes merged at a join (and a conflicting write refused), a join of different
-    /// products stalled, token writes across tokenless rounds and at melronor.plc.deploy refused.
+    /// products stalled, token writes across tokenless rounds and at melronor.plc.deploy refused,
+    /// a variable and an observe of one name keyed System.variable.Name / System.observe.Name.
     /// </summary>
     public class RuntimeTokenTests
     {
@@ -53,6 +54,17 @@ namespace Melronor.Tests
             JsonObject run = Ok(Call(NewState(), "melronor.verify.run", new JsonObject { ["source"] = source, ["externalStimulus"] = new JsonObject { ["0"] = new JsonArray("LoadBody", "LoadDoor") }, ["fields"] = new JsonArray("traceSummary", "apiAdmission") }));
             Assert.Equal("HETERO_ASSEMBLY_MISMATCH", run["apiAdmission"]!["stallReason"]!.GetValue<string>());
             Assert.Null(run["traceSummary"]!["workGoingEntries"]!["Mount"]);
+        }
+
+        [Fact]
+        public void VariableAndObserveOfOneNameTakeScopedKeys()
+        {
+            string source = "ds2 v2;\nproject P {\n  active Line;\n  system Line {\n    variable bool Done = false;\n    observe Done: bool at \"%IX0.0.0\";\n    flow Main {\n" +
+                "      work A { duration 20ms; when variable.Done; }\n      work B { duration 20ms; when Done; }\n      A => B;\n    }\n  }\n}\n";
+            JsonObject run = Ok(Call(NewState(), "melronor.verify.run", new JsonObject { ["source"] = source, ["inputSnapshot"] = new JsonObject { ["Line.variable.Done"] = true, ["Line.observe.Done"] = true }, ["fields"] = new JsonArray("traceSummary") }));
+            Assert.Equal(1, Completions(run, "B"));
+            JsonObject bare = Call(NewState(), "melronor.verify.run", new JsonObject { ["source"] = source, ["inputSnapshot"] = new JsonObject { ["Line.Done"] = true } });
+            Assert.Equal("TYPED_INPUT_AMBIGUOUS_REFERENCE", bare["error"]!["code"]!.GetValue<string>());
         }
 
         [Fact]
