@@ -273,7 +273,8 @@ namespace Melronor.Codegen
         /// <summary>
         /// An explicit reset needs every source started this scan; a token reset (a reset group
         /// that is no self-cycle) needs any one of them. Finished targets go back to Ready, and so
-        /// does the Finished peer of a mutex side started this scan (the mutex peer reset).
+        /// do the Finished sources of a reset group that fired this scan and the Finished peer of
+        /// a mutex side started this scan (the mutex peer reset).
         /// </summary>
         internal static void EmitExplicitResets(ControlProjectIr ir, StringBuilder sb)
         {
@@ -285,6 +286,11 @@ namespace Melronor.Codegen
                 }
                 FSharpList<string> starts = ListModule.Map<EndpointItem, string>(StartedAcceptedKeyBuilder.Instance, g.Sources);
                 string cond = g.IsReset && !g.IsSelfCycle ? string.Join(" OR ", starts) : string.Join(" AND ", starts);
+                foreach (EndpointItem s in g.IsReset ? g.Sources : FSharpList<EndpointItem>.Empty)
+                {
+                    string ssid = safeStId(s.Ref);
+                    sb.AppendLine($"IF E_{g.EdgeIndex}_FIRE AND (W_{ssid}_PHASE_NEXT = 2) THEN W_{ssid}_PHASE_NEXT := 0; W_{ssid}_ELAPSED_NEXT := 0; W_{ssid}_RESET_SIG := TRUE; END_IF;");
+                }
                 foreach (EndpointItem t in ListModule.Filter<EndpointItem>(NonExitEndpointFilter.Instance, g.Targets))
                 {
                     string tsid = safeStId(t.Ref);

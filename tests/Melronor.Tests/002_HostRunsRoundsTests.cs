@@ -8,7 +8,7 @@ namespace Melronor.Tests
     /// <summary>
     /// Part 002, issue 47: a run finishes a work that calls a device, a command given while its
     /// round runs is queued for the next round (verify.run and runs), a round past its watchdog is
-    /// the stall, the origin flow is done before a round is accepted, and the run slips (scans, reset, the active run's own source); each through the
+    /// the stall, the origin flow is done before a round is accepted, a cycle closed by =|> repeats, and the run slips (scans, reset, the active run's own source); each through the
     /// host's dispatch.
     /// </summary>
     public class HostRunsRoundsTests
@@ -74,6 +74,18 @@ namespace Melronor.Tests
             Assert.Equal(6, homed["apiAdmission"]!["rounds"]!.AsArray().Single()!["acceptedScan"]!.GetValue<int>());
             JsonObject stuck = Call(state, "melronor.verify.run", new JsonObject { ["source"] = Origin("when variable.Home; "), ["scans"] = 60 });
             Assert.Equal(("VERIFIED_FAIL_ORIGIN", "ORIGIN_FLOW_NOT_READY_FOR_AUTO"), (stuck["evidenceStatus"]!.GetValue<string>(), stuck["apiAdmission"]!["stallReason"]!.GetValue<string>()));
+        }
+
+        [Fact]
+        public void ASelfRepeatingCycleRepeats()
+        {
+            string Cycle(string rel) => "ds2 v2;\nproject Cyc {\n  active Ctrl;\n  system Ctrl {\n    flow Main {\n      work A { duration 20ms; }\n" +
+                $"      work B {{ duration 20ms; }}\n{(rel.Contains('C') ? "      work C { duration 20ms; }\n" : "")}      {rel}\n    }}\n  }}\n}}\n";
+            var state = HostRunsJobsTests.NewState();
+            string[] finished = Finished(Call(state, "melronor.trace.read", new JsonObject { ["source"] = Cycle("A => B; B =|> A;"), ["scans"] = 20 }));
+            Assert.Equal("A B A B A B", string.Join(" ", finished.Take(6)));
+            JsonObject r = Call(state, "melronor.verify.run", new JsonObject { ["source"] = Cycle("A => B =|> C; C =|> A;"), ["scans"] = 40, ["fields"] = new JsonArray("evidenceStatus", "traceSummary") });
+            Assert.Equal(("VERIFIED_PASS", 4), (r["evidenceStatus"]!.GetValue<string>(), r["traceSummary"]!["workNormalCompletions"]!["C"]!.GetValue<int>()));
         }
 
         [Fact]

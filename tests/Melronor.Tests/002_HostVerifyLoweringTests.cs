@@ -31,7 +31,7 @@ namespace Melronor.Tests
         {
             JsonObject r = Verify(Project(ResetCycle));
             Assert.Equal("VERIFIED_PASS", r["evidenceStatus"]!.GetValue<string>());
-            Assert.Equal(2, r["traceSummary"]!["workNormalCompletions"]!["A"]!.GetValue<int>());
+            Assert.Equal(9, r["traceSummary"]!["workNormalCompletions"]!["A"]!.GetValue<int>());
         }
 
         [Fact]

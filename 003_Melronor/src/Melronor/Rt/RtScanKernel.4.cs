@@ -152,12 +152,14 @@ public sealed partial class RtScanKernel
                 case RtLimits.OP_B3_FRACTAL_EXPLICIT_RESET:
                 {
                     // An explicit reset needs every source started this scan; a ds2/v2 token reset
-                    // needs any one of them. The finished targets go back to Ready.
+                    // needs any one of them. The finished targets go back to Ready, and so do the
+                    // finished sources of a token reset that fired this scan.
                     int e = ins.dst, sb = plan.edgeSrcStart[e], sl = plan.edgeSrcLen[e];
                     bool any = false, all = sl > 0;
                     for (int k = 0; k < sl; k++)
                     {
                         if (startSig[plan.edgeSrcWorkIdx[sb + k]] == 1) any = true; else all = false;
+                        if (ins.a == 1 && edgeFire[e] == 1 && pN[plan.edgeSrcWorkIdx[sb + k]] == 2) { pN[plan.edgeSrcWorkIdx[sb + k]] = 0; elN[plan.edgeSrcWorkIdx[sb + k]] = 0L; }
                     }
                     if (ins.a == 1 && ins.b == 1 ? any : all)
                         for (int k = 0; k < plan.edgeTgtLen[e]; k++)
