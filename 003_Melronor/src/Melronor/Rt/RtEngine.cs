@@ -761,8 +761,9 @@ public static partial class RtEngine {
   /// <summary>
   /// Compiles the IR into the flat tables and the instruction stream the scan kernel runs. Works,
   /// edges, calls, mutexes and zones keep their IR order; resetTag, when given, names the work the
-  /// first scan starts (by Id or QualifiedId). Guard expressions and token assignments are not
-  /// lowered into this profile and are refused, so no work runs with a guard it does not evaluate.
+  /// first scan starts (by Id or QualifiedId). When and while guards are lowered (constants and
+  /// work finishes); skip guards, token fields and token assignments are not lowered into this
+  /// profile and are refused, so no work runs with a guard it does not evaluate.
   /// </summary>
   [CompilationArgumentCounts(new int[]{ 1, 1, 1 })]
   public static ExecPlan compileIrToExecPlan(ControlProjectIr ir, FSharpMap<string, int> initialTokens, FSharpOption<string> resetTag) {
@@ -771,8 +772,8 @@ public static partial class RtEngine {
     var works = ListModule.ToArray<IrWork>(ir.Works);
     var nw = works.Length;
     foreach (var w in works) {
-      if ((w.WhenExpr != null) || (w.SkipWhenExpr != null) || (w.WhileExpr != null)) {
-        ThrowGuardUnsupported<Unit>(w.QualifiedId, "guard expressions are not lowered into the zero-allocation plan");
+      if (w.SkipWhenExpr != null) {
+        ThrowGuardUnsupported<Unit>(w.QualifiedId, "skip guards are not lowered into the zero-allocation plan");
       };
       if (w.TokenOps.TailOrNull != null) {
         ThrowGuardUnsupported<Unit>(w.QualifiedId, "token assignments are not lowered into the zero-allocation plan");
@@ -875,13 +876,36 @@ public static partial class RtEngine {
       var t = MapModule.TryFind<string, int>(id, initialTokens);
       return (t != null) ? (t.Value) : (0);
     }), workIds);
+    // A when or while guard folds to a constant (whenOk / whileOk) or is lowered to a stack
+    // program over the works' finish; token fields are not materialized in this profile and are
+    // refused.
+    byte[] whenOk = ArrayModule.Create<byte>(nw, 1), whileOk = ArrayModule.Create<byte>(nw, 1);
+    int[][] guardWhenCode = ArrayModule.Create<int[]>(nw, Array.Empty<int>()), guardWhileCode = ArrayModule.Create<int[]>(nw, Array.Empty<int>());
+    var guardMaxDepth = new FSharpRef<int>(0);
+    GuardEnvironment guardEnv = null;
+    for (var i = 0; i < nw; i++) {
+      foreach (var (expr, fallback, ok, guardCode) in new[] { (works[i].WhenExpr, true, whenOk, guardWhenCode), (works[i].WhileExpr, true, whileOk, guardWhileCode) }) {
+        if (expr == null) continue;
+        guardEnv ??= ClosedInitialGuard.environment(ir);
+        switch (ClosedInitialGuard.requireWorkProgram(guardEnv, works[i], fallback, expr)) {
+          case GuardProgram.StaticGuard sg:
+            ok[i] = (sg.Item) ? ((byte)1) : ((byte)0);
+            break;
+          case GuardProgram.DynamicGuard dg:
+            var gc = new List<int>();
+            EmitScalarCode(ir, guardEnv, workIdxMap, MapModule.Empty<string, int>(), 0, null, works[i].QualifiedId, gc, new FSharpRef<int>(0), guardMaxDepth, dg.expression);
+            guardCode[i] = gc.ToArray();
+            break;
+        };
+      };
+    };
     var stim = (resetTag != null) ? (ArrayModule.TryFindIndex<IrWork>(FuncConvert.FromFunc<IrWork, bool>(w => string.Equals(w.Id, resetTag.Value) || string.Equals(w.QualifiedId, resetTag.Value)), works)) : (null);
     var plan = new ExecPlan {
       projectName = ir.ProjectName,
       scanPeriodNs = (long)ir.ScanPeriodMs * 1000000L,
       workIds = workIds,
-      whenOk = ArrayModule.Create<byte>(nw, 1),
-      whileOk = ArrayModule.Create<byte>(nw, 1),
+      whenOk = whenOk,
+      whileOk = whileOk,
       skipWhen = new byte[nw],
       watchdogNs = ArrayModule.Map<IrWork, long>(FuncConvert.FromFunc<IrWork, long>(w => (long)w.ResolvedWatchdogMs * 1000000L), works),
       durationNs = ArrayModule.Map<IrWork, long>(FuncConvert.FromFunc<IrWork, long>(w => (long)w.DurationMs * 1000000L), works),
@@ -911,18 +935,36 @@ public static partial class RtEngine {
     plan.CallWhileOk = ArrayModule.Create<byte>(nc, 1);
     plan.CallWhileUsesTok = new byte[nc];
     plan.CallGuardCode = ArrayModule.Create<int[]>(nc, Array.Empty<int>());
+    // A call's own when guard is lowered as a work guard is, in its caller's scope.
+    for (var k = 0; k < nc; k++) {
+      var cw = works[callCallerList[k]];
+      var cb = ListModule.Item<Tuple<IrCallSpec, string, FSharpList<int>>>(callOrderList[k], resolvedCallsByWork[cw.Id]).Item1;
+      if (cb.WhenExpr == null) continue;
+      guardEnv ??= ClosedInitialGuard.environment(ir);
+      switch (ClosedInitialGuard.requireIn<GuardProgram>(guardEnv, ClosedInitialGuard.callGuardProgram(guardEnv, cw, cb))) {
+        case GuardProgram.StaticGuard sg:
+          plan.callGuardOk[k] = (sg.Item) ? ((byte)1) : ((byte)0);
+          break;
+        case GuardProgram.DynamicGuard dg:
+          var gc = new List<int>();
+          EmitScalarCode(ir, guardEnv, workIdxMap, MapModule.Empty<string, int>(), 0, null, cw.QualifiedId, gc, new FSharpRef<int>(0), guardMaxDepth, dg.expression);
+          plan.CallGuardCode[k] = gc.ToArray();
+          break;
+      };
+    };
+    plan.GuardStackDepth = guardMaxDepth.contents;
     plan.CallWhileCode = ArrayModule.Create<int[]>(nc, Array.Empty<int>());
-    plan.GuardWhenCode = ArrayModule.Create<int[]>(nw, Array.Empty<int>());
+    plan.GuardWhenCode = guardWhenCode;
     plan.GuardSkipCode = ArrayModule.Create<int[]>(nw, Array.Empty<int>());
-    plan.GuardWhileCode = ArrayModule.Create<int[]>(nw, Array.Empty<int>());
+    plan.GuardWhileCode = guardWhileCode;
     plan.EdgeIsTargetResetOnStart = new byte[ne];
     plan.WorkUidRank = workUidRank;
     plan.WorkByUidOrder = workByUidOrder;
     plan.EdgeUidRank = edgeUidRank;
     plan.EdgeByUidOrder = edgeByUidOrder;
     plan.EdgeMinUidRank = ArrayModule.Initialize<int>(ne, FuncConvert.FromFunc<int, int>(e => GetEdgeRank(workIdxMap, validEdges, workUidRank, e)));
-    // No token fields, products or flows are compiled in this profile, so their tables are empty
-    // and the kernel's token-field stages stay off.
+    // No token fields or flows are compiled in this profile, so their tables are empty and the
+    // kernel's token-field stages stay off; the product command, sink and scrap works are marked.
     plan.TokenFieldInit = Array.Empty<int>();
     plan.WorkInitTokenFields = Array.Empty<int>();
     plan.WorkInitFieldOwn = Array.Empty<byte>();
@@ -931,10 +973,14 @@ public static partial class RtEngine {
     plan.TokenAssignWork = Array.Empty<int>();
     plan.TokenAssignField = Array.Empty<int>();
     plan.TokenAssignCode = Array.Empty<int[]>();
-    plan.WorkIsProductCommand = new byte[nw];
-    plan.WorkIsProductSink = new byte[nw];
-    plan.WorkIsProductScrap = new byte[nw];
-    plan.WorkCommandSpec = new int[nw];
+    var productCommandMap = ClosedInitialGuard.productKindOfCommandWork(ir);
+    var productSinkSet = ClosedInitialGuard.productCompleteSinkWorks(ir);
+    var productScrapSet = ClosedInitialGuard.productScrapSinkWorks(ir);
+    var productCommandSpecs = ClosedInitialGuard.productSpecOfCommandWork(ir);
+    plan.WorkIsProductCommand = ArrayModule.Initialize<byte>(nw, FuncConvert.FromFunc<int, byte>(i => IsProductCommandWork(workIds, productCommandMap, i)));
+    plan.WorkIsProductSink = ArrayModule.Initialize<byte>(nw, FuncConvert.FromFunc<int, byte>(i => IsProductSinkWork(workIds, productSinkSet, i)));
+    plan.WorkIsProductScrap = ArrayModule.Initialize<byte>(nw, FuncConvert.FromFunc<int, byte>(i => IsProductScrapWork(workIds, productScrapSet, i)));
+    plan.WorkCommandSpec = ArrayModule.Initialize<int>(nw, FuncConvert.FromFunc<int, int>(i => GetProductCommandSpec(workIds, productCommandSpecs, i)));
     plan.WorkFlowIdx = ArrayModule.Create<int>(nw, -1);
     plan.FlowIsProduct = Array.Empty<byte>();
     plan.EdgeExpectedSpec = new int[ne];

@@ -83,8 +83,9 @@ public sealed partial class RtScanKernel
     /// <summary>
     /// Runs one scan: the plan's instruction stream is walked in order, every stage reading the
     /// current buffers as the snapshot and writing the next ones, which become current at the
-    /// epilogue. Stages this profile gives no state of their own (system tokens, the mutex and zone
-    /// pair steps, which the batch arbitration already enforces) pass through.
+    /// epilogue. The system-token steps evaluate each work's guards; stages this profile gives no
+    /// state of their own (the mutex and zone pair steps, which the batch arbitration already
+    /// enforces) pass through.
     /// </summary>
     internal void stepScan()
     {
@@ -108,6 +109,11 @@ public sealed partial class RtScanKernel
             Instr ins = code[pc];
             switch (ins.op)
             {
+                case RtLimits.OP_B0_FRACTAL_SYS_TOK:
+                    // Each work's guards are read off the scan's snapshot before any stage runs.
+                    guardWhen[ins.dst] = evalGuardForWork(plan.GuardWhenCodeData, ins.dst, plan.whenOk[ins.dst], pS);
+                    guardWhile[ins.dst] = evalGuardForWork(plan.GuardWhileCodeData, ins.dst, plan.whileOk[ins.dst], pS);
+                    break;
                 case RtLimits.OP_B2A_FRACTAL_CALL_COMPLETE:
                     // A running call succeeds once its observed work has finished the execution the
                     // call started on the target.
@@ -170,10 +176,14 @@ public sealed partial class RtScanKernel
                 }
                 case RtLimits.OP_B3_FRACTAL_CALL_DISPATCH:
                 {
-                    // A Going caller issues a call once its predecessor calls have succeeded and the
-                    // target is Ready; the target starts and the call runs with its execution id.
+                    // A Going caller issues a call once its guard holds, its predecessor calls have
+                    // succeeded and the target is Ready; the target starts and the call runs with
+                    // its execution id.
                     int w = ins.dst, t = ins.a, k = ins.c;
                     if (pN[w] != 1 || callPhaseBuf[k] != (byte)CallPhase.Unissued || pN[t] != 0) break;
+                    // The call's own when guard holds it, read in the caller's token block.
+                    guardCall[k] = evalGuardByteAt(plan.CallGuardCodeData, k, plan.callGuardOk[k], pS, workTokenFields, workFieldMeas, w * fStride);
+                    if (guardCall[k] == 0) break;
                     bool predsDone = true;
                     for (int p = 0; p < plan.callPredLen[k]; p++)
                         if (callPhaseBuf[plan.callPredSlots[plan.callPredStart[k] + p]] != (byte)CallPhase.Succeeded) predsDone = false;
