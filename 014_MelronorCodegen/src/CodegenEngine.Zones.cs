@@ -31,7 +31,7 @@ namespace Melronor.Codegen
             sb.AppendLine("(* B3: Start freeze, token effects & explicit resets *)");
             foreach (IrWork w in ir.Works)
             {
-                EmitStartFreeze(tokenPlan, sb, productSinkWorks, productScrapWorks, canTailSet, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>.Empty, w);
+                EmitStartFreeze(ir, tokenPlan, sb, productSinkWorks, productScrapWorks, canTailSet, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>.Empty, w);
             }
             foreach (IrWork w in ir.Works)
             {
@@ -83,7 +83,7 @@ namespace Melronor.Codegen
             sb.AppendLine("(* B3: Start freeze, call dispatch, token effects & explicit resets *)");
             foreach (IrWork w in ir.Works)
             {
-                EmitStartFreeze(tokenPlan, sb, productSinkWorks, productScrapWorks, canTailSet, resolvedCallsByWork[w.Id], w);
+                EmitStartFreeze(ir, tokenPlan, sb, productSinkWorks, productScrapWorks, canTailSet, resolvedCallsByWork[w.Id], w);
             }
             // Callers are dispatched from the leaves up: a work's height is one more than its
             // deepest callee, so every callee's start is visible before a higher caller is looked
@@ -202,7 +202,7 @@ namespace Melronor.Codegen
         /// its call slots cleared; a zero-duration work without calls, sensor or IR objection
         /// finishes in the same scan.
         /// </summary>
-        internal static void EmitStartFreeze(FSharpOption<StTokenPlan> tokenPlan, StringBuilder sb, FSharpSet<string> productSinkWorks, FSharpSet<string> productScrapWorks, FSharpSet<string> canTailSet, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>> calls, IrWork w)
+        internal static void EmitStartFreeze(ControlProjectIr ir, FSharpOption<StTokenPlan> tokenPlan, StringBuilder sb, FSharpSet<string> productSinkWorks, FSharpSet<string> productScrapWorks, FSharpSet<string> canTailSet, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>> calls, IrWork w)
         {
             string sid = safeStId(w.Id);
             sb.AppendLine($"W_{sid}_STARTED_ACCEPTED := {BuildStartGate(sid)};");
@@ -214,6 +214,13 @@ namespace Melronor.Codegen
             for (int k = 0; k < calls.Length; k++)
             {
                 sb.AppendLine($"    C_{sid}_{k}_PHASE := 0;");
+            }
+            if (calls.IsEmpty && !ClosedInitialGuard.workHasOwnSensorInput(w) && !ClosedInitialGuard.workForbidsZeroScanInstantCompleteWithIr(ir, w))
+            {
+                sb.AppendLine($"    IF (W_{sid}_DURATION_MS <= 0) THEN");
+                sb.AppendLine($"        W_{sid}_PHASE_NEXT := 2;");
+                AppendDoneNow(tokenPlan, sb, productSinkWorks, productScrapWorks, canTailSet, "        ", w.Id, sid);
+                sb.AppendLine("    END_IF;");
             }
             sb.AppendLine("END_IF;");
         }
@@ -244,6 +251,11 @@ namespace Melronor.Codegen
                 }
                 parts.Add($"(W_{tsid}_PHASE_NEXT = 0)");
                 parts.Add($"({compileCallGuard.Invoke(w).Invoke(cs)})");
+                if (cs.WhileExpr != null)
+                {
+                    GuardEnvironment callEnv = ClosedInitialGuard.environment(ir);
+                    parts.Add($"({emitFiniteStGuard(ir, callEnv, sid, cs.CallId, ClosedInitialGuard.requireCallWhileGuardProgram(callEnv, w, cs))})");
+                }
                 if (tw.WhenExpr != null)
                 {
                     parts.Add($"({BuildTokenGuard(ir, tokenPlan, sid, tsid, tw, productOpt, renderWhen)})");

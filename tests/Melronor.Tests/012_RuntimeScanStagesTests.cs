@@ -10,7 +10,8 @@ namespace Melronor.Tests
     /// <summary>
     /// Issue 48: the scan kernel's stages through the first commit's helpers: start order
     /// (buildCandidateOrderHelper), passive peers (ReservedTargetCheck), call guards
-    /// (requireCallGuardAt) and the edge trace (AddEdgeTraceEvent).
+    /// (requireCallGuardAt, requireCallWhileGuardAt), the edge trace (AddEdgeTraceEvent), zero-duration works and sink works
+    /// (TryCompleteWork, ProcessSinkWork).
     /// </summary>
     public class RuntimeScanStagesTests
     {
@@ -62,6 +63,38 @@ namespace Melronor.Tests
             JsonObject result = Verify(src, "{\"0\":[\"Go\"]}", 6);
             Assert.Null(result["traceSummary"]!["workGoingEntries"]!["Cyl.Main.AdvW"]);
             Assert.Equal("VERIFIED_INCONCLUSIVE_NO_ROUND", result["evidenceStatus"]!.GetValue<string>());
+        }
+
+        // A call whose own while guard is false is not issued either (requireCallWhileGuardAt).
+        [Fact]
+        public void CallWhileGuardHoldsTheCall()
+        {
+            const string src = "ds2 v2;\nproject P {\n active Ctl;\n system Ctl {\n  variable Auto: bool = false;\n  flow Main {\n   work Go { Cyl.Adv { while variable.Auto; }; duration 10ms; }\n  }\n }\n" +
+                " system Cyl {\n  flow Main {\n   work AdvW { duration 50ms; }\n  }\n  api Adv = Main.AdvW;\n }\n}\n";
+            JsonObject result = Verify(src, "{\"0\":[\"Go\"]}", 6);
+            Assert.Null(result["traceSummary"]!["workGoingEntries"]!["Cyl.Main.AdvW"]);
+            Assert.Equal("VERIFIED_INCONCLUSIVE_NO_ROUND", result["evidenceStatus"]!.GetValue<string>());
+        }
+
+        // A work without duration finishes in its start scan, as the ST's start freeze finishes it.
+        [Fact]
+        public void ZeroDurationWorkFinishesInItsStartScan()
+        {
+            const string src = "ds2 v1;\nproject P {\n system S active {\n  flow Main {\n   work A { duration 50ms; }\n   work B { }\n   work C { duration 50ms; }\n   A => B => C;\n  }\n }\n}\n";
+            JsonObject result = Verify(src, "{\"0\":[\"A\"]}", 20);
+            Assert.Equal("VERIFIED_PASS", result["evidenceStatus"]!.GetValue<string>());
+            Assert.Null(result["traceSummary"]!["workGoingEntries"]!["B"]);
+            Assert.Equal(1, result["traceSummary"]!["workFinishEntries"]!["B"]!.GetValue<int>());
+        }
+
+        // A part whose flow ends at a sink work leaves there (ProcessSinkWork).
+        [Fact]
+        public void PartEndingAtASinkWorkExits()
+        {
+            const string src = "ds2 v2;\nproject BoxLine {\n  active Line;\n  product Box { int32 weight = 5; }\n  system Line {\n    flow Main {\n      work Load { duration 20ms; }\n      work Ship { }\n      Load => Ship;\n    }\n    api Feed { command Main.Load; observe Main.Ship; product Box; }\n  }\n}\n";
+            JsonNode token = Ok(Call(NewState(), "melronor.production.manage", new JsonObject { ["action"] = "evaluate", ["source"] = src, ["maxScans"] = 20 }))["tokens"]![0]!;
+            Assert.NotNull(token["exitMs"]);
+            Assert.False(token["dropped"]!.GetValue<bool>());
         }
 
         // A transfer edge that moves a part leaves an event in the part trace.

@@ -186,15 +186,16 @@ namespace Melronor.Tests
                 {
                     if (kv.Key.EndsWith("A"))
                     {
-                        if (aGoing < 0 && kv.Value.phaseValue.IsGoing) aGoing = i;
+                        if (aGoing < 0 && !kv.Value.phaseValue.IsReady) aGoing = i;
                         if (aDone < 0 && kv.Value.phaseValue.IsFinish) aDone = i;
                         if (kv.Value.execIdValue != lastExec) { aStarts++; lastExec = kv.Value.execIdValue; }
                     }
-                    if (kv.Key.EndsWith("B") && bGoing < 0 && kv.Value.phaseValue.IsGoing) bGoing = i;
+                    if (kv.Key.EndsWith("B") && bGoing < 0 && !kv.Value.phaseValue.IsReady) bGoing = i;
                 }
             }
             Assert.Equal(0, aGoing);
-            Assert.True(aDone > aGoing);
+            // A work without duration finishes in its start scan (TryCompleteWork).
+            Assert.True(aDone >= aGoing);
             Assert.True(bGoing > aDone);
             Assert.Equal(1, aStarts);
         }

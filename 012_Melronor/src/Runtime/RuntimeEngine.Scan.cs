@@ -257,6 +257,18 @@ public static partial class RuntimeEngine
         int nextTokenId = state.nextTokenId;
 
         bool IsLatch(IrWork w) => CodegenEngine.effectiveWorkActionPolicy(ir, w) is ActionPolicy.ActionLatch;
+        // Sink and scrap works of the product flows, and the token slots ProcessSinkWork reads and clears.
+        FSharpSet<string> sinkWorks = ClosedInitialGuard.productCompleteSinkWorks(ir), scrapWorks = ClosedInitialGuard.productScrapSinkWorks(ir);
+        FSharpMap<string, FSharpList<string>> forkPeers = ClosedInitialGuard.forkReachablePeerWorksBySink(ir);
+        FSharpSet<int> scrappedRoots = state.traceScrappedRoots;
+        FSharpMap<string, int> TokenMap(bool spec) { var m = MapModule.Empty<string, int>(); foreach (var kv in next) m = m.Add(kv.Key, spec ? kv.Value.tokenSpecIdValue : kv.Value.tokenRootIdValue); return m; }
+        void SinkRefs(out FSharpRef<int> exitRef, out FSharpRef<FSharpSet<int>> exitedRef, out FSharpRef<FSharpSet<int>> scrappedRef) { exitRef = new FSharpRef<int>(exitCount); exitedRef = new FSharpRef<FSharpSet<int>>(exitedRoots); scrappedRef = new FSharpRef<FSharpSet<int>>(scrappedRoots); }
+        void ApplySinkRefs(FSharpRef<int> exitRef, FSharpRef<FSharpSet<int>> exitedRef, FSharpRef<FSharpSet<int>> scrappedRef, FSharpRef<FSharpMap<string, int>> tok, FSharpRef<FSharpMap<string, int>> tokSpec, string wid)
+        {
+            exitCount = exitRef.contents; exitedRoots = exitedRef.contents; scrappedRoots = scrappedRef.contents;
+            WorkRuntimeState s = next[wid];
+            if (tok.contents[wid] != s.tokenRootIdValue) next[wid] = WithScanFields(s, s.phaseValue, s.elapsedMsValue, s.execIdValue, s.prevExecIdValue, tok.contents[wid], tokSpec.contents[wid], s.latchMemFlag, s.outputIntentFlag, s.eligibleSinceScanValue, s.callPhasesValues, s.callTargetExecIdValues, s.callCommandExecIdValues);
+        }
         bool NextIs(string wid, Phase p) => next.TryGetValue(wid, out var s) && s.phaseValue.Equals(p);
         bool SnapPhase(string wid, Phase p) => snap.ContainsKey(wid) && snap[wid].phaseValue.Equals(p);
 
@@ -286,12 +298,16 @@ public static partial class RuntimeEngine
             {
                 completed.Add(w.Id);
                 next[w.Id] = WithScanFields(s, Core.Phase.Finish, elapsed, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, IsLatch(w), s.outputIntentFlag, -1, cp, s.callTargetExecIdValues, s.callCommandExecIdValues);
-                // A finishing work applies its token assignments to the token it holds (no sink or
-                // scrap station here: exits are counted at the exit edge).
-                if (!w.TokenOps.IsEmpty)
+                // A finishing work applies its token assignments to the token it holds; at a sink or
+                // scrap work the part leaves there (ProcessSinkWork).
+                if (!w.TokenOps.IsEmpty || sinkWorks.Contains(w.Id) || scrapWorks.Contains(w.Id))
                 {
-                    FSharpMap<string, int> held = MapModule.Empty<string, int>().Add(w.Id, s.tokenRootIdValue), none = MapModule.Empty<string, int>().Add(w.Id, 0);
-                    ProcessSinkWork(state, guardEnvLazy.Value, finishOf, SetModule.Empty<string>(), SetModule.Empty<string>(), MapModule.Empty<string, FSharpList<string>>(), recordedWrites, traceEvents, new FSharpRef<FSharpMap<string, ScalarValue>>(state.tokenFields), workTf, workOwn, workWm, new FSharpRef<FSharpMap<string, int>>(held), new FSharpRef<FSharpMap<string, int>>(none), new FSharpRef<int>(exitCount), new FSharpRef<FSharpMap<int, FSharpList<int>>>(state.mergedSubRoots), new FSharpRef<FSharpMap<int, FSharpList<int>>>(state.batchSubRoots), new FSharpRef<FSharpSet<int>>(exitedRoots), new FSharpRef<FSharpSet<int>>(state.traceScrappedRoots), new FSharpRef<FSharpMap<string, int>>(MapModule.Empty<string, int>().Add(w.Id, s.execIdValue)), new FSharpRef<FSharpMap<string, int>>(none), new FSharpRef<FSharpMap<string, int>>(none), w);
+                    FSharpMap<string, int> none = MapModule.Empty<string, int>().Add(w.Id, 0);
+                    var tok = new FSharpRef<FSharpMap<string, int>>(TokenMap(false));
+                    var tokSpec = new FSharpRef<FSharpMap<string, int>>(TokenMap(true));
+                    SinkRefs(out var exitRef, out var exitedRef, out var scrappedRef);
+                    ProcessSinkWork(state, guardEnvLazy.Value, finishOf, sinkWorks, scrapWorks, forkPeers, recordedWrites, traceEvents, new FSharpRef<FSharpMap<string, ScalarValue>>(state.tokenFields), workTf, workOwn, workWm, tok, tokSpec, exitRef, new FSharpRef<FSharpMap<int, FSharpList<int>>>(state.mergedSubRoots), new FSharpRef<FSharpMap<int, FSharpList<int>>>(state.batchSubRoots), exitedRef, scrappedRef, new FSharpRef<FSharpMap<string, int>>(MapModule.Empty<string, int>().Add(w.Id, s.execIdValue)), new FSharpRef<FSharpMap<string, int>>(none), new FSharpRef<FSharpMap<string, int>>(none), w);
+                    ApplySinkRefs(exitRef, exitedRef, scrappedRef, tok, tokSpec, w.Id);
                 }
             }
             else
@@ -330,10 +346,13 @@ public static partial class RuntimeEngine
         FSharpRef<FSharpMap<string, bool>> Signals(Func<string, bool> f) { var m = MapModule.Empty<string, bool>(); foreach (string wid in next.Keys) m = m.Add(wid, f(wid)); return new FSharpRef<FSharpMap<string, bool>>(m); }
         bool PeersClear(IrEdgeGroup ed) => CanStartEdgeSafely(ir, snap, Signals(started.Contains), Signals(_ => false), Signals(_ => false), new FSharpRef<FSharpSet<string>>(new FSharpSet<string>(started)), ed);
         bool CallTargetPeersClear(string target) => new ReservedTargetCheck(ir, snap, Signals(started.Contains), Signals(_ => false), Signals(_ => false), new FSharpRef<FSharpSet<string>>(new FSharpSet<string>(started)), SetModule.Singleton(target)).Invoke(target);
-        // A call's own when guard (requireCallGuardAt); with settings it comes from their evaluator.
+        // A call's own when and while guards (requireCallGuardAt, requireCallWhileGuardAt); with
+        // settings they come from their evaluator.
         bool CallGuardHolds(IrWork w, IrCallSpec call) => inputs != null
             ? EvaluateGuardCondition(inputs, observer, state, guardEnvLazy, finishOf, observationOrdinal, ResolveGuardTf(state, workTf, pendingEdgeTf, pendingCallTf, w.Id), w, "when", true, call.WhenExpr)
-            : ClosedInitialGuard.requireCallGuardAt(guardEnvLazy.Value, finishOf, ResolveGuardTf(state, workTf, pendingEdgeTf, pendingCallTf, w.Id), w, call);
+                && EvaluateGuardCondition(inputs, observer, state, guardEnvLazy, finishOf, observationOrdinal, ResolveGuardTf(state, workTf, pendingEdgeTf, pendingCallTf, w.Id), w, "while", true, call.WhileExpr)
+            : ClosedInitialGuard.requireCallGuardAt(guardEnvLazy.Value, finishOf, ResolveGuardTf(state, workTf, pendingEdgeTf, pendingCallTf, w.Id), w, call)
+                && ClosedInitialGuard.requireCallWhileGuardAt(guardEnvLazy.Value, finishOf, ResolveGuardTf(state, workTf, pendingEdgeTf, pendingCallTf, w.Id), w, call);
         bool StartAllowed(IrWork w, bool rearm, FSharpMap<string, ScalarValue> edgeTf = null) => globalGate && !started.Contains(w.Id) && (rearm ? SnapPhase(w.Id, Core.Phase.Finish) : SnapPhase(w.Id, Core.Phase.Ready)) && MutexClear(w.Id)
             && (edgeTf == null ? Admissible(w) : CanAdmitWorkWithTransfer(inputs, observer, ir, state, index, guardEnvLazy, finishOf, workTf, pendingEdgeTf, pendingCallTf, observationOrdinal, edgeTf, w));
         FSharpMap<string, IrWork> worksByIdMap = MapModule.OfSeq(SeqModule.Map(FuncConvert.FromFunc<KeyValuePair<string, IrWork>, Tuple<string, IrWork>>(kv => Tuple.Create(kv.Key, kv.Value)), worksById));
@@ -430,6 +449,28 @@ public static partial class RuntimeEngine
                 }
         }
 
+        // A work started this scan without duration, calls, own sensor or IR objection finishes in
+        // its start scan (TryCompleteWork), leaving its part at a sink or scrap work.
+        index.ForbidsInstantMap = MapModule.OfList(ListModule.Map(new ZeroScanInstantForbidder(ir, worksByIdMap), ListModule.OfSeq(worksById.Keys)));
+        foreach (string wid in new List<string>(started))
+        {
+            if (inputs != null && !inputs.Value.completionPermitted.Contains(wid)) continue;
+            WorkRuntimeState s = next[wid];
+            FSharpRef<FSharpMap<string, int[]>> CallRef(Func<WorkRuntimeState, int[]> f) { var m = MapModule.Empty<string, int[]>(); foreach (var kv in next) m = m.Add(kv.Key, f(kv.Value)); return new FSharpRef<FSharpMap<string, int[]>>(m); }
+            var tok = new FSharpRef<FSharpMap<string, int>>(TokenMap(false));
+            var tokSpec = new FSharpRef<FSharpMap<string, int>>(TokenMap(true));
+            var midPhase = new FSharpRef<FSharpMap<string, Core.Phase>>(MapModule.Empty<string, Core.Phase>().Add(wid, s.phaseValue));
+            var completedNow = new FSharpRef<FSharpSet<string>>(SetModule.Empty<string>());
+            SinkRefs(out var exitRef, out var exitedRef, out var scrappedRef);
+            TryCompleteWork(ir, state, snap, index, guardEnvLazy.Value, finishOf, sinkWorks, scrapWorks, forkPeers, recordedWrites, index.ResolvedCallsMap, traceEvents, index.OrderIds, worksByIdMap, new FSharpRef<FSharpMap<string, ScalarValue>>(state.tokenFields), workTf, workOwn, workWm, tok, tokSpec, exitRef, new FSharpRef<FSharpMap<int, FSharpList<int>>>(state.mergedSubRoots), new FSharpRef<FSharpMap<int, FSharpList<int>>>(state.batchSubRoots), exitedRef, scrappedRef,
+                CallRef(x => x.callPhasesValues), CallRef(x => x.callCommandExecIdValues), CallRef(x => x.callTargetExecIdValues), new FSharpRef<FSharpMap<string, bool>>(MapModule.Empty<string, bool>()), midPhase, new FSharpRef<FSharpMap<string, int>>(MapModule.Empty<string, int>().Add(wid, 0)), new FSharpRef<FSharpMap<string, int>>(MapModule.Empty<string, int>().Add(wid, s.execIdValue)),
+                new FSharpRef<FSharpMap<string, int>>(MapModule.Empty<string, int>().Add(wid, s.tokenRootIdValue)), new FSharpRef<FSharpMap<string, int>>(MapModule.Empty<string, int>().Add(wid, s.tokenSpecIdValue)), new FSharpRef<FSharpMap<string, bool>>(MapModule.Empty<string, bool>()), new FSharpRef<FSharpSet<string>>(new FSharpSet<string>(started)), completedNow, worksById[wid]);
+            if (!completedNow.contents.Contains(wid)) continue;
+            completed.Add(wid);
+            next[wid] = WithScanFields(s, Core.Phase.Finish, 0, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, IsLatch(worksById[wid]), s.outputIntentFlag, -1, s.callPhasesValues, s.callTargetExecIdValues, s.callCommandExecIdValues);
+            ApplySinkRefs(exitRef, exitedRef, scrappedRef, tok, tokSpec, wid);
+        }
+
         // Two branches of a fork writing one field differently block their join (DS2-R501).
         FSharpMap<Tuple<int, string, int, int>, ForkBranchWrite> forkWrites = ClosedInitialGuard.trackForkWrites(ir, state.forkWrites, ListModule.OfSeq(firedJoins), ListModule.OfSeq(recordedWrites));
 
@@ -505,12 +546,12 @@ public static partial class RuntimeEngine
         FSharpMap<string, WorkRuntimeState> nextWorks = MapModule.OfSeq(SeqModule.Map(FuncConvert.FromFunc<KeyValuePair<string, WorkRuntimeState>, Tuple<string, WorkRuntimeState>>(kv => Tuple.Create(kv.Key, kv.Value)), next));
         foreach (var kv in next) if (kv.Value.tokenRootIdValue >= nextTokenId) nextTokenId = kv.Value.tokenRootIdValue + 1;
         int timeMs = state.timeMs + dt;
-        var nextState = new ScanState(state.scanIndex + 1, state.eligClock + 1, timeMs, exitCount, nextTokenId, nextWorks, edgeConsumed, state.mergedSubRoots, state.batchSubRoots, state.traceDroppedRoots, exitedRoots, state.traceScrappedRoots, state.tokenFields, workTf.contents, workOwn.contents, workWm.contents, forkWrites, heteroViolations, state.originBootStage);
+        var nextState = new ScanState(state.scanIndex + 1, state.eligClock + 1, timeMs, exitCount, nextTokenId, nextWorks, edgeConsumed, state.mergedSubRoots, state.batchSubRoots, state.traceDroppedRoots, exitedRoots, scrappedRoots, state.tokenFields, workTf.contents, workOwn.contents, workWm.contents, forkWrites, heteroViolations, state.originBootStage);
         if (!emitSnapshot) return Tuple.Create(nextState, (ScanSnapshot)null);
         var nextRef = new FSharpRef<FSharpMap<string, WorkRuntimeState>>(nextWorks);
         FSharpMap<string, bool> ids = MapModule.Map(FuncConvert.FromFunc<string, WorkRuntimeState, bool>((_, __) => false), nextWorks);
         FSharpMap<string, int> tokens = MapModule.Map(new WorkCountNSelector(nextRef), ids);
-        var snapshot = new ScanSnapshot(state.scanIndex, timeMs, MapModule.Map(new WorkPhaseNameSelector(nextRef), ids), MapModule.Map(new WorkOutputFlagSelector(nextRef), ids), tokens, MapModule.Map(new WorkCountJSelector(nextRef), ids), MapModule.Map(new WorkRunCountSelector(nextRef), ids), new FSharpSet<string>(completed), state.tokenFields, MapModule.Map(new WorkWeightSelector(nextRef), ids), MapModule.Map(new WorkFlagJSelector(nextRef), ids), MapModule.Map(new WorkFlagLSelector(nextRef), ids), exitCount, state.mergedSubRoots, new FSharpSet<int>(firedEdges), partTraceFrame(ir.ProjectName, tokens, state.mergedSubRoots, SeqModule.ToList(traceEvents), state.traceDroppedRoots, exitedRoots, state.traceScrappedRoots));
+        var snapshot = new ScanSnapshot(state.scanIndex, timeMs, MapModule.Map(new WorkPhaseNameSelector(nextRef), ids), MapModule.Map(new WorkOutputFlagSelector(nextRef), ids), tokens, MapModule.Map(new WorkCountJSelector(nextRef), ids), MapModule.Map(new WorkRunCountSelector(nextRef), ids), new FSharpSet<string>(completed), state.tokenFields, MapModule.Map(new WorkWeightSelector(nextRef), ids), MapModule.Map(new WorkFlagJSelector(nextRef), ids), MapModule.Map(new WorkFlagLSelector(nextRef), ids), exitCount, state.mergedSubRoots, new FSharpSet<int>(firedEdges), partTraceFrame(ir.ProjectName, tokens, state.mergedSubRoots, SeqModule.ToList(traceEvents), state.traceDroppedRoots, exitedRoots, scrappedRoots));
         return Tuple.Create(nextState, snapshot);
     }
 }
