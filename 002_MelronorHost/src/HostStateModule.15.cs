@@ -224,17 +224,19 @@ namespace Melronor.Host
         /// </summary>
         internal static void FillJobResultJson(HostState @this, JsonObject resultObj, HostSerializers.BgJobEntry entry)
         {
+            // The worker thread moves entry.state on; it is read once so status and state agree.
+            string state = entry.state;
             string statusStr =
-                string.Equals(entry.state, "COMPLETED", StringComparison.Ordinal)
+                string.Equals(state, "COMPLETED", StringComparison.Ordinal)
                     ? "SUCCEEDED"
-                    : string.Equals(entry.state, "CANCELLED", StringComparison.Ordinal) ||
-                      string.Equals(entry.state, "OBSOLETE", StringComparison.Ordinal)
+                    : string.Equals(state, "CANCELLED", StringComparison.Ordinal) ||
+                      string.Equals(state, "OBSOLETE", StringComparison.Ordinal)
                         ? "CANCELLED"
-                        : string.Equals(entry.state, "FAILED", StringComparison.Ordinal)
+                        : string.Equals(state, "FAILED", StringComparison.Ordinal)
                             ? "FAILED"
-                            : string.Equals(entry.state, "PARTIAL", StringComparison.Ordinal)
+                            : string.Equals(state, "PARTIAL", StringComparison.Ordinal)
                                 ? "PARTIAL"
-                                : string.Equals(entry.state, "QUEUED", StringComparison.Ordinal)
+                                : string.Equals(state, "QUEUED", StringComparison.Ordinal)
                                     ? "QUEUED"
                                     : "RUNNING";
             // The id is written under both camelCase and snake_case keys, so readers using either
@@ -243,19 +245,19 @@ namespace Melronor.Host
             resultObj["job_id"] = JsonValue.Create(entry.jobId);
             resultObj["operation"] = JsonValue.Create(entry.operation);
             resultObj["status"] = JsonValue.Create(statusStr);
-            resultObj["state"] = JsonValue.Create(entry.state);
-            if (string.Equals(entry.state, "OBSOLETE", StringComparison.Ordinal))
+            resultObj["state"] = JsonValue.Create(state);
+            if (string.Equals(state, "OBSOLETE", StringComparison.Ordinal))
                 resultObj["reasonCode"] = JsonValue.Create("OBSOLETE_REVISION");
             // An obsolete job counts as cancelled, so clients that check only "cancelled" also
             // stop on it.
             resultObj["cancelled"] = JsonValue.Create(
-                string.Equals(entry.state, "CANCELLED", StringComparison.Ordinal) ||
-                string.Equals(entry.state, "OBSOLETE", StringComparison.Ordinal));
+                string.Equals(state, "CANCELLED", StringComparison.Ordinal) ||
+                string.Equals(state, "OBSOLETE", StringComparison.Ordinal));
             // True when cancellation was requested or the job already reached CANCELLED. OBSOLETE
             // alone does not set this.
             resultObj["cancel_requested"] = JsonValue.Create(
-                entry.cancelRequested || string.Equals(entry.state, "CANCELLED", StringComparison.Ordinal));
-            resultObj["obsolete"] = JsonValue.Create(string.Equals(entry.state, "OBSOLETE", StringComparison.Ordinal));
+                entry.cancelRequested || string.Equals(state, "CANCELLED", StringComparison.Ordinal));
+            resultObj["obsolete"] = JsonValue.Create(string.Equals(state, "OBSOLETE", StringComparison.Ordinal));
             resultObj["progressPct"] = JsonValue.Create(entry.progressPct);
             resultObj["scansVerified"] = JsonValue.Create(entry.scansVerified);
             resultObj["autoAdoptEligible"] = JsonValue.Create(entry.autoAdoptEligible);

@@ -272,9 +272,11 @@ namespace Melronor.Runtime {
         s.ReceiveTimeout = cfg.timeoutMs;
         s.SendTimeout = cfg.timeoutMs;
         // A blocking Connect ignores ReceiveTimeout and SendTimeout, so the connect is started
-        // asynchronously and waited on with the configured timeout.
+        // asynchronously and waited on with the configured timeout. The wait handle is signalled
+        // from the thread pool, so a busy pool can miss the timeout for a connect the socket has
+        // already made; the socket itself is asked before the connect counts as timed out.
         var ar = s.BeginConnect(ep, null, null);
-        bool done = ar.AsyncWaitHandle.WaitOne(cfg.timeoutMs);
+        bool done = ar.AsyncWaitHandle.WaitOne(cfg.timeoutMs) || s.Poll(0, SelectMode.SelectWrite);
         if (!done) {
           // On timeout the socket is closed here because the caller never receives it. The failure
           // is reported as a SocketException with TimedOut, so callers handle it like any other
