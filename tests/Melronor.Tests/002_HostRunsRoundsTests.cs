@@ -8,7 +8,7 @@ namespace Melronor.Tests
     /// <summary>
     /// Part 002, issue 47: a run finishes a work that calls a device, a command given while its
     /// round runs is queued for the next round (verify.run and runs), a round past its watchdog is
-    /// the stall, the origin flow is done before a round is accepted, a cycle closed by =|> repeats, and the run slips (scans, reset, the active run's own source); each through the
+    /// the stall, the origin flow is done before a round is accepted, default rounds run each api in turn, a cycle closed by =|> repeats, and the run slips (scans, reset, the active run's own source); each through the
     /// host's dispatch.
     /// </summary>
     public class HostRunsRoundsTests
@@ -74,6 +74,16 @@ namespace Melronor.Tests
             Assert.Equal(6, homed["apiAdmission"]!["rounds"]!.AsArray().Single()!["acceptedScan"]!.GetValue<int>());
             JsonObject stuck = Call(state, "melronor.verify.run", new JsonObject { ["source"] = Origin("when variable.Home; "), ["scans"] = 60 });
             Assert.Equal(("VERIFIED_FAIL_ORIGIN", "ORIGIN_FLOW_NOT_READY_FOR_AUTO"), (stuck["evidenceStatus"]!.GetValue<string>(), stuck["apiAdmission"]!["stallReason"]!.GetValue<string>()));
+        }
+
+        [Fact]
+        public void DefaultRoundsRunEachApiInTurn()
+        {
+            string two = WithApi.Replace("      A => B;\n", "      work C { duration 20ms; }\n      work D { duration 20ms; }\n      A => B;\n      C => D;\n")
+                .Replace("  }\n}\n", "    api Back { command Main.C; observe Main.D; }\n  }\n}\n");
+            JsonObject admission = Call(HostRunsJobsTests.NewState(), "melronor.verify.run", new JsonObject { ["source"] = two, ["scans"] = 60 })["apiAdmission"]!.AsObject();
+            Assert.Equal((2, 1), (admission["defaultRounds"]!.GetValue<int>(), admission["plannedDefaultRoundsByApi"]!["Back"]!.GetValue<int>()));
+            Assert.Equal("Run@0 Back@7", string.Join(" ", admission["rounds"]!.AsArray().Select(r => $"{r!["api"]}@{r["acceptedScan"]}")));
         }
 
         [Fact]

@@ -147,12 +147,36 @@ public static partial class RuntimeEngine
         FSharpSet<string> originEntries = new FSharpSet<string>(ir.OriginEntryWorkIds);
         FSharpSet<string> originScope = new FSharpSet<string>(ir.Works.Where(w => w.IsOriginWork).Select(w => w.Id));
         bool originDone = !hasOriginFlow;
-        void accept(IrApiRound r, int scan, string origin)
+        void accept(IrApiRound r, int scan, string origin, bool fromDefault = false)
         {
             state = rewoundRound(ir, state, r);
             inFlight.contents = inFlight.contents.Add(Tuple.Create(r.SystemName, r.ApiName), roundLog.Count);
-            roundLog.Add(new ApiRoundRecord(r.ApiName, roundLog.Count(x => x.apiLabel == r.ApiName) + 1, scan, null, origin, false));
+            roundLog.Add(new ApiRoundRecord(r.ApiName, roundLog.Count(x => x.apiLabel == r.ApiName) + 1, scan, null, origin, fromDefault));
         }
+        // Without a caller's scan-0 stimulus the default command groups (or the planned ones) run
+        // one after the other (AdvanceDefaultStep): each starts once its command work is Ready or
+        // Finish and no round of it runs, and the next once its observed works finished;
+        // repeatDefault then repeats a self-looping group once (FindRepeatDefaultGroup).
+        FSharpList<DefaultCmdGroup> cmdGroups = !externalStimulus.ContainsKey(0) ? defaultCommandGroups(ir) : FSharpList<DefaultCmdGroup>.Empty;
+        var defaultSteps = cmdGroups.Where(g => plannedCmdWorkIdsOpt == null || plannedCmdWorkIdsOpt.Value.Contains(g.commandWorkId)).ToList();
+        var attempted = defaultSteps.Select(_ => false).ToList();
+        var stepIdx = new FSharpRef<int>(0);
+        var stepState = new FSharpRef<string>("DONE");
+        var waitEntered = new FSharpRef<int>(0);
+        var obsRemaining = new FSharpRef<FSharpSet<string>>(SetModule.Empty<string>());
+        var incomplete = new FSharpRef<FSharpSet<string>>(SetModule.Empty<string>());
+        var expanded = new HashSet<string>(StringComparer.Ordinal);
+        int defaultRounds = 0;
+        var plannedByApi = new Dictionary<string, int>(StringComparer.Ordinal);
+        var plannedProductByApi = new Dictionary<string, int>(StringComparer.Ordinal);
+        void plan(DefaultCmdGroup g)
+        {
+            foreach (IrApiRound r in g.tokenlessApis) plannedByApi[r.ApiName] = (plannedByApi.TryGetValue(r.ApiName, out int n) ? n : 0) + 1;
+            foreach (IrApiRound r in g.productApis) plannedProductByApi[r.ApiName] = (plannedProductByApi.TryGetValue(r.ApiName, out int n) ? n : 0) + 1;
+        }
+        defaultSteps.ForEach(plan);
+        if (defaultSteps.Count > 0) effective = stimulus = stimulus.Remove(0);
+        AdvanceDefaultStep(defaultSteps, attempted, stepIdx, stepState, waitEntered, obsRemaining, incomplete, 0, null);
         for (int scan = 0; scan < numScans && !ct.IsCancellationRequested; scan++)
         {
             FSharpOption<FSharpSet<string>> given = MapModule.TryFind(scan, stimulus);
@@ -183,17 +207,45 @@ public static partial class RuntimeEngine
                 starts = starts.Remove(r.CommandWorkId);
                 effective = effective.Add(scan, starts);
             }
+            if (stepState.contents == "WAITING_CMD_READY" && originDone)
+            {
+                DefaultCmdGroup g = defaultSteps[stepIdx.contents];
+                List<IrApiRound> groupRounds = g.tokenlessApis.Concat(g.productApis).ToList();
+                Phase cmdPhase = state.works[g.commandWorkId].phaseValue;
+                if ((cmdPhase.IsReady || cmdPhase.IsFinish) && !groupRounds.Any(r => busy.Invoke(r)))
+                {
+                    foreach (IrApiRound r in groupRounds) { accept(r, scan, "DEFAULT", true); defaultRounds++; }
+                    attempted[stepIdx.contents] = true;
+                    stepState.contents = "WAITING_OBS";
+                    obsRemaining.contents = new FSharpSet<string>(g.observeWorkIds);
+                    effective = effective.Add(scan, starts = starts.Add(g.commandWorkId));
+                }
+            }
             Tuple<ScanState, ScanSnapshot> stepped = stepScan1(ir, state, starts, true);
             state = stepped.Item1;
             snaps.Add(stepped.Item2);
-            // A round ends when its observed (terminal) work finishes.
+            // A round ends when its observed (terminal) work completes.
             foreach (IrApiRound r in rounds)
             {
-                if (!running.Invoke(r) || !state.works[r.ObserveWorkId].phaseValue.Equals(Phase.Finish, LanguagePrimitives.GenericEqualityComparer)) continue;
+                if (!running.Invoke(r) || !stepped.Item2.completedWorkSet.Contains(r.ObserveWorkId)) continue;
                 Tuple<string, string> key = Tuple.Create(r.SystemName, r.ApiName);
                 ApiRoundRecord rec = roundLog[inFlight.contents[key]];
                 roundLog[inFlight.contents[key]] = new ApiRoundRecord(rec.apiLabel, rec.roundIndex, rec.acceptedScanCount, FSharpOption<int>.Some(scan), rec.originTag, rec.fromDefaultInit);
                 inFlight.contents = inFlight.contents.Remove(key);
+            }
+            if (stepState.contents == "WAITING_OBS")
+            {
+                obsRemaining.contents = SetModule.Difference(obsRemaining.contents, stepped.Item2.completedWorkSet);
+                if (obsRemaining.contents.IsEmpty) AdvanceDefaultStep(defaultSteps, attempted, stepIdx, stepState, waitEntered, obsRemaining, incomplete, scan + 1, null);
+                FSharpOption<DefaultCmdGroup> again = stepState.contents == "DONE" ? FindRepeatDefaultGroup(repeatDefault, externalStimulus, cmdGroups, expanded, new HashSet<Tuple<string, string>>(), incomplete, null) : null;
+                if (again != null)
+                {
+                    expanded.Add(again.Value.commandWorkId);
+                    defaultSteps.Add(again.Value);
+                    attempted.Add(false);
+                    plan(again.Value);
+                    AdvanceDefaultStep(defaultSteps, attempted, stepIdx, stepState, waitEntered, obsRemaining, incomplete, scan + 1, null);
+                }
             }
             // A round still in flight once past its watchdog (its command work finished) is the
             // stall, recorded once with the round's works that never finished.
@@ -211,9 +263,9 @@ public static partial class RuntimeEngine
             }
             onProgress.Invoke(Tuple.Create(scan + 1, (scan + 1) * 50 / Math.Max(1, numScans)));
         }
-        if (!originDone && !queue.IsEmpty)
+        if (!originDone && (!queue.IsEmpty || stepState.contents == "WAITING_CMD_READY"))
         {
-            stallApi = FSharpOption<string>.Some(queue.Head.Item1.ApiName);
+            stallApi = FSharpOption<string>.Some(!queue.IsEmpty ? queue.Head.Item1.ApiName : defaultSteps[stepIdx.contents].tokenlessApis.Concat(defaultSteps[stepIdx.contents].productApis).First().ApiName);
             stallScan = FSharpOption<int>.Some(Math.Max(0, snaps.Count - 1));
             stallReason = FSharpOption<string>.Some("ORIGIN_FLOW_NOT_READY_FOR_AUTO");
         }
@@ -230,7 +282,7 @@ public static partial class RuntimeEngine
             stallApi = FSharpOption<string>.Some(inFlight.contents.First().Key.Item2);
             stallReason = FSharpOption<string>.Some("HETERO_ASSEMBLY_MISMATCH");
         }
-        var admission = new ApiAdmissionReport(adaptive ? "ADAPTIVE" : "FIXED", 0, MapModule.Empty<string, int>(), MapModule.Empty<string, int>(), SeqModule.ToList(receipts), SeqModule.ToList(roundLog), effective, stallApi, stallScan, stallReason, SeqModule.ToList(stall), null, FSharpList<string>.Empty, null);
+        var admission = new ApiAdmissionReport(adaptive ? "ADAPTIVE" : "FIXED", defaultRounds, MapModule.OfSeq(plannedByApi.Select(kv => Tuple.Create(kv.Key, kv.Value))), MapModule.OfSeq(plannedProductByApi.Select(kv => Tuple.Create(kv.Key, kv.Value))), SeqModule.ToList(receipts), SeqModule.ToList(roundLog), effective, stallApi, stallScan, stallReason, SeqModule.ToList(stall), null, FSharpList<string>.Empty, null);
         return Tuple.Create(SeqModule.ToList(snaps), admission);
     }
 
