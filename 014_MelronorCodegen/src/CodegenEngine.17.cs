@@ -267,6 +267,7 @@ public static partial class CodegenEngine
                 sb.AppendLine($"E_{i}_FIRE := {BuildActivationCondition(ir, worksById, includePassiveResources, mutexPartnersByWork, peersByWork, zoneMutexes, e)};");
                 sb.AppendLine($"IF E_{i}_FIRE THEN");
                 AppendSourceSignals(ir, tokenPlan, sb, worksById, "    ", e);
+                EmitTokenHandover(sb, worksById, productFlows, needTokenSpecs, "    ", e);
                 sb.AppendLine("END_IF;");
             }
             else
@@ -313,6 +314,7 @@ public static partial class CodegenEngine
                         // Source signals are emitted inside the winning branch, so they take
                         // effect before the next edge's feasibility is evaluated in later rounds.
                         AppendSourceSignals(ir, tokenPlan, sb, worksById, "    ", g);
+                        EmitTokenHandover(sb, worksById, productFlows, needTokenSpecs, "    ", g);
                         sb.AppendLine("END_IF;");
                     }
                 }

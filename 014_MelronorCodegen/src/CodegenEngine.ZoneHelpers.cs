@@ -102,7 +102,8 @@ namespace Melronor.Codegen
 
         /// <summary>
         /// HETERO_OK holds while every source agrees with the first sorted source on each join-match
-        /// field it owns.
+        /// field it owns, unless both hold the same token (as the scan kernel compares only parts
+        /// of different roots).
         /// </summary>
         internal static void EmitHeteroChecksIfPlanned(FSharpOption<StTokenPlan> tokenPlan, StringBuilder sb, IrEdgeGroup g)
         {
@@ -119,7 +120,7 @@ namespace Melronor.Codegen
                 foreach (EndpointItem s in sources.Tail)
                 {
                     string other = safeStId(s.Ref);
-                    terms.Add($"(NOT {stWorkOwnRegister(first, f.Item1)} OR NOT {stWorkOwnRegister(other, f.Item1)} OR ({stWorkTokenRegister(other, f.Item1)} = {stWorkTokenRegister(first, f.Item1)}))");
+                    terms.Add($"((W_{other}_TOKEN_ROOT = W_{first}_TOKEN_ROOT) OR NOT {stWorkOwnRegister(first, f.Item1)} OR NOT {stWorkOwnRegister(other, f.Item1)} OR ({stWorkTokenRegister(other, f.Item1)} = {stWorkTokenRegister(first, f.Item1)}))");
                 }
             }
             sb.AppendLine($"E_{g.EdgeIndex}_HETERO_OK := {(terms.Count == 0 ? "TRUE" : string.Join(" AND ", terms))};");

@@ -198,6 +198,43 @@ namespace Melronor.Codegen
         }
 
         /// <summary>
+        /// A transfer edge of a product flow that fires hands the token over as the scan kernel
+        /// does: the root (and spec) of the first source holding one goes to every non-exit
+        /// target, the sources give theirs up, and an exit target counts an exit.
+        /// </summary>
+        internal static void EmitTokenHandover(StringBuilder sb, FSharpMap<string, IrWork> worksById, FSharpSet<Tuple<string, string>> productFlows, bool needTokenSpecs, string indent, IrEdgeGroup g)
+        {
+            if (!g.IsTransfer || g.IsSelfCycle || !ListModule.Exists<EndpointItem>(FuncConvert.FromFunc<EndpointItem, bool>(s => worksById.ContainsKey(s.Ref) && productFlows.Contains(Tuple.Create(worksById[s.Ref].SystemName, worksById[s.Ref].FlowName))), g.Sources))
+            {
+                return;
+            }
+            string first = safeStId(GetSortedSources(g).Head.Ref);
+            string tok = EdgeHasReplica(g) ? $"E_{g.EdgeIndex}_REP_TOK" : $"W_{first}_TOKEN_ROOT";
+            string spec = EdgeHasReplica(g) ? $"E_{g.EdgeIndex}_REP_SPEC" : $"W_{first}_TOKEN_SPEC";
+            foreach (EndpointItem t in g.Targets)
+            {
+                if (t.Role.Equals(EndpointRole.ExitRole))
+                {
+                    sb.AppendLine($"{indent}IF {tok} > 0 THEN EXIT_COUNT := EXIT_COUNT + 1; END_IF;");
+                    continue;
+                }
+                sb.AppendLine($"{indent}W_{safeStId(t.Ref)}_TOKEN_NEXT := {tok};");
+                if (needTokenSpecs)
+                {
+                    sb.AppendLine($"{indent}W_{safeStId(t.Ref)}_TOKEN_SPEC_NEXT := {spec};");
+                }
+            }
+            foreach (EndpointItem s in g.Sources)
+            {
+                sb.AppendLine($"{indent}W_{safeStId(s.Ref)}_TOKEN_NEXT := 0;");
+                if (needTokenSpecs)
+                {
+                    sb.AppendLine($"{indent}W_{safeStId(s.Ref)}_TOKEN_SPEC_NEXT := 0;");
+                }
+            }
+        }
+
+        /// <summary>
         /// B3 start freeze: a work whose start gate holds goes Going with a fresh execution id and
         /// its call slots cleared; a zero-duration work without calls, sensor or IR objection
         /// finishes in the same scan.

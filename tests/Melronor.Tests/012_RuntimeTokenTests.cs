@@ -16,7 +16,7 @@ namespace Melronor.Tests
             "ds2 v2;\nproject P {\n  active Line;\n  " + product + "\n  system Line {\n    flow Main {\n" + works + edges + "    }\n" + (api == null ? "" : "    api Feed { " + api + " }\n") + "  }\n}\n";
 
         private static JsonObject Verify(string source) =>
-            Call(NewState(), "melronor.verify.run", new JsonObject { ["source"] = source, ["fields"] = new JsonArray("guardInputs", "traceSummary", "roundSummary") });
+            Call(NewState(), "melronor.verify.run", new JsonObject { ["source"] = source, ["fields"] = new JsonArray("guardInputs", "traceSummary", "roundSummary", "evidenceStatus") });
 
         private static int Completions(JsonObject result, string work) => result["traceSummary"]!["workNormalCompletions"]![work]!.GetValue<int>();
 
@@ -27,11 +27,13 @@ namespace Melronor.Tests
                 "      work Load { duration 20ms; }\n      work Pack { duration 20ms; }\n      work Ship { duration 20ms; }\n",
                 "      Load => Pack => Ship => exit;\n", "command Main.Load; observe Main.Ship; product Box;")));
             Assert.Equal(1, round["roundSummary"]!["roundsCompleted"]!.GetValue<int>());
+            Assert.Equal("VERIFIED_PASS", round["evidenceStatus"]!.GetValue<string>());
             JsonObject mark = Ok(Verify(Line("product Part { int32 Mark = 7; }",
                 "      work Load { duration 20ms; }\n      work Check { duration 20ms; when token.Mark = 7; }\n",
                 "      Load => Check => exit;\n", "command Main.Load; observe Main.Check; product Part;")));
             Assert.Equal(7, mark["guardInputs"]!["tokenFieldInitial"]!["Mark"]!.GetValue<int>());
             Assert.Equal(1, Completions(mark, "Check"));
+            Assert.Equal("VERIFIED_PASS", mark["evidenceStatus"]!.GetValue<string>());
         }
 
         [Fact]

@@ -402,7 +402,7 @@ public static partial class RuntimeEngine
             // As in the IR run: a stimulus on an API's command work opens a new round when none
             // is in flight, and a command work left in Finish rewinds the round's finished works
             // to Ready, as a reset does.
-            foreach (IrApiRound ar in ir.ApiRounds)
+            foreach (IrApiRound ar in ListModule.Append(ir.ApiRounds, ir.ProductApiRounds))
             {
                 if (starts == null || !starts.Value.Contains(ar.CommandWorkId) || !recOf.ContainsKey(ar.CommandWorkId) || !inFlight.Add(ar)) continue;
                 if (regs.contents[recOf[ar.CommandWorkId].Item3] == 0) continue;
