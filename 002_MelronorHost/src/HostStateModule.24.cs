@@ -122,18 +122,7 @@ namespace Melronor.Host
 
                 // Lowering uses the rebound document, so the IR and the seal reflect rebound
                 // element UIDs rather than freshly parsed ones.
-                ControlProjectIr ir;
-                try
-                {
-                    ir = IrLowering.lowerSdfToIr(reboundSdf, targetSpecVersion);
-                }
-                catch (InvalidOperationException ex) when (System.Text.RegularExpressions.Regex.IsMatch(ex.Message, "^DS2-E[0-9]+: "))
-                {
-                    // A call target the lowering cannot resolve ("DS2-E005: Undefined call
-                    // target ...") is a diagnostic of the source, not an operation failure.
-                    int colon = ex.Message.IndexOf(": ", StringComparison.Ordinal);
-                    throw new HostMcpSpecs.HostStaticValidationException(ListModule.Append(allDiags, CoreEngine.syntaxExceptionToDiagnostics(sourceCode, ex.Message.Substring(0, colon), ex.Message.Substring(colon + 2))));
-                }
+                ControlProjectIr ir = IrLowering.lowerSdfToIr(reboundSdf, targetSpecVersion);
                 EnrichedSdfMetadata enriched = CoreEngine.buildEnrichedSdfMetadata(sourceCode, reboundSdf, ir.ScanPeriodMs);
                 // The revision id is "rev-" plus the first 8 hex characters of the canonical seal
                 // hash with its "sha256:" prefix removed. For example, "sha256:3fa9c2d1e0..."
