@@ -15,10 +15,16 @@ namespace Melronor.Codegen
         /// the scan kernel's order: B2a timer progression and completion, B2b token snapshots,
         /// mutexes and edge/admission arbitration, B3 start freeze, token effects and explicit
         /// resets, B4 output intent. Every stage reads the B0 snapshots and writes the NEXT values
-        /// that the B5 commit copies.
+        /// that the B5 commit copies. A ds2/v1 project's calls (it has no closed flow) run through
+        /// the stages of EmitExecutionZonesWithDirectCalls, with the call registers it declares.
         /// </summary>
         internal static void EmitExecutionZones(ControlProjectIr ir, FSharpFunc<IrWork, FSharpFunc<bool, FSharpFunc<FSharpOption<string>, string>>> compileGuard, FSharpFunc<IrWork, FSharpFunc<IrCallSpec, string>> compileCallGuard, FSharpOption<StTokenPlan> tokenPlan, StringBuilder sb, FSharpMap<string, IrWork> worksById, FSharpMap<string, string> productKindByCmd, FSharpMap<string, int> productSpecByCmd, FSharpSet<string> productSinkWorks, FSharpSet<string> productScrapWorks, FSharpSet<Tuple<string, string>> productFlows, FSharpMap<string, FSharpList<string>> forkPeersBySink, FSharpMap<string, int> flowExitSpecs, bool needTokenSpecs, FSharpMap<string, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>>> resolvedCallsByWork, bool hasV2Calls, FSharpSet<string> v2CallWorkIds, FSharpList<Tuple<string, string>> flowSnapKeys, FSharpMap<Tuple<string, string>, string> flowSnapVarByKey, bool useFlowTokenSnap, FSharpFunc<IrEdgeGroup, int> edgeTieKey, Unit unitVar)
         {
+            if (ListModule.Exists<IrWork>(new WorkHasResolvedCalls2(resolvedCallsByWork), ir.Works))
+            {
+                EmitExecutionZonesWithDirectCalls(ir, compileGuard, compileCallGuard, tokenPlan, sb, worksById, productKindByCmd, productSpecByCmd, productSinkWorks, productScrapWorks, productFlows, forkPeersBySink, flowExitSpecs, needTokenSpecs, resolvedCallsByWork, hasV2Calls, v2CallWorkIds, new WorkRenderClosure(ir, tokenPlan), new WorkRenderAltClosure(ir, tokenPlan), flowSnapKeys, flowSnapVarByKey, useFlowTokenSnap, edgeTieKey, null);
+                return;
+            }
             FSharpSet<string> canTailSet = TailWorkIds(ir, resolvedCallsByWork, hasV2Calls);
             EmitNextStateSeed(ir, sb, needTokenSpecs);
             sb.AppendLine("(* B2a: Timer progression & completion *)");
@@ -264,8 +270,10 @@ namespace Melronor.Codegen
 
         /// <summary>
         /// A Going caller issues call slot k once the slot is unissued, its predecessor calls have
-        /// succeeded, the target is Ready and the call's own guard holds; the target starts and the
-        /// slot records both execution ids.
+        /// succeeded, the target is Ready, its passive peers are idle (as ReservedTargetCheck judges
+        /// them: not Going, started or in their tail, and holding no latch or output the resource
+        /// cannot hand over) and the call's own guard holds; the target starts and the slot records
+        /// its execution ids (the command's only where the closed flow declares it).
         /// </summary>
         internal static void EmitCallDispatch(ControlProjectIr ir, FSharpFunc<IrWork, FSharpFunc<IrCallSpec, string>> compileCallGuard, FSharpOption<StTokenPlan> tokenPlan, StringBuilder sb, FSharpMap<string, IrWork> worksById, FSharpMap<string, string> productKindByCmd, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>> calls, FSharpFunc<IrWork, FSharpFunc<FSharpFunc<string, string>, FSharpFunc<FSharpOption<FSharpFunc<string, string>>, string>>> renderWhen, FSharpFunc<IrWork, FSharpFunc<FSharpFunc<string, string>, FSharpFunc<FSharpOption<FSharpFunc<string, string>>, string>>> renderWhile, IrWork w)
         {
@@ -287,6 +295,12 @@ namespace Melronor.Codegen
                     parts.Add($"(C_{sid}_{p}_PHASE = 2)");
                 }
                 parts.Add($"(W_{tsid}_PHASE_NEXT = 0)");
+                foreach (IrWork peer in PassiveSystemResources.peers(ir, targetWid))
+                {
+                    string psid = safeStId(peer.Id);
+                    string hold = PassiveSystemResources.allowsHoldHandoff(ir, targetWid, peer.Id) ? "" : $" AND NOT W_{psid}_LATCH_MEM AND NOT W_{psid}_OUTPUT_INTENT";
+                    parts.Add($"((W_{psid}_PHASE_SNAP <> 1) AND (W_{psid}_PHASE_NEXT <> 1) AND NOT W_{psid}_TAIL_SNAP{hold})");
+                }
                 parts.Add($"({compileCallGuard.Invoke(w).Invoke(cs)})");
                 if (cs.WhileExpr != null)
                 {
@@ -308,7 +322,10 @@ namespace Melronor.Codegen
                 sb.AppendLine($"    W_{tsid}_ELAPSED_NEXT := 0;");
                 sb.AppendLine($"    W_{tsid}_EXEC_ID := W_{tsid}_EXEC_ID + 1;");
                 sb.AppendLine($"    C_{sid}_{idxC}_TGT_EXEC := W_{tsid}_EXEC_ID;");
-                sb.AppendLine($"    C_{sid}_{idxC}_CMD_EXEC := W_{sid}_EXEC_ID;");
+                if (string.Equals(ir.LanguageVersion, "ds2/v2"))
+                {
+                    sb.AppendLine($"    C_{sid}_{idxC}_CMD_EXEC := W_{sid}_EXEC_ID;");
+                }
                 sb.AppendLine($"    C_{sid}_{idxC}_PHASE := 1;");
                 if (tokenPlan != null && productOpt == null)
                 {

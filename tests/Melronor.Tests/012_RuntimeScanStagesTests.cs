@@ -9,7 +9,7 @@ namespace Melronor.Tests
 {
     /// <summary>
     /// Issue 48: the scan kernel's stages through the first commit's helpers: start order
-    /// (buildCandidateOrderHelper), passive peers (ReservedTargetCheck), call guards
+    /// (buildCandidateOrderHelper), passive peers (ReservedTargetCheck; the ST's call dispatch alike), call guards
     /// (requireCallGuardAt, requireCallWhileGuardAt), the edge trace (AddEdgeTraceEvent), zero-duration works and sink works
     /// (TryCompleteWork, ProcessSinkWork).
     /// </summary>
@@ -36,12 +36,14 @@ namespace Melronor.Tests
             Assert.Equal("VERIFIED_PASS", Verify(src, "{\"0\":[\"Zed\",\"Alpha\"]}", 12)["evidenceStatus"]!.GetValue<string>());
         }
 
+        private const string PassivePeers = "ds2 v1;\nproject P {\n system Ctl active {\n  flow Main {\n   work Go1 { Cyl.Ext; duration 10ms; }\n   work Go2 { Cyl.Ret; duration 10ms; }\n  }\n }\n" +
+            " system Cyl passive {\n  flow Main {\n   work ExtW { duration 50ms; }\n   work RetW { duration 50ms; }\n  }\n  api Ext = Main.ExtW;\n  api Ret = Main.RetW;\n }\n}\n";
+
         // Two works of one passive system: the second call waits until the first work finishes.
         [Fact]
         public void PassivePeerWaitsForTheOtherWork()
         {
-            var ir = Lower("ds2 v1;\nproject P {\n system Ctl active {\n  flow Main {\n   work Go1 { Cyl.Ext; duration 10ms; }\n   work Go2 { Cyl.Ret; duration 10ms; }\n  }\n }\n" +
-                " system Cyl passive {\n  flow Main {\n   work ExtW { duration 50ms; }\n   work RetW { duration 50ms; }\n  }\n  api Ext = Main.ExtW;\n  api Ret = Main.RetW;\n }\n}\n");
+            var ir = Lower(PassivePeers);
             var state = Melronor.Runtime.RuntimeEngine.initScanStateWithOriginBoot(ir, Melronor.Runtime.RuntimeEngine.defaultInitialTokens(ir), true);
             var phases = new System.Collections.Generic.List<string>();
             for (int scan = 0; scan < 8; scan++)
@@ -52,6 +54,16 @@ namespace Melronor.Tests
             }
             Assert.Equal("Going/Ready", phases[4]);
             Assert.Equal("Finish/Going", phases[6]);
+        }
+
+        // The ST issues the v1 calls with the same passive-peer wait, so verify.run passes
+        // (RetW finishes 6 scans after ExtW).
+        [Fact]
+        public void PassivePeerCallsVerify()
+        {
+            JsonObject result = Verify(PassivePeers, "{\"0\":[\"Go1\",\"Go2\"]}", 14);
+            Assert.Equal("VERIFIED_PASS", result["evidenceStatus"]!.GetValue<string>());
+            Assert.Equal(3, result["traceSummary"]!["workFinishScans"]!["RetW"]!.GetValue<int>());
         }
 
         // A call whose own when guard is false is not issued.

@@ -541,13 +541,15 @@ public static partial class RuntimeEngine
 
         // Output: a Going work drives its output, a pulse work only until its pulse has run out
         // (as the ST pulse block); a latch keeps it while Finished, until a latch resume hands
-        // the work back.
+        // the work back. A work Going past its watchdog at scan start drives nothing (the ST's
+        // FAULT_HS03 kill-switch).
         foreach (IrWork w in worksById.Values)
         {
             WorkRuntimeState s = next[w.Id];
             bool latch = IsLatch(w) && s.phaseValue.IsFinish && !latchResumes.ContainsKey(w.Id);
             bool pulseExpired = !s.phaseValue.IsReady && CodegenEngine.PulseDurationMs(ir, w) is int pulseMs && pulseMs > 0 && s.elapsedMsValue >= pulseMs;
-            next[w.Id] = WithScanFields(s, s.phaseValue, s.elapsedMsValue, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, latch, (s.phaseValue.IsGoing && !pulseExpired) || latch, s.eligibleSinceScanValue, s.callPhasesValues, s.callTargetExecIdValues, s.callCommandExecIdValues);
+            bool watchdogFault = snap[w.Id].phaseValue.IsGoing && snap[w.Id].elapsedMsValue > CodegenEngine.getWorkWatchdogMs(w);
+            next[w.Id] = WithScanFields(s, s.phaseValue, s.elapsedMsValue, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, latch, ((s.phaseValue.IsGoing && !pulseExpired) || latch) && !watchdogFault, s.eligibleSinceScanValue, s.callPhasesValues, s.callTargetExecIdValues, s.callCommandExecIdValues);
             next[w.Id].pulseExpiredFlag = pulseExpired;
         }
 
