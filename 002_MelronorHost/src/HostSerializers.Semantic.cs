@@ -139,7 +139,7 @@ public static partial class HostSerializers
         var resolved = Melronor.Runtime.RuntimeEngine.resolveStimulus(ir, externalStimulus);
         FSharpOption<string> resetTag = null;
         // Only the stimulus at scan 0 supplies the reset tag; if several tags fire there, the
-        // first in set order is taken.
+        // first in set order is taken, and the first scan starts every one of them.
         var m0 = Microsoft.FSharp.Collections.MapModule.TryFind(0, resolved);
         if (m0 is not null && !m0.Value.IsEmpty)
             resetTag = Microsoft.FSharp.Core.FSharpOption<string>.Some(Microsoft.FSharp.Collections.SeqModule.Head(m0.Value));
@@ -152,7 +152,7 @@ public static partial class HostSerializers
         ct.ThrowIfCancellationRequested();
 
         // Zero-alloc gate runs AFTER shadow verification completes.
-        var zeroAlloc = Melronor.Rt.RtEngine.runZeroAllocGate(ir, initToks, resetTag, numScans, sampleWindow);
+        var zeroAlloc = Melronor.Rt.RtEngine.runZeroAllocGate(ir, initToks, resetTag, numScans, sampleWindow, m0?.Value);
 
         // Shadow equivalence only counts when the shadow diagnostic passed as well.
         bool diagPassFlag = string.Equals(diag.Status, "PASS", StringComparison.Ordinal);

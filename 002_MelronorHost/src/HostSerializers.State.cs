@@ -60,7 +60,7 @@ namespace Melronor.Host
             if (m0 != null && !m0.Value.IsEmpty)
                 resetTag = FSharpOption<string>.Some(SeqModule.Head(m0.Value));
             int limit = resolved.Select(kv => kv.Key).Where(k => k > 0).DefaultIfEmpty(int.MaxValue).Min();
-            ExecPlan plan = RtEngine.compileIrToExecPlan(ir, initToks, resetTag);
+            ExecPlan plan = RtEngine.compileIrToExecPlan(ir, initToks, resetTag, m0?.Value);
             RtScanKernel kernel = RtScanKernel.create(plan);
             int checkedScans = 0;
             foreach (Melronor.Runtime.ScanSnapshot snap in irTrace)

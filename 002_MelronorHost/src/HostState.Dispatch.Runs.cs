@@ -679,15 +679,16 @@ namespace Melronor.Host
 
             /// <summary>
             /// rtScans: the Melronor.Rt zero-allocation gate and shadow check over rtScans kernel
-            /// scans of the request's IR, reported as runtimeMeasurement / rtZeroAllocGate; the
-            /// evidence status then also answers to the gate (resolveVerificationEvidenceStatus).
+            /// scans of the request's IR, with the stimulus its IR run took (default rounds included),
+            /// reported as runtimeMeasurement / rtZeroAllocGate; the evidence status then also
+            /// answers to the gate (resolveVerificationEvidenceStatus).
             /// </summary>
             internal void applyRtMeasurement(FSharpOption<JsonObject> payloadOpt, string semanticStatus, string ctVerdict, JsonObject result)
             {
                 int rtScans = Math.Max(1, Math.Min(2000000, ReadIntOrDefault(payloadOpt.Value, "rtScans", 10000)));
                 var context = ResolveVerificationContext(this, payloadOpt, true);
                 var inputs = this.resolveRunInputs(payloadOpt, context.Item3);
-                var measured = HostSerializers.runRtZeroAllocAndShadowDiagnosticWithStimulusAndCancel(CancellationToken.None, context.Item3, inputs.Item3, context.Item4, context.Item5.IrTrace, rtScans, Math.Min(rtScans, 1000));
+                var measured = HostSerializers.runRtZeroAllocAndShadowDiagnosticWithStimulusAndCancel(CancellationToken.None, context.Item3, inputs.Item3, context.Item6.EffectiveStimulus, context.Item5.IrTrace, rtScans, Math.Min(rtScans, 1000));
                 result["runtimeMeasurement"] = HostSerializers.serializeRuntimeMeasurement(ctVerdict, measured.Item1);
                 result["rtZeroAllocGate"] = HostSerializers.serializeRtGateWithShadow(measured.Item1, measured.Item2);
                 string status = HostSerializers.resolveVerificationEvidenceStatus(semanticStatus, ctVerdict, measured.Item1);

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Text.Json.Nodes;
 using Xunit;
 using static Melronor.Tests.HostRunsJobsTests;
@@ -5,9 +6,9 @@ using static Melronor.Tests.HostRunsJobsTests;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Part 003, issue 48 item 7: verify.run with rtScans lowers a source's guards into the
-    /// zero-allocation plan (compileIrToExecPlan) and the scan kernel evaluates them each scan
-    /// (evalGuardForWork), so the RT shadow agrees with the IR.
+    /// Part 003, issue 48 item 7: verify.run with rtScans lowers a source's guards and token writes
+    /// into the zero-allocation plan (compileIrToExecPlan) and the scan kernel evaluates them each
+    /// scan (evalGuardForWork), so the RT shadow agrees with the IR.
     /// </summary>
     public class RtGuardPlanTests
     {
@@ -37,6 +38,35 @@ namespace Melronor.Tests
         {
             JsonObject r = RtVerify(CallGuard, new JsonObject { ["0"] = new JsonArray("Go") });
             Assert.Equal("PASS", r["rtZeroAllocGate"]!["rtShadowStatus"]!.GetValue<string>());
+        }
+
+        // The kernel starts a scan's direct starts before its edge starts, re-arms a mutex peer and
+        // replays the IR run's default rounds.
+        [Theory]
+        [InlineData("핵심단어.ds2")]
+        [InlineData("st-expression/fractal-cell-v2.ds2")]
+        [InlineData("st-expression/robot-assembly-cell-v2.ds2")]
+        public void ShippedExamplesVerifyUnderRtScans(string example) =>
+            Assert.Equal("VERIFIED_PASS", RtVerify(File.ReadAllText(Path.Combine(HostDataTests.ProjectRoot, "examples", example)))["evidenceStatus"]!.GetValue<string>());
+
+        // Token-field when and skip guards, a token write handed over on a transfer edge
+        // (handOverEdgeToken, copyFullTf) and writes merged at a join (copyWmFilteredTf) run in the
+        // kernel as in the IR.
+        [Theory]
+        [InlineData("work A { duration 20ms; }\n work D { duration 20ms; when token.y = 7; }\n", "A => D => exit;\n")]
+        [InlineData("work A { duration 20ms; }\n work D { duration 20ms; skip when token.y = 7; }\n", "A => D => exit;\n")]
+        [InlineData("work A { duration 20ms; token.x = 9; }\n work D { duration 20ms; when token.x = 9; }\n", "A => D => exit;\n")]
+        [InlineData("work A { duration 20ms; }\n work B { duration 20ms; token.x = 1; }\n work C { duration 20ms; token.y = 2; }\n work D { duration 20ms; when token.x = 1 AND token.y = 2; }\n", "A => (B, C);\n (B, C) => D => exit;\n")]
+        public void TokenGuardsAndWritesRunUnderRtScans(string works, string edges) =>
+            Assert.Equal("VERIFIED_PASS", RtVerify("ds2 v2;\nproject P {\n active Line;\n product Part { int32 x = 0; int32 y = 7; }\n system Line {\n  flow Main {\n" + works + edges +
+                "  }\n  api Feed { command Main.A; observe Main.D; product Part; }\n }\n}\n")["evidenceStatus"]!.GetValue<string>());
+
+        // Both works of the scan-0 stimulus start in the kernel, not only the reset tag's.
+        [Fact]
+        public void EveryScan0StimulusWorkStartsUnderRtScans()
+        {
+            const string two = "ds2 v1;\nproject P {\n system Cell active {\n  flow Main {\n   work Zed { duration 50ms; }\n   work Alpha { duration 50ms; }\n  }\n }\n}\n";
+            Assert.Equal("VERIFIED_PASS", RtVerify(two, new JsonObject { ["0"] = new JsonArray("Zed", "Alpha") })["evidenceStatus"]!.GetValue<string>());
         }
     }
 }

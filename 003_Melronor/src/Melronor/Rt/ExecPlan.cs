@@ -81,6 +81,10 @@ namespace Melronor.Rt
     internal byte[] edgeIsExplicitReset;
     internal long[] durationNs;
     internal int defaultStimWorkIdx;
+    /// <summary>
+    /// Every work the first scan starts (the scan-0 stimulus), the reset tag's work among them.
+    /// </summary>
+    internal int[] defaultStimWorkIdxs = Array.Empty<int>();
     internal int[] defaultInitialTokens;
     /// <summary>
     /// The instruction stream referenced by the guard and assignment code tables.

@@ -761,24 +761,16 @@ public static partial class RtEngine {
   /// <summary>
   /// Compiles the IR into the flat tables and the instruction stream the scan kernel runs. Works,
   /// edges, calls, mutexes and zones keep their IR order; resetTag, when given, names the work the
-  /// first scan starts (by Id or QualifiedId). When and while guards are lowered (constants and
-  /// work finishes); skip guards, token fields and token assignments are not lowered into this
-  /// profile and are refused, so no work runs with a guard it does not evaluate.
+  /// first scan starts (by Id or QualifiedId), scan0Starts, when given, every work it starts.
+  /// When, skip and while guards and token assignments are lowered (constants, work finishes and
+  /// the work's token fields), so no work runs with a guard it does not evaluate.
   /// </summary>
-  [CompilationArgumentCounts(new int[]{ 1, 1, 1 })]
-  public static ExecPlan compileIrToExecPlan(ControlProjectIr ir, FSharpMap<string, int> initialTokens, FSharpOption<string> resetTag) {
+  [CompilationArgumentCounts(new int[]{ 1, 1, 1, 1 })]
+  public static ExecPlan compileIrToExecPlan(ControlProjectIr ir, FSharpMap<string, int> initialTokens, FSharpOption<string> resetTag, FSharpSet<string> scan0Starts = null) {
     requireCallExecutionSupported(ir);
     var isDs2V2 = string.Equals(ir.LanguageVersion, "ds2/v2");
     var works = ListModule.ToArray<IrWork>(ir.Works);
     var nw = works.Length;
-    foreach (var w in works) {
-      if (w.SkipWhenExpr != null) {
-        ThrowGuardUnsupported<Unit>(w.QualifiedId, "skip guards are not lowered into the zero-allocation plan");
-      };
-      if (w.TokenOps.TailOrNull != null) {
-        ThrowGuardUnsupported<Unit>(w.QualifiedId, "token assignments are not lowered into the zero-allocation plan");
-      };
-    };
     var workIds = ArrayModule.Map<IrWork, string>(FuncConvert.FromFunc<IrWork, string>(w => w.Id), works);
     var workIdxMap = MapModule.OfArray<string, int>(ArrayModule.MapIndexed<string, Tuple<string, int>>(FuncConvert.FromFunc<int, string, Tuple<string, int>>((i, id) => new Tuple<string, int>(id, i)), workIds));
     // Only edges whose every endpoint names a work of this IR are compiled.
@@ -876,15 +868,19 @@ public static partial class RtEngine {
       var t = MapModule.TryFind<string, int>(id, initialTokens);
       return (t != null) ? (t.Value) : (0);
     }), workIds);
-    // A when or while guard folds to a constant (whenOk / whileOk) or is lowered to a stack
-    // program over the works' finish; token fields are not materialized in this profile and are
-    // refused.
-    byte[] whenOk = ArrayModule.Create<byte>(nw, 1), whileOk = ArrayModule.Create<byte>(nw, 1);
-    int[][] guardWhenCode = ArrayModule.Create<int[]>(nw, Array.Empty<int>()), guardWhileCode = ArrayModule.Create<int[]>(nw, Array.Empty<int>());
+    // The token fields a guard reads or a work assigns are materialized (materializedTokenFields),
+    // one register a field in every work's block; tokenIndex names their slots.
+    GuardEnvironment guardEnv = ArrayModule.Exists<IrWork>(FuncConvert.FromFunc<IrWork, bool>(w => (w.WhenExpr != null) || (w.SkipWhenExpr != null) || (w.WhileExpr != null) || (w.TokenOps.TailOrNull != null) || ListModule.Exists<IrCallSpec>(FuncConvert.FromFunc<IrCallSpec, bool>(c => c.WhenExpr != null), w.CallBindings)), works) ? (ClosedInitialGuard.environment(ir)) : (null);
+    var tokenRegs = (guardEnv != null) ? (ListModule.ToArray<Tuple<string, ScalarKind, ScalarValue>>(ClosedInitialGuard.materializedTokenFields(guardEnv))) : (Array.Empty<Tuple<string, ScalarKind, ScalarValue>>());
+    var nf = tokenRegs.Length;
+    var tokenIndex = MapModule.OfArray<string, int>(ArrayModule.MapIndexed<Tuple<string, ScalarKind, ScalarValue>, Tuple<string, int>>(FuncConvert.FromFunc<int, Tuple<string, ScalarKind, ScalarValue>, Tuple<string, int>>((i, r) => new Tuple<string, int>(r.Item1, i)), tokenRegs));
+    // A when, skip or while guard folds to a constant (whenOk / skipWhen / whileOk) or is lowered
+    // to a stack program over the works' finish and the work's token fields.
+    byte[] whenOk = ArrayModule.Create<byte>(nw, 1), whileOk = ArrayModule.Create<byte>(nw, 1), skipWhen = new byte[nw];
+    int[][] guardWhenCode = ArrayModule.Create<int[]>(nw, Array.Empty<int>()), guardWhileCode = ArrayModule.Create<int[]>(nw, Array.Empty<int>()), guardSkipCode = ArrayModule.Create<int[]>(nw, Array.Empty<int>());
     var guardMaxDepth = new FSharpRef<int>(0);
-    GuardEnvironment guardEnv = null;
     for (var i = 0; i < nw; i++) {
-      foreach (var (expr, fallback, ok, guardCode) in new[] { (works[i].WhenExpr, true, whenOk, guardWhenCode), (works[i].WhileExpr, true, whileOk, guardWhileCode) }) {
+      foreach (var (expr, fallback, ok, guardCode) in new[] { (works[i].WhenExpr, true, whenOk, guardWhenCode), (works[i].SkipWhenExpr, false, skipWhen, guardSkipCode), (works[i].WhileExpr, true, whileOk, guardWhileCode) }) {
         if (expr == null) continue;
         guardEnv ??= ClosedInitialGuard.environment(ir);
         switch (ClosedInitialGuard.requireWorkProgram(guardEnv, works[i], fallback, expr)) {
@@ -893,7 +889,7 @@ public static partial class RtEngine {
             break;
           case GuardProgram.DynamicGuard dg:
             var gc = new List<int>();
-            EmitScalarCode(ir, guardEnv, workIdxMap, MapModule.Empty<string, int>(), 0, null, works[i].QualifiedId, gc, new FSharpRef<int>(0), guardMaxDepth, dg.expression);
+            EmitScalarCode(ir, guardEnv, workIdxMap, tokenIndex, nf, null, works[i].QualifiedId, gc, new FSharpRef<int>(0), guardMaxDepth, dg.expression);
             guardCode[i] = gc.ToArray();
             break;
         };
@@ -906,7 +902,7 @@ public static partial class RtEngine {
       workIds = workIds,
       whenOk = whenOk,
       whileOk = whileOk,
-      skipWhen = new byte[nw],
+      skipWhen = skipWhen,
       watchdogNs = ArrayModule.Map<IrWork, long>(FuncConvert.FromFunc<IrWork, long>(w => (long)w.ResolvedWatchdogMs * 1000000L), works),
       durationNs = ArrayModule.Map<IrWork, long>(FuncConvert.FromFunc<IrWork, long>(w => (long)w.DurationMs * 1000000L), works),
       pulseNs = ArrayModule.Map<IrWork, long>(FuncConvert.FromFunc<IrWork, long>(w => (w.ActionPolicy is ActionPolicy.ActionPulse) ? ((long)w.ActionPolicy.DurationMs * 1000000L) : (0L)), works),
@@ -915,6 +911,7 @@ public static partial class RtEngine {
       actionKind = actionKind,
       defaultInitialTokens = defaultInitialTokens,
       defaultStimWorkIdx = (stim != null) ? (stim.Value) : (-1),
+      defaultStimWorkIdxs = ArrayModule.Filter<int>(FuncConvert.FromFunc<int, bool>(i => (scan0Starts != null) && (scan0Starts.Contains(works[i].Id) || scan0Starts.Contains(works[i].QualifiedId))), ArrayModule.Initialize<int>(nw, FuncConvert.FromFunc<int, int>(i => i))),
       edgeSrcWorkIdx = srcIdx.ToArray(), edgeSrcIsDrop = srcDrop.ToArray(), edgeSrcStart = edgeSrcStart, edgeSrcLen = edgeSrcLen,
       edgeTgtWorkIdx = tgtIdx.ToArray(), edgeTgtIsExit = tgtExit.ToArray(), edgeTgtStart = edgeTgtStart, edgeTgtLen = edgeTgtLen,
       edgeIsTransfer = edgeIsTransfer, edgeIsSelfCycle = edgeIsSelfCycle, edgeIsReset = edgeIsReset, edgeIsExplicitReset = edgeIsExplicitReset,
@@ -947,32 +944,56 @@ public static partial class RtEngine {
           break;
         case GuardProgram.DynamicGuard dg:
           var gc = new List<int>();
-          EmitScalarCode(ir, guardEnv, workIdxMap, MapModule.Empty<string, int>(), 0, null, cw.QualifiedId, gc, new FSharpRef<int>(0), guardMaxDepth, dg.expression);
+          EmitScalarCode(ir, guardEnv, workIdxMap, tokenIndex, nf, null, cw.QualifiedId, gc, new FSharpRef<int>(0), guardMaxDepth, dg.expression);
           plan.CallGuardCode[k] = gc.ToArray();
           break;
       };
     };
-    plan.GuardStackDepth = guardMaxDepth.contents;
     plan.CallWhileCode = ArrayModule.Create<int[]>(nc, Array.Empty<int>());
     plan.GuardWhenCode = guardWhenCode;
-    plan.GuardSkipCode = ArrayModule.Create<int[]>(nw, Array.Empty<int>());
+    plan.GuardSkipCode = guardSkipCode;
     plan.GuardWhileCode = guardWhileCode;
     plan.EdgeIsTargetResetOnStart = new byte[ne];
     plan.WorkUidRank = workUidRank;
     plan.WorkByUidOrder = workByUidOrder;
     plan.EdgeUidRank = edgeUidRank;
     plan.EdgeByUidOrder = edgeByUidOrder;
-    plan.EdgeMinUidRank = ArrayModule.Initialize<int>(ne, FuncConvert.FromFunc<int, int>(e => GetEdgeRank(workIdxMap, validEdges, workUidRank, e)));
-    // No token fields or flows are compiled in this profile, so their tables are empty and the
-    // kernel's token-field stages stay off; the product command, sink and scrap works are marked.
-    plan.TokenFieldInit = Array.Empty<int>();
-    plan.WorkInitTokenFields = Array.Empty<int>();
-    plan.WorkInitFieldOwn = Array.Empty<byte>();
-    plan.WorkInitFieldMeas = Array.Empty<byte>();
-    plan.FieldIsJoinMatch = Array.Empty<byte>();
-    plan.TokenAssignWork = Array.Empty<int>();
-    plan.TokenAssignField = Array.Empty<int>();
-    plan.TokenAssignCode = Array.Empty<int[]>();
+    // An edge ranks after every work, so at one eligibility stamp the scan's direct starts go
+    // before the edge starts, as in the IR's start stage.
+    plan.EdgeMinUidRank = ArrayModule.Initialize<int>(ne, FuncConvert.FromFunc<int, int>(e => {
+      var r = GetEdgeRank(workIdxMap, validEdges, workUidRank, e);
+      return (r == int.MaxValue) ? (r) : (nw + r);
+    }));
+    // Every work's block starts at the fields' initial values, measured (a guard reads the
+    // initial value of a field its work holds none of); a work holding a token at start owns them.
+    // A work's token assignments are lowered in its scope and applied when it finishes. No flows
+    // are compiled in this profile; the product command, sink and scrap works are marked.
+    plan.TokenFieldInit = ArrayModule.Map<Tuple<string, ScalarKind, ScalarValue>, int>(FuncConvert.FromFunc<Tuple<string, ScalarKind, ScalarValue>, int>(r => EncodeScalarValue(ir, r.Item3)), tokenRegs);
+    plan.WorkInitTokenFields = ArrayModule.Initialize<int>(nw * nf, FuncConvert.FromFunc<int, int>(x => plan.TokenFieldInit[x % nf]));
+    plan.WorkInitFieldOwn = ArrayModule.Initialize<byte>(nw * nf, FuncConvert.FromFunc<int, byte>(x => (defaultInitialTokens[x / nf] > 0) ? ((byte)1) : ((byte)0)));
+    plan.WorkInitFieldMeas = ArrayModule.Create<byte>(nw * nf, 1);
+    plan.FieldIsJoinMatch = ArrayModule.Map<Tuple<string, ScalarKind, ScalarValue>, byte>(FuncConvert.FromFunc<Tuple<string, ScalarKind, ScalarValue>, byte>(r => ListModule.Exists<IrScalarField>(FuncConvert.FromFunc<IrScalarField, bool>(f => string.Equals(f.Name, r.Item1) && !f.ExcludedFromMatch), guardEnv.GuardProductFields) ? ((byte)1) : ((byte)0)), tokenRegs);
+    List<int> assignWork = new(), assignField = new();
+    var assignCode = new List<int[]>();
+    for (var i = 0; i < nw; i++) {
+      foreach (var op in works[i].TokenOps) {
+        var compiled = TypedInput.compileExecution(ir.LanguageVersion, IrInputBindings.workScope(works[i]), guardEnv.GuardBindings, op.ExprText);
+        var folded = (compiled.IsError) ? (FSharpResult<ScalarExpression, TypedInputError>.NewError(compiled.ErrorValue)) : (ClosedInitialGuard.foldExpression(guardEnv, ir.LanguageVersion, compiled.ResultValue));
+        var field = MapModule.TryFind<string, int>(op.Field, tokenIndex);
+        if (folded.IsError || (field == null)) {
+          ThrowGuardUnsupported<Unit>(works[i].QualifiedId, "token." + op.Field + " = " + op.ExprText + " is not lowered into the zero-allocation plan");
+        };
+        var ac = new List<int>();
+        EmitScalarCode(ir, guardEnv, workIdxMap, tokenIndex, nf, null, works[i].QualifiedId, ac, new FSharpRef<int>(0), guardMaxDepth, folded.ResultValue);
+        assignWork.Add(i);
+        assignField.Add(field.Value);
+        assignCode.Add(ac.ToArray());
+      };
+    };
+    plan.GuardStackDepth = guardMaxDepth.contents;
+    plan.TokenAssignWork = assignWork.ToArray();
+    plan.TokenAssignField = assignField.ToArray();
+    plan.TokenAssignCode = assignCode.ToArray();
     var productCommandMap = ClosedInitialGuard.productKindOfCommandWork(ir);
     var productSinkSet = ClosedInitialGuard.productCompleteSinkWorks(ir);
     var productScrapSet = ClosedInitialGuard.productScrapSinkWorks(ir);
@@ -987,7 +1008,13 @@ public static partial class RtEngine {
     plan.EdgeChosenStart = edgeSrcStart;
     plan.EdgeChosenLen = edgeSrcLen;
     plan.EdgeChosenWorkIdx = plan.edgeSrcWorkIdx;
+    // A transfer's targets are admitted on the fields it hands over.
     plan.EdgeTgtCarriesTf = new byte[tgtIdx.Count];
+    for (var e = 0; e < ne; e++) {
+      for (var k = edgeTgtStart[e]; k < edgeTgtStart[e] + edgeTgtLen[e]; k++) {
+        plan.EdgeTgtCarriesTf[k] = ((edgeIsTransfer[e] == 1) && (tgtExit[k] == 0)) ? ((byte)1) : ((byte)0);
+      };
+    };
     plan.SinkHasForkPeers = new byte[nw];
     plan.SinkPeerStart = new int[nw];
     plan.SinkPeerLen = new int[nw];
@@ -1010,8 +1037,8 @@ public static partial class RtEngine {
   /// come from the last sampleWindow scans. The run is then replayed on a second kernel, and the
   /// shadow check passes when both runs give the same phases and outputs on every scan.
   /// </summary>
-  public static ZeroAllocGateReport runZeroAllocGate(ControlProjectIr ir, FSharpMap<string, int> initialTokens, FSharpOption<string> resetTag, int numScans, int sampleWindow) {
-    var plan = compileIrToExecPlan(ir, initialTokens, resetTag);
+  public static ZeroAllocGateReport runZeroAllocGate(ControlProjectIr ir, FSharpMap<string, int> initialTokens, FSharpOption<string> resetTag, int numScans, int sampleWindow, FSharpSet<string> scan0Starts = null) {
+    var plan = compileIrToExecPlan(ir, initialTokens, resetTag, scan0Starts);
     var scans = Math.Max(numScans, 0);
     var nw = plan.WorkCount;
     var window = new long[Math.Max(Math.Min(sampleWindow, scans), 1)];

@@ -81,9 +81,47 @@ public sealed partial class RtScanKernel
     }
 
     /// <summary>
+    /// A fired transfer edge whose source holds a part (selectEdgeRep) hands it over as the IR
+    /// does: the other sources' written fields merge into the representative's, every non-exit
+    /// target takes its token and fields, an exit target counts an exit, and the sources not
+    /// started again give theirs up.
+    /// </summary>
+    internal void handOverEdgeToken(int e, int[] tokS, int[] specS, int[] tokN, int[] specN)
+    {
+        var (bi, bt, bs) = selectEdgeRep(e, tokS, specS);
+        if (bi < 0) return;
+        int a = plan.EdgeChosenStartData[e], l = plan.EdgeChosenLenData[e], rep = plan.EdgeChosenWorkIdxData[a + bi];
+        for (int k = 0; k < l; k++) copyWmFilteredTf(plan.EdgeChosenWorkIdxData[a + k], rep);
+        for (int k = 0; k < plan.edgeTgtLen[e]; k++)
+        {
+            int fi = plan.edgeTgtStart[e] + k, t = plan.edgeTgtWorkIdx[fi];
+            if (plan.edgeTgtIsExit[fi] == 1) { exitCounter = exitCounter >= int.MaxValue - 1 ? int.MaxValue : exitCounter + 1; continue; }
+            tokN[t] = bt; specN[t] = bs;
+            copyFullTf(rep, t, false);
+        }
+        for (int k = 0; k < l; k++)
+        {
+            int sw = plan.EdgeChosenWorkIdxData[a + k];
+            if (startSig[sw] == 1 || selfRearm[sw] == 1) continue;
+            tokN[sw] = 0; specN[sw] = 0;
+            resetWorkTokenFieldsToInit(sw);
+        }
+    }
+
+    /// <summary>
+    /// When work s has started this scan (a fresh execution id, Going), its Finished mutex peer p
+    /// goes back to Ready.
+    /// </summary>
+    internal void resetFinishedMutexPeer(int s, int p, int[] exS, int[] exN, byte[] pN, long[] elN)
+    {
+        if (pN[s] == 1 && exN[s] != exS[s] && pN[p] == 2) { pN[p] = 0; elN[p] = 0L; }
+    }
+
+    /// <summary>
     /// Runs one scan: the plan's instruction stream is walked in order, every stage reading the
     /// current buffers as the snapshot and writing the next ones, which become current at the
-    /// epilogue. The system-token steps evaluate each work's guards; stages this profile gives no
+    /// epilogue. The system-token steps evaluate each work's guards, a fired transfer hands its part
+    /// over (handOverEdgeToken), a started side re-arms its mutex peer; stages this profile gives no
     /// state of their own (the mutex and zone pair steps, which the batch arbitration already
     /// enforces) pass through.
     /// </summary>
@@ -100,6 +138,10 @@ public sealed partial class RtScanKernel
         int[] exS = c0 ? execIdBuf0 : execIdBuf1, exN = c0 ? execIdBuf1 : execIdBuf0;
         long[] eligS = c0 ? eligScanBuf0 : eligScanBuf1, eligN = c0 ? eligScanBuf1 : eligScanBuf0;
         byte[] tActS = c0 ? tailActBuf0 : tailActBuf1;
+        byte[] edS = c0 ? everDrivenBuf0 : everDrivenBuf1, edN = c0 ? everDrivenBuf1 : everDrivenBuf0;
+        byte[] plS = c0 ? prevLatchPermBuf0 : prevLatchPermBuf1, plN = c0 ? prevLatchPermBuf1 : prevLatchPermBuf0;
+        byte[] lrS = c0 ? latchReqBuf0 : latchReqBuf1, lrN = c0 ? latchReqBuf1 : latchReqBuf0;
+        int[] bgS = c0 ? blockGenBuf0 : blockGenBuf1, bgN = c0 ? blockGenBuf1 : blockGenBuf0;
         Array.Copy(pS, pN, wCount); Array.Copy(ifS, ifN, wCount); Array.Copy(outS, outN, wCount); Array.Copy(latS, latN, wCount);
         Array.Copy(elS, elN, wCount); Array.Copy(tokS, tokN, wCount); Array.Copy(specS, specN, wCount); Array.Copy(exS, exN, wCount);
         Instr[] code = plan.code;
@@ -112,6 +154,7 @@ public sealed partial class RtScanKernel
                 case RtLimits.OP_B0_FRACTAL_SYS_TOK:
                     // Each work's guards are read off the scan's snapshot before any stage runs.
                     guardWhen[ins.dst] = evalGuardForWork(plan.GuardWhenCodeData, ins.dst, plan.whenOk[ins.dst], pS);
+                    guardSkip[ins.dst] = evalGuardForWork(plan.GuardSkipCodeData, ins.dst, plan.skipWhen[ins.dst], pS);
                     guardWhile[ins.dst] = evalGuardForWork(plan.GuardWhileCodeData, ins.dst, plan.whileOk[ins.dst], pS);
                     break;
                 case RtLimits.OP_B2A_FRACTAL_CALL_COMPLETE:
@@ -139,21 +182,32 @@ public sealed partial class RtScanKernel
                     break;
                 }
                 case RtLimits.OP_B2B_FRACTAL_BATCH_ARBITRATE:
-                    // The stimulus work is requested on the first scan only.
+                    // The stimulus works are requested on the first scan only.
                     if (scanCounter == 0L && plan.defaultStimWorkIdx >= 0) startSig[plan.defaultStimWorkIdx] = 1;
+                    if (scanCounter == 0L) foreach (int sw in plan.defaultStimWorkIdxs) startSig[sw] = 1;
                     batchArbitrate(ins.dst, ins.a, true, 1, pS, ifS, tokS, tokN, specS, exS, latS, outS, eligS, tActS);
                     Array.Copy(eligScanNow, eligN, wCount);
                     break;
                 case RtLimits.OP_B3_FRACTAL_APPLY_EDGE:
-                    // A fired edge consumes the executions its sources have completed.
+                    // A fired edge consumes the executions its sources have completed; a transfer
+                    // hands its part over.
                     if (edgeFire[ins.dst] == 1)
+                    {
                         for (int k = 0; k < plan.edgeSrcLen[ins.dst]; k++)
                             edgeConsumedExec[plan.edgeSrcStart[ins.dst] + k] = exS[plan.edgeSrcWorkIdx[plan.edgeSrcStart[ins.dst] + k]];
+                        if (plan.edgeIsTransfer[ins.dst] == 1) handOverEdgeToken(ins.dst, tokS, specS, tokN, specN);
+                    }
                     break;
                 case RtLimits.OP_B3_FRACTAL_FREEZE_STARTED:
                     for (int w = 0; w < ins.dst; w++)
                         if ((startSig[w] == 1 && pS[w] == 0) || (selfRearm[w] == 1 && pS[w] == 2))
                             startWork(w, exS, pN, elN, exN, ifN);
+                    break;
+                case RtLimits.OP_B3_FRACTAL_MUTEX_PEER_RESET:
+                    // A side started this scan puts its Finished peer back to Ready (A <|> B
+                    // re-arm each other); a side a call starts does so at its dispatch.
+                    resetFinishedMutexPeer(ins.dst, ins.a, exS, exN, pN, elN);
+                    resetFinishedMutexPeer(ins.a, ins.dst, exS, exN, pN, elN);
                     break;
                 case RtLimits.OP_B3_FRACTAL_EXPLICIT_RESET:
                 {
@@ -191,6 +245,8 @@ public sealed partial class RtScanKernel
                         if (callPhaseBuf[plan.callPredSlots[plan.callPredStart[k] + p]] != (byte)CallPhase.Succeeded) predsDone = false;
                     if (!predsDone) break;
                     startWork(t, exS, pN, elN, exN, ifN);
+                    for (int m = 0; m < plan.mutexLeft.Length; m++)
+                        if (plan.mutexLeft[m] == t || plan.mutexRight[m] == t) resetFinishedMutexPeer(t, plan.mutexLeft[m] == t ? plan.mutexRight[m] : plan.mutexLeft[m], exS, exN, pN, elN);
                     callTgtExecBuf[k] = exN[t];
                     callCmdExecBuf[k] = exN[w];
                     callPhaseBuf[k] = (byte)CallPhase.Running;
@@ -198,9 +254,11 @@ public sealed partial class RtScanKernel
                 }
                 case RtLimits.OP_B4_FRACTAL_OUTPUT:
                 {
-                    // A Going work drives its output; a latch (kind 1) keeps it while Finished.
+                    // A Going work drives its output; a latch (kind 1) keeps it while Finished,
+                    // unless the latch defense releases it (applyLatchDefensePreOutput).
                     int w = ins.dst;
-                    latN[w] = (byte)(ins.a == 1 && pN[w] == 2 ? 1 : 0);
+                    byte unlatch = applyLatchDefensePreOutput(w, (byte)(ins.a == 1 ? 1 : 0), guardWhile[w], 1, exS, exN, latS, edS, edN, plS, plN, lrS, lrN, bgS, bgN);
+                    latN[w] = (byte)(ins.a == 1 && pN[w] == 2 && unlatch == 0 ? 1 : 0);
                     outN[w] = (byte)(pN[w] == 1 || latN[w] == 1 ? 1 : 0);
                     break;
                 }
