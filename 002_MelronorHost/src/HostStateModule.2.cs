@@ -111,7 +111,7 @@ public static partial class HostStateModule{
         case "DS2-E007":
             return FormatGuide(guideLanguage,"§3","간선 연산자 의미표","'A <|> B;'는 한 줄에 단독. 다른 연산자와 섞지 않는다.");
         case "DS2-E012":
-            return FormatGuide(guideLanguage,"§3","간선 연산자 의미표","'>'만으로 고리 금지. 명령 1회당 1사이클 체인은 'A => B =|> C;', 연속 순환은 그 체인에 말단→선두 '=|>'를 더하거나('A => B =|> C; C =|> A;') 'finished' 시드 + '|>' 짝 사용.");
+            return FormatGuide(guideLanguage,"§3","간선 연산자 의미표","'>'만으로 고리 금지. 명령 1회당 1사이클 체인은 'A => B =|> C;', 연속 순환은 마지막 링크를 '=|>'로 바꾸거나 'finished' 시드 + '|>' 짝 사용.");
         case "DS2-E016":
             return FormatGuide(guideLanguage,"§1","Work/Call 디자인 패턴","passive 장치 work 안에서는 다른 시스템을 부르지 않는다. 호출문을 active 제어기 work로 옮긴다.");
         case "DS2-E017":

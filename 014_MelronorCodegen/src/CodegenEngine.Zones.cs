@@ -322,24 +322,26 @@ namespace Melronor.Codegen
         /// <summary>
         /// An explicit reset needs every source started this scan; a token reset (a reset group
         /// that is no self-cycle) needs any one of them. Finished targets go back to Ready, and so
-        /// do the Finished sources of a reset group that fired this scan and the Finished peer of
-        /// a mutex side started this scan (the mutex peer reset).
+        /// do the Finished sources of a reset group that fired this scan (of a transfer group, those
+        /// that held no part) and the Finished peer of a mutex side started this scan (the mutex
+        /// peer reset).
         /// </summary>
         internal static void EmitExplicitResets(ControlProjectIr ir, StringBuilder sb)
         {
             foreach (IrEdgeGroup g in ir.Edges)
             {
+                foreach (EndpointItem s in (g.IsReset || g.IsTransfer) && !g.IsExplicitReset ? g.Sources : FSharpList<EndpointItem>.Empty)
+                {
+                    string ssid = safeStId(s.Ref);
+                    string noPart = g.IsReset ? "" : $" AND (W_{ssid}_TOKEN_ROOT <= 0)";
+                    sb.AppendLine($"IF E_{g.EdgeIndex}_FIRE AND (W_{ssid}_PHASE_NEXT = 2){noPart} THEN W_{ssid}_PHASE_NEXT := 0; W_{ssid}_ELAPSED_NEXT := 0; W_{ssid}_RESET_SIG := TRUE; END_IF;");
+                }
                 if (!(g.IsExplicitReset || g.IsReset) || g.Sources.IsEmpty)
                 {
                     continue;
                 }
                 FSharpList<string> starts = ListModule.Map<EndpointItem, string>(StartedAcceptedKeyBuilder.Instance, g.Sources);
                 string cond = g.IsReset && !g.IsSelfCycle ? string.Join(" OR ", starts) : string.Join(" AND ", starts);
-                foreach (EndpointItem s in g.IsReset ? g.Sources : FSharpList<EndpointItem>.Empty)
-                {
-                    string ssid = safeStId(s.Ref);
-                    sb.AppendLine($"IF E_{g.EdgeIndex}_FIRE AND (W_{ssid}_PHASE_NEXT = 2) THEN W_{ssid}_PHASE_NEXT := 0; W_{ssid}_ELAPSED_NEXT := 0; W_{ssid}_RESET_SIG := TRUE; END_IF;");
-                }
                 foreach (EndpointItem t in ListModule.Filter<EndpointItem>(NonExitEndpointFilter.Instance, g.Targets))
                 {
                     string tsid = safeStId(t.Ref);

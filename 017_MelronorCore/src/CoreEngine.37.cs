@@ -64,7 +64,7 @@ namespace Melronor.Core
                 // B =|> C;' and 'C =|> A;'.
                 string hint = hasApi 
                     ? string.Format("외부 명령마다 1사이클을 돌리려면 마지막 화살표 하나만 '=|>' 로 쓴다(예: '{0} => … {1} =|> {2};', 2-Work 는 '{0} =|> {2};'). 말단에서 선두로 되감는 '{3} =|> {4};' 는 요구가 명령 없는 자체 발진일 때만 쓰고, '{5} |> {6};' 는 다음 회차를 교착시키므로 쓰지 않는다.", firstName, wName, lastName, lastName, firstName, lastName, firstName)
-                    : string.Format("명령 없이 연속 반복(자체 발진)이 요구일 때만 마지막 화살표도 '=|>' 로 쓰고('{2} =|> {0};') 말단에서 선두로 '{0} =|> {1};' 를 연결한다(발화한 '=|>' 만 원천 Work를 재준비한다). 외부 명령마다 1사이클이면 api 를 두고 마지막 화살표 하나만 '=|>' 로 쓴다('{2} =|> {0};').", lastName, firstName, wName);
+                    : string.Format("명령 없이 연속 반복(자체 발진)이 요구일 때만 말단에서 선두로 '{0} =|> {1};' 를 연결한다. 외부 명령마다 1사이클이면 api 를 두고 마지막 화살표 하나만 '=|>' 로 쓴다('{2} =|> {0};').", lastName, firstName, wName);
                 
                 // The message identifies the flow by scopePath, and its severity is "info", not an
                 // error.

@@ -114,7 +114,7 @@ namespace Melronor.Tests
             Assert.Contains(frames, f => f!["works"]!.AsArray().Any(w => w!["workId"]!.GetValue<string>().EndsWith("Step1") && w["phase"]!.GetValue<string>() == "Going"));
             Assert.All(frames, f => Assert.All(f!["works"]!.AsArray(), w => Assert.EndsWith("Step1", w!["workId"]!.GetValue<string>())));
             JsonObject telemetry = Ok(Call(state, "melronor.telemetry.subscribe", new JsonObject { ["topicFilter"] = "work." }));
-            Assert.Contains(telemetry["samples"]!.AsArray(), s => s!["topic"]!.GetValue<string>().EndsWith("Step1.phase") && s["value"]!.GetValue<string>() == "Finish");
+            Assert.Contains(telemetry["samples"]!.AsArray(), s => s!["topic"]!.GetValue<string>().EndsWith("Step2.phase") && s["value"]!.GetValue<string>() == "Finish");
             Assert.DoesNotContain(telemetry["samples"]!.AsArray(), s => s!["topic"]!.GetValue<string>().StartsWith("run."));
         }
 

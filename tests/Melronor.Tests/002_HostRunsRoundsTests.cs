@@ -8,7 +8,7 @@ namespace Melronor.Tests
     /// <summary>
     /// Part 002, issue 47: a run finishes a work that calls a device, a command given while its
     /// round runs is queued for the next round (verify.run and runs), a round past its watchdog is
-    /// the stall, the origin flow is done before a round is accepted, default rounds run each api in turn, a cycle closed by =|> repeats, and the run slips (scans, reset, the active run's own source); each through the
+    /// the stall, the origin flow is done before a round is accepted, default rounds run each api in turn (a repeated round of a self-repeating cycle too), a cycle closed by =|> repeats, and the run slips (scans, reset, the active run's own source); each through the
     /// host's dispatch.
     /// </summary>
     public class HostRunsRoundsTests
@@ -94,8 +94,17 @@ namespace Melronor.Tests
             var state = HostRunsJobsTests.NewState();
             string[] finished = Finished(Call(state, "melronor.trace.read", new JsonObject { ["source"] = Cycle("A => B; B =|> A;"), ["scans"] = 20 }));
             Assert.Equal("A B A B A B", string.Join(" ", finished.Take(6)));
-            JsonObject r = Call(state, "melronor.verify.run", new JsonObject { ["source"] = Cycle("A => B =|> C; C =|> A;"), ["scans"] = 40, ["fields"] = new JsonArray("evidenceStatus", "traceSummary") });
+            JsonObject r = Call(state, "melronor.verify.run", new JsonObject { ["source"] = Cycle("A => B => C; C =|> A;"), ["scans"] = 40, ["rtScans"] = 40, ["fields"] = new JsonArray("evidenceStatus", "traceSummary", "rtZeroAllocGate") });
             Assert.Equal(("VERIFIED_PASS", 4), (r["evidenceStatus"]!.GetValue<string>(), r["traceSummary"]!["workNormalCompletions"]!["C"]!.GetValue<int>()));
+            Assert.Equal("PASS", r["rtZeroAllocGate"]!["rtShadowStatus"]!.GetValue<string>());
+        }
+
+        [Fact]
+        public void ARepeatedDefaultRoundOfACycleCompletes()
+        {
+            string cycle = WithApi.Replace("      A => B;\n", "      A => B;\n      B =|> A;\n");
+            JsonObject r = Call(HostRunsJobsTests.NewState(), "melronor.verify.run", new JsonObject { ["source"] = cycle });
+            Assert.Equal(("VERIFIED_PASS", 2), (r["evidenceStatus"]!.GetValue<string>(), r["roundSummary"]!["roundsCompleted"]!.GetValue<int>()));
         }
 
         [Fact]

@@ -428,13 +428,14 @@ namespace Melronor.Tests
             Assert.Equal("STUDIO_METHOD_NOT_ALLOWED", (string)result["error"]["code"]);
         }
 
-        // The run goes on past a finished work while its successor's edge is pending.
+        // The run goes on past a finished work while its successor's edge is pending; a work
+        // that handed its completion on over a => is Ready again.
         [Fact]
         public void MilsRunPlaysEveryWorkOfTheChain()
         {
             JsonObject run = HostMils.runFromSource(System.IO.File.ReadAllText(System.IO.Path.Combine(HostDataTests.ProjectRoot, "examples", "01_chain.ds2")), new JsonObject());
             var last = run["frames"].AsArray()[^1]["works"].AsArray();
-            Assert.All(last, w => Assert.Equal("Finish", (string)w["phase"]));
+            Assert.Equal(new[] { "Ready", "Ready", "Finish" }, last.Select(w => (string)w["phase"]).ToArray());
         }
 
         [Fact]

@@ -476,19 +476,21 @@ public static partial class RuntimeEngine
 
         // Resets: an explicit reset needs every source started this scan, a ds2/v2 token reset any
         // one of them; its Finished targets go back to Ready. A reset edge that fired this scan
-        // also writes its sources' phase (ControlInspection's reset transaction): its Finished
-        // sources go back to Ready, so B =|> A re-arms B when A starts and A => B can fire again.
+        // also puts its Finished sources back to Ready (ControlInspection's reset transaction
+        // writes its sources' phase), and so does a transfer edge for the sources that held no
+        // part (TypedPlcIr's BuildWorkEnableExpression resets a work on the fire of a transfer
+        // edge leaving it), so A => B => C; C =|> A repeats.
         bool isDs2V2 = string.Equals(ir.LanguageVersion, "ds2/v2");
         foreach (IrEdgeGroup ed in ir.Edges)
         {
-            if (!ed.IsExplicitReset && !ed.IsReset) continue;
-            if (ed.IsReset && firedEdges.Contains(ed.EdgeIndex))
+            if ((ed.IsReset || ed.IsTransfer) && firedEdges.Contains(ed.EdgeIndex))
                 foreach (EndpointItem src in ed.Sources)
                 {
-                    if (!NextIs(src.Ref, Core.Phase.Finish)) continue;
+                    if (!NextIs(src.Ref, Core.Phase.Finish) || (!ed.IsReset && snap[src.Ref].tokenRootIdValue > 0)) continue;
                     WorkRuntimeState s = next[src.Ref];
                     next[src.Ref] = WithScanFields(s, Core.Phase.Ready, 0, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, false, false, state.scanIndex, s.callPhasesValues, s.callTargetExecIdValues, s.callCommandExecIdValues);
                 }
+            if (!ed.IsExplicitReset && !ed.IsReset) continue;
             bool any = false, all = !ed.Sources.IsEmpty;
             foreach (EndpointItem src in ed.Sources) { if (started.Contains(src.Ref)) any = true; else all = false; }
             if (!(ed.IsReset && isDs2V2 ? any : all)) continue;

@@ -288,12 +288,13 @@ public static partial class RuntimeEngine
 
     /// <summary>
     /// The state a new round of the API starts from: a round that finished before leaves its
-    /// works in Finish, so while its command work is not Ready its finished works are rewound to
-    /// Ready, as a reset does, for the new cycle.
+    /// works in Finish, so while its command work is not Ready (or was re-armed while its observed
+    /// work is still Finish) its finished works are rewound to Ready, as a reset does, for the new
+    /// cycle.
     /// </summary>
     internal static ScanState rewoundRound(ControlProjectIr ir, ScanState state, IrApiRound r)
     {
-        if (state.works[r.CommandWorkId].phaseValue.Equals(Phase.Ready, LanguagePrimitives.GenericEqualityComparer)) return state;
+        if (state.works[r.CommandWorkId].phaseValue.Equals(Phase.Ready, LanguagePrimitives.GenericEqualityComparer) && !state.works[r.ObserveWorkId].phaseValue.IsFinish) return state;
         FSharpMap<string, WorkRuntimeState> works = state.works;
         foreach (string wid in RoundWorks(ir, r))
         {
@@ -452,12 +453,12 @@ public static partial class RuntimeEngine
             FSharpOption<FSharpSet<string>> starts = MapModule.TryFind(scan, stimulus);
             foreach (var kv in stimSlots) regs.contents[kv.Value] = starts != null && starts.Value.Contains(kv.Key) ? 1 : 0;
             // As in the IR run: a stimulus on an API's command work opens a new round when none
-            // is in flight, and a command work left in Finish rewinds the round's finished works
-            // to Ready, as a reset does.
+            // is in flight, and a command work left in Finish (or an observed work left in Finish)
+            // rewinds the round's finished works to Ready, as a reset does.
             foreach (IrApiRound ar in ListModule.Append(ir.ApiRounds, ir.ProductApiRounds))
             {
                 if (starts == null || !starts.Value.Contains(ar.CommandWorkId) || !recOf.ContainsKey(ar.CommandWorkId) || !inFlight.Add(ar)) continue;
-                if (regs.contents[recOf[ar.CommandWorkId].Item3] == 0) continue;
+                if (regs.contents[recOf[ar.CommandWorkId].Item3] == 0 && !(recOf.TryGetValue(ar.ObserveWorkId, out var ob) && regs.contents[ob.Item3] == 2)) continue;
                 foreach (string wid in RoundWorks(ir, ar))
                     if (recOf.TryGetValue(wid, out var rw) && regs.contents[rw.Item3] == 2)
                     {

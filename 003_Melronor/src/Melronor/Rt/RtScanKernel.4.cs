@@ -145,10 +145,16 @@ public sealed partial class RtScanKernel
                     Array.Copy(eligScanNow, eligN, wCount);
                     break;
                 case RtLimits.OP_B3_FRACTAL_APPLY_EDGE:
-                    // A fired edge consumes the executions its sources have completed.
+                    // A fired edge consumes the executions its sources have completed; a fired
+                    // transfer edge puts its finished sources back to Ready (a token reset all of
+                    // them, a token start those that held no part).
                     if (edgeFire[ins.dst] == 1)
                         for (int k = 0; k < plan.edgeSrcLen[ins.dst]; k++)
-                            edgeConsumedExec[plan.edgeSrcStart[ins.dst] + k] = exS[plan.edgeSrcWorkIdx[plan.edgeSrcStart[ins.dst] + k]];
+                        {
+                            int src = plan.edgeSrcWorkIdx[plan.edgeSrcStart[ins.dst] + k];
+                            edgeConsumedExec[plan.edgeSrcStart[ins.dst] + k] = exS[src];
+                            if (plan.edgeIsTransfer[ins.dst] == 1 && pN[src] == 2 && (tokS[src] <= 0 || plan.edgeIsReset[ins.dst] != 0)) { pN[src] = 0; elN[src] = 0L; }
+                        }
                     break;
                 case RtLimits.OP_B3_FRACTAL_FREEZE_STARTED:
                     for (int w = 0; w < ins.dst; w++)
@@ -158,14 +164,12 @@ public sealed partial class RtScanKernel
                 case RtLimits.OP_B3_FRACTAL_EXPLICIT_RESET:
                 {
                     // An explicit reset needs every source started this scan; a ds2/v2 token reset
-                    // needs any one of them. The finished targets go back to Ready, and so do the
-                    // finished sources of a token reset that fired this scan.
+                    // needs any one of them. The finished targets go back to Ready.
                     int e = ins.dst, sb = plan.edgeSrcStart[e], sl = plan.edgeSrcLen[e];
                     bool any = false, all = sl > 0;
                     for (int k = 0; k < sl; k++)
                     {
                         if (startSig[plan.edgeSrcWorkIdx[sb + k]] == 1) any = true; else all = false;
-                        if (ins.a == 1 && edgeFire[e] == 1 && pN[plan.edgeSrcWorkIdx[sb + k]] == 2) { pN[plan.edgeSrcWorkIdx[sb + k]] = 0; elN[plan.edgeSrcWorkIdx[sb + k]] = 0L; }
                     }
                     if (ins.a == 1 && ins.b == 1 ? any : all)
                         for (int k = 0; k < plan.edgeTgtLen[e]; k++)
