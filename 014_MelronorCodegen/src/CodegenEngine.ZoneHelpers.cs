@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using Melronor.Core;
 using Melronor.Ir;
@@ -19,6 +20,14 @@ namespace Melronor.Codegen
         internal static FSharpOption<StTokenPlan> stTokenPlan(ControlProjectIr ir, GuardEnvironment env)
         {
             FSharpList<Tuple<string, ScalarKind, ScalarValue>> fields = ClosedInitialGuard.materializedTokenFields(env);
+            // Parts of two or more product kinds may meet at a multi-source transfer join, where
+            // the scan kernel compares their join-match fields (BlockHeteroJoinEdges): those
+            // fields become registers as well.
+            if (ClosedInitialGuard.hasMultiSourceTransferJoin(ir) && ClosedInitialGuard.productKindOfCommandWork(ir).Select(kv => kv.Value).Distinct().Count() >= 2)
+            {
+                HashSet<string> planned = new HashSet<string>(fields.Select(f => f.Item1), StringComparer.Ordinal);
+                fields = ListModule.OfSeq(env.GuardProductFields.Where(f => planned.Contains(f.Name) || !f.ExcludedFromMatch).SelectMany(f => ClosedInitialGuard.tokenFieldSlot(env, f, null)));
+            }
             if (fields.IsEmpty)
             {
                 return null;

@@ -7,7 +7,8 @@ namespace Melronor.Tests
     /// <summary>
     /// Issue 49: products and tokens in the IR and the runs: a product api's round, declared field
     /// values, token writes merged at a join (and a conflicting write refused), a join of different
-    /// products stalled, token writes across tokenless rounds and at melronor.plc.deploy refused,
+    /// products stalled (VERIFIED_INCONCLUSIVE), token writes across tokenless rounds, at
+    /// melronor.plc.deploy and in a passive work the PLC cut drops refused,
     /// a variable and an observe of one name keyed System.variable.Name / System.observe.Name.
     /// </summary>
     public class RuntimeTokenTests
@@ -53,9 +54,10 @@ namespace Melronor.Tests
             string source = "ds2 v2;\nproject P {\n  active Line;\n  product Body { int32 model = 1; }\n  product Door { int32 model = 2; }\n  system Line {\n    flow Main {\n" +
                 "      work LoadBody { duration 20ms; }\n      work LoadDoor { duration 20ms; }\n      work Mount { duration 20ms; }\n      (LoadBody, LoadDoor) => Mount => exit;\n    }\n" +
                 "    api FeedBody { command Main.LoadBody; observe Main.Mount; product Body; }\n    api FeedDoor { command Main.LoadDoor; observe Main.Mount; product Door; }\n  }\n}\n";
-            JsonObject run = Ok(Call(NewState(), "melronor.verify.run", new JsonObject { ["source"] = source, ["externalStimulus"] = new JsonObject { ["0"] = new JsonArray("LoadBody", "LoadDoor") }, ["fields"] = new JsonArray("traceSummary", "apiAdmission") }));
+            JsonObject run = Ok(Call(NewState(), "melronor.verify.run", new JsonObject { ["source"] = source, ["externalStimulus"] = new JsonObject { ["0"] = new JsonArray("LoadBody", "LoadDoor") }, ["fields"] = new JsonArray("traceSummary", "apiAdmission", "evidenceStatus") }));
             Assert.Equal("HETERO_ASSEMBLY_MISMATCH", run["apiAdmission"]!["stallReason"]!.GetValue<string>());
             Assert.Null(run["traceSummary"]!["workGoingEntries"]!["Mount"]);
+            Assert.Equal("VERIFIED_INCONCLUSIVE", run["evidenceStatus"]!.GetValue<string>());
         }
 
         [Fact]
@@ -80,6 +82,16 @@ namespace Melronor.Tests
             JsonObject refused = Call(state, "melronor.plc.deploy", new JsonObject { ["source"] = Line("product Part { int32 Mark = 0; }",
                 "      work A { duration 20ms; token.Mark = 1; }\n      work B { duration 20ms; }\n", "      A => B;\n", null) });
             Assert.Equal("TOKEN_ASSIGNMENT_EXECUTION_UNSUPPORTED", refused["error"]!["guardReason"]!.GetValue<string>());
+        }
+
+        [Fact]
+        public void PassiveTokenWriteThePlcCutDropsIsRefused()
+        {
+            string source = Line("product Part { int32 x = 0; }", "      work Load { duration 20ms; }\n      work Fill { Valve.Open; }\n      work Check { duration 20ms; when token.x = 1; }\n",
+                "      Load => Fill => Check => exit;\n", "command Main.Load; observe Main.Check; product Part;").Replace("  }\n}\n", "  }\n  system Valve {\n    variable bool Ok = true;\n" +
+                "    flow Flow { work Open { Coil.On; when variable.Ok; token.x = 1; } }\n    api Open = Flow.Open;\n  }\n  system Coil {\n    flow F { work On { duration 10ms; } }\n    api On = F.On;\n  }\n}\n");
+            JsonObject refused = Call(NewState(), "melronor.verify.run", new JsonObject { ["source"] = source });
+            Assert.Equal("TOKEN_ASSIGN_PASSIVE_SYSTEM_UNSUPPORTED", refused["error"]!["guardReason"]!.GetValue<string>());
         }
     }
 }

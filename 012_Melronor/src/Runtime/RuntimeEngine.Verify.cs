@@ -344,6 +344,9 @@ public static partial class RuntimeEngine
             stTrace = FSharpList<ScanSnapshot>.Empty;
             stFault = FSharpOption<string>.Some(ex.Message);
         }
+        // A token write of a passive work the PLC cut drops runs in the IR but not in the ST: the
+        // run is refused (TOKEN_ASSIGN_PASSIVE_SYSTEM_UNSUPPORTED).
+        ClosedInitialGuard.requireTokenWritersKept(ir, cutIr);
         onProgress.Invoke(Tuple.Create(numScans, 70));
         bool hasConfirmedStall = confirmedStallOpt != null ? confirmedStallOpt.Value : apiAdmission.stallReasonText != null;
         // The ST is the PLC cut (projectForPlcCodegen): only the IR works it keeps are compared.
