@@ -157,12 +157,31 @@ namespace Melronor.Codegen
         /// <summary>
         /// A Going work advances its elapsed time by one scan and finishes once the duration has
         /// run out and all its calls have succeeded; a work with its own sensor input also needs the
-        /// sensor to report.
+        /// sensor to report, and so does a work a running call with its own sensor input observes.
         /// </summary>
         internal static void EmitTimerCompletion(ControlProjectIr ir, FSharpOption<StTokenPlan> tokenPlan, StringBuilder sb, FSharpSet<string> productSinkWorks, FSharpSet<string> productScrapWorks, FSharpSet<string> canTailSet, IrWork w)
         {
             string sid = safeStId(w.Id);
             string sensorTerm = ClosedInitialGuard.workHasOwnSensorInput(w) ? $" AND W_{sid}_SENSOR_RAW" : "";
+            // A running call with its own sensor input holds the work it observes until that
+            // sensor reports.
+            foreach (IrWork caller in ir.Works)
+            {
+                if (!ListModule.Exists<IrCallSpec>(FuncConvert.FromFunc<IrCallSpec, bool>(cb => cb.SensorInputAddressOpt != null), caller.CallBindings))
+                {
+                    continue;
+                }
+                int k = 0;
+                foreach (Tuple<IrCallSpec, string, FSharpList<int>> call in resolveCallSpecs(ir, caller))
+                {
+                    string observed = call.Item1.ObserveWorkIdOpt == null ? call.Item2 : call.Item1.ObserveWorkIdOpt.Value;
+                    if (call.Item1.SensorInputAddressOpt != null && string.Equals(observed, w.Id))
+                    {
+                        sensorTerm += $" AND (NOT (C_{safeStId(caller.Id)}_{k}_PHASE = 1) OR IO_CALL_IN_{safeStId(caller.Id)}_{k})";
+                    }
+                    k = k + 1;
+                }
+            }
             sb.AppendLine($"IF (W_{sid}_PHASE_SNAP = 1) THEN");
             sb.AppendLine($"    W_{sid}_ELAPSED_NEXT := W_{sid}_ELAPSED_MS + SCAN_DT_MS;");
             sb.AppendLine($"    IF (W_{sid}_ELAPSED_NEXT >= W_{sid}_DURATION_MS) AND W_{sid}_CALLS_DONE{sensorTerm} THEN");

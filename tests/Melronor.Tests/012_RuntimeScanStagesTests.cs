@@ -11,7 +11,8 @@ namespace Melronor.Tests
     /// Issue 48: the scan kernel's stages through the first commit's helpers: start order
     /// (buildCandidateOrderHelper), passive peers (ReservedTargetCheck), call guards
     /// (requireCallGuardAt, requireCallWhileGuardAt), the edge trace (AddEdgeTraceEvent), zero-duration works and sink works
-    /// (TryCompleteWork, ProcessSinkWork).
+    /// (TryCompleteWork, ProcessSinkWork), sensing (latchSensingStep, delayedSensingStep,
+    /// immediateSensingStep, callEffectiveSensingConfig).
     /// </summary>
     public class RuntimeScanStagesTests
     {
@@ -104,6 +105,32 @@ namespace Melronor.Tests
             var ir = Lower("ds2 v1;\nproject T {\n product Part;\n system L active {\n  api Feed { command Main.In; product Part; }\n  flow Main {\n   work In { duration 20ms; }\n   work Mid { duration 20ms; }\n   In => Mid => exit;\n  }\n }\n}\n");
             var report = Melronor.Runtime.RuntimeEngine.verifyIrAndStEquivalenceWithStimulus(ir, 10, Melronor.Runtime.RuntimeEngine.defaultInitialTokens(ir), Melronor.Runtime.RuntimeEngine.resolveStimulus(ir, MapModule.Empty<int, FSharpSet<string>>()), false);
             Assert.Contains(report.IrTrace, s => s.PartTrace.Events.Any(e => e.Kind == "TRANSFER" && e.RootId > 0));
+        }
+
+        // A work whose own sensor input nothing measures does not finish on its duration alone,
+        // plain, latched or inverted; the IR agrees with the ST, so nothing completes.
+        [Theory]
+        [InlineData("")]
+        [InlineData(" sensing latch 50ms;")]
+        [InlineData(" contact nc;")]
+        public void UnmeasuredOwnSensorHoldsTheWork(string sensing)
+        {
+            string src = "ds2 v2;\nproject P {\n active Ctl;\n system Ctl {\n  flow Main {\n   work A { duration 50ms; input bool at \"%IX0.1.0\" == true;" + sensing + " }\n   work B { duration 20ms; }\n   A => B;\n  }\n }\n}\n";
+            JsonObject result = Verify(src, "{\"0\":[\"A\"]}", 20);
+            Assert.Equal("VERIFIED_INCONCLUSIVE_NO_ROUND", result["evidenceStatus"]!.GetValue<string>());
+            Assert.Null(result["traceSummary"]!["workFinishEntries"]!["A"]);
+        }
+
+        // A call with its own unmeasured sensor input holds the device it observes (and so its
+        // caller) instead of letting it finish in one scan.
+        [Fact]
+        public void UnmeasuredCallSensorHoldsTheDevice()
+        {
+            const string src = "ds2 v2;\nproject P {\n active Ctl;\n system Ctl {\n  flow Main {\n   work Go { Cyl.Adv { input bool at \"%IX0.1.0\" == true; }; duration 10ms; }\n  }\n }\n" +
+                " system Cyl {\n  flow Main {\n   work AdvW;\n  }\n  api Adv = Main.AdvW;\n }\n}\n";
+            JsonObject result = Verify(src, "{\"0\":[\"Go\"]}", 12);
+            Assert.Equal("VERIFIED_INCONCLUSIVE_NO_ROUND", result["evidenceStatus"]!.GetValue<string>());
+            Assert.Null(result["traceSummary"]!["workFinishEntries"]!["Cyl.Main.AdvW"]);
         }
     }
 }

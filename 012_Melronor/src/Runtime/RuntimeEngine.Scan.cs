@@ -273,11 +273,64 @@ public static partial class RuntimeEngine
         bool SnapPhase(string wid, Phase p) => snap.ContainsKey(wid) && snap[wid].phaseValue.Equals(p);
 
         // Timers and completion. A running call succeeds once its observed work has finished the
-        // execution the call started; a Going work finishes when its duration has run out and
-        // every call it issued has succeeded (or was bypassed).
+        // execution the call started; a Going work finishes when its duration has run out, every
+        // call it issued has succeeded (or was bypassed) and, with sensorInputs, its own sensor
+        // reports through its sensing step (immediate, delayed or latch) from the sensor slots of
+        // the index: an unmeasured sensor is not valid, so the work does not finish.
+        index.OwnSensorMap = MapModule.OfList(ListModule.Map(new SensorConfigProjector(ir, index.ById), ListModule.OfSeq(worksById.Keys)));
+        ValueTuple<byte, byte, int, int> SenseStep(Tuple<byte, byte, int, bool, bool> cfg, int execId, bool permit, byte flags, int tonMs, int execPrev)
+        {
+            bool goPrev = (flags & 1) != 0, gatePrev = (flags & 2) != 0, rawPrev = (flags & 4) != 0, held = (flags & 8) != 0, prevSv = (flags & 16) != 0;
+            byte svBit = (byte)(cfg.Item4 ? 16 : 0);
+            if (cfg.Item2 == 2) return ClosedInitialGuard.latchSensingStep(cfg.Item1, cfg.Item3, dt, cfg.Item4, cfg.Item5, false, true, execId, permit, false, tonMs, execPrev, goPrev, gatePrev, rawPrev, held, prevSv, svBit, null);
+            if (cfg.Item2 == 1) return ClosedInitialGuard.delayedSensingStep(cfg.Item1, cfg.Item3, dt, cfg.Item4, cfg.Item5, true, execId, permit, false, false, tonMs, execPrev, goPrev, gatePrev, rawPrev, prevSv, svBit, null);
+            return ClosedInitialGuard.immediateSensingStep(cfg.Item1, cfg.Item4, cfg.Item5, true, execId, false, rawPrev, held, prevSv, svBit, null);
+        }
+        // A call with its own sensor input (callEffectiveSensingConfig) is an incoming sensor of
+        // the work it observes: while the call runs, that work finishes only once the sensor
+        // reports, stepped in the caller's call sensor slots.
+        var obsCallSensors = new Dictionary<string, List<Tuple<string, int, byte, byte, int, bool, FSharpOption<bool>>>>();
+        foreach (IrWork w in worksById.Values)
+        {
+            int ci = 0;
+            foreach (var call in resolvedCalls[w.Id])
+            {
+                string observed = call.Item1.ObserveWorkIdOpt != null && snap.ContainsKey(call.Item1.ObserveWorkIdOpt.Value) ? call.Item1.ObserveWorkIdOpt.Value : call.Item2;
+                if (ClosedInitialGuard.callHasSensorInput(call.Item1))
+                {
+                    ValueTuple<byte, byte, int> cfg = ClosedInitialGuard.callEffectiveSensingConfig(ir, call.Item1, index.ById[call.Item2]);
+                    FSharpOption<bool> raw = ClosedInitialGuard.evaluateCallRawSensorSnapshotOverride(ir, call.Item1);
+                    if (!obsCallSensors.ContainsKey(observed)) obsCallSensors[observed] = new List<Tuple<string, int, byte, byte, int, bool, FSharpOption<bool>>>();
+                    obsCallSensors[observed].Add(Tuple.Create(w.Id, ci, cfg.Item1, cfg.Item2, cfg.Item3, raw != null, raw));
+                }
+                ci++;
+            }
+        }
+        index.IncomingSensorMap = MapModule.OfList(ListModule.Map(new ObsCallSensorBucketHolder { obsCallSensorBuckets = obsCallSensors }, ListModule.OfSeq(worksById.Keys)));
+        var incomingHeld = new HashSet<string>();
+        var callSenseSlots = new Dictionary<string, Tuple<byte[], int[], int[]>>();
+        foreach (var kv in sensorInputs ? index.IncomingSensorMap : MapModule.Empty<string, FSharpList<Tuple<string, int, byte, byte, int, bool, FSharpOption<bool>>>>())
+        {
+            foreach (var e in kv.Value)
+            {
+                WorkRuntimeState caller = next[e.Item1];
+                if (e.Item2 >= caller.callPhasesValues.Length || caller.callPhasesValues[e.Item2] != 1 || !SnapPhase(kv.Key, Core.Phase.Going)) continue;
+                if (!callSenseSlots.TryGetValue(e.Item1, out var slots))
+                    callSenseSlots[e.Item1] = slots = Tuple.Create((byte[])caller.callSenseFlagValues.Clone(), (int[])caller.callSenseTonMsValues.Clone(), (int[])caller.callSenseExecPrevValues.Clone());
+                bool permit = snap[kv.Key].elapsedMsValue + dt >= worksById[kv.Key].DurationMs;
+                ValueTuple<byte, byte, int, int> sensedCall = SenseStep(Tuple.Create(e.Item3, e.Item4, e.Item5, e.Item6, e.Item7 != null && e.Item7.Value), caller.callTargetExecIdValues[e.Item2], permit, slots.Item1[e.Item2], slots.Item2[e.Item2], slots.Item3[e.Item2]);
+                slots.Item1[e.Item2] = sensedCall.Item2; slots.Item2[e.Item2] = sensedCall.Item3; slots.Item3[e.Item2] = sensedCall.Item4;
+                if (sensedCall.Item1 != 1) incomingHeld.Add(kv.Key);
+            }
+        }
         foreach (IrWork w in worksById.Values)
         {
             WorkRuntimeState s = next[w.Id];
+            if (callSenseSlots.TryGetValue(w.Id, out var sensedSlots))
+            {
+                s = WithScanFields(s, s.phaseValue, s.elapsedMsValue, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, s.latchMemFlag, s.outputIntentFlag, s.eligibleSinceScanValue, s.callPhasesValues, s.callTargetExecIdValues, s.callCommandExecIdValues);
+                s.callSenseFlagValues = sensedSlots.Item1; s.callSenseTonMsValues = sensedSlots.Item2; s.callSenseExecPrevValues = sensedSlots.Item3;
+            }
             int[] cp = (int[])s.callPhasesValues.Clone();
             int k = 0;
             foreach (var call in resolvedCalls[w.Id])
@@ -294,7 +347,9 @@ public static partial class RuntimeEngine
             int duration = ownDuration != null ? ownDuration.Value : w.DurationMs;
             bool callsDone = ledgerCalls || ArrayModule.ForAll(PhaseCompletionCheck.SharedInstance, cp);
             bool completionPermitted = inputs == null || inputs.Value.completionPermitted.Contains(w.Id);
-            if (elapsed >= duration && callsDone && completionPermitted)
+            FSharpOption<Tuple<byte, byte, int, bool, bool>> ownSensor = sensorInputs ? index.OwnSensorMap[w.Id] : null;
+            ValueTuple<byte, byte, int, int> sensed = ownSensor == null ? default : SenseStep(ownSensor.Value, s.execIdValue, elapsed >= duration && callsDone && completionPermitted, s.senseFlagsValue, s.senseTonMsValue, s.senseExecPrevValue);
+            if (elapsed >= duration && callsDone && completionPermitted && (ownSensor == null || sensed.Item1 == 1) && !incomingHeld.Contains(w.Id))
             {
                 completed.Add(w.Id);
                 next[w.Id] = WithScanFields(s, Core.Phase.Finish, elapsed, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, IsLatch(w), s.outputIntentFlag, -1, cp, s.callTargetExecIdValues, s.callCommandExecIdValues);
@@ -312,6 +367,13 @@ public static partial class RuntimeEngine
             }
             else
                 next[w.Id] = WithScanFields(s, s.phaseValue, elapsed, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, s.latchMemFlag, s.outputIntentFlag, s.eligibleSinceScanValue, cp, s.callTargetExecIdValues, s.callCommandExecIdValues);
+            if (ownSensor != null)
+            {
+                WorkRuntimeState sensedState = next[w.Id];
+                sensedState.senseFlagsValue = sensed.Item2;
+                sensedState.senseTonMsValue = sensed.Item3;
+                sensedState.senseExecPrevValue = sensed.Item4;
+            }
         }
 
         // Batch arbitration over the snapshot: a candidate needs its guards (when, while,
@@ -541,13 +603,16 @@ public static partial class RuntimeEngine
 
         // Output: a Going work drives its output, a pulse work only until its pulse has run out
         // (as the ST pulse block); a latch keeps it while Finished, until a latch resume hands
-        // the work back.
+        // the work back. A work Going past its watchdog at scan start drives nothing (the ST's
+        // HS03 fault kill-switch).
+        foreach (IrWork w in worksById.Values) index.WatchdogMsMap[w.Id] = CodegenEngine.getWorkWatchdogMs(w);
+        var watchdogFault = new IsGoingWorkAdvanced(snap, index);
         foreach (IrWork w in worksById.Values)
         {
             WorkRuntimeState s = next[w.Id];
             bool latch = IsLatch(w) && s.phaseValue.IsFinish && !latchResumes.ContainsKey(w.Id);
             bool pulseExpired = !s.phaseValue.IsReady && CodegenEngine.PulseDurationMs(ir, w) is int pulseMs && pulseMs > 0 && s.elapsedMsValue >= pulseMs;
-            next[w.Id] = WithScanFields(s, s.phaseValue, s.elapsedMsValue, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, latch, (s.phaseValue.IsGoing && !pulseExpired) || latch, s.eligibleSinceScanValue, s.callPhasesValues, s.callTargetExecIdValues, s.callCommandExecIdValues);
+            next[w.Id] = WithScanFields(s, s.phaseValue, s.elapsedMsValue, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, latch, ((s.phaseValue.IsGoing && !pulseExpired) || latch) && !watchdogFault.Invoke(w.Id), s.eligibleSinceScanValue, s.callPhasesValues, s.callTargetExecIdValues, s.callCommandExecIdValues);
             next[w.Id].pulseExpiredFlag = pulseExpired;
         }
 
