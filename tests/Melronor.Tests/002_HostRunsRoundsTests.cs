@@ -8,7 +8,7 @@ namespace Melronor.Tests
     /// <summary>
     /// Part 002, issue 47: a run finishes a work that calls a device, a command given while its
     /// round runs is queued for the next round (verify.run and runs), a round past its watchdog is
-    /// the stall, the origin flow is done before a round is accepted, default rounds run each api in turn, a cycle closed by =|> repeats, and the run slips (scans, reset, the active run's own source); each through the
+    /// the stall (a blocked join's, the api of its part), the origin flow (and the device it moved) is done before a round is accepted, token writes the rounds do not reach refuse no rounds, default rounds run each api in turn, a cycle closed by =|> repeats, and the run slips (scans, reset, the active run's own source); each through the
     /// host's dispatch.
     /// </summary>
     public class HostRunsRoundsTests
@@ -63,6 +63,26 @@ namespace Melronor.Tests
         }
 
         [Fact]
+        public void TheStallIsTheRoundPastItsOwnWatchdog()
+        {
+            string two = Steps("when variable.Go; ").Replace("      Step1 => Step2 =|> Step3;\n", "      work S1 { duration 20ms; }\n      work S2 { when variable.Go; duration 30ms; }\n      Step1 => Step2 =|> Step3;\n      S1 => S2;\n")
+                .Replace("    api Start", "    api Slow { command Main.S1; observe Main.S2; }\n    api Start");
+            JsonObject admission = Call(HostRunsJobsTests.NewState(), "melronor.verify.run", new JsonObject { ["source"] = two, ["externalStimulus"] = new JsonObject { ["0"] = new JsonArray("Step1"), ["5"] = new JsonArray("S1") }, ["scans"] = 80 })["apiAdmission"]!.AsObject();
+            Assert.Equal(("Start", "WATCHDOG_EXCEEDED: Step2, Step3"), (admission["stallApi"]!.GetValue<string>(), admission["stallReason"]!.GetValue<string>()));
+        }
+
+        [Fact]
+        public void AJoinOfDifferentPartsStallsTheApiOfItsPart()
+        {
+            const string source = "ds2 v2;\nproject P {\n  active Line;\n  product Body { int32 model = 1; }\n  product Door { int32 model = 2; }\n  system Line {\n    flow Main {\n" +
+                "      work LoadBody { duration 20ms; }\n      work PrepBody { duration 20ms; }\n      work LoadDoor { duration 20ms; }\n      work PrepDoor { duration 20ms; }\n      work Mount { duration 20ms; }\n      work Long { duration 5000ms; }\n" +
+                "      LoadBody => PrepBody;\n      LoadDoor => PrepDoor;\n      (PrepBody, PrepDoor) => Mount => exit;\n    }\n    api Aux { command Main.Long; observe Main.Long; }\n" +
+                "    api FeedBody { command Main.LoadBody; observe Main.Mount; product Body; }\n    api FeedDoor { command Main.LoadDoor; observe Main.Mount; product Door; }\n  }\n}\n";
+            JsonObject admission = Call(HostRunsJobsTests.NewState(), "melronor.verify.run", new JsonObject { ["source"] = source, ["externalStimulus"] = new JsonObject { ["0"] = new JsonArray("Long", "LoadBody", "LoadDoor") }, ["scans"] = 60 })["apiAdmission"]!.AsObject();
+            Assert.Equal(("FeedBody", "HETERO_ASSEMBLY_MISMATCH"), (admission["stallApi"]!.GetValue<string>(), admission["stallReason"]!.GetValue<string>()));
+        }
+
+        [Fact]
         public void TheOriginFlowIsDoneBeforeTheFirstRound()
         {
             string Origin(string ret) =>
@@ -74,6 +94,27 @@ namespace Melronor.Tests
             Assert.Equal(6, homed["apiAdmission"]!["rounds"]!.AsArray().Single()!["acceptedScan"]!.GetValue<int>());
             JsonObject stuck = Call(state, "melronor.verify.run", new JsonObject { ["source"] = Origin("when variable.Home; "), ["scans"] = 60 });
             Assert.Equal(("VERIFIED_FAIL_ORIGIN", "ORIGIN_FLOW_NOT_READY_FOR_AUTO"), (stuck["evidenceStatus"]!.GetValue<string>(), stuck["apiAdmission"]!["stallReason"]!.GetValue<string>()));
+        }
+
+        [Fact]
+        public void TheOriginFlowIsDoneOnceTheDeviceItMovedSettles()
+        {
+            const string source = "ds2 v2;\nproject O {\n  active Ctrl;\n  system Ctrl {\n    origin flow Home {\n      work Return { Valve.Open; }\n    }\n    flow Main {\n" +
+                "      work Step1 { duration 20ms; }\n      work Step2 { duration 30ms; }\n      Step1 =|> Step2;\n    }\n    api Start { command Main.Step1; observe Main.Step2; }\n  }\n" +
+                "  system Valve {\n    flow Flow {\n      work OpenW { duration 10ms; }\n      work Settle { duration 100ms; }\n      work CloseW { duration 10ms; }\n" +
+                "      OpenW => Settle;\n      OpenW <|> CloseW;\n    }\n    api Open = Flow.OpenW;\n    api Close = Flow.CloseW;\n  }\n}\n";
+            JsonObject admission = Call(HostRunsJobsTests.NewState(), "melronor.verify.run", new JsonObject { ["source"] = source, ["scans"] = 60 })["apiAdmission"]!.AsObject();
+            Assert.Equal(13, admission["rounds"]!.AsArray().Single()!["acceptedScan"]!.GetValue<int>());
+        }
+
+        [Fact]
+        public void TokenWritesTheRoundsDoNotReachRefuseNoRounds()
+        {
+            const string source = "ds2 v2;\nproject P {\n  active Line;\n  product Part { int32 x = 0; }\n  system Line {\n    flow Main {\n" +
+                "      work A { duration 20ms; }\n      work B { duration 20ms; }\n      A => B;\n    }\n    flow Side {\n      work C { duration 20ms; token.x = 1; }\n" +
+                "      work D { duration 20ms; when token.x = 1; }\n      C => D;\n    }\n    api Run { command Main.A; observe Main.B; }\n  }\n}\n";
+            JsonObject admission = Call(HostRunsJobsTests.NewState(), "melronor.verify.run", new JsonObject { ["source"] = source, ["externalStimulus"] = new JsonObject { ["0"] = new JsonArray("A"), ["20"] = new JsonArray("A") }, ["scans"] = 60 })["apiAdmission"]!.AsObject();
+            Assert.Equal(2, admission["rounds"]!.AsArray().Count);
         }
 
         [Fact]

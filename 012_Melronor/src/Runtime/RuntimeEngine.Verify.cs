@@ -141,11 +141,15 @@ public static partial class RuntimeEngine
         FSharpOption<string> stallApi = null, stallReason = null;
         FSharpOption<int> stallScan = null;
         var stall = new List<StallFinding>();
+        var rootApi = new Dictionary<int, string>();
+        FSharpMap<string, string> apiOfCommand = MapModule.OfSeq(rounds.Select(r => Tuple.Create(r.CommandWorkId, r.ApiName)));
         // The origin flow runs from scan 0; no round is accepted before it is done
-        // (ORIGIN_FLOW_NOT_READY_FOR_AUTO), and a round given before waits for it.
+        // (ORIGIN_FLOW_NOT_READY_FOR_AUTO), and a round given before waits for it. It is done
+        // once none of its works, nor the works they call or lead to (CollectWatchedWorkIds), is
+        // Going.
         bool hasOriginFlow = ir.Works.Any(w => w.IsOriginWork);
         FSharpSet<string> originEntries = new FSharpSet<string>(ir.OriginEntryWorkIds);
-        FSharpSet<string> originScope = new FSharpSet<string>(ir.Works.Where(w => w.IsOriginWork).Select(w => w.Id));
+        FSharpSet<string> originScope = CollectWatchedWorkIds(ir, worksById, null);
         bool originDone = !hasOriginFlow;
         void accept(IrApiRound r, int scan, string origin, bool fromDefault = false)
         {
@@ -175,6 +179,15 @@ public static partial class RuntimeEngine
             foreach (IrApiRound r in g.productApis) plannedProductByApi[r.ApiName] = (plannedProductByApi.TryGetValue(r.ApiName, out int n) ? n : 0) + 1;
         }
         defaultSteps.ForEach(plan);
+        Tuple<int, IrApiRound, string, bool> inFlightRound(IrApiRound r) => Tuple.Create(roundLog[inFlight.contents[Tuple.Create(r.SystemName, r.ApiName)]].acceptedScanCount, r, "external", true);
+        void recordStall(IrApiRound r, int scan)
+        {
+            List<string> pending = RoundWorks(ir, r).Where(w => state.works.ContainsKey(w) && !state.works[w].phaseValue.IsFinish).OrderBy(w => w, StringComparer.Ordinal).ToList();
+            foreach (string w in pending) stall.Add(new StallFinding(w, "WATCHDOG_EXCEEDED", $"{w} is {state.works[w].phaseValue} past the watchdog of api {r.ApiName}"));
+            stallApi = FSharpOption<string>.Some(r.ApiName);
+            stallScan = FSharpOption<int>.Some(scan);
+            stallReason = FSharpOption<string>.Some($"WATCHDOG_EXCEEDED: {string.Join(", ", pending)}");
+        }
         if (defaultSteps.Count > 0) effective = stimulus = stimulus.Remove(0);
         AdvanceDefaultStep(defaultSteps, attempted, stepIdx, stepState, waitEntered, obsRemaining, incomplete, 0, null);
         for (int scan = 0; scan < numScans && !ct.IsCancellationRequested; scan++)
@@ -224,6 +237,9 @@ public static partial class RuntimeEngine
             Tuple<ScanState, ScanSnapshot> stepped = stepScan1(ir, state, starts, true);
             state = stepped.Item1;
             snaps.Add(stepped.Item2);
+            // The part a running round's command work took is that round's api's.
+            foreach (IrApiRound r in rounds)
+                if (running.Invoke(r) && state.works[r.CommandWorkId].tokenRootIdValue > 0) rootApi.TryAdd(state.works[r.CommandWorkId].tokenRootIdValue, r.ApiName);
             // A round ends when its observed (terminal) work completes.
             foreach (IrApiRound r in rounds)
             {
@@ -247,22 +263,19 @@ public static partial class RuntimeEngine
                     AdvanceDefaultStep(defaultSteps, attempted, stepIdx, stepState, waitEntered, obsRemaining, incomplete, scan + 1, null);
                 }
             }
-            // A round still in flight once past its watchdog (its command work finished) is the
-            // stall, recorded once with the round's works that never finished.
+            // A round still in flight once past its own watchdog (its command work finished) is
+            // the stall (RoundSettledPredicate over the scans run), recorded once with the round's
+            // works that never finished.
             stateRef.contents = state;
+            var scansRun = new FSharpRef<int>(scan + 1);
             foreach (IrApiRound r in rounds)
-            {
-                if (stallApi != null || !running.Invoke(r)) continue;
-                int accepted = roundLog[inFlight.contents[Tuple.Create(r.SystemName, r.ApiName)]].acceptedScanCount;
-                if (!new StalledRoundPredicate(ir, roundByKey, worksById, roundLog, inFlight, stateRef, new FSharpRef<FSharpOption<int>>(null), scan).Invoke(Tuple.Create(accepted, r, "external", true))) continue;
-                List<string> pending = RoundWorks(ir, r).Where(w => state.works.ContainsKey(w) && !state.works[w].phaseValue.IsFinish).OrderBy(w => w, StringComparer.Ordinal).ToList();
-                foreach (string w in pending) stall.Add(new StallFinding(w, "WATCHDOG_EXCEEDED", $"{w} is {state.works[w].phaseValue} past the watchdog of api {r.ApiName}"));
-                stallApi = FSharpOption<string>.Some(r.ApiName);
-                stallScan = FSharpOption<int>.Some(scan);
-                stallReason = FSharpOption<string>.Some($"WATCHDOG_EXCEEDED: {string.Join(", ", pending)}");
-            }
+                if (stallApi == null && running.Invoke(r) && new RoundSettledPredicate(ir, worksById, stateRef, new FSharpRef<FSharpOption<int>>(null), scansRun).Invoke(inFlightRound(r))) recordStall(r, scan);
             onProgress.Invoke(Tuple.Create(scan + 1, (scan + 1) * 50 / Math.Max(1, numScans)));
         }
+        // A round still in flight at the end of the run is the stall where StalledRoundPredicate
+        // says so at the run's end scan.
+        foreach (IrApiRound r in rounds)
+            if (stallApi == null && running.Invoke(r) && new StalledRoundPredicate(ir, roundByKey, worksById, roundLog, inFlight, stateRef, new FSharpRef<FSharpOption<int>>(null), snaps.Count).Invoke(inFlightRound(r))) recordStall(r, Math.Max(0, snaps.Count - 1));
         if (!originDone && (!queue.IsEmpty || stepState.contents == "WAITING_CMD_READY"))
         {
             stallApi = FSharpOption<string>.Some(!queue.IsEmpty ? queue.Head.Item1.ApiName : defaultSteps[stepIdx.contents].tokenlessApis.Concat(defaultSteps[stepIdx.contents].productApis).First().ApiName);
@@ -270,16 +283,26 @@ public static partial class RuntimeEngine
             stallReason = FSharpOption<string>.Some("ORIGIN_FLOW_NOT_READY_FOR_AUTO");
         }
         // Rounds of apis bound to no product share one token field store: token writes across
-        // such rounds are refused (TOKEN_FIELD_STORE_SINGLE_PRODUCT).
+        // such rounds are refused (TOKEN_FIELD_STORE_SINGLE_PRODUCT). Only rounds whose command
+        // work reaches a work that reads or writes token fields count (WatchedRoundPredicate),
+        // by their command work's product (CommandKindResolver).
         FSharpMap<string, string> productOf = ClosedInitialGuard.productKindOfCommandWork(ir);
+        FSharpMap<string, FSharpList<string>> forwardAdj = MapModule.OfList(ListModule.Map(PairListProjection.Instance, ListModule.GroupBy(FirstItemSelector7.Instance, ListModule.Collect(EdgeGroupPairsSelector2.Instance, ListModule.Filter(NonResetEdgeFilter.Instance, ir.Edges)))));
+        FSharpList<IrApiRound> touchingRounds = ListModule.Filter(new WatchedRoundPredicate(ir, worksById, productOf, forwardAdj), rounds);
+        var touchingApi = new TokenTouchingRecordPredicate(new FSharpSet<string>(ListModule.Map(ApiNameSelector2.Instance, touchingRounds)));
+        FSharpSet<string> commandIds = new FSharpSet<string>(rounds.Select(r => r.CommandWorkId));
+        FSharpList<string> boundKinds = ListModule.OfSeq(productOf.Select(kv => kv.Value).Distinct());
+        var kindOf = new CommandKindResolver(commandIds, productOf, boundKinds);
         var productOfApi = new Dictionary<string, string>();
         foreach (IrApiRound r in rounds)
-            productOfApi[r.ApiName] = MapModule.TryFind(r.CommandWorkId, productOf) is FSharpOption<string> p && ir.ProductApiRounds.Contains(r) ? p.Value : "";
-        ClosedInitialGuard.requireSingleProductTokenStore(ir, ListModule.OfSeq(roundLog.GroupBy(x => productOfApi[x.apiLabel]).Select(g => Tuple.Create(g.Key, g.Count()))), ListModule.OfSeq(ir.ApiRounds.Select(r => r.CommandWorkId).Take(1)), numScans);
-        // A join blocked on parts that do not match (heteroViolations) stalls its rounds.
+            productOfApi[r.ApiName] = kindOf.Invoke(r.CommandWorkId) is FSharpOption<string> k ? k.Value : "";
+        ClosedInitialGuard.requireSingleProductTokenStore(ir, ListModule.OfSeq(roundLog.Where(touchingApi.Invoke).GroupBy(x => productOfApi[x.apiLabel]).Select(g => Tuple.Create(g.Key, g.Count()))), ListModule.OfSeq(ir.ApiRounds.Select(r => r.CommandWorkId).Take(1)), numScans);
+        // A join blocked on parts that do not match (heteroViolations) stalls its rounds; the
+        // stall is the api whose part holds the join's source (RootApiResolver).
         if (!state.heteroViolations.IsEmpty && !inFlight.contents.IsEmpty)
         {
-            stallApi = FSharpOption<string>.Some(inFlight.contents.First().Key.Item2);
+            Tuple<string, string> blocked = state.heteroViolations.First().Value;
+            stallApi = ListModule.TryPick(new RootApiResolver(stateRef, apiOfCommand, rootApi), ListModule.OfSeq(new[] { blocked.Item1, blocked.Item2 })) ?? FSharpOption<string>.Some(inFlight.contents.First().Key.Item2);
             stallReason = FSharpOption<string>.Some("HETERO_ASSEMBLY_MISMATCH");
         }
         var admission = new ApiAdmissionReport(adaptive ? "ADAPTIVE" : "FIXED", defaultRounds, MapModule.OfSeq(plannedByApi.Select(kv => Tuple.Create(kv.Key, kv.Value))), MapModule.OfSeq(plannedProductByApi.Select(kv => Tuple.Create(kv.Key, kv.Value))), SeqModule.ToList(receipts), SeqModule.ToList(roundLog), effective, stallApi, stallScan, stallReason, SeqModule.ToList(stall), null, FSharpList<string>.Empty, null);
