@@ -149,7 +149,7 @@ namespace Melronor.Host
 
             /// <summary>
             /// One scan of the run, the works its stimulus names for this scan started in it as a
-            /// round starts (a model start takes its scan at once). A request the session queued
+            /// round starts (its model starts taken by the scan's step). A request the session queued
             /// while its API's round ran finds that round rewound once it is over, as verify.run
             /// starts a queued round.
             /// </summary>
@@ -225,7 +225,15 @@ namespace Melronor.Host
                     request(r.ApiName, $"{id}-{r.ApiName}");
                     stimulus = stimulus.Remove(r.CommandWorkId);
                 }
-                foreach (string entry in stimulus ?? (IEnumerable<string>)hmi.preparation.EntryWorkIdList)
+                // The other works of a stimulus start together in the run's scan, as verify.run
+                // starts them (a preview each would take its scan alone and refuse while one is Going).
+                if (stimulus != null)
+                {
+                    foreach (string work in stimulus) op.pendingModelStarts.Add(work);
+                    op.modelPreviewActive = op.modelPreviewActive || !stimulus.IsEmpty;
+                    return receipts;
+                }
+                foreach (string entry in hmi.preparation.EntryWorkIdList)
                     receipts.Add((JsonNode)HostHmi.receiptJson(op.ModelStart(id, entry)));
                 return receipts;
             }

@@ -66,6 +66,18 @@ namespace Melronor.Tests
             Assert.Equal(3, result["traceSummary"]!["workFinishScans"]!["RetW"]!.GetValue<int>());
         }
 
+        // A run starts both callers of the stimulus in one scan; its ledger issues Go2's call
+        // once ExtW has finished, and Go2 finishes.
+        [Fact]
+        public void PassivePeerCallsRunInTheTrace()
+        {
+            JsonArray frames = Ok(Call(NewState(), "melronor.trace.read", new JsonObject { ["source"] = PassivePeers, ["scans"] = 14, ["externalStimulus"] = JsonNode.Parse("{\"0\":[\"Go1\",\"Go2\"]}") }))["frames"]!.AsArray();
+            int At(string work, string phase) => frames.First(f => f!["works"]!.AsArray().Any(w => w!["workId"]!.GetValue<string>().EndsWith("." + work) && w["phase"]!.GetValue<string>() == phase))!["scan"]!.GetValue<int>();
+            Assert.Equal(At("Go1", "Going"), At("Go2", "Going"));
+            Assert.Equal(At("ExtW", "Finish") + 1, At("RetW", "Going"));
+            Assert.True(At("Go2", "Finish") <= 14);
+        }
+
         // A call whose own when guard is false is not issued.
         [Fact]
         public void CallGuardHoldsTheCall()
