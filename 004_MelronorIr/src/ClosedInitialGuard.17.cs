@@ -273,8 +273,8 @@ public static partial class ClosedInitialGuard
 
     /// <summary>
     /// A Work may not complete on scan zero when it needs a scan of its own, or when a Call drives
-    /// it through an actuator output.
+    /// it through an actuator output or observes it through a sensor input.
     /// </summary>
     public static bool workForbidsZeroScanInstantCompleteWithIr(ControlProjectIr ir, IrWork work) =>
-        workForbidsZeroScanInstantComplete(work) || (effectiveClosedDurationMs(work) <= 0 && workHasIncomingCallActuatorOutput(ir, work));
+        workForbidsZeroScanInstantComplete(work) || (effectiveClosedDurationMs(work) <= 0 && (workHasIncomingCallActuatorOutput(ir, work) || workHasIncomingCallSensorInput(ir, work)));
 }

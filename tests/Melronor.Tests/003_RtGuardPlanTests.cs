@@ -6,9 +6,9 @@ using static Melronor.Tests.HostRunsJobsTests;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Part 003, issue 48 item 7: verify.run with rtScans lowers a source's guards and token writes
-    /// into the zero-allocation plan (compileIrToExecPlan) and the scan kernel evaluates them each
-    /// scan (evalGuardForWork), so the RT shadow agrees with the IR.
+    /// Part 003, issue 48 items 7 and 4: verify.run with rtScans lowers a source's guards, token
+    /// writes and sensors into the zero-allocation plan (compileIrToExecPlan) and the scan kernel
+    /// evaluates them each scan (evalGuardForWork, sensorsHold), so the RT shadow agrees with the IR.
     /// </summary>
     public class RtGuardPlanTests
     {
@@ -60,6 +60,19 @@ namespace Melronor.Tests
         public void TokenGuardsAndWritesRunUnderRtScans(string works, string edges) =>
             Assert.Equal("VERIFIED_PASS", RtVerify("ds2 v2;\nproject P {\n active Line;\n product Part { int32 x = 0; int32 y = 7; }\n system Line {\n  flow Main {\n" + works + edges +
                 "  }\n  api Feed { command Main.A; observe Main.D; product Part; }\n }\n}\n")["evidenceStatus"]!.GetValue<string>());
+
+        // A work's own unmeasured sensor and a call's own unmeasured input hold the work in the
+        // kernel (sensorsHold) as in the IR.
+        [Theory]
+        [InlineData("work A { duration 50ms; input bool at \"%IX0.1.0\" == true; sensing latch 50ms; }", "A")]
+        [InlineData("work Go { Cyl.Adv { input bool at \"%IX0.1.0\" == true; }; duration 10ms; }", "Go")]
+        public void AnUnmeasuredSensorHoldsTheWorkUnderRtScans(string work, string stimulus)
+        {
+            JsonObject r = RtVerify("ds2 v2;\nproject P {\n active Ctl;\n system Ctl {\n  flow Main {\n   " + work + "\n  }\n }\n" +
+                " system Cyl {\n  flow Main {\n   work AdvW;\n  }\n  api Adv = Main.AdvW;\n }\n}\n", new JsonObject { ["0"] = new JsonArray(stimulus) });
+            Assert.Equal("PASS", r["rtZeroAllocGate"]!["rtShadowStatus"]!.GetValue<string>());
+            Assert.Equal("VERIFIED_INCONCLUSIVE_NO_ROUND", r["evidenceStatus"]!.GetValue<string>());
+        }
 
         // Both works of the scan-0 stimulus start in the kernel, not only the reset tag's.
         [Fact]

@@ -145,6 +145,18 @@ namespace Melronor.Tests
             Assert.Null(result["traceSummary"]!["workFinishEntries"]!["A"]);
         }
 
+        // A zero-duration device that a sensing call of a sensing caller observes needs a scan of
+        // its own (workHasIncomingCallSensorInput), started directly as well.
+        [Fact]
+        public void ADeviceASensingCallObservesDoesNotFinishInItsStartScan()
+        {
+            const string src = "ds2 v2;\nproject P {\n active Ctl;\n system Ctl {\n  flow Main {\n   work Go { Cyl.Adv { input bool at \"%IX0.2.0\" == true; }; duration 10ms; input bool at \"%IX0.1.0\" == true; }\n  }\n }\n" +
+                " system Cyl {\n  flow Main {\n   work AdvW;\n   work Next { duration 20ms; }\n   AdvW => Next;\n  }\n  api Adv = Main.AdvW;\n }\n}\n";
+            JsonObject result = Verify(src, "{\"0\":[\"Cyl.Main.AdvW\"]}", 12);
+            Assert.Equal("VERIFIED_PASS", result["evidenceStatus"]!.GetValue<string>());
+            Assert.Equal(1, result["traceSummary"]!["workGoingEntries"]!["Cyl.Main.AdvW"]!.GetValue<int>());
+        }
+
         // A call with its own unmeasured sensor input holds the device it observes (and so its
         // caller) instead of letting it finish in one scan.
         [Fact]

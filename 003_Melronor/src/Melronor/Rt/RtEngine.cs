@@ -949,6 +949,34 @@ public static partial class RtEngine {
           break;
       };
     };
+    // A work's own sensor and a call's own input are lowered with their sensing config and raw
+    // snapshot (workEffectiveSensingConfig, callEffectiveSensingConfig): an input nothing measures
+    // is not valid (WorkSensorSv 0, CallSensorSnapMode 0; 1 reads false, 2 true). A call's input
+    // is listed under the work it observes (ObsCallSlots).
+    plan.WorkHasOwnSensor = new byte[nw]; plan.WorkSensorSv = new byte[nw]; plan.WorkSensorRaw = new byte[nw];
+    plan.WorkSenseContact = new byte[nw]; plan.WorkSenseKind = new byte[nw]; plan.WorkSenseDelayMs = new int[nw];
+    for (var i = 0; i < nw; i++) {
+      if (!ClosedInitialGuard.workHasOwnSensorInput(works[i])) continue;
+      var cfg = ClosedInitialGuard.workEffectiveSensingConfig(works[i]);
+      var raw = ClosedInitialGuard.evaluateWorkRawSensorInput(ir, works[i]);
+      plan.WorkHasOwnSensor[i] = 1; plan.WorkSenseContact[i] = cfg.Item1; plan.WorkSenseKind[i] = cfg.Item2; plan.WorkSenseDelayMs[i] = cfg.Item3;
+      plan.WorkSensorSv[i] = (raw != null) ? ((byte)1) : ((byte)0); plan.WorkSensorRaw[i] = (raw != null && raw.Value) ? ((byte)1) : ((byte)0);
+    };
+    plan.CallHasSensor = new byte[nc]; plan.CallSensorSnapMode = new byte[nc];
+    plan.CallSenseContact = new byte[nc]; plan.CallSenseKind = new byte[nc]; plan.CallSenseDelayMs = new int[nc];
+    for (var k = 0; k < nc; k++) {
+      var cb = ListModule.Item<Tuple<IrCallSpec, string, FSharpList<int>>>(callOrderList[k], resolvedCallsByWork[workIds[callCallerList[k]]]).Item1;
+      if (!ClosedInitialGuard.callHasSensorInput(cb)) continue;
+      var cfg = ClosedInitialGuard.callEffectiveSensingConfig(ir, cb, works[callTargetList[k]]);
+      var raw = ClosedInitialGuard.evaluateCallRawSensorSnapshotOverride(ir, cb);
+      plan.CallHasSensor[k] = 1; plan.CallSenseContact[k] = cfg.Item1; plan.CallSenseKind[k] = cfg.Item2; plan.CallSenseDelayMs[k] = cfg.Item3;
+      plan.CallSensorSnapMode[k] = (raw == null) ? ((byte)0) : ((raw.Value) ? ((byte)2) : ((byte)1));
+    };
+    var obsSlots = ArrayModule.Initialize<int[]>(nw, FuncConvert.FromFunc<int, int[]>(w => System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(System.Linq.Enumerable.Range(0, nc), k => callObserveList[k] == w && plan.CallHasSensor[k] == 1))));
+    plan.WorkObsCallLen = ArrayModule.Map<int[], int>(FuncConvert.FromFunc<int[], int>(s => s.Length), obsSlots);
+    plan.WorkObsCallStart = new int[nw];
+    for (var i = 1; i < nw; i++) plan.WorkObsCallStart[i] = plan.WorkObsCallStart[i - 1] + plan.WorkObsCallLen[i - 1];
+    plan.ObsCallSlots = ArrayModule.Concat<int>(obsSlots);
     plan.CallWhileCode = ArrayModule.Create<int[]>(nc, Array.Empty<int>());
     plan.GuardWhenCode = guardWhenCode;
     plan.GuardSkipCode = guardSkipCode;

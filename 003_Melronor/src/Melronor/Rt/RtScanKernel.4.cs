@@ -70,6 +70,46 @@ public sealed partial class RtScanKernel
     }
 
     /// <summary>
+    /// One sensing step of a sensor slot (kind 2 latch, 1 delayed, 0 immediate), as the IR's
+    /// timer stage steps it; flags pack execution, gate, raw, hold and validity (16).
+    /// </summary>
+    internal (byte, byte, int, int) senseStep(byte contact, byte kind, int delayMs, bool sv, bool raw, int execId, bool permit, byte flags, int tonMs, int execPrev)
+    {
+        bool goPrev = (flags & 1) != 0, gatePrev = (flags & 2) != 0, rawPrev = (flags & 4) != 0, held = (flags & 8) != 0, prevSv = (flags & 16) != 0;
+        byte svBit = (byte)(sv ? 16 : 0);
+        int dtMs = (int)(plan.scanPeriodNs / 1000000L);
+        if (kind == 2) return Melronor.Ir.ClosedInitialGuard.latchSensingStep(contact, delayMs, dtMs, sv, raw, false, true, execId, permit, false, tonMs, execPrev, goPrev, gatePrev, rawPrev, held, prevSv, svBit, null);
+        if (kind == 1) return Melronor.Ir.ClosedInitialGuard.delayedSensingStep(contact, delayMs, dtMs, sv, raw, true, execId, permit, false, false, tonMs, execPrev, goPrev, gatePrev, rawPrev, prevSv, svBit, null);
+        return Melronor.Ir.ClosedInitialGuard.immediateSensingStep(contact, sv, raw, true, execId, false, rawPrev, held, prevSv, svBit, null);
+    }
+
+    /// <summary>
+    /// Steps Going work w's own sensor and the inputs of the running calls that observe it; true
+    /// while one of them has not reported (an unmeasured input never does), so w does not finish.
+    /// </summary>
+    internal bool sensorsHold(int w, bool permit, bool timeUp, int ex, bool c0)
+    {
+        bool hold = false;
+        if (plan.WorkHasOwnSensorData[w] == 1)
+        {
+            byte[] fS = c0 ? wSnsFlagsBuf0 : wSnsFlagsBuf1, fN = c0 ? wSnsFlagsBuf1 : wSnsFlagsBuf0;
+            int[] tS = c0 ? wSnsTonBuf0 : wSnsTonBuf1, tN = c0 ? wSnsTonBuf1 : wSnsTonBuf0, xS = c0 ? wSnsExBuf0 : wSnsExBuf1, xN = c0 ? wSnsExBuf1 : wSnsExBuf0;
+            var r = senseStep(plan.WorkSenseContactData[w], plan.WorkSenseKindData[w], plan.WorkSenseDelayMsData[w], plan.WorkSensorSvData[w] == 1, plan.WorkSensorRawData[w] == 1, ex, permit, fS[w], tS[w], xS[w]);
+            fN[w] = r.Item2; tN[w] = r.Item3; xN[w] = r.Item4;
+            hold = r.Item1 != 1;
+        }
+        for (int j = 0; j < plan.WorkObsCallLenData[w]; j++)
+        {
+            int k = plan.ObsCallSlotsData[plan.WorkObsCallStartData[w] + j];
+            if (callPhaseBuf[k] != (byte)CallPhase.Running) continue;
+            var r = senseStep(plan.CallSenseContactData[k], plan.CallSenseKindData[k], plan.CallSenseDelayMsData[k], plan.CallSensorSnapModeData[k] != 0, plan.CallSensorSnapModeData[k] == 2, callTgtExecBuf[k], timeUp, cSenseFlagsBuf[k], cSenseTonMsBuf[k], cSenseExecPrevBuf[k]);
+            cSenseFlagsBuf[k] = r.Item2; cSenseTonMsBuf[k] = r.Item3; cSenseExecPrevBuf[k] = r.Item4;
+            if (r.Item1 != 1) hold = true;
+        }
+        return hold;
+    }
+
+    /// <summary>
     /// Puts work w into Going in the next-state buffers with a fresh execution id, and clears its
     /// call slots so the new execution issues its calls again.
     /// </summary>
@@ -144,6 +184,7 @@ public sealed partial class RtScanKernel
         int[] bgS = c0 ? blockGenBuf0 : blockGenBuf1, bgN = c0 ? blockGenBuf1 : blockGenBuf0;
         Array.Copy(pS, pN, wCount); Array.Copy(ifS, ifN, wCount); Array.Copy(outS, outN, wCount); Array.Copy(latS, latN, wCount);
         Array.Copy(elS, elN, wCount); Array.Copy(tokS, tokN, wCount); Array.Copy(specS, specN, wCount); Array.Copy(exS, exN, wCount);
+        Array.Copy(c0 ? wSnsFlagsBuf0 : wSnsFlagsBuf1, c0 ? wSnsFlagsBuf1 : wSnsFlagsBuf0, wCount); Array.Copy(c0 ? wSnsTonBuf0 : wSnsTonBuf1, c0 ? wSnsTonBuf1 : wSnsTonBuf0, wCount); Array.Copy(c0 ? wSnsExBuf0 : wSnsExBuf1, c0 ? wSnsExBuf1 : wSnsExBuf0, wCount);
         Instr[] code = plan.code;
         long dt = plan.scanPeriodNs;
         for (int pc = 0; pc < code.Length; pc++)
@@ -170,9 +211,10 @@ public sealed partial class RtScanKernel
                     {
                         long el = elS[w] + dt;
                         elN[w] = el;
-                        // A Going work finishes when its duration has run out and all its calls
-                        // have succeeded.
-                        if (el >= plan.durationNs[w] && ownCallsSucceeded(w))
+                        // A Going work finishes when its duration has run out, all its calls
+                        // have succeeded and no sensor of its own or of a running call holds it.
+                        bool permit = el >= plan.durationNs[w] && ownCallsSucceeded(w);
+                        if (!sensorsHold(w, permit, el >= plan.durationNs[w], exS[w], c0) && permit)
                         {
                             pN[w] = 2;
                             doneNow[w] = 1;
