@@ -55,7 +55,7 @@ public static partial class ClosedInitialGuard
     /// </summary>
     internal static GuardEnvironment buildEnvironment(ControlProjectIr ir)
     {
-        FSharpResult<FSharpList<ScalarBinding>, TypedInputError> bound = string.Equals(ir.LanguageVersion, "ds2/v2") && !ir.Products.IsEmpty
+        FSharpResult<FSharpList<ScalarBinding>, TypedInputError> bound = !ir.Products.IsEmpty
             ? IrInputBindings.createWithAllProducts(ir)
             : IrInputBindings.create(ir, null);
         FSharpList<ScalarBinding> bindings = require(bound);

@@ -34,5 +34,13 @@ namespace Melronor.Tests
         {
             Assert.Equal("VERIFIED_PASS", Verify("핵심단어.ds2")["evidenceStatus"]!.GetValue<string>());
         }
+
+        // A v1 token guard (`skip when token.번호 > 10`) of a product no api names: the ST is
+        // generated with the token field bound, as the IR's guard inputs have it.
+        [Fact]
+        public void FullWordExampleVerifies()
+        {
+            Assert.Equal("VERIFIED_PASS", Verify("풀단어.ds2")["evidenceStatus"]!.GetValue<string>());
+        }
     }
 }
