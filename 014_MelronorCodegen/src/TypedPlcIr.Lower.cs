@@ -429,6 +429,7 @@ namespace Melronor.Codegen
       ScalarExpression StartGuards(IrWork w) => sAndAll(L(B(globalGateSym), BuildExecPermitCondition(hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, w), GetWhenCondition(wWhenOk, w.Id), B(wWhileOk[w.Id]), B(wIlkOk[w.Id])));
       var edgeConsumedSym = new Dictionary<Tuple<int, int>, string>();
       var wEdgeFires = new Dictionary<string, List<ScalarExpression>>();
+      var edgeFireSym = new Dictionary<int, string>();
       foreach (IrEdgeGroup ed in ir.Edges)
       {
         var targets = new List<IrWork>();
@@ -442,6 +443,7 @@ namespace Melronor.Codegen
         if (targets.Count == 0) continue;
         string label = "전이#" + ed.EdgeIndex.ToString(System.Globalization.CultureInfo.InvariantCulture);
         string fire = AddPlcVariable(usedNames, vars, "E_" + ed.EdgeIndex.ToString(System.Globalization.CultureInfo.InvariantCulture) + "_FIRE", "BOOL", "FALSE", "local", ed.Uid, label + " 착수", "EDGE_FIRE", null, "");
+        edgeFireSym[ed.EdgeIndex] = fire;
         AddPlcRung(rungs, "B4", fire, sAndAll(ListModule.OfSeq(terms)), null, "ASSIGN", null, label + " 착수");
         int i = 0;
         foreach (EndpointItem src in ed.Sources)
@@ -489,8 +491,9 @@ namespace Melronor.Codegen
         AddPlcRung(rungs, "B5", wGoing[w.Id], BL(false), FSharpOption<ScalarExpression>.Some(B(wCompletePulse[w.Id])), "ASSIGN", owner, w.SourceName + " 진행 종료");
         AddPlcRung(rungs, "B5", wElapsed[w.Id], DL(0), FSharpOption<ScalarExpression>.Some(B(wStartedAcc[w.Id])), "ASSIGN", owner, w.SourceName + " 경과 시간 초기화");
         // A finished work goes back to Ready when a reset edge's sources or a mutex peer start
-        // (their STARTED_ACCEPTED), or on the HMI abort or home reset.
-        FSharpOption<ScalarExpression> reset = FSharpOption<ScalarExpression>.Some(sAnd(B(wFinish[w.Id]), BuildWorkEnableExpression(ir, originPosture, globalGateSym, null, BL(false), wGoingSnap, wFinishSnap, wTokenRoot, new Dictionary<string, string>(), SetModule.Empty<string>(), SetModule.Empty<string>(), hmiAbortStop, hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, SetModule.Empty<string>(), hmiHomResetPulse, new Dictionary<string, string>(), new Dictionary<int, string>(), wStartedAcc, false, w)));
+        // (their STARTED_ACCEPTED), when a transfer edge leaving it fires (its E_n_FIRE), or on
+        // the HMI abort or home reset.
+        FSharpOption<ScalarExpression> reset = FSharpOption<ScalarExpression>.Some(sAnd(B(wFinish[w.Id]), BuildWorkEnableExpression(ir, originPosture, globalGateSym, null, BL(false), wGoingSnap, wFinishSnap, wTokenRoot, new Dictionary<string, string>(), SetModule.Empty<string>(), SetModule.Empty<string>(), hmiAbortStop, hmiAutoExecPermit, hmiOrgExecPermit, originReachableHelperIds, SetModule.Empty<string>(), hmiHomResetPulse, new Dictionary<string, string>(), edgeFireSym, wStartedAcc, false, w)));
         AddPlcRung(rungs, "B5", wPhase[w.Id], DL(0), reset, "ASSIGN", owner, w.SourceName + " 상태 리셋");
         AddPlcRung(rungs, "B5", wFinish[w.Id], BL(false), reset, "ASSIGN", owner, w.SourceName + " 완료 리셋");
         AddPlcRung(rungs, "B5", wPhase[w.Id], DL(2), FSharpOption<ScalarExpression>.Some(B(wFinish[w.Id])), "ASSIGN", owner, w.SourceName + " 상태 완료");

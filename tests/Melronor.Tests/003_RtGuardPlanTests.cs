@@ -68,5 +68,14 @@ namespace Melronor.Tests
             const string two = "ds2 v1;\nproject P {\n system Cell active {\n  flow Main {\n   work Zed { duration 50ms; }\n   work Alpha { duration 50ms; }\n  }\n }\n}\n";
             Assert.Equal("VERIFIED_PASS", RtVerify(two, new JsonObject { ["0"] = new JsonArray("Zed", "Alpha") })["evidenceStatus"]!.GetValue<string>());
         }
+
+        // A pure reset (>|) resets its finished targets when its sources start and puts its
+        // finished sources back to Ready when it fires, in the kernel as in the IR.
+        [Fact]
+        public void APureResetReArmsUnderRtScans()
+        {
+            const string pure = "ds2 v1;\nproject P {\n system Ctrl active {\n  flow Main {\n   work A { duration 20ms; }\n   work B { duration 20ms; }\n   work C { duration 20ms; }\n   A => B > C;\n   C >| B;\n  }\n }\n}\n";
+            Assert.Equal("PASS", RtVerify(pure)["rtZeroAllocGate"]!["rtShadowStatus"]!.GetValue<string>());
+        }
     }
 }

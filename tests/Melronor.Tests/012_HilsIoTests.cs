@@ -42,7 +42,8 @@ namespace Melronor.Tests
                 Assert.True(Output());
                 Assert.True(plc.WriteScalars(new[] { Tuple.Create(input, XgtFieldbus.XgtScalarValue.NewXgtBoolVal(true)) }).IsOk);
                 var snap = s.StepManualScans(3);
-                Assert.Equal("Finish", Clamp(snap));
+                // Clamp finished and handed its completion on to Press over the =>, so it is Ready again.
+                Assert.Equal("Ready", Clamp(snap));
                 Assert.False(Output());
                 Assert.True((long)snap["framesAccepted"]! >= 6);
                 Assert.Equal("Going", Phase(snap, "Press"));

@@ -31,5 +31,17 @@ namespace Melronor.Tests
             Assert.Contains(run.SampledFramesJson, f => Phase(f!, "Ctrl.Main.B") == "Going");
             Assert.DoesNotContain(run.SampledFramesJson, f => Phase(f!, "Ctrl.Main.B") == "Finish");
         }
+
+        // A fired => puts its source back to Ready (the work enable's CollectIncomingEdgeFires),
+        // so A => B => C; C =|> A; repeats in the typed program as in the IR.
+        [Fact]
+        public void ACycleClosedByATokenResetRepeats()
+        {
+            const string cycle = "ds2 v2;\nproject P {\n  active Ctrl;\n  system Ctrl {\n    flow Main {\n      work A { duration 20ms; }\n      work B { duration 20ms; }\n" +
+                "      work C { duration 20ms; }\n      work D { duration 20ms; }\n      A => B => C;\n      C =|> A;\n    }\n  }\n}\n";
+            var run = DsRtSilsRuntime.runClosedLoopCustom("t-cycle", "doc-t-cycle", cycle, FSharpList<Melronor.Ir.PlantProgram>.Empty, "Ctrl.Main.A", "Ctrl.Main.D", 10, 60, DsRtSilsRuntime.emptyInjection, 64);
+            var phases = run.SampledFramesJson.Select(f => (string)f!["works"]!.AsArray().First(w => (string)w!["id"]! == "C")!["phase"]!).ToList();
+            Assert.True(phases.Where((p, i) => p == "Finish" && i > 0 && phases[i - 1] != "Finish").Count() >= 2, string.Join(" ", phases));
+        }
     }
 }

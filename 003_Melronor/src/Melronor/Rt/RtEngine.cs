@@ -445,9 +445,9 @@ public static partial class RtEngine {
     if (edge.IsExplicitReset) {
       return 1;
     };
-    // Kind 1 is an explicit reset or a non-ds2/v2 token reset, and kind 2 is a ds2/v2 token reset.
-    // Token resets on self-cycles get kind 0.
-    if (edge.Op.Equals(CausalOp.TokenReset, LanguagePrimitives.GenericEqualityComparer) && (!(edge.IsSelfCycle))) {
+    // Kind 1 is an explicit reset or a non-ds2/v2 token (or pure) reset, and kind 2 is a ds2/v2
+    // one. Token resets on self-cycles get kind 0.
+    if ((edge.Op.Equals(CausalOp.TokenReset, LanguagePrimitives.GenericEqualityComparer) || edge.Op.IsPureReset) && (!(edge.IsSelfCycle))) {
       if (isDs2V2) {
         return 2;
       };
@@ -567,13 +567,13 @@ public static partial class RtEngine {
     };
     for (var fe = 0; fe < ne; fe++) {
       var edge = validEdges[fe];
-      // Explicit resets emit the reset instruction with operand 0, and non-self-cycle token resets
-      // use operand 1 with a ds2/v2 flag. This follows the split made in GetEdgeResetKind.
+      // Explicit resets emit the reset instruction with operand 0, and non-self-cycle token (and
+      // pure) resets use operand 1 with a ds2/v2 flag. This follows the split made in GetEdgeResetKind.
       if (edgeIsExplicitReset[fe] == 1) {
         instrs.Add(new Instr(26, fe, 0, 0, fe));
         continue;
       };
-      if (edge.Op.Equals(CausalOp.TokenReset, LanguagePrimitives.GenericEqualityComparer) && (!(edge.IsSelfCycle))) {
+      if ((edge.Op.Equals(CausalOp.TokenReset, LanguagePrimitives.GenericEqualityComparer) || edge.Op.IsPureReset) && (!(edge.IsSelfCycle))) {
         instrs.Add(new Instr(26, fe, 1, (isDs2V2) ? (1) : (0), fe));
       };
     };

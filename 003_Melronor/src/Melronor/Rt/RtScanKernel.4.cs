@@ -190,15 +190,15 @@ public sealed partial class RtScanKernel
                     break;
                 case RtLimits.OP_B3_FRACTAL_APPLY_EDGE:
                     // A fired edge consumes the executions its sources have completed; a fired
-                    // transfer edge hands its part over and puts its finished sources back to Ready
-                    // (a token reset all of them, a token start those that held no part).
+                    // transfer or reset edge puts its finished sources back to Ready (a reset all
+                    // of them, a token start those that held no part), and a transfer hands its part over.
                     if (edgeFire[ins.dst] == 1)
                     {
                         for (int k = 0; k < plan.edgeSrcLen[ins.dst]; k++)
                         {
                             int src = plan.edgeSrcWorkIdx[plan.edgeSrcStart[ins.dst] + k];
                             edgeConsumedExec[plan.edgeSrcStart[ins.dst] + k] = exS[src];
-                            if (plan.edgeIsTransfer[ins.dst] == 1 && pN[src] == 2 && (tokS[src] <= 0 || plan.edgeIsReset[ins.dst] != 0)) { pN[src] = 0; elN[src] = 0L; }
+                            if ((plan.edgeIsTransfer[ins.dst] == 1 || plan.edgeIsReset[ins.dst] != 0) && pN[src] == 2 && (tokS[src] <= 0 || plan.edgeIsReset[ins.dst] != 0)) { pN[src] = 0; elN[src] = 0L; }
                         }
                         if (plan.edgeIsTransfer[ins.dst] == 1) handOverEdgeToken(ins.dst, tokS, specS, tokN, specN);
                     }
