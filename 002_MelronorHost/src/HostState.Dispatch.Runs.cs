@@ -54,6 +54,17 @@ namespace Melronor.Host
             }
 
             internal int Scan => session.operatorSession.Mils.Scans;
+
+            /// <summary>Whether the origin flow is done (IsOriginFlowSatisfied, as verify.run admits rounds).</summary>
+            internal bool OriginDone
+            {
+                get
+                {
+                    ControlProjectIr ir = session.operatorSession.ir;
+                    FSharpMap<string, IrWork> byId = MapModule.OfSeq(ir.Works.Select(w => Tuple.Create(w.Id, w)));
+                    return RuntimeEngine.IsOriginFlowSatisfied(ir, ir.Works.Any(w => w.IsOriginWork), new FSharpSet<string>(ir.OriginEntryWorkIds), RuntimeEngine.CollectWatchedWorkIds(ir, byId, null), session.operatorSession.mils.state);
+                }
+            }
         }
 
         public partial class HostState
@@ -156,10 +167,23 @@ namespace Melronor.Host
             internal static void stepRun(HostSimRun run)
             {
                 int scan = run.Scan;
-                FSharpOption<FSharpSet<string>> starts = MapModule.TryFind(scan, run.stimulus);
-                if (starts != null) startRound(run, starts.Value);
                 OperatorSession op = run.session.operatorSession;
-                foreach (IrApiRound r in op.ir.ApiRounds)
+                // The origin flow starts at scan 0; the works of a stimulus given before it is done
+                // wait for it, as verify.run holds its rounds (ORIGIN_FLOW_NOT_READY_FOR_AUTO).
+                if (scan == 0 && !op.ir.OriginEntryWorkIds.IsEmpty)
+                {
+                    foreach (string work in op.ir.OriginEntryWorkIds) op.pendingModelStarts.Add(work);
+                    op.modelPreviewActive = true;
+                }
+                void wait(int at)
+                {
+                    if (run.stimulus.ContainsKey(at + 1)) wait(at + 1);
+                    run.stimulus = run.stimulus.Add(at + 1, run.stimulus[at]).Remove(at);
+                }
+                FSharpOption<FSharpSet<string>> starts = MapModule.TryFind(scan, run.stimulus);
+                if (starts != null && !run.OriginDone) wait(scan);
+                else if (starts != null) startRound(run, starts.Value);
+                foreach (IrApiRound r in ListModule.Append(op.ir.ApiRounds, op.ir.ProductApiRounds))
                 {
                     FSharpOption<HmiApiBinding> api = ListModule.TryFind(new PlantFeatures.ApiRequestFilters.ApiBindingMatcher(r.ApiName), op.controllerApis);
                     if (api != null && op.waitingOf(api.Value) != null && op.liveOf(api.Value) == null) op.mils.state = RuntimeEngine.rewoundRound(op.ir, op.mils.state, r);
@@ -214,12 +238,20 @@ namespace Melronor.Host
                     receipts.Add((JsonNode)new JsonObject { ["kind"] = "API_REQUEST", ["api"] = api, ["requestId"] = requestId, ["status"] = invoked.Item1.Status });
                 }
                 FSharpOption<HmiApiBinding> api = ListModule.TryFind(new HostHmi.ControllerBindingMatcher(hmi), hmi.plan.Apis);
+                FSharpOption<string> command = api == null ? null : op.commandIr(api.Value);
+                if (stimulus == null && command != null && !run.OriginDone)
+                {
+                    // Before the origin flow is done the round waits for it, as a stimulus does.
+                    FSharpOption<FSharpSet<string>> given = MapModule.TryFind(run.Scan, run.stimulus);
+                    run.stimulus = run.stimulus.Add(run.Scan, given == null ? SetModule.Singleton(command.Value) : given.Value.Add(command.Value));
+                    return receipts;
+                }
                 if (stimulus == null && api != null)
                 {
                     request(api.Value.Name, id);
                     return receipts;
                 }
-                foreach (IrApiRound r in op.ir.ApiRounds.Where(r => stimulus != null && stimulus.Contains(r.CommandWorkId)).ToList())
+                foreach (IrApiRound r in ListModule.Append(op.ir.ApiRounds, op.ir.ProductApiRounds).Where(r => stimulus != null && stimulus.Contains(r.CommandWorkId)).ToList())
                 {
                     if (op.running() == null) op.mils.state = RuntimeEngine.rewoundRound(op.ir, op.mils.state, r);
                     request(r.ApiName, $"{id}-{r.ApiName}");

@@ -8,7 +8,7 @@ namespace Melronor.Tests
     /// <summary>
     /// Part 002, issue 47: a run finishes a work that calls a device, a command given while its
     /// round runs is queued for the next round (verify.run and runs), a round past its watchdog is
-    /// the stall (a blocked join's, the api of its part), the origin flow (and the device it moved) is done before a round is accepted, token writes the rounds do not reach refuse no rounds, default rounds run each api in turn (a repeated round of a self-repeating cycle too), a cycle closed by =|> repeats, and the run slips (scans, reset, the active run's own source); each through the
+    /// the stall (a blocked join's, the api of its part), the origin flow (and the device it moved) is done before a round is accepted (in runs too), a product api's round in a run goes through its api, token writes the rounds do not reach refuse no rounds, default rounds run each api in turn (a repeated round of a self-repeating cycle too), a cycle closed by =|> repeats, and the run slips (scans, reset, the active run's own source); each through the
     /// host's dispatch.
     /// </summary>
     public class HostRunsRoundsTests
@@ -94,6 +94,23 @@ namespace Melronor.Tests
             Assert.Equal(6, homed["apiAdmission"]!["rounds"]!.AsArray().Single()!["acceptedScan"]!.GetValue<int>());
             JsonObject stuck = Call(state, "melronor.verify.run", new JsonObject { ["source"] = Origin("when variable.Home; "), ["scans"] = 60 });
             Assert.Equal(("VERIFIED_FAIL_ORIGIN", "ORIGIN_FLOW_NOT_READY_FOR_AUTO"), (stuck["evidenceStatus"]!.GetValue<string>(), stuck["apiAdmission"]!["stallReason"]!.GetValue<string>()));
+        }
+
+        [Fact]
+        public void ARunDoesTheOriginFlowFirst()
+        {
+            string source = Steps("").Replace("    flow Main", "    origin flow Home {\n      work Return { duration 50ms; }\n    }\n    flow Main");
+            Assert.Equal(new[] { "Return", "Step1", "Step2", "Step3" }, Finished(Call(HostRunsJobsTests.NewState(), "melronor.trace.read", new JsonObject { ["source"] = source, ["scans"] = 25 })));
+        }
+
+        [Fact]
+        public void AProductApiRoundRunsThroughItsApi()
+        {
+            string box = WithApi.Replace("  system Ctrl", "  product Box { int32 weight = 5; }\n  system Ctrl").Replace("observe Main.B;", "observe Main.B; product Box;");
+            var state = HostRunsJobsTests.NewState();
+            Call(state, "melronor.run.create", new JsonObject { ["source"] = box, ["externalStimulus"] = new JsonObject { ["1"] = new JsonArray("A") }, ["idempotency_key"] = "p1" });
+            JsonNode lamp = Call(state, "melronor.sim.step", new JsonObject { ["scans"] = 30 })["lamps"]!["apis"]!.AsArray().Single()!;
+            Assert.Equal(("DONE", 2), (lamp["state"]!.GetValue<string>(), lamp["done_count"]!.GetValue<int>()));
         }
 
         [Fact]
