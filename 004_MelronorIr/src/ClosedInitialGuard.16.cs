@@ -19,7 +19,7 @@ public static partial class ClosedInitialGuard
     {
         if (ListModule.ForAll(FSharpFunc<IrWork, bool>.FromConverter(hasNoAssignments), ir.Works))
             return;
-        FSharpOption<Exception> failure = tryValidate(ir).contents;
+        FSharpOption<Exception> failure = tokenProfileCache.GetValue(ir, tryValidate).contents;
         if (failure != null)
             ExceptionDispatchInfo.Capture(failure.Value).Throw();
     }

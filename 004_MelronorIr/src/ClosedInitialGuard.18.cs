@@ -304,11 +304,27 @@ public static partial class ClosedInitialGuard
     }
 
     /// <summary>
+    /// Whether a guard of the work (when, skip when, while, an interlock or a Call guard) reads the
+    /// token field; a guard that does not compile reads nothing.
+    /// </summary>
+    internal static bool readsTokenField(GuardEnvironment env, IrWork work, string field)
+    {
+        var referenced = new HashSet<string>(StringComparer.Ordinal);
+        var programs = new[] { work.WhenExpr, work.SkipWhenExpr, work.WhileExpr }.Select(guard => workProgram(env, work, true, guard))
+            .Concat(work.Interlocks.Select(interlock => workProgram(env, work, true, FSharpOption<string>.Some(interlock.Expr))))
+            .Concat(work.CallBindings.SelectMany(call => new[] { callGuardProgram(env, work, call), callWhileGuardProgram(env, work, call) }));
+        foreach (FSharpResult<GuardProgram, TypedInputError> program in programs)
+            if (program.IsOk)
+                collectReferencedFields(referenced, program.ResultValue);
+        return referenced.Contains(field);
+    }
+
+    /// <summary>
     /// Fork write tracks: for each fork (one source, two or more non-exit targets over a live
     /// transfer) and each materialized token field written on two or more of its branches, the
     /// branch of every work (reachable from one branch target only) and the edges that join
-    /// branches. The first item names a static conflict, (field, work A, work B, fork source),
-    /// when two branches assign different constant values to the same field.
+    /// branches. The first item names a fork branch read, (field, writing work, reading work, fork
+    /// source), when a guard of a work on one branch reads a field a work on another branch writes.
     /// </summary>
     internal static Tuple<FSharpOption<Tuple<string, IrWork, IrWork, string>>, FSharpList<ForkWriteTrack>> buildForkProfile(ControlProjectIr ir, GuardEnvironment env)
     {
@@ -316,7 +332,7 @@ public static partial class ClosedInitialGuard
         FSharpMap<string, IrWork> byId = MapModule.OfList(ListModule.Map(WorkById.Instance, ir.Works));
         FSharpList<string> materialized = ListModule.Map(FuncConvert.FromFunc<Tuple<string, ScalarKind, ScalarValue>, string>(extentName), materializedTokenFields(env));
         var tracks = new List<ForkWriteTrack>();
-        FSharpOption<Tuple<string, IrWork, IrWork, string>> conflict = null;
+        FSharpOption<Tuple<string, IrWork, IrWork, string>> branchRead = null;
         foreach (IrEdgeGroup fork in ir.Edges)
         {
             FSharpList<EndpointItem> targets = ListModule.Filter(IsNonExitEndpoint.Instance, fork.Targets);
@@ -332,17 +348,14 @@ public static partial class ClosedInitialGuard
             foreach (string field in materialized)
             {
                 var writers = branches.Select((b, i) => Tuple.Create(i, branchWorks(byId, b).Where(w => w.TokenOps.Any(op => string.Equals(op.Field, field))).ToList())).Where(t => t.Item2.Count > 0).ToList();
+                var read = writers.SelectMany(t => t.Item2.SelectMany(w => branches.Where((b, j) => j != t.Item1).SelectMany(b => branchWorks(byId, b)).Where(r => readsTokenField(env, r, field)).Select(r => Tuple.Create(field, w, r, forkSource)))).FirstOrDefault();
+                if (branchRead == null && read != null)
+                    branchRead = FSharpOption<Tuple<string, IrWork, IrWork, string>>.Some(read);
                 if (writers.Count < 2)
                     continue;
                 tracks.Add(new ForkWriteTrack(fork.EdgeIndex, forkSource, field, branchOf, joins));
-                if (conflict != null)
-                    continue;
-                var constants = writers.SelectMany(t => t.Item2.SelectMany(w => w.TokenOps.Where(op => string.Equals(op.Field, field)).Select(op => Tuple.Create(t.Item1, w, constantAssignment(env, w, op))))).Where(c => c.Item3 != null).ToList();
-                var pair = constants.SelectMany(x => constants.Where(y => y.Item1 != x.Item1 && !x.Item3.Value.Equals(y.Item3.Value)).Select(y => Tuple.Create(x, y))).FirstOrDefault();
-                if (pair != null)
-                    conflict = FSharpOption<Tuple<string, IrWork, IrWork, string>>.Some(Tuple.Create(field, pair.Item1.Item2, pair.Item2.Item2, forkSource));
             }
         }
-        return Tuple.Create(conflict, ListModule.OfSeq(tracks));
+        return Tuple.Create(branchRead, ListModule.OfSeq(tracks));
     }
 }

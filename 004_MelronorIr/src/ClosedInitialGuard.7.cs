@@ -18,9 +18,19 @@ public static partial class ClosedInitialGuard
         FSharpList<Tuple<int, int>> fired,
         FSharpList<Tuple<IrWork, int, FSharpList<Tuple<string, ScalarValue>>>> writes)
     {
+        // A guard on one branch of a fork that reads a field another branch writes is refused: each
+        // branch holds its own copy of the fields until the join (TOKEN_FORK_BRANCH_READ_UNSUPPORTED).
+        Tuple<FSharpOption<Tuple<string, IrWork, IrWork, string>>, FSharpList<ForkWriteTrack>> profile = forkWriteProfile(environment(ir));
+        if (profile.Item1 != null)
+        {
+            Tuple<string, IrWork, IrWork, string> read = profile.Item1.Value;
+            throw tokenProfileError("TOKEN_FORK_BRANCH_READ_UNSUPPORTED", "token." + read.Item1,
+                $"Work {read.Item3.QualifiedId} reads token.{read.Item1}, which Work {read.Item2.QualifiedId} writes on another branch of the fork from {read.Item4}; the branches of a fork do not see each other's writes before their join.");
+        }
+
         // With no tracked forks the state is returned unchanged, so callers can pass any state
         // through this cheaply.
-        FSharpList<ForkWriteTrack> tracks = forkWriteProfile(environment(ir)).Item2;
+        FSharpList<ForkWriteTrack> tracks = profile.Item2;
         if (tracks.IsEmpty)
         {
             return state;

@@ -6,7 +6,8 @@ namespace Melronor.Tests
 {
     /// <summary>
     /// Issue 49: products and tokens in the IR and the runs: a product api's round, declared field
-    /// values, token writes merged at a join (and a conflicting write refused), a join of different
+    /// values, token writes merged at a join (and a conflicting write, or a fork branch reading a
+    /// field a parallel branch writes, refused), a join of different
     /// products stalled (VERIFIED_INCONCLUSIVE), token writes across tokenless rounds, at
     /// melronor.plc.deploy and in a passive work the PLC cut drops refused,
     /// a variable and an observe of one name keyed System.variable.Name / System.observe.Name.
@@ -46,6 +47,15 @@ namespace Melronor.Tests
             Assert.Equal(1, Completions(Ok(Verify(Fork("token.y = 2;", "token.x = 1 AND token.y = 2"))), "D"));
             JsonObject conflict = Verify(Fork("token.x = 2;", "token.x = 1"));
             Assert.Equal("DS2-R501_WRITE_MASK_CONFLICT", conflict["error"]!["code"]!.GetValue<string>());
+        }
+
+        [Fact]
+        public void ForkBranchReadingAParallelWriteIsRefused()
+        {
+            JsonObject refused = Verify(Line("product Part { int32 x = 0; }",
+                "      work A { duration 20ms; }\n      work B { duration 20ms; token.x = 1; }\n      work C { duration 20ms; when token.x = 1; }\n      work D { duration 20ms; }\n",
+                "      A => (B, C);\n      (B, C) => D => exit;\n", "command Main.A; observe Main.D; product Part;"));
+            Assert.Equal("TOKEN_FORK_BRANCH_READ_UNSUPPORTED", refused["error"]!["guardReason"]!.GetValue<string>());
         }
 
         [Fact]
