@@ -6,7 +6,7 @@ using static Melronor.Tests.HostRunsJobsTests;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Part 003, issue 48 items 7 and 4: verify.run with rtScans lowers a source's guards, token
+    /// Part 003, issue 48 items 7, 4 and 3: verify.run with rtScans lowers a source's guards, token
     /// writes and sensors into the zero-allocation plan (compileIrToExecPlan) and the scan kernel
     /// evaluates them each scan (evalGuardForWork, sensorsHold), so the RT shadow agrees with the IR.
     /// </summary>
@@ -46,8 +46,17 @@ namespace Melronor.Tests
         [InlineData("핵심단어.ds2")]
         [InlineData("st-expression/fractal-cell-v2.ds2")]
         [InlineData("st-expression/robot-assembly-cell-v2.ds2")]
+        [InlineData("04_exit_rearm.ds2")]
         public void ShippedExamplesVerifyUnderRtScans(string example) =>
             Assert.Equal("VERIFIED_PASS", RtVerify(File.ReadAllText(Path.Combine(HostDataTests.ProjectRoot, "examples", example)))["evidenceStatus"]!.GetValue<string>());
+
+        // A work without duration finishes in its start scan in the kernel as in the IR
+        // (WorkForbidInstant, completeAtStart), and re-arms its Finished mutex peer when it starts.
+        [Theory]
+        [InlineData("work A { duration 50ms; }\n work B { }\n work C { duration 50ms; }\n A => B => C;", "A")]
+        [InlineData("work S0 { duration 20ms; }\n work A { }\n work B { }\n work C { duration 30ms; }\n A <|> B;\n S0 => A;\n A > B;\n B => C;", "S0")]
+        public void AZeroDurationWorkFinishesInItsStartScanUnderRtScans(string body, string stimulus) =>
+            Assert.Equal("VERIFIED_PASS", RtVerify("ds2 v1;\nproject P {\n system S active {\n  flow Main {\n " + body + "\n  }\n }\n}\n", new JsonObject { ["0"] = new JsonArray(stimulus) })["evidenceStatus"]!.GetValue<string>());
 
         // Token-field when and skip guards, a token write handed over on a transfer edge
         // (handOverEdgeToken, copyFullTf) and writes merged at a join (copyWmFilteredTf) run in the

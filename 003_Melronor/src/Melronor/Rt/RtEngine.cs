@@ -773,9 +773,10 @@ public static partial class RtEngine {
     var nw = works.Length;
     var workIds = ArrayModule.Map<IrWork, string>(FuncConvert.FromFunc<IrWork, string>(w => w.Id), works);
     var workIdxMap = MapModule.OfArray<string, int>(ArrayModule.MapIndexed<string, Tuple<string, int>>(FuncConvert.FromFunc<int, string, Tuple<string, int>>((i, id) => new Tuple<string, int>(id, i)), workIds));
-    // Only edges whose every endpoint names a work of this IR are compiled.
+    // Only edges whose every endpoint names a work of this IR, or is an exit target (edgeTgtIsExit,
+    // no work: -1), are compiled.
     var validEdges = ListModule.ToArray<IrEdgeGroup>(ListModule.Filter<IrEdgeGroup>(FuncConvert.FromFunc<IrEdgeGroup, bool>(ed =>
-      ListModule.ForAll<EndpointItem>(FuncConvert.FromFunc<EndpointItem, bool>(p => workIdxMap.ContainsKey(p.Ref)), ListModule.Append<EndpointItem>(ed.Sources, ed.Targets))), ir.Edges));
+      ListModule.ForAll<EndpointItem>(FuncConvert.FromFunc<EndpointItem, bool>(p => workIdxMap.ContainsKey(p.Ref)), ed.Sources) && ListModule.ForAll<EndpointItem>(FuncConvert.FromFunc<EndpointItem, bool>(p => p.Role.IsExitRole || workIdxMap.ContainsKey(p.Ref)), ed.Targets)), ir.Edges));
     var ne = validEdges.Length;
     List<int> srcIdx = new(), tgtIdx = new();
     List<byte> srcDrop = new(), tgtExit = new();
@@ -791,7 +792,7 @@ public static partial class RtEngine {
       edgeSrcLen[e] = srcIdx.Count - edgeSrcStart[e];
       edgeTgtStart[e] = tgtIdx.Count;
       for (var rt = ed.Targets; rt.TailOrNull != null; rt = rt.TailOrNull) {
-        tgtIdx.Add(workIdxMap[rt.HeadOrDefault.Ref]);
+        tgtIdx.Add((rt.HeadOrDefault.Role.IsExitRole) ? (-1) : (workIdxMap[rt.HeadOrDefault.Ref]));
         tgtExit.Add((rt.HeadOrDefault.Role.Equals(EndpointRole.ExitRole, LanguagePrimitives.GenericEqualityComparer)) ? ((byte)1) : ((byte)0));
       };
       edgeTgtLen[e] = tgtIdx.Count - edgeTgtStart[e];
@@ -962,6 +963,8 @@ public static partial class RtEngine {
       plan.WorkHasOwnSensor[i] = 1; plan.WorkSenseContact[i] = cfg.Item1; plan.WorkSenseKind[i] = cfg.Item2; plan.WorkSenseDelayMs[i] = cfg.Item3;
       plan.WorkSensorSv[i] = (raw != null) ? ((byte)1) : ((byte)0); plan.WorkSensorRaw[i] = (raw != null && raw.Value) ? ((byte)1) : ((byte)0);
     };
+    // A work the IR bars from finishing in its start scan (workForbidsZeroScanInstantCompleteWithIr).
+    plan.WorkForbidInstant = ArrayModule.Map<IrWork, byte>(FuncConvert.FromFunc<IrWork, byte>(w => (ClosedInitialGuard.workForbidsZeroScanInstantCompleteWithIr(ir, w)) ? ((byte)1) : ((byte)0)), works);
     plan.CallHasSensor = new byte[nc]; plan.CallSensorSnapMode = new byte[nc];
     plan.CallSenseContact = new byte[nc]; plan.CallSenseKind = new byte[nc]; plan.CallSenseDelayMs = new int[nc];
     for (var k = 0; k < nc; k++) {

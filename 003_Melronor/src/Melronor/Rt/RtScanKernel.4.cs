@@ -121,6 +121,18 @@ public sealed partial class RtScanKernel
     }
 
     /// <summary>
+    /// Work w, started by this scan's start freeze (a fresh execution id, Going), finishes in its
+    /// start scan as the IR's TryCompleteWork finishes it: without duration, own sensor or calls and
+    /// not barred by the IR (WorkForbidInstant); at a sink or scrap work its part leaves there.
+    /// </summary>
+    internal void completeAtStart(int w, int[] exS, int[] exN, byte[] pS, byte[] pN, long[] elN, int[] tokN, int[] specN)
+    {
+        if (pN[w] != 1 || exN[w] == exS[w] || plan.durationNs[w] > 0L || plan.WorkForbidInstantData[w] == 1 || plan.WorkHasOwnSensorData[w] == 1 || !ownCallsSucceeded(w)) return;
+        pN[w] = 2; elN[w] = 0L; doneNow[w] = 1;
+        completeWorkEffects(w, pS, tokN, specN, false);
+    }
+
+    /// <summary>
     /// A fired transfer edge whose source holds a part (selectEdgeRep) hands it over as the IR
     /// does: the other sources' written fields merge into the representative's, every non-exit
     /// target takes its token and fields, an exit target counts an exit, and the sources not
@@ -149,12 +161,12 @@ public sealed partial class RtScanKernel
     }
 
     /// <summary>
-    /// When work s has started this scan (a fresh execution id, Going), its Finished mutex peer p
-    /// goes back to Ready.
+    /// When work s has started this scan (a fresh execution id, Going or already finished in its
+    /// start scan), its Finished mutex peer p goes back to Ready.
     /// </summary>
     internal void resetFinishedMutexPeer(int s, int p, int[] exS, int[] exN, byte[] pN, long[] elN)
     {
-        if (pN[s] == 1 && exN[s] != exS[s] && pN[p] == 2) { pN[p] = 0; elN[p] = 0L; }
+        if (exN[s] != exS[s] && pN[p] == 2) { pN[p] = 0; elN[p] = 0L; }
     }
 
     /// <summary>
@@ -249,6 +261,7 @@ public sealed partial class RtScanKernel
                     for (int w = 0; w < ins.dst; w++)
                         if ((startSig[w] == 1 && pS[w] == 0) || (selfRearm[w] == 1 && pS[w] == 2))
                             startWork(w, exS, pN, elN, exN, ifN);
+                    for (int w = 0; w < ins.dst; w++) completeAtStart(w, exS, exN, pS, pN, elN, tokN, specN);
                     break;
                 case RtLimits.OP_B3_FRACTAL_MUTEX_PEER_RESET:
                     // A side started this scan puts its Finished peer back to Ready (A <|> B
