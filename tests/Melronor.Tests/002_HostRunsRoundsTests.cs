@@ -37,8 +37,10 @@ namespace Melronor.Tests
                 "            work Stir { duration 45ms; }\n            work Drain { Valve.Close; }\n            Fill => Stir => Drain;\n        }\n    }\n" +
                 "    system Valve passive {\n        flow Flow {\n            work Open { duration 10ms; }\n            work Close finished;\n" +
                 "            Open <|> Close;\n        }\n        api Open = Flow.Open;\n        api Close = Flow.Close;\n    }\n}\n";
-            string[] finished = Finished(Call(HostRunsJobsTests.NewState(), "melronor.trace.read", new JsonObject { ["source"] = valve, ["scans"] = 40 }));
-            Assert.Equal(new[] { "Open", "Fill", "Stir", "Close", "Drain" }, finished);
+            JsonObject trace = Call(HostRunsJobsTests.NewState(), "melronor.trace.read", new JsonObject { ["source"] = valve, ["scans"] = 40 });
+            Assert.Equal(new[] { "Open", "Fill", "Stir", "Close", "Drain" }, Finished(trace));
+            // verify.run finishes Fill at scan 2 and Drain at 11; frame N is the state after scan N-1.
+            Assert.Equal(new[] { 3, 12 }, trace["frames"]!.AsArray().Where(f => f!["works"]!.AsArray().Any(w => w!["workId"]!.GetValue<string>() is "Cell.Main.Fill" or "Cell.Main.Drain" && w["phase"]!.GetValue<string>() == "Finish")).Select(f => f!["scan"]!.GetValue<int>()).Take(2).ToArray());
         }
 
         [Fact]

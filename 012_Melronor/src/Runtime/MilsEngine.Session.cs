@@ -167,7 +167,8 @@ namespace Melronor.Runtime
       /// <summary>
       /// Runs one scan. Calls whose caller is Going and whose predecessors are done are issued in
       /// the order they became eligible, one per target; the scan kernel then advances the works
-      /// under the permissions worked out here, and the ledger is settled against the new state.
+      /// under the permissions worked out here, and the ledger is settled against the new state;
+      /// a caller the kernel started issues its calls in the same scan.
       /// A guard input that cannot be measured stops the scan before anything changes and is
       /// reported as Blocked.
       /// </summary>
@@ -206,7 +207,10 @@ namespace Melronor.Runtime
           }
           FSharpSet<string> starts = input.starts;
           HashSet<string> claimed = new HashSet<string>(StringComparer.Ordinal);
-          foreach (MilsCall call in ListModule.SortBy<MilsCall, Tuple<int, string, string, string>>(new CallSortKeySelector(this), ready))
+          // Issues the ready calls, the longest eligible first; their callers' executions are those of callers.
+          void Issue(FSharpList<MilsCall> readyCalls, ScanState callers)
+          {
+          foreach (MilsCall call in ListModule.SortBy<MilsCall, Tuple<int, string, string, string>>(new CallSortKeySelector(this), readyCalls))
           {
             IrWork caller = this.byId[call.callerName];
             string observeId = this.observeOf(call);
@@ -216,13 +220,13 @@ namespace Melronor.Runtime
             // has already finished.
             if (call.reuseFlag && observed.phaseValue.Equals(Phase.Finish, LanguagePrimitives.GenericEqualityComparer))
             {
-              this.ledger = this.ledger.Add(call.identifier, new MilsCallState(entry.callKey, entry.callerWork, entry.targetWork, "Bypassed", previousState.works[call.callerName].execIdValue, observed.execIdValue));
+              this.ledger = this.ledger.Add(call.identifier, new MilsCallState(entry.callKey, entry.callerWork, entry.targetWork, "Bypassed", callers.works[call.callerName].execIdValue, observed.execIdValue));
               this.eligibleSince.Remove(call.identifier);
               continue;
             }
             // One call per target and scan, only onto a Ready target whose passive peers are idle
             // and not claimed this scan (ReservedTargetCheck).
-            if (claimed.Contains(call.targetName) || !previousState.works[call.targetName].phaseValue.Equals(Phase.Ready, LanguagePrimitives.GenericEqualityComparer)
+            if (claimed.Contains(call.targetName) || !previousState.works[call.targetName].phaseValue.Equals(Phase.Ready, LanguagePrimitives.GenericEqualityComparer) || !callers.works[call.targetName].phaseValue.Equals(Phase.Ready, LanguagePrimitives.GenericEqualityComparer)
               || !new RuntimeEngine.ReservedTargetCheck(this.ir, previousState.works, Signals(previousState, claimed.Contains), Signals(previousState, _ => false), Signals(previousState, _ => false), new FSharpRef<FSharpSet<string>>(new FSharpSet<string>(claimed)), SetModule.Singleton(call.targetName)).Invoke(call.targetName))
               continue;
             bool permitted = FSharpFunc<IrWork, bool>.InvokeFast<FSharpOption<string>, bool>(guard, caller, true, caller.WhileExpr)
@@ -237,13 +241,35 @@ namespace Melronor.Runtime
             this.eligibleSince.Remove(call.identifier);
             // The call succeeds when its observed work finishes in the execution that follows
             // the one it has now.
-            this.ledger = this.ledger.Add(call.identifier, new MilsCallState(entry.callKey, entry.callerWork, entry.targetWork, "Running", previousState.works[call.callerName].execIdValue, observed.execIdValue + 1));
+            this.ledger = this.ledger.Add(call.identifier, new MilsCallState(entry.callKey, entry.callerWork, entry.targetWork, "Running", callers.works[call.callerName].execIdValue, observed.execIdValue + 1));
           }
-          FSharpSet<string> completionPermitted = new FSharpSet<string>(ListModule.Choose<IrWork, string>(new PendingWorkSelector(this), this.ir.Works));
+          }
+          Issue(ready, previousState);
+          // A target a call starts does not finish in its start scan: the kernel's call dispatch
+          // comes after its start-scan finishes.
+          FSharpSet<string> completionPermitted = new FSharpSet<string>(ListModule.Choose<IrWork, string>(new PendingWorkSelector(this), this.ir.Works)) - new FSharpSet<string>(claimed);
           FSharpSet<string> runnable = new FSharpSet<string>(ListModule.Choose<IrWork, string>(new WorkReadyFilter(this, input, guard), this.ir.Works));
           MilsScanSettings settings = new MilsScanSettings(guard, this.ownDurations, completionPermitted, runnable, runnable, input.resets);
           next = new ScanStepper(this, latchResumes, input.globalGate).Invoke(settings, previousState, starts, aborts.contents).Item1;
           this.ledger = AdvanceCallStates(this.calls, this.byId, this.observeByCallId, next, this.ledger, this.eligibleSince);
+          // A caller the kernel started in this scan issues its calls in this scan, as the kernel's
+          // call dispatch does after its starts: the scan runs again with their targets started,
+          // down a chain of calls.
+          while (true)
+          {
+            this.state = next;
+            FSharpList<MilsCall> late = ListModule.Filter<MilsCall>(FuncConvert.FromFunc<MilsCall, bool>(c => next.works[c.callerName].execIdValue != previousState.works[c.callerName].execIdValue), ListModule.Filter<MilsCall>(new IsCallReady(this, aborts), this.calls));
+            this.state = previousState;
+            foreach (MilsCall call in late)
+              this.eligibleSince[call.identifier] = this.scans;
+            FSharpSet<string> issuedStarts = starts;
+            Issue(late, next);
+            if (starts.Equals(issuedStarts))
+              break;
+            settings = new MilsScanSettings(guard, this.ownDurations, completionPermitted - new FSharpSet<string>(claimed), runnable, runnable, input.resets);
+            next = new ScanStepper(this, latchResumes, input.globalGate).Invoke(settings, previousState, starts, aborts.contents).Item1;
+            this.ledger = AdvanceCallStates(this.calls, this.byId, this.observeByCallId, next, this.ledger, this.eligibleSince);
+          }
         }
         catch (GuardInputUnavailableException ex)
         {
