@@ -431,7 +431,7 @@ namespace Melronor.Codegen
             }
 
             // Token root seeding for product command works
-            if (tokenPlan != null && !irProductKindByCmd.IsEmpty)
+            if (!irProductKindByCmd.IsEmpty)
             {
                 foreach (var w in ir.Works)
                 {

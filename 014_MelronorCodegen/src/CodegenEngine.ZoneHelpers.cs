@@ -76,6 +76,10 @@ namespace Melronor.Codegen
             string sid = safeStId(wid);
             sb.AppendLine($"{indent}W_{sid}_TOKEN_ROOT := NEXT_TOKEN_ID;");
             sb.AppendLine($"{indent}NEXT_TOKEN_ID := NEXT_TOKEN_ID + 1;");
+            if (tokenPlan == null)
+            {
+                return;
+            }
             StTokenPlan plan = tokenPlan.Value;
             foreach (Tuple<string, Tuple<string, string>> init in ListModule.Map<Tuple<string, ScalarKind, ScalarValue>, Tuple<string, Tuple<string, string>>>(new ScalarLiteralTokenMapper(ir, productKind, plan), plan.FieldEntries))
             {

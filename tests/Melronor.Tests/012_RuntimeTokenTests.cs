@@ -39,6 +39,16 @@ namespace Melronor.Tests
         }
 
         [Fact]
+        public void ASecondProductRoundTakesANewPart()
+        {
+            string source = Line("product Box { int32 weight = 5; }",
+                "      work Load { duration 20ms; }\n      work Pack { duration 20ms; }\n      work Ship { duration 20ms; }\n",
+                "      Load => Pack => Ship => exit;\n", "command Main.Load; observe Main.Ship; product Box;");
+            JsonObject run = Ok(Call(NewState(), "melronor.verify.run", new JsonObject { ["source"] = source, ["externalStimulus"] = new JsonObject { ["1"] = new JsonArray("Load") }, ["fields"] = new JsonArray("roundSummary", "evidenceStatus") }));
+            Assert.Equal((2, "VERIFIED_PASS"), (run["roundSummary"]!["roundsCompleted"]!.GetValue<int>(), run["evidenceStatus"]!.GetValue<string>()));
+        }
+
+        [Fact]
         public void JoinMergesTokenWritesAndRefusesAConflict()
         {
             string Fork(string cWrite, string dGuard) => Line("product Part { int32 x = 0; int32 y = 0; }",

@@ -425,6 +425,19 @@ public static partial class RuntimeEngine
         index.UidRanks = MapModule.OfSeq(ListModule.MapIndexed(FuncConvert.FromFunc<int, IrWork, Tuple<string, int>>((i, w) => Tuple.Create(w.Id, i)), ListModule.SortWith(FuncConvert.FromFunc<IrWork, IrWork, int>((a, b) => string.CompareOrdinal(a.Uid, b.Uid) != 0 ? string.CompareOrdinal(a.Uid, b.Uid) : string.CompareOrdinal(a.Id, b.Id)), ListModule.OfSeq(worksById.Values))));
         index.AllFalseFlags = MapModule.OfSeq(SeqModule.Map(FuncConvert.FromFunc<string, Tuple<string, bool>>(wid => Tuple.Create(wid, false)), worksById.Keys));
         var candidateOrder = buildCandidateOrderHelper(ir, index, snap, state.eligClock, starts, MapModule.Empty<int, bool>(), FuncConvert.FromFunc<string, bool>(_ => true));
+        // A product command work Ready with no part takes a new one, its ids from 101 and its
+        // fields at their initial values, as the ST seeds it (EmitTokenRootSeed).
+        foreach (var kv in ClosedInitialGuard.productKindOfCommandWork(ir))
+            if (SnapPhase(kv.Key, Core.Phase.Ready) && next[kv.Key].tokenRootIdValue <= 0)
+            {
+                WorkRuntimeState s = next[kv.Key];
+                nextTokenId = Math.Max(nextTokenId, 101);
+                next[kv.Key] = WithScanFields(s, s.phaseValue, s.elapsedMsValue, s.execIdValue, s.prevExecIdValue, nextTokenId++, s.tokenSpecIdValue, s.latchMemFlag, s.outputIntentFlag, s.eligibleSinceScanValue, s.callPhasesValues, s.callTargetExecIdValues, s.callCommandExecIdValues);
+                var fields = initProductWorkTokenState(ir, guardEnvLazy.Value, kv.Value);
+                workTf.contents = workTf.contents.Add(kv.Key, fields.Item1);
+                workOwn.contents = workOwn.contents.Add(kv.Key, fields.Item2);
+                workWm.contents = workWm.contents.Remove(kv.Key);
+            }
         var directStarts = new List<IrWork>();
         foreach (IrWork w in worksById.Values) if (candidateOrder.Item1[w.Id]) directStarts.Add(w);
         directStarts.Sort((a, b) => Comparer<Tuple<EligStampKey, int, int, int>>.Default.Compare(candidateOrder.Item4.Invoke(a.Id), candidateOrder.Item4.Invoke(b.Id)));

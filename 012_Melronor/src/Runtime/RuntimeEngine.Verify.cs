@@ -157,6 +157,9 @@ public static partial class RuntimeEngine
             inFlight.contents = inFlight.contents.Add(Tuple.Create(r.SystemName, r.ApiName), roundLog.Count);
             roundLog.Add(new ApiRoundRecord(r.ApiName, roundLog.Count(x => x.apiLabel == r.ApiName) + 1, scan, null, origin, fromDefault));
         }
+        // A round's observed work finished and still holding its part hands it on (its exit)
+        // before a new round rewinds it.
+        bool partLeaving(IrApiRound r) => state.works[r.ObserveWorkId].phaseValue.IsFinish && state.works[r.ObserveWorkId].tokenRootIdValue > 0 && ir.Edges.Any(e => e.IsTransfer && !e.IsExplicitReset && e.Sources.Any(x => x.Ref == r.ObserveWorkId));
         // Without a caller's scan-0 stimulus the default command groups (or the planned ones) run
         // one after the other (AdvanceDefaultStep): each starts once its command work is Ready or
         // Finish and no round of it runs, and the next once its observed works finished;
@@ -200,7 +203,7 @@ public static partial class RuntimeEngine
             foreach (IrApiRound r in rounds)
             {
                 FSharpOption<Tuple<IrApiRound, string, bool>> queued = ListModule.TryFind(new ApiRoundKeyMatcher(r.SystemName, r.ApiName), queue);
-                if (queued == null || running.Invoke(r) || !originDone) continue;
+                if (queued == null || running.Invoke(r) || !originDone || partLeaving(r)) continue;
                 queue = ListModule.Filter(FuncConvert.FromFunc<Tuple<IrApiRound, string, bool>, bool>(q => q != queued.Value), queue);
                 waiting.contents = waiting.contents.Remove(Tuple.Create(r.SystemName, r.ApiName));
                 accept(r, scan, queued.Value.Item2);
@@ -212,7 +215,7 @@ public static partial class RuntimeEngine
             foreach (IrApiRound r in rounds)
             {
                 if (given == null || !given.Value.Contains(r.CommandWorkId)) continue;
-                if (!busy.Invoke(r) && originDone) { accept(r, scan, "external"); continue; }
+                if (!busy.Invoke(r) && originDone && !partLeaving(r)) { accept(r, scan, "external"); continue; }
                 if (waiting.contents.Contains(Tuple.Create(r.SystemName, r.ApiName))) continue;
                 waiting.contents = waiting.contents.Add(Tuple.Create(r.SystemName, r.ApiName));
                 queue = ListModule.Append(queue, FSharpList<Tuple<IrApiRound, string, bool>>.Cons(Tuple.Create(r, "external", false), FSharpList<Tuple<IrApiRound, string, bool>>.Empty));
