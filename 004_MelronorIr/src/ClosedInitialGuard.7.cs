@@ -158,7 +158,7 @@ public static partial class ClosedInitialGuard
 
         if (rest.IsEmpty)
         {
-            if (string.Equals(work.Id, workName))
+            if (string.Equals(work.Id, workName) || string.Equals(work.SourceName, workName))
             {
                 if (string.Equals(work.FlowName, "root"))
                 {
@@ -182,7 +182,7 @@ public static partial class ClosedInitialGuard
 
         if (rest.Tail.IsEmpty)
         {
-            if (string.Equals(work.Id, workName))
+            if (string.Equals(work.Id, workName) || string.Equals(work.SourceName, workName))
             {
                 return string.Equals(work.FlowName, flowName);
             }
@@ -192,7 +192,7 @@ public static partial class ClosedInitialGuard
 
         string systemName = rest.Tail.Head;
 
-        if (string.Equals(work.Id, workName) && string.Equals(work.FlowName, flowName))
+        if ((string.Equals(work.Id, workName) || string.Equals(work.SourceName, workName)) && string.Equals(work.FlowName, flowName))
         {
             return string.Equals(work.SystemName, systemName);
         }

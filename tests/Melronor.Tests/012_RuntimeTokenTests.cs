@@ -9,7 +9,8 @@ namespace Melronor.Tests
     /// values, token writes merged at a join (and a conflicting write, or a fork branch reading a
     /// field a parallel branch writes, refused), a join of different
     /// products stalled (VERIFIED_INCONCLUSIVE), token writes across tokenless rounds, at
-    /// melronor.plc.deploy and in a passive work the PLC cut drops refused,
+    /// melronor.plc.deploy and in a passive work the PLC cut drops refused, a called passive work's
+    /// token write handed back to its caller,
     /// a variable and an observe of one name keyed System.variable.Name / System.observe.Name.
     /// </summary>
     public class RuntimeTokenTests
@@ -102,6 +103,15 @@ namespace Melronor.Tests
                 "    flow Flow { work Open { Coil.On; when variable.Ok; token.x = 1; } }\n    api Open = Flow.Open;\n  }\n  system Coil {\n    flow F { work On { duration 10ms; } }\n    api On = F.On;\n  }\n}\n");
             JsonObject refused = Call(NewState(), "melronor.verify.run", new JsonObject { ["source"] = source });
             Assert.Equal("TOKEN_ASSIGN_PASSIVE_SYSTEM_UNSUPPORTED", refused["error"]!["guardReason"]!.GetValue<string>());
+        }
+
+        [Fact]
+        public void PassiveCalleeTokenWriteReachesTheCaller()
+        {
+            JsonObject run = Ok(Verify(Line("product Part { int32 x = 0; }", "      work Load { duration 20ms; }\n      work Use { Valve.Open; }\n      work Check { duration 20ms; when token.x = 1; }\n",
+                "      Load => Use => Check => exit;\n", "command Main.Load; observe Main.Check; product Part;").Replace("  }\n}\n", "  }\n  system Valve {\n    flow Flow { work Open { duration 20ms; token.x = 1; } }\n    api Open = Flow.Open;\n  }\n}\n")));
+            Assert.Equal(1, Completions(run, "Line.Main.Check"));
+            Assert.Equal("VERIFIED_PASS", run["evidenceStatus"]!.GetValue<string>());
         }
     }
 }

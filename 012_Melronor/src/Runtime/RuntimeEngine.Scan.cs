@@ -260,6 +260,8 @@ public static partial class RuntimeEngine
         // Sink and scrap works of the product flows, and the token slots ProcessSinkWork reads and clears.
         FSharpSet<string> sinkWorks = ClosedInitialGuard.productCompleteSinkWorks(ir), scrapWorks = ClosedInitialGuard.productScrapSinkWorks(ir);
         FSharpMap<string, FSharpList<string>> forkPeers = ClosedInitialGuard.forkReachablePeerWorksBySink(ir);
+        // A call target that is a product command work keeps its own token; any other borrows the caller's.
+        FSharpMap<string, string> callBorrowExempt = ClosedInitialGuard.productKindOfCommandWork(ir);
         FSharpSet<int> scrappedRoots = state.traceScrappedRoots;
         FSharpMap<string, int> TokenMap(bool spec) { var m = MapModule.Empty<string, int>(); foreach (var kv in next) m = m.Add(kv.Key, spec ? kv.Value.tokenSpecIdValue : kv.Value.tokenRootIdValue); return m; }
         void SinkRefs(out FSharpRef<int> exitRef, out FSharpRef<FSharpSet<int>> exitedRef, out FSharpRef<FSharpSet<int>> scrappedRef) { exitRef = new FSharpRef<int>(exitCount); exitedRef = new FSharpRef<FSharpSet<int>>(exitedRoots); scrappedRef = new FSharpRef<FSharpSet<int>>(scrappedRoots); }
@@ -337,7 +339,21 @@ public static partial class RuntimeEngine
             {
                 if (k >= cp.Length) break;
                 string observed = call.Item1.ObserveWorkIdOpt != null && snap.ContainsKey(call.Item1.ObserveWorkIdOpt.Value) ? call.Item1.ObserveWorkIdOpt.Value : call.Item2;
-                if (cp[k] == 1 && SnapPhase(observed, Core.Phase.Finish) && snap[observed].execIdValue == s.callTargetExecIdValues[k]) cp[k] = 2;
+                if (cp[k] == 1 && SnapPhase(observed, Core.Phase.Finish) && snap[observed].execIdValue == s.callTargetExecIdValues[k])
+                {
+                    cp[k] = 2;
+                    // A target that is no product command work hands the fields it wrote back to
+                    // the caller's token (the ST's call completion, EmitPhaseRegisterCode).
+                    if (!callBorrowExempt.ContainsKey(call.Item2))
+                    {
+                        FSharpMap<string, ScalarValue> ctf = ResolveWorkTf(state, workTf, w.Id), ttf = ResolveWorkTf(state, workTf, call.Item2);
+                        FSharpSet<string> twm = ResolveWorkWm(workWm, call.Item2);
+                        foreach (string f in twm) if (ttf.ContainsKey(f)) ctf = ctf.Add(f, ttf[f]);
+                        workTf.contents = workTf.contents.Add(w.Id, ctf);
+                        workWm.contents = workWm.contents.Add(w.Id, SetModule.Union(ResolveWorkWm(workWm, w.Id), twm));
+                        workOwn.contents = workOwn.contents.Add(w.Id, SetModule.Union(ResolveWorkOwn(workOwn, w.Id), twm));
+                    }
+                }
                 k++;
             }
             if (!s.phaseValue.IsGoing) { next[w.Id] = WithScanFields(s, s.phaseValue, s.elapsedMsValue, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, s.latchMemFlag, s.outputIntentFlag, s.eligibleSinceScanValue, cp, s.callTargetExecIdValues, s.callCommandExecIdValues); continue; }
@@ -587,6 +603,13 @@ public static partial class RuntimeEngine
                     ce[k] = s.execIdValue;
                     cp[k] = 1;
                     changed = true;
+                    // The target borrows the caller's token fields, none written yet (the ST's call
+                    // issue, AppendTokenAssignments).
+                    if (!callBorrowExempt.ContainsKey(target))
+                    {
+                        workTf.contents = workTf.contents.Add(target, ResolveWorkTf(state, workTf, w.Id));
+                        workWm.contents = workWm.contents.Add(target, SetModule.Empty<string>());
+                    }
                 }
                 k++;
             }
