@@ -235,6 +235,8 @@ namespace Melronor.Host
                 void request(string api, string requestId)
                 {
                     var invoked = op.Invoke(api, requestId, "", "panel");
+                    // The works after the round's own run on as verify.run runs them (a model execution).
+                    op.modelPreviewActive = op.modelPreviewActive || invoked.Item1.Status != "REJECTED";
                     receipts.Add((JsonNode)new JsonObject { ["kind"] = "API_REQUEST", ["api"] = api, ["requestId"] = requestId, ["status"] = invoked.Item1.Status });
                 }
                 FSharpOption<HmiApiBinding> api = ListModule.TryFind(new HostHmi.ControllerBindingMatcher(hmi), hmi.plan.Apis);

@@ -41,6 +41,9 @@ namespace Melronor.Tests
             Assert.Equal(new[] { "Open", "Fill", "Stir", "Close", "Drain" }, Finished(trace));
             // verify.run finishes Fill at scan 2 and Drain at 11; frame N is the state after scan N-1.
             Assert.Equal(new[] { 3, 12 }, trace["frames"]!.AsArray().Where(f => f!["works"]!.AsArray().Any(w => w!["workId"]!.GetValue<string>() is "Cell.Main.Fill" or "Cell.Main.Drain" && w["phase"]!.GetValue<string>() == "Finish")).Select(f => f!["scan"]!.GetValue<int>()).Take(2).ToArray());
+            // The work after a single-work api's round runs on as in verify.run (fractal's Index).
+            string fractal = System.IO.File.ReadAllText(System.IO.Path.Combine(HostDataTests.ProjectRoot, "examples", "st-expression", "fractal-cell-v2.ds2"));
+            Assert.Contains("Index", Finished(Call(HostRunsJobsTests.NewState(), "melronor.trace.read", new JsonObject { ["source"] = fractal, ["scans"] = 40 })));
         }
 
         [Fact]
