@@ -440,7 +440,12 @@ namespace Melronor.Codegen
           FSharpOption<ScalarExpression> term = tw == null || ed.IsExplicitReset || ed.Sources.IsEmpty ? null : new IncomingEdgeGuardSelector(ir, usedNames, vars, wGoingSnap, wFinishSnap, wExecId, wTokenRoot, SetModule.Empty<Tuple<string, string>>(), SetModule.Empty<string>(), byWorkId, edgeConsumedSym, tw.Value, sAnd(sNot(B(wGoingSnap[tw.Value.Id])), sNot(B(wFinishSnap[tw.Value.Id])))).Invoke(ed);
           if (term != null) { targets.Add(tw.Value); terms.Add(sAnd(term.Value, StartGuards(tw.Value))); }
         }
-        if (targets.Count == 0) continue;
+        // An edge into exit alone fires once its sources have finished an unconsumed execution, as in
+        // the IR and the ST, so a transfer edge's source is re-armed also there.
+        FSharpList<string> srcIds = ListModule.Map<EndpointItem, string>(EndpointRefSelector3.Instance, ed.Sources);
+        if (targets.Count == 0 && !ed.IsExplicitReset && !ed.Sources.IsEmpty && ListModule.ForAll<string>(new WorkIdExistsPredicate(byWorkId), srcIds) && !ed.Targets.IsEmpty && !ListModule.Exists<EndpointItem>(new CodegenEngine.IsNotExitRole(), ed.Targets))
+          terms.Add(sAnd(sAndAll(ListModule.Map<string, ScalarExpression>(new SourceFinishGate(ir, wFinishSnap, wTokenRoot, SetModule.Empty<Tuple<string, string>>(), SetModule.Empty<string>(), byWorkId, ed), srcIds)), sAndAll(ListModule.MapIndexed<string, ScalarExpression>(new ExecIdOrderComparer(usedNames, vars, wExecId, edgeConsumedSym, ed), srcIds))));
+        if (terms.Count == 0) continue;
         string label = "전이#" + ed.EdgeIndex.ToString(System.Globalization.CultureInfo.InvariantCulture);
         string fire = AddPlcVariable(usedNames, vars, "E_" + ed.EdgeIndex.ToString(System.Globalization.CultureInfo.InvariantCulture) + "_FIRE", "BOOL", "FALSE", "local", ed.Uid, label + " 착수", "EDGE_FIRE", null, "");
         edgeFireSym[ed.EdgeIndex] = fire;

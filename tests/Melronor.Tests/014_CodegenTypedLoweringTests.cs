@@ -43,5 +43,17 @@ namespace Melronor.Tests
             var phases = run.SampledFramesJson.Select(f => (string)f!["works"]!.AsArray().First(w => (string)w!["id"]! == "C")!["phase"]!).ToList();
             Assert.True(phases.Where((p, i) => p == "Finish" && i > 0 && phases[i - 1] != "Finish").Count() >= 2, string.Join(" ", phases));
         }
+
+        // An edge into exit alone gets its E_n_FIRE, so its source is re-armed and the part's
+        // cycle (04_exit_rearm) runs Eject again in the typed program as in the IR.
+        [Fact]
+        public void AnExitEdgeReArmsItsSource()
+        {
+            const string exitRearm = "ds2 v2;\nproject P {\n  active Ctrl;\n  system Ctrl {\n    flow Main {\n      work Load { duration 20ms; }\n      work Eject { duration 20ms; }\n" +
+                "      work Return { duration 20ms; }\n      work D { duration 20ms; }\n      Load => Eject => exit;\n      Eject > Return;\n      Return =|> Load;\n    }\n  }\n}\n";
+            var run = DsRtSilsRuntime.runClosedLoopCustom("t-exit", "doc-t-exit", exitRearm, FSharpList<Melronor.Ir.PlantProgram>.Empty, "Ctrl.Main.Load", "Ctrl.Main.D", 10, 60, DsRtSilsRuntime.emptyInjection, 64);
+            var phases = run.SampledFramesJson.Select(f => (string)f!["works"]!.AsArray().First(w => (string)w!["id"]! == "Eject")!["phase"]!).ToList();
+            Assert.True(phases.Where((p, i) => p == "Finish" && i > 0 && phases[i - 1] != "Finish").Count() >= 2, string.Join(" ", phases));
+        }
     }
 }
