@@ -221,8 +221,10 @@ namespace Melronor.Host
             }
 
             /// <summary>
-            /// Starts a round: the controller's first API is requested when the model declares
-            /// one, else each declared entry work is started. Given the works of a stimulus, the
+            /// Starts a round: the controller's first API, then its other APIs of the default
+            /// command groups, are requested when the model declares one, else each declared
+            /// entry work is started.
+            /// Given the works of a stimulus, the
             /// API of each named command work is requested (its finished round rewound first, as
             /// verify.run does) and each other named work is started.
             /// </summary>
@@ -250,7 +252,12 @@ namespace Melronor.Host
                 }
                 if (stimulus == null && api != null)
                 {
+                    // The controller's other default command groups (defaultCommandGroups) run too, as
+                    // verify.run runs them: the session queues each while another round runs.
                     request(api.Value.Name, id);
+                    foreach (RuntimeEngine.DefaultCmdGroup g in RuntimeEngine.defaultCommandGroups(op.ir))
+                        foreach (IrApiRound r in g.tokenlessApis.Concat(g.productApis).Where(r => r.ApiName != api.Value.Name))
+                            if (ListModule.TryFind(new PlantFeatures.ApiRequestFilters.ApiBindingMatcher(r.ApiName), op.controllerApis) != null) request(r.ApiName, $"{id}-{r.ApiName}");
                     return receipts;
                 }
                 foreach (IrApiRound r in ListModule.Append(op.ir.ApiRounds, op.ir.ProductApiRounds).Where(r => stimulus != null && stimulus.Contains(r.CommandWorkId)).ToList())

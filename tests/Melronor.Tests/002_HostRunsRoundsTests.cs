@@ -147,6 +147,8 @@ namespace Melronor.Tests
             JsonObject admission = Call(HostRunsJobsTests.NewState(), "melronor.verify.run", new JsonObject { ["source"] = two, ["scans"] = 60 })["apiAdmission"]!.AsObject();
             Assert.Equal((2, 1), (admission["defaultRounds"]!.GetValue<int>(), admission["plannedDefaultRoundsByApi"]!["Back"]!.GetValue<int>()));
             Assert.Equal("Run@0 Back@7", string.Join(" ", admission["rounds"]!.AsArray().Select(r => $"{r!["api"]}@{r["acceptedScan"]}")));
+            // A run without a stimulus runs each default round too, one after the other.
+            Assert.Equal(new[] { "A", "B", "C", "D" }, Finished(Call(HostRunsJobsTests.NewState(), "melronor.trace.read", new JsonObject { ["source"] = two, ["scans"] = 60 })));
         }
 
         [Fact]
