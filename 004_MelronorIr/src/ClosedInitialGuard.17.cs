@@ -255,6 +255,12 @@ public static partial class ClosedInitialGuard
             }
             foreach (string field in assignedFields(work))
                 fields.Add(field);
+            // A field an assignment reads needs its register too (the value it reads).
+            foreach (TokenAssignOp op in work.TokenOps)
+            {
+                FSharpResult<ScalarExpression, TypedInputError> read = TypedInput.compileExecution(env.GuardIr.LanguageVersion, IrInputBindings.workScope(work), env.GuardBindings, op.ExprText);
+                if (read.IsOk) foreach (string name in TypedInput.dry(read.ResultValue)) if (name.StartsWith("token.", StringComparison.Ordinal)) fields.Add(name.Substring(6));
+            }
         }
         return ListModule.OfSeq(env.GuardProductFields.Where(field => fields.Contains(field.Name)).SelectMany(field => tokenFieldSlot(env, field, null)));
     }

@@ -10,8 +10,8 @@ public static partial class ClosedInitialGuard
     /// <summary>
     /// The token-field writes of works starting in one scan (used by the 012 SILS kernel): each
     /// work's TokenOps are applied in work order over the token fields so far (the project's
-    /// statics as the environment), giving the new token fields and the (field, value) writes
-    /// each work made. An assignment that cannot be compiled or evaluated is raised.
+    /// statics and the held or declared token fields as the environment), giving the new token
+    /// fields and the (field, value) writes each work made. An assignment that cannot be compiled or evaluated is raised.
     /// </summary>
     public static Tuple<FSharpMap<string, ScalarValue>, FSharpList<Tuple<IrWork, FSharpList<Tuple<string, ScalarValue>>>>> applyTokenAssignmentsRecorded(GuardEnvironment env, FSharpFunc<string, bool> finishOf, FSharpMap<string, ScalarValue> tokens, FSharpList<IrWork> works)
     {
@@ -24,7 +24,12 @@ public static partial class ClosedInitialGuard
                 recorded.Add(Tuple.Create(work, FSharpList<Tuple<string, ScalarValue>>.Empty));
                 continue;
             }
-            FSharpResult<TokenAssignmentPatch, TypedInputError> patch = TypedInput.assignmentsExecution(env.GuardIr.LanguageVersion, IrInputBindings.workScope(work), env.GuardBindings, env.GuardProductFields, work.TokenOps, env.GuardStatics, current);
+            // The right-hand side reads token.<field> from the fields the work holds (keyed bare),
+            // else the declared initial value, as a guard reads it (currentFieldValue).
+            FSharpMap<string, ScalarValue> held = MapModule.Empty<string, ScalarValue>(), environment = env.GuardStatics;
+            foreach (var kv in current) held = held.Add("token." + kv.Key, kv.Value);
+            foreach (IrScalarField field in env.GuardProductFields) { Tuple<string, ScalarValue> read = currentFieldValue(env, held, field); environment = environment.Add("token." + read.Item1, read.Item2); }
+            FSharpResult<TokenAssignmentPatch, TypedInputError> patch = TypedInput.assignmentsExecution(env.GuardIr.LanguageVersion, IrInputBindings.workScope(work), env.GuardBindings, env.GuardProductFields, work.TokenOps, environment, current);
             if (patch.IsError) throw new InvalidOperationException(formatError(patch.ErrorValue));
             current = patch.ResultValue.Values;
             FSharpMap<string, ScalarValue> values = current;

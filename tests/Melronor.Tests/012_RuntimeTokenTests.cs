@@ -10,7 +10,7 @@ namespace Melronor.Tests
     /// field a parallel branch writes, refused), a join of different
     /// products stalled (VERIFIED_INCONCLUSIVE), token writes across tokenless rounds, at
     /// melronor.plc.deploy and in a passive work the PLC cut drops refused, a called passive work's
-    /// token write handed back to its caller,
+    /// token write handed back to its caller and its read of the caller's field,
     /// a variable and an observe of one name keyed System.variable.Name / System.observe.Name.
     /// </summary>
     public class RuntimeTokenTests
@@ -122,6 +122,14 @@ namespace Melronor.Tests
                 "      Load => Use => Check => exit;\n", "command Main.Load; observe Main.Check; product Part;").Replace("  }\n}\n", "  }\n  system Valve {\n    flow Flow { work Open { duration 20ms; token.x = 1; } }\n    api Open = Flow.Open;\n  }\n}\n")));
             Assert.Equal(1, Completions(run, "Line.Main.Check"));
             Assert.Equal("VERIFIED_PASS", run["evidenceStatus"]!.GetValue<string>());
+        }
+
+        [Fact]
+        public void PassiveCalleeReadsTheCallersTokenField()
+        {
+            JsonObject run = Ok(Verify(Line("product Part { int32 x = 3; int32 y = 0; }", "      work Load { duration 20ms; }\n      work Use { Valve.Open; }\n      work Check { duration 20ms; when token.y = 5; }\n",
+                "      Load => Use => Check => exit;\n", "command Main.Load; observe Main.Check; product Part;").Replace("  }\n}\n", "  }\n  system Valve {\n    flow Flow { work Open { duration 20ms; token.y = token.x + 2; } }\n    api Open = Flow.Open;\n  }\n}\n")));
+            Assert.Equal((1, "VERIFIED_PASS"), (Completions(run, "Line.Main.Check"), run["evidenceStatus"]!.GetValue<string>()));
         }
     }
 }
