@@ -261,7 +261,7 @@ public static partial class RuntimeEngine
         FSharpSet<string> sinkWorks = ClosedInitialGuard.productCompleteSinkWorks(ir), scrapWorks = ClosedInitialGuard.productScrapSinkWorks(ir);
         FSharpMap<string, FSharpList<string>> forkPeers = ClosedInitialGuard.forkReachablePeerWorksBySink(ir);
         // A call target that is a product command work keeps its own token; any other borrows the caller's.
-        FSharpMap<string, string> callBorrowExempt = ClosedInitialGuard.productKindOfCommandWork(ir);
+        FSharpMap<string, string> productCommandWorks = ClosedInitialGuard.productKindOfCommandWork(ir);
         FSharpSet<int> scrappedRoots = state.traceScrappedRoots;
         FSharpMap<string, int> TokenMap(bool spec) { var m = MapModule.Empty<string, int>(); foreach (var kv in next) m = m.Add(kv.Key, spec ? kv.Value.tokenSpecIdValue : kv.Value.tokenRootIdValue); return m; }
         void SinkRefs(out FSharpRef<int> exitRef, out FSharpRef<FSharpSet<int>> exitedRef, out FSharpRef<FSharpSet<int>> scrappedRef) { exitRef = new FSharpRef<int>(exitCount); exitedRef = new FSharpRef<FSharpSet<int>>(exitedRoots); scrappedRef = new FSharpRef<FSharpSet<int>>(scrappedRoots); }
@@ -279,7 +279,7 @@ public static partial class RuntimeEngine
         // call it issued has succeeded (or was bypassed) and, with sensorInputs, its own sensor
         // reports through its sensing step (immediate, delayed or latch) from the sensor slots of
         // the index: an unmeasured sensor is not valid, so the work does not finish.
-        index.OwnSensorMap = MapModule.OfList(ListModule.Map(new SensorConfigProjector(ir, index.ById), ListModule.OfSeq(worksById.Keys)));
+        if (sensorInputs) index.OwnSensorMap = MapModule.OfList(ListModule.Map(new SensorConfigProjector(ir, index.ById), ListModule.OfSeq(worksById.Keys)));
         ValueTuple<byte, byte, int, int> SenseStep(Tuple<byte, byte, int, bool, bool> cfg, int execId, bool permit, byte flags, int tonMs, int execPrev)
         {
             bool goPrev = (flags & 1) != 0, gatePrev = (flags & 2) != 0, rawPrev = (flags & 4) != 0, held = (flags & 8) != 0, prevSv = (flags & 16) != 0;
@@ -292,7 +292,7 @@ public static partial class RuntimeEngine
         // the work it observes: while the call runs, that work finishes only once the sensor
         // reports, stepped in the caller's call sensor slots.
         var obsCallSensors = new Dictionary<string, List<Tuple<string, int, byte, byte, int, bool, FSharpOption<bool>>>>();
-        foreach (IrWork w in worksById.Values)
+        if (sensorInputs) foreach (IrWork w in worksById.Values)
         {
             int ci = 0;
             foreach (var call in resolvedCalls[w.Id])
@@ -344,7 +344,7 @@ public static partial class RuntimeEngine
                     cp[k] = 2;
                     // A target that is no product command work hands the fields it wrote back to
                     // the caller's token (the ST's call completion, EmitPhaseRegisterCode).
-                    if (!callBorrowExempt.ContainsKey(call.Item2))
+                    if (!productCommandWorks.ContainsKey(call.Item2))
                     {
                         FSharpMap<string, ScalarValue> ctf = ResolveWorkTf(state, workTf, w.Id), ttf = ResolveWorkTf(state, workTf, call.Item2);
                         FSharpSet<string> twm = ResolveWorkWm(workWm, call.Item2);
@@ -443,7 +443,7 @@ public static partial class RuntimeEngine
         var candidateOrder = buildCandidateOrderHelper(ir, index, snap, state.eligClock, starts, MapModule.Empty<int, bool>(), FuncConvert.FromFunc<string, bool>(_ => true));
         // A product command work Ready with no part takes a new one, its ids from 101 and its
         // fields at their initial values, as the ST seeds it (EmitTokenRootSeed).
-        foreach (var kv in ClosedInitialGuard.productKindOfCommandWork(ir))
+        foreach (var kv in productCommandWorks)
             if (SnapPhase(kv.Key, Core.Phase.Ready) && next[kv.Key].tokenRootIdValue <= 0)
             {
                 WorkRuntimeState s = next[kv.Key];
@@ -542,7 +542,7 @@ public static partial class RuntimeEngine
 
         // A work started this scan without duration, calls, own sensor or IR objection finishes in
         // its start scan (TryCompleteWork), leaving its part at a sink or scrap work.
-        index.ForbidsInstantMap = MapModule.OfList(ListModule.Map(new ZeroScanInstantForbidder(ir, worksByIdMap), ListModule.OfSeq(worksById.Keys)));
+        index.ForbidsInstantMap = MapModule.OfList(ListModule.Map(new ZeroScanInstantForbidder(ir, worksByIdMap), ListModule.OfSeq(started)));
         foreach (string wid in new List<string>(started))
         {
             if (inputs != null && !inputs.Value.completionPermitted.Contains(wid)) continue;
@@ -618,7 +618,7 @@ public static partial class RuntimeEngine
                     changed = true;
                     // The target borrows the caller's token fields, none written yet (the ST's call
                     // issue, AppendTokenAssignments).
-                    if (!callBorrowExempt.ContainsKey(target))
+                    if (!productCommandWorks.ContainsKey(target))
                     {
                         workTf.contents = workTf.contents.Add(target, ResolveWorkTf(state, workTf, w.Id));
                         workWm.contents = workWm.contents.Add(target, SetModule.Empty<string>());
