@@ -10,6 +10,7 @@ namespace Melronor.Tests
     /// writes and sensors into the zero-allocation plan (compileIrToExecPlan) and the scan kernel
     /// evaluates them each scan (evalGuardForWork, sensorsHold), so the RT shadow agrees with the IR.
     /// </summary>
+    [Collection("RtMeasurement")]
     public class RtGuardPlanTests
     {
         private const string ObserveGuard =
@@ -100,4 +101,8 @@ namespace Melronor.Tests
             Assert.Equal("PASS", RtVerify(pure)["rtZeroAllocGate"]!["rtShadowStatus"]!.GetValue<string>());
         }
     }
+
+    /// <summary>The RT gate counts process-wide GCs (a GC during it is INCONCLUSIVE), so the tests that expect its PASS run with no other test beside them.</summary>
+    [CollectionDefinition("RtMeasurement", DisableParallelization = true)]
+    public class RtMeasurementCollection { }
 }
