@@ -227,7 +227,7 @@ namespace Melronor.Runtime
             // One call per target and scan, only onto a Ready target whose passive peers are idle
             // and not claimed this scan (ReservedTargetCheck).
             if (claimed.Contains(call.targetName) || !previousState.works[call.targetName].phaseValue.Equals(Phase.Ready, LanguagePrimitives.GenericEqualityComparer) || !callers.works[call.targetName].phaseValue.Equals(Phase.Ready, LanguagePrimitives.GenericEqualityComparer)
-              || !new RuntimeEngine.ReservedTargetCheck(this.ir, previousState.works, Signals(previousState, claimed.Contains), Signals(previousState, _ => false), Signals(previousState, _ => false), new FSharpRef<FSharpSet<string>>(new FSharpSet<string>(claimed)), SetModule.Singleton(call.targetName)).Invoke(call.targetName))
+              || !RuntimeEngine.CallTargetPeersClear(this.ir, previousState.works, claimed, call.targetName))
               continue;
             bool permitted = FSharpFunc<IrWork, bool>.InvokeFast<FSharpOption<string>, bool>(guard, caller, true, caller.WhileExpr)
               && ListModule.ForAll<Tuple<IrWork, IrInterlockSpec>>(new InterlockGuardTuple(guard), this.effectiveInterlocksByWorkId[caller.Id])
@@ -317,15 +317,6 @@ namespace Melronor.Runtime
           pendingEdges = allFinished && RuntimeEngine.isEdgeUnconsumed(next.edgeConsumed, edge.EdgeIndex, execIds);
         }
         return new MilsStepOutcome(this.scans, null, false, changed, running, terminalFinished, pendingEdges, false, false, stateTransition, fired, false);
-      }
-
-      /// <summary>A start signal per work of the snapshot, for the passive-peer check.</summary>
-      private static FSharpRef<FSharpMap<string, bool>> Signals(ScanState snapshot, Func<string, bool> signal)
-      {
-        FSharpMap<string, bool> m = MapModule.Empty<string, bool>();
-        foreach (string wid in snapshot.works.Keys)
-          m = m.Add(wid, signal(wid));
-        return new FSharpRef<FSharpMap<string, bool>>(m);
       }
     }
 

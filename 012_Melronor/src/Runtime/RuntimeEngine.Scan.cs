@@ -85,6 +85,18 @@ public static partial class RuntimeEngine
         return tf;
     }
 
+    /// <summary>A start signal per work of the snapshot, for the passive-peer checks.</summary>
+    internal static FSharpRef<FSharpMap<string, bool>> StartSignals(FSharpMap<string, WorkRuntimeState> snap, Func<string, bool> signal)
+    {
+        FSharpMap<string, bool> m = MapModule.Empty<string, bool>();
+        foreach (var kv in snap) m = m.Add(kv.Key, signal(kv.Key));
+        return new FSharpRef<FSharpMap<string, bool>>(m);
+    }
+
+    /// <summary>A call may go onto target: its passive peers are idle in the snapshot and none is claimed this scan (ReservedTargetCheck).</summary>
+    internal static bool CallTargetPeersClear(ControlProjectIr ir, FSharpMap<string, WorkRuntimeState> snap, HashSet<string> claimed, string target) =>
+        new ReservedTargetCheck(ir, snap, StartSignals(snap, claimed.Contains), StartSignals(snap, _ => false), StartSignals(snap, _ => false), new FSharpRef<FSharpSet<string>>(new FSharpSet<string>(claimed)), SetModule.Singleton(target)).Invoke(target);
+
     /// <summary>True when the edge group is a transfer that delivers into work w.</summary>
     internal static bool EdgeTransfersToWork(IrEdgeGroup ed, IrWork w)
     {
@@ -421,9 +433,8 @@ public static partial class RuntimeEngine
             next[wid] = WithScanFields(s, Core.Phase.Going, 0, execId, snap[wid].execIdValue, tokenRoot, tokenSpec, false, true, -1, new int[n], new int[n], new int[n]);
         }
         // Start signals of this scan for the passive-peer checks (CanStartEdgeSafely, ReservedTargetCheck).
-        FSharpRef<FSharpMap<string, bool>> Signals(Func<string, bool> f) { var m = MapModule.Empty<string, bool>(); foreach (string wid in next.Keys) m = m.Add(wid, f(wid)); return new FSharpRef<FSharpMap<string, bool>>(m); }
+        FSharpRef<FSharpMap<string, bool>> Signals(Func<string, bool> f) => StartSignals(snap, f);
         bool PeersClear(IrEdgeGroup ed) => CanStartEdgeSafely(ir, snap, Signals(started.Contains), Signals(_ => false), Signals(_ => false), new FSharpRef<FSharpSet<string>>(new FSharpSet<string>(started)), ed);
-        bool CallTargetPeersClear(string target) => new ReservedTargetCheck(ir, snap, Signals(started.Contains), Signals(_ => false), Signals(_ => false), new FSharpRef<FSharpSet<string>>(new FSharpSet<string>(started)), SetModule.Singleton(target)).Invoke(target);
         // A call's own when and while guards (requireCallGuardAt, requireCallWhileGuardAt); with
         // settings they come from their evaluator.
         bool CallGuardHolds(IrWork w, IrCallSpec call) => inputs != null
@@ -609,7 +620,7 @@ public static partial class RuntimeEngine
                 string target = call.Item2;
                 bool predsDone = true;
                 foreach (int p in call.Item3) if (p >= 0 && p < cp.Length && !PhaseCompletionCheck.SharedInstance.Invoke(cp[p])) predsDone = false;
-                if (cp[k] == 0 && predsDone && next.ContainsKey(target) && NextIs(target, Core.Phase.Ready) && worksById.ContainsKey(target) && MutexClear(target) && CallTargetPeersClear(target) && CallGuardHolds(w, call.Item1))
+                if (cp[k] == 0 && predsDone && next.ContainsKey(target) && NextIs(target, Core.Phase.Ready) && worksById.ContainsKey(target) && MutexClear(target) && CallTargetPeersClear(ir, snap, started, target) && CallGuardHolds(w, call.Item1))
                 {
                     Start(target, next[target].tokenRootIdValue, next[target].tokenSpecIdValue);
                     te[k] = next[target].execIdValue;
