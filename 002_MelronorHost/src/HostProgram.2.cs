@@ -361,7 +361,7 @@ namespace Melronor.Host
                     return WriteErrorResponse(defaultChannel, state, 422, smtVio.Item1, smtVio.Item2, null, ctx);
                 }
                 else if (HasArtifactExtension(state.resolveArtifactAlias(nameParam))) {
-                    if (!isOwner && HostMcpSpecs.isInternalCompilerArtifactName(state.resolveArtifactAlias(nameParam)))
+                    if (!isOwner && HostMcpSpecs.isInternalCompilerArtifactName(state.canonicalArtifactName(shaParam, nameParam)))
                         return WriteErrorResponse(defaultChannel, state, 403, "HOST-E403_SDF_READONLY_SEALED", "Internal compiler representations are available to the owner only.", null, ctx);
                     Microsoft.FSharp.Core.FSharpOption<System.Tuple<string, string, string, byte[]>> artBin = state.TryGetArtifactBinaryByShaAndName(shaParam, nameParam);
                     if (artBin != null) {

@@ -24,6 +24,21 @@ namespace Melronor.Host
             internal readonly ConcurrentDictionary<string, bool> revokedArtifacts =
                 new ConcurrentDictionary<string, bool>(StringComparer.OrdinalIgnoreCase);
 
+            /// <summary>The short name an export also stored each of its files under, keyed "sha hex/file name".</summary>
+            internal readonly ConcurrentDictionary<string, string> exportedArtifactShortNames =
+                new ConcurrentDictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+            /// <summary>
+            /// The name an artifact is revoked and checked under: the name an alias resolves to, or,
+            /// for an exported file's own name, the short name its export stored it under too.
+            /// </summary>
+            internal string canonicalArtifactName(string shaRaw, string nameRaw)
+            {
+                string name = resolveArtifactAlias((nameRaw ?? "").Trim());
+                FSharpOption<string> hexOpt = tryNormalizeArtifactSha(shaRaw);
+                return hexOpt != null && exportedArtifactShortNames.TryGetValue(hexOpt.Value + "/" + name, out string shortName) ? shortName : name;
+            }
+
             /// <summary>64 lower-case hex digits of a "sha256:"-prefixed or bare digest, else None.</summary>
             private static FSharpOption<string> tryNormalizeArtifactSha(string shaRaw)
             {
@@ -51,7 +66,7 @@ namespace Melronor.Host
                 if (hexOpt == null)
                     return FSharpResult<Tuple<string, string, string, string>, Tuple<int, string, string, bool>>.NewError(
                         Tuple.Create(422, "HOST-E422_INVALID_ARGUMENT", $"sourceSha256 '{shaRaw}' is not a SHA-256 digest.", false));
-                if (!isOwner && HostMcpSpecs.isInternalCompilerArtifactName(name))
+                if (!isOwner && HostMcpSpecs.isInternalCompilerArtifactName(canonicalArtifactName(shaRaw, name)))
                     return FSharpResult<Tuple<string, string, string, string>, Tuple<int, string, string, bool>>.NewError(
                         Tuple.Create(403, "HOST-E403_SDF_READONLY_SEALED", "Internal compiler representations are available to the owner only.", false));
                 string hex = hexOpt.Value;
@@ -105,7 +120,7 @@ namespace Melronor.Host
             internal bool IsArtifactRevoked(string shaRaw, string nameRaw)
             {
                 FSharpOption<string> hexOpt = tryNormalizeArtifactSha(shaRaw);
-                return hexOpt != null && revokedArtifacts.ContainsKey(hexOpt.Value + "/" + resolveArtifactAlias((nameRaw ?? "").Trim()));
+                return hexOpt != null && revokedArtifacts.ContainsKey(hexOpt.Value + "/" + canonicalArtifactName(shaRaw, nameRaw));
             }
 
             /// <summary>

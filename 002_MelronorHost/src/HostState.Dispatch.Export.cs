@@ -102,7 +102,7 @@ namespace Melronor.Host
                         Directory.CreateDirectory(dir);
                         File.WriteAllBytes(Path.Combine(dir, f.Item2), f.Item5);
                     }
-                    if (!string.Equals(f.Item2, f.Item3, StringComparison.Ordinal)) continue;
+                    if (!string.Equals(f.Item2, f.Item3, StringComparison.Ordinal)) { exportedArtifactShortNames[hex + "/" + f.Item3] = f.Item2; continue; }
                     artifacts.Add(this.artifactEntry(f.Item1, f.Item3, f.Item4, sha256BytesHexPrefixed(f.Item5), f.Item5, includeHtml, ref firstUri));
                 }
 

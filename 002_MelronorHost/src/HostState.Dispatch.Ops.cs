@@ -384,7 +384,7 @@ namespace Melronor.Host
                 // Binary artifacts (zip, aasx, pdf, xlsx, sdf) come back as their bytes, base64 in
                 // contentBase64; internal ones only for the owner, as for text.
                 string resolved = resolveArtifactAlias(name);
-                if (HostProgram.HasArtifactExtension(resolved) && !(isRemoteHttp && HostMcpSpecs.isInternalCompilerArtifactName(resolved)))
+                if (HostProgram.HasArtifactExtension(resolved) && !(isRemoteHttp && HostMcpSpecs.isInternalCompilerArtifactName(canonicalArtifactName(sha, resolved))))
                 {
                     var bin = this.TryGetArtifactBinaryByShaAndName(sha, resolved);
                     if (bin != null)
@@ -430,7 +430,7 @@ namespace Melronor.Host
                 if (sha.Length == 0) sha = HostSerializers.computeSha256Hex(this.activeSource);
                 FSharpOption<string> hexOpt = tryNormalizeArtifactSha(sha);
                 if (hexOpt == null) return Fail("HOST-E422_INVALID_ARGUMENT", $"sourceSha256 '{sha}' is not a SHA-256 digest.");
-                if (HostMcpSpecs.isInternalCompilerArtifactName(resolveArtifactAlias(name)))
+                if (HostMcpSpecs.isInternalCompilerArtifactName(canonicalArtifactName(sha, name)))
                     return Fail("HOST-E403_SDF_READONLY_SEALED", "Internal compiler representations cannot be exposed through public artifact links.");
                 var found = this.TryGetArtifactForCaller(sha, name, true, "owner");
                 if (found.IsError) return Fail(found.ErrorValue.Item2, found.ErrorValue.Item3);
@@ -439,7 +439,7 @@ namespace Melronor.Host
                 string resolvedName = found.ResultValue.Item1;
                 string linkId = this.generatePublicLinkId();
                 this.publishedArtifactLinks[linkId] = Tuple.Create(hexOpt.Value, resolvedName, expiry.ResultValue.Item2);
-                this.revokedArtifacts.TryRemove(hexOpt.Value + "/" + resolvedName, out _);
+                this.revokedArtifacts.TryRemove(hexOpt.Value + "/" + canonicalArtifactName(sha, resolvedName), out _);
                 var result = new JsonObject();
                 result["name"] = JsonValue.Create(resolvedName);
                 result["kind"] = JsonValue.Create(found.ResultValue.Item2);
@@ -476,7 +476,7 @@ namespace Melronor.Host
                 FSharpOption<string> hexOpt = tryNormalizeArtifactSha(sha);
                 if (hexOpt == null) return Fail("HOST-E422_INVALID_ARGUMENT", $"sourceSha256 '{sha}' is not a SHA-256 digest.");
                 string resolvedName = resolveArtifactAlias(name);
-                this.revokedArtifacts[hexOpt.Value + "/" + resolvedName] = true;
+                this.revokedArtifacts[hexOpt.Value + "/" + canonicalArtifactName(sha, resolvedName)] = true;
                 var result = new JsonObject();
                 result["name"] = JsonValue.Create(resolvedName);
                 result["revoked"] = JsonValue.Create(true);

@@ -130,6 +130,35 @@ namespace Melronor.Tests
             Assert.Equal(403, RouteStatus(state, "/api/artifact/download/{sha}/{name}", sha, "project.aasx"));
         }
 
+        // Issue 60 case 1: revoked by its alias, the artifact is gone under the export's own file
+        // name too, downloaded or previewed.
+        [Fact]
+        public void RevokedByItsAliasTheArtifactIsGoneUnderItsOwnFileName()
+        {
+            var state = NewState(out _);
+            var result = Call(state, "melronor.artifact.export", new JsonObject { ["source"] = Ds2, ["targets"] = new JsonArray("grafcet") })["result"]!;
+            string sha = result["sourceSha256"]!.GetValue<string>();
+            string own = result["artifacts"]!.AsArray().Select(a => a!["fileName"]!.GetValue<string>()).Single(n => n.EndsWith(".zip"));
+            Assert.Equal(200, RouteStatus(state, "/api/artifact/download/{sha}/{name}", sha, own));
+            Call(state, "melronor.artifact.revoke_link", new JsonObject { ["name"] = "grafcet", ["sourceSha256"] = sha });
+            Assert.Equal(410, RouteStatus(state, "/api/artifact/download/{sha}/{name}", sha, own));
+            Assert.Equal(410, RouteStatus(state, "/api/artifact/preview/{sha}/{name}", sha, own));
+        }
+
+        // Issue 60 case 2: the internal project.aasx is refused under the export's own file name,
+        // to an anonymous caller and to publish_link.
+        [Fact]
+        public void AnInternalArtifactIsRefusedUnderItsOwnFileName()
+        {
+            var state = NewState(out _);
+            var result = Call(state, "melronor.artifact.export", new JsonObject { ["source"] = Ds2, ["targets"] = new JsonArray("aasx") })["result"]!;
+            string sha = result["sourceSha256"]!.GetValue<string>();
+            string own = result["artifacts"]!.AsArray().Single()!["fileName"]!.GetValue<string>();
+            Assert.Equal(403, RouteStatus(state, "/api/artifact/download/{sha}/{name}", sha, own));
+            var link = Call(state, "melronor.artifact.publish_link", new JsonObject { ["name"] = own, ["sourceSha256"] = sha, ["ttlSeconds"] = 60 });
+            Assert.Equal("HOST-E403_SDF_READONLY_SEALED", link["error"]!["code"]!.GetValue<string>());
+        }
+
         private static int RouteStatus(HostStateModule.HostState state, string route, string sha, string name)
         {
             var app = Microsoft.AspNetCore.Builder.WebApplication.CreateBuilder().Build();
