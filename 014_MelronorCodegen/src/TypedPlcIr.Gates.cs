@@ -150,7 +150,10 @@ namespace Melronor.Codegen
       return ScalarExpression.NewScalarLiteral(ScalarValue.NewBooleanValue(true));
     }
 
-    /// <summary>The sense clause of a sibling call: its qualifier flag, when it has one.</summary>
+    /// <summary>
+    /// The sense clause of a sibling call: its qualifier flag while the call runs (its active
+    /// flag), when it has one; a call that does not run holds nothing back.
+    /// </summary>
     [Serializable]
     internal sealed class CallSenseQualChooser : FSharpFunc<CallSiteRecord, FSharpOption<ScalarExpression>>
     {
@@ -167,7 +170,7 @@ namespace Melronor.Codegen
       {
         if (callSenseQual.TryGetValue(rec.Item2.CallId, out string sym))
         {
-          return FSharpOption<ScalarExpression>.Some(BoolRef(sym));
+          return FSharpOption<ScalarExpression>.Some(SimplifyOr(sNot(BoolRef(rec.Item7)), BoolRef(sym)));
         }
         return null;
       }

@@ -510,9 +510,9 @@ namespace Melronor.Codegen
       EmitApiRoundResponses(ir, rungs, wGoing, wFinish, apiBusyOutByRound, apiDoneOutByRound, null);
       // A BOOL output is driven while any work that writes it holds its output intent, a call's
       // output only while the call holds its callee (the first commit's ChannelOutputExprBuilder,
-      // a hold per call: its request or activity, then the callee's output intent).
+      // a hold per call: its grant or activity, then the callee's output intent).
       var callRecordById = MapModule.Empty<string, Tuple<IrWork, IrCallSpec, IrWork, IrWork, string, string, CallSiteRecord>>();
-      foreach (CallSiteRecord r in callRecords) callRecordById = callRecordById.Add(r.Item2.CallId, Tuple.Create(r.Item1, r.Item2, r.Item3, r.Item4, r.Item5, r.Item7, r));
+      foreach (CallSiteRecord r in callRecords) callRecordById = callRecordById.Add(r.Item2.CallId, Tuple.Create(r.Item1, r.Item2, r.Item3, r.Item4, r.Item6, r.Item7, r));
       var callOwnerHoldSyms = new Dictionary<string, string>();
       foreach (IoChannelBindingV2 ch in ioPlan.Channels)
       {

@@ -281,14 +281,14 @@ namespace Melronor.Codegen
       }
 
       // The call sites by callee, and by call id as the first commit's call-output hold reads them
-      // (caller, call, callee, request, activity, site).
+      // (caller, call, callee, grant, activity, site): a waiting caller's request holds nothing.
       FSharpMap<string, FSharpList<CallRecord>> callsByTargetAll = MapModule.Empty<string, FSharpList<CallRecord>>();
       var callRecordById = MapModule.Empty<string, Tuple<IrWork, IrCallSpec, IrWork, string, string, CallRecord>>();
       foreach (CallRecord r in callRecords)
       {
         FSharpOption<FSharpList<CallRecord>> prior = MapModule.TryFind(r.Item3.Id, callsByTargetAll);
         callsByTargetAll = callsByTargetAll.Add(r.Item3.Id, ListModule.Append(prior != null ? prior.Value : FSharpList<CallRecord>.Empty, FSharpList<CallRecord>.Cons(r, FSharpList<CallRecord>.Empty)));
-        callRecordById = callRecordById.Add(r.Item2.CallId, Tuple.Create(r.Item1, r.Item2, r.Item3, r.Item5, r.Item7, r));
+        callRecordById = callRecordById.Add(r.Item2.CallId, Tuple.Create(r.Item1, r.Item2, r.Item3, r.Item6, r.Item7, r));
       }
 
       // The symbol table the expression readers resolve names in: a work reads as its finish
@@ -580,6 +580,16 @@ namespace Melronor.Codegen
         {
           terms.Add(vbOrAll(ListModule.OfSeq(sensed)));
         }
+        // A work no call runs completes once its own inputs read (the first commit's
+        // BuildContactCondition).
+        FSharpOption<VendorBoolTree> own = sensed.Count == 0 ? BuildContactCondition(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, workSid, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym,
+          wFinishSnap, inputChannelSyms, sampleValidByInSym, new Dictionary<string, string>(), sampleValidDeferredInit, new Dictionary<string, string>(), new Dictionary<string, string>(), deferredScanEndUpdates, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField,
+          b1ImmediateFaultTerms, edgeMemMap, precompiledWorkInChecks, nextHmiBoolIdx, nextHmiWordIdx, nextAutoInBoolIdx, nextAutoInWordIdx, nextAutoOutBoolIdx, nextAutoOutWordIdx, scratchIdx, snap16Emitted,
+          currentTokenWorkIdOpt, useCmdTokenView, totalMathTrapCount, activeTrapBucketOpt, w) : null;
+        if (own != null)
+        {
+          terms.Add(own.Value);
+        }
         Coil(OrTrees(vbAndAll(ListModule.OfSeq(terms)), vbAndAll(L(A(wGoingSnap[w.Id]), skipTreeByWork[w.Id]))), wComplete[w.Id]);
         Move(wComplete[w.Id], "TRUE", wFinish[w.Id]);
         Move(wComplete[w.Id], "FALSE", wGoing[w.Id]);
@@ -598,22 +608,32 @@ namespace Melronor.Codegen
       // deferred scan-end updates.
       mainStmts.Add(VendorNetStmt.NewVComment("[B6] Outputs and Responses"));
       EmitApiRoundHolds(policy, ir, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, wGoing, wFinish, apiBusyOutByRound, apiDoneOutByRound, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, null);
-      // A call's output is driven while its caller goes and the call holds its callee (the first
-      // commit's CallWriterGuardBuilder).
-      var callWriterTree = new CallWriterGuardBuilder(policy, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, hmiPbEstop, wGoing, wStart, wGoing,
-        callStemBySite, callsByTargetAll, callRecordById, new Dictionary<string, string>(), new Dictionary<string, string>());
+      // A call's output is driven while its caller goes and the call holds its callee, each writer
+      // by its compiled value: a FALSE writer drives nothing (the first commit's
+      // OptionalWriterTreeFunc over its ChannelWriterThunk).
+      var callOwnerHoldSyms = new Dictionary<string, string>();
+      var compiledWriterVals = new Dictionary<Tuple<string, string, string, string>, Tuple<string, FSharpList<string>>>();
       foreach (Tuple<IoChannelBindingV2, string> o in outputChannelSyms)
       {
         if (!string.Equals(TypedPlcIr.plcTypeOfKind(o.Item1.DataType), "BOOL"))
         {
           continue;
         }
+        var writerTree = new OptionalWriterTreeFunc(policy, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, hmiPbEstop, wGoing, wStart, wGoing,
+          callStemBySite, callsByTargetAll, callRecordById, new Dictionary<string, string>(), compiledWriterVals, callOwnerHoldSyms, o.Item2);
         var writers = new List<VendorBoolTree>();
         foreach (IoChannelWriterSpecV2 wr in o.Item1.Writers)
         {
           if (wGoing.ContainsKey(wr.WriterWorkId))
           {
-            writers.Add(callWriterTree.Invoke(Tuple.Create(wr, false)));
+            compiledWriterVals[Tuple.Create(o.Item2, wr.WriterWorkId, Operators.DefaultArg(wr.CallIdOpt, ""), wr.ValueExprText)] = new ChannelWriterThunk(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts,
+              nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wFinishSnap, allEntries, snap16Emitted, obsArrCache, currentTokenWorkIdOpt, useCmdTokenView,
+              cmdEffTokByWorkField, effTokByWorkField, totalMathTrapCount, activeTrapBucketOpt, b1ImmediateFaultTerms, edgeMemMap, o.Item1, wr, new FSharpRef<string>(IrInputBindings.workScope(workById[wr.WriterWorkId]))).Invoke(null);
+            FSharpOption<VendorBoolTree> writer = writerTree.Invoke(Tuple.Create(wr, false));
+            if (writer != null)
+            {
+              writers.Add(writer.Value);
+            }
           }
         }
         if (writers.Count > 0)
