@@ -91,18 +91,19 @@ namespace Melronor.Codegen
             {
                 EmitStartFreeze(ir, tokenPlan, sb, productSinkWorks, productScrapWorks, canTailSet, resolvedCallsByWork[w.Id], w);
             }
-            // Callers are dispatched from the leaves up: a work's height is one more than its
+            // Calls are dispatched from the leaves up: a work's height is one more than its
             // deepest callee, so every callee's start is visible before a higher caller is looked
-            // at, and ties keep the work order.
+            // at; at one height they go by target (CallArbitration.order), as the session's ledger orders them.
             Dictionary<string, int> heightMemo = new Dictionary<string, int>(StringComparer.Ordinal);
             HashSet<string> heightVisiting = new HashSet<string>(StringComparer.Ordinal);
             foreach (IrWork w in ir.Works)
             {
                 ComputeWorkHeight(worksById, resolvedCallsByWork, heightMemo, heightVisiting, w.Id);
             }
-            foreach (IrWork w in ListModule.SortBy<IrWork, int>(new WorkHeightLookup(heightMemo), ir.Works))
+            var allCalls = ListModule.Collect(FuncConvert.FromFunc<IrWork, FSharpList<Tuple<IrWork, int, Tuple<IrCallSpec, string, FSharpList<int>>>>>(w => ListModule.MapIndexed(FuncConvert.FromFunc<int, Tuple<IrCallSpec, string, FSharpList<int>>, Tuple<IrWork, int, Tuple<IrCallSpec, string, FSharpList<int>>>>((i, c) => Tuple.Create(w, i, c)), resolvedCallsByWork[w.Id])), ir.Works);
+            foreach (var c in ListModule.SortBy(FuncConvert.FromFunc<Tuple<IrWork, int, Tuple<IrCallSpec, string, FSharpList<int>>>, Tuple<int, Tuple<string, string, string>>>(c => Tuple.Create(new WorkHeightLookup(heightMemo).Invoke(c.Item1), CallArbitration.order(ir, c.Item3.Item2, c.Item3.Item1))), allCalls))
             {
-                EmitCallDispatch(ir, compileCallGuard, tokenPlan, sb, worksById, productKindByCmd, resolvedCallsByWork[w.Id], renderWhen, renderWhile, w);
+                EmitCallDispatch(ir, compileCallGuard, tokenPlan, sb, worksById, productKindByCmd, resolvedCallsByWork[c.Item1.Id], renderWhen, renderWhile, c.Item1, c.Item2);
             }
             foreach (IrWork w in ir.Works)
             {
@@ -294,12 +295,13 @@ namespace Melronor.Codegen
         /// cannot hand over) and the call's own guard holds; the target starts and the slot records
         /// its execution ids (the command's only where the closed flow declares it).
         /// </summary>
-        internal static void EmitCallDispatch(ControlProjectIr ir, FSharpFunc<IrWork, FSharpFunc<IrCallSpec, string>> compileCallGuard, FSharpOption<StTokenPlan> tokenPlan, StringBuilder sb, FSharpMap<string, IrWork> worksById, FSharpMap<string, string> productKindByCmd, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>> calls, FSharpFunc<IrWork, FSharpFunc<FSharpFunc<string, string>, FSharpFunc<FSharpOption<FSharpFunc<string, string>>, string>>> renderWhen, FSharpFunc<IrWork, FSharpFunc<FSharpFunc<string, string>, FSharpFunc<FSharpOption<FSharpFunc<string, string>>, string>>> renderWhile, IrWork w)
+        internal static void EmitCallDispatch(ControlProjectIr ir, FSharpFunc<IrWork, FSharpFunc<IrCallSpec, string>> compileCallGuard, FSharpOption<StTokenPlan> tokenPlan, StringBuilder sb, FSharpMap<string, IrWork> worksById, FSharpMap<string, string> productKindByCmd, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>> calls, FSharpFunc<IrWork, FSharpFunc<FSharpFunc<string, string>, FSharpFunc<FSharpOption<FSharpFunc<string, string>>, string>>> renderWhen, FSharpFunc<IrWork, FSharpFunc<FSharpFunc<string, string>, FSharpFunc<FSharpOption<FSharpFunc<string, string>>, string>>> renderWhile, IrWork w, int only = -1)
         {
             string sid = safeStId(w.Id);
             int idxC = 0;
             foreach (Tuple<IrCallSpec, string, FSharpList<int>> call in calls)
             {
+                if (only >= 0 && idxC != only) { idxC = idxC + 1; continue; }
                 IrCallSpec cs = call.Item1;
                 string targetWid = call.Item2;
                 string tsid = safeStId(targetWid);
@@ -326,13 +328,14 @@ namespace Melronor.Codegen
                     GuardEnvironment callEnv = ClosedInitialGuard.environment(ir);
                     parts.Add($"({emitFiniteStGuard(ir, callEnv, sid, cs.CallId, ClosedInitialGuard.requireCallWhileGuardProgram(callEnv, w, cs))})");
                 }
+                // Without a token plan the target's guards read no token field: its own WHEN_OK / WHILE_OK hold the call.
                 if (tw.WhenExpr != null)
                 {
-                    parts.Add($"({BuildTokenGuard(ir, tokenPlan, sid, tsid, tw, productOpt, renderWhen)})");
+                    parts.Add(tokenPlan == null ? $"W_{tsid}_WHEN_OK" : $"({BuildTokenGuard(ir, tokenPlan, sid, tsid, tw, productOpt, renderWhen)})");
                 }
                 if (tw.WhileExpr != null)
                 {
-                    parts.Add($"({BuildTokenGuard(ir, tokenPlan, sid, tsid, tw, productOpt, renderWhile)})");
+                    parts.Add(tokenPlan == null ? $"W_{tsid}_WHILE_OK" : $"({BuildTokenGuard(ir, tokenPlan, sid, tsid, tw, productOpt, renderWhile)})");
                 }
                 parts.Add("GLOBAL_GATE_SNAP");
                 sb.AppendLine($"IF {string.Join(" AND ", parts)} THEN");

@@ -442,6 +442,13 @@ public static partial class RuntimeEngine
                 && EvaluateGuardCondition(inputs, observer, state, guardEnvLazy, finishOf, observationOrdinal, ResolveGuardTf(state, workTf, pendingEdgeTf, pendingCallTf, w.Id), w, "while", true, call.WhileExpr)
             : ClosedInitialGuard.requireCallGuardAt(guardEnvLazy.Value, finishOf, ResolveGuardTf(state, workTf, pendingEdgeTf, pendingCallTf, w.Id), w, call)
                 && ClosedInitialGuard.requireCallWhileGuardAt(guardEnvLazy.Value, finishOf, ResolveGuardTf(state, workTf, pendingEdgeTf, pendingCallTf, w.Id), w, call);
+        // A call's target starts through the guarded start stage on the caller's fields the call
+        // lends it (IssueMilsCall's pendingCallTf), as the ST's and the RT's call dispatch read its guards.
+        bool CallTargetAdmitted(IrWork w, string target)
+        {
+            if (!productCommandWorks.ContainsKey(target)) pendingCallTf.contents = pendingCallTf.contents.Add(target, ResolveWorkTf(state, workTf, w.Id));
+            return Admissible(worksById[target]);
+        }
         bool StartAllowed(IrWork w, bool rearm, FSharpMap<string, ScalarValue> edgeTf = null) => globalGate && !started.Contains(w.Id) && (rearm ? SnapPhase(w.Id, Core.Phase.Finish) : SnapPhase(w.Id, Core.Phase.Ready)) && MutexClear(w.Id)
             && (edgeTf == null ? Admissible(w) : CanAdmitWorkWithTransfer(inputs, observer, ir, state, index, guardEnvLazy, finishOf, workTf, pendingEdgeTf, pendingCallTf, observationOrdinal, edgeTf, w));
         FSharpMap<string, IrWork> worksByIdMap = MapModule.OfSeq(SeqModule.Map(FuncConvert.FromFunc<KeyValuePair<string, IrWork>, Tuple<string, IrWork>>(kv => Tuple.Create(kv.Key, kv.Value)), worksById));
@@ -605,39 +612,38 @@ public static partial class RuntimeEngine
         }
 
         // Call dispatch: a Going caller issues a call once its predecessor calls have succeeded
-        // and the target is Ready; the target starts and the call runs with both exec ids. Under
-        // a call ledger the ledger has issued them.
-        foreach (IrWork w in worksById.Values)
+        // and the target is Ready; the target starts and the call runs with both exec ids. The
+        // calls go by eligibility (the scan their caller started), a caller started by a call after
+        // it (its call height), then target (CallArbitration.order), as the session's ledger orders
+        // them (CallSortKeySelector). Under a call ledger the ledger has issued them.
+        var callSlots = new Dictionary<string, int[][]>();
+        var allCalls = ListModule.Collect(FuncConvert.FromFunc<IrWork, FSharpList<Tuple<IrWork, int, Tuple<IrCallSpec, string, FSharpList<int>>>>>(w => ListModule.MapIndexed(FuncConvert.FromFunc<int, Tuple<IrCallSpec, string, FSharpList<int>>, Tuple<IrWork, int, Tuple<IrCallSpec, string, FSharpList<int>>>>((i, c) => Tuple.Create(w, i, c)), resolvedCalls[w.Id])), ListModule.OfSeq(worksById.Values));
+        var heights = new Dictionary<string, int>();
+        foreach (var (w, k, call) in ListModule.SortBy(FuncConvert.FromFunc<Tuple<IrWork, int, Tuple<IrCallSpec, string, FSharpList<int>>>, Tuple<int, int, Tuple<string, string, string>>>(c => Tuple.Create(SnapPhase(c.Item1.Id, Core.Phase.Going) ? state.scanIndex - 1 - snap[c.Item1.Id].elapsedMsValue / Math.Max(dt, 1) : state.scanIndex, -ComputeWorkHeight(worksByIdMap, index.ResolvedCallsMap, heights, new HashSet<string>(), c.Item1.Id), worksById.ContainsKey(c.Item3.Item2) ? CallArbitration.order(ir, c.Item3.Item2, c.Item3.Item1) : null)), allCalls))
         {
             if (ledgerCalls || !NextIs(w.Id, Core.Phase.Going)) continue;
             WorkRuntimeState s = next[w.Id];
-            int[] cp = (int[])s.callPhasesValues.Clone(), te = (int[])s.callTargetExecIdValues.Clone(), ce = (int[])s.callCommandExecIdValues.Clone();
-            bool changed = false;
-            int k = 0;
-            foreach (var call in resolvedCalls[w.Id])
+            if (!callSlots.TryGetValue(w.Id, out int[][] slots)) callSlots[w.Id] = slots = new[] { (int[])s.callPhasesValues.Clone(), (int[])s.callTargetExecIdValues.Clone(), (int[])s.callCommandExecIdValues.Clone() };
+            int[] cp = slots[0], te = slots[1], ce = slots[2];
+            if (k >= cp.Length) continue;
+            string target = call.Item2;
+            bool predsDone = true;
+            foreach (int p in call.Item3) if (p >= 0 && p < cp.Length && !PhaseCompletionCheck.SharedInstance.Invoke(cp[p])) predsDone = false;
+            if (cp[k] == 0 && predsDone && next.ContainsKey(target) && NextIs(target, Core.Phase.Ready) && worksById.ContainsKey(target) && MutexClear(target) && CallTargetPeersClear(ir, snap, started, target) && CallGuardHolds(w, call.Item1) && CallTargetAdmitted(w, target))
             {
-                if (k >= cp.Length) break;
-                string target = call.Item2;
-                bool predsDone = true;
-                foreach (int p in call.Item3) if (p >= 0 && p < cp.Length && !PhaseCompletionCheck.SharedInstance.Invoke(cp[p])) predsDone = false;
-                if (cp[k] == 0 && predsDone && next.ContainsKey(target) && NextIs(target, Core.Phase.Ready) && worksById.ContainsKey(target) && MutexClear(target) && CallTargetPeersClear(ir, snap, started, target) && CallGuardHolds(w, call.Item1))
+                Start(target, next[target].tokenRootIdValue, next[target].tokenSpecIdValue);
+                te[k] = next[target].execIdValue;
+                ce[k] = s.execIdValue;
+                cp[k] = 1;
+                next[w.Id] = WithScanFields(s, s.phaseValue, s.elapsedMsValue, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, s.latchMemFlag, s.outputIntentFlag, s.eligibleSinceScanValue, cp, te, ce);
+                // The target borrows the caller's token fields, none written yet (the ST's call
+                // issue, AppendTokenAssignments).
+                if (!productCommandWorks.ContainsKey(target))
                 {
-                    Start(target, next[target].tokenRootIdValue, next[target].tokenSpecIdValue);
-                    te[k] = next[target].execIdValue;
-                    ce[k] = s.execIdValue;
-                    cp[k] = 1;
-                    changed = true;
-                    // The target borrows the caller's token fields, none written yet (the ST's call
-                    // issue, AppendTokenAssignments).
-                    if (!productCommandWorks.ContainsKey(target))
-                    {
-                        workTf.contents = workTf.contents.Add(target, ResolveWorkTf(state, workTf, w.Id));
-                        workWm.contents = workWm.contents.Add(target, SetModule.Empty<string>());
-                    }
+                    workTf.contents = workTf.contents.Add(target, ResolveWorkTf(state, workTf, w.Id));
+                    workWm.contents = workWm.contents.Add(target, SetModule.Empty<string>());
                 }
-                k++;
             }
-            if (changed) next[w.Id] = WithScanFields(next[w.Id], s.phaseValue, s.elapsedMsValue, s.execIdValue, s.prevExecIdValue, s.tokenRootIdValue, s.tokenSpecIdValue, s.latchMemFlag, s.outputIntentFlag, s.eligibleSinceScanValue, cp, te, ce);
         }
 
         // Mutex peer reset (the RT plan's stage after the starts): a side started this scan, by a

@@ -861,6 +861,7 @@ public static partial class RtEngine {
     }), works);
     var instrs = new List<Instr>();
     BuildExecutionInstructions(ir, workIdxMap, nw, actionKind, validEdges, ne, edgeIsExplicitReset, edgeTgtStart, edgeTgtLen, nMtx, mutexLeft, mutexRight, mutexLoser, nZm, zmCap, zmMemStart, zmMemLen, callCallerList, callTargetList, callObserveList, resolvedCallsByWork, callBaseSlotByWorkIdx, isDs2V2, instrs, null);
+    foreach (var pr in PassiveSystemResources.pairs(ir)) instrs.Add(new Instr(RtLimits.OP_B3_PASSIVE_RESOURCE_PAIR, workIdxMap[pr.Item2], workIdxMap[pr.Item3], (pr.Item4) ? (1) : (0), 0));
     var code = instrs.ToArray();
     // Passive resource pairs are the pair steps of the stream; each work gets its peers from them.
     var passivePairs = ArrayModule.Filter<Instr>(RuntimePlans.ScanHelpers.MarkerPredicate.Instance, code);

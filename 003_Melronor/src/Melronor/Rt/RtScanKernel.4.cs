@@ -298,9 +298,18 @@ public sealed partial class RtScanKernel
                     // The call's own when guard holds it, read in the caller's token block.
                     guardCall[k] = evalGuardByteAt(plan.CallGuardCodeData, k, plan.callGuardOk[k], pS, workTokenFields, workFieldMeas, w * fStride);
                     if (guardCall[k] == 0) break;
+                    // The target's own when and while guards hold it as well, read in the block it borrows (EvaluateGuardByte).
+                    if (RuntimePlans.ScanHelpers.EvaluateGuardByte(this, pS, w, t, plan.WorkIsProductCommand[t] == 1, false, plan.GuardWhenCodeData, guardWhen[t]) == 0 || RuntimePlans.ScanHelpers.EvaluateGuardByte(this, pS, w, t, plan.WorkIsProductCommand[t] == 1, false, plan.GuardWhileCodeData, guardWhile[t]) == 0) break;
                     bool predsDone = true;
                     for (int p = 0; p < plan.callPredLen[k]; p++)
                         if (callPhaseBuf[plan.callPredSlots[plan.callPredStart[k] + p]] != (byte)CallPhase.Succeeded) predsDone = false;
+                    if (!predsDone) break;
+                    // Its passive peers idle: not Going, started or in their tail, holding no latch or output the resource cannot hand over (the ST's call dispatch).
+                    for (int pp = 0; pp < plan.passivePeers[t].Length; pp++)
+                    {
+                        int v = plan.passivePeers[t][pp];
+                        if (pS[v] == 1 || pN[v] == 1 || tActS[v] == 1 || ((latS[v] == 1 || outS[v] == 1) && plan.passiveHoldHandoff[t][pp] == 0)) predsDone = false;
+                    }
                     if (!predsDone) break;
                     startWork(t, exS, pN, elN, exN, ifN);
                     for (int m = 0; m < plan.mutexLeft.Length; m++)
