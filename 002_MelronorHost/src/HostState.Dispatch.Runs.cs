@@ -42,6 +42,12 @@ namespace Melronor.Host
             /// <summary>The works the request's externalStimulus starts, by the run's scan index.</summary>
             internal FSharpMap<int, FSharpSet<string>> stimulus = MapModule.Empty<int, FSharpSet<string>>();
 
+            /// <summary>The scan the kernel refused last and why (its Blocked outcome), as melronor-mils/1 reports it; null while the run goes on.</summary>
+            internal JsonObject blocked;
+
+            /// <summary>The command works of the other active systems' default rounds, requested in turn.</summary>
+            internal readonly List<string> pendingCommands = new List<string>();
+
             /// <summary>The request's inputSnapshot the run was made with (a reset keeps it).</summary>
             internal FSharpOption<JsonObject> snapshotPayload;
 
@@ -137,6 +143,8 @@ namespace Melronor.Host
             internal HostSimRun newSimRunOf(string source)
             {
                 HostHmi.HmiSession session = HostHmi.createSessionRetaining(MilsFrameRetention.RetainAll, source, "auto");
+                // A run requests and admits the api of every active system, as verify.run runs their rounds.
+                session.operatorSession.controllerApis = session.plan.Apis;
                 return new HostSimRun($"run-{Interlocked.Increment(ref this.simRunSeq):D4}", source, session);
             }
 
@@ -153,10 +161,16 @@ namespace Melronor.Host
             {
                 ControlProjectIr ir = run.session.operatorSession.ir;
                 FSharpMap<int, FSharpSet<string>> given = this.resolveRunInputs(payloadOpt, ir).Item1;
+                // With the project's own start the other active systems' default rounds follow in turn.
+                if (!given.IsEmpty && !given.ContainsKey(0) && !run.stimulus.ContainsKey(0) && run.Scan == 0) run.pendingCommands.AddRange(otherDefaultCommands(run));
                 if (!given.IsEmpty && !run.stimulus.ContainsKey(0)) given = RuntimeEngine.resolveStimulus(ir, given);
                 foreach (var kv in given)
                     run.stimulus = run.stimulus.Add(kv.Key, kv.Value);
             }
+
+            /// <summary>The command works of the other active systems' default command groups (defaultCommandGroups), which a run requests in turn.</summary>
+            internal static IEnumerable<string> otherDefaultCommands(HostSimRun run) =>
+                RuntimeEngine.defaultCommandGroups(run.session.operatorSession.ir).SelectMany(g => g.tokenlessApis.Concat(g.productApis)).Where(r => r.SystemName != run.session.plan.Controller).Select(r => r.CommandWorkId);
 
             /// <summary>
             /// One scan of the run, the works its stimulus names for this scan started in it as a
@@ -183,12 +197,23 @@ namespace Melronor.Host
                 FSharpOption<FSharpSet<string>> starts = MapModule.TryFind(scan, run.stimulus);
                 if (starts != null && !run.OriginDone) wait(scan);
                 else if (starts != null) startRound(run, starts.Value);
+                // The other active systems' default rounds are requested one after the other once no
+                // round runs or waits, as verify.run runs its default command groups.
+                if (run.pendingCommands.Count > 0 && op.running() == null && !SeqModule.Exists(PlantFeatures.ApiRequestFilters.IsRequestedOrQueued.Instance, op.requests) && run.OriginDone)
+                {
+                    startRound(run, SetModule.Singleton(run.pendingCommands[0]));
+                    run.pendingCommands.RemoveAt(0);
+                }
                 foreach (IrApiRound r in ListModule.Append(op.ir.ApiRounds, op.ir.ProductApiRounds))
                 {
                     FSharpOption<HmiApiBinding> api = ListModule.TryFind(new PlantFeatures.ApiRequestFilters.ApiBindingMatcher(r.ApiName), op.controllerApis);
                     if (api != null && op.waitingOf(api.Value) != null && op.liveOf(api.Value) == null) op.mils.state = RuntimeEngine.rewoundRound(op.ir, op.mils.state, r);
                 }
-                if (run.Scan == scan) run.session.operatorSession.Step();
+                if (run.Scan == scan)
+                {
+                    FSharpOption<string> blocked = run.session.operatorSession.Step().Blocked;
+                    run.blocked = blocked == null ? null : new JsonObject { ["scan"] = scan, ["message"] = blocked.Value };
+                }
             }
 
             /// <summary>Stops the run's stepping loop, if one is running.</summary>
@@ -222,7 +247,7 @@ namespace Melronor.Host
 
             /// <summary>
             /// Starts a round: the controller's first API, then its other APIs of the default
-            /// command groups, are requested when the model declares one, else each declared
+            /// command groups (the other active systems' in turn), are requested when the model declares one, else each declared
             /// entry work is started.
             /// Given the works of a stimulus, the
             /// API of each named command work is requested (its finished round rewound first, as
@@ -253,11 +278,13 @@ namespace Melronor.Host
                 if (stimulus == null && api != null)
                 {
                     // The controller's other default command groups (defaultCommandGroups) run too, as
-                    // verify.run runs them: the session queues each while another round runs.
+                    // verify.run runs them: the session queues each while another round runs; those
+                    // of the other active systems wait their turn in the run (pendingCommands).
                     request(api.Value.Name, id);
                     foreach (RuntimeEngine.DefaultCmdGroup g in RuntimeEngine.defaultCommandGroups(op.ir))
-                        foreach (IrApiRound r in g.tokenlessApis.Concat(g.productApis).Where(r => r.ApiName != api.Value.Name))
+                        foreach (IrApiRound r in g.tokenlessApis.Concat(g.productApis).Where(r => r.ApiName != api.Value.Name && r.SystemName == hmi.plan.Controller))
                             if (ListModule.TryFind(new PlantFeatures.ApiRequestFilters.ApiBindingMatcher(r.ApiName), op.controllerApis) != null) request(r.ApiName, $"{id}-{r.ApiName}");
+                    run.pendingCommands.AddRange(otherDefaultCommands(run));
                     return receipts;
                 }
                 foreach (IrApiRound r in ListModule.Append(op.ir.ApiRounds, op.ir.ProductApiRounds).Where(r => stimulus != null && stimulus.Contains(r.CommandWorkId)).ToList())
@@ -297,6 +324,7 @@ namespace Melronor.Host
                     result["mode"] = JsonValue.Create(hmi.operatorSession.Mode);
                     result["lamps"] = HostHmi.lampsJson(hmi);
                     result["frame"] = HostMils.frameToJson(hmi.preparation.DisplayedIdMap, hmi.preparation.EdgesByIndexMap, hmi.operatorSession.Mils.FullFrame(FSharpList<int>.Empty));
+                    if (run.blocked != null) result["blocked"] = run.blocked.DeepClone();
                 }
                 return result;
             }
@@ -468,6 +496,7 @@ namespace Melronor.Host
                 result["status"] = JsonValue.Create(run.status);
                 result["schema"] = JsonValue.Create("melronor-mils/1");
                 result["scan"] = JsonValue.Create(run.Scan);
+                if (run.blocked != null) result["blocked"] = run.blocked.DeepClone();
                 JsonArray frames = traceFrames(run, payloadOpt);
                 result["frameCount"] = JsonValue.Create(frames.Count);
                 result["frames"] = frames;

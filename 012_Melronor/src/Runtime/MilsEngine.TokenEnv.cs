@@ -21,7 +21,12 @@ public static partial class MilsEngine
         {
             FSharpOption<WorkRuntimeState> state = MapModule.TryFind(wid, snapshot.works);
             if (state == null || state.Value.tokenRootIdValue == 0) return null;
-            return MapModule.TryFind(wid, snapshot.workTokenFields);
+            FSharpOption<FSharpMap<string, ScalarValue>> held = MapModule.TryFind(wid, snapshot.workTokenFields);
+            if (held == null) return null;
+            // What the part holds lies over its product's declared values (buildTokenContext), as
+            // the closed guards read a field the part has not written.
+            FSharpOption<FSharpMap<string, ScalarValue>> declared = MapModule.TryFind(state.Value.tokenSpecIdValue, tokCtx.BySpecIdValue);
+            return mergeTokenEnv(declared != null ? declared.Value : tokCtx.DefaultTokenMapValue, held.Value);
         }
         FSharpOption<FSharpMap<string, ScalarValue>> own = heldBy(work.Id);
         if (own != null) return own.Value;

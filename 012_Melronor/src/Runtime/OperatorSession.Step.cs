@@ -271,9 +271,10 @@ namespace Melronor.Runtime
                 this.plcDirectives.Dequeue();
                 this.plcDirectivesDropped += 1;
             }
-            // A model preview ends with a scan that neither began nor ended with a work Going (a
-            // work that finishes leaves one scan before its successor starts).
-            if (this.modelPreviewActive && !MapModule.Exists<string, WorkRuntimeState>(ApiRequestFilters.IsWorkGoingByName.Instance, before.works) && !MapModule.Exists<string, WorkRuntimeState>(ApiRequestFilters.IsWorkGoingByName.Instance, this.mils.state.works))
+            // A model preview ends with a scan that neither began nor ended with a work Going nor
+            // started one (a work that finishes leaves one scan before its successor starts; one
+            // that finishes in its start scan, TryCompleteWork, takes a new execution in it).
+            if (this.modelPreviewActive && !MapModule.Exists<string, WorkRuntimeState>(ApiRequestFilters.IsWorkGoingByName.Instance, before.works) && !MapModule.Exists<string, WorkRuntimeState>(FuncConvert.FromFunc((string id, WorkRuntimeState w) => w.phaseValue.Equals(Phase.Going) || w.execIdValue != before.works[id].execIdValue), this.mils.state.works))
             {
                 this.modelPreviewActive = false;
             }
