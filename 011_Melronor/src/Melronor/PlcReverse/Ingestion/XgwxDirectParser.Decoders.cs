@@ -85,15 +85,35 @@ namespace Melronor.PlcReverse.Ingestion
         }
 
         /// <summary>
-        /// XML LDRoutine elements of a POU. Their element grid is not lowered to rungs here: a POU
-        /// holding LD elements is reported as unsupported and gives no rungs.
+        /// XML LDRoutine elements of a POU, lowered column by column: a wire (1) or contact passes
+        /// the power flow of its cell's left edge on to the next column, a vertical link (0) joins
+        /// the rows it spans there, and a coil (14) becomes a coil rung. FB boxes (102) give no rung.
         /// </summary>
         internal static FSharpList<Rung> tryDecodeXmlLdRoutines(string pouName, XElement pouElement, Dictionary<string, string> fbInstanceTypes, List<string> warnings)
         {
-            int elementCount = pouElement.Descendants().Where(e => IsElementNode.Instance.Invoke(e)).Count();
-            if (elementCount > 0)
-                warnings.Add($"CAPABILITY_UNSUPPORTED: POU '{pouName}' 의 LD XML 요소 {elementCount}개는 렁으로 복원되지 않았습니다.");
-            return FSharpList<Rung>.Empty;
+            // (elementType, row, col, subCol, param, text) of each element, in column order.
+            var cells = pouElement.Descendants().Where(e => IsElementNode.Instance.Invoke(e)).Select(e => ParseDirectElement.Instance.Invoke(e)).Where(o => o != null).Select(o => o.Value).OrderBy(t => t.Item3).ToList();
+            var parent = new Dictionary<(int, int), (int, int)>();
+            var incoming = new Dictionary<(int, int), List<CoilCondition>>();
+            var evaluated = new Dictionary<(int, int), FSharpOption<CoilCondition>>();
+            foreach (var t in cells.Where(t => t.Item1 == 0))
+                UnionCells(parent, (t.Item3 + 1, t.Item2), (t.Item3 + 1, t.Item2 + 1));
+            var rungs = new List<Rung>();
+            var none = new FSharpRef<FSharpOption<string>>(null);
+            foreach (var t in cells)
+            {
+                FSharpOption<CoilCondition> inC = EvaluateCellCondition(parent, incoming, evaluated, t.Item3, t.Item2);
+                if (inC == null) continue;
+                FSharpOption<Tuple<int, int, CoilCondition>> contact = TryCreateContactCondition(t.Item6, t.Item2, t.Item1, t.Item3, null);
+                if (contact != null || t.Item1 == 1)
+                    AddIncomingCondition(parent, incoming, evaluated, t.Item3 + 1, t.Item2, contact == null ? inC.Value : combineAnd(inC.Value, contact.Value.Item3));
+                else if (t.Item1 == 14)
+                    EmitCoilRung(false, rungs, null, null, new FSharpRef<int>(0), none, new FSharpRef<bool>(false), new FSharpRef<int>(0), t.Item6, inC.Value, null, "OUT");
+            }
+            int boxCount = cells.Count(t => IsType102Element.Instance.Invoke(t));
+            if (boxCount > 0)
+                warnings.Add($"CAPABILITY_UNSUPPORTED: POU '{pouName}' 의 LD FB 박스 {boxCount}개는 렁으로 복원되지 않았습니다.");
+            return SeqModule.ToList(rungs);
         }
 
         /// <summary>
