@@ -103,6 +103,7 @@ public static partial class ClosedInitialGuard
                 var field = found.Value;
                 var compiled = TypedInput.compileExecution(env.GuardIr.LanguageVersion, scope, env.GuardBindings, operation.ExprText);
                 if (compiled.IsError) throw tokenOperationError(work, operation, compiled.ErrorValue);
+                dec(work.QualifiedId, compiled.ResultValue);
                 var inferred = TypedInput.inferExecutionKind(env.GuardIr.LanguageVersion, compiled.ResultValue);
                 if (inferred.IsError) throw tokenOperationError(work, operation, inferred.ErrorValue);
                 var kind = inferred.ResultValue;

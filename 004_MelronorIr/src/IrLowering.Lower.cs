@@ -313,7 +313,7 @@ namespace Melronor.Ir
                 baseList.Add(new IrWork(w.Name, w.Uid, id, qualifiedId, n, s.Name, s.Name, resolveSystemKind(sdf, activeSet, s), flowName,
                     flow != null && flow.Value.IsOrigin, w.InitialFinished ? Phase.Finish : Phase.Ready, w.InitialFinished, durationMs, sensingMs, watchdogMs,
                     w.Action, w.Sensing, executionExpr(sdf, w.WhenExpr), executionExpr(sdf, w.SkipWhenExpr), executionExpr(sdf, w.WhileExpr),
-                    interlockSpecs(sdf, w.Interlocks), w.TokenOps, w.Calls, FSharpList<IrCallSpec>.Empty, w.IoSpecs, w.MintedIds));
+                    interlockSpecs(sdf, w.Interlocks), ListModule.Map(FSharpFunc<TokenAssignOp, TokenAssignOp>.FromConverter(op => new TokenAssignOp(op.Field, CoreEngine.expressionForExecution(sdf.LanguageVersion, op.ExprText))), w.TokenOps), w.Calls, FSharpList<IrCallSpec>.Empty, w.IoSpecs, w.MintedIds));
                 n++;
             }
             FSharpList<IrWork> baseSortedWorks = ListModule.OfSeq(baseList);

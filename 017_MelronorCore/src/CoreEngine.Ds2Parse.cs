@@ -573,7 +573,7 @@ namespace Melronor.Core
                     if (key == "skip")
                         tryExpect(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, "when");
                     string slot = key == "skip" ? "skip when" : key;
-                    if (slot != "input" && slot != "output" && slot != "interlock")
+                    if (slot != "input" && slot != "output" && slot != "interlock" && slot != "token")
                         dgh(syntaxDiags, name, wPath, sourceLanguageVersion, !seen.Add(slot), slot, kw);
                     switch (key)
                     {

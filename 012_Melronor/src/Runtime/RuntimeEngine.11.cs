@@ -19,6 +19,9 @@ namespace Melronor.Runtime
   {
     public static Tuple<VerificationReport, ApiAdmissionReport> verifyWithApiAdmissionAndSdfWithPlan(FSharpOption<SdfDocument> sdfOpt, ControlProjectIr ir, int numScans, bool adaptive, bool repeatDefault, FSharpOption<FSharpList<string>> plannedCmdWorkIdsOpt, FSharpMap<string, int> initialTokens, FSharpMap<int, FSharpSet<string>> externalStimulus, bool runMutationHarness, CancellationToken ct, FSharpFunc<Tuple<int, int>, Unit> onProgress)
     {
+      // A token assignment the finite targets cannot evaluate is refused before any run
+      // (validateTokenAssignments), as the RT refuses it.
+      ClosedInitialGuard.requireTokenAssignmentsSupported(ir);
       FSharpMap<string, int> baselineTokens = initialTokens.IsEmpty ? MapModule.Empty<string, int>() : initialTokens;
       Tuple<FSharpList<ScanSnapshot>, ApiAdmissionReport> admissionRun = runIrWithApiAdmission(ir, numScans, adaptive, repeatDefault, plannedCmdWorkIdsOpt, baselineTokens, externalStimulus, ct, onProgress);
       FSharpList<ScanSnapshot> snaps = admissionRun.Item1;

@@ -497,18 +497,21 @@ public static partial class RuntimeEngine
             foreach (EndpointItem src in ed.Sources)
                 if (token == 0 && snap[src.Ref].tokenRootIdValue > 0) { token = snap[src.Ref].tokenRootIdValue; spec = snap[src.Ref].tokenSpecIdValue; }
             // A join's sources merge the fields their branches wrote; the targets of a transfer
-            // are admitted on the fields it hands over (the first source holding fields).
+            // are admitted on the fields it hands over (edgeCandidateTokenState: every source's
+            // fields merged), once a source holds fields.
             string tfSrc = null;
+            Tuple<FSharpMap<string, ScalarValue>, FSharpSet<string>> handed = null;
             if (ed.IsTransfer && token > 0)
             {
                 ScheduleForkWrites(state, index, worksByIdMap, workTf, workWm, ed);
                 foreach (EndpointItem src in ed.Sources) if (tfSrc == null && workTf.contents.ContainsKey(src.Ref)) tfSrc = src.Ref;
+                if (tfSrc != null) handed = edgeCandidateTokenState(index.FlowExitMap, ed, FuncConvert.FromFunc<string, int>(wid => snap[wid].tokenRootIdValue), FuncConvert.FromFunc<string, int>(wid => snap[wid].tokenSpecIdValue), tfOf, ownOf, FuncConvert.FromFunc<string, FSharpSet<string>>(wid => ResolveWorkWm(workWm, wid)));
             }
             bool targetsOk = true;
             foreach (EndpointItem tgt in ed.Targets)
             {
                 if (IsExitFilter.Shared.Invoke(tgt)) continue;
-                if (!worksById.TryGetValue(tgt.Ref, out IrWork tw) || !StartAllowed(tw, ed.IsSelfCycle, tfSrc == null ? null : workTf.contents[tfSrc])) { targetsOk = false; break; }
+                if (!worksById.TryGetValue(tgt.Ref, out IrWork tw) || !StartAllowed(tw, ed.IsSelfCycle, handed?.Item1)) { targetsOk = false; break; }
             }
             if (!targetsOk || !PeersClear(ed)) continue;
             if (ed.IsTransfer && token > 0)
@@ -534,8 +537,8 @@ public static partial class RuntimeEngine
                 Start(tgt.Ref, ed.IsTransfer ? token : next[tgt.Ref].tokenRootIdValue, ed.IsTransfer ? spec : next[tgt.Ref].tokenSpecIdValue);
                 if (tfSrc != null)
                 {
-                    workTf.contents = workTf.contents.Add(tgt.Ref, workTf.contents[tfSrc]);
-                    workOwn.contents = workOwn.contents.Add(tgt.Ref, ResolveWorkOwn(workOwn, tfSrc));
+                    workTf.contents = workTf.contents.Add(tgt.Ref, handed.Item1);
+                    workOwn.contents = workOwn.contents.Add(tgt.Ref, handed.Item2);
                     workWm.contents = workWm.contents.Add(tgt.Ref, ResolveWorkWm(workWm, tfSrc));
                 }
             }
