@@ -350,7 +350,10 @@ namespace Melronor.Host
             var stimulus = HostStateModule.resolveExternalStimulus(ir, opts == null ? null : FSharpOption<JsonObject>.Some(opts));
             if (stimulus.IsError)
                 throw new InvalidOperationException("HOST-E422_INVALID_RUN_INPUT: " + stimulus.ErrorValue["message"]?.GetValue<string>());
-            var run = RuntimeEngine.verifyWithApiAdmissionAndSdf(null, ir, maxScans, false, false, RequestInitialTokens(ir, opts), stimulus.ResultValue.Item1, false, CancellationToken.None, HostStateModule.ProgressCallbacks.Instance);
+            // "rounds" runs the default command groups that many times over, one after the other.
+            int rounds = HostProductionSils.TryGetInt(opts, "rounds", 1);
+            FSharpOption<FSharpList<string>> plan = rounds > 1 ? FSharpOption<FSharpList<string>>.Some(ListModule.OfSeq(Enumerable.Repeat(ListModule.Append(ir.ApiRounds, ir.ProductApiRounds).Select(r => r.CommandWorkId).Distinct(), rounds).SelectMany(c => c))) : null;
+            var run = RuntimeEngine.verifyWithApiAdmissionAndSdfWithPlan(null, ir, maxScans, false, false, plan, RequestInitialTokens(ir, opts), stimulus.ResultValue.Item1, false, CancellationToken.None, HostStateModule.ProgressCallbacks.Instance);
             var frames = new List<ProductionScanFrame>();
             bool faultBefore = false;
             foreach (ScanSnapshot snap in run.Item1.IrTrace)

@@ -103,6 +103,7 @@ namespace Melronor.Host
                 stimulus = stimulus.Add(0, new FSharpSet<string>(prep.EntryWorkIdList));
             int lastStart = stimulus.Select(kv => kv.Key).DefaultIfEmpty(0).Max();
             int maxScans = explicitMaxScansOpt != null ? explicitMaxScansOpt.Value : Math.Max(200, Math.Max(maxFaultScan, lastStart) + 20);
+            int roundsLeft = TryGetInt(opts, "rounds", 1);
             var empty = SetModule.Empty<string>();
             var noValues = MapModule.Empty<string, ScalarValue>();
             var frames = new List<ProductionScanFrame>();
@@ -138,7 +139,15 @@ namespace Melronor.Host
                 tracker.Observe(frame);
                 frames.Add(frame);
                 if (!outcome.Running && !outcome.PendingEdges && s >= lastStart && s >= maxFaultScan)
-                    break;
+                {
+                    // "rounds" feeds that many: an idle run rewinds the product rounds
+                    // (rewoundRound) and starts the entry works again the next scan.
+                    if (--roundsLeft <= 0)
+                        break;
+                    foreach (IrApiRound r in ir.ProductApiRounds)
+                        mils.state = RuntimeEngine.rewoundRound(ir, mils.state, r);
+                    stimulus = stimulus.Add(lastStart = s + 1, new FSharpSet<string>(prep.EntryWorkIdList));
+                }
             }
             if (snapRecorderOpt != null)
                 snapRecorderOpt.Value.CaptureManualSnap(tracker, FSharpOption<string>.Some("SILS_MODEL_PLANT_END"));

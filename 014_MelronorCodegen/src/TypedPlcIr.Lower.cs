@@ -195,6 +195,17 @@ namespace Melronor.Codegen
             : AddPlcVariable(usedNames, vars, "OBS_" + o.QualifiedName, plcTypeOfKind(k), formatInitial(ioPlan.StringTable, k, null), "input", o.QualifiedName, o.QualifiedName + " · 관측", "관측 입력", addr.Length > 0 ? FSharpOption<string>.Some(addr) : null, "")));
         }
       }
+      // Every declared product field gets its register and measured flag at its declared value
+      // (the first commit's RegisterProductField), so the guards read and the token writes set it.
+      var tokSymToMeasSym = new Dictionary<string, string>();
+      var notApplicableOrUnmeasuredFields = new HashSet<string>();
+      var productFieldsByName = new Dictionary<string, Tuple<ScalarKind, string>>();
+      var productFieldIsTriBool = new HashSet<string>();
+      var tokMeasByName = new Dictionary<string, string>();
+      foreach (IrProductSchema p in ir.Products)
+        foreach (IrScalarField f in p.Fields)
+          if (!productFieldsByName.ContainsKey(f.Name))
+            RegisterProductField(ioPlan, usedNames, vars, tokSymToMeasSym, entries, ir.Products, notApplicableOrUnmeasuredFields, productFieldsByName, productFieldIsTriBool, tokMeasByName, f, null);
       FSharpList<SymEntry> allEntries = ListModule.OfSeq(entries);
 
       // Call sites, in work order and call order.
@@ -300,7 +311,7 @@ namespace Melronor.Codegen
       foreach (IrWork w in ir.Works)
       {
         var owner = FSharpOption<IrWork>.Some(w);
-        ScalarExpression Guard(string text) => CompileGuardExpression(ir, ioPlan, usedNames, vars, rungs, new Dictionary<string, string>(), new HashSet<string>(), new Dictionary<string, Tuple<ScalarKind, string>>(), new HashSet<string>(), new Dictionary<string, string>(),
+        ScalarExpression Guard(string text) => CompileGuardExpression(ir, ioPlan, usedNames, vars, rungs, tokSymToMeasSym, notApplicableOrUnmeasuredFields, productFieldsByName, productFieldIsTriBool, tokMeasByName,
           wFinishSnap, new Dictionary<string, ScalarExpression>(), allEntries, ir.Works, edgePulses, edgePulseMap, IrInputBindings.workScope(w), false, text);
         if (w.WhenExpr != null)
         {
@@ -311,7 +322,7 @@ namespace Melronor.Codegen
         FSharpList<Tuple<IrWork, IrInterlockSpec>> ilks = IrSafetyInterlock.effectiveWorkInterlocks(ir, w);
         if (!ilks.IsEmpty)
         {
-          var ilkMapper = new InterlockPairMapper(ir, ioPlan, usedNames, vars, rungs, new Dictionary<string, string>(), new HashSet<string>(), new Dictionary<string, Tuple<ScalarKind, string>>(), new HashSet<string>(), new Dictionary<string, string>(), wFinishSnap, new Dictionary<string, ScalarExpression>(), allEntries, ir.Works, edgePulses, edgePulseMap);
+          var ilkMapper = new InterlockPairMapper(ir, ioPlan, usedNames, vars, rungs, tokSymToMeasSym, notApplicableOrUnmeasuredFields, productFieldsByName, productFieldIsTriBool, tokMeasByName, wFinishSnap, new Dictionary<string, ScalarExpression>(), allEntries, ir.Works, edgePulses, edgePulseMap);
           AddPlcRung(rungs, "B1", wIlkOk[w.Id], sAndAll(ListModule.Map(FSharpFunc<Tuple<IrWork, IrInterlockSpec>, ScalarExpression>.FromConverter(p => ilkMapper.Invoke(p).Item2), ilks)), null, "ASSIGN", owner, w.SourceName + " 인터록");
         }
       }
@@ -412,8 +423,8 @@ namespace Melronor.Codegen
       }
       FSharpList<IrWork> bottomUpWorks = ListModule.SortBy(new HeightKeySelector(heightMemo), ir.Works);
       EmitCallSiteRungs(ir, ioPlan, usedNames, vars, rungs, errMathDiv0Sym, errMathOverflowSym, errMathNonFiniteSym, errMathFaultSym,
-        new Dictionary<string, string>(), new Dictionary<string, ScalarExpression>(), globalGateSym, workSid,
-        new HashSet<string>(), new Dictionary<string, Tuple<ScalarKind, string>>(), new HashSet<string>(), new Dictionary<string, string>(),
+        tokSymToMeasSym, new Dictionary<string, ScalarExpression>(), globalGateSym, workSid,
+        notApplicableOrUnmeasuredFields, productFieldsByName, productFieldIsTriBool, tokMeasByName,
         wGoingSnap, wFinishSnap, wElapsed, wDurSym, wExecId, wWhileOk, wIlkOk, wSenseQual, wCallsDone, wCompletePulse, wFaultHs03,
         wPulseLockSnap, wPulseExpSnap, isPosPulse, incomingCallPolsByTarget, entrySet, MapModule.Empty<string, string>(),
         FSharpList<Tuple<string, ScalarKind, string>>.Empty, false,

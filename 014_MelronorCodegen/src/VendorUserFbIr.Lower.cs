@@ -324,6 +324,20 @@ namespace Melronor.Codegen
         }
       }
       allEntries = ListModule.OfSeq(entries);
+      // Every declared product field is a symbol at its declared value with its measured flag, as
+      // the ST's RegisterProductField declares it, before a guard or a token write reads it.
+      foreach (IrProductSchema p in ir.Products)
+      {
+        foreach (IrScalarField f in p.Fields)
+        {
+          if (productFieldsByName.ContainsKey(f.Name)) continue;
+          ScalarKind k = f.Kind != null ? f.Kind.Value : ScalarKind.IntegerKind;
+          string tok = G("TOK_" + cleanSlugByPolicy(policy, f.Name), TypedPlcIr.plcTypeOfKind(k), TypedPlcIr.formatInitial(ioPlan.StringTable, k, f.DefaultValue), "Product Field " + f.Name, true, "RO", "PRODUCT");
+          tokMeasByName[f.Name] = G(isXgiReadable ? "TKM_" + compactReadableSlug(24, cleanXgiReadableSlug(f.Name)) : "TKM_" + cleanSlugByPolicy(policy, f.Name), "BOOL", f.DefaultValue != null ? "TRUE" : "FALSE", "Product Field Measured " + f.Name, false, "RO", "PRODUCT");
+          productFieldsByName[f.Name] = Tuple.Create(k, tok);
+          if (f.DefaultValue == null && notApplicableOrUnmeasuredFields.Add(f.Name)) tokValSymToMeasSym[tok] = tokMeasByName[f.Name];
+        }
+      }
 
       // Start, hold and skip trees of every work.
       var whenTreeByWork = new Dictionary<string, VendorBoolTree>();
@@ -583,6 +597,23 @@ namespace Melronor.Codegen
         Coil(OrTrees(vbAndAll(ListModule.OfSeq(terms)), vbAndAll(L(A(wGoingSnap[w.Id]), skipTreeByWork[w.Id]))), wComplete[w.Id]);
         Move(wComplete[w.Id], "TRUE", wFinish[w.Id]);
         Move(wComplete[w.Id], "FALSE", wGoing[w.Id]);
+        // Its token writes take effect as it completes, compiled in its scope by the first
+        // commit's EmitContextCapture; each marks its field measured.
+        var writes = new EmitContextCapture(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym,
+          wFinishSnap, obsValidTreeBySnapSym, allEntries, snap16Emitted, obsArrCache, currentTokenWorkIdOpt, useCmdTokenView, cmdEffTokByWorkField, effTokByWorkField, effMeasByWorkField, totalMathTrapCount, activeTrapBucketOpt, b1ImmediateFaultTerms, edgeMemMap, resolveTokenMeasAtom, w, IrInputBindings.workScope(w)).Invoke(null);
+        foreach (var c in writes)
+        {
+          if (c is FSharpChoice<Tuple<string, string, VendorBoolTree, FSharpList<string>>, Tuple<string, string, string, string, FSharpList<string>>>.Choice1Of2 b)
+          {
+            Move(wComplete[w.Id], ResolveBoolTreeToSymbol(policy, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, "TOK_VAL", "Token Write " + b.Item.Item1, b.Item.Item3), b.Item.Item2);
+            Move(wComplete[w.Id], "TRUE", tokMeasByName[b.Item.Item1]);
+          }
+          else if (c is FSharpChoice<Tuple<string, string, VendorBoolTree, FSharpList<string>>, Tuple<string, string, string, string, FSharpList<string>>>.Choice2Of2 v)
+          {
+            EmitGuardedMove(externalsUsed, mainStmts, L1(wComplete[w.Id]), v.Item.Item4, v.Item.Item3, v.Item.Item2);
+            Move(wComplete[w.Id], "TRUE", tokMeasByName[v.Item.Item1]);
+          }
+        }
         if (elapsed != null)
         {
           EmitGuardedMove(externalsUsed, mainStmts, L1(wComplete[w.Id]), "DINT", "0", elapsed);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Melronor.Codegen;
 using Melronor.Core;
 using Melronor.Ir;
@@ -453,8 +454,8 @@ public static partial class RuntimeEngine
         index.AllFalseFlags = MapModule.OfSeq(SeqModule.Map(FuncConvert.FromFunc<string, Tuple<string, bool>>(wid => Tuple.Create(wid, false)), worksById.Keys));
         var candidateOrder = buildCandidateOrderHelper(ir, index, snap, state.eligClock, starts, MapModule.Empty<int, bool>(), FuncConvert.FromFunc<string, bool>(_ => true));
         // A product command work Ready with no part takes a new one, its ids from 101 and its
-        // fields at their initial values, as the ST seeds it (EmitTokenRootSeed).
-        foreach (var kv in productCommandWorks)
+        // fields at their initial values, as the ST seeds it (EmitTokenRootSeed), in work order.
+        foreach (var kv in ir.Works.Where(w => productCommandWorks.ContainsKey(w.Id)).Select(w => new KeyValuePair<string, string>(w.Id, productCommandWorks[w.Id])))
             if (SnapPhase(kv.Key, Core.Phase.Ready) && next[kv.Key].tokenRootIdValue <= 0)
             {
                 WorkRuntimeState s = next[kv.Key];
@@ -493,8 +494,10 @@ public static partial class RuntimeEngine
             if (!sourcesDone) continue;
             FSharpList<int> execIds = ListModule.Map(FuncConvert.FromFunc<EndpointItem, int>(src => snap[src.Ref].execIdValue), ed.Sources);
             if (!isEdgeUnconsumed(edgeConsumed, ed.EdgeIndex, execIds)) continue;
+            // The part handed on is the first source's holding one in the ST's source order
+            // (GetSortedSources, as EmitTokenHandover picks it).
             int token = 0, spec = 0;
-            foreach (EndpointItem src in ed.Sources)
+            foreach (EndpointItem src in CodegenEngine.GetSortedSources(ed))
                 if (token == 0 && snap[src.Ref].tokenRootIdValue > 0) { token = snap[src.Ref].tokenRootIdValue; spec = snap[src.Ref].tokenSpecIdValue; }
             // A join's sources merge the fields their branches wrote; the targets of a transfer
             // are admitted on the fields it hands over (the first source holding fields).

@@ -160,12 +160,13 @@ public static partial class RuntimeEngine
         // A round's observed work finished and still holding its part hands it on (its exit)
         // before a new round rewinds it.
         bool partLeaving(IrApiRound r) => state.works[r.ObserveWorkId].phaseValue.IsFinish && state.works[r.ObserveWorkId].tokenRootIdValue > 0 && ir.Edges.Any(e => e.IsTransfer && !e.IsExplicitReset && e.Sources.Any(x => x.Ref == r.ObserveWorkId));
-        // Without a caller's scan-0 stimulus the default command groups (or the planned ones) run
-        // one after the other (AdvanceDefaultStep): each starts once its command work is Ready or
-        // Finish and no round of it runs, and the next once its observed works finished;
+        // Without a caller's scan-0 stimulus the default command groups (or the planned ones, a
+        // group as often as the plan names it) run one after the other (AdvanceDefaultStep): each
+        // starts once its command work is Ready or Finish, no round of it runs and no part of its
+        // leaves, and the next once its observed works finished;
         // repeatDefault then repeats a self-looping group once (FindRepeatDefaultGroup).
         FSharpList<DefaultCmdGroup> cmdGroups = !externalStimulus.ContainsKey(0) ? defaultCommandGroups(ir) : FSharpList<DefaultCmdGroup>.Empty;
-        var defaultSteps = cmdGroups.Where(g => plannedCmdWorkIdsOpt == null || plannedCmdWorkIdsOpt.Value.Contains(g.commandWorkId)).ToList();
+        var defaultSteps = plannedCmdWorkIdsOpt == null ? cmdGroups.ToList() : plannedCmdWorkIdsOpt.Value.SelectMany(c => cmdGroups.Where(g => g.commandWorkId == c)).ToList();
         var attempted = defaultSteps.Select(_ => false).ToList();
         var stepIdx = new FSharpRef<int>(0);
         var stepState = new FSharpRef<string>("DONE");
@@ -228,7 +229,7 @@ public static partial class RuntimeEngine
                 DefaultCmdGroup g = defaultSteps[stepIdx.contents];
                 List<IrApiRound> groupRounds = g.tokenlessApis.Concat(g.productApis).ToList();
                 Phase cmdPhase = state.works[g.commandWorkId].phaseValue;
-                if ((cmdPhase.IsReady || cmdPhase.IsFinish) && !groupRounds.Any(r => busy.Invoke(r)))
+                if ((cmdPhase.IsReady || cmdPhase.IsFinish) && !groupRounds.Any(r => busy.Invoke(r) || partLeaving(r)))
                 {
                     foreach (IrApiRound r in groupRounds) { accept(r, scan, "DEFAULT", true); defaultRounds++; }
                     attempted[stepIdx.contents] = true;

@@ -4,6 +4,7 @@ using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Melronor.Rt {
 
@@ -871,8 +872,15 @@ public static partial class RtEngine {
     }), workIds);
     // The token fields a guard reads or a work assigns are materialized (materializedTokenFields),
     // one register a field in every work's block; tokenIndex names their slots.
-    GuardEnvironment guardEnv = ArrayModule.Exists<IrWork>(FuncConvert.FromFunc<IrWork, bool>(w => (w.WhenExpr != null) || (w.SkipWhenExpr != null) || (w.WhileExpr != null) || (w.TokenOps.TailOrNull != null) || ListModule.Exists<IrCallSpec>(FuncConvert.FromFunc<IrCallSpec, bool>(c => c.WhenExpr != null), w.CallBindings)), works) ? (ClosedInitialGuard.environment(ir)) : (null);
+    // Parts of two or more product kinds meeting at a multi-source transfer join are compared on
+    // their join-match fields, which get registers as well (as the ST's token plan gives them).
+    bool heteroJoin = ClosedInitialGuard.hasMultiSourceTransferJoin(ir) && ClosedInitialGuard.productKindOfCommandWork(ir).Select(kv => kv.Value).Distinct().Count() >= 2;
+    GuardEnvironment guardEnv = heteroJoin || ArrayModule.Exists<IrWork>(FuncConvert.FromFunc<IrWork, bool>(w => (w.WhenExpr != null) || (w.SkipWhenExpr != null) || (w.WhileExpr != null) || (w.TokenOps.TailOrNull != null) || ListModule.Exists<IrCallSpec>(FuncConvert.FromFunc<IrCallSpec, bool>(c => c.WhenExpr != null), w.CallBindings)), works) ? (ClosedInitialGuard.environment(ir)) : (null);
     var tokenRegs = (guardEnv != null) ? (ListModule.ToArray<Tuple<string, ScalarKind, ScalarValue>>(ClosedInitialGuard.materializedTokenFields(guardEnv))) : (Array.Empty<Tuple<string, ScalarKind, ScalarValue>>());
+    if (heteroJoin) {
+      var planned = new HashSet<string>(tokenRegs.Select(r => r.Item1), StringComparer.Ordinal);
+      tokenRegs = guardEnv.GuardProductFields.Where(f => planned.Contains(f.Name) || !f.ExcludedFromMatch).SelectMany(f => ClosedInitialGuard.tokenFieldSlot(guardEnv, f, null)).ToArray();
+    };
     var nf = tokenRegs.Length;
     var tokenIndex = MapModule.OfArray<string, int>(ArrayModule.MapIndexed<Tuple<string, ScalarKind, ScalarValue>, Tuple<string, int>>(FuncConvert.FromFunc<int, Tuple<string, ScalarKind, ScalarValue>, Tuple<string, int>>((i, r) => new Tuple<string, int>(r.Item1, i)), tokenRegs));
     // A when, skip or while guard folds to a constant (whenOk / skipWhen / whileOk) or is lowered
@@ -1000,10 +1008,17 @@ public static partial class RtEngine {
     // A work's token assignments are lowered in its scope and applied when it finishes. No flows
     // are compiled in this profile; the product command, sink and scrap works are marked.
     plan.TokenFieldInit = ArrayModule.Map<Tuple<string, ScalarKind, ScalarValue>, int>(FuncConvert.FromFunc<Tuple<string, ScalarKind, ScalarValue>, int>(r => EncodeScalarValue(ir, r.Item3)), tokenRegs);
-    plan.WorkInitTokenFields = ArrayModule.Initialize<int>(nw * nf, FuncConvert.FromFunc<int, int>(x => plan.TokenFieldInit[x % nf]));
+    // A product command work's block starts at its product's declared values (as the ST seeds a
+    // part, EmitTokenRootSeed), so parts of two kinds differ where their products do.
+    var kindOfCmd = ClosedInitialGuard.productKindOfCommandWork(ir);
+    plan.WorkInitTokenFields = ArrayModule.Initialize<int>(nw * nf, FuncConvert.FromFunc<int, int>(x => {
+      var v = kindOfCmd.ContainsKey(works[x / nf].Id) ? MapModule.TryFind(tokenRegs[x % nf].Item1, ClosedInitialGuard.productRawFieldInitialMap(ir, kindOfCmd[works[x / nf].Id])) : null;
+      return (v != null) ? EncodeScalarValue(ir, v.Value) : plan.TokenFieldInit[x % nf];
+    }));
     plan.WorkInitFieldOwn = ArrayModule.Initialize<byte>(nw * nf, FuncConvert.FromFunc<int, byte>(x => (defaultInitialTokens[x / nf] > 0) ? ((byte)1) : ((byte)0)));
     plan.WorkInitFieldMeas = ArrayModule.Create<byte>(nw * nf, 1);
     plan.FieldIsJoinMatch = ArrayModule.Map<Tuple<string, ScalarKind, ScalarValue>, byte>(FuncConvert.FromFunc<Tuple<string, ScalarKind, ScalarValue>, byte>(r => ListModule.Exists<IrScalarField>(FuncConvert.FromFunc<IrScalarField, bool>(f => string.Equals(f.Name, r.Item1) && !f.ExcludedFromMatch), guardEnv.GuardProductFields) ? ((byte)1) : ((byte)0)), tokenRegs);
+    plan.HasHeteroJoinCheck = ArrayModule.Contains<byte>(1, plan.FieldIsJoinMatch) ? ((byte)1) : ((byte)0);
     List<int> assignWork = new(), assignField = new();
     var assignCode = new List<int[]>();
     for (var i = 0; i < nw; i++) {
