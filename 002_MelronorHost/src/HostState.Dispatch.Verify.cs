@@ -19,7 +19,7 @@ namespace Melronor.Host
                 "planStatus", "executionScope", "physicalExecution", "projectName", "projectUid", "verdict",
                 "evidenceStatus", "guardInputs", "scansVerified", "traceSummary", "apiAdmission", "roundSummary",
                 "interlocks", "effectiveInterlocks", "irTrace", "irTraceScans", "io", "externalBinaryHashes",
-                "cycleTime", "runtimeMeasurement", "rtZeroAllocGate", "verbosity"
+                "cycleTime", "runtimeMeasurement", "rtZeroAllocGate", "verbosity", "diagnosticSummary"
             });
 
             /// <summary>The objects whose keys are data (io channel ids, SHA digests): any key below them is valid.</summary>

@@ -187,6 +187,7 @@ public static partial class HostStateModule {
     if (!(item.IrTrace.TailOrNull is null)) {
       HostStateModule.WriteIrTraceSummary(payloadOpt, resultObj, item.IrTrace);
     }
+    HostStateModule.AddDiagnosticSummary(@this.resolveRequestSourceAndAnalyze(payloadOpt, false).Item3, resultObj, item, item9, tuple2.Rest.Item2, text, text3, null);
   }
 
   /// <summary>

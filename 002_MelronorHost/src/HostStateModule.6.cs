@@ -165,6 +165,11 @@ namespace Melronor.Host {
       jsonObject["evidenceStatus"] = (JsonNode)JsonValue.Create(finalEvidenceStatus);
       jsonObject["staticDiagnosticCount"] = (JsonNode)JsonValue.Create(diags.Length);
       jsonObject["hasFirstDivergence"] = (JsonNode)JsonValue.Create(ver.FirstDivergence is not null);
+      // Where the IR and ST traces first part: the scan, the work and each side's phase and output.
+      if (ver.FirstDivergence is not null) {
+        DivergenceRecord d = ver.FirstDivergence.Value;
+        jsonObject["firstDivergence"] = new JsonObject { ["scan"] = d.Scan, ["timeMs"] = d.TimeMs, ["workId"] = d.Field, ["irValue"] = d.IrValue, ["stValue"] = d.StValue, ["irOutput"] = d.IrOutput, ["stOutput"] = d.StOutput };
+      }
       jsonObject["unreachedWorkCount"] = (JsonNode)JsonValue.Create(roundInfo.unreachedWorksValue.Length);
       jsonObject["inFlightAtEndCount"] = (JsonNode)JsonValue.Create(inFlightAtEndCount);
       jsonObject["roundsCompleted"] = (JsonNode)JsonValue.Create(roundInfo.roundsCompletedValue);

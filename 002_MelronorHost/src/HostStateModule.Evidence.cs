@@ -139,7 +139,7 @@ namespace Melronor.Host
             bool anyWorkCompleted = counts.Item3.Count > 0 || counts.Item2.Count > 0;
             bool evidence = noApi ? anyWorkCompleted : ListModule.Exists<Tuple<IrApiRound, int, int, bool, bool>>(RoundFlagIsEvidence.Instance, rows);
             int commandRoundsCompleted = rows.Count(r => r.Item5);
-            int productRoundsCompleted = rows.Count(r => r.Item5 && productBoundApiKeys.Contains(Tuple.Create(r.Item1.SystemName, r.Item1.ApiName)));
+            int productRoundsCompleted = rows.Where(r => r.Item5 && productBoundApiKeys.Contains(Tuple.Create(r.Item1.SystemName, r.Item1.ApiName))).Sum(r => r.Item2);
             FSharpList<string> unresolvable = sdfOpt == null ? FSharpList<string>.Empty : unresolvableActiveApis(sdfOpt.Value, ir);
             var summary = new RoundEvidenceSummary(
                 completedByApiCounts.Values.Sum(), commandRoundsCompleted, admission.DefaultRounds, ListModule.OfSeq(shortfalls), unreached, rows,

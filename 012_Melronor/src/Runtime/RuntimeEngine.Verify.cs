@@ -151,9 +151,14 @@ public static partial class RuntimeEngine
         FSharpSet<string> originEntries = new FSharpSet<string>(ir.OriginEntryWorkIds);
         FSharpSet<string> originScope = CollectWatchedWorkIds(ir, worksById, null);
         bool originDone = !hasOriginFlow;
+        // A round's state as RoundSettledPredicate and StalledRoundPredicate read it: as its command
+        // work's finish left it, before a fired transfer edge re-armed that work to Ready.
+        var roundState = new Dictionary<Tuple<string, string>, ScanState>();
+        FSharpRef<ScanState> roundStateOf(IrApiRound r) => new FSharpRef<ScanState>(roundState.TryGetValue(Tuple.Create(r.SystemName, r.ApiName), out ScanState s) ? s : state);
         void accept(IrApiRound r, int scan, string origin, bool fromDefault = false)
         {
             state = rewoundRound(ir, state, r);
+            roundState.Remove(Tuple.Create(r.SystemName, r.ApiName));
             inFlight.contents = inFlight.contents.Add(Tuple.Create(r.SystemName, r.ApiName), roundLog.Count);
             roundLog.Add(new ApiRoundRecord(r.ApiName, roundLog.Count(x => x.apiLabel == r.ApiName) + 1, scan, null, origin, fromDefault));
         }
@@ -185,7 +190,7 @@ public static partial class RuntimeEngine
         Tuple<int, IrApiRound, string, bool> inFlightRound(IrApiRound r) => Tuple.Create(roundLog[inFlight.contents[Tuple.Create(r.SystemName, r.ApiName)]].acceptedScanCount, r, "external", true);
         void recordStall(IrApiRound r, int scan)
         {
-            List<string> pending = RoundWorks(ir, r).Where(w => state.works.ContainsKey(w) && !state.works[w].phaseValue.IsFinish).OrderBy(w => w, StringComparer.Ordinal).ToList();
+            List<string> pending = RoundWorks(ir, r).Where(w => state.works.ContainsKey(w) && !state.works[w].phaseValue.IsFinish && !roundStateOf(r).contents.works[w].phaseValue.IsFinish).OrderBy(w => w, StringComparer.Ordinal).ToList();
             foreach (string w in pending) stall.Add(new StallFinding(w, "WATCHDOG_EXCEEDED", $"{w} is {state.works[w].phaseValue} past the watchdog of api {r.ApiName}"));
             stallApi = FSharpOption<string>.Some(r.ApiName);
             stallScan = FSharpOption<int>.Some(scan);
@@ -211,17 +216,18 @@ public static partial class RuntimeEngine
                 effective = effective.Add(scan, starts);
             }
             // A stimulus on an API's command work is accepted as a new round of that API
-            // (rewoundRound); while one of its rounds is in flight it is queued for the next.
+            // (rewoundRound); while one of its rounds is in flight or queued (ApiRoundQueuedPredicate)
+            // it does not start the command work, and is queued once for the next round.
             foreach (IrApiRound r in rounds)
             {
                 if (given == null || !given.Value.Contains(r.CommandWorkId)) continue;
                 if (!busy.Invoke(r) && originDone && !partLeaving(r)) { accept(r, scan, "external"); continue; }
+                starts = starts.Remove(r.CommandWorkId);
+                effective = effective.Add(scan, starts);
                 if (waiting.contents.Contains(Tuple.Create(r.SystemName, r.ApiName))) continue;
                 waiting.contents = waiting.contents.Add(Tuple.Create(r.SystemName, r.ApiName));
                 queue = ListModule.Append(queue, FSharpList<Tuple<IrApiRound, string, bool>>.Cons(Tuple.Create(r, "external", false), FSharpList<Tuple<IrApiRound, string, bool>>.Empty));
                 receipts.Add(new ApiAdmissionReceipt(scan, r.ApiName, r.CommandWorkId, "QUEUED", originDone ? "진행 중인 회차가 끝나고 명령 동작이 다시 준비되면 시작합니다." : "ORIGIN_FLOW_NOT_READY_FOR_AUTO", false));
-                starts = starts.Remove(r.CommandWorkId);
-                effective = effective.Add(scan, starts);
             }
             if (stepState.contents == "WAITING_CMD_READY" && originDone)
             {
@@ -243,6 +249,8 @@ public static partial class RuntimeEngine
             // The part a running round's command work took is that round's api's.
             foreach (IrApiRound r in rounds)
                 if (running.Invoke(r) && state.works[r.CommandWorkId].tokenRootIdValue > 0) rootApi.TryAdd(state.works[r.CommandWorkId].tokenRootIdValue, r.ApiName);
+            foreach (IrApiRound r in rounds)
+                if (running.Invoke(r) && stepped.Item2.completedWorkSet.Contains(r.CommandWorkId)) roundState[Tuple.Create(r.SystemName, r.ApiName)] = state;
             // A round ends when its observed (terminal) work completes.
             foreach (IrApiRound r in rounds)
             {
@@ -272,13 +280,13 @@ public static partial class RuntimeEngine
             stateRef.contents = state;
             var scansRun = new FSharpRef<int>(scan + 1);
             foreach (IrApiRound r in rounds)
-                if (stallApi == null && running.Invoke(r) && new RoundSettledPredicate(ir, worksById, stateRef, new FSharpRef<FSharpOption<int>>(null), scansRun).Invoke(inFlightRound(r))) recordStall(r, scan);
+                if (stallApi == null && running.Invoke(r) && new RoundSettledPredicate(ir, worksById, roundStateOf(r), new FSharpRef<FSharpOption<int>>(null), scansRun).Invoke(inFlightRound(r))) recordStall(r, scan);
             onProgress.Invoke(Tuple.Create(scan + 1, (scan + 1) * 50 / Math.Max(1, numScans)));
         }
         // A round still in flight at the end of the run is the stall where StalledRoundPredicate
         // says so at the run's end scan.
         foreach (IrApiRound r in rounds)
-            if (stallApi == null && running.Invoke(r) && new StalledRoundPredicate(ir, roundByKey, worksById, roundLog, inFlight, stateRef, new FSharpRef<FSharpOption<int>>(null), snaps.Count).Invoke(inFlightRound(r))) recordStall(r, Math.Max(0, snaps.Count - 1));
+            if (stallApi == null && running.Invoke(r) && new StalledRoundPredicate(ir, roundByKey, worksById, roundLog, inFlight, roundStateOf(r), new FSharpRef<FSharpOption<int>>(null), snaps.Count).Invoke(inFlightRound(r))) recordStall(r, Math.Max(0, snaps.Count - 1));
         if (!originDone && (!queue.IsEmpty || stepState.contents == "WAITING_CMD_READY"))
         {
             stallApi = FSharpOption<string>.Some(!queue.IsEmpty ? queue.Head.Item1.ApiName : defaultSteps[stepIdx.contents].tokenlessApis.Concat(defaultSteps[stepIdx.contents].productApis).First().ApiName);
