@@ -95,6 +95,7 @@ namespace Melronor.Host
                 internal ControlProjectIr ir;
                 internal ScanState scanState;
                 internal string deployedTargetProfile;
+                internal Dictionary<string, string> commandInputs = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
                 internal PlcSilsSandbox(string endpoint, string host, int port, string cpu)
                 {
@@ -170,50 +171,51 @@ namespace Melronor.Host
             }
 
             /// <summary>
-            /// One scan of the deployed IR in the scan kernel: each bool input a work declares (or a
-            /// call to it declares) tests the sandbox bit at its address, and the work may complete
-            /// only while all of them hold; after the scan each bool output a work declares is set
-            /// while a work writing it holds its output intent. The caller holds the sandbox gate.
+            /// One scan of the deployed IR in the scan kernel: the sandbox bit of each bool input a
+            /// work or one of its calls declares is the input snapshot the kernel's sensing steps
+            /// read (a work's own sensor, and a call's while the call runs); after the scan each bool
+            /// output is written its declared value while its work holds its output intent, a
+            /// call's while the device holds it for that call, as the SILS plan binds each call's
+            /// own I/O (SilsIrCompiler). The caller holds the sandbox gate.
             /// </summary>
             static ScanState plcStepScan(PlcSilsSandbox sb, ControlProjectIr ir, ScanState state, FSharpSet<string> starts)
             {
-                var bits = new List<Tuple<IrWork, string, Tuple<string, PlantPortType, string, string>, XgtFieldbus.XgtResolvedAddress>>();
-                // A call's own I/O belongs to the work it drives, as the SILS call plan reads it:
-                // that work finishes only on the call's sensors and drives its outputs while it goes.
-                var owned = new List<Tuple<IrWork, FSharpList<string>>>();
-                foreach (IrWork c in ir.Works)
+                var bits = new List<Tuple<IrWork, int, Tuple<string, PlantPortType, string, string>, XgtFieldbus.XgtResolvedAddress, string, string>>();
+                foreach (IrWork w in ir.Works)
                 {
-                    owned.Add(Tuple.Create(c, c.IoSpecs));
-                    foreach (IrCallSpec cb in c.CallBindings)
-                        foreach (IrWork t in ir.Works)
-                            if (string.Equals(t.Id, cb.TargetWorkId)) owned.Add(Tuple.Create(t, cb.IoSpecs));
+                    var owned = new List<Tuple<int, string, FSharpList<string>>> { Tuple.Create(-1, w.Id, w.IoSpecs) };
+                    foreach (var call in Melronor.Codegen.CodegenEngine.resolveCallSpecs(ir, w)) owned.Add(Tuple.Create(owned.Count - 1, call.Item2, call.Item1.IoSpecs));
+                    foreach (var (k, target, specs) in owned)
+                        foreach (string spec in specs)
+                        {
+                            if (!SilsIrCompiler.ioRegex.IsMatch(spec)) continue;
+                            var io = SilsIrCompiler.parseIo(spec);
+                            var a = XgtFieldbus.tryParseAddress(io.Item3);
+                            if (a.IsOk && io.Item2.IsPlantBoolType && XgtFieldbus.bitWidthOf(a.ResultValue.DataSize) == 1) bits.Add(Tuple.Create(w, k, io, a.ResultValue, spec, target));
+                        }
                 }
-                foreach (var (w, specs) in owned)
-                    foreach (string spec in specs)
-                    {
-                        if (!SilsIrCompiler.ioRegex.IsMatch(spec)) continue;
-                        var io = SilsIrCompiler.parseIo(spec);
-                        var a = XgtFieldbus.tryParseAddress(io.Item3);
-                        if (a.IsOk && io.Item2.IsPlantBoolType && XgtFieldbus.bitWidthOf(a.ResultValue.DataSize) == 1) bits.Add(Tuple.Create(w, io.Item1, io, a.ResultValue));
-                    }
-                var sensed = new HashSet<string>(ListModule.Map(FuncConvert.FromFunc<IrWork, string>(w => w.Id), ir.Works));
+                FSharpMap<string, ScalarValue> snapshot = ir.InputSnapshot;
                 foreach (var b in bits)
-                {
-                    if (!string.Equals(b.Item2, "input")) continue;
-                    bool on = (sb.area(b.Item4.DeviceArea, b.Item4.ByteOffset + 1)[b.Item4.ByteOffset] & (1 << b.Item4.BitInByte)) != 0;
-                    var image = MapModule.OfList(ListModule.OfSeq(new[] { Tuple.Create(b.Item3.Item3, PlantValue.NewPlantBool(on)) }));
-                    if (!SilsIrCompiler.test(image, SilsIrCompiler.inputTest(b.Item3.Item2, b.Item3.Item3, b.Item3.Item4))) sensed.Remove(b.Item1.Id);
-                }
+                    if (string.Equals(b.Item3.Item1, "input"))
+                        snapshot = snapshot.Add(b.Item3.Item3, ScalarValue.NewBooleanValue((sb.area(b.Item4.DeviceArea, b.Item4.ByteOffset + 1)[b.Item4.ByteOffset] & (1 << b.Item4.BitInByte)) != 0));
+                ir = new ControlProjectIr(ir.Schema, ir.SchemaVersion, ir.LanguageVersion, ir.ProjectName, ir.ProjectUid, ir.ActiveSystems, ir.SystemRoles, ir.ScanPeriodMs, ir.Works, ir.Edges, ir.Mutexes, ir.ZoneMutexes, ir.Apis, ir.ScopedApis, ir.Products, ir.Variables, ir.Observes, ir.TypedInputErrors, ir.EntryWorkIds, ir.OriginEntryWorkIds, ir.OriginSinkWorkIds, ir.ApiCommandWorkIds, ir.ApiRounds, ir.ProductApiRounds, ir.IoBindingPlan, ir.Barriers, ir.Minted4IdRegistry, snapshot, ir.ProjectedEffectiveInterlocks);
                 GuardEnvironment env = ClosedInitialGuard.environment(ir);
                 FSharpFunc<string, bool> finishOf = FuncConvert.FromFunc<string, bool>(id => state.works.ContainsKey(id) && state.works[id].phaseValue.IsFinish);
                 var guard = FuncConvert.FromFunc((IrWork w, bool fallback, FSharpOption<string> expr) =>
                     ClosedInitialGuard.evaluateRequired(env, finishOf, Operators.DefaultArg(MapModule.TryFind(w.Id, state.workTokenFields), MapModule.Empty<string, ScalarValue>()), w, fallback, expr));
                 var all = new FSharpSet<string>(ListModule.Map(FuncConvert.FromFunc<IrWork, string>(w => w.Id), ir.Works));
-                ScanState next = RuntimeEngine.stepMilsScan1(new MilsScanSettings(guard, MapModule.Empty<string, int>(), new FSharpSet<string>(sensed), all, all, SetModule.Empty<string>()), ir, state, starts).Item1;
+                ScanState next = RuntimeEngine.stepMilsScan1(new MilsScanSettings(guard, MapModule.Empty<string, int>(), all, all, all, SetModule.Empty<string>()), ir, state, starts).Item1;
                 var driven = new Dictionary<string, Tuple<XgtFieldbus.XgtResolvedAddress, bool>>(StringComparer.Ordinal);
                 foreach (var b in bits)
-                    if (string.Equals(b.Item2, "output"))
-                        driven[b.Item4.DeviceArea + b.Item4.BitOffset] = Tuple.Create(b.Item4, (driven.TryGetValue(b.Item4.DeviceArea + b.Item4.BitOffset, out var d) && d.Item2) || next.works[b.Item1.Id].outputIntentFlag);
+                {
+                    if (!string.Equals(b.Item3.Item1, "output")) continue;
+                    WorkRuntimeState ws = next.works[b.Item1.Id];
+                    bool active = next.works[b.Item6].outputIntentFlag && (b.Item2 < 0 || b.Item2 < ws.callPhasesValues.Length && ws.callPhasesValues[b.Item2] == 1);
+                    FSharpOption<AstOutputSpec> output = StructuredIoSpec.tryParseOutput(b.Item5);
+                    FSharpOption<ScalarValue> value = output == null ? null : IoBindingBuilderV2.tryParseScalarLiteral(ScalarKind.BooleanKind, output.Value.ValueExpr);
+                    string key = b.Item4.DeviceArea + b.Item4.BitOffset;
+                    if (active || !driven.ContainsKey(key)) driven[key] = Tuple.Create(b.Item4, active && (value == null || value.Value.Equals(ScalarValue.NewBooleanValue(true))));
+                }
                 foreach (var d in driven.Values)
                 {
                     byte[] bytes = sb.area(d.Item1.DeviceArea, d.Item1.ByteOffset + 1);
@@ -243,18 +245,27 @@ namespace Melronor.Host
                 if (valueNode == null) return plcError("HOST-E422_MISSING_REQUIRED_ARGUMENT", "Missing required argument 'value'.");
                 if (!(valueNode is JsonValue jv && jv.TryGetValue<bool>(out bool value)))
                     return plcError("PLC-E400_INVALID_VALUE", "'value' must be a boolean.");
-                var addr = plcAddress(address);
-                if (addr.IsError) return FSharpResult<JsonObject, Tuple<string, string>>.NewError(addr.ErrorValue);
-                var a = addr.ResultValue;
-                string area = a.DeviceArea;
-                if (XgtFieldbus.bitWidthOf(a.DataSize) != 1 || !(area == "I" || area == "Q" || area == "M"))
-                    return plcError("PLC-E400_INVALID_ADDRESS", $"'{address}' is not a boolean bit address (%IX/%QX/%MX).");
-                lock (sb.gate)
+                // The command input of a deployed api source starts its command work, as the PLC
+                // program's IF API_<sys>_CMD_IN THEN W_<cmd>_START_SIG := TRUE does.
+                if (sb.commandInputs.TryGetValue(address.Trim(), out string commandWork))
                 {
-                    byte[] bytes = sb.area(area, a.ByteOffset + 1);
-                    byte mask = (byte)(1 << a.BitInByte);
-                    bytes[a.ByteOffset] = value ? (byte)(bytes[a.ByteOffset] | mask) : (byte)(bytes[a.ByteOffset] & ~mask);
-                    if (sb.ir != null) sb.scanState = plcStepScan(sb, sb.ir, sb.scanState, SetModule.Empty<string>());
+                    lock (sb.gate) sb.scanState = plcStepScan(sb, sb.ir, sb.scanState, value ? SetModule.Singleton(commandWork) : SetModule.Empty<string>());
+                }
+                else
+                {
+                    var addr = plcAddress(address);
+                    if (addr.IsError) return FSharpResult<JsonObject, Tuple<string, string>>.NewError(addr.ErrorValue);
+                    var a = addr.ResultValue;
+                    string area = a.DeviceArea;
+                    if (XgtFieldbus.bitWidthOf(a.DataSize) != 1 || !(area == "I" || area == "Q" || area == "M"))
+                        return plcError("PLC-E400_INVALID_ADDRESS", $"'{address}' is not a boolean bit address (%IX/%QX/%MX).");
+                    lock (sb.gate)
+                    {
+                        byte[] bytes = sb.area(area, a.ByteOffset + 1);
+                        byte mask = (byte)(1 << a.BitInByte);
+                        bytes[a.ByteOffset] = value ? (byte)(bytes[a.ByteOffset] | mask) : (byte)(bytes[a.ByteOffset] & ~mask);
+                        if (sb.ir != null) sb.scanState = plcStepScan(sb, sb.ir, sb.scanState, SetModule.Empty<string>());
+                    }
                 }
                 var result = new JsonObject();
                 result["endpoint"] = JsonValue.Create(sb.endpoint);
@@ -356,7 +367,13 @@ namespace Melronor.Host
                 string expectedSeal = firstPayloadString(payloadOpt, "sealDigest");
                 if (expectedSeal.Length > 0 && !string.Equals(expectedSeal, enriched.Seal.SealDigest, StringComparison.Ordinal))
                     return plcError("PLC-E409_SEAL_MISMATCH", $"sealDigest '{expectedSeal}' does not match the source's seal '{enriched.Seal.SealDigest}'.");
+                // A source with an api waits for its command input, which its PLC program declares
+                // (API_<sys>_CMD_IN, the first commit's TypedPlcIr); plc.write of it starts the round.
+                var commands = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
                 if (ir.EntryWorkIds.IsEmpty)
+                    foreach (Melronor.Codegen.TypedPlcIr.PlcVarSpec v in Melronor.Codegen.TypedPlcIr.lowerProject(analyzed.Item2, ir).Variables)
+                        if (string.Equals(v.Role, "COMMAND_INPUT")) commands[v.AddressOpt != null ? v.AddressOpt.Value : v.Name] = v.OwnerWorkId;
+                if (ir.EntryWorkIds.IsEmpty && commands.Count == 0)
                     return plcError("PLC-E422_NO_ENTRY_WORK", "The source has no entry work to start in the SILS sandbox.");
                 // The sandbox's scan kernel applies no token field writes.
                 ClosedInitialGuard.requireTokenAssignmentsAbsent(ir);
@@ -369,6 +386,7 @@ namespace Melronor.Host
                     first = plcStepScan(sb, ir, initial, SetModule.OfList(ir.EntryWorkIds));
                     sb.ir = ir;
                     sb.scanState = first;
+                    sb.commandInputs = commands;
                     sb.deployedTargetProfile = profile.Length > 0 ? profile : sb.cpu;
                 }
                 var result = plcSandboxJson(sb);
@@ -378,7 +396,8 @@ namespace Melronor.Host
                 result["sealDigest"] = JsonValue.Create(enriched.Seal.SealDigest);
                 result["targetProfile"] = JsonValue.Create(sb.deployedTargetProfile);
                 result["works"] = JsonValue.Create(ir.Works.Length);
-                result["entryWorkId"] = JsonValue.Create(ir.EntryWorkIds.Head);
+                result["entryWorkId"] = JsonValue.Create(ir.EntryWorkIds.IsEmpty ? null : ir.EntryWorkIds.Head);
+                result["commandInputs"] = new JsonArray(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(commands.Keys, k => (JsonNode)JsonValue.Create(k))));
                 result["scan"] = JsonValue.Create(first.ScanIndex);
                 return FSharpResult<JsonObject, Tuple<string, string>>.NewOk(result);
             }

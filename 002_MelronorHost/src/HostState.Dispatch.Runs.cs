@@ -125,7 +125,24 @@ namespace Melronor.Host
                 // The payload's inputSnapshot (read as verify.run reads it, applyInputSnapshot)
                 // holds its variables and inputs at their values in the run.
                 OperatorSession op = run.session.operatorSession;
-                foreach (var kv in this.applyInputSnapshot(payloadOpt, op.ir).InputSnapshot)
+                // A work's or call's own sensor input the inputSnapshot names is held in the IR
+                // the run's kernel steps, whose sensing steps read it.
+                FSharpMap<string, ScalarValue> sensors = MapModule.Empty<string, ScalarValue>();
+                if (payloadOpt != null && payloadOpt.Value["inputSnapshot"] is JsonObject snapshot)
+                {
+                    var rest = (JsonObject)payloadOpt.Value.DeepClone();
+                    foreach (var kv in snapshot)
+                    {
+                        string key = SensorInputKey(op.ir, kv.Key);
+                        if (key == null) continue;
+                        sensors = sensors.Add(key, SnapshotScalar(kv.Key, kv.Value));
+                        ((JsonObject)rest["inputSnapshot"]).Remove(kv.Key);
+                    }
+                    payloadOpt = FSharpOption<JsonObject>.Some(rest);
+                }
+                ControlProjectIr ir = this.applyInputSnapshot(payloadOpt, op.ir);
+                op.Mils.ir = new ControlProjectIr(ir.Schema, ir.SchemaVersion, ir.LanguageVersion, ir.ProjectName, ir.ProjectUid, ir.ActiveSystems, ir.SystemRoles, ir.ScanPeriodMs, ir.Works, ir.Edges, ir.Mutexes, ir.ZoneMutexes, ir.Apis, ir.ScopedApis, ir.Products, ir.Variables, ir.Observes, ir.TypedInputErrors, ir.EntryWorkIds, ir.OriginEntryWorkIds, ir.OriginSinkWorkIds, ir.ApiCommandWorkIds, ir.ApiRounds, ir.ProductApiRounds, ir.IoBindingPlan, ir.Barriers, ir.Minted4IdRegistry, MapModule.Fold(FuncConvert.FromFunc<FSharpMap<string, ScalarValue>, string, ScalarValue, FSharpMap<string, ScalarValue>>((m, k, v) => m.Add(k, v)), ir.InputSnapshot, sensors), ir.ProjectedEffectiveInterlocks);
+                foreach (var kv in ir.InputSnapshot)
                 {
                     FSharpOption<IrScopedVariable> variable = op.ResolveVariable(kv.Key);
                     if (variable != null) op.WriteVariable(variable.Value, kv.Value);

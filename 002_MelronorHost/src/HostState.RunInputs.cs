@@ -169,6 +169,19 @@ namespace Melronor.Host
             return new ControlProjectIr(ir.Schema, ir.SchemaVersion, ir.LanguageVersion, ir.ProjectName, ir.ProjectUid, ir.ActiveSystems, ir.SystemRoles, ir.ScanPeriodMs, ir.Works, ir.Edges, ir.Mutexes, ir.ZoneMutexes, ir.Apis, ir.ScopedApis, ir.Products, ir.Variables, ir.Observes, ir.TypedInputErrors, ir.EntryWorkIds, ir.OriginEntryWorkIds, ir.OriginSinkWorkIds, ir.ApiCommandWorkIds, ir.ApiRounds, ir.ProductApiRounds, ir.IoBindingPlan, ir.Barriers, ir.Minted4IdRegistry, values, ir.ProjectedEffectiveInterlocks);
         }
 
+        /// <summary>
+        /// The key the inputSnapshot value of a work's own sensor input, or a call's by its
+        /// channel, is held under, for the sensing steps to read (by its channel, else the work's
+        /// "&lt;id&gt;.input"); the name is read as the first commit's WorkInputMatcher reads it.
+        /// Null when it names no sensor input.
+        /// </summary>
+        internal static string SensorInputKey(ControlProjectIr ir, string name)
+        {
+            FSharpOption<Tuple<IrWork, FSharpList<AstInputSpec>>> sensor = ListModule.TryFind(new WorkInputMatcher(ir, name), ListModule.Append(ListModule.Choose(SingleWorkFinder.Default, ir.Works),
+                ListModule.Collect(FuncConvert.FromFunc<IrWork, FSharpList<Tuple<IrWork, FSharpList<AstInputSpec>>>>(w => ListModule.Map(FuncConvert.FromFunc<IrCallSpec, Tuple<IrWork, FSharpList<AstInputSpec>>>(cb => Tuple.Create(w, StructuredIoSpec.parseSpecs(cb.IoSpecs).Inputs)), w.CallBindings)), ir.Works)));
+            return sensor == null ? null : name.Trim().StartsWith("%") ? name.Trim().ToUpperInvariant() : sensor.Value.Item1.QualifiedId + ".input";
+        }
+
         /// <summary>The report for a guard whose arithmetic faulted (DS2-R505) during the run.</summary>
         internal static JsonObject BuildArithmeticFaultReport(GuardInputUnavailableException ex, Unit unitVar)
         {

@@ -248,6 +248,12 @@ namespace Melronor.Runtime
           // A target a call starts does not finish in its start scan: the kernel's call dispatch
           // comes after its start-scan finishes.
           FSharpSet<string> completionPermitted = new FSharpSet<string>(ListModule.Choose<IrWork, string>(new PendingWorkSelector(this), this.ir.Works)) - new FSharpSet<string>(claimed);
+          // A running call with its own sensor input holds the work it observes until the sensor
+          // reports, as the kernel's call sensors do (callHasSensorInput).
+          foreach (MilsCall call in this.calls)
+            if (string.Equals(this.ledger[call.identifier].phaseName, "Running") && ListModule.Exists(FuncConvert.FromFunc<IrCallSpec, bool>(cb => string.Equals(cb.TargetWorkId, call.targetName) && ClosedInitialGuard.callHasSensorInput(cb)
+                && !Equals(ClosedInitialGuard.evaluateCallRawSensorSnapshotOverride(this.ir, cb), FSharpOption<bool>.Some(true))), this.byId[call.callerName].CallBindings))
+              completionPermitted = completionPermitted.Remove(this.observeOf(call));
           FSharpSet<string> runnable = new FSharpSet<string>(ListModule.Choose<IrWork, string>(new WorkReadyFilter(this, input, guard), this.ir.Works));
           MilsScanSettings settings = new MilsScanSettings(guard, this.ownDurations, completionPermitted, runnable, runnable, input.resets);
           next = new ScanStepper(this, latchResumes, input.globalGate).Invoke(settings, previousState, starts, aborts.contents).Item1;

@@ -214,7 +214,7 @@ public static partial class RuntimeEngine
     /// <summary>One MILS scan: guards, durations, completion and execution come from the settings.</summary>
     public static Tuple<ScanState, ScanSnapshot> stepMilsScan1(MilsScanSettings settings, ControlProjectIr ir, ScanState state, FSharpSet<string> starts)
     {
-        return stepScanCore(true, FSharpOption<MilsScanSettings>.Some(settings), null, ir, state, starts, SetModule.Empty<string>(), MapModule.Empty<string, int>(), false, true);
+        return stepScanCore(true, FSharpOption<MilsScanSettings>.Some(settings), null, ir, state, starts, SetModule.Empty<string>(), MapModule.Empty<string, int>(), true, true);
     }
 
     /// <summary>
@@ -224,7 +224,7 @@ public static partial class RuntimeEngine
     /// </summary>
     public static ScanState stepMilsScan1GatedWithLatchResumesStateOnly(MilsScanSettings settings, ControlProjectIr ir, ScanState state, FSharpSet<string> starts, FSharpSet<string> aborts, FSharpMap<string, int> latchResumes, bool globalGate)
     {
-        return stepScanCore(false, FSharpOption<MilsScanSettings>.Some(settings), null, ir, state, starts, aborts, latchResumes, false, globalGate, true).Item1;
+        return stepScanCore(false, FSharpOption<MilsScanSettings>.Some(settings), null, ir, state, starts, aborts, latchResumes, true, globalGate, true).Item1;
     }
 
     /// <summary>A copy of s with the scan-varying fields replaced.</summary>
