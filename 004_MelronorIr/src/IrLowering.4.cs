@@ -452,7 +452,11 @@ namespace Melronor.Ir
                 tflowName = "root";
             };
 
-            FSharpList<IrWork> tMatches = ListModule.Filter<IrWork>(FSharpFunc<IrWork, bool>.FromConverter(w => string.Equals(w.SystemName, ts.Name) && string.Equals(w.FlowName, tflowName) && string.Equals(w.Uid, targetWork.Uid)), baseSortedWorks);
+            // In an arrayed system the target is the instance the reference names ('Cyl[1].Push'),
+            // or the caller's own instance.
+            string tInstance = string.Equals(ts.Name, callerWork.SystemName) ? callerWork.SystemInstanceId : CoreEngine.systemInstancePrefix(ts, rawTargetRef);
+            FSharpList<IrWork> tMatches = ListModule.Filter<IrWork>(FSharpFunc<IrWork, bool>.FromConverter(w => string.Equals(w.SystemName, ts.Name) && string.Equals(w.FlowName, tflowName) && (string.Equals(w.Uid, targetWork.Uid)
+                || string.Equals(w.SystemInstanceId, tInstance) && !string.Equals(tInstance, ts.Name) && string.Equals(CoreEngine.stripInstancePrefix(ts, w.SourceName), targetWork.Name))), baseSortedWorks);
 
             if (tMatches.Length == 1)
             {

@@ -369,9 +369,9 @@ namespace Melronor.Core
                     FSharpOption<string> valueMaybe = maybeValue;
                     string value = valueMaybe.Value;
                     // The address token is the first STR token that follows an "at" identifier and
-                    // has exactly the parsed address text. If the text differs, no origin is
-                    // recorded.
-                    FSharpOption<Tuple<Tok, Tok>> pairMaybe = ArrayModule.TryFind(FSharpFunc<Tuple<Tok, Tok>, bool>.FromConverter((pair) => string.Equals(pair.Item1.duo, "IDENT") && string.Equals(pair.Item1.dup, "at") && string.Equals(pair.Item2.duo, "STR") && string.Equals(pair.Item2.dup, value)), ArrayModule.Pairwise(tokens));
+                    // whose text without its quotes is the parsed address text. If the text
+                    // differs, no origin is recorded.
+                    FSharpOption<Tuple<Tok, Tok>> pairMaybe = ArrayModule.TryFind(FSharpFunc<Tuple<Tok, Tok>, bool>.FromConverter((pair) => string.Equals(pair.Item1.duo, "IDENT") && string.Equals(pair.Item1.dup, "at") && string.Equals(pair.Item2.duo, "STR") && string.Equals(CoreEngine.observeSegmentName(pair.Item2), value)), ArrayModule.Pairwise(tokens));
                     if (pairMaybe is null)
                     {
                         return;

@@ -51,6 +51,10 @@ namespace Melronor.Core
                 string sysPath = pName + "." + system.Name;
                 foreach (var (variable, variableIndex) in system.Variables.Select((v, i) => (v, i)))
                 {
+                    addUnparameterizedFixedAddressArrayDiagIfNeeded(diags, msgIsDuplicate, declarationKeywords, reportedUnparamArrayAddrs, ctxOpt, system, sysPath + "." + variable.Name, variable.AddressOpt);
+                    // ds2/v2 binds a passive device system's I/O in the active system's call block (DS2-E026).
+                    if (isV2 && system.Kind.Equals(SystemKind.PassiveSystem) && variable.AddressOpt != null)
+                        dol(diags, msgIsDuplicate, declarationKeywords, null, ctxOpt, dof(null, ctxOpt, system.Name, variable.Name), "address", 0, sysPath + "." + variable.Name, variable.AddressOpt.Value, $"Passive system '{system.Name}' declares the hardware address '{variable.AddressOpt.Value}' in variable '{variable.Name}'");
                     // The initial value within its declared bounds, an int32 within the int32 range.
                     var init = variable.InitialValueOpt == null ? null : decodeVariableInitializer(variable.InitialValueOpt.Value);
                     if (init == null)
@@ -61,7 +65,6 @@ namespace Melronor.Core
                         addVariableDiagnostic(diags, systemIndex, system, variableIndex, sysPath + "." + variable.Name, ctxOpt,
                             int32Range.Contains(bound) ? $"Variable '{variable.Name}' initial value '{init.Value.Item2}' is outside the int32 range -2147483648..2147483647" : $"Variable '{variable.Name}' initial value '{init.Value.Item2}' violates '{bound.Item1} {bound.Item2}'",
                             defaultFixHintFor("DS2-E009"));
-                    addUnparameterizedFixedAddressArrayDiagIfNeeded(diags, msgIsDuplicate, declarationKeywords, reportedUnparamArrayAddrs, ctxOpt, system, sysPath + "." + variable.Name, variable.AddressOpt);
                 }
                 analyzeApis(diags, hasRecoverySyntaxError, msgIsDuplicate, declarationKeywords, rawLines, ctxOpt, project, system, sysPath);
 

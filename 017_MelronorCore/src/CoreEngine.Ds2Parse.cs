@@ -381,8 +381,10 @@ namespace Melronor.Core
                     if (kind == null && !isDecimal && char.IsLetter(unit[0]))
                     {
                         // A name that starts with a digit: one diagnostic with the rename it
-                        // suggests, and the word read on as a name.
-                        reportUnrecognizedText(source, recoverOnError, diags, computeLineStarts(source), source, start, j);
+                        // suggests, and the word read on as a name; after 'duration' the
+                        // duration diagnostic is the one.
+                        if (result.Count == 0 || result[result.Count - 1].dup != "duration")
+                            reportUnrecognizedText(source, recoverOnError, diags, computeLineStarts(source), source, start, j);
                         result.Add(new Tok("IDENT", source.Substring(start, k - start), sl, sc, line, col));
                         continue;
                     }
@@ -484,6 +486,16 @@ namespace Melronor.Core
             return Tuple.Create(text, ArrayModule.GetSubArray(toks, start, Math.Max(0, end - start)));
         }
 
+        /// True at the end of the tokens inside a block, with the parser's "Unexpected EOF inside
+        /// block" diagnostic (as ParseScopeBody gives it).
+        internal static bool eofInsideBlock(bool recoverOnError, List<Diagnostic> syntaxDiags, Tok[] toks, FSharpRef<string> sourceLanguageVersion, FSharpRef<int> pos, string path)
+        {
+            if (pos.contents < toks.Length)
+                return false;
+            reportSyntaxError(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, "DS2-E001", defaultSpecCodeFor("DS2-E001"), path, "Unexpected EOF inside block", "Add closing '}'.");
+            return true;
+        }
+
         /// Parses one work declaration after the 'work' keyword:
         /// 'work Name[i: N, ...] finished? ;' or a body '{ ... }' of work properties and Call
         /// statements ('Dev.api;', 'A.x > B.y;', 'Dev.api { when ...; }').
@@ -533,7 +545,7 @@ namespace Melronor.Core
             if (!tryExpectQuiet(toks, pos, ";"))
             {
                 tryExpect(recoverOnError, syntaxDiags, toks, sourceLines, sourceLanguageVersion, pos, "{");
-                while (!tryExpectQuiet(toks, pos, "}") && pos.contents < toks.Length)
+                while (!tryExpectQuiet(toks, pos, "}") && !eofInsideBlock(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, wPath))
                 {
                     Tok head = toks[pos.contents];
                     string key = string.Equals(head.duo, "IDENT") ? head.dup : "";
@@ -861,7 +873,7 @@ namespace Melronor.Core
             var products = new List<ProductDecl>();
             var systemParts = new List<Tuple<string, FSharpOption<Tok>, FSharpOption<Tok>, Tok, Func<SystemKind, SystemDecl>>>();
 
-            while (pos.contents < toks.Length && !tryExpectQuiet(toks, pos, "}"))
+            while (!tryExpectQuiet(toks, pos, "}") && !eofInsideBlock(recoverOnError, syntaxDiags, toks, slv, pos, pName))
             {
                 string head = peekText();
                 if (head == "active" && pos.contents + 2 < toks.Length && toks[pos.contents + 2].dup != "{" && toks[pos.contents + 1].dup != "system")
@@ -913,7 +925,7 @@ namespace Melronor.Core
                     var mutexes = new List<MutexPair>();
                     var zones = new List<ZoneMutexDecl>();
                     var sysScope = Tuple.Create(sysIdx, (FSharpOption<int>)null);
-                    while (pos.contents < toks.Length && !tryExpectQuiet(toks, pos, "}"))
+                    while (!tryExpectQuiet(toks, pos, "}") && !eofInsideBlock(recoverOnError, syntaxDiags, toks, slv, pos, sysPath))
                     {
                         string kw = peekText();
                         referenceOwner.contents = Tuple.Create(sysName, (FSharpOption<string>)null);
@@ -1000,18 +1012,48 @@ namespace Melronor.Core
             if (budgetFailure != null)
                 raiseWorkBudgetFailure(syntaxDiags, workBudgetOrigins, systemBudgetOrigins, flowBudgetOrigins, apiBudgetOrigins, budgetFailure, null);
 
-            // The array works of every scope unrolled into its UnrolledWorks, links, mutexes and zones.
+            // The array works of every scope unrolled into its UnrolledWorks, links, mutexes and
+            // zones; an arrayed system 'S[2]' once per instance, its works named 'S[1].W'.. and its
+            // relations qualified onto them (systemInstancePrefix, qualifyEndpoint, qualifyWorkName).
             var workInstances = new List<WorkInstanceOrigin>();
+            Tuple<FSharpList<WorkDecl>, FSharpList<CausalLink>, FSharpList<MutexPair>, FSharpList<ZoneMutexDecl>> unrollInstances(SystemDecl s, FSharpOption<string> flowName, FSharpList<WorkDecl> works, FSharpList<CausalLink> links, FSharpList<MutexPair> mutexes, FSharpList<ZoneMutexDecl> zones)
+            {
+                string suffix = flowName == null ? "" : "." + flowName.Value;
+                var instWorks = new List<WorkDecl>();
+                var instLinks = new List<CausalLink>();
+                var instMutexes = new List<MutexPair>();
+                var instZones = new List<ZoneMutexDecl>();
+                foreach (FSharpList<int> coords in s.Dimensions.IsEmpty ? ListModule.Singleton(FSharpList<int>.Empty) : expandCartesian(ListModule.OfSeq(s.Dimensions.Select(d => ListModule.OfSeq(Enumerable.Range(1, Math.Max(0, d)))))))
+                {
+                    string inst = systemInstancePrefix(s, $"{s.Name}[{string.Join(",", coords)}].");
+                    var u = unrollScope(isV2, $"{pName}.{inst}{suffix}", $"{inst}{suffix}", works, links, mutexes, zones);
+                    if (s.Dimensions.IsEmpty)
+                    {
+                        workInstances.AddRange(u.Item5.Select(i => new WorkInstanceOrigin(s.Name, flowName, i.Item1, coords, i.Item2, i.Item3, i.Item4)));
+                        return Tuple.Create(u.Item1, u.Item2, u.Item3, u.Item4);
+                    }
+                    foreach (var i in u.Item5)
+                    {
+                        WorkDecl w = i.Item4;
+                        var named = new WorkDecl(computeUid("work", $"{pName}.{inst}{suffix}.{w.Name}"), qualifyWorkName(inst, w.Name), w.DeclarationOrder, w.Dimensions, w.InitialFinished, w.DurationMs, w.DurationRaw, w.Action, w.Sensing, w.WhenExpr, w.SkipWhenExpr, w.WhileExpr,
+                            w.Interlocks, w.TokenOps, w.Calls, w.IoSpecs, w.CallSpecs, w.CallBindings, w.RequiredCapability, w.CandidatePool, new Minted4IdBundle($"{inst}{suffix}.{w.Name}", "", "", "", "", "", ""));
+                        instWorks.Add(named);
+                        workInstances.Add(new WorkInstanceOrigin(s.Name, flowName, i.Item1, coords, i.Item2, i.Item3, named));
+                    }
+                    instLinks.AddRange(u.Item2.Select(l => new CausalLink(l.Op, qualifyEndpoint(inst, l.Source), qualifyEndpoint(inst, l.Target))));
+                    instMutexes.AddRange(u.Item3.Select(m => new MutexPair(qualifyWorkName(inst, m.Left), qualifyWorkName(inst, m.Right))));
+                    instZones.AddRange(u.Item4.Select(z => new ZoneMutexDecl(z.Name, z.Capacity, ListModule.OfSeq(z.Members.Select(r => qualifyWorkName(inst, r))))));
+                }
+                return Tuple.Create(ListModule.OfSeq(instWorks), ListModule.OfSeq(instLinks), ListModule.OfSeq(instMutexes), ListModule.OfSeq(instZones));
+            }
             for (int k = 0; k < systems.Count; k++)
             {
                 SystemDecl s = systems[k];
-                var root = unrollScope(isV2, $"{pName}.{s.Name}", s.Name, s.Works, s.Links, s.Mutexes, s.ZoneMutexes);
-                workInstances.AddRange(root.Item5.Select(i => new WorkInstanceOrigin(s.Name, null, i.Item1, FSharpList<int>.Empty, i.Item2, i.Item3, i.Item4)));
+                var root = unrollInstances(s, null, s.Works, s.Links, s.Mutexes, s.ZoneMutexes);
                 var flowDecls = new List<FlowDecl>();
                 foreach (FlowDecl f in s.Flows)
                 {
-                    var u = unrollScope(isV2, $"{pName}.{s.Name}.{f.Name}", $"{s.Name}.{f.Name}", f.Works, f.Links, f.Mutexes, f.ZoneMutexes);
-                    workInstances.AddRange(u.Item5.Select(i => new WorkInstanceOrigin(s.Name, FSharpOption<string>.Some(f.Name), i.Item1, FSharpList<int>.Empty, i.Item2, i.Item3, i.Item4)));
+                    var u = unrollInstances(s, FSharpOption<string>.Some(f.Name), f.Works, f.Links, f.Mutexes, f.ZoneMutexes);
                     flowDecls.Add(new FlowDecl(f.Uid, f.Name, f.IsOrigin, f.Works, u.Item1, u.Item2, u.Item3, u.Item4));
                 }
                 systems[k] = new SystemDecl(s.Uid, s.Name, s.Kind, s.Dimensions, s.Variables, s.Observes, s.Apis, s.Works, root.Item1, ListModule.OfSeq(flowDecls), root.Item2, root.Item3, root.Item4);
