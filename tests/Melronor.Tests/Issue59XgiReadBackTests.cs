@@ -40,5 +40,24 @@ namespace Melronor.Tests
             Assert.Equal(CoilCondition.NewNegVar("HMI_PB_ESTOP"), main.Single(r => r.bit == "GLOBAL_GATE_SNAP").cond);
             Assert.Equal(CoilCondition.NewVar("E_0_FIRE"), main.Single(r => r.bit == "B_START").cond);
         }
+
+        // The MOVE boxes (a token write) and the snapshot block call read back as FB call rungs.
+        [Fact]
+        public void XgiExportBoxesReadBackAsFbCallRungs()
+        {
+            const string src = "project P { active Main; product Part { int32 n = 0; } system Main { flow F { work A { duration 10ms; token.n = 5; } work B { duration 10ms; } A => B; } api X { product Part; command F.A; observe F.B; } } }";
+            var state = new HostStateModule.HostState(Path.Combine(Path.GetTempPath(), "melronor-i59b-" + Guid.NewGuid().ToString("N")), null);
+            string sha = Call(state, "melronor.artifact.export", new JsonObject { ["source"] = src, ["targets"] = new JsonArray("xgi") })["result"]!["sourceSha256"]!.GetValue<string>();
+            string xml = Call(state, "melronor.artifact.get", new JsonObject { ["name"] = "xgi", ["sourceSha256"] = sha })["result"]!["content"]!.GetValue<string>();
+            var analyzed = Call(state, "melronor.plc.analyze", new JsonObject { ["contentText"] = xml, ["fileName"] = "p.xgwx" });
+            Assert.DoesNotContain("FB 박스", analyzed.ToJsonString());
+
+            var calls = XgwxDirectParser.parseBytesDetailed("p.xgwx", Encoding.UTF8.GetBytes(xml)).ResultValue
+                .DirectRungsByPou.Single(p => p.Item1 == "DS2_XGI_MAIN").Item2.OfType<Rung.FbCallRung>().Select(r => r.Item).ToList();
+            var write = calls.Single(c => c.FbType == "MOVE" && c.OutputBindings.Contains(Tuple.Create("OUT", "TOK_n")));
+            Assert.Equal(Tuple.Create("IN", "5"), write.InputBindings.Single());
+            Assert.Equal(CoilCondition.NewVar("A_COMPLETE"), write.InputExpressions["EN"]);
+            Assert.Contains(Tuple.Create("GIN_01", "A_GOING"), calls.Single(c => c.InstanceName == "SNAP16_1").InputBindings);
+        }
     }
 }

@@ -87,7 +87,8 @@ namespace Melronor.PlcReverse.Ingestion
         /// <summary>
         /// XML LDRoutine elements of a POU, lowered column by column: a wire (1) or contact passes
         /// the power flow of its cell's left edge on to the next column, a vertical link (0) joins
-        /// the rows it spans there, and a coil (14) becomes a coil rung. FB boxes (102) give no rung.
+        /// the rows it spans there, a coil (14) becomes a coil rung, and an FB box (102) becomes an
+        /// FB call rung with the pins (70) left and right of it paired to its VAR_IN/VAR_OUT lines.
         /// </summary>
         internal static FSharpList<Rung> tryDecodeXmlLdRoutines(string pouName, XElement pouElement, Dictionary<string, string> fbInstanceTypes, List<string> warnings)
         {
@@ -109,10 +110,16 @@ namespace Melronor.PlcReverse.Ingestion
                     AddIncomingCondition(parent, incoming, evaluated, t.Item3 + 1, t.Item2, contact == null ? inC.Value : combineAnd(inC.Value, contact.Value.Item3));
                 else if (t.Item1 == 14)
                     EmitCoilRung(false, rungs, null, null, new FSharpRef<int>(0), none, new FSharpRef<bool>(false), new FSharpRef<int>(0), t.Item6, inC.Value, null, "OUT");
+                else if (IsType102Element.Instance.Invoke(t))
+                {
+                    string[] lines = (t.Item5 == null ? "" : t.Item5.Value).Split('\n');
+                    string fname = FirstLineWithPrefix(lines, "FNAME:"), inst = FirstLineWithPrefix(lines, "INSTANCE:").Split(',')[0].Trim();
+                    int.TryParse(FirstLineWithPrefix(lines, "COL_PROP:"), out int colProp);
+                    var ins = ListModule.MapIndexed(new PairInputPins(t.Item2, MapModule.OfSeq(cells.Select(c => new LeftOfBoxColumn(t.Item3).Invoke(c)).Where(o => o != null).Select(o => o.Value))), ListModule.Choose(VarInputName.Instance, ListModule.OfArray(lines)));
+                    var outs = ListModule.MapIndexed(new PairOutputPins(t.Item2, MapModule.OfSeq(cells.Select(c => new ColumnAtOffset(t.Item3, colProp).Invoke(c)).Where(o => o != null).Select(o => o.Value))), ListModule.Choose(VarOutputName.Instance, ListModule.OfArray(lines)));
+                    rungs.Add(Rung.NewFbCallRung(new FbCall(inst == "" ? fname : inst, fname, ListModule.Filter(HasPinValue.Instance, ins), MapModule.OfSeq(new[] { Tuple.Create("EN", inC.Value) }), ListModule.Filter(IsPairedPin.Instance, outs), null, SetModule.Empty<string>(), null)));
+                }
             }
-            int boxCount = cells.Count(t => IsType102Element.Instance.Invoke(t));
-            if (boxCount > 0)
-                warnings.Add($"CAPABILITY_UNSUPPORTED: POU '{pouName}' 의 LD FB 박스 {boxCount}개는 렁으로 복원되지 않았습니다.");
             return SeqModule.ToList(rungs);
         }
 
