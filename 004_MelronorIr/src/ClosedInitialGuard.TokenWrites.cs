@@ -24,16 +24,24 @@ public static partial class ClosedInitialGuard
                 recorded.Add(Tuple.Create(work, FSharpList<Tuple<string, ScalarValue>>.Empty));
                 continue;
             }
-            // The right-hand side reads token.<field> from the fields the work holds (keyed bare),
-            // else the declared initial value, as a guard reads it (currentFieldValue).
-            FSharpMap<string, ScalarValue> held = MapModule.Empty<string, ScalarValue>(), environment = env.GuardStatics;
-            foreach (var kv in current) held = held.Add("token." + kv.Key, kv.Value);
-            foreach (IrScalarField field in env.GuardProductFields) { Tuple<string, ScalarValue> read = currentFieldValue(env, held, field); environment = environment.Add("token." + read.Item1, read.Item2); }
-            FSharpResult<TokenAssignmentPatch, TypedInputError> patch = TypedInput.assignmentsExecution(env.GuardIr.LanguageVersion, IrInputBindings.workScope(work), env.GuardBindings, env.GuardProductFields, work.TokenOps, environment, current);
-            if (patch.IsError) throw new InvalidOperationException(formatError(patch.ErrorValue));
-            current = patch.ResultValue.Values;
+            // The writes run one after another, each reading the fields as the writes before it left
+            // them, as the ST (EmitTokenFieldUpdates), the RT (completeWorkEffects) and the PLC
+            // program (AppendWorkTokenRungs) run them.
+            FSharpSet<string> written = SetModule.Empty<string>();
+            foreach (TokenAssignOp operation in work.TokenOps)
+            {
+                // The right-hand side reads token.<field> from the fields the work holds (keyed bare),
+                // else the declared initial value, as a guard reads it (currentFieldValue).
+                FSharpMap<string, ScalarValue> held = MapModule.Empty<string, ScalarValue>(), environment = env.GuardStatics;
+                foreach (var kv in current) held = held.Add("token." + kv.Key, kv.Value);
+                foreach (IrScalarField field in env.GuardProductFields) { Tuple<string, ScalarValue> read = currentFieldValue(env, held, field); environment = environment.Add("token." + read.Item1, read.Item2); }
+                FSharpResult<TokenAssignmentPatch, TypedInputError> patch = TypedInput.assignmentsExecution(env.GuardIr.LanguageVersion, IrInputBindings.workScope(work), env.GuardBindings, env.GuardProductFields, FSharpList<TokenAssignOp>.Cons(operation, FSharpList<TokenAssignOp>.Empty), environment, current);
+                if (patch.IsError) throw new InvalidOperationException(formatError(patch.ErrorValue));
+                current = patch.ResultValue.Values;
+                written = SetModule.Union(written, patch.ResultValue.WriteMask);
+            }
             FSharpMap<string, ScalarValue> values = current;
-            recorded.Add(Tuple.Create(work, ListModule.Map(FuncConvert.FromFunc<string, Tuple<string, ScalarValue>>(field => Tuple.Create(field, values[field])), SetModule.ToList(patch.ResultValue.WriteMask))));
+            recorded.Add(Tuple.Create(work, ListModule.Map(FuncConvert.FromFunc<string, Tuple<string, ScalarValue>>(field => Tuple.Create(field, values[field])), SetModule.ToList(written))));
         }
         return Tuple.Create(current, SeqModule.ToList(recorded));
     }
