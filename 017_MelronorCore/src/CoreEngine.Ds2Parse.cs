@@ -487,12 +487,13 @@ namespace Melronor.Core
         }
 
         /// True at the end of the tokens inside a block, with the parser's "Unexpected EOF inside
-        /// block" diagnostic (as ParseScopeBody gives it).
+        /// block" diagnostic (as ParseScopeBody gives it), once for all the blocks left open.
         internal static bool eofInsideBlock(bool recoverOnError, List<Diagnostic> syntaxDiags, Tok[] toks, FSharpRef<string> sourceLanguageVersion, FSharpRef<int> pos, string path)
         {
             if (pos.contents < toks.Length)
                 return false;
-            reportSyntaxError(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, "DS2-E001", defaultSpecCodeFor("DS2-E001"), path, "Unexpected EOF inside block", "Add closing '}'.");
+            if (!syntaxDiags.Exists(d => d.Message == "Unexpected EOF inside block"))
+                reportSyntaxError(recoverOnError, syntaxDiags, toks, sourceLanguageVersion, pos, "DS2-E001", defaultSpecCodeFor("DS2-E001"), path, "Unexpected EOF inside block", "Add closing '}'.");
             return true;
         }
 

@@ -38,7 +38,7 @@ namespace Melronor.Tests
         }
 
         [Theory]
-        [InlineData("ds2 v2; project P { active Main; system Main { flow F { work A { duration 20ms; } } }", "Unexpected EOF inside block")]
+        [InlineData("ds2 v2; project P { active Main; system Main { flow F { work A { duration 20ms; }", "Unexpected EOF inside block")]
         [InlineData("ds2 v2; project P { active Main; system Main { flow F { work A { duration 10sec; } } } }", "Invalid DurationLit '10sec'; expected a non-negative duration such as 100ms, 2s, 1m or 1h within 0..2,147,480,000ms")]
         public void ASlipGivesOneDiagnostic(string source, string message)
         {
