@@ -153,6 +153,13 @@ namespace Melronor.Host
                         ? FSharpResult<ScalarBinding, TypedInputError>.NewError(new TypedInputError("TYPED_INPUT_AMBIGUOUS_REFERENCE", "inputSnapshot name matches more than one declaration; use System.variable.Name or System.observe.Name", kv.Key, ""))
                         : asVariable.IsOk ? asVariable : asObserve.IsOk ? asObserve : binding;
                 }
+                // A work's or call's own sensor, by address or name, is held as a run holds it (SensorInputKey).
+                string sensorKey = binding.IsError ? SensorInputKey(ir, kv.Key) : null;
+                if (sensorKey != null)
+                {
+                    values = values.Add(sensorKey, value);
+                    continue;
+                }
                 FSharpResult<ScalarValue, TypedInputError> checkedValue = binding.IsError ? FSharpResult<ScalarValue, TypedInputError>.NewError(binding.ErrorValue)
                     : kv.Value == null ? FSharpResult<ScalarValue, TypedInputError>.NewOk(value)
                     : ResultModule.Bind(FuncConvert.FromFunc<ScalarValue, FSharpResult<ScalarValue, TypedInputError>>(v => ClosedInitialGuard.checkSnapshotRange(ir, binding.ResultValue, v)), ClosedInitialGuard.checkSnapshotValue(binding.ResultValue, value));

@@ -373,7 +373,22 @@ public static partial class RuntimeEngine
         {
             cutIr = CodegenEngine.projectForPlcCodegen(ir);
             string st = CodegenEngine.generateSt5Zone(ir, VerificationStProfile);
-            stTrace = runZeroAstStVerifierWithCancellation(st, ir, numScans, stimulus, baselineTokens, ct);
+            // A work's own sensor the IR's sensing steps read from the input snapshot is the ST's
+            // sensor input of that work (IO_IN_), fed the same value in each scan the work runs in
+            // the IR trace (before it starts the ST would read it as stuck high).
+            var sensed = new List<Tuple<string, ScalarValue>>();
+            var seenSyms = new HashSet<string>(StringComparer.Ordinal);
+            var sensorWork = new Dictionary<string, string>(StringComparer.Ordinal);
+            foreach (IrWork w in ir.Works)
+            {
+                string sym = $"IO_IN_{CodegenEngine.safeStId(w.Id)}";
+                FSharpOption<bool> raw = ClosedInitialGuard.evaluateWorkRawSensorInput(ir, w);
+                if (raw == null) continue;
+                sensorWork[sym] = w.Id;
+                CollectInputValues(null, MapModule.OfList(ListModule.Singleton(Tuple.Create(sym, new TypedPlcIr.PlcVarSpec(sym, "BOOL", "FALSE", "input", w.Id, sym, "PHYSICAL_INPUT", null, w.Id)))), SetModule.Singleton(sym), sensed, seenSyms, sym, null, ScalarValue.NewBooleanValue(raw.Value));
+            }
+            FSharpFunc<int, FSharpList<Tuple<string, ScalarValue>>> sensedAt = FuncConvert.FromFunc<int, FSharpList<Tuple<string, ScalarValue>>>(scan => ListModule.OfSeq(sensed.Where(v => scan > 0 && scan <= irSnaps.Count && string.Equals(MapModule.TryFind(sensorWork[v.Item1], irSnaps[scan - 1].phaseMap)?.Value, "Going"))));
+            stTrace = RunZeroAstSt(st, ir, numScans, stimulus, baselineTokens, FSharpOption<FSharpFunc<int, FSharpList<Tuple<string, ScalarValue>>>>.Some(sensedAt), ct, AlwaysFalse.Instance);
         }
         catch (Exception ex) when (ex is InvalidOperationException || ex is GuardInputUnavailableException || ex is ArgumentException || ex is KeyNotFoundException)
         {
