@@ -7,7 +7,7 @@ namespace Melronor.Tests
 {
     /// <summary>
     /// Issue 57 (items 1, 2, 4): a run goes on after a zero-duration work, runs the rounds of every
-    /// active system (by default and when a stimulus names them), reads a product's declared token
+    /// active system (by default and when a stimulus names them, queued while a round runs), reads a product's declared token
     /// values in its guards, and says why when the kernel refuses its scan; through the host's
     /// dispatch (trace.read), as verify.run runs them.
     /// </summary>
@@ -44,6 +44,17 @@ namespace Melronor.Tests
             Assert.Equal(7, trace["frames"]!.AsArray().First(f => f!["works"]!.AsArray().Any(w => w!["workId"]!.GetValue<string>().EndsWith(".Grab") && w["phase"]!.GetValue<string>() == "Going"))!["scan"]!.GetValue<int>());
             // A stimulus naming Right's command work requests its api.
             Assert.Equal(new[] { "Grab", "Stow" }, Finished(Trace(two, new JsonObject { ["externalStimulus"] = new JsonObject { ["0"] = new JsonArray(), ["5"] = new JsonArray("Grab") } })));
+        }
+
+        [Fact]
+        public void ARequestWhileItsRoundRunsWaitsForTheNextRound()
+        {
+            const string cyl =
+                "ds2 v2;\nproject P { active Main;\n  system Main { flow F { work Load { Cyl.Adv; duration 20ms; } work Eject { Cyl.Ret; duration 10ms; } Load => Eject; } api Cycle { command F.Load; observe F.Eject; } }\n" +
+                "  system Cyl { flow M { work AdvW { duration 20ms; } work RetW { duration 20ms; } AdvW <|> RetW; } api Adv = M.AdvW; api Ret = M.RetW; } }\n";
+            // verify.run queues the stimulus at scan 3 (its device away from origin) and accepts it at 8.
+            JsonObject trace = Trace(cyl, new JsonObject { ["externalStimulus"] = new JsonObject { ["0"] = new JsonArray("Load"), ["3"] = new JsonArray("Load") } });
+            Assert.Equal(new[] { "AdvW", "Load", "RetW", "Eject", "AdvW", "Load", "RetW", "Eject" }, Finished(trace));
         }
 
         [Fact]

@@ -131,8 +131,9 @@ namespace Melronor.Runtime
                 if (verdict != null)
                 {
                     Tuple<string, string, FSharpList<OperatorStopTerm>> v = verdict.Value;
-                    // A queueable request waits while the api is busy; anything else is refused.
-                    if (string.Equals(v.Item1, "BUSY") && string.Equals(request.lifetimeField, "TOKENLESS_API_ROUND_1"))
+                    // A queueable request waits while the api is busy, or while a round runs with a
+                    // device away from its origin (as verify.run queues it); anything else is refused.
+                    if ((string.Equals(v.Item1, "BUSY") || string.Equals(v.Item1, "NOT_AT_ORIGIN") && self.running() != null) && string.Equals(request.lifetimeField, "TOKENLESS_API_ROUND_1"))
                     {
                         if (!string.Equals(request.StatusField, "QUEUED"))
                         {
