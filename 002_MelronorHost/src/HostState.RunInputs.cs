@@ -153,8 +153,9 @@ namespace Melronor.Host
                         ? FSharpResult<ScalarBinding, TypedInputError>.NewError(new TypedInputError("TYPED_INPUT_AMBIGUOUS_REFERENCE", "inputSnapshot name matches more than one declaration; use System.variable.Name or System.observe.Name", kv.Key, ""))
                         : asVariable.IsOk ? asVariable : asObserve.IsOk ? asObserve : binding;
                 }
-                // A work's or call's own sensor, by address or name, is held as a run holds it (SensorInputKey).
-                string sensorKey = binding.IsError ? SensorInputKey(ir, kv.Key) : null;
+                // A work's own sensor, by address or name, is held as a run holds it (SensorInputKey); the
+                // verification ST is fed a work's own sensor only, so a call's is not taken here.
+                string sensorKey = binding.IsError ? SensorInputKey(ir, kv.Key, false) : null;
                 if (sensorKey != null)
                 {
                     values = values.Add(sensorKey, value);
@@ -180,12 +181,12 @@ namespace Melronor.Host
         /// The key the inputSnapshot value of a work's own sensor input, or a call's by its
         /// channel, is held under, for the sensing steps to read (by its channel, else the work's
         /// "&lt;id&gt;.input"); the name is read as the first commit's WorkInputMatcher reads it.
-        /// Null when it names no sensor input.
+        /// Null when it names no sensor input (a call's too when withCalls is false).
         /// </summary>
-        internal static string SensorInputKey(ControlProjectIr ir, string name)
+        internal static string SensorInputKey(ControlProjectIr ir, string name, bool withCalls = true)
         {
             FSharpOption<Tuple<IrWork, FSharpList<AstInputSpec>>> sensor = ListModule.TryFind(new WorkInputMatcher(ir, name), ListModule.Append(ListModule.Choose(SingleWorkFinder.Default, ir.Works),
-                ListModule.Collect(FuncConvert.FromFunc<IrWork, FSharpList<Tuple<IrWork, FSharpList<AstInputSpec>>>>(w => ListModule.Map(FuncConvert.FromFunc<IrCallSpec, Tuple<IrWork, FSharpList<AstInputSpec>>>(cb => Tuple.Create(w, StructuredIoSpec.parseSpecs(cb.IoSpecs).Inputs)), w.CallBindings)), ir.Works)));
+                !withCalls ? FSharpList<Tuple<IrWork, FSharpList<AstInputSpec>>>.Empty : ListModule.Collect(FuncConvert.FromFunc<IrWork, FSharpList<Tuple<IrWork, FSharpList<AstInputSpec>>>>(w => ListModule.Map(FuncConvert.FromFunc<IrCallSpec, Tuple<IrWork, FSharpList<AstInputSpec>>>(cb => Tuple.Create(w, StructuredIoSpec.parseSpecs(cb.IoSpecs).Inputs)), w.CallBindings)), ir.Works)));
             return sensor == null ? null : name.Trim().StartsWith("%") ? name.Trim().ToUpperInvariant() : sensor.Value.Item1.QualifiedId + ".input";
         }
 
