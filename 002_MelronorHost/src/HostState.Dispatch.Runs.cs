@@ -147,7 +147,7 @@ namespace Melronor.Host
                     payloadOpt = FSharpOption<JsonObject>.Some(rest);
                 }
                 ControlProjectIr ir = this.applyInputSnapshot(payloadOpt, op.ir);
-                op.Mils.ir = new ControlProjectIr(ir.Schema, ir.SchemaVersion, ir.LanguageVersion, ir.ProjectName, ir.ProjectUid, ir.ActiveSystems, ir.SystemRoles, ir.ScanPeriodMs, ir.Works, ir.Edges, ir.Mutexes, ir.ZoneMutexes, ir.Apis, ir.ScopedApis, ir.Products, ir.Variables, ir.Observes, ir.TypedInputErrors, ir.EntryWorkIds, ir.OriginEntryWorkIds, ir.OriginSinkWorkIds, ir.ApiCommandWorkIds, ir.ApiRounds, ir.ProductApiRounds, ir.IoBindingPlan, ir.Barriers, ir.Minted4IdRegistry, MapModule.Fold(FuncConvert.FromFunc<FSharpMap<string, ScalarValue>, string, ScalarValue, FSharpMap<string, ScalarValue>>((m, k, v) => m.Add(k, v)), ir.InputSnapshot, sensors), ir.ProjectedEffectiveInterlocks);
+                op.Mils.ir = withInputSnapshot(ir, MapModule.Fold(FuncConvert.FromFunc<FSharpMap<string, ScalarValue>, string, ScalarValue, FSharpMap<string, ScalarValue>>((m, k, v) => m.Add(k, v)), ir.InputSnapshot, sensors));
                 foreach (var kv in ir.InputSnapshot)
                 {
                     FSharpOption<IrScopedVariable> variable = op.ResolveVariable(kv.Key);

@@ -286,7 +286,8 @@ namespace Melronor.Ir
                 FSharpOption<FlowDecl> flow = declList[n].Item2;
                 WorkDecl w = declList[n].Item3;
                 string flowName = flow == null ? "root" : flow.Value.Name;
-                string qualifiedId = flow == null ? $"{proj.Name}.{CoreEngine.systemInstanceName(s, w)}.{CoreEngine.stripInstancePrefix(s, w.Name)}" : $"{proj.Name}.{CoreEngine.systemInstanceName(s, w)}.{flowName}.{CoreEngine.stripInstancePrefix(s, w.Name)}";
+                string instanceName = CoreEngine.systemInstanceName(s, w), workName = CoreEngine.stripInstancePrefix(s, w.Name);
+                string qualifiedId = flow == null ? $"{proj.Name}.{instanceName}.{workName}" : $"{proj.Name}.{instanceName}.{flowName}.{workName}";
                 FSharpOption<int> pulse = MapModule.TryFind(w.Uid, pulseMap);
                 int durationMs = Math.Max(dlg(w), pulse == null ? 0 : pulse.Value);
                 FSharpOption<int> sensed = MapModule.TryFind(w.Uid, senseMap);
@@ -310,7 +311,7 @@ namespace Melronor.Ir
                     watchLimitMs = Math.Max(watchLimitMs, chain.Item2);
                 }
                 int watchdogMs = (int)Math.Min(watchLimitMs, int.MaxValue);
-                baseList.Add(new IrWork(w.Name, w.Uid, id, qualifiedId, n, s.Name, CoreEngine.systemInstanceName(s, w), resolveSystemKind(sdf, activeSet, s), flowName,
+                baseList.Add(new IrWork(w.Name, w.Uid, id, qualifiedId, n, s.Name, instanceName, resolveSystemKind(sdf, activeSet, s), flowName,
                     flow != null && flow.Value.IsOrigin, w.InitialFinished ? Phase.Finish : Phase.Ready, w.InitialFinished, durationMs, sensingMs, watchdogMs,
                     w.Action, w.Sensing, executionExpr(sdf, w.WhenExpr), executionExpr(sdf, w.SkipWhenExpr), executionExpr(sdf, w.WhileExpr),
                     interlockSpecs(sdf, w.Interlocks), ListModule.Map(FSharpFunc<TokenAssignOp, TokenAssignOp>.FromConverter(op => new TokenAssignOp(op.Field, CoreEngine.expressionForExecution(sdf.LanguageVersion, op.ExprText))), w.TokenOps), w.Calls, FSharpList<IrCallSpec>.Empty, w.IoSpecs, w.MintedIds));
