@@ -200,7 +200,15 @@ namespace Melronor.Host
                             b["pulseReference"]?.GetValue<string>() ?? ""));
                     }
                 }
-                Tuple<MigrationReport, SdfDocument> migrated = CoreEngine.migrateDs2SourceTo(target, ListModule.OfSeq(bindings), source);
+                Tuple<MigrationReport, SdfDocument> migrated;
+                try
+                {
+                    migrated = CoreEngine.migrateDs2SourceTo(target, ListModule.OfSeq(bindings), source);
+                }
+                catch (Ds2StaticValidationException ex)
+                {
+                    throw new HostMcpSpecs.HostStaticValidationException(ex.diagnostics);
+                }
                 JsonObject result = HostSerializers.serializeMigrationReport(migrated.Item1);
                 result["migratedSource"] = JsonValue.Create(migrated.Item1.MigratedSource);
                 return Ok(result);

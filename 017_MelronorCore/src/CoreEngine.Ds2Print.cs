@@ -39,7 +39,7 @@ namespace Melronor.Core
                 }
                 sb.Append("  }\n");
             }
-            foreach (SystemDecl sys in project.Systems)
+            foreach (SystemDecl sys in project.Systems.Select(s => declaredRelations(sdf, s)))
             {
                 bool active = sys.Kind.Equals(SystemKind.ActiveSystem, LanguagePrimitives.GenericEqualityComparer);
                 sb.Append("  system ").Append(dsm(sdf, sys.Name));
@@ -97,6 +97,22 @@ namespace Melronor.Core
             }
             sb.Append("}\n");
             return sb.ToString();
+        }
+
+        /// <summary>
+        /// An arrayed system with the relations, mutexes and zone mutexes of each scope as it was
+        /// written (dta, dtb, dtc); the parse keeps them qualified onto every instance.
+        /// </summary>
+        internal static SystemDecl declaredRelations(SdfDocument sdf, SystemDecl sys)
+        {
+            if (sys.Dimensions.IsEmpty)
+                return sys;
+            var ctx = new FSharpRef<SdfSourceContext>(sdfContextTable.TryGetValue(sdf, out SdfSourceContext found) ? found : null);
+            var root = Tuple.Create(sys.Name, (FSharpOption<string>)null);
+            FlowDecl declaredFlow(FlowDecl f, Tuple<string, FSharpOption<string>> key) => new FlowDecl(f.Uid, f.Name, f.IsOrigin, f.Works, f.UnrolledWorks,
+                dta(true, sys, ctx, key, f.Links), dtb(true, sys, ctx, key, f.Mutexes), dtc(true, sys, ctx, key, f.ZoneMutexes));
+            return new SystemDecl(sys.Uid, sys.Name, sys.Kind, sys.Dimensions, sys.Variables, sys.Observes, sys.Apis, sys.Works, sys.UnrolledWorks, ListModule.OfSeq(sys.Flows.Select(f => declaredFlow(f, Tuple.Create(sys.Name, FSharpOption<string>.Some(f.Name))))),
+                dta(true, sys, ctx, root, sys.Links), dtb(true, sys, ctx, root, sys.Mutexes), dtc(true, sys, ctx, root, sys.ZoneMutexes));
         }
 
         /// <summary>The works, relations, mutexes and zone mutexes of one system or flow scope.</summary>

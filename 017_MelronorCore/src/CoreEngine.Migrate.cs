@@ -33,8 +33,9 @@ public static partial class CoreEngine
         FSharpList<string> active = project.ActiveSystems.IsEmpty
             ? ListModule.OfSeq(project.Systems.Where(s => s.Kind.IsActiveSystem).Select(s => s.Name))
             : project.ActiveSystems;
-        int resetCount = project.Systems.Sum(s => s.Links.Count(l => l.Op.Tag == 3) + s.Flows.Sum(f => f.Links.Count(l => l.Op.Tag == 3)));
-        FSharpList<SystemDecl> systems = ListModule.Map(new RewriteSystemLinks(NormalizeResetLink.Instance), project.Systems);
+        FSharpList<SystemDecl> declared = ListModule.OfSeq(project.Systems.Select(s => declaredRelations(doc, s)));
+        int resetCount = declared.Sum(s => s.Links.Count(l => l.Op.Tag == 3) + s.Flows.Sum(f => f.Links.Count(l => l.Op.Tag == 3)));
+        FSharpList<SystemDecl> systems = ListModule.Map(new RewriteSystemLinks(NormalizeResetLink.Instance), declared);
         var migratedDoc = new SdfDocument(doc.Schema, doc.SchemaVersion, "ds2/v2", new ProjectDecl(project.Uid, project.Name, active, project.Products, systems), doc.Minted4IdRegistry);
         string migrated = new RenderDs2Text(migratedDoc).Invoke(null);
         SdfDocument reparsed = new ParseMigrationInput(resetCount, migrated).Invoke(null);

@@ -182,6 +182,35 @@ namespace Melronor.Tests
             Assert.Equal("HOST-E422_INVALID_ARGUMENT", bad["error"]!["code"]!.GetValue<string>());
         }
 
+        // Issue 66 item 1: format and migrate print an arrayed system's relations as written
+        // (not qualified onto its instances), so the output lints and formats to itself.
+        [Fact]
+        public void FormatAndMigrateOfAnArrayedSystemPrintItsRelationsAsWritten()
+        {
+            var state = NewState();
+            const string v1 = "ds2 v1;\nproject Feed {\n  system Feeder[2] passive { flow F { work PushW { duration 30ms; } work BackW { duration 30ms; } PushW <|> BackW; } api Push = F.PushW; }\n" +
+                "  system Line active { flow Main { work Go { Feeder[2].Push > Feeder[1].Push; } } }\n}\n";
+            string formatted = Call(state, "melronor.format", new JsonObject { ["source"] = v1 })["result"]!["formattedSource"]!.GetValue<string>();
+            string migrated = Call(state, "melronor.migrate", new JsonObject { ["source"] = v1, ["targetLanguageVersion"] = "ds2/v2" })["result"]!["migratedSource"]!.GetValue<string>();
+            foreach (string text in new[] { formatted, migrated })
+            {
+                Assert.Contains("      PushW <|> BackW;\n", text);
+                Assert.True(Call(state, "melronor.lint", new JsonObject { ["source"] = text })["result"]!["valid"]!.GetValue<bool>());
+                Assert.Equal(text, Call(state, "melronor.format", new JsonObject { ["source"] = text })["result"]!["formattedSource"]!.GetValue<string>());
+            }
+        }
+
+        // Issue 66 item 4: migrate refuses a source with a syntax error as format does.
+        [Fact]
+        public void MigrateRefusesASyntaxErrorWithItsDiagnostic()
+        {
+            var state = NewState();
+            var env = Call(state, "melronor.migrate", new JsonObject { ["source"] = "ds2 v2;\nproject P {\n  active S;\n  system S { flow F { work A { duration 10sec; } } }\n}\n", ["targetLanguageVersion"] = "ds2/v1" });
+            Assert.Equal("HOST-E422_STATIC_VALIDATION_FAILED", env["error"]!["code"]!.GetValue<string>());
+            Assert.Equal("DS2-E001", env["error"]!["diagCode"]!.GetValue<string>());
+            Assert.Equal(4, env["error"]!["line"]!.GetValue<int>());
+        }
+
         [Fact]
         public void ExamplesAreListedAndFetchedByNameWithoutExtension()
         {
