@@ -607,10 +607,11 @@ namespace Melronor.Codegen
         Coil(OrTrees(vbAndAll(ListModule.OfSeq(terms)), vbAndAll(L(A(wGoingSnap[w.Id]), skipTreeByWork[w.Id]))), wComplete[w.Id]);
         Move(wComplete[w.Id], "TRUE", wFinish[w.Id]);
         Move(wComplete[w.Id], "FALSE", wGoing[w.Id]);
-        // Its token writes take effect as it completes, compiled in its scope by the first
-        // commit's EmitContextCapture; each marks its field measured.
-        var writes = new EmitContextCapture(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym,
-          wFinishSnap, obsValidTreeBySnapSym, allEntries, snap16Emitted, obsArrCache, currentTokenWorkIdOpt, useCmdTokenView, cmdEffTokByWorkField, effTokByWorkField, effMeasByWorkField, totalMathTrapCount, activeTrapBucketOpt, b1ImmediateFaultTerms, edgeMemMap, resolveTokenMeasAtom, w, IrInputBindings.workScope(w)).Invoke(null);
+        // Its token writes take effect as it completes, compiled in its scope and its token view
+        // by the first commit's EmitContextCapture (each reads the ones before it); each marks its
+        // field measured.
+        var writes = RunWithPlainTokenView(currentTokenWorkIdOpt, useCmdTokenView, FSharpOption<string>.Some(w.Id), new EmitContextCapture(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym,
+          wFinishSnap, obsValidTreeBySnapSym, allEntries, snap16Emitted, obsArrCache, currentTokenWorkIdOpt, useCmdTokenView, cmdEffTokByWorkField, effTokByWorkField, effMeasByWorkField, totalMathTrapCount, activeTrapBucketOpt, b1ImmediateFaultTerms, edgeMemMap, resolveTokenMeasAtom, w, IrInputBindings.workScope(w)));
         foreach (var c in writes)
         {
           if (c is FSharpChoice<Tuple<string, string, VendorBoolTree, FSharpList<string>>, Tuple<string, string, string, string, FSharpList<string>>>.Choice1Of2 b)

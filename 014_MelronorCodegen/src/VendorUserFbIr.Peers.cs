@@ -267,7 +267,8 @@ namespace Melronor.Codegen
     {
       /// <summary>
       /// Compiles the token writes of work w in its scope: a BOOL field gives (field, symbol,
-      /// tree, traps), any other field (field, symbol, value, PLC type, traps).
+      /// tree, traps), any other field (field, symbol, value, PLC type, traps). Each write's value
+      /// becomes w's effective value of its field, so the writes after it read what it stores.
       /// </summary>
       public override FSharpList<FSharpChoice<Tuple<string, string, VendorBoolTree, FSharpList<string>>, Tuple<string, string, string, string, FSharpList<string>>>> Invoke(Unit unitVar)
       {
@@ -275,16 +276,27 @@ namespace Melronor.Codegen
         foreach (TokenAssignOp op in w.TokenOps)
         {
           Tuple<string, ScalarKind> field = ResolveSymbolRef(policy, ir, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wFinishSnap, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, scope, "token." + op.Field);
+          string val;
           if (field.Item2.IsBooleanKind)
           {
             Tuple<VendorBoolTree, FSharpList<string>> b = CompileAliasBoolExpression(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wFinishSnap, obsValidTreeBySnapSym, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, effMeasByWorkField, b1ImmediateFaultTerms, edgeMemMap, resolveTokenMeasAtom, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, totalMathTrapCount, activeTrapBucketOpt, scope, op.ExprText);
-            acc.Add(FSharpChoice<Tuple<string, string, VendorBoolTree, FSharpList<string>>, Tuple<string, string, string, string, FSharpList<string>>>.NewChoice1Of2(Tuple.Create(op.Field, field.Item1, b.Item1, b.Item2)));
+            val = ResolveBoolTreeToSymbol(policy, isXgiReadable, usedNames, globals, externalsUsed, mainStmts, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, "TOK_VAL", "Token Write " + op.Field, b.Item1);
+            acc.Add(FSharpChoice<Tuple<string, string, VendorBoolTree, FSharpList<string>>, Tuple<string, string, string, string, FSharpList<string>>>.NewChoice1Of2(Tuple.Create(op.Field, field.Item1, VendorBoolTree.NewVBAtom(true, val), b.Item2)));
           }
           else
           {
             Tuple<string, FSharpList<string>> v = CompileAliasValueExpression(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wFinishSnap, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, b1ImmediateFaultTerms, edgeMemMap, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, totalMathTrapCount, activeTrapBucketOpt, scope, field.Item2, op.ExprText);
+            val = v.Item1;
             acc.Add(FSharpChoice<Tuple<string, string, VendorBoolTree, FSharpList<string>>, Tuple<string, string, string, string, FSharpList<string>>>.NewChoice2Of2(Tuple.Create(op.Field, field.Item1, v.Item1, TypedPlcIr.plcTypeOfKind(field.Item2), v.Item2)));
           }
+          // A field that w writes too is read through a copy taken before the stores.
+          if (ListModule.Exists(FSharpFunc<TokenAssignOp, bool>.FromConverter(o => productFieldsByName.TryGetValue(o.Field, out Tuple<ScalarKind, string> f) && string.Equals(f.Item2, val)), w.TokenOps))
+          {
+            string copy = CreateTempPlcSymbol(policy, isXgiReadable, usedNames, globals, externalsUsed, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, "TOK_VAL", TypedPlcIr.plcTypeOfKind(field.Item2));
+            EmitGuardedMove(externalsUsed, mainStmts, FSharpList<Tuple<bool, string>>.Empty, TypedPlcIr.plcTypeOfKind(field.Item2), val, copy);
+            val = copy;
+          }
+          effTokByWorkField[Tuple.Create(w.Id, op.Field)] = val;
         }
         return ListModule.OfSeq(acc);
       }
