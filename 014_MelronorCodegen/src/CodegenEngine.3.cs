@@ -91,8 +91,8 @@ namespace Melronor.Codegen {
           }
         }
         // Call pulse and target path run side by side, so only the longer one extends the call's
-        // finish.
-        finish[index] = startTick + Math.Max(callPulseTicks, targetTicks);
+        // finish; the caller sees its target finished one tick later.
+        finish[index] = startTick + Math.Max(callPulseTicks, targetTicks) + 1;
       }
       // The result is never below the work's own ticks, even when every call finishes sooner.
       return Math.Max(ownTicks, ArrayModule.Max<int>(finish));

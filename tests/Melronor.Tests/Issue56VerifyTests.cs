@@ -38,8 +38,8 @@ namespace Melronor.Tests
         [Fact]
         public void AFailTellsWhereIrAndStPart()
         {
-            JsonObject d = Verify("project F { active M; system M { flow F { work A { duration 20ms; } work B { duration 10ms; } work C { duration 10ms; } A => B => C; B =|> B; } api X { command F.A; observe F.C; } } }")["diagnosticSummary"]!["firstDivergence"]!.AsObject();
-            Assert.Equal((5, "B", "Going", "Ready"), (d["scan"]!.GetValue<int>(), d["workId"]!.GetValue<string>(), d["irValue"]!.GetValue<string>(), d["stValue"]!.GetValue<string>()));
+            JsonObject d = Verify("project P { active Ctl; system Ctl { flow Main { work Go { Arm.Pick; } work Rest { Vac.Off; } Go => Rest; } } system Arm { flow A { work PickW { Vac.On; } work DropW { duration 10ms; } PickW <|> DropW; } api Pick = A.PickW; api Drop = A.DropW; } system Vac { flow V { work OnW { duration 10ms; } work OffW { duration 10ms; } OnW <|> OffW; } api On = V.OnW; api Off = V.OffW; } }")["diagnosticSummary"]!["firstDivergence"]!.AsObject();
+            Assert.Equal((0, "Vac.V.OnW", "Going", "Ready"), (d["scan"]!.GetValue<int>(), d["workId"]!.GetValue<string>(), d["irValue"]!.GetValue<string>(), d["stValue"]!.GetValue<string>()));
         }
 
         [Fact]

@@ -493,9 +493,11 @@ public static partial class RuntimeEngine
             if (heteroBlocked.Contains(ed.EdgeIndex))
                 heteroViolations = heteroViolations.Add(ed.EdgeIndex, checkHeteroJoinViolation(ir, guardEnvLazy.Value.GuardProductFields, worksByIdMap, ed, FuncConvert.FromFunc<string, int>(wid => snap[wid].tokenRootIdValue), ownOf, tfOf).Value);
         FSharpList<IrEdgeGroup> edges = ListModule.SortWith(FuncConvert.FromFunc<IrEdgeGroup, IrEdgeGroup, int>((a, b) => a.PriorityRank != b.PriorityRank ? a.PriorityRank.CompareTo(b.PriorityRank) : a.EdgeIndex.CompareTo(b.EdgeIndex)), ir.Edges);
+        // A source feeds one transfer edge a scan (the ST's W_<src>_TRANSFER_CLAIMED, the RT's transferClaimed).
+        var transferClaimed = new FSharpRef<FSharpSet<string>>(SetModule.Empty<string>());
         foreach (IrEdgeGroup ed in edges)
         {
-            if (ed.IsExplicitReset || ed.Sources.IsEmpty || heteroBlocked.Contains(ed.EdgeIndex)) continue;
+            if (ed.IsExplicitReset || ed.Sources.IsEmpty || heteroBlocked.Contains(ed.EdgeIndex) || (ed.IsTransfer && !ListModule.ForAll(new NotTransferClaimedFilter(transferClaimed), ed.Sources))) continue;
             bool sourcesDone = true;
             foreach (EndpointItem src in ed.Sources) if (!SnapPhase(src.Ref, Core.Phase.Finish)) sourcesDone = false;
             if (!sourcesDone) continue;
@@ -531,6 +533,7 @@ public static partial class RuntimeEngine
             }
             edgeConsumed = edgeConsumed.Add(ed.EdgeIndex, execIds);
             firedEdges.Add(ed.EdgeIndex);
+            if (ed.IsTransfer) foreach (EndpointItem src in ed.Sources) transferClaimed.contents = transferClaimed.contents.Add(src.Ref);
             // The part's trace: the edge's transfer or exit with its source roots (merge lineage).
             if (ed.IsTransfer && token > 0)
             {
