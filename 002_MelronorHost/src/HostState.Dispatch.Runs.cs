@@ -192,8 +192,8 @@ namespace Melronor.Host
             /// <summary>
             /// One scan of the run, the works its stimulus names for this scan started in it as a
             /// round starts (its model starts taken by the scan's step). A request the session queued
-            /// while its API's round ran finds that round rewound once it is over, as verify.run
-            /// starts a queued round.
+            /// while its API's round ran finds that round rewound once it is over and its command
+            /// work has handed its finish on, as verify.run starts a queued round.
             /// </summary>
             internal static void stepRun(HostSimRun run)
             {
@@ -224,7 +224,7 @@ namespace Melronor.Host
                 foreach (IrApiRound r in ListModule.Append(op.ir.ApiRounds, op.ir.ProductApiRounds))
                 {
                     FSharpOption<HmiApiBinding> api = ListModule.TryFind(new PlantFeatures.ApiRequestFilters.ApiBindingMatcher(r.ApiName), op.controllerApis);
-                    if (api != null && op.waitingOf(api.Value) != null && op.liveOf(api.Value) == null) op.mils.state = RuntimeEngine.rewoundRound(op.ir, op.mils.state, r);
+                    if (api != null && op.waitingOf(api.Value) != null && op.liveOf(api.Value) == null && !RuntimeEngine.handingOn(op.ir, op.mils.state, r.CommandWorkId)) op.mils.state = RuntimeEngine.rewoundRound(op.ir, op.mils.state, r);
                 }
                 if (run.Scan == scan)
                 {

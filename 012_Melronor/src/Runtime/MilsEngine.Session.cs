@@ -207,6 +207,7 @@ namespace Melronor.Runtime
           }
           FSharpSet<string> starts = input.starts;
           HashSet<string> claimed = new HashSet<string>(StringComparer.Ordinal);
+          Dictionary<string, MilsCallState> issuedFrom = new Dictionary<string, MilsCallState>(StringComparer.Ordinal);
           // Issues the ready calls, the longest eligible first; their callers' executions are those of callers.
           void Issue(FSharpList<MilsCall> readyCalls, ScanState callers)
           {
@@ -239,6 +240,7 @@ namespace Melronor.Runtime
             claimed.Add(call.targetName);
             starts = starts.Add(call.targetName);
             this.eligibleSince.Remove(call.identifier);
+            issuedFrom[call.identifier] = entry;
             // The call succeeds when its observed work finishes in the execution that follows
             // the one it has now.
             this.ledger = this.ledger.Add(call.identifier, new MilsCallState(entry.callKey, entry.callerWork, entry.targetWork, "Running", callers.works[call.callerName].execIdValue, observed.execIdValue + 1));
@@ -276,6 +278,11 @@ namespace Melronor.Runtime
             next = new ScanStepper(this, latchResumes, input.globalGate).Invoke(settings, previousState, starts, aborts.contents).Item1;
             this.ledger = AdvanceCallStates(this.calls, this.byId, this.observeByCallId, next, this.ledger, this.eligibleSince);
           }
+          // A call whose target the scan did not start (a peer of it still Going) is issued again
+          // once it can start, as the kernel's call dispatch waits for it.
+          foreach (MilsCall call in this.calls)
+            if (issuedFrom.TryGetValue(call.identifier, out MilsCallState was) && next.works[call.targetName].execIdValue == previousState.works[call.targetName].execIdValue)
+              this.ledger = this.ledger.Add(call.identifier, was);
         }
         catch (GuardInputUnavailableException ex)
         {

@@ -128,6 +128,14 @@ namespace Melronor.Runtime
             {
                 HmiApiBinding api = request.apiField;
                 FSharpOption<Tuple<string, string, FSharpList<OperatorStopTerm>>> verdict = startedApis.Contains(api.ApiId) ? FSharpOption<Tuple<string, string, FSharpList<OperatorStopTerm>>>.Some(new Tuple<string, string, FSharpList<OperatorStopTerm>>("BUSY", api.Name + " is already starting", FSharpList<OperatorStopTerm>.Empty)) : self.admissionFor(api);
+                // A device away from its origin holds a request only while a round runs (the feed
+                // queues a busy api's request and runs any other, as verify.run does); else the
+                // checks after the origin's decide.
+                if (verdict != null && string.Equals(verdict.Value.Item1, "NOT_AT_ORIGIN") && self.running() == null)
+                    verdict = ApiRequestFilters.FirstFailedCheck(ListModule.OfArray(new[] { ApiRequestFilters.CreateCheck<string, string, OperatorStopTerm>(new ApiRequestFilters.BusyOrHeldCheck(this)), new ApiRequestFilters.GuardCheck(this, api) }));
+                // A queued request starts once its command work is ready again: a finish it hands on is handed on.
+                FSharpOption<string> queuedCommand = string.Equals(request.StatusField, "QUEUED") ? self.commandIr(api) : null;
+                if (verdict == null && queuedCommand != null && RuntimeEngine.handingOn(this.ir, this.mils.state, queuedCommand.Value)) verdict = FSharpOption<Tuple<string, string, FSharpList<OperatorStopTerm>>>.Some(new Tuple<string, string, FSharpList<OperatorStopTerm>>("BUSY", api.CommandWork + " is not Ready", FSharpList<OperatorStopTerm>.Empty));
                 if (verdict != null)
                 {
                     Tuple<string, string, FSharpList<OperatorStopTerm>> v = verdict.Value;

@@ -205,11 +205,12 @@ public static partial class RuntimeEngine
             FSharpSet<string> starts = given != null ? given.Value : SetModule.Empty<string>();
             if (scan == 0 && hasOriginFlow) effective = effective.Add(0, starts = SetModule.Union(starts, originEntries));
             originDone = originDone || IsOriginFlowSatisfied(ir, hasOriginFlow, originEntries, originScope, state);
-            // A round queued while its API's round ran starts once that round is over.
+            // A round queued while its API's round ran starts once that round is over and its
+            // command work is ready again (a finish it hands on has been handed on).
             foreach (IrApiRound r in rounds)
             {
                 FSharpOption<Tuple<IrApiRound, string, bool>> queued = ListModule.TryFind(new ApiRoundKeyMatcher(r.SystemName, r.ApiName), queue);
-                if (queued == null || running.Invoke(r) || !originDone || partLeaving(r)) continue;
+                if (queued == null || running.Invoke(r) || !originDone || partLeaving(r) || handingOn(ir, state, r.CommandWorkId)) continue;
                 queue = ListModule.Filter(FuncConvert.FromFunc<Tuple<IrApiRound, string, bool>, bool>(q => q != queued.Value), queue);
                 waiting.contents = waiting.contents.Remove(Tuple.Create(r.SystemName, r.ApiName));
                 accept(r, scan, queued.Value.Item2);
@@ -339,6 +340,11 @@ public static partial class RuntimeEngine
         }
         return new ScanState(state.scanIndex, state.eligClock, state.timeMs, state.exitCount, state.nextTokenId, works, state.edgeConsumed, state.mergedSubRoots, state.batchSubRoots, state.traceDroppedRoots, state.traceExitedRoots, state.traceScrappedRoots, state.tokenFields, state.workTokenFields, state.workTokenOwned, state.workWriteMask, state.forkWrites, state.heteroViolations, state.originBootStage);
     }
+
+    /// <summary>A finished work whose transfer edge has yet to fire for its execution (isEdgeUnconsumed), handing it on.</summary>
+    internal static bool handingOn(ControlProjectIr ir, ScanState state, string workId) =>
+        state.works[workId].phaseValue.IsFinish && ir.Edges.Any(e => e.IsTransfer && !e.IsExplicitReset && e.Sources.Any(x => x.Ref == workId)
+            && isEdgeUnconsumed(state.edgeConsumed, e.EdgeIndex, ListModule.Map(new EndpointIndexSelector(state.works), e.Sources)));
 
     /// <summary>The works of an API round: those reached from its command work, up to its observed work.</summary>
     static HashSet<string> RoundWorks(ControlProjectIr ir, IrApiRound r)
