@@ -288,7 +288,7 @@ namespace Melronor.Codegen
             {
                 return ThrowUnsupportedGuard<string>(exprOpt.Value, compiled.ErrorValue.Message);
             }
-            return LowerGuardExpression(ir, env, exprOpt.Value, tokenReg, compiled.ResultValue);
+            return LowerGuardExpression(ir, env, exprOpt.Value, tokenReg, ClosedInitialGuard.requireIn(env, ClosedInitialGuard.foldExpression(env, ir.LanguageVersion, compiled.ResultValue)));
         }
 
         /// <summary>

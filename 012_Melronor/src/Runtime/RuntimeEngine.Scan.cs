@@ -511,7 +511,7 @@ public static partial class RuntimeEngine
             // fields merged), once a source holds fields.
             string tfSrc = null;
             Tuple<FSharpMap<string, ScalarValue>, FSharpSet<string>> handed = null;
-            if (ed.IsTransfer && token > 0)
+            if (ed.IsTransfer)
             {
                 ScheduleForkWrites(state, index, worksByIdMap, workTf, workWm, ed);
                 foreach (EndpointItem src in ed.Sources) if (tfSrc == null && workTf.contents.ContainsKey(src.Ref)) tfSrc = src.Ref;

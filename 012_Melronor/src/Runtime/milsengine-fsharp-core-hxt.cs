@@ -369,7 +369,7 @@ namespace Melronor.Runtime
         compiledGuard = bindings.IsOk ? TypedInput.compileExecutionGuard(ir.LanguageVersion, scope, bindings.ResultValue, text) : FSharpResult<ScalarExpression, TypedInputError>.NewError(bindings.ErrorValue);
         compiled[cacheKey] = compiledGuard;
       }
-      FSharpMap<string, ScalarValue> env = tokCtx.EnabledValue ? mergeTokenEnv(baseEnv.Value, tokenEnvForWork(tokCtx, ir, snapshot, fallbackTokenWorkOpt, work)) : baseEnv.Value;
+      FSharpMap<string, ScalarValue> env = tokCtx.EnabledValue ? mergeTokenEnv(baseEnv.Value, RuntimeEngine.GuardTokenFields(tokenEnvForWork(tokCtx, ir, snapshot, fallbackTokenWorkOpt, work))) : baseEnv.Value;
       FSharpFunc<ScalarExpression, FSharpResult<bool, TypedInputError>> evaluate = new ExecutionGuardEvaluator(env, ir.LanguageVersion);
       FSharpResult<bool, TypedInputError> result = compiledGuard.IsOk ? evaluate.Invoke(compiledGuard.ResultValue) : FSharpResult<bool, TypedInputError>.NewError(compiledGuard.ErrorValue);
       if (!result.IsError)

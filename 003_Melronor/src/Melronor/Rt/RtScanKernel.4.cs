@@ -136,21 +136,24 @@ public sealed partial class RtScanKernel
     /// A fired transfer edge whose source holds a part (selectEdgeRep) hands it over as the IR
     /// does: the other sources' written fields merge into the representative's, every non-exit
     /// target takes its token and fields, an exit target counts an exit, and the sources not
-    /// started again give theirs up.
+    /// started again give theirs up. With no part held (a round with no product) the targets
+    /// take the first source's fields only (buildEdgeScratchTf's fallback).
     /// </summary>
     internal void handOverEdgeToken(int e, int[] tokS, int[] specS, int[] tokN, int[] specN)
     {
         var (bi, bt, bs) = selectEdgeRep(e, tokS, specS);
-        if (bi < 0) return;
-        int a = plan.EdgeChosenStartData[e], l = plan.EdgeChosenLenData[e], rep = plan.EdgeChosenWorkIdxData[a + bi];
+        int a = plan.EdgeChosenStartData[e], l = plan.EdgeChosenLenData[e];
+        if (l == 0) return;
+        int rep = plan.EdgeChosenWorkIdxData[a + Math.Max(bi, 0)];
         for (int k = 0; k < l; k++) copyWmFilteredTf(plan.EdgeChosenWorkIdxData[a + k], rep);
         for (int k = 0; k < plan.edgeTgtLen[e]; k++)
         {
             int fi = plan.edgeTgtStart[e] + k, t = plan.edgeTgtWorkIdx[fi];
-            if (plan.edgeTgtIsExit[fi] == 1) { exitCounter = exitCounter >= int.MaxValue - 1 ? int.MaxValue : exitCounter + 1; continue; }
-            tokN[t] = bt; specN[t] = bs;
+            if (plan.edgeTgtIsExit[fi] == 1) { if (bi >= 0) exitCounter = exitCounter >= int.MaxValue - 1 ? int.MaxValue : exitCounter + 1; continue; }
+            if (bi >= 0) { tokN[t] = bt; specN[t] = bs; }
             copyFullTf(rep, t, false);
         }
+        if (bi < 0) return;
         for (int k = 0; k < l; k++)
         {
             int sw = plan.EdgeChosenWorkIdxData[a + k];
