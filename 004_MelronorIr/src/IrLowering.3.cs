@@ -59,6 +59,13 @@ namespace Melronor.Ir
               scopeWorks = system.UnrolledWorks.IsEmpty ? system.Works : system.UnrolledWorks;
               scopeLinks = system.Links;
           }
+          // In an arrayed system the work is the instance the reference names ('Arm[1].Pick') or,
+          // called from its own system, the caller's instance, as the call binding takes it; the
+          // unroll recorded that instance's calls.
+          FSharpOption<WorkDecl> caller = ListModule.TryFind(FuncConvert.FromFunc((WorkDecl w) => string.Equals(w.Uid, ownerUid)), ListModule.Append(system.UnrolledWorks, ListModule.Collect(FuncConvert.FromFunc((FlowDecl f) => f.UnrolledWorks), system.Flows)));
+          string instance = string.Equals(system.Name, sysName) && caller != null ? CoreEngine.systemInstanceName(system, caller.Value) : CoreEngine.systemInstancePrefix(system, apiRef);
+          if (!string.Equals(instance, system.Name))
+              work = ListModule.Find(FuncConvert.FromFunc((WorkDecl w) => string.Equals(w.Name, CoreEngine.qualifyWorkName(instance, work.Name))), scopeWorks);
 
           FSharpOption<WorkDecl> linkedWork = null;
           if (linkedRefOpt != null)

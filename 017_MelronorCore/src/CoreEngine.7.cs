@@ -282,9 +282,9 @@ namespace Melronor.Core
         string explanation = String.Concat("Selector rank differs from declaration: ", label);
         return FSharpResult<FSharpList<int>, Tuple<string, string, bool>>.NewError(new System.Tuple<string, string, bool>("DS2-E013", explanation, false));
       }
-      // Each coordinate may equal its size, so size 3 accepts 3. A negative size rejects every
-      // value.
-      if (ListModule.ForAll2(FuncConvert.FromFunc<int, int, bool>((value, max) => max >= 0 && value <= max), coords, sizes)) {
+      // Coordinates are one-based and each may equal its size, so size 3 accepts 1 to 3. A
+      // negative size rejects every value.
+      if (ListModule.ForAll2(FuncConvert.FromFunc<int, int, bool>((value, max) => value >= 1 && value <= max), coords, sizes)) {
         return FSharpResult<FSharpList<int>, Tuple<string, string, bool>>.NewOk(coords);
       }
       {

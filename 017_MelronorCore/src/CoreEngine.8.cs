@@ -100,6 +100,11 @@ public static partial class CoreEngine  {
     // system starts from empty coordinates.
     FSharpList<int> qualifiedBase = string.Equals(target.Name, sys) ? sysCoords : FSharpList<int>.Empty;
     FSharpResult<FSharpList<int>, Tuple<string, string, bool>> du = dbs(target.Name, target.Dimensions, parts.Head.Item2, qualifiedBase);
+    // Written coordinates that name no instance (systemInstancePrefix), as 'Clamp[01]', are out of
+    // bounds as 0 is.
+    if (du.IsOk && System.Text.RegularExpressions.Regex.IsMatch(raw, "^" + System.Text.RegularExpressions.Regex.Escape(target.Name) + "\\[[0-9,]+\\]\\.") && string.Equals(systemInstancePrefix(target, raw), target.Name)) {
+      du = FSharpResult<FSharpList<int>, Tuple<string, string, bool>>.NewError(new("DS2-E014", String.Concat("Selector is outside declared bounds: ", target.Name), false));
+    }
     if (du.IsError) {
       return FSharpResult<Tuple<SystemDecl, FSharpList<int>, FSharpList<Tuple<string, FSharpOption<FSharpList<int>>>>>, Tuple<string, string, bool>>
         .NewError(du.ErrorValue);
