@@ -292,7 +292,8 @@ namespace Melronor.Codegen
         /// A Going caller issues call slot k once the slot is unissued, its predecessor calls have
         /// succeeded, the target is Ready, its passive peers are idle (as ReservedTargetCheck judges
         /// them: not Going, started or in their tail, and holding no latch or output the resource
-        /// cannot hand over) and the call's own guard holds; the target starts and the slot records
+        /// cannot hand over), its mutex peers leave the mutex free (MutexPeerMapper) and none starts
+        /// this scan, and the call's own guard holds; the target starts and the slot records
         /// its execution ids (the command's only where the closed flow declares it).
         /// </summary>
         internal static void EmitCallDispatch(ControlProjectIr ir, FSharpFunc<IrWork, FSharpFunc<IrCallSpec, string>> compileCallGuard, FSharpOption<StTokenPlan> tokenPlan, StringBuilder sb, FSharpMap<string, IrWork> worksById, FSharpMap<string, string> productKindByCmd, FSharpList<Tuple<IrCallSpec, string, FSharpList<int>>> calls, FSharpFunc<IrWork, FSharpFunc<FSharpFunc<string, string>, FSharpFunc<FSharpOption<FSharpFunc<string, string>>, string>>> renderWhen, FSharpFunc<IrWork, FSharpFunc<FSharpFunc<string, string>, FSharpFunc<FSharpOption<FSharpFunc<string, string>>, string>>> renderWhile, IrWork w, int only = -1)
@@ -322,6 +323,7 @@ namespace Melronor.Codegen
                     string hold = PassiveSystemResources.allowsHoldHandoff(ir, targetWid, peer.Id) ? "" : $" AND NOT W_{psid}_LATCH_MEM AND NOT W_{psid}_OUTPUT_INTENT";
                     parts.Add($"((W_{psid}_PHASE_SNAP <> 1) AND (W_{psid}_PHASE_NEXT <> 1) AND NOT W_{psid}_TAIL_SNAP{hold})");
                 }
+                foreach (string peer in ListModule.Choose<IrMutex, string>(new MutexTargetFilter(targetWid), ir.Mutexes)) parts.Add($"{MutexPeerMapper.Instance.Invoke(peer)} AND (W_{safeStId(peer)}_PHASE_NEXT <> 1)");
                 parts.Add($"({compileCallGuard.Invoke(w).Invoke(cs)})");
                 if (cs.WhileExpr != null)
                 {

@@ -8,7 +8,8 @@ namespace Melronor.Tests
     /// <summary>
     /// Issue 63: a queued api request starts once its command work is ready again (its finish
     /// handed on), in verify.run and in runs, and a request that finds a device away from its
-    /// origin while no round runs is run, as verify.run runs it; through the host's dispatch.
+    /// origin while no round runs is run, as verify.run runs it, and a call's target waits while
+    /// its mutex peer runs in the ST and the RT as in the IR; through the host's dispatch.
     /// </summary>
     public class Issue63QueueTests
     {
@@ -36,6 +37,14 @@ namespace Melronor.Tests
                 "  system Cell { flow Main { work Grab { Grip.Close; duration 10ms; } work Drop { Grip.Open; duration 10ms; } Grab => Drop; } api Take = Main.Grab; } }",
                 new JsonObject { ["0"] = new JsonArray("Grab"), ["2"] = new JsonArray("Grab") });
             Assert.Equal(new[] { "CloseW", "Grab", "OpenW", "Drop", "CloseW", "Grab" }, Finished(trace));
+        }
+
+        [Fact]
+        public void VerifyRunHoldsACalledWorkWhileItsMutexPeerRuns()
+        {
+            JsonObject r = Ok(Call(NewState(), "melronor.verify.run", new JsonObject { ["source"] = "ds2 v2;\nproject GateCell { active Cell;\n  system Gate { flow G { work OpenW { duration 30ms; } work ShutW { duration 20ms; } OpenW <|> ShutW; } api Open = G.OpenW; api Shut = G.ShutW; }\n" +
+                "  system Cell { flow Main { work Go { duration 10ms; } work Pass { Gate.Open; duration 10ms; } work Lock { Gate.Shut; duration 10ms; } Go => (Pass, Lock); } api Run = Main.Go; } }", ["scans"] = 60, ["rtScans"] = 60 }));
+            Assert.Equal(("VERIFIED_PASS", "PASS"), (r["evidenceStatus"]!.GetValue<string>(), r["rtZeroAllocGate"]!["rtShadowStatus"]!.GetValue<string>()));
         }
 
         [Fact]

@@ -310,6 +310,12 @@ public sealed partial class RtScanKernel
                         int v = plan.passivePeers[t][pp];
                         if (pS[v] == 1 || pN[v] == 1 || tActS[v] == 1 || ((latS[v] == 1 || outS[v] == 1) && plan.passiveHoldHandoff[t][pp] == 0)) predsDone = false;
                     }
+                    // Its mutex peers free, as the batch arbitration judges a direct start's: not Going, started, in their tail or Finished holding a token.
+                    for (int m = 0; m < plan.mutexLeft.Length; m++)
+                    {
+                        int v = plan.mutexLeft[m] == t ? plan.mutexRight[m] : plan.mutexRight[m] == t ? plan.mutexLeft[m] : -1;
+                        if (v >= 0 && (pS[v] == 1 || pN[v] == 1 || tActS[v] == 1 || (pS[v] == 2 && tokS[v] > 0))) predsDone = false;
+                    }
                     if (!predsDone) break;
                     startWork(t, exS, pN, elN, exN, ifN);
                     for (int m = 0; m < plan.mutexLeft.Length; m++)
