@@ -6,9 +6,10 @@ namespace Melronor.Tests
 {
     /// <summary>
     /// Issue 64: verify.run passes a source with two relations from one source (the IR claims the
-    /// source for one transfer a scan, as the ST and the RT) and a device's work that calls another
-    /// device (the PLC cut's stub takes the scan its nested call finishes in), and a stall names
-    /// only the works of the round that have not finished in it; each through the host's dispatch.
+    /// source for one transfer a scan, as the ST and the RT, and the RT ties them by EdgeIndex)
+    /// and a device's work that calls another device (the PLC cut's stub takes the scan its nested
+    /// call finishes in), and a stall names only the works of the round that have not finished in
+    /// it; each through the host's dispatch.
     /// </summary>
     public class Issue64VerifyTests
     {
@@ -19,10 +20,13 @@ namespace Melronor.Tests
             return Ok(Call(NewState(), "melronor.verify.run", args));
         }
 
-        [Fact]
-        public void TwoRelationsFromOneSourceVerify()
+        [Theory]
+        [InlineData("work Start { duration 10ms; } work Red { duration 30ms; } work Green { duration 20ms; } Start => Red; Start => Green;")]
+        // The RT ties the relations of one source by EdgeIndex, as the ST and the IR.
+        [InlineData("work Feed { duration 10ms; } work Left { duration 10ms; } work Mid { duration 20ms; } work Right { duration 30ms; } Feed => Left; Feed => Mid; Feed => Right;")]
+        public void TwoRelationsFromOneSourceVerify(string flow)
         {
-            JsonObject r = Verify("project P { active S; system S { flow Main { work Start { duration 10ms; } work Red { duration 30ms; } work Green { duration 20ms; } Start => Red; Start => Green; } } }", new JsonObject { ["rtScans"] = 60 });
+            JsonObject r = Verify("project P { active S; system S { flow Main { " + flow + " } } }", new JsonObject { ["rtScans"] = 60 });
             Assert.Equal("VERIFIED_PASS", r["evidenceStatus"]!.GetValue<string>());
         }
 

@@ -999,10 +999,11 @@ public static partial class RtEngine {
     plan.EdgeUidRank = edgeUidRank;
     plan.EdgeByUidOrder = edgeByUidOrder;
     // An edge ranks after every work, so at one eligibility stamp the scan's direct starts go
-    // before the edge starts, as in the IR's start stage.
+    // before the edge starts, as in the IR's start stage; edges with a work to start then go by
+    // EdgeIndex, as the ST ties them (CompareEdgeGroupKeys) and the IR walks them.
     plan.EdgeMinUidRank = ArrayModule.Initialize<int>(ne, FuncConvert.FromFunc<int, int>(e => {
       var r = GetEdgeRank(workIdxMap, validEdges, workUidRank, e);
-      return (r == int.MaxValue) ? (r) : (nw + r);
+      return (r == int.MaxValue) ? (r) : (nw + validEdges[e].EdgeIndex);
     }));
     // Every work's block starts at the fields' initial values, measured (a guard reads the
     // initial value of a field its work holds none of); a work holding a token at start owns them.
