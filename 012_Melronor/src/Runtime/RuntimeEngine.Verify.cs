@@ -191,7 +191,9 @@ public static partial class RuntimeEngine
         Tuple<int, IrApiRound, string, bool> inFlightRound(IrApiRound r) => Tuple.Create(roundLog[inFlight.contents[Tuple.Create(r.SystemName, r.ApiName)]].acceptedScanCount, r, "external", true);
         void recordStall(IrApiRound r, int scan)
         {
-            List<string> pending = RoundWorks(ir, r).Where(w => state.works.ContainsKey(w) && !state.works[w].phaseValue.IsFinish && !snaps.Skip(inFlightRound(r).Item1).Any(x => x.completedWorkSet.Contains(w))).OrderBy(w => w, StringComparer.Ordinal).ToList();
+            // The works the round finished since it was accepted, once, not again for each work.
+            var finishedInRound = new HashSet<string>(snaps.Skip(inFlightRound(r).Item1).SelectMany(x => x.completedWorkSet), StringComparer.Ordinal);
+            List<string> pending = RoundWorks(ir, r).Where(w => state.works.ContainsKey(w) && !state.works[w].phaseValue.IsFinish && !finishedInRound.Contains(w)).OrderBy(w => w, StringComparer.Ordinal).ToList();
             foreach (string w in pending) stall.Add(new StallFinding(w, "WATCHDOG_EXCEEDED", $"{w} is {state.works[w].phaseValue} past the watchdog of api {r.ApiName}"));
             stallApi = FSharpOption<string>.Some(r.ApiName);
             stallScan = FSharpOption<int>.Some(scan);
