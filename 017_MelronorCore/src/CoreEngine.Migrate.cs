@@ -36,7 +36,7 @@ public static partial class CoreEngine
         FSharpList<SystemDecl> declared = ListModule.OfSeq(project.Systems.Select(s => declaredRelations(doc, s)));
         int resetCount = declared.Sum(s => s.Links.Count(l => l.Op.Tag == 3) + s.Flows.Sum(f => f.Links.Count(l => l.Op.Tag == 3)));
         FSharpList<SystemDecl> systems = ListModule.Map(new RewriteSystemLinks(NormalizeResetLink.Instance), declared);
-        var migratedDoc = new SdfDocument(doc.Schema, doc.SchemaVersion, "ds2/v2", new ProjectDecl(project.Uid, project.Name, active, project.Products, systems), doc.Minted4IdRegistry);
+        var migratedDoc = new SdfDocument("ds2/v2", doc.SchemaVersion, "ds2/v2", new ProjectDecl(project.Uid, project.Name, active, project.Products, systems), doc.Minted4IdRegistry);
         string migrated = new RenderDs2Text(migratedDoc).Invoke(null);
         SdfDocument reparsed = new ParseMigrationInput(resetCount, migrated).Invoke(null);
         var hits = new System.Collections.Generic.List<MigrationRuleHit>();

@@ -86,5 +86,16 @@ namespace Melronor.Tests
             Assert.Equal("App", migration.Item2.Project.Name);
         }
 
+        // Issue 71: v1 to v2 prints a work's guard as a v2 source does, so the migrated text reparses to itself.
+        [Fact]
+        public void MigrateDs2SourceTo_V1ToV2_PrintsGuardsAsV2()
+        {
+            string v1 = "ds2 v1;\nproject P {\n  system S active {\n    variable bool ready = true;\n    flow F { work A { duration 10ms; when variable.ready; } }\n  }\n}\n";
+            var migration = CoreEngine.migrateDs2SourceTo("ds2/v2", FSharpList<GuardEdgeBinding>.Empty, v1);
+
+            Assert.True(migration.Item1.RoundtripIdentical);
+            Assert.Contains("when (variable.ready);", migration.Item1.MigratedSource);
+        }
+
     }
 }
