@@ -480,14 +480,17 @@ public static partial class RuntimeEngine
             if (StartAllowed(w, false)) Start(w.Id, next[w.Id].tokenRootIdValue, next[w.Id].tokenSpecIdValue);
 
         // Edges, by priority rank then index. An edge fires once per source execution: all its
-        // sources Finished in the snapshot and not yet consumed, every non-exit target startable
+        // sources Finished in the snapshot (a transfer's holding their part in a product flow, as
+        // EdgeGroupAdmission's FlowTransferPredicateAlt and the ST's source term read them) and
+        // not yet consumed, every non-exit target startable
         // (a self cycle re-arms its Finished target) and its passive peers idle. Firing consumes the sources' executions and
         // moves the token of the first token-holding source to the targets of a transfer edge.
         // A join whose parts differ in a join-match field is blocked and recorded.
         var heteroBlocked = new HashSet<int>();
         FSharpFunc<string, FSharpMap<string, ScalarValue>> tfOf = FuncConvert.FromFunc<string, FSharpMap<string, ScalarValue>>(wid => ResolveWorkTf(state, workTf, wid));
         FSharpFunc<string, FSharpSet<string>> ownOf = FuncConvert.FromFunc<string, FSharpSet<string>>(wid => ResolveWorkOwn(workOwn, wid));
-        BlockHeteroJoinEdges(ir, state, snap, ClosedInitialGuard.productFlows(ir), guardEnvLazy.Value.GuardProductFields, tfOf, ownOf, MapModule.Empty<Tuple<string, string>, bool>(), heteroBlocked, worksByIdMap, null);
+        FSharpSet<Tuple<string, string>> productFlows = ClosedInitialGuard.productFlows(ir);
+        BlockHeteroJoinEdges(ir, state, snap, productFlows, guardEnvLazy.Value.GuardProductFields, tfOf, ownOf, MapModule.Empty<Tuple<string, string>, bool>(), heteroBlocked, worksByIdMap, null);
         FSharpMap<int, Tuple<string, string>> heteroViolations = state.heteroViolations;
         foreach (IrEdgeGroup ed in ir.Edges)
             if (heteroBlocked.Contains(ed.EdgeIndex))
@@ -500,7 +503,7 @@ public static partial class RuntimeEngine
             if (ed.IsExplicitReset || ed.Sources.IsEmpty || heteroBlocked.Contains(ed.EdgeIndex) || (ed.IsTransfer && !ListModule.ForAll(new NotTransferClaimedFilter(transferClaimed), ed.Sources))) continue;
             bool sourcesDone = true;
             foreach (EndpointItem src in ed.Sources) if (!SnapPhase(src.Ref, Core.Phase.Finish)) sourcesDone = false;
-            if (!sourcesDone) continue;
+            if (!sourcesDone || !ListModule.ForAll(new FlowTransferPredicateAlt(snap, worksByIdMap, productFlows, MapModule.Empty<Tuple<string, string>, bool>(), ed), ed.Sources)) continue;
             FSharpList<int> execIds = ListModule.Map(FuncConvert.FromFunc<EndpointItem, int>(src => snap[src.Ref].execIdValue), ed.Sources);
             if (!isEdgeUnconsumed(edgeConsumed, ed.EdgeIndex, execIds)) continue;
             // The part handed on is the first source's holding one in the ST's source order

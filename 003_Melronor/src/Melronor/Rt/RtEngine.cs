@@ -1007,8 +1007,9 @@ public static partial class RtEngine {
     }));
     // Every work's block starts at the fields' initial values, measured (a guard reads the
     // initial value of a field its work holds none of); a work holding a token at start owns them.
-    // A work's token assignments are lowered in its scope and applied when it finishes. No flows
-    // are compiled in this profile; the product command, sink and scrap works are marked.
+    // A work's token assignments are lowered in its scope and applied when it finishes. The
+    // product flows are indexed (a transfer's source there must hold its part, as the IR's
+    // FlowTransferPredicateAlt reads it); the product command, sink and scrap works are marked.
     plan.TokenFieldInit = ArrayModule.Map<Tuple<string, ScalarKind, ScalarValue>, int>(FuncConvert.FromFunc<Tuple<string, ScalarKind, ScalarValue>, int>(r => EncodeScalarValue(ir, r.Item3)), tokenRegs);
     // A product command work's block starts at its product's declared values (as the ST seeds a
     // part, EmitTokenRootSeed), so parts of two kinds differ where their products do.
@@ -1050,8 +1051,10 @@ public static partial class RtEngine {
     plan.WorkIsProductSink = ArrayModule.Initialize<byte>(nw, FuncConvert.FromFunc<int, byte>(i => IsProductSinkWork(workIds, productSinkSet, i)));
     plan.WorkIsProductScrap = ArrayModule.Initialize<byte>(nw, FuncConvert.FromFunc<int, byte>(i => IsProductScrapWork(workIds, productScrapSet, i)));
     plan.WorkCommandSpec = ArrayModule.Initialize<int>(nw, FuncConvert.FromFunc<int, int>(i => GetProductCommandSpec(workIds, productCommandSpecs, i)));
-    plan.WorkFlowIdx = ArrayModule.Create<int>(nw, -1);
-    plan.FlowIsProduct = Array.Empty<byte>();
+    var productFlows = SetModule.ToArray(ClosedInitialGuard.productFlows(ir));
+    plan.WorkFlowIdx = ArrayModule.Initialize<int>(nw, FuncConvert.FromFunc<int, int>(i => Array.IndexOf(productFlows, Tuple.Create(works[i].SystemName, works[i].FlowName))));
+    plan.FlowIsProduct = ArrayModule.Create<byte>(productFlows.Length, 1);
+    plan.FlowCount = productFlows.Length;
     plan.EdgeExpectedSpec = new int[ne];
     plan.EdgeChosenStart = edgeSrcStart;
     plan.EdgeChosenLen = edgeSrcLen;
