@@ -342,10 +342,19 @@ namespace Melronor.Host
                 : RuntimeEngine.defaultInitialTokens(ir);
 
         /// <summary>
-        /// The model evaluation (MILS_MODEL): the IR scan run on the request's initial tokens and
-        /// external stimulus, each scan a frame with the fault injections applied.
+        /// The request's run inputs: the IR with its inputSnapshot applied as verify.run applies it
+        /// (applyInputSnapshotToIr), and its inputSchedule as scan -> (binding name -> value), read
+        /// through BindingMapParser; a name that matches nothing is refused as verify.run refuses it.
         /// </summary>
-        internal static FSharpList<ProductionScanFrame> RunModelScan(ControlProjectIr ir, IrProductionTopology topo, JsonObject opts, int maxScans, FSharpFunc<int, FSharpFunc<bool, FSharpFunc<ProductionScanFrame, ProductionScanFrame>>> applyFaults, FSharpFunc<int, bool> isHardFaultAtScan, Tracker tracker)
+        internal static Tuple<ControlProjectIr, FSharpMap<int, FSharpMap<string, ScalarValue>>> RequestRunInputs(ControlProjectIr ir, JsonObject opts) =>
+            Tuple.Create(opts?["inputSnapshot"] == null ? ir : HostStateModule.applyInputSnapshotToIr(ir, opts, null),
+                opts?["inputSchedule"] is JsonObject schedule ? MapModule.OfSeq(SeqModule.Choose(new BindingMapParser(ListModule.Filter(ClosedInitialGuard.IsNotWorkBinding.Instance, ClosedInitialGuard.environment(ir).GuardBindings)), schedule)) : MapModule.Empty<int, FSharpMap<string, ScalarValue>>());
+
+        /// <summary>
+        /// The model evaluation (MILS_MODEL): the IR scan run on the request's initial tokens,
+        /// external stimulus and input schedule, each scan a frame with the fault injections applied.
+        /// </summary>
+        internal static FSharpList<ProductionScanFrame> RunModelScan(ControlProjectIr ir, IrProductionTopology topo, JsonObject opts, int maxScans, FSharpFunc<int, FSharpFunc<bool, FSharpFunc<ProductionScanFrame, ProductionScanFrame>>> applyFaults, FSharpFunc<int, bool> isHardFaultAtScan, Tracker tracker, FSharpMap<int, FSharpMap<string, ScalarValue>> inputSchedule)
         {
             var stimulus = HostStateModule.resolveExternalStimulus(ir, opts == null ? null : FSharpOption<JsonObject>.Some(opts));
             if (stimulus.IsError)
@@ -353,7 +362,7 @@ namespace Melronor.Host
             // "rounds" runs the default command groups that many times over, one after the other.
             int rounds = HostProductionSils.TryGetInt(opts, "rounds", 1);
             FSharpOption<FSharpList<string>> plan = rounds > 1 ? FSharpOption<FSharpList<string>>.Some(ListModule.OfSeq(Enumerable.Repeat(ListModule.Append(ir.ApiRounds, ir.ProductApiRounds).Select(r => r.CommandWorkId).Distinct(), rounds).SelectMany(c => c))) : null;
-            var run = RuntimeEngine.verifyWithApiAdmissionAndSdfWithPlan(null, ir, maxScans, false, false, plan, RequestInitialTokens(ir, opts), stimulus.ResultValue.Item1, false, CancellationToken.None, HostStateModule.ProgressCallbacks.Instance);
+            var run = RuntimeEngine.verifyWithApiAdmissionAndSdfWithPlan(null, ir, maxScans, false, false, plan, RequestInitialTokens(ir, opts), stimulus.ResultValue.Item1, false, CancellationToken.None, HostStateModule.ProgressCallbacks.Instance, inputSchedule);
             var frames = new List<ProductionScanFrame>();
             bool faultBefore = false;
             foreach (ScanSnapshot snap in run.Item1.IrTrace)
@@ -382,6 +391,8 @@ namespace Melronor.Host
             try
             {
                 ControlProjectIr ir = IrLowering.lowerSdfToIr(doc, scanPeriodMs);
+                var runInputs = RequestRunInputs(ir, opts);
+                ir = runInputs.Item1;
                 var topo = new IrProductionTopology(ir);
                 var rules = new List<FaultInjectionRule>();
                 if (opts["faultInjections"] is JsonArray injections)
@@ -414,7 +425,7 @@ namespace Melronor.Host
                 }
                 else
                 {
-                    frames = RunModelScan(ir, topo, opts, maxScans, applyFaults, isHard, tracker);
+                    frames = RunModelScan(ir, topo, opts, maxScans, applyFaults, isHard, tracker, runInputs.Item2);
                     engine = "MILS_MODEL";
                     outObj = ProductionManagement.summaryToJsonObject(tracker.GetSummary());
                 }

@@ -229,7 +229,8 @@ namespace Melronor.Host
         {
             /// <summary>
             /// (scan, binding name -> value) of one "scan": {name: value} entry; names match a
-            /// binding as MatchesBindingKey does, names matching none are left out.
+            /// binding as MatchesBindingKey does, a name matching none is refused as verify.run
+            /// refuses an undeclared inputSnapshot name.
             /// </summary>
             public override FSharpOption<Tuple<int, FSharpMap<string, ScalarValue>>> Invoke(KeyValuePair<string, JsonNode> kv)
             {
@@ -239,8 +240,9 @@ namespace Melronor.Host
                 foreach (KeyValuePair<string, JsonNode> entry in values)
                 {
                     FSharpOption<ScalarBinding> binding = ListModule.TryFind<ScalarBinding>(new MatchesBindingKey(entry), bindings);
-                    if (binding != null)
-                        map = map.Add(binding.Value.QualifiedName, HostStateModule.SnapshotScalar(entry.Key, entry.Value));
+                    if (binding == null)
+                        throw new HostStateModule.RunInputRejected(new JsonObject { ["code"] = "TYPED_INPUT_UNKNOWN_REFERENCE", ["message"] = "inputSchedule names a variable, observe or token field that is not declared", ["reference"] = entry.Key });
+                    map = map.Add(binding.Value.QualifiedName, HostStateModule.SnapshotScalar(entry.Key, entry.Value));
                 }
                 return FSharpOption<Tuple<int, FSharpMap<string, ScalarValue>>>.Some(Tuple.Create(scan, map));
             }

@@ -17,13 +17,13 @@ namespace Melronor.Runtime
 {
   public static partial class RuntimeEngine
   {
-    public static Tuple<VerificationReport, ApiAdmissionReport> verifyWithApiAdmissionAndSdfWithPlan(FSharpOption<SdfDocument> sdfOpt, ControlProjectIr ir, int numScans, bool adaptive, bool repeatDefault, FSharpOption<FSharpList<string>> plannedCmdWorkIdsOpt, FSharpMap<string, int> initialTokens, FSharpMap<int, FSharpSet<string>> externalStimulus, bool runMutationHarness, CancellationToken ct, FSharpFunc<Tuple<int, int>, Unit> onProgress)
+    public static Tuple<VerificationReport, ApiAdmissionReport> verifyWithApiAdmissionAndSdfWithPlan(FSharpOption<SdfDocument> sdfOpt, ControlProjectIr ir, int numScans, bool adaptive, bool repeatDefault, FSharpOption<FSharpList<string>> plannedCmdWorkIdsOpt, FSharpMap<string, int> initialTokens, FSharpMap<int, FSharpSet<string>> externalStimulus, bool runMutationHarness, CancellationToken ct, FSharpFunc<Tuple<int, int>, Unit> onProgress, FSharpMap<int, FSharpMap<string, ScalarValue>> inputSchedule = null)
     {
       // A token assignment the finite targets cannot evaluate is refused before any run
       // (validateTokenAssignments), as the RT refuses it.
       ClosedInitialGuard.requireTokenAssignmentsSupported(ir);
       FSharpMap<string, int> baselineTokens = initialTokens.IsEmpty ? MapModule.Empty<string, int>() : initialTokens;
-      Tuple<FSharpList<ScanSnapshot>, ApiAdmissionReport> admissionRun = runIrWithApiAdmission(ir, numScans, adaptive, repeatDefault, plannedCmdWorkIdsOpt, baselineTokens, externalStimulus, ct, onProgress);
+      Tuple<FSharpList<ScanSnapshot>, ApiAdmissionReport> admissionRun = runIrWithApiAdmission(ir, numScans, adaptive, repeatDefault, plannedCmdWorkIdsOpt, baselineTokens, externalStimulus, ct, onProgress, inputSchedule);
       FSharpList<ScanSnapshot> snaps = admissionRun.Item1;
       ApiAdmissionReport apiAdmission = admissionRun.Item2;
       List<ScanSnapshot> snapsCs = new List<ScanSnapshot>(snaps);

@@ -119,9 +119,10 @@ public static partial class RuntimeEngine
 
     /// <summary>
     /// The IR run of the verification job: the project's stimulus (or the caller's) run scan by
-    /// scan under the cancellation token, with the admission report of the run.
+    /// scan under the cancellation token, with the admission report of the run. A scan's
+    /// inputSchedule values replace the IR's input snapshot values from that scan on.
     /// </summary>
-    public static Tuple<FSharpList<ScanSnapshot>, ApiAdmissionReport> runIrWithApiAdmission(ControlProjectIr ir, int numScans, bool adaptive, bool repeatDefault, FSharpOption<FSharpList<string>> plannedCmdWorkIdsOpt, FSharpMap<string, int> initialTokens, FSharpMap<int, FSharpSet<string>> externalStimulus, CancellationToken ct, FSharpFunc<Tuple<int, int>, Unit> onProgress)
+    public static Tuple<FSharpList<ScanSnapshot>, ApiAdmissionReport> runIrWithApiAdmission(ControlProjectIr ir, int numScans, bool adaptive, bool repeatDefault, FSharpOption<FSharpList<string>> plannedCmdWorkIdsOpt, FSharpMap<string, int> initialTokens, FSharpMap<int, FSharpSet<string>> externalStimulus, CancellationToken ct, FSharpFunc<Tuple<int, int>, Unit> onProgress, FSharpMap<int, FSharpMap<string, ScalarValue>> inputSchedule = null)
     {
         FSharpMap<int, FSharpSet<string>> stimulus = resolveStimulus(ir, externalStimulus);
         ScanState state = initScanStateWithOriginBoot(ir, initialTokens, false);
@@ -247,6 +248,9 @@ public static partial class RuntimeEngine
                     effective = effective.Add(scan, starts = starts.Add(g.commandWorkId));
                 }
             }
+            FSharpOption<FSharpMap<string, ScalarValue>> scheduled = inputSchedule == null ? null : MapModule.TryFind(scan, inputSchedule);
+            if (scheduled != null)
+                ir = new ControlProjectIr(ir.Schema, ir.SchemaVersion, ir.LanguageVersion, ir.ProjectName, ir.ProjectUid, ir.ActiveSystems, ir.SystemRoles, ir.ScanPeriodMs, ir.Works, ir.Edges, ir.Mutexes, ir.ZoneMutexes, ir.Apis, ir.ScopedApis, ir.Products, ir.Variables, ir.Observes, ir.TypedInputErrors, ir.EntryWorkIds, ir.OriginEntryWorkIds, ir.OriginSinkWorkIds, ir.ApiCommandWorkIds, ir.ApiRounds, ir.ProductApiRounds, ir.IoBindingPlan, ir.Barriers, ir.Minted4IdRegistry, scheduled.Value.Aggregate(ir.InputSnapshot, (m, kv) => m.Add(kv.Key, kv.Value)), ir.ProjectedEffectiveInterlocks);
             Tuple<ScanState, ScanSnapshot> stepped = stepScan1(ir, state, starts, true);
             state = stepped.Item1;
             snaps.Add(stepped.Item2);
