@@ -342,6 +342,15 @@ namespace Melronor.Host
                 : RuntimeEngine.defaultInitialTokens(ir);
 
         /// <summary>
+        /// The request's run inputs: the IR with its inputSnapshot applied as verify.run applies it
+        /// (applyInputSnapshotToIr), and its inputSchedule as scan -> (binding name -> value), read
+        /// through BindingMapParser; a name that matches nothing is refused as verify.run refuses it.
+        /// </summary>
+        internal static Tuple<ControlProjectIr, FSharpMap<int, FSharpMap<string, ScalarValue>>> RequestRunInputs(ControlProjectIr ir, JsonObject opts) =>
+            Tuple.Create(opts?["inputSnapshot"] == null ? ir : HostStateModule.applyInputSnapshotToIr(ir, opts, null),
+                opts?["inputSchedule"] is JsonObject schedule ? MapModule.OfSeq(SeqModule.Choose(new BindingMapParser(ListModule.Filter(ClosedInitialGuard.IsNotWorkBinding.Instance, ClosedInitialGuard.environment(ir).GuardBindings)), schedule)) : MapModule.Empty<int, FSharpMap<string, ScalarValue>>());
+
+        /// <summary>
         /// The model evaluation (MILS_MODEL): the IR scan run on the request's initial tokens and
         /// external stimulus, each scan a frame with the fault injections applied.
         /// </summary>

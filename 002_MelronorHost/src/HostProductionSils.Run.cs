@@ -86,33 +86,39 @@ namespace Melronor.Host
         /// <summary>
         /// The SILS closed loop on a prepared MILS session from the request's initial tokens (as
         /// the model evaluation): the entry works start at scan 0 (and the options'
-        /// externalStimulus works at their scans), each scan's works, exited and dropped roots
+        /// externalStimulus works at their scans), the guards read the request's inputs
+        /// (RequestRunInputs), each scan's works, exited and dropped roots
         /// and product kinds become a production frame with the fault injections applied, and
-        /// the tracker observes every frame. The run ends at the scan budget, or once nothing runs, no start or edge is pending and
+        /// the tracker observes every frame. The run ends at the scan budget, or once nothing runs, no start, edge or scheduled input is pending and
         /// every injected fault has passed. Returns the frames and the first guard block.
         /// </summary>
         internal static FSharpResult<Tuple<FSharpList<ProductionScanFrame>, FSharpOption<Tuple<int, string>>>, string> jya(IrProductionTopology topo, JsonObject opts, int scanPeriodMs, FSharpOption<int> explicitMaxScansOpt, FSharpFunc<int, FSharpFunc<bool, FSharpFunc<ProductionScanFrame, ProductionScanFrame>>> applyFaults, FSharpFunc<int, bool> isHardFaultAtScan, int maxFaultScan, Tracker tracker, FSharpOption<TimelineSnapRecorder> snapRecorderOpt, FSharpResult<MilsSessionPreparation, Tuple<string, string>> prepared, Unit unitVar)
         {
             MilsSessionPreparation prep = prepared.ResultValue;
             ControlProjectIr ir = prep.ProjectIr;
-            var mils = new MilsSession(ir, prep.OwnDurationMap, prep.CallList, prep.ObserveTargetMap, prep.EntryWorkIdList, prep.ActiveScopeSet, null, MilsFrameRetention.NewRetainRecent(1));
+            Tuple<ControlProjectIr, FSharpMap<int, FSharpMap<string, ScalarValue>>> inputs = HostProduction.RequestRunInputs(ir, opts);
+            var mils = new MilsSession(inputs.Item1, prep.OwnDurationMap, prep.CallList, prep.ObserveTargetMap, prep.EntryWorkIdList, prep.ActiveScopeSet, null, MilsFrameRetention.NewRetainRecent(1));
             mils.state = RuntimeEngine.initScanStateWithOriginBoot(ir, HostProduction.RequestInitialTokens(ir, opts), false);
             FSharpMap<string, string> productOf = ClosedInitialGuard.productKindOfCommandWork(ir);
             FSharpMap<int, FSharpSet<string>> stimulus = StimulusOf(ir, opts);
             if (!stimulus.ContainsKey(0))
                 stimulus = stimulus.Add(0, new FSharpSet<string>(prep.EntryWorkIdList));
-            int lastStart = stimulus.Select(kv => kv.Key).DefaultIfEmpty(0).Max();
+            // The snapshot's values hold from scan 0, each scheduled value from its scan on.
+            FSharpMap<string, ScalarValue> values = inputs.Item1.InputSnapshot;
+            int lastStart = stimulus.Select(kv => kv.Key).Concat(inputs.Item2.Select(kv => kv.Key)).DefaultIfEmpty(0).Max();
             int maxScans = explicitMaxScansOpt != null ? explicitMaxScansOpt.Value : Math.Max(200, Math.Max(maxFaultScan, lastStart) + 20);
             int roundsLeft = TryGetInt(opts, "rounds", 1);
             var empty = SetModule.Empty<string>();
-            var noValues = MapModule.Empty<string, ScalarValue>();
             var frames = new List<ProductionScanFrame>();
             FSharpOption<Tuple<int, string>> blocked = null;
             bool faultBefore = false;
             for (int s = 0; s < maxScans; s++)
             {
                 FSharpOption<FSharpSet<string>> starts = MapModule.TryFind(s, stimulus);
-                var input = new MilsScanInput(starts == null ? empty : starts.Value, empty, empty, true, null, noValues, noValues);
+                FSharpOption<FSharpMap<string, ScalarValue>> scheduled = MapModule.TryFind(s, inputs.Item2);
+                if (scheduled != null)
+                    values = MapModule.Fold(EnvironmentAccumulator.Instance, values, scheduled.Value);
+                var input = new MilsScanInput(starts == null ? empty : starts.Value, empty, empty, true, null, values, values);
                 MilsStepOutcome outcome = mils.Step(input);
                 if (outcome.Blocked != null && blocked == null)
                     blocked = FSharpOption<Tuple<int, string>>.Some(Tuple.Create(s, outcome.Blocked.Value));
