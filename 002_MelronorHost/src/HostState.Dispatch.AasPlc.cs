@@ -198,7 +198,7 @@ namespace Melronor.Host
                 foreach (var b in bits)
                     if (string.Equals(b.Item3.Item1, "input"))
                         snapshot = snapshot.Add(b.Item3.Item3, ScalarValue.NewBooleanValue((sb.area(b.Item4.DeviceArea, b.Item4.ByteOffset + 1)[b.Item4.ByteOffset] & (1 << b.Item4.BitInByte)) != 0));
-                ir = withInputSnapshot(ir, snapshot);
+                ir = RuntimeEngine.withInputSnapshot(ir, snapshot);
                 GuardEnvironment env = ClosedInitialGuard.environment(ir);
                 FSharpFunc<string, bool> finishOf = FuncConvert.FromFunc<string, bool>(id => state.works.ContainsKey(id) && state.works[id].phaseValue.IsFinish);
                 var guard = FuncConvert.FromFunc((IrWork w, bool fallback, FSharpOption<string> expr) =>

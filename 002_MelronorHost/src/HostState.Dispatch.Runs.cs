@@ -147,7 +147,7 @@ namespace Melronor.Host
                     payloadOpt = FSharpOption<JsonObject>.Some(rest);
                 }
                 ControlProjectIr ir = this.applyInputSnapshot(payloadOpt, op.ir);
-                op.Mils.ir = withInputSnapshot(ir, MapModule.Fold(FuncConvert.FromFunc<FSharpMap<string, ScalarValue>, string, ScalarValue, FSharpMap<string, ScalarValue>>((m, k, v) => m.Add(k, v)), ir.InputSnapshot, sensors));
+                op.Mils.ir = RuntimeEngine.withInputSnapshot(ir, MapModule.Fold(HostProductionSils.EnvironmentAccumulator.Instance, ir.InputSnapshot, sensors));
                 foreach (var kv in ir.InputSnapshot)
                 {
                     FSharpOption<IrScopedVariable> variable = op.ResolveVariable(kv.Key);

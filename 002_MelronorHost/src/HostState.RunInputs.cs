@@ -174,12 +174,8 @@ namespace Melronor.Host
                 }
                 values = values.Add(binding.ResultValue.QualifiedName, checkedValue.ResultValue);
             }
-            return withInputSnapshot(ir, values);
+            return Melronor.Runtime.RuntimeEngine.withInputSnapshot(ir, values);
         }
-
-        /// <summary>The IR with the given input snapshot in place of its own.</summary>
-        internal static ControlProjectIr withInputSnapshot(ControlProjectIr ir, FSharpMap<string, ScalarValue> snapshot) =>
-            new ControlProjectIr(ir.Schema, ir.SchemaVersion, ir.LanguageVersion, ir.ProjectName, ir.ProjectUid, ir.ActiveSystems, ir.SystemRoles, ir.ScanPeriodMs, ir.Works, ir.Edges, ir.Mutexes, ir.ZoneMutexes, ir.Apis, ir.ScopedApis, ir.Products, ir.Variables, ir.Observes, ir.TypedInputErrors, ir.EntryWorkIds, ir.OriginEntryWorkIds, ir.OriginSinkWorkIds, ir.ApiCommandWorkIds, ir.ApiRounds, ir.ProductApiRounds, ir.IoBindingPlan, ir.Barriers, ir.Minted4IdRegistry, snapshot, ir.ProjectedEffectiveInterlocks);
 
         /// <summary>
         /// The key the inputSnapshot value of a work's own sensor input, or a call's by its

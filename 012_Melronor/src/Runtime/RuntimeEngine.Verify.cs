@@ -250,7 +250,7 @@ public static partial class RuntimeEngine
             }
             FSharpOption<FSharpMap<string, ScalarValue>> scheduled = inputSchedule == null ? null : MapModule.TryFind(scan, inputSchedule);
             if (scheduled != null)
-                ir = new ControlProjectIr(ir.Schema, ir.SchemaVersion, ir.LanguageVersion, ir.ProjectName, ir.ProjectUid, ir.ActiveSystems, ir.SystemRoles, ir.ScanPeriodMs, ir.Works, ir.Edges, ir.Mutexes, ir.ZoneMutexes, ir.Apis, ir.ScopedApis, ir.Products, ir.Variables, ir.Observes, ir.TypedInputErrors, ir.EntryWorkIds, ir.OriginEntryWorkIds, ir.OriginSinkWorkIds, ir.ApiCommandWorkIds, ir.ApiRounds, ir.ProductApiRounds, ir.IoBindingPlan, ir.Barriers, ir.Minted4IdRegistry, scheduled.Value.Aggregate(ir.InputSnapshot, (m, kv) => m.Add(kv.Key, kv.Value)), ir.ProjectedEffectiveInterlocks);
+                ir = withInputSnapshot(ir, scheduled.Value.Aggregate(ir.InputSnapshot, (m, kv) => m.Add(kv.Key, kv.Value)));
             Tuple<ScanState, ScanSnapshot> stepped = stepScan1(ir, state, starts, true);
             state = stepped.Item1;
             snaps.Add(stepped.Item2);
@@ -346,6 +346,10 @@ public static partial class RuntimeEngine
         }
         return new ScanState(state.scanIndex, state.eligClock, state.timeMs, state.exitCount, state.nextTokenId, works, state.edgeConsumed, state.mergedSubRoots, state.batchSubRoots, state.traceDroppedRoots, state.traceExitedRoots, state.traceScrappedRoots, state.tokenFields, state.workTokenFields, state.workTokenOwned, state.workWriteMask, state.forkWrites, state.heteroViolations, state.originBootStage);
     }
+
+    /// <summary>The IR with the given input snapshot in place of its own.</summary>
+    public static ControlProjectIr withInputSnapshot(ControlProjectIr ir, FSharpMap<string, ScalarValue> snapshot) =>
+        new ControlProjectIr(ir.Schema, ir.SchemaVersion, ir.LanguageVersion, ir.ProjectName, ir.ProjectUid, ir.ActiveSystems, ir.SystemRoles, ir.ScanPeriodMs, ir.Works, ir.Edges, ir.Mutexes, ir.ZoneMutexes, ir.Apis, ir.ScopedApis, ir.Products, ir.Variables, ir.Observes, ir.TypedInputErrors, ir.EntryWorkIds, ir.OriginEntryWorkIds, ir.OriginSinkWorkIds, ir.ApiCommandWorkIds, ir.ApiRounds, ir.ProductApiRounds, ir.IoBindingPlan, ir.Barriers, ir.Minted4IdRegistry, snapshot, ir.ProjectedEffectiveInterlocks);
 
     /// <summary>A finished work whose transfer edge has yet to fire for its execution (isEdgeUnconsumed), handing it on.</summary>
     internal static bool handingOn(ControlProjectIr ir, ScanState state, string workId) =>
