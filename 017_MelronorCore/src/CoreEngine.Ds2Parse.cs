@@ -740,7 +740,7 @@ namespace Melronor.Core
             if (works.All(w => w.Dimensions.IsEmpty))
                 return Tuple.Create(FSharpList<WorkDecl>.Empty, links, mutexes, zones, instances);
             Endpoint endpointOf(Endpoint declared, FSharpList<EndpointItem> items) =>
-                declared is Endpoint.SingleEndpoint && items.Length == 1 ? Endpoint.NewSingleEndpoint(items.Head) : Endpoint.NewGroupEndpoint(items);
+                declared.IsExitEndpoint ? declared : declared is Endpoint.SingleEndpoint && items.Length == 1 ? Endpoint.NewSingleEndpoint(items.Head) : Endpoint.NewGroupEndpoint(items);
             var expandedLinks = new List<CausalLink>();
             foreach (CausalLink link in links)
             {

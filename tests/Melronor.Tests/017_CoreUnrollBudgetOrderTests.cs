@@ -62,6 +62,18 @@ namespace Melronor.Tests
             Assert.Equal(new[] { "DS2-E017" }, Codes(Robot("Robot.Pick; Robot.Pick;")));
         }
 
+        // Issue 74: a scope holding an array work keeps its exit link an exit, so format and migrate print 'exit', not '(exit)'.
+        [Fact]
+        public void ArrayWorkScopePrintsExitAsDeclared()
+        {
+            string source = Flow("      work Load { duration 10ms; }\n      work Cut[k: 2] { duration 10ms; }\n      work Out { duration 10ms; }\n      Load => Cut => Out => exit;");
+            string formatted = Ok(Call(NewState(), "melronor.format", new JsonObject { ["source"] = source }))["formattedSource"]!.GetValue<string>();
+            Assert.Contains("      Out => exit;\n", formatted);
+            Assert.Empty(Codes(formatted));
+            string v1 = source.Replace("ds2 v2;", "ds2 v1;").Replace("  active S;\n", "").Replace("system S {", "system S active {");
+            Assert.Equal(formatted, Melronor.Core.CoreEngine.migrateDs2SourceTo("ds2/v2", Microsoft.FSharp.Collections.FSharpList<Melronor.Core.GuardEdgeBinding>.Empty, v1).Item1.MigratedSource);
+        }
+
         [Fact]
         public void NameStartingWithADigitIsOneDiagnostic()
         {
