@@ -179,9 +179,9 @@ public static partial class CpmAndScanQuantizedTimingEngine
 
     internal sealed partial class EdgeGroupToPairs
     {
-        /// <summary>Every source of the edge group precedes every target, as resolved work Ids.</summary>
+        /// <summary>Every source of the edge group precedes every target but an exit, as resolved work Ids.</summary>
         public override FSharpList<Tuple<string, string>> Invoke(IrEdgeGroup e) =>
-            ListModule.Collect(FuncConvert.FromFunc((EndpointItem s) => ListModule.Map(FuncConvert.FromFunc((EndpointItem t) => Tuple.Create(resolve.Invoke(s.Ref).Id, resolve.Invoke(t.Ref).Id)), e.Targets)), e.Sources);
+            ListModule.Collect(FuncConvert.FromFunc((EndpointItem s) => ListModule.Map(FuncConvert.FromFunc((EndpointItem t) => Tuple.Create(resolve.Invoke(s.Ref).Id, resolve.Invoke(t.Ref).Id)), ListModule.Filter(TimingAndHandshakeEmitter.NotExitRoleFilter.Instance, e.Targets))), e.Sources);
     }
 
     internal sealed partial class AllPredecessorsDone
@@ -223,7 +223,7 @@ public static partial class CpmAndScanQuantizedTimingEngine
     internal static FSharpList<string> SuccessorsOf(FSharpFunc<string, IrWork> resolve, FSharpSet<string> candidateWorkSet, IrWork entry, IrEdgeGroup e)
     {
         if (!ListModule.Exists(FuncConvert.FromFunc((EndpointItem s) => string.Equals(resolve.Invoke(s.Ref).Id, entry.Id)), e.Sources)) return FSharpList<string>.Empty;
-        return ListModule.Filter(FuncConvert.FromFunc((string id) => candidateWorkSet.Contains(id)), ListModule.Map(FuncConvert.FromFunc((EndpointItem t) => resolve.Invoke(t.Ref).Id), e.Targets));
+        return ListModule.Filter(FuncConvert.FromFunc((string id) => candidateWorkSet.Contains(id)), ListModule.Map(FuncConvert.FromFunc((EndpointItem t) => resolve.Invoke(t.Ref).Id), ListModule.Filter(TimingAndHandshakeEmitter.NotExitRoleFilter.Instance, e.Targets)));
     }
 
     /// <summary>callChainStats' closure: per-work (Call hops, drift) with shared caches.</summary>

@@ -345,7 +345,7 @@ public static partial class SharedCpmEngine {
         }
 
         /// <summary>
-        /// Every source of the edge group precedes every target; references resolve to work Ids.
+        /// Every source of the edge group precedes every target but an exit; references resolve to work Ids.
         /// </summary>
         public override FSharpList<Tuple<string, string>> Invoke(IrEdgeGroup edge) =>
             ListModule.Collect<EndpointItem, Tuple<string, string>>(
@@ -353,7 +353,7 @@ public static partial class SharedCpmEngine {
                     ListModule.Map(
                         FSharpFunc<EndpointItem, Tuple<string, string>>.FromConverter(target =>
                             Tuple.Create(resolve.Invoke(source.Ref).Id, resolve.Invoke(target.Ref).Id)),
-                        edge.Targets)),
+                        ListModule.Filter(CoreEngine.IsNotExitRole.Instance, edge.Targets))),
                 edge.Sources);
     }
 }
