@@ -301,13 +301,32 @@ namespace Melronor.Aas {
             public override FSharpList<ModelNode> Invoke(Unit unitVar)
             {
                 var links = new List<ModelNode>();
-                FSharpList<AstEndpointItem> prev = this.firstEp;
+                FSharpList<AstEndpointItem> prev = ExpandArrayNames(this.firstEp);
                 foreach (var hop in this.hopList)
                 {
-                    links.Add(new CausalNodeThunk(workUidBySysFlowName, sysInstName, sysBindings, hop.Item2, hop.Item1, prev).Invoke(null));
-                    prev = hop.Item2;
+                    FSharpList<AstEndpointItem> next = ExpandArrayNames(hop.Item2);
+                    links.Add(new CausalNodeThunk(workUidBySysFlowName, sysInstName, sysBindings, next, hop.Item1, prev).Invoke(null));
+                    prev = next;
                 }
                 return ListModule.OfSeq(links);
+            }
+
+            /// <summary>The bare name of an array work of this flow stands for all its elements: each dimension 1..size.</summary>
+            private FSharpList<AstEndpointItem> ExpandArrayNames(FSharpList<AstEndpointItem> items)
+            {
+                var expanded = new List<AstEndpointItem>();
+                foreach (AstEndpointItem it in items)
+                {
+                    QuerySegment seg = it.QNameSegments.Head;
+                    if (it.QNameSegments.Length == 1 && seg.SegmentIndices.IsEmpty && workArrayDimsBySysFlowBase.TryGetValue(Tuple.Create(sysInstName, flowName, seg.SegmentName), out FSharpList<AstDim> dims))
+                    {
+                        var ranges = new List<AstIndexArg>();
+                        foreach (AstDim d in dims) ranges.Add(AstIndexArg.NewIdxRange(1, d.Size));
+                        expanded.Add(new AstEndpointItem(it.DropFlag, FSharpList<QuerySegment>.Cons(new QuerySegment(seg.SegmentName, ListModule.OfSeq(ranges)), FSharpList<QuerySegment>.Empty)));
+                    }
+                    else expanded.Add(it);
+                }
+                return ListModule.OfSeq(expanded);
             }
         }
 

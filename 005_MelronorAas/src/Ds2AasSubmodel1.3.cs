@@ -16,6 +16,12 @@ public static partial class Ds2AasSubmodel1
     {
         // Each depth level adds two spaces. For example, depth 2 gives four spaces of indent.
         string indent = StringModule.Replicate(depth, "  ");
+        // DS2 reads each name in a call chain as a call of its own, so a call that a chain of this
+        // body names is written by that chain alone.
+        var chained = new HashSet<string>();
+        foreach (ModelNode c in CollectDeclaredNodes(w))
+            if (c.nodeKind == "CallCausal")
+                foreach (ModelNode e in ListModule.Append(getNodeListField("Sources", c), getNodeListField("Targets", c))) chained.Add(getRefField("CallRef", e));
         for (FSharpList<ModelNode> tail = CollectDeclaredNodes(w); tail.TailOrNull != null; tail = tail.TailOrNull)
         {
             ModelNode node = tail.HeadOrDefault;
@@ -189,6 +195,7 @@ public static partial class Ds2AasSubmodel1
                 case "Call":
                     {
                         string elementUid = getStringField("ElementUid", node);
+                        if (chained.Contains(elementUid) && CollectDeclaredNodes(node).IsEmpty && !getBoolField("ReuseCompleted", node)) break;
                         // A Call requires fOpt to be Some. With a None flow, reading Value throws
                         // here.
                         ModelNode flow = fOpt.Value;

@@ -138,7 +138,7 @@ namespace Melronor.Aas {
           lines.Add(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("%s  }")).Invoke(indent));
         } else if (string.Equals(h, "Causal")) {
           // Sources and targets are each joined by JoinEndpointList, and the Operator string is
-          // placed between them unchanged, for example "a, b > c;".
+          // placed between them unchanged, for example "(a, b) > c;".
           string srcStr = JoinEndpointList(registry, ownerSystem, ownerFlow, getNodeListField("Sources", c), s, null, null);
           string tgtStr = JoinEndpointList(registry, ownerSystem, ownerFlow, getNodeListField("Targets", c), s, null, null);
           lines.Add(PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>, Unit, string, string, Tuple<string, string, string, string>>("%s  %s %s %s;")).Invoke(indent).Invoke(srcStr).Invoke(getStringField("Operator", c)).Invoke(tgtStr));

@@ -480,7 +480,7 @@ namespace Melronor.Aas
         /// deferred node builders (flow bodies through ParseSystemBody, alias apis), work uids
         /// taken from the lowered IR, and every raw uid written with the "uid_" prefix.
         /// Declarations the projection does not read (variables, observations, block apis,
-        /// products, system arrays) stop the build with MELRONOR-C023.
+        /// products) stop the build with MELRONOR-C023.
         /// </summary>
         internal static ModelNode buildProjectModelFromDs2(string strictDs2, SdfDocument sdf, ControlProjectIr ir)
         {
@@ -516,7 +516,7 @@ namespace Melronor.Aas
             var workArrayDims = new Dictionary<Tuple<string, string, string>, FSharpList<AstDim>>();
             var activeNames = new List<string>();
             var systemBuilders = new List<FSharpFunc<Unit, ModelNode>>();
-            var systemUidByName = new Dictionary<string, string>(StringComparer.Ordinal);
+            var systemUidsByName = new Dictionary<string, List<string>>(StringComparer.Ordinal);
             Func<string> unsupported = () =>
             {
                 AasToken t = PeekToken(tokens, eof, pos, null);
@@ -538,9 +538,21 @@ namespace Melronor.Aas
                 else if (IsTokenText(tokens, pos, "system"))
                 {
                     ExpectToken(tokens, eof, pos, "system");
-                    string sysName = ExpectName(tokens, eof, pos, null);
+                    string sysBase = ExpectName(tokens, eof, pos, null);
+                    FSharpList<AstDim> sysDims = ParseArrayDims(tokens, eof, pos, null);
                     if (IsTokenText(tokens, pos, "active") || IsTokenText(tokens, pos, "passive")) pos.contents = pos.contents + 1;
                     if (!IsTokenText(tokens, pos, "{")) unsupported();
+                    // An arrayed system is one System per instance, each reading the same body under its
+                    // instance name, with the array fields of SubmodelArrayBuilder.
+                    FSharpList<Tuple<FSharpMap<string, int>, string, FSharpList<Tuple<string, ModelValue>>>> instances = sysDims.IsEmpty
+                        ? ListModule.Singleton(Tuple.Create(MapModule.Empty<string, int>(), sysBase, FSharpList<Tuple<string, ModelValue>>.Empty))
+                        : ListModule.Map(new ArrayIndexMapper(sysBase, formatDims(sysDims)), expandCoords(sysDims));
+                    int bodyStart = pos.contents;
+                    systemUidsByName[sysBase] = new List<string>();
+                    foreach (var inst in instances)
+                    {
+                    pos.contents = bodyStart;
+                    string sysName = inst.Item2;
                     ExpectToken(tokens, eof, pos, "{");
                     string sysPath = pName + "." + sysName;
                     var members = new List<FSharpFunc<Unit, ModelNode>>();
@@ -553,7 +565,7 @@ namespace Melronor.Aas
                             ExpectToken(tokens, eof, pos, "flow");
                             string flName = ExpectName(tokens, eof, pos, null);
                             ExpectToken(tokens, eof, pos, "{");
-                            FSharpFunc<Unit, FSharpList<ModelNode>> body = ParseSystemBody(tokens, eof, pName, tokenFieldTypes, compilerWorkUids, workQidsByUid, varUids, obsUids, apiUids, workUidBySysFlowName, workArrayDims, pos, sysName, sysName, MapModule.Empty<string, int>(), flName);
+                            FSharpFunc<Unit, FSharpList<ModelNode>> body = ParseSystemBody(tokens, eof, pName, tokenFieldTypes, compilerWorkUids, workQidsByUid, varUids, obsUids, apiUids, workUidBySysFlowName, workArrayDims, pos, sysName, sysName, inst.Item1, flName);
                             ExpectToken(tokens, eof, pos, "}");
                             members.Add(new FlowNodeThunk(new FSharpRef<bool>(isOrigin), flName, CoreEngine.computeUid("flow", sysPath + "." + flName), body));
                         }
@@ -574,7 +586,7 @@ namespace Melronor.Aas
                             ExpectToken(tokens, eof, pos, ";");
                             string aUid = CoreEngine.computeUid("api", sysPath + "." + aName);
                             apiUids[Tuple.Create(sysName, aName)] = aUid;
-                            members.Add(new AliasApiNodeBuilder(workUidBySysFlowName, sysName, MapModule.Empty<string, int>(), aName, aUid, isReset, target, endOpt));
+                            members.Add(new AliasApiNodeBuilder(workUidBySysFlowName, sysName, inst.Item1, aName, aUid, isReset, target, endOpt));
                         }
                         else
                         {
@@ -583,8 +595,9 @@ namespace Melronor.Aas
                     }
                     ExpectToken(tokens, eof, pos, "}");
                     string sysUid = CoreEngine.computeUid("system", sysPath);
-                    systemUidByName[sysName] = sysUid;
-                    systemBuilders.Add(new SubmodelArrayBuilder(sysName, sysUid, FSharpList<Tuple<string, ModelValue>>.Empty, members));
+                    systemUidsByName[sysBase].Add(sysUid);
+                    systemBuilders.Add(new SubmodelArrayBuilder(sysName, sysUid, inst.Item3, members));
+                    }
                 }
                 else
                 {
@@ -596,7 +609,7 @@ namespace Melronor.Aas
             var systems = new List<ModelNode>();
             foreach (FSharpFunc<Unit, ModelNode> b in systemBuilders) systems.Add(b.Invoke(null));
             var activeRefs = new List<string>();
-            foreach (string n in activeNames) activeRefs.Add(systemUidByName[n]);
+            foreach (string n in activeNames) activeRefs.AddRange(systemUidsByName[n]);
             ModelNode project = ordered(
                 mkNamed("Project", sdf.Project.Uid, pName, FSharpList<Tuple<string, ModelValue>>.Cons(Tuple.Create("ActiveSystems", ModelValue.NewMRefList(ListModule.OfSeq(activeRefs))), FSharpList<Tuple<string, ModelValue>>.Empty)),
                 ListModule.OfSeq(systems), projectLists);

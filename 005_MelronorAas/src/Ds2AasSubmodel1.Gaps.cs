@@ -194,18 +194,22 @@ public static partial class Ds2AasSubmodel1
         return sem == null ? null : tryConceptNameOfSemantic(sem.Value);
     }
 
-    /// <summary>The names of the project's active systems, in ActiveSystems order.</summary>
+    /// <summary>
+    /// The names of the project's active systems, in ActiveSystems order; the instances of an
+    /// arrayed system give its base name once.
+    /// </summary>
     public static FSharpList<string> activeSystemNames(ModelNode model)
     {
         var byUid = new Dictionary<string, string>(StringComparer.Ordinal);
         foreach (ModelNode sys in getNodeListField("Systems", model))
         {
-            byUid[getStringField("ElementUid", sys)] = getStringField("OriginalName", sys);
+            byUid[getStringField("ElementUid", sys)] = Operators.DefaultArg(tryGetStringField("ArrayBaseName", sys), getStringField("OriginalName", sys));
         }
         var names = new List<string>();
         foreach (string uid in getRefListField("ActiveSystems", model))
         {
-            names.Add(byUid.TryGetValue(uid, out string name) ? name : uid);
+            string name = byUid.TryGetValue(uid, out string known) ? known : uid;
+            if (!names.Contains(name)) names.Add(name);
         }
         return ListModule.OfSeq(names);
     }
@@ -421,10 +425,15 @@ public static partial class Ds2AasSubmodel1
         return ListModule.OfSeq(names);
     }
 
-    /// <summary>Comma-separated endpoint items, each a qualified name with an optional "drop" before it.</summary>
+    /// <summary>
+    /// Comma-separated endpoint items, each a qualified name with an optional "drop" before it; a
+    /// bracketed group "(a, b)" gives its items.
+    /// </summary>
     internal static FSharpList<AstEndpointItem> ParseEndpointItems(AasToken[] tokens, AasToken eof, FSharpRef<int> pos, Unit unitVar0)
     {
         var items = new List<AstEndpointItem>();
+        bool group = IsTokenText(tokens, pos, "(");
+        if (group) ExpectToken(tokens, eof, pos, "(");
         while (true)
         {
             bool drop = IsTokenText(tokens, pos, "drop");
@@ -433,6 +442,7 @@ public static partial class Ds2AasSubmodel1
             if (!IsTokenText(tokens, pos, ",")) break;
             ExpectToken(tokens, eof, pos, ",");
         }
+        if (group) ExpectToken(tokens, eof, pos, ")");
         return ListModule.OfSeq(items);
     }
 

@@ -109,10 +109,14 @@ namespace Melronor.Aas
             return string.Join(".", parts);
         }
 
-        /// <summary>The endpoints of a causal, each described by DescribeEndpoint, joined by ", ".</summary>
+        /// <summary>
+        /// The endpoints of a causal, each described by DescribeEndpoint, joined by ", "; several
+        /// endpoints are one bracketed group "(a, b)".
+        /// </summary>
         internal static string JoinEndpointList(Dictionary<string, ModelNode> registry, Dictionary<string, ModelNode> ownerSystem, Dictionary<string, ModelNode> ownerFlow, FSharpList<ModelNode> endpoints, ModelNode curSys, FSharpOption<ModelNode> curFlowOpt, FSharpOption<FSharpMap<string, string>> callOverrideOpt)
         {
-            return string.Join(", ", ListModule.Map(new NodeFlowResolver(registry, ownerSystem, ownerFlow, curSys, curFlowOpt, callOverrideOpt), endpoints));
+            string joined = string.Join(", ", ListModule.Map(new NodeFlowResolver(registry, ownerSystem, ownerFlow, curSys, curFlowOpt, callOverrideOpt), endpoints));
+            return endpoints.Length > 1 ? "(" + joined + ")" : joined;
         }
     
         /// <summary>

@@ -437,6 +437,17 @@ namespace Melronor.Tests
             Assert.Equal("Line:F[W,R];Gun:F[W,R]", Shape(decoded));
         }
 
+        // Issue 78: an arrayed system, a work array named bare and a bracketed group export, and the reconstructed text keeps them.
+        [Fact]
+        public void Export_ReadsArraysAndGroups_IntoTheReconstructedDs2()
+        {
+            const string src = "ds2 v2; project P { active Line; system Line { flow Main { work Load { Cyl[2].Push; } work Lift[i: 2] { duration 10ms; } work C; Load => (Lift, C); } } " +
+                "system Cyl[2] { flow Act { work PushW { duration 10ms; } } api Push = Act.PushW; } }";
+            string ds2 = CodegenVariableGuardTests.Exported("reconstructed-ds2", "reconstructed-ds2", src);
+            Assert.Contains("Load => (Lift[1], Lift[2], C);", ds2);
+            Assert.Contains("system Cyl[2] {", ds2);
+        }
+
         [Fact]
         public void PackageChecks_RefuseAForeignSourceAndAMissingConceptDescription()
         {
