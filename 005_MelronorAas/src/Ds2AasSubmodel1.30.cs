@@ -329,11 +329,11 @@ namespace Melronor.Aas
           string uid1 = this.prodUidByName[nameOpt.Value];
           // Member nodes are built with a null UID, so they are identified only by their position
           // inside the API's Members list.
-          return Ds2AasSubmodel1.mkNode("ApiMember", (string) null, FSharpList<Tuple<string, ModelValue>>.Cons((Tuple<string, ModelValue>) new Tuple<string, ModelValue>("MemberKind", ModelValue.NewMString("product")), FSharpList<Tuple<string, ModelValue>>.Cons((Tuple<string, ModelValue>) new Tuple<string, ModelValue>("ProductTypeRef", ModelValue.NewMRef(uid1)), FSharpList<Tuple<string, ModelValue>>.Empty)));
+          return Ds2AasSubmodel1.mkNode("ApiMember", null, FSharpList<Tuple<string, ModelValue>>.Cons((Tuple<string, ModelValue>) new Tuple<string, ModelValue>("MemberKind", ModelValue.NewMString("product")), FSharpList<Tuple<string, ModelValue>>.Cons((Tuple<string, ModelValue>) new Tuple<string, ModelValue>("ProductTypeRef", ModelValue.NewMRef(uid1)), FSharpList<Tuple<string, ModelValue>>.Empty)));
         }
         // Non-product members assume segsOpt is Some; None makes .Value throw.
         FSharpList<string> targetRefs = Ds2AasSubmodel1.ResolveWorkQualifiedName(this.workUidBySysFlowName, this.sysInstName, null, segsOpt.Value, this.sysBindings);
-        return Ds2AasSubmodel1.mkNode("ApiMember", (string) null, FSharpList<Tuple<string, ModelValue>>.Cons((Tuple<string, ModelValue>) new Tuple<string, ModelValue>("MemberKind", ModelValue.NewMString(kind)), FSharpList<Tuple<string, ModelValue>>.Cons((Tuple<string, ModelValue>) new Tuple<string, ModelValue>("TargetRef", ModelValue.NewMRef(targetRefs.Head)), FSharpList<Tuple<string, ModelValue>>.Empty)));
+        return Ds2AasSubmodel1.mkNode("ApiMember", null, FSharpList<Tuple<string, ModelValue>>.Cons((Tuple<string, ModelValue>) new Tuple<string, ModelValue>("MemberKind", ModelValue.NewMString(kind)), FSharpList<Tuple<string, ModelValue>>.Cons((Tuple<string, ModelValue>) new Tuple<string, ModelValue>("TargetRef", ModelValue.NewMRef(targetRefs.Head)), FSharpList<Tuple<string, ModelValue>>.Empty)));
       }
     }
 

@@ -193,7 +193,9 @@ public static partial class Ds2AasSubmodel1
                     nodeListField3 = tailOrNull6;
                     tailOrNull6 = nodeListField3.TailOrNull;
                 }
-                lines.Add("  }");
+                // A product without fields is written bare, "product X;": DS2 rejects an empty block.
+                if (getNodeListField("Fields", headOrDefault10).IsEmpty) lines[lines.Count - 1] = lines[lines.Count - 1].Substring(0, lines[lines.Count - 1].Length - 2) + ";";
+                else lines.Add("  }");
             }
             else if (string.Equals(mKind, "System"))
             {

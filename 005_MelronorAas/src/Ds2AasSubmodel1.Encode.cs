@@ -86,10 +86,24 @@ namespace Melronor.Aas
                 Tuple.Create("SubmodelElementCollection", "0")
             });
 
+        /// <summary>An expression tree goes out as the flat graph inflateExpressions reads back:
+        /// the root's uid and the nodes in pre-order, operands as references.</summary>
+        internal static ModelValue expressionGraphOf(ModelValue value)
+        {
+            if (!(value is ModelValue.MNode mNode) || mNode.item.nodeKind != "Expression") return value;
+            var nodes = new List<ModelNode>();
+            CollectExpressionNodes(nodes, mNode.item);
+            return ModelValue.NewMNode(mkNode("ExpressionGraph", null, ListModule.OfArray(new[] {
+                Tuple.Create("RootRef", ModelValue.NewMRef(getStringField("ElementUid", mNode.item))),
+                Tuple.Create("Nodes", ModelValue.NewMNodeList(ListModule.OfSeq(nodes)))
+            })));
+        }
+
         /// <summary>First pass: records the key path of every node that carries an ElementUid,
         /// so references can point forward.</summary>
         internal static void fjv(HashSet<string> seen, Dictionary<string, FSharpList<Tuple<string, string>>> present, ModelValue value, FSharpOption<string> nameOpt, FSharpList<Tuple<string, string>> path, FSharpOption<string> parentKindOpt)
         {
+            value = expressionGraphOf(value);
             if (value is ModelValue.MNode mNode)
             {
                 ModelNode node = mNode.item;
@@ -116,6 +130,7 @@ namespace Melronor.Aas
         /// name; its concept comes in place of the parent kind.</summary>
         internal static JVal fjw(HashSet<string> seen, Dictionary<string, FSharpList<Tuple<string, string>>> paths, ModelValue value, FSharpOption<string> nameOpt, FSharpList<Tuple<string, string>> path, FSharpOption<string> parentKindOpt)
         {
+            value = expressionGraphOf(value);
             string concept;
             if (value is ModelValue.MNode asNode) concept = asNode.item.nodeKind;
             else if (nameOpt != null) concept = fieldConceptOf(parentKindOpt, nameOpt.Value);
@@ -479,8 +494,8 @@ namespace Melronor.Aas
         /// The project model of a strict DS2 v2 source: the source's own tokens parsed into the
         /// deferred node builders (flow bodies through ParseSystemBody, alias apis), work uids
         /// taken from the lowered IR, and every raw uid written with the "uid_" prefix.
-        /// Declarations the projection does not read (variables, observations, block apis,
-        /// products, system arrays) stop the build with MELRONOR-C023.
+        /// Products, variables, observations and block apis are read into the model's own nodes;
+        /// what the model does not hold (system arrays, addresses) stops the build with MELRONOR-C023.
         /// </summary>
         internal static ModelNode buildProjectModelFromDs2(string strictDs2, SdfDocument sdf, ControlProjectIr ir)
         {
@@ -488,6 +503,13 @@ namespace Melronor.Aas
             var tokenList = new List<AasToken>();
             foreach (CoreEngine.Tok t in raw)
             {
+                // The tokenizer splits the ST operator '<>' into '<' and '>'; adjacent they are one.
+                AasToken prev = tokenList.Count > 0 ? tokenList[tokenList.Count - 1] : null;
+                if (t.Val == ">" && prev != null && prev.Category == "<" && prev.Line3 == t.Line && prev.Column + 1 == t.Column)
+                {
+                    tokenList[tokenList.Count - 1] = new AasToken("OP", "<>", prev.Line3, prev.Column);
+                    continue;
+                }
                 string kind = t.Kind == "OP" && Regex.IsMatch(t.Val, "^[0-9]+\\.[0-9]+$") ? "FLOAT" : t.Kind;
                 tokenList.Add(new AasToken(kind, t.Val, t.Line, t.Column));
             }
@@ -517,6 +539,9 @@ namespace Melronor.Aas
             var activeNames = new List<string>();
             var systemBuilders = new List<FSharpFunc<Unit, ModelNode>>();
             var systemUidByName = new Dictionary<string, string>(StringComparer.Ordinal);
+            var prodUids = new Dictionary<string, string>(StringComparer.Ordinal);
+            // A scalar type word leads a declaration unless ':', '=' or ';' follows it (then it is the name).
+            Func<string> leadingType = () => MapModule.ContainsKey(PeekToken(tokens, eof, pos, null).Category, xsdTypes) && PeekTokenAhead(tokens, eof, pos, 1).Category != ":" && PeekTokenAhead(tokens, eof, pos, 1).Category != "=" && PeekTokenAhead(tokens, eof, pos, 1).Category != ";" ? ExpectName(tokens, eof, pos, null) : null;
             Func<string> unsupported = () =>
             {
                 AasToken t = PeekToken(tokens, eof, pos, null);
@@ -534,6 +559,48 @@ namespace Melronor.Aas
                         activeNames.Add(ExpectName(tokens, eof, pos, null));
                     }
                     ExpectToken(tokens, eof, pos, ";");
+                }
+                else if (IsTokenText(tokens, pos, "product"))
+                {
+                    ExpectToken(tokens, eof, pos, "product");
+                    string prName = ExpectName(tokens, eof, pos, null);
+                    string prPath = pName + "." + prName;
+                    var fields = new List<ModelNode>();
+                    if (IsTokenText(tokens, pos, "{"))
+                    {
+                        ExpectToken(tokens, eof, pos, "{");
+                        while (!IsTokenText(tokens, pos, "}"))
+                        {
+                            bool exclude = IsTokenText(tokens, pos, "exclude");
+                            if (exclude) ExpectToken(tokens, eof, pos, "exclude");
+                            string declared = leadingType();
+                            string fName = ExpectName(tokens, eof, pos, null);
+                            if (declared == null && IsTokenText(tokens, pos, ":"))
+                            {
+                                ExpectToken(tokens, eof, pos, ":");
+                                declared = ExpectName(tokens, eof, pos, null);
+                            }
+                            TypedPropVal init = null;
+                            if (IsTokenText(tokens, pos, "="))
+                            {
+                                ExpectToken(tokens, eof, pos, "=");
+                                init = ParseTypedValue(tokens, eof, pos, declared == null ? null : FSharpOption<string>.Some(declared));
+                            }
+                            ExpectToken(tokens, eof, pos, ";");
+                            // An untyped field takes its initial value's type, else int32 as token references do.
+                            string dataType = declared ?? (init != null ? init.Ds2TypeName : "int32");
+                            tokenFieldTypes[fName] = dataType;
+                            var fieldProps = new List<Tuple<string, ModelValue>> { Tuple.Create("Exclude", ModelValue.NewMBool(exclude)), Tuple.Create("DataType", ModelValue.NewMString(dataType)) };
+                            if (init != null) fieldProps.Add(Tuple.Create("InitialValue", ModelValue.NewMTypedProp(init)));
+                            if (declared != null) fieldProps.Add(Tuple.Create("DeclaredType", ModelValue.NewMString(declared)));
+                            fields.Add(mkNamed("ProductField", CoreEngine.computeUid("token_field", prPath + "." + fName), fName, ListModule.OfSeq(fieldProps)));
+                        }
+                        ExpectToken(tokens, eof, pos, "}");
+                    }
+                    if (IsTokenText(tokens, pos, ";")) ExpectToken(tokens, eof, pos, ";");
+                    prodUids[prName] = CoreEngine.computeUid("product", prPath);
+                    ModelNode product = mkNamed("Product", prodUids[prName], prName, FSharpList<Tuple<string, ModelValue>>.Cons(Tuple.Create("Fields", ModelValue.NewMNodeList(ListModule.OfSeq(fields))), FSharpList<Tuple<string, ModelValue>>.Empty));
+                    systemBuilders.Add(new FirstMemberNodeBuilder(new PassThroughNodeBuilder(product)));
                 }
                 else if (IsTokenText(tokens, pos, "system"))
                 {
@@ -576,6 +643,76 @@ namespace Melronor.Aas
                             apiUids[Tuple.Create(sysName, aName)] = aUid;
                             members.Add(new AliasApiNodeBuilder(workUidBySysFlowName, sysName, MapModule.Empty<string, int>(), aName, aUid, isReset, target, endOpt));
                         }
+                        else if (!isOrigin && IsTokenText(tokens, pos, "api") && PeekTokenAhead(tokens, eof, pos, 2).Category == "{")
+                        {
+                            ExpectToken(tokens, eof, pos, "api");
+                            string aName = ExpectName(tokens, eof, pos, null);
+                            ExpectToken(tokens, eof, pos, "{");
+                            var mList = new List<Tuple<string, FSharpOption<FSharpList<QuerySegment>>, FSharpOption<string>>>();
+                            while (!IsTokenText(tokens, pos, "}"))
+                            {
+                                // The member keyword (command, observe or product) is its MemberKind.
+                                string mKind = ExpectName(tokens, eof, pos, null);
+                                if (IsTokenText(tokens, pos, "=")) ExpectToken(tokens, eof, pos, "=");
+                                mList.Add(mKind == "product"
+                                    ? Tuple.Create(mKind, (FSharpOption<FSharpList<QuerySegment>>)null, FSharpOption<string>.Some(ExpectName(tokens, eof, pos, null)))
+                                    : Tuple.Create(mKind, FSharpOption<FSharpList<QuerySegment>>.Some(ParseQualifiedName(tokens, eof, pos, null)), (FSharpOption<string>)null));
+                                ExpectToken(tokens, eof, pos, ";");
+                            }
+                            ExpectToken(tokens, eof, pos, "}");
+                            string aUid = CoreEngine.computeUid("api", sysPath + "." + aName);
+                            apiUids[Tuple.Create(sysName, aName)] = aUid;
+                            members.Add(new ApiProductThunk(workUidBySysFlowName, prodUids, sysName, MapModule.Empty<string, int>(), aName, aUid, ListModule.OfSeq(mList)));
+                        }
+                        else if (!isOrigin && IsTokenText(tokens, pos, "variable"))
+                        {
+                            ExpectToken(tokens, eof, pos, "variable");
+                            string vType = leadingType();
+                            string vName = ExpectName(tokens, eof, pos, null);
+                            if (vType == null)
+                            {
+                                vType = "bool";
+                                if (IsTokenText(tokens, pos, ":"))
+                                {
+                                    ExpectToken(tokens, eof, pos, ":");
+                                    vType = ExpectName(tokens, eof, pos, null);
+                                }
+                            }
+                            if (!IsTokenText(tokens, pos, "=")) unsupported();
+                            ExpectToken(tokens, eof, pos, "=");
+                            TypedPropVal init = ParseTypedValue(tokens, eof, pos, FSharpOption<string>.Some(vType));
+                            ExpectToken(tokens, eof, pos, ";");
+                            string vUid = CoreEngine.computeUid("variable", sysPath + "." + vName);
+                            varUids[Tuple.Create(sysName, vName)] = vUid;
+                            members.Add(new FirstMemberNodeBuilder(new PassThroughNodeBuilder(mkNamed("Variable", vUid, vName, ListModule.OfArray(new[] { Tuple.Create("DataType", ModelValue.NewMString(vType)), Tuple.Create("InitialValue", ModelValue.NewMTypedProp(init)) })))));
+                        }
+                        else if (!isOrigin && IsTokenText(tokens, pos, "observe"))
+                        {
+                            ExpectToken(tokens, eof, pos, "observe");
+                            string oName = ExpectName(tokens, eof, pos, null);
+                            // The model holds no observation type, so only the default ': bool' is read.
+                            if (IsTokenText(tokens, pos, ":") && PeekTokenAhead(tokens, eof, pos, 1).Category == "bool") pos.contents = pos.contents + 2;
+                            string oUid = CoreEngine.computeUid("observe", sysPath + "." + oName);
+                            obsUids[Tuple.Create(sysName, oName)] = oUid;
+                            if (IsTokenText(tokens, pos, "{"))
+                            {
+                                ExpectToken(tokens, eof, pos, "{");
+                                FSharpFunc<Unit, FSharpList<ModelNode>> block = ParseFlowNodes(tokens, eof, pName, tokenFieldTypes, workQidsByUid, varUids, obsUids, apiUids, pos, true, sysName, null, null, MapModule.Empty<string, int>());
+                                ExpectToken(tokens, eof, pos, "}");
+                                members.Add(new BlockObservationBuilder(oName, oUid, block));
+                            }
+                            else
+                            {
+                                if (!IsTokenText(tokens, pos, "=")) unsupported();
+                                ExpectToken(tokens, eof, pos, "=");
+                                bool ofVariable = IsTokenText(tokens, pos, "variable") && PeekTokenAhead(tokens, eof, pos, 1).Category == ".";
+                                FSharpList<QuerySegment> target = ParseQualifiedName(tokens, eof, pos, null);
+                                ExpectToken(tokens, eof, pos, ";");
+                                members.Add(ofVariable && target.Length == 2
+                                    ? new ObservationAliasThunk(varUids, sysName, oName, oUid, target.Tail.Head.SegmentName)
+                                    : new FlowAliasObservationBuilder(workUidBySysFlowName, sysName, MapModule.Empty<string, int>(), oName, oUid, target));
+                            }
+                        }
                         else
                         {
                             unsupported();
@@ -600,6 +737,7 @@ namespace Melronor.Aas
             ModelNode project = ordered(
                 mkNamed("Project", sdf.Project.Uid, pName, FSharpList<Tuple<string, ModelValue>>.Cons(Tuple.Create("ActiveSystems", ModelValue.NewMRefList(ListModule.OfSeq(activeRefs))), FSharpList<Tuple<string, ModelValue>>.Empty)),
                 ListModule.OfSeq(systems), projectLists);
+            project = assignExprUids("root", project);
             var mapping = MapModule.Empty<string, string>();
             foreach (ModelNode n in walkModel(project))
             {

@@ -86,7 +86,7 @@ namespace Melronor.Aas
         /// <summary>
         /// The reference text of a node seen from the current system and flow: the bare name inside
         /// the same flow, "Flow.Name" inside the same system, "System.Flow.Name" (or
-        /// "System.Name" for a system-level node) from elsewhere.
+        /// "System.Name" for a system-level node) from elsewhere; a variable's name follows "variable.".
         /// </summary>
         public static string FormatReference(Dictionary<string, ModelNode> ownerSystem, Dictionary<string, ModelNode> ownerFlow, ModelNode target, FSharpOption<ModelNode> curSysOpt, FSharpOption<ModelNode> curFlowOpt)
         {
@@ -105,6 +105,7 @@ namespace Melronor.Aas
             {
                 parts.Add(formatIdent(getStringField("OriginalName", flow)));
             }
+            if (string.Equals(target.nodeKind, "Variable")) parts.Add("variable");
             parts.Add(name);
             return string.Join(".", parts);
         }

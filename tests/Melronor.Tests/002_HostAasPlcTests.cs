@@ -39,6 +39,23 @@ namespace Melronor.Tests
 
         private static string ErrorCode(JsonObject env) => env["error"]?["code"]?.GetValue<string>();
 
+        // Issue 78: the AAS submodel export reads a product, a variable, an observation of it and a block api.
+        [Fact]
+        public void AasExportReadsVariablesObservationsBlockApisAndProducts()
+        {
+            const string ds2 = "ds2 v2;\nproject HotCell {\n    active Cell;\n    product Part { int32 id = 0; }\n    system Cell {\n" +
+                "        variable Hot: bool = false;\n        observe IsHot = variable.Hot;\n        api Start { command Main.Heat; product Part; }\n" +
+                "        flow Main {\n            work Heat { duration 100ms; when NOT variable.Hot; token.id = 1; }\n" +
+                "            work Cool { duration 100ms; }\n            Heat => Cool;\n        }\n    }\n}\n";
+            var state = NewState();
+            var export = Call(state, "melronor.artifact.export", new JsonObject { ["source"] = ds2, ["targets"] = new JsonArray("melronor-aas-json", "melronor-aas-aasx", "reconstructed-ds2") });
+            Assert.True(export["status"]!.GetValue<string>() == "OK", export.ToJsonString());
+            var got = Call(state, "melronor.artifact.get", new JsonObject { ["name"] = "HotCell.reconstructed.ds2", ["sourceSha256"] = export["result"]!["sourceSha256"]!.GetValue<string>() });
+            string text = got["result"]!["content"]!.GetValue<string>();
+            foreach (string line in new[] { "int32 id = 0;", "variable bool Hot = false;", "observe IsHot = variable.Hot;", "command Main.Heat;", "product Part;", "when NOT variable.Hot;", "token.id = 1;" })
+                Assert.Contains(line, text);
+        }
+
         [Fact]
         public void AasSyncRegistersThenPromoteRunsTheTierPolicy_UnknownVersionRefused()
         {
