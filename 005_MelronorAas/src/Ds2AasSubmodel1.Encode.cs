@@ -86,10 +86,24 @@ namespace Melronor.Aas
                 Tuple.Create("SubmodelElementCollection", "0")
             });
 
+        /// <summary>An expression tree goes out as the flat graph inflateExpressions reads back:
+        /// the root's uid and the nodes in pre-order, operands as references.</summary>
+        internal static ModelValue expressionGraphOf(ModelValue value)
+        {
+            if (!(value is ModelValue.MNode mNode) || mNode.item.nodeKind != "Expression") return value;
+            var nodes = new List<ModelNode>();
+            CollectExpressionNodes(nodes, mNode.item);
+            return ModelValue.NewMNode(mkNode("ExpressionGraph", null, ListModule.OfArray(new[] {
+                Tuple.Create("RootRef", ModelValue.NewMRef(getStringField("ElementUid", mNode.item))),
+                Tuple.Create("Nodes", ModelValue.NewMNodeList(ListModule.OfSeq(nodes)))
+            })));
+        }
+
         /// <summary>First pass: records the key path of every node that carries an ElementUid,
         /// so references can point forward.</summary>
         internal static void fjv(HashSet<string> seen, Dictionary<string, FSharpList<Tuple<string, string>>> present, ModelValue value, FSharpOption<string> nameOpt, FSharpList<Tuple<string, string>> path, FSharpOption<string> parentKindOpt)
         {
+            value = expressionGraphOf(value);
             if (value is ModelValue.MNode mNode)
             {
                 ModelNode node = mNode.item;
@@ -116,6 +130,7 @@ namespace Melronor.Aas
         /// name; its concept comes in place of the parent kind.</summary>
         internal static JVal fjw(HashSet<string> seen, Dictionary<string, FSharpList<Tuple<string, string>>> paths, ModelValue value, FSharpOption<string> nameOpt, FSharpList<Tuple<string, string>> path, FSharpOption<string> parentKindOpt)
         {
+            value = expressionGraphOf(value);
             string concept;
             if (value is ModelValue.MNode asNode) concept = asNode.item.nodeKind;
             else if (nameOpt != null) concept = fieldConceptOf(parentKindOpt, nameOpt.Value);
@@ -479,8 +494,8 @@ namespace Melronor.Aas
         /// The project model of a strict DS2 v2 source: the source's own tokens parsed into the
         /// deferred node builders (flow bodies through ParseSystemBody, alias apis), work uids
         /// taken from the lowered IR, and every raw uid written with the "uid_" prefix.
-        /// Declarations the projection does not read (variables, observations, block apis,
-        /// products) stop the build with MELRONOR-C023.
+        /// Products, variables, observations, block apis and arrays are read into the model's own
+        /// nodes; what the model does not hold (exit, addresses) stops the build.
         /// </summary>
         internal static ModelNode buildProjectModelFromDs2(string strictDs2, SdfDocument sdf, ControlProjectIr ir)
         {
@@ -488,6 +503,13 @@ namespace Melronor.Aas
             var tokenList = new List<AasToken>();
             foreach (CoreEngine.Tok t in raw)
             {
+                // The tokenizer splits the ST operator '<>' into '<' and '>'; adjacent they are one.
+                AasToken prev = tokenList.Count > 0 ? tokenList[tokenList.Count - 1] : null;
+                if (t.Val == ">" && prev != null && prev.Category == "<" && prev.Line3 == t.Line && prev.Column + 1 == t.Column)
+                {
+                    tokenList[tokenList.Count - 1] = new AasToken("OP", "<>", prev.Line3, prev.Column);
+                    continue;
+                }
                 string kind = t.Kind == "OP" && Regex.IsMatch(t.Val, "^[0-9]+\\.[0-9]+$") ? "FLOAT" : t.Kind;
                 tokenList.Add(new AasToken(kind, t.Val, t.Line, t.Column));
             }
@@ -517,6 +539,9 @@ namespace Melronor.Aas
             var activeNames = new List<string>();
             var systemBuilders = new List<FSharpFunc<Unit, ModelNode>>();
             var systemUidsByName = new Dictionary<string, List<string>>(StringComparer.Ordinal);
+            var prodUids = new Dictionary<string, string>(StringComparer.Ordinal);
+            // A scalar type word leads a declaration unless ':', '=' or ';' follows it (then it is the name).
+            Func<string> leadingType = () => MapModule.ContainsKey(PeekToken(tokens, eof, pos, null).Category, xsdTypes) && PeekTokenAhead(tokens, eof, pos, 1).Category != ":" && PeekTokenAhead(tokens, eof, pos, 1).Category != "=" && PeekTokenAhead(tokens, eof, pos, 1).Category != ";" ? ExpectName(tokens, eof, pos, null) : null;
             Func<string> unsupported = () =>
             {
                 AasToken t = PeekToken(tokens, eof, pos, null);
@@ -535,6 +560,48 @@ namespace Melronor.Aas
                     }
                     ExpectToken(tokens, eof, pos, ";");
                 }
+                else if (IsTokenText(tokens, pos, "product"))
+                {
+                    ExpectToken(tokens, eof, pos, "product");
+                    string prName = ExpectName(tokens, eof, pos, null);
+                    string prPath = pName + "." + prName;
+                    var fields = new List<ModelNode>();
+                    if (IsTokenText(tokens, pos, "{"))
+                    {
+                        ExpectToken(tokens, eof, pos, "{");
+                        while (!IsTokenText(tokens, pos, "}"))
+                        {
+                            bool exclude = IsTokenText(tokens, pos, "exclude");
+                            if (exclude) ExpectToken(tokens, eof, pos, "exclude");
+                            string declared = leadingType();
+                            string fName = ExpectName(tokens, eof, pos, null);
+                            if (declared == null && IsTokenText(tokens, pos, ":"))
+                            {
+                                ExpectToken(tokens, eof, pos, ":");
+                                declared = ExpectName(tokens, eof, pos, null);
+                            }
+                            TypedPropVal init = null;
+                            if (IsTokenText(tokens, pos, "="))
+                            {
+                                ExpectToken(tokens, eof, pos, "=");
+                                init = ParseTypedValue(tokens, eof, pos, declared == null ? null : FSharpOption<string>.Some(declared));
+                            }
+                            ExpectToken(tokens, eof, pos, ";");
+                            // An untyped field takes its initial value's type, else int32 as token references do.
+                            string dataType = declared ?? (init != null ? init.Ds2TypeName : "int32");
+                            tokenFieldTypes[fName] = dataType;
+                            var fieldProps = new List<Tuple<string, ModelValue>> { Tuple.Create("Exclude", ModelValue.NewMBool(exclude)), Tuple.Create("DataType", ModelValue.NewMString(dataType)) };
+                            if (init != null) fieldProps.Add(Tuple.Create("InitialValue", ModelValue.NewMTypedProp(init)));
+                            if (declared != null) fieldProps.Add(Tuple.Create("DeclaredType", ModelValue.NewMString(declared)));
+                            fields.Add(mkNamed("ProductField", CoreEngine.computeUid("token_field", prPath + "." + fName), fName, ListModule.OfSeq(fieldProps)));
+                        }
+                        ExpectToken(tokens, eof, pos, "}");
+                    }
+                    if (IsTokenText(tokens, pos, ";")) ExpectToken(tokens, eof, pos, ";");
+                    prodUids[prName] = CoreEngine.computeUid("product", prPath);
+                    ModelNode product = mkNamed("Product", prodUids[prName], prName, FSharpList<Tuple<string, ModelValue>>.Cons(Tuple.Create("Fields", ModelValue.NewMNodeList(ListModule.OfSeq(fields))), FSharpList<Tuple<string, ModelValue>>.Empty));
+                    systemBuilders.Add(new FirstMemberNodeBuilder(new PassThroughNodeBuilder(product)));
+                }
                 else if (IsTokenText(tokens, pos, "system"))
                 {
                     ExpectToken(tokens, eof, pos, "system");
@@ -551,52 +618,122 @@ namespace Melronor.Aas
                     systemUidsByName[sysBase] = new List<string>();
                     foreach (var inst in instances)
                     {
-                    pos.contents = bodyStart;
-                    string sysName = inst.Item2;
-                    ExpectToken(tokens, eof, pos, "{");
-                    string sysPath = pName + "." + sysName;
-                    var members = new List<FSharpFunc<Unit, ModelNode>>();
-                    while (!IsTokenText(tokens, pos, "}"))
-                    {
-                        bool isOrigin = IsTokenText(tokens, pos, "origin");
-                        if (isOrigin) ExpectToken(tokens, eof, pos, "origin");
-                        if (IsTokenText(tokens, pos, "flow"))
+                        pos.contents = bodyStart;
+                        string sysName = inst.Item2;
+                        ExpectToken(tokens, eof, pos, "{");
+                        string sysPath = pName + "." + sysName;
+                        var members = new List<FSharpFunc<Unit, ModelNode>>();
+                        while (!IsTokenText(tokens, pos, "}"))
                         {
-                            ExpectToken(tokens, eof, pos, "flow");
-                            string flName = ExpectName(tokens, eof, pos, null);
-                            ExpectToken(tokens, eof, pos, "{");
-                            FSharpFunc<Unit, FSharpList<ModelNode>> body = ParseSystemBody(tokens, eof, pName, tokenFieldTypes, compilerWorkUids, workQidsByUid, varUids, obsUids, apiUids, workUidBySysFlowName, workArrayDims, pos, sysName, sysName, inst.Item1, flName);
-                            ExpectToken(tokens, eof, pos, "}");
-                            members.Add(new FlowNodeThunk(new FSharpRef<bool>(isOrigin), flName, CoreEngine.computeUid("flow", sysPath + "." + flName), body));
-                        }
-                        else if (!isOrigin && IsTokenText(tokens, pos, "api") && PeekTokenAhead(tokens, eof, pos, 2).Category == "=")
-                        {
-                            ExpectToken(tokens, eof, pos, "api");
-                            string aName = ExpectName(tokens, eof, pos, null);
-                            ExpectToken(tokens, eof, pos, "=");
-                            bool isReset = IsTokenText(tokens, pos, "reset");
-                            if (isReset) ExpectToken(tokens, eof, pos, "reset");
-                            FSharpList<QuerySegment> target = ParseQualifiedName(tokens, eof, pos, null);
-                            FSharpOption<FSharpList<QuerySegment>> endOpt = null;
-                            if (IsTokenText(tokens, pos, ".."))
+                            bool isOrigin = IsTokenText(tokens, pos, "origin");
+                            if (isOrigin) ExpectToken(tokens, eof, pos, "origin");
+                            if (IsTokenText(tokens, pos, "flow"))
                             {
-                                ExpectToken(tokens, eof, pos, "..");
-                                endOpt = FSharpOption<FSharpList<QuerySegment>>.Some(ParseQualifiedName(tokens, eof, pos, null));
+                                ExpectToken(tokens, eof, pos, "flow");
+                                string flName = ExpectName(tokens, eof, pos, null);
+                                ExpectToken(tokens, eof, pos, "{");
+                                FSharpFunc<Unit, FSharpList<ModelNode>> body = ParseSystemBody(tokens, eof, pName, tokenFieldTypes, compilerWorkUids, workQidsByUid, varUids, obsUids, apiUids, workUidBySysFlowName, workArrayDims, pos, sysName, sysName, inst.Item1, flName);
+                                ExpectToken(tokens, eof, pos, "}");
+                                members.Add(new FlowNodeThunk(new FSharpRef<bool>(isOrigin), flName, CoreEngine.computeUid("flow", sysPath + "." + flName), body));
                             }
-                            ExpectToken(tokens, eof, pos, ";");
-                            string aUid = CoreEngine.computeUid("api", sysPath + "." + aName);
-                            apiUids[Tuple.Create(sysName, aName)] = aUid;
-                            members.Add(new AliasApiNodeBuilder(workUidBySysFlowName, sysName, inst.Item1, aName, aUid, isReset, target, endOpt));
+                            else if (!isOrigin && IsTokenText(tokens, pos, "api") && PeekTokenAhead(tokens, eof, pos, 2).Category == "=")
+                            {
+                                ExpectToken(tokens, eof, pos, "api");
+                                string aName = ExpectName(tokens, eof, pos, null);
+                                ExpectToken(tokens, eof, pos, "=");
+                                bool isReset = IsTokenText(tokens, pos, "reset");
+                                if (isReset) ExpectToken(tokens, eof, pos, "reset");
+                                FSharpList<QuerySegment> target = ParseQualifiedName(tokens, eof, pos, null);
+                                FSharpOption<FSharpList<QuerySegment>> endOpt = null;
+                                if (IsTokenText(tokens, pos, ".."))
+                                {
+                                    ExpectToken(tokens, eof, pos, "..");
+                                    endOpt = FSharpOption<FSharpList<QuerySegment>>.Some(ParseQualifiedName(tokens, eof, pos, null));
+                                }
+                                ExpectToken(tokens, eof, pos, ";");
+                                string aUid = CoreEngine.computeUid("api", sysPath + "." + aName);
+                                apiUids[Tuple.Create(sysName, aName)] = aUid;
+                                members.Add(new AliasApiNodeBuilder(workUidBySysFlowName, sysName, inst.Item1, aName, aUid, isReset, target, endOpt));
+                            }
+                            else if (!isOrigin && IsTokenText(tokens, pos, "api") && PeekTokenAhead(tokens, eof, pos, 2).Category == "{")
+                            {
+                                ExpectToken(tokens, eof, pos, "api");
+                                string aName = ExpectName(tokens, eof, pos, null);
+                                ExpectToken(tokens, eof, pos, "{");
+                                var mList = new List<Tuple<string, FSharpOption<FSharpList<QuerySegment>>, FSharpOption<string>>>();
+                                while (!IsTokenText(tokens, pos, "}"))
+                                {
+                                    // The member keyword (command, observe or product) is its MemberKind.
+                                    string mKind = ExpectName(tokens, eof, pos, null);
+                                    if (IsTokenText(tokens, pos, "=")) ExpectToken(tokens, eof, pos, "=");
+                                    mList.Add(mKind == "product"
+                                        ? Tuple.Create(mKind, (FSharpOption<FSharpList<QuerySegment>>)null, FSharpOption<string>.Some(ExpectName(tokens, eof, pos, null)))
+                                        : Tuple.Create(mKind, FSharpOption<FSharpList<QuerySegment>>.Some(ParseQualifiedName(tokens, eof, pos, null)), (FSharpOption<string>)null));
+                                    ExpectToken(tokens, eof, pos, ";");
+                                }
+                                ExpectToken(tokens, eof, pos, "}");
+                                string aUid = CoreEngine.computeUid("api", sysPath + "." + aName);
+                                apiUids[Tuple.Create(sysName, aName)] = aUid;
+                                members.Add(new ApiProductThunk(workUidBySysFlowName, prodUids, sysName, inst.Item1, aName, aUid, ListModule.OfSeq(mList)));
+                            }
+                            else if (!isOrigin && IsTokenText(tokens, pos, "variable"))
+                            {
+                                ExpectToken(tokens, eof, pos, "variable");
+                                string vType = leadingType();
+                                string vName = ExpectName(tokens, eof, pos, null);
+                                if (vType == null)
+                                {
+                                    vType = "bool";
+                                    if (IsTokenText(tokens, pos, ":"))
+                                    {
+                                        ExpectToken(tokens, eof, pos, ":");
+                                        vType = ExpectName(tokens, eof, pos, null);
+                                    }
+                                }
+                                if (!IsTokenText(tokens, pos, "=")) unsupported();
+                                ExpectToken(tokens, eof, pos, "=");
+                                TypedPropVal init = ParseTypedValue(tokens, eof, pos, FSharpOption<string>.Some(vType));
+                                ExpectToken(tokens, eof, pos, ";");
+                                string vUid = CoreEngine.computeUid("variable", sysPath + "." + vName);
+                                varUids[Tuple.Create(sysName, vName)] = vUid;
+                                members.Add(new FirstMemberNodeBuilder(new PassThroughNodeBuilder(mkNamed("Variable", vUid, vName, ListModule.OfArray(new[] { Tuple.Create("DataType", ModelValue.NewMString(vType)), Tuple.Create("InitialValue", ModelValue.NewMTypedProp(init)) })))));
+                            }
+                            else if (!isOrigin && IsTokenText(tokens, pos, "observe"))
+                            {
+                                ExpectToken(tokens, eof, pos, "observe");
+                                string oName = ExpectName(tokens, eof, pos, null);
+                                // The model holds no observation type, so only the default ': bool' is read.
+                                if (IsTokenText(tokens, pos, ":") && PeekTokenAhead(tokens, eof, pos, 1).Category == "bool") pos.contents = pos.contents + 2;
+                                string oUid = CoreEngine.computeUid("observe", sysPath + "." + oName);
+                                obsUids[Tuple.Create(sysName, oName)] = oUid;
+                                if (IsTokenText(tokens, pos, "{"))
+                                {
+                                    ExpectToken(tokens, eof, pos, "{");
+                                    FSharpFunc<Unit, FSharpList<ModelNode>> block = ParseFlowNodes(tokens, eof, pName, tokenFieldTypes, workQidsByUid, varUids, obsUids, apiUids, pos, true, sysName, null, null, inst.Item1);
+                                    ExpectToken(tokens, eof, pos, "}");
+                                    members.Add(new BlockObservationBuilder(oName, oUid, block));
+                                }
+                                else
+                                {
+                                    if (!IsTokenText(tokens, pos, "=")) unsupported();
+                                    ExpectToken(tokens, eof, pos, "=");
+                                    bool ofVariable = IsTokenText(tokens, pos, "variable") && PeekTokenAhead(tokens, eof, pos, 1).Category == ".";
+                                    FSharpList<QuerySegment> target = ParseQualifiedName(tokens, eof, pos, null);
+                                    ExpectToken(tokens, eof, pos, ";");
+                                    members.Add(ofVariable && target.Length == 2
+                                        ? new ObservationAliasThunk(varUids, sysName, oName, oUid, target.Tail.Head.SegmentName)
+                                        : new FlowAliasObservationBuilder(workUidBySysFlowName, sysName, inst.Item1, oName, oUid, target));
+                                }
+                            }
+                            else
+                            {
+                                unsupported();
+                            }
                         }
-                        else
-                        {
-                            unsupported();
-                        }
-                    }
-                    ExpectToken(tokens, eof, pos, "}");
-                    string sysUid = CoreEngine.computeUid("system", sysPath);
-                    systemUidsByName[sysBase].Add(sysUid);
-                    systemBuilders.Add(new SubmodelArrayBuilder(sysName, sysUid, inst.Item3, members));
+                        ExpectToken(tokens, eof, pos, "}");
+                        string sysUid = CoreEngine.computeUid("system", sysPath);
+                        systemUidsByName[sysBase].Add(sysUid);
+                        systemBuilders.Add(new SubmodelArrayBuilder(sysName, sysUid, inst.Item3, members));
                     }
                 }
                 else
@@ -613,6 +750,7 @@ namespace Melronor.Aas
             ModelNode project = ordered(
                 mkNamed("Project", sdf.Project.Uid, pName, FSharpList<Tuple<string, ModelValue>>.Cons(Tuple.Create("ActiveSystems", ModelValue.NewMRefList(ListModule.OfSeq(activeRefs))), FSharpList<Tuple<string, ModelValue>>.Empty)),
                 ListModule.OfSeq(systems), projectLists);
+            project = assignExprUids("root", project);
             var mapping = MapModule.Empty<string, string>();
             foreach (ModelNode n in walkModel(project))
             {
