@@ -179,9 +179,9 @@ public static partial class CpmAndScanQuantizedTimingEngine
 
     internal sealed partial class EdgeGroupToPairs
     {
-        /// <summary>Every source of the edge group precedes every target but an exit, as resolved work Ids.</summary>
+        /// <summary>Every source of the edge group but an exit precedes every target but an exit, as resolved work Ids.</summary>
         public override FSharpList<Tuple<string, string>> Invoke(IrEdgeGroup e) =>
-            ListModule.Collect(FuncConvert.FromFunc((EndpointItem s) => ListModule.Map(FuncConvert.FromFunc((EndpointItem t) => Tuple.Create(resolve.Invoke(s.Ref).Id, resolve.Invoke(t.Ref).Id)), ListModule.Filter(TimingAndHandshakeEmitter.NotExitRoleFilter.Instance, e.Targets))), e.Sources);
+            ListModule.Collect(FuncConvert.FromFunc((EndpointItem s) => ListModule.Map(FuncConvert.FromFunc((EndpointItem t) => Tuple.Create(resolve.Invoke(s.Ref).Id, resolve.Invoke(t.Ref).Id)), ListModule.Filter(TimingAndHandshakeEmitter.NotExitRoleFilter.Instance, e.Targets))), ListModule.Filter(TimingAndHandshakeEmitter.NotExitRoleFilter.Instance, e.Sources));
     }
 
     internal sealed partial class AllPredecessorsDone

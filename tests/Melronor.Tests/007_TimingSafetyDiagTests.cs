@@ -145,7 +145,7 @@ project Demo {
     [Fact]
     public void Cpm_leaves_an_exit_endpoint_out_of_the_precedence_pairs()
     {
-        var ir = IrLowering.lowerSdfToIr(CoreEngine.parseDs2ToSdf(Source.Replace("Load <|> Eject;", "Eject => exit;")), 10);
+        var ir = IrLowering.lowerSdfToIr(CoreEngine.parseDs2ToSdf(Source.Replace("Load <|> Eject;", "Eject => exit; exit => Load;")), 10);
 
         Assert.True(CpmAndScanQuantizedTimingEngine.tryAnalyzeProductionCpm(ir, MapModule.Empty<string, double>(), true).IsOk);
         Assert.Equal(400, SharedCpmEngine.calculateCpm(ir, MapModule.Empty<string, double>()).CriticalPathMs, 6);

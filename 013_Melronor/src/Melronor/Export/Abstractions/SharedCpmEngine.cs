@@ -345,7 +345,7 @@ public static partial class SharedCpmEngine {
         }
 
         /// <summary>
-        /// Every source of the edge group precedes every target but an exit; references resolve to work Ids.
+        /// Every source of the edge group but an exit precedes every target but an exit; references resolve to work Ids.
         /// </summary>
         public override FSharpList<Tuple<string, string>> Invoke(IrEdgeGroup edge) =>
             ListModule.Collect<EndpointItem, Tuple<string, string>>(
@@ -354,6 +354,6 @@ public static partial class SharedCpmEngine {
                         FSharpFunc<EndpointItem, Tuple<string, string>>.FromConverter(target =>
                             Tuple.Create(resolve.Invoke(source.Ref).Id, resolve.Invoke(target.Ref).Id)),
                         ListModule.Filter(CoreEngine.IsNotExitRole.Instance, edge.Targets))),
-                edge.Sources);
+                ListModule.Filter(CoreEngine.IsNotExitRole.Instance, edge.Sources));
     }
 }
