@@ -22,6 +22,8 @@ public static partial class Ds2AasSubmodel1
         foreach (ModelNode c in CollectDeclaredNodes(w))
             if (c.nodeKind == "CallCausal")
                 foreach (ModelNode e in ListModule.Append(getNodeListField("Sources", c), getNodeListField("Targets", c))) chained.Add(getRefField("CallRef", e));
+        int lastCausalLine = -1;
+        string lastTargets = null;
         for (FSharpList<ModelNode> tail = CollectDeclaredNodes(w); tail.TailOrNull != null; tail = tail.TailOrNull)
         {
             ModelNode node = tail.HeadOrDefault;
@@ -233,7 +235,14 @@ public static partial class Ds2AasSubmodel1
                         // a causal link names a call by the same text the call line uses.
                         string sources = JoinEndpointList(registry, ownerSystem, ownerFlow, getNodeListField("Sources", node), s, fOpt, callOverrideOpt);
                         string targets = JoinEndpointList(registry, ownerSystem, ownerFlow, getNodeListField("Targets", node), s, fOpt, callOverrideOpt);
-                        lines.Add($"{indent}{sources} {getStringField("Operator", node)} {targets};");
+                        // A link whose sources are the targets of the link just written continues
+                        // that chain, so the calls they share are not named twice.
+                        if (lastCausalLine == lines.Count - 1 && sources == lastTargets)
+                            lines[lastCausalLine] = lines[lastCausalLine].TrimEnd(';') + $" {getStringField("Operator", node)} {targets};";
+                        else
+                            lines.Add($"{indent}{sources} {getStringField("Operator", node)} {targets};");
+                        lastCausalLine = lines.Count - 1;
+                        lastTargets = targets;
                         break;
                     }
                 // Node kinds not listed here add no line.

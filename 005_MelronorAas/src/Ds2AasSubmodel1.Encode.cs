@@ -693,10 +693,27 @@ namespace Melronor.Aas
                                 if (!IsTokenText(tokens, pos, "=")) unsupported();
                                 ExpectToken(tokens, eof, pos, "=");
                                 TypedPropVal init = ParseTypedValue(tokens, eof, pos, FSharpOption<string>.Some(vType));
-                                ExpectToken(tokens, eof, pos, ";");
+                                var vFields = new List<Tuple<string, ModelValue>> { Tuple.Create("DataType", ModelValue.NewMString(vType)), Tuple.Create("InitialValue", ModelValue.NewMTypedProp(init)) };
+                                // A VarAttr block "{ writable b; min n; max n; }" gives Writable and Bounds.
+                                if (IsTokenText(tokens, pos, "{"))
+                                {
+                                    ExpectToken(tokens, eof, pos, "{");
+                                    FSharpOption<string> vMin = null, vMax = null;
+                                    while (!IsTokenText(tokens, pos, "}"))
+                                    {
+                                        string attr = ExpectName(tokens, eof, pos, null);
+                                        if (attr == "writable") vFields.Add(Tuple.Create("Writable", ModelValue.NewMBool(ParseTypedValue(tokens, eof, pos, null).ValueText == "true")));
+                                        else if (attr == "min") vMin = FSharpOption<string>.Some(ParseNumber(tokens, eof, pos, null).Item1);
+                                        else vMax = FSharpOption<string>.Some(ParseNumber(tokens, eof, pos, null).Item1);
+                                        ExpectToken(tokens, eof, pos, ";");
+                                    }
+                                    ExpectToken(tokens, eof, pos, "}");
+                                    if (vMin != null || vMax != null) vFields.Add(Tuple.Create("Bounds", ModelValue.NewMRange(new RangeVal(xsdTypes[vType], vType, vMin, vMax))));
+                                }
+                                else ExpectToken(tokens, eof, pos, ";");
                                 string vUid = CoreEngine.computeUid("variable", sysPath + "." + vName);
                                 varUids[Tuple.Create(sysName, vName)] = vUid;
-                                members.Add(new FirstMemberNodeBuilder(new PassThroughNodeBuilder(mkNamed("Variable", vUid, vName, ListModule.OfArray(new[] { Tuple.Create("DataType", ModelValue.NewMString(vType)), Tuple.Create("InitialValue", ModelValue.NewMTypedProp(init)) })))));
+                                members.Add(new FirstMemberNodeBuilder(new PassThroughNodeBuilder(mkNamed("Variable", vUid, vName, ListModule.OfSeq(vFields)))));
                             }
                             else if (!isOrigin && IsTokenText(tokens, pos, "observe"))
                             {

@@ -413,15 +413,18 @@ public static partial class Ds2AasSubmodel1
         return ListModule.OfSeq(segments);
     }
 
-    /// <summary>Comma-separated qualified names ("a, b" is one stage of a chain).</summary>
+    /// <summary>Comma-separated qualified names, or a bracketed group "(a, b)": one stage of a chain.</summary>
     internal static FSharpList<FSharpList<QuerySegment>> ParseQualifiedNameList(AasToken[] tokens, AasToken eof, FSharpRef<int> pos, Unit unitVar0)
     {
+        bool group = IsTokenText(tokens, pos, "(");
+        if (group) ExpectToken(tokens, eof, pos, "(");
         var names = new List<FSharpList<QuerySegment>> { ParseQualifiedName(tokens, eof, pos, null) };
         while (IsTokenText(tokens, pos, ","))
         {
             ExpectToken(tokens, eof, pos, ",");
             names.Add(ParseQualifiedName(tokens, eof, pos, null));
         }
+        if (group) ExpectToken(tokens, eof, pos, ")");
         return ListModule.OfSeq(names);
     }
 

@@ -121,8 +121,9 @@ namespace Melronor.Aas
         }
     
         /// <summary>
-        /// One causal endpoint as DS2 text: a work endpoint is the work's reference; a call
-        /// endpoint takes its override text when the map holds the call, else its API reference.
+        /// One causal endpoint as DS2 text: a work endpoint is the work's reference, after "drop"
+        /// when it drops; a call endpoint takes its override text when the map holds the call, else
+        /// its API reference.
         /// </summary>
         internal static string DescribeEndpoint(Dictionary<string, ModelNode> registry, Dictionary<string, ModelNode> ownerSystem, Dictionary<string, ModelNode> ownerFlow, ModelNode endpoint, ModelNode curSys, FSharpOption<ModelNode> curFlowOpt, FSharpOption<FSharpMap<string, string>> callOverrideOpt)
         {
@@ -137,7 +138,7 @@ namespace Melronor.Aas
                 ModelNode call = ResolveNode(registry, callUid);
                 return FormatReference(ownerSystem, ownerFlow, ResolveNode(registry, getRefField("ApiRef", call)), FSharpOption<ModelNode>.Some(curSys), curFlowOpt);
             }
-            return FormatReference(ownerSystem, ownerFlow, ResolveNode(registry, getRefField("WorkRef", endpoint)), FSharpOption<ModelNode>.Some(curSys), curFlowOpt);
+            return (getBoolField("Drop", endpoint) ? "drop " : "") + FormatReference(ownerSystem, ownerFlow, ResolveNode(registry, getRefField("WorkRef", endpoint)), FSharpOption<ModelNode>.Some(curSys), curFlowOpt);
         }
     }
 }

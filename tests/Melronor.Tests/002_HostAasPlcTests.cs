@@ -39,23 +39,24 @@ namespace Melronor.Tests
 
         private static string ErrorCode(JsonObject env) => env["error"]?["code"]?.GetValue<string>();
 
-        // Issue 78: the AAS submodel export reads a product, a variable, an observation of it, a block api, arrays and a group.
+        // Issue 78: the AAS submodel export reads a product, a variable with its attributes, an observation of it, a block api, arrays, groups, drop and call chains.
         [Fact]
         public void AasExportReadsDeclarationsArraysAndGroups()
         {
             const string ds2 = "ds2 v2;\nproject HotCell {\n    active Cell;\n    product Part { int32 id = 0; }\n    system Cell {\n" +
-                "        variable Hot: bool = false;\n        observe IsHot = variable.Hot;\n        api Start { command Main.Heat; product Part; }\n" +
+                "        variable Hot: bool = false { writable true; }\n        observe IsHot = variable.Hot;\n        api Start { command Main.Heat; product Part; }\n" +
                 "        flow Main {\n            work Heat { duration 100ms; when NOT variable.Hot; token.id = 1; }\n            work Lift[i: 2] { duration 10ms; }\n" +
-                "            work Cool { Cyl[1].Push > Cyl[2].Push; duration 100ms; }\n            Heat => (Lift, Cool);\n        }\n    }\n" +
-                "    system Cyl[2] { flow Act { work PushW { duration 10ms; } } api Push = Act.PushW; }\n}\n";
+                "            work Cool { (Cyl[1].Push, Cyl[2].Push) > Cyl[3].Push > Cyl[4].Push; duration 100ms; }\n            Heat => (Lift, drop Cool);\n        }\n    }\n" +
+                "    system Cyl[4] { flow Act { work PushW { duration 10ms; } } api Push = Act.PushW; }\n}\n";
             var state = NewState();
             var export = Call(state, "melronor.artifact.export", new JsonObject { ["source"] = ds2, ["targets"] = new JsonArray("melronor-aas-json", "melronor-aas-aasx", "reconstructed-ds2") });
             Assert.True(export["status"]!.GetValue<string>() == "OK", export.ToJsonString());
             var got = Call(state, "melronor.artifact.get", new JsonObject { ["name"] = "HotCell.reconstructed.ds2", ["sourceSha256"] = export["result"]!["sourceSha256"]!.GetValue<string>() });
             string text = got["result"]!["content"]!.GetValue<string>();
-            foreach (string line in new[] { "int32 id = 0;", "variable bool Hot = false;", "observe IsHot = variable.Hot;", "command Main.Heat;", "product Part;", "when NOT variable.Hot;", "token.id = 1;", "system Cyl[2] {", "Heat => (Lift[1], Lift[2], Cool);", "Cyl[1].Push > Cyl[2].Push;" })
+            foreach (string line in new[] { "int32 id = 0;", "variable bool Hot = false {", "writable true;", "observe IsHot = variable.Hot;", "command Main.Heat;", "product Part;", "when NOT variable.Hot;", "token.id = 1;", "system Cyl[4] {", "Heat => (Lift[1], Lift[2], drop Cool);", "(Cyl[1].Push, Cyl[2].Push) > Cyl[3].Push > Cyl[4].Push;" })
                 Assert.Contains(line, text);
             Assert.DoesNotContain("Cyl[1].Push;", text);
+            Assert.DoesNotContain("Cyl[3].Push;", text);
         }
 
         [Fact]
