@@ -18,13 +18,14 @@ public static partial class Ds2AasSubmodel1
         string indent = StringModule.Replicate(depth, "  ");
         // DS2 reads each name in a call chain as a call of its own, so a call that a chain of this
         // body names is written by that chain alone.
+        FSharpList<ModelNode> declared = CollectDeclaredNodes(w);
         var chained = new HashSet<string>();
-        foreach (ModelNode c in CollectDeclaredNodes(w))
+        foreach (ModelNode c in declared)
             if (c.nodeKind == "CallCausal")
                 foreach (ModelNode e in ListModule.Append(getNodeListField("Sources", c), getNodeListField("Targets", c))) chained.Add(getRefField("CallRef", e));
         int lastCausalLine = -1;
         string lastTargets = null;
-        for (FSharpList<ModelNode> tail = CollectDeclaredNodes(w); tail.TailOrNull != null; tail = tail.TailOrNull)
+        for (FSharpList<ModelNode> tail = declared; tail.TailOrNull != null; tail = tail.TailOrNull)
         {
             ModelNode node = tail.HeadOrDefault;
             switch (node.nodeKind)

@@ -156,7 +156,9 @@ public static partial class Ds2AasSubmodel1
             string mKind = headOrDefault10.nodeKind;
             if (string.Equals(mKind, "Product"))
             {
-                lines.Add(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("  product %s {")).Invoke(formatIdent(getStringField("OriginalName", headOrDefault10))));
+                // A product without fields is written bare, "product X;": DS2 rejects an empty block.
+                bool noFields = getNodeListField("Fields", headOrDefault10).IsEmpty;
+                lines.Add(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("  product %s")).Invoke(formatIdent(getStringField("OriginalName", headOrDefault10))) + (noFields ? ";" : " {"));
                 nodeListField3 = getNodeListField("Fields", headOrDefault10);
                 FSharpList<ModelNode> tailOrNull6 = nodeListField3.TailOrNull;
                 while (tailOrNull6 != null)
@@ -193,9 +195,7 @@ public static partial class Ds2AasSubmodel1
                     nodeListField3 = tailOrNull6;
                     tailOrNull6 = nodeListField3.TailOrNull;
                 }
-                // A product without fields is written bare, "product X;": DS2 rejects an empty block.
-                if (getNodeListField("Fields", headOrDefault10).IsEmpty) lines[lines.Count - 1] = lines[lines.Count - 1].Substring(0, lines[lines.Count - 1].Length - 2) + ";";
-                else lines.Add("  }");
+                if (!noFields) lines.Add("  }");
             }
             else if (string.Equals(mKind, "System"))
             {
