@@ -369,8 +369,8 @@ namespace AddressValidation
 
         /// <summary>
         /// Orders options by XgiCpuModelName, IP address text, XGT port, iQ-R CPU model and finally
-        /// TargetProfileName. TiaVersionText is not compared, so options that differ only in TIA
-        /// version compare as 0 even though HashOptions mixes that field in.
+        /// TargetProfileName, then TiaVersionText last, so options that differ only in TIA
+        /// version do not compare as 0.
         /// </summary>
         internal static int CompareOptionsGeneric(Melronor.Export.PlcVendors.PlcVendorOptions @this, Melronor.Export.PlcVendors.PlcVendorOptions obj, Microsoft.FSharp.Core.Unit unitVar)
         {
@@ -429,7 +429,8 @@ namespace AddressValidation
                         }
                         else
                         {
-                            return string.CompareOrdinal(@this.TargetProfileName, obj.TargetProfileName);
+                            int profileOrder = string.CompareOrdinal(@this.TargetProfileName, obj.TargetProfileName);
+                            return profileOrder != 0 ? profileOrder : string.CompareOrdinal(@this.TiaVersionText, obj.TiaVersionText);
                         }
                     }
                 }
@@ -493,7 +494,8 @@ namespace AddressValidation
                         }
                         else
                         {
-                            return string.CompareOrdinal(@this.TargetProfileName, objTemp.TargetProfileName);
+                            int profileOrder = string.CompareOrdinal(@this.TargetProfileName, objTemp.TargetProfileName);
+                            return profileOrder != 0 ? profileOrder : string.CompareOrdinal(@this.TiaVersionText, objTemp.TiaVersionText);
                         }
                     }
                 }
