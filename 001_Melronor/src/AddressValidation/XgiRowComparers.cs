@@ -302,7 +302,7 @@ internal static class XgiRowComparers
 	}
 
 	internal static bool EqualHardwareParamsWith(XgiHardwareParam @this, XgiHardwareParam obj, IEqualityComparer comp, Unit unitVar) {
-		if (@this.xgtPort == obj.xgtPort && @this.fixedSlotList.Equals(obj.fixedSlotList, comp) && @this.ioSlotList.Equals(obj.ioSlotList, comp) && @this.logicalUnboundRows.Equals(obj.logicalUnboundRows, comp) && @this.findingList.Equals(obj.findingList, comp) && string.Equals(@this.xmlText, obj.xmlText))
+		if (string.Equals(@this.cpuModel, obj.cpuModel) && string.Equals(@this.ethernetAddress, obj.ethernetAddress) && @this.xgtPort == obj.xgtPort && @this.fixedSlotList.Equals(obj.fixedSlotList, comp) && @this.ioSlotList.Equals(obj.ioSlotList, comp) && @this.logicalUnboundRows.Equals(obj.logicalUnboundRows, comp) && @this.findingList.Equals(obj.findingList, comp) && string.Equals(@this.xmlText, obj.xmlText))
 			return string.Equals(@this.sha256Hash, obj.sha256Hash);
 		return false;
 	}
