@@ -32,12 +32,11 @@ public sealed record AddressFinding(string Code, string Severity, string Symbol,
     public int CompareTo(object? obj) => CompareTo((AddressFinding?)obj);
 
     /// <summary>
-    /// F# "%+A" formatting prints the record with field names, matching how F# shows its own
+    /// Prints the record with field names, matching how F# shows its own
     /// records.
     /// </summary>
     public override string ToString() =>
-        ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<AddressFinding, string>>(
-            new PrintfFormat<FSharpFunc<AddressFinding, string>, Unit, string, string, AddressFinding>("%+A")).Invoke(this);
+        $"{{ Code = \"{Code}\"; Severity = \"{Severity}\"; Symbol = \"{Symbol}\"; Address = \"{Address}\"; Message = \"{Message}\" }}";
 }
 /// <summary>Summary report.</summary>
 [Serializable]
@@ -65,6 +64,7 @@ public sealed record AddressValidationReport(string Status, string Convention, i
     public int CompareTo(object? obj) => CompareTo((AddressValidationReport?)obj);
 
     public override string ToString() =>
-        ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<AddressValidationReport, string>>(
-            new PrintfFormat<FSharpFunc<AddressValidationReport, string>, Unit, string, string, AddressValidationReport>("%+A")).Invoke(this);
+        $"{{ Status = \"{Status}\"; Convention = \"{Convention}\"; PhysicalInputs = {PhysicalInputs}; PhysicalOutputs = {PhysicalOutputs}; LogicalUnbound = {LogicalUnbound}; Findings = " +
+        ExtraTopLevelOperators.PrintFormatToString<FSharpFunc<FSharpList<AddressFinding>, string>>(
+            new PrintfFormat<FSharpFunc<FSharpList<AddressFinding>, string>, Unit, string, string, FSharpList<AddressFinding>>("%A")).Invoke(Findings) + " }";
 }
