@@ -126,7 +126,7 @@ namespace Melronor.Export.PlcVendors.LsXgi
                 lowered.Variables);
         }
 
-        /// <summary>Emit a declaration line (<c>name : datatype := initial;</c> with an optional <c>(* comment *)</c>) only when the variable name has not been seen before.</summary>
+        /// <summary>Emit a declaration line (<c>name : datatype := initial;</c>, with no <c>:= initial</c> for an empty initial, and an optional <c>(* comment *)</c>) only when the variable name has not been seen before.</summary>
         internal static void AppendDeclarationLine(
             List<string> declLines,
             HashSet<string> seen,
@@ -149,10 +149,10 @@ namespace Melronor.Export.PlcVendors.LsXgi
 
                 declLines.Add(
                     string.Format(
-                        "    {0} : {1} := {2};{3}",
+                        "    {0} : {1}{2};{3}",
                         name,
                         dt,
-                        initVal,
+                        string.IsNullOrEmpty(initVal) ? "" : " := " + initVal,
                         cmtText
                     )
                 );
@@ -239,11 +239,11 @@ namespace Melronor.Export.PlcVendors.LsXgi
                     }
                 }
 
-                // When Initial is blank the declaration falls back to FALSE. The CSV export below
-                // writes the raw Initial value instead.
+                // When Initial is blank a BOOL declaration falls back to FALSE and any other type
+                // gets no initial value. The CSV export below writes the raw Initial value instead.
                 foreach (PlcVarSpec v in lowered.Variables)
                 {
-                    AppendDeclarationLine(declLines, seen, v.Name, v.DataType, String.IsNullOrWhiteSpace(v.Initial) ? "FALSE" : v.Initial, v.DisplayLabel);
+                    AppendDeclarationLine(declLines, seen, v.Name, v.DataType, String.IsNullOrWhiteSpace(v.Initial) ? (string.Equals(v.DataType, "BOOL", StringComparison.OrdinalIgnoreCase) ? "FALSE" : "") : v.Initial, v.DisplayLabel);
                 }
 
                 declLines.Add("END_VAR");
@@ -344,7 +344,7 @@ namespace Melronor.Export.PlcVendors.LsXgi
                 // Tabs and line breaks are replaced with spaces so that each variable stays on
                 // exactly one TSV row with five columns.
                 var rawAddr = raw.Replace("\t", " ").Replace("\r", " ").Replace("\n", " ");
-                var initDisp = (string.IsNullOrWhiteSpace(v.Initial) ? "FALSE" : v.Initial).Replace("\t", " ").Replace("\r", " ").Replace("\n", " ");
+                var initDisp = (string.IsNullOrWhiteSpace(v.Initial) ? (string.Equals(v.DataType, "BOOL", StringComparison.OrdinalIgnoreCase) ? "FALSE" : "") : v.Initial).Replace("\t", " ").Replace("\r", " ").Replace("\n", " ");
 
                 localVarsTsv.Append(string.Format("VAR\t{0}\t{1}\t{2}\t{3}\n", v.Name, v.DataType, rawAddr, initDisp));
             }
@@ -414,12 +414,9 @@ namespace Melronor.Export.PlcVendors.LsXgi
                 "    \"Symbol\",\n",
                 "    \"DataType\",\n",
                 "    \"Address\",\n",
-                "    \"Comment\",\n",
-                "    \"Variable Kind\",\n",
-                "    \"Variable Name\",\n",
-                "    \"Type\",\n",
-                "    \"Memory Allocation\",\n",
-                "    \"Initial Value\"\n",
+                "    \"VariableKind\",\n",
+                "    \"InitialValue\",\n",
+                "    \"Comment\"\n",
                 "  ],\n",
                 "  \"overflowDiagnostics\": [\n",
                 "    \"INPUT_REJECTED\",\n",
