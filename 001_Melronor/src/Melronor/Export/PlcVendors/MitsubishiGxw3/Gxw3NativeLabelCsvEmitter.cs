@@ -260,7 +260,7 @@ public static class Gxw3NativeLabelCsvEmitter
         // the empty list.
         while (rest != null) {
             var r = current.HeadOrDefault;
-            sb.Append(tsvClean(r.labelClass)).Append('\t').Append(tsvClean(r.labelName)).Append('\t').Append(tsvClean(r.dataType)).Append('\t').Append(tsvClean(r.constant)).Append('\t').Append(tsvClean(r.device)).Append('\t').Append(iecAddressOfDevice(r.device, r.dataType)).Append('\t').Append(tsvClean(r.comment)).Append("\r\n");
+            sb.Append(tsvClean(r.labelName)).Append('\t').Append(tsvClean(r.labelClass)).Append('\t').Append(tsvClean(r.dataType)).Append('\t').Append(tsvClean(r.constant)).Append('\t').Append(tsvClean(r.device)).Append('\t').Append(iecAddressOfDevice(r.device, r.dataType)).Append('\t').Append(tsvClean(r.comment)).Append("\r\n");
             current = rest;
             rest = current.TailOrNull;
         }
