@@ -59,7 +59,7 @@ namespace Melronor.Export.PlcVendors.SiemensTia {
               return s.Substring(4);
             else
             {
-              // A null or blank initial value becomes FALSE for every type, not only Bool.
+              // A null or blank initial value becomes FALSE; WriteVarBlock passes one only for Bool.
               if (s == "")
                 return "FALSE";
               else
@@ -350,10 +350,12 @@ namespace Melronor.Export.PlcVendors.SiemensTia {
             cmt = PrintfModule.PrintFormatToStringThen<FSharpFunc<string,string>>(new PrintfFormat<FSharpFunc<string,string>,Unit,string,string,string>(" (* %s *)")).Invoke(v.DisplayLabel.Replace("*)", "* )").Replace("\r", " ").Replace("\n", " "));
           var target = sclSb;
           // Each entry comes out as "      Name : Type := Init;" with the optional comment after
-          // it. For example, a DINT named Count with initial "DINT#5" and label "parts" gives "
+          // it. A non-Bool variable with a blank initial value has no " := Init" part. For example,
+          // a DINT named Count with initial "DINT#5" and label "parts" gives "
           // Count : DInt := 5; (* parts *)".
-          var format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,string>>>>>(new PrintfFormat<FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,string>>>>,Unit,string,string,Tuple<string,string,string,string>>("      %s : %s := %s;%s"));
-          _ = target.AppendLine(FSharpFunc<string,string>.InvokeFast<string,string,string>(new SiemensOpennessBundleEmitter.FourArgForwarder(format), v.Name, s7DataType(v.DataType), sclInitial(v.Initial), cmt));
+          var format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,string>>>>>(new PrintfFormat<FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,FSharpFunc<string,string>>>>,Unit,string,string,Tuple<string,string,string,string>>("      %s : %s%s;%s"));
+          var initPart = (string.IsNullOrWhiteSpace(v.Initial) && s7DataType(v.DataType) != "Bool") ? "" : " := " + sclInitial(v.Initial);
+          _ = target.AppendLine(FSharpFunc<string,string>.InvokeFast<string,string,string>(new SiemensOpennessBundleEmitter.FourArgForwarder(format), v.Name, s7DataType(v.DataType), initPart, cmt));
           // The loop stops when the current cell's tail is null. That cell is the empty list
           // terminator, so every real element is written exactly once.
           cell = tail;
