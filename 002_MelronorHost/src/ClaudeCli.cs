@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -225,7 +226,10 @@ namespace Melronor.Host
 
             try
             {
-                if (!proc.Start())
+                bool started;
+                try { started = proc.Start(); }
+                catch (Win32Exception e) { throw new ClaudeCliUnavailable($"claude CLI failed to start: {e.Message}"); }
+                if (!started)
                     throw new ClaudeCliUnavailable("claude CLI failed to start");
 
                 await proc.StandardInput.WriteAsync(prompt);
