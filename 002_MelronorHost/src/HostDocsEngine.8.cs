@@ -229,7 +229,7 @@ namespace Melronor.Host
             {
                 // IO failures, including a missing document, become an error result instead of an
                 // exception. The message names the document recorded in currentDocument.
-                if (exception is IOException)
+                if (exception is IOException || (exception is InvalidDataException && !string.Equals(currentDocument.contents, "public-document-bundle")))
                 {
                     return FSharpResult<AiStartBundle, Tuple<string, string>>.NewError(new Tuple<string, string>("AI_START_DOCUMENT_UNAVAILABLE", string.Concat("Required public document '", currentDocument.contents, "' is unavailable or exceeds the bundle limit.")));
                 }
