@@ -345,9 +345,8 @@ public static partial class HostIntake
         num = Mix(num, @this.Visuals3.GetHashCode(comp));
         num = Mix(num, @this.Lines2.GetHashCode(comp));
         num = Mix(num, @this.Sources3.GetHashCode(comp));
-        // The hash covers AsString3, Received3 and Node2. The structural equality below does not
-        // compare those three, so sheets that differ only in them are equal yet may hash
-        // differently.
+        // The hash covers AsString3, Received3 and Node2. The structural equality below compares
+        // those three as well, so equal sheets hash alike.
         num = Mix(num, @this.AsString3 ? 1 : 0);
         num = Mix(num, LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic<JsonObject>(comp,
             @this.Received3));
@@ -359,7 +358,12 @@ public static partial class HostIntake
     internal static bool StructuralEquals(HostIntake.Sheet @this, HostIntake.Sheet obj, IEqualityComparer comp,
         Unit unitVar)
     {
-        return @this.Sources3.Equals(obj.Sources3, comp)
+        return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<JsonObject>(comp, @this.Node2,
+                   obj.Node2)
+               && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<JsonObject>(comp,
+                   @this.Received3, obj.Received3)
+               && @this.AsString3 == obj.AsString3
+               && @this.Sources3.Equals(obj.Sources3, comp)
                && @this.Lines2.Equals(obj.Lines2, comp)
                && @this.Visuals3.Equals(obj.Visuals3, comp)
                && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<
