@@ -539,8 +539,8 @@ namespace Melronor.Host
 
     /// <summary>
     /// Fields are checked in the order msPerUnit, samples, every, perception, cell, claimed,
-    /// realTimeBacked, exact, and the check stops at the first difference. Strings use ordinal
-    /// equality. basis, unit and sourceId2 are not compared here.
+    /// realTimeBacked, exact, unit, basis, sourceId2, and the check stops at the first difference.
+    /// Strings use ordinal equality.
     /// </summary>
     internal static bool TimeAxesEqualWith(TimeAxis @this, TimeAxis obj, IEqualityComparer comp, Unit unitVar)
     {
@@ -559,7 +559,7 @@ namespace Melronor.Host
                 if (string.Equals(@this.claimed, obj.claimed))
                 {
                   if (@this.realTimeBacked == obj.realTimeBacked)
-                    return @this.exact == obj.exact;
+                    return @this.exact == obj.exact && string.Equals(@this.unit, obj.unit) && string.Equals(@this.basis, obj.basis) && string.Equals(@this.sourceId2, obj.sourceId2);
                   else
                     return false;
                 } else {
@@ -583,12 +583,12 @@ namespace Melronor.Host
     }
 
     /// <summary>
-    /// Uses F# equality for the option and list fields. basis and unit are checked here, but
-    /// sourceId2 is not.
+    /// Uses F# equality for the option and list fields. basis, unit and sourceId2 are checked
+    /// here.
     /// </summary>
     internal static bool TimeAxesEqual(TimeAxis @this, TimeAxis obj, Unit unitVar)
     {
-      if (string.Equals(@this.basis, obj.basis))
+      if (string.Equals(@this.basis, obj.basis) && string.Equals(@this.sourceId2, obj.sourceId2))
       {
         if (string.Equals(@this.unit, obj.unit))
         {
