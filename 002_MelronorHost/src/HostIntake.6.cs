@@ -95,7 +95,7 @@ namespace Melronor.Host
     {
       int n = 0;
       int i = text.IndexOf(quote, global::System.StringComparison.Ordinal);
-      for (; i >= 0; i = text.IndexOf(quote, i + 1, global::System.StringComparison.Ordinal))
+      for (; i >= 0; i = i + 1 <= text.Length ? text.IndexOf(quote, i + 1, global::System.StringComparison.Ordinal) : -1)
       {
         n = n + 1;
       }
