@@ -488,12 +488,13 @@ namespace Melronor.Host
         }
 
         /// <summary>
-        /// This comparer-based equality leaves the name out, unlike EqualsToolSpec below. Two specs
-        /// that differ only by name compare equal here, and the hash above still includes the name.
+        /// This comparer-based equality includes the name, like EqualsToolSpec below, matching
+        /// the fields mixed into the hash above.
         /// </summary>
         internal static bool EqualsToolSpecWith(ToolSpec @this, ToolSpec obj, IEqualityComparer comp, Unit unitVar)
         {
-            return string.Equals(@this.EffectValue, obj.EffectValue)
+            return string.Equals(@this.NameValue, obj.NameValue)
+                && string.Equals(@this.EffectValue, obj.EffectValue)
                 && string.Equals(@this.DescriptionValue, obj.DescriptionValue)
                 && @this.RequiredArgsValue.Equals((object)obj.RequiredArgsValue, comp)
                 && @this.AllowedArgsValue.Equals((object)obj.AllowedArgsValue, comp)
