@@ -152,7 +152,9 @@ public static partial class HostMils
 
     internal static bool EqualsSessionPreparationWith(MilsSessionPreparation self, MilsSessionPreparation other, IEqualityComparer comp, Unit unitVar)
     {
-        return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpMap<string, string>>(comp, self.ObserveTargetMap, other.ObserveTargetMap)
+        return self.PeriodValue == other.PeriodValue
+            && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpList<Melronor.Runtime.MilsCall>>(comp, self.CallList, other.CallList)
+            && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpMap<string, string>>(comp, self.ObserveTargetMap, other.ObserveTargetMap)
             && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpMap<string, int>>(comp, self.OwnDurationMap, other.OwnDurationMap)
             && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpMap<string, Melronor.Ir.IrWork>>(comp, self.WorksByAuthoringId, other.WorksByAuthoringId)
             && LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpMap<string, string>>(comp, self.DisplayedIdMap, other.DisplayedIdMap)
