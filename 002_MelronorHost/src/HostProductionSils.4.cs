@@ -362,9 +362,8 @@ public static partial class HostProductionSils
 
         /// <summary>
         /// Direct matches on api id, name, command work or command qualified id are checked first.
-        /// Otherwise it compares the resolved work ids. When neither side resolves, the binding
-        /// also counts as a match, so an unresolvable request matches every binding whose command
-        /// work is also unresolvable.
+        /// Otherwise it compares the resolved work ids. When either side does not resolve, the
+        /// binding does not match.
         /// </summary>
         public override bool Invoke(HmiApiBinding a)
         {
@@ -373,8 +372,7 @@ public static partial class HostProductionSils
                 return true;
             var aw = ResolveAuthWorkId(prep, ControlIr, a.CommandWork);
             var ra = ResolveAuthWorkId(prep, ControlIr, req);
-            return (aw is not null && ra is not null && aw.Value == ra.Value) ||
-                   (aw is null && ra is null);
+            return aw is not null && ra is not null && aw.Value == ra.Value;
         }
     }
 
