@@ -277,10 +277,13 @@ public static partial class HostProgram
                 // below. A rooted rawName replaces the base entirely and is rejected by the same
                 // test.
                 string candidate = Path.GetFullPath(Path.Combine(basePath, rawName));
-                // The separator is appended so a sibling such as /srv/dl2/a.zip does not pass as
-                // inside /srv/dl, and so the base folder itself never matches. The comparison
-                // ignores case, so /SRV/DL/a.zip counts as inside /srv/dl.
-                bool insideBase = candidate.StartsWith(basePath + Path.DirectorySeparatorChar.ToString(), StringComparison.OrdinalIgnoreCase);
+                // The separator is appended, unless already present, so a sibling such as
+                // /srv/dl2/a.zip does not pass as inside /srv/dl, and so the base folder itself
+                // never matches. The comparison ignores case, so /SRV/DL/a.zip counts as inside
+                // /srv/dl.
+                string sep = Path.DirectorySeparatorChar.ToString();
+                string prefix = basePath.EndsWith(sep, StringComparison.Ordinal) ? basePath : basePath + sep;
+                bool insideBase = candidate.StartsWith(prefix, StringComparison.OrdinalIgnoreCase);
                 // A file is returned only when it is both inside the base and exists on disk. In
                 // F#, None is represented by null, so null here means "not found in this folder".
                 return insideBase && File.Exists(candidate) ? FSharpOption<string>.Some(candidate) : null;
