@@ -89,6 +89,12 @@ public static partial class HostProgram
                     if (fallback is not null)
                     {
                         var v2 = fallback.Value;
+                        var denial = CheckAccessPolicy(v2, ctx);
+                        if (denial is not null)
+                        {
+                            var err = BuildErrorResponse(denial.Value.Item2, denial.Value.Item3);
+                            return WriteJsonResponse(defaultChannel, state, denial.Value.Item1, err.ToJsonString(HostSerializers.jsonOptions), ctx);
+                        }
                         return WriteJsonResponse(defaultChannel, state, 200, RedactSubmodelForHttp(sensitiveAasSourceKeysLower, ctx, v2).ToJsonString(HostSerializers.jsonOptions), ctx);
                     }
                     else
