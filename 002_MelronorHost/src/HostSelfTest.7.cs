@@ -373,13 +373,18 @@ namespace Melronor.Host
         long bytes = tupledArg.Item2;
         string sha256 = tupledArg.Item3;
         // The format yields a curried string→long→string→string; "%d" takes the long as-is, so a
-        // byte count above int range is written in full. Path and hash are inserted unescaped, so
-        // a quote or backslash inside either would break the JSON object.
+        // byte count above int range is written in full. Path and hash have backslashes and
+        // quotes escaped first, so the JSON object stays valid.
         FSharpFunc<string, FSharpFunc<long, FSharpFunc<string, string>>> format = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<long, FSharpFunc<string, string>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<long, FSharpFunc<string, string>>>, Unit, string, string, System.Tuple<string, long, string>>("{\"path\":\"%s\",\"bytes\":%d,\"sha256\":\"%s\"}"));
         // InvokeFast applies all three arguments in one call; wrapping the format in
         // StringLongStringTransform keeps each partial step a serializable closure. Example:
         // ("a.bin", 42, "ab12") gives {"path":"a.bin","bytes":42,"sha256":"ab12"}.
-        return FSharpFunc<string, long>.InvokeFast<string, string>(new StringLongStringTransform(format), path, bytes, sha256);
+        return FSharpFunc<string, long>.InvokeFast<string, string>(new StringLongStringTransform(format), EscapeJson(path), bytes, EscapeJson(sha256));
+      }
+      
+      private static string EscapeJson(string text)
+      {
+        return text == null ? null : text.Replace("\\", "\\\\").Replace("\"", "\\\"");
       }
     }
     [Serializable]
