@@ -250,7 +250,7 @@ namespace Melronor.Host
                 {
                     // Null, empty and whitespace-only input all hash the empty string, so they
                     // share one digest.
-                    return HostSerializers.computeSha256Hex("");
+                    return "sha256:" + HostSerializers.computeSha256Hex("");
                 }
                 string trimmed = raw.Trim();
                 // The prefix is matched case-insensitively, and Substring(7) drops exactly the
@@ -268,7 +268,7 @@ namespace Melronor.Host
                 }
                 // The trimmed input is hashed with its prefix kept, so a malformed "sha256:xyz"
                 // hashes the full text.
-                return HostSerializers.computeSha256Hex(trimmed);
+                return "sha256:" + HostSerializers.computeSha256Hex(trimmed);
             }
 
             /// Every inline artifact entry gets an artifact_kind (from
