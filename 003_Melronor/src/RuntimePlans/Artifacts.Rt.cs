@@ -88,7 +88,7 @@ namespace RuntimePlans
       }
       // Command production and admission overflow read working fields at tw's slice. Every other
       // case reads at cw's slice instead.
-      if (isProdCmd)
+      if (isProdCmd || isProdAdm)
       {
         return kernel.evalGuardByteAt(code, tw, fallback, pSnap, kernel.workTokenFields, kernel.workFieldMeas, tw * kernel.fStride);
       }
