@@ -317,6 +317,15 @@ namespace Melronor.Ir
             throw new InputFailure(new TypedInputError("TYPED_INPUT_RANGE", "Non-finite float64 arithmetic result", "", ""));
         }
 
+        private static ScalarValue ensureInt32Result(long number)
+        {
+            if (number >= int.MinValue && number <= int.MaxValue)
+            {
+                return ScalarValue.NewIntegerValue((int)number);
+            }
+            throw new InputFailure(new TypedInputError("TYPED_INPUT_RANGE", "Integer arithmetic overflow", "", ""));
+        }
+
         internal static ScalarValue unary(string op, ScalarValue value)
         {
             switch (op)
@@ -438,18 +447,17 @@ namespace Melronor.Ir
                 return ScalarValue.NotApplicableValue;
             }
 
-            // Integer "+", "-" and "*" are not wrapped in checked here, so unless the project
-            // enables overflow checking they wrap silently; only unary "-" and ABS guard the int
-            // range explicitly.
+            // Integer "+", "-" and "*" are computed in 64 bits and reported as a range error when
+            // the result leaves the int range.
             if (left is ScalarValue.IntegerValue leftInteger && right is ScalarValue.IntegerValue rightInteger)
             {
                 int l = leftInteger.Item;
                 int r = rightInteger.Item;
                 switch (op)
                 {
-                    case "+": return ScalarValue.NewIntegerValue(l + r);
-                    case "-": return ScalarValue.NewIntegerValue(l - r);
-                    case "*": return ScalarValue.NewIntegerValue(l * r);
+                    case "+": return ensureInt32Result((long)l + r);
+                    case "-": return ensureInt32Result((long)l - r);
+                    case "*": return ensureInt32Result((long)l * r);
                     case "/": return ScalarValue.NewIntegerValue(l / r);
                     case "%": return ScalarValue.NewIntegerValue(l % r);
                 }
