@@ -284,7 +284,7 @@ namespace Melronor.Aas
             AasxEnvironmentBundle<FSharpList<JsonObject>, FSharpList<Tuple<string, byte[]>>, FSharpList<JsonObject>, FSharpOption<string>, FSharpList<JsonObject>, FSharpOption<string>, FSharpOption<string>> env = matchValue.ResultValue;
             byte[] wbg = bytes0;
             // Skip(1) leaves out the first shell, so only the shells after it are processed.
-            FSharpList<JsonObject> _ifeL1 = ListModule.Skip<JsonObject>(1, env.Shells);
+            FSharpList<JsonObject> _ifeL1 = env.Shells.IsEmpty ? env.Shells : ListModule.Skip<JsonObject>(1, env.Shells);
             FSharpList<JsonObject> _ifeL2 = _ifeL1.TailOrNull;
             while (_ifeL2 != null) {
                 JsonObject shW = _ifeL1.HeadOrDefault;
