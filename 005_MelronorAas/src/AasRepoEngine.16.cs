@@ -463,11 +463,11 @@ namespace Melronor.Aas
                             try
                             {
                                 // Valid JSON that starts with "[" but is not an array yields
-                                // nothing. The parsed items are returned as a lazy sequence, so
-                                // item conversion runs later, outside the catch.
+                                // nothing. The parsed items are converted here, inside the catch,
+                                // before the sequence is returned.
                                 if (JsonNode.Parse(value) is JsonArray array)
                                 {
-                                    return SeqModule.Choose<JsonNode, string>(NonEmptyStringSelector.Instance, array);
+                                    return SeqModule.ToArray<string>(SeqModule.Choose<JsonNode, string>(NonEmptyStringSelector.Instance, array));
                                 }
                                 return SeqModule.Empty<string>();
                             }
