@@ -77,7 +77,7 @@ namespace Melronor.Aas
                 {
                     var matchValue = p.resolvePrefix(false, "/shells");
                     if (matchValue.Tag == 1) {
-                        return FSharpResult<Unit, Tuple<int, string, string>>.NewOk(null);
+                        return FSharpResult<Unit, Tuple<int, string, string>>.NewError(matchValue.ErrorValue);
                     }
                     else {
                         var resolved = matchValue.ResultValue;
@@ -91,10 +91,19 @@ namespace Melronor.Aas
                         // body.
                         var json = cdObj.ToJsonString(compactJsonOpts);
                         var matchValue_1 = p.sendReq(HttpMethod.Post, resolved + "/concept-descriptions", FSharpOption<string>.Some(json), null);
-                        if (matchValue_1.Tag == 0) {
-                            if (matchValue_1.ResultValue.Item1 == 409) {
-                                var putMatchValue = p.sendReq(HttpMethod.Put, resolved + "/concept-descriptions/" + encodeIdtaBase64Url(cdId), FSharpOption<string>.Some(json), null);
+                        if (matchValue_1.Tag == 1) {
+                            return FSharpResult<Unit, Tuple<int, string, string>>.NewError(matchValue_1.ErrorValue);
+                        }
+                        var status = matchValue_1.ResultValue.Item1;
+                        if (status == 409) {
+                            var putMatchValue = p.sendReq(HttpMethod.Put, resolved + "/concept-descriptions/" + encodeIdtaBase64Url(cdId), FSharpOption<string>.Some(json), null);
+                            if (putMatchValue.Tag == 1) {
+                                return FSharpResult<Unit, Tuple<int, string, string>>.NewError(putMatchValue.ErrorValue);
                             }
+                            status = putMatchValue.ResultValue.Item1;
+                        }
+                        if (status < 200 || status >= 300) {
+                            return FSharpResult<Unit, Tuple<int, string, string>>.NewError(new Tuple<int, string, string>(502, "AAS-REPO-E502_UPSERT_CONCEPT_DESCRIPTION_FAILED", PrintfModule.PrintFormatToStringThen<FSharpFunc<int, string>>(new PrintfFormat<FSharpFunc<int, string>, Unit, string, string, int>("외부 저장소 ConceptDescription 저장 실패 (HTTP %d).")).Invoke(status)));
                         }
                         return FSharpResult<Unit, Tuple<int, string, string>>.NewOk(null);
                     }
