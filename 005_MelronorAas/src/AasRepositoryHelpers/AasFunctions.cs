@@ -470,10 +470,13 @@ internal static partial class AasFunctions {
         con1 = con0;
       }
       JsonArray childArray;
-      // A matched element without an array "value" has that value replaced by an empty array,
-      // which discards whatever was there.
+      // A matched element with a missing or null "value" gets an empty array there; any other
+      // non-array value is reported as not a collection.
       if (con1.ContainsKey("value") && ((JsonNode)con1)["value"] != null && ((JsonNode)con1)["value"] is JsonArray) {
         childArray = ((JsonNode)con1)["value"].AsArray();
+      }
+      else if (con1.ContainsKey("value") && ((JsonNode)con1)["value"] != null) {
+        return FSharpResult<JsonNode, Tuple<int, string, string>>.NewError(new Tuple<int, string, string>(400, "AAS-E400_NOT_COLLECTION", PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("SubmodelElement '%s' is not a collection/list.")).Invoke(name)));
       }
       else {
         JsonArray ja0 = new JsonArray();
