@@ -318,7 +318,7 @@ namespace Melronor.Aas
 
         internal static bool HasAnySupportedKey(JsonObject eo, FSharpSet<string> supported)
         {
-            return SeqModule.Exists<KeyValuePair<string, JsonNode>>(new NotInSupportedSet(supported), eo);
+            return !SeqModule.ForAll<KeyValuePair<string, JsonNode>>(new NotInSupportedSet(supported), eo);
         }
 
         internal static FSharpOption<AasElementNode> TryBuildPropertyNode(JsonObject eo, FSharpOption<string> dOpt, string k, Unit unitVar)
