@@ -168,7 +168,7 @@ namespace Melronor.Aas
         case 1:
           return xmlText;
         default:
-          var a = Regex.Replace(xmlText, "xmlns(?::\\w+)?=\"http(?:s)?://www\\.admin-shell\\.io/aas/[123]/0\"|xmlns(?::\\w+)?=\"https://admin-shell\\.io/aas/3/1\"", "xmlns=\"https://admin-shell.io/aas/3/0\"");
+          var a = Regex.Replace(xmlText, "(xmlns(?::\\w+)?)=\"(?:http(?:s)?://www\\.admin-shell\\.io/aas/[123]/0|https://admin-shell\\.io/aas/3/1)\"", "$1=\"https://admin-shell.io/aas/3/0\"");
           // The "\b" keeps longer names that merely start with "aasenv" from matching, while
           // attributes after the name stay in place.
           var b = Regex.Replace(a, "<(?:\\w+:)?aas[eE]nv\\b", "<environment");
