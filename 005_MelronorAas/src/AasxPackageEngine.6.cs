@@ -306,6 +306,6 @@ public static partial class AasxPackageEngine
         // Comment-delimiter sequences are broken up with a space, and line breaks become spaces,
         // so the text cannot end a comment early or span lines when embedded in generated output.
         // Null input becomes an empty string.
-        return s0.Replace("(*", "( *").Replace("*)", "* )").Replace("--", "- -").Replace("\r", " ").Replace("\n", " ");
+        return Regex.Replace(s0.Replace("(*", "( *").Replace("*)", "* )"), "-(?=-)", "- ").Replace("\r", " ").Replace("\n", " ");
     }
 }
