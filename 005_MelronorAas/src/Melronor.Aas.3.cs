@@ -26,7 +26,7 @@ namespace Melronor.Aas {
       // Missing or null keys yield "" rather than null, so the set lookups below fail with a
       // readable message instead of throwing.
       string ReadTrimmed(JsonObject obj, string key) =>
-        Has(obj, key) ? obj[key].GetValue<string>().Trim() : "";
+        Has(obj, key) && obj[key] is JsonValue value && value.TryGetValue(out string text) ? text.Trim() : "";
 
       // An absent reference is accepted here; callers that require one check Has first, which
       // keeps "missing" and "malformed" as separate error codes.
