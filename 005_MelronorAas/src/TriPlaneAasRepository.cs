@@ -187,7 +187,7 @@ namespace Melronor.Aas
         {
             // A path needs at least two steps; a bare root such as ["UserAnnotations"] is
             // rejected, as is an empty list.
-            if (steps.TailOrNull != null)
+            if (steps.TailOrNull != null && !steps.TailOrNull.IsEmpty)
             {
                 var root = steps;
                 var firstChoice = root.HeadOrDefault;
