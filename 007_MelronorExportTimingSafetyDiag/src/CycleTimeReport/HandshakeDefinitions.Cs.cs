@@ -106,9 +106,9 @@ namespace CycleTimeReport
 
         /// <summary>
         /// Gives a full ordering in this key order: system, sensorInputAddress,
-        /// actuatorOutputAddress, tCycleMs, and then the four timings in CompareWorkParamNumbers.
-        /// workId is not one of the keys, so two parameters that differ only in workId compare as
-        /// 0, even though EqualsWorkTimingParam reports them as different.
+        /// actuatorOutputAddress, tCycleMs, the four timings in CompareWorkParamNumbers, and then
+        /// workId. Two parameters that differ only in workId therefore do not compare as 0,
+        /// matching EqualsWorkTimingParam.
         /// </summary>
         internal static int CompareWorkParamsChecked(TimingSafetyDiag.WorkTimingParam @this, TimingSafetyDiag.WorkTimingParam obj, Unit unitVar)
         {
@@ -173,9 +173,13 @@ namespace CycleTimeReport
                                         else
                                         {
                                             // The string keys and tCycleMs are all tied at this
-                                            // point, so the remaining numeric timings decide the
-                                            // result.
+                                            // point, so the remaining numeric timings, then
+                                            // workId, decide the result.
                                             result = CompareWorkParamNumbers(@this, obj, null);
+                                            if (result == 0)
+                                            {
+                                                result = string.CompareOrdinal(@this.workId, obj.workId);
+                                            }
                                         }
                                     }
                                 }
@@ -323,8 +327,12 @@ namespace CycleTimeReport
                                             {
                                                 // All the string keys and tCycleMs tie at this
                                                 // point, so the comparison finishes on tActMs,
-                                                // tSenseMs, tWdMs and tResetMs.
+                                                // tSenseMs, tWdMs, tResetMs and then workId.
                                                 result = CompareWorkParamNumbersFallback(@this, objTemp, null);
+                                                if (result == 0)
+                                                {
+                                                    result = string.CompareOrdinal(@this.workId, objTemp.workId);
+                                                }
                                             }
                                         }
                                     }
@@ -396,8 +404,8 @@ namespace CycleTimeReport
             }
             num = num6 + (num7 + ((num << 6) + (num >> 2)));
             int num8 = -1640531527;
-            // workId is folded in last. It is part of the hash and of equality, but not part of
-            // the ordering comparers.
+            // workId is folded in last. It is part of the hash, of equality and, as the final
+            // tiebreak, of the ordering comparers.
             text = @this.workId;
             int num9;
             if (text != null)
@@ -935,7 +943,7 @@ namespace CycleTimeReport
             }
             num = num10 + (num11 + ((num << 6) + (num >> 2)));
             int num12 = -1640531527;
-            // serviceId goes into the hash, even though EqualsTimingPackage does not compare it.
+            // serviceId goes into the hash, and EqualsTimingPackage compares it as well.
             text = @this.serviceId;
             int num13;
             if (text != null)
@@ -952,13 +960,12 @@ namespace CycleTimeReport
 
         /// <summary>
         /// Checks equality using the given comparer for handshakes and timingParameters. serviceId
-        /// is not checked, so two packages that differ only in serviceId are equal under this
-        /// method but not under EqualsTimingPackageNullable. obj is not checked for null.
+        /// is checked as well, as in EqualsTimingPackageNullable. obj is not checked for null.
         /// </summary>
         internal static bool EqualsTimingPackage(TimingSafetyDiag.TimingPackage @this, TimingSafetyDiag.TimingPackage obj, System.Collections.IEqualityComparer comp, Unit unitVar)
         {
             bool result;
-            if (string.Equals(@this.standard, obj.standard))
+            if (string.Equals(@this.serviceId, obj.serviceId) && string.Equals(@this.standard, obj.standard))
             {
                 if (@this.scanPeriodMs == obj.scanPeriodMs)
                 {
