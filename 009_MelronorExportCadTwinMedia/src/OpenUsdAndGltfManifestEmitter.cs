@@ -65,7 +65,7 @@ public static class OpenUsdAndGltfManifestEmitter
         lines.Append("    defaultPrim = \"World\"\n");
         lines.Append("    upAxis = \"Y\"\n");
         lines.Append("    metersPerUnit = 1.0\n");
-        lines.Append($"    doc = \"MELRONOR DS2-3D-SYNC-1 OpenUSD Digital Twin for {ir.ProjectName}\"\n");
+        lines.Append($"    doc = {usdString("MELRONOR DS2-3D-SYNC-1 OpenUSD Digital Twin for " + ir.ProjectName)}\n");
         lines.Append($"    customLayerData = {{ string melronor:sceneId = {usdString(ledger.SceneIdValue)} string melronor:coordinateProfile = {usdString(ledger.CoordinateProfileValue)} string melronor:ledgerMode = {usdString(ledger.ModeValue)} string melronor:physicalAcceptance = \"NOT_RUN\" }}\n");
         lines.Append(")\n");
         lines.Append("\n");
