@@ -94,11 +94,12 @@ public static partial class AbIlToIrRung
         // Three-operand forms write their destination in the third slot, for example ADD src A,
         // src B, dest.
         if (op == "ADD" || op == "SUB" || op == "MUL" || op == "DIV" || op == "MOD" || op == "XPY"
-            || op == "AND" || op == "OR" || op == "XOR" || op == "BAND" || op == "BOR" || op == "BXOR")
+            || op == "AND" || op == "OR" || op == "XOR" || op == "BAND" || op == "BOR" || op == "BXOR"
+            || op == "MVM" || op == "BTD")
         {
             result = FSharpOption<int>.Some(2);
         }
-        else if (op == "COP" || op == "CPS" || op == "FLL" || op == "MVM" || op == "BTD" || op == "SQR"
+        else if (op == "COP" || op == "CPS" || op == "FLL" || op == "SQR"
             || op == "NEG" || op == "NOT" || op == "TOD" || op == "FRD" || op == "DEG" || op == "RAD"
             || op == "SIN" || op == "COS" || op == "TAN" || op == "LN" || op == "LOG")
         {
