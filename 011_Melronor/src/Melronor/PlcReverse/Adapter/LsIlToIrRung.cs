@@ -391,7 +391,6 @@ public static partial class LsIlToIrRung
                         }
                         else
                         {
-                            condStack = Microsoft.FSharp.Collections.FSharpList<CoilCondition>.Empty;
                             pendingComment = null;
                             CoilCondition qq;
                             if (negOp)
