@@ -122,14 +122,14 @@ public static partial class MelsecIlToIrRung {
   /// rather than kept as variables.
   /// </summary>
   internal static bool isAlwaysTrueRelay(string operand) {
-    if (string.Equals(operand, "SM400") || string.Equals(operand, "SM402") || string.Equals(operand, "M8000")) {
+    if (string.Equals(operand, "SM400")) {
       return true;
     } else {
-      return string.Equals(operand, "M8002");
+      return string.Equals(operand, "M8000");
     }
   }
   internal static bool isAlwaysFalseRelay(string operand) {
-    if (!(string.Equals(operand, "SM401") || string.Equals(operand, "SM403"))) {
+    if (!(string.Equals(operand, "SM401"))) {
       return string.Equals(operand, "M8001");
     } else {
       return true;
