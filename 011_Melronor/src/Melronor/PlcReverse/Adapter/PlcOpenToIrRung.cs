@@ -39,8 +39,8 @@ namespace Melronor.PlcReverse.Adapter
                 // Contacts pile up across the whole rung and are never cleared after a coil. A
                 // second coil on the same rung gets every contact seen before it.
                 var conditions = new List<CoilCondition>();
-                // Declared once per rung, so a latch or reset flag stays in effect for later coils
-                // on the same rung.
+                // Declared once per rung and reset for each coil, so a latch or reset flag applies
+                // only to the coil that carries it.
                 FSharpOption<string> latch = FSharpOption<string>.None;
                 foreach (var i in rungInsts)
                 {
@@ -80,15 +80,15 @@ namespace Melronor.PlcReverse.Adapter
                                 if (conditions.Count == 0) and = CoilCondition.AlwaysTrue;
                                 else if (conditions.Count == 1) and = conditions[0];
                                 else and = CoilCondition.NewAnd(conditions.ToArray());
-                                // This check compares the raw op with case-sensitive Ordinal
-                                // matching, while the switch above uses the upper-cased form.
-                                if (string.Equals(i.op, "SET", StringComparison.Ordinal) ||
-                                    string.Equals(i.op, "OTL", StringComparison.Ordinal))
+                                // This check compares the upper-cased form, as the switch above does.
+                                latch = FSharpOption<string>.None;
+                                if (string.Equals(mnem, "SET", StringComparison.Ordinal) ||
+                                    string.Equals(mnem, "OTL", StringComparison.Ordinal))
                                 {
                                     latch = FSharpOption<string>.Some("LATCH");
                                 }
-                                else if (string.Equals(i.op, "RST", StringComparison.Ordinal) ||
-                                         string.Equals(i.op, "OTU", StringComparison.Ordinal))
+                                else if (string.Equals(mnem, "RST", StringComparison.Ordinal) ||
+                                         string.Equals(mnem, "OTU", StringComparison.Ordinal))
                                 {
                                     latch = FSharpOption<string>.Some("RESET");
                                 }
