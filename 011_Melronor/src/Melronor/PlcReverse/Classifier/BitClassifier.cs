@@ -104,13 +104,18 @@ public static partial class BitClassifier
       return FSharpOption<Tuple<BitKind, FSharpOption<string>, FSharpOption<string>, double>>.Some(new Tuple<BitKind, FSharpOption<string>, FSharpOption<string>, double>(BitKind.WorkState, FSharpOption<string>.Some(value), item2, 0.85));
     }
     // The Melsec virtual suffix is stripped before the suffix lookup. When stripping changes
-    // nothing, the stripped form is skipped and only the work-state test is tried.
+    // nothing, the suffix lookup runs on the original name and then the work-state test is tried.
     string cleanSym = SymbolNormalizer.stripMelsecVirtualSuffix(symbolName);
     if (!string.Equals(cleanSym, symbolName))
     {
       // The original symbolName is still passed along because the work-state fallback in
       // ClassifyByCleanSuffix tests the unstripped name.
       return ClassifyByCleanSuffix(symbolName, cleanSym, null);
+    }
+    FSharpOption<Tuple<BitKind, FSharpOption<string>, FSharpOption<string>, double>> bySuffix = ClassifyBySuffix(symbolName, null);
+    if ((object)bySuffix != null)
+    {
+      return bySuffix;
     }
     if (KoreanWorkState.isWorkState(symbolName))
     {
