@@ -124,8 +124,8 @@ public static partial class Ds2V2Emitter
     }
 
     /// <summary>
-    /// Renders a condition as text such as "A AND NOT B". Nested groups are joined without
-    /// parentheses, so "A OR B" inside an And prints as "X AND A OR B".
+    /// Renders a condition as text such as "A AND NOT B". An Or group inside an And is wrapped in
+    /// parentheses, so "A OR B" inside an And prints as "X AND (A OR B)".
     /// </summary>
     internal static FSharpOption<string> formatCoilCondition(FSharpFunc<string, string> resolveRef, CoilCondition c)
     {
@@ -159,8 +159,7 @@ public static partial class Ds2V2Emitter
         else if (c is CoilCondition.And a4)
         {
             CoilCondition[] e = a4._operands;
-            string[] s = ArrayModule.Choose<CoilCondition, string>(
-                FSharpFunc<CoilCondition, FSharpOption<string>>.FromConverter(x => formatCoilCondition(resolveRef, x)), e);
+            string[] s = ArrayModule.Choose<CoilCondition, string>(new ParenWrapFormatterTag5(resolveRef), e);
             if (s.Length == 0)
                 return null;
             if (s.Length == 1)
