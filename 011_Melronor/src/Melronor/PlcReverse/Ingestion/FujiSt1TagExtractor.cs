@@ -595,6 +595,12 @@ public static class FujiSt1TagExtractor
                 return FSharpValueOption<string>.NewValueSome(line);
             }
 
+            // @V records are complete on one line and carry no semicolon.
+            if (line.StartsWith("@V", StringComparison.Ordinal))
+            {
+                return FSharpValueOption<string>.NewValueSome(line);
+            }
+
             // [B-10] `\t:` (VAR_GLOBAL AT 없는 형) 또는 `\tAT` (V4.5.2 @V 형) 진입 판정.
             if (line.Length > 0
                 && line[0] == '\t'
@@ -777,12 +783,16 @@ public static class FujiSt1TagExtractor
             }
         }
 
-        // Errors fail the whole call only when no tag was found at all; otherwise failing files
-        // are dropped without any warning.
+        // Errors fail the whole call only when no tag was found at all; otherwise each failing
+        // file's error is added as a warning.
         if (allTags.Count == 0 && errors.Count > 0)
         {
             return FSharpResult<NormalizedTag[], string>.NewError(
                 Microsoft.FSharp.Core.StringModule.Concat("; ", errors));
+        }
+        foreach (var err in errors)
+        {
+            warnings.Add($"[FujiSt1TagExtractor] {err}");
         }
 
         return FSharpResult<NormalizedTag[], string>.NewOk(allTags.ToArray());
