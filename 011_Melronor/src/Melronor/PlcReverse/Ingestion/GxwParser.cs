@@ -149,7 +149,7 @@ internal static partial class GxwParser
             }
             for (uint i = 0; i < consumable; i++)
             {
-                var commentIndex = totalConsumed + (int)i;
+                var commentIndex = totalConsumed;
                 if (commentIndex >= comments.Count) break;
                 var comment = comments[commentIndex];
                 // Empty comments still advance the cursor, so addresses stay aligned, but they
