@@ -70,7 +70,7 @@ namespace Melronor.PlcReverse.Ingestion
             // Bytes are read once and decoded as CP949, and only if that throws are they
             // reinterpreted as UTF-8 with a warning.
             try {
-                s = Encoding.GetEncoding(949).GetString(bytes);
+                s = Encoding.GetEncoding(949, EncoderFallback.ExceptionFallback, DecoderFallback.ExceptionFallback).GetString(bytes);
             }
             catch (global::System.Exception e) {
                 warnings.Add("[LSXGTAdapter] CP949 디코딩 실패 (" + System.IO.Path.GetFileName(path) + "): " + e.Message + " — UTF-8 폴백");
