@@ -265,6 +265,15 @@ public static partial class PlcOpenXmlAdapter
         return IoKind.Memory;
     }
 
+    private static string CombineConditions(FSharpList<string> conditions)
+    {
+        if (conditions.Tail.IsEmpty)
+        {
+            return conditions.Head;
+        }
+        return string.Concat("(", string.Join(") AND (", conditions), ")");
+    }
+
     /// <summary>
     /// Turns structured text into one assignment per line. Comments are stripped first so that a
     /// block comment spanning lines cannot be read as code. Open IF conditions are kept as a stack,
@@ -295,17 +304,22 @@ public static partial class PlcOpenXmlAdapter
                 }
                 continue;
             }
-            // ELSE lines are skipped and the stack is left unchanged, so assignments in an ELSE
-            // branch are emitted under the IF's condition and not under its negation.
+            // An ELSE line replaces the innermost condition with its negation, so assignments in an
+            // ELSE branch are emitted under the negated IF condition.
             if (rxElse.IsMatch(line))
             {
+                if (!conditions.IsEmpty)
+                {
+                    string head = conditions.Head;
+                    conditions = FSharpList<string>.Cons(head.StartsWith("NOT ", StringComparison.OrdinalIgnoreCase) ? head.Substring(4).Trim() : "NOT " + head, conditions.Tail);
+                }
                 continue;
             }
             // The single-line IF is tried before the opening-IF pattern. The inline pattern also
             // matches "IF c THEN" with nothing after it, by splitting the condition at a later
-            // whitespace, so the order decides which branch handles such a line.
+            // whitespace, so a line is only taken as inline when it holds an assignment.
             Match match = rxInlineIf.Match(line);
-            if (match.Success)
+            if (match.Success && line.Contains(":="))
             {
                 string condition = match.Groups[1].Value.Trim();
                 string body = match.Groups[2].Value.Trim();
@@ -351,20 +365,19 @@ public static partial class PlcOpenXmlAdapter
                 string value = assignment.Groups[2].Value.Trim();
                 if (value.Equals("TRUE", StringComparison.OrdinalIgnoreCase))
                 {
-                    // Only the innermost open condition is used, not all the enclosing ones
-                    // combined.
+                    // All enclosing open conditions are combined.
                     if (conditions.IsEmpty)
                     {
                         EmitAssignment(insts, rung, target, "TRUE");
                     }
                     else
                     {
-                        EmitAssignment(insts, rung, target, conditions.Head);
+                        EmitAssignment(insts, rung, target, CombineConditions(conditions));
                     }
                 }
                 else if (!value.Equals("FALSE", StringComparison.OrdinalIgnoreCase))
                 {
-                    EmitAssignment(insts, rung, target, value);
+                    EmitAssignment(insts, rung, target, conditions.IsEmpty ? value : string.Concat(CombineConditions(conditions), " AND ", value));
                 }
             }
         }
