@@ -106,7 +106,7 @@ public static partial class XgwxDirectParser {
                     FSharpList<IlInstruction> stInstructions = decoded.Item2;
 
                     if (!stRungs.IsEmpty || !stInstructions.IsEmpty) {
-                        hasDirectRungs = true;
+                        hasDirectRungs = hasDirectRungs || !stRungs.IsEmpty;
                         rungs.AddRange(stRungs);
 
                         // ST instructions are kept only when the ST decoder gave no rungs, so the
