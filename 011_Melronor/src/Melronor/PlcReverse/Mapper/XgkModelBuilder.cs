@@ -1013,7 +1013,7 @@ namespace Melronor.PlcReverse.Mapper
             FSharpOption<Enriched> fSharpOption = null;
             for (FSharpList<Enriched> fSharpList = xs; !fSharpList.IsEmpty && fSharpOption == null; fSharpList = fSharpList.Tail)
             {
-                if (!string.Equals(fSharpList.Head.tagValue.address, addr))
+                if (string.Equals(fSharpList.Head.tagValue.address, addr))
                 {
                     fSharpOption = FSharpOption<Enriched>.Some(fSharpList.Head);
                 }
