@@ -51,7 +51,7 @@ namespace Patterns
         //   그 외 `_MB800` 같은 `<1~3 문자><hex addr>[.bit]` 디바이스 주소
         // 매칭은 앞의 `_` 를 포함하며 문자열 끝에 고정된다.
         internal static readonly Regex MelsecAddrSuffixPattern =
-            new Regex(@"_(?:%[A-Za-z]{1,2}\d+(?:\.\d+){0,2}|U[0-9A-Fa-f]+\\G[0-9A-Fa-f]+(?:\.[0-9A-Fa-f]{1,2})?|J[0-9A-Fa-f]+\\[A-Za-z]{1,2}[0-9A-Fa-f]+|[A-Za-z]{1,3}(?=[0-9A-Fa-f]*[0-9])[0-9A-Fa-f]+(?:\.[0-9A-Fa-f]{1,2})?)$",
+            new Regex(@"_(?:%[A-Za-z]{1,2}\d+(?:\.[0-9A-Fa-f]+){0,2}|U[0-9A-Fa-f]+\\G[0-9A-Fa-f]+(?:\.[0-9A-Fa-f]{1,2})?|J[0-9A-Fa-f]+\\[A-Za-z]{1,2}[0-9A-Fa-f]+|[A-Za-z]{1,3}(?=[0-9A-Fa-f]*[0-9])[0-9A-Fa-f]+(?:\.[0-9A-Fa-f]{1,2})?)$",
                       RegexOptions.Compiled);
 
         // 연속된 `_` 다중 문자.
