@@ -35,7 +35,7 @@ internal static class StParsingTables
         ElseRegex = new Regex("^\\s*ELSE\\s*$", RegexOptions.IgnoreCase | RegexOptions.Compiled);
         // The optional "NOT " prefix is captured on its own, so a negated operand is returned as
         // one match with its name in group 2.
-        IdentRegex = new Regex("\\b(NOT\\s+)?([%A-Za-z_][A-Za-z0-9_.]*)\\b", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+        IdentRegex = new Regex("(?<!\\w)(NOT\\s+)?([%A-Za-z_][A-Za-z0-9_.]*)\\b", RegexOptions.IgnoreCase | RegexOptions.Compiled);
         Keywords = new FSharpSet<string>(FSharpList<string>.Cons("AND", FSharpList<string>.Cons("OR", FSharpList<string>.Cons("NOT", FSharpList<string>.Cons("XOR", FSharpList<string>.Cons("TRUE", FSharpList<string>.Cons("FALSE", FSharpList<string>.Cons("IF", FSharpList<string>.Cons("THEN", FSharpList<string>.Cons("ELSE", FSharpList<string>.Cons("ELSIF", FSharpList<string>.Cons("END_IF", FSharpList<string>.Empty))))))))))));
         DevApiSeparators = new char[]
         {
