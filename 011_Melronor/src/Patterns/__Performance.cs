@@ -185,11 +185,28 @@ namespace Patterns
     internal static class FbCallComparers
     {
         /// <summary>
-        /// Field order decides the ordering: input expressions, then output bindings, then port
-        /// specs, then skipped ports, then comment. The first difference wins.
+        /// Field order decides the ordering: instance name and FB type (ordinal), then input
+        /// bindings, then input expressions, then output bindings, then port specs, then skipped
+        /// ports, then comment. The first difference wins.
         /// </summary>
         internal static int CompareFbCalls(FbCall @this, FbCall obj, Unit unitVar)
         {
+            int nameCompare = string.CompareOrdinal(@this.instanceName, obj.instanceName);
+            if (nameCompare != 0)
+            {
+                return nameCompare;
+            }
+            int typeCompare = string.CompareOrdinal(@this.fbType, obj.fbType);
+            if (typeCompare != 0)
+            {
+                return typeCompare;
+            }
+            int bindingsCompare = @this.inputBindings.CompareTo(obj.inputBindings,
+                LanguagePrimitives.GenericComparer);
+            if (bindingsCompare != 0)
+            {
+                return bindingsCompare;
+            }
             int expressionsCompare = LanguagePrimitives.HashCompare
                 .GenericComparisonWithComparerIntrinsic(
                     LanguagePrimitives.GenericComparer,
@@ -252,6 +269,21 @@ namespace Patterns
         internal static int CompareFbCallsWith(IComparer comp, FbCall @this, FbCall objTemp,
             Unit unitVar)
         {
+            int nameCompare = string.CompareOrdinal(@this.instanceName, objTemp.instanceName);
+            if (nameCompare != 0)
+            {
+                return nameCompare;
+            }
+            int typeCompare = string.CompareOrdinal(@this.fbType, objTemp.fbType);
+            if (typeCompare != 0)
+            {
+                return typeCompare;
+            }
+            int bindingsCompare = @this.inputBindings.CompareTo(objTemp.inputBindings, comp);
+            if (bindingsCompare != 0)
+            {
+                return bindingsCompare;
+            }
             int expressionsCompare = LanguagePrimitives.HashCompare
                 .GenericComparisonWithComparerIntrinsic(comp,
                     @this.inputExpressions, objTemp.inputExpressions);
