@@ -32,10 +32,10 @@ namespace Patterns
 
     /// <summary>
     /// The list ends only at an END_LIST marker with the same number as its BEGIN_LIST, through the
-    /// backreference. The lazy body stops at the first line that starts an END_LIST marker.
+    /// backreference. The lazy body stops at the first line that starts an END_LIST marker with that number.
     /// </summary>
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-    internal static readonly Regex VarListRx = new Regex("VariableList:=\\s*\\n\\s*BEGIN_LIST_\\$#\\[(?<n>\\d+)\\]\\s*\\n(?<body>(?:(?![ \\t]*END_LIST_\\$#\\[)[^\\n]*\\n)*?)[ \\t]*END_LIST_\\$#\\[\\k<n>\\]", RegexOptions.Compiled);
+    internal static readonly Regex VarListRx = new Regex("VariableList:=\\s*\\n\\s*BEGIN_LIST_\\$#\\[(?<n>\\d+)\\]\\s*\\n(?<body>(?:(?![ \\t]*END_LIST_\\$#\\[\\k<n>\\])[^\\n]*\\n)*?)[ \\t]*END_LIST_\\$#\\[\\k<n>\\]", RegexOptions.Compiled);
 
     /// <summary>
     /// The delimiter line captured in group 1 must reappear followed by a semicolon to close the
