@@ -93,12 +93,15 @@ public static class ArtifactScanExternalIec
                 return FSharpOption<ScalarValue>.Some(ScalarValue.NewIntegerValue(intValue));
             }
             double doubleValue;
-            // A number that fits neither as int nor exactly as written, such as 2.5 or 3000000000,
-            // lands here and is narrowed to float, so LRealValue never comes back from JSON and
-            // large values lose precision.
+            // A number that does not fit in int, such as 2.5 or 3000000000, lands here; it becomes
+            // RealValue when a float holds it exactly and LRealValue otherwise, so no precision is lost.
             if (value.TryGetValue<double>(out doubleValue))
             {
-                return FSharpOption<ScalarValue>.Some(ScalarValue.NewRealValue((float)doubleValue));
+                if ((double)(float)doubleValue == doubleValue)
+                {
+                    return FSharpOption<ScalarValue>.Some(ScalarValue.NewRealValue((float)doubleValue));
+                }
+                return FSharpOption<ScalarValue>.Some(ScalarValue.NewLRealValue(doubleValue));
             }
             string stringValue;
             if (value.TryGetValue<string>(out stringValue))
