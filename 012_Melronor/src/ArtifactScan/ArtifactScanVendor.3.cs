@@ -101,7 +101,7 @@ namespace Melronor.ArtifactScan
                     {
                         i++;
                         if (i < len && (cleanSrc[i] == '+' || cleanSrc[i] == '-')) i++;
-                        while (i < len && (char.IsLetterOrDigit(cleanSrc[i]) || cleanSrc[i] == '.' || cleanSrc[i] == '_')) i++;
+                        while (i < len && (char.IsLetterOrDigit(cleanSrc[i]) || cleanSrc[i] == '.' || cleanSrc[i] == '_' || cleanSrc[i] == '#')) i++;
                         // The body loop above stops at a sign, so an exponent like REAL#1.5e-3
                         // would end at "e"; this step takes the sign and its digits. Example:
                         // "LREAL#2E+10" becomes one token instead of "LREAL#2E", "+" and "10".

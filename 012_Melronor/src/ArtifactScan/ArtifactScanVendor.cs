@@ -44,7 +44,8 @@ namespace Melronor.ArtifactScan {
 
     /// <summary>
     /// Splits a literal at the separator index idx. A known type name on the left returns the right
-    /// side plus that type; "16#" and "2#" radix forms are converted to decimal text tagged DINT.
+    /// side plus that type, so DWORD#16#FF gives "255" and DWORD; "16#" and "2#" radix forms are
+    /// converted to decimal text tagged DINT.
     /// Otherwise the original text comes back with no type, so a failed radix parse does not raise
     /// an error.
     /// </summary>
@@ -53,7 +54,7 @@ namespace Melronor.ArtifactScan {
       string left = t.Substring(0, idx).Trim();
       string right = t.Substring(idx + 1).Trim();
       string u = left.ToUpperInvariant();
-      if (string.Equals(u, "BOOL") || string.Equals(u, "INT") || string.Equals(u, "UINT") || string.Equals(u, "DINT") || string.Equals(u, "UDINT") || string.Equals(u, "WORD") || string.Equals(u, "DWORD") || string.Equals(u, "REAL") || string.Equals(u, "LREAL") || string.Equals(u, "T") || string.Equals(u, "TIME")) return new Tuple<string, FSharpOption<string>>(right, Microsoft.FSharp.Core.FSharpOption<string>.Some(u));
+      if (string.Equals(u, "BOOL") || string.Equals(u, "INT") || string.Equals(u, "UINT") || string.Equals(u, "DINT") || string.Equals(u, "UDINT") || string.Equals(u, "WORD") || string.Equals(u, "DWORD") || string.Equals(u, "REAL") || string.Equals(u, "LREAL") || string.Equals(u, "T") || string.Equals(u, "TIME")) return new Tuple<string, FSharpOption<string>>(stripTypePrefix(right).Item1, Microsoft.FSharp.Core.FSharpOption<string>.Some(u));
       if (string.Equals(u, "16")) {
         long result;
         // Parsed as long and then truncated, so full 32-bit hex patterns such as "FFFFFFFF" wrap
