@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Threading.Tasks;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using Melronor.Rt;
@@ -23,6 +24,7 @@ public class ExternalProcessStRunner : IArtifactScanRunner, IDisposable {
     internal FSharpMap<string, ScalarValue> pendingInputs;
     internal long scanIdx;
     internal bool disposed;
+    private Task<string> stderrDrain;
 
     /// <summary>
     /// Wraps a started runner process whose program has been loaded; initialState gives every
@@ -114,6 +116,8 @@ public class ExternalProcessStRunner : IArtifactScanRunner, IDisposable {
     }
 
     internal JsonObject sendAndRecv(JsonObject req) {
+        // The error stream is drained in the background so the process never blocks writing to it.
+        stderrDrain ??= proc.StandardError.ReadToEndAsync();
         proc.StandardInput.WriteLine(req.ToJsonString());
         proc.StandardInput.Flush();
         // Exactly one response line is read per request, so requests and replies must stay
@@ -122,7 +126,7 @@ public class ExternalProcessStRunner : IArtifactScanRunner, IDisposable {
         // A null line means the process closed its output; its error stream is drained into the
         // exception text.
         if (line == null) {
-            var stderr = proc.StandardError.ReadToEnd();
+            var stderr = stderrDrain.GetAwaiter().GetResult();
             throw new InvalidOperationException($"EXTERNAL_IEC_RUNNER_EOF: {stderr}");
         }
         return JsonNode.Parse(line)!.AsObject();
