@@ -24,7 +24,7 @@ namespace PlantFeatures {
       LocalSlotDataPattern = new Regex("\\bLocal:\\d+:[IO]\\.(?:Data\\.\\d+|Ch\\d+Data)\\b", RegexOptions.Compiled);
       // This is the array form, Local:n:I/O.Data[k], with an optional .bit suffix such as
       // Local:1:O.Data[2].5.
-      LocalSlotArrayPattern = new Regex("\\bLocal:\\d+:[IO]\\.Data\\[\\d+\\](?:\\.\\d+)?\\b", RegexOptions.Compiled);
+      LocalSlotArrayPattern = new Regex("\\bLocal:\\d+:[IO]\\.Data\\[\\d+\\](?:\\.\\d+)?(?!\\w)", RegexOptions.Compiled);
       // Group 1 captures only the number after Data., so Local:4:I.Data.12 yields "12". The slot
       // number and the I/O letter are not captured.
       LocalSlotIndexPattern = new Regex("\\bLocal:\\d+:[IO]\\.Data\\.(\\d+)\\b", RegexOptions.Compiled);
