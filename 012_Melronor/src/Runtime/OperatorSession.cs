@@ -72,6 +72,8 @@ namespace Melronor.Runtime
 
         internal int ledgerSeq;
 
+        internal int receiptSeq;
+
         internal Dictionary<string, ScalarValue> inputs;
 
         internal FSharpMap<string, ScalarValue> inputsMap;
@@ -791,11 +793,13 @@ namespace Melronor.Runtime
         {
             OperatorSession self = this;
             string receiptId;
+            this.receiptSeq += 1;
             if (string.Equals(id, ""))
             {
-                // Generated ids are numbered from the list length. For example, with 12 receipts
-                // held, the next generated id is "C0013".
-                receiptId = PrintfModule.PrintFormatToStringThen<FSharpFunc<int, string>>(new Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<int, string>, Unit, string, string, int>("C%04d")).Invoke(this.receipts.Count + 1);
+                // Generated ids are numbered from the count of receipts created so far, which
+                // keeps counting after old receipts are trimmed. For example, after 12 receipts,
+                // the next generated id is "C0013".
+                receiptId = PrintfModule.PrintFormatToStringThen<FSharpFunc<int, string>>(new Microsoft.FSharp.Core.PrintfFormat<FSharpFunc<int, string>, Unit, string, string, int>("C%04d")).Invoke(this.receiptSeq);
             }
             else
             {
