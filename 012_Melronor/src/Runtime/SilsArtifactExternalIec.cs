@@ -1054,8 +1054,33 @@ namespace Melronor.Runtime
 
             // Compile to ST directly for external runner
             var res = Melronor.Codegen.PlcProgram.compile(ds2Source, scanPeriodMs);
-            // If ST compilation fails here, no error is raised. The ST text becomes empty, and the
-            // hash is then the hash of empty bytes.
+            // If ST compilation fails here, the run is reported as a compile failure and nothing is
+            // handed to the external runner.
+            if (!string.Equals(res["status"].GetValue<string>(), "OK"))
+            {
+                var diags = res["diagnostics"]?.ToJsonString() ?? "";
+                var receipt = buildNonExecutedArtifactReceipt(runId, "EXTERNAL_IEC_RT", "ST", ds2Source, FSharpOption<DsRtSilsRuntime.CompiledSilsRtBundle>.Some(compiled), null, plants, scanPeriodMs, "FAIL", "PLC_SILS_COMPILE_FAIL", diags);
+                return new StudioArtifactSilsSummary(
+                    runId: runId,
+                    verdict: "FAIL",
+                    reasonCodeOpt: FSharpOption<string>.Some("PLC_SILS_COMPILE_FAIL"),
+                    controllerKind: "EXTERNAL_IEC_RT",
+                    targetLayer: "ST",
+                    programName: compiled.programName,
+                    loadedArtifactSha256: "",
+                    ioBindingSha256: compiled.ioBindingSha256,
+                    usesModelStep: 0,
+                    stLdEquivalent: false,
+                    totalScans: 0L,
+                    completed: false,
+                    terminalWorkId: "",
+                    faultOpt: FSharpOption<string>.Some("PLC_SILS_COMPILE_FAIL: " + diags),
+                    receiptJson: receipt,
+                    finalSilsFrameJson: null,
+                    finalMonitorFrameJson: null,
+                    sampledFramesJson: new JsonArray(),
+                    logLines: ListModule.Singleton("[EXTERNAL_IEC_RT][FAIL] PLC_SILS_COMPILE_FAIL: " + diags));
+            }
             var stText =
                 string.Equals(res["status"].GetValue<string>(), "OK")
                     ? res["st"]["text"].GetValue<string>()
