@@ -1033,8 +1033,7 @@ namespace Melronor.Runtime {
       }
       /// <summary>
       /// Only B2, B3 and B6 rungs owned by the caller work are candidates. Within those, a rung
-      /// matches on the call tag in its target or on kind CALL_PHASE or CALL. So any CALL rung of
-      /// the caller matches, whatever its index.
+      /// matches on the call tag in its target, so only rungs carrying this call's index match.
       /// </summary>
       public override bool Invoke(Melronor.Codegen.TypedPlcIr.PlcRungSpec r) {
         bool condition;
@@ -1051,10 +1050,7 @@ namespace Melronor.Runtime {
           condition = false;
         }
         if (condition) {
-          if (r.Target.Contains(callTag, StringComparison.Ordinal) || string.Equals(r.Kind, "CALL_PHASE")) {
-            return true;
-            }
-          return string.Equals(r.Kind, "CALL");
+          return r.Target.Contains(callTag, StringComparison.Ordinal);
           }
         return false;
       }
