@@ -148,7 +148,7 @@ for (int p = 0; p < pairs; p++)
         }
     }
     // Entity count: "0 <TYPE>" pairs inside the ENTITIES section.
-    if (inSection && string.Equals(currentSection, "ENTITIES") && gc == 0)
+    if (inSection && string.Equals(currentSection, "ENTITIES") && gc == 0 && !string.Equals(value, "SECTION"))
         objectCount = objectCount + 1;
 }
 // ---- ACADVER ----
