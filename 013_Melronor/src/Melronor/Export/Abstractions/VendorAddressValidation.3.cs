@@ -78,7 +78,7 @@ public static partial class VendorAddressValidation
                         FSharpOption<long> second = tryParseDec64(triple.Groups[3].Value);
                         FSharpOption<long> third = tryParseDec64(triple.Groups[4].Value);
                         if (first != null && second != null && third != null)
-                            word = FSharpOption<long>.Some(256L + first.Value * 256L + second.Value * 16L + third.Value);
+                            word = FSharpOption<long>.Some(first.Value * 256L + second.Value * 16L + third.Value);
                     }
                     else if (pair.Success)
                     {
@@ -195,7 +195,7 @@ public static partial class VendorAddressValidation
                         FSharpOption<long> second = tryParseDec64(triple.Groups[3].Value);
                         FSharpOption<long> third = tryParseDec64(triple.Groups[4].Value);
                         if (first != null && second != null && third != null)
-                            registerIndex = FSharpOption<long>.Some(baseRegister + (first.Value * 64L + second.Value * 16L + third.Value) * 2L);
+                            registerIndex = FSharpOption<long>.Some(baseRegister + (first.Value * 256L + second.Value * 16L + third.Value) * 2L);
                     }
                     else if (pair.Success)
                     {
