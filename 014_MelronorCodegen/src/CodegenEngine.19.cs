@@ -80,7 +80,7 @@ namespace Melronor.Codegen
                     foreach (var w in members)
                     {
                         var id = safeStId(w.Id);
-                        var oths = members.Where(o => o.Id != w.Id).Select(o => $"W_{safeStId(o.Id)}_PHASE_SNAP = 0 OR W_{safeStId(o.Id)}_MUTEX_OK OR W_{safeStId(o.Id)}_ZM_CAND OR W_{safeStId(o.Id)}_RESET_SIG").ToList();
+                        var oths = members.TakeWhile(o => o.Id != w.Id).Select(o => $"W_{safeStId(o.Id)}_ZM_CAND").ToList();
                         var othExpr = oths.Count == 0 ? "" : " AND NOT (" + string.Join(" OR ", oths) + ")";
                         sb.AppendLine($"IF (NOT ZM_PICKED) AND W_{id}_ZM_CAND AND (ZM_{zmIdx}_ACTIVE < {capacity}){othExpr} THEN");
                         sb.AppendLine("    ZM_PICKED := TRUE;");
