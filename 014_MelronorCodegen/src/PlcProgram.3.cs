@@ -249,6 +249,33 @@ namespace Melronor.Codegen
             // The sentinel lets the parser peek at eToks[ep] without a bounds check. It never
             // equals an operator, so operator parsing always stops there.
             eToks.Add("<EOF>");
+            // Prefix operators recurse like parentheses, so the prefix operators still open in
+            // every enclosing group share one budget.
+            Stack<int> prefixRuns = new Stack<int>();
+            int prefixRun = 0;
+            int prefixTotal = 0;
+            foreach (string tok in eToks)
+            {
+                if (string.Equals(tok.ToUpperInvariant(), "NOT") || string.Equals(tok, "+") || string.Equals(tok, "-"))
+                {
+                    prefixRun = prefixRun + 1;
+                    prefixTotal = prefixTotal + 1;
+                    if (prefixTotal > 128)
+                    {
+                        ThrowUnsupported<Unit>("Expression nesting exceeds the supported budget");
+                    }
+                }
+                else if (string.Equals(tok, "("))
+                {
+                    prefixRuns.Push(prefixRun);
+                    prefixRun = 0;
+                }
+                else
+                {
+                    prefixTotal = prefixTotal - prefixRun - (string.Equals(tok, ")") ? prefixRuns.Pop() : 0);
+                    prefixRun = 0;
+                }
+            }
             FSharpRef<int> i1 = new FSharpRef<int>(0);
             ScalarExpression scalarExpression = ParseScalarExpression(bindingMap, text, eToks, i1, 1);
             if (!string.Equals(eToks[i1.contents], "<EOF>"))
