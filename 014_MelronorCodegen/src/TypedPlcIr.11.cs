@@ -445,6 +445,11 @@ namespace Melronor.Codegen
                     AddPlcRung(rungs, stage, prevBool, allProducts, null, "ASSIGN", ownerOpt, displayPrefix + " 센서 직전상태 갱신");
                 }
 
+                foreach (var joinRung in edgePulseJoinLists)
+                {
+                    joinRung.Invoke(null);
+                }
+
                 if (contactOpt != null && (String.Equals(contactOpt.Value, "rise") || String.Equals(contactOpt.Value, "fall")))
                 {
                     return null;
