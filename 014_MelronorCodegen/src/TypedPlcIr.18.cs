@@ -138,9 +138,9 @@ public static partial class TypedPlcIr
         // does not block the step.
         string text3 = AddPlcVariable(usedNames, vars, FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("C_%s_%s_%s_TWOK")), tSid, rTag, admTag), "BOOL", "TRUE", "local", tid, $"{targetCmd.SourceName} · B2 피호출 입장종합", "BRANCH_CAPTURE", null, tid);
         string text4 = AddPlcVariable(usedNames, vars, FSharpFunc<string, string>.InvokeFast(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>, Unit, string, string, Tuple<string, string, string>>("C_%s_%s_%s_TWIOK")), tSid, rTag, admTag), "BOOL", "TRUE", "local", tid, $"{targetCmd.SourceName} · B2 피호출 유지종합", "BRANCH_CAPTURE", null, tid);
-        // The entry summary contains only the when result, which already includes the base gate.
+        // The entry summary is the base gate ANDed with the when result.
         // The hold summary is while AND interlock and does not repeat the base gate.
-        AddPlcRung(rungs, "B2", text3, whenExpr, null, "ASSIGN", FSharpOption<IrWork>.Some(targetCmd), $"{targetCmd.SourceName} B2 피호출 입장종합");
+        AddPlcRung(rungs, "B2", text3, when2, null, "ASSIGN", FSharpOption<IrWork>.Some(targetCmd), $"{targetCmd.SourceName} B2 피호출 입장종합");
         AddPlcRung(rungs, "B2", text4, sAnd(whileExpr, whenIlkExpr), null, "ASSIGN", FSharpOption<IrWork>.Some(targetCmd), $"{targetCmd.SourceName} B2 피호출 유지종합");
         admCache[reuseComp] = new Tuple<string, string>(text3, text4);
         return new Tuple<string, string>(text3, text4);
