@@ -812,6 +812,7 @@ namespace Melronor.Codegen
             works = li;
             li = works.TailOrNull;
         }
+        visited.UnionWith(ir.OriginEntryWorkIds);
         while (flag)
         {
             // Reset at the start of each pass. Any successful Add sets it again, so the loop ends
@@ -898,8 +899,8 @@ namespace Melronor.Codegen
                 return SetModule.Empty<string>();
             }
         }
-        // The seeding inside the fixed point uses the IsOriginWork flag, so this path also runs
-        // when only origin entry ids are present.
+        // The seeding inside the fixed point uses the IsOriginWork flag and the origin entry ids,
+        // so this path also runs when only origin entry ids are present.
         return ComputeOriginReachableSet(ir, null);
     }
   }
