@@ -158,7 +158,12 @@ namespace Melronor.Codegen
                     var rhs = tuple3.Item1;
                     var tuple4 = LowerExpression(policy, enforceVendorNumericProfile, ir, isXgiReadable, ioPlan, usedNames, globals, externalsUsed, mainStmts, productFieldsByName, tokMeasByName, notApplicableOrUnmeasuredFields, tokValSymToMeasSym, wFinishSnap, allEntries, obsArrCache, cmdEffTokByWorkField, effTokByWorkField, b1ImmediateFaultTerms, edgeMemMap, nextHmiBoolIdx, nextHmiWordIdx, scratchIdx, snap16Emitted, currentTokenWorkIdOpt, useCmdTokenView, totalMathTrapCount, activeTrapBucketOpt, scope, lOp);
                     var lhs = tuple4.Item1;
-                    // The result PLC type and kind are taken from the right operand's kind.
+                    if (tuple4.Item2.Equals(ScalarKind.RealKind))
+                    {
+                        b = ScalarKind.RealKind;
+                    }
+                    // The result PLC type and kind are taken from the right operand's kind,
+                    // or REAL when the left operand is REAL.
                     var j = TypedPlcIr.plcTypeOfKind(b);
                     var normalized = op2.ToLowerInvariant();
                     // The switch only names the temporary (CALC_ADD, CALC_SUB and so on). Both
