@@ -52,7 +52,7 @@ namespace Melronor.Export.PlcOpen
                 // F# lists end in an empty node whose TailOrNull is null, so a null tail means an
                 // empty AND, which renders as true. A one-element AND unwraps by looping on its
                 // head instead of recursing.
-                if (term is GrafcetTerm.GtAnd andT) { if (andT.item.TailOrNull == null) return "= 1"; if (andT.item.TailOrNull.TailOrNull != null) return string.Join(" · ", andT.item.Select(renderCompactTerm)); term = andT.item.HeadOrDefault; continue; }
+                if (term is GrafcetTerm.GtAnd andT) { if (andT.item.TailOrNull == null) return "= 1"; if (andT.item.TailOrNull.TailOrNull != null) return string.Join(" · ", andT.item.Select(m => m is GrafcetTerm.GtOr mo && mo.item.Length > 1 ? "(" + renderCompactTerm(m) + ")" : renderCompactTerm(m))); term = andT.item.HeadOrDefault; continue; }
                 // An empty OR renders as false ("= 0"), and a one-element OR unwraps to its only
                 // member.
                 if (term is GrafcetTerm.GtOr orT) { if (orT.item.TailOrNull == null) return "= 0"; if (orT.item.TailOrNull.TailOrNull != null) return string.Join(" + ", orT.item.Select(renderCompactTerm)); term = orT.item.HeadOrDefault; continue; }
