@@ -516,12 +516,43 @@ namespace Melronor.Core
 
             string formatted = GuardExpressions.format(false, parsed.ResultValue.Expression);
             // Output is always parenthesised once; for example "a and b" becomes "(a and b)".
-            // Formatted text that already starts with '(' is left as is.
-            if (formatted.StartsWith("(", StringComparison.Ordinal))
+            // Formatted text already wrapped whole in one outer pair of parentheses is left as is.
+            if (isWhollyParenthesised(formatted))
             {
                 return formatted;
             }
             return "(" + formatted + ")";
+        }
+
+        private static bool isWhollyParenthesised(string text)
+        {
+            if (!text.StartsWith("(", StringComparison.Ordinal) || !text.EndsWith(")", StringComparison.Ordinal))
+            {
+                return false;
+            }
+            int depth = 0;
+            bool quoted = false;
+            for (int i = 0; i < text.Length; i++)
+            {
+                char ch = text[i];
+                if (ch == '"')
+                {
+                    quoted = !quoted;
+                }
+                else if (!quoted && ch == '(')
+                {
+                    depth = depth + 1;
+                }
+                else if (!quoted && ch == ')')
+                {
+                    depth = depth - 1;
+                    if (depth == 0 && i < text.Length - 1)
+                    {
+                        return false;
+                    }
+                }
+            }
+            return depth == 0;
         }
     }
 }
