@@ -14,7 +14,9 @@ public static partial class CoreEngine
         IEnumerable<string> entryPoints)
     {
         var entry = FSharpSet<string>.Create(entryPoints);
-        return systems.FilterFast((_, s) => !entry.Contains(s.Name));
+        var callAdj = buildCrossSystemCallAdjacency(systems);
+        return systems.FilterFast((k, s) => !entry.Contains(s.Name)
+            && !entry.Any(e => canReachSystemDfs(callAdj, e, k, FSharpSet<string>.Empty)));
     }
 
     public static FSharpMap<string, SystemDecl> removeSystemsByNames(
@@ -36,11 +38,15 @@ public static partial class CoreEngine
             {
                 var wd = sys.Work[tfName];
                 var src = new Tuple<string, string, string, string>(sys.Name, tfName, wd.Cpu, wd.Service);
-                // Call targets keep the caller's system and transfer names and take only the
-                // call's cpu and service; a node therefore matches another work's key only when
-                // system, transfer, cpu and service all coincide.
+                // Call targets are the works in any system whose transfer name, cpu and service
+                // match the call, keyed by that system and transfer.
                 var targets = wd.Calls
-                    .Select(c => new Tuple<string, string, string, string>(sys.Name, tfName, c.Cpu, c.Service))
+                    .SelectMany(c => systems.Keys
+                        .Select(k => systems[k])
+                        .Where(o => o.Work.TryGetValue(c.Transfer, out var w2)
+                            && string.Equals(w2.Cpu, c.Cpu, StringComparison.Ordinal)
+                            && string.Equals(w2.Service, c.Service, StringComparison.Ordinal))
+                        .Select(o => new Tuple<string, string, string, string>(o.Name, c.Transfer, c.Cpu, c.Service)))
                     .ToList();
                 // Keys are unique per (system, transfer, cpu, service), so a later work with the
                 // same key replaces the earlier entry's targets.
