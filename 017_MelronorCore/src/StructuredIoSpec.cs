@@ -40,7 +40,7 @@ public static partial class StructuredIoSpec
       SetItemNormalizer normalizer = SetItemNormalizer.Instance;
       // A quoted item is taken whole, so a comma inside quotes does not split it, and backslash
       // escapes stay inside the quotes. Anything else runs to the next comma.
-      MatchCollection obj = Regex.Matches(groups2.Groups[1].Value, "\"(?:\\\\.|[^\"\\\\])*\"|[^,]+");
+      MatchCollection obj = Regex.Matches(groups2.Groups[1].Value, "\\s*\"(?:\\\\.|[^\"\\\\])*\"|[^,]+");
       FSharpList<string> list = SeqModule.ToList<string>(SeqModule.Filter<string>(nonEmpty, SeqModule.Map<Match, string>(normalizer, SeqModule.Cast<Match>((IEnumerable)obj))));
       value3 = FSharpOption<AstInputCondition>.Some(AstInputCondition.NewInputSet(list));
     }
