@@ -181,9 +181,15 @@ namespace Melronor.Core {
       for (int i = 0; i < rawCallSpec.Length; i = i + 1) {
         char ch = rawCallSpec[i];
         if (inString) {
+          if (depth == 0) {
+            result.Append(ch);
+          }
           // A backslash skips the next character, so an escaped quote does not end the string.
           if (ch == '\\' && i + 1 < rawCallSpec.Length) {
             i = i + 1;
+            if (depth == 0) {
+              result.Append(rawCallSpec[i]);
+            }
           } else if (ch == '"') {
             inString = false;
           }
