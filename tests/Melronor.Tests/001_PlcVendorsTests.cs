@@ -161,5 +161,18 @@ namespace Melronor.Tests
             var program = doc.Descendants("Program").Single();
             Assert.Contains(program.Element("LocalVariables").Elements("Symbol"), s => (string)s.Attribute("Kind") == "1" && (string)s.Attribute("Type") == fbName);
         }
+
+        [Fact]
+        public void ExportedLabelAndSymbolColumnsFollowTheirHeaders()
+        {
+            var native = Melronor.Export.PlcVendors.MitsubishiGxw3.Gxw3NativeLabelCsvEmitter.generate("P",
+                "Class,Label Name,Data Type,Constant,Assign (Device/Label),Initial Value,Comment\nVAR_GLOBAL,StartPb,Bit,,X0,,start\n");
+            Assert.StartsWith("StartPb\tVAR_GLOBAL\tBit\t", native.Text.Split("\r\n")[2]);
+
+            SdfDocument sdf = CoreEngine.parseDs2ToSdf(Source);
+            var files = Melronor.Export.PlcVendors.LsXgi.LsXg5000BundleEmitter.generateCompactBundleWithSpans(FSharpOption<SdfDocument>.Some(sdf), IrLowering.lowerSdfToIr(sdf, 10)).Item1;
+            var columns = JsonNode.Parse(files.ProfileJson)["symbolCsvColumns"].AsArray().Select(c => (string)c);
+            Assert.Equal(files.DeclarationsCsv.Split('\n')[0], string.Join(",", columns));
+        }
     }
 }

@@ -125,6 +125,19 @@ namespace Melronor.Tests
         }
 
         [Fact]
+        public void PostSubmodelElement_WithNonStringModelType_IsA400()
+        {
+            var repo = new TriPlaneAasRepository(null);
+            var ingest = repo.IngestAasx(Build(SmallDs2).AasxBytes);
+            string smId = ingest.ResultValue.Submodels.First(s => !s.IdShort.Contains("SequenceControl", StringComparison.OrdinalIgnoreCase)).Id;
+            // A modelType that is no JSON string is reported as an invalid element, not thrown.
+            var r = repo.PostSubmodelElementJson(smId, null, JsonNode.Parse("{\"idShort\":\"Extra\",\"modelType\":5}"), null);
+            Assert.True(r.IsError);
+            Assert.Equal(400, r.ErrorValue.Item1);
+            Assert.Equal("AAS-E400_INVALID_ELEMENT_MODEL_TYPE", r.ErrorValue.Item2);
+        }
+
+        [Fact]
         public void Ds2Writer_QuotesOnlyNamesThatAreNoPlainIdentifiers()
         {
             Assert.Equal("Line1", Ds2AasSubmodel1.formatIdent("Line1"));

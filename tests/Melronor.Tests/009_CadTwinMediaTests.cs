@@ -83,6 +83,18 @@ namespace Melronor.Tests
         }
 
         [Fact]
+        public void Usda_layer_doc_escapes_a_quote_in_the_project_name()
+        {
+            var built = SnapshotBuilder.build(new SnapshotBuilder.SnapshotInput(Ds2.Replace("project TwinTest", "project \"Twin \\\"A\\\"\""), FSharpOption<string>.Some("twin"), 10, "", "", FSharpOption<JsonObject>.None));
+            var output = CadTwinMediaExportProvider.provider.Generate(built.ResultValue, new FSharpSet<string>(new[] { "usda" }), new JsonObject()).ResultValue;
+
+            var usda = Encoding.UTF8.GetString(Bytes(output, "twin/digital_twin_scene.usda"));
+            var doc = usda.Split('\n').Single(l => l.TrimStart().StartsWith("doc = ", StringComparison.Ordinal));
+            // Escaped backslashes and quotes aside, the doc string has just its opening and closing quote.
+            Assert.Equal(2, doc.Replace("\\\\", "").Replace("\\\"", "").Count(c => c == '"'));
+        }
+
+        [Fact]
         public void Unknown_target_stops_the_request_with_one_diagnostic_per_target()
         {
             var result = Generate(new JsonObject(), "usda", "hologram", "smell");

@@ -106,6 +106,14 @@ namespace Melronor.Tests
         }
 
         [Fact]
+        public void Ds2V2_OrInsideAnd_StaysGrouped()
+        {
+            // The DS2 text of X AND (A OR B) must keep the OR grouped, or AND binds first.
+            CoilCondition andOr = CoilCondition.NewAnd(new[] { CoilCondition.NewVar("X"), CoilCondition.NewOr(new[] { CoilCondition.NewVar("A"), CoilCondition.NewVar("B") }) });
+            Assert.Equal("X AND (A OR B)", Melronor.PlcReverse.Exporters.Ds2V2Emitter.formatCoilCondition(FSharpFunc<string, string>.FromConverter(n => n), andOr).Value);
+        }
+
+        [Fact]
         public void Ingest_UnknownFormat_IsRefusedWithReason()
         {
             string path = Path.Combine(_dir, "program.txt");

@@ -166,5 +166,32 @@ namespace Melronor.Tests
             var ex = Assert.Throws<InvalidOperationException>(() => r.SetInputs(bad));
             Assert.StartsWith("ARTIFACT_SCAN_INPUT_NOT_WRITABLE", ex.Message);
         }
+
+        [Fact]
+        public void VendorStTypedHexLiteralIsOneConstant()
+        {
+            IArtifactScanRunner r = ArtifactScanVendor.createVendorSt(VendorSt.Replace("C1(EN_IN := IO_I_A, Q => TOTAL);", "TOTAL := DINT#16#FF;"));
+            Assert.Equal(ScalarValue.NewIntegerValue(255), r.CommitPreparedScan(r.PrepareScan())["TOTAL"]);
+        }
+
+        [Fact]
+        public void ExternalRunnerThatLogsMuchToStderrStillAnswers()
+        {
+            var psi = new System.Diagnostics.ProcessStartInfo("sh") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
+            psi.ArgumentList.Add("-c");
+            psi.ArgumentList.Add("head -c 200000 /dev/zero >&2; read l; echo '{\"ok\":true}'");
+            var proc = System.Diagnostics.Process.Start(psi);
+            var runner = new ExternalProcessStRunner("T", proc, MapModule.Empty<string, ScalarValue>());
+            try
+            {
+                var reply = System.Threading.Tasks.Task.Run(() => runner.sendAndRecv(new System.Text.Json.Nodes.JsonObject { ["op"] = "load" }));
+                Assert.True(reply.Wait(TimeSpan.FromSeconds(30)));
+                Assert.True(reply.Result["ok"].GetValue<bool>());
+            }
+            finally
+            {
+                ((IDisposable)runner).Dispose();
+            }
+        }
     }
 }

@@ -492,6 +492,15 @@ namespace Melronor.Tests
             Assert.Equal("REJECTED", latch.Status);
             Assert.Equal("UNDECLARED", latch.Code);
         }
+
+        [Fact]
+        public void GeneratedReceiptIdsStayUniquePastTheReceiptCap()
+        {
+            OperatorSession s = Session("auto");
+            for (int i = 0; i < 4097; i++) s.Command("", "SET_MODE", "turbo", false);
+            OperatorReceipt next = s.Command("", "SET_MODE", "turbo", false);
+            Assert.Single(s.Receipts, r => r.Id == next.Id);
+        }
     }
 
     /// <summary>

@@ -192,5 +192,18 @@ namespace Melronor.Tests
                 ExportOptionsValidator.withProvenance(new JsonObject { ["sourceHash"] = "forged" }, "sha256:ab", "", ""));
             Assert.Equal("ENGINEERING_PROVENANCE_READONLY", error.ParamName);
         }
+
+        [Theory]
+        [InlineData("codesys", "%IW0.0.0", "%IW16.0")]
+        [InlineData("gxw3", "%IW1.0.0", "%IW4.0")]
+        public void Distinct_three_and_two_part_word_addresses_do_not_collide(string vendor, string triple, string pair)
+        {
+            Melronor.Codegen.VendorGlobalSym In(string name, string addr) =>
+                new Melronor.Codegen.VendorGlobalSym(name, "INT", Melronor.Codegen.VendorAddressBinding.NewExplicitHardware(addr, false, "INT"), "0", "", false, "RO", "", false);
+            var prog = new Melronor.Codegen.VendorUserFbProgram("P", 10, L(In("A", triple), In("B", pair)), SetModule.Empty<string>(),
+                FSharpList<Melronor.Codegen.VendorUserFbSpec>.Empty, FSharpList<Melronor.Codegen.VendorFbInstance>.Empty, FSharpList<Melronor.Codegen.VendorNetStmt>.Empty, 0, 0, 0, 0.0);
+            var report = VendorAddressValidation.validateForVendor(vendor, "iec-indexed", prog);
+            Assert.DoesNotContain(report.Findings, f => f.Code == "VENDOR_ADDRESS_COLLISION");
+        }
     }
 }

@@ -57,6 +57,16 @@ namespace Melronor.Tests
         }
 
         [Fact]
+        public void FirstIdleZoneMemberIsPickedWhenAllMembersRequestStart()
+        {
+            ControlProjectIr ir = Lower(Source.Replace("      A => B;\n", "      A => B;\n      zone_mutex Z { capacity = 1; members = [A, B]; }\n"));
+            string st = CodegenEngine.generateSt5Zone(ir, Profile);
+            string first = CodegenEngine.safeStId(ir.Works.Head.Id);
+            // A is declared first; no other member's idle or candidate state vetoes its pick.
+            Assert.Contains($"IF (NOT ZM_PICKED) AND W_{first}_ZM_CAND AND (ZM_0_ACTIVE < 1) THEN\n", st);
+        }
+
+        [Fact]
         public void RegisteredVendorRendererIsFoundByItsFormatName()
         {
             PlcVendorExportRegistry.register("unit-test-vendor", new FixedRenderer("first"));

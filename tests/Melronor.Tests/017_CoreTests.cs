@@ -56,6 +56,13 @@ namespace Melronor.Tests
         }
 
         [Fact]
+        public void ParseSpecs_QuotedSetItemWithComma_StaysOneItem()
+        {
+            ParsedIoSummary io = StructuredIoSpec.parseSpecs(ListModule.OfArray(new[] { "input string in {\"a\", \"b,c\"}" }));
+            Assert.Equal(AstInputCondition.NewInputSet(ListModule.OfArray(new[] { "\"a\"", "\"b,c\"" })), Assert.Single(io.Inputs).Condition);
+        }
+
+        [Fact]
         public void ParseAndAnalyze_CleanSource_HasNoErrorDiagnostic()
         {
             FSharpList<Diagnostic> diagnostics = CoreEngine.parseAndAnalyzeDs2(TwoWorks).Item2;
