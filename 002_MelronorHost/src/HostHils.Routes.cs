@@ -10,7 +10,7 @@ using SessionEntry = System.Tuple<Melronor.Runtime.DsRealControlRuntime.RealCont
 
 namespace Melronor.Host
 {
-    // The DS-HILS / DS-REAL routes under /api/hils (issue 29): one set of session tables shared
+    // The DS-HILS / DS-REAL routes under /api/hils: one set of session tables shared
     // by the handlers, each route named after its route adapter.
     public static partial class HostHils
     {

@@ -5,7 +5,7 @@ using Microsoft.FSharp.Collections;
 
 namespace Melronor.Host
 {
-    // The concept-description collection read of the AAS Part 2 routes (issue 29).
+    // The concept-description collection read of the AAS Part 2 routes.
     public static partial class HostProgram
     {
         /// <summary>GET .../concept-descriptions: the repository's concept descriptions, paged by limit and cursor.</summary>

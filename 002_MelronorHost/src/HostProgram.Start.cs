@@ -43,7 +43,7 @@ namespace Melronor.Host
             HostSeo.mapRoutes(app, repoRoot, HostLibrary.resolvePublicOrigin(), null);
             StudioTasks.mapRoutes(app, repoRoot, channel);
             HostProduction.mapRoutes(app, repoRoot, state.productionLedger, new AasRepositoryProvider(state));
-            // issue 29: the DS-HILS / DS-REAL routes under /api/hils
+            // The DS-HILS / DS-REAL routes under /api/hils
             HostHils.mapRoutes(app, repoRoot);
             MapHostApiRoutes(app, repoRoot, state, channel, HostLibrary.resolvePublicOrigin(), localAgentExpectedToken);
             Console.Error.WriteLine($"[Melronor.Host] listening on http://{urlHost}:{port} (channel {channel})");
@@ -116,7 +116,7 @@ namespace Melronor.Host
             app.MapDelete(v3 + "/concept-descriptions/{cdId}", new Func<HttpContext, Task>(ctx => HandleDeleteConceptDescription(channel, state, publicOrigin, origins, token, ctx)));
             app.MapPost(v3 + "/staging", new Func<HttpContext, Task>(ctx => HandleStagingTransaction(channel, state, publicOrigin, origins, token, ctx)));
             app.MapPost(v3 + "/staging/{txId}", new Func<HttpContext, Task>(ctx => HandleStagingTransaction(channel, state, publicOrigin, origins, token, ctx)));
-            // issue 29: the AAS Part 2 reads and the AASX package upload
+            // The AAS Part 2 reads and the AASX package upload
             app.MapGet(v3 + "/shells", new Func<HttpContext, Task>(new AssetRequestHandler(channel, state, false).Invoke));
             app.MapGet(v3 + "/submodels", new Func<HttpContext, Task>(CreateModifierHandler(channel, state, noKeys, new SensitiveKeyRedactor(noKeys), null).Invoke));
             app.MapGet(v3 + "/submodels/{submodelId}", new Func<HttpContext, Task>(ctx => GetSubmodelById(channel, state, noKeys, ctx)));

@@ -9,7 +9,7 @@ using Microsoft.FSharp.Core;
 
 namespace Melronor.Host
 {
-    // The authoring tools that DispatchOperationUnsafe names (issue 27): the workspace patch,
+    // The authoring tools that DispatchOperationUnsafe names: the workspace patch,
     // commit and reset over the revision map, the proposals of HostProposeEngine kept as
     // candidates, the agent plan and apply, and the work and flow views of a compiled source.
     public static partial class HostStateModule

@@ -1,4 +1,4 @@
-// melronor.artifact.export through the host's export pipeline (issue 26): the bundle targets
+// melronor.artifact.export through the host's export pipeline: the bundle targets
 // (sdf, plc, the seven PLC vendors, hmi, scene3d, aas, docs) are computed by the host's own
 // pipeline (CompileForArtifacts, BuildArtifactEntries, GetBundleFile, the Try*Bundle generators,
 // ResolveTargetProfile, CollectAddressCollisionDiagnostics and the Build*UserFbSummary functions),

@@ -1,5 +1,5 @@
 // The run, simulation, trace, plan, service report, optimizer, audit and telemetry tools, and the
-// verify.run options (targetCtMs, verbosity, fields) (issue 28). The simulation run is the HMI
+// verify.run options (targetCtMs, verbosity, fields). The simulation run is the HMI
 // operator session of 012 (OperatorSession Step/Command over the MILS engine): run.create and
 // run.command are the deprecated names of sim.step, and run.get / trace.read read the same run.
 using System;

@@ -14,7 +14,7 @@ using Microsoft.FSharp.Core;
 
 namespace Melronor.Host
 {
-    // The catalog and scene tools that DispatchOperationUnsafe names (issue 25), written from
+    // The catalog and scene tools that DispatchOperationUnsafe names, written from
     // their specs (HostMcpSpecs.2): melronor.catalog.lookup / catalog.list over the minted 4-ID
     // registry of the model, melronor.scene.catalog over the installed 3D library package,
     // melronor.scene.layout over a project-scoped layout workspace the host holds, and

@@ -218,7 +218,6 @@ namespace Melronor.Host
                     case "melronor.private_preview.catalog":
                     case "melronor.private_preview.chunk":
                         return resultEnvelope(op, reqId, HostCapabilityFixture.dispatch(this.repoRoot, op, payloadOpt));
-                    // issue 27
                     case "melronor.project.patch":
                     case "melronor.model.adopt":
                         return resultEnvelope(op, reqId, this.projectPatchResult(op, payloadOpt));
@@ -239,7 +238,6 @@ namespace Melronor.Host
                         return resultEnvelope(op, reqId, this.workInspectResult(payloadOpt));
                     case "melronor.flow.layout":
                         return resultEnvelope(op, reqId, this.flowLayoutResult(payloadOpt));
-                    // issue 25
                     case "melronor.catalog.lookup":
                     case "melronor.catalog.list":
                         return resultEnvelope(op, reqId, this.catalogLookupResult(payloadOpt));
@@ -250,7 +248,6 @@ namespace Melronor.Host
                     case "melronor.scene.render":
                     case "melronor.scene.inspect":
                         return resultEnvelope(op, reqId, this.sceneRenderResult(payloadOpt));
-                    // issue 28
                     case "melronor.sim.step":
                         return resultEnvelope(op, reqId, this.simStepResult(op, payloadOpt));
                     case "melronor.run.create":
@@ -280,7 +277,6 @@ namespace Melronor.Host
                         return resultEnvelope(op, reqId, this.auditQueryResult(payloadOpt));
                     case "melronor.telemetry.subscribe":
                         return resultEnvelope(op, reqId, this.telemetrySubscribeResult(payloadOpt));
-                    // issue 30
                     case "melronor.evdaza.production":
                         return resultEnvelope(op, reqId, this.productionResult(op, payloadOpt, isRemoteHttp));
                     case "melronor.evdaza.capabilities":
@@ -304,7 +300,6 @@ namespace Melronor.Host
                     case "melronor.import.lift":
                     case "melronor.model.import":
                         return resultEnvelope(op, reqId, this.evdazaPreselectResult(payloadOpt));
-                    // issue 29
                     case "melronor.aas.sync":
                     case "melronor.aas.promote":
                         return resultEnvelope(op, reqId, this.aasSyncResult(op, payloadOpt, isRemoteHttp));

@@ -1,7 +1,7 @@
 // The background job table of the host: one table of BgJobEntry by job id, the worker that runs
 // a tool's work as a job (StartBackgroundJob, the entry point another tool calls with its work),
 // the asynchronous verification job (RunVerificationJob) and the job tools (job.get/status,
-// job.cancel, job.resume, verify.status of a job) (issue 28).
+// job.cancel, job.resume, verify.status of a job).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for an LS XGT PLC (issue 29): starts the project's own XgtFieldbus.MockXgtPlcServer on the
+// Stand-in for an LS XGT PLC: starts the project's own XgtFieldbus.MockXgtPlcServer on the
 // loopback address and keeps it running until Ctrl+C or SIGTERM. The port comes from
 // --port N, else MELRONOR_XGT_PLC_PORT, else 0 (the system picks one). It prints the endpoint
 // (xgt-tcp://127.0.0.1:PORT) that a HILS session's primaryEndpoint is then set to.

@@ -8,7 +8,7 @@ namespace Melronor.Tests
     /// a work an edge starts gets its start after its predecessor, a work with a duration
     /// completes after a timer over that duration, a call is done only after its callee has run
     /// for it, and a call grant waits for the callee's mutex peer.
-    /// Issue 50: a call's output follows the call's hold of its callee, its sensor completes the
+    /// A call's output follows the call's hold of its callee, its sensor completes the
     /// callee, a started work resets its mutex peers, and two bits of one byte bind apart.
     /// </summary>
     public class PlcVendorsLoweringTests
@@ -22,7 +22,7 @@ namespace Melronor.Tests
             "      work Drain { Valve.Close; }\n      Fill => Stir => Drain;\n    }\n  }\n  system Valve {\n    flow Flow {\n      work Open;\n      work Close finished;\n" +
             "      Open <|> Close;\n    }\n    api Open = Flow.Open;\n    api Close = Flow.Close;\n  }\n}\n";
 
-        // Issue 50: two calls of one device's mutex peers, each with its own output and sensor.
+        // Two calls of one device's mutex peers, each with its own output and sensor.
         const string GateSource =
             "ds2 v2;\nproject GateCell {\n  active Cell;\n  system Cell {\n    flow Main {\n      work Begin;\n" +
             "      work LiftA { Gate.Raise { output bool at \"%QX0.2.0\" = true; input bool at \"%IX0.1.0\" == true; } }\n" +

@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Melronor.Tests
 {
-    // Issue 29: AAS sync/promote, the PLC device tools over the SILS sandbox, the plc.convert
+    // AAS sync/promote, the PLC device tools over the SILS sandbox, the plc.convert
     // addresses, the AAS HTTP reads and package upload, the export thumbnail and the HILS probe
     // against the project's mock XGT PLC.
     [Collection("Console")]
@@ -39,7 +39,7 @@ namespace Melronor.Tests
 
         private static string ErrorCode(JsonObject env) => env["error"]?["code"]?.GetValue<string>();
 
-        // Issue 78: the AAS submodel export reads a product, a variable with its attributes, an observation of it, a block api, arrays, groups, drop and call chains.
+        // The AAS submodel export reads a product, a variable with its attributes, an observation of it, a block api, arrays, groups, drop and call chains.
         [Fact]
         public void AasExportReadsDeclarationsArraysAndGroups()
         {

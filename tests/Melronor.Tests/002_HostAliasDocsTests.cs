@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Melronor.Tests
 {
-    /// <summary>Part 002 (host), issue 42: artifact.get by the alias of a grafcet export.</summary>
+    /// <summary>Part 002 (host): artifact.get by the alias of a grafcet export.</summary>
     public class HostAliasDocsTests
     {
         private const string Ds2 =

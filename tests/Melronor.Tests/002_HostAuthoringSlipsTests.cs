@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Melronor.Tests
 {
-    /// <summary>Part 002 (host): authoring slips of issue 36 (ai.probe, patch/adopt, model.propose, project.get).</summary>
+    /// <summary>Part 002 (host): authoring slips (ai.probe, patch/adopt, model.propose, project.get).</summary>
     public class HostAuthoringSlipsTests
     {
         private static HostStateModule.HostState NewState()

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Melronor.Tests
 {
-    // The authoring tools (issue 27) through the host's dispatch: workspace patch, commit and
+    // The authoring tools through the host's dispatch: workspace patch, commit and
     // reset over revisions, proposals and their adoption, agent plan and apply, work and flow
     // views, compile's view modes and examples.list filters.
     public class HostAuthoringTests

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Melronor.Tests
 {
-    // Issue 41 case 3: I/O declared on a call drives its output while the call goes, and its
+    // I/O declared on a call drives its output while the call goes, and its
     // sensor finishes the call, in a HILS session and in the PLC sandbox.
     [Collection("Console")]
     public class HostCallIoTests
@@ -20,7 +20,7 @@ namespace Melronor.Tests
             "      work Clamp { Cyl.Adv { output bool at \"%QX0.2.0\" = true; input bool at \"%IX0.1.0\" == true; contact no; sensing normal; } }\n" +
             "    }\n  }\n  system Cyl {\n    flow Motion { work Adv; }\n    api Adv = Motion.Adv;\n  }\n}\n";
 
-        // Issue 50 case 2: two calls of one work, each with its own output and sensor.
+        // Two calls of one work, each with its own output and sensor.
         private const string TwoCallCell =
             "ds2 v2;\nproject TwoCallCell {\n  active Ctrl;\n  system Ctrl {\n    flow Main {\n      work Clamp {\n" +
             "        Cyl.Adv { output bool at \"%QX0.2.0\" = true; input bool at \"%IX0.1.0\" == true; }\n" +

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Melronor.Tests
 {
-    /// <summary>Part 002 (host): the documents the tools name, and the /docs and /wiki pages (issue 36).</summary>
+    /// <summary>Part 002 (host): the documents the tools name, and the /docs and /wiki pages.</summary>
     [Collection("Console")]
     public class HostDocsPagesTests
     {

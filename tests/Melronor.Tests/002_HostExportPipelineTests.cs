@@ -111,7 +111,7 @@ namespace Melronor.Tests
             Assert.Equal(410, Get(out _));
         }
 
-        // Issue 51 case 1: revoked by its alias, the artifact is revoked under the alias too.
+        // Revoked by its alias, the artifact is revoked under the alias too.
         [Fact]
         public void RevokedByItsAliasTheArtifactIsGoneUnderTheAlias()
         {
@@ -121,7 +121,7 @@ namespace Melronor.Tests
             Assert.Equal(410, RouteStatus(state, "/api/artifact/preview/{sha}/{name}", sha, "grafcet"));
         }
 
-        // Issue 51 case 2: an anonymous caller gets no internal binary artifact.
+        // An anonymous caller gets no internal binary artifact.
         [Fact]
         public void AnInternalBinaryArtifactIsRefusedToAnAnonymousCaller()
         {
@@ -130,7 +130,7 @@ namespace Melronor.Tests
             Assert.Equal(403, RouteStatus(state, "/api/artifact/download/{sha}/{name}", sha, "project.aasx"));
         }
 
-        // Issue 60 case 1: revoked by its alias, the artifact is gone under the export's own file
+        // Revoked by its alias, the artifact is gone under the export's own file
         // name too, downloaded or previewed.
         [Fact]
         public void RevokedByItsAliasTheArtifactIsGoneUnderItsOwnFileName()
@@ -145,7 +145,7 @@ namespace Melronor.Tests
             Assert.Equal(410, RouteStatus(state, "/api/artifact/preview/{sha}/{name}", sha, own));
         }
 
-        // Issue 60 case 2: the internal project.aasx is refused under the export's own file name,
+        // The internal project.aasx is refused under the export's own file name,
         // to an anonymous caller and to publish_link.
         [Fact]
         public void AnInternalArtifactIsRefusedUnderItsOwnFileName()

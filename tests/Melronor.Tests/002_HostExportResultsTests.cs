@@ -11,7 +11,7 @@ using Xunit;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Part 002 (host), issue 34: the melronor.artifact.export arguments that were dropped (dppOptions,
+    /// Part 002 (host): the melronor.artifact.export arguments that were dropped (dppOptions,
     /// sealDigest, revision, twinBinding), a failed async export and publish_link of a binary artifact.
     /// </summary>
     public class HostExportResultsTests

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Melronor.Tests
 {
-    // Issue 33 case 4: melronor.plc.write/read follow the program deploy loads into the scan kernel.
+    // melronor.plc.write/read follow the program deploy loads into the scan kernel.
     public class HostPlcSandboxTests
     {
         private const string PressCell =

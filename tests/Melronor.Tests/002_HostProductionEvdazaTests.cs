@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Melronor.Tests
 {
-    // Issue 30 (and the import tools of issue 29): the production ledger's actions, settings and
+    // The production ledger's actions, settings and
     // restart, evdaza.production, the EVDAZA recovery families through the worker, and the import
     // tools through the preselect sidecar; the EVDAZA service is the stand-in in stubs/evdaza.
     public class HostProductionEvdazaTests

@@ -5,7 +5,7 @@ using static Melronor.Tests.HostProductionRunsStatusTests;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Part 002 (host), issue 70: a MILS_MODEL evaluation holds the request's inputSnapshot as
+    /// Part 002 (host): a MILS_MODEL evaluation holds the request's inputSnapshot as
     /// verify.run holds it and applies its inputSchedule from each entry's scan on; a schedule
     /// name that matches nothing is refused as verify.run refuses it.
     /// </summary>

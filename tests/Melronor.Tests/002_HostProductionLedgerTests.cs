@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Melronor.Tests
 {
-    // Issue 38 (cases 1, 2 and 5): corrections and repair sessions change the ledger, the
+    // Corrections and repair sessions change the ledger, the
     // persistence, revision guard and sidecar options of production.manage are read, and the
     // snake-case idempotency key replays.
     public class HostProductionLedgerTests

@@ -5,9 +5,9 @@ using static Melronor.Tests.HostProductionRunsStatusTests;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Part 002 (host), issue 42 case 6: a SILS_MODEL_PLANT run carries the request's tokens to
+    /// Part 002 (host): a SILS_MODEL_PLANT run carries the request's tokens to
     /// their exit, the nested options act as the top-level ones, and asOfRevision answers the
-    /// ledger as it stood then; issue 51 case 3: with the cursor it stood at.
+    /// ledger as it stood then; with the cursor it stood at.
     /// </summary>
     public class HostProductionOptionsTests
     {
@@ -41,7 +41,7 @@ namespace Melronor.Tests
             Assert.Equal(first["stateHash"]!.GetValue<string>(), asOf["stateHash"]!.GetValue<string>());
         }
 
-        // Issue 51 case 3: an as-of status answers that revision's cursor; a negative revision is refused.
+        // An as-of status answers that revision's cursor; a negative revision is refused.
         [Fact]
         public void StatusAsOfARevisionAnswersItsCursorAndRefusesANegativeOne()
         {

@@ -9,7 +9,7 @@ using Xunit;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Part 002 (host), issue 38: model runs take the request's tokens and report exits and product
+    /// Part 002 (host): model runs take the request's tokens and report exits and product
     /// kinds, production.status reads its filters, and a SILS_MODEL_PLANT run plays the whole line.
     /// </summary>
     public class HostProductionRunsStatusTests

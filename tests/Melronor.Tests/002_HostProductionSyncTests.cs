@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Melronor.Tests
 {
-    // Issue 38 (case 2): persist syncs the ledger's summary into the project's AAS SM-05
+    // Persist syncs the ledger's summary into the project's AAS SM-05
     // (OperationalAndMaintenanceKPI).
     public class HostProductionSyncTests
     {

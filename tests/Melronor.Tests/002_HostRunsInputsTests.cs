@@ -5,7 +5,7 @@ using Xunit;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Part 002, issue 42: a host run keeps the project's scan-0 start beside a stimulus that
+    /// Part 002: a host run keeps the project's scan-0 start beside a stimulus that
     /// omits scan 0, holds the request's inputSnapshot, and refuses a source with no active
     /// system with its own code; each through the host's dispatch.
     /// </summary>

@@ -11,7 +11,7 @@ using Xunit;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Part 002, issue 28: the simulation run (run.create / run.command / run.get, sim.step /
+    /// Part 002: the simulation run (run.create / run.command / run.get, sim.step /
     /// sim.reset, trace.read, telemetry.subscribe), the background job table (verify.run async,
     /// job.get / cancel / resume, verify.status of a job), the verify.run cycle-time target and
     /// fields, plan.invoke, report.generate / service.run, optimize.propose and audit.query,

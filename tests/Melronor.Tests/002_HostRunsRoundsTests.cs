@@ -6,7 +6,7 @@ using Xunit;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Part 002, issue 47: a run finishes a work that calls a device, a command given while its
+    /// Part 002: a run finishes a work that calls a device, a command given while its
     /// round runs is queued for the next round (verify.run and runs), a round past its watchdog is
     /// the stall (a blocked join's, the api of its part), the origin flow (and the device it moved) is done before a round is accepted (in runs too), a product api's round in a run goes through its api, token writes the rounds do not reach refuse no rounds, default rounds run each api in turn (a repeated round of a self-repeating cycle too), a cycle closed by =|> repeats, and the run slips (scans, reset, the active run's own source); each through the
     /// host's dispatch.

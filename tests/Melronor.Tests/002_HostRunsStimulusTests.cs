@@ -11,7 +11,7 @@ using Xunit;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Part 002, issue 35: a run given an externalStimulus runs its round as verify.run does,
+    /// Part 002: a run given an externalStimulus runs its round as verify.run does,
     /// verify.run projects the fields its options write, job.status reads the runtime's progress
     /// pair, service.run builds SVC-11 / SVC-12, and optimize.propose diffs the canonical base and
     /// checks expected_revision; each through the host's dispatch.

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Melronor.Tests
 {
-    /// <summary>Part 002 (host) with 009: the 3D jobs of issue 37 (Build Show demo, example binding, scene.render, library licences).</summary>
+    /// <summary>Part 002 (host) with 009: the 3D jobs (Build Show demo, example binding, scene.render, library licences).</summary>
     [Collection("Console")]
     public class HostScene3dTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Melronor.Tests
 {
-    /// <summary>Part 002 (host): slips of issue 23 in the dispatcher, melronor.start and production.</summary>
+    /// <summary>Part 002 (host): slips in the dispatcher, melronor.start and production.</summary>
     public class HostSlipsTests
     {
         private const string Source = "ds2 v2;\nproject Slips {\n  active Ctrl;\n  system Ctrl {\n    flow Main {\n" +

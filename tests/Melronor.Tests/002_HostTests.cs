@@ -182,7 +182,7 @@ namespace Melronor.Tests
             Assert.Equal("HOST-E422_INVALID_ARGUMENT", bad["error"]!["code"]!.GetValue<string>());
         }
 
-        // Issue 66 item 1: format and migrate print an arrayed system's relations as written
+        // Format and migrate print an arrayed system's relations as written
         // (not qualified onto its instances), so the output lints and formats to itself.
         [Fact]
         public void FormatAndMigrateOfAnArrayedSystemPrintItsRelationsAsWritten()
@@ -200,7 +200,7 @@ namespace Melronor.Tests
             }
         }
 
-        // Issue 66 item 4: migrate refuses a source with a syntax error as format does.
+        // Migrate refuses a source with a syntax error as format does.
         [Fact]
         public void MigrateRefusesASyntaxErrorWithItsDiagnostic()
         {

@@ -6,7 +6,7 @@ using static Melronor.Tests.HostRunsJobsTests;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Issue 41: verify.run passes the project's shipped examples: the fractal and robot cells
+    /// verify.run passes the project's shipped examples: the fractal and robot cells
     /// (their device flows re-armed by &lt;|&gt;, the ST compared on its PLC cut, a work outlasting
     /// its calls not timed out) and the examples with `action pulse` (the IR output pulses as the
     /// ST output does).

@@ -8,7 +8,7 @@ using static Melronor.Tests.HostRunsJobsTests;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Issue 41 case 1: verify.run passes the sources whose generated ST lagged the IR (a reset
+    /// verify.run passes the sources whose generated ST lagged the IR (a reset
     /// edge, a device api called twice, the sources scene.from_photo writes), and the typed PLC
     /// program resets a work on its reset edge and starts an api's command work as the IR does.
     /// </summary>

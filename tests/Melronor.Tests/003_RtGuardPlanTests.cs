@@ -6,7 +6,7 @@ using static Melronor.Tests.HostRunsJobsTests;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Part 003, issue 48 items 7, 4 and 3: verify.run with rtScans lowers a source's guards, token
+    /// Part 003: verify.run with rtScans lowers a source's guards, token
     /// writes and sensors into the zero-allocation plan (compileIrToExecPlan) and the scan kernel
     /// evaluates them each scan (evalGuardForWork, sensorsHold), so the RT shadow agrees with the IR.
     /// </summary>

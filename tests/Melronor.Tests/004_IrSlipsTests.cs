@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Melronor.Tests
 {
-    /// <summary>Part 004 (IR lowering): slips of issue 23 seen through the host's tools.</summary>
+    /// <summary>Part 004 (IR lowering): slips seen through the host's tools.</summary>
     public class IrSlipsTests
     {
         private static JsonObject Call(string op, JsonObject args)

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Melronor.Tests
 {
-    // Issue 33: a DS-HILS session on a source with declared I/O (TypedPlcIr.lowerProject declares
+    // A DS-HILS session on a source with declared I/O (TypedPlcIr.lowerProject declares
     // the I/O plan's channels) reads the mock XGT PLC's inputs and writes its outputs, and the
     // edge's target starts once its source has finished.
     [Collection("Console")]

@@ -8,7 +8,7 @@ using static Melronor.Tests.HostRunsJobsTests;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Issue 48: the scan kernel's stages through the first commit's helpers: start order
+    /// The scan kernel's stages through the first commit's helpers: start order
     /// (buildCandidateOrderHelper), passive peers (ReservedTargetCheck; the ST's call dispatch alike), call guards
     /// (requireCallGuardAt, requireCallWhileGuardAt), the edge trace (AddEdgeTraceEvent), zero-duration works and sink works
     /// (TryCompleteWork, ProcessSinkWork), sensing (latchSensingStep, delayedSensingStep,

@@ -9,7 +9,7 @@ using static Melronor.Runtime.ProductionManagement;
 
 namespace Melronor.Tests
 {
-    /// <summary>Part 012 (runtime): slips of issue 23 in verify.run and the production tracker.</summary>
+    /// <summary>Part 012 (runtime): slips in verify.run and the production tracker.</summary>
     public class RuntimeSlipsTests
     {
         // A second stimulus opens a second API round; the ST run rewinds the round as the IR run does.

@@ -5,7 +5,7 @@ using static Melronor.Tests.HostRunsJobsTests;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Issue 49: products and tokens in the IR and the runs: a product api's round, declared field
+    /// Products and tokens in the IR and the runs: a product api's round, declared field
     /// values, token writes merged at a join (and a conflicting write, or a fork branch reading a
     /// field a parallel branch writes, refused), a join of different
     /// products stalled (VERIFIED_INCONCLUSIVE), token writes across tokenless rounds, at

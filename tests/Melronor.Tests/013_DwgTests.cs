@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Melronor.Tests
 {
-    /// <summary>Part 013 (Export.Abstractions): the AC1032 DWG writer of issue 34.</summary>
+    /// <summary>Part 013 (Export.Abstractions): the AC1032 DWG writer.</summary>
     public class DwgTests
     {
         // A reader finds page n at 0x100 plus the page map sizes of the pages before it: every data

@@ -6,7 +6,7 @@ using static Melronor.Tests.HostRunsJobsTests;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Issue 45: melronor.lint runs the first commit's checks of guards, token assignments,
+    /// melronor.lint runs the first commit's checks of guards, token assignments,
     /// observes, variables and I/O, and a call to an undeclared api is a diagnostic.
     /// </summary>
     public class CoreLintChecksTests

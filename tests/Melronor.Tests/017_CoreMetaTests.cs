@@ -86,7 +86,7 @@ namespace Melronor.Tests
             Assert.Equal("App", migration.Item2.Project.Name);
         }
 
-        // Issue 71: v1 to v2 prints a work's guard as a v2 source does, so the migrated text reparses to itself.
+        // v1 to v2 prints a work's guard as a v2 source does, so the migrated text reparses to itself.
         [Fact]
         public void MigrateDs2SourceTo_V1ToV2_PrintsGuardsAsV2()
         {

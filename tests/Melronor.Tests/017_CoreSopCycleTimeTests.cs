@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Melronor.Tests
 {
-    /// <summary>Part 017 (Core): the cycle time of the sealed metadata, as the SOP (009) reads it (issue 34).</summary>
+    /// <summary>Part 017 (Core): the cycle time of the sealed metadata, as the SOP (009) reads it.</summary>
     public class CoreSopCycleTimeTests
     {
         private const string TwoFlows =

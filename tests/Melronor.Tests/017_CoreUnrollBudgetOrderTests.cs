@@ -7,7 +7,7 @@ using static Melronor.Tests.HostRunsJobsTests;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Issue 46: the DS2 parse unrolls array works, keeps the work budget, checks the call order
+    /// The DS2 parse unrolls array works, keeps the work budget, checks the call order
     /// inside a work and reads the tokenizer's and the work block's own diagnostics, through
     /// melronor.lint and melronor.verify.run.
     /// </summary>
@@ -62,7 +62,7 @@ namespace Melronor.Tests
             Assert.Equal(new[] { "DS2-E017" }, Codes(Robot("Robot.Pick; Robot.Pick;")));
         }
 
-        // Issue 74: a scope holding an array work keeps its exit link an exit, so format and migrate print 'exit', not '(exit)'.
+        // A scope holding an array work keeps its exit link an exit, so format and migrate print 'exit', not '(exit)'.
         [Fact]
         public void ArrayWorkScopePrintsExitAsDeclared()
         {

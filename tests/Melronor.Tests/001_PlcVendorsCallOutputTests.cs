@@ -8,12 +8,12 @@ using Xunit;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Issue 59: an output written false stays off in the vendor code, the waiting caller's output
+    /// An output written false stays off in the vendor code, the waiting caller's output
     /// stays off while the device runs for another caller, the running call's sensor alone
     /// finishes the device, and an uncalled work waits for its own sensor in the vendor code.
     /// </summary>
     [Collection("Console")]
-    public class Issue59PlcCallTests
+    public class PlcVendorsCallOutputTests
     {
         private const string FreeCell =
             "ds2 v2;\nproject FreeCell {\n  active Ctrl;\n  system Ctrl {\n    flow Main {\n" +

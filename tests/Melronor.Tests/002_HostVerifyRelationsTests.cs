@@ -5,13 +5,13 @@ using static Melronor.Tests.HostRunsJobsTests;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Issue 64: verify.run passes a source with two relations from one source (the IR claims the
+    /// verify.run passes a source with two relations from one source (the IR claims the
     /// source for one transfer a scan, as the ST and the RT, and the RT ties them by EdgeIndex)
     /// and a device's work that calls another device (the PLC cut's stub takes the scan its nested
     /// call finishes in), and a stall names only the works of the round that have not finished in
     /// it; each through the host's dispatch.
     /// </summary>
-    public class Issue64VerifyTests
+    public class HostVerifyRelationsTests
     {
         private static JsonObject Verify(string source, JsonObject args = null)
         {

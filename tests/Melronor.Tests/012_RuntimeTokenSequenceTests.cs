@@ -5,11 +5,11 @@ using static Melronor.Tests.HostRunsJobsTests;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Issue 58 item 4 follow-up: a later token write in one work reads the fields the writes
+    /// A later token write in one work reads the fields the writes
     /// before it left, in the IR as in the verification ST, the RT and the PLC program.
     /// </summary>
     [Collection("RtMeasurement")]
-    public class Issue58TokenSequenceTests
+    public class RuntimeTokenSequenceTests
     {
         [Fact]
         public void ALaterWriteReadsTheFieldsAnEarlierWriteLeft()

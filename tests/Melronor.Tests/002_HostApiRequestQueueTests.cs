@@ -6,12 +6,12 @@ using static Melronor.Tests.HostRunsJobsTests;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Issue 63: a queued api request starts once its command work is ready again (its finish
+    /// A queued api request starts once its command work is ready again (its finish
     /// handed on), in verify.run and in runs, and a request that finds a device away from its
     /// origin while no round runs is run, as verify.run runs it, and a call's target waits while
     /// its mutex peer runs in the ST and the RT as in the IR; through the host's dispatch.
     /// </summary>
-    public class Issue63QueueTests
+    public class HostApiRequestQueueTests
     {
         private static JsonObject Run(string op, string source, JsonObject stimulus) =>
             Ok(Call(NewState(), op, new JsonObject { ["source"] = "ds2 v2;\n" + source, ["externalStimulus"] = stimulus, ["scans"] = 40 }));

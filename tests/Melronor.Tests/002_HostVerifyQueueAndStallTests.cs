@@ -6,11 +6,11 @@ using static Melronor.Tests.HostRunsJobsTests;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Issue 56 (items 1, 2, 6, 8): verify.run keeps a command given while another is queued out of
+    /// verify.run keeps a command given while another is queued out of
     /// the running round, finds a stall after the command work's first edge, tells where IR and ST
     /// part on a VERIFIED_FAIL, and counts product rounds; each through the host's dispatch.
     /// </summary>
-    public class Issue56VerifyTests
+    public class HostVerifyQueueAndStallTests
     {
         private static JsonObject Verify(string source, JsonObject args = null)
         {

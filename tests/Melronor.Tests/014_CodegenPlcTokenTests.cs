@@ -10,12 +10,12 @@ using static Melronor.Tests.HostRunsJobsTests;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Issue 58 items 5-7: the PLC programs declare the product fields at their values and write
+    /// The PLC programs declare the product fields at their values and write
     /// a work's token assignments; under rtScans a join of parts that differ is blocked as in the
     /// IR, and one of products with no shared field verifies; production.manage runs its rounds.
     /// </summary>
     [Collection("RtMeasurement")]
-    public class Issue58PlcTokenTests
+    public class CodegenPlcTokenTests
     {
         private const string Sheet = "ds2 v2;\nproject P { active Main; product Sheet { int32 w = 3; int32 h = 4; int32 area = 0; } system Main { flow F { work Measure { duration 20ms; when token.w = 3; token.area = token.w * token.h; } work Check { duration 10ms; } Measure => Check => exit; } api Make { command F.Measure; observe F.Check; product Sheet; } } }";
 

@@ -5,10 +5,10 @@ using static Melronor.Tests.HostRunsJobsTests;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Issue 57 item 3: verify.run takes a work's own sensor by address in its inputSnapshot, as a
+    /// verify.run takes a work's own sensor by address in its inputSnapshot, as a
     /// run does, and feeds the IR and the ST the same value.
     /// </summary>
-    public class Issue57SensorVerifyTests
+    public class HostVerifySensorSnapshotTests
     {
         [Fact]
         public void SensorInputSnapshotVerifies()

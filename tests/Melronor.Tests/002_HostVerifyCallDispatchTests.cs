@@ -5,13 +5,13 @@ using static Melronor.Tests.HostRunsJobsTests;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Issue 56 items 3, 4 and 5: verify.run dispatches a call as the run does: the target's own
+    /// verify.run dispatches a call as the run does: the target's own
     /// guards hold it (the IR, the ST and the RT alike), calls into passive peers go by
     /// eligibility then target (CallArbitration.order), and under rtScans the RT plan holds the
     /// passive peers (PassiveSystemResources.pairs).
     /// </summary>
     [Collection("RtMeasurement")]
-    public class Issue56CallDispatchTests
+    public class HostVerifyCallDispatchTests
     {
         private const string Peers =
             "ds2 v1;\nproject P {\n system Ctl active {\n  flow Main {\n   work G1 { Cyl.Ext; }\n   work G2 { Cyl.Ret; }\n   work G3 { Cyl.Hold; }\n  }\n }\n" +

@@ -5,11 +5,11 @@ using static Melronor.Tests.HostRunsJobsTests;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Issue 70: a SILS_MODEL_PLANT evaluation's guards read the request's inputSnapshot from scan
+    /// A SILS_MODEL_PLANT evaluation's guards read the request's inputSnapshot from scan
     /// 0 and each inputSchedule value from its scan on; a snapshot name naming no input is refused
     /// as verify.run refuses it.
     /// </summary>
-    public class Issue70SilsInputsTests
+    public class HostProductionSilsInputsTests
     {
         private const string Casks = "ds2 v2; project CaskLine { active Cooper; product Cask { int32 vol = 50; } system Cooper { variable int32 Mode = 1; flow Main { work Fill { duration 20ms; } " +
             "work Seal { duration 30ms; when variable.Mode = 1; } work Ship { duration 10ms; } Fill => Seal => Ship => exit; } api Run { command Main.Fill; observe Main.Ship; product Cask; } } }";

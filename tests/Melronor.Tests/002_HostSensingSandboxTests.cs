@@ -6,12 +6,12 @@ using Xunit;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Issue 57 cases 3 and 5, issue 59 case 4: a run holds a work on its own sensor until the
+    /// A run holds a work on its own sensor until the
     /// inputSnapshot gives it; plc.deploy loads an api source and plc.write of its command input
     /// starts the round; the sandbox drives each call's own outputs with their values while that
     /// call runs and finishes it on its own sensor; each through the host's dispatch.
     /// </summary>
-    public class Issue57SensingSandboxTests
+    public class HostSensingSandboxTests
     {
         private const string Ep = "sils://127.0.0.1:5020/XGI-CPUU";
 

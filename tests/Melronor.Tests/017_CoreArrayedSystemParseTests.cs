@@ -6,10 +6,10 @@ using static Melronor.Tests.HostRunsJobsTests;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Issue 55: instances of an arrayed system are unrolled, E013 and E026 where the first commit
+    /// Instances of an arrayed system are unrolled, E013 and E026 where the first commit
     /// gives them, an unclosed block, and one diagnostic for a slipped duration.
     /// </summary>
-    public class Issue55ParseTests
+    public class CoreArrayedSystemParseTests
     {
         private const string Cylinders = "ds2 v2; project P { active Line; system Line { flow Main { work T { Cyl[1].Push > Cyl[2].Push; } work I { duration 10ms; } T => I; } } " +
             "system Cyl[2] { flow Main { work PushW { duration 30ms; } work BackW { duration 30ms; } PushW <|> BackW; } api Push = Main.PushW; api Back = Main.BackW; } }";

@@ -13,7 +13,7 @@ namespace Melronor.Tests
 {
     // The program's own xgi export read back by plc.analyze: its LD POUs lower to coil rungs with
     // the contact conditions that were written.
-    public class Issue59XgiReadBackTests
+    public class PlcVendorsXgiReadBackTests
     {
         private const string Ds2 =
             "project P { active Main; system Main { flow F { work A { duration 20ms; } work B { duration 10ms; } A => B; } api X { command F.A; observe F.B; } } }";

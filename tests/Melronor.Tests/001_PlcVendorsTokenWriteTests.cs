@@ -7,10 +7,10 @@ using static Melronor.Tests.HostRunsJobsTests;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Issue 65 item 1: on the XGI, CODESYS and TIA exports each token write in a work reads what
+    /// On the XGI, CODESYS and TIA exports each token write in a work reads what
     /// the writes before it stored, as the `plc` ST does.
     /// </summary>
-    public class Issue65VendorTokenWriteTests
+    public class PlcVendorsTokenWriteTests
     {
         private const string Tray = "ds2 v2;\nproject P { active Main; product Tray { int32 a = 1; int32 b = 0; int32 c = 0; } system Main { flow F { work Load { duration 10ms; } work Fill { duration 20ms; token.a = 6; token.b = token.a + 1; token.c = token.b MOD 4; } work Check { duration 10ms; when token.c = 3; } Load => Fill => Check => exit; } api Run { command F.Load; observe F.Check; product Tray; } } }";
 

@@ -6,12 +6,12 @@ using static Melronor.Tests.HostRunsJobsTests;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Issue 65 (items 2-4): an edge target's guard that reads a variable beside a token field
+    /// An edge target's guard that reads a variable beside a token field
     /// verifies, a token write in a round with no product is handed on to the next work (IR, ST
     /// and RT alike), and a SILS_MODEL_PLANT production reads the product's declared token value.
     /// </summary>
     [Collection("RtMeasurement")]
-    public class Issue65TokenTests
+    public class RuntimeTokenGuardTests
     {
         private static string Line(string product, string vars, string works, string api) =>
             "ds2 v2;\nproject P {\n  active Main;\n  " + product + "\n  system Main {\n" + vars + "    flow F {\n" + works + "    }\n" + api + "  }\n}\n";

@@ -6,12 +6,12 @@ using Xunit;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Issue 57 (items 1, 2, 4): a run goes on after a zero-duration work, runs the rounds of every
+    /// A run goes on after a zero-duration work, runs the rounds of every
     /// active system (by default and when a stimulus names them, queued while a round runs), reads a product's declared token
     /// values in its guards, and says why when the kernel refuses its scan; through the host's
     /// dispatch (trace.read), as verify.run runs them.
     /// </summary>
-    public class Issue57RunsTests
+    public class HostRunsActiveSystemsTests
     {
         private static JsonObject Trace(string source, JsonObject extra = null)
         {

@@ -5,11 +5,11 @@ using static Melronor.Tests.HostRunsJobsTests;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Issue 69: verify.run passes a source whose part goes from one work to another work while
+    /// verify.run passes a source whose part goes from one work to another work while
     /// an exit relation stands beside it (the IR and the RT fire a transfer only from a source
     /// holding its part in a product flow, as the ST), through the host's dispatch.
     /// </summary>
-    public class Issue69RouteTests
+    public class HostVerifyReworkRouteTests
     {
         [Fact]
         public void APartSentToReworkBesideAnExitVerifies()

@@ -6,10 +6,10 @@ using static Melronor.Tests.HostRunsJobsTests;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Issue 66: index 0 (or a leading zero) on an arrayed system is DS2-E014 at the call, and an
+    /// Index 0 (or a leading zero) on an arrayed system is DS2-E014 at the call, and an
     /// instance whose work calls another system lowers through the instance.
     /// </summary>
-    public class Issue66InstanceCallTests
+    public class CoreInstanceCallTests
     {
         private const string Clamps = "ds2 v2; project P { active Line; system Line { flow Main { work Load { Clamp[1].Close > Clamp[2].Close; } work I { duration 10ms; } Load => I; } } " +
             "system Clamp[2] { flow Jaw { work CloseW { duration 40ms; } work OpenW { duration 20ms; } CloseW <|> OpenW; } api Close = Jaw.CloseW; api Open = Jaw.OpenW; } }";

@@ -5,12 +5,12 @@ using static Melronor.Tests.HostRunsJobsTests;
 namespace Melronor.Tests
 {
     /// <summary>
-    /// Issue 58 (items 1-4): a join whose branches write one field fires on every branch's fields
+    /// A join whose branches write one field fires on every branch's fields
     /// (a conflicting value refused DS2-R501), * in a token assignment refused GUARD-E422 before
     /// the finite targets run it, MOD/AND/&lt;&gt;/NOT in a token assignment executed, and two token
     /// writes in one work.
     /// </summary>
-    public class Issue58TokenTests
+    public class RuntimeTokenJoinTests
     {
         private static string Line(string product, string works, string edges, string first, string last) =>
             "ds2 v2;\nproject P {\n  active Main;\n  " + product + "\n  system Main {\n    flow Main {\n" + works + edges + "    }\n    api Make { command Main." + first + "; observe Main." + last + "; product " + product.Split(' ')[1] + "; }\n  }\n}\n";
