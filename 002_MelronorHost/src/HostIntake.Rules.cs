@@ -12,7 +12,7 @@ namespace Melronor.Host;
 
 /// <summary>
 /// Reads the embedded rules file (Melronor.Host.intake-rules.json) into IntakeRules, and the
-/// "intake" kinds of a request, with the readers that stand in HostIntake.20.cs.
+/// "intake" kinds of a request, with the readers that stand in HostIntake.EmbeddedRules.cs.
 /// </summary>
 public static partial class HostIntake
 {

@@ -1,4 +1,4 @@
-// Missing pieces of the curried string closures of HostSeo.5.cs (002-state).
+// Missing pieces of the curried string closures of HostSeo.TechArticleJson.cs (002-state).
 namespace Melronor.Host
 {
     using System;

@@ -10,7 +10,7 @@ namespace Melronor.Ir
 {
     /// <summary>
     /// The lowering entry points: an SdfDocument becomes the ControlProjectIr that exports,
-    /// simulation and runtime read. They drive the helpers of IrLowering.cs to IrLowering.8.cs.
+    /// simulation and runtime read. They drive the helpers of IrLowering.cs to IrLowering.MutexAndApiCalls.cs.
     /// </summary>
     public static partial class IrLowering
     {

@@ -118,7 +118,7 @@ namespace Melronor.Core
         }
 
         // Token tests of the signal-line grammar (parseGuardedSignalLine); the tests themselves
-        // stand in CoreEngine.58.cs.
+        // stand in CoreEngine.TokenPredicates.cs.
         internal sealed class WorkCoordTokenPredicate : FSharpFunc<Tok, bool>
         {
             internal readonly bool allowWorkCoords;

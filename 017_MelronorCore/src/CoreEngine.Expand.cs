@@ -7,8 +7,8 @@ using Microsoft.FSharp.Core;
 
 namespace Melronor.Core;
 
-// Closures and helpers of the reference expansion (Melronor.Core.5.cs), the link/instance
-// counting (CoreEngine.4.cs) and the expanded-work budget (CoreEngine.5.cs) that the files call
+// Closures and helpers of the reference expansion (Melronor.Core.RefBindingExpansion.cs), the link/instance
+// counting (CoreEngine.UnitListExpansion.cs) and the expanded-work budget (CoreEngine.ExpandedWorkBudget.cs) that the files call
 // and no file held; written from their uses and comments there.
 public static partial class CoreEngine
 {

@@ -26,7 +26,7 @@ namespace Melronor.Core
         }
 
         /// <summary>Record part of TokenFieldSummary: a token field, its scalar type and the products
-        /// that declare or exclude it. Equality and ordering live in CoreEngine.64.cs.</summary>
+        /// that declare or exclude it. Equality and ordering live in CoreEngine.WorkProductRecords.cs.</summary>
         public sealed partial class TokenFieldSummary
         {
             internal string eel;

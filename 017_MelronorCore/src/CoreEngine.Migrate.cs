@@ -7,7 +7,7 @@ namespace Melronor.Core;
 
 // migrateDs2SourceTo: called by the AAS packager (005 AasxPackageEngine.25) and the host (002
 // HostLibrary.16) and held by no file; written from those calls, migrationIdentity
-// (CoreEngine.40.cs) and the migration closures of CoreEngine.86.cs.
+// (CoreEngine.MigrationIdentity.cs) and the migration closures of CoreEngine.MigrationRewrites.cs.
 public static partial class CoreEngine
 {
     /// <summary>

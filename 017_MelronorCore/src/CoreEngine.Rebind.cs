@@ -9,7 +9,7 @@ using Microsoft.FSharp.Core;
 
 namespace Melronor.Core;
 
-// The closures and helpers that rebindSdfWithMeta (CoreEngine.42.cs) and its fingerprint helpers
+// The closures and helpers that rebindSdfWithMeta (CoreEngine.MetaRebinding.cs) and its fingerprint helpers
 // call and that no file held; written from their uses there.
 public static partial class CoreEngine
 {

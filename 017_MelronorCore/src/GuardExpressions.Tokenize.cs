@@ -6,7 +6,7 @@ namespace Melronor.Core
 {
     // Entry points and upper grammar levels of the guard expression parser (tokenize, parseTokens,
     // OR/AND/NOT/equality levels, factor, the step budget); the lower levels (subexpr, addend,
-    // multiplicand, parsePrimary, operand, prim) stand in GuardExpressions.cs and GuardExpressions.2.cs.
+    // multiplicand, parsePrimary, operand, prim) stand in GuardExpressions.cs and GuardExpressions.ParseAndFormat.cs.
     public static partial class GuardExpressions
     {
         /// Most nested parentheses and most parse steps one expression may take; the step limit is
