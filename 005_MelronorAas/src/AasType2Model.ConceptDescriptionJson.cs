@@ -386,7 +386,7 @@ namespace Melronor.Aas
                 valStr = "";
             }
 
-            // isWritable: non-default for Phase/ElapsedTime/OutputActive/TokenRootId/TimeoutFault
+            // isReadOnly: false (not the default) for Phase/ElapsedTime/OutputActive/TokenRootId/TimeoutFault
             bool isSpecial;
             // These names are compared case-sensitively and are matched against the element key k,
             // not its semantic id.
@@ -406,31 +406,32 @@ namespace Melronor.Aas
                 isSpecial = false;
             }
 
-            // Read qualifiers array: if present, derive writability from it.
+            // Read qualifiers array: if present, derive read-only from it.
             // If absent, fall back to isSpecial convention.
-            bool isWritable;
-            // When a non-null qualifiers array is present, writability comes from that array alone
-            // and isSpecial is ignored. Without one, the listed special names are read-only and
-            // everything else is writable. An empty qualifiers array makes Exists return false.
+            bool isReadOnly;
+            // When a non-null qualifiers array is present, read-only comes from that array alone
+            // (a qualifier of type readOnly) and isSpecial is ignored. Without one, the value is
+            // !isSpecial: the listed special names are not read-only and everything else is
+            // read-only. An empty qualifiers array makes Exists return false.
             if (eo.ContainsKey("qualifiers"))
             {
                 JsonNode? qualifiersNode = eo["qualifiers"];
                 if (qualifiersNode != null)
                 {
                     JsonArray qualifiersArr = eo["qualifiers"]!.AsArray();
-                    isWritable = SeqModule.Exists<JsonNode>(IsReadOnlyTypeNode.Instance, qualifiersArr);
+                    isReadOnly = SeqModule.Exists<JsonNode>(IsReadOnlyTypeNode.Instance, qualifiersArr);
                 }
                 else
                 {
-                    isWritable = !isSpecial;
+                    isReadOnly = !isSpecial;
                 }
             }
             else
             {
-                isWritable = !isSpecial;
+                isReadOnly = !isSpecial;
             }
 
-            AasElementNode result = AasElementNode.NewAasProp(k, dOpt, vt, valStr, isWritable);
+            AasElementNode result = AasElementNode.NewAasProp(k, dOpt, vt, valStr, isReadOnly);
             return FSharpOption<AasElementNode>.Some(result);
         }
 

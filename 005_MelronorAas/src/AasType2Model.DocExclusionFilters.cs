@@ -186,11 +186,11 @@ public static partial class AasType2Model {
     }
   }
   [Serializable]
-  internal sealed class ListHeadMatcher
+  internal sealed class SingleItemListMatcher
     : FSharpFunc<FSharpList<string>, bool> {
     public string ExpectedValue;
     [DebuggerNonUserCode]
-    internal ListHeadMatcher(string expectedValue) {
+    internal SingleItemListMatcher(string expectedValue) {
       this.ExpectedValue = expectedValue;
     }
     /// <summary>

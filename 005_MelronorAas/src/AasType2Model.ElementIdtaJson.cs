@@ -73,7 +73,7 @@ namespace Melronor.Aas
                     var selfSem = inferredSem.Value;
                     var chosenSem = chosenSemOpt.Value;
                     if (!string.Equals(selfSem, chosenSem, StringComparison.Ordinal)
-                        && !ListModule.Exists(new ListHeadMatcher(selfSem), seqRefKeys))
+                        && !ListModule.Exists(new SingleItemListMatcher(selfSem), seqRefKeys))
                     {
                         allSeqRefs = ListModule.Append(seqRefKeys, FSharpList<FSharpList<string>>.Cons(FSharpList<string>.Cons(selfSem, FSharpList<string>.Empty), FSharpList<FSharpList<string>>.Empty));
                     }

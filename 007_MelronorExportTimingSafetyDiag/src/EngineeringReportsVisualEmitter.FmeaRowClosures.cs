@@ -374,7 +374,7 @@ public static partial class EngineeringReportsVisualEmitter
         }
     }
 
-    internal class IsUnboundRow : FSharpFunc<EnrichedSafetyRow, bool>
+    internal class IsBoundRow : FSharpFunc<EnrichedSafetyRow, bool>
     {
         public override bool Invoke(EnrichedSafetyRow r)
         {
@@ -382,7 +382,7 @@ public static partial class EngineeringReportsVisualEmitter
             // gives false.
             return !string.Equals(r.address, "LOGICAL_UNBOUND");
         }
-        internal static readonly IsUnboundRow Instance = new IsUnboundRow();
+        internal static readonly IsBoundRow Instance = new IsBoundRow();
     }
 
     internal class CategoryFilterPredicate : FSharpFunc<EnrichedSafetyRow, bool>
@@ -436,14 +436,14 @@ public static partial class EngineeringReportsVisualEmitter
         internal static readonly CountOfTupleSelector Instance = new CountOfTupleSelector();
     }
 
-    internal class CpmNominalRowMapper : FSharpFunc<SharedCpmRow, Tuple<string, double>>
+    internal class CpmFloatRowMapper : FSharpFunc<SharedCpmRow, Tuple<string, double>>
     {
         public override Tuple<string, double> Invoke(SharedCpmRow r)
         {
             // Pairs each work id with its total float, in ms.
             return new Tuple<string, double>(r.WorkId, r.TotalFloatMs);
         }
-        internal static readonly CpmNominalRowMapper Instance = new CpmNominalRowMapper();
+        internal static readonly CpmFloatRowMapper Instance = new CpmFloatRowMapper();
     }
 
     internal class CpmP50RowMapper : FSharpFunc<SharedCpmRow, Tuple<string, double>>

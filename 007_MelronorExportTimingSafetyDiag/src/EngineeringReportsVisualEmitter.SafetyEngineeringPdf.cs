@@ -82,7 +82,7 @@ public static partial class EngineeringReportsVisualEmitter
 
         var firstSheet = doc.BeginPage(); doc.DrawTitleBlock(titleBlock, firstSheet, 1 + section2SheetCount);
         
-        var boundRows = ListModule.Filter<EnrichedSafetyRow>(IsUnboundRow.Instance, enrichedRows).Length;
+        var boundRows = ListModule.Filter<EnrichedSafetyRow>(IsBoundRow.Instance, enrichedRows).Length;
         
         string cardsTitle;
         FSharpList<Tuple<string, string, string, PdfColor>> cards;

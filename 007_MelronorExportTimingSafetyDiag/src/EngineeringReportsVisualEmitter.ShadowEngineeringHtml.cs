@@ -23,13 +23,13 @@ namespace Melronor.Export.TimingSafetyDiag {
       double preFaultPct = preRatio * 100d;
       FSharpList<JsonObject> trackRows = jObjs(report["works"]);
       FSharpList<JsonObject> rawObs = jObjs(report["rawObservations"]);
-      // A failed critical-path analysis is not fatal: cpm becomes None, the critical set and both
-      // duration maps are empty, every work is treated as off the critical path and nominal values
-      // come only from the report rows.
+      // A failed critical-path analysis is not fatal: cpm becomes None, the critical set and the
+      // float and duration maps are empty, every work is treated as off the critical path and
+      // nominal values come only from the report rows.
       FSharpResult<CpmAndScanQuantizedTimingEngine.ProductionCpmAnalysis, Tuple<string, string>> cpmResult = CpmAndScanQuantizedTimingEngine.tryAnalyzeProductionCpm(ir, MapModule.Empty<string, double>(), true);
       FSharpOption<CpmAndScanQuantizedTimingEngine.ProductionCpmAnalysis> cpm = cpmResult.IsError ? null : FSharpOption<CpmAndScanQuantizedTimingEngine.ProductionCpmAnalysis>.Some(cpmResult.ResultValue);
       FSharpSet<string> critSet = ((cpm != null) ? new FSharpSet<string>(cpm.Value.Cpm2.CriticalWorkIds) : null) ?? SetModule.Empty<string>();
-      FSharpMap<string, double> cpmDurMap = (cpm != null) ? MapModule.OfList<string, double>(ListModule.Map<SharedCpmRow, Tuple<string, double>>((FSharpFunc<SharedCpmRow, Tuple<string, double>>)CpmNominalRowMapper.Instance, cpm.Value.Cpm2.Rows)) : MapModule.Empty<string, double>();
+      FSharpMap<string, double> cpmFloatMap = (cpm != null) ? MapModule.OfList<string, double>(ListModule.Map<SharedCpmRow, Tuple<string, double>>((FSharpFunc<SharedCpmRow, Tuple<string, double>>)CpmFloatRowMapper.Instance, cpm.Value.Cpm2.Rows)) : MapModule.Empty<string, double>();
       FSharpMap<string, double> cpmP50Map = (cpm != null) ? MapModule.OfList<string, double>(ListModule.Map<SharedCpmRow, Tuple<string, double>>((FSharpFunc<SharedCpmRow, Tuple<string, double>>)CpmP50RowMapper.Instance, cpm.Value.Cpm2.Rows)) : MapModule.Empty<string, double>();
       // OfList keeps the last entry for a repeated key, so duplicate work ids in ir.Works resolve
       // to the later work.
@@ -70,7 +70,7 @@ namespace Melronor.Export.TimingSafetyDiag {
       FSharpList<Tuple<string, string, string, string>> tileDefs = FSharpList<Tuple<string, string, string, string>>.Cons(tileStatus, FSharpList<Tuple<string, string, string, string>>.Cons(tileWork, FSharpList<Tuple<string, string, string, string>>.Cons(tileDrift, FSharpList<Tuple<string, string, string, string>>.Cons(tileCrit, FSharpList<Tuple<string, string, string, string>>.Empty))));
 
       // 1. Summary table
-      string summaryRowsJoined = string.Join("\n", ListModule.Map<JsonObject, string>((FSharpFunc<JsonObject, string>)new WorkRowRenderer2(ir, critSet, cpmDurMap, cpmP50Map, irWorksMap, scanMs), trackRows));
+      string summaryRowsJoined = string.Join("\n", ListModule.Map<JsonObject, string>((FSharpFunc<JsonObject, string>)new WorkRowRenderer2(ir, critSet, cpmFloatMap, cpmP50Map, irWorksMap, scanMs), trackRows));
       string summarySection = "<div class=\"card\"><h2>임계경로(w_crit) 결합 진단 요약 (MELRONOR-EVDAZA-OMEGA-1)</h2><p class=\"sub\">한국어 Work 식별자가 이스케이프 없이 원본 UTF-8로 표시되며, 임계경로(w_crit=1) Work의 드리프트는 라인 CT 저하로 직결됩니다.</p>" +
         "<div class=\"table-scroll\"><table class=\"eng-table\"><thead><tr><th>Work Qualified ID</th><th>구분 · 경로</th><th>진단 상태</th><th>샘플/고장</th><th>Nominal (ms)</th><th>p50 / p95 (ms)</th><th>Scan-p95 (ms)</th><th>Watchdog (ms)</th><th>Float (ms)</th><th>OLS 기울기</th><th>RUC (cycles)</th><th>교정 제안 (ms)</th></tr></thead><tbody>" +
         summaryRowsJoined +

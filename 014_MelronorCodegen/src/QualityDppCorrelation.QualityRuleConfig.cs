@@ -645,6 +645,6 @@ public static partial class QualityDppCorrelation
             return false;
         }
 
-        internal static readonly ObservationPredicates RequiredFieldsPresentValue = new ObservationPredicates();
+        internal static readonly ObservationPredicates AnyListedFieldPresentValue = new ObservationPredicates();
     }
 }

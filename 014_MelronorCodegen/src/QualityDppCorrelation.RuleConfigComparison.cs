@@ -79,9 +79,9 @@ public static partial class QualityDppCorrelation {
         else iqFixture = false;
         bool iqObs;
         var obs = options["observations"];
-        // Observations count only if at least one array element has all the required fields; an
-        // empty array leaves this false.
-        if (obs is JsonArray arr && SeqModule.Exists<JsonNode>(ObservationPredicates.RequiredFieldsPresentValue, arr!)) iqObs = true;
+        // Observations count only if at least one array element is an object with any one of the
+        // listed observation keys set to a non-null value; an empty array leaves this false.
+        if (obs is JsonArray arr && SeqModule.Exists<JsonNode>(ObservationPredicates.AnyListedFieldPresentValue, arr!)) iqObs = true;
         else iqObs = false;
         return qualityRules || scenarioPreset || genealogyJoins || rvelteria || iqFixture || iqObs;
     }

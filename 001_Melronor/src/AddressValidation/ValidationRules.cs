@@ -43,9 +43,9 @@ namespace AddressValidation
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
     internal static readonly FSharpFunc<string, string> NormalizeAddress = Melronor.Export.PlcVendors.AddressCollisionValidator.NormalizeAddressFunction.Instance;
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly FSharpFunc<string, int> MeasureAddress = Melronor.Export.PlcVendors.AddressCollisionValidator.DataTypeBitsFunction.Instance;
+    internal static readonly FSharpFunc<string, int> DataTypeBits = Melronor.Export.PlcVendors.AddressCollisionValidator.DataTypeBitsFunction.Instance;
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly FSharpFunc<string, bool> IsValidAddress = Melronor.Export.PlcVendors.AddressCollisionValidator.Is32BitOrWiderFunction.Instance;
+    internal static readonly FSharpFunc<string, bool> Is32BitOrWider = Melronor.Export.PlcVendors.AddressCollisionValidator.Is32BitOrWiderFunction.Instance;
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
     internal static readonly FSharpFunc<VendorUserFbProgram, FSharpList<VendorAddressFinding>> FindCollisionsInProgram = Melronor.Export.PlcVendors.AddressCollisionValidator.DuplicateFindingsFunction.Instance;
     /// <summary>
@@ -53,19 +53,18 @@ namespace AddressValidation
     /// programs.
     /// </summary>
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly FSharpFunc<string, FSharpFunc<VendorUserFbProgram, FSharpList<VendorAddressFinding>>> FindCollisionsForArea = Melronor.Export.PlcVendors.AddressCollisionValidator.WordBoundaryFindingsFunction.Instance;
+    internal static readonly FSharpFunc<string, FSharpFunc<VendorUserFbProgram, FSharpList<VendorAddressFinding>>> WordBoundaryFindings = Melronor.Export.PlcVendors.AddressCollisionValidator.WordBoundaryFindingsFunction.Instance;
     /// <summary>
-    /// The field name and the bound function name describe different checks. The signature (program
-    /// to list of findings) is all this type fixes, so read the target before relying on the name.
+    /// Type compatibility findings for a program. The signature (program to list of findings) is
+    /// the same as the neighbouring checks, so the bound target is what tells them apart.
     /// </summary>
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly FSharpFunc<VendorUserFbProgram, FSharpList<VendorAddressFinding>> FindDuplicateTags = Melronor.Export.PlcVendors.AddressCollisionValidator.TypeCompatibilityFindingsFunction.Instance;
+    internal static readonly FSharpFunc<VendorUserFbProgram, FSharpList<VendorAddressFinding>> TypeCompatibilityFindings = Melronor.Export.PlcVendors.AddressCollisionValidator.TypeCompatibilityFindingsFunction.Instance;
     /// <summary>
-    /// As above, the field name and the target name differ. Only the program-to-findings signature
-    /// is fixed here.
+    /// MELSEC zone findings for a program, with the same program-to-findings signature as above.
     /// </summary>
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly FSharpFunc<VendorUserFbProgram, FSharpList<VendorAddressFinding>> FindOverlappingRanges = Melronor.Export.PlcVendors.AddressCollisionValidator.MelsecZoneFindingsFunction.Instance;
+    internal static readonly FSharpFunc<VendorUserFbProgram, FSharpList<VendorAddressFinding>> MelsecZoneFindings = Melronor.Export.PlcVendors.AddressCollisionValidator.MelsecZoneFindingsFunction.Instance;
     /// <summary>
     /// The string argument is applied before the program, as in the other curried checks.
     /// </summary>
@@ -83,61 +82,61 @@ namespace AddressValidation
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
     internal static readonly FSharpFunc<string, FSharpFunc<string, FSharpFunc<VendorAddressValidationReport, FSharpResult<VendorAddressValidationReport, FSharpList<ExportDiagnostic>>>>> ValidateReportWithDiagnostics = Melronor.Export.PlcVendors.AddressCollisionValidator.RejectIfErrorsFunction.Instance;
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly FSharpFunc<string, string> FormatAddressKey = Melronor.Export.PlcVendors.AddressCollisionValidator.LsXgiIdentifierFunction.Instance;
+    internal static readonly FSharpFunc<string, string> LsXgiIdentifier = Melronor.Export.PlcVendors.AddressCollisionValidator.LsXgiIdentifierFunction.Instance;
     /// <summary>
-    /// Limit on address length, in characters. Nothing shown here enforces it.
+    /// Limit on Logix tag name length, in characters. Nothing shown here enforces it.
     /// </summary>
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly int MaxAddressLength = 40;
+    internal static readonly int LogixMaxLength = 40;
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly FSharpFunc<string, string> CanonicalizeAddress = Melronor.Export.PlcVendors.AddressCollisionValidator.LogixTagNameFunction.Instance;
+    internal static readonly FSharpFunc<string, string> LogixTagName = Melronor.Export.PlcVendors.AddressCollisionValidator.LogixTagNameFunction.Instance;
     /// <summary>
     /// Returns a System.Tuple, not an F# struct tuple. Read Item1 for the string and Item2 for the
     /// flag.
     /// </summary>
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly FSharpFunc<string, Tuple<string, bool>> SplitAddressSegment = Melronor.Export.PlcVendors.AddressCollisionValidator.LogixTagRenameFunction.Instance;
+    internal static readonly FSharpFunc<string, Tuple<string, bool>> LogixTagRename = Melronor.Export.PlcVendors.AddressCollisionValidator.LogixTagRenameFunction.Instance;
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly FSharpFunc<FSharpList<string>, FSharpList<VendorAddressFinding>> FindCollisionsInTags = Melronor.Export.PlcVendors.AddressCollisionValidator.LogixNameFindingsFunction.Instance;
+    internal static readonly FSharpFunc<FSharpList<string>, FSharpList<VendorAddressFinding>> LogixNameFindings = Melronor.Export.PlcVendors.AddressCollisionValidator.LogixNameFindingsFunction.Instance;
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly FSharpFunc<string, string> TrimAddressPrefix = Melronor.Export.PlcVendors.AddressCollisionValidator.TiaQuotedSymbolFunction.Instance;
+    internal static readonly FSharpFunc<string, string> TiaQuotedSymbol = Melronor.Export.PlcVendors.AddressCollisionValidator.TiaQuotedSymbolFunction.Instance;
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly FSharpFunc<string, string> NormalizeDeviceName = Melronor.Export.PlcVendors.AddressCollisionValidator.TiaAsciiSymbolFunction.Instance;
+    internal static readonly FSharpFunc<string, string> TiaAsciiSymbol = Melronor.Export.PlcVendors.AddressCollisionValidator.TiaAsciiSymbolFunction.Instance;
     /// <summary>
-    /// Limit on device name length, in characters. Nothing shown here enforces it.
+    /// Characters per LS text cell. Nothing shown here enforces it.
     /// </summary>
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly int MaxDeviceNameLength = 30;
+    internal static readonly int LsTextCellPayload = 30;
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly FSharpFunc<int, int> NextAddressOffset = Melronor.Export.PlcVendors.AddressCollisionValidator.LsTextCellCountFunction.Instance;
+    internal static readonly FSharpFunc<int, int> LsTextCellCount = Melronor.Export.PlcVendors.AddressCollisionValidator.LsTextCellCountFunction.Instance;
     /// <summary>
     /// Curried: the string is applied first, then the int count.
     /// </summary>
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly FSharpFunc<string, FSharpFunc<int, FSharpList<string>>> ExpandAddressRange = Melronor.Export.PlcVendors.AddressCollisionValidator.LsTextCellNamesFunction.Instance;
+    internal static readonly FSharpFunc<string, FSharpFunc<int, FSharpList<string>>> LsTextCellNames = Melronor.Export.PlcVendors.AddressCollisionValidator.LsTextCellNamesFunction.Instance;
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly FSharpFunc<string, FSharpList<string>> TokenizeAddress = Melronor.Export.PlcVendors.AddressCollisionValidator.LsTextCellsFunction.Instance;
+    internal static readonly FSharpFunc<string, FSharpList<string>> LsTextCells = Melronor.Export.PlcVendors.AddressCollisionValidator.LsTextCellsFunction.Instance;
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly FSharpFunc<string, bool> IsIndexedAddress = Melronor.Export.PlcVendors.AddressCollisionValidator.LsTextHasNonAsciiFunction.Instance;
+    internal static readonly FSharpFunc<string, bool> LsTextHasNonAscii = Melronor.Export.PlcVendors.AddressCollisionValidator.LsTextHasNonAsciiFunction.Instance;
     /// <summary>
-    /// Same shape as FindCollisionsForArea; the two fields point at different functions.
+    /// Same shape as WordBoundaryFindings; the two fields point at different functions.
     /// </summary>
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly FSharpFunc<string, FSharpFunc<VendorUserFbProgram, FSharpList<VendorAddressFinding>>> FindCollisionsForProgram = Melronor.Export.PlcVendors.AddressCollisionValidator.IdentifierFindingsFunction.Instance;
+    internal static readonly FSharpFunc<string, FSharpFunc<VendorUserFbProgram, FSharpList<VendorAddressFinding>>> IdentifierFindings = Melronor.Export.PlcVendors.AddressCollisionValidator.IdentifierFindingsFunction.Instance;
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly FSharpFunc<VendorAddressBinding, FSharpFunc<string, string>> FormatBindingAddress = Melronor.Export.PlcVendors.AddressCollisionValidator.FormatChannelCommentFunction.Instance;
+    internal static readonly FSharpFunc<VendorAddressBinding, FSharpFunc<string, string>> FormatChannelComment = Melronor.Export.PlcVendors.AddressCollisionValidator.FormatChannelCommentFunction.Instance;
     /// <summary>
     /// Five curried arguments: a slot-to-name dictionary, an F# map of names to pairs of ints, a
     /// string, and two ints, returning an int. The dictionary is a mutable .NET type, so the
     /// function can see changes made by other holders of the same instance.
     /// </summary>
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly FSharpFunc<Dictionary<int, string>, FSharpFunc<FSharpMap<string, Tuple<int, int>>, FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, int>>>>> ResolveSlotOffset = Melronor.Export.PlcVendors.AddressCollisionValidator.AllocateEtherCatModuleSlotFunction.Instance;
+    internal static readonly FSharpFunc<Dictionary<int, string>, FSharpFunc<FSharpMap<string, Tuple<int, int>>, FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, int>>>>> AllocateEtherCatModuleSlot = Melronor.Export.PlcVendors.AddressCollisionValidator.AllocateEtherCatModuleSlotFunction.Instance;
     /// <summary>
     /// Curried like BuildValidationReport but with two leading strings before the program.
     /// </summary>
     [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
-    internal static readonly FSharpFunc<string, FSharpFunc<string, FSharpFunc<VendorUserFbProgram, VendorAddressValidationReport>>> BuildReportForArea = Melronor.Export.PlcVendors.AddressCollisionValidator.ValidateForVendorFunction.Instance;
+    internal static readonly FSharpFunc<string, FSharpFunc<string, FSharpFunc<VendorUserFbProgram, VendorAddressValidationReport>>> ValidateForVendor = Melronor.Export.PlcVendors.AddressCollisionValidator.ValidateForVendorFunction.Instance;
     /// <summary>
     /// The only mutable member here: not readonly, so any code with internal access can change it,
     /// and it starts at 0 until something assigns it. Every member carries DebuggerBrowsable Never,

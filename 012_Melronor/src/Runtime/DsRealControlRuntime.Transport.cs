@@ -251,7 +251,7 @@ namespace Melronor.Runtime
             bool targetState = rule.Item4;
             string triggerTag = rule.Item1;
             string targetTag = rule.Item3;
-            double delaySec = rule.Item5;
+            double delayMs = rule.Item5;
             XgtFieldbus.XgtScalarValue resT = null;
             // A missing tag or a non-bool value counts as false, so a rule with triggerState false
             // fires on tags that were never written.
@@ -262,11 +262,11 @@ namespace Melronor.Runtime
               double elapsed = (fb.genericTimers.TryGetValue(rIdx, out currElapsed) ? currElapsed : 0.0);
               double newElapsed = elapsed + fb.effPeriodMs;
               fb.genericTimers[rIdx] = newElapsed;
-              // delaySec is compared directly against a sum of effPeriodMs values, so the
-              // threshold is effectively counted in the same unit as effPeriodMs. Example: with
-              // effPeriodMs = 10 and delaySec = 0.5, the rule fires on the first scan the trigger
-              // matches.
-              if (newElapsed >= delaySec)
+              // delayMs is compared directly against a sum of effPeriodMs values, so the
+              // threshold is counted in milliseconds, the same unit as effPeriodMs. Example: with
+              // effPeriodMs = 10 and delayMs = 100, the rule fires on the tenth scan in a row that
+              // the trigger matches.
+              if (newElapsed >= delayMs)
               {
                 fb.scalarState[targetTag] = XgtFieldbus.XgtScalarValue.NewXgtBoolVal(targetState);
               }

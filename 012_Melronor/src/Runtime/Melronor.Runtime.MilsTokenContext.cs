@@ -23,9 +23,9 @@ namespace Melronor.Runtime {
         }
         
         [Serializable]
-        internal sealed class EdgeGroupTargets : FSharpFunc<IrEdgeGroup, FSharpList<string>> {
+        internal sealed class EdgeGroupSources : FSharpFunc<IrEdgeGroup, FSharpList<string>> {
             [DebuggerNonUserCode()]
-            internal EdgeGroupTargets() {
+            internal EdgeGroupSources() {
             }
             
             public override FSharpList<string> Invoke(IrEdgeGroup edge) {
@@ -35,10 +35,10 @@ namespace Melronor.Runtime {
                 return ListModule.Map<Melronor.Core.EndpointItem, string>(MilsEngine.EndpointItemNameSelector.Instance, edge.Sources);
             }
             
-            internal static readonly EdgeGroupTargets Instance;
+            internal static readonly EdgeGroupSources Instance;
             
-            static EdgeGroupTargets() {
-                MilsEngine.EdgeGroupTargets.Instance = new EdgeGroupTargets();
+            static EdgeGroupSources() {
+                MilsEngine.EdgeGroupSources.Instance = new EdgeGroupSources();
             }
         }
         

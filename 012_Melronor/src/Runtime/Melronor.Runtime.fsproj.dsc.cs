@@ -165,10 +165,10 @@ namespace Melronor.Runtime
             FSharpSet<string> hasOutgoingEdge =
                 new FSharpSet<string>(
                     ListModule.Collect<IrEdgeGroup, string>(
-                        EdgeGroupTargets.Instance,
+                        EdgeGroupSources.Instance,
                         ListModule.Filter<IrEdgeGroup>(EdgeGroupTargetFilter.Instance, scopedEdges)));
             // Terminal works are those in the active scope that are reachable from entry and
-            // absent from the set built from edge group targets; an entry outside the active scope
+            // absent from the set built from edge group sources; an entry outside the active scope
             // is never returned.
             return SetModule.Intersect<string>(activeScope, reachable) - hasOutgoingEdge;
         }

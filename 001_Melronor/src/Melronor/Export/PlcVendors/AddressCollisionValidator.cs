@@ -37,22 +37,22 @@ namespace Melronor.Export.PlcVendors {
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
     public static FSharpFunc<string, string> normalizeAddress => _Rules.NormalizeAddress;
     /// <summary>
-    /// This property is bound to _Rules.MeasureAddress, while DataTypeBitsFunction below forwards
+    /// This property is bound to _Rules.DataTypeBits, while DataTypeBitsFunction below forwards
     /// to VendorAddressValidation.dataTypeBits.
     /// </summary>
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-    public static FSharpFunc<string, int> dataTypeBits => _Rules.MeasureAddress;
+    public static FSharpFunc<string, int> dataTypeBits => _Rules.DataTypeBits;
     /// <summary>True for a 32-bit-or-wider type.</summary>
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-    public static FSharpFunc<string, bool> is32BitOrWider => _Rules.IsValidAddress;
+    public static FSharpFunc<string, bool> is32BitOrWider => _Rules.Is32BitOrWider;
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
     public static FSharpFunc<_Codegen.VendorUserFbProgram, FSharpList<VendorAddressFinding>> duplicateFindings => _Rules.FindCollisionsInProgram;
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-    public static FSharpFunc<string, FSharpFunc<_Codegen.VendorUserFbProgram, FSharpList<VendorAddressFinding>>> wordBoundaryFindings => _Rules.FindCollisionsForArea;
+    public static FSharpFunc<string, FSharpFunc<_Codegen.VendorUserFbProgram, FSharpList<VendorAddressFinding>>> wordBoundaryFindings => _Rules.WordBoundaryFindings;
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-    public static FSharpFunc<_Codegen.VendorUserFbProgram, FSharpList<VendorAddressFinding>> typeCompatibilityFindings => _Rules.FindDuplicateTags;
+    public static FSharpFunc<_Codegen.VendorUserFbProgram, FSharpList<VendorAddressFinding>> typeCompatibilityFindings => _Rules.TypeCompatibilityFindings;
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-    public static FSharpFunc<_Codegen.VendorUserFbProgram, FSharpList<VendorAddressFinding>> melsecZoneFindings => _Rules.FindOverlappingRanges;
+    public static FSharpFunc<_Codegen.VendorUserFbProgram, FSharpList<VendorAddressFinding>> melsecZoneFindings => _Rules.MelsecZoneFindings;
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
     public static FSharpFunc<string, FSharpFunc<_Codegen.VendorUserFbProgram, VendorAddressValidationReport>> validateProgram => _Rules.BuildValidationReport;
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
@@ -68,56 +68,56 @@ namespace Melronor.Export.PlcVendors {
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
     public static FSharpFunc<string, FSharpFunc<string, FSharpFunc<VendorAddressValidationReport, FSharpResult<VendorAddressValidationReport, FSharpList<ExportDiagnostic>>>>> rejectIfErrors => _Rules.ValidateReportWithDiagnostics;
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-    public static FSharpFunc<string, string> lsXgiIdentifier => _Rules.FormatAddressKey;
+    public static FSharpFunc<string, string> lsXgiIdentifier => _Rules.LsXgiIdentifier;
 
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-    public static int logixMaxLength => _Rules.MaxAddressLength;
+    public static int logixMaxLength => _Rules.LogixMaxLength;
 
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-    public static FSharpFunc<string, string> logixTagName => _Rules.CanonicalizeAddress;
+    public static FSharpFunc<string, string> logixTagName => _Rules.LogixTagName;
 
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-    public static FSharpFunc<string, _System.Tuple<string, bool>> logixTagRename => _Rules.SplitAddressSegment;
+    public static FSharpFunc<string, _System.Tuple<string, bool>> logixTagRename => _Rules.LogixTagRename;
 
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-    public static FSharpFunc<FSharpList<string>, FSharpList<VendorAddressFinding>> logixNameFindings => _Rules.FindCollisionsInTags;
+    public static FSharpFunc<FSharpList<string>, FSharpList<VendorAddressFinding>> logixNameFindings => _Rules.LogixNameFindings;
 
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-    public static FSharpFunc<string, string> tiaQuotedSymbol => _Rules.TrimAddressPrefix;
+    public static FSharpFunc<string, string> tiaQuotedSymbol => _Rules.TiaQuotedSymbol;
 
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-    public static FSharpFunc<string, string> tiaAsciiSymbol => _Rules.NormalizeDeviceName;
+    public static FSharpFunc<string, string> tiaAsciiSymbol => _Rules.TiaAsciiSymbol;
 
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-    public static int lsTextCellPayload => _Rules.MaxDeviceNameLength;
+    public static int lsTextCellPayload => _Rules.LsTextCellPayload;
 
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-    public static FSharpFunc<int, int> lsTextCellCount => _Rules.NextAddressOffset;
+    public static FSharpFunc<int, int> lsTextCellCount => _Rules.LsTextCellCount;
 
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-    public static FSharpFunc<string, FSharpFunc<int, FSharpList<string>>> lsTextCellNames => _Rules.ExpandAddressRange;
+    public static FSharpFunc<string, FSharpFunc<int, FSharpList<string>>> lsTextCellNames => _Rules.LsTextCellNames;
 
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-    public static FSharpFunc<string, FSharpList<string>> lsTextCells => _Rules.TokenizeAddress;
+    public static FSharpFunc<string, FSharpList<string>> lsTextCells => _Rules.LsTextCells;
 
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-    public static FSharpFunc<string, bool> lsTextHasNonAscii => _Rules.IsIndexedAddress;
+    public static FSharpFunc<string, bool> lsTextHasNonAscii => _Rules.LsTextHasNonAscii;
 
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-    public static FSharpFunc<string, FSharpFunc<_Codegen.VendorUserFbProgram, FSharpList<VendorAddressFinding>>> identifierFindings => _Rules.FindCollisionsForProgram;
+    public static FSharpFunc<string, FSharpFunc<_Codegen.VendorUserFbProgram, FSharpList<VendorAddressFinding>>> identifierFindings => _Rules.IdentifierFindings;
 
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-    public static FSharpFunc<_Codegen.VendorAddressBinding, FSharpFunc<string, string>> formatChannelComment => _Rules.FormatBindingAddress;
+    public static FSharpFunc<_Codegen.VendorAddressBinding, FSharpFunc<string, string>> formatChannelComment => _Rules.FormatChannelComment;
 
     /// <summary>
     /// Arguments in order: claimed slots, per-kind bounds as a tuple of two ints, kind, group index
     /// and overflow start. The result is a single int slot.
     /// </summary>
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-    public static FSharpFunc<_System.Collections.Generic.Dictionary<int, string>, FSharpFunc<FSharpMap<string, _System.Tuple<int, int>>, FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, int>>>>> allocateEtherCatModuleSlot => _Rules.ResolveSlotOffset;
+    public static FSharpFunc<_System.Collections.Generic.Dictionary<int, string>, FSharpFunc<FSharpMap<string, _System.Tuple<int, int>>, FSharpFunc<string, FSharpFunc<int, FSharpFunc<int, int>>>>> allocateEtherCatModuleSlot => _Rules.AllocateEtherCatModuleSlot;
 
     [global::Microsoft.FSharp.Core.CompilationMappingAttribute(global::Microsoft.FSharp.Core.SourceConstructFlags.Value)]
-    public static FSharpFunc<string, FSharpFunc<string, FSharpFunc<_Codegen.VendorUserFbProgram, VendorAddressValidationReport>>> validateForVendor => _Rules.BuildReportForArea;
+    public static FSharpFunc<string, FSharpFunc<string, FSharpFunc<_Codegen.VendorUserFbProgram, VendorAddressValidationReport>>> validateForVendor => _Rules.ValidateForVendor;
     /// <summary>
     /// Serializable, so a value that captures one of these function objects can itself be
     /// serialized.

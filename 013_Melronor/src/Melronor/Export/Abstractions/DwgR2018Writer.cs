@@ -23,7 +23,7 @@ public static partial class DwgR2018Writer
     internal static void AddLayerForEntity(List<DxfLayer> layerList, Dictionary<string, DxfLayer> layerMap, DxfInternal.Entity ent)
     {
         // The pattern match resolves which layer an entity would use. Attribute definitions always
-        // go to "0", and dimensions use their DimStyle value as the layer name. Any case not
+        // go to "0", and dimensions use their dimLayer value as the layer name. Any case not
         // listed is cast to ELine, which throws InvalidCastException for any other type.
         var name = ent switch
         {
@@ -34,7 +34,7 @@ public static partial class DwgR2018Writer
             DxfInternal.Entity.EMText z => z._layer,
             DxfInternal.Entity.ESolid z => z._layer,
             DxfInternal.Entity.AttDefEntity => "0",
-            DxfInternal.Entity.EDimension z => z.item.DimStyle,
+            DxfInternal.Entity.EDimension z => z.item.dimLayer,
             DxfInternal.Entity.EInsert z => z.item.LayerName,
             _ => ((DxfInternal.Entity.ELine)ent)._layer
         };
@@ -616,7 +616,7 @@ public static partial class DwgR2018Writer
     {
         var z = (DxfInternal.Entity.EDimension)ent;
         DxfInternal.DimensionData dt = z.item;
-        WriteEntityHeader(mw, 21, hEnt, entMode, ownerHandle, ResolveLayerHandle(layerHandles, dt.DimStyle), 0, 0UL);
+        WriteEntityHeader(mw, 21, hEnt, entMode, ownerHandle, ResolveLayerHandle(layerHandles, dt.dimLayer), 0, 0UL);
         mw.main.WriteByte(0);
         mw.main.Write3BitDouble(0.0, 0.0, 1.0);
         mw.main.WriteRawDouble(dt.textMid.Item1); mw.main.WriteRawDouble(dt.textMid.Item2);
@@ -630,9 +630,9 @@ public static partial class DwgR2018Writer
         mw.main.WriteBit(false); mw.main.WriteBit(false); mw.main.WriteBit(false);
         mw.main.WriteRawDouble(0.0); mw.main.WriteRawDouble(0.0);
         mw.handles.HandleReference(5, hDimStyleStandard);
-        // A dimension links to the block whose name equals DimText, or to 0 when no such block
+        // A dimension links to the block whose name equals dimBlock, or to 0 when no such block
         // exists.
-        ulong anonHandle = blockRecordLookup.TryGetValue(dt.DimText, out var h) ? h : 0UL;
+        ulong anonHandle = blockRecordLookup.TryGetValue(dt.dimBlock, out var h) ? h : 0UL;
         mw.handles.HandleReference(5, anonHandle);
         mw.main.Write3BitDouble(dt.startPoint.Item1, dt.startPoint.Item2, 0.0); mw.main.Write3BitDouble(dt.endPoint.Item1, dt.endPoint.Item2, 0.0);
         mw.main.Write3BitDouble(dt.defPoint.Item1, dt.defPoint.Item2, 0.0);

@@ -688,7 +688,7 @@ namespace Melronor.Export.Abstractions
                     return "0";
                 case DxfInternal.Entity.Tags.EDimension:
                     var dimension = (DxfInternal.Entity.EDimension)(object)entity;
-                    return dimension.item.DimStyle;
+                    return dimension.item.dimLayer;
                 default:
                     var insert = (DxfInternal.Entity.EInsert)(object)entity;
                     return insert.item.LayerName;

@@ -394,13 +394,12 @@ namespace Melronor.Export.Abstractions {
     internal sealed partial class DimensionData : global::System.IEquatable<global::Melronor.Export.Abstractions.DxfInternal.DimensionData>, global::System.Collections.IStructuralEquatable, global::System.IComparable<global::Melronor.Export.Abstractions.DxfInternal.DimensionData>, global::System.IComparable, global::System.Collections.IStructuralComparable {
       /// <summary>
       /// The backing fields are hidden from the debugger, so the properties below are what a
-      /// debugger shows. Each property reads the field named on its return line, not the one its
-      /// name suggests.
+      /// debugger shows. Each property reads the field named on its return line.
       /// </summary>
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      internal string DimStyle;
+      internal string dimLayer;
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      internal string DimText;
+      internal string dimBlock;
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
       internal global::System.Tuple<double, double> defPoint;
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -422,14 +421,14 @@ namespace Melronor.Export.Abstractions {
       internal string DimLayer {
         [DebuggerNonUserCode]
         get {
-          return (string)this.DimStyle;
+          return (string)this.dimLayer;
         }
       }
       [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 1)]
       internal string DimBlock {
         [DebuggerNonUserCode]
         get {
-          return (string)this.DimText;
+          return (string)this.dimBlock;
         }
       }
       [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Field, 2)]
@@ -491,12 +490,12 @@ namespace Melronor.Export.Abstractions {
       /// </summary>
       [DynamicDependency(global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.PublicFields | global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.NonPublicFields | global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.PublicProperties | global::System.Diagnostics.CodeAnalysis.DynamicallyAccessedMemberTypes.NonPublicProperties, typeof(global::Melronor.Export.Abstractions.DxfInternal.DimensionData))]
       internal DimensionData(string dimLayer, string dimBlock, global::System.Tuple<double, double> defPoint, global::System.Tuple<double, double> textMid, global::System.Tuple<double, double> start, global::System.Tuple<double, double> end, double angleDeg, double measurement, FSharpOption<string> @override) {
-        // The dimLayer argument is stored in the DimStyle field, and DimLayer reads it back from
+        // The dimLayer argument is stored in the dimLayer field, and DimLayer reads it back from
         // there. Keep the constructor and the property paired on the same field.
-        this.DimStyle = dimLayer;
-        // The dimBlock argument is stored in the DimText field, and DimBlock reads it back from
+        this.dimLayer = dimLayer;
+        // The dimBlock argument is stored in the dimBlock field, and DimBlock reads it back from
         // there. CompareTo also orders by this field second.
-        this.DimText = dimBlock;
+        this.dimBlock = dimBlock;
         this.defPoint = defPoint;
         this.textMid = textMid;
         this.startPoint = start;
@@ -514,7 +513,7 @@ namespace Melronor.Export.Abstractions {
         return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.PrintFormatToString<global::Microsoft.FSharp.Core.FSharpFunc<global::Melronor.Export.Abstractions.DxfInternal.DimensionData, string>>(new global::Microsoft.FSharp.Core.PrintfFormat<global::Microsoft.FSharp.Core.FSharpFunc<global::Melronor.Export.Abstractions.DxfInternal.DimensionData, string>, global::Microsoft.FSharp.Core.Unit, string, string, global::Melronor.Export.Abstractions.DxfInternal.DimensionData>("%+A")).Invoke((global::Melronor.Export.Abstractions.DxfInternal.DimensionData)this);
       }
       /// <summary>
-      /// The order is null first, then the DimStyle field (the layer), then the DimText field (the
+      /// The order is null first, then the dimLayer field (the layer), then the dimBlock field (the
       /// block), then whatever CompareDimensionByExtPoint1 decides. Two null records compare equal.
       /// </summary>
       public int CompareTo(global::Melronor.Export.Abstractions.DxfInternal.DimensionData obj) {
@@ -525,7 +524,7 @@ namespace Melronor.Export.Abstractions {
             int num;
             // CompareOrdinal compares raw UTF-16 code units, so the result ignores culture and is
             // case-sensitive: "Z" sorts before "a". A null string sorts before any non-null one.
-            num = global::System.String.CompareOrdinal((string)obj2.DimStyle, (string)other.DimStyle);
+            num = global::System.String.CompareOrdinal((string)obj2.dimLayer, (string)other.dimLayer);
             // Only the sign is kept, so callers always get -1, 0 or 1 from these branches, never
             // the raw distance CompareOrdinal returned.
             if (num < 0) {
@@ -535,7 +534,7 @@ namespace Melronor.Export.Abstractions {
                 return 1;
               }
             }
-            num = global::System.String.CompareOrdinal((string)obj2.DimText, (string)other.DimText);
+            num = global::System.String.CompareOrdinal((string)obj2.dimBlock, (string)other.dimBlock);
             if (num < 0) {
               return -1;
             } else if (num <= 0) {

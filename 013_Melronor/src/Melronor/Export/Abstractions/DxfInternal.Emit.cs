@@ -228,10 +228,10 @@ namespace Melronor.Export.Abstractions
         case Entity.Tags.EDimension:
         {
           DimensionData d = ((Entity.EDimension)entity).item;
-          entityHead(w, "DIMENSION", owner, paperSpace, d.DimStyle);
+          entityHead(w, "DIMENSION", owner, paperSpace, d.dimLayer);
           w.Tag(100, "AcDbDimension");
           w.Int(280, 0);
-          w.Tag(2, d.DimText);
+          w.Tag(2, d.dimBlock);
           w.Point(10, d.defPoint.Item1, d.defPoint.Item2);
           w.Point(11, d.textMid.Item1, d.textMid.Item2);
           // Rotated linear dimension (0) whose block is referenced by this dimension only (32).
@@ -362,7 +362,7 @@ namespace Melronor.Export.Abstractions
       }
     }
 
-    /// <summary>The fields after DimStyle and DimText, NaN equal to NaN.</summary>
+    /// <summary>The fields after dimLayer and dimBlock, NaN equal to NaN.</summary>
     internal static bool DimensionDataEquals(DimensionData @this, DimensionData obj, Unit unitVar)
     {
       return EqER(@this.defPoint, obj.defPoint) && EqER(@this.textMid, obj.textMid)

@@ -50,12 +50,12 @@ internal static partial class DxfInternal
         num3 = LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, item);
         num = num6 + (((num3 << 5) + num3 ^ LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, item2)) + ((num << 6) + (num >> 2)));
         var num7 = -1640531527;
-        string? text = @this.DimText;
-        // A null DimText contributes 0, so it mixes exactly like a string whose hash is 0.
+        string? text = @this.dimBlock;
+        // A null dimBlock contributes 0, so it mixes exactly like a string whose hash is 0.
         int num8 = ((text == null) ? 0 : text.GetHashCode());
         num = num7 + (num8 + ((num << 6) + (num >> 2)));
         var num9 = -1640531527;
-        text = @this.DimStyle;
+        text = @this.dimLayer;
         int num10 = ((text == null) ? 0 : text.GetHashCode());
         num = num9 + (num10 + ((num << 6) + (num >> 2)));
         return num;
@@ -105,9 +105,9 @@ internal static partial class DxfInternal
         {
             // string.Equals treats two nulls as equal, which matches the 0 hash that nulls get in
             // DimensionHashCode.
-            if (string.Equals(@this.DimStyle, obj.DimStyle))
+            if (string.Equals(@this.dimLayer, obj.dimLayer))
             {
-                if (string.Equals(@this.DimText, obj.DimText))
+                if (string.Equals(@this.dimBlock, obj.dimBlock))
                 {
                     var (num, num2) = @this.defPoint;
                     var (num3, num4) = obj.defPoint;

@@ -23,7 +23,7 @@ internal static partial class DxfInternal
       {
         if ((DimensionData)obj != null)
         {
-          int num = string.CompareOrdinal(DimStyle, dimensionData.DimStyle);
+          int num = string.CompareOrdinal(dimLayer, dimensionData.dimLayer);
           if (num < 0)
           {
             return num;
@@ -32,14 +32,14 @@ internal static partial class DxfInternal
           {
             return num;
           }
-          int num2 = string.CompareOrdinal(DimText, dimensionData.DimText);
+          int num2 = string.CompareOrdinal(dimBlock, dimensionData.dimBlock);
           if (num2 < 0)
           {
             return num2;
           }
-          // Only a negative DimText result returns early. A zero or positive num2 goes to the
+          // Only a negative dimBlock result returns early. A zero or positive num2 goes to the
           // helper, which must return it when non-zero, or records would be ordered by later
-          // fields despite differing text.
+          // fields despite differing block names.
           return DxfInternal.CompareDimensionByExtPoint1WithComparer(comp, this, dimensionData, num2, null);
         }
         // A non-null record sorts after null, and null sorts before any record, so nulls come
@@ -95,11 +95,11 @@ internal static partial class DxfInternal
       {
         if (obj != null)
         {
-          // Ordinal string equality compares DimStyle and DimText first as a cheap early exit. The
+          // Ordinal string equality compares dimLayer and dimBlock first as a cheap early exit. The
           // remaining fields are left to the helper.
-          if (string.Equals(DimStyle, obj.DimStyle))
+          if (string.Equals(dimLayer, obj.dimLayer))
           {
-            if (string.Equals(DimText, obj.DimText))
+            if (string.Equals(dimBlock, obj.dimBlock))
             {
               return DxfInternal.DimensionDataEquals(this, obj, null);
             }

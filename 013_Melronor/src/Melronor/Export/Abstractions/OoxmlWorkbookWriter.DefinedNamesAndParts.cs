@@ -70,10 +70,10 @@ namespace Melronor.Export.Abstractions
         }
 
         [Serializable]
-        internal sealed class VisibilityPredicate : FSharpFunc<BuiltSheet, bool>
+        internal sealed class HasFormulaCellsPredicate : FSharpFunc<BuiltSheet, bool>
         {
             [DebuggerNonUserCode]
-            internal VisibilityPredicate()
+            internal HasFormulaCellsPredicate()
             {
             }
 
@@ -82,7 +82,7 @@ namespace Melronor.Export.Abstractions
                 return b.hasFormulaCells;
             }
 
-            internal static readonly VisibilityPredicate Instance = new VisibilityPredicate();
+            internal static readonly HasFormulaCellsPredicate Instance = new HasFormulaCellsPredicate();
         }
 
         [Serializable]

@@ -294,9 +294,9 @@ public static partial class OoxmlWorkbookWriter
     }
 
     [Serializable]
-    internal sealed class BorderSideWriter : FSharpFunc<string, XElement>
+    internal sealed class EmptyBorderSideWriter : FSharpFunc<string, XElement>
     {
-        internal BorderSideWriter()
+        internal EmptyBorderSideWriter()
         {
         }
 
@@ -306,13 +306,13 @@ public static partial class OoxmlWorkbookWriter
             return new XElement(mainNs + side);
         }
 
-        internal static readonly BorderSideWriter Instance = new BorderSideWriter();
+        internal static readonly EmptyBorderSideWriter Instance = new EmptyBorderSideWriter();
     }
 
     [Serializable]
-    internal sealed class EmptyBorderSideWriter : FSharpFunc<string, XElement>
+    internal sealed class ThinBorderSideWriter : FSharpFunc<string, XElement>
     {
-        internal EmptyBorderSideWriter()
+        internal ThinBorderSideWriter()
         {
         }
 
@@ -325,7 +325,7 @@ public static partial class OoxmlWorkbookWriter
                 new XElement(mainNs + "color", new XAttribute("rgb", "FFCBD5E1")));
         }
 
-        internal static readonly EmptyBorderSideWriter Instance = new EmptyBorderSideWriter();
+        internal static readonly ThinBorderSideWriter Instance = new ThinBorderSideWriter();
     }
 
     [Serializable]

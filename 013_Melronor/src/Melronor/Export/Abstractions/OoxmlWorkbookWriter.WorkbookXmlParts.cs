@@ -151,9 +151,9 @@ namespace Melronor.Export.Abstractions {
       if (defined.TailOrNull != null) {
         workbook.Add(new XElement(mainNs + ("definedNames"), defined));
       }
-      // fullCalcOnLoad is only requested when some built sheet matches VisibilityPredicate.
+      // fullCalcOnLoad is only requested when some built sheet matches HasFormulaCellsPredicate.
       // Otherwise no calcPr element is written.
-      if (ListModule.Exists<BuiltSheet>(VisibilityPredicate.Instance, built)) {
+      if (ListModule.Exists<BuiltSheet>(HasFormulaCellsPredicate.Instance, built)) {
         workbook.Add(new XElement(mainNs + ("calcPr"), new XAttribute(("fullCalcOnLoad"), ("1"))));
       }
       return workbook;

@@ -999,10 +999,10 @@ namespace Melronor.Export.Abstractions
     internal static XElement bordersXml()
     {
       FSharpList<string> sides = global::Microsoft.FSharp.Collections.FSharpList<string>.Cons("left", global::Microsoft.FSharp.Collections.FSharpList<string>.Cons("right", global::Microsoft.FSharp.Collections.FSharpList<string>.Cons("top", global::Microsoft.FSharp.Collections.FSharpList<string>.Cons("bottom", global::Microsoft.FSharp.Collections.FSharpList<string>.Empty))));
-      // The first border has all five sides filled in through BorderSideWriter. The second has
-      // four empty sides plus an empty diagonal, and count must stay at 2 to match.
-      XElement xElement = new XElement(mainNs + "border", ListModule.Map<string, XElement>(OoxmlWorkbookWriter.BorderSideWriter.Instance, global::Microsoft.FSharp.Core.Operators.op_Append<string>(sides, global::Microsoft.FSharp.Collections.FSharpList<string>.Cons("diagonal", global::Microsoft.FSharp.Collections.FSharpList<string>.Empty))));
-      XElement xElement2 = new XElement(mainNs + "border", ListModule.Map<string, XElement>(OoxmlWorkbookWriter.EmptyBorderSideWriter.Instance, sides), new XElement(mainNs + "diagonal"));
+      // The first border has all five sides empty, written through EmptyBorderSideWriter. The second
+      // has four thin sides plus an empty diagonal, and count must stay at 2 to match.
+      XElement xElement = new XElement(mainNs + "border", ListModule.Map<string, XElement>(OoxmlWorkbookWriter.EmptyBorderSideWriter.Instance, global::Microsoft.FSharp.Core.Operators.op_Append<string>(sides, global::Microsoft.FSharp.Collections.FSharpList<string>.Cons("diagonal", global::Microsoft.FSharp.Collections.FSharpList<string>.Empty))));
+      XElement xElement2 = new XElement(mainNs + "border", ListModule.Map<string, XElement>(OoxmlWorkbookWriter.ThinBorderSideWriter.Instance, sides), new XElement(mainNs + "diagonal"));
       return new XElement(mainNs + "borders", new XAttribute("count", "2"), xElement, xElement2);
     }
 
