@@ -14,7 +14,7 @@ public static partial class HostMils
     /// What prepareSession hands to a MILS run: the analysis, the lowered SDF and the scoped IR, the
     /// scan period, the calls, the observe targets, the work durations, the runtime works by
     /// authoring id, the displayed ids, the edge index, the playing system, its scope and the
-    /// initial works. Comparison, hashing and equality are the helpers in HostMils.g.cs.
+    /// initial works. Comparison, hashing and equality are the helpers in HostMils.AnalysisAndLowering.cs.
     /// </summary>
     [Serializable]
     [CompilationMapping(SourceConstructFlags.RecordType)]

@@ -1,5 +1,5 @@
 // The run inputs of a verification request (externalStimulus, initialTokens, inputSnapshot) and
-// the guard-fault reports that HostState.g.cs reads and no file held (002-state).
+// the guard-fault reports that HostState.PayloadInputResolution.cs reads and no file held (002-state).
 using System;
 using System.Collections.Generic;
 using System.Globalization;

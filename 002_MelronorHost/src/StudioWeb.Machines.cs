@@ -7,7 +7,7 @@ using Entry = System.Tuple<string, System.Text.Json.Nodes.JsonNode>;
 
 namespace Melronor.Host;
 
-// The IAsyncStateMachine members of the task state machines in studioweb.g.cs.
+// The IAsyncStateMachine members of the task state machines in StudioWeb.TaskMachineState.cs.
 public static partial class StudioWeb
 {
     internal partial struct EngineRequestMachine
