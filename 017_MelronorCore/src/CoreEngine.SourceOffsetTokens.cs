@@ -577,24 +577,8 @@ namespace Melronor.Core
         internal static string substituteWrapped(FSharpMap<string, int> bindings, string text)
         {
             string substituted = substituteStExpression(bindings, text);
-            if (isWhollyParenthesized(substituted)) return substituted;
+            if (isWhollyParenthesised(substituted)) return substituted;
             return $"({substituted})";
-        }
-
-        private static bool isWhollyParenthesized(string text)
-        {
-            if (!text.StartsWith("(", StringComparison.Ordinal) || !text.EndsWith(")", StringComparison.Ordinal)) return false;
-            int depth = 0;
-            for (int i = 0; i < text.Length; i++)
-            {
-                if (text[i] == '(') depth++;
-                else if (text[i] == ')')
-                {
-                    depth--;
-                    if (depth == 0 && i < text.Length - 1) return false;
-                }
-            }
-            return depth == 0;
         }
 
         /// <summary>

@@ -1081,10 +1081,7 @@ namespace Melronor.Runtime
                     sampledFramesJson: new JsonArray(),
                     logLines: ListModule.Singleton("[EXTERNAL_IEC_RT][FAIL] PLC_SILS_COMPILE_FAIL: " + diags));
             }
-            var stText =
-                string.Equals(res["status"].GetValue<string>(), "OK")
-                    ? res["st"]["text"].GetValue<string>()
-                    : "";
+            var stText = res["st"]["text"].GetValue<string>();
             var stBytes = Encoding.UTF8.GetBytes(stText);
             // The hash is lowercase hex with a "sha256:" prefix, computed over the UTF-8 ST bytes
             // that are handed to the runner.
