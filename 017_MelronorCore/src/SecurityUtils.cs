@@ -19,17 +19,25 @@ public sealed class SecurityUtils
         if (input.Length > maxLength)
             return false;
 
-        // Only pattern construction runs under the time limit; no match is attempted, so a pattern
-        // that compiles quickly passes however slow it would be to match.
+        // The pattern is built with a match timeout and matched once against a run of letters ending
+        // in a mark, the text on which nested repeats backtrack catastrophically; a slow match ends
+        // with RegexMatchTimeoutException instead of running on after the wait gives up.
         Func<bool> action = () =>
         {
-            _ = new Regex(input);
+            _ = new Regex(input, RegexOptions.None, TimeSpan.FromSeconds(2.0)).IsMatch(new string('a', 40) + "!");
             return true;
         };
 
-        // A pattern that fails to compile throws inside the task, and the exception surfaces from
-        // Task.Wait here instead of producing false.
-        return RegexTimeout.executeWithTimeout(2.0, action);
+        // A pattern that fails to compile, or a match that times out, faults the task, and Task.Wait
+        // rethrows that as AggregateException; either way the input is not valid.
+        try
+        {
+            return RegexTimeout.executeWithTimeout(2.0, action);
+        }
+        catch (AggregateException)
+        {
+            return false;
+        }
     }
 
     /// <summary>Validates that input contains only safe characters to prevent injection attacks.</summary>

@@ -65,5 +65,14 @@ namespace Melronor.Tests
             Assert.True(result.ErrorValue.Kind.IsType);
         }
 
+        [Fact]
+        public void RegexInputCheckRejectsAnUnclosedSetAndANestedRepeat()
+        {
+            Assert.True(SecurityUtils.validateRegexInput(@"^[a-z]+\d*$"));
+            Assert.False(SecurityUtils.validateRegexInput("[a-z"));
+            // Words with optional spaces, repeated: a slow match on a long word that does not end the line.
+            Assert.False(SecurityUtils.validateRegexInput(@"^(\w+\s?)+$"));
+        }
+
     }
 }
