@@ -155,13 +155,12 @@ public static global::Microsoft.FSharp.Core.FSharpResult<global::Melronor.Aas.Ve
 // mapped to the tamper code.
 global::Microsoft.FSharp.Core.FSharpResult<global::Microsoft.FSharp.Collections.FSharpMap<string,byte[]>,global::System.Tuple<string,string>> matchValue=global::Melronor.Aas.AasxPackageEngine.readBoundedZipEntries(aasxBytes);if(matchValue.Tag==0){return global::Melronor.Aas.AasxPackageEngine.VerifyPackageEntries(aasxBytes,matchValue,null);}else{return global::Microsoft.FSharp.Core.FSharpResult<global::Melronor.Aas.VerifiedAasxPackage,global::System.Tuple<string,string>>.NewError(matchValue.ErrorValue);}}
 /// <summary>
-/// The static constructor runs once, before the first use of any static member of this class, so
-/// the shared pending counter is reset to zero at that point. A counter value set elsewhere before
-/// that first use is overwritten.
+/// The static constructor runs once, before the first use of any static member of this class, and
+/// only reads the shared pending counter, so the shared data is set up first; the counter starts at
+/// zero from its own field initializer, and a value set elsewhere before that first use is kept.
 /// </summary>
 static AasxPackageEngine()
 {
-global::AasRepositoryHelpers.AasSharedData.PendingCount = 0;
 int _ = global::AasRepositoryHelpers.AasSharedData.PendingCount;
 }
 }
