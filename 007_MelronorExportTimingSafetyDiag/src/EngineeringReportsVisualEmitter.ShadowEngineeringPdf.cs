@@ -106,7 +106,7 @@ public static partial class EngineeringReportsVisualEmitter
         int sheets = 1 + countSectionSheets(doc, w, h, sectionTable);
         var p1 = doc.BeginPage();
         doc.DrawTitleBlock(tb, p1, sheets);
-        int driftN = works.Count(wk => jBool(wk, "driftFlag")), crit = works.Count(wk => cSet.Contains(jStr(wk, "qualifiedId", "")));
+        int driftN = works.Count(wk => jBool(wk, "driftFlag") || jStr(wk, "indicationStatus", "") == "PRE_FAULT" || jStr(wk, "indicationStatus", "") == "FAULT_OBSERVED"), crit = works.Count(wk => cSet.Contains(jStr(wk, "qualifiedId", "")));
         var chartTop = h - 124;
         var chartH = chartTop - 156;
         var rowH = 17.5;

@@ -82,8 +82,8 @@ namespace Melronor.Export.TimingSafetyDiag {
     }
 
     /// <summary>
-    /// Symbol set for the plain-text panel: true prints '_' and false prints '-', the reverse of
-    /// what the digit wave might suggest. For true, false, false the text is "_--".
+    /// Symbol set for the plain-text panel: true prints '-' (high) and false prints '_' (low),
+    /// matching the digit wave. For true, false, false the text is "-__".
     /// </summary>
     [global::System.Serializable]
     internal sealed class BitSymbolFunc : global::Microsoft.FSharp.Core.FSharpFunc<bool, char> {
@@ -94,7 +94,7 @@ namespace Melronor.Export.TimingSafetyDiag {
       }
 
       public override char Invoke(bool v) {
-        return v ? '_' : '-';
+        return v ? '-' : '_';
       }
     }
 

@@ -173,4 +173,39 @@ project Demo {
         Assert.Equal("timing", TimingSafetyDiagExportProvider.tryFamily(" Timing-PDF ").Value);
         Assert.Null(TimingSafetyDiagExportProvider.tryFamily("timing-docx"));
     }
+
+    [Fact]
+    public void Text_waveform_draws_high_samples_as_the_high_line_like_the_json_wave()
+    {
+        var ir = Ir();
+        string Segment1(string format) => System.Text.Encoding.UTF8.GetString(TimingAndHandshakeEmitter.timingWithSeal(ir, new JsonObject { ["format"] = format }, "")
+            .Artifacts.First(a => a.FileName.StartsWith("timing.segment-001.", StringComparison.Ordinal)).Bytes);
+
+        var lines = Segment1("ascii").Split('\n').Skip(1).Where(l => l.Length > 0).ToArray();
+        var waves = JsonNode.Parse(Segment1("wavedrom"))!["signal"]!.AsArray().Select(s => (string)s!["wave"]!).ToArray();
+
+        Assert.Equal(waves.Length, lines.Length);
+        Assert.Contains(waves, w => w.Contains('1'));
+        for (int k = 0; k < waves.Length; k++)
+        {
+            char level = '0';
+            var expected = new string(waves[k].Select(c => (level = c == '.' ? level : c) == '1' ? '-' : '_').ToArray());
+            Assert.EndsWith(" | " + expected, lines[k]);
+        }
+    }
+
+    [Fact]
+    public void Shadow_pdf_counts_a_faulted_work_without_drift_flag_on_the_anomaly_card()
+    {
+        var ir = Ir();
+        byte[] Pdf(JsonObject work)
+        {
+            work["workId"] = ir.Works[0].Id;
+            work["qualifiedId"] = "Demo.Unlisted";
+            return EngineeringReportsVisualEmitter.shadowEngineeringPdf(ir, new JsonObject { ["language"] = "en" },
+                new JsonObject { ["works"] = new JsonArray(work), ["rawObservations"] = new JsonArray() }, "");
+        }
+
+        Assert.Equal(Pdf(new JsonObject { ["driftFlag"] = true }), Pdf(new JsonObject { ["indicationStatus"] = "FAULT_OBSERVED" }));
+    }
 }
