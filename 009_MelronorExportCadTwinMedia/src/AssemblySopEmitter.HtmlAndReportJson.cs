@@ -69,7 +69,7 @@ public static partial class AssemblySopEmitter
             BuildKpiCard(kpiHeading, $"{document.flows.Length} Flows / {totalSteps} Steps", scanLabel, "") +
             BuildKpiCard("NominalPhysicalCT", $"{document.nominalPhysicalCtMs} ms", basisLabel, "") +
             BuildKpiCard("ScanQuantizedCT", $"{document.scanQuantizedCtMs} ms", $"ScanOverhead {document.scanOverheadMs} ms", "") +
-            BuildKpiCard(completenessLabel, document.completenessStatus, completenessNote, "pass") +
+            BuildKpiCard(completenessLabel, document.completenessStatus, string.Equals(document.completenessStatus, "PASS") ? completenessNote : "reportCompletenessStatus = " + document.completenessStatus, string.Equals(document.completenessStatus, "PASS") ? "pass" : "warn") +
             BuildKpiCard(acceptanceLabel, "NOT_RUN", "physicalAcceptance = NOT_RUN", "warn") +
             "</div>";
         // Headings are HTML-encoded here. The table cell contents rely on ReportHelpers.table for

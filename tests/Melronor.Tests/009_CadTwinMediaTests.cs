@@ -132,5 +132,17 @@ namespace Melronor.Tests
 
             Assert.Equal("%PDF", Encoding.ASCII.GetString(pdf, 0, 4));
         }
+
+        [Fact]
+        public void Sop_completeness_card_follows_a_failed_status()
+        {
+            var d = AssemblySopEmitter.build(Snapshot(), new JsonObject());
+            var failed = new SopDocument(d.projectName, d.projectUid, d.languageVersion, d.scanPeriodMs, d.sourceHash, d.sourceSha, d.buildCommit, d.sealDigest, d.nominalPhysicalCtMs, d.scanQuantizedCtMs, d.scanOverheadMs, d.ctBasis, d.productSpecs, d.flows, d.originSequence, d.coverage, "FAIL", d.titleBlock, d.declaredUtilities, "en");
+
+            string html = AssemblySopEmitter.renderHtml(failed);
+
+            Assert.DoesNotContain("sop-kpi-card pass", html);
+            Assert.DoesNotContain("All Works mapped 1:1 without omission", html);
+        }
     }
 }
