@@ -201,5 +201,14 @@ namespace Melronor.Tests
             Assert.Equal(Tuple.Create("CYL1_ADV_OK", "%IX0.2"), Melronor.PlcReverse.Exporters.Ds2CsvEmitter.findInTagTest("CYL1_ADV", tags, pairs).Value);
             Assert.Null(Melronor.PlcReverse.Exporters.Ds2CsvEmitter.findInTagTest("CYL1_RET", tags, pairs));
         }
+
+        [Fact]
+        public void QualityP2Summary_ContractVersionIsAVersionNotTheModelHash()
+        {
+            string json = Melronor.PlcReverse.Quality.QualityReport.toJsonP2("3f2a9c", 4, 12.34, 10.0, 15.0, 1, 0.5, 2);
+            using var doc = System.Text.Json.JsonDocument.Parse(json);
+            Assert.Equal("3f2a9c", doc.RootElement.GetProperty("mmdSha1").GetString());
+            Assert.Equal(doc.RootElement.GetProperty("version").GetInt32().ToString(), doc.RootElement.GetProperty("contractVersion").GetString());
+        }
     }
 }

@@ -80,8 +80,8 @@ public static partial class QualityReport
         int parGroupsDetected
     )
     {
-        // The schema version field carries the same value as the hash field.
-        string tempSchemaVersion = mmdSha1;
+        // The schema version field carries the summary's version, the same 1 as the version field.
+        string tempSchemaVersion = "1";
         string tempPhase = "Standard";
         string tempMmdSha1 = mmdSha1;
         double roundedAvg = Math.Round(cycleAvgMs, 1);
