@@ -66,9 +66,9 @@ public static partial class EngineeringReportsVisualEmitter
             ListModule.OfSeq(works.Select(wk =>
             {
                 string wid = jStr(wk, "qualifiedId", jStr(wk, "workId", ""));
-                // agt pairs this work with its CPM w_crit and status. Both the table and the chart
-                // use the same lookup, so the two always show the same values.
-                var (wc, status) = agt(wMap, wk);
+                // agt pairs this work with its CPM w_crit. Both the table and the chart use the same
+                // lookup, so the two always show the same values.
+                var (wc, _) = agt(wMap, wk);
                 // The watchdog defaults to 1000 ms and is never below 10 ms. The same rule is
                 // repeated in the ranking and in the chart rows so all three agree.
                 double W = Math.Max(10, GetJsonInt(wk, "watchdogMs", 1000));
@@ -87,15 +87,15 @@ public static partial class EngineeringReportsVisualEmitter
                     wid,
                     jStr(wk, "executionMode", "fixed"),
                     wc.ToString(CultureInfo.InvariantCulture),
-                    status,
+                    jStr(wk, "status", "NOT_RUN"),
                     $"{GetJsonInt(wk, "sampleCount", 0)} / {GetJsonInt(wk, "faultCount", 0)}",
-                    FormatOneDecimal(GetJsonInt(wk, "nominalMs", 0)),
+                    FormatOneDecimal(GetJsonInt(wk, "nominalDurationMs", 0)),
                     FormatOneDecimal(W),
                     p5 is { } pv1 ? FormatOneDecimal(pv1) : "NOT_RUN",
                     p95 is { } pv2 ? FormatOneDecimal(pv2) : "NOT_RUN",
                     p95 is { } pq ? FormatOneDecimal(Math.Ceiling(pq / sp) * sp) : "NOT_RUN",
-                    FormatOneDecimal(jFloat(wk, "trendSlope")),
-                    $"{jFloat(wk, "trendR2"):0.####}",
+                    FormatOneDecimal(jFloat(wk, "slopeMsPerCycle")),
+                    $"{jFloat(wk, "rSquared"):0.####}",
                     FormatOneDecimal(thv - (p95 ?? 0.0)),
                     proposalOf(wk, ir)
                 });
@@ -106,7 +106,7 @@ public static partial class EngineeringReportsVisualEmitter
         int sheets = 1 + countSectionSheets(doc, w, h, sectionTable);
         var p1 = doc.BeginPage();
         doc.DrawTitleBlock(tb, p1, sheets);
-        int driftN = works.Count(wk => jBool(wk, "driftFlag") || jStr(wk, "indicationStatus", "") == "PRE_FAULT" || jStr(wk, "indicationStatus", "") == "FAULT_OBSERVED"), crit = works.Count(wk => cSet.Contains(jStr(wk, "qualifiedId", "")));
+        int driftN = works.Count(wk => FaultStatusPredicate.Shared.Invoke(wk)), crit = works.Count(wk => cSet.Contains(jStr(wk, "workId", "")) && FaultStatusPredicate.Shared.Invoke(wk));
         var chartTop = h - 124;
         var chartH = chartTop - 156;
         var rowH = 17.5;
@@ -118,16 +118,17 @@ public static partial class EngineeringReportsVisualEmitter
         {
             string wid = jStr(wk, "qualifiedId", jStr(wk, "workId", ""));
             var (wc, _) = agt(wMap, wk);
-            bool bKey = cSet.Contains(wid);
-            bool anom = jBool(wk, "driftFlag") || jStr(wk, "indicationStatus", "") == "PRE_FAULT" || jStr(wk, "indicationStatus", "") == "FAULT_OBSERVED";
+            bool bKey = cSet.Contains(jStr(wk, "workId", ""));
+            bool anom = FaultStatusPredicate.Shared.Invoke(wk);
             var p95v = jFloatOrNull(wk, "p95Ms");
             var tv = jFloatOrNull(wk, "thresholdMs");
             var W = Math.Max(10, GetJsonInt(wk, "watchdogMs", 1000));
             var thv = tv is { } t0 ? t0 : W * preRatio;
             double overshoot = p95v is { } pv ? pv - thv : 0;
-            // Sort key order: critical-path works first, then anomalies (drift, PRE_FAULT or
-            // FAULT_OBSERVED), then the largest p95 overshoot of the threshold. The work id breaks
-            // ties so the order is the same on every run. A missing p95 counts as zero overshoot.
+            // Sort key order: critical-path works first, then anomalies (DRIFT, PRE_FAULT,
+            // FAULT_OBSERVED or FAULT_ONLY), then the largest p95 overshoot of the threshold. The
+            // work id breaks ties so the order is the same on every run. A missing p95 counts as
+            // zero overshoot.
             return (bKey ? 0 : 1, anom ? 0 : 1, -overshoot, wid);
         }).Take(maxShow).ToList();
         string title0 = lang(lng, "SVC-18 섀도우 동작시간 진단 및 잔여수명(RUC) 스크리닝 — " + ir.ProjectName, "SVC-18 SHADOW-DAUERDIAGNOSE & RUC-SCREENING — " + ir.ProjectName, "SVC-18 シャドウ動作時間診断・RUC スクリーニング — " + ir.ProjectName, "SVC-18 SHADOW DURATION DIAGNOSTICS & RUC SCREENING — " + ir.ProjectName);

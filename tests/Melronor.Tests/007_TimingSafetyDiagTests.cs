@@ -195,17 +195,14 @@ project Demo {
     }
 
     [Fact]
-    public void Shadow_pdf_counts_a_faulted_work_without_drift_flag_on_the_anomaly_card()
+    public void Shadow_pdf_counts_a_faulted_work_on_the_anomaly_card()
     {
         var ir = Ir();
-        byte[] Pdf(JsonObject work)
-        {
-            work["workId"] = ir.Works[0].Id;
-            work["qualifiedId"] = "Demo.Unlisted";
-            return EngineeringReportsVisualEmitter.shadowEngineeringPdf(ir, new JsonObject { ["language"] = "en" },
-                new JsonObject { ["works"] = new JsonArray(work), ["rawObservations"] = new JsonArray() }, "");
-        }
+        string Pdf(string status) => System.Text.Encoding.Latin1.GetString(EngineeringReportsVisualEmitter.shadowEngineeringPdf(ir, new JsonObject { ["language"] = "en" },
+            new JsonObject { ["works"] = new JsonArray(new JsonObject { ["workId"] = "Unlisted", ["qualifiedId"] = "Demo.Unlisted", ["status"] = status }), ["rawObservations"] = new JsonArray() }, ""));
+        const string red = "0.76 0.18 0.26 rg";
 
-        Assert.Equal(Pdf(new JsonObject { ["driftFlag"] = true }), Pdf(new JsonObject { ["indicationStatus"] = "FAULT_OBSERVED" }));
+        Assert.DoesNotContain(red, Pdf("WITHIN_CONFIGURED_THRESHOLDS"));
+        Assert.Contains(red, Pdf("FAULT_OBSERVED"));
     }
 }
