@@ -157,7 +157,7 @@ global::Microsoft.FSharp.Core.FSharpResult<global::Microsoft.FSharp.Collections.
 /// <summary>
 /// The static constructor runs once, before the first use of any static member of this class, and
 /// only reads the shared pending counter, so the shared data is set up first; the counter starts at
-/// zero from its own field initializer, and a value set elsewhere before that first use is kept.
+/// zero as a static int does, and a value set elsewhere before that first use is kept.
 /// </summary>
 static AasxPackageEngine()
 {

@@ -64,12 +64,13 @@ public static partial class AssemblySopEmitter
         }
         // The KPI values mix translated labels with fixed English metric names (NominalPhysicalCT,
         // ScanQuantizedCT) so the figures can be matched against the JSON keys in every language.
+        bool complete = string.Equals(document.completenessStatus, "PASS");
         string body =
             "<div class=\"sop-kpi-grid\">" +
             BuildKpiCard(kpiHeading, $"{document.flows.Length} Flows / {totalSteps} Steps", scanLabel, "") +
             BuildKpiCard("NominalPhysicalCT", $"{document.nominalPhysicalCtMs} ms", basisLabel, "") +
             BuildKpiCard("ScanQuantizedCT", $"{document.scanQuantizedCtMs} ms", $"ScanOverhead {document.scanOverheadMs} ms", "") +
-            BuildKpiCard(completenessLabel, document.completenessStatus, string.Equals(document.completenessStatus, "PASS") ? completenessNote : "reportCompletenessStatus = " + document.completenessStatus, string.Equals(document.completenessStatus, "PASS") ? "pass" : "warn") +
+            BuildKpiCard(completenessLabel, document.completenessStatus, complete ? completenessNote : "reportCompletenessStatus = " + document.completenessStatus, complete ? "pass" : "warn") +
             BuildKpiCard(acceptanceLabel, "NOT_RUN", "physicalAcceptance = NOT_RUN", "warn") +
             "</div>";
         // Headings are HTML-encoded here. The table cell contents rely on ReportHelpers.table for

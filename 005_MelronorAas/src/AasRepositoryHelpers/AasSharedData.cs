@@ -72,7 +72,7 @@ namespace AasRepositoryHelpers
     internal static JsonSerializerOptions CompactJsonOptionsDefault;
     internal static FSharpOption<FSharpFunc<AasxPackageEngine.AasxEngineeringArtifactRequest, AasxPackageEngine.AasxEngineeringArtifactSet>> EngineeringArtifactHook;
     internal static FSharpOption<FSharpFunc<StudioAasxSaveResult, StudioAasxSaveResult>> PostProcessSaveHook;
-    internal static int PendingCount = 0;
+    internal static int PendingCount;
 
     /// <summary>
     /// A null string hashes to 0 instead of throwing, so records with null text fields can still be
