@@ -123,6 +123,15 @@ namespace Melronor.Tests
         }
 
         [Fact]
+        public void L5xCompareWithEnableHoldsItsOutputWhileTheEnableIsOff()
+        {
+            var cmp = VendorNetStmt.NewVSysFunc2(ListModule.OfArray(new[] { Tuple.Create(true, "EN") }), VendorSysOp2.GreaterThan, "DINT", "A", "B", "BOOL", "Q");
+            var prog = new VendorUserFbProgram("P", 10, FSharpList<VendorGlobalSym>.Empty, SetModule.Empty<string>(), FSharpList<VendorUserFbSpec>.Empty,
+                FSharpList<VendorFbInstance>.Empty, ListModule.OfArray(new[] { cmp }), 0, 0, 0, 0.0);
+            Assert.Contains("[XIC(EN)GRT(A,B) ,XIO(EN)XIC(Q) ]OTE(Q);", Melronor.Export.PlcVendors.RockwellL5x.RockwellL5xAoiEmitter.renderBundle(prog, 10, "P").Studio5000L5xXml);
+        }
+
+        [Fact]
         public void XgiRungTagDropsRepeatedCellsAndSortsByCoordinate()
         {
             var e = Melronor.Export.PlcVendors.LsXgi.XgiUserFbEmitter.renderRungTag(ListModule.OfArray(new[] {

@@ -138,12 +138,12 @@ public static partial class RockwellL5xAoiEmitter
                                 // compare and arithmetic rungs, so change all of them together.
                                 var enbW = string.Concat(enChs.Select(ch => renderAtomMnemonic(alwaysOnSym, !ch.Item1, ch.Item2)));
                                 var tail = !enChs.IsEmpty && enChs.Tail.IsEmpty
-                                    ? renderAtomMnemonic(alwaysOnSym, !enChs.Head.Item1, enChs.Head.Item2)
-                                    : "[" + string.Join(" ,", enChs.Select(ch => renderAtomMnemonic(alwaysOnSym, !ch.Item1, ch.Item2))) + " ]";
+                                    ? renderAtomMnemonic(alwaysOnSym, enChs.Head.Item1, enChs.Head.Item2)
+                                    : "[" + string.Join(" ,", enChs.Select(ch => renderAtomMnemonic(alwaysOnSym, ch.Item1, ch.Item2))) + " ]";
                                 // Compare with enables follows the same hold pattern on one rung:
-                                // [enables, compare , enable branch, XIC(out)]OTE(out). With one
-                                // enable the branch is that single contact; with several they are
-                                // bracketed as parallel branches.
+                                // [enables, compare , enable off branch, XIC(out)]OTE(out). With one
+                                // enable the branch is that contact inverted; with several the
+                                // inverted contacts are bracketed as parallel branches.
                                 add(rungs, tmp, pendingComment, $"[{enbW}{cc} ,{tail}XIC({outSym}) ]OTE({outSym});");
                             }
                         }
