@@ -87,6 +87,26 @@ namespace Melronor.Tests
         }
 
         [Fact]
+        public void Engineering_report_kpi_card_counts_arc_i3_violations()
+        {
+            var snapshot = Snapshot();
+            var rows = ListModule.OfArray(new[] { new HmiTagRow("ls-xpbuilder", "ls_xpbuilder_tags.csv", "Valve1", "%QX0.0", HmiTagAccess.HmiReadWrite, "CMD", true) });
+            var receipt = ArcI3BijectionVerifier.auditWithPhysicalOutputs(FSharpList<Tuple<string, string, string>>.Empty, rows);
+            var noMap = MapModule.Empty<string, string>();
+            var input = new ScadaEngineeringReportInput(snapshot, new OpcUaHierarchyNames("E", "S", "A"),
+                new HmiPackage("SVC-11", "std", FSharpList<string>.Empty, FSharpList<HmiUtilitySlot>.Empty, FSharpList<HmiUnitSlot>.Empty, "", ""),
+                null, ScadaKpiAndStageProjection.projectWithTelemetry(snapshot.Ir, null), new OpcUaWorkSymbols(noMap, noMap, noMap, noMap, noMap, noMap, noMap),
+                FSharpList<AlarmEntry>.Empty, receipt, new OpcUaNodeSetSummary("urn:test", 0, 0, 0, 0, 0, "", FSharpList<string>.Empty), FSharpList<VendorHmiTagSet>.Empty, new JsonObject());
+
+            var html = ScadaAndHmiEngineeringReportEmitter.renderHtml(input);
+
+            Assert.Contains("<div class=\"kpi-card fail\"><div class=\"kpi-label\">ARC-I3 안전 전단사 감사</div><div class=\"kpi-val\">1 / 1 Tags</div>", html);
+            var summary = ScadaAndHmiEngineeringReportEmitter.BuildEnglishReportRows(input, snapshot.Ir, input.kpiProjection.legacy, input.nodeSetSummaryData, receipt,
+                FSharpList<AlarmEntry>.Empty, FSharpList<Melronor.Ir.HmiWritableParamBinding>.Empty, 0, "", null);
+            Assert.Equal("FAIL · DirectPhysicalOutputWriteTags = 1 / 1 audited tags", summary[6].Item2);
+        }
+
+        [Fact]
         public void Read_only_tag_on_a_physical_output_passes_arc_i3()
         {
             var rows = ListModule.OfArray(new[]

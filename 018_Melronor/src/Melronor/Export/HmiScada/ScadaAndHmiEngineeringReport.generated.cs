@@ -43,10 +43,10 @@ namespace Melronor.Export.HmiScada
             // come from the caller and are not localized here.
             Tuple<string, string> throughputRow = new Tuple<string, string>("理論処理量 UPH / WIP W0", uphReportText);
             string arcLabel = "ARC-I3 安全全単射判定";
-            // "PASS" is part of the format text, not computed from the counts. The row prints PASS
-            // whatever the receipt numbers are, for example "PASS · DirectPhysicalOutputWriteTags
+            // The prefix follows the receipt count: PASS only when no tag writes a physical
+            // output directly, else FAIL, for example "PASS · DirectPhysicalOutputWriteTags
             // = 0 / 42 audited tags".
-            FSharpFunc<int, FSharpFunc<int, string>> countFormat = global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>("PASS · DirectPhysicalOutputWriteTags = %d / %d audited tags"));
+            FSharpFunc<int, FSharpFunc<int, string>> countFormat = global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>((receipt.ReceiptDirectPhysicalOutputWriteTagCount == 0 ? "PASS" : "FAIL") + " · DirectPhysicalOutputWriteTags = %d / %d audited tags"));
             Tuple<string, string> arcRow = new Tuple<string, string>(arcLabel, FSharpFunc<int, int>.InvokeFast<string>(new KoArcReceiptFormatter(countFormat), receipt.ReceiptDirectPhysicalOutputWriteTagCount, receipt.ReceiptTotalTags));
             string hmiLabel = "HMI 標準メニュー / 書込変数";
             FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>> hmiFormat = global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>, Unit, string, string, Tuple<int, int, int, int>>("標準 %d メニュー · ユニット %d · スロット %d · WritableParams %d件"));
@@ -89,8 +89,8 @@ namespace Melronor.Export.HmiScada
             Tuple<string, string> criticalPathRow = new Tuple<string, string>(criticalPathLabel, FSharpFunc<int, int>.InvokeFast<string, string>(new KoCriticalPathFormatter(criticalPathFormat), legacy.criticalPathT0Ms, legacy.bottleneckCycleTimeMs, legacy.bottleneckWorkId));
             Tuple<string, string> throughputRow = new Tuple<string, string>("이론 처리량 UPH / WIP W0", uphReportText);
             string arcLabel = "ARC-I3 안전 전단사 판정";
-            // "PASS" is fixed text here too; it does not depend on the receipt counts.
-            FSharpFunc<int, FSharpFunc<int, string>> countFormat = global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>("PASS · DirectPhysicalOutputWriteTags = %d / %d audited tags"));
+            // The PASS or FAIL prefix follows the receipt count here too.
+            FSharpFunc<int, FSharpFunc<int, string>> countFormat = global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>((receipt.ReceiptDirectPhysicalOutputWriteTagCount == 0 ? "PASS" : "FAIL") + " · DirectPhysicalOutputWriteTags = %d / %d audited tags"));
             Tuple<string, string> arcRow = new Tuple<string, string>(arcLabel, FSharpFunc<int, int>.InvokeFast<string>(new KoArcReceiptFormatter(countFormat), receipt.ReceiptDirectPhysicalOutputWriteTagCount, receipt.ReceiptTotalTags));
             string hmiLabel = "HMI 표준 메뉴 / 쓰기 변수";
             FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>> hmiFormat = global::Microsoft.FSharp.Core.PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>, Unit, string, string, Tuple<int, int, int, int>>("표준 %d개 메뉴 · 유닛 %d · 슬롯 %d · WritableParams %d건"));

@@ -71,6 +71,7 @@ namespace Melronor.Export.HmiScada
                 ".badge-row { display: flex; flex-wrap: wrap; gap: 6px; margin-top: 10px; }",
                 ".badge { display: inline-flex; align-items: center; gap: 4px; padding: 3px 9px; border-radius: 999px; font-size: 11.5px; font-weight: 600; white-space: nowrap; }",
                 ".badge-pass { background: #065f46; color: #d1fae5; border: 1px solid #10b981; }",
+                ".badge-fail { background: #7f1d1d; color: #fee2e2; border: 1px solid #f87171; }",
                 ".badge-info { background: #1e3a8a; color: #dbeafe; border: 1px solid #60a5fa; }",
                 ".badge-warn { background: #78350f; color: #fef3c7; border: 1px solid #f59e0b; }",
                 ".badge-neutral { background: #334155; color: #e2e8f0; border: 1px solid #64748b; }",
@@ -79,6 +80,7 @@ namespace Melronor.Export.HmiScada
                 ".kpi-grid { display: grid; grid-template-columns: repeat(auto-fit, minmax(235px, 1fr)); gap: 12px; margin-bottom: 16px; }",
                 ".kpi-card { background: #ffffff; border: 1px solid #dbe3ec; border-left: 4px solid #0284c7; border-radius: 10px; padding: 13px 16px; box-shadow: 0 1px 2px rgba(15,23,42,0.04); }",
                 ".kpi-card.pass { border-left-color: #059669; }",
+                ".kpi-card.fail { border-left-color: #dc2626; }",
                 ".kpi-card.bn { border-left-color: #dc2626; }",
                 ".kpi-card.warn { border-left-color: #d97706; }",
                 ".kpi-label { font-size: 11.5px; font-weight: 700; color: #64748b; text-transform: uppercase; letter-spacing: 0.03em; margin-bottom: 4px; }",
@@ -150,7 +152,7 @@ namespace Melronor.Export.HmiScada
             // The verdict is PASS only when the count of directly writable physical output tags is
             // exactly zero. Any positive count reads FAIL.
             string arcVerdict = arc.ReceiptDirectPhysicalOutputWriteTagCount == 0 ? "PASS" : "FAIL";
-            sb.Append(Invariant($"      <span class=\"badge badge-pass\">ARC-I3 {arcVerdict} · 직접 물리출력 쓰기 {arc.ReceiptDirectPhysicalOutputWriteTagCount}건</span>\n"));
+            sb.Append(Invariant($"      <span class=\"badge {(arcVerdict == "PASS" ? "badge-pass" : "badge-fail")}\">ARC-I3 {arcVerdict} · 직접 물리출력 쓰기 {arc.ReceiptDirectPhysicalOutputWriteTagCount}건</span>\n"));
             sb.Append("      <span class=\"badge badge-info\">OPC UA UANodeSet v1.05.03 · SchemaVerified</span>\n");
             sb.Append($"      <span class=\"badge badge-neutral\">MetricProvenance: {htmlEncode(input.kpiProjection.metricProvenance)}</span>\n");
             sb.Append("      <span class=\"badge badge-warn\">vendorIdeImport: NOT_RUN</span>\n");
@@ -181,7 +183,7 @@ namespace Melronor.Export.HmiScada
             bool hasFinite = ListModule.Exists(FuncConvert.FromFunc<EcrsTocItem, bool>(e => (e.evidenceData ?? "").Contains("DFS", StringComparison.Ordinal)), metrics.recommendations);
             string cptCaveat = hasFinite ? "IR Precedence CPM (회차 시작 기준 DFS 되감기 순환 간선 분리 근사)" : "IR Precedence CPM";
             sb.Append(Invariant($"    <div class=\"kpi-card\"><div class=\"kpi-label\">임계경로 리드타임 T0 / WIP W0</div><div class=\"kpi-val\">{metrics.criticalPathT0Ms} ms · W0 {metrics.criticalWipW0:F2}</div><div class=\"kpi-sub\">{cptCaveat} · 총 {ir.Works.Length}개 Work</div></div>\n"));
-            sb.Append(Invariant($"    <div class=\"kpi-card pass\"><div class=\"kpi-label\">ARC-I3 안전 전단사 감사</div><div class=\"kpi-val\">0 / {arc.ReceiptTotalTags} Tags</div><div class=\"kpi-sub\">쓰기 메일박스 {arc.ReceiptWritableCommandMailboxTagList.Length}건 · 읽기전용 {arc.ReceiptReadOnlyStatusAndLampTagList.Length}건 · 위반 0건</div></div>\n"));
+            sb.Append(Invariant($"    <div class=\"kpi-card {(arcVerdict == "PASS" ? "pass" : "fail")}\"><div class=\"kpi-label\">ARC-I3 안전 전단사 감사</div><div class=\"kpi-val\">{arc.ReceiptDirectPhysicalOutputWriteTagCount} / {arc.ReceiptTotalTags} Tags</div><div class=\"kpi-sub\">쓰기 메일박스 {arc.ReceiptWritableCommandMailboxTagList.Length}건 · 읽기전용 {arc.ReceiptReadOnlyStatusAndLampTagList.Length}건 · 위반 {arc.ReceiptDirectPhysicalOutputWriteTagCount}건</div></div>\n"));
             sb.Append(Invariant($"    <div class=\"kpi-card\"><div class=\"kpi-label\">OPC UA 8계층 주소공간</div><div class=\"kpi-val\">Obj {opcua.objectCount} · Var {opcua.variableCount}</div><div class=\"kpi-sub\">쓰기 메일박스 {opcua.writableVariableCount}건 · 물리 I/O 미러 {opcua.mirrorVariableCount}건 · KPI {opcua.kpiVariableCount}건</div></div>\n"));
             sb.Append(Invariant($"    <div class=\"kpi-card warn\"><div class=\"kpi-label\">DS2-HS01..05 · ILK 경보사전</div><div class=\"kpi-val\">{alarms.Length}건 (고유 {uniqueAlarmCount}건)</div><div class=\"kpi-sub\">PLC 노출 HS03 고장비트 {exposedFaultBitCount}개 · 한/영 복구가이드</div></div>\n"));
             sb.Append(Invariant($"    <div class=\"kpi-card pass\"><div class=\"kpi-label\">물리 I/O · 쓰기 파라미터 결속</div><div class=\"kpi-val\">{managedWorkCount} / {ir.Works.Length} Bound</div><div class=\"kpi-sub\">쓰기 허용 변수 {writableParamList.Length}건 · Observe 센서 {boundSensorCount}건 · 15개 표준메뉴</div></div>\n"));
@@ -472,7 +474,8 @@ namespace Melronor.Export.HmiScada
                 FSharpList<ArcI3FileAudit> tail = audits.TailOrNull;
                 while (tail != null) {
                     var au = audits.HeadOrDefault;
-                    sb.Append(Invariant($"        <tr><td class=\"mono\">{htmlEncode(au.AuditVendorName)}</td><td class=\"mono\">{htmlEncode(au.AuditFileName)}</td><td class=\"mono\">{au.AuditTagCount}</td><td class=\"mono\">{au.AuditWritableCount}</td><td class=\"mono\">{au.AuditReadOnlyCount}</td><td><span class=\"pill pill-ok\">PASS (0 %Q RW)</span></td></tr>\n"));
+                    int auViolations = ListModule.Filter(FuncConvert.FromFunc<ArcI3Violation, bool>(v => string.Equals(v.ViolationVendorName, au.AuditVendorName) && string.Equals(v.ViolationFileName, au.AuditFileName)), arc.ReceiptViolationList).Length;
+                    sb.Append(Invariant($"        <tr><td class=\"mono\">{htmlEncode(au.AuditVendorName)}</td><td class=\"mono\">{htmlEncode(au.AuditFileName)}</td><td class=\"mono\">{au.AuditTagCount}</td><td class=\"mono\">{au.AuditWritableCount}</td><td class=\"mono\">{au.AuditReadOnlyCount}</td><td><span class=\"pill {(auViolations == 0 ? "pill-ok" : "pill-bn")}\">{(auViolations == 0 ? "PASS" : "FAIL")} ({auViolations} %Q RW)</span></td></tr>\n"));
                     audits = tail;
                     tail = audits.TailOrNull;
                 }

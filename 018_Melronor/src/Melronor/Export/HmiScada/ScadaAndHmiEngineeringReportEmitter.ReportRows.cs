@@ -40,10 +40,9 @@ namespace Melronor.Export.HmiScada
             // one applies no format string of its own.
             System.Tuple<string, string> item11 = new System.Tuple<string, string>("Theoretical UPH / WIP W0", uphReportText);
             string item12 = "ARC-I3 Safety Bijection";
-            // The "PASS" prefix is fixed text and is not derived from the receipt counts, so the
-            // row reads PASS even when the direct physical output write count is nonzero, for
-            // example "PASS · DirectPhysicalOutputWriteTags = 2 / 40 audited tags".
-            System.Tuple<string, string> item13 = new System.Tuple<string, string>(item12, FSharpFunc<int, int>.InvokeFast(new KoArcReceiptFormatter(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>("PASS · DirectPhysicalOutputWriteTags = %d / %d audited tags"))), receipt.ReceiptDirectPhysicalOutputWriteTagCount, receipt.ReceiptTotalTags));
+            // The prefix follows the receipt count, as the HTML verdict does: PASS only at zero,
+            // else FAIL, for example "FAIL · DirectPhysicalOutputWriteTags = 2 / 40 audited tags".
+            System.Tuple<string, string> item13 = new System.Tuple<string, string>(item12, FSharpFunc<int, int>.InvokeFast(new KoArcReceiptFormatter(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>((receipt.ReceiptDirectPhysicalOutputWriteTagCount == 0 ? "PASS" : "FAIL") + " · DirectPhysicalOutputWriteTags = %d / %d audited tags"))), receipt.ReceiptDirectPhysicalOutputWriteTagCount, receipt.ReceiptTotalTags));
             string item14 = "HMI Menus / Writable Params";
             // Each count is the length of the list it comes from, so an empty menu layout or an
             // empty binding list shows as 0 rather than being left out.
@@ -82,7 +81,7 @@ namespace Melronor.Export.HmiScada
             System.Tuple<string, string> item10 = new System.Tuple<string, string>(item9, FSharpFunc<int, int>.InvokeFast(new KoCriticalPathFormatter(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<string, string>>>, Unit, string, string, Tuple<int, int, string>>("T0 = %d ms · C_line = %d ms ([BN] %s)"))), legacy.criticalPathT0Ms, legacy.bottleneckCycleTimeMs, legacy.bottleneckWorkId));
             System.Tuple<string, string> item11 = new System.Tuple<string, string>("Theoretische UPH / WIP W0", uphReportText);
             string item12 = "ARC-I3 Sicherheitsbijektion";
-            System.Tuple<string, string> item13 = new System.Tuple<string, string>(item12, FSharpFunc<int, int>.InvokeFast(new KoArcReceiptFormatter(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>("PASS · DirectPhysicalOutputWriteTags = %d / %d geprüfte Tags"))), receipt.ReceiptDirectPhysicalOutputWriteTagCount, receipt.ReceiptTotalTags));
+            System.Tuple<string, string> item13 = new System.Tuple<string, string>(item12, FSharpFunc<int, int>.InvokeFast(new KoArcReceiptFormatter(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, string>>, Unit, string, string, Tuple<int, int>>((receipt.ReceiptDirectPhysicalOutputWriteTagCount == 0 ? "PASS" : "FAIL") + " · DirectPhysicalOutputWriteTags = %d / %d geprüfte Tags"))), receipt.ReceiptDirectPhysicalOutputWriteTagCount, receipt.ReceiptTotalTags));
             string item14 = "HMI-Menüs / Schreibparameter";
             System.Tuple<string, string> item15 = new System.Tuple<string, string>(item14, FSharpFunc<int, int>.InvokeFast(new KoHmiMenuFormatter(PrintfModule.PrintFormatToStringThen(new PrintfFormat<FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, FSharpFunc<int, string>>>>, Unit, string, string, Tuple<int, int, int, int>>("%d Std.-Menüs · %d Einheiten · %d Slots · %d WritableParams"))), input.hmiPackageData.standardMenusValue.Length, input.hmiPackageData.unitSlotsValue.Length, input.hmiPackageData.utilitySlotsValue.Length, writableParams.Length));
             string item16 = "DS2-HS01..05 · ILK Alarme";
