@@ -189,14 +189,17 @@ namespace Melronor.Ir
       }
 
     /// <summary>
-    /// Orders state slots by crv, crw, crx, cry, then crz. crs, crt and cru take no part, so slots
-    /// that differ only in those compare as 0 even though equalsStateSlotWith reports them unequal.
+    /// Orders state slots by crs, crt, cru, crv, crw, crx, cry, then crz, the same fields that
+    /// equalsStateSlotWith checks, so only equal slots compare as 0.
     /// </summary>
     internal static int compareStateSlot(ControlInspection.StateSlot _this, ControlInspection.StateSlot obj, Unit unitVar)
       {
         int num;
         IComparer genericComparer = LanguagePrimitives.GenericComparer;
-        num = string.CompareOrdinal(_this.Kind, obj.Kind);
+        num = string.CompareOrdinal(_this.Id, obj.Id);
+        if (num == 0) num = string.CompareOrdinal(_this.OwnerId, obj.OwnerId);
+        if (num == 0) num = string.CompareOrdinal(_this.Name, obj.Name);
+        if (num == 0) num = string.CompareOrdinal(_this.Kind, obj.Kind);
         if (num < 0)
         {
           return num;
@@ -244,7 +247,10 @@ namespace Melronor.Ir
     /// </summary>
     internal static int compareStateSlotWith(IComparer comp, ControlInspection.StateSlot _this, ControlInspection.StateSlot objTemp, Unit unitVar)
       {
-        int num = string.CompareOrdinal(_this.Kind, objTemp.Kind);
+        int num = string.CompareOrdinal(_this.Id, objTemp.Id);
+        if (num == 0) num = string.CompareOrdinal(_this.OwnerId, objTemp.OwnerId);
+        if (num == 0) num = string.CompareOrdinal(_this.Name, objTemp.Name);
+        if (num == 0) num = string.CompareOrdinal(_this.Kind, objTemp.Kind);
         if (num < 0)
         {
           return num;
@@ -811,13 +817,13 @@ namespace Melronor.Ir
       }
 
     /// <summary>
-    /// Tail of the transaction ordering: csq, csr, css, then cst. A positive n short-circuits the
-    /// same way as compareOperation.
+    /// Tail of the transaction ordering: csq, csr, css, then cst. A nonzero n, the earlier result,
+    /// is returned as it stands.
     /// </summary>
     internal static int compareTransactionDetails(ControlInspection.Transaction _this, ControlInspection.Transaction obj, int n,
       Unit unitVar)
       {
-        if (n > 0)
+        if (n != 0)
         {
           return n;
         }

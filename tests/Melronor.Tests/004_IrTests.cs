@@ -272,4 +272,24 @@ project Demo {
         Assert.NotEmpty(inspection["diagnostics"]!.AsArray());
         Assert.Null(inspection["irHash"]);
     }
+
+    [Fact]
+    public void ControlInspection_CompareTransactionDetails_KeepsANegativeEarlierResult()
+    {
+        var none = Microsoft.FSharp.Collections.FSharpList<string>.Empty;
+        var b = new ControlInspection.Transaction("t", "k", none, none, none, none, "b", none, none, false);
+        var a = new ControlInspection.Transaction("t", "k", none, none, none, none, "a", none, none, false);
+
+        Assert.True(ControlInspection.compareTransactionDetails(b, a, -1, null) < 0);
+    }
+
+    [Fact]
+    public void ControlInspection_CompareStateSlot_TellsApartSlotsOfOtherOwners()
+    {
+        var a = new ControlInspection.StateSlot(ControlInspection.slotId("A", "x"), "A", "x", "state", "BOOL", null, "w", "scan");
+        var b = new ControlInspection.StateSlot(ControlInspection.slotId("B", "x"), "B", "x", "state", "BOOL", null, "w", "scan");
+
+        Assert.NotEqual(0, ControlInspection.compareStateSlot(a, b, null));
+        Assert.NotEqual(0, ControlInspection.compareStateSlotWith(Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer, a, b, null));
+    }
 }
