@@ -23,6 +23,9 @@ namespace Melronor.Tests
 
         internal static AasxBuildResult Build(string source)
         {
+            // The engineering-artifact provider registers once per process on the first export; register it
+            // first, so every build here sees the same provider whichever test runs beside it.
+            _ = Melronor.Export.AasxBundle.AasxEngineeringArtifacts.registered.Value;
             // Same call shape as the host: no twin binding, no target profile, no report, no sealed SDF.
             FSharpResult<AasxBuildResult, Tuple<string, string>> r =
                 AasxPackageEngine.buildPackage(source, null, null, 10, null, null);
